@@ -1,0 +1,10 @@
+namespace ZALVAREN.EddDtmSuite.Runtime
+{
+    /// <summary>
+    /// Holds recording flags; only the echo curve flag exists.
+    /// </summary>
+    public class RecordOptions
+    {
+        public bool EchoCurve;
+    }
+}

@@ -1,0 +1,30 @@
+using ZALVAREN.EddDtmSuite.Runtime.Variables;
+using System.Drawing;
+using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
+using System.IO;
+namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
+{
+	/// <summary>
+	/// Erzeugt ein Bild bei Applikationspunkten
+	/// </summary>
+	public class PictureGeneratorApplicationPoint2x : PictureGenerator
+	{ 
+		/// <summary>
+		/// Liefert das zu zeichnende Bild zurück
+		/// </summary>
+		/// <param name="selectedItem">ausgewähltes Menüpunkt</param>
+		/// <returns>das erstelle Bild</returns>
+		protected override Bitmap getPicture(string selectedItem)
+		{
+			// The file is returned as loaded, without labels or scaling.
+			pictureFilename = PagePictureFiles.PictureGeneratorApplicationPoint2x(instData, context);
+
+			string path = Path.Combine(pictPath, @"pages\" + pictureFilename);
+
+			// The loaded bitmap is returned directly, at the file's own size.
+			Bitmap bm = LoadPictureFile(path);
+
+			return bm;
+		}
+	}
+}

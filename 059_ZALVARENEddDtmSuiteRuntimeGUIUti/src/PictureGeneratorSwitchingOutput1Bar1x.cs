@@ -1,0 +1,21 @@
+using System.Drawing;
+using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
+using ZALVAREN.EddDtmSuite.Runtime.Variables;
+
+namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
+{
+    public class PictureGeneratorSwitchingOutput1Bar1x : PictureGenerator
+    {
+        protected override Bitmap getPicture(string selectedItem)
+        {
+            // The file name depends on the instance data and is kept in pictureFilename for the
+            // page.
+            pictureFilename = PagePictureFiles.PictureGeneratorSwitchingOutput1Bar1x(instData);
+
+            string file = System.IO.Path.Combine(pictPath, "pages\\" + pictureFilename);
+            Bitmap bmp = LoadPictureFile(file);
+            return bmp;
+        }
+
+    }
+}
