@@ -39,10 +39,8 @@ class MainClass
             string zipdir_name = Path.Combine(part_a[0], zipfile_name + ".zip");
             
             string[] part_b = zipfile_name.Split('_');
-            // Only the first three '_'-separated parts of the zip name form the search prefix, so
-            // the name needs at least two '_' or this throws IndexOutOfRange, which the catch
-            // below only prints.
-            string zipfile_wildcard = part_b[0] + "_" + part_b[1] + "_" + part_b[2] + "*.*";
+            // Only the first three (or fewer) '_'-separated parts of the zip name form the search prefix.
+            string zipfile_wildcard = String.Join("_", part_b, 0, Math.Min(part_b.Length, 3)) + "*.*";
 
             // Read all matching files from source directory
             string[] files = Directory.GetFiles(part_a[0], zipfile_wildcard);
@@ -114,13 +112,13 @@ class MainClass
 
             // Create zip file using list of files
             string[] file_name = lst_zip.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
-            // An existing zip is updated, not replaced; CreateEntryFromFile then adds a second
-            // entry with the same name rather than overwriting.
+            // An existing zip is updated, not replaced; an entry of the same name is replaced.
             ZipArchiveMode mode = File.Exists(zipdir_name) ? ZipArchiveMode.Update : ZipArchiveMode.Create;
             using (ZipArchive archive = ZipFile.Open(zipdir_name, mode))
             {
                 for (int i = 0; i < file_name.Length; i++)
                 {
+                    if (mode == ZipArchiveMode.Update) archive.GetEntry(Path.GetFileName((string)file_name[i]))?.Delete();
                     ZipFileExtensions.CreateEntryFromFile(archive, (string)file_name[i], Path.GetFileName((string)file_name[i]));
                 }
             }
@@ -136,8 +134,6 @@ class MainClass
                         {
                             bool isSame = false;
 
-							// GetEntry returns the first entry with that name, so after an update
-							// it may compare against an older copy, and a null entry throws.
 							ZipArchiveEntry entry = archive.GetEntry(Path.GetFileName((string)file_name[i]));
 							using (FileStream fs = File.OpenRead((string)file_name[i]))
 							{

@@ -105,8 +105,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // Only the first entry of this list goes through the output-size check below.
             ZalvarenSubDeviceId id = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
 
-            DDExportableUnitList.UnitList UnitListObject = new DDExportableUnitList.UnitList(
-                DDExportableUnitList.UnitList.Table.PB_FF);
+            UnitList UnitListObject = new UnitList(
+                UnitList.Table.PB_FF);
 
             SelectionList unitList = new SelectionList();
             unitList.Size = "2";
@@ -154,8 +154,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [DDExportableFieldbusType(DDExportableFieldbusType.Types.PpPa)]
         public override SelectionList PA_TB1_SecondaryValue1UnitList(DtmMethodArgument arg)
         {
-            DDExportableUnitList.UnitList UnitListObject = new DDExportableUnitList.UnitList(
-                DDExportableUnitList.UnitList.Table.PB_FF);
+            UnitList UnitListObject = new UnitList(
+                UnitList.Table.PB_FF);
 
             SelectionList unitList = new SelectionList();
             unitList.Size = "2";
@@ -187,8 +187,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [DDExportableFieldbusType(DDExportableFieldbusType.Types.PpPa)]
         public override SelectionList PA_TB1_SecondaryValue2UnitList(DtmMethodArgument arg)
         {
-            DDExportableUnitList.UnitList UnitListObject = new DDExportableUnitList.UnitList(
-               DDExportableUnitList.UnitList.Table.PB_FF);
+            UnitList UnitListObject = new UnitList(
+               UnitList.Table.PB_FF);
 
             SelectionList unitList = new SelectionList();
             unitList.Size = "2";
@@ -218,8 +218,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [DDExportableFieldbusType(DDExportableFieldbusType.Types.PpPa)]
         public SelectionList PA_TB1_AdjustedValueUnitList(DtmMethodArgument arg)
         {
-            DDExportableUnitList.UnitList UnitListObject = new DDExportableUnitList.UnitList(
-               DDExportableUnitList.UnitList.Table.PB_FF);
+            UnitList UnitListObject = new UnitList(
+               UnitList.Table.PB_FF);
 
             SelectionList unitList = new SelectionList();
             unitList.Size = "2";
@@ -255,8 +255,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [DDExportableFieldbusType(DDExportableFieldbusType.Types.PpPa)]
         public override SelectionList PA_TB1_PrimaryValueUnitList(DtmMethodArgument arg)
         {
-            DDExportableUnitList.UnitList UnitListObject = new DDExportableUnitList.UnitList(
-                DDExportableUnitList.UnitList.Table.PB_FF);
+            UnitList UnitListObject = new UnitList(
+                UnitList.Table.PB_FF);
 
             SelectionList unitList = new SelectionList();
             unitList.Size = "2";

@@ -16,7 +16,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
     public class P3Functions : ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodsBase
     {
-        [ZALVAREN.EddDtmSuite.Runtime.DtmContextItems.Communication.DtmFunction("Nach einer Änderung der Behälterform, müssen alle Lin.-Parameter auf Default gesetzt werden")]
+        [ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmFunction("Nach einer Änderung der Behälterform, müssen alle Lin.-Parameter auf Default gesetzt werden")]
         [ZALVAREN.EddDtmSuite.UsedVariables("")]
         [ZALVAREN.EddDtmSuite.UsedFunctions("")]
         public void PostEditLinAssistVesselType(DtmMethodArgument arg)
@@ -49,7 +49,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             SetParameterToDefaultValue(arg, "LinAssist_LowerConeD", "0.5");
             SetParameterToDefaultValue(arg, "LinAssist_LowerSphereConeL", "0.5");
         }
-        [ZALVAREN.EddDtmSuite.Runtime.DtmContextItems.Communication.DtmFunction("Nach einer Änderung der Maßeinheit (LinAssist_VesselTypeUnit), müssen alle Maße umgerechnet werden")]
+        [ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmFunction("Nach einer Änderung der Maßeinheit (LinAssist_VesselTypeUnit), müssen alle Maße umgerechnet werden")]
         [ZALVAREN.EddDtmSuite.UsedVariables("")]
         [ZALVAREN.EddDtmSuite.UsedFunctions("")]
         public void PostEditLinAssistVesselTypeUnit(DtmMethodArgument arg)
@@ -154,7 +154,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 }
             }
         }
-        [ZALVAREN.EddDtmSuite.Runtime.DtmContextItems.Communication.DtmFunction("Seite Ereignisspeicher: Das Ändern der Darstellung soll nicht als geänderter Wert erscheinen")]
+        [ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmFunction("Seite Ereignisspeicher: Das Ändern der Darstellung soll nicht als geänderter Wert erscheinen")]
         [ZALVAREN.EddDtmSuite.UsedVariables("ErrorOverviewFilterSelection")]
         [ZALVAREN.EddDtmSuite.UsedFunctions("")]
         public void PostEditOverviewFilterSelection(DtmMethodArgument arg)
@@ -166,7 +166,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 arg.Variables.GetVariable("ErrorOverviewFilterSelection").SetOnlineValue(arg.Variables.GetVariable("ErrorOverviewFilterSelection").ValueInt);
             }
         }
-        [ZALVAREN.EddDtmSuite.Runtime.DtmContextItems.Communication.DtmFunction("Wird derzeit bei BAR80 und FMCW genutzt um lokale DD-Variablen mit Werten zu versorgen")]
+        [ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmFunction("Wird derzeit bei BAR80 und FMCW genutzt um lokale DD-Variablen mit Werten zu versorgen")]
         [ZALVAREN.EddDtmSuite.UsedVariables("")]
         [ZALVAREN.EddDtmSuite.UsedFunctions("")]
         public virtual bool UpdateHealthStatus(DtmMethodArgument arg)
@@ -174,7 +174,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // The base version does nothing and reports success, and derived classes override it.
             return true;
         }
-        [ZALVAREN.EddDtmSuite.Runtime.DtmContextItems.Communication.DtmFunction("Farbring-RGB Werte in virt. Variablen kopieren (St\u00F6rung)")]
+        [ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmFunction("Farbring-RGB Werte in virt. Variablen kopieren (St\u00F6rung)")]
         [ZALVAREN.EddDtmSuite.UsedVariables("LedColourAdjustmentOperate_Red,LedColourAdjustmentOperate_Green,LedColourAdjustmentOperate_Blue,ColorConfigurationOperationState")]
         [ZALVAREN.EddDtmSuite.UsedFunctions("")]
         public virtual void PostReadLedColorDeviceState(DtmMethodArgument arg)
@@ -186,7 +186,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 arg.Variables.GetVariable("ColorConfigurationDeviceState").SetOnlineValue(arg.Variables.GetVariable("LedColourAdjustmentState_Red").ValueStr + ":" + arg.Variables.GetVariable("LedColourAdjustmentState_Green").ValueStr + ":" + arg.Variables.GetVariable("LedColourAdjustmentState_Blue").ValueStr);
             }
         }
-        [ZALVAREN.EddDtmSuite.Runtime.DtmContextItems.Communication.DtmFunction("Farbring-RGB Werte in virt. Variablen kopieren (Schaltausgang)")]
+        [ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmFunction("Farbring-RGB Werte in virt. Variablen kopieren (Schaltausgang)")]
         [ZALVAREN.EddDtmSuite.UsedVariables("LedColourAdjustmentOperate_Red,LedColourAdjustmentOperate_Green,LedColourAdjustmentOperate_Blue,ColorConfigurationOperationState")]
         [ZALVAREN.EddDtmSuite.UsedFunctions("")]
         public virtual void PostReadLedColorSwitchingState(DtmMethodArgument arg)
@@ -197,7 +197,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 arg.Variables.GetVariable("ColorConfigurationSwitchingState").SetOnlineValue(arg.Variables.GetVariable("LedColourAdjustmentSwitchingState_Red").ValueStr + ":" + arg.Variables.GetVariable("LedColourAdjustmentSwitchingState_Green").ValueStr + ":" + arg.Variables.GetVariable("LedColourAdjustmentSwitchingState_Blue").ValueStr);
             }
         }
-        [ZALVAREN.EddDtmSuite.Runtime.DtmContextItems.Communication.DtmFunction("Farbring-RGB Werte in virt. Variablen kopieren (Betriebzustand)")]
+        [ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmFunction("Farbring-RGB Werte in virt. Variablen kopieren (Betriebzustand)")]
         [ZALVAREN.EddDtmSuite.UsedVariables("LedColourAdjustmentOperate_Red,LedColourAdjustmentOperate_Green,LedColourAdjustmentOperate_Blue,ColorConfigurationOperationState")]
         [ZALVAREN.EddDtmSuite.UsedFunctions("")]
         public virtual void PostReadLedColorOperateState(DtmMethodArgument arg)
@@ -208,7 +208,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 arg.Variables.GetVariable("ColorConfigurationOperationState").SetOnlineValue(arg.Variables.GetVariable("LedColourAdjustmentOperate_Red").ValueStr + ":" + arg.Variables.GetVariable("LedColourAdjustmentOperate_Green").ValueStr + ":" + arg.Variables.GetVariable("LedColourAdjustmentOperate_Blue").ValueStr);
             }
         }
-        [ZALVAREN.EddDtmSuite.Runtime.DtmContextItems.Communication.DtmFunction("Der angezeigte Bestellcode wird aus zwei Parametern zusammengesetzt")]
+        [ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmFunction("Der angezeigte Bestellcode wird aus zwei Parametern zusammengesetzt")]
         [ZALVAREN.EddDtmSuite.UsedVariables("OrderNumberComplete,OrderNumberPart_1_PartialString,OrderNumberPart_2_PartialString")]
         [ZALVAREN.EddDtmSuite.UsedFunctions("")]
         public void PostReadOrderNumberPart(DtmMethodArgument arg)
@@ -216,7 +216,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // The two parts are joined with no separator to give the displayed order code.
             arg.Variables.GetVariable("OrderNumberComplete").SetOnlineValue(arg.Variables.GetVariable("OrderNumberPart_1_PartialString").ValueStr + arg.Variables.GetVariable("OrderNumberPart_2_PartialString").ValueStr);
         }
-        [ZALVAREN.EddDtmSuite.Runtime.DtmContextItems.Communication.DtmFunction("Defaultwert für Simulation")]
+        [ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmFunction("Defaultwert für Simulation")]
         [ZALVAREN.EddDtmSuite.UsedVariables("")]
         [ZALVAREN.EddDtmSuite.UsedFunctions("")]
         public virtual bool PrePageSimulationP3Generic(DtmMethodArgument arg)
@@ -224,7 +224,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // The base version has no simulation defaults and allows the page to open.
             return true;
         }
-        [ZALVAREN.EddDtmSuite.Runtime.DtmContextItems.Communication.DtmFunction("LinTabManager starten u. mit aktuellen Werten belegen")]
+        [ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmFunction("LinTabManager starten u. mit aktuellen Werten belegen")]
         [ZALVAREN.EddDtmSuite.UsedVariables("LinarizationCurve_SensorZeroToVesselTopDistance,LinarizationCurve_VesselHeight")]
         [ZALVAREN.EddDtmSuite.UsedFunctions("GetParNameMinPhysicalValue,GetParNameMaxPhysicalValue,GetParNameMinPercentValue,GetParNameMaxPercentValue,GetParNameScalingUnit,GetParNameScalingFormat,GetParNameMinScale,GetParNameMaxScale,CalculateToScaledTank")]
         public virtual void InitLinTabManager(DtmMethodArgument arg, object ltmObject)
@@ -271,7 +271,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // the full percent table.
             LinTabManager.CalculateToScaledTank();
         }
-        [ZALVAREN.EddDtmSuite.Runtime.DtmContextItems.Communication.DtmFunction("Speichern der ermittelten Werte aus dem LinTabManager")]
+        [ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmFunction("Speichern der ermittelten Werte aus dem LinTabManager")]
         [ZALVAREN.EddDtmSuite.UsedVariables("")]
         [ZALVAREN.EddDtmSuite.UsedFunctions("GetLinAssistModeParameter")]
         public virtual void SaveLinTabManager(DtmMethodArgument arg, object ltmObject)
@@ -368,7 +368,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             }
 
         }
-        [ZALVAREN.EddDtmSuite.Runtime.DtmContextItems.Communication.DtmFunction("Gibt das ermittelte Volumen aus")]
+        [ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmFunction("Gibt das ermittelte Volumen aus")]
         [ZALVAREN.EddDtmSuite.UsedVariables("LinAssistentFadingOutVol")]
         [ZALVAREN.EddDtmSuite.UsedFunctions("")]
         public virtual void GetLinAssistentFadingOutVol(DtmMethodArgument arg, object ltmObject, float heightMin)
@@ -388,7 +388,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // is not stored as a number.
             arg.Variables.GetVariable("LinAssistentFadingOutVol").ValueStr = volStr + " " + unitList.Unit(LinTabManager.ScalingUnit);
         }
-        [ZALVAREN.EddDtmSuite.Runtime.DtmContextItems.Communication.DtmFunction("Überprüfung der Behältermaße")]
+        [ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmFunction("Überprüfung der Behältermaße")]
         [ZALVAREN.EddDtmSuite.UsedVariables("LinAssist_VesselType,LinAssist_VesselSizeInnerDiameter,LinAssist_VesselSizeCylindricalPart,LinAssist_VesselSizeInnerHeight,LinAssist_VesselSizeInclinationAngle")]
         [ZALVAREN.EddDtmSuite.UsedFunctions("IsDistanceUnit")]
         public virtual bool ValidationLinAssistCalcVesselAngle(DtmMethodArgument arg)

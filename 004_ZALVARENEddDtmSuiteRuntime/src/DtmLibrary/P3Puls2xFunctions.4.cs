@@ -13,7 +13,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// </summary>
         /// <param name="arg">DtmMethodArgument</param>
         /// <returns>true oder false</returns>
-        [DtmFunctionAttributeAttribute("Funktion die bestimmt, welche nächste Assistentenseite betreten wird.")]
+        [DtmFunctionAttribute("Funktion die bestimmt, welche nächste Assistentenseite betreten wird.")]
         [UsedVariables("")]
         [UsedFunctions("IsDistanceUnit, IsLinAssistFlow, IsLinAssistCalculation, IsLinAssistFlow, CheckNextPageLinAssistSegments, CheckNextPageLinAssistStLyTank, CheckNextPageLinAssistCalcEmptyDistance, CheckNextPageLinAssistCalcSocketCorrection, CheckNextPageLinAssistCalcHorizontalTankLevel, CheckNextPageLinAssistCalcHorizontalTankPressure, CheckNextPageLinAssistFlowMcert, CheckNextPageLinAssistFlowFormula, CheckNextPageLinAssistFlowIsco")]
         public override bool LinAssistBranchAction( DtmMethodArgument arg )
@@ -154,7 +154,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// </summary>
         /// <param name="arg">DtmMethodArgument</param>
         /// <returns>true oder false</returns>
-        [DtmFunctionAttributeAttribute("Abgleich ermitteln aus: Abmessungen (ISO-Standard)")]
+        [DtmFunctionAttribute("Abgleich ermitteln aus: Abmessungen (ISO-Standard)")]
         [UsedVariables("LinAssist_Flow_OpenChannelTypeGroup")]
         [UsedFunctions("")]
         public bool CheckNextPageLinAssistFlowMcert( DtmMethodArgument arg )
@@ -169,7 +169,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// </summary>
         /// <param name="arg">DtmMethodArgument</param>
         /// <returns>true oder false</returns>
-        [DtmFunctionAttributeAttribute("Abgleich ermitteln aus: Abmessungen (ISO-Standard)")]
+        [DtmFunctionAttribute("Abgleich ermitteln aus: Abmessungen (ISO-Standard)")]
         [UsedVariables("LinAssist_Flow_OpenChannelTypeGroup")]
         [UsedFunctions("")]
         public bool CheckNextPageLinAssistFlowFormula( DtmMethodArgument arg )
@@ -182,7 +182,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// </summary>
         /// <param name="arg">DtmMethodArgument</param>
         /// <returns>true oder false</returns>
-        [DtmFunctionAttributeAttribute("Abgleich ermitteln aus: Abmessungen (ISO-Standard)")]
+        [DtmFunctionAttribute("Abgleich ermitteln aus: Abmessungen (ISO-Standard)")]
         [UsedVariables("LinAssist_Flow_OpenChannelTypeGroup")]
         [UsedFunctions("")]
         public bool CheckNextPageLinAssistFlowIsco( DtmMethodArgument arg )
@@ -195,7 +195,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// </summary>
         /// <param name="arg">DtmMethodArgument</param>
         /// <returns>true oder false</returns>
-        [DtmFunctionAttributeAttribute("Bei festen Kurven auf Seite Skalierung wechseln")]
+        [DtmFunctionAttribute("Bei festen Kurven auf Seite Skalierung wechseln")]
         [UsedVariables("LinAssist_Flow_OpenChannelTypeGroup")]
         [UsedFunctions("")]
         public bool CheckNextPageLinAssistFlowFixedCurve(DtmMethodArgument arg)
@@ -219,7 +219,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// </summary>
         /// <param name="arg">DtmMethodArgument</param>
         /// <returns>true oder false</returns>
-        [DtmFunctionAttributeAttribute("Bei der Q/h-Tabelle wird Skalierung auswählen")]
+        [DtmFunctionAttribute("Bei der Q/h-Tabelle wird Skalierung auswählen")]
         [UsedVariables("LinAssist_Flow_OpenChannelTypeGroup")]
         [UsedFunctions("")]
         public bool CheckNextPageLinAssistFlowScaling(DtmMethodArgument arg)
@@ -232,7 +232,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// </summary>
         /// <param name="arg">DtmMethodArgument</param>
         /// <returns>string</returns>
-        [DtmFunctionAttributeAttribute("Note mit aktueller Einheit anzeigen ")]
+        [DtmFunctionAttribute("Note mit aktueller Einheit anzeigen ")]
         [UsedVariables("DeviceUnits_PhysicalValueUnit")]
         [UsedFunctions("")]
         public string LinAssistCalcAdjustmentUnitNote(DtmMethodArgument arg)
@@ -253,7 +253,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// </summary>
         /// <param name="arg">DtmMethodArgument</param>
         /// <returns>int</returns>
-        [DtmFunctionAttributeAttribute("Aktuelle Abgleicheinheit ermitteln")]
+        [DtmFunctionAttribute("Aktuelle Abgleicheinheit ermitteln")]
         [UsedVariables("DeviceUnits_PhysicalValueUnit")]
         [UsedFunctions("")]
         public int GetFbUnitSel( DtmMethodArgument arg )
@@ -266,7 +266,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// </summary>
         /// <param name="arg">DtmMethodArgument</param>
         /// <returns>string</returns>
-        [DtmFunctionAttributeAttribute("Label-Id für Parameter FlowMcertApproachWidth ermitteln")]
+        [DtmFunctionAttribute("Label-Id für Parameter FlowMcertApproachWidth ermitteln")]
         [UsedVariables(@"LinAssist_Flow_OpenChannelType,DeviceUnits_PhysicalValueUnit")]
         [UsedFunctions(@"GetFbUnitSel,McertDefinitions.GetParameterList")]
         public string FlowMcertApproachWidthLabel(DtmMethodArgument arg)
@@ -299,7 +299,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// </summary>
         /// <param name="arg">DtmMethodArgument</param>
         /// <returns>string</returns>
-        [DtmFunctionAttributeAttribute("Label-Id für Parameter FlowMcertCrestHeight ermitteln")]
+        [DtmFunctionAttribute("Label-Id für Parameter FlowMcertCrestHeight ermitteln")]
         [UsedVariables(@"LinAssist_Flow_OpenChannelType,DeviceUnits_PhysicalValueUnit")]
         [UsedFunctions(@"McertDefinitions.GetParameterList")]
         public string FlowMcertCrestHeightLabel(DtmMethodArgument arg)
@@ -327,7 +327,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// </summary>
         /// <param name="arg">DtmMethodArgument</param>
         /// <returns>string</returns>
-        [DtmFunctionAttributeAttribute("Label-Id für Parameter FlowMcertCrestLength ermitteln")]
+        [DtmFunctionAttribute("Label-Id für Parameter FlowMcertCrestLength ermitteln")]
         [UsedVariables(@"LinAssist_Flow_OpenChannelType,DeviceUnits_PhysicalValueUnit")]
         [UsedFunctions(@"McertDefinitions.GetParameterList")]
         public string FlowMcertCrestLengthLabel(DtmMethodArgument arg)
@@ -355,7 +355,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// </summary>
         /// <param name="arg">DtmMethodArgument</param>
         /// <returns>string</returns>
-        [DtmFunctionAttributeAttribute("Label-Id für Parameter FlowMcertCrestWidth ermitteln")]
+        [DtmFunctionAttribute("Label-Id für Parameter FlowMcertCrestWidth ermitteln")]
         [UsedVariables(@"LinAssist_Flow_OpenChannelType,DeviceUnits_PhysicalValueUnit")]
         [UsedFunctions(@"McertDefinitions.GetParameterList")]
         public string FlowMcertCrestWidthLabel(DtmMethodArgument arg)
@@ -383,7 +383,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// </summary>
         /// <param name="arg">DtmMethodArgument</param>
         /// <returns>string</returns>
-        [DtmFunctionAttributeAttribute("Label-Id für Parameter FlowMcertHumpHeight ermitteln")]
+        [DtmFunctionAttribute("Label-Id für Parameter FlowMcertHumpHeight ermitteln")]
         [UsedVariables(@"LinAssist_Flow_OpenChannelType,DeviceUnits_PhysicalValueUnit")]
         [UsedFunctions(@"McertDefinitions.GetParameterList")]
         public string FlowMcertHumpHeightLabel(DtmMethodArgument arg)
@@ -411,7 +411,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// </summary>
         /// <param name="arg">DtmMethodArgument</param>
         /// <returns>string</returns>
-        [DtmFunctionAttributeAttribute("Label-Id für Parameter FlowMcertNotchAngle ermitteln")]
+        [DtmFunctionAttribute("Label-Id für Parameter FlowMcertNotchAngle ermitteln")]
         [UsedVariables(@"LinAssist_Flow_OpenChannelType,DeviceUnits_PhysicalValueUnit")]
         [UsedFunctions(@"McertDefinitions.GetParameterList")]
         public string FlowMcertNotchAngleLabel(DtmMethodArgument arg)
@@ -439,7 +439,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// </summary>
         /// <param name="arg">DtmMethodArgument</param>
         /// <returns>string</returns>
-        [DtmFunctionAttributeAttribute("Label-Id für Parameter FlowMcertSlope ermitteln")]
+        [DtmFunctionAttribute("Label-Id für Parameter FlowMcertSlope ermitteln")]
         [UsedVariables(@"LinAssist_Flow_OpenChannelType,DeviceUnits_PhysicalValueUnit")]
         [UsedFunctions(@"McertDefinitions.GetParameterList")]
         public string FlowMcertSlopeLabel(DtmMethodArgument arg)
@@ -467,7 +467,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// </summary>
         /// <param name="arg">DtmMethodArgument</param>
         /// <returns>string</returns>
-        [DtmFunctionAttributeAttribute("Label-Id für Parameter FlowMcertThroatLength ermitteln")]
+        [DtmFunctionAttribute("Label-Id für Parameter FlowMcertThroatLength ermitteln")]
         [UsedVariables(@"LinAssist_Flow_OpenChannelType,DeviceUnits_PhysicalValueUnit")]
         [UsedFunctions(@"McertDefinitions.GetParameterList")]
         public string FlowMcertThroatLengthLabel(DtmMethodArgument arg)
@@ -495,7 +495,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// </summary>
         /// <param name="arg">DtmMethodArgument</param>
         /// <returns>string</returns>
-        [DtmFunctionAttributeAttribute("Label-Id für Parameter FlowMcertThroatWidth ermitteln")]
+        [DtmFunctionAttribute("Label-Id für Parameter FlowMcertThroatWidth ermitteln")]
         [UsedVariables(@"LinAssist_Flow_OpenChannelType,DeviceUnits_PhysicalValueUnit")]
         [UsedFunctions(@"McertDefinitions.GetParameterList")]
         public string FlowMcertThroatWidthLabel(DtmMethodArgument arg)
@@ -523,7 +523,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// </summary>
         /// <param name="arg">DtmMethodArgument</param>
         /// <returns>string</returns>
-        [DtmFunctionAttributeAttribute("Je nach Linearisierungstyp die HeaderInfoId anpassen")]
+        [DtmFunctionAttribute("Je nach Linearisierungstyp die HeaderInfoId anpassen")]
         [UsedVariables("LinAssist_Flow_OpenChannelType")]
         [UsedFunctions("McertDefinitions.GetHeaderTextId")]
         public string LinAssistFlowMcertHeaderInfoId( DtmMethodArgument arg )
@@ -539,7 +539,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// </summary>
         /// <param name="arg">DtmMethodArgument</param>
         /// <returns>bool</returns>
-        [DtmFunctionAttributeAttribute("Vorauswahl der bekannten Behältermaße")]
+        [DtmFunctionAttribute("Vorauswahl der bekannten Behältermaße")]
         [UsedVariables("LinAssist_VesselType")]
         [UsedFunctions("")]
         public bool LinAssistFlowOpenChannelTypeEnabled( DtmMethodArgument arg )
@@ -568,7 +568,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// PostEditScalingUnit
         /// </summary>
         /// <param name="arg">DtmMethodArgument</param>
-        [DtmFunctionAttributeAttribute("Bei ändern der Einheit Skalierungswerte anpassen")]
+        [DtmFunctionAttribute("Bei ändern der Einheit Skalierungswerte anpassen")]
         [UsedVariables(@"Level_Scaling_ScalingUnit,Level_Scaling_MinScaledValue,Level_Scaling_MaxScaledValue")]
         [UsedFunctions("")]
         public void PostEditScalingUnit(DtmMethodArgument arg)
@@ -603,7 +603,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// IsLinAssistFlow
         /// </summary>
         /// <param name="arg">DtmMethodArgument</param>
-        [DtmFunctionAttributeAttribute("Linearisierungsassistent Durchfluss ausgewählt")]
+        [DtmFunctionAttribute("Linearisierungsassistent Durchfluss ausgewählt")]
         [UsedVariables("")]
         [UsedFunctions("LinAssist_LinSelection")]
         public bool IsLinAssistFlow(DtmMethodArgument arg)
@@ -616,7 +616,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// IsLinAssistImport
         /// </summary>
         /// <param name="arg">DtmMethodArgument</param>
-        [DtmFunctionAttributeAttribute("Linearisierungsassistent Tabelle importieren ausgewählt")]
+        [DtmFunctionAttribute("Linearisierungsassistent Tabelle importieren ausgewählt")]
         [UsedVariables("")]
         [UsedFunctions("LinAssist_LinSelection")]
         public override bool IsLinAssistImport(DtmMethodArgument arg)
@@ -628,7 +628,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// IsLinAssistGaugingLitres
         /// </summary>
         /// <param name="arg">DtmMethodArgument</param>
-        [DtmFunctionAttributeAttribute("Linearisierungsassistent Auslitern ausgewählt")]
+        [DtmFunctionAttribute("Linearisierungsassistent Auslitern ausgewählt")]
         [UsedVariables("")]
         [UsedFunctions("LinAssist_LinSelection")]
         public override bool IsLinAssistGaugingLitres(DtmMethodArgument arg)
@@ -640,7 +640,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// IsLinAssistBearingTable
         /// </summary>
         /// <param name="arg">DtmMethodArgument</param>
-        [DtmFunctionAttributeAttribute("Linearisierungsassistent Peiltabelle ausgewählt")]
+        [DtmFunctionAttribute("Linearisierungsassistent Peiltabelle ausgewählt")]
         [UsedVariables("")]
         [UsedFunctions("LinAssist_LinSelection")]
         public bool IsLinAssistBearingTable(DtmMethodArgument arg)
@@ -654,7 +654,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// IsLinAssistQhTable
         /// </summary>
         /// <param name="arg">DtmMethodArgument</param>
-        [DtmFunctionAttributeAttribute("Linearisierungsassistent Durchflussmessung mit Q/h-Tabelle")]
+        [DtmFunctionAttribute("Linearisierungsassistent Durchflussmessung mit Q/h-Tabelle")]
         [UsedVariables("")]
         [UsedFunctions("LinAssist_LinSelection")]
         public bool IsLinAssistQhTable(DtmMethodArgument arg)
@@ -667,7 +667,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// </summary>
         /// <param name="arg">DtmMethodArgument</param>
         /// <returns>bool</returns>
-        [DtmFunctionAttributeAttribute("Sichtbarkeit für FlowMcertApproachWidth ermitteln")]
+        [DtmFunctionAttribute("Sichtbarkeit für FlowMcertApproachWidth ermitteln")]
         [UsedVariables(@"LinAssist_Flow_OpenChannelType,DeviceUnits_PhysicalValueUnit")]
         [UsedFunctions(@"McertDefinitions.GetParameterList")]
         public bool FlowMcertApproachWidthVisible(DtmMethodArgument arg)
@@ -697,7 +697,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// </summary>
         /// <param name="arg">DtmMethodArgument</param>
         /// <returns>bool</returns>
-        [DtmFunctionAttributeAttribute("Sichtbarkeit für FlowMcertCrestHeight ermitteln")]
+        [DtmFunctionAttribute("Sichtbarkeit für FlowMcertCrestHeight ermitteln")]
         [UsedVariables(@"LinAssist_Flow_OpenChannelType,DeviceUnits_PhysicalValueUnit")]
         [UsedFunctions(@"McertDefinitions.GetParameterList")]
         public bool FlowMcertCrestHeightVisible(DtmMethodArgument arg)
@@ -725,7 +725,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// </summary>
         /// <param name="arg">DtmMethodArgument</param>
         /// <returns>bool</returns>
-        [DtmFunctionAttributeAttribute("Sichtbarkeit für FlowMcertCrestLength ermitteln")]
+        [DtmFunctionAttribute("Sichtbarkeit für FlowMcertCrestLength ermitteln")]
         [UsedVariables(@"LinAssist_Flow_OpenChannelType,DeviceUnits_PhysicalValueUnit")]
         [UsedFunctions(@"McertDefinitions.GetParameterList")]
         public bool FlowMcertCrestLengthVisible(DtmMethodArgument arg)
@@ -753,7 +753,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// </summary>
         /// <param name="arg">DtmMethodArgument</param>
         /// <returns>bool</returns>
-        [DtmFunctionAttributeAttribute("Sichtbarkeit für FlowMcertCrestWidth ermitteln")]
+        [DtmFunctionAttribute("Sichtbarkeit für FlowMcertCrestWidth ermitteln")]
         [UsedVariables(@"LinAssist_Flow_OpenChannelType,DeviceUnits_PhysicalValueUnit")]
         [UsedFunctions(@"McertDefinitions.GetParameterList")]
         public bool FlowMcertCrestWidthVisible(DtmMethodArgument arg)
@@ -781,7 +781,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// </summary>
         /// <param name="arg">DtmMethodArgument</param>
         /// <returns>bool</returns>
-        [DtmFunctionAttributeAttribute("Sichtbarkeit für FlowMcertHumpHeight ermitteln")]
+        [DtmFunctionAttribute("Sichtbarkeit für FlowMcertHumpHeight ermitteln")]
         [UsedVariables(@"LinAssist_Flow_OpenChannelType,DeviceUnits_PhysicalValueUnit")]
         [UsedFunctions(@"McertDefinitions.GetParameterList")]
         public bool FlowMcertHumpHeightVisible(DtmMethodArgument arg)
@@ -809,7 +809,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// </summary>
         /// <param name="arg">DtmMethodArgument</param>
         /// <returns>bool</returns>
-        [DtmFunctionAttributeAttribute("Sichtbarkeit für FlowMcertNotchAngle ermitteln")]
+        [DtmFunctionAttribute("Sichtbarkeit für FlowMcertNotchAngle ermitteln")]
         [UsedVariables(@"LinAssist_Flow_OpenChannelType,DeviceUnits_PhysicalValueUnit")]
         [UsedFunctions(@"McertDefinitions.GetParameterList")]
         public bool FlowMcertNotchAngleVisible(DtmMethodArgument arg)
@@ -837,7 +837,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// </summary>
         /// <param name="arg">DtmMethodArgument</param>
         /// <returns>bool</returns>
-        [DtmFunctionAttributeAttribute("Sichtbarkeit für FlowMcertSlope ermitteln")]
+        [DtmFunctionAttribute("Sichtbarkeit für FlowMcertSlope ermitteln")]
         [UsedVariables(@"LinAssist_Flow_OpenChannelType,DeviceUnits_PhysicalValueUnit")]
         [UsedFunctions(@"McertDefinitions.GetParameterList")]
         public bool FlowMcertSlopeVisible(DtmMethodArgument arg)
@@ -865,7 +865,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// </summary>
         /// <param name="arg">DtmMethodArgument</param>
         /// <returns>bool</returns>
-        [DtmFunctionAttributeAttribute("Sichtbarkeit für FlowMcertThroatLength ermitteln")]
+        [DtmFunctionAttribute("Sichtbarkeit für FlowMcertThroatLength ermitteln")]
         [UsedVariables(@"LinAssist_Flow_OpenChannelType,DeviceUnits_PhysicalValueUnit")]
         [UsedFunctions(@"McertDefinitions.GetParameterList")]
         public bool FlowMcertThroatLengthVisible(DtmMethodArgument arg)
@@ -893,7 +893,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// </summary>
         /// <param name="arg">DtmMethodArgument</param>
         /// <returns>bool</returns>
-        [DtmFunctionAttributeAttribute("Sichtbarkeit für FlowMcertThroatWidth ermitteln")]
+        [DtmFunctionAttribute("Sichtbarkeit für FlowMcertThroatWidth ermitteln")]
         [UsedVariables(@"LinAssist_Flow_OpenChannelType,DeviceUnits_PhysicalValueUnit")]
         [UsedFunctions(@"McertDefinitions.GetParameterList")]
         public bool FlowMcertThroatWidthVisible(DtmMethodArgument arg)
@@ -921,7 +921,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// </summary>
         /// <param name="arg">DtmMethodArgument</param>
         /// <returns>bool</returns>
-        [DtmFunctionAttributeAttribute("Sichtbarkeit nur für Geräte mit Gerätetyp VEGAPULS C 20 series SDI ab Version 1.3.0.1")]
+        [DtmFunctionAttribute("Sichtbarkeit nur für Geräte mit Gerätetyp VEGAPULS C 20 series SDI ab Version 1.3.0.1")]
         [UsedVariables("")]
         [UsedFunctions("")]
         public bool NewSdi12DesignVisible(DtmMethodArgument arg)
@@ -940,7 +940,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// </summary>
         /// <param name="arg">DtmMethodArgument</param>
         /// <returns>bool</returns>
-        [DtmFunctionAttributeAttribute("Sichtbarkeit für alle Geräte außer Gerätetyp VEGAPULS C 20 series SDI ab Version 1.3.0.1")]
+        [DtmFunctionAttribute("Sichtbarkeit für alle Geräte außer Gerätetyp VEGAPULS C 20 series SDI ab Version 1.3.0.1")]
         [UsedVariables("")]
         [UsedFunctions("")]
         public bool OldSdi12DesignVisible(DtmMethodArgument arg)
@@ -954,7 +954,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// PreEditLinAssistFlowLinType
         /// </summary>
         /// <param name="arg">DtmMethodArgument</param>
-        [DtmFunctionAttributeAttribute("Beim Seitenaufbau wird basierend auf dem Lin-Typ der Gerinnetyp vorbelegt")]
+        [DtmFunctionAttribute("Beim Seitenaufbau wird basierend auf dem Lin-Typ der Gerinnetyp vorbelegt")]
         [UsedVariables("LinAssist_Flow_OpenChannelType,LinAssist_Flow_OpenChannelTypeGroup")]
         [UsedFunctions("")]
         public void PreEditLinAssistFlowLinType(DtmMethodArgument arg)

@@ -1,0 +1,13 @@
+using System;
+
+namespace ZALVAREN.EddDtmSuite.Runtime
+{
+    /// <summary>
+    /// Marks a DTM function that builds a list of units as one that may be exported into a
+    /// device description.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    public class DDExportableUnitList : Attribute
+    {
+    }
+}
