@@ -367,6 +367,7 @@ namespace ZALVAREN.Comtest
 							}
 
 							TransactionContentEnum contentEnum = new TransactionContentEnum();
+							contentEnum.IsBitEnum = elem.Name == "ElementBitEnum";
 							contentEnum.DataType = StringToTypeEnum(enumItem.GetAttribute("DataType"));
 							contentEnum.ParameterName = elem.Attributes.GetNamedItem("Name").Value ;
 

@@ -600,7 +600,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [DtmFunction("Anwendungsparameter sperren wenn ServiceFlag gesetzt ist")]
         [UsedVariables("ApplicationLocked")]
         [UsedFunctions("")]
-        public bool ApplicationNotLocked(ZALVAREN.EddDtmSuite.Runtime.DtmMethodArgument arg)
+        public bool ApplicationNotLocked(ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodArgument arg)
         {
             // Any nonzero ApplicationLocked value counts as locked.
             return (arg.Variables.GetVariable("ApplicationLocked").ValueInt == 0);
@@ -618,7 +618,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [DtmFunction("")]
         [UsedVariables("ProbetypePulsRadar")]
         [UsedFunctions("")]
-        public bool MediumTypeVisible(ZALVAREN.EddDtmSuite.Runtime.DtmMethodArgument arg)
+        public bool MediumTypeVisible(ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodArgument arg)
         {
             // ProbetypePulsRadar value 3 is the interface (Trennschicht) probe type. The
             // visibility checks below use the same value.
