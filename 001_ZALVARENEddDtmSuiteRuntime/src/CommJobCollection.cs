@@ -1,7 +1,6 @@
 using System;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.LibraryTypes;
 using System.Collections;
 
 namespace ZALVAREN.EddDtmSuite.Runtime

@@ -6,9 +6,7 @@ using System.Collections;
 using System.Diagnostics;
 using System.Resources;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.HartCommunication;
-using ZALVAREN.EddDtmSuite.Runtime.ProfibusPACommunication;
-using ZALVAREN.EddDtmSuite.Runtime.ProfibusDPCommunication;
+using static ZALVAREN.EddDtmSuite.Runtime.HartCommunication;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 
 // -----------------------------------------------------------------------------
@@ -1087,7 +1085,7 @@ public class EbStatistics
          int par;
 
          par = 0;
-         comm = commServer.NewCommPacket(NetCommWrapper.Command.cmSTATISTIK);
+         comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
         
          foreach (XmlNode node in dynVarList.SelectNodes("DynValues/*/STATISTIK"))
          {
@@ -1180,7 +1178,7 @@ public class EbStatisticsMetV2
          int par;
 
          par = 0;
-         comm = commServer.NewCommPacket(NetCommWrapper.Command.cmSTATISTIK);
+         comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
         
          foreach (XmlNode node in dynVarList.SelectNodes("DynValues/*/STATISTIK"))
          {

@@ -1,5 +1,3 @@
-using Com.ZALVAREN.EddDtmSuite.HartComWrapper;
-using Com.ZALVAREN.EddDtmSuite.HartComWrapper.Hart;
 namespace ZALVAREN.EddDtmSuite.Runtime
 {
     /// <summary>
@@ -26,7 +24,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (retryCount == 0 && commServer.ConnectedViaHart())
             {
-                if (comm.GetCommStatus() == CommStates.checksumError)
+                if (comm.GetCommStatus() == (int)NetCommWrapper.VVOCommState.RespFormat)
                 {
                     System.Diagnostics.Debug.WriteLine( "HART-Comm: 1. Retry"); 
                     retryCount++;

@@ -5,7 +5,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
     using ZALVAREN.EddDtmSuite.Runtime;
     using ZALVAREN.EddDtmSuite.Runtime.Variables;
-    using ZALVAREN.EddDtmSuite.Runtime.LibraryTypes;
 
     using DtmLibrary;
 
@@ -45,7 +44,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (!StateInitialized)
             {
                 int commandCount = 0;
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 foreach (XmlNode locNode in dynVarList.SelectNodes("DynValues/*/STATISTIK"))
                 {
                     // The instance number is taken from the last three characters of the parent

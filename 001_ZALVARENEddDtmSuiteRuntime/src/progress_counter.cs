@@ -4,7 +4,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
     using ZALVAREN.EddDtmSuite.Runtime;
     using ZALVAREN.EddDtmSuite.Runtime.Variables;
-    using ZALVAREN.EddDtmSuite.Runtime.LibraryTypes;
 
     using DtmLibrary;
 

@@ -4,7 +4,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
     using ZALVAREN.EddDtmSuite.Runtime;
     using ZALVAREN.EddDtmSuite.Runtime.Variables;
-    using ZALVAREN.EddDtmSuite.Runtime.LibraryTypes;
 
     using DtmLibrary;
 
@@ -46,7 +45,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameter(1, (byte)48, true, CommJob.IndexBytes("8,0,1,0"));
                 StateInitialized = true;
                 return false;

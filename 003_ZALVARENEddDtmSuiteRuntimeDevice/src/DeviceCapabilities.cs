@@ -1,6 +1,5 @@
 using System;
 using System.Xml.Serialization;
-using ZALVAREN.EddDtmSuite.DataAccess.ObjectTranslation;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
 {

@@ -5,10 +5,8 @@ using System.Xml;
 using System.Xml.Serialization;
 using System.IO;
 using System.Diagnostics;
-using DtmContext;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.Base;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Table;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
@@ -276,7 +274,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
         /// Evaluates the property against live device data. defaultReturn is used only when no
         /// property with this name exists, not when evaluation yields null.
         /// </summary>
-        public object GetPropertyValue(string name, DtmContext.DtmContext context, InstanceVariables deviceData, TextProvider dictionary, string blockType, int blockNo, object defaultReturn)
+        public object GetPropertyValue(string name, DtmContext context, InstanceVariables deviceData, TextProvider dictionary, string blockType, int blockNo, object defaultReturn)
         {
             ElementProperty elemProp = PropertyList.GetItemByName(name);
 

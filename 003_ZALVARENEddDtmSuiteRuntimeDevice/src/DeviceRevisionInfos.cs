@@ -4,7 +4,7 @@ using System.Xml;
 using System.Xml.Serialization;
 using Newtonsoft.Json;
 using System.IO;
-using ZALVAREN.EddDtmSuite.Runtime.TextStorage;
+using ZALVAREN.EddDtmSuite.Runtime.Text;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
 {

@@ -7,7 +7,7 @@ using Newtonsoft.Json;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Editor.KnownProperty;
+using static ZALVAREN.EddDtmSuite.Editor.KnownProperty;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
 {

@@ -2,9 +2,8 @@ using System;
 using System.Xml.Serialization;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.PropertyAttribute;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Editor.KnownProperty;
+using static ZALVAREN.EddDtmSuite.Editor.KnownProperty;
 using Newtonsoft.Json;
 using System.ComponentModel;
 using System.Diagnostics;
@@ -49,7 +48,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
             fromVersion = "*";
             toVersion = "*";
             deviceTypes = "*";
-            dtmDataType = InstanceVariables.InstanceDataTypes.tString;
+            dtmDataType = InstanceVariables.InstanceDataTypes.Ascii;
             valid = false;
             PropertyList = new ElementProperties();
             versionDependency = new DependencyCollection();
@@ -324,10 +323,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
 			{
 				switch(dtmDataType)
 				{
-					case InstanceVariables.InstanceDataTypes.tLong:
+					case InstanceVariables.InstanceDataTypes.Int:
 						result=VvoTransaction.VVODataTypes.LONG;
 						break;
-					case InstanceVariables.InstanceDataTypes.tFloat:
+					case InstanceVariables.InstanceDataTypes.Real:
 						result=VvoTransaction.VVODataTypes.FLOAT;
 						break;
 					default:

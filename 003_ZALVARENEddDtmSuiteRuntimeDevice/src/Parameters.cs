@@ -1,7 +1,7 @@
 using System;
 using System.Xml.Serialization;
 using System.Collections;
-using ZALVAREN.EddDtmSuite.Editor.KnownProperty;
+using static ZALVAREN.EddDtmSuite.Editor.KnownProperty;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Xml.Serialization;
-using ZALVAREN.EddDtmSuite.Editor.KnownProperty;
+using static ZALVAREN.EddDtmSuite.Editor.KnownProperty;
 using Newtonsoft.Json;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription

@@ -4,9 +4,8 @@ using System.Xml.Serialization;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Editor.KnownProperty;
+using static ZALVAREN.EddDtmSuite.Editor.KnownProperty;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Sdk;
 
 using System.Diagnostics;
 
@@ -201,7 +200,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
             DtmMethodArgument arg = new DtmMethodArgument(deviceData, context, dictionary, blockNo, parameterList);
             arg.AssistantMode = assistantMode;
 
-            return functionAgent.InvokeFunction(this.Function, arg);
+            return functionAgent.InvokeFunction(this.Function, arg, null);
         }
 
         /// <summary>
@@ -218,7 +217,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
 
             System.Diagnostics.Debug.Assert(functionAgent != null, "FunctionAgent not initalized DTM ParameterAttribute");
 
-            return functionAgent.InvokeFunction(this.Function, new DtmMethodArgument(deviceData, context, dictionary, blockNo, parameterList));
+            return functionAgent.InvokeFunction(this.Function, new DtmMethodArgument(deviceData, context, dictionary, blockNo, parameterList), null);
            
         }
 
@@ -234,7 +233,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
 
             System.Diagnostics.Debug.Assert(functionAgent != null, "FunctionAgent not initalized DTM ParameterAttribute");
 
-            return functionAgent.InvokeFunction(this.Function, arg);
+            return functionAgent.InvokeFunction(this.Function, arg, null);
 
         }
     }

@@ -122,7 +122,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         this.Success = true;
                         // Creating the loader only prepares the GetList operation; the reads
                         // themselves advance through DoJob in waitingBaseData.
-                        changeCounterLoader = SpecialCommFunctionChangeCounter.NewCounterLoader(commServer, context, SpecialCommFunctions.CommFunctionOperations.GetList, devData, parList, transactionsList);
+                        changeCounterLoader = SpecialCommFunctionChangeCounter.NewCounterLoader(commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList);
                         state = States.waitingBaseData;
                         noTimeout = true;
                         break;
@@ -133,7 +133,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // Each call advances the loader by one step; this state repeats on later
                         // calls until the loader reports jobDone.
                         changeCounterLoader.DoJob();
-                        if (changeCounterLoader.CommFunctionState == JobStates.jobDone)
+                        if (changeCounterLoader.CommFunctionState == JobStates.done)
                         {
                             if (changeCounterLoader.Success)
                             {

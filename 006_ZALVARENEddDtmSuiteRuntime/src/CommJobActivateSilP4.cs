@@ -279,7 +279,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     else
                     {
                         changeCounterLoader = new SpecialCommFunctionChangeCounterP3(commServer, context,
-                            SpecialCommFunctions.CommFunctionOperations.Upload, devData, parList, transactionsList);
+                            SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList);
 
                         state = States.waitingReloadChangeCounter;
                     }
@@ -290,7 +290,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.waitingReloadChangeCounter:
                     changeCounterLoader.DoJob();
 
-                    if (changeCounterLoader.CommFunctionState == JobStates.Done)
+                    if (changeCounterLoader.CommFunctionState == JobStates.done)
                     {
                         P3Functions functions = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
 
@@ -307,7 +307,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // child runs its next step.
                     progress = progressData.GetProgressInfo((int)state, (double)this.reloadJob.Progress.Percent / 100.0, jobType);
                     this.reloadJob.DoJob();
-                    if (this.reloadJob.JobState == JobStates.Done)
+                    if (this.reloadJob.JobState == JobStates.done)
                     {
                         this.Success = this.reloadJob.Success;
                         if (!this.Success)

@@ -304,7 +304,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     // The loader is created here and then driven one step per call in
                     // waitingReload.
-                    changeCounterLoader = new SpecialCommFunctionChangeCounterMet(commServer, context, SpecialCommFunctions.CommFunctionOperations.ReadSelected, this.devData,
+                    changeCounterLoader = new SpecialCommFunctionChangeCounterMet(commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, this.devData,
                         parList, transactionsList);
 
                     state = States.waitingReload;
@@ -317,7 +317,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // reaches Done.
                     changeCounterLoader.DoJob();
 
-                    if (changeCounterLoader.CommFunctionState == JobStates.Done)
+                    if (changeCounterLoader.CommFunctionState == JobStates.done)
                     {
                         if (changeCounterLoader.Success) // Communication
                         {

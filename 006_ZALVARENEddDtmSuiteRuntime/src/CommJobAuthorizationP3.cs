@@ -229,7 +229,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.reload:
 
                     // The loader is created here and driven one step per call in waitingReload.
-                    changeCounterLoader = new SpecialCommFunctionChangeCounterMet(commServer, context, SpecialCommFunctions.CommFunctionOperations.ReadSelected, this.devData,
+                    changeCounterLoader = new SpecialCommFunctionChangeCounterMet(commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, this.devData,
                         parList, transactionsList);
 
                     state = States.waitingReload;
@@ -239,7 +239,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     changeCounterLoader.DoJob();
 
-                    if (changeCounterLoader.CommFunctionState == JobStates.Done)
+                    if (changeCounterLoader.CommFunctionState == JobStates.done)
                     {
                         if (changeCounterLoader.Success) // Communication
                         {

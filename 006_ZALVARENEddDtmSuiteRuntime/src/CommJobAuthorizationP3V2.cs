@@ -417,7 +417,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // The child job is run on this job's ticks. Its own success or error is
                         // not checked: when it reaches Done, this job always ends as done.
                         lockingP3V2.DoJob();
-                        if (lockingP3V2.JobState == JobStates.Done)
+                        if (lockingP3V2.JobState == JobStates.done)
                         {
                             state = States.done;
                         }
@@ -518,13 +518,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                         // The change counters are reloaded after the PIN or mode change, because
                         // the device updates them on a write.
-                        changeCounterLoader = new SpecialCommFunctionChangeCounterMet(commServer, context, SpecialCommFunctions.CommFunctionOperations.Load, devData, parList, transactionsList);
+                        changeCounterLoader = new SpecialCommFunctionChangeCounterMet(commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList);
                         state = States.waitingReload;
                         break;
 
                     case States.waitingReload:
                         changeCounterLoader.DoJob();
-                        if (changeCounterLoader.CommFunctionState == JobStates.Done)
+                        if (changeCounterLoader.CommFunctionState == JobStates.done)
                         {
                             if (changeCounterLoader.Success)
                             {

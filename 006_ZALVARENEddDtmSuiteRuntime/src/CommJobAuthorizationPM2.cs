@@ -229,13 +229,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                         // The change counters are reloaded because the parameter writes change
                         // them on the device.
-                        changeCounterLoader = new SpecialCommFunctionChangeCounterMet(commServer, context, SpecialCommFunctions.CommFunctionOperations.Load, devData, parList, transactionsList);
+                        changeCounterLoader = new SpecialCommFunctionChangeCounterMet(commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList);
                         state = States.waitingReload;
                         break;
 
                     case States.waitingReload:
                         changeCounterLoader.DoJob();
-                        if (changeCounterLoader.CommFunctionState == JobStates.Done)
+                        if (changeCounterLoader.CommFunctionState == JobStates.done)
                         {
                             if (changeCounterLoader.Success)
                             {

@@ -160,7 +160,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // reloadJob.Progress.Percent from 0 to 100 is scaled to a fraction of the 30 % reload
             // step.
             progress = progressData.GetProgressInfo((int)state, reloadJob.Progress.Percent / 100.0, jobType);
-            if (reloadJob.JobState == JobStates.Done)
+            if (reloadJob.JobState == JobStates.done)
             {
               Success = reloadJob.Success;
               if (!Success)

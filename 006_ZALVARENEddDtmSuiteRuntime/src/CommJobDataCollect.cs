@@ -655,7 +655,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // calling DoJob once per cycle until it reports jobDone.
                         changeCounterLoader = SpecialCommFunctionChangeCounter.NewCounterLoader(commServer,
                                                                                                 context,
-                                                                                                SpecialCommFunctions.CommFunctionOperations.Read,
+                                                                                                SpecialCommFunctions.CommFunctionOperations.upload,
                                                                                                 devData,
                                                                                                 parList,
                                                                                                 transactionsList);
@@ -667,7 +667,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         changeCounterLoader.DoJob();
 
                         if (changeCounterLoader.CommFunctionState ==
-                                                            CommJob.JobStates.jobDone)
+                                                            CommJob.JobStates.done)
                         {
                             if (changeCounterLoader.Success)
                             {

@@ -341,7 +341,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
                     case States.reload:
 
-                        changeCounterLoader = new SpecialCommFunctionChangeCounterP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.read, devData, parList, transactionsList); // GetChangeCounters
+                        changeCounterLoader = new SpecialCommFunctionChangeCounterP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList); // GetChangeCounters
                         state = States.waitingLoadChangeCounters;
                         break;
 

@@ -342,7 +342,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case States.reload:
                         {
                             changeCounterLoader = new SpecialCommFunctionChangeCounterP2(this.commServer,
-                                this.context, ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctions.CommFunctionOperations.write,
+                                this.context, ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctions.CommFunctionOperations.download,
                                 this.devData,
                                 this.parList, this.transactionsList);
                             state = States.waitingLoadChangeCounters;
@@ -353,7 +353,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         {
                             changeCounterLoader.DoJob();
 
-                            if (changeCounterLoader.CommFunctionState == JobStates.jobDone)
+                            if (changeCounterLoader.CommFunctionState == JobStates.done)
                             {
                                 if (changeCounterLoader.Success)
                                 {

@@ -115,7 +115,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             progress = progressData.GetProgressInfo((int)state, 0.1, jobType);
             job.DoJob();
 
-            if (job.JobState == JobStates.Done)
+            if (job.JobState == JobStates.done)
             {
               // A finished upload goes on to echo curves whatever its Success value; failures of
               // sub-jobs are not checked anywhere in this job.
@@ -165,7 +165,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
             job.DoJob();
 
-            if (job.JobState == JobStates.Done)
+            if (job.JobState == JobStates.done)
             {
               state = States.initDeviceDetails;
             }
@@ -188,9 +188,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 jobData.BlockingGui = false;
 
                 job = CommJobSelection.GetCommJobDeviceDetails(arg, jobData, commServer);
-                // Priority 1 avoids a restart, and Immediate mode reads singly through the stack.
+                // Priority 1 avoids a restart, and oneShot mode reads it once through the stack.
                 job.Priority = 1; // kein Neustart
-                job.JobMode = JobModes.Immediate;  // Einzellesen im Stack
+                job.JobMode = JobModes.oneShot;  // Einzellesen im Stack
               }
               state = States.waintingDeviceDetails;
             }
@@ -204,7 +204,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
             job.DoJob();
 
-            if (job.JobState == JobStates.Done)
+            if (job.JobState == JobStates.done)
             {
               CommServiceResult cres = new CommServiceResult();
               job.GetSpecificData(ref cres);
@@ -242,7 +242,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             progress = progressData.GetProgressInfo((int)state, 0.1, jobType);
             job.DoJob();
 
-            if (job.JobState == JobStates.Done)
+            if (job.JobState == JobStates.done)
             {
               CommServiceResult cres = new CommServiceResult();
               job.GetSpecificData(ref cres);

@@ -223,7 +223,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						progressData.AddStep((int)States.waitingReload, 35, dictionary.Text("103"));
 						// The counters are read before anything is written. They are the baseline
 						// that tells which parameter groups changed since the last upload.
-						changeCounterLoader = new ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctionChangeCounterP3(commServer, context, DtmLibrary.SpecialCommFunctions.CommFunctionOperations.UploadOperation, devData, parList, transactionsList);
+						changeCounterLoader = new ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctionChangeCounterP3(commServer, context, DtmLibrary.SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList);
 
 						state = States.waitingBaseData;
 						break;
@@ -231,7 +231,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						//-------------------------------------------------------------------------
 					case States.waitingBaseData:
 						changeCounterLoader.DoJob();
-						if (changeCounterLoader.CommFunctionState == JobStates.Done)
+						if (changeCounterLoader.CommFunctionState == JobStates.done)
 						{
 							ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.P3Functions functions = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.P3Functions)DtmLibrary.DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
 
@@ -288,7 +288,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						specialPreDownloads = new ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctionPreDownloadP3(
 							commServer,
 							context,
-							DtmLibrary.SpecialCommFunctions.CommFunctionOperations.UploadAndDownloadOperation,
+							DtmLibrary.SpecialCommFunctions.CommFunctionOperations.download,
 							devData,
 							dictionary,
 							transactionsList);
@@ -308,7 +308,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						//-------------------------------------------------------------------------
 					case States.waitingPreDownloadActions:
 						(specialPreDownloads).DoJob();
-						if (specialPreDownloads.CommFunctionState == JobStates.Done)
+						if (specialPreDownloads.CommFunctionState == JobStates.done)
 						{
 							Success = specialPreDownloads.Success;
 							if (!Success)
@@ -453,7 +453,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						lintab = new ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctionLintableP3(
 							commServer,
 							context,
-							DtmLibrary.SpecialCommFunctions.CommFunctionOperations.UploadAndDownloadOperation,
+							DtmLibrary.SpecialCommFunctions.CommFunctionOperations.download,
 							128,
 							(ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariableArray)devData.Variables["LinTabX"],
 							(ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariableArray)devData.Variables["LinTabY"],
@@ -471,7 +471,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					case States.waitingLinTable:
 						progress = progressData.GetProgressInfo((int)state, lintab.Progress, jobType);
 						lintab.DoJob();
-						if (lintab.CommFunctionState == JobStates.Done)
+						if (lintab.CommFunctionState == JobStates.done)
 						{
 							if (lintab.Success)
 							{
@@ -508,7 +508,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						//-------------------------------------------------------------------------
 					case States.waitFalseSignalSuppression:
 						this.downloadFalseSignalP3.DoJob();
-						if (downloadFalseSignalP3.JobState == JobStates.Done)
+						if (downloadFalseSignalP3.JobState == JobStates.done)
 						{
 							this.Success = this.downloadFalseSignalP3.Success;
 							if (!Success)
@@ -561,7 +561,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						// A failed curve transfer does not stop the download. Its error is only
 						// added to errorLogger, and the false signal is always read back
 						// afterwards.
-						if (falseEchoBlob.JobState == JobStates.Done)
+						if (falseEchoBlob.JobState == JobStates.done)
 						{
 							state = States.reloadFalseSignal;
 							string msg = falseEchoBlob.GetLastError();
@@ -590,7 +590,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						loadFalseSignalP3.DoJob();
 						// The result of the read-back is not checked. The job always goes on once
 						// the job reports Done.
-						if (loadFalseSignalP3.JobState == JobStates.Done)
+						if (loadFalseSignalP3.JobState == JobStates.done)
 						{
 							state = States.linAssistDocu;
 						}
@@ -614,7 +614,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						//-------------------------------------------------------------------------
 					case States.waitingLinAssistDocu:
 						linAssistDocu.DoJob();
-						if (linAssistDocu.JobState == JobStates.Done)
+						if (linAssistDocu.JobState == JobStates.done)
 						{
 							// A failed documentation write is only traced for debugging. It does
 							// not fail the download.
@@ -630,7 +630,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						specialReload = new ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctionReloadP3(
 							commServer,
 							context,
-							DtmLibrary.SpecialCommFunctions.CommFunctionOperations.UploadAndDownloadOperation,
+							DtmLibrary.SpecialCommFunctions.CommFunctionOperations.download,
 							devData);
 
 						// This extra upload runs only if the handler says some parameters must be
@@ -643,7 +643,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						//-------------------------------------------------------------------------
 					case States.waitReloadSpecificParameters:
 						specialReload.DoJob();
-						if (specialReload.CommFunctionState == JobStates.Done)
+						if (specialReload.CommFunctionState == JobStates.done)
 						{
 							Success = specialReload.Success;
 							if (!Success)
@@ -699,7 +699,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						//-------------------------------------------------------------------------
 					case States.waitingReloadChangeCounter:
 						changeCounterLoader.DoJob();
-						if (changeCounterLoader.CommFunctionState == JobStates.Done)
+						if (changeCounterLoader.CommFunctionState == JobStates.done)
 						{
 							ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.P3Functions functions = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.P3Functions)DtmLibrary.DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
 
@@ -718,7 +718,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						// the reload.
 						progress = progressData.GetProgressInfo((int)state, reloadJob.Progress.Percent / 100.0, jobType);
 						reloadJob.DoJob();
-						if (reloadJob.JobState == JobStates.Done)
+						if (reloadJob.JobState == JobStates.done)
 						{
 							Success = reloadJob.Success;
 							if (!this.Success)

@@ -78,7 +78,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					progressData.AddStep((int)States.waitingStandardParameter, 30, dictionary.Text("jdoe_sId_69"));
 					progressData.AddStep((int)States.waitingReload, 10, dictionary.Text("103"));
 
-					changeCounterLoader = new SpecialCommFunctionChangeCounterP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.Get,
+					changeCounterLoader = new SpecialCommFunctionChangeCounterP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.upload,
 						devData, parList, transactionsList);
 
 					state = States.waitingBaseData;
@@ -86,7 +86,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				case States.waitingBaseData:
 					changeCounterLoader.DoJob();
-					if (changeCounterLoader.CommFunctionState == CommJob.JobStates.isDone) {
+					if (changeCounterLoader.CommFunctionState == CommJob.JobStates.done) {
 						P3Functions functions = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
 
 						if (changeCounterLoader.Success) {
@@ -239,7 +239,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				// Nothing in this job sets this state; it is reached only if another path sets it.
 				case States.waitingReloadChangeCounter:
 					changeCounterLoader.DoJob();
-					if (changeCounterLoader.CommFunctionState == CommJob.JobStates.isDone) {
+					if (changeCounterLoader.CommFunctionState == CommJob.JobStates.done) {
 						P3Functions functions = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
 						if (changeCounterLoader.Success) {
 							CommJobUploadP3.SetStateForUnknownParameter(devData, parList, ((SpecialCommFunctionChangeCounter)changeCounterLoader).ChangeCounterList);
@@ -253,7 +253,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// fraction, e.g. 40 becomes 0.4.
 					progress = progressData.GetProgressInfo((int)state, reloadJob.Progress.Percent / 100d, jobType);
 					reloadJob.DoJob();
-					if (reloadJob.JobState == JobStates.isDone) {
+					if (reloadJob.JobState == JobStates.done) {
 						Success = reloadJob.Success;
 						if (!Success) {
 							lastError = reloadJob.GetLastError();

@@ -92,7 +92,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// baseline for the values the device is expected to hold after the download.
 					this.changeCounterLoader = new SpecialCommFunctionChangeCounterP3(commServer,
 						context,
-						SpecialCommFunctions.CommFunctionOperations.CommFunctionRead,
+						SpecialCommFunctions.CommFunctionOperations.upload,
 							devData,
 							parList,
 							transactionsList);
@@ -101,7 +101,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				case States.waitingBaseData:
 					changeCounterLoader.DoJob();
-					if (changeCounterLoader.CommFunctionState == JobStates.ready)
+					if (changeCounterLoader.CommFunctionState == JobStates.done)
 					{
 						P3Functions p3F = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
 
@@ -171,7 +171,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				case States.waitChangeSlaveActivation:
 					progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
 					slaveActivation.DoJob();
-					if (slaveActivation.JobState == JobStates.ready)
+					if (slaveActivation.JobState == JobStates.done)
 					{
 						// Both outcomes go on to the pre-download actions, so a failed slave
 						// activation does not stop the download.
@@ -189,7 +189,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				case States.preDownloadActions:
 					specialPreDownloads = new SpecialCommFunctionPreDownloadBarP3(commServer,
 						context,
-						SpecialCommFunctions.CommFunctionOperations.CommFunctionWrite,
+						SpecialCommFunctions.CommFunctionOperations.download,
 						devData,
 						dictionary,
 						transactionsList);
@@ -204,7 +204,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				case States.waitingPreDownloadActions:
 					specialPreDownloads.DoJob();
-					if (specialPreDownloads.CommFunctionState == JobStates.ready)
+					if (specialPreDownloads.CommFunctionState == JobStates.done)
 					{
 						this.Success = specialPreDownloads.Success;
 						if (!this.Success)
@@ -325,7 +325,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// counters show it as changed.
 					lintab = new SpecialCommFunctionLintableP3(commServer,
 						context,
-						SpecialCommFunctions.CommFunctionOperations.CommFunctionWrite,
+						SpecialCommFunctions.CommFunctionOperations.download,
 						128,
 						(InstanceVariableArray)devData.Variables["LinTabX"],
 						(InstanceVariableArray)devData.Variables["LinTabY"],
@@ -339,7 +339,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				case States.waitingLinTable:
 					progress = progressData.GetProgressInfo((int)state, lintab.Progress, jobType);
 					lintab.DoJob();
-					if (lintab.CommFunctionState == JobStates.ready)
+					if (lintab.CommFunctionState == JobStates.done)
 					{
 						if (lintab.Success)
 						{
@@ -356,7 +356,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				case States.linTableDif:
 					sensLintab = new SpecialCommFunctionSensLintableP3(commServer,
 						context,
-						SpecialCommFunctions.CommFunctionOperations.CommFunctionWrite,
+						SpecialCommFunctions.CommFunctionOperations.download,
 						128,
 						(InstanceVariableArray)devData.Variables["SensLinTabX"],
 						(InstanceVariableArray)devData.Variables["SensLinTabY"],
@@ -372,7 +372,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				case States.waitingLinTableDif:
 					progress = progressData.GetProgressInfo((int)state, sensLintab.Progress, jobType);
 					sensLintab.DoJob();
-					if (sensLintab.CommFunctionState == JobStates.ready)
+					if (sensLintab.CommFunctionState == JobStates.done)
 					{
 						if (sensLintab.Success)
 						{
@@ -434,7 +434,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				case States.waitChangeDeviceAddress:
 					progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
 					changeAddressP3.DoJob();
-					if (changeAddressP3.JobState == JobStates.ready)
+					if (changeAddressP3.JobState == JobStates.done)
 					{
 						if (changeAddressP3.Success)
 						{
@@ -502,7 +502,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				// straight from waitingReload to doneOk.
 				case States.waitingReloadChangeCounter:
 					changeCounterLoader.DoJob();
-					if (changeCounterLoader.CommFunctionState == JobStates.ready)
+					if (changeCounterLoader.CommFunctionState == JobStates.done)
 					{
 						P3Functions p3F = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
 						if (changeCounterLoader.Success)
@@ -517,7 +517,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				case States.waitingReload:
 					this.progress = progressData.GetProgressInfo((int)this.state, this.reloadJob.Progress.Percent / 100.0, this.jobType);
 					this.reloadJob.DoJob();
-					if (this.reloadJob.JobState == CommJob.JobStates.ready)
+					if (this.reloadJob.JobState == CommJob.JobStates.done)
 					{
 						this.Success = this.reloadJob.Success;
 						if (!this.Success)

@@ -70,7 +70,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     progressData.AddStep((int)States.localError, 30, dictionary.Text("103"));
 
                     progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
-                    changeCounterLoader = new SpecialCommFunctionChangeCounterMet(commServer, context,  SpecialCommFunctions.CommFunctionOperations.nothing, devData, parList, transactionsList);
+                    changeCounterLoader = new SpecialCommFunctionChangeCounterMet(commServer, context,  SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList);
                     state = States.waitBaseData;
                     break;
 
@@ -337,7 +337,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.modificationDate:
                     // The modification date is written only after every parameter write has been
                     // attempted.
-                    modificationDate = new SpecialCommFunctionModificationDate(commServer, context, SpecialCommFunctions.CommFunctionOperations.writeToDevice, devData, parList, transactionsList);
+                    modificationDate = new SpecialCommFunctionModificationDate(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, devData, parList, transactionsList);
                     state = States.waitModificationDate;
                     break;
 
@@ -376,7 +376,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // Percent from the reload job is scaled to 0..1 so it maps onto this job's own
                     // step.
                     progress = progressData.GetProgressInfo((int)state, reloadJob.Progress.Percent / 100.0, jobType);
-                    if (reloadJob.JobState == CommJob.JobStates.Done)
+                    if (reloadJob.JobState == CommJob.JobStates.done)
                     {
                         Success = reloadJob.Success;
                         if (Success == false)

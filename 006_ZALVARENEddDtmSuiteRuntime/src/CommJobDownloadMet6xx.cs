@@ -181,7 +181,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     this.progress = this.progressData.GetProgressInfo((int)this.state, 0.5, this.jobType);
 
-                    this.changeCounterLoader = new SpecialCommFunctionChangeCounterMet(commServer, context, SpecialCommFunctions.CommFunctionOperations.load, devData, parList, transactionsList);
+                    this.changeCounterLoader = new SpecialCommFunctionChangeCounterMet(commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList);
                     // Only a SilDevice value of exactly 1 switches the file stage to the safety
                     // relay and PIN path instead of the plain PIN write.
                     if (context.OnlineInfo.SilDevice == 1)
@@ -568,7 +568,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // LtCount of 0 skips the table stage entirely.
                     if (mtdLt.LtCount(this.devData) > 0)
                     {
-                        lintab = new SpecialCommFunctionLintable(commServer, context, SpecialCommFunctions.CommFunctionOperations.store, lintabNr,
+                        lintab = new SpecialCommFunctionLintable(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, lintabNr,
                             devData.Groups["LT"].Blocks[this.lintabNr.ToString()].Variables["LinTabX"] as InstanceVariableArray,
                             devData.Groups["LT"].Blocks[this.lintabNr.ToString()].Variables["LinTabY"] as InstanceVariableArray);
 
@@ -641,7 +641,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     ChangeCounter filechangeCounter = changeCounters.GetItem("ChangeCounterFile1");
                     if (filechangeCounter != null)
                     {
-                        this.fileLoader = new SpecialCommFunctionFileLoader(commServer, context, SpecialCommFunctions.CommFunctionOperations.store, devData, parList, transactionsList, fileNr);
+                        this.fileLoader = new SpecialCommFunctionFileLoader(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, devData, parList, transactionsList, fileNr);
                         if (fileLoader.ParamChanged() || !filechangeCounter.IsEqual())
                             this.state = States.waitFile1;
                         else
@@ -674,7 +674,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     filechangeCounter = changeCounters.GetItem("ChangeCounterFile2");
                     if (filechangeCounter != null)
                     {
-                        this.fileLoader = new SpecialCommFunctionFileLoader(commServer, context, SpecialCommFunctions.CommFunctionOperations.store, devData, parList, transactionsList, fileNr);
+                        this.fileLoader = new SpecialCommFunctionFileLoader(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, devData, parList, transactionsList, fileNr);
                         if (fileLoader.ParamChanged() || !filechangeCounter.IsEqual())
                             this.state = States.waitFile2;
                         else
@@ -706,7 +706,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     filechangeCounter = changeCounters.GetItem("ChangeCounterFile3");
                     if (filechangeCounter != null)
                     {
-                        this.fileLoader = new SpecialCommFunctionFileLoader(commServer, context, SpecialCommFunctions.CommFunctionOperations.store, devData, parList, transactionsList, fileNr);
+                        this.fileLoader = new SpecialCommFunctionFileLoader(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, devData, parList, transactionsList, fileNr);
                         if (fileLoader.ParamChanged() || !filechangeCounter.IsEqual())
                         {
                             this.state = States.waitFile3;
@@ -970,7 +970,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // The modification date is stored after all parameter writes, so it is written
                 // only when every earlier stage got this far.
                 case States.modificationDate:
-                    modificationDate = new SpecialCommFunctionModificationDate(commServer, context, SpecialCommFunctions.CommFunctionOperations.store, devData, parList, transactionsList);
+                    modificationDate = new SpecialCommFunctionModificationDate(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, devData, parList, transactionsList);
                     state = States.waitModificationDate;
                     break;
 

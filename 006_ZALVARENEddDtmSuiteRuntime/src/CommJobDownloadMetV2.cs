@@ -165,7 +165,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         progressData.AddStep((int)States.waitReload, 10, dictionary.Text("103"));
 
                         progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
-                        changeCounterLoader = new ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctionChangeCounterMetV2(commServer, context, SpecialCommFunctions.CommFunctionOperations.Upload, devData, parList, transactionsList);
+                        changeCounterLoader = new ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctionChangeCounterMetV2(commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList);
 
                         if (context.OnlineInfo.SilDevice == 1) this.isSil = true;
 
@@ -176,7 +176,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case States.waitBaseData:
                         progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
                         changeCounterLoader.DoJob();
-                        if (changeCounterLoader.CommFunctionState == JobStates.Done)
+                        if (changeCounterLoader.CommFunctionState == JobStates.done)
                         {
                             if (changeCounterLoader.Success == true)
                             {
@@ -548,7 +548,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             lintab = new SpecialCommFunctionLintable(
                                 commServer,
                                 context,
-                                SpecialCommFunctions.CommFunctionOperations.Download,
+                                SpecialCommFunctions.CommFunctionOperations.download,
                                 lintabNr,
                                 (InstanceVariableArray)devData.Groups["LT"].Blocks[lintabNr.ToString()].Variables["LinTabX"],
                                 (InstanceVariableArray)devData.Groups["LT"].Blocks[lintabNr.ToString()].Variables["LinTabY"]);
@@ -579,7 +579,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case States.waitLinTable:
                         progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
                         lintab.DoJob();
-                        if (lintab.CommFunctionState == JobStates.Done)
+                        if (lintab.CommFunctionState == JobStates.done)
                         {
                             if (lintab.Success == true)
                             {
@@ -609,7 +609,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         startDeviceTrend = new SpecialCommFunctionStartDeviceTrendMETV2(
                             commServer,
                             context,
-                            SpecialCommFunctions.CommFunctionOperations.Download,
+                            SpecialCommFunctions.CommFunctionOperations.download,
                             devData);
                         // When no trend start is needed, the job goes straight to reload and skips
                         // the post-download special parameters.
@@ -625,7 +625,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     case States.waitStartDeviceTrend:
                         startDeviceTrend.DoJob();
-                        if (startDeviceTrend.CommFunctionState == JobStates.Done)
+                        if (startDeviceTrend.CommFunctionState == JobStates.done)
                         {
                             // DataLoggerActivate is reset to 0 after the trend start finishes,
                             // whether or not the trend start succeeded.
@@ -638,7 +638,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						specialPostDownloads = new SpecialCommFunctionPostDownloadMETV2(
 							commServer,
 							context,
-							SpecialCommFunctions.CommFunctionOperations.Download,
+							SpecialCommFunctions.CommFunctionOperations.download,
 							devData);
 						if (specialPostDownloads.DownloadRequired(changeCounters) == true)
 						{
@@ -651,7 +651,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
 						case States.waitPostDownloadSpecialParameters:
 						specialPostDownloads.DoJob();
-						if (specialPostDownloads.CommFunctionState == JobStates.Done)
+						if (specialPostDownloads.CommFunctionState == JobStates.done)
 						{
 							// The job reloads whether or not the special post-download succeeded.
 							// Only the reload result decides Success.
@@ -673,7 +673,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     case States.waitReload:
                         reloadJob.DoJob();
-                        if (reloadJob.JobState == JobStates.Done)
+                        if (reloadJob.JobState == JobStates.done)
                         {
                             Success = reloadJob.Success;
                             if (Success == false)

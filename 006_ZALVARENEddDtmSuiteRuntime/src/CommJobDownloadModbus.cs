@@ -57,7 +57,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 
           // The counters are read in full before anything is written, so they reflect the device
           // state before this download.
-          changeCounterLoader = new SpecialCommFunctionChangeCounterMet(commServer, context, SpecialCommFunctions.CommFunctionOperations.ReadFull, devData, parList, transactionsList);
+          changeCounterLoader = new SpecialCommFunctionChangeCounterMet(commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList);
           state = States.waitBaseData;
           break;
         case States.waitBaseData:
@@ -65,7 +65,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
           // The loader works one step per call, like this job; the state only advances once it
           // reports Done, so waitBaseData repeats until then.
           changeCounterLoader.DoJob();
-          if (changeCounterLoader.CommFunctionState == CommJob.JobStates.Done) {
+          if (changeCounterLoader.CommFunctionState == CommJob.JobStates.done) {
             if (changeCounterLoader.Success) {
               changeCounters = changeCounterLoader.ChangeCounterList;
               state = States.standardParameter;
@@ -122,12 +122,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
         case States.modificationDate:
           // The modification date is written only after the parameter write has succeeded, so a
           // failed download leaves the date unchanged.
-          modificationDate = new SpecialCommFunctionModificationDate(commServer, context, SpecialCommFunctions.CommFunctionOperations.Write, devData, parList, transactionsList);
+          modificationDate = new SpecialCommFunctionModificationDate(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, devData, parList, transactionsList);
           state = States.waitModificationDate;
           break;
         case States.waitModificationDate:
           modificationDate.DoJob();
-          if (modificationDate.CommFunctionState == CommJob.JobStates.Done) {
+          if (modificationDate.CommFunctionState == CommJob.JobStates.done) {
             if (modificationDate.Success) {
               state = States.reload;
             } else {
@@ -146,7 +146,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
           break;
         case States.waitReload:
           reloadJob.DoJob();
-          if (reloadJob.JobState == CommJob.JobStates.Done) {
+          if (reloadJob.JobState == CommJob.JobStates.done) {
             Success = reloadJob.Success;
             if (!Success) {
               lastError = reloadJob.GetLastError();

@@ -159,13 +159,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				case States.changeCounters:
 					// The change counters are uploaded first, because the selection of parameters
 					// and the table checks both compare against them.
-					changeCounterLoader = SpecialCommFunctionChangeCounter.NewCounterLoader(commServer, context, SpecialCommFunctions.CommFunctionOperations.Upload, devData, parList, transactionsList);
+					changeCounterLoader = SpecialCommFunctionChangeCounter.NewCounterLoader(commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList);
 					state = CommJobDownloadP2.States.waitingChangeCounters;
 					break;
 
 				case States.waitingChangeCounters:
 					changeCounterLoader.DoJob();
-					if (changeCounterLoader.CommFunctionState == JobStates.Done)
+					if (changeCounterLoader.CommFunctionState == JobStates.done)
 					{
 						if (changeCounterLoader.Success)
 						{
@@ -191,13 +191,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						case ZalvarenSubDeviceId.MeasuringTypes.Endress_50:
 						case ZalvarenSubDeviceId.MeasuringTypes.Finestra_Levelflex_80:
 						case ZalvarenSubDeviceId.MeasuringTypes.Kobold_200:
-							preDownloadPlics = new SpecialCommFunctionPreDownloadSPF(commServer, context, SpecialCommFunctions.CommFunctionOperations.Download,
+							preDownloadPlics = new SpecialCommFunctionPreDownloadSPF(commServer, context, SpecialCommFunctions.CommFunctionOperations.download,
 								devData, parList, transactionsList, deviceUnit, ref changedParameterList);
 							state = CommJobDownloadP2.States.waitingPreDownloadActions;
 							break;
 
 						case ZalvarenSubDeviceId.MeasuringTypes.VEGACAL:
-							preDownloadPlics = new SpecialCommFunctionPreDownloadCal(commServer, context, SpecialCommFunctions.CommFunctionOperations.Download,
+							preDownloadPlics = new SpecialCommFunctionPreDownloadCal(commServer, context, SpecialCommFunctions.CommFunctionOperations.download,
 								devData, parList, transactionsList, deviceUnit, ref changedParameterList);
 							state = CommJobDownloadP2.States.waitingPreDownloadActions;
 							break;
@@ -211,7 +211,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				case States.waitingPreDownloadActions:
 					progress = progressData.GetProgressInfo((int)state, preDownloadPlics.Progress, jobType);
 					preDownloadPlics.DoJob();
-					if (preDownloadPlics.CommFunctionState == JobStates.Done)
+					if (preDownloadPlics.CommFunctionState == JobStates.done)
 					{
 						if (preDownloadPlics.Success)
 						{
@@ -284,7 +284,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					break;
 
 				case States.linTable:
-					lintab = new SpecialCommFunctionLintable(commServer, context, SpecialCommFunctions.CommFunctionOperations.Download, 128,
+					lintab = new SpecialCommFunctionLintable(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, 128,
 						(InstanceVariableArray)devData.Variables["LinTabX"],
 						(InstanceVariableArray)devData.Variables["LinTabY"]);
 					// The table is written only when the change counters show it differs; the
@@ -305,7 +305,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				case States.waitingLinTable:
 					progress = progressData.GetProgressInfo((int)state, lintab.Progress, jobType);
 					lintab.DoJob();
-					if (lintab.CommFunctionState == JobStates.Done)
+					if (lintab.CommFunctionState == JobStates.done)
 					{
 						if (lintab.Success)
 						{
@@ -325,7 +325,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// goes straight on to false-signal handling.
 					if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.VEGACAL_SWR)
 					{
-						lintab = new SpecialCommFunctionLintable(commServer, context, SpecialCommFunctions.CommFunctionOperations.Download, 129,
+						lintab = new SpecialCommFunctionLintable(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, 129,
 							(InstanceVariableArray)devData.Variables["SensLinTabX"],
 							(InstanceVariableArray)devData.Variables["SensLinTabY"]);
 						// EndValue is set only for the sensor table, before the check for whether
@@ -354,7 +354,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// registered for the sensor table.
 					progress = progressData.GetProgressInfo((int)States.waitingLinTable, lintab.Progress, jobType);
 					lintab.DoJob();
-					if (lintab.CommFunctionState == JobStates.Done)
+					if (lintab.CommFunctionState == JobStates.done)
 					{
 						if (lintab.Success)
 						{
@@ -423,7 +423,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				case States.waitFalseSignal:
 					DownLoadFalseSignalP2.DoJob();
-					if (DownLoadFalseSignalP2.JobState == JobStates.Done)
+					if (DownLoadFalseSignalP2.JobState == JobStates.done)
 					{
 						Success = DownLoadFalseSignalP2.Success;
 						if (!Success)
@@ -509,14 +509,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					break;
 
 				case States.modificationDate:
-					modificationDate = new SpecialCommFunctionModificationDate(commServer, context, SpecialCommFunctions.CommFunctionOperations.Download,
+					modificationDate = new SpecialCommFunctionModificationDate(commServer, context, SpecialCommFunctions.CommFunctionOperations.download,
 						devData, parList, transactionsList);
 					state = CommJobDownloadP2.States.waitingModificationDate;
 					break;
 
 				case States.waitingModificationDate:
 					modificationDate.DoJob();
-					if (modificationDate.CommFunctionState == JobStates.Done)
+					if (modificationDate.CommFunctionState == JobStates.done)
 					{
 						if (modificationDate.Success)
 						{
@@ -543,7 +543,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// fraction, so it is divided by 100; 50% becomes 0.5.
 					progress = progressData.GetProgressInfo((int)state, reloadJob.Progress.Percent / 100.0, jobType);
 					reloadJob.DoJob();
-					if (reloadJob.JobState == JobStates.Done)
+					if (reloadJob.JobState == JobStates.done)
 					{
 						Success = reloadJob.Success;
 						if (!Success)

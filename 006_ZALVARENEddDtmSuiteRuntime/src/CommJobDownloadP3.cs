@@ -170,7 +170,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                         // The change counters are uploaded first. Every later "DownloadRequired"
                         // decision compares against them.
-                        changeCounterLoader = new SpecialCommFunctionChangeCounterP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.Upload, devData, parList, transactionsList);
+                        changeCounterLoader = new SpecialCommFunctionChangeCounterP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList);
                         state = States.waitingBaseData;
                         break;
                     case States.waitingBaseData:
@@ -227,7 +227,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
                     case States.preDownloadActions:
 
-                        specialPreDownloads = new SpecialCommFunctionPreDownloadP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.Download,
+                        specialPreDownloads = new SpecialCommFunctionPreDownloadP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.download,
                                                                             devData,  dictionary, transactionsList);
 
                         if (specialPreDownloads.DownloadRequired(changeCounters))
@@ -378,7 +378,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case States.linTable:
                         // 0x80 is passed to the linearisation function as given. The table is read
                         // from the LinTabX and LinTabY arrays, and both must exist in devData.
-                        lintab = new SpecialCommFunctionLintableP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.Download,
+                        lintab = new SpecialCommFunctionLintableP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.download,
                                                                  0x80, (InstanceVariableArray)devData.Variables["LinTabX"],
                                                                  (InstanceVariableArray)devData.Variables["LinTabY"], dictionary);
 
@@ -551,7 +551,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     case States.postDownloadSpecialParameters:
 
-                        specialPostDownloads = new SpecialCommFunctionPostDownloadP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.Download,
+                        specialPostDownloads = new SpecialCommFunctionPostDownloadP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.download,
                                                                             devData);
 
                         if (specialPostDownloads.DownloadRequired(changeCounters))
@@ -584,7 +584,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                         break;
                     case States.reloadSpecificParameters:
-                        specialReload = new SpecialCommFunctionReloadP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.Download, devData);
+                        specialReload = new SpecialCommFunctionReloadP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, devData);
 
                         if (specialReload.UploadRequired())
                             state = States.waitReloadSpecificParameters;

@@ -89,13 +89,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						// The change counters are read from the device first, because the file
 						// steps below compare against them to decide whether a file must be
 						// written.
-						changeCounterLoader = new SpecialCommFunctionChangeCounterMet(commServer, context, SpecialCommFunctions.CommFunctionOperations.commUpload, devData, parList, transactionsList);
+						changeCounterLoader = new SpecialCommFunctionChangeCounterMet(commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList);
 						state = States.waitBaseData;
 						break;
 					case States.waitBaseData:
 						progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
 						changeCounterLoader.DoJob();
-						if (changeCounterLoader.CommFunctionState == CommJob.JobStates.finished)
+						if (changeCounterLoader.CommFunctionState == CommJob.JobStates.done)
 						{
 							if (changeCounterLoader.Success)
 							{
@@ -240,7 +240,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						int fileIndex = 1;
 						comm = commServer.NewCommPacket(NetCommWrapper.Command.eWriteParameterList);
 						ChangeCounter chc = changeCounters.GetItem("ChangeCounterFile1");
-						fileLoader = new SpecialCommFunctionFileLoader(commServer, context, SpecialCommFunctions.CommFunctionOperations.commDownload, devData, parList, transactionsList, fileIndex);
+						fileLoader = new SpecialCommFunctionFileLoader(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, devData, parList, transactionsList, fileIndex);
 						// A file is written when its parameters changed locally or when its change
 						// counter differs from the device. Otherwise the step is skipped.
 						if (fileLoader.ParamChanged() || !chc.IsEqual())
@@ -252,7 +252,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
 						fileLoader.DoJob();
 						// The loader is polled once per call until it reports finished.
-						if (fileLoader.CommFunctionState == CommJob.JobStates.finished)
+						if (fileLoader.CommFunctionState == CommJob.JobStates.done)
 						{
 							if (fileLoader.Success)
 								state = States.initFile2;
@@ -265,7 +265,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						fileIndex = 2;
 						comm = commServer.NewCommPacket(NetCommWrapper.Command.eWriteParameterList);
 						chc = changeCounters.GetItem("ChangeCounterFile2");
-						fileLoader = new SpecialCommFunctionFileLoader(commServer, context, SpecialCommFunctions.CommFunctionOperations.commDownload, devData, parList, transactionsList, fileIndex);
+						fileLoader = new SpecialCommFunctionFileLoader(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, devData, parList, transactionsList, fileIndex);
 						// File 2 follows the same rule as file 1, using its own change counter.
 						if (fileLoader.ParamChanged() || !chc.IsEqual())
 							state = States.waitFile2;
@@ -275,7 +275,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					case States.waitFile2:
 						progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
 						fileLoader.DoJob();
-						if (fileLoader.CommFunctionState == CommJob.JobStates.finished)
+						if (fileLoader.CommFunctionState == CommJob.JobStates.done)
 						{
 							if (fileLoader.Success)
 								state = States.initFile3;
@@ -288,7 +288,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						fileIndex = 3;
 						comm = commServer.NewCommPacket(NetCommWrapper.Command.eWriteParameterList);
 						chc = changeCounters.GetItem("ChangeCounterFile3");
-						fileLoader = new SpecialCommFunctionFileLoader(commServer, context, SpecialCommFunctions.CommFunctionOperations.commDownload, devData, parList, transactionsList, fileIndex);
+						fileLoader = new SpecialCommFunctionFileLoader(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, devData, parList, transactionsList, fileIndex);
 						// File 3 follows the same rule. After it comes the post-download step.
 						if (fileLoader.ParamChanged() || !chc.IsEqual())
 							state = States.waitFile3;
@@ -298,7 +298,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					case States.waitFile3:
 						progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
 						fileLoader.DoJob();
-						if (fileLoader.CommFunctionState == CommJob.JobStates.finished)
+						if (fileLoader.CommFunctionState == CommJob.JobStates.done)
 						{
 							if (fileLoader.Success)
 								state = States.postDownloadActions;
@@ -319,12 +319,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					case States.modificationDate:
                         // The modification date is written only after all parameters, blocks and
                         // files have been sent.
-                        modificationDate = new SpecialCommFunctionModificationDate(commServer, context, SpecialCommFunctions.CommFunctionOperations.commDownload, devData, parList, transactionsList);
+                        modificationDate = new SpecialCommFunctionModificationDate(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, devData, parList, transactionsList);
                         state = States.waitModificationDate;
 						break;
 					case States.waitModificationDate:
 						modificationDate.DoJob();
-						if (modificationDate.CommFunctionState == CommJob.JobStates.finished)
+						if (modificationDate.CommFunctionState == CommJob.JobStates.done)
 						{
 							if (modificationDate.Success)
 							{
@@ -348,7 +348,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						break;
 					case States.waitReload:
 						reloadJob.DoJob();
-						if (reloadJob.JobState == CommJob.JobStates.finished)
+						if (reloadJob.JobState == CommJob.JobStates.done)
 						{
 							Success = reloadJob.Success;
 							if (!Success)

@@ -104,12 +104,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						progressData.AddStep((int)States.waitingReload, 10, dictionary.Text("103"));
 						changeCounterLoader = 
 						  new SpecialCommFunctionChangeCounterP3(commServer,
-							context, SpecialCommFunctions.CommFunctionOperations.Load, devData, parList, transactionsList);
+							context, SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList);
 						state = States.waitingBaseData;
 						break;
 					case States.waitingBaseData:
 						changeCounterLoader.DoJob();
-						if (changeCounterLoader.CommFunctionState == JobStates.Done)
+						if (changeCounterLoader.CommFunctionState == JobStates.done)
 						{
 							P3Functions functions = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
 							if (changeCounterLoader.Success)
@@ -243,12 +243,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						modificationDate =
 									new SpecialCommFunctionModificationDateP3(commServer,
 																			 context,
-																			 SpecialCommFunctions.CommFunctionOperations.Download, devData, parList, transactionsList);
+																			 SpecialCommFunctions.CommFunctionOperations.download, devData, parList, transactionsList);
 						state = States.waitingModificationDate;
 						break;
 					case States.waitingModificationDate:
 						modificationDate.DoJob();
-						if (modificationDate.CommFunctionState == JobStates.Done)
+						if (modificationDate.CommFunctionState == JobStates.done)
 						{
 							if (modificationDate.Success)
 							{
@@ -303,7 +303,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// No state in this class moves into waitingReloadChangeCounter.
 					case States.waitingReloadChangeCounter:
 						changeCounterLoader.DoJob();
-						if (changeCounterLoader.CommFunctionState == JobStates.Done)
+						if (changeCounterLoader.CommFunctionState == JobStates.done)
 						{
 							P3Functions reloadFunctions = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
 							if (changeCounterLoader.Success)
@@ -321,7 +321,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						progress = progressData.GetProgressInfo((int)state, reloadJob.Progress.Percent / 100d, jobType);
 
 						reloadJob.DoJob();
-						if (reloadJob.JobState == CommJob.JobStates.Done)
+						if (reloadJob.JobState == CommJob.JobStates.done)
 						{
 							Success = reloadJob.Success;
 							if (Success)

@@ -309,14 +309,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
         case States.inputXRay :
           inputs = new SpecialCommFunctionInputsProTrac(commServer, context,
               SpecialCommFunctions.CommFunctionOperations.download,
-              ProTracFunctions.Applications.XRay, devData, parList, transactionsList);
+              ProTracFunctions.Applications.xRayAlarm, devData, parList, transactionsList);
           state = States.waitingInputXRay;
           changedParameterList.Add("InpXRayAddr");
           break;
         case States.inputAutoStandardize : 
           inputs = new SpecialCommFunctionInputsProTrac(commServer, context,
               SpecialCommFunctions.CommFunctionOperations.download,
-              ProTracFunctions.Applications.Autostandardize, devData, parList, transactionsList);
+              ProTracFunctions.Applications.stdSlave, devData, parList, transactionsList);
           state = States.waitingInputAutoStandardize;
           changedParameterList.Add("InpAutostandardizeAddr");
           // The value parameter name depends on the device data, so func supplies it rather than a
@@ -327,14 +327,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
         case States.inputSummation :
           inputs = new SpecialCommFunctionInputsProTrac(commServer, context,
               SpecialCommFunctions.CommFunctionOperations.download,
-              ProTracFunctions.Applications.Summation, devData, parList, transactionsList);
+              ProTracFunctions.Applications.summationSlave, devData, parList, transactionsList);
           state = States.waitingInputSummation;
           changedParameterList.Add("InpSummationAddr");
           break;
         case States.inputNormCompensation :
           inputs = new SpecialCommFunctionInputsProTrac(commServer, context,
               SpecialCommFunctions.CommFunctionOperations.download,
-              ProTracFunctions.Applications.NormCompensation, devData, parList, transactionsList);
+              ProTracFunctions.Applications.normCompensation, devData, parList, transactionsList);
           state = States.waitingInputNormCompensation;
           changedParameterList.Add("InpNormCompAddr");
           break;          

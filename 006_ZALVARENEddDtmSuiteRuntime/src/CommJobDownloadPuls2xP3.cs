@@ -139,7 +139,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				case States.waitingBaseData:
 					changeCounterLoader.DoJob();
-					if (changeCounterLoader.CommFunctionState == JobStates.commFunction_done)
+					if (changeCounterLoader.CommFunctionState == JobStates.done)
 					{
 						var pfMBase = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
 						if (changeCounterLoader.Success)
@@ -202,7 +202,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				case States.waitingPreDownloadActions:
 					specialPreDownloads.DoJob();
-					if (specialPreDownloads.CommFunctionState == JobStates.commFunction_done)
+					if (specialPreDownloads.CommFunctionState == JobStates.done)
 					{
 						success = specialPreDownloads.Success;
 						if (!success)
@@ -334,7 +334,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				case States.waitingLinTable:
 					progress = progressData.GetProgressInfo((int)state, lintab.Progress, jobType);
 					lintab.DoJob();
-					if (lintab.CommFunctionState == JobStates.commFunction_done)
+					if (lintab.CommFunctionState == JobStates.done)
 					{
 						if (lintab.Success)
 						{
@@ -370,7 +370,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				case States.waitFalseSignalSuppression:
 					downloadFalseSignalP3.DoJob();
-					if (downloadFalseSignalP3.JobState == JobStates.job_done)
+					if (downloadFalseSignalP3.JobState == JobStates.done)
 					{
 						success = downloadFalseSignalP3.Success;
 						if (!success)
@@ -415,7 +415,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				case States.waitFalseEchoBlob:
 					progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
 					falseEchoBlob.DoJob();
-					if (falseEchoBlob.JobState == JobStates.job_done)
+					if (falseEchoBlob.JobState == JobStates.done)
 					{
 						// A failed echo blob download does not stop the job; its error is only
 						// logged and the false signal is re-read.
@@ -441,7 +441,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				case States.waitingReloadFalseSignal:
 					progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
 					loadFalseSignalP3.DoJob();
-					if (loadFalseSignalP3.JobState == JobStates.job_done)
+					if (loadFalseSignalP3.JobState == JobStates.done)
 					{
 						state = States.linAssistDocu;
 					}
@@ -462,7 +462,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				case States.waitingLinAssistDocu:
 					linAssistDocu.DoJob();
-					if (linAssistDocu.JobState == JobStates.job_done)
+					if (linAssistDocu.JobState == JobStates.done)
 					{
 						// A failed documentation download is only traced and does not change the
 						// job result.
@@ -484,7 +484,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				case States.waitReloadSpecificParameters:
 					specialReload.DoJob();
-					if (specialReload.CommFunctionState == JobStates.commFunction_done)
+					if (specialReload.CommFunctionState == JobStates.done)
 					{
 						success = specialReload.Success;
 						if (!success)
@@ -545,7 +545,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				case States.waitChangeDeviceAddress:
 					progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
 					changeAddressP3.DoJob();
-					if (changeAddressP3.JobState == JobStates.job_done)
+					if (changeAddressP3.JobState == JobStates.done)
 					{
 						if (changeAddressP3.Success)
 						{
@@ -605,7 +605,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				// set to it elsewhere.
 				case States.waitingReloadChangeCounter:
 					changeCounterLoader.DoJob();
-					if (changeCounterLoader.CommFunctionState == JobStates.commFunction_done)
+					if (changeCounterLoader.CommFunctionState == JobStates.done)
 					{
 						var pfMBase = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
 						if (changeCounterLoader.Success)
@@ -619,7 +619,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				case States.waitingReload:
 					progress = progressData.GetProgressInfo((int)state, reloadJob.Progress.Percent / 100.0, jobType);
 					reloadJob.DoJob();
-					if (reloadJob.JobState == JobStates.job_done)
+					if (reloadJob.JobState == JobStates.done)
 					{
 						success = reloadJob.Success;
 						if (!success)

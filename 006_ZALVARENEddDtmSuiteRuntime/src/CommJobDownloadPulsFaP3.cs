@@ -117,7 +117,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					progressData.AddStep((int)States.waitPostDownloadSpecialParameters, 5.0, dictionary.Text("staff_sId_69") );
 					progressData.AddStep((int)States.waitingReload, 35.0, dictionary.Text("103") );
 					changeCounterLoader = new SpecialCommFunctionChangeCounterP3(
-								commServer, context, SpecialCommFunctions.CommFunctionOperations.cfDownload,
+								commServer, context, SpecialCommFunctions.CommFunctionOperations.download,
 								devData, parList, transactionsList);
 					state = States.waitingBaseData;
 					break;
@@ -125,9 +125,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		
 				case States.waitingBaseData:
 					changeCounterLoader.DoJob();
-					// jobInterrupted marks the end of a sub-function, whether it succeeded or not;
+					// done marks the end of a sub-function, whether it succeeded or not;
 					// until then it is polled again on every call.
-					if (changeCounterLoader.CommFunctionState == JobStates.jobInterrupted)
+					if (changeCounterLoader.CommFunctionState == JobStates.done)
 					{
 						P3Functions p3 = (P3Functions) DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
 						if (changeCounterLoader.Success)
@@ -262,7 +262,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					break;
 				case States.linTable:
 					lintab = new SpecialCommFunctionLintableP3(
-											commServer, context, SpecialCommFunctions.CommFunctionOperations.cfUpload,
+											commServer, context, SpecialCommFunctions.CommFunctionOperations.upload,
 											128,
 											(InstanceVariableArray) devData.Variables["LinTabX"], 
 											(InstanceVariableArray) devData.Variables["LinTabY"],
@@ -284,7 +284,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				case States.waitingLinTable:
 					progress = progressData.GetProgressInfo((int)state, lintab.Progress, jobType);
 					lintab.DoJob();
-					if (lintab.CommFunctionState == JobStates.jobInterrupted)
+					if (lintab.CommFunctionState == JobStates.done)
 					{
 						if (lintab.Success)
 							state = States.falseSignalSuppression;
@@ -321,7 +321,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 										
 				case States.waitFalseSignalSuppression:
 					downloadFalseSignalP3.DoJob();
-					if (downloadFalseSignalP3.JobState == JobStates.jobInterrupted)
+					if (downloadFalseSignalP3.JobState == JobStates.done)
 					{
 						Success = downloadFalseSignalP3.Success;
 						if (!Success)
@@ -364,7 +364,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// always show as half done.
 					progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
 					falseEchoBlob.DoJob();
-					if (falseEchoBlob.JobState == JobStates.jobInterrupted)
+					if (falseEchoBlob.JobState == JobStates.done)
 					{
 						// A failed blob download does not stop the job: the error is only logged,
 						// and the false signal is still read back.
@@ -392,7 +392,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					loadFalseSignalP3.DoJob();
 					// The outcome of the false-signal reload is not checked; the job always
 					// continues with the special parameters.
-					if (loadFalseSignalP3.JobState == JobStates.jobInterrupted)
+					if (loadFalseSignalP3.JobState == JobStates.done)
 					{
 						state = States.reloadSpecificParameters;
 					}
@@ -400,7 +400,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		
 				case States.reloadSpecificParameters:
 					specialReload = new SpecialCommFunctionReloadP3(
-										commServer, context, SpecialCommFunctions.CommFunctionOperations.cfUpload,
+										commServer, context, SpecialCommFunctions.CommFunctionOperations.upload,
 										devData);
 					if (specialReload.UploadRequired())
 						state = States.waitReloadSpecificParameters;
@@ -410,7 +410,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					
 				case States.waitReloadSpecificParameters:
 					specialReload.DoJob();
-					if (specialReload.CommFunctionState == JobStates.jobInterrupted)
+					if (specialReload.CommFunctionState == JobStates.done)
 					{
 						Success = specialReload.Success;
 						if (!Success)
@@ -463,7 +463,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					
 				case States.waitingReloadChangeCounter:
 					changeCounterLoader.DoJob();
-					if (changeCounterLoader.CommFunctionState == JobStates.jobInterrupted)
+					if (changeCounterLoader.CommFunctionState == JobStates.done)
 					{
 						P3Functions p3 = (P3Functions) DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
 						if (changeCounterLoader.Success)
@@ -480,7 +480,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// fraction from 0 to 1.
 					progress = progressData.GetProgressInfo((int)state, reloadJob.Progress.Percent/100.0, jobType);
 					reloadJob.DoJob();
-					if (reloadJob.JobState == JobStates.jobInterrupted)
+					if (reloadJob.JobState == JobStates.done)
 					{
 						Success = reloadJob.Success;
 						if (!Success)

@@ -96,12 +96,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         progressData.AddStep((int)States.waitingStandardParameter, 30, dictionary.Text("staff_sId_69"));
                         progressData.AddStep((int)States.waitingReload, 10, dictionary.Text("103"));
                         changeCounterLoader = 
-                            new SpecialCommFunctionChangeCounterP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.ReadFull, devData, parList, transactionsList);
+                            new SpecialCommFunctionChangeCounterP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList);
                         state = States.waitingBaseData;
                         break;
                     case States.waitingBaseData:
                         changeCounterLoader.DoJob();
-                        if (changeCounterLoader.CommFunctionState == CommJob.JobStates.Done)
+                        if (changeCounterLoader.CommFunctionState == CommJob.JobStates.done)
                         {
                             P3Functions func = (P3Functions) DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
                             if (changeCounterLoader.Success)
@@ -272,7 +272,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // written.
                     case States.waitingReloadChangeCounter:
                         changeCounterLoader.DoJob();
-                        if (changeCounterLoader.CommFunctionState == CommJob.JobStates.Done)
+                        if (changeCounterLoader.CommFunctionState == CommJob.JobStates.done)
                         {
                             P3Functions func = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
                             //Enhanced Modus
@@ -291,7 +291,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // to 0..1.
                         progress = progressData.GetProgressInfo((int)state, reloadJob.Progress.Percent / 100.0, jobType);
                         reloadJob.DoJob();
-                        if (reloadJob.JobState == CommJob.JobStates.Done)
+                        if (reloadJob.JobState == CommJob.JobStates.done)
                         {
                             Success = reloadJob.Success;
                             if (!Success)

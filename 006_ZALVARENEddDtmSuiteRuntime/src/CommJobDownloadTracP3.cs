@@ -134,12 +134,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // decision on whether a table or special value must be written compares
                     // against these counters.
                     changeCounterLoader = new SpecialCommFunctionChangeCounterP3(commServer, context,
-                        DtmLibrary.SpecialCommFunctions.CommFunctionOperations.ReadDevice, devData, parList, transactionsList);
+                        DtmLibrary.SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList);
                     state = States.waitingBaseData;
                     break;
                 case States.waitingBaseData:
                     changeCounterLoader.DoJob();
-                    if (changeCounterLoader.CommFunctionState == JobStates.jobDone)
+                    if (changeCounterLoader.CommFunctionState == JobStates.done)
                     {
                         p3func = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
                         if (changeCounterLoader.Success)
@@ -287,7 +287,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // makes the order density, level, weigh, with each step skipped when its
                     // change counters show no write is needed.
                     lintab = new SpecialCommFunctionLintableTrac(commServer, context, transactionsList,
-                                                        DtmLibrary.SpecialCommFunctions.CommFunctionOperations.InteractDevice, "Density", devData);
+                                                        DtmLibrary.SpecialCommFunctions.CommFunctionOperations.download, "Density", devData);
                     if (lintab.UpDnloadRequired(changeCounters))
                     {
                         state = States.waitingLinTable;
@@ -301,7 +301,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.linTableLevel:
 
                     lintab = new SpecialCommFunctionLintableTrac(commServer, context, transactionsList,
-                                                                                DtmLibrary.SpecialCommFunctions.CommFunctionOperations.InteractDevice, "Level", devData);
+                                                                                DtmLibrary.SpecialCommFunctions.CommFunctionOperations.download, "Level", devData);
                     if (lintab.UpDnloadRequired(changeCounters))
                     {
                         state = States.waitingLinTable;
@@ -319,7 +319,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     lintab.DoJob();
 
-                    if (lintab.CommFunctionState == JobStates.jobDone)
+                    if (lintab.CommFunctionState == JobStates.done)
                     {
                         if (lintab.Success)
                         {
@@ -345,7 +345,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     //LinTable - function for TRAC50
                     lintabWeigh = new SpecialCommFunctionLintableTracWeigh(commServer, context,
-                                                                                DtmLibrary.SpecialCommFunctions.CommFunctionOperations.InteractDevice,
+                                                                                DtmLibrary.SpecialCommFunctions.CommFunctionOperations.download,
                                                                                 "Weigh", devData);
                     if (lintabWeigh.UpDnloadRequired(changeCounters))
                     {
@@ -362,7 +362,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     lintabWeigh.DoJob();
 
-                    if (lintabWeigh.CommFunctionState == JobStates.jobDone)
+                    if (lintabWeigh.CommFunctionState == JobStates.done)
                     {
                         if (lintabWeigh.Success)
                         {
@@ -382,7 +382,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.postDownloadSpecialParameters:
 
                     specialPostDownloads = new SpecialCommFunctionPostDownloadP3(commServer, context,
-                                                        DtmLibrary.SpecialCommFunctions.CommFunctionOperations.InteractDevice, devData);
+                                                        DtmLibrary.SpecialCommFunctions.CommFunctionOperations.download, devData);
                     // Special post-download values are written only when the change counters show
                     // they are needed. Otherwise the job goes straight to the special reload
                     // check.
@@ -398,7 +398,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 case States.waitPostDownloadSpecialParameters:
                     specialPostDownloads.DoJob();
-                    if (specialPostDownloads.CommFunctionState == JobStates.jobDone)
+                    if (specialPostDownloads.CommFunctionState == JobStates.done)
                     {
                         // Success is overwritten here, so a failure in this step ends the job as
                         // failed even though the earlier parameter write succeeded.
@@ -417,7 +417,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 case States.reloadSpecificParameters:
                     specialReload = new SpecialCommFunctionReloadP3(commServer, context,
-                        DtmLibrary.SpecialCommFunctions.CommFunctionOperations.InteractDevice, devData);
+                        DtmLibrary.SpecialCommFunctions.CommFunctionOperations.download, devData);
                     if (specialReload.UploadRequired())
                         state = States.waitReloadSpecificParameters;
                     else
@@ -426,7 +426,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 case States.waitReloadSpecificParameters:
                     specialReload.DoJob();
-                    if (specialReload.CommFunctionState == JobStates.jobDone)
+                    if (specialReload.CommFunctionState == JobStates.done)
                     {
                         Success = specialReload.Success;
                         if (!Success)
@@ -497,7 +497,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // as half done.
                     progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
                     changeAddressP3.DoJob();
-                    if (changeAddressP3.JobState == JobStates.jobDone)
+                    if (changeAddressP3.JobState == JobStates.done)
                     {
                         if (changeAddressP3.Success)
                         {
@@ -568,7 +568,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     //if changeCounter wasn't loaded during reload, upload it now
                     changeCounterLoader.DoJob();
-                    if (changeCounterLoader.CommFunctionState == JobStates.jobDone)
+                    if (changeCounterLoader.CommFunctionState == JobStates.done)
                     {
                         p3func = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
                         if (changeCounterLoader.Success)
@@ -584,7 +584,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     progress = progressData.GetProgressInfo((int)state, reloadJob.Progress.Percent / 100.0, jobType);
                     reloadJob.DoJob();
-                    if (reloadJob.JobState == JobStates.jobDone)
+                    if (reloadJob.JobState == JobStates.done)
                     {
                         // The readback result decides the final success. A readback failure fails
                         // the whole job even though the writes were done.

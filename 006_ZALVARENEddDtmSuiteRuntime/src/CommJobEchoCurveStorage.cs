@@ -422,14 +422,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case States.reload:
                         // A new change-counter loader is built once, and the next state drives it.
                         changeCounterLoader = new ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctionChangeCounterP3(commServer, context,
-                            SpecialCommFunctions.CommFunctionOperations.LoadChangeCounters, this.devData, this.parList,this.transactionsList);
+                            SpecialCommFunctions.CommFunctionOperations.upload, this.devData, this.parList,this.transactionsList);
                         state = States.waitingLoadChangeCounters;
                         break;
                     case States.waitingLoadChangeCounters:
                         // DoJob is called on every pass until the loader reports Done. Only then
                         // is Success checked.
                         changeCounterLoader.DoJob();
-                        if (changeCounterLoader.CommFunctionState == JobStates.Done)
+                        if (changeCounterLoader.CommFunctionState == JobStates.done)
                         {
                             {
                                 P3Functions functions = (P3Functions) DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);

@@ -2829,7 +2829,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			// The save runs from the constructor of the object. This step always reports done.
 			modificationDate = new SpecialCommFunctionModificationDate(commServer, context,
-				SpecialCommFunctions.CommFunctionOperations.Save, devData, parList, transactionsList);
+				SpecialCommFunctions.CommFunctionOperations.download, devData, parList, transactionsList);
 			return true;
 		}
 

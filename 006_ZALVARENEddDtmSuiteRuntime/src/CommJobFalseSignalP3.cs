@@ -372,7 +372,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // reaches doneOK, so a sub-job that never reaches doneOK keeps the job in
                         // this state.
                         falseEchoBlobLoader.DoJob();
-                        if (falseEchoBlobLoader.JobState == JobStates.doneOK)
+                        if (falseEchoBlobLoader.JobState == JobStates.done)
                         {
                             // Clones of the device-side blob and both change counters are handed
                             // to the host. This lets its copies match the device after the false
@@ -388,7 +388,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // The job completes only when the echo reload sub-job reports doneOK.
                             echoP3Loader.DoJob();
                             //search for echo curve in the comm jat
-                            if (echoP3Loader.JobState == JobStates.doneOK)
+                            if (echoP3Loader.JobState == JobStates.done)
                             {
                                 state = States.doneOk;
                             }

@@ -957,7 +957,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					case States.modificationDate:
 						if (DateTime.Now.ToOADate() > bestelltextWaitTime)
 						{
-							modificationDate = new SpecialCommFunctionModificationDate(commServer, context,	SpecialCommFunctions.CommFunctionOperations.write,	devData, parList, transactionsList);
+							modificationDate = new SpecialCommFunctionModificationDate(commServer, context,	SpecialCommFunctions.CommFunctionOperations.download,	devData, parList, transactionsList);
 							state = States.waitingModificationDate;
 						}
 						break;

@@ -189,7 +189,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     progress = progressData.GetProgressInfo((int)state, 1, this.jobType);
 
                     identJob.DoJob();
-                    if (identJob.JobState == JobStates.finished)
+                    if (identJob.JobState == JobStates.done)
                     {
                         if (identJob.Success)
                         {
@@ -446,7 +446,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.loadDeviceDetails:
                     detailsLoader.DoJob();
                     progress = progressData.GetProgressInfo((int)state, detailsLoader.Progress.Percent / 100.0, this.jobType);
-                    if (detailsLoader.JobState == JobStates.finished)
+                    if (detailsLoader.JobState == JobStates.done)
                     {
                         if (detailsLoader.Success)
                         {
@@ -614,7 +614,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 case States.reloadIdent:
                     identJob.DoJob();
-                    if (identJob.JobState == JobStates.finished)
+                    if (identJob.JobState == JobStates.done)
                     {
                         if (identJob.Success)
                         {

@@ -141,7 +141,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
           identJob.DoJob();
 
-          if (identJob.JobState == CommJob.JobStates.jobDone)
+          if (identJob.JobState == CommJob.JobStates.done)
           {
             if (identJob.Success)
             {
@@ -538,7 +538,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
           // A failed reload still ends as doneOk; deviceInfo then keeps the result of the first
           // identification.
-          if (identJob.JobState == JobStates.jobDone)
+          if (identJob.JobState == JobStates.done)
           {
             if (identJob.Success)
             {

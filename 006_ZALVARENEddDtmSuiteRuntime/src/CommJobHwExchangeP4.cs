@@ -175,7 +175,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                     // get deviceInfos
                     progress = progressData.GetProgressInfo((int)state, 1d, jobType);
                     identJob.DoJob();
-                    if (identJob.JobState == JobStates.jobDone) {
+                    if (identJob.JobState == JobStates.done) {
                         if (identJob.Success) {
                             deviceInfo = identJob.GetOnlineInfoResult();
                             // give a new result for hw exchange with wrong type
@@ -457,7 +457,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 
                 case States.complexSequence:
                     cseq.DoJobs();
-                    if (cseq.JobState == JobStates.jobDone) {
+                    if (cseq.JobState == JobStates.done) {
                         if (string.IsNullOrEmpty(cseq.ErrorText)) {
                             state = States.writeStandardParameterReq;
                             // The verify data is captured only from a LockForSilVerify that
@@ -484,7 +484,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 
                 case States.reloadIdent:
                     identJob.DoJob();
-                    if (identJob.JobState == JobStates.jobDone) {
+                    if (identJob.JobState == JobStates.done) {
                         if (identJob.Success) {
                             deviceInfo = identJob.GetOnlineInfoResult();
                         } 
@@ -805,7 +805,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                 this.transactions = transactions;
                 this.arg = arg;
                 this.commServer = commServer;
-                JobState = JobStates.jobRunning;
+                JobState = JobStates.inWork;
                 ProgressPc = 0d;
                 ProgressText = "";
             }            
@@ -928,7 +928,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                             commInit = false;
                         } else {
                             commJobActivateSilP4.DoJob();
-                            if (commJobActivateSilP4.JobState == JobStates.jobDone) {
+                            if (commJobActivateSilP4.JobState == JobStates.done) {
                                 if (commJobActivateSilP4.Success) {
                                     state = states.doneOk;
                                     commInit = true;
@@ -941,11 +941,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         break;
                     case states.doneOk:
                         ProgressPc = 90d;
-                        JobState = JobStates.jobDone;
+                        JobState = JobStates.done;
                         Success = true;
                         break;
                     case states.doneError:
-                        JobState = JobStates.jobDone;
+                        JobState = JobStates.done;
                         break;
                 }
             }
@@ -1023,7 +1023,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                             commInit = false;
                         } else {
                             commJobActivateSilP4.DoJob();
-                            if (commJobActivateSilP4.JobState == JobStates.jobDone) {
+                            if (commJobActivateSilP4.JobState == JobStates.done) {
                                 if (commJobActivateSilP4.Success) {
                                     state = states.doneOk;
                                     commInit = true;
@@ -1036,11 +1036,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         break;
                     case states.doneOk:
                         ProgressPc = 90d;
-                        JobState = JobStates.jobDone;
+                        JobState = JobStates.done;
                         Success = true;
                         break;
                     case states.doneError:
-                        JobState = JobStates.jobDone;
+                        JobState = JobStates.done;
                         break;
                 }
             }
@@ -1121,7 +1121,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                             commInit = false;
                         } else {
                             commJobAuthorizationP3V2.DoJob();
-                            if (commJobAuthorizationP3V2.JobState == JobStates.jobDone) {
+                            if (commJobAuthorizationP3V2.JobState == JobStates.done) {
                                 if (commJobAuthorizationP3V2.Success) {
                                     state = states.doneOk;
                                     commInit = true;
@@ -1134,11 +1134,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         break;
                     case states.doneOk:
                         ProgressPc = 90d;
-                        JobState = JobStates.jobDone;
+                        JobState = JobStates.done;
                         Success = true;
                         break;
                     case states.doneError:
-                        JobState = JobStates.jobDone;
+                        JobState = JobStates.done;
                         break;
                 }
             }
@@ -1254,7 +1254,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                             commInit = false;
                         } else {
                             commJobAuthorizationP3V2.DoJob();
-                            if (commJobAuthorizationP3V2.JobState == JobStates.jobDone) {
+                            if (commJobAuthorizationP3V2.JobState == JobStates.done) {
                                 if (commJobAuthorizationP3V2.Success) {
                                     state = states.doneOk;
                                     commInit = true;
@@ -1273,11 +1273,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         break;
                     case states.doneOk:
                         ProgressPc = 90d;
-                        JobState = JobStates.jobDone;
+                        JobState = JobStates.done;
                         Success = true;
                         break;
                     case states.doneError:
-                        JobState = JobStates.jobDone;
+                        JobState = JobStates.done;
                         break;
                 }
             }
@@ -1331,7 +1331,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                             commInit = false;
                         } else {
                             commJobLockingP4.DoJob();
-                            if (commJobLockingP4.JobState == JobStates.jobDone) {
+                            if (commJobLockingP4.JobState == JobStates.done) {
                                 if (commJobLockingP4.Success) {
                                     state = states.doneOk;
                                     commInit = true;
@@ -1344,11 +1344,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         break;
                     case states.doneOk:
                         ProgressPc = 90d;
-                        JobState = JobStates.jobDone;
+                        JobState = JobStates.done;
                         Success = true;
                         break;
                     case states.doneError:
-                        JobState = JobStates.jobDone;
+                        JobState = JobStates.done;
                         break;
                 }
             }
@@ -1425,7 +1425,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                             commInit = false;
                         } else {
                             commJobLockingP4.DoJob();
-                            if (commJobLockingP4.JobState == JobStates.jobDone) {
+                            if (commJobLockingP4.JobState == JobStates.done) {
                                 if (commJobLockingP4.Success) {
                                     state = states.readVerifyParameter;
                                     commInit = true;
@@ -1446,7 +1446,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                             commInit = false;
                         } else {
                             commJobHwVerify.DoJob();
-                            if (commJobHwVerify.JobState == JobStates.jobDone) {
+                            if (commJobHwVerify.JobState == JobStates.done) {
                                 if (commJobHwVerify.Success) {
                                     // save result for common communication loop
                                     CommServiceResult commServiceResult = new CommServiceResult();
@@ -1479,7 +1479,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                             commInit = false;
                         } else {
                             commJobLockingP4.DoJob();
-                            if (commJobLockingP4.JobState == JobStates.jobDone) {
+                            if (commJobLockingP4.JobState == JobStates.done) {
                                 if (commJobLockingP4.Success) {
                                     state = states.doneOk;
                                     commInit = true;
@@ -1492,11 +1492,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         break;
                     case states.doneOk:
                         ProgressPc = 90d;
-                        JobState = JobStates.jobDone;
+                        JobState = JobStates.done;
                         Success = true;
                         break;
                     case states.doneError:
-                        JobState = JobStates.jobDone;
+                        JobState = JobStates.done;
                         break;
                 }
             }

@@ -155,7 +155,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							if (ivaX != null) 
 							{
 								lintab = new SpecialCommFunctionLintableP3(commServer, context, 
-									SpecialCommFunctions.CommFunctionOperations.WRITE, 
+									SpecialCommFunctions.CommFunctionOperations.download, 
 									128, 
 									synchronizeData.GetVariable("LinTabX") as InstanceVariableArray, 
 									synchronizeData.GetVariable("LinTabY") as InstanceVariableArray, 

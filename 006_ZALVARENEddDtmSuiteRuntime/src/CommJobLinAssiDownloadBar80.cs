@@ -118,7 +118,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						case States.linTable:
 							if (synchronizeData.GetVariable("LinTabX") is InstanceVariableArray)
 							{
-								lintab = new SpecialCommFunctionLintableP3(this.commServer, context, SpecialCommFunctions.CommFunctionOperations.Write, 128, (InstanceVariableArray)synchronizeData.GetVariable("LinTabX"), (InstanceVariableArray)synchronizeData.GetVariable("LinTabY"), this.dictionary);
+								lintab = new SpecialCommFunctionLintableP3(this.commServer, context, SpecialCommFunctions.CommFunctionOperations.download, 128, (InstanceVariableArray)synchronizeData.GetVariable("LinTabX"), (InstanceVariableArray)synchronizeData.GetVariable("LinTabY"), this.dictionary);
 								state = States.waitingLinTable;
 							}
 
@@ -132,7 +132,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							// The step completes only when the table helper reports jobDoned. Its
 							// own Success flag decides OK or error, and its message becomes
 							// lastError.
-							if (lintab.CommFunctionState == JobStates.jobDoned)
+							if (lintab.CommFunctionState == JobStates.done)
 							{
 								if (lintab.Success)
 								{

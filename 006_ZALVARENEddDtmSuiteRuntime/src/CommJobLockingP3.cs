@@ -702,7 +702,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                         reloadJob.DoJob();
 
-                        if (reloadJob.JobState == JobStates.Done)
+                        if (reloadJob.JobState == JobStates.done)
                         {
                             Success = reloadJob.Success;
 

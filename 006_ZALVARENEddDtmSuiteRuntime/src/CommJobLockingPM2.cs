@@ -163,14 +163,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 														}
 														break;
 
-					case States.reload:					changeCounterLoader = new ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctionChangeCounterMet(commServer, context, DtmLibrary.SpecialCommFunctions.CommFunctionOperations.ListParameters, devData, parList, transactionsList);
+					case States.reload:					changeCounterLoader = new ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctionChangeCounterMet(commServer, context, DtmLibrary.SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList);
 														state = States.waitingReload;
 														break;
 
 					// The loader is driven one step per doJob call, just like this job, and its
 					// result is only read once its state is ready.
 					case States.waitingReload:			changeCounterLoader.DoJob();
-														if(changeCounterLoader.CommFunctionState == JobStates.ready)
+														if(changeCounterLoader.CommFunctionState == JobStates.done)
 														{
 															if(changeCounterLoader.Success)
 															{

@@ -161,7 +161,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             case DtmContext.DeviceLockStates.Unlocked:
                                 // The PIN is written through its own communication function, which
                                 // is driven step by step in waitWritePin until it reports Done.
-                                changePin = new SpecialCommFunctionPinProTrac(commServer, context, SpecialCommFunctions.CommFunctionOperations.SafetyActivation, devData, parList, transactionsList, pin);
+                                changePin = new SpecialCommFunctionPinProTrac(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, devData, parList, transactionsList, pin);
                                 state = States.waitWritePin;
                                 break;
                             case DtmContext.DeviceLockStates.Verify:
@@ -173,7 +173,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // The sub-job is advanced once per call to doJob. Its result is only
                         // evaluated once it reports Done.
                         changePin.DoJob();
-                        if (changePin.CommFunctionState == JobStates.Done)
+                        if (changePin.CommFunctionState == JobStates.done)
                         {
                             if (changePin.CommStatus == 0)
                             {

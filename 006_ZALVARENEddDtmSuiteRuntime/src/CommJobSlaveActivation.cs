@@ -204,7 +204,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// The reload job is driven from this job's own polling loop, one step per
 					// call.
 					reloadJob.DoJob();
-					if ( reloadJob.JobState == JobStates.jobDone)
+					if ( reloadJob.JobState == JobStates.done)
 					{
                         Success = reloadJob.Success;
 						if (!Success)

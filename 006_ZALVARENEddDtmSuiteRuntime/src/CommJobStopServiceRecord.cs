@@ -147,7 +147,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				{
 					progress = progressData.GetProgressInfo((int) state, 1, jobType);
 					eventListJob.DoJob();
-					if (eventListJob.JobState == JobStates.jobDone)
+					if (eventListJob.JobState == JobStates.done)
 					{
 						if (eventListJob.Success)
 						{
@@ -182,7 +182,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				{	
 					progress = progressData.GetProgressInfo((int) state, 1, jobType);
 					uploadMinMax.DoJob();
-					if ( uploadMinMax.JobState == JobStates.jobDone)
+					if ( uploadMinMax.JobState == JobStates.done)
 					{
 						// A failed min/max upload still ends in doneOK, so the result is reported
 						// as a success and devData is left unchanged.

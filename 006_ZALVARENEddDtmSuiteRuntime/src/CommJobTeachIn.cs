@@ -308,7 +308,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						}
 						else
 						{
-						    changeCounterLoader = new SpecialCommFunctionChangeCounterP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.ChangeCounter, devData, parList, transactionsList);
+						    changeCounterLoader = new SpecialCommFunctionChangeCounterP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList);
                             state = States.waitingReloadChangeCounter;			
 						}
 					}
@@ -324,7 +324,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     // Waits until the loader reports doneOK; a failed read still ends the job as
                     // successful, only without marking unknown parameters.
-                    if (changeCounterLoader.CommFunctionState == JobStates.doneOK)
+                    if (changeCounterLoader.CommFunctionState == JobStates.done)
                     {  
                         P3Functions funcP3 = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
                         
@@ -346,7 +346,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// progress steps expect.
 					progress = progressData.GetProgressInfo((int)state, reloadJob.Progress.Percent/100.0, jobType);
 
-					if (reloadJob.JobState == JobStates.doneOK)
+					if (reloadJob.JobState == JobStates.done)
 					{
 						Success = reloadJob.Success;
 

@@ -139,7 +139,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
                     case States.waitingDownload:
                         downloadJob.DoJob();
-                        if (downloadJob.JobState == CommJob.JobStates.finished)
+                        if (downloadJob.JobState == CommJob.JobStates.done)
                         {
                             Success = downloadJob.Success;
                             if (!Success)
@@ -298,7 +298,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             else
                             {
                                 changeCounterLoader = new SpecialCommFunctionChangeCounterP3
-                                                  (commServer, context, SpecialCommFunctions.CommFunctionOperations.ChangeCounterLoadFromDevice, devData, parList, transactionsList);
+                                                  (commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList);
                                 state = States.waitingReloadChangeCounter;
                             }
                             break;
@@ -306,7 +306,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case States.waitingReloadChangeCounter:
                         {
                             changeCounterLoader.DoJob();
-                            if (changeCounterLoader.CommFunctionState == CommJob.JobStates.finished)
+                            if (changeCounterLoader.CommFunctionState == CommJob.JobStates.done)
                             {
                                 if (changeCounterLoader.Success)
                                 {
@@ -322,7 +322,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         reloadJob.DoJob();
                         // Upload progress in percent is scaled to a 0 to 1 fraction.
                         progress = progressData.GetProgressInfo((int)state, reloadJob.Progress.Percent / 100.0, jobType);
-                        if (reloadJob.JobState == CommJob.JobStates.finished)
+                        if (reloadJob.JobState == CommJob.JobStates.done)
                         {
                             Success = reloadJob.Success;
                             if (!Success)

@@ -144,7 +144,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     CommJobUploadP3.CopyDataFromIdentInfo(devData, context);
 
                     changeCounterLoader = new SpecialCommFunctionChangeCounterP3(commServer,
-                        context, SpecialCommFunctions.CommFunctionOperations.DownloadParameter, 
+                        context, SpecialCommFunctions.CommFunctionOperations.download, 
                         devData, parList, transactionsList);
 
                     state = States.waitingBaseData;
@@ -297,7 +297,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     // The linearization table is handled with 128 entries for the LinTabX and
                     // LinTabY arrays.
-                    ac = new SpecialCommFunctionLintableP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.DownloadParameter,
+                    ac = new SpecialCommFunctionLintableP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.download,
                         128, (InstanceVariableArray)devData.Variables["LinTabX"],
                         (InstanceVariableArray)devData.Variables["LinTabY"], dictionary);
 

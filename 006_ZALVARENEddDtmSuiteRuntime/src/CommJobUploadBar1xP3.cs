@@ -125,7 +125,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // The change counter loader is created once per run and is then polled on
                         // each call in the next state.
                         changeCounterLoader = new SpecialCommFunctionChangeCounterP3(commServer, context,
-                            SpecialCommFunctions.CommFunctionOperations.Upload, devData, parList, transactionsList);
+                            SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList);
                         state = States.waitingBaseData;
                         break;
                     case States.waitingBaseData:
@@ -136,7 +136,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         changeCounterLoader.DoJob();
                         // The job stays in this state until the loader reports Done. Only Done
                         // together with Success moves on to the unit check.
-                        if (changeCounterLoader.CommFunctionState == CommJob.JobStates.Done)
+                        if (changeCounterLoader.CommFunctionState == CommJob.JobStates.done)
                         {
                             if (changeCounterLoader.Success)
                             {
@@ -301,7 +301,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                         uploadMinMax.DoJob();
                         // The nested job is driven one step per call until its JobState is Done.
-                        if (uploadMinMax.JobState == CommJob.JobStates.Done)
+                        if (uploadMinMax.JobState == CommJob.JobStates.done)
                         {
                             this.Success = uploadMinMax.Success;
 

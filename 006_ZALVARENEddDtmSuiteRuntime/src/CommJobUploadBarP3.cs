@@ -122,7 +122,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         CopyDataFromIdentInfo(devData, context);
 
                         changeCounterLoader = new SpecialCommFunctionChangeCounterP3(commServer, context,
-                            SpecialCommFunctions.CommFunctionOperations.Upload, devData, parList, transactionsList);
+                            SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList);
                         state = States.waitingBaseData;
                         break;
                     case States.waitingBaseData:
@@ -132,7 +132,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         changeCounterLoader.DoJob();
                         // The job waits here until the loader reports Done. A failed loader ends
                         // the job with its status and message.
-                        if (changeCounterLoader.CommFunctionState == CommJob.JobStates.Done)
+                        if (changeCounterLoader.CommFunctionState == CommJob.JobStates.done)
                         {
                             if (changeCounterLoader.Success)
                             {
@@ -275,7 +275,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case States.addElectronics:
                         // The additional electronics are read only when UploadRequired reports
                         // that the current page parameter list needs them.
-                        addElectronics = new SpecialCommFunctionAddElectronicsP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.Upload, devData);
+                        addElectronics = new SpecialCommFunctionAddElectronicsP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, devData);
 
                         if (addElectronics.UploadRequired(pageParameterList))
                             state = States.waitaddElectronics;
@@ -286,7 +286,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         addElectronics.DoJob();
                         // The job continues to the linearization table as soon as this function
                         // reports Done. Its Success is not consulted.
-                        if (addElectronics.CommFunctionState == CommJob.JobStates.Done)
+                        if (addElectronics.CommFunctionState == CommJob.JobStates.done)
                         {
                             state = States.linTable;
                         }
@@ -295,7 +295,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // The table function works on the LinTabX and LinTabY arrays from devData.
                         // It is kept in ac so that Release can cancel it.
                         ac = new SpecialCommFunctionLintableP3(commServer, context,
-                            SpecialCommFunctions.CommFunctionOperations.Upload,
+                            SpecialCommFunctions.CommFunctionOperations.upload,
                             128,
                             devData.Variables["LinTabX"] as InstanceVariableArray,
                             devData.Variables["LinTabY"] as InstanceVariableArray,
@@ -315,7 +315,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         progress = progressData.GetProgressInfo((int)state, ac.Progress, jobType);
 
                         ac.DoJob();
-                        if (ac.CommFunctionState == CommJob.JobStates.Done)
+                        if (ac.CommFunctionState == CommJob.JobStates.done)
                         {
                             // On success, the device tables replace the local LinTabX and LinTabY
                             // arrays. On failure, the job ends with the function's message.
@@ -338,7 +338,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // is decided from the change counters alone, because no page list is
                         // passed.
                         sensLintab = new SpecialCommFunctionSensLintableP3(commServer, context,
-                            SpecialCommFunctions.CommFunctionOperations.Upload,
+                            SpecialCommFunctions.CommFunctionOperations.upload,
                             128,
                             devData.Variables["SensLinTabX"] as InstanceVariableArray,
                             devData.Variables["SensLinTabY"] as InstanceVariableArray,
@@ -357,7 +357,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         progress = progressData.GetProgressInfo((int)state, sensLintab.Progress, jobType);
 
                         sensLintab.DoJob();
-                        if (sensLintab.CommFunctionState == CommJob.JobStates.Done)
+                        if (sensLintab.CommFunctionState == CommJob.JobStates.done)
                         {
                             // On success, the returned arrays replace the local sensor tables. A
                             // failure ends the job with the function's message.
@@ -399,7 +399,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                         uploadMinMax.DoJob();
                         // The nested job is driven one step per call until its JobState is Done.
-                        if (uploadMinMax.JobState == CommJob.JobStates.Done)
+                        if (uploadMinMax.JobState == CommJob.JobStates.done)
                         {
                             this.Success = uploadMinMax.Success;
 

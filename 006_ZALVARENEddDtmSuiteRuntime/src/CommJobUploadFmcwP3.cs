@@ -136,7 +136,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         serialNumberOld = devData.GetVariable("Serialnumber").ValueStr;
 
                         CommJobUploadP3.CopyDataFromIdentInfo(devData, context);
-                        changeCounterLoader = new SpecialCommFunctionChangeCounterP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.nothing, devData, parList, transactionsList);
+                        changeCounterLoader = new SpecialCommFunctionChangeCounterP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList);
                         state = States.waitingBaseData;
                         break;
 
@@ -144,7 +144,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                     case States.waitingBaseData:
                         progress = progressData.GetProgressInfo((int)state, changeCounterLoader.Progress, jobType);
                         changeCounterLoader.DoJob();
-                        if (changeCounterLoader.CommFunctionState == JobStates.eDone) {
+                        if (changeCounterLoader.CommFunctionState == JobStates.done) {
                             if (changeCounterLoader.Success) {
                                 changeCounters = changeCounterLoader.ChangeCounterList;
                                 // In non-sync mode, parameters whose state is unknown are marked
@@ -286,7 +286,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         }
                         break;
                     case States.addElectronics:
-                        addElectronics = new SpecialCommFunctionAddElectronicsP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.nothing, devData);
+                        addElectronics = new SpecialCommFunctionAddElectronicsP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, devData);
                         // pageParameterList is passed through and may be null. The false signal
                         // step below treats null as "all parameters".
                         if (addElectronics.UploadRequired(pageParameterList)) {
@@ -298,14 +298,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         break;
                     case States.waitaddElectronics:
                         addElectronics.DoJob();
-                        if (addElectronics.CommFunctionState == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobStates.eDone) {
+                        if (addElectronics.CommFunctionState == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobStates.done) {
                             state = States.linTable;
                         }
                         break;
 
                     // Load linearisation table.
                     case States.linTable:
-                        ac = new SpecialCommFunctionLintableP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.nothing, 128,
+                        ac = new SpecialCommFunctionLintableP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, 128,
                             (InstanceVariableArray)devData.Variables["LinTabX"],
                             (InstanceVariableArray)devData.Variables["LinTabY"],
                             dictionary
@@ -324,7 +324,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                     case States.waitingLinTable:
                         progress = progressData.GetProgressInfo((int)state, ac.Progress, jobType);
                         ac.DoJob();
-                        if (ac.CommFunctionState == CommJob.JobStates.eDone) {
+                        if (ac.CommFunctionState == CommJob.JobStates.done) {
                             if (ac.Success) {
                                 // On success the instance arrays are replaced by the tables the
                                 // function read, not updated in place.
@@ -356,7 +356,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                     // Poll lin assistant documentation
                     case States.waitingLinAssistDocu:
                         linAssistDocu.DoJob();
-                        if (linAssistDocu.JobState == JobStates.eDone) {
+                        if (linAssistDocu.JobState == JobStates.done) {
                             // A failed documentation load is only written to the debug output. The
                             // upload continues with the false signal step.
                             if (!linAssistDocu.Success) {
@@ -395,7 +395,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                     case States.waitingFalseSignal:
                         progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
                         loadFalseSignalP3.DoJob();
-                        if (loadFalseSignalP3.JobState == JobStates.eDone) {
+                        if (loadFalseSignalP3.JobState == JobStates.done) {
                             state = States.falseSignalCurveBlob;
                         }
                         break;
@@ -432,7 +432,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         loadFalseEchoBlob.DoJob();
                         // Completion moves on regardless of the result. A non-empty error text is
                         // only added to errorLogger, so a blob failure does not fail the upload.
-                        if (loadFalseEchoBlob.JobState == JobStates.eDone) {
+                        if (loadFalseEchoBlob.JobState == JobStates.done) {
                             state = States.comparisonCurve;
                             String e = loadFalseEchoBlob.GetLastError();
                             if (e != "") {
@@ -465,7 +465,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                     case States.waitComparisonCurve:
                         progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
                         loadEchoCurveStorage.DoJob();
-                        if (loadEchoCurveStorage.JobState == JobStates.eDone) {
+                        if (loadEchoCurveStorage.JobState == JobStates.done) {
                             Success = loadEchoCurveStorage.Success;
                             if (!Success) {
                                 state = States.doneOK; // comparison curve not load
@@ -492,7 +492,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                     case States.waitMinMaxValues:
                         progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
                         uploadMinMax.DoJob();
-                        if (uploadMinMax.JobState == JobStates.eDone) {
+                        if (uploadMinMax.JobState == JobStates.done) {
                             Success = uploadMinMax.Success;
                             if (!Success) {
                                 state = States.doneOK;

@@ -144,13 +144,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     // The change counters must be loaded before the item list is built.
                     // getUploadItemList uses them to skip groups whose counters are equal.
-                    changeCounterLoader = new DtmLibrary.SpecialCommFunctionChangeCounterMet(commServer, context, SpecialCommFunctions.CommFunctionOperations.Download, devData, parList, transactionsList);
+                    changeCounterLoader = new DtmLibrary.SpecialCommFunctionChangeCounterMet(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, devData, parList, transactionsList);
                     state = States.waitingBaseData;
                     break;
                 case States.waitingBaseData:
                     progress = progressData.GetProgressInfo((int) state, changeCounterLoader.Progress, jobType);
                     changeCounterLoader.DoJob();
-                    if (changeCounterLoader.CommFunctionState == JobStates.Done)
+                    if (changeCounterLoader.CommFunctionState == JobStates.done)
                     {
                         if (changeCounterLoader.Success)
 						{
@@ -209,7 +209,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // download goes straight to doneOK.
                     if (!reloadAfterDownload)
                     {
-                        modificationDate = new DtmLibrary.SpecialCommFunctionModificationDate(commServer, context, SpecialCommFunctions.CommFunctionOperations.Download, devData, parList, transactionsList);
+                        modificationDate = new DtmLibrary.SpecialCommFunctionModificationDate(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, devData, parList, transactionsList);
                         state = States.waitingModificationDate;
                     }
                     else
@@ -222,7 +222,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // function, so this step's share does not advance smoothly.
                     progress = progressData.GetProgressInfo((int)state, comm.GetProgress(), jobType);
                     modificationDate.DoJob();
-                    if (modificationDate.CommFunctionState == JobStates.Done)
+                    if (modificationDate.CommFunctionState == JobStates.done)
                     {
                         if (modificationDate.Success)
                         {

@@ -222,7 +222,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         this.changeCounterLoader = 
                             new SpecialCommFunctionChangeCounterMet(this.commServer, 
                                                                     this.context,
-                                                                    SpecialCommFunctions.CommFunctionOperations.Read,
+                                                                    SpecialCommFunctions.CommFunctionOperations.upload,
                                                                     this.devData,
                                                                     this.parList,
                                                                     this.transactionsList);
@@ -236,7 +236,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         this.changeCounterLoader.DoJob();
                         // The loader runs one slice per tick; the outcome is checked only once it
                         // reports jobDone.
-                        if (this.changeCounterLoader.CommFunctionState == JobStates.jobDone)
+                        if (this.changeCounterLoader.CommFunctionState == JobStates.done)
                         {
                             if (changeCounterLoader.Success)
                             {
@@ -1070,7 +1070,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         // The job is created with the Write operation. Its success is not checked;
                         // once it is done the chain always moves on to linTable.
-                        checkTB = new SpecialCommFunctionCheckTBSourceType(commServer, context, SpecialCommFunctions.CommFunctionOperations.Write,
+                        checkTB = new SpecialCommFunctionCheckTBSourceType(commServer, context, SpecialCommFunctions.CommFunctionOperations.download,
                             this.devData, this.parList, this.transactionsList);
                         this.state = States.waitTBSourceType;
                     }
@@ -1078,7 +1078,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.waitTBSourceType:
                     {
                         checkTB.DoJob();
-                        if (checkTB.CommFunctionState == JobStates.jobDone)
+                        if (checkTB.CommFunctionState == JobStates.done)
                         {
                             this.state = States.linTable;
                         }
@@ -1099,7 +1099,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // change counters say the table differs; otherwise the number advances
                             // and this state runs again on the next tick.
                             this.lintab = new SpecialCommFunctionLintable(this.commServer, this.context,
-                                SpecialCommFunctions.CommFunctionOperations.Read, this.lintabNr,
+                                SpecialCommFunctions.CommFunctionOperations.upload, this.lintabNr,
                                 (InstanceVariableArray)this.devData.Groups["LT"].Blocks[this.lintabNr.ToString()].Variables["LinTabX"],
                                 (InstanceVariableArray)this.devData.Groups["LT"].Blocks[this.lintabNr.ToString()].Variables["LinTabY"]);
 
@@ -1129,7 +1129,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.waitingLinTable:
                     {
                         this.lintab.DoJob();
-                        if (this.lintab.CommFunctionState == JobStates.jobDone)
+                        if (this.lintab.CommFunctionState == JobStates.done)
                         {
                             if (this.lintab.Success)
                             {
@@ -1166,7 +1166,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                         this.fileLoader =
                             new SpecialCommFunctionFileLoader(this.commServer,
-                                this.context, SpecialCommFunctions.CommFunctionOperations.Read,
+                                this.context, SpecialCommFunctions.CommFunctionOperations.upload,
                                 this.devData, this.parList, this.transactionsList, file);
 
                         // A file whose change counter is absent from the device list is never
@@ -1189,7 +1189,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         this.progress = this.progressData.GetProgressInfo((int)this.state, this.fileLoader.Progress, this.jobType);
                         this.fileLoader.DoJob();
-                        if (this.fileLoader.CommFunctionState == JobStates.jobDone)
+                        if (this.fileLoader.CommFunctionState == JobStates.done)
                         {
                             if (this.fileLoader.Success)
                                 this.state = States.initFile2;
@@ -1207,7 +1207,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                         this.fileLoader =
                             new SpecialCommFunctionFileLoader(this.commServer,
-                                this.context, SpecialCommFunctions.CommFunctionOperations.Read,
+                                this.context, SpecialCommFunctions.CommFunctionOperations.upload,
                                 this.devData, this.parList, this.transactionsList, file);
 
                         ChangeCounter cc = this.changeCounters.GetItem(changeCounterItem);
@@ -1227,7 +1227,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         this.progress = this.progressData.GetProgressInfo((int)this.state, this.fileLoader.Progress, this.jobType);
                         this.fileLoader.DoJob();
-                        if (this.fileLoader.CommFunctionState == JobStates.jobDone)
+                        if (this.fileLoader.CommFunctionState == JobStates.done)
                         {
                             if (this.fileLoader.Success)
                                 this.state = States.initFile3;
@@ -1245,7 +1245,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                         this.fileLoader =
                             new SpecialCommFunctionFileLoader(this.commServer,
-                                this.context, SpecialCommFunctions.CommFunctionOperations.Read,
+                                this.context, SpecialCommFunctions.CommFunctionOperations.upload,
                                 this.devData, this.parList, this.transactionsList, file);
 
                         ChangeCounter cc = this.changeCounters.GetItem(changeCounterItem);
@@ -1277,7 +1277,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         this.progress = this.progressData.GetProgressInfo((int)this.state, this.fileLoader.Progress, this.jobType);
                         this.fileLoader.DoJob();
-                        if (this.fileLoader.CommFunctionState == JobStates.jobDone)
+                        if (this.fileLoader.CommFunctionState == JobStates.done)
                         {
                             if (this.fileLoader.Success)
                             {
@@ -1407,7 +1407,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.waitingPasswordVvo:
                     {
                         this.vvoPasswordJob.DoJob();
-                        if (this.vvoPasswordJob.JobState == CommJob.JobStates.jobDone)
+                        if (this.vvoPasswordJob.JobState == CommJob.JobStates.done)
                         {
                             if (this.vvoPasswordJob.Success)
                             {
@@ -1438,7 +1438,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         {
                             this.modificationDate =
                                 new SpecialCommFunctionModificationDate(this.commServer,
-                                    this.context, SpecialCommFunctions.CommFunctionOperations.Read,
+                                    this.context, SpecialCommFunctions.CommFunctionOperations.upload,
                                     this.devData, this.parList, this.transactionsList);
 
                             this.state = States.waitingModificationDate;
@@ -1452,7 +1452,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.waitingModificationDate:
                     {
                         this.modificationDate.DoJob();
-                        if (this.modificationDate.CommFunctionState == JobStates.jobDone)
+                        if (this.modificationDate.CommFunctionState == JobStates.done)
                         {
                             if (this.modificationDate.Success)
                             {

@@ -112,7 +112,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         devData.GetVariable("SubDeviceType").Status = InstanceVariables.InstanceDataStatusTypes.datasetOnline;    // nicht korrigieren
                         serialNumberOld = devData.GetVariable("Serialnumber").ValueStr;
                         #endregion
-                        changeCounterLoader = new SpecialCommFunctionChangeCounterMetV2(commServer, context, SpecialCommFunctions.CommFunctionOperations.read, devData, parList, transactionsList);
+                        changeCounterLoader = new SpecialCommFunctionChangeCounterMetV2(commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList);
                         state = States.waitingBaseData;
                         break;
 
@@ -793,7 +793,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         {
                             lintab = new SpecialCommFunctionLintable(commServer,
                                                                      context,
-                                                                     DtmLibrary.SpecialCommFunctions.CommFunctionOperations.read,
+                                                                     DtmLibrary.SpecialCommFunctions.CommFunctionOperations.upload,
                                                                      lintabNr,
                                                                      devData.Groups["LT"].Blocks[lintabNr.ToString()].Variables["LinTabX"] as InstanceVariableArray,
                                                                      devData.Groups["LT"].Blocks[lintabNr.ToString()].Variables["LinTabY"] as InstanceVariableArray);

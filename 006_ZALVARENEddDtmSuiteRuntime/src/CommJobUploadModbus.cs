@@ -127,7 +127,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     this.changeCounterLoader.DoJob();
 
-                    if (this.changeCounterLoader.CommFunctionState == JobStates.Done)
+                    if (this.changeCounterLoader.CommFunctionState == JobStates.done)
                     {
                         if (this.changeCounterLoader.Success)
                         {
@@ -212,7 +212,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case CommJobUploadModbus.States.waitingModificationDate:
                     modificationDate.DoJob();
 
-                    if (modificationDate.CommFunctionState == JobStates.Done)
+                    if (modificationDate.CommFunctionState == JobStates.done)
                     {
                         if (modificationDate.Success)
                             state = CommJobUploadModbus.States.subDeviceSnr;

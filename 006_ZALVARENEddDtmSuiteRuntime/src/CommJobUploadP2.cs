@@ -125,7 +125,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             
             devData.GetVariable("SubDeviceType").Status = InstanceVariables.InstanceDataStatusTypes.ok;
 
-						changeCounterLoader=SpecialCommFunctionChangeCounter.NewCounterLoader(commServer,context,SpecialCommFunctions.CommFunctionOperations.upLoad,devData,parList,transactionsList);
+						changeCounterLoader=SpecialCommFunctionChangeCounter.NewCounterLoader(commServer,context,SpecialCommFunctions.CommFunctionOperations.upload,devData,parList,transactionsList);
 
             // Kept so PostReadCheckSerialNumber can compare it with the value read in this job.
             serialNumberOld = devData.GetVariable("Serialnumber").ValueStr;
@@ -302,7 +302,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						break;
 					case States.linTable:
 						// Laden der Lintabelle:
-						lintab = new SpecialCommFunctionLintable(commServer,context,SpecialCommFunctions.CommFunctionOperations.upLoad,128,(InstanceVariableArray)devData.Variables["LinTabX"],(InstanceVariableArray)devData.Variables["LinTabY"]);
+						lintab = new SpecialCommFunctionLintable(commServer,context,SpecialCommFunctions.CommFunctionOperations.upload,128,(InstanceVariableArray)devData.Variables["LinTabX"],(InstanceVariableArray)devData.Variables["LinTabY"]);
 						if(lintab.UpDnloadRequired(changeCounters))
 						{
 							state = States.waitingLinTable;
@@ -337,7 +337,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						{
 							// Table id 129 is the sensor linearisation table and is read only for
 							// MpsK5 devices, with end value 10000.
-							lintab = new SpecialCommFunctionLintable(commServer,context,SpecialCommFunctions.CommFunctionOperations.upLoad,129,(InstanceVariableArray)devData.Variables["SensLinTabX"],(InstanceVariableArray)devData.Variables["SensLinTabY"]);
+							lintab = new SpecialCommFunctionLintable(commServer,context,SpecialCommFunctions.CommFunctionOperations.upload,129,(InstanceVariableArray)devData.Variables["SensLinTabX"],(InstanceVariableArray)devData.Variables["SensLinTabY"]);
 							lintab.EndValue = 10000;
 							if(lintab.UpDnloadRequiredSensLin(changeCounters))
 							{
@@ -523,7 +523,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (!reloadAfterDownload)
             {
               // Laden des Änderungsdatum:
-              modificationDate = new SpecialCommFunctionModificationDate(commServer, context, SpecialCommFunctions.CommFunctionOperations.upLoad, devData, parList, transactionsList);
+              modificationDate = new SpecialCommFunctionModificationDate(commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList);
               state = States.waitingModificationDate;
             }
             else

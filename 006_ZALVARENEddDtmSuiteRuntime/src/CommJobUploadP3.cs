@@ -206,7 +206,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // parameter read.
                         CopyDataFromIdentInfo(devData, context);
 
-                        changeCounterLoader = new SpecialCommFunctionChangeCounterP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.Upload, devData, parList, transactionsList);
+                        changeCounterLoader = new SpecialCommFunctionChangeCounterP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList);
                         state = States.waitingBaseData;
                         break;
                     }
@@ -214,7 +214,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         progress = progressData.GetProgressInfo((int)state, changeCounterLoader.Progress, jobType);
                         this.changeCounterLoader.DoJob();
-                        if (this.changeCounterLoader.CommFunctionState == JobStates.Done)
+                        if (this.changeCounterLoader.CommFunctionState == JobStates.done)
                         {
                             if (this.changeCounterLoader.Success)
                             {
@@ -396,7 +396,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         //Fehlerbehebung wegen Softwarefehler die die Devicebeschreibung ändern
 
                         addElectronics = new SpecialCommFunctionAddElectronicsP3(commServer, context,
-                            SpecialCommFunctions.CommFunctionOperations.Upload, devData);
+                            SpecialCommFunctions.CommFunctionOperations.upload, devData);
                         // The addElectronics sub-function runs only when it reports that the page
                         // list, or the full upload, needs it. Its own result does not stop the
                         // upload.
@@ -409,7 +409,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.waitaddElectronics:
                     {
                         addElectronics.DoJob();
-                        if (addElectronics.CommFunctionState == JobStates.Done)
+                        if (addElectronics.CommFunctionState == JobStates.done)
                         {
                             state = States.linTable;
                         }
@@ -420,7 +420,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         ac = new SpecialCommFunctionLintableP3(
                             commServer,
                             context,
-                            SpecialCommFunctions.CommFunctionOperations.Upload, 128,
+                            SpecialCommFunctions.CommFunctionOperations.upload, 128,
                             (InstanceVariableArray)devData.Variables["LinTabX"],
                             (InstanceVariableArray)devData.Variables["LinTabY"],
                             dictionary);
@@ -440,7 +440,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         progress = progressData.GetProgressInfo((int)state, ac.Progress, jobType);
                         ac.DoJob();
-                        if (ac.CommFunctionState == JobStates.Done)
+                        if (ac.CommFunctionState == JobStates.done)
                         {
                             if (ac.Success)
                             {
@@ -495,7 +495,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // step.
                         progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
                         loadFalseSignalP3.DoJob();
-                        if (loadFalseSignalP3.JobState == JobStates.Done)
+                        if (loadFalseSignalP3.JobState == JobStates.done)
                         {
                             state = States.falseSignalCurveBlob;
                         }
@@ -531,7 +531,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
                         loadFalseEchoBlob.DoJob();
-                        if (loadFalseEchoBlob.JobState == JobStates.Done)
+                        if (loadFalseEchoBlob.JobState == JobStates.done)
                         {
                             state = States.comparisonCurve;
 
@@ -570,7 +570,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
                         loadEchoCurveStorage.DoJob();
-                        if (loadEchoCurveStorage.JobState == JobStates.Done)
+                        if (loadEchoCurveStorage.JobState == JobStates.done)
                         {
                             // A failed comparison curve skips the min/max values and goes straight
                             // to the normal finish, so the job still completes and FDT can
@@ -608,7 +608,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
                         uploadMinMax.DoJob();
-                        if (uploadMinMax.JobState == JobStates.Done)
+                        if (uploadMinMax.JobState == JobStates.done)
                         {
                             this.Success = uploadMinMax.Success;
                             //in case of an error jump to the next download else FDT will not disconnect.

@@ -152,14 +152,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // doneOK.
                     serialNumberOld = devData.GetVariable("Serialnumber").ValueStr;
 
-                    changeCounterLoader = new DtmLibrary.SpecialCommFunctionChangeCounterMet(commServer, context, DtmLibrary.SpecialCommFunctions.CommFunctionOperations.cfOperationDownload, devData, parList, transactionsList);
+                    changeCounterLoader = new DtmLibrary.SpecialCommFunctionChangeCounterMet(commServer, context, DtmLibrary.SpecialCommFunctions.CommFunctionOperations.download, devData, parList, transactionsList);
                     state = States.waitingBaseData;
                     break;
 
                 case States.waitingBaseData:
                     progress = progressData.GetProgressInfo((int)state, changeCounterLoader.Progress, jobType);
                     changeCounterLoader.DoJob();
-                    if (changeCounterLoader.CommFunctionState == JobStates.Finished)
+                    if (changeCounterLoader.CommFunctionState == JobStates.done)
                     {
                         if (changeCounterLoader.Success)
                         {
@@ -649,7 +649,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadParameter);
                         string cc = "ChangeCounterFile1";
 
-                        fileLoader = new DtmLibrary.SpecialCommFunctionFileLoader(commServer, context, DtmLibrary.SpecialCommFunctions.CommFunctionOperations.cfOperationDownload, devData, parList, transactionsList, vmFileIndex1);
+                        fileLoader = new DtmLibrary.SpecialCommFunctionFileLoader(commServer, context, DtmLibrary.SpecialCommFunctions.CommFunctionOperations.download, devData, parList, transactionsList, vmFileIndex1);
                         DtmLibrary.ChangeCounter co1 = changeCounters.GetItem(cc);
                         if (co1 != null)
                         {
@@ -667,7 +667,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.waitFile1:
                     progress = progressData.GetProgressInfo((int)state, fileLoader.Progress, this.jobType);
                     fileLoader.DoJob();
-                    if (fileLoader.CommFunctionState == JobStates.Finished)
+                    if (fileLoader.CommFunctionState == JobStates.done)
                     {
                         if (fileLoader.Success)
                             state = States.initFile2;
@@ -683,7 +683,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         int vmFileIndex1 = 2;
                         comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadParameter);
                         string cc = "ChangeCounterFile2";
-                        fileLoader = new DtmLibrary.SpecialCommFunctionFileLoader(commServer, context, DtmLibrary.SpecialCommFunctions.CommFunctionOperations.cfOperationDownload, devData, parList, transactionsList, vmFileIndex1);
+                        fileLoader = new DtmLibrary.SpecialCommFunctionFileLoader(commServer, context, DtmLibrary.SpecialCommFunctions.CommFunctionOperations.download, devData, parList, transactionsList, vmFileIndex1);
                         DtmLibrary.ChangeCounter co1 = changeCounters.GetItem(cc);
                         if (co1 != null)
                         {
@@ -701,7 +701,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.waitFile2:
                     progress = progressData.GetProgressInfo((int)state, fileLoader.Progress, this.jobType);
                     fileLoader.DoJob();
-                    if (fileLoader.CommFunctionState == JobStates.Finished)
+                    if (fileLoader.CommFunctionState == JobStates.done)
                     {
                         if (fileLoader.Success)
                             state = States.initFile3;
@@ -717,7 +717,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         int vmFileIndex1 = 3;
                         comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadParameter);
                         string cc = "ChangeCounterFile3";
-                        fileLoader = new DtmLibrary.SpecialCommFunctionFileLoader(commServer, context, DtmLibrary.SpecialCommFunctions.CommFunctionOperations.cfOperationDownload, devData, parList, transactionsList, vmFileIndex1);
+                        fileLoader = new DtmLibrary.SpecialCommFunctionFileLoader(commServer, context, DtmLibrary.SpecialCommFunctions.CommFunctionOperations.download, devData, parList, transactionsList, vmFileIndex1);
                         DtmLibrary.ChangeCounter co1 = changeCounters.GetItem(cc);
                         if (co1 != null)
                         {
@@ -735,7 +735,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.waitFile3:
                     progress = progressData.GetProgressInfo((int)state, fileLoader.Progress, this.jobType);
                     fileLoader.DoJob();
-                    if (fileLoader.CommFunctionState == JobStates.Finished)
+                    if (fileLoader.CommFunctionState == JobStates.done)
                     {
                         if (fileLoader.Success)
                             state = States.modificationDate;
@@ -748,7 +748,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // Wenn neu geladen wird, z.B. für Parameter mem2puc oder idcode, dann keinen neuen MD-Timestamp holen.
                     if (!reloadAfterDownload)
                     {
-                        modificationDate = new DtmLibrary.SpecialCommFunctionModificationDate(commServer, context, DtmLibrary.SpecialCommFunctions.CommFunctionOperations.cfOperationDownload, devData, parList, transactionsList);
+                        modificationDate = new DtmLibrary.SpecialCommFunctionModificationDate(commServer, context, DtmLibrary.SpecialCommFunctions.CommFunctionOperations.download, devData, parList, transactionsList);
                         state = States.waitingModificationDate;
                     }
                     else
@@ -759,7 +759,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 case States.waitingModificationDate:
                     modificationDate.DoJob();
-                    if (modificationDate.CommFunctionState == JobStates.Finished)
+                    if (modificationDate.CommFunctionState == JobStates.done)
                     {
                         if (modificationDate.Success)
                         {

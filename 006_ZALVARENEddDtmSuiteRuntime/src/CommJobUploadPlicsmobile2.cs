@@ -165,13 +165,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // Kept so the post-read check in doneOK can compare the old serial number with
                     // the one just read.
                     serialNumberOld = devData.GetVariable("Serialnumber").ValueStr;
-					changeCounterLoader = new SpecialCommFunctionChangeCounterMet(commServer,context,SpecialCommFunctions.CommFunctionOperations.Upload,devData,parList,transactionsList);
+					changeCounterLoader = new SpecialCommFunctionChangeCounterMet(commServer,context,SpecialCommFunctions.CommFunctionOperations.upload,devData,parList,transactionsList);
 					state = States.waitingBaseData;
 					break;
 				case States.waitingBaseData:
 					progress = progressData.GetProgressInfo((int)state,changeCounterLoader.Progress,this.jobType);
 					changeCounterLoader.DoJob();
-					if (changeCounterLoader.CommFunctionState == JobStates.Done)
+					if (changeCounterLoader.CommFunctionState == JobStates.done)
 					{
 						if (changeCounterLoader.Success)
 						{
@@ -543,7 +543,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     int fileNo = 1;
                     comm = commServer.NewCommPacket(NetCommWrapper.Command.Multi);
 					string cct = "ChangeCounterFile1";
-					fileLoader = new SpecialCommFunctionFileLoader(commServer, context, SpecialCommFunctions.CommFunctionOperations.Upload, devData, parList, transactionsList, fileNo);
+					fileLoader = new SpecialCommFunctionFileLoader(commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList, fileNo);
                     ChangeCounter cc1 = changeCounters.GetItem(cct);
                     if (cc1 != null)
                     {
@@ -560,7 +560,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.waitFile1:
                     progress = progressData.GetProgressInfo((int)state, fileLoader.Progress, this.jobType);
                     fileLoader.DoJob();
-                    if (fileLoader.CommFunctionState == JobStates.Done)
+                    if (fileLoader.CommFunctionState == JobStates.done)
                     {
                         if (fileLoader.Success)
                             state = States.initFile2;
@@ -574,7 +574,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     fileNo = 2;
 					cct = "ChangeCounterFile2";
 					comm = commServer.NewCommPacket(NetCommWrapper.Command.Multi);
-                    fileLoader = new SpecialCommFunctionFileLoader(commServer, context, SpecialCommFunctions.CommFunctionOperations.Upload, devData, parList, transactionsList, fileNo);
+                    fileLoader = new SpecialCommFunctionFileLoader(commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList, fileNo);
                     ChangeCounter cc2 = changeCounters.GetItem(cct);
                     if (cc2 != null)
                     {
@@ -589,7 +589,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.waitFile2:
                     progress = progressData.GetProgressInfo((int)state, fileLoader.Progress, this.jobType);
                     fileLoader.DoJob();
-                    if (fileLoader.CommFunctionState == JobStates.Done)
+                    if (fileLoader.CommFunctionState == JobStates.done)
                     {
                         if (fileLoader.Success)
                             state = States.initFile3;
@@ -603,7 +603,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     fileNo = 3;
 					cct = "ChangeCounterFile3";
 					comm = commServer.NewCommPacket(NetCommWrapper.Command.Multi);
-                    fileLoader = new SpecialCommFunctionFileLoader(commServer, context, SpecialCommFunctions.CommFunctionOperations.Upload, devData, parList, transactionsList, fileNo);
+                    fileLoader = new SpecialCommFunctionFileLoader(commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList, fileNo);
                     ChangeCounter cc3 = changeCounters.GetItem(cct);
                     if (cc3 != null)
                     {
@@ -618,7 +618,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.waitFile3:
                     progress = progressData.GetProgressInfo((int)state, fileLoader.Progress, this.jobType);
                     fileLoader.DoJob();
-                    if (fileLoader.CommFunctionState == JobStates.Done)
+                    if (fileLoader.CommFunctionState == JobStates.done)
                     {
                         if (fileLoader.Success)
                             state = States.modificationDate;
@@ -632,7 +632,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // directly.
                     if (!reloadAfterDownload)
                     {
-                        modificationDate = new SpecialCommFunctionModificationDate(commServer, context, SpecialCommFunctions.CommFunctionOperations.Upload, devData, parList, transactionsList);
+                        modificationDate = new SpecialCommFunctionModificationDate(commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList);
                         state = States.waitingModificationDate;
                     }
                     else
@@ -642,7 +642,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     break;
                 case States.waitingModificationDate:
                     modificationDate.DoJob();
-                    if (modificationDate.CommFunctionState == JobStates.Done)
+                    if (modificationDate.CommFunctionState == JobStates.done)
                     {
                         if (modificationDate.Success)
                         {

@@ -136,7 +136,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     changeCounterLoader = new DtmLibrary.SpecialCommFunctionChangeCounterP3(
                         commServer, 
                         context, 
-                        SpecialCommFunctions.CommFunctionOperations.Read, 
+                        SpecialCommFunctions.CommFunctionOperations.upload, 
                         devData, 
                         parList, 
                         transactionsList);

@@ -135,7 +135,7 @@ public class CommJobUploadPuls2xP3 : CommJobUploadP3
 
                  CopyDataFromIdentInfo(devData, context);
 
-                 changeCounterLoader = new Runtime.DtmLibrary.SpecialCommFunctionChangeCounterP3(commServer, context, Runtime.DtmLibrary.SpecialCommFunctions.CommFunctionOperations.run, devData, parList, transactionsList);
+                 changeCounterLoader = new Runtime.DtmLibrary.SpecialCommFunctionChangeCounterP3(commServer, context, Runtime.DtmLibrary.SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList);
                  state = States.waitingBaseData;
                  return;
 
@@ -301,7 +301,7 @@ public class CommJobUploadPuls2xP3 : CommJobUploadP3
                  // The table is requested with 128 points into the existing LinTabX and LinTabY
                  // arrays.
                  ac = new Runtime.DtmLibrary.SpecialCommFunctionLintableP3(commServer,
-                     context, Runtime.DtmLibrary.SpecialCommFunctions.CommFunctionOperations.run, 128,
+                     context, Runtime.DtmLibrary.SpecialCommFunctions.CommFunctionOperations.upload, 128,
                      (Runtime.Variables.InstanceVariableArray)  devData.Variables["LinTabX"],
                      (Runtime.Variables.InstanceVariableArray)  devData.Variables["LinTabY"], dictionary);
                  // The table is read only when the counters show a change and the page parameter

@@ -94,13 +94,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                     serialNumberOld = devData.GetVariable("Serialnumber").ValueStr;
                     // Define what SerialnumberDevice and ValueStr of current short address is going to be.
                     CopyDataFromIdentInfo(devData, context);
-                    changeCounterLoader = new DtmLibrary.SpecialCommFunctionChangeCounterP3(commServer, context, DtmLibrary.SpecialCommFunctions.CommFunctionOperations.read, devData, parList, transactionsList);
+                    changeCounterLoader = new DtmLibrary.SpecialCommFunctionChangeCounterP3(commServer, context, DtmLibrary.SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList);
                     state = States.waitingBaseData;
                     break;
                 case States.waitingBaseData:
                     progress = progressData.GetProgressInfo((int)state, changeCounterLoader.Progress, jobType);
                     changeCounterLoader.DoJob();
-                    if (changeCounterLoader.CommFunctionState == JobStates.finished) {
+                    if (changeCounterLoader.CommFunctionState == JobStates.done) {
                         if (changeCounterLoader.Success) {
                             changeCounters = changeCounterLoader.ChangeCounterList;
                             // In non-sync mode the change counters are not compared; every
@@ -226,7 +226,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                     }
                     break;
                 case States.linTable:
-                    ac = new DtmLibrary.SpecialCommFunctionLintableP3(commServer, context, DtmLibrary.SpecialCommFunctions.CommFunctionOperations.read,
+                    ac = new DtmLibrary.SpecialCommFunctionLintableP3(commServer, context, DtmLibrary.SpecialCommFunctions.CommFunctionOperations.upload,
                         128, // Communicationindex
                         devData.Variables["LinTabX"] as InstanceVariableArray,
                         devData.Variables["LinTabY"] as InstanceVariableArray,
@@ -241,7 +241,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                 case States.waitingLinTable:
                     progress = progressData.GetProgressInfo((int)state, ac.Progress, jobType);
                     ac.DoJob();
-                    if (ac.CommFunctionState == JobStates.finished) {
+                    if (ac.CommFunctionState == JobStates.done) {
                         if (ac.Success) {
                             // The arrays from the comm function replace the stored table
                             // variables, so the variables passed in above are not relied on to be
@@ -284,7 +284,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                     loadFalseSignalP3.DoJob();
                     // The sub job's Success is not read here, so a failed false signal upload
                     // still lets the main job go on.
-                    if (loadFalseSignalP3.JobState == JobStates.finished)
+                    if (loadFalseSignalP3.JobState == JobStates.done)
                         state = States.falseSignalCurveBlob;
                     break;
                 case States.falseSignalCurveBlob:
@@ -311,7 +311,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                 case States.waitingFalseSignalCurveBlob:
                     progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
                     loadFalseEchoBlob.DoJob();
-                    if (loadFalseEchoBlob.JobState == JobStates.finished) {
+                    if (loadFalseEchoBlob.JobState == JobStates.done) {
                         state = States.minMaxValues;
                         // Errors of the blob upload are only logged; the job goes on to the
                         // min/max values either way.
@@ -335,7 +335,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                 case States.waitMinMaxValues:
                     progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
                     uploadMinMax.DoJob();
-                    if (uploadMinMax.JobState == JobStates.finished) {
+                    if (uploadMinMax.JobState == JobStates.done) {
 
                         // A failed min/max upload leaves Success false here, but doneOK sets it
                         // back to true.

@@ -144,7 +144,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     CopyDataFromIdentInfo(devData, context);
 
                     changeCounterLoader = new SpecialCommFunctionChangeCounterP3(
-                        commServer, context, SpecialCommFunctions.CommFunctionOperations.Upload,
+                        commServer, context, SpecialCommFunctions.CommFunctionOperations.upload,
                         devData, parList, transactionsList);
                     // An FDT3 UI upload skips the change counters and units. changeCounters stays
                     // the empty list from the constructor, so later UploadRequired checks see no
@@ -317,7 +317,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     break;
 
                 case States.addElectronics:
-                    addElectronics = new SpecialCommFunctionAddElectronicsP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.Upload, devData);
+                    addElectronics = new SpecialCommFunctionAddElectronicsP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, devData);
                     // addElectronics is created even when no upload is needed. Its result is not
                     // checked, so a failure there does not stop the job.
                     if (addElectronics.UploadRequired(pageParameterList))
@@ -337,7 +337,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 case States.linTable:
                     ac = new SpecialCommFunctionLintableP3(commServer, context,
-                        SpecialCommFunctions.CommFunctionOperations.Upload, 128,
+                        SpecialCommFunctions.CommFunctionOperations.upload, 128,
                         (InstanceVariableArray)devData.Variables["LinTabX"],
                         (InstanceVariableArray)devData.Variables["LinTabY"],
                         dictionary);

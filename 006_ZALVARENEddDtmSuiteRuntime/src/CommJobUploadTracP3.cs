@@ -84,7 +84,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                         CommJobUploadP3.CopyDataFromIdentInfo(devData, context);
 
-                        changeCounterLoader = new SpecialCommFunctionChangeCounterP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.Upload, devData, parList, transactionsList);
+                        changeCounterLoader = new SpecialCommFunctionChangeCounterP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList);
 
                         state = States.waitingBaseData;
                         break;
@@ -252,7 +252,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // A new table object is built for each pass. UpDnloadRequired decides from
                         // the change counters whether this table is read at all. If it is not, the
                         // job moves straight on to the next table.
-                        lintab = new SpecialCommFunctionLintableTrac(commServer, context, transactionsList, SpecialCommFunctions.CommFunctionOperations.Upload, "Density", devData);
+                        lintab = new SpecialCommFunctionLintableTrac(commServer, context, transactionsList, SpecialCommFunctions.CommFunctionOperations.upload, "Density", devData);
                         if (lintab.UpDnloadRequired(changeCounters))
                             state = States.waitingLinTable;
                         else
@@ -260,7 +260,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
 
                     case States.linTableLevel:
-                        lintab = new SpecialCommFunctionLintableTrac(commServer, context, transactionsList, SpecialCommFunctions.CommFunctionOperations.Upload, "Level", devData);
+                        lintab = new SpecialCommFunctionLintableTrac(commServer, context, transactionsList, SpecialCommFunctions.CommFunctionOperations.upload, "Level", devData);
                         if (lintab.UpDnloadRequired(changeCounters))
                             state = States.waitingLinTable;
                         else
@@ -292,7 +292,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
 
                     case States.linTableWeigh:
-                        lintabWeigh = new SpecialCommFunctionLintableTracWeigh(commServer, context, SpecialCommFunctions.CommFunctionOperations.Upload, "Weigh", devData);
+                        lintabWeigh = new SpecialCommFunctionLintableTracWeigh(commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, "Weigh", devData);
                         if (lintabWeigh.UpDnloadRequired(changeCounters))
                             state = States.waitingLinTableWeigh;
                         else

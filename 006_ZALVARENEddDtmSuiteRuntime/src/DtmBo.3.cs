@@ -291,7 +291,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 iCompareResult = -1;		// Timeout
                                 Debug.WriteLine("Compare Timeout");
                             }
-                            if (actjob.JobState == CommJob.JobStates.JobRunning)
+                            if (actjob.JobState == CommJob.JobStates.inWork)
                             {
                                 bRunning = true;
                                 Debug.WriteLine("Compare Job runns");

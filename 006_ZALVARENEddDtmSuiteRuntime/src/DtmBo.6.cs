@@ -222,7 +222,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 // not canceled. That waiting job is made due at once, and the
                                 // trigger job is prepared for release.
                                 if (jobs.CurrentJob.JobType == CommJob.JobTypes.trigger &&
-                                    jobs.CurrentJob.JobState == CommJob.JobStates.running &&
+                                    jobs.CurrentJob.JobState == CommJob.JobStates.inWork &&
                                     context.Plattform == "P3")
                                 {
                                     foreach (CommJob item in jobs.Items)
@@ -230,7 +230,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                         if ((item.JobType == CommJob.JobTypes.publish ||
                                             item.JobType == CommJob.JobTypes.subscribe ||
                                             item.JobType == CommJob.JobTypes.persistant_data_write) &&
-                                            item.Canceled == false && item.JobState == CommJob.JobStates.waitingStart)
+                                            item.Canceled == false && item.JobState == CommJob.JobStates.waiting)
                                         {
                                             item.NextStartTime = 0;
                                             jobs.CurrentJob.PrepareToRelease();

@@ -2,7 +2,6 @@ using System;
 using System.Resources;
 
 using CommFunctionLibrary;
-using DtmVersionInfo;
 using Jigfdt.COMInterop;
 using Jigfdt.Fdt100;
 using ZALVAREN.EddDtmSuite.GuiBase.Dialogs;
@@ -109,7 +108,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // The out parameter is always set once the slot is occupied, even when the method
             // returns false; an empty slot leaves it unchanged.
             t = DateTime.Now.Ticks;
-            if (jobs.Items[idx].JobMode == Jigfdt.Fdt100.CommJob.JobModes.cyclicAsynchrounous)
+            if (jobs.Items[idx].JobMode == CommJob.JobModes.cyclic)
             {
                 // A value of zero or less means execution has not begun, so the current time
                 // stands in; otherwise the caller receives the original start tick.
@@ -124,7 +123,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 return true;
             }
 
-            // Only jobs in cyclic asynchronous mode return true; every other mode returns false.
+            // Only cyclic jobs return true; every other mode returns false.
             return false;
         }
     }

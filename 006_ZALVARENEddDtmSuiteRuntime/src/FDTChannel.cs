@@ -1,7 +1,6 @@
 using System;
 
 using Jigfdt.Fdt100;
-using Interop.VvoCommWrapper;
 using VVO.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.FdtHelpers;
 

@@ -1,5 +1,4 @@
 using Jigfdt.Fdt100;
-using Interop.VvoCommWrapper;
 using VVO.EddDtmSuite.Runtime;
 
 namespace ZALVAREN.EddDtmSuite.Runtime

@@ -2,7 +2,7 @@ using System;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using VvoCommWrapper;
 using Jigfdt.Fdt100;
-using Zalvaren.DeviceDescription;
+using ZALVAREN.EddDtmSuite.Runtime.Text;
 using System.Xml;
 using System.IO;
 
@@ -40,6 +40,27 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		protected DtmContext context;
 
 		cWrapperClass commServer;
+
+		/// <summary>
+		/// Creates the communication server for the device: it gets the DTM folder, the installation
+		/// id (from OEM.xml, else the vendor's short name), the communication channel reference of
+		/// the device type and the language, and its events are passed on as this class's events.
+		/// </summary>
+		public NetCommWrapper(DtmContext context, string languageId, InstanceVariables devData, string commChannelInfoReference, TextProvider dictionary)
+		{
+			this.context = context;
+			this.devData = devData;
+
+			commServer = new cWrapperClass();
+			commServer.OnScanResponse += commServer_OnScanResponse;
+			commServer.OnlineStateReached += commServer_OnlineStateReached;
+			commServer.OfflineStateReached += commServer_OfflineStateReached;
+			commServer.OnPasswordChanged += commServer_OnPasswordChanged;
+			commServer.OnAnnounceSerialnumber += commServer_OnAnnounceSerialnumber;
+			commServer.OnOpenPasswordWindowRequest += commServer_OnOpenPasswordWindowRequestEventHandler;
+			commServer.Init(context.DtmPath, ReadInstallationIdFromOemXml(context), commChannelInfoReference);
+			SetLanguage(languageId);
+		}
 
 
 		#region ConnectedFuctions
@@ -395,9 +416,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 		public bool ConnectRequest(string channel, IFdtCommunicationEvents callBack, string invokeId, string protocolId, string fieldbusFrame)
 		{
-			// The cast throws InvalidCastException if callBack does not implement the Fdt100
-			// interface.
-			return commServer.ConnectRequest(channel, (Fdt100.IFdtCommunicationEvents)callBack, invokeId, protocolId, fieldbusFrame);
+			return commServer.ConnectRequest(channel, callBack, invokeId, protocolId, fieldbusFrame);
 		}
 
 		public bool DisconnectRequest(string channel, string invokeId, string fieldbusFrame)
@@ -498,6 +517,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		}
 
 		public enum VVOCommState { OK = 0, VVOErrorCode = 1, Busy = 2, RespFormat = 3, NoResp = 4, ReqFormat = 5, Unconnected = 6 };
+
+		/// <summary>Return value of the communication server for a finished comm object (GetCommStatus).</summary>
+		public enum CommSrvReturnVal : int { OK = 0 };
 
 
 		public void SendPasswordWindowResponse(string sPasswordInputBoxData)

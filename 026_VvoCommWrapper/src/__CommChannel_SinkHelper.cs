@@ -79,7 +79,7 @@ namespace VvoCommWrapper
         /// The IFdtCommunicationEvents object is passed through as received so the handler can
         /// report back through it; with no handler the request is dropped and f is left as passed.
         /// </summary>
-        public void OnConnectRequest(string a, Fdt100.IFdtCommunicationEvents b, string c, string d, string e, ref bool f)
+        public void OnConnectRequest(string a, Jigfdt.Fdt100.IFdtCommunicationEvents b, string c, string d, string e, ref bool f)
         {
             if (m_OnConnectRequestDelegate != null)
                 m_OnConnectRequestDelegate(a, b, c, d, e, ref f);

@@ -228,7 +228,6 @@ namespace DalroNix
                             // Reached only when the helper just removed was the last one. The
                             // connection point is released and both fields are reset, so the next
                             // add calls Init again.
-                            System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
                             this.m_ConnectionPoint = null;
                             this.m_aEventSinkHelpers = null;
                             break;
@@ -274,7 +273,6 @@ namespace DalroNix
                             {
                                 break;
                             }
-                            System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
                             this.m_ConnectionPoint = null;
                             this.m_aEventSinkHelpers = null;
                             break;
@@ -320,7 +318,6 @@ namespace DalroNix
                             {
                                 break;
                             }
-                            System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
                             this.m_ConnectionPoint = null;
                             this.m_aEventSinkHelpers = null;
                             break;
@@ -366,7 +363,6 @@ namespace DalroNix
                             {
                                 break;
                             }
-                            System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
                             this.m_ConnectionPoint = null;
                             this.m_aEventSinkHelpers = null;
                             break;
@@ -412,7 +408,6 @@ namespace DalroNix
                             {
                                 break;
                             }
-                            System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
                             this.m_ConnectionPoint = null;
                             this.m_aEventSinkHelpers = null;
                             break;
@@ -458,7 +453,6 @@ namespace DalroNix
                             {
                                 break;
                             }
-                            System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
                             this.m_ConnectionPoint = null;
                             this.m_aEventSinkHelpers = null;
                             break;
@@ -636,7 +630,6 @@ namespace DalroNix
                             {
                                 break;
                             }
-                            System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
                             this.m_ConnectionPoint = null;
                             this.m_aEventSinkHelpers = null;
                             break;
@@ -690,7 +683,6 @@ namespace DalroNix
                             {
                                 break;
                             }
-                            System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
                             this.m_ConnectionPoint = null;
                             this.m_aEventSinkHelpers = null;
                             break;
@@ -721,16 +713,15 @@ namespace DalroNix
     }
     
     /// <summary>
-    /// Imported COM class for the client side. The event interface name in ComSourceInterfaces is
+    /// Class for the client side. The event interface name in ComSourceInterfaces is
     /// double-null-terminated, which is the form that attribute's string overload uses for a list
     /// of names. The dispatch IDs on its members must match _ClientConnectionPoint exactly.
     /// </summary>
     [System.Runtime.InteropServices.Guid("A614622C-5C1F-4098-8A62-1BF81F1093ED")]
     [System.Runtime.InteropServices.ClassInterface(System.Runtime.InteropServices.ClassInterfaceType.None)]
     [System.Runtime.InteropServices.ComSourceInterfaces("DalroNix.__ClientConnectionPoint\0\0")]
-    [System.Runtime.InteropServices.ComImport()]
     [System.Runtime.InteropServices.TypeLibType(System.Runtime.InteropServices.TypeLibTypeFlags.FAppObject | System.Runtime.InteropServices.TypeLibTypeFlags.FCanCreate | System.Runtime.InteropServices.TypeLibTypeFlags.FPreDeclId)]
-    public class ClientConnectionPointClass : DalroNix._ClientConnectionPoint, DalroNix.ClientConnectionPoint, DalroNix.__ClientConnectionPoint_Event
+    public partial class ClientConnectionPointClass : DalroNix._ClientConnectionPoint, DalroNix.ClientConnectionPoint, DalroNix.__ClientConnectionPoint_Event
     {
         
         /// <summary>
@@ -738,36 +729,49 @@ namespace DalroNix
         /// caller's string on return.
         /// </summary>
         [System.Runtime.InteropServices.DispIdAttribute(1610809346)]
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        public virtual extern bool Init([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)] [System.Runtime.InteropServices.In(), System.Runtime.InteropServices.Out()] ref string connId);
+        public virtual bool Init([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)] [System.Runtime.InteropServices.In(), System.Runtime.InteropServices.Out()] ref string connId)
+        {
+            // The server registered under connId is linked to this client; its info XML comes back in
+            // connId. An unknown id links nothing.
+            ServerConnectionPointClass server = ServerConnectionPointClass.Find(connId);
+            if (server == null)
+                return false;
+            connId = server.Connect(this);
+            return true;
+        }
         
         /// <summary>
         /// The flag travels in and out by reference, so the callee may change the caller's value.
         /// </summary>
         [System.Runtime.InteropServices.DispIdAttribute(1610809347)]
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        public virtual extern void ApplicationClosed([System.Runtime.InteropServices.In(), System.Runtime.InteropServices.Out()] ref bool dataChanged);
+        public virtual void ApplicationClosed([System.Runtime.InteropServices.In(), System.Runtime.InteropServices.Out()] ref bool dataChanged)
+        {
+            foreach (DalroNix.__ClientConnectionPoint sink in this.connectionPoint.Sinks)
+                sink.internalOnApplicationClosed(ref dataChanged);
+        }
         
         /// <summary>
         /// The request travels as an in/out BSTR, so the callee may rewrite the string the caller
         /// passed.
         /// </summary>
         [System.Runtime.InteropServices.DispIdAttribute(1610809350)]
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        public virtual extern void TransactionRequest([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)] [System.Runtime.InteropServices.In(), System.Runtime.InteropServices.Out()] ref string data);
+        public virtual void TransactionRequest([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)] [System.Runtime.InteropServices.In(), System.Runtime.InteropServices.Out()] ref string data)
+        {
+            foreach (DalroNix.__ClientConnectionPoint sink in this.connectionPoint.Sinks)
+                sink.internalOnTransactionRequest(ref data);
+        }
     }
     
     /// <summary>
-    /// Imported COM class for the server side. Its dispatch IDs must stay equal to those on
+    /// Class for the server side. Its dispatch IDs must stay equal to those on
     /// _ServerConnectionPoint, or calls through one will reach a different member than calls
     /// through the other.
     /// </summary>
     [System.Runtime.InteropServices.Guid("074F4850-14EA-4FF7-B883-6A6C96F018F3")]
     [System.Runtime.InteropServices.ClassInterface(System.Runtime.InteropServices.ClassInterfaceType.None)]
     [System.Runtime.InteropServices.ComSourceInterfaces("DalroNix.__ServerConnectionPoint\0\0")]
-    [System.Runtime.InteropServices.ComImport()]
     [System.Runtime.InteropServices.TypeLibType(System.Runtime.InteropServices.TypeLibTypeFlags.FAppObject | System.Runtime.InteropServices.TypeLibTypeFlags.FCanCreate | System.Runtime.InteropServices.TypeLibTypeFlags.FPreDeclId)]
-    public class ServerConnectionPointClass : DalroNix._ServerConnectionPoint, DalroNix.ServerConnectionPoint, DalroNix.__ServerConnectionPoint_Event
+    public partial class ServerConnectionPointClass : DalroNix._ServerConnectionPoint, DalroNix.ServerConnectionPoint, DalroNix.__ServerConnectionPoint_Event
     {
         
         /// <summary>
@@ -775,30 +779,58 @@ namespace DalroNix
         /// Init, this returns nothing.
         /// </summary>
         [System.Runtime.InteropServices.DispIdAttribute(1610809345)]
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        public virtual extern void Init([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)] [System.Runtime.InteropServices.In(), System.Runtime.InteropServices.Out()] ref string connId, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)] [System.Runtime.InteropServices.In(), System.Runtime.InteropServices.Out()] ref string ServerInfoXml);
+        public virtual void Init([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)] [System.Runtime.InteropServices.In(), System.Runtime.InteropServices.Out()] ref string connId, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)] [System.Runtime.InteropServices.In(), System.Runtime.InteropServices.Out()] ref string ServerInfoXml)
+        {
+            // An empty id is replaced by a new one, which the caller hands on to the client.
+            if (string.IsNullOrEmpty(connId))
+                connId = System.Guid.NewGuid().ToString();
+            this.connId = connId;
+            this.serverInfoXml = ServerInfoXml;
+            lock (servers)
+            {
+                servers[connId] = this;
+            }
+        }
         
         [System.Runtime.InteropServices.DispIdAttribute(1610809347)]
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        public virtual extern void CloseApplication();
+        public virtual void CloseApplication()
+        {
+            // The client is asked to close, and this server is unlinked and no longer found by its id.
+            foreach (DalroNix.__ClientConnectionPoint sink in this.ClientSinks)
+                sink.CloseAppllicationRequest();
+            lock (servers)
+            {
+                servers.Remove(this.connId);
+            }
+            this.Disconnect();
+        }
         
         [System.Runtime.InteropServices.DispIdAttribute(1610809348)]
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        public virtual extern void ActivateApplication();
+        public virtual void ActivateApplication()
+        {
+            foreach (DalroNix.__ClientConnectionPoint sink in this.ClientSinks)
+                sink.ActivateApplicationRequest();
+        }
         
         /// <summary>
         /// The response string is passed by reference and may come back changed.
         /// </summary>
         [System.Runtime.InteropServices.DispIdAttribute(1610809349)]
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        public virtual extern void TransactionResponse([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)] [System.Runtime.InteropServices.In(), System.Runtime.InteropServices.Out()] ref string data);
+        public virtual void TransactionResponse([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)] [System.Runtime.InteropServices.In(), System.Runtime.InteropServices.Out()] ref string data)
+        {
+            foreach (DalroNix.__ClientConnectionPoint sink in this.ClientSinks)
+                sink.OnTransactionResponse(ref data);
+        }
         
         /// <summary>
         /// The connected flag is passed by reference and may come back changed.
         /// </summary>
         [System.Runtime.InteropServices.DispIdAttribute(1610809352)]
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        public virtual extern void ConnectionStateChanged([System.Runtime.InteropServices.In(), System.Runtime.InteropServices.Out()] ref bool connected);
+        public virtual void ConnectionStateChanged([System.Runtime.InteropServices.In(), System.Runtime.InteropServices.Out()] ref bool connected)
+        {
+            foreach (DalroNix.__ClientConnectionPoint sink in this.ClientSinks)
+                sink.OnConnectionStateChanged(ref connected);
+        }
     }
     
     /// <summary>

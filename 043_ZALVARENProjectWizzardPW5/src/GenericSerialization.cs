@@ -3,7 +3,7 @@ using System.Xml.Serialization;
 using System.IO;
 using System.Text;
 
-namespace ZALVAREN.ProjectWizzardPW5
+namespace ZALVAREN.EddDtmSuite
 {
 	/// <summary>
 	///To serialize / deserialize an object as Xml, we need an implementing class.
@@ -98,6 +98,65 @@ namespace ZALVAREN.ProjectWizzardPW5
 			{
 				return null;
 			}
+		}
+
+		/// <summary>
+		/// Writes an object as an XML string, e.g. to keep it in a string variable
+		/// </summary>
+		/// <param name="obj">object to write</param>
+		/// <returns>the XML text, null when the object cannot be written</returns>
+		public static string SerializeObjectToString(object obj)
+		{
+			XmlSerializer xmlSrl = new XmlSerializer(obj.GetType());
+
+			try
+			{
+				StringWriter writer = new StringWriter();
+				xmlSrl.Serialize(writer, obj);
+				return writer.ToString();
+			}
+			catch(Exception)
+			{
+				return null;
+			}
+		}
+
+		/// <summary>
+		/// Reads an object from an XML string written by SerializeObjectToString
+		/// </summary>
+		/// <param name="xml">the XML text</param>
+		/// <param name="t">Type information of the object to read</param>
+		/// <returns>the object, null when the text does not hold an object of type t</returns>
+		public static object DeSerializeObjectFromString(string xml, Type t)
+		{
+			XmlSerializer xmlSrl = new XmlSerializer(t);
+
+			try
+			{
+				return xmlSrl.Deserialize(new StringReader(xml));
+			}
+			catch(Exception)
+			{
+				return null;
+			}
+		}
+
+		/// <summary>
+		/// Loads and reads an object from a JSON file
+		/// </summary>
+		/// <param name="path">path of the source file</param>
+		public static T ReadObjectAsJson<T>(string path)
+		{
+			return DeserializeJson<T>(File.ReadAllText(path, System.Text.Encoding.UTF8));
+		}
+
+		/// <summary>
+		/// Reads an object from a JSON text
+		/// </summary>
+		/// <param name="json">the JSON text</param>
+		public static T DeserializeJson<T>(string json)
+		{
+			return Newtonsoft.Json.JsonConvert.DeserializeObject<T>(json);
 		}
 	}
 }

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Xml;
 using ZALVAREN.ProjectWizzard.OEM;
 using ZALVAREN.ProjectWizzardPW5;
+using ZALVAREN.EddDtmSuite;
 using ZALVAREN.ProjectWizzardAddinPW5;
 using PWID.Interfaces;
 

@@ -179,6 +179,7 @@ namespace Jigfdt.Fdt100
         void OnPreparedToReleaseCommunication(string systemTag);
         void OnPrint(string systemTag, string functionCall);
         void OnProgress(string systemTag, string title, short percent, bool show);
+        void OnScanResponse(string invokeId, string response);
         void OnUploadFinished(string invokeId, bool success);
     }
 

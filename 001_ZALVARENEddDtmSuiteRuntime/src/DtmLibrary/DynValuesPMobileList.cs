@@ -4,8 +4,6 @@ using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.ComServer;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceFunctions;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {

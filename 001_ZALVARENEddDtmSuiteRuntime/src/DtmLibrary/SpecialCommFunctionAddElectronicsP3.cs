@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceFunctions;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
@@ -62,12 +61,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             switch(state)
             {
                 case States.uploadStep1:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     // Slots 1 to 3 of the packet are read back below under the same numbers, so
                     // the three reads must keep these slot numbers.
-                    comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.AdditionalComponents_SerialNumber, context.DeviceTypeId));
-                    comm.AddParameterG3(2, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.AdditionalComponents_Variant, context.DeviceTypeId));
-                    comm.AddParameterG3(3, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.AdditionalComponents_VariantIndex, context.DeviceTypeId));
+                    comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.ElectronicsInformationAdditionalElectronics, context.DeviceTypeId));
+                    comm.AddParameterG3(2, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.HardwareVersionAdditionalElectronics, context.DeviceTypeId));
+                    comm.AddParameterG3(3, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.SoftwareVersionAdditionalElectronics, context.DeviceTypeId));
                     this.state = States.uploadStep1Wait;
                     break;
                 case States.uploadStep1Wait:

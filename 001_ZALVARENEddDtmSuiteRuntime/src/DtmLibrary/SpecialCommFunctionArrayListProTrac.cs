@@ -55,7 +55,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             switch(state)
             {
                 case States.downloadStep1:
-                    comm = commServer.NewCommPacket (NetCommWrapper.Command.Write);
+                    comm = commServer.NewCommPacket (NetCommWrapper.Command.download);
                     subIndex = 0;
                     if( inputDownloadRequired())
                     {
@@ -148,7 +148,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     break;
 
                 case States.uploadStep1:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     subIndex = 0;
                     if (inputUploadRequired()) 
                     {

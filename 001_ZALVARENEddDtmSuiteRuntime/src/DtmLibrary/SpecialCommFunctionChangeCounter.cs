@@ -20,8 +20,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             ZalvarenSubDeviceId SubDev = new ZalvarenSubDeviceId(context.DeviceTypeId);
             switch (SubDev.MeasType)
             {
-                case ZalvarenSubDeviceId.MeasuringTypes.HF:
-                case ZalvarenSubDeviceId.MeasuringTypes.Magnetic:
+                case ZalvarenSubDeviceId.MeasuringTypes.Met6xx:
+                case ZalvarenSubDeviceId.MeasuringTypes.Prad6x:
                     if (context.FunctionNameSpace == "MetV2") 
                         return new SpecialCommFunctionChangeCounterMetV2(commServer, context, operation, devData, parList, transactionsList);
                     else

@@ -153,7 +153,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         }
                     }
 
-                    this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.MultipleParameterUpload);
+                    this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     // The packet id is the counter's position in changeCounters, and step 1 reads
                     // it back by the same position. The list must not be reordered in between. par
                     // is never null here, because only counters whose parameter was found were
@@ -200,7 +200,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     if (this.comm.PollAsync())
                     {
                         this.commStatus = this.comm.GetCommStatus();
-                        if (this.commStatus == NetCommWrapper.CommStatus.Done)
+                        if (this.commStatus == (int)NetCommWrapper.CommSrvReturnVal.OK)
                         {
                             for (int i = 0; i < this.changeCounters.Count; i++)
                             {
@@ -288,7 +288,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // does the same for MaxCbCount.
                     if (this.devData.GetVariable("MaxMbCount") != null)
                     {
-                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.MultipleParameterUpload);
+                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         for (int i = 1; i <= this.devData.GetVariable("MaxMbCount").ValueInt; i++)
                         {
                             // Packet ids equal the module number, starting at 1. Only modules with
@@ -316,7 +316,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                         // A failed upload is not passed to setError here. The total stays 0, that
                         // 0 is still assigned below, and the state moves on.
-                        if (this.commStatus == NetCommWrapper.CommStatus.Done)
+                        if (this.commStatus == (int)NetCommWrapper.CommSrvReturnVal.OK)
                         {
                             for (int i = 1; i <= this.devData.GetVariable("MaxMbCount").ValueInt; i++)
                             {
@@ -358,7 +358,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 case States.uploadChangeCounterCb:
                     if (this.devData.GetVariable("MaxCbCount") != null)
                     {
-                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.MultipleParameterUpload);
+                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         for (int i = 1; i <= this.devData.GetVariable("MaxCbCount").ValueInt; i++)
                         {
                             if (this.devData.GetVariable("CbType", "CB", i) != null)
@@ -381,7 +381,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         this.commStatus = this.comm.GetCommStatus();
                         int cbCount = 0;
 
-                        if (this.commStatus == NetCommWrapper.CommStatus.Done)
+                        if (this.commStatus == (int)NetCommWrapper.CommSrvReturnVal.OK)
                         {
                             for (int i = 1; i <= this.devData.GetVariable("MaxCbCount").ValueInt; i++)
                             {

@@ -67,7 +67,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					}
 					
 					// Upload blocks
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.HART);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					// The packet index i is the counter's position in changeCounters.
 					// uploadStep1Wait reads its data back with the same i, so the order of this
 					// list must not change between the two states.
@@ -90,17 +90,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     if (func.RealTimeClockAvailable(new DtmMethodArgument(devData, context, null)))
                     {
                         // Dated
-                        comm.AddParameter(101, (UInt16)Transaction.HartCommands.ReadDeviceSpecificCommand, true,
+                        comm.AddParameter(101, 68, true,
                             CommJob.IndexBytes("0,0,1,0"));
-                        comm.AddParameter(102, (UInt16)Transaction.HartCommands.ReadDeviceSpecificCommand, true,
+                        comm.AddParameter(102, 68, true,
                             CommJob.IndexBytes("0,1,1,0"));
-                        comm.AddParameter(103, (UInt16)Transaction.HartCommands.ReadDeviceSpecificCommand, true,
+                        comm.AddParameter(103, 68, true,
                             CommJob.IndexBytes("0,2,1,0"));
-                        comm.AddParameter(104, (UInt16)Transaction.HartCommands.ReadDeviceSpecificCommand, true,
+                        comm.AddParameter(104, 68, true,
                             CommJob.IndexBytes("0,3,1,0"));
-                        comm.AddParameter(105, (UInt16)Transaction.HartCommands.ReadDeviceSpecificCommand, true,
+                        comm.AddParameter(105, 68, true,
                             CommJob.IndexBytes("0,4,1,0"));
-                        comm.AddParameter(106, (UInt16)Transaction.HartCommands.ReadDeviceSpecificCommand, true,
+                        comm.AddParameter(106, 68, true,
                             CommJob.IndexBytes("0,5,1,0"));
                     }
 					state = States.uploadStep1Wait;
@@ -185,7 +185,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // well.
                     if (devData.GetVariable("MaxMbCount") != null)
                     {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.HART);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         // Module numbers start at 1. Only modules with an MbType get a slot, and
                         // the wait state must skip the same ones.
                         for (int i = 1; i <= devData.GetVariable("MaxMbCount").ValueInt; i++)
@@ -242,7 +242,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 case States.uploadChangeCounterCb:
                     if (devData.GetVariable("MaxCbCount") != null)
                     {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.HART);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         for (int i = 1; i <= devData.GetVariable("MaxCbCount").ValueInt; i++)
                         {
                             if (devData.GetVariable("CbType", "CB", i) != null)

@@ -4,8 +4,6 @@ using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.MethodService;
-using ZALVAREN.EddDtmSuite.Runtime.MethodFunctions;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
@@ -80,7 +78,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 
                     // Read from device
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.CommandValueRead);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                     for (int i = 0; i < changeCounters.Count; i++)
                     {
@@ -94,13 +92,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     func = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
                     if (func.RealTimeClockAvailable(new DtmMethodArgument(devData, context)))
                     {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.CommandValueRead);
-                        comm.AddParameter(101, (int)NetCommPacket.Datatypes.datatypeInteger, true, CommJob.IndexBytes("0,0"));
-                        comm.AddParameter(102, (int)NetCommPacket.Datatypes.datatypeInteger, true, CommJob.IndexBytes("0,1"));
-                        comm.AddParameter(103, (int)NetCommPacket.Datatypes.datatypeInteger, true, CommJob.IndexBytes("0,2"));
-                        comm.AddParameter(104, (int)NetCommPacket.Datatypes.datatypeInteger, true, CommJob.IndexBytes("0,3"));
-                        comm.AddParameter(105, (int)NetCommPacket.Datatypes.datatypeInteger, true, CommJob.IndexBytes("0,4"));
-                        comm.AddParameter(106, (int)NetCommPacket.Datatypes.datatypeInteger, true, CommJob.IndexBytes("0,5"));
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+                        comm.AddParameter(101, 68, true, CommJob.IndexBytes("0,0"));
+                        comm.AddParameter(102, 68, true, CommJob.IndexBytes("0,1"));
+                        comm.AddParameter(103, 68, true, CommJob.IndexBytes("0,2"));
+                        comm.AddParameter(104, 68, true, CommJob.IndexBytes("0,3"));
+                        comm.AddParameter(105, 68, true, CommJob.IndexBytes("0,4"));
+                        comm.AddParameter(106, 68, true, CommJob.IndexBytes("0,5"));
                     }
 
                     // The request is now built; the following calls only poll it.
@@ -111,7 +109,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if (commStatus == NetCommPacket.Errors.errorOk)
+                        if (commStatus == (int)NetCommWrapper.CommSrvReturnVal.OK)
                         {
                             // Data index i must match the index each counter was given when the
                             // request was built.

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using ZALVAREN.EddDtmSuite.Runtime.CommJob;
-using ZALVAREN.EddDtmSuite.Runtime.CommPacket;
+using static ZALVAREN.EddDtmSuite.Runtime.CommJob;
+using static ZALVAREN.EddDtmSuite.Runtime.CommPacket;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.DtmServer;
-using ZALVAREN.EddDtmSuite.Runtime.Interfaces;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using static ZALVAREN.EddDtmSuite.Runtime.NetCommWrapper;
 
@@ -72,7 +70,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             changeCounters.Add(new ChangeCounter(list[i], devData.GetVariable(list[i]).ValueStr));
                         }
                         transactions = new List<VvoG3Transaction>();
-                        comm = commServer.NewCommPacket(Command.ReadParameter);
+                        comm = commServer.NewCommPacket(Command.upload);
                         for (int i = 0; i < list.Length; i++)
                         {
                             Parameter par = parList.Items.GetItemByName(list[i]);
@@ -125,7 +123,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if (commStatus == Result.Ok)
+                        if (commStatus == (int)NetCommWrapper.CommSrvReturnVal.OK)
                         {
                             // Distribute the read values into the change counters
                             P3Functions p3Functions = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace) as P3Functions;

@@ -1,8 +1,6 @@
 using System;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.CommJob;
-using ZALVAREN.EddDtmSuite.Runtime.ModuleDescription;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLog;
+using static ZALVAREN.EddDtmSuite.Runtime.CommJob;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
@@ -60,7 +58,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                           (devData.GetVariable("TrendSourceType", "TB", i).ValueInt == 255))
                         {
                             kurveNr = i;
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.write);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                             // For example, kurveNr 3 gives the index "0,3,1", which is written
                             // with 2.
                             comm.AddParameter(0, 0x0083, true, CommJob.IndexBytes("0," + kurveNr.ToString() + ",1"));
@@ -83,7 +81,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         commStatus = comm.GetCommStatus();
                         if (commStatus == 0)
                         {
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.write);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                             comm.AddParameter(0, 0x0087, true, CommJob.IndexBytes(kurveNr.ToString() + ",0"));
                             comm.SetData(0, 1);
                             state = States.waitTrendActionStart;
@@ -99,7 +97,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         commStatus = comm.GetCommStatus();
                         if (commStatus == 0)
                         {
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.write);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                             // The same index "kurveNr,0" was just written with 1 and is now
                             // written with 0. Each write waits for the previous one to finish, so
                             // the device sees them in this order.
@@ -117,7 +115,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         commStatus = comm.GetCommStatus();
                         if (commStatus == 0)
                         {
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.write);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                             comm.AddParameter(0, 0x0087, true, CommJob.IndexBytes(kurveNr.ToString() + ",1"));
                             comm.SetData(0, 0);
                             state = States.waitTrendActionActivate;

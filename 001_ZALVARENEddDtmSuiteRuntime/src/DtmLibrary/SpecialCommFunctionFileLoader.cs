@@ -1,8 +1,6 @@
 using System;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.CommJob;
-using ZALVAREN.EddDtmSuite.Runtime.ModuleDescription;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLog;
+using static ZALVAREN.EddDtmSuite.Runtime.CommJob;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using System.Collections;
@@ -68,7 +66,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             switch (state)
             {
                 case States.initGetHandle:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.read);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     // The last index element is 0 for upload and 1 for download. For example,
                     // fileNr 3 upload gives "3,255,0".
                     if (operation == CommFunctionOperations.upload)
@@ -96,7 +94,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     }
                     break;
                 case States.initDataUp:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.read);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                     // Each parameter takes two slots, with sub-index 32 and 33. File 3 uses 3 as
                     // the third index element and every other file uses 1. Handle 7, fileNr 1 and
@@ -197,7 +195,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     }
                     break;
                 case States.initDataDn:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.write);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     for (int x = 0; x <= paramArray.Count - 1; x++)
                     {
                         fileParameter p = (fileParameter)paramArray[x];
@@ -296,7 +294,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // Runs after both upload and download. The index ends in 2, and the four handle
                 // bytes go into struct elements 0 to 3.
                 case States.initFreeHandle:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.write);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     comm.AddParameter(1, 0xA6, true, CommJob.IndexBytes(fileNr.ToString() + ",255,2"));
                     comm.SetStructData(1, 0, fHandle[0].ToString());
                     comm.SetStructData(1, 1, fHandle[1].ToString());
@@ -337,7 +335,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     fileParameter p = new fileParameter();
                     p.name = par.Name;
                     p.nr = (int)par.GetPropertyValue("FileIndex", 0);
-                    p.IsBinHex = (par.DtmDataType == InstanceVariables.InstanceDataTypes.BINHEX_8 ? true : false);
+                    p.IsBinHex = (par.DtmDataType == InstanceVariables.InstanceDataTypes.BinHex ? true : false);
                     paramArray.Add(p);
                     if (devData.GetVariable(par.Name).Status != InstanceVariables.InstanceDataStatusTypes.Valid)
                         paramChanged = true;

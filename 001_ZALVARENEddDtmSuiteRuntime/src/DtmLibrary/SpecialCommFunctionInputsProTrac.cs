@@ -1,8 +1,6 @@
 using System;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.CommJob;
-using ZALVAREN.EddDtmSuite.Runtime.ModuleDescription;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLog;
+using static ZALVAREN.EddDtmSuite.Runtime.CommJob;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
@@ -51,19 +49,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // An application type not listed keeps index 0 and an empty address name.
             switch (applicationType)
             {
-                case ProTracFunctions.Applications.Average:
+                case ProTracFunctions.Applications.xRayAlarm:
                     parInputIdx1 = 2;
                     parAdrName = "InpXRayAddr";
                     break;
-                case ProTracFunctions.Applications.PAC:
+                case ProTracFunctions.Applications.stdSlave:
                     parInputIdx1 = 1;
                     parAdrName = "InpAutostandardizeAddr";
                     break;
-                case ProTracFunctions.Applications.Differential:
+                case ProTracFunctions.Applications.summationSlave:
                     parInputIdx1 = 0;
                     parAdrName = "InpSummationAddr";
                     break;
-                case ProTracFunctions.Applications.NormCompensation:
+                case ProTracFunctions.Applications.normCompensation:
                     parInputIdx1 = 4;
                     parAdrName = "InpNormCompAddr";
                     break;
@@ -82,7 +80,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             switch (state)
             {
                 case States.downloadStep1:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.write);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     // Must run before the loop below, because it sets the inpCount that the loop
                     // uses.
                     if (inputDownloadRequired())
@@ -94,7 +92,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                 comm.AddParameter(i, 0xC2, true, CommJob.IndexBytes(parInputIdx1.ToString() + "," + i.ToString()));
                                 comm.SetData(i, devData.GetVariable(parAdrName, "", 0, i).ValueStr);
 
-                                if (applicationType == ProTracFunctions.Applications.PAC)
+                                if (applicationType == ProTracFunctions.Applications.stdSlave)
                                 {
                                     if (funcPt.IsCompatibleVersion("J", devData))
                                     {
@@ -140,14 +138,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     }
                     break;
                 case States.uploadStep1:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.read);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                     if (inpCount > 0)
                     {
                         for (int i = 0; i < inpCount; i++)
                         {
                             comm.AddParameter(i, 0xC2, true, CommJob.IndexBytes(parInputIdx1.ToString() + "," + i.ToString()));
-                            if (applicationType == ProTracFunctions.Applications.PAC)
+                            if (applicationType == ProTracFunctions.Applications.stdSlave)
                             {
                                 if (funcPt.IsCompatibleVersion("J", devData))
                                 {
@@ -179,7 +177,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             {
                                 devData.GetVariable(parAdrName, "", 0, i).ValueInt = comm.GetDataInt(i);
                                 devData.GetVariable(parAdrName, "", 0, i).Status = InstanceVariables.InstanceDataStatusTypes.Valid;
-                                if (applicationType == ProTracFunctions.Applications.PAC)
+                                if (applicationType == ProTracFunctions.Applications.stdSlave)
                                 {
                                     // The value slots are read back only for PAC, matching the
                                     // slots added in uploadStep1.
@@ -225,7 +223,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 {
                     if (devData.GetVariable(parAdrName, "", 0, i).Status != InstanceVariables.InstanceDataStatusTypes.Valid)
                         downloadRequired = true;
-                    if (applicationType == ProTracFunctions.Applications.PAC)
+                    if (applicationType == ProTracFunctions.Applications.stdSlave)
                     {
                         if (devData.GetVariable(funcPt.GetInpAutostandardizeValName(devData), "", 0, i).Status != InstanceVariables.InstanceDataStatusTypes.Valid)
                             downloadRequired = true;

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
@@ -102,7 +102,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // "table,point,axis", where axis 0 is x and axis 1 is y. For example, table 3
                     // gives "3,0,0", "3,0,1", "3,1,0" and "3,1,1". Parameter slots 0 to 3 map to
                     // x0, y0, x1 and y1, in the order read back below.
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadIndexValue8);   // Query Locate min x-Wert      use async call
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);   // Query Locate min x-Wert      use async call
                     comm.AddParameter(0, 70, true, CommJob.IndexBytes(tableNo.ToString() + ",0,0"));
                     comm.AddParameter(1, 70, true, CommJob.IndexBytes(tableNo.ToString() + ",0,1"));
                     comm.AddParameter(2, 70, true, CommJob.IndexBytes(tableNo.ToString() + ",1,0"));
@@ -165,7 +165,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     }
                     break;
                 case States.uploadStep2:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadIndexValue8);   // Query Locate all x-Werte      use async call
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);   // Query Locate all x-Werte      use async call
                     for (i = 2; i < tableLength; i++)
                     {
                         // The parameter slot equals the point index, so GetDataString(i) in the
@@ -201,7 +201,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     }
                     break;
                 case States.uploadStep3:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadIndexValue8);    // Query Locate all y-values   use async call
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);    // Query Locate all y-values   use async call
                     for (i = 2; i < tableLength; i++)
                     {
                         comm.AddParameter(i, 70, true, CommJob.IndexBytes(tableNo.ToString() + "," + i.ToString() + ",1"));
@@ -246,7 +246,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 case States.download:
 
                     // Update all tableX values
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteIndexValue8);   // Write Locate all x-values        use async call
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);   // Write Locate all x-values        use async call
                     // Download writes every point, including 0 and 1, in one packet. Slots start
                     // at 1. X values take slots 1 to tableLength and y values follow directly
                     // after. For a length of 10, x uses slots 1 to 10 and y uses slots 11 to 20.

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.CommJob;
+using static ZALVAREN.EddDtmSuite.Runtime.CommJob;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
@@ -131,7 +131,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 						var.Status = InstanceVariables.InstanceDataStatusTypes.invalid;
 					}
 
-					this.comm = commServer.NewCommPacket(NetCommWrapper.Command.DDRequest);
+					this.comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
 					for (int idx = 0; idx < usedPoints; idx++)
 					{
@@ -231,7 +231,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				}
 				case States.uploadUsedPointsDn:
 				{
-					this.comm = commServer.NewCommPacket(NetCommWrapper.Command.DDRequest);
+					this.comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					if (this.app == "Level")
 						comm.AddParameter(1, 181, true, IndexBytes("14,0")); //CalibrationPoints
 					else
@@ -266,7 +266,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				}					
 				case States.uploadLinPointsDn:
 				{
-					this.comm = commServer.NewCommPacket(NetCommWrapper.Command.DDRequest);
+					this.comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
 					for (int idx = 0; idx < devUsedPoints; idx++)
 					{
@@ -308,7 +308,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				}
 				case States.download:
 				{
-					this.comm = commServer.NewCommPacket(NetCommWrapper.Command.DDWrite);
+					this.comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 					// Each point's fields are bundled into one object so that sorting by X keeps
 					// Y, temperature, date and active flag together on the same point.
 					LinearisationValues[] valueArray = new LinearisationValues[usedPoints];
@@ -427,7 +427,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				}
 				case States.downloadUsedPoints:
 				{
-					this.comm = commServer.NewCommPacket(NetCommWrapper.Command.DDWrite);
+					this.comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
 					if (this.app == "Level")
 						comm.AddParameter(1, 181, true, IndexBytes("14,0")); //CalibrationPoints
@@ -479,7 +479,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				}
 				case States.downloadCalibrationTime:
 				{
-					this.comm = commServer.NewCommPacket(NetCommWrapper.Command.DDWrite);
+					this.comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 					DateTime dt;
 					for (int idx = 0; idx < usedPoints; idx++)
 					{

@@ -263,7 +263,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         variable.Status = InstanceVariables.InstanceDataStatusTypes.ChangedNotLoaded;
                     }
                    
-                    comm = commServer.NewCommPacket (NetCommWrapper.Command.Read);
+                    comm = commServer.NewCommPacket (NetCommWrapper.Command.upload);
                     for (int i = 0; i < usedPoints; i++)
                     {
                         // Device addresses are a base plus the point index: count rate 82+i, flow
@@ -364,7 +364,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     }
                     break;
                 case States.uploadUsedPointsDn: ////Read Linearization Description 
-                    comm = commServer.NewCommPacket (NetCommWrapper.Command.Read);
+                    comm = commServer.NewCommPacket (NetCommWrapper.Command.upload);
                     // Reads the number of points the device currently holds. The same address is
                     // written with usedPoints later in the download.
                     comm.AddParameter(1, 181, true, CommJob.IndexBytes("107,0"));
@@ -397,7 +397,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     }
                     break;
                 case States.uploadLinPointsDn: // Read the calibration points stored in the device
-                    comm = commServer.NewCommPacket (NetCommWrapper.Command.Read);
+                    comm = commServer.NewCommPacket (NetCommWrapper.Command.upload);
 
                     for (int i = 0; i < devUsedPoints; i++)
                     {
@@ -443,7 +443,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     }
                     break;
                 case States.download:
-                    comm = commServer.NewCommPacket (NetCommWrapper.Command.Write);
+                    comm = commServer.NewCommPacket (NetCommWrapper.Command.download);
                     // The points are rebuilt from the instance tables and sorted by count rate
                     // before writing, so the device receives the table in ascending count-rate
                     // order.
@@ -577,7 +577,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     }
                     break;
                 case States.downloadUsedPoints:
-                    comm = commServer.NewCommPacket (NetCommWrapper.Command.Write);
+                    comm = commServer.NewCommPacket (NetCommWrapper.Command.download);
                     // Writes the new point count only after the points themselves were written
                     // successfully.
                     comm.AddParameter(1, 181, true, CommJob.IndexBytes("107,0"));
@@ -624,7 +624,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     state = States.downloadCalibrationTime; 
                     break;
                 case States.downloadCalibrationTime:
-                    comm = commServer.NewCommPacket (NetCommWrapper.Command.Write);
+                    comm = commServer.NewCommPacket (NetCommWrapper.Command.download);
                     for (int i = 0; i < usedPoints; i++)
                     {
                         InstanceVariable variable = tableCalDate.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableCalDate.ID, i));

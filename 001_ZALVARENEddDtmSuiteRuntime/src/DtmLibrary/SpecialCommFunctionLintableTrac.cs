@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.CommPacket;
+using static ZALVAREN.EddDtmSuite.Runtime.CommPacket;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 
@@ -119,7 +119,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             var.Status = InstanceVariables.InstanceDataStatusTypes.commOnly;
           }
 
-          comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadParameterDataSet);
+          comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
           // Row i is parameter 4602 + i for Level and 4955 + i for Density. Row 3 of a Level table
           // is therefore 4605. The same mapping is used for reading and writing.
           for (int i = 0; i < usedPoints; i++)
@@ -195,7 +195,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
         //------------------------------------------Download -------------------
         case States.uploadUsedPointsDn:
-          comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadParameterDataSet);
+          comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
           if (app == "Level")
             comm.AddParameterG3(1, "Level_LinearizationTableNumberOfRows", transactionsList, 1);
           else
@@ -234,7 +234,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
         //Download the used linearisation points from the device...
         case States.uploadLinPointsDn:
-          comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadParameterDataSet);
+          comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
           // Only the rows that the device reports as used are read, using the same parameter
           // mapping as upload.
           for (int i = 0; i < devUsedPoints; i++)
@@ -296,7 +296,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
           //Sort the given linearization values!!! It must be done without mistakes!!!
           Array.Sort(sortedValues);
 
-          comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteParameterDataSet);
+          comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
           for (int i = 0; i < usedPoints; i++)
           {
             if (app == "Level")
@@ -368,7 +368,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
           break;
 
         case States.downloadUsedPoints:
-          comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteParameterDataSet);
+          comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
           if (app == "Level")
             comm.AddParameterG3(1, 4601); //Number of calibration points
           else

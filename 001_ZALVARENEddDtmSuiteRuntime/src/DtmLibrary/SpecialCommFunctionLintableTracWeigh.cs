@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
-using ZALVAREN.EddDtmSuite.Runtime.CommJob;
-using ZALVAREN.EddDtmSuite.Runtime.CommPacket;
+using static ZALVAREN.EddDtmSuite.Runtime.CommJob;
+using static ZALVAREN.EddDtmSuite.Runtime.CommPacket;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
@@ -265,30 +265,30 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
           // values from an earlier read. This assumes each table has at least 16 items.
           for (int i = 0; i < 16; i++) // 16 is the maximum table length
           {
-            InstanceVariable varTemp = tableCountRate.Variables.GetItemByID(DtmMethods.GetLinTableItemName(tableCountRate.ID, i));
+            InstanceVariable varTemp = tableCountRate.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableCountRate.ID, i));
             varTemp.ValueStr = "0";
             varTemp.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusUploaded;
-            varTemp = tableFlow.Variables.GetItemByID(DtmMethods.GetLinTableItemName(tableFlow.ID, i));
+            varTemp = tableFlow.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableFlow.ID, i));
             varTemp.ValueStr = "0";
             varTemp.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusUploaded;
-            varTemp = tableWeight.Variables.GetItemByID(DtmMethods.GetLinTableItemName(tableWeight.ID, i));
+            varTemp = tableWeight.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableWeight.ID, i));
             varTemp.ValueStr = "0";
             varTemp.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusUploaded;
-            varTemp = tablePeriod.Variables.GetItemByID(DtmMethods.GetLinTableItemName(tablePeriod.ID, i));
+            varTemp = tablePeriod.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tablePeriod.ID, i));
             varTemp.ValueStr = "0";
             varTemp.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusUploaded;
-            varTemp = tableSpeed.Variables.GetItemByID(DtmMethods.GetLinTableItemName(tableSpeed.ID, i));
+            varTemp = tableSpeed.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableSpeed.ID, i));
             varTemp.ValueStr = "0";
             varTemp.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusUploaded;
-            varTemp = tableCalDate.Variables.GetItemByID(DtmMethods.GetLinTableItemName(tableCalDate.ID, i));
+            varTemp = tableCalDate.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableCalDate.ID, i));
             varTemp.ValueStr = "0";
             varTemp.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusUploaded;
-            varTemp = tableActive.Variables.GetItemByID(DtmMethods.GetLinTableItemName(tableActive.ID, i));
+            varTemp = tableActive.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableActive.ID, i));
             varTemp.ValueStr = "0";
             varTemp.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusUploaded;
           }
 
-          comm = commServer.NewCommPacket(NetCommWrapper.Command.commScnCmd);
+          comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
           // Only usedPoints rows are requested, and that count comes from the local variable read
           // in the constructor, not from the device. Item ids are offset by 100 for flow and 200
@@ -320,19 +320,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 returnData[4] = new VvoStructElement("Mode", "UBYTE");
                 comm.GetDataStructG3(i, ref returnData, false);
 
-                InstanceVariable varTemp = tableCountRate.Variables.GetItemByID(DtmMethods.GetLinTableItemName(tableCountRate.ID, i));
+                InstanceVariable varTemp = tableCountRate.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableCountRate.ID, i));
                 varTemp.ValueStr = returnData[0].GetDataFloat.ToString();
                 varTemp.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusWritten;
-                varTemp = tablePeriod.Variables.GetItemByID(DtmMethods.GetLinTableItemName(tablePeriod.ID, i));
+                varTemp = tablePeriod.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tablePeriod.ID, i));
                 varTemp.ValueStr = returnData[1].GetDataFloat.ToString();
                 varTemp.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusWritten;
-                varTemp = tableWeight.Variables.GetItemByID(DtmMethods.GetLinTableItemName(tableWeight.ID, i));
+                varTemp = tableWeight.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableWeight.ID, i));
                 varTemp.ValueStr = returnData[2].GetDataFloat.ToString();
                 varTemp.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusWritten;
-                varTemp = tableSpeed.Variables.GetItemByID(DtmMethods.GetLinTableItemName(tableSpeed.ID, i));
+                varTemp = tableSpeed.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableSpeed.ID, i));
                 varTemp.ValueStr = returnData[3].GetDataFloat.ToString();
                 varTemp.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusWritten;
-                varTemp = tableActive.Variables.GetItemByID(DtmMethods.GetLinTableItemName(tableActive.ID, i));
+                varTemp = tableActive.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableActive.ID, i));
                 varTemp.ValueStr = returnData[4].GetDataByte.ToString();
                 varTemp.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusWritten;
 
@@ -340,14 +340,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 returnData[0] = new VvoStructElement("Value", "FLOAT");
                 comm.GetDataStructG3(i + 100, ref returnData, false);
 
-                varTemp = tableFlow.Variables.GetItemByID(DtmMethods.GetLinTableItemName(tableFlow.ID, i));
+                varTemp = tableFlow.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableFlow.ID, i));
                 varTemp.ValueStr = returnData[0].GetDataFloat.ToString();
                 varTemp.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusWritten;
 
                 returnData = new VvoStructElement[1];
                 returnData[0] = new VvoStructElement("SecondsSince_1_1_1970", "ULONG");
                 comm.GetDataStructG3(i + 200, ref returnData, false);
-                varTemp = tableCalDate.Variables.GetItemByID(DtmMethods.GetLinTableItemName(tableCalDate.ID, i));
+                varTemp = tableCalDate.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableCalDate.ID, i));
                 // The device sends seconds since 1970-01-01 as an unsigned 32-bit value; for
                 // example 86400 gives 1970-01-02 00:00. The result has Kind Unspecified, so
                 // ToUniversalTime treats it as local time and shifts it by the machine's UTC
@@ -375,7 +375,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
         #region upload check Points
         case States.uploadUsedPointsDn:
-          comm = commServer.NewCommPacket(NetCommWrapper.Command.commScnCmd);
+          comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
           comm.AddParameterG3(1, 5109, 1); // G3_WEIGH_CALIBRATION_POINTS
           state = States.uploadUsedPointsDnWait;
           break;
@@ -409,7 +409,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
           break;
 
         case States.uploadLinPointsDn:
-          comm = commServer.NewCommPacket(NetCommWrapper.Command.commScnCmd);
+          comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
           for (int i = 0; i < devUsedPoints; i++)
           {
             comm.AddParameterG3(i, 5110 + i);// G3_WEIGH_CALIBRATION_POINT
@@ -455,7 +455,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
         #region download
         case States.download:
-          comm = commServer.NewCommPacket(NetCommWrapper.Command.commScnCmdWithReply);
+          comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
           LinearisationValues[] tempValues;
 
@@ -464,28 +464,28 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
           for (int i = 0; i < usedPoints; i++)
           {
             tempValues[i] = new LinearisationValues();
-            tempValues[i].SortedCountRate = tableCountRate.Variables.GetItemByID(DtmMethods.GetLinTableItemName(tableCountRate.ID, i)).ValueDbl;
+            tempValues[i].SortedCountRate = tableCountRate.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableCountRate.ID, i)).ValueDbl;
             if (ptFunc.WeightColVisible(arg))
             {
-              tempValues[i].SortedWeight = tableWeight.Variables.GetItemByID(DtmMethods.GetLinTableItemName(tableWeight.ID, i)).ValueDbl;
+              tempValues[i].SortedWeight = tableWeight.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableWeight.ID, i)).ValueDbl;
             }
             // Mass is taken when the mass column is visible or the unit is not mass flow. This can
             // overwrite the value from the check above with the same cell. If neither condition
             // holds, SortedWeight stays 0 and 0 is written as the mass.
             if (ptFunc.MassColVisible(arg) || !ptFunc.WeighAdjustUnitMassFlow(arg))
             {
-              tempValues[i].SortedWeight = tableWeight.Variables.GetItemByID(DtmMethods.GetLinTableItemName(tableWeight.ID, i)).ValueDbl;
+              tempValues[i].SortedWeight = tableWeight.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableWeight.ID, i)).ValueDbl;
             }
-            tempValues[i].SortedPeriod = tablePeriod.Variables.GetItemByID(DtmMethods.GetLinTableItemName(tablePeriod.ID, i)).ValueInt;
-            tempValues[i].SortedSpeed = tableSpeed.Variables.GetItemByID(DtmMethods.GetLinTableItemName(tableSpeed.ID, i)).ValueDbl;
-            tempValues[i].SortedActive = tableActive.Variables.GetItemByID(DtmMethods.GetLinTableItemName(tableActive.ID, i)).ValueInt;
-            tempValues[i].SortedCalDate = tableCalDate.Variables.GetItemByID(DtmMethods.GetLinTableItemName(tableCalDate.ID, i)).ValueDbl;
+            tempValues[i].SortedPeriod = tablePeriod.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tablePeriod.ID, i)).ValueInt;
+            tempValues[i].SortedSpeed = tableSpeed.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableSpeed.ID, i)).ValueDbl;
+            tempValues[i].SortedActive = tableActive.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableActive.ID, i)).ValueInt;
+            tempValues[i].SortedCalDate = tableCalDate.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableCalDate.ID, i)).ValueDbl;
 
             // Flow is read only for mass-flow units; otherwise it stays 0. It is never placed in
             // the download packet.
             if (ptFunc.WeighAdjustUnitMassFlow(arg))
             {
-              tempValues[i].SortedFlow = tableFlow.Variables.GetItemByID(DtmMethods.GetLinTableItemName(tableFlow.ID, i)).ValueDbl;
+              tempValues[i].SortedFlow = tableFlow.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableFlow.ID, i)).ValueDbl;
             }
           }
           // Rows are sorted ascending by count rate before writing, so the device receives them in
@@ -542,15 +542,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
               // all set afterwards.
               for (int i = 0; i < usedPoints; i++)
               {
-                InstanceVariable varTemp = tableCountRate.Variables.GetItemByID(DtmMethods.GetLinTableItemName(tableCountRate.ID, i));
+                InstanceVariable varTemp = tableCountRate.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableCountRate.ID, i));
                 varTemp.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusWritten;
-                varTemp = tableWeight.Variables.GetItemByID(DtmMethods.GetLinTableItemName(tableWeight.ID, i));
+                varTemp = tableWeight.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableWeight.ID, i));
                 varTemp.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusWritten;
-                varTemp = tablePeriod.Variables.GetItemByID(DtmMethods.GetLinTableItemName(tablePeriod.ID, i));
+                varTemp = tablePeriod.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tablePeriod.ID, i));
                 varTemp.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusWritten;
-                varTemp = tableSpeed.Variables.GetItemByID(DtmMethods.GetLinTableItemName(tableSpeed.ID, i));
+                varTemp = tableSpeed.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableSpeed.ID, i));
                 varTemp.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusWritten;
-                varTemp = tableActive.Variables.GetItemByID(DtmMethods.GetLinTableItemName(tableActive.ID, i));
+                varTemp = tableActive.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableActive.ID, i));
                 varTemp.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusWritten;
               }
 
@@ -573,7 +573,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
           break;
 
         case States.downloadUsedPoints:
-          comm = commServer.NewCommPacket(NetCommWrapper.Command.commScnCmdWithReply);
+          comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
           comm.AddParameterG3(1, 5109);// G3_WEIGH_CALIBRATION_POINTS
           requestData = new VvoStructElement[1];
           requestData[0] = new VvoStructElement("NumberOfRows", "UBYTE", usedPoints);
@@ -596,11 +596,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         case States.checkLinPoints:
           for (int i = 0; i < usedPoints; i++)
           {
-            varCountRate = tableCountRate.Variables.GetItemByID(DtmMethods.GetLinTableItemName(tableCountRate.ID, i));
-            varWeight = tableWeight.Variables.GetItemByID(DtmMethods.GetLinTableItemName(tableWeight.ID, i));
-            varPeriod = tablePeriod.Variables.GetItemByID(DtmMethods.GetLinTableItemName(tablePeriod.ID, i));
-            varSpeed = tableSpeed.Variables.GetItemByID(DtmMethods.GetLinTableItemName(tableSpeed.ID, i));
-            varActive = tableActive.Variables.GetItemByID(DtmMethods.GetLinTableItemName(tableActive.ID, i));
+            varCountRate = tableCountRate.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableCountRate.ID, i));
+            varWeight = tableWeight.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableWeight.ID, i));
+            varPeriod = tablePeriod.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tablePeriod.ID, i));
+            varSpeed = tableSpeed.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableSpeed.ID, i));
+            varActive = tableActive.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableActive.ID, i));
 
             // If the device reports zero rows, this loop never runs and every checkPoints entry
             // stays false.

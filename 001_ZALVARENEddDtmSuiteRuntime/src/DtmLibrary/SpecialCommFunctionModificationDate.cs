@@ -49,7 +49,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             switch(state)
             {
                 case States.downloadStep1:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.commDownload);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     // Six parameters, indices 0 to 5, carry year, month, day, hour, minute and
                     // second in that order; the upload case relies on the same order.
                     comm.AddParameter(0, 7, true, CommJob.IndexBytes("0,0,0"));
@@ -82,7 +82,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     }
                     break;
                 case States.uploadStep1:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.commUpload);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     comm.AddParameter(0, 7, true, CommJob.IndexBytes("0,0,0"));
                     comm.AddParameter(1, 7, true, CommJob.IndexBytes("1,0,0"));
                     comm.AddParameter(2, 7, true, CommJob.IndexBytes("2,0,0"));

@@ -55,7 +55,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             switch (state)
             {
                 case States.downloadStep1:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.commDownload);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     // Parameter 0x0098 is the same value as 152, as the trailing note says.
                     comm.AddParameterG3(1, 0x0098); // 152
 
@@ -83,7 +83,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     }
                     break;
                 case States.uploadStep1:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.commUpload);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     
                     // On upload the structure layout is taken from the transactions list, not
                     // built by hand as on download.

@@ -38,7 +38,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             switch (state)
             {
                 case States.downloadStep1:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.commDownload);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     // The PIN goes to parameter 0x008A at index 2,4, and it must be accepted
                     // before the action is started.
                     comm.AddParameter(0, 0x008A, true, CommJob.IndexBytes("2,4"));
@@ -62,7 +62,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     }
                     break;
                 case States.downloadStepActionStart:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.commDownload);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     // Writing 1 to parameter 0x0089 at index 2,2 starts the action; the same
                     // parameter is read back below to see when it ends.
                     comm.AddParameter(0, 0x0089, true, CommJob.IndexBytes("2,2"));
@@ -77,7 +77,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         if (commStatus == 0)
                         {
                             // wait for action End 
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.commUpload);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             comm.AddParameter(0, 0x0089, true, CommJob.IndexBytes("2,2"));
                             state = States.downloadStepActionEndWait;
                         }

@@ -1,8 +1,7 @@
-using _Types;
-using ZALVAREN.EddDtmSuite.Runtime.NetCommWrapper;
+using static ZALVAREN.EddDtmSuite.Runtime.NetCommWrapper;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.CommPacket;
+using static ZALVAREN.EddDtmSuite.Runtime.CommPacket;
 using System.Collections;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
@@ -62,7 +61,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // The first pass writes each flag inverted ("1" becomes "0", anything else
                     // becomes "1"), so that the second pass writes a value different from the one
                     // just stored.
-                    comm = commServer.NewCommPacket((Command)CMT_PACKET.CMD_PACK_WRITE);
+                    comm = commServer.NewCommPacket(Command.download);
                     // A view is written only when its MeasuredVariables or MeasuredVariableFormat
                     // value is not in normal status. Otherwise its packet slot stays empty.
                     if ((devData.GetVariable("DisplayViewAb18MeasuredVariables").Status != InstanceVariables.InstanceDataStatusTypes.STATUS_NORMAL)
@@ -142,7 +141,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     commStatus = comm.GetCommStatus();
                     // Both outcomes go on to the next step, so a failed write does not stop the
                     // job or set an error.
-                    if (commStatus == CommStatusCode.NOERROR)
+                    if (commStatus == (int)NetCommWrapper.CommSrvReturnVal.OK)
                     {
                     }
                     else
@@ -156,7 +155,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 case States.uploadStep1:
                     displayViews = devData.GetVariable("DisplayViews").ValueInt;
                     // The packet from the first pass is replaced here without being released.
-                    comm = commServer.NewCommPacket((Command)CMT_PACKET.CMD_PACK_WRITE);
+                    comm = commServer.NewCommPacket(Command.download);
                     if ((devData.GetVariable("DisplayViewAb18MeasuredVariables").Status != InstanceVariables.InstanceDataStatusTypes.STATUS_NORMAL)
                     || (devData.GetVariable("DisplayViewAb18MeasuredVariableFormat").Status != InstanceVariables.InstanceDataStatusTypes.STATUS_NORMAL))
                     {
@@ -224,7 +223,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     if (comm.PollAsync() != true)
                         break;
                     commStatus = comm.GetCommStatus();
-                    if (commStatus == CommStatusCode.NOERROR)
+                    if (commStatus == (int)NetCommWrapper.CommSrvReturnVal.OK)
                     {
                     }
                     else
@@ -239,7 +238,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 case States.downloadStepAbRelais:
                     MetV2Functions metV2 = new MetV2Functions();
                     int maxRelaisCount = devData.GetVariable("MaxRelaisCount").ValueInt;
-                    comm = commServer.NewCommPacket((Command)CMT_PACKET.CMD_PACK_WRITE);
+                    comm = commServer.NewCommPacket(Command.download);
                     // This slot number never changes inside the loop, so every matching relay is
                     // added to slot 1.
                     int itemRelDataSet = 1;
@@ -273,7 +272,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     if (comm.PollAsync() != true)
                         break;
                     commStatus = comm.GetCommStatus();
-                    if (commStatus == CommStatusCode.NOERROR)
+                    if (commStatus == (int)NetCommWrapper.CommSrvReturnVal.OK)
                     {
                     }
                     else

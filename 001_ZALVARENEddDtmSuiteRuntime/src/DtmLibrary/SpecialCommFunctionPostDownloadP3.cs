@@ -1,10 +1,9 @@
 using System;
-using _Types;
-using ZALVAREN.EddDtmSuite.Runtime.NetCommWrapper;
+using static ZALVAREN.EddDtmSuite.Runtime.NetCommWrapper;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime;
 using System.Collections;
-using ZALVAREN.EddDtmSuite.Runtime.CommPacket;
+using static ZALVAREN.EddDtmSuite.Runtime.CommPacket;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
@@ -53,13 +52,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // Set Default / Set Sensor length
                     //
                     state = States.done;
-                    if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.MTYPE_LEVEL)
+                    if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls)
                     {
-                        comm = commServer.NewCommPacket((Command)CMT_PACKET.CMD_PACK_WRITE);
+                        comm = commServer.NewCommPacket(Command.download);
                         comm.AddParameterG3(
                             1,
                             (int)vvo3IndexPuls.DeviceConfigPulsRadarSet,
-                            (byte)VvoTypes.FLOAT
+                            (byte)DeviceDescription.VvoTransaction.VVODataTypes.FLOAT
                         );
                         VvoStructElement[] vvo3ValueStruct = new VvoStructElement[1];
                         vvo3ValueStruct[0] = new VvoStructElement("value", "FLOAT", devData.GetVariable("Sensorlength_ResetValueBehaelterhoehe").ValueDbl);
@@ -73,7 +72,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     if (comm.PollAsync() != true)
                         break;
                     commStatus = comm.GetCommStatus();
-                    if (commStatus == CommStatusCode.NOERROR)
+                    if (commStatus == (int)NetCommWrapper.CommSrvReturnVal.OK)
                     {
                     }
                     else
@@ -103,7 +102,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             bool downloadRequired = false;
 
-            if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.MTYPE_LEVEL)
+            if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls)
             {
                 if (devData.GetVariable("ProbetypePulsRadar").ValueInt == 3)
                 {

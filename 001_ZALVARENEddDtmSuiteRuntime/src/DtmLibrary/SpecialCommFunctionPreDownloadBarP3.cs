@@ -1,6 +1,5 @@
 using System;
-using _Types;
-using ZALVAREN.EddDtmSuite.Runtime.NetCommWrapper;
+using static ZALVAREN.EddDtmSuite.Runtime.NetCommWrapper;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
@@ -63,7 +62,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // nothing.
                     if (applChanged) //write application first if set 
                     {
-                        comm = commServer.NewCommPacket((Command)CMT_PACKET.CMD_PACK_WRITE);
+                        comm = commServer.NewCommPacket(Command.download);
                         // The application is written by transaction name, with the active
                         // application value as its only argument.
                         comm.AddParameterG3(1, "ApplicationConfigPressure", transactionsList, 1,
@@ -83,7 +82,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     commStatus = comm.GetCommStatus();
                     // Only a write with no error leads to success. Any other status sets the error
                     // below.
-                    if (commStatus == CommStatusCode.NOERROR)
+                    if (commStatus == (int)NetCommWrapper.CommSrvReturnVal.OK)
                     {
                         state = States.done;
                     }

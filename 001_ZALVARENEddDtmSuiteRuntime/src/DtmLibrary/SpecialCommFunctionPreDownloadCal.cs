@@ -1,8 +1,7 @@
-using _Types;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.NetCommWrapper;
-using ZALVAREN.EddDtmSuite.Runtime.CommPacket;
+using static ZALVAREN.EddDtmSuite.Runtime.NetCommWrapper;
+using static ZALVAREN.EddDtmSuite.Runtime.CommPacket;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
@@ -55,7 +54,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         changedParameterList.Add("DielectricConstant");
 
                         //Initialize the comm packet object
-                        comm = commServer.NewCommPacket((Command)CMT_PACKET.CMD_PACK_WRITE);
+                        comm = commServer.NewCommPacket(Command.download);
 
                         // Medium type goes to parameter 126 index 9, and the dielectric constant
                         // to parameter 91 index 1.
@@ -83,7 +82,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         commStatus = comm.GetCommStatus();
                         // Status codes 0 and 1 both count as success. Any code above 1 is reported
                         // as an error.
-                        if (commStatus <= (CommStatusCode)1)
+                        if (commStatus <= (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                         {
                             state = States.done;
                             success = true;

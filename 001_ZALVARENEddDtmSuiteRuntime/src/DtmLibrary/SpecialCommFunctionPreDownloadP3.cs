@@ -61,7 +61,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 case States.downloadStepUnit:
                     if (unitChanged)
                     {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.SET_PARA_BLOCK);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         // The unit block carries two UWORD elements, physical value unit and
                         // temperature unit, in this order.
                         comm.AddParameterG3(0x0001, 146);
@@ -95,7 +95,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 case States.downloadStepAppl:
                     if (applChanged)
                     {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.SET_PARA_BLOCK);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         // Application block of ten elements; the order of the array must match the
                         // element order the structure expects.
                         comm.AddParameterG3(0x0001, 700);

@@ -39,7 +39,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         // rewrite all three in the same packet.
                         if (((this.devData.GetVariable("DensityConcentrationCarrier").Status != InstanceVariables.InstanceDataStatusTypes.statusUpToDate) || (this.devData.GetVariable("DensityConcentrationProduct").Status != InstanceVariables.InstanceDataStatusTypes.statusUpToDate)) || (this.devData.GetVariable("DensityConcentrationUnit").Status != InstanceVariables.InstanceDataStatusTypes.statusUpToDate))
                         {
-                            this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.writeP3);
+                            this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.download);
                             string valueStr = this.devData.GetVariable("DensityConcentrationUnit").ValueStr;
                             // The unit goes first because its value string is also appended to the
                             // carrier and product index bytes; the device indexes those two per

@@ -87,7 +87,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         devData.GetVariable("AdjustMaxPhysical").Status != InstanceVariables.InstanceDataStatusTypes.Changed)
                     {
                         subDeviceId = new ZalvarenSubDeviceId(devData.Variables["SubDeviceType"].ValueStr);
-                        if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.TDR_Reflector)
+                        if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
                         {
                             state = States.downloadStepTube;
                         }
@@ -97,7 +97,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         }
                         break;
                     }
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.GET_PARA_BLOCK);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     // Reads the current maximum distance and maximum percent, needed to choose
                     // which adjustment point to write first.
                     comm.AddParameter((byte)0, 1, true, CommJob.IndexBytes("1,0," + unitCode + ",1"));
@@ -128,7 +128,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     }
                     break;
                 case States.downloadStep1:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.SET_PARA_BLOCK);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     // Writes min first if it stays at or below the current max, otherwise writes
                     // max first, so the device never holds min above max between the two packets.
                     // Example: current max 80, new min 90, new max 100: max 100 goes first, then
@@ -175,7 +175,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // Sends the counterpart of each value chosen in downloadStep1, so after both steps
                 // all four adjustment values are written.
                 case States.downloadStep2:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.SET_PARA_BLOCK);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     if (percentMax >= DtmMethodsBase.DoubleParse(devData.GetVariable("AdjustMinPercent").ValueStr))
                     {
                         comm.AddParameter((byte)0, 1, true, CommJob.IndexBytes("1,3,57,1"));
@@ -206,7 +206,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         if (commStatus <= 1)
                         {
                             subDeviceId = new ZalvarenSubDeviceId(devData.Variables["SubDeviceType"].ValueStr);
-                            if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.TDR_Reflector)
+                            if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
                             {
                                 state = States.downloadStepTube;
                             }
@@ -224,7 +224,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 case States.downloadStepTube:
                     if (devData.Variables["TubeDiameter"].Status == InstanceVariables.InstanceDataStatusTypes.Changed)
                     {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.SET_PARA_BLOCK);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         // Tube diameter goes with parameter 16 set to 1; the correction step then
                         // polls parameter 16 until it reads zero.
                         comm.AddParameter((byte)0, 15, true, CommJob.IndexBytes("0," + devData.GetVariable("TubeDiameterUnit").ValueStr + ",0,0"));
@@ -256,7 +256,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                 // Repeats reading parameter 16 until it reads zero, with no count or time limit.
                 case States.uploadStepCorrection:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.GET_PARA_BLOCK);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     comm.AddParameter((byte)0, 16, true, CommJob.IndexBytes("1,0,0,0"));
                     state = States.uploadStepCorrectionWait;
 
@@ -285,12 +285,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                 case States.initApplication:
                     subDeviceId = new ZalvarenSubDeviceId(devData.Variables["SubDeviceType"].ValueStr);
-                    // Only TDR reflector and coax types take the application options; all other
+                    // Only TDR (flex) types take the application options; all other
                     // types go to the propagation velocity check.
-                    if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.TDR_Reflector ||
-                        subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.TDR_Coax)
+                    if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
                     {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.GET_PARA_BLOCK);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameter((byte)0, 144, true, CommJob.IndexBytes("0"));
                         state = States.waitApplication;
                         applicationIdx = 0;
@@ -363,7 +362,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                             else
                                                 index[i] = (vvoIndex as VvoIndexConst).IndexValue;
                                         }
-                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.SET_PARA_BLOCK);
+                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                         comm.AddParameter((byte)0, vvoTrans.Number, true, index);
                                         comm.SetData((byte)0, devData.GetVariable(appList[applicationIdx]).ValueStr);
                                         state = States.downloadApplicationWait;
@@ -394,7 +393,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     subDeviceId = new ZalvarenSubDeviceId(devData.Variables["SubDeviceType"].ValueStr);
                     // Only ultrasonic level devices take this path; the other types finish here
                     // successfully.
-                    if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Ultrasonic_Level &&
+                    if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.son &&
                         devData.Variables["PropagationVelocityCorrection"].ToString() != null)
                     {
                         if (devData.Variables["PropagationVelocityCorrection"].Status != InstanceVariables.InstanceDataStatusTypes.Original)
@@ -403,7 +402,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         }
                         // This new packet is never sent; the work in the wait state is done by the
                         // unfreeze job.
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.SET_PARA_BLOCK);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         unfreezeCurves = new SpecialCommFunctionUnfreezeCurves(commServer, context, CommFunctionOperations.download, devData, parList, transactionsList);
                         state = States.PropVelocityCorrectionWait;
                         break;

@@ -24,9 +24,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // finishes on the next DoJob call.
                 case States.uploadStep1:
                     this.state = States.done;
-                    if (this.id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.mtElectronic)
+                    if (this.id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif)
                     {
-                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.readP3);
+                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         // Slot 1 reads the single parameter 0xf1, which is the ApplicationLocked
                         // value of the vvo3IndexPuls enum below.
                         this.comm.AddParameterG3(1, 0xf1);
@@ -77,7 +77,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public bool UploadRequired()
         {
             bool flag = false;
-            if (this.id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.mtElectronic)
+            if (this.id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif)
             {
                 flag = true;
             }

@@ -25,7 +25,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             this.tableX = tableX;
             this.tableY = tableY;
             this.dictionary = dictionary;
-            this.baseIndex = P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.vstrSensorLin, context.DeviceTypeId);
+            this.baseIndex = P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.SensorLinearizationPoints1And2, context.DeviceTypeId);
             this.tableLength = tableX.Variables.Count;
             this.endValue = 100.0;
             // Each device structure holds two points, so the count rounds up; e.g. 7 points need 4
@@ -81,7 +81,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             this.strList[j].Used = 1;
                         }
                     }
-                    this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.readP3);
+                    this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     // Only the first structure, points 0 and 1, is read first, so a short table
                     // needs a single round trip.
                     this.strList[0].SetUpload(this.comm);
@@ -133,7 +133,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 }
                 case States.uploadStep2:
                 {
-                    this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.readP3);
+                    this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     // Structure j carries points 2j and 2j+1; num3 below walks through them,
                     // starting at point 2.
                     for (int j = 1; j < this.strList.Length; j++)
@@ -197,7 +197,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 }
 
                 case States.download:
-                    this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.writeP3);
+                    this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.download);
                     used = 0;
                     flag = false;
                     // Structures are rebuilt here because a download can run without an upload

@@ -3,8 +3,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     #region using
 
     using System;
-    using Runtime.NetCommWrapper;
-    using Runtime.CommJob;
+    using static Runtime.NetCommWrapper;
+    using static Runtime.CommJob;
     using Runtime.Variables;
     using Runtime.DeviceDescription;
 
@@ -147,65 +147,65 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         // packet comm already holds.
                         switch (this.busType)
                         {
-                            case ZalvarenSubDeviceId.BusTypes.CON:
-                            case ZalvarenSubDeviceId.BusTypes.PLP:
-                            case ZalvarenSubDeviceId.BusTypes.PLS:
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.SetVariables);
+                            case ZalvarenSubDeviceId.BusTypes.hart4L:
+                            case ZalvarenSubDeviceId.BusTypes.hart2L1:
+                            case ZalvarenSubDeviceId.BusTypes.hart2L2:
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
-                                comm.AddParameter(1, (int)VarTypes.vt_int, true, CommJob.IndexBytes("0,1,2"));
-                                comm.AddParameter(2, (int)VarTypes.vt_int, true, CommJob.IndexBytes("1,1,2"));
-                                comm.AddParameter(3, (int)VarTypes.vt_int, true, CommJob.IndexBytes("2,1,2"));
-                                comm.AddParameter(4, (int)VarTypes.vt_int, true, CommJob.IndexBytes("0,2,3"));
+                                comm.AddParameter(1, 75, true, CommJob.IndexBytes("0,1,2"));
+                                comm.AddParameter(2, 75, true, CommJob.IndexBytes("1,1,2"));
+                                comm.AddParameter(3, 75, true, CommJob.IndexBytes("2,1,2"));
+                                comm.AddParameter(4, 75, true, CommJob.IndexBytes("0,2,3"));
 
                                 // The fifth switch exists only on pressure devices of type number
                                 // "67"; the same test must guard both AddParameter and SetData so
                                 // the parameter numbers line up.
-                                if ((this.mpType == ZalvarenSubDeviceId.MeasuringTypes.PRESSURE) && (this.id.DeviceTypeNo == "67"))
-                                    comm.AddParameter(5, (int)VarTypes.vt_int, true, CommJob.IndexBytes("0,3,2"));
+                                if ((this.mpType == ZalvarenSubDeviceId.MeasuringTypes.barRel) && (this.id.DeviceTypeNo == "67"))
+                                    comm.AddParameter(5, 75, true, CommJob.IndexBytes("0,3,2"));
 
                                 comm.SetData(1, this.stSimu[0]);
                                 comm.SetData(2, this.stSimu[1]);
                                 comm.SetData(3, this.stSimu[2]);
                                 comm.SetData(4, this.stSimu[3]);
-                                if ((this.mpType == ZalvarenSubDeviceId.MeasuringTypes.PRESSURE) && (this.id.DeviceTypeNo == "67"))
+                                if ((this.mpType == ZalvarenSubDeviceId.MeasuringTypes.barRel) && (this.id.DeviceTypeNo == "67"))
                                     comm.SetData(5, this.stSimu[4]);
                                 break;
-                            case ZalvarenSubDeviceId.BusTypes.PN:
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.SetVariables);
-                                comm.AddParameter(1, (int)VarTypes.vt_int, true, CommJob.IndexBytes("0,1,2"));
-                                comm.AddParameter(2, (int)VarTypes.vt_int, true, CommJob.IndexBytes("1,1,2"));
-                                comm.AddParameter(3, (int)VarTypes.vt_int_no_default, true, CommJob.IndexBytes("1"));
+                            case ZalvarenSubDeviceId.BusTypes.profinet:
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
+                                comm.AddParameter(1, 75, true, CommJob.IndexBytes("0,1,2"));
+                                comm.AddParameter(2, 75, true, CommJob.IndexBytes("1,1,2"));
+                                comm.AddParameter(3, 113, true, CommJob.IndexBytes("1"));
 
                                 // On PN the fourth switch is sent only for level devices and takes
                                 // flag 3; a pressure "67" device gets flag 4 in parameter 5.
-                                if (this.mpType == ZalvarenSubDeviceId.MeasuringTypes.LEVEL)
-                                    comm.AddParameter(4, (int)VarTypes.vt_int_no_default, true, CommJob.IndexBytes("2"));
+                                if (this.mpType == ZalvarenSubDeviceId.MeasuringTypes.puls)
+                                    comm.AddParameter(4, 113, true, CommJob.IndexBytes("2"));
 
-                                if ((this.mpType == ZalvarenSubDeviceId.MeasuringTypes.PRESSURE) && (this.id.DeviceTypeNo == "67"))
-                                    comm.AddParameter(5, (int)VarTypes.vt_int, true, CommJob.IndexBytes("0,3,2"));
+                                if ((this.mpType == ZalvarenSubDeviceId.MeasuringTypes.barRel) && (this.id.DeviceTypeNo == "67"))
+                                    comm.AddParameter(5, 75, true, CommJob.IndexBytes("0,3,2"));
 
                                 comm.SetData(1, this.stSimu[0]);
                                 comm.SetData(2, this.stSimu[1]);
                                 comm.SetData(3, this.stSimu[2]);
-                                if (this.mpType == ZalvarenSubDeviceId.MeasuringTypes.LEVEL)
+                                if (this.mpType == ZalvarenSubDeviceId.MeasuringTypes.puls)
                                     comm.SetData(4, this.stSimu[3]);
-                                if ((this.mpType == ZalvarenSubDeviceId.MeasuringTypes.PRESSURE) && (this.id.DeviceTypeNo == "67"))
+                                if ((this.mpType == ZalvarenSubDeviceId.MeasuringTypes.barRel) && (this.id.DeviceTypeNo == "67"))
                                     comm.SetData(5, this.stSimu[4]);
                                 break;
-                            case ZalvarenSubDeviceId.BusTypes.PA:
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.SetVariables);
-                                comm.AddParameter(1, (int)VarTypes.vt_int, true, CommJob.IndexBytes("0,1,2"));
-                                comm.AddParameter(2, (int)VarTypes.vt_int, true, CommJob.IndexBytes("1,1,2"));
-                                comm.AddParameter(3, (int)VarTypes.vt_int, true, CommJob.IndexBytes("2,1,2"));
+                            case ZalvarenSubDeviceId.BusTypes.pb:
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
+                                comm.AddParameter(1, 75, true, CommJob.IndexBytes("0,1,2"));
+                                comm.AddParameter(2, 75, true, CommJob.IndexBytes("1,1,2"));
+                                comm.AddParameter(3, 75, true, CommJob.IndexBytes("2,1,2"));
                                 // On PA the extra "0,3,2" switch is parameter 4 and carries flag
                                 // 3, unlike the other bus types, where it carries flag 4.
-                                if ((this.mpType == ZalvarenSubDeviceId.MeasuringTypes.PRESSURE) && (this.id.DeviceTypeNo == "67"))
-                                    comm.AddParameter(4, (int)VarTypes.vt_int, true, CommJob.IndexBytes("0,3,2"));
+                                if ((this.mpType == ZalvarenSubDeviceId.MeasuringTypes.barRel) && (this.id.DeviceTypeNo == "67"))
+                                    comm.AddParameter(4, 75, true, CommJob.IndexBytes("0,3,2"));
 
                                 comm.SetData(1, this.stSimu[0]);
                                 comm.SetData(2, this.stSimu[1]);
                                 comm.SetData(3, this.stSimu[2]);
-                                if ((this.mpType == ZalvarenSubDeviceId.MeasuringTypes.PRESSURE) && (this.id.DeviceTypeNo == "67"))
+                                if ((this.mpType == ZalvarenSubDeviceId.MeasuringTypes.barRel) && (this.id.DeviceTypeNo == "67"))
                                     comm.SetData(4, this.stSimu[3]);
                                 break;
                         }
@@ -221,7 +221,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     if (comm.PollAsync())
                     {
                         this.commStatus = comm.GetCommStatus();
-                        if (this.commStatus == CommStatus.Success)
+                        if (this.commStatus == (int)NetCommWrapper.CommSrvReturnVal.OK)
                         {
                             // Start simulation sequence  ...
                             this.state = States.changeSimu;
@@ -247,7 +247,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     {
                         if (elem.GetAttribute("enabled") == "1")
                         {
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.SetVariables);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                             // Parsed with the current culture, so a value like "1.5" can fail or
                             // read differently where the decimal separator is a comma; a missing
                             // value attribute throws.
@@ -255,35 +255,35 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                             switch (this.busType)
                             {
-                                case ZalvarenSubDeviceId.BusTypes.CON:
-                                case ZalvarenSubDeviceId.BusTypes.PLP:
-                                case ZalvarenSubDeviceId.BusTypes.PLS:
+                                case ZalvarenSubDeviceId.BusTypes.hart4L:
+                                case ZalvarenSubDeviceId.BusTypes.hart2L1:
+                                case ZalvarenSubDeviceId.BusTypes.hart2L2:
                                     switch (elem.GetAttribute("id"))
                                     {
                                         case ("0"):
-                                            comm.AddParameter(1, (int)VarTypes.vt_float, true, CommJob.IndexBytes("0,45,1,2"));
+                                            comm.AddParameter(1, 27, true, CommJob.IndexBytes("0,45,1,2"));
                                             // ToString also uses the current culture, matching the
                                             // parse above.
                                             comm.SetData(1, val.ToString());
                                             break;
                                         case ("1"):
-                                            comm.AddParameter(1, (int)VarTypes.vt_float, true, CommJob.IndexBytes("1,57,1,2"));
+                                            comm.AddParameter(1, 27, true, CommJob.IndexBytes("1,57,1,2"));
                                             comm.SetData(1, val.ToString());
                                             break;
                                         case ("2"):
-                                            comm.AddParameter(1, (int)VarTypes.vt_float, true, CommJob.IndexBytes("2,106,1,2"));
+                                            comm.AddParameter(1, 27, true, CommJob.IndexBytes("2,106,1,2"));
                                             comm.SetData(1, val.ToString());
                                             break;
                                         case ("3"):
-                                            comm.AddParameter(1, (int)VarTypes.vt_float, true, CommJob.IndexBytes("0,39,2,3"));
+                                            comm.AddParameter(1, 27, true, CommJob.IndexBytes("0,39,2,3"));
                                             comm.SetData(1, val.ToString());
                                             break;
                                     }
                                     break;
                                 // PN and PA get an empty packet with no parameters.
-                                case ZalvarenSubDeviceId.BusTypes.PN:
+                                case ZalvarenSubDeviceId.BusTypes.profinet:
                                     break;
-                                case ZalvarenSubDeviceId.BusTypes.PA:
+                                case ZalvarenSubDeviceId.BusTypes.pb:
                                     break;
                             }
                         }
@@ -298,7 +298,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     if (comm.PollAsync())
                     {
                         this.commStatus = comm.GetCommStatus();
-                        if (this.commStatus == CommStatus.Success)
+                        if (this.commStatus == (int)NetCommWrapper.CommSrvReturnVal.OK)
                         {
                             this.state = States.done;
                         }

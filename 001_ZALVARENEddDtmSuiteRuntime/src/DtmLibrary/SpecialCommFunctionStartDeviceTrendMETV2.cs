@@ -53,7 +53,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // curves.
                     if (devData.GetVariable("DataLoggerActivate").ValueInt == 1)
                     {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.commUpload);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         for (int i = 0; i < maxCurves; i++)
                         {
                             comm.AddParameter(i, 0x0087, true, CommJob.IndexBytes(i.ToString() + ",0"));
@@ -89,7 +89,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // Packet slots here start at 1 while curve indices start at 0; for 3 curves,
                     // slots 1 to 3 address curves 0 to 2.
                     idx = 1;
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.commDownload);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                     for (int i = 0; i < maxCurves; i++)
                     {
@@ -116,7 +116,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     break;
                 case States.startCurves:
                     idx = 1;
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.commDownload);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                     for (int i = 0; i < maxCurves; i++)
                     {

@@ -4,8 +4,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
     using System;
 
-    using Runtime.NetCommWrapper;
-    using Runtime.CommJob;
+    using static Runtime.NetCommWrapper;
+    using static Runtime.CommJob;
     using Runtime.Variables;
     using Runtime.DeviceDescription;
 
@@ -88,7 +88,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                          */
                         int trxDeviceIdx = 7;
 
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.SetVariables);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         // Parameter type 52 with index "trx,0,45" and "trx,1,45" carries the range
                         // start and end; the same pair is repeated for every transaction.
                         comm.AddParameter(0, 52, true, CommJob.IndexBytes(trxDeviceIdx.ToString() + ",0,45"));

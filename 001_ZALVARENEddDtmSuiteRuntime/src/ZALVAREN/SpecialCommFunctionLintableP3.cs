@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.DtmDevice;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
@@ -51,7 +50,7 @@ namespace ZALVAREN
                         this.dictionary = dictionary;
 
                         // The device start index of the table depends on the device type.
-                        baseIndex = P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.LinTabXByte, context.DeviceTypeId);
+                        baseIndex = P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.LinarizationPoints1And2, context.DeviceTypeId);
 
                         tableLength = tableX.Variables.Count;
 
@@ -120,7 +119,7 @@ namespace ZALVAREN
                                 }
 
 
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.Vvo3TransferRequest);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                                 // The first struct is read on its own, so the second request is
                                 // built only when the table goes past point 1.
@@ -193,7 +192,7 @@ namespace ZALVAREN
 
 
                             case States.uploadStep2:
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.Vvo3TransferRequest);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
 
                                 for (int i = 1; i < strList.Length; i++)
@@ -291,7 +290,7 @@ namespace ZALVAREN
                                 
                             case States.download:
 
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.Vvo3Transfer);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                                 
                                 usedPoints = 0;

@@ -5,7 +5,7 @@ using System;
 using System.Collections.Generic;
 using ZALVAREN.EddDtmSuite.Common.Utilities;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.DeviceTestAssistantDocumentation;
+using static ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.DeviceTestAssistantDocumentation;
 
 	public partial class P3TracFunctions : P3Functions
 	{

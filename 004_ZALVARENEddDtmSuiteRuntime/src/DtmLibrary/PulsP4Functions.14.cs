@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.DeviceTestAssistantDocumentation;
+using static ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.DeviceTestAssistantDocumentation;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {

@@ -1039,6 +1039,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         }
 
         /// <summary>
+        /// VVO3 index of a structure on a device type: the index under which the device's
+        /// transaction list (VvoG3Transaction.Index) holds the structure. The structure number
+        /// is the index, e.g. ProofTest is structure 149.
+        /// </summary>
+        /// <param name="structure">the structure</param>
+        /// <param name="deviceTypeId">device type id of the device</param>
+        public static int Vvo3IndexNo(Vvo3Struct structure, string deviceTypeId)
+        {
+            return (int)structure;
+        }
+
+        /// <summary>
         /// Zurücksetzen-Typen
         /// </summary>
         /// <remarks>Im Code-Manager nicht als Enum sondern Int verwendet (P2 noch mit falschem Wert eingebettet)</remarks>

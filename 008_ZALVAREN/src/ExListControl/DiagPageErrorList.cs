@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Page;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Diagnose;
+using ZALVAREN.EddDtmSuite.sgControls;
 
 namespace ExListControl
 {

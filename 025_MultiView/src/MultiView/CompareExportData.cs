@@ -11,7 +11,6 @@ using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation;
 using ZALVAREN.EddDtmSuite.Runtime.UserControls;
-using ZALVAREN.EddDtmSuite.Runtime.DtmVersionInfo;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceTransactions;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.VendorSpecifics;

@@ -4,10 +4,7 @@ using System.Diagnostics;
 using Communication.Data;
 
 using TemporaryInterfaces;
-using Communication.Settings;
-using OperationState = Communication.Data.OperationState;
 using System.Collections.Concurrent;
-using Communication.Csl;
 
 namespace BluetoothAdapter
 {

@@ -6,7 +6,7 @@ using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using DocumentationContracts = ZALVAREN.Documentation.Contracts;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.DeviceTestAssistantDocumentation;
+using static ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.DeviceTestAssistantDocumentation;
 using ZALVAREN.Documentation.Contracts;
 using ZALVAREN.Documentation.Contracts.Enums;
 using System.Diagnostics;

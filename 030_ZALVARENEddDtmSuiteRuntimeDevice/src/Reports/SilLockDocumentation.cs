@@ -7,7 +7,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation.Reports
     using ZALVAREN.Documentation.Contracts;
     using ZALVAREN.Documentation.Contracts.Enums;
 
-    using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.DeviceTestAssistantDocumentation;
+    using static ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.DeviceTestAssistantDocumentation;
     using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
     /// <summary>

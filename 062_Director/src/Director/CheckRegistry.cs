@@ -195,10 +195,10 @@ public class CheckRegistry : System.Windows.Forms.Form
 					{
 						string serverPath = clsIdKey.OpenSubKey("InprocServer32").GetValue("", "").ToString();
 						System.Windows.Forms.ListViewItem listViewItem;
-						// Exact string comparison against the expected braced class id at the same
-						// index; any other subkey registered under an expected name is queued for
-						// deletion.
-						if (scDtmClsIds[index] == clsId)
+						// Compared without regard to case, as the registry names keys, against the
+						// expected braced class id at the same index; any other subkey registered
+						// under an expected name is queued for deletion.
+						if (string.Equals(scDtmClsIds[index], clsId, System.StringComparison.OrdinalIgnoreCase))
 						{
 							listViewItem = ((dictionary != null) ? new System.Windows.Forms.ListViewItem(new string[5]
 							{
@@ -236,7 +236,7 @@ public class CheckRegistry : System.Windows.Forms.Form
 							bool hasDtmCategory = false;
 							foreach (string category in categories)
 							{
-								if (category == "{036D1490-387B-11D4-86E1-00E0987270B9}")
+								if (string.Equals(category, "{036D1490-387B-11D4-86E1-00E0987270B9}", System.StringComparison.OrdinalIgnoreCase))
 								{
 									hasDtmCategory = true;
 								}
@@ -303,7 +303,7 @@ public class CheckRegistry : System.Windows.Forms.Form
 				// A ProgID without a ClsId subkey throws here and is only traced by the catch
 				// below.
 				string progClsId = progIdKey.OpenSubKey("ClsId").GetValue("", "").ToString();
-				if (scDtmClsIds[scDtmNames.IndexOf(progId.ToUpper())] == progClsId)
+				if (string.Equals(scDtmClsIds[scDtmNames.IndexOf(progId.ToUpper())], progClsId, System.StringComparison.OrdinalIgnoreCase))
 				{
 					// The ProgID points to the right class id, yet no first-pass row carries it,
 					// so that class id key is reported as missing.
@@ -402,7 +402,7 @@ public class CheckRegistry : System.Windows.Forms.Form
 		System.Windows.Forms.ListViewItem result = null;
 		foreach (System.Windows.Forms.ListViewItem item in listView1.Items)
 		{
-			if (item.SubItems[3].Text == sClsId)
+			if (string.Equals(item.SubItems[3].Text, sClsId, System.StringComparison.OrdinalIgnoreCase))
 			{
 				result = item;
 				break;

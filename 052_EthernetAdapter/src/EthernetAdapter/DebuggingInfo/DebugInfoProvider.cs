@@ -1,6 +1,6 @@
 using System;
 using System.Threading;
-using ZALVAREN.EddDtmSuite.Runtime.Communication.EthernetAdapter;
+using static ZALVAREN.EddDtmSuite.Runtime.Communication.EthernetAdapter;
 
 namespace EthernetAdapter.DebuggingInfo
 {

@@ -35,7 +35,7 @@ namespace EthernetAdapter.Logic
             switch (requestData)
             {
                 // A connect request is never held back: it always gets a fresh connection entry,
-                // and the connection logic takes over from the OpenStart state.
+                // and the connection logic takes over from the idle state.
                 case CommunicationComponentInterface.Data.ConnectRequestParameter _:
                     CommunicationComponentInterface.Data.ConnectRequestParameter connectRequestParameter
                         = (CommunicationComponentInterface.Data.ConnectRequestParameter)requestList.Dequeue();
@@ -53,7 +53,7 @@ namespace EthernetAdapter.Logic
                         ConnectRequestParameter = connectRequestParameter,
                         Address = connectRequestParameter.Address,
                         StartTime = Environment.TickCount,
-                        State = ConnState.OpenStart
+                        State = ConnState.idle
                     };
 
                     this._commAdapter.Connections.Add(connGuid, connectionData);
@@ -76,9 +76,9 @@ namespace EthernetAdapter.Logic
                         {
                             // Only an idle connection takes a transaction; in any other state the
                             // request stays queued and is retried on a later call.
-                            case ConnState.Idle:
+                            case ConnState.connected:
                                 connToWorkWith.ActiveRequest = requestList.Dequeue();
-                                connToWorkWith.State = ConnState.InRequest;
+                                connToWorkWith.State = ConnState.doTransaction;
 
                                 debugInfo.NotifyDebugEvent("", "TransactionRequest\r\n" + connToWorkWith.ActiveRequest);
                                 break;
@@ -140,9 +140,9 @@ namespace EthernetAdapter.Logic
                         {
                             // Like transactions, a disconnect waits at the head of the queue until
                             // its connection becomes idle.
-                            case ConnState.Idle:
+                            case ConnState.connected:
                                 connToWorkWithDisconnect.ActiveRequest = requestList.Dequeue();
-                                connToWorkWithDisconnect.State = ConnState.InDisconnectRequest;
+                                connToWorkWithDisconnect.State = ConnState.remoteClosing;
 
                                 debugInfo.NotifyDebugEvent("", "DisconnectRequest\r\n" + connToWorkWithDisconnect.ActiveRequest);
                                 break;
@@ -182,14 +182,14 @@ namespace EthernetAdapter.Logic
                 case CommunicationComponentInterface.Data.DeviceScanRequestParameter _:
                     // Only one scan runs at a time; while a scan is active the scan request stays
                     // queued.
-                    if (this._commAdapter.StateOfScan == ScanState.Idle)
+                    if (this._commAdapter.StateOfScan == ScanState.idle)
                     {
                         this._commAdapter.ScanRequest = (CommunicationComponentInterface.Data.DeviceScanRequestParameter)requestList.Dequeue();
 
-                        // The cancel flag is cleared before the state becomes Requested, so a
+                        // The cancel flag is cleared before the state becomes scanJobsRequested, so a
                         // cancel left from an earlier scan cannot stop this one.
                         this._commAdapter.CancelScan = false;
-                        this._commAdapter.StateOfScan = ScanState.Requested;
+                        this._commAdapter.StateOfScan = ScanState.scanJobsRequested;
 
                         debugInfo.NotifyDebugEvent("", "ScanRequest\r\n" + this._commAdapter.ScanRequest);
                     }

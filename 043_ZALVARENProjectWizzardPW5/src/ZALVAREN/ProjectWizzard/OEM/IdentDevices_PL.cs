@@ -7,6 +7,7 @@ using System.Xml;
 using System.IO;
 using System.Reflection;
 using ZALVAREN.ProjectWizzardPW5;
+using ZALVAREN.EddDtmSuite;
 
 namespace ZALVAREN.ProjectWizzard.OEM
 {

@@ -1,5 +1,3 @@
-using CFL = ZALVAREN.CommFunctionLibrary;
-
 namespace ZALVAREN.EddDtmSuite.Runtime.Communication
 {
     /// <summary>

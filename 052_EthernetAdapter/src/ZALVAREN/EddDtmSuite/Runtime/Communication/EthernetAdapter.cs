@@ -1205,7 +1205,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Communication
 
 		}
 
-		private static void GenerateSecrets(ConnectionData connData, string sPSKKey)
+		internal static void GenerateSecrets(ConnectionData connData, string sPSKKey)
 		{
 			connData.SslIdentity = GeneratePskIdentity();
 			connData.SslKey = GeneratePskKey(sPSKKey, connData.SslIdentity);
@@ -1362,7 +1362,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Communication
         /// Whitespace around the key is removed, letters are upper-cased and dashes are stripped.
         /// "abcd-efgh-ijkl-mnop-qrst" becomes "ABCDEFGHIJKLMNOPQRST".
         /// </summary>
-        private static string CleanPskString(string sPSKKey)
+        internal static string CleanPskString(string sPSKKey)
         {
 			return sPSKKey.Trim().ToUpper().Replace("-", "");
 		}
@@ -2609,7 +2609,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Communication
 					else
 					{
 						udpClient = new UdpClient();
-						NetworkInterface[] networkInterfaces = NetworkInterface.GetAllNetworkInterfaces();
+						// A PPP/VPN entry holds an address of its own (a host-mask adapter or a router
+						// address from the settings): the hosts around it are asked. Any other entry
+						// is served by the broadcast address of each suitable interface.
+						NetworkInterface[] networkInterfaces = new NetworkInterface[0];
+						if (networkAdapters[idxNetworkAdapter].bConnectionTypePppVpn)
+						{
+							sendBroadcastMsg(networkAdapters[idxNetworkAdapter].szBroadcastAddr, true);
+							notifyDebugEvent("send UDP request around " + networkAdapters[idxNetworkAdapter].szBroadcastAddr + "   (PPP/VPN mode): \"WHO IS ZALVAREN?\"", "");
+						}
+						else
+							networkInterfaces = NetworkInterface.GetAllNetworkInterfaces();
 						foreach (NetworkInterface networkInterface in networkInterfaces)
 						{
 							if (networkInterface.NetworkInterfaceType == NetworkInterfaceType.Ethernet && networkInterface.OperationalStatus == OperationalStatus.Up)
@@ -2640,10 +2650,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Communication
 									}
 									IPAddress broadcastIPAddress = new IPAddress(broadcastAddress);
 
-									// Whether PPP/VPN mode applies comes from the current entry of
-									// networkAdapters, not from the interface enumerated here.
-									// Every suitable interface is broadcast to once per adapter
-									// entry.
 									sendBroadcastMsg(broadcastIPAddress.ToString(), networkAdapters[idxNetworkAdapter].bConnectionTypePppVpn);
 								    notifyDebugEvent("send UDP request to " + broadcastIPAddress.ToString() +
 								          "   " + (networkAdapters[idxNetworkAdapter].bConnectionTypePppVpn ? "(PPP/VPN mode)" : "") +
@@ -2727,9 +2733,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Communication
 						int cntUdpBroadcastAttempt = broadcastRetryCnt + 1;
 						broadcastRetryCnt = cntUdpBroadcastAttempt;
 						// NUM_UDP_BROADCAST_ATTEMPTS is 1, so every adapter entry is broadcast to
-						// once before the scan moves on.
+						// once before the scan moves on to the next entry.
 						if (cntUdpBroadcastAttempt == NUM_UDP_BROADCAST_ATTEMPTS)
-							condScan = ScanState.waitForTcpFinish;
+							condScan = ScanState.nextNetworkAdapter;
 						else
 							condScan = ScanState.scanUdpBroadcastRequest;
 					}

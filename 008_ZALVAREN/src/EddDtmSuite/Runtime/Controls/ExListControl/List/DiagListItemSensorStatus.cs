@@ -22,7 +22,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.List
         /// Last value passed to Symbol, returned unchanged even when no case matched it.
         /// </summary>
         private int symbol;
-        private ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.List.TruncLabel labelName;
+        private ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.TruncLabel labelName;
 
         private System.Windows.Forms.PictureBox statusIcon;
         private System.Windows.Forms.Label labelMessage;
@@ -67,7 +67,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.List
 		{
             this.components = new System.ComponentModel.Container();
             System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(DiagListItemSensorStatus));
-            this.labelName = new ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.List.TruncLabel();
+            this.labelName = new ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.TruncLabel();
             this.statusIcon = new System.Windows.Forms.PictureBox();
             this.labelError = new System.Windows.Forms.Label();
             this.labelMessage = new System.Windows.Forms.Label();

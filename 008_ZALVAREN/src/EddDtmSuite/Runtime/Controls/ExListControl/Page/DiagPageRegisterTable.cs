@@ -1,5 +1,4 @@
 using System;
-using sgControls;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Xml;

@@ -1,0 +1,435 @@
+#pragma warning disable 1591, 0465
+
+namespace DalroNix
+{
+    /// <summary>
+    /// Source interface of the client side: the events the client raises to its subscribers. The
+    /// two internal events are taken by the linked server, the others by the program using the
+    /// client.
+    /// </summary>
+    [System.Runtime.InteropServices.Guid("E8539C56-9ABE-499B-BD1A-9AE268BDBBA6")]
+    [System.Runtime.InteropServices.InterfaceType(System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIDispatch)]
+    [System.Runtime.InteropServices.TypeLibType(System.Runtime.InteropServices.TypeLibTypeFlags.FHidden)]
+    public interface __ClientConnectionPoint
+    {
+        void internalOnApplicationClosed(ref bool dataChanged);
+
+        void CloseAppllicationRequest();
+
+        void ActivateApplicationRequest();
+
+        void internalOnTransactionRequest(ref string data);
+
+        void OnTransactionResponse(ref string data);
+
+        void OnConnectionStateChanged(ref bool connected);
+    }
+
+    /// <summary>
+    /// Source interface of the server side: the events the server raises to its subscribers.
+    /// </summary>
+    [System.Runtime.InteropServices.Guid("663BDE37-034F-497A-BFF9-F7E1022B8BCE")]
+    [System.Runtime.InteropServices.InterfaceType(System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIDispatch)]
+    [System.Runtime.InteropServices.TypeLibType(System.Runtime.InteropServices.TypeLibTypeFlags.FHidden)]
+    public interface __ServerConnectionPoint
+    {
+        void OnTransactionRequest(ref string data);
+
+        void OnApplicationClosed(ref bool dataChanged);
+    }
+
+    public delegate void __ClientConnectionPoint_internalOnApplicationClosedEventHandler(ref bool dataChanged);
+
+    public delegate void __ClientConnectionPoint_CloseAppllicationRequestEventHandler();
+
+    public delegate void __ClientConnectionPoint_ActivateApplicationRequestEventHandler();
+
+    public delegate void __ClientConnectionPoint_internalOnTransactionRequestEventHandler(ref string data);
+
+    public delegate void __ClientConnectionPoint_OnTransactionResponseEventHandler(ref string data);
+
+    public delegate void __ClientConnectionPoint_OnConnectionStateChangedEventHandler(ref bool connected);
+
+    public delegate void __ServerConnectionPoint_OnTransactionRequestEventHandler(ref string data);
+
+    public delegate void __ServerConnectionPoint_OnApplicationClosedEventHandler(ref bool dataChanged);
+
+    /// <summary>
+    /// The client's events as .NET events; the event provider does the subscribing.
+    /// </summary>
+    [System.Runtime.InteropServices.ComEventInterface(typeof(DalroNix.__ClientConnectionPoint), typeof(DalroNix.__ClientConnectionPoint_EventProvider))]
+    [System.Runtime.InteropServices.ComVisible(false)]
+    public interface __ClientConnectionPoint_Event
+    {
+        event DalroNix.__ClientConnectionPoint_internalOnApplicationClosedEventHandler internalOnApplicationClosed;
+
+        event DalroNix.__ClientConnectionPoint_CloseAppllicationRequestEventHandler CloseAppllicationRequest;
+
+        event DalroNix.__ClientConnectionPoint_ActivateApplicationRequestEventHandler ActivateApplicationRequest;
+
+        event DalroNix.__ClientConnectionPoint_internalOnTransactionRequestEventHandler internalOnTransactionRequest;
+
+        event DalroNix.__ClientConnectionPoint_OnTransactionResponseEventHandler OnTransactionResponse;
+
+        event DalroNix.__ClientConnectionPoint_OnConnectionStateChangedEventHandler OnConnectionStateChanged;
+    }
+
+    /// <summary>
+    /// The server's events as .NET events; the event provider does the subscribing.
+    /// </summary>
+    [System.Runtime.InteropServices.ComEventInterface(typeof(DalroNix.__ServerConnectionPoint), typeof(DalroNix.__ServerConnectionPoint_EventProvider))]
+    [System.Runtime.InteropServices.ComVisible(false)]
+    public interface __ServerConnectionPoint_Event
+    {
+        event DalroNix.__ServerConnectionPoint_OnTransactionRequestEventHandler OnTransactionRequest;
+
+        event DalroNix.__ServerConnectionPoint_OnApplicationClosedEventHandler OnApplicationClosed;
+    }
+
+    /// <summary>
+    /// The client class's interface: its methods and its events.
+    /// </summary>
+    [System.Runtime.InteropServices.Guid("6735AEE1-A0A0-46C7-A1F1-942F50C30940")]
+    public interface ClientConnectionPoint : DalroNix._ClientConnectionPoint, DalroNix.__ClientConnectionPoint_Event
+    {
+    }
+
+    /// <summary>
+    /// The server class's interface: its methods and its events.
+    /// </summary>
+    [System.Runtime.InteropServices.Guid("AF20ED5E-8F3A-49FF-996E-BCADEAA45B58")]
+    public interface ServerConnectionPoint : DalroNix._ServerConnectionPoint, DalroNix.__ServerConnectionPoint_Event
+    {
+    }
+
+    internal sealed partial class __ClientConnectionPoint_EventProvider
+    {
+        event DalroNix.__ClientConnectionPoint_internalOnApplicationClosedEventHandler DalroNix.__ClientConnectionPoint_Event.internalOnApplicationClosed
+        {
+            add { this.add_internalOnApplicationClosed(value); }
+            remove { this.remove_internalOnApplicationClosed(value); }
+        }
+
+        event DalroNix.__ClientConnectionPoint_CloseAppllicationRequestEventHandler DalroNix.__ClientConnectionPoint_Event.CloseAppllicationRequest
+        {
+            add { this.add_CloseAppllicationRequest(value); }
+            remove { this.remove_CloseAppllicationRequest(value); }
+        }
+
+        event DalroNix.__ClientConnectionPoint_ActivateApplicationRequestEventHandler DalroNix.__ClientConnectionPoint_Event.ActivateApplicationRequest
+        {
+            add { this.add_ActivateApplicationRequest(value); }
+            remove { this.remove_ActivateApplicationRequest(value); }
+        }
+
+        event DalroNix.__ClientConnectionPoint_internalOnTransactionRequestEventHandler DalroNix.__ClientConnectionPoint_Event.internalOnTransactionRequest
+        {
+            add { this.add_internalOnTransactionRequest(value); }
+            remove { this.remove_internalOnTransactionRequest(value); }
+        }
+
+        event DalroNix.__ClientConnectionPoint_OnTransactionResponseEventHandler DalroNix.__ClientConnectionPoint_Event.OnTransactionResponse
+        {
+            add { this.add_OnTransactionResponse(value); }
+            remove { this.remove_OnTransactionResponse(value); }
+        }
+
+        event DalroNix.__ClientConnectionPoint_OnConnectionStateChangedEventHandler DalroNix.__ClientConnectionPoint_Event.OnConnectionStateChanged
+        {
+            add { this.add_OnConnectionStateChanged(value); }
+            remove { this.remove_OnConnectionStateChanged(value); }
+        }
+
+        /// <summary>
+        /// The cleanup Dispose runs: every helper still subscribed is unadvised and the connection
+        /// point is dropped.
+        /// </summary>
+        private void Finalize()
+        {
+            lock (this)
+            {
+                if (this.m_ConnectionPoint != null)
+                {
+                    foreach (DalroNix.__ClientConnectionPoint_SinkHelper sinkHelper in this.m_aEventSinkHelpers)
+                        this.m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+                    this.m_ConnectionPoint = null;
+                    this.m_aEventSinkHelpers = null;
+                }
+            }
+        }
+    }
+
+    internal sealed partial class __ServerConnectionPoint_EventProvider
+    {
+        event DalroNix.__ServerConnectionPoint_OnTransactionRequestEventHandler DalroNix.__ServerConnectionPoint_Event.OnTransactionRequest
+        {
+            add { this.add_OnTransactionRequest(value); }
+            remove { this.remove_OnTransactionRequest(value); }
+        }
+
+        event DalroNix.__ServerConnectionPoint_OnApplicationClosedEventHandler DalroNix.__ServerConnectionPoint_Event.OnApplicationClosed
+        {
+            add { this.add_OnApplicationClosed(value); }
+            remove { this.remove_OnApplicationClosed(value); }
+        }
+
+        /// <summary>
+        /// The cleanup Dispose runs: every helper still subscribed is unadvised and the connection
+        /// point is dropped.
+        /// </summary>
+        private void Finalize()
+        {
+            lock (this)
+            {
+                if (this.m_ConnectionPoint != null)
+                {
+                    foreach (DalroNix.__ServerConnectionPoint_SinkHelper sinkHelper in this.m_aEventSinkHelpers)
+                        this.m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+                    this.m_ConnectionPoint = null;
+                    this.m_aEventSinkHelpers = null;
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// The connection point of one source interface: it keeps the advised sinks by cookie, in the
+    /// order they were advised.
+    /// </summary>
+    internal sealed class ConnectionPoint : System.Runtime.InteropServices.ComTypes.IConnectionPoint
+    {
+        /// <summary>
+        /// HRESULT CONNECT_E_NOCONNECTION: the container has no connection point for the interface.
+        /// </summary>
+        internal const int CONNECT_E_NOCONNECTION = unchecked((int)0x80040200);
+
+        private readonly System.Guid iid;
+        private readonly System.Runtime.InteropServices.ComTypes.IConnectionPointContainer container;
+        private readonly System.Collections.Generic.SortedDictionary<int, object> sinks = new System.Collections.Generic.SortedDictionary<int, object>();
+        private int lastCookie;
+
+        internal ConnectionPoint(System.Type sourceInterface, System.Runtime.InteropServices.ComTypes.IConnectionPointContainer container)
+        {
+            this.iid = sourceInterface.GUID;
+            this.container = container;
+        }
+
+        internal System.Guid Iid
+        {
+            get { return this.iid; }
+        }
+
+        /// <summary>
+        /// A copy of the advised sinks, so a handler may advise or unadvise while an event is raised.
+        /// </summary>
+        internal object[] Sinks
+        {
+            get
+            {
+                lock (this.sinks)
+                {
+                    object[] result = new object[this.sinks.Count];
+                    this.sinks.Values.CopyTo(result, 0);
+                    return result;
+                }
+            }
+        }
+
+        public void GetConnectionInterface(out System.Guid pIID)
+        {
+            pIID = this.iid;
+        }
+
+        public void GetConnectionPointContainer(out System.Runtime.InteropServices.ComTypes.IConnectionPointContainer ppCPC)
+        {
+            ppCPC = this.container;
+        }
+
+        /// <summary>
+        /// Cookies start at 1 and are never reused, so 0 always means not advised.
+        /// </summary>
+        public void Advise(object pUnkSink, out int pdwCookie)
+        {
+            lock (this.sinks)
+            {
+                pdwCookie = ++this.lastCookie;
+                this.sinks.Add(pdwCookie, pUnkSink);
+            }
+        }
+
+        public void Unadvise(int dwCookie)
+        {
+            lock (this.sinks)
+            {
+                this.sinks.Remove(dwCookie);
+            }
+        }
+
+        /// <summary>
+        /// Enumerating the connections is not offered (E_NOTIMPL, which COM allows here).
+        /// </summary>
+        public void EnumConnections(out System.Runtime.InteropServices.ComTypes.IEnumConnections ppEnum)
+        {
+            throw new System.NotImplementedException();
+        }
+    }
+
+    /// <summary>
+    /// A connection point container with the one connection point of its source interface.
+    /// </summary>
+    public abstract class ConnectionPointContainer : System.Runtime.InteropServices.ComTypes.IConnectionPointContainer
+    {
+        internal readonly DalroNix.ConnectionPoint connectionPoint;
+
+        internal ConnectionPointContainer(System.Type sourceInterface)
+        {
+            this.connectionPoint = new DalroNix.ConnectionPoint(sourceInterface, this);
+        }
+
+        /// <summary>
+        /// Enumerating the connection points is not offered (E_NOTIMPL).
+        /// </summary>
+        public void EnumConnectionPoints(out System.Runtime.InteropServices.ComTypes.IEnumConnectionPoints ppEnum)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public void FindConnectionPoint(ref System.Guid riid, out System.Runtime.InteropServices.ComTypes.IConnectionPoint ppCP)
+        {
+            if (riid != this.connectionPoint.Iid)
+                throw new System.Runtime.InteropServices.COMException("No connection point for this interface.", DalroNix.ConnectionPoint.CONNECT_E_NOCONNECTION);
+            ppCP = this.connectionPoint;
+        }
+    }
+
+    public partial class ClientConnectionPointClass : DalroNix.ConnectionPointContainer
+    {
+        private readonly DalroNix.__ClientConnectionPoint_EventProvider eventProvider;
+
+        public ClientConnectionPointClass()
+            : base(typeof(DalroNix.__ClientConnectionPoint))
+        {
+            this.eventProvider = new DalroNix.__ClientConnectionPoint_EventProvider(this);
+        }
+
+        public event DalroNix.__ClientConnectionPoint_internalOnApplicationClosedEventHandler internalOnApplicationClosed
+        {
+            add { this.eventProvider.add_internalOnApplicationClosed(value); }
+            remove { this.eventProvider.remove_internalOnApplicationClosed(value); }
+        }
+
+        public event DalroNix.__ClientConnectionPoint_CloseAppllicationRequestEventHandler CloseAppllicationRequest
+        {
+            add { this.eventProvider.add_CloseAppllicationRequest(value); }
+            remove { this.eventProvider.remove_CloseAppllicationRequest(value); }
+        }
+
+        public event DalroNix.__ClientConnectionPoint_ActivateApplicationRequestEventHandler ActivateApplicationRequest
+        {
+            add { this.eventProvider.add_ActivateApplicationRequest(value); }
+            remove { this.eventProvider.remove_ActivateApplicationRequest(value); }
+        }
+
+        public event DalroNix.__ClientConnectionPoint_internalOnTransactionRequestEventHandler internalOnTransactionRequest
+        {
+            add { this.eventProvider.add_internalOnTransactionRequest(value); }
+            remove { this.eventProvider.remove_internalOnTransactionRequest(value); }
+        }
+
+        public event DalroNix.__ClientConnectionPoint_OnTransactionResponseEventHandler OnTransactionResponse
+        {
+            add { this.eventProvider.add_OnTransactionResponse(value); }
+            remove { this.eventProvider.remove_OnTransactionResponse(value); }
+        }
+
+        public event DalroNix.__ClientConnectionPoint_OnConnectionStateChangedEventHandler OnConnectionStateChanged
+        {
+            add { this.eventProvider.add_OnConnectionStateChanged(value); }
+            remove { this.eventProvider.remove_OnConnectionStateChanged(value); }
+        }
+    }
+
+    /// <summary>
+    /// Servers are found by their connection id within this process.
+    /// </summary>
+    public partial class ServerConnectionPointClass : DalroNix.ConnectionPointContainer
+    {
+        private static readonly System.Collections.Generic.Dictionary<string, DalroNix.ServerConnectionPointClass> servers = new System.Collections.Generic.Dictionary<string, DalroNix.ServerConnectionPointClass>();
+
+        private readonly DalroNix.__ServerConnectionPoint_EventProvider eventProvider;
+        private string connId = "";
+        private string serverInfoXml = "";
+        private DalroNix.ClientConnectionPointClass client;
+
+        public ServerConnectionPointClass()
+            : base(typeof(DalroNix.__ServerConnectionPoint))
+        {
+            this.eventProvider = new DalroNix.__ServerConnectionPoint_EventProvider(this);
+        }
+
+        public event DalroNix.__ServerConnectionPoint_OnTransactionRequestEventHandler OnTransactionRequest
+        {
+            add { this.eventProvider.add_OnTransactionRequest(value); }
+            remove { this.eventProvider.remove_OnTransactionRequest(value); }
+        }
+
+        public event DalroNix.__ServerConnectionPoint_OnApplicationClosedEventHandler OnApplicationClosed
+        {
+            add { this.eventProvider.add_OnApplicationClosed(value); }
+            remove { this.eventProvider.remove_OnApplicationClosed(value); }
+        }
+
+        /// <summary>
+        /// The sinks of the linked client; none while no client is linked.
+        /// </summary>
+        private object[] ClientSinks
+        {
+            get { return this.client == null ? new object[0] : this.client.connectionPoint.Sinks; }
+        }
+
+        internal static DalroNix.ServerConnectionPointClass Find(string connId)
+        {
+            DalroNix.ServerConnectionPointClass server;
+            lock (servers)
+            {
+                servers.TryGetValue(connId ?? "", out server);
+            }
+            return server;
+        }
+
+        /// <summary>
+        /// Links the client: its requests and its closing come to this server's subscribers.
+        /// Returns the server info XML given to Init.
+        /// </summary>
+        internal string Connect(DalroNix.ClientConnectionPointClass client)
+        {
+            this.Disconnect();
+            this.client = client;
+            client.internalOnTransactionRequest += this.client_internalOnTransactionRequest;
+            client.internalOnApplicationClosed += this.client_internalOnApplicationClosed;
+            return this.serverInfoXml;
+        }
+
+        private void Disconnect()
+        {
+            if (this.client != null)
+            {
+                this.client.internalOnTransactionRequest -= this.client_internalOnTransactionRequest;
+                this.client.internalOnApplicationClosed -= this.client_internalOnApplicationClosed;
+                this.client = null;
+            }
+        }
+
+        private void client_internalOnTransactionRequest(ref string data)
+        {
+            foreach (DalroNix.__ServerConnectionPoint sink in this.connectionPoint.Sinks)
+                sink.OnTransactionRequest(ref data);
+        }
+
+        private void client_internalOnApplicationClosed(ref bool dataChanged)
+        {
+            foreach (DalroNix.__ServerConnectionPoint sink in this.connectionPoint.Sinks)
+                sink.OnApplicationClosed(ref dataChanged);
+        }
+    }
+}

@@ -1,0 +1,248 @@
+// Stands in for a field device on the network: it takes the DTM's VVO telegrams over TCP on a loopback address and
+// answers them from a parameter table (a read returns the stored value, a write stores it), and answers the
+// "WHO IS ZALVAREN?" discovery on UDP port 5678 of the same address. It keeps its own copy of the telegram framing
+// and check byte that the suite's comm code uses (request [transactionId][len][cmd][n][sub-addresses][data][CRC],
+// response [transactionId][len][data][CRC], len counting every byte after the first, CRC-8 polynomial 0x07).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+
+namespace DeviceStandIn
+{
+	public class FieldDevice : IDisposable
+	{
+		public const int WhoIsPort = 5678;
+		private const byte CmdDownload = 74, CmdUpload = 75, CmdPassthrough = 76;
+
+		private readonly Dictionary<string, byte[]> parameters = new Dictionary<string, byte[]>();
+		private readonly TcpListener listener;
+		private readonly UdpClient whoIsSocket;
+		private volatile bool running = true;
+
+		public IPEndPoint VvoEndPoint { get; }
+		public string DeviceName { get; set; } = "VEGAPULS 6X";
+		public uint SerialNumber { get; set; } = 43215678;
+		public string Manufacturer { get; set; } = "98";
+		public string DeviceType { get; set; } = "160600";
+		public string DtmId { get; set; } = "160600";
+		public string Tag { get; set; } = "Sensor";
+		/// <summary>Number of telegrams answered so far.</summary>
+		public int Answered { get; private set; }
+
+		public FieldDevice(IPAddress address, int vvoPort)
+		{
+			listener = new TcpListener(address, vvoPort);
+			listener.Start();
+			VvoEndPoint = (IPEndPoint)listener.LocalEndpoint;
+			whoIsSocket = new UdpClient(new IPEndPoint(address, WhoIsPort));
+			new Thread(AcceptLoop) { IsBackground = true }.Start();
+			new Thread(WhoIsLoop) { IsBackground = true }.Start();
+		}
+
+		/// <summary>The discovery answer: DeviceName:Ip:HostName:SerialNo:System: and the new data set.</summary>
+		public string Identity
+		{
+			get
+			{
+				return string.Format("{0}:{1}:{2}:{3}:{4}:{5}:{6}:{7}:{8}:{9}:{10}:", DeviceName, VvoEndPoint.Address, "device-" + SerialNumber,
+					SerialNumber, "VVO", Manufacturer, DeviceType, DtmId, Tag, "E", "TCP");
+			}
+		}
+
+		public void SetParameter(byte[] address, byte[] value)
+		{
+			lock (parameters) parameters[BitConverter.ToString(address)] = value;
+		}
+
+		public byte[] GetParameter(byte[] address)
+		{
+			lock (parameters)
+			{
+				byte[] value;
+				return parameters.TryGetValue(BitConverter.ToString(address), out value) ? value : null;
+			}
+		}
+
+		/// <summary>Makes the device reachable through the Bluetooth radio stand-in under this address.</summary>
+		public void AdvertiseOnBluetooth(string macAddress)
+		{
+			lock (BluetoothLe.BleCentral.InRange)
+				BluetoothLe.BleCentral.InRange.Add(new BluetoothLe.BlePeripheral(
+				new BluetoothLe.BleAdvertisement { Address = macAddress, LocalName = DeviceName, ManufacturerData = Identity, Rssi = -60 },
+				VvoEndPoint));
+		}
+
+		private void WhoIsLoop()
+		{
+			while (running)
+			{
+				try
+				{
+					IPEndPoint from = new IPEndPoint(IPAddress.Any, 0);
+					byte[] question = whoIsSocket.Receive(ref from);
+					if (Encoding.ASCII.GetString(question) == "WHO IS ZALVAREN?")
+					{
+						byte[] answer = Encoding.ASCII.GetBytes(Identity);
+						whoIsSocket.Send(answer, answer.Length, from);
+					}
+				}
+				catch (Exception)
+				{
+				}
+			}
+		}
+
+		private void AcceptLoop()
+		{
+			while (running)
+			{
+				try
+				{
+					TcpClient client = listener.AcceptTcpClient();
+					new Thread(() => Serve(client)) { IsBackground = true }.Start();
+				}
+				catch (Exception)
+				{
+				}
+			}
+		}
+
+		private void Serve(TcpClient client)
+		{
+			using (client)
+			{
+				NetworkStream stream = client.GetStream();
+				try
+				{
+					while (running)
+					{
+						byte[] head = ReadExactly(stream, 2);
+						byte[] request = new byte[1 + head[1]];
+						Array.Copy(head, request, 2);
+						Array.Copy(ReadExactly(stream, request.Length - 2), 0, request, 2, request.Length - 2);
+						byte[] response = Answer(request);
+						if (response != null)
+						{
+							stream.Write(response, 0, response.Length);
+							Answered++;
+						}
+					}
+				}
+				catch (Exception)
+				{
+				}
+			}
+		}
+
+		private static byte[] ReadExactly(Stream stream, int count)
+		{
+			byte[] buffer = new byte[count];
+			int got = 0;
+			while (got < count)
+			{
+				int n = stream.Read(buffer, got, count - got);
+				if (n <= 0)
+					throw new IOException("closed");
+				got += n;
+			}
+			return buffer;
+		}
+
+		/// <summary>The response telegram, or null for a telegram with a wrong check byte.</summary>
+		public byte[] Answer(byte[] request)
+		{
+			byte[] body = new byte[request.Length - 1];
+			Array.Copy(request, body, body.Length);
+			if (request.Length < 5 || Crc(body) != request[request.Length - 1])
+				return null;
+			byte cmd = request[2];
+			int dataStart = 4 + request[3];
+			byte[] data = new byte[request.Length - 1 - dataStart];
+			Array.Copy(request, dataStart, data, 0, data.Length);
+
+			List<byte> payload = new List<byte>();
+			if (cmd == CmdPassthrough)
+			{
+				// commands of the device's own unit end the data: [2][0xA1][command]
+				int n = data.Length;
+				if (n >= 3 && data[n - 3] == 2 && data[n - 2] == 0xA1 && data[n - 1] == 0x04)
+				{
+					AddUInt(payload, SerialNumber);
+					AddUInt(payload, 0); // no encryption needed
+				}
+				else if (n >= 3 && data[n - 3] == 2 && data[n - 2] == 0xA1 && data[n - 1] == 0x05)
+				{
+					AddUInt(payload, 0); // this device cannot encrypt
+				}
+			}
+			else if (cmd == CmdUpload || cmd == CmdDownload)
+			{
+				// [count] then per parameter [recLen][idxLen][parameter number and indexes][data]
+				int pos = 1;
+				for (int i = 0; i < data[0] && pos < data.Length; i++)
+				{
+					int recLen = data[pos];
+					byte[] address = new byte[data[pos + 1]];
+					Array.Copy(data, pos + 2, address, 0, address.Length);
+					byte[] value = new byte[recLen - 2 - address.Length];
+					Array.Copy(data, pos + 2 + address.Length, value, 0, value.Length);
+					pos += recLen;
+					if (cmd == CmdDownload)
+					{
+						SetParameter(address, value);
+						payload.AddRange(new byte[] { 2, 0 });
+					}
+					else
+					{
+						byte[] stored = GetParameter(address);
+						if (stored == null)
+						{
+							payload.AddRange(new byte[] { 2, 1 }); // unknown parameter
+						}
+						else
+						{
+							payload.Add((byte)(2 + stored.Length));
+							payload.Add(0);
+							payload.AddRange(stored);
+						}
+					}
+				}
+			}
+			List<byte> response = new List<byte> { request[0], (byte)(payload.Count + 2) };
+			response.AddRange(payload);
+			response.Add(Crc(response.ToArray()));
+			return response.ToArray();
+		}
+
+		private static void AddUInt(List<byte> payload, uint value)
+		{
+			payload.AddRange(new byte[] { 6, 0 });
+			payload.AddRange(BitConverter.GetBytes(value));
+		}
+
+		private static byte Crc(byte[] bytes)
+		{
+			byte crc = 0;
+			foreach (byte b in bytes)
+			{
+				crc ^= b;
+				for (int bit = 0; bit < 8; bit++)
+					crc = (byte)(((crc & 0x80) != 0) ? ((crc << 1) ^ 0x07) : (crc << 1));
+			}
+			return crc;
+		}
+
+		public void Dispose()
+		{
+			running = false;
+			listener.Stop();
+			whoIsSocket.Close();
+			lock (BluetoothLe.BleCentral.InRange)
+				BluetoothLe.BleCentral.InRange.RemoveAll(p => p.Device.Equals(VvoEndPoint));
+		}
+	}
+}
