@@ -167,7 +167,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// </summary>
         protected bool jobDone;
         // flags for evaluation
-        private bool success;
+        protected bool success;
         private bool canceled;
 
         protected string lastError;    // string with last error occured

@@ -4,7 +4,6 @@ using System.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.Standard;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
@@ -98,7 +97,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // matched on the raw string value. If no entry matches, the result is empty.
             if ((propertyDef = parameterDef.PropertyList.GetItemByName("ListFunction")) != null)
             { // if parameter has a ListFunction property...
-                var selectionList = (propertyDef.GetValue(context, devData, dictionary, blockType, blockNo) as SelectionList);
+                var selectionList = (propertyDef.GetValue(context, devData, dictionary, blockType, blockNo, null) as SelectionList);
                 if (var != null)
                 {
                     var index = var.ValueStr;
@@ -120,15 +119,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 {
                     switch (parameterDef.DtmDataType)
                     {
-                        case InstanceVariables.InstanceDataTypes.Enum:
-                        case InstanceVariables.InstanceDataTypes.MethodRef:
-                        case InstanceVariables.InstanceDataTypes.ByteArray:
-                        case InstanceVariables.InstanceDataTypes.String:
+                        case InstanceVariables.InstanceDataTypes.IpAddress:
+                        case InstanceVariables.InstanceDataTypes.Special:
+                        case InstanceVariables.InstanceDataTypes.BinHex:
+                        case InstanceVariables.InstanceDataTypes.Ascii:
                             sb.Append(var.ValueStr); // Dict-String
                             break;
-                        case InstanceVariables.InstanceDataTypes.Double:
+                        case InstanceVariables.InstanceDataTypes.Int:
                             udpFormat = (int) parameterDef.GetPropertyValue("Format", context, devData, dictionary, blockType, blockNo, 0);
-                            // Format codes on Double parameters: 6 is a zero-padded four-digit
+                            // Format codes on Int parameters: 6 is a zero-padded four-digit
                             // integer, 7 is masked, 11 is Unix seconds, 15 is a weekday bit mask.
                             // Any other code falls back to FormatInfo and ScalingFactor.
                             if (udpFormat == 6) // #6
@@ -185,7 +184,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     sb.Append(FormattedValue(var.ValueInt, "0")); // #0 Unsigned 8 ... #9 Duration
                             }
                             break;
-                        case InstanceVariables.InstanceDataTypes.Float:
+                        case InstanceVariables.InstanceDataTypes.Real:
                             // The default is 3 decimals. A FormatInfo of -1 means the float's own
                             // ToString, with no fixed number of decimals.
                             udpFormat = (int)parameterDef.GetPropertyValue("FormatInfo", context, devData, dictionary, blockType, blockNo, 3);
@@ -200,12 +199,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             else
                                 sb.Append(FormattedValue(var.ValueDbl, udpFormat)); //#F
                             break;
-                        case InstanceVariables.InstanceDataTypes.DdRevision:
+                        case InstanceVariables.InstanceDataTypes.Version:
                             // The version text depends on whether the platform is P3.
                             DeviceVersionInfo v = new DeviceVersionInfo(var.ValueInt, context.Plattform == "P3");
                             sb.Append(v.ToString());
                             break;
-                        case InstanceVariables.InstanceDataTypes.Date:
+                        case InstanceVariables.InstanceDataTypes.DateTime:
                             double dValue = var.ValueDbl;
                             // An OLE date of 0 is treated as "not set".
                             if (dValue == 0)
@@ -230,7 +229,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     sb.Append(OsSpecificMethods.ToShortDateString(dt));
                             }
                             break;
-                        case InstanceVariables.InstanceDataTypes.Boolean:
+                        case InstanceVariables.InstanceDataTypes.Bool:
                             if (var.ValueInt == 0)
                                 sb.Append(dictionary.Text("31164")); // "Nein" "No"
                             else
@@ -276,7 +275,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 {
                     // Values that are not up to date are never shown, so stale data does not
                     // appear as current.
-                    if (variable.Status != InstanceVariables.InstanceDataStatusTypes.UpToDate)
+                    if (variable.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                     {
                         valueText = "---";
                     }

@@ -211,7 +211,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								DeviceDescription.Parameter parameter = parameters.Items.GetItemByName(DDID);
 								if (parameter != null)
 								{
-									if (parameter.DtmDataType != InstanceVariables.InstanceDataTypes.BitEnumerated)
+									if (parameter.DtmDataType != InstanceVariables.InstanceDataTypes.BinHex)
 									{
 										devData.ValueStr = el.GetAttribute("val");
 									}
@@ -447,7 +447,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				if (el != null)
 				{
 					// An order text holds column A and column B separated by '~'; any other number
-					// of parts leaves both columns empty, and the values are locked.
+					// of parts leaves both columns empty, and the values are marked as loaded.
 					string[] strData = el.GetAttribute("val").Split('~');
 					string strA = "";
 					string strB = "";
@@ -460,13 +460,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					if (iv != null)
 					{
 						iv.ValueStr = strA;
-						iv.Status = InstanceVariables.InstanceDataStatusTypes.ApplicationLockedAndNegativeAccepted;
+						iv.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 					}
 					iv = deviceData.GetVariable("DeviceDetailsColB", "", 0, i);
 					if (iv != null)
 					{
 						iv.ValueStr = strB;
-						iv.Status = InstanceVariables.InstanceDataStatusTypes.ApplicationLockedAndNegativeAccepted;
+						iv.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 					}
 
 
@@ -767,10 +767,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				{
 					deviceData.Groups.GetItemByType("LT").Blocks.Add(new Block(no));
 					block = deviceData.Groups.GetItemByType("LT").Blocks.GetItemByName(no.ToString());
-					VarX = new InstanceVariableArray("LinTabX", InstanceVariables.InstanceDataTypes.Float, 33);
+					VarX = new InstanceVariableArray("LinTabX", InstanceVariables.InstanceDataTypes.Real, 33);
 					block.Variables.Add(VarX);
 
-					VarY = new InstanceVariableArray("LinTabY", InstanceVariables.InstanceDataTypes.Float, 33);
+					VarY = new InstanceVariableArray("LinTabY", InstanceVariables.InstanceDataTypes.Real, 33);
 					block.Variables.Add(VarY);
 				}
 
@@ -821,15 +821,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			{
 				case "0":
 				case "1":
-					return InstanceVariables.InstanceDataStatusTypes.None;
+					return InstanceVariables.InstanceDataStatusTypes.defaultData;
 				case "2":
-					return InstanceVariables.InstanceDataStatusTypes.LockedMayNotChange;
+					return InstanceVariables.InstanceDataStatusTypes.validModified;
 				case "3":
-					return InstanceVariables.InstanceDataStatusTypes.ApplicationLockedAndNegativeAccepted;
+					return InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 				case "4":
-					return InstanceVariables.InstanceDataStatusTypes.Invalid;
+					return InstanceVariables.InstanceDataStatusTypes.invalidModified;
 			}
-			return InstanceVariables.InstanceDataStatusTypes.None;
+			return InstanceVariables.InstanceDataStatusTypes.defaultData;
 		}
 
 		#region separate methods

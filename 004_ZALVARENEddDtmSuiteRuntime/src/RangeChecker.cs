@@ -90,7 +90,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             ElementProperty range = parameter.PropertyList.GetItemByName(check);
             if (range != null) // der Wert schränkt auf einen Bereich ein
             {
-                if (parameter.DtmDataType == InstanceVariables.InstanceDataTypes.LONG_VALUE) // der Wert ist ganzzahlig
+                if (parameter.DtmDataType == InstanceVariables.InstanceDataTypes.Int) // der Wert ist ganzzahlig
                 {
                     // GetRangeValue returns a double; the cast truncates toward zero, so a bound
                     // of 2.7 becomes 2 and -2.7 becomes -2.
@@ -127,7 +127,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 // Only LONG_VALUE and FLOAT_VALUE parameters are compared; any other data type
                 // passes both checks unchanged.
-                if (parameter.DtmDataType == InstanceVariables.InstanceDataTypes.FLOAT_VALUE) // der Wert ist fliesskommazahl
+                if (parameter.DtmDataType == InstanceVariables.InstanceDataTypes.Real) // der Wert ist fliesskommazahl
                 {
                     double rangeValue = GetRangeValue(check, parameter);
 

@@ -92,7 +92,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 foreach (TransactionContent article in item.Content)
                 {
-                    if (article.DataType == VvoTransaction.VVODataTypes.VarList) // es ist eine Variableliste
+                    if (article.DataType == VvoTransaction.VVODataTypes.ASCII) // es ist eine Variableliste
                     {
                         Parameter par = parameterList.Items.GetItemByName(article.ParameterName);
                         if (par != null)
@@ -159,7 +159,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 int arrayLen =
                                     int.Parse(arrayProp.GetValue(context, devData, dictionary, "", 0, null).ToString());
                                 parAdd = new InstanceVariableArray(par.Name,
-                                                                  InstanceVariables.InstanceDataTypes.LIST_VALUE);
+                                                                  par.DtmDataType);
                                 parAdd.ValueStr = def;
                                 (parAdd as InstanceVariableArray).InitVariableArray(arrayLen);
                                 // The second entry of LinTabX and LinTabY defaults to 100; the
@@ -183,7 +183,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             else
                             {
                                 parAdd = new InstanceVariable(par.Name,
-                                                             InstanceVariables.InstanceDataTypes.LIST_VALUE);
+                                                             par.DtmDataType);
                                 parAdd.ValueStr = def;
                             }
 

@@ -100,7 +100,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             PinChanged = false;
 
             commServiceResultData = new CommServiceResult();
-            commServiceResultData.JobType = CommJob.JobTypes.user1002Message.ToString();
+            commServiceResultData.JobType = CommJob.JobTypes.blePin.ToString();
             csrBlePinBaseData = new CsrBlePin();
         }
 

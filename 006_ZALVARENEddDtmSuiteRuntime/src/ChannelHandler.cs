@@ -2,7 +2,6 @@ using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;            // ArrayList, SXmlElem
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
@@ -101,9 +100,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 if (el.GetAttribute("fdt:tag") != v.ValueStr)
                 {
                     v.ValueStr = el.GetAttribute("fdt:tag");
-                    // Only values that differ are marked NonSaved, so an unchanged tag does not
+                    // Only values that differ are marked validModified, so an unchanged tag does not
                     // trigger a save.
-                    v.Status = InstanceVariables.InstanceDataStatusTypes.NonSaved;
+                    v.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                     update = true;
                 }
 
@@ -111,7 +110,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 if (el.GetAttribute("protectedByChannelAssignment") != v.ValueStr)
                 {
                     v.ValueStr = el.GetAttribute("protectedByChannelAssignment");
-                    v.Status = InstanceVariables.InstanceDataStatusTypes.NonSaved;
+                    v.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                     update = true;
                 }
 

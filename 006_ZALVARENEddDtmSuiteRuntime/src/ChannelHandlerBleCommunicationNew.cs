@@ -12,7 +12,6 @@ using System.Windows.Forms;
 using System.Xml;
 using ZALVAREN.EddDtmSuite.Runtime.Communication;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.Enumerations;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
@@ -28,9 +27,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
     public class ChannelHandlerBleCommunicationNew : ChannelHandlerCommunication
     {
         // var.
-        private readonly BluetoothAdapter _adapter = new BluetoothAdapter();
-        private Dictionary<Guid, global::Fdt100.IFdtCommunicationEvents> CallBacks = new Dictionary<Guid, global::Fdt100.IFdtCommunicationEvents>();
-        private Dictionary<string, global::Fdt100.IFdtCommunicationEvents> InitializingCallBacks = new Dictionary<string, global::Fdt100.IFdtCommunicationEvents>();
+        private readonly ZALVAREN.EddDtmSuite.Runtime.Communication.BluetoothAdapter _adapter = new ZALVAREN.EddDtmSuite.Runtime.Communication.BluetoothAdapter();
+        private Dictionary<Guid, Jigfdt.Fdt100.IFdtCommunicationEvents> CallBacks = new Dictionary<Guid, Jigfdt.Fdt100.IFdtCommunicationEvents>();
+        private Dictionary<string, Jigfdt.Fdt100.IFdtCommunicationEvents> InitializingCallBacks = new Dictionary<string, Jigfdt.Fdt100.IFdtCommunicationEvents>();
         public bool PinDialogIsShown { get; set; } = false;
         private List<string> deviceScanList1 = new List<string>();
         private string sScanAddChannelId;
@@ -150,7 +149,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 if (sErrorInfo != null)
                 {
-                    context.SpecificFunctionContext.FdtMessageBox(sErrorInfo, dictionary.Text("UserA_sId_190502_145412"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    context.SpecificFunctionContext.FdtMessageBox(sErrorInfo, dictionary.Text("UserA_sId_190502_145412"), MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
                 }
             }
             else
@@ -182,13 +181,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         #endregion general DTM functions
 
         #region IChannelHandler interface functions
-        protected override void channel_OnConnectRequest(string channelId, global::Fdt100.IFdtCommunicationEvents callBack, string invokeId, string protocolId, string fieldBusFrame, ref bool success)
+        protected override void channel_OnConnectRequest(string channelId, Jigfdt.Fdt100.IFdtCommunicationEvents callBack, string invokeId, string protocolId, string fieldBusFrame, ref bool success)
         {
             success = false;
             notifyDebugEvent("", "ConnectRequest (invokeId=" + invokeId + ")\r\n" + fieldBusFrame);
 
             bool ret;
-            ret = FdtMethodCallCheck.CheckFdtState((int)IChannelHandlerMethods.OnConnectRequest, context.DtmState);
+            ret = FdtMethodCallCheck.CheckFdtState((int)eIFdtCommunication.ConnectRequest, context.DtmState);
             if (!ret)
                 return;
             if (protocolId.ToUpper() != "5934D7F1-3C04-4112-AD03-9A33AEBCE082")
@@ -294,7 +293,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             notifyDebugEvent(string.Format("BluetoothAdapter_OnScanProgress({0}, {1}, {2}, {3})", invokeId, text, percent, isRunning));
             if (this.progressScan != null)
             {
-                this.progressScan.NewProgress(new ProgressInfo(CommJob.JobTypes.Scan, text, percent, isRunning), true);
+                this.progressScan.NewProgress(new ProgressInfo(CommJob.JobTypes.scanFdt, text, percent, isRunning), true);
             }
 
         }
@@ -424,7 +423,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     Thread.Sleep(TimeSpan.FromSeconds(2));
                     CommServiceResult serviceResult = new CommServiceResult()
                     {
-                        JobType = CommJob.JobTypes.ShowPinDialog.ToString(),
+                        JobType = CommJob.JobTypes.blePin.ToString(),
                         SpecificData = _adapter.GetPinDialogData(serialNumber).Serialize()
                     };
 
@@ -738,7 +737,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         string s4 = ("CommunicationReference: " + connectionData.CommunicationReference.ToString().ToUpper() + "\r\n" +
                                     "MAC address: " + connectionData.MacAddress + "\r\n" +
                                     "ConnectionState: " + connectionData.ConnectionState + "\r\n" +
-                                    "EncryptedVvoCharacteristicsInUse: " + connectionData.EncryptedVvoCharacteristicsInUse + "\r\n" +
                                     (connectionData.ConnectRequest != null ? "ConnectRequest:\r\n" + connectionData.ConnectRequest.ToString().Trim() + "\r\n" : "") +
                                     (connectionData.TransactionRequest != null ? "TransactionRequest:\r\n" + connectionData.TransactionRequest.ToString().Trim() + "\r\n" : "") +
                                     (connectionData.DisconnectRequest != null ? "DisconnectRequest:\r\n" + connectionData.DisconnectRequest.ToString().Trim() + "\r\n" : "") +
@@ -754,12 +752,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // Scan info
                     sCompRef = "scanState: " + _adapter.ScanState + "\r\n" +
                                  "cancelScan: " + _adapter.CancelScan + "\r\n" +
-                                 ((_adapter.ScanInvokeIdFdt120 != null) ? "InvokeId (Fdt 1.2.0): " + _adapter.ScanInvokeIdFdt120 + "\r\n" : "") +
-                                 ((_adapter.ScanInvokeIdFdt121 != null) ? "InvokeId (Fdt 1.2.1): " + _adapter.ScanInvokeIdFdt121 + "\r\n" : "") +
-                                 ((_adapter.ScanAddInvokeId != null) ? "InvokeId (Scan&Add): " + _adapter.ScanAddInvokeId + "\r\n" : "") +
-                                 (sScanRspDll != "" ? _adapter.ScanRspDll + "\r\n" : "") +
-                                 (sScanRspFdt120 != "" ? "\r\n" + _adapter.ScanRspFdt120 + "\r\n" : "") +
-                                 (sScanRspFdt121 != "" ? "\r\n" + _adapter.ScanRspFdt121 + "\r\n" : "");
+                                 ((sScanInvokeIdFdt120 != null) ? "InvokeId (Fdt 1.2.0): " + sScanInvokeIdFdt120 + "\r\n" : "") +
+                                 ((sScanInvokeIdFdt121 != null) ? "InvokeId (Fdt 1.2.1): " + sScanInvokeIdFdt121 + "\r\n" : "") +
+                                 ((sScanAddInvokeId != null) ? "InvokeId (Scan&Add): " + sScanAddInvokeId + "\r\n" : "") +
+                                 (sScanRspDll != "" ? sScanRspDll + "\r\n" : "") +
+                                 (sScanRspFdt120 != "" ? "\r\n" + sScanRspFdt120 + "\r\n" : "") +
+                                 (sScanRspFdt121 != "" ? "\r\n" + sScanRspFdt121 + "\r\n" : "");
 
                     if (sCompRef.Length > maxDebugInfoReadLen)
                         sCompRef = sCompRef.Substring(0, (int)maxDebugInfoReadLen);
@@ -826,7 +824,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             bool enableLogFile = false;
             //the devData value is set only after the GUI has been opened and closed again after DTM installation. So the devData.Status is checked.
-            if (devData.GetVariable("LogFileEnabled").Status == InstanceVariables.InstanceDataStatusTypes.Invalid)
+            if (devData.GetVariable("LogFileEnabled").Status == InstanceVariables.InstanceDataStatusTypes.invalidModified)
                 enableLogFile = iniSetupFile.GetIniValue("LogFiles", "BleLogfile") == "1";
             else
                 enableLogFile = devData.GetVariable("LogFileEnabled").ValueInt == 1;
@@ -984,7 +982,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             FdtXmlDocument DtmInfoDoc = new FdtXmlDocument(DtmInfoList);
             if (DtmInfoDoc.ParseError != "")
             {
-                context.SpecificFunctionContext.FdtMessageBox("could not parse DTM info list\n" + DtmInfoDoc.ParseError, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                context.SpecificFunctionContext.FdtMessageBox("could not parse DTM info list\n" + DtmInfoDoc.ParseError, MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
                 notifyDebugEvent("", "could not parse DTM info list");
                 return "";
             }
@@ -1086,7 +1084,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             notifyDebugEvent("", "Abort\r\n" + fieldbusFrame);
             // Check method call
             bool ret;
-            ret = FdtMethodCallCheck.CheckFdtState((int)IChannelHandlerMethods.OnAbort, context.DtmState);
+            ret = FdtMethodCallCheck.CheckFdtState((int)eIFdtCommunication.Abort, context.DtmState);
             if (!ret)
                 return;
 
@@ -1117,15 +1115,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // Check the first precondition regarding to the state of the CommCore ...
             switch (_adapter.DtmCommState)
             {
-                case dtmCommStates.notStarted:
-                case dtmCommStates.initializing:
-                case dtmCommStates.starting:
-                case dtmCommStates.deleteRequest:
-                case dtmCommStates.deleting:
+                case dtmCommStates.uninitialized:
+                case dtmCommStates.prepareToReleaseRequestPendingClosingDongle:
+                case dtmCommStates.prepareToReleaseRequestPendingDongleClosed:
+                case dtmCommStates.prepareToReleaseRequestPending:
+                case dtmCommStates.preparedToRelease:
+                case dtmCommStates.released:
                     return;
-                case dtmCommStates.started:
-                    break;
-                case dtmCommStates.running:
+                case dtmCommStates.commPtrSet:
                     break;
             }
             
@@ -1191,7 +1188,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             bool ret;
             // The connect-request method id is used to decide whether scanning is allowed in the
             // current FDT state.
-            ret = FdtMethodCallCheck.CheckFdtState((int)IChannelHandlerMethods.OnConnectRequest, context.DtmState);
+            ret = FdtMethodCallCheck.CheckFdtState((int)eIFdtCommunication.ConnectRequest, context.DtmState);
             if (!ret)
             {
                 success = false;
@@ -1236,7 +1233,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             notifyDebugEvent("", "DisconnectRequest (invokeId=" + invokeId + ")\r\n" + fieldbusFrame);
 
             bool ret;
-            ret = FdtMethodCallCheck.CheckFdtState((int)IChannelHandlerMethods.OnDisconnectRequest, context.DtmState);
+            ret = FdtMethodCallCheck.CheckFdtState((int)eIFdtCommunication.DisconnectRequest, context.DtmState);
             if (!ret)
                 return;
             // don't know the bus type, so set the instance
@@ -1260,7 +1257,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             notifyDebugEvent("", "TransactionRequest (invokeId=" + invokeId + ")\r\n" + fieldbusFrame);
 
             bool ret;
-            ret = FdtMethodCallCheck.CheckFdtState((int)IChannelHandlerMethods.OnTransactionRequest, context.DtmState);
+            ret = FdtMethodCallCheck.CheckFdtState((int)eIFdtCommunication.TransactionRequest, context.DtmState);
             if (!ret)
                 return;
             // don't know the bus type, so set the instance
@@ -1281,7 +1278,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             var dataExchangeElem = requestDoc.SelectSingleElement("/x:FDT/x:DataExchangeRequest");
             var communicationDataElem = dataExchangeElem.SelectSingleElement("fdt:CommunicationData");
             string sCmd = dataExchangeElem.GetAttribute("commandNumber");
-            VvoCmd readCmd = (VvoCmd)int.Parse(sCmd);
+            CommonPipeData.Enumerations.VvoCmd readCmd = (CommonPipeData.Enumerations.VvoCmd)int.Parse(sCmd);
             string sPreamble = dataExchangeElem.GetAttribute("preamble");
             string sTransactionId = dataExchangeElem.GetAttribute("transactionId");
             string sAddress = dataExchangeElem.GetAttribute("address");

@@ -5,11 +5,9 @@ using System.Collections;
 using System.Collections.Generic;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
-using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.FdtFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.Engine;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using VvoCommWrapper;
 using VVO.EddDtmSuite.Runtime;
@@ -92,6 +90,45 @@ namespace ZALVAREN.EddDtmSuite.Runtime
            
 		}
 
+        /// <summary>
+        /// Creates one communication channel for each communication channel of the device type,
+        /// adds it to the list and routes the frame's channel calls to this handler.
+        /// </summary>
+        /// <param name="channels">The list of FdtChannel objects that receives the channels.</param>
+        /// <param name="boCallback">The DtmBo object the channels call back.</param>
+        public void CreateCommunicationChannels(ChannelCollection channels, IDtmBo boCallback)
+        {
+            this.channels = channels;
+            for (int i = 0; i < typeInfo.CommChannels.Length; i++)
+            {
+                FdtCommunicationChannel ch = new FdtCommunicationChannel(typeInfo.CommChannels[i].ChannelReference, context.DtmSystemTag, i, boCallback);
+                ch.IsEnabled = typeInfo.CommChannels[i].IsEnabled;
+                ch.channel = new CommChannelClass();
+                ch.channel.Id = typeInfo.CommChannels[i].ChannelReference;
+                ch.channel.OnGetChannelParameters += channel_OnGetChannelParameters;
+                ch.channel.OnSetChannelParameters += channel_OnSetChannelParameters;
+                ch.channel.OnGetChannelPath += channel_OnGetChannelPath;
+                if (commServer != null) commServer.InitScan(ch.channel);
+                channels.Add(ch);
+            }
+        }
+
+        /// <summary>
+        /// Detaches this handler from the frame-side objects of its communication channels.
+        /// </summary>
+        public void Release()
+        {
+            if (channels == null) return;
+            foreach (FdtChannel ch in channels)
+            {
+                CommChannelClass cc = (ch as FdtCommunicationChannel)?.channel;
+                if (cc == null) continue;
+                cc.OnGetChannelParameters -= channel_OnGetChannelParameters;
+                cc.OnSetChannelParameters -= channel_OnSetChannelParameters;
+                cc.OnGetChannelPath -= channel_OnGetChannelPath;
+            }
+        }
+
 
         /// <summary>
         /// Fill the argument with a piece of XML which summarises the collection of channels to the main topology.
@@ -126,7 +163,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         protected void channel_OnGetChannelPath(string id, ref string chnlPath)
         {
             // If the state check fails, chnlPath is left as the caller passed it.
-            bool result = FdtMethodCallCheck.CheckFdtState((int)Fdt.FunctionID.IFdtChannel_GetChannelPath, context.DtmState);
+            bool result = FdtMethodCallCheck.CheckFdtState((int)eIFdtChannel.GetChannelPath, context.DtmState);
             if ( !result )
             {
                 return; 			
@@ -149,7 +186,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// <param name="xml">The basic channel parameters.</param>
         protected void channel_OnGetChannelParameters(string id, string parameterPath, string protocolId, ref string xml )
         {
-            bool result = FdtMethodCallCheck.CheckFdtState((int)Fdt.FunctionID.IFdtChannel_GetChannelParameters, context.DtmState);
+            bool result = FdtMethodCallCheck.CheckFdtState((int)eIFdtChannel.GetChannelParameters, context.DtmState);
             if ( !result )
             {
                 return; 			
@@ -190,7 +227,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// <param name="xml">The basic channel parameters.</param>
         protected void channel_OnSetChannelParameters(string id, string parameterPath, string protocolId, string xml, ref bool success)
         {
-            bool result = FdtMethodCallCheck.CheckFdtState((int)Fdt.FunctionID.IFdtChannel_SetChannelParameters, context.DtmState);
+            bool result = FdtMethodCallCheck.CheckFdtState((int)eIFdtChannel.SetChannelParameters, context.DtmState);
             if ( !result )
             {
                 return; 			
@@ -218,7 +255,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// <param name="childsystemTag">Unique DTM identifier of the DTM to add.</param>
         protected void channel_OnAddChild( string id, string childsystemTag )
         {
-            bool result = FdtMethodCallCheck.CheckFdtState((int)Fdt.FunctionID.IFdtChannel_OnAddChild, context.DtmState);
+            bool result = FdtMethodCallCheck.CheckFdtState((int)eIFdtChannelSubTopology.OnAddChild, context.DtmState);
             if ( !result )
             {
                 return; 			
@@ -240,7 +277,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// <param name="childsystemTag">Unique DTM identifier of the DTM to add.</param>
         protected void channel_OnRemoveChild( string id, string childsystemTag )
         {
-            bool result = FdtMethodCallCheck.CheckFdtState((int)Fdt.FunctionID.IFdtChannel_OnRemoveChild, context.DtmState);
+            bool result = FdtMethodCallCheck.CheckFdtState((int)eIFdtChannelSubTopology.OnRemoveChild, context.DtmState);
             if ( !result )
             {
                 return; 			
@@ -263,7 +300,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// <param name="success">Default=true, True to add the DTM</param>
         protected void channel_OnValidateAddChild( string id, string childsystemTag, ref bool success )
         {
-            bool result = FdtMethodCallCheck.CheckFdtState((int)Fdt.FunctionID.IFdtChannel_OnValidateAddChild, context.DtmState);
+            bool result = FdtMethodCallCheck.CheckFdtState((int)eIFdtChannelSubTopology.ValidateAddChild, context.DtmState);
             if ( !result )
             {
                 // A failed state check rejects the add, while the handlers may still veto through
@@ -287,7 +324,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// <param name="success">Default=true, True, if the DTM can be removed</param>
         protected void channel_OnValidateRemoveChild( string id, string childsystemTag, ref bool success )
         {
-            bool result = FdtMethodCallCheck.CheckFdtState((int)Fdt.FunctionID.IFdtChannel_OnValidateRemoveChild, context.DtmState);
+            bool result = FdtMethodCallCheck.CheckFdtState((int)eIFdtChannelSubTopology.ValidateRemoveChild, context.DtmState);
             if ( !result )
             {
                 success = false;
@@ -330,7 +367,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // its own list unchanged rather than an empty string.
             result = dtmDeviceList;
 
-            bool check = FdtMethodCallCheck.CheckFdtState((int)Fdt.FunctionID.IFdtChannel_OnSetChildrenAddresses, context.DtmState);
+            bool check = FdtMethodCallCheck.CheckFdtState((int)eIFdtChannelSubTopology2.SetChildAdresses, context.DtmState);
             if ( !check )
             {
                 return; 			
@@ -403,7 +440,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 if (deviceListNode.GetAttribute("showUserInterface") == "openUserInterface")
                 {
-                    FdtUiFunctions.ShowFdtUi(DtmFunctions.FunctionID.DFdtTopologySet, context);
+                    FdtUiFunctions.ShowFdtUi(DtmFunctions.FunctionID.zalvarenChildAddress, context);
                     return;
                 }
                 else if (deviceListNode.GetAttribute("showUserInterface") == "setNextValidAddress")
@@ -804,7 +841,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// <param name=fieldbusFrame>XML transaction(s) to be aborted </param>
         protected virtual void channel_OnAbort(string id, string fieldbusFrame )
         {
-            bool result = FdtMethodCallCheck.CheckFdtState((int)Fdt.FunctionID.IFdtCommunicationEvents_Abort, context.DtmState);
+            bool result = FdtMethodCallCheck.CheckFdtState((int)eIFdtCommunication.Abort, context.DtmState);
             if ( !result )
             {
                 return; 			
@@ -821,9 +858,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// <param name=invokeId>Unique Invoke ID of this request.Must be included in every callback	</param>
         /// <param name=protocolId>Identification of the protocol to which the following messages are sent.</param>
         /// <param name=fieldbusFrame></param>
-        protected virtual void channel_OnConnectRequest(string id, Fdt100.IFdtCommunicationEvents callBack, string invokeId, string protocolId, string fieldbusFrame, ref bool success)
+        protected virtual void channel_OnConnectRequest(string id, Jigfdt.Fdt100.IFdtCommunicationEvents callBack, string invokeId, string protocolId, string fieldbusFrame, ref bool success)
         {
-            bool result = FdtMethodCallCheck.CheckFdtState((int)Fdt.FunctionID.IFdtCommunicationEvents_OnConnectRequest, context.DtmState);
+            bool result = FdtMethodCallCheck.CheckFdtState((int)eIFdtCommunication.ConnectRequest, context.DtmState);
             if ( !result )
             {
                 return; 			
@@ -840,7 +877,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// <param name="fieldbusFrame">Empty.</param>
         protected virtual void channel_OnDisconnectRequest(string id, string invokeId, string fieldbusFrame, ref bool success )
         {
-            bool result = FdtMethodCallCheck.CheckFdtState((int)Fdt.FunctionID.IFdtCommunicationEvents_OnDisconnectRequest, context.DtmState);
+            bool result = FdtMethodCallCheck.CheckFdtState((int)eIFdtCommunication.DisconnectRequest, context.DtmState);
             if ( !result )
             {
                 return; 			
@@ -857,7 +894,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// <param name=fieldbusFrame>Information prepared by the calling application.</param>
         protected virtual void channel_OnTransactionRequest(string id, string invokeId, string fieldbusFrame, ref bool success )
         {
-            bool result = FdtMethodCallCheck.CheckFdtState((int)Fdt.FunctionID.IFdtCommunicationEvents_OnTransactionRequest, context.DtmState);
+            bool result = FdtMethodCallCheck.CheckFdtState((int)eIFdtCommunication.TransactionRequest, context.DtmState);
             if ( !result )
             {
                 return; 			
@@ -873,7 +910,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// <param name="xml">Table of field busses supported by this DTM.</param>
         protected void channel_OnGetSupportedProtocols(string id, ref string xml)
         {
-            bool check = FdtMethodCallCheck.CheckFdtState((int)Fdt.FunctionID.IFdtChannel_OnGetSupportedProtocols, context.DtmState);
+            bool check = FdtMethodCallCheck.CheckFdtState((int)eIFdtCommunication.GetSupportedProtocols, context.DtmState);
             if ( !check )
             {
                 return; 			
@@ -1107,7 +1144,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         private bool startScanRequest(string channelId, string busCategory, string invokeId, string addressRange, bool fdt121)
         {
             // A failed state check only blocks the scan when communication is not possible either.
-            bool ok = FdtMethodCallCheck.CheckFdtState((int)Fdt.FunctionID.IFdtChannelSubTopology_OnScanAndAddRequest, context.DtmState);
+            bool ok = FdtMethodCallCheck.CheckFdtState((int)eIFdtChannelSubTopology.ScanRequest, context.DtmState);
             if (!ok)
             {
                 if (!context.CommunicationPossible)

@@ -1,5 +1,5 @@
 using System;
-using Fdt100;
+using Jigfdt.Fdt100;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Text;

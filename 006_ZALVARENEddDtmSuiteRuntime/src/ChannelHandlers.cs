@@ -3,12 +3,9 @@ using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML;
 using System.Diagnostics;
 using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.Functions.System;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using VV.EddDtmSuite.Runtime.GlobalParaServer;
 using VVO.EddDtmSuite.Runtime;
-using _DD.HART;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {

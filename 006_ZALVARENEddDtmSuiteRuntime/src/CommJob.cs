@@ -81,7 +81,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             // The job type selects which progress table progressData uses in later GetProgressInfo
             // calls.
-            jobType = JobTypes.jobEqualCheckList;
+            jobType = JobTypes.equalCheck;
             this.state = States.notStarted;
             changeCounters = new ArrayList();
             this.devData = devData;
@@ -343,7 +343,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public CommJobErrorListProTrac(JobRequestData initData, NetCommWrapper commServer, InstanceVariables devData, Parameters parList, Transactions transactionsList, DtmContext context, TextProvider dictionary)
             : base(initData, commServer, dictionary)
         {
-            jobType = JobTypes.jobErrorListProTrac;
+            jobType = JobTypes.errorList;
             this.state = States.notStarted;
             this.devData = devData;
             this.parList = parList;

@@ -42,7 +42,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
       :
       base(initData, commServer, dictionary)
     {
-      jobType = JobTypes.CommJobActivateHart;
+      jobType = JobTypes.activateHart;
       state = States.notStarted;
       action = initData.SpecificData;
       this.context = context;
@@ -182,13 +182,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             break;
 
           case States.doneOK:
-            progress = new ProgressInfo(jobType, "", 100);
+            progress = new ProgressInfo(jobType, "", 100, false);
             Success = true;
             jobDone = true;
             break;
 
           case States.doneError:
-            progress = new ProgressInfo(jobType, "", 100);
+            progress = new ProgressInfo(jobType, "", 100, false);
             Success = false;
             jobDone = true;
             break;

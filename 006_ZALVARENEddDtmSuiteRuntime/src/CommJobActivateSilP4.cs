@@ -59,7 +59,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             Transactions transactionsList, TextProvider dictionary)
             : base(initData, commServer, dictionary)
         {
-            this.jobType = JobTypes.ActivateSil;
+            this.jobType = JobTypes.activateSilP4;
             this.state = States.notStarted;
             this.context = context;
             this.devData = devData;
@@ -133,7 +133,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
 
                     // The written SilAction value is 1 for Activate and 2 for any other action.
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.Write);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     if (action == SilFunctions.Actions.Activate)
                         comm.AddParameterG3(1, "SilAction", transactionsList, 1, 1);
                     else
@@ -161,7 +161,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     break;
                 case States.initWaitingChangeSil:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     comm.AddParameterG3(1, "SilAction", transactionsList, 1);
 
                     state = States.waitingChangeSil;
@@ -202,7 +202,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     break;
                 case States.reloadState:
-                    comm = this.commServer.NewCommPacket(NetCommWrapper.Command.Read);
+                    comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.DeviceState, subDeviceTypeId));
                     state = States.waitReloadState;
                     break;
@@ -271,7 +271,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     else if (context.SynchronizedModeActive)
                     {
                         JobRequestData rr = new JobRequestData();
-                        rr.JobType = JobTypes.JobUploadFull;
+                        rr.JobType = JobTypes.uploadGui;
 
                         reloadJob = CommJobFactoryP3.Upload(rr, commServer, devData, parList, transactionsList, context, dictionary, true);
                         state = States.waitingReload;

@@ -39,7 +39,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public CommJobAssiDnP3(JobRequestData initData, NetCommWrapper commServer, InstanceVariables onlineData, InstanceVariables devData, Parameters parList, Transactions transactionsList, DtmContext context, TextProvider dictionary)
             : base(initData, commServer, dictionary)
         {
-            jobType = CommJob.JobTypes.JobType_AssiDnP3;
+            jobType = CommJob.JobTypes.assistantDownload;
             state = States.notStarted;
             this.onlineData = onlineData;
             this.devData = devData;
@@ -101,7 +101,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     string spesData = xmlDoc.InnerXml.ToString();
                     
                     JobRequestData rd = new JobRequestData();
-                    rd.JobType = JobTypes.JobType_ERCalculateP3;
+                    rd.JobType = JobTypes.erCalculate;
                     rd.SpecificData = spesData;
                     erCalculateJob = new CommJobERCalculateP3(rd, commServer, devData, parList, transactionsList, context, dictionary);
                     state = States.waitingERCalculate;
@@ -145,7 +145,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     
                     JobRequestData jrd = new JobRequestData();
-                    jrd.JobType = CommJob.JobTypes.JobType_Download;
+                    jrd.JobType = CommJob.JobTypes.downloadGui;
                     jrd.SpecificData = dri.Serialize();
                     jrd.HideProgress = false;
                     jrd.SendFdtOnProgress = false;

@@ -323,12 +323,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 									// After a successful store the local copy is marked valid and
 									// unmodified, so DownloadRequired reports nothing left to
 									// send.
-									devData.GetVariable("SetupAssist_Data").Status = InstanceVariables.InstanceDataStatusTypes.valid;
+									devData.GetVariable("SetupAssist_Data").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 									devData.GetVariable("SetupAssist_Data").Modified = 0;
 								}
 								else
 								{
-									devData.GetVariable("ProofAssist_Data").Status = InstanceVariables.InstanceDataStatusTypes.valid;
+									devData.GetVariable("ProofAssist_Data").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 									devData.GetVariable("ProofAssist_Data").Modified = 0;
 								}
 								state = States.doneOK;
@@ -337,12 +337,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						}
 						break;
 					case States.doneError:
-						progress = new ProgressInfo(jobType: jobType, text: "", perc: 100, cancelable: false);
+						progress = new ProgressInfo(jobType, "", 100, false);
 						Success = false;
 						jobDone = true;
 						break;
 					case States.doneOK:
-						progress = new ProgressInfo(jobType: jobType, text: "", perc: 100, cancelable: false);
+						progress = new ProgressInfo(jobType, "", 100, false);
 						Success = true;
 						jobDone = true;
 						break;
@@ -375,7 +375,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 			if (devData.Exists("SetupAssist_Data"))
 			{
-				if (!(devData.GetVariable("SetupAssist_Data").Status == InstanceVariables.InstanceDataStatusTypes.valid))
+				if (!(devData.GetVariable("SetupAssist_Data").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded))
 				{
 					// there are no valid data in writeData (write in progress area)
 					flag = true;
@@ -408,7 +408,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				// The device is told to wait at most 60 seconds for this transfer; the value must
 				// fit the UBYTE Timeout field.
 				byte timeSpanInSeconds = 60;
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.write);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 				CommPacket.VvoStructElement[] parameter;
 				if (actionSel == ActionSelection.loadSetupAssistData || actionSel == ActionSelection.loadProofAssistData)
 				{
@@ -472,7 +472,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if (!StateInitialized)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.read);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				comm.AddParameterG3(paraNo: 1, idx: P3Functions.Vvo3IndexNo(vvoStructure: P3Functions.Vvo3Struct.VVO_STRUCT_AssistData_DataResponse, devType: context.DeviceTypeId));
 				StateInitialized = true;
 				loop = true;
@@ -520,7 +520,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if (!StateInitialized)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.read);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				comm.AddParameterG3(paraNo: 1, idx: P3Functions.Vvo3IndexNo(vvoStructure: P3Functions.Vvo3Struct.VVO_STRUCT_AssistData_PacketCount, devType: context.DeviceTypeId));
 				StateInitialized = true;
 				loop = true;
@@ -559,7 +559,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			{
 				if (packetCount != 0)
 				{
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.read);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					comm.AddParameterG3(paraNo: 1, idx: P3Functions.Vvo3IndexNo(vvoStructure: P3Functions.Vvo3Struct.VVO_STRUCT_AssistData_ReadData, devType: context.DeviceTypeId));
 					StateInitialized = true;
 					loop = true;
@@ -649,7 +649,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			{
 				if (packetCount != 0)
 				{
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.write);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 					// Writes use the same ReadData structure index as reads; the direction comes
 					// from the write command.
 					comm.AddParameterG3(paraNo: 1, idx: P3Functions.Vvo3IndexNo(vvoStructure: P3Functions.Vvo3Struct.VVO_STRUCT_AssistData_ReadData, devType: context.DeviceTypeId));
@@ -715,7 +715,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if (!StateInitialized)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.write);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 				comm.AddParameterG3(paraNo: 1, idx: P3Functions.Vvo3IndexNo(vvoStructure: P3Functions.Vvo3Struct.VVO_STRUCT_AssistData_PacketPointer, devType: context.DeviceTypeId));
 				CommPacket.VvoStructElement[] parameter = new CommPacket.VvoStructElement[2];
 				parameter[0] = new CommPacket.VvoStructElement(name: "Gui_Id", type: "UWORD", data: gui_Id);
@@ -750,7 +750,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if (!StateInitialized)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.write);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 				comm.AddParameterG3(paraNo: 1, idx: P3Functions.Vvo3IndexNo(vvoStructure: P3Functions.Vvo3Struct.VVO_STRUCT_AssistData_TransmissionFinished, devType: context.DeviceTypeId));
 				CommPacket.VvoStructElement[] parameter = new CommPacket.VvoStructElement[1];
 				parameter[0] = new CommPacket.VvoStructElement(name: "Gui_Id", type: "UWORD", data: gui_Id);
@@ -808,7 +808,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			else
 			{
 				res.SpecificData = "";
-				res.ErrInfo = new CsrErrorInfo(err: commStatus.ToString(), info: lastError);
+				res.ErrInfo = new CsrErrorInfo(commStatus.ToString(), lastError);
 				res.Success = 0;
 			}
 		}

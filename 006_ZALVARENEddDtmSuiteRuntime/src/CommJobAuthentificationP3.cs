@@ -62,7 +62,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             : base(initData, commServer, dictionary)
         {
             sr = new CsrAuthentification();
-            jobType = JobTypes.Authentification; 
+            jobType = JobTypes.authentificationP3; 
             // This is the starting state when the mode attribute matches none of the cases below,
             // so an unknown mode runs the Bluetooth PIN upload.
             state = States.initUploadBlePin;

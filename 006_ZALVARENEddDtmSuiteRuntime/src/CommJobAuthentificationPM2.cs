@@ -63,7 +63,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             : base(initData, commServer, dictionary)
         {
             sr = new CsrAuthentification();
-            jobType = JobTypes.AuthentificationPM2; 
+            jobType = JobTypes.authentificationPM2; 
             // This is the starting state when the mode attribute matches none of the cases below.
             state = States.initUploadBlePin;
             

@@ -56,7 +56,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             : base(initData, commServer, dictionary)
         {
             sr = new CsrAuthorization();
-            this.jobType = JobTypes.Authorization;
+            this.jobType = JobTypes.authorizationP3;
             // This is the only state the job can start in, whatever the mode attribute says.
             state = States.initDownloadPin;
 

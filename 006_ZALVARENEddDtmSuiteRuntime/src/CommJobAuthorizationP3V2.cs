@@ -100,7 +100,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // sr collects the result fields (PIN mode, PIN, change counter) that GetSpecificData
             // hands back, including after a failed run.
             sr = new CsrAuthorization();
-            this.jobType = JobTypes.AuthorizationP3V2;
+            this.jobType = JobTypes.authorizationP3V2;
             state = States.initAuthorization;
             this.context = context;
             this.devData = devData;
@@ -360,7 +360,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 // The mode is read back from the device and stored, so the local
                                 // value shows what the device accepted, not what was requested.
                                 devData.GetVariable("AccessProtection_ActiveMode_Mode").ValueInt = comm.GetDataInt(1);
-                                devData.GetVariable("AccessProtection_ActiveMode_Mode").Status = InstanceVariables.InstanceDataStatusTypes.Valid;
+                                devData.GetVariable("AccessProtection_ActiveMode_Mode").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                                 sr.PwPinMode = newPinMode;
 
@@ -388,17 +388,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         lockingData.GuiId = FdtInvokeId;
                         // The device type and platform select which locking job type is used. If
                         // none of them match, JobType keeps its default value.
-                        if ((context.DeviceTypeId == "160391") || (context.DeviceTypeId == "161391"))   { lockingData.JobType = JobTypes.CommServiceLockingP3_D5; }
-                        else if (context.DeviceTypeId == "160820")                                      { lockingData.JobType = JobTypes.CommServiceLockingP3_DH570; }
-                        else if (DtmMethodsBase.IsPlicsMobile2(context.DeviceTypeId))                   { lockingData.JobType = JobTypes.CommServiceLockingP3_PlicsMobile2; }
+                        if ((context.DeviceTypeId == "160391") || (context.DeviceTypeId == "161391"))   { lockingData.JobType = JobTypes.lockingMET; }
+                        else if (context.DeviceTypeId == "160820")                                      { lockingData.JobType = JobTypes.lockingMET; }
+                        else if (DtmMethodsBase.IsPlicsMobile2(context.DeviceTypeId))                   { lockingData.JobType = JobTypes.lockingPM2; }
                         else if (context.Plattform == "P3") {
                             if (P3Functions.IsLockUnlockV2(context.DeviceTypeId))
-                                { lockingData.JobType = JobTypes.CommServiceLockingP3_FlowMeasureLockUnlockV2; }
+                                { lockingData.JobType = JobTypes.lockingP3V2; }
                                 else
-                                { lockingData.JobType = JobTypes.CommServiceLockingP3; }
+                                { lockingData.JobType = JobTypes.lockingP3; }
                         }
-                        else if (context.DtmFamily     == "Met-v2G1")                                   { lockingData.JobType = JobTypes.CommServiceLockingP3_FlowMeasureLockUnlockV2; }
-                        else if (context.Plattform     == "P2")                                         { lockingData.JobType = JobTypes.CommServiceLockingP2dot18; }
+                        else if (context.DtmFamily     == "Met-v2G1")                                   { lockingData.JobType = JobTypes.lockingP3V2; }
+                        else if (context.Plattform     == "P2")                                         { lockingData.JobType = JobTypes.lockingP3V2; }
 
                         // The lock action carries the new PIN, so the device is locked with the
                         // PIN that was just set.
@@ -536,7 +536,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 {
                                     ChangeCounter changeCounter = (ChangeCounter)changeCounters[i];
                                     devData.GetVariable(changeCounter.Name).ValueLong = changeCounter.CounterDevice;
-                                    devData.GetVariable(changeCounter.Name).Status = InstanceVariables.InstanceDataStatusTypes.Valid;
+                                    devData.GetVariable(changeCounter.Name).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                 }
 
                                 sr.ChangeCounterSb = devData.GetVariable("ChangeCounterSb").ValueStr;

@@ -64,7 +64,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             : base(initData, commServer, dictionary)
         {
             sr = new CsrAuthorization();
-            this.jobType = JobTypes.AuthorizationPM2;
+            this.jobType = JobTypes.authorizationPM2;
             // If the mode is not "downloadPin", the constructor returns early but state is already
             // set to initDownloadPin, so the job still runs with null PIN and mode.
             state = States.initDownloadPin;
@@ -246,7 +246,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     // This assumes every counter name returned by the loader
                                     // exists as a variable in devData.
                                     devData.GetVariable(changeCounter.Name).ValueLong = changeCounter.CounterDevice;
-                                    devData.GetVariable(changeCounter.Name).Status = InstanceVariables.InstanceDataStatusTypes.Valid;
+                                    devData.GetVariable(changeCounter.Name).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                 }
 
                                 sr.ChangeCounterSb = devData.GetVariable("ChangeCounterSb").ValueStr;

@@ -38,7 +38,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                InstanceVariables devData, Parameters parList, Transactions transactionsList, TextProvider dictionary)
       : base(initData, commServer, dictionary)
     {
-      jobType = JobTypes.CommJobAutomaticSetupPM2;
+      jobType = JobTypes.automaticSetupPM2;
       state = States.initSetup;
 
       this.context = context;
@@ -150,7 +150,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             break;
           case States.reload:
             var requestReloadJob = new JobRequestData();
-            requestReloadJob.JobType = JobTypes.CommJobUpload;
+            requestReloadJob.JobType = JobTypes.uploadGui;
             // The reload job is run inline through DoJob from this job, not queued separately.
             reloadJob = new CommJobUploadPlicsmobile2(requestReloadJob, commServer, devData, parList, transactionsList, context, dictionary, null);
             state = States.waitingReload;
@@ -178,13 +178,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             }
             break;
           case States.doneError:
-            progress = new ProgressInfo(jobType, "", 100);
+            progress = new ProgressInfo(jobType, "", 100, false);
             Success = false;
             jobDone = true;
             break;
 
           case States.done:
-            progress = new ProgressInfo(jobType, "", 100);
+            progress = new ProgressInfo(jobType, "", 100, false);
             jobDone = true;
             Success = true;
             break;

@@ -56,7 +56,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                           TextProvider dictionary)
             : base(initData, commServer, dictionary)
         {
-            jobType = JobTypes.Commjob_ChangeDeviceAddress;
+            jobType = JobTypes.changeDeviceAddress;
 
             this.devData = devData;
             this.parList = parList;
@@ -121,7 +121,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 #region retrieve address
                 case States.ccSendAddressRetrieveReq:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     switch (busType)
                     {
                         case "PB_DPV1":
@@ -234,7 +234,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     break;
 
                 case States.checkNewAddr:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     switch (busType)
                     {
                         case "PB_DPV1":
@@ -298,7 +298,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     break;
 
                 case States.checkAddressWritablePb:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     comm.AddParameter(1, 0x2a, true, IndexBytes("2,0,6"));
                     state = States.waitingCheckAddressWritablePb;
                     break;
@@ -337,7 +337,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     break;
 
                 case States.changeAddress:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.Write);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     switch (busType)
                     {
                         case "PB_DPV1":
@@ -430,7 +430,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.reestablishConnection:
                     // Reads the address back over the new connection. This confirms both that the
                     // device can be reached and that the value took effect.
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     switch (busType)
                     {
                         case "PB_DPV1":

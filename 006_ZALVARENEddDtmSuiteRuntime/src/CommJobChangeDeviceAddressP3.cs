@@ -86,7 +86,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                Parameters parList, Transactions transactionsList, DtmContext context, Text.TextProvider dictionary)
             : base(initData, commServer, dictionary)
         {
-            jobType = JobTypes.ReadWriteDevPar;
+            jobType = JobTypes.changeDeviceAddress;
 
             this.devData = devData;
             this.parList = parList;

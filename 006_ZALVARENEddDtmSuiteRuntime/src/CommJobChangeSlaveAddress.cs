@@ -73,11 +73,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             switch(parameters.GuiState)
             {
-                case CsrChangeSlaveAddress.GuiStates.ccDoCommCheck:
+                case CsrChangeSlaveAddress.GuiStates.checkCommunicationPath:
                     jobState = States.ccSendCommCheckReq;
                     break;
 
-                case CsrChangeSlaveAddress.GuiStates.idDoIdentify:
+                case CsrChangeSlaveAddress.GuiStates.identifySlave:
                     // Each GUI step supports only certain bus types of the child connection; any
                     // other type ends the job in doneError with no request sent.
                     string BusType = commServer.GetBusTypeChild();
@@ -94,7 +94,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     break;
 
-                case CsrChangeSlaveAddress.GuiStates.coReadCheck:
+                case CsrChangeSlaveAddress.GuiStates.checkOldAddrOccupied:
                     BusType = commServer.GetBusTypeChild();
                     switch (BusType)
                     {
@@ -109,7 +109,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     break;
 
-                case CsrChangeSlaveAddress.GuiStates.cfFindDevice:
+                case CsrChangeSlaveAddress.GuiStates.checkNewAddrFree:
                     BusType = commServer.GetBusTypeChild();
                     switch (BusType)
                     {
@@ -124,7 +124,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     break;
 
-                case CsrChangeSlaveAddress.GuiStates.acApply:
+                case CsrChangeSlaveAddress.GuiStates.changeAddress:
                     BusType = commServer.GetBusTypeChild();
                     switch (BusType)
                     {
@@ -159,7 +159,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     break;
             }
 
-            base.jobType = CommJob.JobTypes.csrChangeSlaveAddress;
+            base.jobType = CommJob.JobTypes.changeSlaveAddress;
         }
 
         protected override void doJob()

@@ -50,7 +50,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             this.context = context;
             this.devData = devData;
             this.parList = parList;
-            this.JobType = CommJob.JobTypes.CFcurrentDownloadP2Step3;
+            this.JobType = CommJob.JobTypes.currentOutputCalibration;
 
             newActionXml = "";
         }

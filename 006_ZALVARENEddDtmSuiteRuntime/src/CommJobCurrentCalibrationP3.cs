@@ -34,7 +34,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
          this.context = context;
          this.devData = devData;
          this.parList = parList;
-         JobType = JobTypes.cCurrentCalibration;
+         JobType = JobTypes.currentOutputCalibration;
          newActionXml = "";
       }
 

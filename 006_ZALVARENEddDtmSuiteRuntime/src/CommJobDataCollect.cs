@@ -113,7 +113,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             this.subAdr = subAdr;
 
             //
-            jobType = JobTypes.DataCollect;
+            jobType = JobTypes.dataCollect;
             state = States.notStarted;
 
             xmlDoc = new XmlDocument();

@@ -45,7 +45,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             InstanceVariables devData, Transactions transactionsList, DtmContext context, TextProvider dictionary)
             : base(initData, commServer, dictionary)
         {
-            this.jobType = JobTypes.DetailedZalvarenStaticState;
+            this.jobType = JobTypes.detailZalvarenStates;
             this.state = States.notStarted;
             this.devData = devData;
             this.transactionsList = transactionsList;
@@ -202,7 +202,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 gui_Id = (ushort)rand.Next(1, 65535);
                 int maxIntervalls = 60;
 
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.Write);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameterG3(1, "DetailedZalvarenStatesRequest", transactionsList, 4, packetSize, gui_Id, maxIntervalls);
                 StateInitialized = true;
 
@@ -233,7 +233,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameterG3(1, "DetailedZalvarenStatesRequestStatus", transactionsList, 1);
                 StateInitialized = true;
                 return (false);
@@ -292,7 +292,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // empty string.
                 if (packetCount > 0)
                 {
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     comm.AddParameterG3(1, "DetailedZalvarenStatesPacketRead", transactionsList, 3);
                     StateInitialized = true;
                 }
@@ -411,7 +411,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.Write);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameterG3(1, "DetailedZalvarenStatesPacketPointer", transactionsList, 3, gui_Id, packetNo);
                 StateInitialized = true;
                 return (false);
@@ -440,7 +440,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.Write);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameterG3(1, "DetailedZalvarenStatesTransmissionFinished", transactionsList, 3, gui_Id);
                 StateInitialized = true;
                 

@@ -34,7 +34,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
       string maxTextNr,
       DtmContext context) : base(initData, commServer, dictionary) {
       this.context = context;
-      jobType = JobTypes.gdvDeviceTexts;
+      jobType = JobTypes.deviceDetails;
       state = States.notStarted;
       xmlDoc = new XmlDocument();
       xmlDoc.LoadXml("<DeviceDetails/>");

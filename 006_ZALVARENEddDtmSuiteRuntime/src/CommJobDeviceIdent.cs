@@ -54,7 +54,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public CommJobDeviceIdent(JobRequestData initData, NetCommWrapper commServer, DtmContext context, TextProvider dictionary, string expectedDtmTypeId)
 			: base(initData, commServer, dictionary)
 		{
-            this.jobType = CommJob.JobTypes.DeviceIdentification;
+            this.jobType = CommJob.JobTypes.ident;
             this.state = States.notStarted;
             this.deviceName = "";
             this.subDeviceTypeId = "";

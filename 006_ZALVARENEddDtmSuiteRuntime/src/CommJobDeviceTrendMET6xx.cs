@@ -164,7 +164,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			this.devData = devData;
 			this.parList = parList;
 			this.transactionsList = transactionsList;
-			this.JobType = CommJob.JobTypes.JobMet6xxTrendRead;
+			this.JobType = CommJob.JobTypes.deviceTrend;
 
 			deviceTrendInfo = new DeviceTrendInfoMet();
 			trendDeviceInfo = new TrendSensorInfo();

@@ -74,7 +74,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             this.parList = parList;
             this.transactionsList = transactionsList;
 
-            JobType = CommJob.JobTypes.P2Trend;
+            JobType = CommJob.JobTypes.deviceTrend;
             deviceTrendInfo = new DeviceTrendInfo();
             trendSensorInfo = new TrendSensorInfo();
 

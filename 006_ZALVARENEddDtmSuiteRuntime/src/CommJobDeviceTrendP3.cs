@@ -129,7 +129,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             this.devData = devData;
             this.parList = parList;
             this.transactionsList = transactionsList;
-            this.JobType = JobTypes.trendReadP3;
+            this.JobType = JobTypes.deviceTrend;
 
             this.deviceTrendInfo = new DeviceTrendInfo();
             this.trendSensorInfo = new TrendSensorInfo();

@@ -110,7 +110,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             this.parList = parList;
             this.transactionsList = transactionsList;
 
-            this.JobType = JobTypes.jobDeviceTrend;
+            this.JobType = JobTypes.deviceTrend;
 
             deviceTrendInfo = new DeviceTrendInfo();
             trendSensorInfo = new TrendSensorInfo();
@@ -125,16 +125,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             timeout = new TimeoutCheck(60);
 
             Vvo3Index = new Vvo3IndexNo();
-            Vvo3Index.TrendActivation = P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.V3_TrendActivation, context.DeviceTypeId);
-            Vvo3Index.TrendBaseRecordSettings = P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.V3_TrendBaseRecordSettings, context.DeviceTypeId);
-            Vvo3Index.TrendCurvePacketCount = P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.V3_TrendCurvePacketCount, context.DeviceTypeId);
-            Vvo3Index.TrendCurvePacketPointer = P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.V3_TrendCurvePacketPointer, context.DeviceTypeId);
-            Vvo3Index.TrendCurvePacketRead = P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.V3_TrendCurvePacketRead, context.DeviceTypeId);
-            Vvo3Index.TrendCurveRequestStartStopTime = P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.V3_TrendCurveRequestStartStopTime, context.DeviceTypeId);
-            Vvo3Index.TrendCurveStatus = P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.V3_TrendCurveStatus, context.DeviceTypeId);
-            Vvo3Index.TrendCurveTransmissionFinished = P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.V3_TrendCurveTransmissionFinished, context.DeviceTypeId);
-            Vvo3Index.TrendExtendedRecordSettings = P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.V3_TrendExtendedRecordSettings, context.DeviceTypeId);
-            Vvo3Index.TrendStatus = P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.V3_TrendStatus, context.DeviceTypeId);
+            Vvo3Index.TrendActivation = P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.TrendActivation, context.DeviceTypeId);
+            Vvo3Index.TrendBaseRecordSettings = P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.TrendBaseRecordSettings, context.DeviceTypeId);
+            Vvo3Index.TrendCurvePacketCount = P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.TrendCurvePacketCount, context.DeviceTypeId);
+            Vvo3Index.TrendCurvePacketPointer = P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.TrendCurvePacketPointer, context.DeviceTypeId);
+            Vvo3Index.TrendCurvePacketRead = P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.TrendCurvePacketRead, context.DeviceTypeId);
+            Vvo3Index.TrendCurveRequestStartStopTime = P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.TrendCurveRequestStartStopTime, context.DeviceTypeId);
+            Vvo3Index.TrendCurveStatus = P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.TrendCurveStatus, context.DeviceTypeId);
+            Vvo3Index.TrendCurveTransmissionFinished = P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.TrendCurveTransmissionFinished, context.DeviceTypeId);
+            Vvo3Index.TrendExtendedRecordSettings = P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.TrendExtendedRecordSettings, context.DeviceTypeId);
+            Vvo3Index.TrendStatus = P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.TrendStatus, context.DeviceTypeId);
 
             _sampleTime = "TrendBaseRecordSettings_SampleTime_ms";
             _valueDifference = "TrendBaseRecordSettings_ValueDifference";

@@ -46,7 +46,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
       :
       base(initData, commServer, dictionary)
     {
-      jobType = JobTypes.CommJobDocuAssist;
+      jobType = JobTypes.docuAssist;
       state = States.notStarted;
       this.devData = devData;
       this.parList = parList;
@@ -101,7 +101,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             jobData.GuiId = FdtInvokeId;
             jobData.FdtInvokeId = FdtInvokeId;
-            jobData.JobType = JobTypes.CommJobUploadSelect;
+            jobData.JobType = JobTypes.uploadGuiNonSync;
             jobData.SpecificData = paramsToUpload.ToString();
             jobData.BlockingGui = true;
             jobData.HideProgress = false;
@@ -136,7 +136,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // jobData is replaced here. The device details and dynamic value steps that follow
                 // change only some fields of this new object.
                 jobData = new JobRequestData();
-                jobData.JobType = JobTypes.CommJobEchoP2;
+                jobData.JobType = JobTypes.deviceCurves;
                 jobData.SpecificData = req.SerializeXml();
 
                 job = new CommJobEchoP2(jobData, commServer, devData, context, parList, transactionsList, dictionary);
@@ -147,7 +147,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 RequestEchoCurvesP3 req = ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation.BackupGenerator.InitRequestEchoCurvesP3(arg);
 
                 jobData = new JobRequestData();
-                jobData.JobType = JobTypes.CommJobEchoP2;
+                jobData.JobType = JobTypes.deviceCurves;
                 jobData.SpecificData = req.SerializeXml();
 
                 job = new CommJobEchoP3(jobData, commServer, devData, context, parList, transactionsList, dictionary);
@@ -181,7 +181,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
               // DoJob again on the previous job, which is already done.
               if (context.CommunicationPossible)
               {
-                jobData.JobType = JobTypes.CommJobDeviceDetails;
+                jobData.JobType = JobTypes.deviceDetails;
                 jobData.SpecificData = "";
                 jobData.HideProgress = false;
                 jobData.SendFdtOnProgress = false;
@@ -222,7 +222,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
               if (context.CommunicationPossible)
               {
-                jobData.JobType = JobTypes.CommJobDynValuesMet8xx;
+                jobData.JobType = JobTypes.dynamicValues;
                 jobData.SpecificData = "";
                 jobData.HideProgress = false;
                 jobData.SendFdtOnProgress = false;
@@ -255,13 +255,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             break;
 
           case States.doneOK:
-            progress = new ProgressInfo(jobType, "", 100);
+            progress = new ProgressInfo(jobType, "", 100, false);
             Success = true;
             jobDone = true;
             break;
 
           case States.doneError:
-            progress = new ProgressInfo(jobType, "", 100);
+            progress = new ProgressInfo(jobType, "", 100, false);
             Success = false;
             jobDone = true;
             break;

@@ -156,7 +156,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			bool downloadOnlyChangedParameter)
 			: base(initData, commServer, dictionary)
 		{
-			jobType = CommJob.JobTypes.modifySet;
+			jobType = CommJob.JobTypes.downloadGui;
 			this.devData = devData;
 			this.parList = parList;
 			this.transactionsList = transactionsList;
@@ -497,7 +497,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							this.requestfSCurve.ReloadFalseSignalAfterDownload = false;
 
 							JobRequestData data = new JobRequestData();
-							data.JobType = CommJob.JobTypes.FSSDownload;
+							data.JobType = CommJob.JobTypes.falseSignal;
 							data.SpecificData = requestfSCurve.SerializeXml();
 
 							this.downloadFalseSignalP3 = new CommJobFalseSignalP3(data, commServer, devData, context, parList, transactionsList, dictionary);
@@ -535,7 +535,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							request.FalseSignalDownload = true;
 
 							JobRequestData data = new JobRequestData();
-							data.JobType = CommJob.JobTypes.EchoDownload;
+							data.JobType = CommJob.JobTypes.falseSignal;
 							data.SpecificData = request.SerializeXml();
 
 							falseEchoBlob = new CommJobFalseEchoBlobP3(data, commServer, devData, parList, transactionsList, context, dictionary);
@@ -578,7 +578,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						requestfSCurve.FalseSignalUpload = true;
 
 						JobRequestData data2 = new JobRequestData();
-						data2.JobType = CommJob.JobTypes.EchoUpload;
+						data2.JobType = CommJob.JobTypes.falseSignal;
 						data2.SpecificData = requestfSCurve.SerializeXml();
 
 						loadFalseSignalP3 = new CommJobEchoP3(data2, commServer, devData, context, parList, transactionsList, dictionary);
@@ -599,7 +599,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					case States.linAssistDocu:
 						// Download LinAssistDocu wenn notwendig
 						data2 = new JobRequestData();
-						data2.JobType = CommJob.JobTypes.LinAssistDocuDownload;
+						data2.JobType = CommJob.JobTypes.linearizationDocu;
 						data2.SpecificData = "download";
 
 						linAssistDocu = new CommJobLinearizationDocu(data2, commServer, devData, parList, transactionsList, context, dictionary);
@@ -686,11 +686,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						// the parameters of the page list passed in the request are uploaded.
 						if (synchronizedMode)
 						{
-							requestData.JobType = CommJob.JobTypes.reload;
+							requestData.JobType = CommJob.JobTypes.uploadGui;
 						}
 						else
 						{
-							requestData.JobType = CommJob.JobTypes.PartialUploadPage;
+							requestData.JobType = CommJob.JobTypes.uploadGuiNonSync;
 							requestData.SpecificData = pageParameterList;
 						}
 						reloadJob = CommJobFactoryP3.Upload(requestData, commServer, devData, parList, transactionsList, context, dictionary, synchronizedMode);
@@ -877,7 +877,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								// Unless the parameter class is "K", a parameter still at its
 								// default status is never written, even if its group changed.
 								if (((String)parameter.GetPropertyValue("ParameterClass", "") != "K") &&
-									(var.Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Default))
+									(var.Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.defaultData))
 								{
 									download = false;
 								}
@@ -885,7 +885,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								if ((Boolean)parameter.GetPropertyValue("NoDownloadOfDefaultData", false))
 								{
 									System.Diagnostics.Debug.WriteLine("NoDownloadOfDefaultData=TRUE " + var.Status.ToString());
-									if (var.Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Default)
+									if (var.Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.defaultData)
 										download = false;
 								}
 

@@ -42,7 +42,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			bool downloadOnlyChangedParameter)
 			: base(initData, commServer, devData, parList, transactionsList, context, dictionary, onlineData, downloadOnlyChangedParameter)
 		{
-			jobType= CommJob.JobTypes.DownloadBaseData;
+			jobType= CommJob.JobTypes.downloadGui;
 			deviceName = "";
 			changeCounter = new int[5];
 			items = new ArrayList();
@@ -226,10 +226,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// Synchronized mode reloads every parameter; otherwise only the parameters of
 					// the current page are read back.
 					if (synchronizedMode) {
-						newSlaveData.JobType = CommJob.JobTypes.UploadAll;
+						newSlaveData.JobType = CommJob.JobTypes.uploadGui;
 					}
 					else {
-						newSlaveData.JobType = CommJob.JobTypes.UploadStandardPageParameter;
+						newSlaveData.JobType = CommJob.JobTypes.uploadGuiNonSync;
 						newSlaveData.SpecificData = pageParameterList;
 					}
 					reloadJob = CommJobFactoryP3.Upload(newSlaveData, commServer, devData, parList, transactionsList, context, dictionary, synchronizedMode);
@@ -271,13 +271,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				// The done states set jobDone, so the next call ends the job with a 100% progress
 				// report.
 				case States.doneOk:
-					progress = new ProgressInfo(this.jobType, "", 100);      // 100% Done
+					progress = new ProgressInfo(this.jobType, "", 100, false);      // 100% Done
 					Success = true;
 					jobDone = true;
 					break;
 
 				case States.doneError:
-					progress = new ProgressInfo(this.jobType, "", 100);      // 100% Done
+					progress = new ProgressInfo(this.jobType, "", 100, false);      // 100% Done
 					Success = false;
 					jobDone = true;
 					break;

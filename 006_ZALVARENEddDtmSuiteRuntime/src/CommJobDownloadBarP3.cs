@@ -41,7 +41,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				   onlineData,
 				   downloadOnlyChangedParameter)
 		{
-			this.jobType = JobTypes.GeneralDownLoadWithReload;
+			this.jobType = JobTypes.downloadGui;
 			this.deviceName = "";
 			this.changeCounter = new int[5];
 			this.items = new ArrayList();
@@ -146,7 +146,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					JobRequestData requestData = new JobRequestData();
 					requestData.BlockingGui = true;
 					requestData.SendFdtOnProgress = false;
-					requestData.JobType = JobTypes.SlaveActivation;
+					requestData.JobType = JobTypes.slaveActivation;
 					requestData.GuiId = "unknown";
 
 					XmlDocument doc = new XmlDocument();
@@ -399,7 +399,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						JobRequestData jobRequestData = new JobRequestData();
 						jobRequestData.BlockingGui = true;
 						jobRequestData.SendFdtOnProgress = false;
-						jobRequestData.JobType = JobTypes.ChangeDeviceAddress;
+						jobRequestData.JobType = JobTypes.changeDeviceAddress;
 						jobRequestData.GuiId = "unknown";
 
 						XmlDocument changeAddressSpecificData = new XmlDocument();
@@ -480,11 +480,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// mode only reloads the page's parameter list as a segment upload.
 					if (synchronizedMode)
 					{
-						reloadRequestData.JobType = JobTypes.GeneralUpLoad;
+						reloadRequestData.JobType = JobTypes.uploadGui;
 					}
 					else
 					{
-						reloadRequestData.JobType = JobTypes.UploadSegment;
+						reloadRequestData.JobType = JobTypes.uploadGuiNonSync;
 						reloadRequestData.SpecificData = pageParameterList;
 					}
 					reloadJob = CommJobFactoryP3.Upload(reloadRequestData,

@@ -166,10 +166,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     int index = changeCounters.IndexOf(new ChangeCounter("ChangeCounterAb"));
                     // The four selections are written together when any of them is marked Changed,
                     // or when the device's counter differs from the stored one.
-                    if ((devData.GetVariable("DisplayedValue1Sel").Status == InstanceVariables.InstanceDataStatusTypes.Changed) ||
-                        (devData.GetVariable("DisplayedValue2Sel").Status == InstanceVariables.InstanceDataStatusTypes.Changed) ||
-                        (devData.GetVariable("DisplayedValue3Sel").Status == InstanceVariables.InstanceDataStatusTypes.Changed) ||
-                        (devData.GetVariable("DisplayedValue4Sel").Status == InstanceVariables.InstanceDataStatusTypes.Changed) ||
+                    if ((devData.GetVariable("DisplayedValue1Sel").Status == InstanceVariables.InstanceDataStatusTypes.validModified) ||
+                        (devData.GetVariable("DisplayedValue2Sel").Status == InstanceVariables.InstanceDataStatusTypes.validModified) ||
+                        (devData.GetVariable("DisplayedValue3Sel").Status == InstanceVariables.InstanceDataStatusTypes.validModified) ||
+                        (devData.GetVariable("DisplayedValue4Sel").Status == InstanceVariables.InstanceDataStatusTypes.validModified) ||
                         !(changeCounters[index] as ChangeCounter).IsEqual())
                     {
                         comm = commServer.NewCommPacket(NetCommWrapper.Command.csSetCacheList);
@@ -253,7 +253,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // This lookup follows the same rule as "ChangeCounterAb": a missing
                     // "ChangeCounterSb" gives index -1 and the indexer throws.
                     index = changeCounters.IndexOf(new ChangeCounter("ChangeCounterSb"));
-                    if ((devData.GetVariable("HartMasterModeSel").Status == InstanceVariables.InstanceDataStatusTypes.Changed) ||
+                    if ((devData.GetVariable("HartMasterModeSel").Status == InstanceVariables.InstanceDataStatusTypes.validModified) ||
                         !(changeCounters[index] as ChangeCounter).IsEqual())
                     {
                         // The HART master mode is kept in one bit of a parameter that holds other
@@ -364,7 +364,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 case States.reload:
                     JobRequestData jobData = new JobRequestData();
-                    jobData.JobType = CommJob.JobTypes.ReloadDevice;
+                    jobData.JobType = CommJob.JobTypes.uploadGui;
                     // The reload is passed changedParameterList, and it reads the device back
                     // after the write.
                     reloadJob = new CommJobUploadJobDis82(jobData, commServer, devData, parList, transactionsList, context, dictionary, changedParameterList);

@@ -991,11 +991,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     break;
 
                 case States.reload:
-                    // The reload runs as an upload job of type afterDownload and is given
+                    // The reload runs as an upload job of type uploadGui and is given
                     // changedParameterList, built from the header parameters collected in the
                     // standardParameter stage.
                     JobRequestData initData = new JobRequestData();
-                    initData.JobType = CommJob.JobTypes.afterDownload;
+                    initData.JobType = CommJob.JobTypes.uploadGui;
                     this.reloadJob = new CommJobUploadMet6xx(initData, commServer, devData, parList, transactionsList, context, dictionary, changedParameterList);
                     this.state = States.waitReload;
                     break;
@@ -1165,7 +1165,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 {
                                     // Parameters without a group are all written after an upload,
                                     // or when their block counter differs.
-                                    if (this.JobType == CommJob.JobTypes.afterUpload || blockChanged)
+                                    if (this.JobType == CommJob.JobTypes.downloadFdt || blockChanged)
                                         downloadParameter = true;
                                     else
                                         downloadParameter = false;

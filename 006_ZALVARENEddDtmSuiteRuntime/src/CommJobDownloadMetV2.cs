@@ -663,7 +663,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     #region Reload
                     case States.reload:
                         JobRequestData reload = new JobRequestData();
-                        reload.JobType = JobTypes.JobReadDeviceFromServer;
+                        reload.JobType = JobTypes.uploadGui;
 
                         // changedParameterList, filled during the standard parameter step, is
                         // handed to the upload job.
@@ -852,7 +852,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     // Without a group, a combined upload/download sends
                                     // everything. Otherwise a changed block-type counter marks the
                                     // parameter, but only when a list is given for a block call.
-                                    if (this.JobType == JobTypes.UploadDownload
+                                    if (this.JobType == JobTypes.downloadFdt
                                         || (this.changedParameterList == null && blockTypChanged == true)
                                         || (this.changedParameterList != null && blockTypChanged == true && blType != ""))
 

@@ -140,7 +140,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
           // The read-back is its own upload job limited to changedParameterList, so the written
           // values are confirmed by the device.
           reloadInitData = new JobRequestData();
-          reloadInitData.JobType = CommJob.JobTypes.Upload;
+          reloadInitData.JobType = CommJob.JobTypes.uploadGui;
           this.reloadJob = new CommJobUploadModbus(reloadInitData, commServer, devData, parList, transactionsList, context, dictionary, changedParameterList);
           state = States.waitReload;
           break;

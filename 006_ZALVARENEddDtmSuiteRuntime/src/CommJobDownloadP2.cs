@@ -80,7 +80,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		public CommJobDownloadP2(JobRequestData initData, NetCommWrapper commServer, InstanceVariables devData, Parameters parList, Transactions transactionsList, DtmContext.DtmContext context, TextProvider dictionary)
 			: base(initData, commServer, dictionary)
 		{
-			jobType = CommJob.JobTypes.Download;
+			jobType = CommJob.JobTypes.downloadGui;
 			this.devData = devData;
 			this.parList = parList;
 			this.transactionsList = transactionsList;
@@ -412,7 +412,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						RequestfSCurve = new RequestEchoCurves();
 						RequestfSCurve.FalseSignalDownload = true;
 						JobRequestData req = new JobRequestData();
-						req.JobType = JobTypes.StoringEchoCurve;
+						req.JobType = JobTypes.echoCurveStorage;
 						req.SpecificData = RequestfSCurve.SerializeXml();
 
 						DownLoadFalseSignalP2 = new CommJobEchoP2(req, this.commServer, this.devData, context, parList, transactionsList, dictionary);
@@ -532,7 +532,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				case States.reload:
 					JobRequestData data = new JobRequestData();
-					data.JobType = CommJob.JobTypes.UploadVariables;
+					data.JobType = CommJob.JobTypes.uploadGuiNonSync;
 					reloadJob = new CommJobUploadP2(data, commServer, devData, parList, transactionsList, context, dictionary, changedParameterList);
 
 					state = States.waitingReload;

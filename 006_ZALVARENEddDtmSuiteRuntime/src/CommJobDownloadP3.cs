@@ -110,7 +110,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 InstanceVariables onlineData, bool downloadOnlyChangedParameter)
                 : base(initData, commServer, dictionary)
         {
-            jobType = JobTypes.download;
+            jobType = JobTypes.downloadGui;
             this.devData = devData;
             this.parList = parList;
             this.transactionsList = transactionsList;
@@ -262,7 +262,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // All standard parameters go into one write packet. The index of each item
                         // in the list is its slot in the packet and is used later to read that
                         // item's status.
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.Write);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         items = getDownloadItemList();
                         for (int ii = 0; ii < items.Count; ii++)
                         {
@@ -411,7 +411,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case States.linAssistDocu:
 
                         req = new JobRequestData();
-                        req.JobType = JobTypes.linAssistReadDoc;
+                        req.JobType = JobTypes.linearizationDocu;
                         req.SpecificData = "download";
                         linAssistDocu = new CommJobLinearizationDocu(req, commServer, devData, parList, transactionsList, context, dictionary);
                         if (linAssistDocu.DownloadRequired(changeCounters))
@@ -451,7 +451,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // the sub-job must not reload on its own.
                             requestfSCurve.ReloadFalseSignalAfterDownload = false;
                             JobRequestData newInitData = new JobRequestData();
-                            newInitData.JobType = JobTypes.falseSignalDeactivate;
+                            newInitData.JobType = JobTypes.falseSignal;
                             newInitData.SpecificData = requestfSCurve.SerializeXml();
                             downloadFalseSignalP3 = new CommJobFalseSignalP3(newInitData, commServer, devData, context,
                                                                         parList, transactionsList, dictionary);
@@ -491,7 +491,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             request.FalseSignalDownload = true;
 
                             JobRequestData newInitData = new JobRequestData();
-                            newInitData.JobType = JobTypes.falseSignalBlob;
+                            newInitData.JobType = JobTypes.falseSignalCurveBlob;
                             newInitData.SpecificData = request.SerializeXml();
 
                             falseEchoBlob = new CommJobFalseEchoBlobP3(newInitData, commServer, devData, parList, transactionsList, context, dictionary);
@@ -531,7 +531,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         requestfSCurve.FalseSignalUpload = true;
 
                         req = new JobRequestData();
-                        req.JobType = JobTypes.loadEcho;
+                        req.JobType = JobTypes.falseSignal;
                         req.SpecificData = requestfSCurve.SerializeXml();
                         loadFalseSignalP3 = new CommJobEchoP3(req, commServer, devData, context, 
                                                             parList, transactionsList, dictionary);
@@ -625,7 +625,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             JobRequestData initData = new JobRequestData();
                             initData.BlockingGui = true;
                             initData.SendFdtOnProgress = false;
-                            initData.JobType = JobTypes.subJob;
+                            initData.JobType = JobTypes.changeDeviceAddress;
                             initData.GuiId = "unknown";
                             XmlDocument document = new XmlDocument();
                             // The sub-job is described in XML. Bus type, address and, for HART,
@@ -731,11 +731,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         JobRequestData uploadData = new JobRequestData();
                         if (synchronizedMode)
                         {
-                            uploadData.JobType = JobTypes.uploadGuiVariables;
+                            uploadData.JobType = JobTypes.uploadGuiNonSync;
                         }
                         else
                         {
-                            uploadData.JobType = JobTypes.uploadPage;
+                            uploadData.JobType = JobTypes.uploadGuiNonSync;
                             uploadData.SpecificData = pageParameterList;
                         }
                         reloadJob = CommJobFactoryP3.Upload(uploadData, commServer, devData, parList, transactionsList, context, dictionary, synchronizedMode);

@@ -339,7 +339,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						break;
 					case States.reload:
 						JobRequestData reloadInitData = new JobRequestData();
-						reloadInitData.JobType = JobTypes.download;
+						reloadInitData.JobType = JobTypes.downloadGui;
 						// An upload job reads the device back, limited to the changed parameter
 						// list. On success its variables replace devData, so the local data
 						// matches what the device actually holds.

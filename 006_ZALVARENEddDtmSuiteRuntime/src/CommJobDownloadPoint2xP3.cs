@@ -53,7 +53,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				initData, commServer, devData, parList, transactionsList, context,
 				dictionary, onlineData, downloadOnlyChangedParameter)
 		{
-			jobType = CommJob.JobTypes.DownloadPoint2X;
+			jobType = CommJob.JobTypes.downloadGui;
 
 			state = States.notStarted;
 			deviceName = "";
@@ -223,7 +223,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 										{
 											InstanceVariable var = devData.GetVariable(uI.ParameterContentInfo[j].ParameterName);
 											if (var != null)
-												var.Status = InstanceVariables.InstanceDataStatusTypes.Valid;
+												var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 										}
 									}
 								}
@@ -290,11 +290,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						// only the page parameters it was started with.
 						if (synchronizedMode)
 						{ // Download wurde im Synch-Mode gestartet
-							reloadParam.JobType = CommJob.JobTypes.UploadAll;
+							reloadParam.JobType = CommJob.JobTypes.uploadGui;
 						}
 						else
 						{ // Download wurde im Single-Mode gestartet
-							reloadParam.JobType = CommJob.JobTypes.UploadPage;
+							reloadParam.JobType = CommJob.JobTypes.uploadGuiNonSync;
 							reloadParam.SpecificData = pageParameterList;
 						}
 						reloadJob = CommJobFactoryP3.Upload(reloadParam, commServer, devData, parList, transactionsList, context, dictionary, synchronizedMode);

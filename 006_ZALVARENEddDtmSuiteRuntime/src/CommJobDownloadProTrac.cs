@@ -82,7 +82,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
     public CommJobDownloadProTrac(JobRequestData initData, NetCommWrapper commServer, InstanceVariables devData, 
                                    Parameters parList, Transactions transactionsList, DtmContext context, TextProvider dictionary) :
       base(initData, commServer, dictionary) {
-      jobType          = JobTypes.commDownload;
+      jobType          = JobTypes.downloadGui;
       this.devData     = devData;
       this.parList     = parList;
       this.transactionsList = transactionsList;
@@ -500,7 +500,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
         // replace devData, so the caller sees the values the device actually holds.
         case States.reload :          
           JobRequestData rei = new JobRequestData();
-          rei.JobType = JobTypes.commUpload;
+          rei.JobType = JobTypes.uploadGui;
           reloadJob = new CommJobUploadProTrac(rei, commServer, devData, parList, transactionsList, context, dictionary, changedParameterList);
           state = States.waitingReload;
           break;

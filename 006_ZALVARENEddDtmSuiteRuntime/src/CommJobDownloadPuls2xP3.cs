@@ -85,7 +85,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			bool downloadOnlyChangedParameter)
 			: base(initData, commServer, dictionary)
 		{
-			jobType = JobTypes.download;
+			jobType = JobTypes.downloadGui;
 			this.devData = devData;
 			this.parList = parList;
 			this.transactionsList = transactionsList;
@@ -359,7 +359,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						requestfSCurve.ReloadFalseSignalAfterDownload = false;
 
 						var initData = new JobRequestData();
-						initData.JobType = JobTypes.jobIP3FalseSignal;
+						initData.JobType = JobTypes.falseSignal;
 						initData.SpecificData = requestfSCurve.SerializeXml();
 						downloadFalseSignalP3 = new CommJobFalseSignalP3(initData, commServer, devData, context, parList, transactionsList, dictionary);
 						state = States.waitFalseSignalSuppression;
@@ -394,7 +394,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						requestEchoCurve.FalseSignalDownload = true;
 
 						var initData = new JobRequestData();
-						initData.JobType = JobTypes.downloadFalseEcho;
+						initData.JobType = JobTypes.falseSignalCurveBlob;
 						initData.SpecificData = requestEchoCurve.SerializeXml();
 						falseEchoBlob = new CommJobFalseEchoBlobP3(initData, commServer, devData, parList, transactionsList,
 							context, dictionary);
@@ -431,7 +431,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					requestfSCurve.FalseSignalUpload = true;
 					{
 						var initData = new JobRequestData();
-						initData.JobType = JobTypes.jobP3FalseSignal;
+						initData.JobType = JobTypes.falseSignal;
 						initData.SpecificData = requestfSCurve.SerializeXml();
 						loadFalseSignalP3 = new CommJobEchoP3(initData, commServer, devData, context, parList, transactionsList, dictionary);
 					}
@@ -450,7 +450,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				case States.linAssistDocu:
 					{
 						var initData = new JobRequestData();
-						initData.JobType = JobTypes.jobLinAssistDocu;
+						initData.JobType = JobTypes.linearizationDocu;
 						initData.SpecificData = "download";
 						linAssistDocu = new CommJobLinearizationDocu(initData, commServer, devData, parList, transactionsList, context, dictionary);
 						if (linAssistDocu.DownloadRequired(changeCounters))
@@ -590,11 +590,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// listed pages are read back.
 					if (synchronizedMode)
 					{ // zoomJobs: do not open zoom window after reload
-						initD.JobType = JobTypes.upload;
+						initD.JobType = JobTypes.uploadGui;
 					}
 					else
 					{
-						initD.JobType = JobTypes.uploadSelectedPagesOnly;
+						initD.JobType = JobTypes.uploadGuiNonSync;
 						initD.SpecificData = pageParameterList;
 					}
 					reloadJob = CommJobFactoryP3.Upload(initD, commServer, devData, parList, transactionsList, context, dictionary, synchronizedMode);

@@ -6,6 +6,7 @@ using ZALVAREN.EddDtmSuite.Runtime.DeviceFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
+using VvoCommWrapper;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {
@@ -62,7 +63,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					   					base (initData, commServer, dictionary)
 		{
 		
-			jobType = JobTypes.DownloadData; 
+			jobType = JobTypes.downloadGui; 
 			this.devData = devData;
 			this.parList = parList;
 			this.transactionsList = transactionsList;
@@ -308,7 +309,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						// sub-job itself.
 						requestfSCurve.ReloadFalseSignalAfterDownload = false;
 						JobRequestData jrd = new JobRequestData();
-							jrd.JobType = CommJob.JobTypes.RequestFalseEchoCurve;
+							jrd.JobType = CommJob.JobTypes.falseSignal;
 						jrd.SpecificData = requestfSCurve.SerializeXml();
 						downloadFalseSignalP3 = new 
 						CommJobFalseSignalP3(jrd, commServer, devData, context, parList, transactionsList,
@@ -346,7 +347,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						RequestEchoCurvesP3 rec = new RequestEchoCurvesP3();
 						rec.FalseSignalDownload = true;
 						JobRequestData jrd = new JobRequestData();
-						jrd.JobType = CommJob.JobTypes.DownloadFalseEchoBlob;
+						jrd.JobType = CommJob.JobTypes.falseSignalCurveBlob;
 						jrd.SpecificData = rec.SerializeXml();
 						falseEchoBlob = new CommJobFalseEchoBlobP3(jrd, commServer, devData, parList, transactionsList,
 							context, dictionary);
@@ -379,7 +380,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					requestfSCurve = new RequestEchoCurvesP3();
 					requestfSCurve.FalseSignalUpload = true;
 					JobRequestData loadFSJob = new JobRequestData();
-					loadFSJob.JobType = CommJob.JobTypes.RequestEchoCurveFalseSignal;
+					loadFSJob.JobType = CommJob.JobTypes.falseSignal;
 					loadFSJob.SpecificData = requestfSCurve.SerializeXml();
 					loadFalseSignalP3 = 
 										new CommJobEchoP3(loadFSJob, commServer, devData, 
@@ -451,9 +452,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// In synchronized mode every parameter is read back; otherwise only the
 					// parameters listed for the current page are read.
 					if (synchronizedMode) {
-						raJob.JobType = CommJob.JobTypes.VariofluxAllParametersUpload;
+						raJob.JobType = CommJob.JobTypes.uploadGui;
 					} else {
-						raJob.JobType = CommJob.JobTypes.VariofluxResultPageUpload;
+						raJob.JobType = CommJob.JobTypes.uploadGuiNonSync;
 						raJob.SpecificData = pageParameterList;
 					}
 					reloadJob = CommJobFactoryP3.Upload(raJob, commServer, devData, 

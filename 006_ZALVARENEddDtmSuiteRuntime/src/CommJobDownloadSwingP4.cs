@@ -50,7 +50,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             : base(initData, commServer, devData, parList, transactionsList, context, dictionary, onlineData, downloadOnlyChangedParameter) {
           // Sets its own state, item lists and fields after the base constructor has run; the
           // states here are a private enum separate from the base class's.
-          jobType = CommJob.JobTypes.Download;
+          jobType = CommJob.JobTypes.downloadGui;
           state = States.notStarted;
           deviceName = "";
           // Five counter slots; this class fills the loaded list in changeCounters rather than
@@ -258,11 +258,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // is read after the download.
                         if (synchronizedMode)
                         {
-                            reloadInitData.JobType = CommJob.JobTypes.Upload;
+                            reloadInitData.JobType = CommJob.JobTypes.uploadGui;
                         }
                         else
                         {
-                            reloadInitData.JobType = CommJob.JobTypes.Upload_Post_Download;
+                            reloadInitData.JobType = CommJob.JobTypes.uploadGuiNonSync;
                             reloadInitData.SpecificData = pageParameterList;
                         }
                         this.reloadJob = CommJobFactoryP3.Upload(reloadInitData, commServer, devData, parList, transactionsList, context, dictionary, synchronizedMode);

@@ -79,7 +79,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             bool downloadOnlyChangedParameter)
             : base(initData, commServer, dictionary)
         {
-            jobType = JobTypes.download;
+            jobType = JobTypes.downloadGui;
             this.devData = devData;
             this.parList = parList;
             this.transactionsList = transactionsList;
@@ -455,7 +455,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         JobRequestData chgAdr = new JobRequestData();
                         chgAdr.BlockingGui = true;
                         chgAdr.SendFdtOnProgress = false;
-                        chgAdr.JobType = JobTypes.changeDeviceAddressP3;
+                        chgAdr.JobType = JobTypes.changeDeviceAddress;
                         chgAdr.GuiId = "unknown";
                         System.Xml.XmlDocument xd = new System.Xml.XmlDocument();
                         // The sub job receives its bus type, target address and, for HART, the
@@ -519,10 +519,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // The device has calculated the checksums, so delete the old value in order to cause a new read
                     if (devData.GetVariable("ParameterModificationCurrentChecksum_Crc32Value") != null)
                         devData.GetVariable("ParameterModificationCurrentChecksum_Crc32Value").Status =
-                            InstanceVariables.InstanceDataStatusTypes.Default;
+                            InstanceVariables.InstanceDataStatusTypes.defaultData;
                     if (devData.GetVariable("ParameterModificationChecksumLastLock_Crc32Value") != null)
                         devData.GetVariable("ParameterModificationChecksumLastLock_Crc32Value").Status =
-                            InstanceVariables.InstanceDataStatusTypes.Default;
+                            InstanceVariables.InstanceDataStatusTypes.defaultData;
 
                     // Set the downloaded change counters in the device
                     for (int cc = 0; cc < changeCounters.Count; cc++)
@@ -553,10 +553,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // In synchronized mode all data is read back. Otherwise only the parameters of
                     // the current page are read back.
                     if (synchronizedMode)
-                        infoReload.JobType = JobTypes.upload;
+                        infoReload.JobType = JobTypes.uploadGui;
                     else
                     {
-                        infoReload.JobType = JobTypes.onePageUpload;
+                        infoReload.JobType = JobTypes.uploadGuiNonSync;
                         infoReload.SpecificData = pageParameterList;
                     }
                     reloadJob = CommJobFactoryP3.Upload(infoReload, commServer, devData, parList, transactionsList, context, dictionary,
@@ -734,13 +734,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                                 // not editable value that isn't present in file -> Mode=alwaysDynamicAtDevice
                                 if (((string)par.GetPropertyValue("ParameterClass", "") != "K") &&
-                                    (variable.Status == InstanceVariables.InstanceDataStatusTypes.Default)) download = false;
+                                    (variable.Status == InstanceVariables.InstanceDataStatusTypes.defaultData)) download = false;
 
                                 // NoDownloadOfDefaultData=alwaysDynamicAtDevice
                                 if ((bool)par.GetPropertyValue("NoDownloadOfDefaultData", false))
                                 {
                                     System.Diagnostics.Debug.WriteLine("NoDownloadOfDefaultData=TRUE " + variable.Status.ToString());
-                                    if (variable.Status == InstanceVariables.InstanceDataStatusTypes.Default) download = false;
+                                    if (variable.Status == InstanceVariables.InstanceDataStatusTypes.defaultData) download = false;
                                 }
 
                                 VvoG3Transaction tl3 = t as VvoG3Transaction;

@@ -44,7 +44,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         public CommJobDynValuesDis82(JobRequestData initData, NetCommWrapper commServer, InstanceVariables devData, Parameters parList,Transactions transactionsList,DtmContext context, TextProvider dictionary) : base(initData, commServer, dictionary)
 		{
-			jobType = JobTypes.DynValues;
+			jobType = JobTypes.dynamicValues;
 
 			state = States.notStarted;
             items = new ArrayList();

@@ -83,7 +83,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public CommJobDynValuesMet8xx(JobRequestData initData, NetCommWrapper commServer, InstanceVariables devData, Parameters parList, Transactions transactionsList, DtmContext context, TextProvider dictionary)
           : base(initData, commServer, dictionary)
         {
-            jobType = CommJob.JobTypes.dynValuesMetV2;
+            jobType = CommJob.JobTypes.dynamicValues;
 
             state = States.notStarted;
 

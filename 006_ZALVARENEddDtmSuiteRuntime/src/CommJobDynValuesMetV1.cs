@@ -33,7 +33,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     ZALVAREN.EddDtmSuite.Runtime.Text.TextProvider dictionary)
             : base(initData, commServer, dictionary)
         {
-            jobType = JobTypes.DynValues;
+            jobType = JobTypes.dynamicValues;
 
             state = States.notStarted;
 

@@ -83,7 +83,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 										ZALVAREN.EddDtmSuite.Runtime.Text.TextProvider dictionary)
 									  : base(initData, commServer, dictionary)
 		{
-			jobType				= JobTypes.mvcScanPr;
+			jobType				= JobTypes.dynamicValues;
 			state				= States.notStarted;
 			this.devData		= new ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables(true);
 			this.devData.Merge(devData);

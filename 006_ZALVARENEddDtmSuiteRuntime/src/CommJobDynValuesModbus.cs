@@ -36,7 +36,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
              DtmContext context, ZALVAREN.EddDtmSuite.Runtime.Text.TextProvider dictionary)
             : base(initData, commServer, dictionary)
         {
-            jobType = CommJob.JobTypes.dynValuesModbus;
+            jobType = CommJob.JobTypes.dynamicValues;
 
             // The job works on its own merged instance rather than the caller's object.
             this.devData = new InstanceVariables(true);

@@ -84,7 +84,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public CommJobDynValuesP3(JobRequestData initData, NetCommWrapper commServer, InstanceVariables devData, Parameters parList, Transactions transactionsList, DtmContext context, TextProvider dictionary)
             : base(initData, commServer, dictionary)
         {
-            this.jobType = JobTypes.dynVarDisplay;
+            this.jobType = JobTypes.dynamicValues;
             this.state = States.notStarted;
 
             this.items = new ArrayList();

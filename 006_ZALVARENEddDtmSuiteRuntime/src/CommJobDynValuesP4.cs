@@ -53,7 +53,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		public CommJobDynValuesP4(JobRequestData initData, NetCommWrapper commServer, InstanceVariables devData, Parameters parList, Transactions transactionsList, DtmContext context, TextProvider dictionary): base(initData, commServer, dictionary)
 		{
 			requestManager = new RequestManager();
-			jobType = JobTypes.DynamicValues;
+			jobType = JobTypes.dynamicValues;
             state = States.notStarted;
 			items = new ArrayList();
 			this.initData = initData;

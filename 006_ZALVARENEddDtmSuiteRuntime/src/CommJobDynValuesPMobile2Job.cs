@@ -60,7 +60,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         public CommJobDynValuesPMobile2Job(JobRequestData initData, NetCommWrapper commServer, Variables.InstanceVariables devData, DeviceDescription.Parameters parList, DeviceDescription.Transactions transactionsList, DtmContext context, Text.TextProvider dictionary) :
         base(initData, commServer, dictionary) {
-            jobType = JobTypes.dynValuesPMobile2;
+            jobType = JobTypes.dynamicValues;
             state = States.notStarted;
             this.devData = new Variables.InstanceVariables(true);
             this.devData.Merge(devData);
@@ -256,7 +256,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             DtmLibrary.Plicsmobile2Functions PlicsMobile2Fun = new DtmLibrary.Plicsmobile2Functions();
             DtmLibrary.DtmMethodArgument Mda = new DtmLibrary.DtmMethodArgument(devData, context, dictionary);
 
-            comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);              // commNr 1
+            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);              // commNr 1
             comm.AddParameter(++paramCnt, (ushort)CommPacket.vvo.StatusInformation, true, IndexBytes("7,1,0"));
 
             comm.AddParameter(++paramCnt, (ushort)CommPacket.vvo.PMobile2EvaModifierStatus, true, IndexBytes("1,1")); //2
@@ -556,7 +556,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (!StateInitialized) {
                 timeSubStateLoadCC = false;
                 DateTime metT = DateTime.Now.AddSeconds(newTimeDifference);
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.Write); // commNr 1
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download); // commNr 1
                 comm.AddParameter(1, CommPacket.StructDataYear, true, IndexBytes("0,0,1,0"));
                 comm.SetData(1, metT.Year.ToString());
                 comm.AddParameter(2, CommPacket.StructDataYear, true, IndexBytes("0,1,1,0"));
@@ -594,7 +594,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 else {
                     if (comm.PollAsync()) {
                         newTimeUploadRequired = true;
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.Read); // commNr 1
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload); // commNr 1
                         comm.AddParameter(1, CommPacket.vvo.StatusInformation, true, IndexBytes("6,1,0")); // changeCounterSid
                         timeSubStateLoadCC = true;
                     }
@@ -606,7 +606,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         // --------------------------------------------------
         private bool TimeInfos() {
             if (!StateInitialized) {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 if (newTimeUploadRequired) {
                     comm.AddParameter(1, CommPacket.StructDataYear, true, IndexBytes("0,0,1,0"));
                     comm.AddParameter(2, CommPacket.StructDataYear, true, IndexBytes("0,1,1,0"));
@@ -728,7 +728,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 int ebOffs = 128;
                 int fbOffs = 64;
 
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);              // commNr 1
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);              // commNr 1
                 comm.AddParameter(1, CommPacket.StructDataNewMstStatus, true, IndexBytes(FreezeHandle.ToString() + "," + (ebOffs + 1).ToString() + ",1,0"));
 
                 comm.AddParameter(2, CommPacket.StructDataNewMstStatus, true, IndexBytes(FreezeHandle.ToString() + "," + (ebOffs + 15).ToString() + ",61,1"));
@@ -821,7 +821,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                 comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+                 comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                  comm.AddParameter(1, CommPacket.StructDataNewMstStatus, true, IndexBytes("0,0,0,0"));
                  comm.AddParameter(2, CommPacket.vvo.StatusInformation, true, IndexBytes("7,1,0,0")); //changeCounter
 
@@ -878,7 +878,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (!StateInitialized)
             {
                 byte[] res = new byte[0];
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.Write);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameter(1, CommPacket.StructDataNewMstStatus, true, IndexBytes(FreezeHandle.ToString() +",0,0,0"));
                 comm.SetDataArray(1, res);
                 StateInitialized = true;

@@ -76,7 +76,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             , TextProvider dictionary
         ) : base(initData, commServer, dictionary)
         {
-            jobType = JobTypes.Met;
+            jobType = JobTypes.dynamicValues;
             state = States.notStarted;
             this.devData = new InstanceVariables(true);
             this.devData.Merge(devData);

@@ -121,7 +121,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     InstanceVariables devData, Parameters parList, Transactions transactionsList,DtmContext context,TextProvider dictionary)
             : base(initData, commServer, dictionary)
         {
-            base.jobType = JobTypes.dynValues;
+            base.jobType = JobTypes.dynamicValues;
             state = States.notStarted;
 
             items = new ArrayList();
@@ -266,7 +266,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                         // The read packet is rebuilt every cycle, so the item list follows the
                         // current dynVars.
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadParameter);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         items = getUploadItemList();
 
                         for (int i = 0; i < items.Count; i++)
@@ -740,7 +740,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case ZalvarenSubDeviceId.BusTypes.Hart485:
                     case ZalvarenSubDeviceId.BusTypes.BlueTooth:
                         {
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadParameter);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             // firstValueFlag
                             comm.AddParameter(1, 75, true, IndexBytes("0,1,2"));
                             // secondValueFlag
@@ -764,7 +764,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                     case ZalvarenSubDeviceId.BusTypes.Pa:
                         {
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadParameter);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             // fbChannelValueFlag
                             comm.AddParameter(1, 75, true, IndexBytes("0,1,2"));
                             // On PA, slots 1 and 2 hold the two secondary value flags. Which node
@@ -796,7 +796,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     case ZalvarenSubDeviceId.BusTypes.Ff:
                         {
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadParameter);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             comm.AddParameter(1, 75, true, IndexBytes("0,1,2"));
                             comm.AddParameter(2, 75, true, IndexBytes("1,1,2"));
                             comm.AddParameter(3, 75, true, IndexBytes("2,1,2"));

@@ -33,7 +33,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public CommJobDynValuesPradJob(JobRequestData initData, NetCommWrapper commServer, ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables devData, ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Parameters parList, ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Transactions transactionsList, DtmContext context, ZALVAREN.EddDtmSuite.Runtime.Text.TextProvider dictionary)
                 : base(initData, commServer,dictionary)
         {
-            jobType = JobTypes.dynValuesPrad;
+            jobType = JobTypes.dynamicValues;
             //initiality jobs are not started
             state = States.notStarted;
             this.devData = new Variables.InstanceVariables(true);

@@ -70,7 +70,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             : base(initData, commServer, dictionary)
         {
 
-            jobType = CommJob.JobTypes.jobDynValuesProTrac;
+            jobType = CommJob.JobTypes.dynamicValues;
             state = States.notStarted;
             items = new ArrayList();
             this.devData = new InstanceVariables(true);

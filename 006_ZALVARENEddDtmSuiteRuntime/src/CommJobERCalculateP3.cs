@@ -46,7 +46,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Transactions transactionsList, DtmContext context,
             ZALVAREN.EddDtmSuite.Runtime.Text.TextProvider dictionary) : base(initData, commServer, dictionary)
         {
-            jobType = CommJob.JobTypes.ERCalculate;
+            jobType = CommJob.JobTypes.erCalculate;
             state = States.notStarted;
 
             this.devData = devData;

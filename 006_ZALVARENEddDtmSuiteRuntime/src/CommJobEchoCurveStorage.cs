@@ -90,7 +90,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             :base(initData,commServer,dictionary)
         {
             // The job type is used for every progress report of this job.
-            this.jobType = JobTypes.ReadEchoStorage;
+            this.jobType = JobTypes.echoCurveStorage;
 
             this.state = States.notStarted;
             this.devData = devData;

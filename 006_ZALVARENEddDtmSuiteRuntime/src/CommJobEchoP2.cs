@@ -133,8 +133,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			this.parList = parList;
 			this.transactionsList = transactionsList;
 			if (initDataEchoCurveP2.FalseSignal)
-				this.JobType = JobTypes.JobCommUploadEchoAndFalseSignal;
-			else this.JobType = JobTypes.JobCommUploadEcho;
+				this.JobType = JobTypes.falseSignal;
+			else this.JobType = JobTypes.deviceCurves;
 			es = new EchoShot();
 			rw = new EchoKurveData();
 			ek = new EchoKurveData();
@@ -371,7 +371,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 						if (falseSignal)
 						{
-							this.JobType = JobTypes.JobCommUploadEchoAndFalseSignal;
+							this.JobType = JobTypes.falseSignal;
 							progressData.StartPerc = 10;
 							progressData.EndPerc = 100;
 							progressData.AddStep((int) States.setFalseSignal, 40, dictionary.Text("jdoe_sId_110"));
@@ -733,7 +733,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							{
 								if (EditEchoDnList[perc] == false)
 								{
-									comm = commServer.NewCommPacket(NetCommWrapper.Command.Write);
+									comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 									comm.AddParameter(1, 57, true,
 										CommJob.IndexBytes("3," + (seInput.EchoDatenSE[perc].IdNr).ToString()));
 									comm.SetData(1, "1");
@@ -784,7 +784,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								// device entry.
 								if (UsedFalseEchoList[perc] == false)
 								{
-									comm = commServer.NewCommPacket(NetCommWrapper.Command.Write);
+									comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 									comm.AddParameter(1, 57, true,
 										CommJob.IndexBytes("3," + (se.EchoDatenSE[perc].IdNr).ToString()));
 									comm.SetData(1, "1");
@@ -822,7 +822,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							{
 								if (UsedFalseEchoDnList[perc] == false)
 								{
-									comm = commServer.NewCommPacket(NetCommWrapper.Command.Write);
+									comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 									comm.AddParameter(1, 64, true,
 										CommJob.IndexBytes(seInput.EchoDatenSE[perc].IdNr.ToString()));
 									comm.SetStructData(1, 0, (seInput.EchoDatenSE[perc].IdNr).ToString());
@@ -962,7 +962,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if (StateInitialized == false)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				subDeviceId = new ZalvarenSubDeviceId(devData.Variables["SubDeviceType"].ValueStr);
 				if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.EMPTY ||
 				    subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FM) //fuellstand
@@ -1212,7 +1212,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			{
 				// A single write packet sets the range and requests every selected kind. Parameter
 				// keys are grouped in tens per kind so they do not collide in the shared packet.
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.Write);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
 				if (falseSignalUpload)
 				{
@@ -1367,7 +1367,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if (StateInitialized == false)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
 				if (falseSignalUpload)
 				{
@@ -1503,7 +1503,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if (StateInitialized == false)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
 				if (falseSignalUpload)
 				{
@@ -1694,7 +1694,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if (StateInitialized == false)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
 				if (falseSignalUpload)
 				{
@@ -2052,7 +2052,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if (StateInitialized == false)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.Write);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 				comm.AddParameter(1, 82, true,
 					CommJob.IndexBytes("6"));
 				comm.SetData(1, "1");
@@ -2085,7 +2085,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				// echo list would be read.
 				if (falseSignalUpload)
 				{
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					for (int i = 1; i <= se.AnzahlEchos; i++)
 					{
 						int k = i - 1;
@@ -2095,7 +2095,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				if (echosUpload)
 				{
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					for (int i = 1; i <= ed.AnzahlEchos; i++)
 					{
 						int k = i - 1;
@@ -2193,7 +2193,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if (StateInitialized == false)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				// This relies on EchoData having filled the first AnzahlEchos slots, and it asks
 				// by each echo's IdNr, not by slot.
 				for (int i = 1; i <= ed.AnzahlEchos; i++)
@@ -2240,7 +2240,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if (StateInitialized == false)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.Write);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
 				if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.EMPTY ||
 				    subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FM) //fuellstand
@@ -2355,7 +2355,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.EMPTY ||
 				    subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FM) //fuellstand
 				{
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					switch (initDataEchoCurveP2.FalseSignalMode)
 					{
 						case optNew:
@@ -2388,7 +2388,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				}
 				else //interface
 				{
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					switch (initDataEchoCurveP2.FalseSignalMode)
 					{
 						case optNew:
@@ -2455,7 +2455,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if (StateInitialized == false)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.Write);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 				comm.AddParameter(1, 22, true,
 					CommJob.IndexBytes("2"));
 				comm.SetData(1, "1");
@@ -2486,7 +2486,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if (StateInitialized == false)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				comm.AddParameter(1, 22, true,
 					CommJob.IndexBytes("2"));
 				StateInitialized = true;
@@ -2528,7 +2528,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if (StateInitialized == false)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.Write);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 				comm.AddParameter(1, 53, true,
 					CommJob.IndexBytes("3," + falseSignalCompression.ToString()));
 				comm.SetData(1, "1");
@@ -2559,7 +2559,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if (StateInitialized == false)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				comm.AddParameter(1, 53, true,
 					CommJob.IndexBytes("3," + falseSignalCompression.ToString()));
 				StateInitialized = true;
@@ -2606,7 +2606,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if (StateInitialized == false)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.Write);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
 				// This local EchoShot hides the field, so the result object is left unchanged.
 				EchoShot es = new EchoShot();
@@ -2666,7 +2666,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if (StateInitialized == false)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.Write);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 				comm.AddParameter(1, 53, true,
 					CommJob.IndexBytes(idRwkLog.ToString() + ",0"));
 				comm.SetData(1, "1");
@@ -2697,7 +2697,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if (StateInitialized == false)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				comm.AddParameter(1, 53, true,
 					CommJob.IndexBytes("1,0"));
 				StateInitialized = true;
@@ -2744,7 +2744,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if (StateInitialized == false)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				comm.AddParameter(1, 54, true,
 					CommJob.IndexBytes(idSechos + "," + falseSignalCompression.ToString()));
 				StateInitialized = true;
@@ -2777,7 +2777,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if (StateInitialized == false)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				for (int i = 1; i <= se.AnzahlEchos; i++)
 				{
 					int k = i - 1;

@@ -168,9 +168,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			this.transactionsList = transactionsList;
 			
 			if (initDataEchoCurveP3.FalseSignal)
-				this.JobType = JobTypes.EchoCurve_EchoData;
+				this.JobType = JobTypes.falseSignal;
 			else
-				this.JobType = JobTypes.EchoCurve;
+				this.JobType = JobTypes.deviceCurves;
 			
 			// Any device type that is neither Flex nor Puls is handled as Fmcw.
 			deviceFamily = deviceFamilyTypes.Fmcw;
@@ -629,7 +629,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				case States.setPacketPointer:
 					comm = commServer.NewCommPacket(NetCommWrapper.Command.SetVariableValue);
 					
-					comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.EchoCurveSetPointer, context.DeviceTypeId));
+					comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.EchoCurveSeek, context.DeviceTypeId));
 					
 					CommPacket.VvoStructElement[] el;
 					el = new CommPacket.VvoStructElement[2];

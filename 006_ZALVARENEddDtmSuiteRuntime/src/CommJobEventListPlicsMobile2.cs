@@ -98,7 +98,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             DtmContext context, TextProvider dictionary)
             : base(initData, commServer, dictionary)
         {
-            jobType = JobTypes.cmdLoadEventHistory;
+            jobType = JobTypes.eventList;
             this.state = States.notStarted;
             this.devData = devData;
             this.parList = parList;
@@ -496,7 +496,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (!StateInitialized)
             { // Read Event Storage state
 
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameter(2, vvoIndex.EventStorageStatus, true, IndexBytes(""));
                 StateInitialized = true;
                 loop = true;
@@ -557,7 +557,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 param2 = this.startIdParams;
                 
 
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.Write);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameter(1, vvoIndex.EventRequest, true, IndexBytes(""));                
                 
                 comm.SetStructData(1, 0, param2.ToString());
@@ -595,7 +595,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
           if (!StateInitialized)
             { // Read packet count
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameter(1, vvoIndex.EventReadStatus, true, IndexBytes(""));
                 StateInitialized = true;
                 loop = true;
@@ -645,7 +645,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             { // Read packet count
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameter(1, vvoIndex.EventPacketCount, true, IndexBytes(""));
                 StateInitialized = true;
                 loop = true;
@@ -682,7 +682,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 if (this.packetCount > 0)
                 {
                     // read packets
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     comm.AddParameter(1, vvoIndex.EventPacketRead, true, IndexBytes(""));
                     StateInitialized = true;
                     loop = true;
@@ -786,7 +786,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.Write);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameter(1, vvoIndex.EventPacketPointer, true, IndexBytes(""));
                 comm.SetStructData(1, 0, this.gui_Id.ToString());
                 // Points the device at the packet number still expected, so the next read returns
@@ -816,7 +816,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.Write);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameter(1, vvoIndex.EventTransmissionFinished, true, IndexBytes(""));
                 // Tells the device this session is finished. The result is not checked, so the job
                 // goes on to evaluation either way.

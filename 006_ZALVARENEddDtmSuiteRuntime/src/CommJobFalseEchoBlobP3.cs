@@ -47,7 +47,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                         Parameters parList, Transactions transactionsList, DtmContext context, TextProvider dictionary
             ): base(initData, commServer, dictionary)
         {
-            jobType = JobTypes.ReqFalseEchoBlob;
+            jobType = JobTypes.falseSignalCurveBlob;
             state = States.notStarted;
             this.devData = devData;
             this.parList = parList;

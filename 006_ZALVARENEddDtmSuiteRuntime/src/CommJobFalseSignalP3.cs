@@ -37,7 +37,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             this.devData = devData;	
             this.parList    = parList;
             this.transactionsList = transactionsList;
-            JobType = JobTypes.FalseSignalsUploadDownloadP3;
+            JobType = JobTypes.falseSignal;
             // Flex is tested before Puls, so a type id that matches both is treated as Flex. Any
             // type that matches neither is handled as FMCW.
             if (P3Functions.IsFlex(context.DeviceTypeId))
@@ -262,7 +262,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                         RequestEchoCurvesP3 echoCurveDataRequest = new RequestEchoCurvesP3();
                                         echoCurveDataRequest.FalseSignalUpload = true;
                                         JobRequestData jobRequestData = new JobRequestData();
-                                        jobRequestData.JobType = JobTypes.FalseEchoBlobP3Download;
+                                        jobRequestData.JobType = JobTypes.falseSignalCurveBlob;
                                         jobRequestData.SpecificData = echoCurveDataRequest.SerializeXml();
                                         falseEchoBlobLoader = new CommJobFalseEchoBlobP3(jobRequestData, commServer, devData, parList, transactionsList, context, dictionary);
                                         state = States.loadFalseSignalBlob;
@@ -300,7 +300,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     RequestEchoCurvesP3 echoCurveDataRequest = new RequestEchoCurvesP3();
                                     echoCurveDataRequest.FalseSignalUpload = true;
                                     JobRequestData jobRequestData = new JobRequestData();
-                                    jobRequestData.JobType = JobTypes.FalseEchoBlobP3Download;
+                                    jobRequestData.JobType = JobTypes.falseSignalCurveBlob;
                                     jobRequestData.SpecificData = echoCurveDataRequest.SerializeXml();
                                     falseEchoBlobLoader = new CommJobFalseEchoBlobP3(jobRequestData, commServer, devData, parList, transactionsList, context, dictionary);
                                     state = States.loadFalseSignalBlob;
@@ -349,7 +349,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                         RequestEchoCurvesP3 echoCurveDataRequest = new RequestEchoCurvesP3();
                                         echoCurveDataRequest.FalseSignalUpload = true;
                                         JobRequestData jobRequestData = new JobRequestData();
-                                        jobRequestData.JobType = JobTypes.FalseEchoBlobP3Download;
+                                        jobRequestData.JobType = JobTypes.falseSignalCurveBlob;
                                         jobRequestData.SpecificData = echoCurveDataRequest.SerializeXml();
                                         falseEchoBlobLoader = new CommJobFalseEchoBlobP3(jobRequestData, commServer, devData, parList, transactionsList, context, dictionary);
                                         state = States.loadFalseSignalBlob;
@@ -420,7 +420,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             initData.FalseSignal = false;
             initData.FalseSignalUpload = true;
             JobRequestData jobInitData = new JobRequestData();
-            jobInitData.JobType = JobTypes.EchoP3Load;
+            jobInitData.JobType = JobTypes.falseSignal;
             jobInitData.SpecificData = initData.SerializeXml();
             echoP3Loader = new CommJobEchoP3(jobInitData, commServer, devData, context, parList, transactionsList, dictionary);
             state = States.reloadFalseSignalData;
@@ -1391,7 +1391,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 if (!EditEchoDnList[i])
                                 {
                                     comm = commServer.NewCommPacket(NetCommWrapper.Command.RUN_FUNCTION_G3);
-                                    comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.FalseEchoManualEditOne, context.DeviceTypeId));
+                                    comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.FalseSignalCmdEditManualFalseEcho, context.DeviceTypeId));
                                     cmd = new CommPacket.VvoStructElement[5];
                                     cmd[0] = new CommPacket.VvoStructElement("cmd", "UBYTE", ((byte)falseSignalCmdsPuls.EditManualFalseEcho));
                                     cmd[1] = new CommPacket.VvoStructElement("id", "UBYTE", ((byte)downloadEchos.FalseSignalDataP3[i].IdNr));
@@ -1429,7 +1429,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 if (!UsedFalseEchoList[i])
                                 {
                                     comm = commServer.NewCommPacket(NetCommWrapper.Command.RUN_FUNCTION_G3);
-                                    comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.FalseEchoManualDeleteOne, context.DeviceTypeId));
+                                    comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.FalseSignalCmdDeleteManualFalseEcho, context.DeviceTypeId));
                                     cmd = new CommPacket.VvoStructElement[5];
                                     cmd[0] = new CommPacket.VvoStructElement("cmd", "UBYTE", ((byte)falseSignalCmdsPuls.DeleteManualFalseEcho));
                                     cmd[1] = new CommPacket.VvoStructElement("id", "UBYTE", falseEchoList[i].ManualFalseEchoID);
@@ -1468,7 +1468,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 if (!UsedFalseEchoDnList[i])
                                 {
                                     comm = commServer.NewCommPacket(NetCommWrapper.Command.RUN_FUNCTION_G3);
-                                    comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.FalseEchoManualAddOne, context.DeviceTypeId));
+                                    comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.FalseSignalCmdAddManualFalseEcho, context.DeviceTypeId));
                                     cmd = new CommPacket.VvoStructElement[4];
                                     cmd[0] = new CommPacket.VvoStructElement("cmd", "UBYTE", ((byte)falseSignalCmdsPuls.AddManualFalseEcho));
                                     cmd[1] = new CommPacket.VvoStructElement("start", "FLOAT", ((float)(UnitConversionTable.ConvertUnit((double)downloadEchos.FalseSignalDataP3[i].Begin, 45, list.GetHartUnit(deviceUnit), null))));
@@ -1680,7 +1680,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (echoNo < downloadEchos.FalseSignalsCount)
                         {
                             comm = commServer.NewCommPacket(NetCommWrapper.Command.RUN_FUNCTION_G3);
-                            comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.FalseEchoManualAddOne, context.DeviceTypeId));
+                            comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.FalseSignalCmdAddManualFalseEcho, context.DeviceTypeId));
                             cmd = new CommPacket.VvoStructElement[4];
                             cmd[0] = new CommPacket.VvoStructElement("cmd", "UBYTE", ((byte)falseSignalCmdsPuls.AddManualFalseEcho));
                             cmd[1] = new CommPacket.VvoStructElement("start", "FLOAT", ((float)(UnitConversionTable.ConvertUnit((double)downloadEchos.FalseSignalDataP3[echoNo].Begin, 45, list.GetHartUnit(deviceUnit), null))));
@@ -2204,7 +2204,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (echoNo < downloadEchos.FalseSignalsCount)
                         {
                             comm = commServer.NewCommPacket(NetCommWrapper.Command.RUN_FUNCTION_G3);
-                            comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.FalseEchoManualAddOne, context.DeviceTypeId));
+                            comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.FalseSignalCmdAddManualFalseEcho, context.DeviceTypeId));
                             cmd = new CommPacket.VvoStructElement[4];
                             cmd[0] = new CommPacket.VvoStructElement("cmd", "UBYTE", ((byte)falseSignalCmdsFmcw.AddManualFalseEcho));
                             cmd[1] = new CommPacket.VvoStructElement("start", "FLOAT", ((float)(UnitConversionTable.ConvertUnit((double)downloadEchos.FalseSignalDataP3[echoNo].Begin, 45, list.GetHartUnit(deviceUnit), null))));

@@ -47,7 +47,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             Transactions transactionsList, DtmContext context, TextProvider dictionary)
             : base(initData, commServer, dictionary)
         {
-            jobType = JobTypes.sendMeasValAura;
+            jobType = JobTypes.sendMeasValueAura;
             this.initData = initData;
             this.devData = devData;
             this.parList = parList;
@@ -193,12 +193,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                         break;
                     case States.doneOK:
-                        progress = new ProgressInfo(jobType, "", 100);
+                        progress = new ProgressInfo(jobType, "", 100, false);
                         Success = true;
                         jobDone = true;
                         break;
                     case States.doneError:
-                        progress = new ProgressInfo(jobType, "", 100);
+                        progress = new ProgressInfo(jobType, "", 100, false);
                         Success = false;
                         jobDone = true;
                         break;
@@ -340,12 +340,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                         break;
                     case States.doneOK:
-                        progress = new ProgressInfo(jobType, "", 100);
+                        progress = new ProgressInfo(jobType, "", 100, false);
                         Success = true;
                         jobDone = true;
                         break;
                     case States.doneError:
-                        progress = new ProgressInfo(jobType, "", 100);
+                        progress = new ProgressInfo(jobType, "", 100, false);
                         Success = false;
                         jobDone = true;
                         break;
@@ -467,12 +467,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                         break;
                     case States.doneOK:
-                        progress = new ProgressInfo(jobType, "", 100);
+                        progress = new ProgressInfo(jobType, "", 100, false);
                         Success = true;
                         jobDone = true;
                         break;
                     case States.doneError:
-                        progress = new ProgressInfo(jobType, "", 100);
+                        progress = new ProgressInfo(jobType, "", 100, false);
                         Success = false;
                         jobDone = true;
                         break;

@@ -114,7 +114,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
             DtmContext context,
             TextProvider dictionary)
             : base(initData, commServer, dictionary) {
-            this.jobType = CommJob.JobTypes.CommJobP3MetrologyTest;
+            this.jobType = CommJob.JobTypes.metrologyTestP3;
             this.state = States.notStarted;
             this.subDeviceTypeId = "";
             this.initData = initData;

@@ -478,7 +478,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			:
 			base(initData, commServer, dictionary)
 		{
-			jobType = JobTypes.hardwareExchange;
+			jobType = JobTypes.hardwareExchangeP2;
 			state = States.notStarted;
 			measTypeId = "";
 			items = new ArrayList();

@@ -103,7 +103,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             DtmContext context, TextProvider dictionary) :
             base(initData, commServer, dictionary)
         {
-            jobType = JobTypes.hardwareExchange;
+            jobType = JobTypes.hardwareExchangeP3;
             state = States.notStarted;
             deviceIdent = new CsrHwExchange.DeviceIdentData();
             items = new ArrayList();
@@ -626,12 +626,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     break;
                 case States.doneOk:
-                    progress = new ProgressInfo(jobType, "", 100);
+                    progress = new ProgressInfo(jobType, "", 100, false);
                     Success = true;
                     jobDone = true;
                     break;
                 case States.doneError:
-                    progress = new ProgressInfo(jobType, "", 100);
+                    progress = new ProgressInfo(jobType, "", 100, false);
                     Success = false;
                     jobDone = true;
                     break;

@@ -61,7 +61,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
     public CommJobHwExchangeP3Sil(JobRequestData initData, NetCommWrapper commServer, InstanceVariables devData, DeviceDescription.Parameters parList, DeviceDescription.Transactions transactionsList, DtmContext context, Text.TextProvider dictionary)
       : base(initData, commServer, dictionary)
     {
-      jobType = JobTypes.hwExcPostProcessTasks;
+      jobType = JobTypes.hardwareExchangeP3Sil;
       state = States.notStarted;
       deviceIdent = new CsrHwExchange.DeviceIdentData();
       this.items = new System.Collections.ArrayList();
@@ -1592,7 +1592,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
       protected override void doCheckReq()
       {
         comm = commServer.NewCommPacket(NetCommWrapper.Command.readDataG3);
-        comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.falseSignalCmdCreateExtend, deviceIdent.subDeviceTypeId));
+        comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.FalseSignalCmdCreateExtend, deviceIdent.subDeviceTypeId));
         state++;
       }
 
@@ -1658,7 +1658,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         protected override void doGetUnitReq()
         {
             comm = commServer.NewCommPacket(NetCommWrapper.Command.readDataG3);
-            comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.units, deviceIdent.subDeviceTypeId));
+            comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.DeviceUnits, deviceIdent.subDeviceTypeId));
             state++;
         }
 

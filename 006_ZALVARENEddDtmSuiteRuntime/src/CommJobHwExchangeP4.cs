@@ -101,7 +101,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 
         public CommJobHwExchangeP4(JobRequestData initData, NetCommWrapper commServer, InstanceVariables devData, Parameters parList,
                                   Transactions transactionsList, DtmContext context, TextProvider dictionary) : base(initData, commServer, dictionary) {
-            jobType = JobTypes.jobHwExchangeP4;
+            jobType = JobTypes.hardwareExchangeP4;
             state = States.notStarted;
             deviceIdent = new CsrHwExchange.DeviceIdentData();
             items = new ArrayList();

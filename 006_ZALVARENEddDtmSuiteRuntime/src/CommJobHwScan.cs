@@ -65,7 +65,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public CommJobHwScan(JobRequestData initData, NetCommWrapper commServer, DtmContext context, TextProvider dictionary)
             : base(initData, commServer, dictionary)
         {
-            jobType = JobTypes.HwScan;
+            jobType = JobTypes.hwScan;
             state = States.notStarted;
             deviceName = "";
             subDeviceTypeId = "";
@@ -905,7 +905,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// Get the specific data of the job to assemly com result for the job host
         /// </summary>
         /// <param name="res">The structure which has to be assembled by the job</param>
-        public override void GetSpecificData(ref CommJob.CommServiceResult res)
+        public override void GetSpecificData(ref CommServiceResult res)
         {
             // This job reports its result only through GetScanResult, never through the common
             // result structure.

@@ -57,7 +57,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
     TextProvider dictionary)
             : base(initData, commServer, dictionary)
         {
-            jobType = JobTypes.hwVerifyP3Sil;
+            jobType = JobTypes.hardwareVerifyP3Sil;
             // Every job starts in notStarted, which registers the progress steps before any
             // communication.
             state = States.notStarted;

@@ -94,7 +94,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			this.devData = devData;
 			this.parList = parList;
 			this.transactionsList = transactionsList;
-			JobType = CommJob.JobTypes.impedanceCurvePoint;
+			JobType = CommJob.JobTypes.deviceCurves;
 			
 			rs = new ImpedanceCurveShot();
 			curveStatus = new ImpedanceCurveStatus(context);
@@ -292,7 +292,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					case States.setPacketPointer:
 						comm = commServer.NewCommPacket(NetCommWrapper.Command.VVO_COMM_STRUCT_WRITE);
 						
-						comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.TransNextPacketNo, context.DeviceTypeId)); 
+						comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.ImpedanceCurvePacketPointer, context.DeviceTypeId)); 
 						CommPacket.VvoStructElement[] requestDataNo = new CommPacket.VvoStructElement[2];
 						requestDataNo[0] = new CommPacket.VvoStructElement("guid_id", "UWORD", guiId);
 						requestDataNo[1] = new CommPacket.VvoStructElement("no", "UWORD", packetNo);
@@ -528,7 +528,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			}
 
 			devData.Variables["ImpedanceCurve"].ValueStr = rs.SerializeXml();
-			devData.Variables["ImpedanceCurve"].Status = InstanceVariables.InstanceDataStatusTypes.valid;
+			devData.Variables["ImpedanceCurve"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 		}
 
 		
@@ -588,7 +588,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 		public ImpedanceCurvePacketCount(DtmContext context) : base(context) 
 		{
-			StructIndex = P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.ImpedanceCurvePacketCountRead, context.DeviceTypeId);
+			StructIndex = P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.ImpedanceCurvePacketCount, context.DeviceTypeId);
 			RequestData = new CommPacket.VvoStructElement[1];
 			RequestData[0] = new CommPacket.VvoStructElement("Count", "UWORD", Count);
 		}

@@ -102,7 +102,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == CommServiceResult.COMMSTATUS_SUCCESS)
+                            if (commStatus == (int)NetCommWrapper.CommSrvReturnVal.OK)
                             {
                                 comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteVvoCommChannelG3);
                                 comm.AddParameterG3(1, "LoRa_Action", transactionsList, 1, new Object[] { 1 });
@@ -117,7 +117,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 
                             }
-                            else if (commStatus == CommServiceResult.COMMSTATUS_DEVPARERROR)
+                            else if (commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                             {
                                 lastError = dictionary.Text("devB_sId_200415_135333") + ": E" + comm.GetParameterStatus(1).ToString();
                                 state = States.doneError;
@@ -134,7 +134,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == CommServiceResult.COMMSTATUS_SUCCESS)
+                            if (commStatus == (int)NetCommWrapper.CommSrvReturnVal.OK)
                             {
                                 comm = commServer.NewCommPacket(NetCommWrapper.Command.InvokeVvoCommChannelG3);
                                 // Reads LoRa_Action back; a value other than 0 means the action is
@@ -142,7 +142,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 comm.AddParameterG3(1, "LoRa_Action", transactionsList, 1, new Object[] { 1 });
                                 state = States.waitingStep3;
                             }
-                            else if (commStatus == CommServiceResult.COMMSTATUS_DEVPARERROR)
+                            else if (commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                             {
                                 lastError = dictionary.Text("devC_sId_180706_152116") + ": E" + comm.GetParameterStatus(1).ToString();
                                 state = States.doneError;
@@ -159,7 +159,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == CommServiceResult.COMMSTATUS_SUCCESS)
+                            if (commStatus == (int)NetCommWrapper.CommSrvReturnVal.OK)
                             {
                                 CommPacket.VvoStructElement[] elems = comm.ReadDataStructG3(1);
 
@@ -201,7 +201,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == CommServiceResult.COMMSTATUS_SUCCESS)
+                            if (commStatus == (int)NetCommWrapper.CommSrvReturnVal.OK)
                             {
                                 CommPacket.VvoStructElement[] elems = comm.ReadDataStructG3(1);
                                 // The join result is returned as text by GetSpecificData when the
@@ -209,7 +209,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 joinProcessState = elems[0].GetDataUInt16;
                                 state = States.doneOK;
                             }
-                            else if (commStatus == CommServiceResult.COMMSTATUS_DEVPARERROR)
+                            else if (commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                             {
                                 lastError = dictionary.Text("devC_sId_180706_152116") + ": E" + comm.GetParameterStatus(1).ToString();
                                 state = States.doneError;
@@ -248,7 +248,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         public override void GetSpecificData(ref CommServiceResult res)
         {
-            if (commStatus == CommServiceResult.COMMSTATUS_SUCCESS)
+            if (commStatus == (int)NetCommWrapper.CommSrvReturnVal.OK)
             {
                 res.SpecificData = joinProcessState.ToString();
             }

@@ -65,7 +65,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public CommJobLanInternetP4(JobRequestData initData, NetCommWrapper commServer, InstanceVariables devData, Parameters parList, Transactions transactionsList, DtmContext context, TextProvider dictionary)
             : base(initData, commServer, dictionary)
         {
-            jobType = JobTypes.LanTestP4;
+            jobType = JobTypes.lanInternetP4;
 
             state = States.notStarted;
 
@@ -201,7 +201,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 #region Job done OK
 
                 case States.doneOK:
-                    progress = new ProgressInfo(jobType, "", 100);
+                    progress = new ProgressInfo(jobType, "", 100, false);
                     this.Success = true;
                     jobDone = true;
                     break;
@@ -211,7 +211,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 #region Job done with error
 
                 case States.doneError:
-                    progress = new ProgressInfo(jobType, "", 100);
+                    progress = new ProgressInfo(jobType, "", 100, false);
                     this.Success = false;
                     jobDone = true;
                     break;

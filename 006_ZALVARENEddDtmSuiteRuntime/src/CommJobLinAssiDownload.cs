@@ -41,7 +41,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			Transactions transactionsList, DtmContext context, TextProvider dictionary) 
 			: base(initData, commServer, dictionary) 
 		{
-			jobType = CommJob.JobTypes.linAssiDownload;
+			jobType = CommJob.JobTypes.linearizationAssiDownload;
 			this.context = context;
 			this.devData = devData;
 			this.transactionsList = transactionsList;

@@ -31,7 +31,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 		public CommJobLinAssiDownloadBar80(JobRequestData initData, NetCommWrapper commServer, InstanceVariables devData, Parameters parList, Transactions transactionsList, DtmContext context, TextProvider dictionary) : base(initData, commServer, dictionary)
 		{
-			this.jobType = JobTypes.writeLinAssi;
+			this.jobType = JobTypes.linearizationAssiDownload;
 			this.context = context;
 			this.devData = devData;
 			this.transactionsList = transactionsList;

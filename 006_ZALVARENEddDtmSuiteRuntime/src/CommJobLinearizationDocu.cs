@@ -51,7 +51,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             TextProvider dictionary)
                             : base(initData, commServer, dictionary)
         {
-            this.jobType = JobTypes.readWriteLinarizationDocu;
+            this.jobType = JobTypes.linearizationDocu;
             state = States.notStarted;
             this.devData = devData;
             this.parList = parList;

@@ -57,7 +57,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 TextProvider dictionary)
             : base(initData, commServer, dictionary)
         {
-            jobType = JobTypes.liveAdjust;
+            jobType = JobTypes.liveAdjustP3;
             state = States.initAdjust;
             this.context = context;
             this.devData = devData;

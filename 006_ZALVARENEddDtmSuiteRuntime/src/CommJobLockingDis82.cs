@@ -59,7 +59,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 TextProvider dictionary)
             : base(initData, commServer, dictionary)
         {
-            jobType = JobTypes.locking;
+            jobType = JobTypes.lockingDis82;
             state = States.notStarted;
             this.context = context;
             this.devData = devData;

@@ -87,7 +87,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public CommJobLockingMET(JobRequestData initData, NetCommWrapper commServer, DtmContext context, InstanceVariables devData, DeviceDescription.Parameters parList, DeviceDescription.Transactions transactionsList, ZALVAREN.EddDtmSuite.Runtime.Text.TextProvider dictionary)
             : base(initData, commServer, dictionary)
         {
-            jobType = JobTypes.LockingMET;
+            jobType = JobTypes.lockingMET;
             state = States.notStarted;
             this.context = context;
             this.devData = devData;
@@ -187,7 +187,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
 
                     case States.checkPin:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.Write);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         // Which sub-index gets the PIN depends on the current lock state. In the
                         // simulation-on state, "1" is written instead of the PIN.
                         switch (context.OnlineInfo.LockState)
@@ -224,7 +224,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             {
                                 // On success, the lock state is read back at index 1 to see
                                 // whether the write changed it.
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 comm.AddParameter(++commandCounter, 4307, true, IndexBytes("0"));
                                 state = States.checkAction;
                             }
@@ -281,7 +281,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
 
                     case States.loadStringConstant:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameter(++commandCounter, 4297, true, IndexBytes("0"));
                         state = States.waitLoadStringConstant;
                         break;
@@ -304,7 +304,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
 
                     case States.setLanguage:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.Write);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         comm.AddParameter(++commandCounter, 4323, true, IndexBytes("0"));
                         // Sets the device's text language from the user's locale, so the
                         // verification texts come back in that language. Any locale other than
@@ -327,7 +327,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             commStatus = comm.GetCommStatus();
                             if (commStatus == 0)
                             {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 // Both values come back in this packet at indexes 1 and 2, read in
                                 // the same order below.
                                 comm.AddParameter(++commandCounter, 4296, true, IndexBytes("3"));
@@ -377,7 +377,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // This packet uses zero-based indexes, unlike the others, and waitLoadText
                         // reads it back from 0 as well.
                         commandCounter = 0;
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         // At most 6 lines are read, so the packet holds at most 18 parameters. The
                         // capped count is also what gets reported and written to the XML.
                         if (verificationTextCount > 6)
@@ -436,7 +436,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
 
                     case States.reloadState:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         // A fixed index 2 is used here, and the same 2 is read back below, so it
                         // does not depend on the counter.
                         comm.AddParameter(2, 4307, true, IndexBytes("0"));                        
@@ -504,7 +504,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
 
                     case States.verifyFail:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.Write);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         comm.AddParameter(++commandCounter, 4307, true, IndexBytes("1"));
                         comm.SetData(commandCounter, "1");
                         state = States.waitingVerifyFail;
@@ -566,7 +566,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.Write);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                 foreach (XmlNode child in doc.DocumentElement.SelectNodes("*"))
                 {
@@ -685,7 +685,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.Write);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                 foreach (XmlNode child in doc.DocumentElement.SelectNodes("*"))
                 {

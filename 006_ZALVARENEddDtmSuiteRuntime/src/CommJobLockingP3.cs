@@ -229,7 +229,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // The action byte and the PIN are written together into the LockUnlock
                         // structure as a request. The separate execute packet sent afterwards
                         // applies it.
-                        comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.LockUnlock, subDeviceTypeId));
+                        comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.Pin, subDeviceTypeId));
 
                         CommPacket.VvoStructElement[] se = new CommPacket.VvoStructElement[2];
                         se[0] = new CommPacket.VvoStructElement("action", DeviceDescription.VvoTransaction.VVODataTypes.UBYTE.ToString(), (int)action);
@@ -256,7 +256,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 if (comm.GetParameterStatus(1) == 0)
                                 {
                                     comm = commServer.NewCommPacket(NetCommWrapper.Command.ProtectedWriteExecute);
-                                    comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.LockUnlock, subDeviceTypeId));
+                                    comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.Pin, subDeviceTypeId));
                                     state = States.checkAction;
                                 }
                                 else
@@ -290,7 +290,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								if (vse[0].GetDataByte !=0)
 								{
 									comm = commServer.NewCommPacket(NetCommWrapper.Command.ProtectedWriteExecute);
-									comm.AddParameterG3(1 , P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.LockUnlock , subDeviceTypeId));
+									comm.AddParameterG3(1 , P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.Pin , subDeviceTypeId));
                                     state = States.checkAction;
 								}
 								else
@@ -319,7 +319,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         progress = progressData.GetProgressInfo((int)state, comm.GetProgress(), jobType);
                         comm = commServer.NewCommPacket(NetCommWrapper.Command.ProtectedWriteExecute);
 
-                        comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerifyStringConstant, subDeviceTypeId));
+                        comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerifyString, subDeviceTypeId));
 
                         state = States.waitLoadStringConstant;
                         break;
@@ -353,7 +353,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // The serial number and the function-check flag are read in one packet, as
                         // parameters 1 and 2. The read-out below must use the same parameter
                         // numbers.
-                        comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.DeviceSerialNumber, subDeviceTypeId));
+                        comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.SerialNumberString, subDeviceTypeId));
                         comm.AddParameterG3(2, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.FunctionCheckRequired, subDeviceTypeId));
 
                         state = States.waitLoadInfo;
@@ -391,7 +391,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
 					case States.request:
 						comm = commServer.NewCommPacket(NetCommWrapper.Command.ProtectedWriteRequest);
-						comm.AddParameterG3(1 , P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.RequestSil , subDeviceTypeId));
+						comm.AddParameterG3(1 , P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationRequest , subDeviceTypeId));
 
 						CommPacket.VvoStructElement[] se11 = new CommPacket.VvoStructElement[2];
 
@@ -421,7 +421,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							{  
                                 comm = commServer.NewCommPacket(NetCommWrapper.Command.ProtectedWriteExecute);
 
-                                comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.RequestSilState, subDeviceTypeId));
+                                comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationRequestState, subDeviceTypeId));
 								
                                 state = States.waitRequestState;
 							}
@@ -459,7 +459,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								{
                                     comm = commServer.NewCommPacket(NetCommWrapper.Command.ProtectedWriteExecute);
 
-                                    comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.RequestSilState, subDeviceTypeId));
+                                    comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationRequestState, subDeviceTypeId));
 								
 									state = States.waitRequestState;
 								}
@@ -474,7 +474,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					case States.loadTextNo:
                         comm = commServer.NewCommPacket(NetCommWrapper.Command.ProtectedWriteExecute);
 
-                        comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerifySilCounts, subDeviceTypeId));
+                        comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationTextCount, subDeviceTypeId));
 
 						state = States.waitLoadTextNo;
 						break;
@@ -609,7 +609,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case States.loadCountString:
                         comm = commServer.NewCommPacket(NetCommWrapper.Command.ProtectedWriteExecute);
 
-                        comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerifyCounts, subDeviceTypeId));
+                        comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationTextCountString, subDeviceTypeId));
 
                         state = States.waitLoadCountString;
                         break;
@@ -651,7 +651,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                         // The Msc structure supplies both the SIL-active flag and the lock state
                         // that are reported to the caller.
-                        comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.Msc, subDeviceTypeId));
+                        comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.DeviceStatus, subDeviceTypeId));
 
                         state = States.waitReloadState;
                         break;
@@ -688,7 +688,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
                     case States.reload:
                         JobRequestData jrd = new JobRequestData();
-                        jrd.JobType = CommJob.JobTypes.Upload;
+                        jrd.JobType = CommJob.JobTypes.uploadGui;
                         //Upload static parameters: this job read all static data e.g. manufacturer, and variables and reads this data from the device
                         reloadJob = CommJobFactoryP3.Upload(jrd, commServer, devData, parList, transactionsList, context, dictionary , true);
 
@@ -721,13 +721,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                         break;
                     case States.doneError:
-                        progress = new ProgressInfo(jobType, "", 100);
+                        progress = new ProgressInfo(jobType, "", 100, false);
                         Success = false;
                         jobDone = true;
                         break;
 
                     case States.doneOK:
-                        progress = new ProgressInfo(jobType, "", 100);
+                        progress = new ProgressInfo(jobType, "", 100, false);
                         Success = true;
                         jobDone = true;
                         break;
@@ -749,7 +749,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             , Parameters parList, Transactions transactionsList , Text.TextProvider dictionary)
             : base(initData, commServer, dictionary)
         {
-            jobType = JobTypes.Lock;
+            jobType = JobTypes.lockingP3;
             state = States.notStarted;
 
             this.context = context;

@@ -56,7 +56,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                   TextProvider dictionary)
          : base(initData, commServer, dictionary)
       {
-         jobType = JobTypes.LockingZalvarenP2LevelII;
+         jobType = JobTypes.lockingP3V2;
          state = States.notStarted;
          this.context = context;
          this.devData = devData;
@@ -457,7 +457,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                progress = progressData.GetProgressInfo((int)state, comm.GetProgress(), jobType);
                comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_G3);
                comm.AddParameterG3(1,
-                  P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.SilVerificationConstanceTransaction, subDeviceTypeId));
+                  P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerifyString, subDeviceTypeId));
                state = States.waitLoadStringConstant;
                break;
             }
@@ -486,7 +486,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                progress = progressData.GetProgressInfo((int)state, comm.GetProgress(), jobType);
                comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_G3);
-               comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.SerialNumberTransaction, subDeviceTypeId));
+               comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.SerialNumberString, subDeviceTypeId));
                state = States.waitLoadInfo;
                break;
             }
@@ -517,7 +517,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             case States.request:
                comm = commServer.NewCommPacket(NetCommWrapper.Command.WRITE_G3);
                comm.AddParameterG3(1,
-                  P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.SilVerificationRequestTransaction, subDeviceTypeId));
+                  P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationRequest, subDeviceTypeId));
                CommPacket.VvoStructElement[] resParam = new CommPacket.VvoStructElement[2];
                if (uploadParamType == "SIL")
                   resParam[0] = new CommPacket.VvoStructElement("Selection", VvoTransaction.VVODataTypes.UInt8.ToString(),
@@ -542,7 +542,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                   {
                      comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_G3);
                      comm.AddParameterG3(1,
-                        P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.SilVerificationRequestStateTransaction, subDeviceTypeId));
+                        P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationRequestState, subDeviceTypeId));
                      state = States.waitRequestState;
                   }
                   else
@@ -579,7 +579,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                      {
                         comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_G3);
                         comm.AddParameterG3(1,
-                           P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.SilVerificationRequestStateTransaction, subDeviceTypeId));
+                           P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationRequestState, subDeviceTypeId));
                         state = States.waitRequestState;
                      }
                   }
@@ -593,7 +593,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             case States.loadTextNo:
                comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_G3);
-               comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.SilVerificationTextCountTransaction, subDeviceTypeId));
+               comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationTextCount, subDeviceTypeId));
                state = States.waitLoadTextNo;
                break;
 
@@ -728,7 +728,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_G3);
                comm.AddParameterG3(1,
-                  P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.SilVerificationCountLanguageTransaction, subDeviceTypeId));
+                  P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationTextCountString, subDeviceTypeId));
                state = States.waitLoadCountString;
                break;
             }
@@ -775,7 +775,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                if (context.DtmFamily == "Met-v2G1")
                   comm.AddParameterG3(1, 0xDF);
                else
-                  comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.SilConnectionStateTransaction, subDeviceTypeId));
+                  comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.DeviceStatus, subDeviceTypeId));
                state = States.waitReloadState;
                break;
 

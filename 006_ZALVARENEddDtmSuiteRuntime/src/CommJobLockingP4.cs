@@ -109,7 +109,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
             DtmContext context, InstanceVariables devData,
             Parameters parList, Transactions transactionsList,
             TextProvider dictionary) : base(initData, commServer, dictionary) {
-            jobType = JobTypes.JobTypeLockingP4;
+            jobType = JobTypes.lockingP4;
             state = States.notStarted;
 
             this.context = context;
@@ -531,7 +531,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         this.progress = this.progressData.GetProgressInfo((int)this.state, this.comm.GetProgress(), this.jobType);
 
                         this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.cmdWriteRead);
-                        this.comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VendorInformationText, subDeviceTypeId));
+                        this.comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerifyString, subDeviceTypeId));
                         state = States.waitLoadStringConstant;
                         break;
                     case States.waitLoadStringConstant:
@@ -656,7 +656,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 
                     case States.loadTextNo:
                         this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.cmdWriteRead);
-                        this.comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationList, subDeviceTypeId));
+                        this.comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationTextCount, subDeviceTypeId));
                         state = States.waitLoadTextNo;
                         break;
                     case States.waitLoadTextNo:
@@ -767,7 +767,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         } break;
                     case States.loadCountString:
                         this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.cmdWriteRead);
-                        this.comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationCountString, subDeviceTypeId));
+                        this.comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationTextCountString, subDeviceTypeId));
                         state = States.waitLoadCountString;
                         break;
                     case States.waitLoadCountString:

@@ -37,7 +37,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 		public CommJobLockingPM2(JobRequestData initData, NetCommWrapper commServer, DtmContext context, InstanceVariables devData, Parameters parList, DeviceDescription.Transactions transactionsList, TextProvider dictionary):base(initData, commServer, dictionary)
 		{
-			jobType = JobTypes.lockOrUnlock;
+			jobType = JobTypes.lockingPM2;
 			state = States.initLock;
 
 			this.context = context;
@@ -239,14 +239,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				specData.Success = actionSuccessful;
 				specData.State = silState;
 				res.SpecificData = specData;
-				res.Success = (int)CommServiceResult.Successful.success;
+				res.Success = 1;
 			}
 			else
 			{
 				specData.Success = false;
 				res.SpecificData = specData;
 				res.ErrInfo = new CsrErrorInfo(commStatus.ToString(), lastError);
-				res.Success = (int)CommServiceResult.Successful.failed;
+				res.Success = 0;
 			}
 		}
 

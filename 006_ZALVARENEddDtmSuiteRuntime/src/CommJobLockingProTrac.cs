@@ -69,7 +69,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public CommJobLockingProTrac(JobRequestData initData, NetCommWrapper commServer, DtmContext context, InstanceVariables devData, Parameters parList, Transactions transactionsList, TextProvider dictionary)
             : base(initData, commServer, dictionary)
         {
-            this.jobType = JobTypes.ProtracLocking;
+            this.jobType = JobTypes.lockingProTrac;
             state = States.notStarted;
 
             this.context = context;

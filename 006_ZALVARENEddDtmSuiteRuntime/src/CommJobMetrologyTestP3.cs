@@ -61,7 +61,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             DtmContext context, Text.TextProvider dictionary) :
             base(initData, commServer, dictionary)
         {
-            jobType = JobTypes.makeSimulation;
+            jobType = JobTypes.metrologyTestP3;
             state = States.notStarted;
             subDeviceTypeId = "";
             this.devData = devData;
@@ -683,7 +683,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
 
                     case States.doneOK:
-                        progress = new ProgressInfo(jobType, "", 100);
+                        progress = new ProgressInfo(jobType, "", 100, false);
 
                         textNd = (XmlElement)xmlDoc.SelectSingleNode("DeviceTest");
                         // testdate is overwritten with the completion time; the value from
@@ -695,7 +695,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
 
                     case States.doneError:
-                        progress = new ProgressInfo(jobType, "", 100);
+                        progress = new ProgressInfo(jobType, "", 100, false);
                         // An aborted SIL test is reported as failed; silCheck exists only when
                         // SilTest is set.
                         if (SilTest)

@@ -56,7 +56,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		public CommJobMetrologyTestProTrac(JobRequestData initData, NetCommWrapper commServer, InstanceVariables devData, DtmContext context, TextProvider dictionary)
 			: base(initData, commServer, dictionary)
 		{
-			jobType = JobTypes.MTT;
+			jobType = JobTypes.metrologyTestProTrac;
 			state = States.notStarted;
 			this.devData = devData;
 			this.context = context;

@@ -85,7 +85,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             this.context = context;
             this.subAdr = subAdr;
 
-            this.jobType = JobTypes.ModbusRegister;
+            this.jobType = JobTypes.modbusRegister;
             this.state = States.notStarted;
             this.xmlDoc = new XmlDocument();
             this.xmlUpdateDoc = new XmlDocument();

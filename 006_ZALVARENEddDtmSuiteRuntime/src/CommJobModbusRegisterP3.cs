@@ -43,7 +43,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             this.devData = devData;
             this.context = context;
             this.subAdr = subAdr;
-            jobType = JobTypes.eModbus;
+            jobType = JobTypes.modbusRegisterP3;
             state = States.notStarted;
 
             // clone dom of userregisters

@@ -129,7 +129,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             this.context = context;
             this.devData = devData;
             this.parList = parList;
-            JobType = JobTypes.offset;
+            JobType = JobTypes.offsetCorrection;
             
         }
 

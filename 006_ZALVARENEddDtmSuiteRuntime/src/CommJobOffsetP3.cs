@@ -116,7 +116,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 this.distanceEnteredByUserUnit = devData.GetVariable("DeviceUnit").ValueInt;
             }
 
-            JobType = JobTypes.OFFSET_P3;
+            JobType = JobTypes.offsetCorrection;
         }
         #endregion CONSTRUCTORS
 

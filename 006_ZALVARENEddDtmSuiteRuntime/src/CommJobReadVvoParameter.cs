@@ -41,7 +41,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             )
             : base(initData, commServer, dictionary)
         {
-			jobType = JobTypes.deviceAccess;
+			jobType = JobTypes.singleVvoParameterUpload;
 			escape = true;
 
 			// "63;1;3;0" gives parameterNr 63 and index {1,3,0}; "3" alone gives an empty index

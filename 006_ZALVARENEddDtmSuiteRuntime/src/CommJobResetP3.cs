@@ -73,7 +73,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             : base(initData, commServer, dictionary)
         {
 
-            jobType = JobTypes.Reset;
+            jobType = JobTypes.reset;
             state = States.notStarted;
             this.devData = devData;
             this.parList = parList;
@@ -247,7 +247,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 //
                                 //  We are done, call refresh
                                 //
-                                if (this.vvo3Index == DtmLibrary.P3Functions.Vvo3IndexNo(DtmLibrary.P3Functions.Vvo3Struct.ResetEventHistory, this.context.DeviceTypeId))
+                                if (this.vvo3Index == DtmLibrary.P3Functions.Vvo3IndexNo(DtmLibrary.P3Functions.Vvo3Struct.EventStorageReset, this.context.DeviceTypeId))
                                 {
                                     // The history on the device is now empty, so the cached copy
                                     // is cleared to match it without a reload.
@@ -355,7 +355,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (context.SynchronizedModeActive)
                     {
                         JobRequestData jobData = new JobRequestData();
-                        jobData.JobType = JobTypes.InitData;
+                        jobData.JobType = JobTypes.uploadGui;
 
                         // Parameters come from InitData. devData is only replaced once the upload
                         // succeeds.
@@ -508,7 +508,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.doneOK:
                     // Show false ends the progress display. ProgressManager also clears its repeat
                     // state on this.
-                    this.progress = new ProgressInfo(JobTypes.Reset, "", 100, false);
+                    this.progress = new ProgressInfo(JobTypes.reset, "", 100, false);
                     Success = true;
                     jobDone = true;
                     break;
@@ -518,7 +518,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 //  doneError
                 //
                 case States.doneError:
-                    this.progress = new ProgressInfo(JobTypes.Reset, "", 100, false);
+                    this.progress = new ProgressInfo(JobTypes.reset, "", 100, false);
                     Success = false;
                     jobDone = true;
                     break;

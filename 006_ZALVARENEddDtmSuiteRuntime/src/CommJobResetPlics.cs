@@ -45,7 +45,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             ZALVAREN.EddDtmSuite.Runtime.Text.TextProvider dictionary)
             : base(initData, commServer, dictionary)
         {
-            jobType = JobTypes.ResetPlics;
+            jobType = JobTypes.reset;
             state = States.notStarted;
             this.devData = devData;
             this.parList = parList;
@@ -116,7 +116,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                         // One write packet is prepared here for every branch; only the HART flag
                         // branch discards it and talks over a HART command instead.
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.Write);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                         // Totalizer resets write 0 to the counter selector; the first index picks
                         // sensor A or B and the second the counter kind, for example 1,1,2 for
@@ -247,7 +247,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 }
                                 else if (resetType == DtmConstants.IND_Reset_T6xAutoConfig_1S.ToString())
                                 {
-                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                     comm.AddParameter(1, DtmConstants.VN_T6xAutoConfig, true,
                                         IndexBytes("0"));
                                     state = States.waitingT6xAutoKonfigCheck1;
@@ -264,7 +264,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     }
                                     else
                                     {
-                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                         comm.AddParameter(1, DtmConstants.VN_ResetDevice, true,
                                             IndexBytes(string.Format("{0},{1},{2}", resetType, blockNo, blockSel)));
                                         state = States.waitingStep2;
@@ -327,7 +327,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 }
                                 else
                                 {
-                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                     comm.AddParameter(1, DtmConstants.VN_ResetDevice, true,
                                         IndexBytes(string.Format("{0},{1},{2}", resetType, blockNo, blockSel)));
                                     state = States.waitingStep2;
@@ -350,7 +350,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // CompareTo returns -1 only once the wait time lies strictly in the past.
                         if (waitTime.CompareTo(System.DateTime.Now) == -1)
                         {
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             comm.AddParameter(1, DtmConstants.VN_ResetDevice, true,
                                 IndexBytes(string.Format("{0},{1},{2}", resetType, blockNo, blockSel)));
                             state = States.waitingStep2;
@@ -359,7 +359,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
 
                     case States.initSilReset:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.Write);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         comm.AddParameter(1, DtmConstants.VN_SilResetDevice, true,
                            IndexBytes(string.Format("{0},{1},{2}", resetType, blockNo, blockSel)));
                         comm.SetData(1, "1");
@@ -375,7 +375,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             commStatus = comm.GetCommStatus();
                             if (commStatus == 0)
                             {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 comm.AddParameter(1, DtmConstants.VN_SilResetDevice, true, IndexBytes(string.Format("{0},{1},{2}", resetType, blockNo, blockSel)));
                                 state = States.waitingSilResetUpload;
                                 timeoutTime = System.DateTime.Now.AddSeconds(120);
@@ -408,7 +408,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 }
                                 else
                                 {
-                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                     comm.AddParameter(1, DtmConstants.VN_SilResetDevice, true,
                                         IndexBytes(string.Format("{0},{1},{2}", resetType, blockNo, blockSel)));
                                     state = States.waitingSilResetUpload;
@@ -426,7 +426,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
 
                     case States.NewResetValues:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.Write);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         comm.AddParameter(1, DtmConstants.VN_Dummy_NEDO,true,IndexBytes(string.Format("{0},{1}", 1, 0)));
                         comm.SetData(1, "1.1");
                         comm.AddParameter(2, DtmConstants.VN_AppCodeRestore, true,IndexBytes(string.Format("{0},{1},{2}",6,0,0)));
@@ -468,7 +468,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 }
                                 else
                                 {
-                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                     comm.AddParameter(1, DtmConstants.VN_ModbusDev_PowerDown, true,
                                         IndexBytes(string.Format("53,{0}", 32)));
                                     state = States.waitingVaporComp;
@@ -490,7 +490,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // The reload runs as a nested upload job that this job drives itself by
                         // calling DoJob in waitingReload.
                         JobRequestData initData = new JobRequestData();
-                        initData.JobType = JobTypes.UploadToSoft;
+                        initData.JobType = JobTypes.uploadGui;
 
                         switch (new ZalvarenSubDeviceId(context.DeviceTypeId).MeasType)
                         {
@@ -591,7 +591,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             {
                                 state = States.checkAfterReboot;
 
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 comm.AddParameter(1, DtmConstants.VN_SerNum, true,
                                     IndexBytes(""));
                             }
@@ -649,7 +649,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 // second wait before reloading.
                                 if (comm.GetDataInt(1) == 0)
                                 {
-                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.Write);
+                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                     comm.AddParameter(1, DtmConstants.VN_T6xAutoConfig, true,
                                         IndexBytes("9"));
                                     comm.SetData(1, "1");
@@ -661,7 +661,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                         state = States.doneError;
                                     else
                                     {
-                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                         comm.AddParameter(1, DtmConstants.VN_T6xAutoConfig, true,
                                             IndexBytes("0"));
                                         state = States.waitingT6xAutoKonfigCheck1;

@@ -62,7 +62,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public static CommJob GetCommJobUpload( DtmMethodArgument arg, JobRequestData jobData, NetCommWrapper commServer, Parameters parList, Transactions transactionsList)
         {
             CommJob job = null;
-            if (jobData.JobType == CommJob.JobTypes.JobType_UploadInfoJob)
+            if (jobData.JobType == CommJob.JobTypes.uploadGuiNonSync)
             {
                 switch (arg.Context.FunctionNameSpace)
                 {

@@ -47,7 +47,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                        InstanceVariables devData, Parameters parList, Transactions transactionsList, DtmContext context, TextProvider dictionary)
             : base(initData, commServer, dictionary)
         {
-            jobType = JobTypes.SensorData;
+            jobType = JobTypes.sensorTrimBarP3;
             state = States.notStarted;
             this.devData = devData;
             this.parList = parList;

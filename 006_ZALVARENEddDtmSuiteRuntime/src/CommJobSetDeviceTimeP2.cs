@@ -68,7 +68,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public CommJobSetDeviceTimeP2(JobRequestData initData, NetCommWrapper commServer, InstanceVariables devData, Parameters parList, Transactions transactionsList, DtmContext context, TextProvider dictionary)
             : base(initData, commServer, dictionary)
         {
-            jobType = JobTypes.SetDateTimeP2;
+            jobType = JobTypes.setDeviceTimeP2;
 
             state = States.notStarted;
 
@@ -355,7 +355,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 case States.doneOK:
                     
-                    progress = new ProgressInfo(jobType, "", 100);
+                    progress = new ProgressInfo(jobType, "", 100, false);
                     this.Success = true;
                     jobDone = true;
                     break;
@@ -365,7 +365,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 #region Job done with error
 
                 case States.doneError:
-                    progress = new ProgressInfo(jobType, "", 100);
+                    progress = new ProgressInfo(jobType, "", 100, false);
                     this.Success = false;
                     jobDone = true;
                     break;

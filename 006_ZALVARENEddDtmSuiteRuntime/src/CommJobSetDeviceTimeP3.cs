@@ -47,7 +47,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public CommJobSetDeviceTimeP3(JobRequestData initData, NetCommWrapper commServer, InstanceVariables devData, Parameters parList, Transactions transactionsList, DtmContext context, TextProvider dictionary)
             : base(initData, commServer, dictionary)
         {
-            this.jobType = JobTypes.V_SaveParameterData_To_Device;
+            this.jobType = JobTypes.setDeviceTime;
             this.state = States.notStarted;
             this.devData = devData;
             this.parList = parList;

@@ -72,7 +72,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 Parameters parList, Transactions transactionsList, TextProvider dictionary)
             : base(initData, commServer, dictionary)
         {
-            jobType = JobTypes.SilDocMet;
+            jobType = JobTypes.silDocument;
             state = States.notStarted;
             this.context = context;
             this.devData = devData;

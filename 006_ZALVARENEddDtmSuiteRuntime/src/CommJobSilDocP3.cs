@@ -79,7 +79,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Transactions transactionsList,
 			TextProvider dictionary): base(initData, commServer, dictionary)
 		{
-			jobType = JobTypes.silReadFromDev;
+			jobType = JobTypes.silDocument;
 			state = States.notStarted;
 			this.context = context;
 			this.devData = devData;
@@ -136,7 +136,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							progress = progressData.GetProgressInfo((int)state, 1.0, jobType);
 
 						comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_VVO_METHOD); //execute function for verification
-						comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.STRUCT_VERIFICATION_SELECTION, subDeviceTypeId));
+						comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationControl, subDeviceTypeId));
 
 						data = new CommPacket.VvoStructElement[2];
 						if (uploadParamType == "SIL")
@@ -165,7 +165,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							if (commStatus == (int)NetCommWrapper.Status.OK)
 							{
 								comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_VARIABLES); //read state
-								comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.STRUCT_VERIFICATION_STATE, subDeviceTypeId));
+								comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationRequestState, subDeviceTypeId));
 								state = States.waitRequestState;
 							}
 							else
@@ -200,7 +200,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								else
 								{
 									comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_VARIABLES); //read state
-									comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.STRUCT_VERIFICATION_STATE, subDeviceTypeId));
+									comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationRequestState, subDeviceTypeId));
 									this.state = States.waitRequestState;
 								}
 							}
@@ -214,7 +214,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 					case States.loadTextNo:
 						comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_VARIABLES);
-						comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.STRUCT_VERIFICATION_TEXTS_COUNT, subDeviceTypeId));
+						comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationTextCount, subDeviceTypeId));
 						state = States.waitLoadTextNo;
 						break;
 

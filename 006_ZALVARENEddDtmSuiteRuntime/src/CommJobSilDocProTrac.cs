@@ -69,7 +69,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 
 		public CommJobSilDocProTrac(JobRequestData initData, NetCommWrapper commServer, DtmContext context, Variables.InstanceVariables devData, DeviceDescription.Parameters parList, DeviceDescription.Transactions transactionsList, Text.TextProvider dictionary)
 			: base(initData, commServer, dictionary) {
-			jobType = JobTypes.silDocProTrac;
+			jobType = JobTypes.silDocument;
 			state = States.notStarted;
 			this.context = context;
 			this.devData = devData;

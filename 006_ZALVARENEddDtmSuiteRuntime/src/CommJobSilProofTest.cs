@@ -32,7 +32,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 
 		public CommJobSilProofTest(JobRequestData initData, NetCommWrapper commServer, Variables.InstanceVariables devData, DeviceDescription.Parameters parList, DeviceDescription.Transactions transactionsList, DtmContext context, Text.TextProvider dictionary)
 			: base(initData, commServer, dictionary) {
-			jobType = JobTypes.silTest;
+			jobType = JobTypes.silProofTest;
 			state = States.notStarted;
 			this.devData = devData;
 			this.parList = parList;

@@ -29,7 +29,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             Transactions transactionsList, DtmContext context, TextProvider dictionary)
             : base(initData, commServer, dictionary)
             {
-            jobType = JobTypes.CommServiceSimCardPM2;
+            jobType = JobTypes.simCard;
             state = States.notStarted;
             this.devData = devData;
             this.context = context;
@@ -61,7 +61,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.notStarted:
                     // Only one mode branch applies per job; if Mode matches none of them, state
                     // stays notStarted and the job never finishes on its own.
-                    if (jobData.Mode == CsrSimCard.Modes.testSimPinActive)
+                    if (jobData.Mode == CsrSimCard.Modes.readTryPin)
                         {
                         // The read packets (Sr90Write_) carry no data, while the write packets
                         // (Sr90Write) send the PIN, PUK and a "1" trigger value.
@@ -71,7 +71,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         comm.AddParameter(2, 42, true, IndexBytes("12, 0, 10"));
                         state = States.waitTryPin;
                         }
-                    if (jobData.Mode == CsrSimCard.Modes.testPukPinActive)
+                    if (jobData.Mode == CsrSimCard.Modes.readTryPuk)
                         {
                         comm = commServer.NewCommPacket(NetCommWrapper.Command.Sr90Write_);
                         comm.AddParameter(1, 137, true, IndexBytes("3, 5"));
@@ -80,7 +80,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         state = States.waitTryPuk;
                         }
 
-                    if (jobData.Mode == CsrSimCard.Modes.testPinActive)
+                    if (jobData.Mode == CsrSimCard.Modes.loginPin)
                         {
                         comm = commServer.NewCommPacket(NetCommWrapper.Command.Sr90Write);
 
@@ -91,7 +91,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         comm.SetData(2, "1");
                         state = States.waitWritePin;
                         }
-                    if (jobData.Mode == CsrSimCard.Modes.testAskPuk)
+                    if (jobData.Mode == CsrSimCard.Modes.loginPuk)
                         {
                         comm = commServer.NewCommPacket(NetCommWrapper.Command.Sr90Write);
 
@@ -105,7 +105,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         comm.SetData(3, "1");
                         state = States.waitWritePin;
                         }
-                    if (jobData.Mode == CsrSimCard.Modes.testPuk)
+                    if (jobData.Mode == CsrSimCard.Modes.writePin)
                         {
                         comm = commServer.NewCommPacket(NetCommWrapper.Command.Sr90Write);
 
@@ -205,17 +205,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // A new packet is built for every poll round, and the one it replaces is not
                     // released here.
                     comm = commServer.NewCommPacket(NetCommWrapper.Command.Sr90Write_);
-                    if (jobData.Mode == CsrSimCard.Modes.testPinActive)
+                    if (jobData.Mode == CsrSimCard.Modes.loginPin)
                         {
                         // The register read back here must be the one written as the trigger in
                         // notStarted, so the three modes map 3,0 / 3,4 / 3,2 the same way.
                         comm.AddParameter(1, 137, true, IndexBytes("3, 0"));
                         }
-                    if (jobData.Mode == CsrSimCard.Modes.testAskPuk)
+                    if (jobData.Mode == CsrSimCard.Modes.loginPuk)
                         {
                         comm.AddParameter(1, 137, true, IndexBytes("3, 4"));
                         }
-                    if (jobData.Mode == CsrSimCard.Modes.testPuk)
+                    if (jobData.Mode == CsrSimCard.Modes.writePin)
                         {
                         comm.AddParameter(1, 137, true, IndexBytes("3, 2"));
                         }
@@ -261,12 +261,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 // same registers read by the test modes.
                                 comm = commServer.NewCommPacket(NetCommWrapper.Command.Sr90Write_);
 
-                                if (jobData.Mode == CsrSimCard.Modes.testPinActive ||
-                                    jobData.Mode == CsrSimCard.Modes.testPuk)
+                                if (jobData.Mode == CsrSimCard.Modes.loginPin ||
+                                    jobData.Mode == CsrSimCard.Modes.writePin)
                                     {
                                     comm.AddParameter(1, 137, true, IndexBytes("3, 3"));
                                     }
-                                else if (jobData.Mode == CsrSimCard.Modes.testAskPuk)
+                                else if (jobData.Mode == CsrSimCard.Modes.loginPuk)
                                     {
                                     comm.AddParameter(1, 137, true, IndexBytes("3, 5"));
                                     }

@@ -29,7 +29,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             Transactions transactionsList, DtmContext context, TextProvider dictionary)
             : base(initData, commServer, dictionary)
             {
-            jobType = JobTypes.CommServiceSimCardPM2;
+            jobType = JobTypes.simCard;
             state = States.notStarted;
             this.devData = devData;
             this.context = context;
@@ -57,7 +57,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.notStarted:
                     // Only three modes are handled here; the PUK-test and ask-PUK modes leave the
                     // job in notStarted forever.
-                    if (jobData.Mode == CsrSimCard.Modes.testSimPinActive)
+                    if (jobData.Mode == CsrSimCard.Modes.readTryPin)
                         {
                         comm = commServer.NewCommPacket(NetCommWrapper.Command.Sr90Write_);
                         comm.AddParameter(1, 137, true, IndexBytes("3, 3"));
@@ -65,7 +65,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         comm.AddParameter(2, 42, true, IndexBytes("12, 0, 10"));
                         state = States.waitTry;
                         }
-                    if (jobData.Mode == CsrSimCard.Modes.testPinActive)
+                    if (jobData.Mode == CsrSimCard.Modes.loginPin)
                         {
                         comm = commServer.NewCommPacket(NetCommWrapper.Command.Sr90Write);
 
@@ -76,7 +76,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         comm.SetData(2, "1");
                         state = States.waitWritePin;
                         }
-                    if (jobData.Mode == CsrSimCard.Modes.testPuk)
+                    if (jobData.Mode == CsrSimCard.Modes.writePin)
                         {
                         comm = commServer.NewCommPacket(NetCommWrapper.Command.Sr90Write);
 
@@ -165,9 +165,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 case States.checkWritePin:
                     comm = commServer.NewCommPacket(NetCommWrapper.Command.Sr90Write_);
-                    if (jobData.Mode == CsrSimCard.Modes.testPinActive)
+                    if (jobData.Mode == CsrSimCard.Modes.loginPin)
                         comm.AddParameter(1, 137, true, IndexBytes("3, 0"));
-                    if (jobData.Mode == CsrSimCard.Modes.testPuk)
+                    if (jobData.Mode == CsrSimCard.Modes.writePin)
                         comm.AddParameter(1, 137, true, IndexBytes("3, 2"));
 
                     // Register 3,3 is read along with the result, so a rejection can report

@@ -60,7 +60,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public CommJobSimulationP3(JobRequestData initData, NetCommWrapper commServer, InstanceVariables devData, Parameters parList, Transactions transactionsList, DtmContext context, TextProvider dictionary)
                     : base(initData, commServer, dictionary)
         {
-            this.jobType = JobTypes.P_SimulationP3;
+            this.jobType = JobTypes.simulationP3;
             this.state = States.notStarted;
             this.devData = devData;
             this.parList = parList;

@@ -48,7 +48,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             this.transactionsList = transactionsList;
             this.parameterList = parameterList;
             this.context = context;
-            jobType = CommJob.JobTypes.singleParameterTransaction;
+            jobType = CommJob.JobTypes.singleDeviceDataFdt;
             usedTransactions = new ArrayList();
             state = States.notStarted;
             simulationActive = false;

@@ -70,7 +70,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             this.transactionsList = transactionsList;
             this.parameterList = parameterList;
             this.context = context;
-            this.jobType = CommJob.JobTypes.FDT_SINGLE_VARIABLE;
+            this.jobType = CommJob.JobTypes.singleDeviceDataFdtP3;
 
             usedTransactions = new ArrayList();
             uploadItems = new ArrayList();

@@ -51,7 +51,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             )
             : base(initData, commServer, dictionary)
 		{
-			jobType = JobTypes.doDataAction;
+			jobType = JobTypes.slaveActivation;
 			state = States.notStarted;
 
             this.devData = devData;
@@ -190,7 +190,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				{
 					JobRequestData	jobReq = new JobRequestData();
 					
-					jobReq.JobType = JobTypes.upload;
+					jobReq.JobType = JobTypes.uploadGui;
 					
                     // Change counters are reset before the full upload so the reloaded values are
                     // not seen as user changes.
@@ -274,7 +274,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			//Activation is required, if state flag is set.
 			InstanceVariable statusVar = devData.GetVariable("SensorSystemConfig_IsSlaveActive");
 			if (statusVar != null)
-            if (devData.GetVariable("SensorSystemConfig_IsSlaveActive").Status == InstanceVariables.InstanceDataStatusTypes.statusChanged)
+            if (devData.GetVariable("SensorSystemConfig_IsSlaveActive").Status == InstanceVariables.InstanceDataStatusTypes.validModified)
 				retval = true;
 
 			return retval;

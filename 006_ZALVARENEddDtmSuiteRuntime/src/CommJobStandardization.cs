@@ -67,7 +67,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             this.context = context;
             this.subAdr = subAdr;
             
-            jobType = CommJob.JobTypes.Standardization;
+            jobType = CommJob.JobTypes.standardization;
 
             state = States.notStarted;    									// Default state at beginning is Non Sync State
 

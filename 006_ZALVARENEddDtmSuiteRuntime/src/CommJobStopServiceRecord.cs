@@ -127,7 +127,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// extension.
 					xmlDoc.DocumentElement.SetAttribute("autoSaveFile", context.ServiceRecordFileName + evlExtension);
 					JobRequestData	jobReq = new JobRequestData();
-					jobReq.JobType = JobTypes.transaction;
+					jobReq.JobType = JobTypes.eventList;
 					jobReq.SpecificData = xmlDoc.OuterXml;
 					jobReq.HideProgress = false;
 					jobReq.SendFdtOnProgress = false;

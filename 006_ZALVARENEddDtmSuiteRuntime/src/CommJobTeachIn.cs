@@ -57,7 +57,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								TextProvider dictionary)
 			: base(initData, commServer, dictionary)
 		{
-			jobType = JobTypes.TeachIn;
+			jobType = JobTypes.teachIn;
 			state = States.notStarted;
 
 			this.initData = initData;
@@ -302,7 +302,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						if (context.SynchronizedModeActive)
 						{							
 							JobRequestData jobData = new JobRequestData();
-							jobData.JobType = JobTypes.DeviceUpload;
+							jobData.JobType = JobTypes.uploadGui;
 							reloadJob = CommJobFactoryP3.Upload(jobData, commServer, devData, parList, transactionsList, context, dictionary, true);
 							state = States.waitingReload;
 						}

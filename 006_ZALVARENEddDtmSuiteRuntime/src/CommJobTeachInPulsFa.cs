@@ -56,7 +56,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public CommJobTeachInPulsFa(JobRequestData initData, NetCommWrapper commServer, InstanceVariables devData, Parameters parList, Transactions transactionsList, DtmContext context, TextProvider dictionary)
             : base(initData, commServer, dictionary)
         {
-            this.jobType = JobTypes.teachInPulsFa;
+            this.jobType = JobTypes.teachIn;
             state = States.notStarted;
 
             this.initData = initData;
@@ -128,7 +128,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         rinfo.DownloadAll = false;
                         rinfo.SynchronizedMode = false;
                         req = new JobRequestData();
-                        req.JobType = CommJob.JobTypes.download;
+                        req.JobType = CommJob.JobTypes.downloadGui;
                         req.SpecificData = rinfo.Serialize();
                         req.HideProgress = false;
                         req.SendFdtOnProgress = false;
@@ -168,13 +168,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == CommServiceResult.COMMSTATUS_SUCCESS)
+                            if (commStatus == (int)NetCommWrapper.CommSrvReturnVal.OK)
                             {
                                 comm = commServer.NewCommPacket(NetCommWrapper.Command.InvokeVvoCommChannelG3);
                                 comm.AddParameterG3(1, parNameTeachInAction, transactionsList, 1);
                                 state = States.waitingStep2;
                             }
-                            else if (commStatus == CommServiceResult.COMMSTATUS_DEVPARERROR)
+                            else if (commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                             {
                                 lastError = dictionary.Text("devC_sId_180706_152116") + ": E" + comm.GetParameterStatus(1).ToString();
                                 state = States.doneError;
@@ -191,7 +191,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == CommServiceResult.COMMSTATUS_SUCCESS)
+                            if (commStatus == (int)NetCommWrapper.CommSrvReturnVal.OK)
                             {
                                 CommPacket.VvoStructElement[] elems = comm.ReadDataStructG3(1);
                                 // A byte value of 0 means the action has finished; otherwise the
@@ -210,7 +210,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     state = States.waitingStep2;
                                 }
                             }
-                            else if (commStatus == CommServiceResult.COMMSTATUS_DEVPARERROR)
+                            else if (commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                             {
                                 lastError = dictionary.Text("devC_sId_180706_152116") + ": E" + comm.GetParameterStatus(1).ToString();
                                 state = States.doneError;
@@ -235,7 +235,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == CommServiceResult.COMMSTATUS_SUCCESS)
+                            if (commStatus == (int)NetCommWrapper.CommSrvReturnVal.OK)
                             {
                                 CommPacket.VvoStructElement[] elems = comm.ReadDataStructG3(1);
                                 teachInState = elems[0].GetDataUInt16;
@@ -262,7 +262,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                         break;
                                 }
                             }
-                            else if (commStatus == CommServiceResult.COMMSTATUS_DEVPARERROR)
+                            else if (commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                             {
                                 lastError = dictionary.Text("devC_sId_180706_152116") + ": E" + comm.GetParameterStatus(1).ToString();
                                 state = States.doneError;
@@ -289,7 +289,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             if (context.SynchronizedModeActive)
                             {
                                 req = new JobRequestData();
-                                req.JobType = CommJob.JobTypes.upload;
+                                req.JobType = CommJob.JobTypes.uploadGui;
                                 // In synchronized mode the whole parameter set is uploaded;
                                 // otherwise only change counters are loaded.
                                 reloadJob = CommJobFactoryP3.Upload(req, commServer, devData, parList, transactionsList, context, dictionary, true);
@@ -361,7 +361,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         public override void GetSpecificData(ref CommServiceResult res)
         {
-            if (commStatus == CommServiceResult.COMMSTATUS_SUCCESS)
+            if (commStatus == (int)NetCommWrapper.CommSrvReturnVal.OK)
             {
                 // teachInState stays 0 for current teach-ins, which never read the result.
                 res.SpecificData = teachInState.ToString();

@@ -59,7 +59,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             : base(initData, commServer, devData, parList, transactionsList, context,
                 dictionary)
 		{
-            jobType = JobTypes.download_P3;			
+            jobType = JobTypes.uploadGui;			
 			state = States.notStarted;
             deviceName = "";
 			changeCounters  = new ChangeCounterArrayList();
@@ -189,7 +189,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     else
                     {
                         comm = commServer.NewCommPacket(NetCommWrapper.Command.DataExchange);
-                        comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.deviceUnit,
+                        comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.DeviceUnits,
                             context.DeviceTypeId));
 
                         state = States.waitingReferencedParameters;
@@ -335,7 +335,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     break;
                 case States.linAssistDocu:
                     JobRequestData dataLinAssistDocu = new JobRequestData();
-                    dataLinAssistDocu.JobType = JobTypes.linAssistDocuUpload;
+                    dataLinAssistDocu.JobType = JobTypes.linearizationDocu;
                     dataLinAssistDocu.SpecificData = "upload";
                     linAssistDocu = new CommJobLinearizationDocu(dataLinAssistDocu,
                         commServer, devData, parList, transactionsList, context,
@@ -369,7 +369,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     requestfSCurve = new RequestEchoCurvesP3();
                     requestfSCurve.FalseSignalUpload = true;
                     JobRequestData dataEcho = new JobRequestData();
-                    dataEcho.JobType = JobTypes.uploadEcho;
+                    dataEcho.JobType = JobTypes.falseSignal;
                     dataEcho.SpecificData = requestfSCurve.SerializeXml();
                     if (devData.GetVariable("FalseSignal") != null)
                     {
@@ -416,7 +416,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         RequestEchoCurvesP3 requestFalseCurveBlob = new RequestEchoCurvesP3();
                         requestFalseCurveBlob.FalseSignalUpload = true;
                         JobRequestData datafSCurve = new JobRequestData();
-                        datafSCurve.JobType = JobTypes.uploadEchoStorage;
+                        datafSCurve.JobType = JobTypes.falseSignalCurveBlob;
                         datafSCurve.SpecificData = requestFalseCurveBlob.SerializeXml();
                         loadFalseEchoBlob = new CommJobFalseEchoBlobP3(datafSCurve,
                             commServer, devData, parList, transactionsList, context,
@@ -456,7 +456,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (functions.EchoCurveStorageAvailable(argFunctions))
                     {
                         JobRequestData dataAccessPattern = new JobRequestData();
-                        dataAccessPattern.JobType = JobTypes.uploadEchoCurveStorage;
+                        dataAccessPattern.JobType = JobTypes.echoCurveStorage;
                         dataAccessPattern.SpecificData =
                             "<EchoCurveStorage selection=\"LoadComparisonCurve\"/>";
 

@@ -48,8 +48,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             Transactions transactionsList, DtmContext context, TextProvider dictionary)
             : base(initData, commServer, devData, parList, transactionsList, context, dictionary)
         {
-            // This job reports its progress and results under the UploadHart job type.
-            jobType = JobTypes.UploadHart;
+            // This job reports its progress and results under the uploadGui job type.
+            jobType = JobTypes.uploadGui;
             state = States.notStarted;
             deviceName = "";
             changeCounters = new ChangeCounterArrayList();
@@ -281,7 +281,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // The min/max upload runs as a nested job with its own request data. It is
                         // created only when the constructor found the LoadMinMaxValues flag.
                         JobRequestData jobData = new JobRequestData();
-                        jobData.JobType = CommJob.JobTypes.UploadMinMaxP3;
+                        jobData.JobType = CommJob.JobTypes.uploadMinMaxP3;
 
                         jobData.SpecificData = "<uploadMinMaxP3/>";
 

@@ -54,7 +54,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             Transactions transactionsList, DtmContext context, TextProvider dictionary)
             : base(initData, commServer, devData, parList, transactionsList, context, dictionary)
         {
-            jobType = JobTypes.UploadHart;
+            jobType = JobTypes.uploadGui;
             state = States.notStarted;
             deviceName = "";
             changeCounters = new ChangeCounterArrayList();
@@ -379,7 +379,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // LoadMinMaxValues flag was present.
                     case States.minMaxValues:
                         JobRequestData jobData = new JobRequestData();
-                        jobData.JobType = CommJob.JobTypes.UploadMinMaxP3;
+                        jobData.JobType = CommJob.JobTypes.uploadMinMaxP3;
 
                         jobData.SpecificData = "<uploadMinMaxP3/>";
 

@@ -72,7 +72,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
             TextProvider dictionary
         ) : base(initData, commServer, devData, parList, transactionsList, context, dictionary) {
 
-            jobType = CommJob.JobTypes.eUploadP3;
+            jobType = CommJob.JobTypes.uploadGui;
             state = States.notStarted;
             deviceName = "";
             changeCounters = new ChangeCounterArrayList();
@@ -342,7 +342,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                     // Upload lin assistant documentation
                     case States.linAssistDocu:
                         req = new JobRequestData();
-                        req.JobType = CommJob.JobTypes.eLoadAssistantDocu;
+                        req.JobType = CommJob.JobTypes.linearizationDocu;
                         req.SpecificData = "upload"; // LoadAssistantDocu only for upload
                         linAssistDocu = new CommJobLinearizationDocu(req, commServer, devData, parList, transactionsList, context, dictionary);
 
@@ -371,7 +371,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         requestfSCurve = new RequestEchoCurvesP3();
                         requestfSCurve.FalseSignalUpload = true;
                         req = new JobRequestData();
-                        req.JobType = CommJob.JobTypes.eLoadEchoCurve;
+                        req.JobType = CommJob.JobTypes.falseSignal;
                         req.SpecificData = requestfSCurve.SerializeXml();
                         // Devices without a FalseSignal variable skip straight to the curve blob
                         // step.
@@ -410,7 +410,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                             RequestEchoCurvesP3 echo = new RequestEchoCurvesP3();
                             echo.FalseSignalUpload = true;
                             JobRequestData blobRequest = new JobRequestData();
-                            blobRequest.JobType = CommJob.JobTypes.eLoadEchoBlob;
+                            blobRequest.JobType = CommJob.JobTypes.falseSignalCurveBlob;
                             blobRequest.SpecificData = echo.SerializeXml();
                             loadFalseEchoBlob = new CommJobFalseEchoBlobP3(blobRequest, commServer, devData, parList, transactionsList, context, dictionary);
                             // The blob is loaded only when the counters call for it and the blob
@@ -448,7 +448,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         // skipped and the job continues with the min/max values.
                         if (functionFalseSigBlob.EchoCurveStorageAvailable(arg1FalseSigBlob)) {
                             JobRequestData storageRequest = new JobRequestData();
-                            storageRequest.JobType = CommJob.JobTypes.eLoadEchoCurveStorage;
+                            storageRequest.JobType = CommJob.JobTypes.echoCurveStorage;
                             storageRequest.SpecificData = "<EchoCurveStorage selection=\"LoadComparisonCurve\"/>";
                             loadEchoCurveStorage = new CommJobEchoCurveStorage(storageRequest, commServer, devData, parList, transactionsList, context, dictionary);
                             // The comparison curve is loaded only when the counters call for it
@@ -477,7 +477,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                 // MinMax Values
                     case States.minMaxValues:
                         JobRequestData requestMinMax = new JobRequestData();
-                        requestMinMax.JobType = CommJob.JobTypes.eUploadMinMax;
+                        requestMinMax.JobType = CommJob.JobTypes.uploadMinMaxP3;
                         requestMinMax.SpecificData = "<uploadMinMaxP3/>";
                         // Min/max values are read only when LoadMinMaxValues was requested. Unlike
                         // the other sub-jobs, no change counter check is made here.

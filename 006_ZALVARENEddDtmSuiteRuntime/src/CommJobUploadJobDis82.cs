@@ -58,7 +58,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public CommJobUploadJobDis82(JobRequestData initData, NetCommWrapper commServer, InstanceVariables devData, Parameters parList, Transactions transactionsList, DtmContext context, TextProvider dictionary, ArrayList changedParameterList)
             : base(initData, commServer, dictionary)
         {
-            jobType = JobTypes.Upload;
+            jobType = JobTypes.uploadGui;
 
             state = States.notStarted;
             deviceName = "";
@@ -138,8 +138,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // than from the parameter read, so they are marked Read here to keep them out
                     // of the upload list.
                     devData.GetVariable("FirmwareVersion").ValueStr = context.OnlineInfo.FirmwareVersion.ToString();
-                    devData.GetVariable("FirmwareVersion").Status = InstanceVariables.InstanceDataStatusTypes.Read;
-                    devData.GetVariable("SubDeviceType").Status = InstanceVariables.InstanceDataStatusTypes.Read;
+                    devData.GetVariable("FirmwareVersion").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                    devData.GetVariable("SubDeviceType").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                     serialNumberOld = devData.GetVariable("Serialnumber").ValueStr;
 
                     // The change counters must be loaded before the item list is built.
@@ -251,7 +251,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     dm.PostReadCheckSerialNumber(serialNumberOld, arg);
 
                     devData.GetVariable("FirmwareVersionAscii").ValueStr = dm.GetFirmwareVersionAscii(arg);
-                    devData.GetVariable("FirmwareVersionAscii").Status = InstanceVariables.InstanceDataStatusTypes.Read;
+                    devData.GetVariable("FirmwareVersionAscii").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                     // Counters with no matching variable in devData are skipped. The others take
                     // the device value, so the next upload can compare against it.
@@ -262,7 +262,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (cv != null)
                         {
                             cv.ValueLong = cc.CounterDevice;
-                            cv.Status = InstanceVariables.InstanceDataStatusTypes.Read;
+                            cv.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                         }
                     }
 					KeyStorage keyStorage = new KeyStorage(context.ToolsMyZalvarenClientPath);
@@ -458,7 +458,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                             // Any variable not yet read is uploaded no matter what its change
                             // counter says.
-                            if (iv.Status != InstanceVariables.InstanceDataStatusTypes.Read)
+                            if (iv.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                             {
                                 upload = true;
                             }

@@ -108,7 +108,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             Transactions transactionsList, DtmContext context, TextProvider dictionary, ArrayList changedParameterList)
             : base(initData, commServer, dictionary)
         {
-            this.jobType = JobTypes.uploadMet6xx;
+            this.jobType = JobTypes.uploadGui;
             this.devData = devData;
             // Deep copy made by a serialise/deserialise round trip, so later edits to devData do
             // not reach it. Each per-block change counter read in this job is compared against
@@ -1386,7 +1386,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         {
                             string req = "<req mode=\"upload\"/>";
                             JobRequestData job = new JobRequestData();
-                            job.JobType = CommJob.JobTypes.passwordVvo;
+                            job.JobType = CommJob.JobTypes.vvoPassword;
                             job.SpecificData = req;
                             job.HideProgress = false;
                             job.SendFdtOnProgress = false;

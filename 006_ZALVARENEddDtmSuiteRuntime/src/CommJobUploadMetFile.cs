@@ -33,7 +33,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		public CommJobUploadMetFile(JobRequestData initData, NetCommWrapper commServer, TextProvider dictionary)
 			: base(initData, commServer, dictionary)
 		{
-			jobType = JobTypes.DeviceUploadMetFile;
+			jobType = JobTypes.fileUpload;
 			state = States.notStarted;
 			// The file number comes from the request's specific data and is written as the
 			// selection value.

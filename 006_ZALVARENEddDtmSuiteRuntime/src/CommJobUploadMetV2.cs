@@ -44,7 +44,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		public CommJobUploadMetV2(JobRequestData initData, NetCommWrapper commServer, InstanceVariables devData, Parameters parList, Transactions transactionsList, DtmContext context, TextProvider dictionary, ArrayList changedParameterList):
 		base(initData ,commServer, dictionary)
 		{
-			jobType = JobTypes.jobUploadDataset3;
+			jobType = JobTypes.uploadGui;
 			this.devData = devData;
             // A deep copy of the dataset as it was before the upload. Later steps compare each
             // block's change counter against this copy to decide whether the block's parameters

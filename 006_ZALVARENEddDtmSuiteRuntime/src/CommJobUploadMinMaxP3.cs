@@ -38,7 +38,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
     public CommJobUploadMinMaxP3(JobRequestData initData, NetCommWrapper commServer, InstanceVariables devData, Parameters parList, Transactions transactionsList, DtmContext context, TextProvider dictionary)
       : base(initData, commServer, devData, parList, transactionsList, context, dictionary)
     {
-      jobType = CommJob.JobTypes.UploadMinMaxP3;
+      jobType = CommJob.JobTypes.uploadMinMaxP3;
       state = States.notStarted;
 
       deviceName = "";

@@ -40,7 +40,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public CommJobUploadModbus(JobRequestData initData, NetCommWrapper commServer, InstanceVariables devData, Parameters parList, Transactions transactionsList, DtmContext context, TextProvider dictionary, ArrayList changedParameterList)
             : base(initData, commServer, dictionary)
         {
-            jobType = CommJob.JobTypes.uploadDevice;
+            jobType = CommJob.JobTypes.uploadGui;
 
             this.state = CommJobUploadModbus.States.notStarted;
             this.deviceName = "";
@@ -106,9 +106,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     progressData.AddStep((int)CommJobUploadModbus.States.waitFile3, 5, dictionary.Text("4359"));
 
                     devData.GetVariable("FirmwareVersion").ValueStr = context.OnlineInfo.FirmwareVersion.ToString();
-                    devData.GetVariable("FirmwareVersion").Status = InstanceVariables.InstanceDataStatusTypes.Online;
+                    devData.GetVariable("FirmwareVersion").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
-                    devData.GetVariable("SubDeviceType").Status = InstanceVariables.InstanceDataStatusTypes.Online;
+                    devData.GetVariable("SubDeviceType").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                     // The serial number is stored before any value is read from the device.
                     serialNumberOld = devData.GetVariable("Serialnumber").ValueStr;
@@ -285,7 +285,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (data != null)
                         {
                             data.ValueLong = item.CounterDevice;
-                            data.Status = InstanceVariables.InstanceDataStatusTypes.Online;
+                            data.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                         }
                     }
                     // Values just read count as unmodified, so they are not seen as pending user
@@ -510,7 +510,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             }
                             // A value that is not online is always read, even when its group
                             // counter matches.
-                            if (variable.Status != InstanceVariables.InstanceDataStatusTypes.Online)
+                            if (variable.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                             {
                                 changed = true;
                             }
@@ -629,7 +629,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 }
 
                 resultList.Add(par.Name);
-                if (var.Status != InstanceVariables.InstanceDataStatusTypes.Online)
+                if (var.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                     allOnline = false;
             }
             return resultList;

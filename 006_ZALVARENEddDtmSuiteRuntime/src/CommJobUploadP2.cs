@@ -64,7 +64,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
       System.Collections.ArrayList changedParameterList)
       : base(initData, commServer, dictionary)
     {
-			jobType = JobTypes.upLoad;
+			jobType = JobTypes.uploadGui;
 			state = States.notStarted;
 			deviceName = "";
 			changeCounters = new ChangeCounterArrayList();
@@ -383,7 +383,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (devData.GetVariable("FalseSignal") != null)
             {
               JobRequestData initData = new JobRequestData();
-              initData.JobType = JobTypes.upLoadEchocurve;
+              initData.JobType = JobTypes.deviceCurves;
               initData.SpecificData = RequestfSCurve.SerializeXml();
               LoadFalseSignalP2 = new CommJobEchoP2(initData, commServer, devData, context, parList, transactionsList, dictionary);
 

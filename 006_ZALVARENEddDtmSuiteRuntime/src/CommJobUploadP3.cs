@@ -87,7 +87,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             TextProvider dictionary)
             : base(initData, commServer, dictionary)
         {
-            base.jobType = JobTypes.Upload;
+            base.jobType = JobTypes.uploadGui;
             this.devData = devData;
             this.parList = parList;
             this.transactionsList = transactionsList;
@@ -120,7 +120,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             //Call by menu upload parameter all
             nonSyncMode = true;
-            base.jobType = JobTypes.UploadPageData;
+            base.jobType = JobTypes.uploadGuiNonSync;
             string[] splittedString = initData.SpecificData.Split(new char[] { ',' });
             for (var i = 0; i < splittedString.Length; i++)
             {
@@ -463,7 +463,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         requestfSCurve = new RequestEchoCurvesP3(); //1406_STP_038 add to ver 1.99,0, see also CommJobEchoP3
                         requestfSCurve.FalseSignalUpload = true; //nonsequence
                         JobRequestData initData = new JobRequestData();
-                        initData.JobType = JobTypes.UploadFalseSignal;
+                        initData.JobType = JobTypes.falseSignal;
                         initData.SpecificData = requestfSCurve.SerializeXml();
                         // ERM-73175
                         if (devData.GetVariable("FalseSignal") != null)
@@ -513,7 +513,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             RequestEchoCurvesP3 browsedata = new RequestEchoCurvesP3();
                             browsedata.FalseSignalUpload = true;                                        //1308_STP_0034 falscher Kurven BLOB wird beim Upload beim zweiten Mal gelesen
                             JobRequestData initData = new JobRequestData();
-                            initData.JobType = JobTypes.UploadFalseEchoBlob;
+                            initData.JobType = JobTypes.falseSignalCurveBlob;
                             initData.SpecificData = browsedata.SerializeXml();
 
                             this.loadFalseEchoBlob = new CommJobFalseEchoBlobP3(initData, commServer, devData, parList, transactionsList, context, dictionary);
@@ -551,7 +551,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (f.EchoCurveStorageAvailable(args))
                         {
                             JobRequestData initData = new JobRequestData();
-                            initData.JobType = JobTypes.UploadEchoCurveStorage;
+                            initData.JobType = JobTypes.echoCurveStorage;
                             initData.SpecificData = "<EchoCurveStorage selection=\"LoadComparisonCurve\"/>";
 
                             loadEchoCurveStorage = new CommJobEchoCurveStorage(initData, commServer, devData, parList, transactionsList, context, dictionary);
@@ -591,7 +591,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.minMaxValues:
                     {
                         JobRequestData initData = new JobRequestData();
-                        initData.JobType = JobTypes.UploadMinMaxP3;
+                        initData.JobType = JobTypes.uploadMinMaxP3;
                         initData.SpecificData = "<uploadMinMaxP3/>";
 
                         // Min/max values are read only when LoadMinMaxValues was requested.
@@ -662,14 +662,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         this.Success = true;
                         // Progress is forced to 100 percent because the tool may keep working
                         // after the job is done.
-                        progress = new ProgressInfo(jobType, "", 100);  //in case that upload is done, but tool stil needs more time
+                        progress = new ProgressInfo(jobType, "", 100, false);  //in case that upload is done, but tool stil needs more time
                         jobDone = true;
                         break;
                     }
                 case States.doneError:
                     {
                         this.Success = false;
-                        progress = new ProgressInfo(jobType, "", 100);
+                        progress = new ProgressInfo(jobType, "", 100, false);
                         jobDone = true;
                         break;
                     }

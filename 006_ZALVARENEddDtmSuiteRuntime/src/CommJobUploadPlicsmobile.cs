@@ -85,7 +85,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         )
             : base(initData, commServer, dictionary)
         {
-            this.jobType = JobTypes.Jobtype_Upload;
+            this.jobType = JobTypes.uploadGui;
             this.devData = devData;
             // A deep copy of the instance data made through serialization, taken before anything
             // is read. The block steps compare the current change counters against this copy, so
@@ -190,7 +190,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 case States.standardParameter:
 
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadParameter);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     items = getUploadItemList(false);
                     for (int i = 0; i < items.Count; i++)
                     {
@@ -230,7 +230,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     DtmLibrary.MetScanPrMethods fu = DtmLibrary.DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace) as DtmLibrary.MetScanPrMethods;
                     items.Clear();
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadParameter);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     string blockType;
 
 
@@ -456,7 +456,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         idx = 0;
                         items.Clear();
                         blockType = "EB";
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadParameter);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         DtmLibrary.MetScanPrMethods func = DtmLibrary.DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace) as DtmLibrary.MetScanPrMethods;
                         string cc = "EbChangeCounter";
                         for (int i = 1; i <= devData.GetVariable("MaxEbCount").ValueInt; i++)
@@ -498,7 +498,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         items.Clear();
                         blockType = "FB";
                         string cc = "FbChangeCounter";
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadParameter);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         DtmLibrary.MetScanPrMethods func = DtmLibrary.DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace) as DtmLibrary.MetScanPrMethods;
                         for (int i = 1; i <= devData.GetVariable("MaxFbCount").ValueInt; i++)
                         {
@@ -535,7 +535,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             idx = 0;
                             items.Clear();
                             blockType = "MB";
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadParameter);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             string cc = "MbChangeCounter";
                             for (int i = 1; i <= devData.GetVariable("MaxMbCount").ValueInt; i++)
                             {
@@ -571,7 +571,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         idx = 0;
                         items.Clear();
                         blockType = "CB";
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadParameter);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         string cc = "CbChangeCounter";
                         for (int i = 1; i <= devData.GetVariable("MaxCbCount").ValueInt; i++)
                         {
@@ -646,7 +646,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         string fn = "file1";
                         int vmFileIndex1 = 1;
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadParameter);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         string cc = "ChangeCounterFile1";
 
                         fileLoader = new DtmLibrary.SpecialCommFunctionFileLoader(commServer, context, DtmLibrary.SpecialCommFunctions.CommFunctionOperations.download, devData, parList, transactionsList, vmFileIndex1);
@@ -681,7 +681,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         string fn = "file2";
                         int vmFileIndex1 = 2;
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadParameter);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         string cc = "ChangeCounterFile2";
                         fileLoader = new DtmLibrary.SpecialCommFunctionFileLoader(commServer, context, DtmLibrary.SpecialCommFunctions.CommFunctionOperations.download, devData, parList, transactionsList, vmFileIndex1);
                         DtmLibrary.ChangeCounter co1 = changeCounters.GetItem(cc);
@@ -715,7 +715,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         string fn = "file3";
                         int vmFileIndex1 = 3;
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadParameter);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         string cc = "ChangeCounterFile3";
                         fileLoader = new DtmLibrary.SpecialCommFunctionFileLoader(commServer, context, DtmLibrary.SpecialCommFunctions.CommFunctionOperations.download, devData, parList, transactionsList, vmFileIndex1);
                         DtmLibrary.ChangeCounter co1 = changeCounters.GetItem(cc);

@@ -90,7 +90,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				TextProvider dictionary,
                 ArrayList changedParameterList) : base(initData,commServer,dictionary)
 		{
-            this.jobType = JobTypes.Upload;
+            this.jobType = JobTypes.uploadGui;
 
             
 			state = States.notStarted;

@@ -49,7 +49,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 context, 
                 dictionary)
         {
-            jobType = JobTypes.upload;
+            jobType = JobTypes.uploadGui;
             state = States.notStarted;
             deviceName = "";
 
@@ -273,7 +273,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // This request is built on every pass, but it is only used when min/max
                         // loading was asked for.
                         JobRequestData jR = new JobRequestData();
-                        jR.JobType = JobTypes.downloadToDevice;
+                        jR.JobType = JobTypes.uploadMinMaxP3;
                         jR.SpecificData = "<uploadMinMaxP3/>";
 
                         if (loadMinMaxValues == true)

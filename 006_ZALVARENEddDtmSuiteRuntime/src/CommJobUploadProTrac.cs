@@ -57,7 +57,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             Transactions transactionsList, DtmContext context, TextProvider dictionary, ArrayList changedParameterList)
             : base(initData, commServer, dictionary)
         {
-            this.jobType = JobTypes.uploadWhole;
+            this.jobType = JobTypes.uploadGui;
             this.state = States.notStarted;
             this.deviceName = "";
             

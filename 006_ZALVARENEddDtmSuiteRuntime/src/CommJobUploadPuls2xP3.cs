@@ -69,7 +69,7 @@ public class CommJobUploadPuls2xP3 : CommJobUploadP3
     {
          // Base fields are reset here so a reused base does not carry counters, items or actions
          // from an earlier job.
-         jobType = CommJob.JobTypes.fullUploadRequest;
+         jobType = CommJob.JobTypes.uploadGui;
          state = States.notStarted;
          deviceName        = "";
          changeCounters    = new Runtime.DtmLibrary.ChangeCounterArrayList();
@@ -342,7 +342,7 @@ public class CommJobUploadPuls2xP3 : CommJobUploadP3
 		    /*******************************************************************/
             case States.linAssistDocu:
                 JobRequestData newjobdata = new JobRequestData();
-                newjobdata.JobType = CommJob.JobTypes.upDownloadP3Doc;
+                newjobdata.JobType = CommJob.JobTypes.linearizationDocu;
                 newjobdata.SpecificData = "upload";
                 linAssistDocu = new CommJobLinearizationDocu(newjobdata, commServer, devData, parList, transactionsList, context, dictionary);
                 if (linAssistDocu.UploadRequired(changeCounters))
@@ -374,7 +374,7 @@ public class CommJobUploadPuls2xP3 : CommJobUploadP3
 			 	requestfSCurve = new Runtime.DtmLibrary.RequestEchoCurvesP3();
 			    requestfSCurve.FalseSignalUpload = true;
 				newjobdata = new JobRequestData();
-				newjobdata.JobType =  CommJob.JobTypes.transferDeviceEcho;
+				newjobdata.JobType =  CommJob.JobTypes.falseSignal;
 				newjobdata.SpecificData = requestfSCurve.SerializeXml();		  
                 // Devices without a FalseSignal variable skip straight to the blob step.
                 if (devData.GetVariable("FalseSignal")!= null)
@@ -415,7 +415,7 @@ public class CommJobUploadPuls2xP3 : CommJobUploadP3
 					Runtime.DtmLibrary.RequestEchoCurvesP3 requestBlob = new Runtime.DtmLibrary.RequestEchoCurvesP3();
 					requestBlob.FalseSignalUpload = true;
 					JobRequestData blobjobdata = new JobRequestData();
-					blobjobdata.JobType =  CommJob.JobTypes.downloadUploadData;
+					blobjobdata.JobType =  CommJob.JobTypes.falseSignalCurveBlob;
 					blobjobdata.SpecificData = requestBlob.SerializeXml();
 					loadFalseEchoBlob = new CommJobFalseEchoBlobP3(blobjobdata, commServer, devData, parList, transactionsList, context, dictionary);
 
@@ -452,7 +452,7 @@ public class CommJobUploadPuls2xP3 : CommJobUploadP3
 			    if (functions.EchoCurveStorageAvailable(dav))
                 {
                     JobRequestData ecurvejobdata = new JobRequestData();
-                    ecurvejobdata.JobType = CommJob.JobTypes.uploadEcho;
+                    ecurvejobdata.JobType = CommJob.JobTypes.echoCurveStorage;
                     ecurvejobdata.SpecificData = "<EchoCurveStorage selection=\"LoadComparisonCurve\"/>";
                     loadEchoCurveStorage = new CommJobEchoCurveStorage(ecurvejobdata, commServer, devData, parList, transactionsList, context, dictionary);
                     // Both conditions must hold: the curve has changed and the caller asked for
@@ -487,7 +487,7 @@ public class CommJobUploadPuls2xP3 : CommJobUploadP3
 			/*******************************************************************/
             case States.minMaxValues:
 				 newjobdata = new JobRequestData();
-				 newjobdata.JobType =  CommJob.JobTypes.uploadExtendedInfo;
+				 newjobdata.JobType =  CommJob.JobTypes.uploadMinMaxP3;
 		         newjobdata.SpecificData = "<uploadMinMaxP3/>";
 		         if (loadMinMaxValues)
                  {

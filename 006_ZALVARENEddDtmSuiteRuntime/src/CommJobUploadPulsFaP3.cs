@@ -29,7 +29,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
             InstanceVariables devData, Parameters parList,
             Transactions transactionsList, DtmContext context, Text.TextProvider dictionary)
             : base(initData, commServer, devData, parList, transactionsList, context, dictionary) {
-            jobType = JobTypes.upload;
+            jobType = JobTypes.uploadGui;
             state = States.notStarted;
             deviceName = "";
             changeCounters = new DtmLibrary.ChangeCounterArrayList();
@@ -127,7 +127,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                     // In non-sync mode the units are read only if the physical value unit is not
                     // yet valid; the temperature unit is not checked on this path.
                     if (nonSyncMode) {
-                        if (devData.GetVariable("DeviceUnits_PhysicalValueUnit").Status != InstanceVariables.InstanceDataStatusTypes.valid) {
+                        if (devData.GetVariable("DeviceUnits_PhysicalValueUnit").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded) {
                             comm = commServer.NewCommPacket(NetCommWrapper.Command.CommandVvoG3);
                             comm.AddParameterG3(1, DtmLibrary.P3Functions.Vvo3IndexNo(DtmLibrary.P3Functions.Vvo3Struct.eeMemory, context.DeviceTypeId));
                             state = States.waitingReferencedParameters;
@@ -141,7 +141,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                     // The units are skipped only if the customer parameter counter is unchanged
                     // and both units are already valid; otherwise they are read from the EE memory
                     // struct.
-                    if (cc.IsEqual() && devData.GetVariable("DeviceUnits_PhysicalValueUnit").Status == InstanceVariables.InstanceDataStatusTypes.valid && devData.GetVariable("DeviceUnits_TemperatureUnit").Status == InstanceVariables.InstanceDataStatusTypes.valid) {
+                    if (cc.IsEqual() && devData.GetVariable("DeviceUnits_PhysicalValueUnit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded && devData.GetVariable("DeviceUnits_TemperatureUnit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded) {
                         state = States.standardParameter;
                     }
                     else {
@@ -261,7 +261,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                     requestfSCurve.FalseSignalUpload = true;
                     JobRequestData jobinit = new JobRequestData();
                     jobinit = new JobRequestData();
-                    jobinit.JobType = JobTypes.falseSignalP3;
+                    jobinit.JobType = JobTypes.falseSignal;
                     jobinit.SpecificData = requestfSCurve.SerializeXml();
                     // Devices without a FalseSignal variable skip the false signal upload
                     // entirely.
@@ -295,7 +295,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         DtmLibrary.RequestEchoCurvesP3 ifSpecificData = new DtmLibrary.RequestEchoCurvesP3();
                         ifSpecificData.FalseSignalUpload = true;
                         JobRequestData init = new JobRequestData();
-                        init.JobType = JobTypes.falseEchoCurveP3;
+                        init.JobType = JobTypes.falseSignalCurveBlob;
                         init.SpecificData = ifSpecificData.SerializeXml();
                         loadFalseEchoBlob = new CommJobFalseEchoBlobP3(init, commServer, devData, parList, transactionsList, context, dictionary);
                         // Since loadFalseSignalCurveBlob is true whenever specific data was given,
@@ -361,7 +361,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                     for (int i = 0; i < changeCounters.Count; i++) {
                         DtmLibrary.ChangeCounter c = changeCounters[i] as DtmLibrary.ChangeCounter;
                         devData.GetVariable(c.Name).ValueLong = c.CounterDevice;
-                        devData.GetVariable(c.Name).Status = InstanceVariables.InstanceDataStatusTypes.valid;   // Needed, because manually uploaded parameters keep 'null' if they corespond to a changecounter.
+                        devData.GetVariable(c.Name).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;   // Needed, because manually uploaded parameters keep 'null' if they corespond to a changecounter.
                     }
 
                     // The protection states are written to the key storage under the client path

@@ -67,7 +67,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             DtmContext context, TextProvider dictionary)
             : base(initData, commServer, devData, parList, transactionsList, context, dictionary)
         {
-            jobType = JobTypes.UploadEchoProfile;
+            jobType = JobTypes.uploadGui;
             state = States.notStarted;
             deviceName = "";
             changeCounters = new ChangeCounterArrayList();
@@ -200,7 +200,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // The temperature unit is not checked in this mode.
                     if (nonSyncMode)
                     {
-                        if (devData.GetVariable("DeviceUnits_PhysicalValueUnit").Status != InstanceVariables.InstanceDataStatusTypes.Loaded)
+                        if (devData.GetVariable("DeviceUnits_PhysicalValueUnit").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                         {
                             comm = commServer.NewCommPacket(NetCommWrapper.Command.GetParameterG3);
                             comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.DeviceUnits, context.DeviceTypeId));
@@ -214,8 +214,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         ChangeCounter cc = changeCounters.GetItem("ChangeCounterCustomerParameter");
                         // The units are skipped only when the customer parameter counter is
                         // unchanged and both units are already loaded.
-                        if (cc.IsEqual() && (devData.GetVariable("DeviceUnits_PhysicalValueUnit").Status == InstanceVariables.InstanceDataStatusTypes.Loaded) &&
-                            (devData.GetVariable("DeviceUnits_TemperatureUnit").Status == InstanceVariables.InstanceDataStatusTypes.Loaded))
+                        if (cc.IsEqual() && (devData.GetVariable("DeviceUnits_PhysicalValueUnit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded) &&
+                            (devData.GetVariable("DeviceUnits_TemperatureUnit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded))
                         {
                             state = States.standardParameter;
                         }
@@ -378,7 +378,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 case States.linAssistDocu:
                     req = new JobRequestData();
-                    req.JobType = JobTypes.UploadLinearizationAssistantDocu;
+                    req.JobType = JobTypes.linearizationDocu;
                     req.SpecificData = "upload";
                     // The documentation job reuses the req field, which the false-signal step
                     // later overwrites. It is only used while it is being created here.
@@ -413,7 +413,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     requestfSCurve = new RequestEchoCurvesP3();
                     requestfSCurve.FalseSignalUpload = true;
                     req = new JobRequestData();
-                    req.JobType = JobTypes.PerformFalseSignalSuppression;
+                    req.JobType = JobTypes.falseSignal;
                     req.SpecificData = requestfSCurve.SerializeXml();
 
                     // Device types without a FalseSignal variable skip this read entirely.
@@ -457,7 +457,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         RequestEchoCurvesP3 requestBlob = new RequestEchoCurvesP3();
                         requestBlob.FalseSignalUpload = true;
                         JobRequestData jobReqB = new JobRequestData();
-                        jobReqB.JobType = JobTypes.UploadFalseEchoCurveBlob;
+                        jobReqB.JobType = JobTypes.falseSignalCurveBlob;
                         jobReqB.SpecificData = requestBlob.SerializeXml();
                         loadFalseEchoBlob = new CommJobFalseEchoBlobP3(jobReqB, commServer, devData,
                                 parList, transactionsList, context, dictionary);
@@ -492,7 +492,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (fkts.EchoCurveStorageAvailable(arg))
                     {
                         JobRequestData jobReq = new JobRequestData();
-                        jobReq.JobType = JobTypes.UploadEchoCurveStorage;
+                        jobReq.JobType = JobTypes.echoCurveStorage;
                         jobReq.SpecificData = "<EchoCurveStorage selection=\"LoadComparisonCurve\"/>";
 
                         loadEchoCurveStorage = new CommJobEchoCurveStorage(jobReq, commServer, devData, parList, transactionsList, context, dictionary);
@@ -532,7 +532,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 case States.minMaxValues:
                     JobRequestData jobRequestMinMax = new JobRequestData();
-                    jobRequestMinMax.JobType = JobTypes.UploadMinMaxValues;
+                    jobRequestMinMax.JobType = JobTypes.uploadMinMaxP3;
                     jobRequestMinMax.SpecificData = "<uploadMinMaxP3/>";
                     if (loadMinMaxValues)
                     {
@@ -585,7 +585,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         ChangeCounter cc = (ChangeCounter)changeCounters[i];
                         devData.GetVariable(cc.Name).ValueLong = cc.CounterDevice;
-                        devData.GetVariable(cc.Name).Status = InstanceVariables.InstanceDataStatusTypes.Loaded;
+                        devData.GetVariable(cc.Name).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                     }
                     // Protection states derived from the uploaded data are written to the key
                     // storage at the tools client path on every successful upload.

@@ -127,7 +127,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case States.referencedParameters:
                         if (nonSyncMode)
                             {
-                            if (devData.GetVariable("DeviceUnits_PhysicalValueUnit").Status != InstanceVariables.InstanceDataStatusTypes.valid)
+                            if (devData.GetVariable("DeviceUnits_PhysicalValueUnit").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                                 {
                                 comm = commServer.NewCommPacket(NetCommWrapper.Command.readData);
                                 comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.pSensor, context.DeviceTypeId));
@@ -140,8 +140,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             {
                             ChangeCounter change5 = changeCounters.GetItem("ChangeCounterCustomerParameter");
                             if (change5.IsEqual() && 
-                                devData.GetVariable("DeviceUnits_PhysicalValueUnit").Status == InstanceVariables.InstanceDataStatusTypes.valid &&
-                                devData.GetVariable("DeviceUnits_TemperatureUnit").Status == InstanceVariables.InstanceDataStatusTypes.valid)
+                                devData.GetVariable("DeviceUnits_PhysicalValueUnit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded &&
+                                devData.GetVariable("DeviceUnits_TemperatureUnit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                                 {
                                 state = States.standardParameter;
                                 }
@@ -373,7 +373,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             {
                             ChangeCounter change = (ChangeCounter)changeCounters[i];
                             devData.GetVariable(change.Name).ValueLong = change.CounterDevice;
-                            devData.GetVariable(change.Name).Status = InstanceVariables.InstanceDataStatusTypes.valid;
+                            devData.GetVariable(change.Name).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             } 
 
                         // Setzen der EimProtectionState
@@ -405,7 +405,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public CommJobUploadTracP3(JobRequestData initData, NetCommWrapper commServer, InstanceVariables devData, Parameters parList, Transactions transactionsList, DtmContext context, TextProvider dictionary)
 			: base(initData, commServer, devData, parList, transactionsList, context, dictionary)
 			{
-			jobType = JobTypes.uploadP3Tof;
+			jobType = JobTypes.uploadGui;
 			state = States.notStarted;
 
 			deviceName = "";

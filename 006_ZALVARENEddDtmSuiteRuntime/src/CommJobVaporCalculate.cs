@@ -81,7 +81,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			if (devData.GetVariable("DataCollectMode").ValueInt == 1)
 				automaticMode = true;
 
-			jobType = JobTypes.ProTracVaporCalculate;
+			jobType = JobTypes.vaporCalculate;
 			state = States.notStarted;
 		}
 

@@ -29,7 +29,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public CommJobVvo3Parameter(JobRequestData initData, NetCommWrapper commServer, TextProvider dictionary)
             : base(initData, commServer, dictionary)
         {
-            this.jobType = JobTypes.vvo3Parameter;
+            this.jobType = JobTypes.singleVvo3Parameter;
             // specificData must contain an xml document with
             //  VVOType, ParameterIndex, ParameterSubIndex, Direction ("up","down"), RequestData
             XmlDocument xmlDoc = new XmlDocument();
@@ -156,7 +156,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 if (comm.PollAsync())
                 {
                     commStatus = comm.GetCommStatus();
-                    if (commStatus == CommServiceResult.COMMSTATUS_SUCCESS)
+                    if (commStatus == (int)NetCommWrapper.CommSrvReturnVal.OK)
                     {
                         respData = comm.GetDataArray(1);
                         Success = true;
@@ -165,7 +165,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // XML.
                         parameterStatus = comm.GetParameterStatus(1);
                     }
-                    else if (commStatus == CommServiceResult.COMMSTATUS_DEVPARERROR)
+                    else if (commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                     {
                         // Device parameter errors are reported as "E" plus the parameter status;
                         // other failures use the comm status.

@@ -42,7 +42,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             sr = new CsrVvoPassword();
 
-            this.jobType = CommJob.JobTypes.VvoPassword;
+            this.jobType = CommJob.JobTypes.vvoPassword;
             this.state = States.initUpload;
 
             this.context = context;

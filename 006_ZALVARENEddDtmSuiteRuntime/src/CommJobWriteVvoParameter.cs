@@ -43,7 +43,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             : base(initData, commServer, dictionary)
         {
 			// The constructor parses ParameterData the same way as the read job, e.g. "63;1;3;0".
-			jobType = JobTypes.writeVvoParameter;
+			jobType = JobTypes.singleVvoParameterDownload;
 			escape = true;
 
 			char[] splitChar = new char[]{';'};

@@ -42,7 +42,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
       this.context = context;
       // Throws if the string is not an integer. The value bounds the line count of each column.
       this.maxTextNr = int.Parse(maxTextNr);
-      this.jobType = JobTypes.DeviceDetails;
+      this.jobType = JobTypes.deviceDetails;
       state = States.notStarted;
       xmlDoc = new XmlDocument();
       xmlDoc.LoadXml("<DeviceDetails/>");

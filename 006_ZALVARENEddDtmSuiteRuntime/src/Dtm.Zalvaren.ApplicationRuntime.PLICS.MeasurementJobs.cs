@@ -40,7 +40,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         : base(initData, commServer, dictionary)
     {
 
-      this.jobType = JobTypes.DcMeasPlics;
+      this.jobType = JobTypes.dcMeasurement;
       this.devData = devData;
       this.parList = parList;
       this.transactionsList = transactionsList;

@@ -9,15 +9,12 @@ using VVOInterfaceLib;
 
 using Jigfdt.Fdt100;
 using Jigfdt.COMInterop;
-using Jigfdt.BaseFrame.Com;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML;
-using ZALVAREN.EddDtmSuite.Runtime.EnvironmentSpecificFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.CommFunctions;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {
@@ -38,7 +35,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // returns the interface's failure value when it is not allowed. Reading
             // context.DtmState here means context must be set before any of these methods is
             // called.
-            bool isAllowed = FdtMethodCallCheck.CheckFdtState(FdtMethodCallCheck.FdtFunctions.PrepareToRelease,
+            bool isAllowed = FdtMethodCallCheck.CheckFdtState((int)eIDtm.PrepareToRelease,
                 context.DtmState);
             if (!isAllowed)
                 return false;
@@ -92,7 +89,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // Unsaved changes lead to a save request to the frame. It can throw when the frame
                 // has already collected the changes, and that exception is ignored so the release
                 // still completes.
-                if (devData.Persistent == (int)InstanceVariables.Changed.NotSaved)
+                if (devData.Persistent == 0)
                 {
                     try
                     {
@@ -174,7 +171,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// </summary>
         public bool PrepareToReleaseCommunication()
         {
-            bool isAllowed = FdtMethodCallCheck.CheckFdtState(FdtMethodCallCheck.FdtFunctions.PrepareToReleaseCommunication,
+            bool isAllowed = FdtMethodCallCheck.CheckFdtState((int)eIDtm.PrepareToReleaseCommunication,
                 context.DtmState);
             if (!isAllowed)
                 return false;
@@ -182,7 +179,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // The connection kind is taken from the type of communicationDtmChannel, in this
             // order: Bluetooth, then Ethernet, then the communication server. Every connect and
             // disconnect method below uses the same order.
-            ChannelHandlerBleCommunication channel = communicationDtmChannel as ChannelHandlerBleCommunication;
+            ChannelHandlerBleCommunicationNew channel = communicationDtmChannel as ChannelHandlerBleCommunicationNew;
             if (channel != null)
             {
                 channel.PrepareToReleaseCommunication();
@@ -213,7 +210,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// <summary>Check Private Dialog enabled as preparation to call a FDT Private Dialog</summary>
         public bool PrivateDialogEnabled(bool enabled)
         {
-            bool isAllowed = FdtMethodCallCheck.CheckFdtState(FdtMethodCallCheck.FdtFunctions.PrivateDialogEnabled,
+            bool isAllowed = FdtMethodCallCheck.CheckFdtState((int)eIDtm.PrivateDialogEnabled,
             context.DtmState);
             if (!isAllowed)
             {
@@ -229,21 +226,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public bool ReleaseCommunication()
         {
             // Check Arguments
-            bool isAllowed = FdtMethodCallCheck.CheckFdtState(FdtMethodCallCheck.FdtFunctions.ReleaseCommunication,
+            bool isAllowed = FdtMethodCallCheck.CheckFdtState((int)eIDtm.ReleaseCommunication,
                 context.DtmState);
             if (!isAllowed)
                 return false;
 
-            ChannelHandlerBleCommunication channel = communicationDtmChannel as ChannelHandlerBleCommunication;
+            ChannelHandlerBleCommunicationNew channel = communicationDtmChannel as ChannelHandlerBleCommunicationNew;
             if (channel != null)
             {
                 // State changes to Initialized and Offline only when the channel release succeeds;
                 // on failure the DTM keeps reporting itself as connected.
                 if (channel.ReleaseCommunication())
                 {
-                    context.DtmState = FdtTypes.FdtStates.Initialized;
-                    context.ConnectionState = DtmContext.ConnectionStates.Offline;
-                    context.ConnectedViaFieldbus = DtmContext.FieldbusProtocols.NONE;
+                    context.DtmState = FdtTypes.FdtStates.configured;
+                    context.ConnectionState = DtmContext.ConnectionStates.noCommSet;
+                    context.ConnectedViaFieldbus = DtmContext.FieldbusProtocols.unknown;
                     // send event for ParentTagetModeChange
                     sendGeneralMessage("ConnectionStateChanged", "");
                     functions.SendOnFunctionsChanged();
@@ -260,9 +257,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 ChannelHandlerEthernetCommunication EIPChannel = communicationDtmChannel as ChannelHandlerEthernetCommunication;
                 if (EIPChannel != null) {
                     if(EIPChannel.ReleaseCommunication()) {
-                        context.DtmState = FdtTypes.FdtStates.Initialized;
-                        context.ConnectionState = DtmContext.ConnectionStates.Offline;
-                        context.ConnectedViaFieldbus = DtmContext.FieldbusProtocols.NONE;
+                        context.DtmState = FdtTypes.FdtStates.configured;
+                        context.ConnectionState = DtmContext.ConnectionStates.noCommSet;
+                        context.ConnectedViaFieldbus = DtmContext.FieldbusProtocols.unknown;
                         // send event for ParentTagetModeChange
                         sendGeneralMessage("ConnectionStateChanged", "");
                         functions.SendOnFunctionsChanged();
@@ -280,9 +277,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // ConnectionStateChanged. commServer must be non-null here.
                     if (commServer.ReleaseCommunication())
                     {
-                        context.DtmState = FdtTypes.FdtStates.Initialized;
-                        context.ConnectionState = DtmContext.ConnectionStates.Offline;
-                        context.ConnectedViaFieldbus = DtmContext.FieldbusProtocols.NONE;
+                        context.DtmState = FdtTypes.FdtStates.configured;
+                        context.ConnectionState = DtmContext.ConnectionStates.noCommSet;
+                        context.ConnectedViaFieldbus = DtmContext.FieldbusProtocols.unknown;
 
                         functions.SendOnFunctionsChanged();
 
@@ -429,7 +426,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                             "xmlns:func=\"x-schema:DTMFunctionsSchema.xml\" " +
                                             "xmlns:appId=\"x-schema:FDTApplicationIdSchema.xml\" " +
                                             "xmlns:ops=\"x-schema:FDTOperationPhaseSchema.xml\">" +
-                                            "    <FDTFunctionCall func:functionId=\"" + ((int)DtmFunctions.FunctionId.AutoSelectUsbDevice).ToString() + "\"/></FDT>";
+                                            "    <FDTFunctionCall func:functionId=\"" + ((int)DtmFunctions.FunctionID.zalvarenChildAddress).ToString() + "\"/></FDT>";
                                         activeXsource.OpenActiveXControlRequest(ParentDtmSystemTag, functionCall);
                                         context.SpecificFunctionContext.FdtExclamationBox(dictionary.Text("dev1_sId_410" /*Please select a USB device to connect*/));
                                         break;
@@ -490,12 +487,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             Debug.WriteLine("+DtmBo IDtm::SetCommunication");
             // Check Arguments
-            bool isAllowed = FdtMethodCallCheck.CheckFdtState(FdtMethodCallCheck.FdtFunctions.SetCommunication,
+            bool isAllowed = FdtMethodCallCheck.CheckFdtState((int)eIDtm.SetCommunication,
                 context.DtmState);
             if (!isAllowed)
                 return false;
 
-            ChannelHandlerBleCommunication channel = communicationDtmChannel as ChannelHandlerBleCommunication;
+            ChannelHandlerBleCommunicationNew channel = communicationDtmChannel as ChannelHandlerBleCommunicationNew;
             if (channel != null)
             {
                 // es handelt sich um eine Bluetooth-Verbindung
@@ -504,9 +501,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // starts only after the change events have gone out.
                 if (result)
                 {
-                    context.DtmState = FdtTypes.FdtStates.Connected;
-                    context.ConnectionState = DtmContext.ConnectionStates.Online;
-                    context.ConnectedViaFieldbus = DtmContext.FieldbusProtocols.NONE;
+                    context.DtmState = FdtTypes.FdtStates.communication_set;
+                    context.ConnectionState = DtmContext.ConnectionStates.commSet;
+                    context.ConnectedViaFieldbus = DtmContext.FieldbusProtocols.unknown;
 
                     // send event for ParentTagetModeChange
                     sendGeneralMessage("ConnectionStateChanged", "");
@@ -526,9 +523,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     bool result = EIPChannel.SetCommunication();
                     if (result)
                     {
-                        context.DtmState = FdtTypes.FdtStates.Connected;
-                        context.ConnectionState = DtmContext.ConnectionStates.Online;
-                        context.ConnectedViaFieldbus = DtmContext.FieldbusProtocols.NONE;
+                        context.DtmState = FdtTypes.FdtStates.communication_set;
+                        context.ConnectionState = DtmContext.ConnectionStates.commSet;
+                        context.ConnectedViaFieldbus = DtmContext.FieldbusProtocols.unknown;
 
                         // send event for ParentTagetModeChange
                         sendGeneralMessage("ConnectionStateChanged", "");
@@ -600,9 +597,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             return false;
                         }
 
-                        context.DtmState = FdtTypes.FdtStates.Connected;
-                        context.ConnectionState = DtmContext.ConnectionStates.Online;
-                        context.ConnectedViaFieldbus = DtmContext.FieldbusProtocols.NONE;
+                        context.DtmState = FdtTypes.FdtStates.communication_set;
+                        context.ConnectionState = DtmContext.ConnectionStates.commSet;
+                        context.ConnectedViaFieldbus = DtmContext.FieldbusProtocols.unknown;
 
                         // send event for ParentTagetModeChange
                         sendGeneralMessage("ConnectionStateChanged", "");
@@ -616,9 +613,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {//communication == null
                         // A null communication object is still reported to the frame as Connected
                         // and Online, but no server address or connection is set up.
-                        context.DtmState = FdtTypes.FdtStates.Connected;
-                        context.ConnectionState = DtmContext.ConnectionStates.Online;
-                        context.ConnectedViaFieldbus = DtmContext.FieldbusProtocols.NONE;
+                        context.DtmState = FdtTypes.FdtStates.communication_set;
+                        context.ConnectionState = DtmContext.ConnectionStates.commSet;
+                        context.ConnectedViaFieldbus = DtmContext.FieldbusProtocols.unknown;
                         // send event for ParentTagetModeChange
                         sendGeneralMessage("ConnectionStateChanged", "");
                         // Dtm ist nun im Zustand online
@@ -641,7 +638,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             bool retVal = true;
             Debug.WriteLine("SetLanguage()=" + languageId.ToString(), "DTM BO");
-            bool isAllowed = FdtMethodCallCheck.CheckFdtState(FdtMethodCallCheck.FdtFunctions.SetLanguage,
+            bool isAllowed = FdtMethodCallCheck.CheckFdtState((int)eIDtm.SetLanguage,
                 context.DtmState);
             if (!isAllowed)
                 return false;
@@ -699,7 +696,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public string GetInformation()
         {
             Debug.WriteLine("DtmBo IdtmInformation::GetInformation " + context.DtmSystemTag);
-            bool isAllowed = FdtMethodCallCheck.CheckFdtState(FdtMethodCallCheck.FdtFunctions.GetInformation,
+            bool isAllowed = FdtMethodCallCheck.CheckFdtState((int)eIDtmInformation.GetInformation,
                 context.DtmState);
             if (!isAllowed)
                 return "";
@@ -756,7 +753,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// <summary>COM Dtm Interface</summary>
         public void OnChildParameterChanged(string systemTag)
         {
-            bool isAllowed = FdtMethodCallCheck.CheckFdtState(FdtMethodCallCheck.FdtFunctions.OnChildParameterChanged,
+            bool isAllowed = FdtMethodCallCheck.CheckFdtState((int)eIFdtEvents.OnChildParameterChanged,
                 context.DtmState);
             if (!isAllowed)
             {
@@ -767,7 +764,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// <summary>Locked by another DTM. User logs in</summary>
         public void OnLockDataSet(string systemTag, string userName)
         {
-            bool isAllowed = FdtMethodCallCheck.CheckFdtState(FdtMethodCallCheck.FdtFunctions.OnLockDataSet,
+            bool isAllowed = FdtMethodCallCheck.CheckFdtState((int)eIFdtEvents.OnLockDataSet,
                 context.DtmState);
             if (!isAllowed)
             {
@@ -780,7 +777,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public void OnParameterChanged(string systemTag, string parameter)
         {
             Debug.WriteLine("DtmBo IDtm::OnParameterChanged " + systemTag);
-            bool isAllowed = FdtMethodCallCheck.CheckFdtState(FdtMethodCallCheck.FdtFunctions.OnDtmParameterChanged,
+            bool isAllowed = FdtMethodCallCheck.CheckFdtState((int)eIFdtEvents.OnParameterChanged,
                 context.DtmState);
             if (!isAllowed)
             {
@@ -817,7 +814,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// <summary>Login verloren</summary>
         public bool OnUnlockDataSet(string systemTag, string userName)
         {
-            bool isAllowed = FdtMethodCallCheck.CheckFdtState(FdtMethodCallCheck.FdtFunctions.OnUnlockDataSet,
+            bool isAllowed = FdtMethodCallCheck.CheckFdtState((int)eIFdtEvents.OnUnlockDataSet,
                 context.DtmState);
             if (!isAllowed)
             {
@@ -861,7 +858,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// </summary>
         public string GetParameters(string parameterPath)
         {
-            bool isAllowed = FdtMethodCallCheck.CheckFdtState(FdtMethodCallCheck.FdtFunctions.GetParameters,
+            bool isAllowed = FdtMethodCallCheck.CheckFdtState((int)eIDtmParameter.GetParameters,
                 context.DtmState);
             if (!isAllowed)
             {
@@ -900,7 +897,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// </summary>
         public bool SetParameters(string parameterPath, string FdtXmlDocument)
         {
-            bool isAllowed = FdtMethodCallCheck.CheckFdtState(FdtMethodCallCheck.FdtFunctions.SetParameters,
+            bool isAllowed = FdtMethodCallCheck.CheckFdtState((int)eIDtmParameter.SetParameters,
                 context.DtmState);
             if (!isAllowed)
             {
@@ -962,7 +959,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// </summary>
         public bool DownloadRequest(string invokeId, string parameterPath)
         {
-            bool isAllowed = FdtMethodCallCheck.CheckFdtState(FdtMethodCallCheck.FdtFunctions.DownloadRequest,
+            bool isAllowed = FdtMethodCallCheck.CheckFdtState((int)eIDtmOnlineParameter.DownloadRequest,
                 context.DtmState);
 
             if (!isAllowed)
@@ -972,7 +969,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             }
             // The lock is taken before the Observer check. An Observer that is refused may
             // therefore already hold the download lock.
-            if (!fdtLock.GetLock(FdtLock.LockSrc.Download))
+            if (!fdtLock.GetLock(FdtLock.LockSrc.lockedByDownload))
             {
                 context.OnError(dictionary.Text("104"));
                 return false;
@@ -989,9 +986,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // An open DeviceView or EasyView with unsaved edits cancels the download while the
                 // DTM is Active. The frame is told through OnDownloadFinished(false), and the
                 // method still returns true because that result has already been delivered.
-                if ((Ui.AppId == ((int)(DtmFunctions.FunctionId.DeviceView)).ToString()
-                    || Ui.AppId == ((int)(DtmFunctions.FunctionId.EasyView)).ToString()
-                    ) && context.DtmState == FdtTypes.FdtStates.Active)
+                if ((Ui.AppId == ((int)(DtmFunctions.FunctionID.fdtOnlineParameterize)).ToString()
+                    || Ui.AppId == ((int)(DtmFunctions.FunctionID.fdtMainOperation)).ToString()
+                    ) && context.DtmState == FdtTypes.FdtStates.online)
                 {
 
                     // Get GuiDataModified Status
@@ -1017,7 +1014,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             JobRequestData jobRequestData = new JobRequestData();
             jobRequestData.FdtInvokeId = invokeId;
-            jobRequestData.JobType = CommJob.JobTypes.Download;
+            jobRequestData.JobType = CommJob.JobTypes.downloadFdt;
             // The job finishes asynchronously; true only means it was queued. The request data
             // carries the FDT invoke id that is used for the finish events and CancelAction.
             if (newCommJob(jobRequestData))
@@ -1034,7 +1031,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// </summary>
         public bool UploadRequest(string invokeId, string parameterPath)
         {
-            bool isAllowed = FdtMethodCallCheck.CheckFdtState(FdtMethodCallCheck.FdtFunctions.UploadRequest,
+            bool isAllowed = FdtMethodCallCheck.CheckFdtState((int)eIDtmOnlineParameter.UploadRequest,
                 context.DtmState);
 
             if (!isAllowed)
@@ -1043,7 +1040,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 return false;
             }
 
-            if (!fdtLock.GetLock(FdtLock.LockSrc.Upload))
+            if (!fdtLock.GetLock(FdtLock.LockSrc.lockedByUpload))
             {
                 context.OnError(dictionary.Text("104"));
                 return false;
@@ -1051,7 +1048,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             JobRequestData jobRequestData = new JobRequestData();
             jobRequestData.FdtInvokeId = invokeId;
-            jobRequestData.JobType = CommJob.JobTypes.Upload;
+            jobRequestData.JobType = CommJob.JobTypes.uploadFdt;
             if (newCommJob(jobRequestData))
                 return true;
 
@@ -1067,7 +1064,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// </summary>
         public bool CancelAction(string invokeId)
         {
-            bool isAllowed = FdtMethodCallCheck.CheckFdtState(FdtMethodCallCheck.FdtFunctions.CancelAction,
+            bool isAllowed = FdtMethodCallCheck.CheckFdtState((int)eIDtmOnlineParameter.CancelAction,
                 context.DtmState);
             if (!isAllowed)
             {
@@ -1088,7 +1085,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         public string GetActiveXGuid(string functionCall)
         {
-            bool isAllowed = FdtMethodCallCheck.CheckFdtState(FdtMethodCallCheck.FdtFunctions.GetActiveXGuid,
+            bool isAllowed = FdtMethodCallCheck.CheckFdtState((int)eIDtmActiveXInformation.GetActiveXGuid,
                 context.DtmState);
             if (!isAllowed)
                 return "";
@@ -1113,7 +1110,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         public string GetActiveXProgId(string functionCall)
         {
-            bool isAllowed = FdtMethodCallCheck.CheckFdtState(FdtMethodCallCheck.FdtFunctions.GetActiveXProgId,
+            bool isAllowed = FdtMethodCallCheck.CheckFdtState((int)eIDtmActiveXInformation.GetActiveXProgId,
                 context.DtmState);
             if (!isAllowed)
                 return "";

@@ -7,27 +7,20 @@ using System.Windows.Forms;
 using System.Threading;
 
 using VvoCommWrapper;
-using VVO.CommunicationComponentInterface;
 
 
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
-using ZALVAREN.EddDtmSuite.Runtime.EnvGuiInterface;
-using ZALVAREN.EddDtmSuite.Runtime.GuiEvents;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation;
 using ZALVAREN.EddDtmSuite.Runtime.PictureGeneration;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation.LocalTimeEvents;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Diagnostics;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
 using Jigfdt.Fdt100;
 using Jigfdt.COMInterop;
-using PaDDtmContext;
-using VvoPrivateInterfaces;
-using ZALVAREN.EddDtmSuite.Context.Implementation;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {
@@ -47,7 +40,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             Debug.Write("+DtmBo ->IDtmChannel.GetChannels");
 
-            if (FdtMethodCallCheck.CheckFdtState((int)FdtMethodCallCheck.FuncNr.GetChannels, context.DtmState) == false)
+            if (FdtMethodCallCheck.CheckFdtState((int)eIDtmChannel.GetChannels, context.DtmState) == false)
             {
                 return null;
             }
@@ -122,7 +115,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// </summary>
         public void GetSizeMax(out long pcbSize)
         {
-            if (FdtMethodCallCheck.CheckFdtState((int)FdtMethodCallCheck.FuncNr.GetSizeMax, context.DtmState) == false)
+            if (FdtMethodCallCheck.CheckFdtState((int)eIPersist.GetSizeMax, context.DtmState) == false)
             {
                 pcbSize = 0;
             }
@@ -145,9 +138,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// </summary>
         public void Load(System.Runtime.InteropServices.UCOMIStream pStm)
         {
-            context.DtmState = FdtTypes.FdtStates.FdtStateInitialisation;
+            context.DtmState = FdtTypes.FdtStates.up;
             
-            if (FdtMethodCallCheck.CheckFdtState((int)FdtMethodCallCheck.FuncNr.Load, context.DtmState) == false)
+            if (FdtMethodCallCheck.CheckFdtState((int)eIPersist.Load, context.DtmState) == false)
             {
                 return;
             }
@@ -180,8 +173,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             }
 
             // The state moves straight to prepared even when reading failed.
-            context.DtmState = FdtTypes.FdtStates.FdtStatePrepared;	// eine Stufe übersprungen
-            devData.Persistent = (int)InstanceVariables.PersistentStates.Geladen;
+            context.DtmState = FdtTypes.FdtStates.existing_created;	// eine Stufe übersprungen
+            devData.Persistent = 1;
         }
 
         /// <summary>
@@ -190,7 +183,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// </summary>
         public void Save(System.Runtime.InteropServices.UCOMIStream pStm, bool fClearDirty)
         {
-            if (FdtMethodCallCheck.CheckFdtState((int)FdtMethodCallCheck.FuncNr.Save, context.DtmState) == false)
+            if (FdtMethodCallCheck.CheckFdtState((int)eIPersist.Save, context.DtmState) == false)
             {
                 return;
             }
@@ -204,7 +197,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             }
 
 
-            devData.Persistent = (int)InstanceVariables.PersistentStates.Geladen;
+            devData.Persistent = 1;
 
             sendPersistenceChanged();
 
@@ -240,11 +233,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             string returnXmlString = @"<FDT xmlns=""x-schema:DTMOnlineCompareSchema.xml"" " +
                                              @"xmlns:fdt=""x-schema:FDTDataTypesSchema.xml"">" + "\n";
 
-            if (FdtMethodCallCheck.CheckFdtState((int)FdtMethodCallCheck.FuncNr.Compare, context.DtmState) == false)
+            if (FdtMethodCallCheck.CheckFdtState((int)eIDtmOnlineDiagnosis.Compare, context.DtmState) == false)
             {
                 return "";
             }
-            if (fdtLock.GetLock(FdtLock.LockSrc.IDtmDiagnosis) == false)
+            if (fdtLock.GetLock(FdtLock.LockSrc.lockedByUpload) == false)
             {
                 return "";
             }
@@ -257,7 +250,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // A fixed invoke id lets CompareEnd recognise the completion and lets the job be found
             // in the list below. It also means only one compare can be identified at a time.
             jrd.FdtInvokeId = "Compare";			// don't use fdt invokeId to prevent genrating two at the same time
-            jrd.JobType = CommJob.JobTypes.IDtmOnlineDiagnosis_Compare;
+            jrd.JobType = CommJob.JobTypes.onlineCompareFdt;
             if (newCommJob(jrd) == true)
             {
                 {
@@ -329,12 +322,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             string returnXmlString = @"<FDT xmlns=""x-schema:DTMDeviceStatusSchema.xml"" " +
                                              @"xmlns:fdt=""x-schema:FDTDataTypesSchema.xml"">" + "\n";
 
-            if (FdtMethodCallCheck.CheckFdtState((int)FdtMethodCallCheck.FuncNr.GetDeviceStatus, context.DtmState) == false)
+            if (FdtMethodCallCheck.CheckFdtState((int)eIDtmOnlineDiagnosis.GetDeviceStatus, context.DtmState) == false)
             {
                 Debug.WriteLine("GetDeviceData: false state");
                 return "";
             }
-            if (fdtLock.GetLock(FdtLock.LockSrc.IDtmDiagnosis) == false)
+            if (fdtLock.GetLock(FdtLock.LockSrc.lockedByUpload) == false)
             {
 
                 Debug.WriteLine("GetDeviceData: Communication is locked");
@@ -349,7 +342,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             JobRequestData jrd = new JobRequestData();
             // This fixed id must match the string checked in GetDeviceStatusEnd.
             jrd.FdtInvokeId = "GetDeviceStatus";		// don't use fdt invokeId to prevent genrating two at the same time
-            jrd.JobType = CommJob.JobTypes.IDtmOnlineDiagnosis_GetDeviceStatus;
+            jrd.JobType = CommJob.JobTypes.getDeviceStatus;
             if (newCommJob(jrd) == true)
             {
                 {
@@ -560,11 +553,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // The platform string chooses the job variant. "P3" has its own read job.
             if (context.Plattform == "P3")
             {
-                jrd.JobType = CommJob.JobTypes.IDtmSingleDeviceDataAccess_ReadRequestP3;
+                jrd.JobType = CommJob.JobTypes.singleDeviceDataFdtP3;
             }
             else
             {
-                jrd.JobType = CommJob.JobTypes.IDtmSingleDeviceDataAccess_ReadRequest;
+                jrd.JobType = CommJob.JobTypes.singleDeviceDataFdt;
             }
 
             jrd.FdtInvokeId = invokeId;
@@ -591,18 +584,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             JobRequestData jrd = new JobRequestData();
             if (context.Plattform == "P3")
             {
-                jrd.JobType = CommJob.JobTypes.IDtmSingleDeviceDataAccess_ReadRequestP3;
+                jrd.JobType = CommJob.JobTypes.singleDeviceDataFdtP3;
             }
             else
             {
-                jrd.JobType = CommJob.JobTypes.IDtmSingleDeviceDataAccess_ReadRequest;
+                jrd.JobType = CommJob.JobTypes.singleDeviceDataFdt;
             }
 
             jrd.FdtInvokeId = invokeId;
             jrd.SpecificData = itemList;
 
-            // A server user is always refused with noLock, before any lock or job is tried.
-            if (context.FdtUser == FdtTypes.FdtUsers.FdtUserServer)
+            // An observer is always refused with noLock, before any lock or job is tried.
+            if (context.FdtUser == FdtTypes.FdtUsers.Observer)
             {
                 IDtmSingleDeviceDataAccessEvents fdtEvents = context.SpecificFunctionContext.FdtContainer as IDtmSingleDeviceDataAccessEvents;
                 fdtEvents.OnWriteResponse(invokeId, singleDeviceParameterHandler.ErrorResponse(itemList, this.devData.GetVariable("DeviceTag").ValueStr, "noLock"));
@@ -611,7 +604,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 // The lock is taken before the job is created. If the job cannot be started, the
                 // reply is noConnection and the lock stays taken.
-                if (fdtLock.GetLock(FdtLock.LockSrc.IDtmParameter) == false)
+                if (fdtLock.GetLock(FdtLock.LockSrc.lockedByDownload) == false)
                 {
                     IDtmSingleDeviceDataAccessEvents fdtEvents = context.SpecificFunctionContext.FdtContainer as IDtmSingleDeviceDataAccessEvents;
                     fdtEvents.OnWriteResponse(invokeId, singleDeviceParameterHandler.ErrorResponse(itemList, this.devData.GetVariable("DeviceTag").ValueStr, "noLock"));
@@ -856,7 +849,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 JobRequestData jrd = new JobRequestData();
                 jrd.FdtInvokeId = invokeId;
-                jrd.JobType = CommJob.JobTypes.IDtmHardwareIdentification_ScanHardwareRequest;
+                jrd.JobType = CommJob.JobTypes.scanFdt;
                 // The scan job runs without a progress display.
                 jrd.HideProgress = true;
                 if (newCommJob(jrd) == true)
@@ -918,7 +911,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 context.DtmCollection = "?";
             }
             // The state becomes ready even when the version information failed to load.
-            context.DtmState = FdtTypes.FdtStates.FdtStateReady;	// von FdtStateInitialisation zu FdtStateReady wg. Komponententest 1.2
+            context.DtmState = FdtTypes.FdtStates.new_created;	// von FdtStateInitialisation zu FdtStateReady wg. Komponententest 1.2
         }
 
         /// <summary>

@@ -3,12 +3,9 @@ using System.Diagnostics;
 using System.Xml;
 
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
-using ZALVAREN.EddDtmSuite.Runtime.Guis;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.Jobs;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.VirtualPlc;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 
 using Communication;
@@ -119,7 +116,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     break;
 
                 case "SetBlePin":
-                    ChannelHandlerBleCommunication channelBleComm = communicationDtmChannel as ChannelHandlerBleCommunication;
+                    ChannelHandlerBleCommunicationNew channelBleComm = communicationDtmChannel as ChannelHandlerBleCommunicationNew;
                     if (channelBleComm != null)
                     {
                         channelBleComm.SetBleAutentificationPin(messageData);
@@ -254,7 +251,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     break;
 
                 case "RequestLock":
-                    if (fdtLock.GetLock(FdtLock.LockSrc.webserver) == true)
+                    if (fdtLock.GetLock(FdtLock.LockSrc.lockedByGUI) == true)
                     {
                         result = "1";
                     }
@@ -332,7 +329,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 case "ReadPropertiesEnd":
                     // Only after the last read step is the data considered loaded and clean.
-                    context.DtmState = FdtTypes.FdtStates.DataLoaded;
+                    context.DtmState = FdtTypes.FdtStates.existing_created;
                     devData.Persistent = 1;
                     break;
 
@@ -710,13 +707,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case "GetFdtUserlevel":
                     switch (context.FdtUser)
                     {
-                        case FdtTypes.FdtUsers.observer:
+                        case FdtTypes.FdtUsers.Observer:
                             return "observer";
-                        case FdtTypes.FdtUsers.operator_user:
+                        case FdtTypes.FdtUsers.Operator:
                             return "operator";
-                        case FdtTypes.FdtUsers.maintenance:
+                        case FdtTypes.FdtUsers.Maintenance:
                             return "maintenance";
-                        case FdtTypes.FdtUsers.planningEngineer:
+                        case FdtTypes.FdtUsers.PlanningEngineer:
                             return "planningEngineer";
                         // Unknown user levels fall back to the highest level in release builds.
                         default:
@@ -788,7 +785,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             }
             if (onlyBhp == false)
             {
-                fdtLock.GetLock(FdtLock.LockSrc.webserver);
+                fdtLock.GetLock(FdtLock.LockSrc.lockedByGUI);
             }
 
             // store client ui in list
@@ -829,7 +826,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 // Clear only the web server bit once the last screen has closed; other lock
                 // sources stay set.
-                fdtLock.LockedBy &= ~FdtLock.LockSrc.webserver;
+                fdtLock.LockedBy &= ~(int)FdtLock.LockSrc.lockedByGUI;
             }
 
             Debug.Write("DtmBo -> OnApplicationClosed");

@@ -14,15 +14,10 @@ using Jigfdt.Fdt100;
 
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.Exceptions;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
-using VVO.EddDtmSuite.Documentation;
-using VVO.EddDtmSuite.Runtime.SpecialFunctions;
-using VVO.EddDtmSuite.Runtime.SpecialFunctions.SharedCommunicationComponent;
-using VVO.EddDtmSuite.SharedCommunicationComponent;
 
 using ChannelStateEnum = VVO.EddDtmSuite.Runtime.SpecialFunctions.ChannelStateEnum;
 #endregion
@@ -129,15 +124,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 if (thisDeviceInfo.CommChannels != null) // fBtLE
                 {
-                    communicationDtmChannel = new ChannelHandlerBleCommunication(thisDeviceInfo, context, devData, dictionary, parList);
+                    communicationDtmChannel = new ChannelHandlerBleCommunicationNew(thisDeviceInfo, context, devData, dictionary, parList);
                     fdtDtmParameters.CommChannel = communicationDtmChannel;
                     fdtDtmParameters.CommChannel.CreateCommunicationChannels(channels, this);
                     fdtDtmParameters.CommChannel.OnStartEdit += OnStartVariableEdit;
                     fdtDtmParameters.CommChannel.OnEndEdit += OnEndVariableEdit;
 
-                    (fdtDtmParameters.CommChannel as ChannelHandlerBleCommunication).OnShowPinDialog +=
+                    (fdtDtmParameters.CommChannel as ChannelHandlerBleCommunicationNew).OnShowPinDialog +=
                         OnShowBlePinDialog;
-                    (fdtDtmParameters.CommChannel as ChannelHandlerBleCommunication).OnSendDataToPinDialog +=
+                    (fdtDtmParameters.CommChannel as ChannelHandlerBleCommunicationNew).OnSendDataToPinDialog +=
                         OnSendDataToBlePinDialog;
 
                     // Child list and topology or scan events are wired only when channel creation

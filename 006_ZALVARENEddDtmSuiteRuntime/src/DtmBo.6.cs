@@ -4,14 +4,11 @@ using System;
 
 
 
-using CommFunctionLibrary;
 
 using Jigfdt.COMInterop;
 using Jigfdt.Fdt100;
 
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;		// alle FDT-Interface Defines und Hilfsfunktionen
-using ZALVAREN.EddDtmSuite.Runtime.DeviceFunction;		// alle SFC-Funktionen
-using ZALVAREN.EddDtmSuite.Runtime.SharedCommServer;		// alle GFC-Funktionen
 
 using VVO.EddDtmSuite.Runtime;
 
@@ -43,19 +40,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             switch (context.DtmState)
             {
-                case FdtTypes.FdtStates.fdtStateNone:				// only for Actual State
+                case FdtTypes.FdtStates.up:				// only for Actual State
                      break;
 
-                case FdtTypes.FdtStates.fdtStateClosed:
+                case FdtTypes.FdtStates.destroyed:
                     break;
 
-                case FdtTypes.FdtStates.fdtStateCreated:
+                case FdtTypes.FdtStates.new_created:
                     break;
 
-                case FdtTypes.FdtStates.fdtStateError:
+                case FdtTypes.FdtStates.zombie:
                     break;
 
-                case FdtTypes.FdtStates.fdtStateOpen:
+                case FdtTypes.FdtStates.configured:
                     if (singleDeviceParameterHandler.ContentChanged)
                     {
                         singleDeviceParameterHandler.ContentChanged = false;
@@ -76,10 +73,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     break;
 
-                case FdtTypes.FdtStates.fdtStateOnline:
-                case FdtTypes.FdtStates.fdtStatePollingOnline:
-                case FdtTypes.FdtStates.fdtStatePollingOffline:
-                case FdtTypes.FdtStates.fdtStateOffline:
+                case FdtTypes.FdtStates.online:
+                case FdtTypes.FdtStates.going_online:
+                case FdtTypes.FdtStates.going_offline:
+                case FdtTypes.FdtStates.communication_set:
                      
                      #region comcheck
 
@@ -91,9 +88,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     // Wireless and network channels do their own cyclic processing. The job queue
                     // below is serviced only for other channel types.
-                    if(communicationDtmChannel is ChannelHandlerBleCommunication)
+                    if(communicationDtmChannel is ChannelHandlerBleCommunicationNew)
                     {
-                        ChannelHandlerBleCommunication commChannel = communicationDtmChannel as ChannelHandlerBleCommunication;
+                        ChannelHandlerBleCommunicationNew commChannel = communicationDtmChannel as ChannelHandlerBleCommunicationNew;
                         commChannel.DoCyclicJobs();
                     }
                     else
@@ -119,12 +116,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 
 
                         int index = 0;
-                        if (jobs.State != JobManager.JobManagerStates.ready)
+                        if (jobs.State != JobManager.JobManagerStates.noJobs)
                         {
-                            if (jobs.State == JobManager.JobManagerStates.selectJob)
+                            if (jobs.State == JobManager.JobManagerStates.noJobSelected)
                             {
                                 jobs.SelectNextJob();
-                                if (jobs.State == JobManager.JobManagerStates.doJobs)
+                                if (jobs.State == JobManager.JobManagerStates.jobSelected)
                                 {
                                     index = jobs.CurrentJobIndex;
                                     // The job is marked for release when its start check fails,
@@ -155,7 +152,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 }
                             }
 
-                            if (jobs.State == JobManager.JobManagerStates.doJobs)
+                            if (jobs.State == JobManager.JobManagerStates.jobSelected)
                             {
                                 jobs.DoJobs();
 
@@ -181,7 +178,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 }
                             }
 
-                            if (jobs.State == JobManager.JobManagerStates.jobFinished)
+                            if (jobs.State == JobManager.JobManagerStates.jobDone)
                             {
                                 index = jobs.CurrentJobIndex;
                                 commJobResultCheck(index);
@@ -215,7 +212,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     jobs.Remove();
                             }
 
-                            if (jobs.State == JobManager.JobManagerStates.doJobs)
+                            if (jobs.State == JobManager.JobManagerStates.jobSelected)
                             {
                                 // On platform "P3", a running trigger job gives way as soon as a
                                 // publish, subscribe or persistent-data-write job is waiting and
@@ -266,9 +263,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     break;
                      #endregion
-
-                case FdtTypes.FdtStates.fdtStateDestroyed:
-                     break;
 
                 default:
                      break;

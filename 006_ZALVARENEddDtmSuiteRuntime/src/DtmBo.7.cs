@@ -1,33 +1,9 @@
 using System;
 using System.Resources;
 
-using CommFunctionLibrary;
 using Jigfdt.COMInterop;
 using Jigfdt.Fdt100;
-using ZALVAREN.EddDtmSuite.GuiBase.Dialogs;
-using ZALVAREN.EddDtmSuite.Runtime.Base;
-using ZALVAREN.EddDtmSuite.Runtime.Communication.Serial;
 using ZALVAREN.EddDtmSuite.Runtime.Communication;
-using ZALVAREN.EddDtmSuite.Runtime.Context.AccessLevelManager;
-using ZALVAREN.EddDtmSuite.Runtime.Context;
-using ZALVAREN.EddDtmSuite.Runtime.Ddl;
-using ZALVAREN.EddDtmSuite.Runtime.Exceptions;
-using ZALVAREN.EddDtmSuite.Runtime.GuiHandling;
-using ZALVAREN.EddDtmSuite.Runtime.Hardware;
-using ZALVAREN.EddDtmSuite.Runtime.Hardware.Hmi;
-using ZALVAREN.EddDtmSuite.Runtime.Library;
-using ZALVAREN.EddDtmSuite.Runtime.Rule.RuleResult;
-using ZALVAREN.EddDtmSuite.Runtime.Trace.TraceMessages;
-using ZALVAREN.EddDtmSuite.Runtime.Trace;
-using ZALVAREN.EddDtmSuite.Runtime.Script;
-using ZALVAREN.EddDtmSuite.Runtime.Rule.RuleInterlacing;
-using ZALVAREN.EddDtmSuite.Runtime.Gui;
-using ZALVAREN.EddDtmSuite.Runtime.Ddl.Rule.RuleResult;
-using ZALVAREN.SharedCommunicationComponentInterface;
-using ZALVAREN.CommunicationComponentInterface;
-using ZALVAREN.EddDtmSuite.Runtime.UserContols;
-using ZALVAREN.EddDtmSuite.Runtime.Tools;
-using ZALVAREN.EddDtmSuite.Documentation.Documentation;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {
@@ -38,7 +14,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
     /// Every FDT function is called from this class
     /// => Implementated FDT interfaces
     /// </summary>
-    public partial class DtmBo : IDtm, IDtmInformation, IFdtEvents, IDtmParameter, IDtmActiveXInformation, IDtmOnlineParameter, IDtmChannel, UCOMIPersist, UCOMIPersistPropertyBag, UCOMIPersistStreamInit, MELRAVEX.EddDtmSuite.Runtime.IDtmBo, IDtmOnlineDiagnosis, IDtmDocumentation, IDtmSingleDeviceDataAccess, IDtmSingleInstanceDataAccess, IDtm2, IDtmInformation2, IDtmDiagnosis, IDtmHardwareIdentification
+    public partial class DtmBo : IDtm, IDtmInformation, IFdtEvents, IDtmParameter, IDtmActiveXInformation, IDtmOnlineParameter, IDtmChannel, UCOMIPersist, UCOMIPersistPropertyBag, UCOMIPersistStreamInit, VVO.EddDtmSuite.Runtime.IDtmBo, IDtmOnlineDiagnosis, IDtmDocumentation, IDtmSingleDeviceDataAccess, IDtmSingleInstanceDataAccess, IDtm2, IDtmInformation2, IDtmDiagnosis, IDtmHardwareIdentification
     {
         /// <summary>
         /// Checks if a job can be started in the current state

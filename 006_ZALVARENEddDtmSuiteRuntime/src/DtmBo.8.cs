@@ -2,16 +2,12 @@ using System;
 using System.IO;
 using System.Windows.Forms;
 using Jigfdt.Fdt100;
-using ZALVAREN.EddDtmSuite.Runtime.CommunicationComponents;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.UserInterface;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.VvoUtil.Communication;
-using ZALVAREN.VvoUtil.Debug;
 using vvoMessages = ZALVAREN.VvoUtil.ResourceHandling.VvoMessages;
 namespace ZALVAREN.EddDtmSuite.Runtime
 
@@ -120,7 +116,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
           if (autoScan == DialogResult.Yes)
           {
             jobRequest = new JobRequestData();
-            jobRequest.JobType = ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.autoscan;
+            jobRequest.JobType = ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.scanFdt;
             jobRequest.GuiId = "comtest";
             newCommJob(jobRequest);
 
@@ -142,7 +138,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
       {
         case "online":
           context.BusTypeParent = commServer.GetBusTypeParent();
-          context.DtmState = FdtInterface.FdtTypes.FdtStates.connected;
+          context.DtmState = FdtInterface.FdtTypes.FdtStates.online;
           // A failing frame callback is only logged, so the state change and the notifications
           // below still run.
           try
@@ -156,7 +152,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
           break;
 
         case "offline":
-          context.DtmState = FdtInterface.FdtTypes.FdtStates.connecting;
+          context.DtmState = FdtInterface.FdtTypes.FdtStates.communication_set;
           try
           {
             context.SpecificFunctionContext.DtmEvents.OnOnlineStateChanged(context.DtmSystemTag, false);
@@ -176,13 +172,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
       // else has already returned.
       if (topic == "online")
       {
-        context.ConnectionState = DtmContext.ConnectionStates.connected;
+        context.ConnectionState = DtmContext.ConnectionStates.onlineChecked;
         functions.SendOnFunctionsChanged();
         sendContextChanged();
       }
       else
       {
-        context.ConnectionState = DtmContext.ConnectionStates.disconnected;
+        context.ConnectionState = DtmContext.ConnectionStates.commSet;
         functions.SendOnFunctionsChanged();
         sendContextChanged();
       }
@@ -224,9 +220,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
     //onStartVariableEdit event.
     private void OnStartVariableEdit(object sender, ref bool success, ref string message)
     {
-      // Editing needs at least specialist rights and the FDT data lock; without either, success is
+      // Editing needs at least planning engineer rights and the FDT data lock; without either, success is
       // false and message holds the reason.
-      if (context.FdtUser >= FdtInterface.FdtTypes.UserRights.specialist)
+      if (context.FdtUser >= FdtInterface.FdtTypes.FdtUsers.PlanningEngineer)
       {
         success = fdtLock.GetLock();
         if (!success) message = "Data locked";
@@ -303,10 +299,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         FdtUiFunctions fdtUi = new FdtUiFunctions(context, devData);
         // With showDialog a modal dialog is shown and its result is returned; otherwise the UI is
         // opened without waiting and success stays false.
-        success = fdtUi.ShowFdtDialog(FdtInterface.DtmFunctions.FunctionID.BluetoothPinDialog, context.FrameName);
+        success = fdtUi.ShowFdtDialog(FdtInterface.DtmFunctions.FunctionID.zalvarenBlePin, context.FrameName);
       }
       else
-        FdtUiFunctions.ShowFdtUi(FdtInterface.DtmFunctions.FunctionID.BluetoothPinDialog, context);
+        FdtUiFunctions.ShowFdtUi(FdtInterface.DtmFunctions.FunctionID.zalvarenBlePin, context);
 
       System.Diagnostics.Debug.WriteLine(String.Format("-OnShowBlePinDialog {0}", success));
     }
@@ -341,10 +337,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         DtmMethodArgument arg = new DtmMethodArgument(devData, context, dictionary);
         FdtUiFunctions fdtUi = new FdtUiFunctions(context, devData);
         // Same pattern as the BLE PIN dialog: only the modal path can report success.
-        success = fdtUi.ShowFdtDialog(FdtInterface.DtmFunctions.FunctionID.PasswordPskDialog, context.FrameName);
+        success = fdtUi.ShowFdtDialog(FdtInterface.DtmFunctions.FunctionID.zalvarenPasswordPsk, context.FrameName);
       }
       else
-        FdtUiFunctions.ShowFdtUi(FdtInterface.DtmFunctions.FunctionID.PasswordPskDialog, context);
+        FdtUiFunctions.ShowFdtUi(FdtInterface.DtmFunctions.FunctionID.zalvarenPasswordPsk, context);
 
       System.Diagnostics.Debug.WriteLine(String.Format("-OnShowBlePinDialog {0}", success));
     }

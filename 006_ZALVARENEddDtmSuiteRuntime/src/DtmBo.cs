@@ -16,25 +16,11 @@ using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.DtmSingleDeviceParameterAccess;
-using ZALVAREN.EddDtmSuite.Runtime.DocumentStorage;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation.LocalTimeEvents;
-using ZALVAREN.EddDtmSuite.Runtime.XmlUtils;
 using System.Diagnostics;
-using ZALVAREN.EddDtmSuite.CommunicationComponent.Contracts.CommunicationComponentInterface;
-using ZALVAREN.EddDtmSuite.CommunicationComponent.Contracts.CommunicationComponentInterface.FdtSimpleXmlTypes;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation;
-using VvoPrivateInterfaces;
 using System.Runtime.InteropServices;
-using Caf.CommWrapper4;
-using FdtDtmAbstractions.DomainObjects.Connection;
-using ZALVAREN.EddDtmSuite.Runtime.Helper;
 using System.Linq;
-using EddDtmSuite.CrossCommunication.PUC.Implementation;
-using EddDtmSuite.CrossCommunication.PUC.Contract;
-using EddDtmSuite.CrossCommunication.PUC.Interfaces;
-using ZALVAREN.EddDtmSuite.Runtime.CrossCommunication;
-using EddDtmSuite.Communication.PUC.TemporaryWorkaround;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {
@@ -119,7 +105,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             Debug.WriteLine("Path: " + Asm.Location);
 
             context = new DtmContext();
-            context.DtmState = FdtTypes.FdtStates.Uninitialized;
+            context.DtmState = FdtTypes.FdtStates.up;
             context.AssemblyPath = assemblyPath;
 
             context.FunctionCall = new ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodsBase();
@@ -185,7 +171,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             Debug.WriteLine("+DtmBo IDtm::Config " + userInfo);
 
             // methodcall check -------------------------------------------------
-            if (FdtMethodCallCheck.CheckFdtState((uint)FdtMethodCallCheck.MethodFlags.allowedUninitialized, context.DtmState) == false)
+            if (FdtMethodCallCheck.CheckFdtState((int)eIDtm.Config, context.DtmState) == false)
             {
                 return false;
             }
@@ -235,10 +221,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             #region update Context.SpecificFunctionContext.FdtUser and Context.SpecificFunctionContext.FdtUserName
 
             // Context.SpecificFunctionContext.FdtUser and Context.SpecificFunctionContext.FdtUserName
-            context.DtmState = Runtime.FdtInterface.FdtTypes.FdtStates.Created;
+            context.DtmState = Runtime.FdtInterface.FdtTypes.FdtStates.configured;
             // The default role is observer. It changes only for a known userLevel value; unknown
             // values keep observer.
-            context.FdtUser = Runtime.FdtInterface.FdtTypes.FdtUsers.observerClient;
+            context.FdtUser = Runtime.FdtInterface.FdtTypes.FdtUsers.Observer;
 
             Runtime.FdtInterface.XML.FdtXmlDocument userInfoXmlDoc = new Runtime.FdtInterface.XML.FdtXmlDocument(userInfo);
             Runtime.FdtInterface.XML.FdtXmlElement userInformationElements = userInfoXmlDoc.SelectSingleElement("x:FDT/x:FDTUserInformation");
@@ -251,13 +237,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     switch (attr.Value)
                     {
                         case "maintenance":
-                            context.FdtUser = FdtTypes.FdtUsers.maintenanceClient;
+                            context.FdtUser = FdtTypes.FdtUsers.Maintenance;
                             break;
                         case "operator":
-                            context.FdtUser = FdtTypes.FdtUsers.operatorClient;
+                            context.FdtUser = FdtTypes.FdtUsers.Operator;
                             break;
                         case "planningEngineer":
-                            context.FdtUser = FdtTypes.FdtUsers.planningEngineer;
+                            context.FdtUser = FdtTypes.FdtUsers.PlanningEngineer;
                             break;
                         default:
                             break;
@@ -276,7 +262,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // that parsing.
             if (context.SpecificFunctionContext.StartOptions.ServiceLogin == true)
             {
-                context.FdtUser = FdtTypes.FdtUsers.planningEngineer;
+                context.FdtUser = FdtTypes.FdtUsers.PlanningEngineer;
                 context.DtmUser = DtmContext.DtmUsers.serviceEngineerClient;
             }
             #endregion update Context.SpecificFunctionContext.FdtUser and Context.SpecificFunctionContext.FdtUserName
@@ -298,7 +284,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             Debug.WriteLine("DtmBo ProgId " + compatibleProgId.Id);
 
             // methodcall check -------------------------------------------------
-            if (FdtMethodCallCheck.CheckFdtState((uint)FdtMethodCallCheck.MethodFlags.allowedCreated, context.DtmState) == false)
+            if (FdtMethodCallCheck.CheckFdtState((int)eIDtm.Environment, context.DtmState) == false)
             {
                 return false;
             }
@@ -381,9 +367,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             VvoDeviceTypeInfoFunctions.UpdateSupportedLanguages(deviceInfos, dictionary.GetLanguageList());
             ViewSettings viewsettings = ViewSettings.LoadFromFile(context.DtmPath + "\\xml\\" + "ViewSettings.xml");
 
-            // Only an instance in the Connected state has stored data to load. Any other state
-            // moves to Instantiated and waits for InitNew.
-            if (context.DtmState == FdtTypes.FdtStates.Connected)
+            // Only an instance in the existing_created state (loaded from the stream or the property bag) has stored data to load. Any other state
+            // moves to new_enabled and waits for InitNew.
+            if (context.DtmState == FdtTypes.FdtStates.existing_created)
             {
                 if (context.DeviceTypeId != null && context.DeviceTypeId != "")
                     parList = VariableHandling.LoadParameterData(context.DeviceTypeId, context);
@@ -408,7 +394,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     VariableHandling.LoadDevData(parList, false, context, ref devData, dictionary);
                 }
 
-                context.DtmState = FdtTypes.FdtStates.Loaded;
+                context.DtmState = FdtTypes.FdtStates.running;
 
                 // The device type is taken again from the loaded SubDeviceType, so stored data
                 // decides which type info and function namespace apply.
@@ -482,7 +468,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             }
             else
             {
-                context.DtmState = FdtTypes.FdtStates.Instantiated;
+                context.DtmState = FdtTypes.FdtStates.new_enabled;
             }
 
             // Created after both branches, so GetFunctions and Config can use it in either state.
@@ -506,7 +492,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public string GetFunctions(string operationState)
         {
             // methodcall check -------------------------------------------------
-            if (FdtMethodCallCheck.CheckFdtState((uint)FdtMethodCallCheck.MethodFlags.allowedOffline, context.DtmState) == false)
+            if (FdtMethodCallCheck.CheckFdtState((int)eIDtm.GetFunction, context.DtmState) == false)
             {
                 return "";
             }
@@ -526,15 +512,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         }
 
         /// <summary>
-        /// Creates a new instance for the device type in the XML. Needs the Instantiated state and
-        /// the type infos loaded by Environment. Ends in Loaded.
+        /// Creates a new instance for the device type in the XML. Needs the new_enabled state and
+        /// the type infos loaded by Environment. Ends in running.
         /// </summary>
         public bool InitNew(string deviceType)
         {
             Debug.WriteLine("+DtmBo IDtm::InitNew " + deviceType);
 
             // methodcall check -------------------------------------------------
-            if (FdtMethodCallCheck.CheckFdtState((uint)FdtMethodCallCheck.MethodFlags.allowedInstantiated, context.DtmState) == false)
+            if (FdtMethodCallCheck.CheckFdtState((int)eIDtm.InitNew, context.DtmState) == false)
             {
                 return false;
             }
@@ -671,7 +657,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // data.
             onlineData.Merge(devData);
 
-            context.DtmState = FdtTypes.FdtStates.Loaded;
+            context.DtmState = FdtTypes.FdtStates.running;
 
             Debug.WriteLine("-DtmBo IDtm::InitNew ");
             return true;
@@ -690,7 +676,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             bool result = true;
 
             // methodcall check -------------------------------------------------
-            if (FdtMethodCallCheck.CheckFdtState((uint)FdtMethodCallCheck.MethodFlags.allowedWithParameters, context.DtmState) == false)
+            if (FdtMethodCallCheck.CheckFdtState((int)eIDtm.InvokeFunctionRequest, context.DtmState) == false)
             {
                 return false;
             }
@@ -703,12 +689,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             uint functionID = DtmFunctions.GetFunctionIdFromXML(functionCall);
             switch (functionID)
             {
-                case (uint)Runtime.FdtInterface.DtmFunctions.DtmFunctionId.Fkt_AsXmlString:
+                case (uint)Runtime.FdtInterface.DtmFunctions.FunctionID.zalvarenParameterDump:
                     {
                         viewParameterAsXml();
                         break;
                     }
-                case (uint)Runtime.FdtInterface.DtmFunctions.DtmFunctionId.Fkt_ScanAdress: // -> async as sensor scan
+                case (uint)Runtime.FdtInterface.DtmFunctions.FunctionID.zalvarenScanAndAdd: // -> async as sensor scan
                     {
                         // Always scans on the first communication channel of the device type, so
                         // CommChannels must hold at least one entry.
@@ -728,7 +714,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                         break;
                     }
-                case (uint)ZALVAREN.EddDtmSuite.Runtime.FdtInterface.DtmFunctions.DtmFunctionId.Fkt_ComTest:
+                case (uint)ZALVAREN.EddDtmSuite.Runtime.FdtInterface.DtmFunctions.FunctionID.zalvarenComtest:
                     {
                         comtest = new ComtestApplication(context, thisDeviceInfo);
                         comtest.StartApplication();
@@ -738,7 +724,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         startTimer();
                         break;
                     }
-                case (uint)DtmFunctions.DtmFunctionId.Fkt_OptionalAction1:
+                case (uint)DtmFunctions.FunctionID.vetaTestFunc:
                     {
                         DtmMethodArgument argument = new DtmMethodArgument(devData, context, dictionary, 0, parList);
 
@@ -813,12 +799,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public bool PrepareToDelete()
         {
             // methodcall check -------------------------------------------------
-            if (FdtMethodCallCheck.CheckFdtState((uint)FdtMethodCallCheck.MethodFlags.allowedConnected, context.DtmState) == false)
+            if (FdtMethodCallCheck.CheckFdtState((int)eIDtm.PrepareToDelete, context.DtmState) == false)
             {
                 return false;
             }
 
-            context.DtmState = Runtime.FdtInterface.FdtTypes.FdtStates.readyToDelete;
+            context.DtmState = Runtime.FdtInterface.FdtTypes.FdtStates.destroyed;
             return true;
         }
 

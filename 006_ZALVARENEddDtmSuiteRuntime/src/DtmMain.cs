@@ -209,7 +209,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		public CommJobLiveAdjustSwingP4(JobRequestData initData, NetCommWrapper commServer, DtmContext context, InstanceVariables devData, Parameters parList, Transactions transactionsList, TextProvider dictionary)
 			: base(initData, commServer, dictionary)
 		{
-			jobType = CommJob.JobTypes.liveAdjust;
+			jobType = CommJob.JobTypes.liveAdjustSwing;
 			state = States.initAdjust;
 			this.context = context;
 			this.devData = devData;
@@ -240,7 +240,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				// maximum adjustment.
 				case States.initAdjust:
 				{
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.write);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 					if (jobMode == "Min")
 						comm.AddParameterG3(1, 266);
 					else
@@ -269,7 +269,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				case States.initAdjustActionState:
 				{
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.read);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					if (jobMode == "Min")
 						comm.AddParameterG3(1, 266);
 					else
@@ -311,7 +311,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				case States.reloadAdjust:
 				{
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.read);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					comm.AddParameterG3(1, 265);
 					state = States.waitingReloadAdjust;
 				}
@@ -427,7 +427,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		public CommJobNetworkCodeP3(JobRequestData initData, NetCommWrapper commServer, DtmContext context, InstanceVariables devData, Parameters parList, Transactions transactionsList, TextProvider dictionary)
 			: base(initData, commServer, dictionary)
 		{
-			jobType = CommJob.JobTypes.networkCode;
+			jobType = CommJob.JobTypes.networkCodeP3;
 			state = States.initUploadSalt;
 			this.context = context;
 			this.devData = devData;
@@ -466,7 +466,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				case States.initUploadSalt:
 				{
 					progressData.AddStep((int)state, 50, dictionary.Text("DammR_sId_240715_140125")+"...");
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.read);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					comm.AddParameterG3(1, "NetworkAccess_Salt", transactionsList, 1);
 					state = States.waitingUploadSalt;
 				}
@@ -498,7 +498,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				{
 					if(calculateHashTemps())
 					{
-						comm = commServer.NewCommPacket(NetCommWrapper.Command.write);
+						comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 						comm.AddParameterG3(1, "NetworkAccess_SetHashCode", transactionsList, context.OnlineInfo.Vvo3ParameterVersion, new object[]{hashedPinTemp});
 						state = States.waitingSetHashTemp;
 					}

@@ -5,9 +5,6 @@ using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.CommunicationComponents;
-using ZALVAREN.VvoUtil.Communication;
-using ZALVAREN.VvoUtil.Debug;
 
 namespace ZALVAREN.EddDtmSuite.Runtime 
 {
@@ -485,7 +482,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
           item.Value = variable.ValueStr;
           // Variables with invalid status are still reported with their value, but flagged so the
           // caller can see it.
-          if (variable.Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalid)
+          if (variable.Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified)
           {
             item.InvalidValue = true;
           } 

@@ -2,7 +2,6 @@ using System;
 
 using Jigfdt.Fdt100;
 using VVO.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.FdtHelpers;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {
@@ -64,6 +63,24 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             this.systemTag = systemTag;
             this.channelIndex = channelIndex;
             this.boCallback = boCallback;
+            vbChannel = new VvoCommWrapper.ProcessChannelClass();
+            vbChannel.Id = channelId;
+            vbChannel.OnGetChannelParameters += vbChannel_OnGetChannelParameters;
+            vbChannel.OnSetChannelParameters += vbChannel_OnSetChannelParameters;
+            vbChannel.OnGetChannelPath += vbChannel_OnGetChannelPath;
+        }
+
+        /// <summary>
+        /// Detaches this channel from its frame-side channel object, so the frame's calls no
+        /// longer reach it.
+        /// </summary>
+        public void Release()
+        {
+            if (vbChannel == null) return;
+            vbChannel.OnGetChannelParameters -= vbChannel_OnGetChannelParameters;
+            vbChannel.OnSetChannelParameters -= vbChannel_OnSetChannelParameters;
+            vbChannel.OnGetChannelPath -= vbChannel_OnGetChannelPath;
+            vbChannel = null;
         }
 
         /// <summary>

@@ -1,7 +1,7 @@
 namespace ZALVAREN.EddDtmSuite.Runtime
 {
 	#region FdtMethodCallCheck
-	using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.FdtTypes;
+	using static ZALVAREN.EddDtmSuite.Runtime.FdtInterface.FdtTypes;
 
 	/// <summary>
 	/// This class contains the information about the calling sequence of the fdt interface methods.
@@ -27,18 +27,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			// it changes which column each state maps to, but the table stays consistent because
 			// SetPossibleState and CheckFdtState both use this same array.
 			eaFdtStatesToArrayPos = new FdtStates[] { 
-				FdtStates.fdsNewCreated,
-				FdtStates.fdsPersisting,
-				FdtStates.fdsReady,
-				FdtStates.fdsStopping,
-				FdtStates.fdsInit,
-				FdtStates.fdsRunning,
-				FdtStates.fdsConnecting,
-				FdtStates.fdsConnected,
-				FdtStates.fdsDisconnecting,
-				FdtStates.fdsDisconnected,
-				FdtStates.fdsSuccess,
-				FdtStates.fdsFailed,
+				FdtStates.up,
+				FdtStates.new_created,
+				FdtStates.new_enabled,
+				FdtStates.existing_created,
+				FdtStates.running,
+				FdtStates.configured,
+				FdtStates.communication_set,
+				FdtStates.going_online,
+				FdtStates.online,
+				FdtStates.going_offline,
+				FdtStates.destroyed,
+				FdtStates.zombie,
 			};
 			// One row per method number (0..83) and one column per state in the order of
 			// eaFdtStatesToArrayPos, so 84 x 12 cells. Every cell starts false, so a method with
@@ -46,139 +46,139 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			baPossibleStates = new bool[84, eaFdtStatesToArrayPos.Length];
 
 			// IPersist
-			SetPossibleState(0, FdtStates.fdsNewCreated, FdtStates.fdsFailed);
+			SetPossibleState(0, FdtStates.up, FdtStates.zombie);
 			// Method numbers follow the ranges used by GetMethodName (IPersist 0..4, IDtm 5..16,
 			// IDtm2 17..18, and so on). The calls below are grouped by interface, not by number,
 			// so the numbers jump around.
-			SetPossibleState(1, FdtStates.fdsNewCreated, FdtStates.fdsFailed);
-			SetPossibleState(2, FdtStates.fdsRunning, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(3, FdtStates.fdsRunning, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(4, FdtStates.fdsNewCreated, FdtStates.fdsFailed);
+			SetPossibleState(1, FdtStates.up, FdtStates.zombie);
+			SetPossibleState(2, FdtStates.configured, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(3, FdtStates.configured, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(4, FdtStates.up, FdtStates.zombie);
 
 			// IDtm
-			SetPossibleState(5, FdtStates.fdsPersisting, FdtStates.fdsStopping);
-			SetPossibleState(6, FdtStates.fdsReady);
-			SetPossibleState(7, FdtStates.fdsInit);
-			SetPossibleState(8, FdtStates.fdsRunning);
-			SetPossibleState(9, FdtStates.fdsConnecting);
-			SetPossibleState(10, FdtStates.fdsRunning);
-			SetPossibleState(11, FdtStates.fdsNewCreated, FdtStates.fdsReady, FdtStates.fdsRunning, FdtStates.fdsSuccess);
-			SetPossibleState(12, FdtStates.fdsReady, FdtStates.fdsInit, FdtStates.fdsRunning, FdtStates.fdsConnecting, FdtStates.fdsDisconnecting);
-			SetPossibleState(13, FdtStates.fdsRunning, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(14, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(15, FdtStates.fdsRunning, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(16, FdtStates.fdsInit, FdtStates.fdsRunning, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
+			SetPossibleState(5, FdtStates.new_created, FdtStates.existing_created);
+			SetPossibleState(6, FdtStates.new_enabled);
+			SetPossibleState(7, FdtStates.running);
+			SetPossibleState(8, FdtStates.configured);
+			SetPossibleState(9, FdtStates.communication_set);
+			SetPossibleState(10, FdtStates.configured);
+			SetPossibleState(11, FdtStates.up, FdtStates.new_enabled, FdtStates.configured, FdtStates.destroyed);
+			SetPossibleState(12, FdtStates.new_enabled, FdtStates.running, FdtStates.configured, FdtStates.communication_set, FdtStates.online);
+			SetPossibleState(13, FdtStates.configured, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(14, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(15, FdtStates.configured, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(16, FdtStates.running, FdtStates.configured, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
 
 			// IDtm2
-			SetPossibleState(17, FdtStates.fdsPersisting, FdtStates.fdsStopping);
-			SetPossibleState(18, FdtStates.fdsReady, FdtStates.fdsInit, FdtStates.fdsRunning, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
+			SetPossibleState(17, FdtStates.new_created, FdtStates.existing_created);
+			SetPossibleState(18, FdtStates.new_enabled, FdtStates.running, FdtStates.configured, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
 
 			// IDtmActiveXInformation
-			SetPossibleState(42, FdtStates.fdsInit, FdtStates.fdsRunning, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(43, FdtStates.fdsInit, FdtStates.fdsRunning, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
+			SetPossibleState(42, FdtStates.running, FdtStates.configured, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(43, FdtStates.running, FdtStates.configured, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
 
 			// IDtmApplication
-			SetPossibleState(45, FdtStates.fdsRunning, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(44, FdtStates.fdsRunning, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
+			SetPossibleState(45, FdtStates.configured, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(44, FdtStates.configured, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
 
 			// IDtmChannel
-			SetPossibleState(46, FdtStates.fdsInit, FdtStates.fdsRunning, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
+			SetPossibleState(46, FdtStates.running, FdtStates.configured, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
 
 			// IDtmDocumentation
-			SetPossibleState(47, FdtStates.fdsRunning, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
+			SetPossibleState(47, FdtStates.configured, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
 
 			// IDtmDiagnosis
-			SetPossibleState(48, FdtStates.fdsRunning, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(49, FdtStates.fdsRunning, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(50, FdtStates.fdsRunning, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(51, FdtStates.fdsRunning, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
+			SetPossibleState(48, FdtStates.configured, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(49, FdtStates.configured, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(50, FdtStates.configured, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(51, FdtStates.configured, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
 
 			// IDtmInformation, IDtmInformation2
-			SetPossibleState(54, FdtStates.fdsReady, FdtStates.fdsInit, FdtStates.fdsRunning, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(55, FdtStates.fdsReady, FdtStates.fdsInit, FdtStates.fdsRunning, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
+			SetPossibleState(54, FdtStates.new_enabled, FdtStates.running, FdtStates.configured, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(55, FdtStates.new_enabled, FdtStates.running, FdtStates.configured, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
 
 			// IDtmImportExport
-			SetPossibleState(53, FdtStates.fdsRunning);
-			SetPossibleState(52, FdtStates.fdsRunning);
+			SetPossibleState(53, FdtStates.configured);
+			SetPossibleState(52, FdtStates.configured);
 
 			// IDtmOnlineDiagnosis
-			SetPossibleState(56, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(57, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
+			SetPossibleState(56, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(57, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
 
 			// IDtmOnlineParameter
-			SetPossibleState(59, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(60, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(58, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
+			SetPossibleState(59, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(60, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(58, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
 
 			// IDtmParameter
-			SetPossibleState(61, FdtStates.fdsRunning, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(62, FdtStates.fdsRunning, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
+			SetPossibleState(61, FdtStates.configured, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(62, FdtStates.configured, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
 
 			// IDtmHardwareIdentification
-			SetPossibleState(73, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(72, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
+			SetPossibleState(73, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(72, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
 
 			// IFdtCommunicationEvents, IFdtCommunicationEvents2
-			SetPossibleState(63, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(64, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(65, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(66, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(67, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
+			SetPossibleState(63, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(64, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(65, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(66, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(67, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
 
 			// IFdtEvents
-			SetPossibleState(68, FdtStates.fdsInit, FdtStates.fdsRunning, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(69, FdtStates.fdsInit, FdtStates.fdsRunning, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(70, FdtStates.fdsInit, FdtStates.fdsRunning, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(71, FdtStates.fdsInit, FdtStates.fdsRunning, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
+			SetPossibleState(68, FdtStates.running, FdtStates.configured, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(69, FdtStates.running, FdtStates.configured, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(70, FdtStates.running, FdtStates.configured, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(71, FdtStates.running, FdtStates.configured, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
 
 			// IFdtChannel, IFdtChannelActiveXInformation
-			SetPossibleState(74, FdtStates.fdsInit, FdtStates.fdsRunning, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(75, FdtStates.fdsInit, FdtStates.fdsRunning, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(76, FdtStates.fdsInit, FdtStates.fdsRunning, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(77, FdtStates.fdsInit, FdtStates.fdsRunning, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(78, FdtStates.fdsInit, FdtStates.fdsRunning, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(79, FdtStates.fdsInit, FdtStates.fdsRunning, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
+			SetPossibleState(74, FdtStates.running, FdtStates.configured, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(75, FdtStates.running, FdtStates.configured, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(76, FdtStates.running, FdtStates.configured, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(77, FdtStates.running, FdtStates.configured, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(78, FdtStates.running, FdtStates.configured, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(79, FdtStates.running, FdtStates.configured, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
 
 			// IFdtChannelSubTopology, IFdtChannelSubTopology2
-			SetPossibleState(19, FdtStates.fdsInit, FdtStates.fdsRunning, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(20, FdtStates.fdsInit, FdtStates.fdsRunning, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(21, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(22, FdtStates.fdsInit, FdtStates.fdsRunning, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(23, FdtStates.fdsInit, FdtStates.fdsRunning, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(24, FdtStates.fdsInit, FdtStates.fdsRunning, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
+			SetPossibleState(19, FdtStates.running, FdtStates.configured, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(20, FdtStates.running, FdtStates.configured, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(21, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(22, FdtStates.running, FdtStates.configured, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(23, FdtStates.running, FdtStates.configured, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(24, FdtStates.running, FdtStates.configured, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
 
 			// IFdtChannelScan
-			SetPossibleState(25, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(26, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
+			SetPossibleState(25, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(26, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
 
 			// IFdtCommunication
-			SetPossibleState(27, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(28, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(29, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(30, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(31, FdtStates.fdsRunning, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(32, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(33, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(34, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
+			SetPossibleState(27, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(28, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(29, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(30, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(31, FdtStates.configured, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(32, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(33, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(34, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
 
 			// IFdtFunctionBlockData
-			SetPossibleState(80, FdtStates.fdsRunning, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(81, FdtStates.fdsRunning, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
+			SetPossibleState(80, FdtStates.configured, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(81, FdtStates.configured, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
 
 			// IDtmSingleInstanceDataAccess
-			SetPossibleState(35, FdtStates.fdsRunning, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(36, FdtStates.fdsRunning, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(37, FdtStates.fdsRunning, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
+			SetPossibleState(35, FdtStates.configured, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(36, FdtStates.configured, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(37, FdtStates.configured, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
 
 			// IDtmSingleDeviceDataAccess
-			SetPossibleState(38, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(39, FdtStates.fdsRunning, FdtStates.fdsDisconnected, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(40, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
-			SetPossibleState(41, FdtStates.fdsDisconnecting, FdtStates.fdsConnected, FdtStates.fdsConnecting);
+			SetPossibleState(38, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(39, FdtStates.configured, FdtStates.going_offline, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(40, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
+			SetPossibleState(41, FdtStates.online, FdtStates.going_online, FdtStates.communication_set);
 
 			// Responce
-			SetPossibleState(82, FdtStates.fdsDisconnected, FdtStates.fdsConnected);
-			SetPossibleState(83, FdtStates.fdsDisconnected, FdtStates.fdsConnected);
+			SetPossibleState(82, FdtStates.going_offline, FdtStates.going_online);
+			SetPossibleState(83, FdtStates.going_offline, FdtStates.going_online);
 		}
 
 		#endregion

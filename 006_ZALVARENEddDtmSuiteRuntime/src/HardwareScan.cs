@@ -5,8 +5,6 @@ using System.Diagnostics;
 using System.Resources;
 using System.Runtime.InteropServices;
 using Jigfdt.Fdt100;
-using ZALVAREN.EddDtmSuite.Product.GuiElements;
-using ZALVAREN.EddDtmSuite.Runtime.Persistency;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 

@@ -43,7 +43,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             DtmContext context, TextProvider dictionary)
             : base(initData, commServer, dictionary)
         {
-            jobType = JobTypes.offsetAdjust_p3;
+            jobType = JobTypes.offsetCorrectionBarP3;
             state = States.notStarted;
             this.devData = devData;
             this.parList = parList;
@@ -93,7 +93,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // Without a connection the job goes straight to doneOK and never talks to the
                     // device. commStatus stays 0, so GetSpecificData then reports the initial
                     // offset of 0.
-                    if (context.ConnectionState == DtmContext.ConnectionStates.connected)
+                    if (context.ConnectionState == DtmContext.ConnectionStates.onlineChecked)
                     {
                         Success = true;
                         progressData.StartPerc = 0;
@@ -301,7 +301,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             DtmContext context, TextProvider dictionary)
             : base(initData, commServer, dictionary)
         {
-            jobType = JobTypes.offsetAdjust_bar1x;
+            jobType = JobTypes.offsetCorrectionBar1xP3;
             state = States.notStarted;
             this.initData = initData;
             this.devData = devData;
@@ -329,7 +329,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 case States.notStarted:
 
-                    if (context.ConnectionState == DtmContext.ConnectionStates.connected)
+                    if (context.ConnectionState == DtmContext.ConnectionStates.onlineChecked)
                     {
                         Success = true;
                         progressData.StartPerc = 0;
@@ -516,7 +516,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             InstanceVariables devData, Parameters parList, Transactions transactionsList, DtmContext context, TextProvider dictionary)
             : base(initData, commServer, dictionary)
         {
-            jobType = JobTypes.probeLengthCalculate_p3;
+            jobType = JobTypes.probeLenCalculate;
             state = States.notStarted;
             this.devData = devData;
             this.parList = parList;
@@ -718,7 +718,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
            Transactions transactionsList, TextProvider dictionary)
             : base(initData, commServer, dictionary)
         {
-            jobType = JobTypes.readPin;
+            jobType = JobTypes.pin;
             this.context = context;
             this.devData = devData;
             XmlDocument parData = new XmlDocument();

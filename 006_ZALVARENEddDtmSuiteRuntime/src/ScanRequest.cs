@@ -1,10 +1,7 @@
 using System;
 using System.Linq;
 using Jigfdt.Fdt100;
-using Zalvaren.Diagnostics;
-using Zalvaren.ToolkitForWindows;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.DeviceTopology;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
@@ -108,7 +105,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // instead of sticking at full.
                         if (progressPercent >= 100) progressPercent = 5;  // retry 
                         progress.NewProgress(
-                            new ProgressInfo(CommJob.JobTypes.JobScanRetry, dictionary.Text("6140"),
+                            new ProgressInfo(CommJob.JobTypes.scanFdt, dictionary.Text("6140"),
                             progressPercent, true), true);
                     }
                     break;
@@ -121,7 +118,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 finished = true;
                 // send progress to 100% if no retry happened before
                 progress.NewProgress(
-                           new ProgressInfo(CommJob.JobTypes.JobScanRetry, dictionary.Text("6140"),
+                           new ProgressInfo(CommJob.JobTypes.scanFdt, dictionary.Text("6140"),
                         100, false), true);
 
                 // was the request supposed to add a device on the fly

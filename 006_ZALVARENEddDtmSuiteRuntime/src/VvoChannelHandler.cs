@@ -54,7 +54,7 @@ public class VvoChannelHandler : ChannelHandler
     {
         // Calls that arrive in a DTM state where GetChannelParameters is not allowed leave
         // xmlDocument unchanged.
-        bool process = FdtMethodCallCheck.CheckFdtState(FdtTypes.GetChannelParameters, context.DtmState);
+        bool process = FdtMethodCallCheck.CheckFdtState((int)eIFdtChannel.GetChannelParameters, context.DtmState);
         if (!process) return;
 
         GetChannelParameter(sender, protocolId, ref xmlDocument, deviceData, versionInformation, context);
@@ -93,7 +93,7 @@ public class VvoChannelHandler : ChannelHandler
 
     public void OnSetChannelParameter(FdtChannel sender, string protocolId, string XmlDocument, ref bool success)
     {
-        bool process = FdtMethodCallCheck.CheckFdtState(FdtTypes.SetChannelParameters, context.DtmState);
+        bool process = FdtMethodCallCheck.CheckFdtState((int)eIFdtChannel.SetChannelParameters, context.DtmState);
         if (!process) return;
 
         SetChannelParameter(sender, protocolId, XmlDocument, ref success, deviceData, versionInformation, context, commServer, this,parameterList, dictionary);

@@ -904,9 +904,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
         private void showOrderText(XmlDocument domNew, MeasuringTypes measType) {
 
             string[] ot1 = this.getOrderTextTable(domNew.SelectSingleNode("ServiceDTM3/Devices/Device"),
-                            P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.OrderText1, arg.Context.DeviceTypeId));
+                            P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.PartialNameOrderText, arg.Context.DeviceTypeId));
             string[] ot2 = this.getOrderTextTable(domNew.SelectSingleNode("ServiceDTM3/Devices/Device"),
-                            P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.OrderText2, arg.Context.DeviceTypeId));
+                            P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.PartialValueOrderText, arg.Context.DeviceTypeId));
 
             this.gridTxt.Rows.Count = ot1.Length + 1;
             for (int i = 0; i < ot1.Length; i++) {

@@ -45,6 +45,32 @@ namespace ZALVAREN.EddDtmSuite.Runtime
       #region Methods
 
       /// <summary>
+      /// Opens the exchange object under a new connection id, described by the device data, and
+      /// starts the communication-test program (Comtest.exe beside the DTM assemblies) with that
+      /// id, so it links to this transaction.
+      /// </summary>
+      public void StartApplication()
+      {
+         remoteObject = new DalroNix.ServerConnectionPointClass();
+         remoteObject.OnTransactionRequest += new DalroNix.__ServerConnectionPoint_OnTransactionRequestEventHandler(remoteObject_OnTransactionRequest);
+         remoteObject.OnApplicationClosed += new DalroNix.__ServerConnectionPoint_OnApplicationClosedEventHandler(remoteObject_OnApplicationClosed);
+
+         System.Xml.XmlDocument info = new System.Xml.XmlDocument();
+         System.Xml.XmlElement dtm = info.CreateElement("Dtm");
+         info.AppendChild(dtm);
+         dtm.SetAttribute("Label", context.SystemGuiLabel);
+         dtm.SetAttribute("DeviceId", deviceInfo.DeviceTypeId);
+         dtm.SetAttribute("SubDeviceTypeId", deviceInfo.SubDeviceType);
+         dtm.SetAttribute("Fieldbus", deviceInfo.FieldbusInterface);
+
+         string connId = "";
+         string infoXml = info.OuterXml;
+         remoteObject.Init(ref connId, ref infoXml);
+         this.applicationClosed = (byte)0;
+         System.Diagnostics.Process.Start(System.IO.Path.Combine(context.AssemblyPath, "Comtest.exe"), connId);
+      }
+
+      /// <summary>
       /// Release this instance.
       /// Cleans up all data and close the external application.
       /// </summary>
@@ -100,7 +126,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             jd.SendFdtOnProgress = false;
             jd.OwnerId = "comtest";
             jd.GuiId = "comtest";
-            jd.JobType = CommJob.JobTypes.RawTransaction;
+            jd.JobType = CommJob.JobTypes.singleVvo3Parameter;
             jd.SpecificData = ts;
             return jd;
          }

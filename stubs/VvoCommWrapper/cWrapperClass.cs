@@ -2,7 +2,8 @@
 // NetCommWrapper). Every request of the DTM's comm objects leaves through the IFdtCommunication the frame handed to
 // the DTM, in the FDT VVO communication schema: ConnectRequest (selector="address"), then DataExchangeRequest with
 // commandNumber, transactionId, address (sub-addresses), communicationReference and fdt:CommunicationData/@byteArray
-// (hex); the answer is read from the DataExchangeResponse's byteArray, or from fdt:CommunicationError.
+// (hex); the answer is read from the DataExchangeResponse's byteArray, or from fdt:CommunicationError. A serialNumber
+// attribute of the ConnectResponse is announced as the device's serial number.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -290,7 +291,12 @@ namespace VvoCommWrapper
                 whenConnected.Clear();
             }
             if (online)
+            {
                 OnlineStateReached?.Invoke();
+                string serialNumber = Find(response, "ConnectResponse").GetAttribute("serialNumber");
+                if (serialNumber != "")
+                    OnAnnounceSerialnumber?.Invoke(serialNumber);
+            }
             foreach (Action<bool> action in actions)
                 action(online);
         }

@@ -89,9 +89,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             devData.GetVariable(func.GetParNameAddElectronicsSerialNo()).ValueLong = f[0].GetDataUInt32;
                             devData.GetVariable(func.GetParNameAddElectronicsVariant()).ValueInt = f[1].GetDataUInt16;
                             devData.GetVariable(func.GetParNameAddElectronicsVariantIndex()).ValueInt = f[2].GetDataUInt16;
-                            devData.GetVariable(func.GetParNameAddElectronicsSerialNo()).Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Valid;
-                            devData.GetVariable(func.GetParNameAddElectronicsVariant()).Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Valid;
-                            devData.GetVariable(func.GetParNameAddElectronicsVariantIndex()).Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Valid;
+                            devData.GetVariable(func.GetParNameAddElectronicsSerialNo()).Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                            devData.GetVariable(func.GetParNameAddElectronicsVariant()).Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                            devData.GetVariable(func.GetParNameAddElectronicsVariantIndex()).Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                             f = new CommPacket.VvoStructElement[4];
                             f[0] = new CommPacket.VvoStructElement("sy", "UBYTE");
@@ -103,7 +103,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             // slot 3 is decoded but not shown.
                             DeviceVersionInfo info = new DeviceVersionInfo(f[0].GetDataByte, f[1].GetDataByte, f[2].GetDataByte, f[3].GetDataByte);
                             devData.GetVariable("AddElectronicsHardwareVersion").ValueStr = info.ToString();
-                            devData.GetVariable("AddElectronicsHardwareVersion").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Valid;
+                            devData.GetVariable("AddElectronicsHardwareVersion").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                             f = new CommPacket.VvoStructElement[5];
                             f[0] = new CommPacket.VvoStructElement("sy", "UBYTE");
@@ -114,7 +114,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             comm.GetDataStructG3 (3, ref f);
                             info = new DeviceVersionInfo(f[0].GetDataByte, f[1].GetDataByte, f[2].GetDataByte, f[3].GetDataByte);
                             devData.GetVariable("AddElectronicsSoftwareVersion").ValueStr = info.ToString();
-                            devData.GetVariable("AddElectronicsSoftwareVersion").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Valid;
+                            devData.GetVariable("AddElectronicsSoftwareVersion").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                             success = true;
                         }

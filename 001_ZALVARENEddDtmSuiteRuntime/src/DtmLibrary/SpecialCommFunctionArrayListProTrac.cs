@@ -233,11 +233,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                         // branches, since the upload adds that slot for every
                                         // version.
                                         devData.GetVariable(func.GetInpAutostandardizeValName(devData), "", 0, i).ValueDbl = comm.GetDataFloat(this.offsetVal1 + i);
-                                        devData.GetVariable(func.GetInpAutostandardizeValName(devData), "", 0, i).Status = Variables.InstanceVariables.InstanceDataStatusTypes.Valid;                                
+                                        devData.GetVariable(func.GetInpAutostandardizeValName(devData), "", 0, i).Status = Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;                                
                                         if (func.IsCompatibleVersion("J", devData))
                                         {
                                             devData.GetVariable("InpAutostandardizeTrigger", "", 0, i).ValueInt = comm.GetDataInt(this.offsetVal2 + i);
-                                            devData.GetVariable("InpAutostandardizeTrigger", "", 0, i).Status = Variables.InstanceVariables.InstanceDataStatusTypes.Valid;
+                                            devData.GetVariable("InpAutostandardizeTrigger", "", 0, i).Status = Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                         }
                                         break;
                                     default:
@@ -246,12 +246,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                         devData.GetVariable(listParName, "", 0, i).ValueDbl = comm.GetDataFloat(i);
                                         break;
                                 }
-                                devData.GetVariable(listParName, "", 0, i).Status = Variables.InstanceVariables.InstanceDataStatusTypes.Valid;
+                                devData.GetVariable(listParName, "", 0, i).Status = Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                 devData.GetVariable(listParName, "", 0, i).Modified = 0;
                             }
                             // The whole list is marked valid and unmodified only after all of its
                             // elements are stored.
-                            devData.GetVariable(listParName).Status = Variables.InstanceVariables.InstanceDataStatusTypes.Valid;
+                            devData.GetVariable(listParName).Status = Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             devData.GetVariable(listParName).Modified = 0;
                             state = States.done;
                             success = true;
@@ -287,11 +287,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 for (int i = 0; i < inpCount; i++)
                 {
-                    if (devData.GetVariable(listParName).Status != Variables.InstanceVariables.InstanceDataStatusTypes.Valid) ret = true;
+                    if (devData.GetVariable(listParName).Status != Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded) ret = true;
                     // the autostandardize function depend on PV unitm therefore the variable must be checked
                     if (listParName == "InpAutostandardizeAddr")
                     {
-                        if (devData.GetVariable(func.GetInpAutostandardizeValName(devData), "", 0, i).Status != Variables.InstanceVariables.InstanceDataStatusTypes.Valid) ret = true;
+                        if (devData.GetVariable(func.GetInpAutostandardizeValName(devData), "", 0, i).Status != Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded) ret = true;
                     }
                 }
             }

@@ -247,7 +247,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                 this.actualTimeDifference = (DateTime.Now.ToOADate() - time.ToOADate()) * 24 * 3600;
 
                                 this.devData.GetVariable("ActualTimeDifference").ValueDbl = this.actualTimeDifference;
-                                this.devData.GetVariable("ActualTimeDifference").Status = InstanceVariables.InstanceDataStatusTypes.Online;
+                                this.devData.GetVariable("ActualTimeDifference").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             }
 
                             // Every namespace other than "Dis" is expected to resolve to
@@ -457,7 +457,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public void SetActualTimeDifference(InstanceVariables devdata)
         {
             this.devData.GetVariable("ActualTimeDifference").ValueDbl = this.actualTimeDifference;
-            this.devData.GetVariable("ActualTimeDifference").Status = InstanceVariables.InstanceDataStatusTypes.Online;
+            this.devData.GetVariable("ActualTimeDifference").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
         }
     }
 }

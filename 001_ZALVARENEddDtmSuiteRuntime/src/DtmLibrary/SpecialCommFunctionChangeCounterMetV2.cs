@@ -159,7 +159,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                 // give 30.0.
                                 actualTimeDifference = (DateTime.Now.ToOADate() - timeDev.ToOADate()) * 24.0 * 3600.0;
                                 devData.GetVariable("ActualTimeDifference").ValueDbl = actualTimeDifference;
-                                devData.GetVariable("ActualTimeDifference").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.statusOnlineData;
+                                devData.GetVariable("ActualTimeDifference").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             }
 
                             // MB/CB changecounters
@@ -325,7 +325,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public void SetActualTimeDifference(ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables devdata)
         {
             devData.GetVariable("ActualTimeDifference").ValueDbl = actualTimeDifference;
-            devData.GetVariable("ActualTimeDifference").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.statusOnlineData;
+            devData.GetVariable("ActualTimeDifference").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
         }
     }
 }

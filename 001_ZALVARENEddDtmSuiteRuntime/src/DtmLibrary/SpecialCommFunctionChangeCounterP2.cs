@@ -161,7 +161,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                 actualTimeDifference = (((DateTime.Now.ToOADate() - rtcDateTime.ToOADate()) * 24) * 3600);
 
                                 devData.GetVariable("ActualTimeDifference").ValueDbl = actualTimeDifference;
-                                devData.GetVariable("ActualTimeDifference").Status = InstanceVariables.InstanceDataStatusTypes.instanceDataAvailable;
+                                devData.GetVariable("ActualTimeDifference").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             }
                             // Success is reported only after every counter value and the time
                             // difference have been stored.
@@ -225,7 +225,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public void SetActualTimeDifference(InstanceVariables devdata)
         {
             devData.GetVariable("ActualTimeDifference").ValueDbl = actualTimeDifference;
-            devData.GetVariable("ActualTimeDifference").Status = InstanceVariables.InstanceDataStatusTypes.instanceDataAvailable;
+            devData.GetVariable("ActualTimeDifference").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
         }
 
         /// <summary>
@@ -239,7 +239,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 ChangeCounter item = changeCounters.GetItem(changeCounterList[i]);
                 devData.GetVariable(changeCounterList[i]).ValueLong = item.CounterDevice;
-                devdata.GetVariable(changeCounterList[i]).Status = InstanceVariables.InstanceDataStatusTypes.instanceDataAvailable;
+                devdata.GetVariable(changeCounterList[i]).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             }
         }
         #endregion

@@ -270,21 +270,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 									actualTimeDifference = (DateTime.Now.ToOADate() - systemTime.ToOADate()) * 24 * 3600;
 								}
 								devData.GetVariable("ActualTimeDifference").ValueDbl = actualTimeDifference;
-								devData.GetVariable("ActualTimeDifference").Status = InstanceVariables.InstanceDataStatusTypes.OnlineData;
+								devData.GetVariable("ActualTimeDifference").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
 								// Save the actual device time values
 								devData.GetVariable("ActualDeviceTime").ValueDbl = systemTime.ToOADate();
-								devData.GetVariable("ActualDeviceTime").Status = InstanceVariables.InstanceDataStatusTypes.OnlineData;
+								devData.GetVariable("ActualDeviceTime").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
 								// Save the actual local and utc PC time
 								DateTime pcTime = DateTime.Now;
 								devData.GetVariable("ActualPcTime").ValueDbl = pcTime.ToOADate();
-								devData.GetVariable("ActualPcTime").Status = InstanceVariables.InstanceDataStatusTypes.OnlineData;
+								devData.GetVariable("ActualPcTime").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 								// The local value and the UTC value come from the same
 								// DateTime.Now reading, so the two stored values describe one
 								// instant.
 								devData.GetVariable("ActualPcTimeUtc").ValueDbl = pcTime.ToUniversalTime().ToOADate();
-								devData.GetVariable("ActualPcTimeUtc").Status = InstanceVariables.InstanceDataStatusTypes.OnlineData;
+								devData.GetVariable("ActualPcTimeUtc").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 							}
 
 							state = States.done;
@@ -349,7 +349,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if (parName != "")
             {
                 devdata.GetVariable(parName).ValueLong = globalModificationCounter;
-                devdata.GetVariable(parName).Status = InstanceVariables.InstanceDataStatusTypes.OnlineData;
+                devdata.GetVariable(parName).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             }
 
 
@@ -370,19 +370,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     devdata.GetVariable(parMinute).ValueInt = modificationDate.Minute;
                     devdata.GetVariable(parSecond).ValueInt = modificationDate.Second;
                     devdata.GetVariable("LastModificationDate").ValueDbl = modificationDate.ToOADate();
-                    devdata.GetVariable(parYear).Status = InstanceVariables.InstanceDataStatusTypes.OnlineData;
-                    devdata.GetVariable(parMonth).Status = InstanceVariables.InstanceDataStatusTypes.OnlineData;
-                    devdata.GetVariable(parDay).Status = InstanceVariables.InstanceDataStatusTypes.OnlineData;
-                    devdata.GetVariable(parHour).Status = InstanceVariables.InstanceDataStatusTypes.OnlineData;
-                    devdata.GetVariable(parMinute).Status = InstanceVariables.InstanceDataStatusTypes.OnlineData;
-                    devdata.GetVariable(parSecond).Status = InstanceVariables.InstanceDataStatusTypes.OnlineData;
-                    devdata.GetVariable("LastModificationDate").Status = InstanceVariables.InstanceDataStatusTypes.OnlineData;
+                    devdata.GetVariable(parYear).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                    devdata.GetVariable(parMonth).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                    devdata.GetVariable(parDay).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                    devdata.GetVariable(parHour).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                    devdata.GetVariable(parMinute).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                    devdata.GetVariable(parSecond).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                    devdata.GetVariable("LastModificationDate").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 }
                 else
                 {
                     // invalid date time received
                     devdata.GetVariable("LastModificationDate").ValueDbl = 0;
-                    devdata.GetVariable("LastModificationDate").Status = InstanceVariables.InstanceDataStatusTypes.Default;
+                    devdata.GetVariable("LastModificationDate").Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
                 }
             }
         }
@@ -395,7 +395,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             string parName = func.GetParNameGlobalChangeCounter();
             devData.GetVariable(parName).ValueLong = globalModificationCounter;
-            devData.GetVariable(parName).Status = InstanceVariables.InstanceDataStatusTypes.OnlineData;
+            devData.GetVariable(parName).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
         }
         /// <summary>
         /// Every listed name is expected to have a ChangeCounter from DoJob. Values are written to
@@ -408,7 +408,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 ChangeCounter c = changeCounters.GetItem(list[i]);
                 devData.GetVariable(list[i]).ValueLong = c.CounterDevice;
-                devdata.GetVariable(list[i]).Status = InstanceVariables.InstanceDataStatusTypes.OnlineData;
+                devdata.GetVariable(list[i]).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             }
         }
     }

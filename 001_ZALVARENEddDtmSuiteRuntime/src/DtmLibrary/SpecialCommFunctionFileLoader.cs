@@ -138,7 +138,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                             // Marking the cleared value Valid keeps it out of a
                                             // later download.
                                             devData.Variables[p.name].ValueStr = "";
-                                            devData.Variables[p.name].Status = InstanceVariables.InstanceDataStatusTypes.Valid;
+                                            devData.Variables[p.name].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                             break;
                                         case 0x00:
                                             String strVal = "";
@@ -169,7 +169,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                                 }
                                             }
                                             devData.Variables[p.name].ValueStr = strVal.Trim();
-                                            devData.Variables[p.name].Status = InstanceVariables.InstanceDataStatusTypes.Valid;
+                                            devData.Variables[p.name].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                             devData.Variables[p.name].ParameterStatus = 0;
                                             break;
                                         // Status Read is not Valid, so such a parameter is written
@@ -177,7 +177,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                         default:
                                             devData.Variables[p.name].ParameterStatus = comm.GetParameterStatus(x);
                                             devData.Variables[p.name].ValueStr = "";
-                                            devData.Variables[p.name].Status = InstanceVariables.InstanceDataStatusTypes.Read;
+                                            devData.Variables[p.name].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                             break;
                                     }
                                 }
@@ -202,7 +202,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         // Only parameters that are not Valid get slots and data, and the others
                         // stay out of the packet. Every listed name must resolve to a variable,
                         // since Status is read without a null check.
-                        if (devData.GetVariable(p.name).Status != InstanceVariables.InstanceDataStatusTypes.Valid)
+                        if (devData.GetVariable(p.name).Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                         {
                             if (fileNr == 3)
                             {
@@ -337,7 +337,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     p.nr = (int)par.GetPropertyValue("FileIndex", 0);
                     p.IsBinHex = (par.DtmDataType == InstanceVariables.InstanceDataTypes.BinHex ? true : false);
                     paramArray.Add(p);
-                    if (devData.GetVariable(par.Name).Status != InstanceVariables.InstanceDataStatusTypes.Valid)
+                    if (devData.GetVariable(par.Name).Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                         paramChanged = true;
                 }
             }

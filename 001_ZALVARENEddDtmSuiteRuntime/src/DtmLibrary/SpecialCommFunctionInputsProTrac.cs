@@ -176,17 +176,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             for (int i = 0; i < inpCount; i++)
                             {
                                 devData.GetVariable(parAdrName, "", 0, i).ValueInt = comm.GetDataInt(i);
-                                devData.GetVariable(parAdrName, "", 0, i).Status = InstanceVariables.InstanceDataStatusTypes.Valid;
+                                devData.GetVariable(parAdrName, "", 0, i).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                 if (applicationType == ProTracFunctions.Applications.stdSlave)
                                 {
                                     // The value slots are read back only for PAC, matching the
                                     // slots added in uploadStep1.
                                     devData.GetVariable(funcPt.GetInpAutostandardizeValName(devData), "", 0, i).ValueInt = comm.GetDataInt(offsetVal1 + i);
-                                    devData.GetVariable(funcPt.GetInpAutostandardizeValName(devData), "", 0, i).Status = InstanceVariables.InstanceDataStatusTypes.Valid;
+                                    devData.GetVariable(funcPt.GetInpAutostandardizeValName(devData), "", 0, i).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                     if (funcPt.IsCompatibleVersion("J", devData))
                                     {
                                         devData.GetVariable("InpAutostandardizeTrigger", "", 0, i).ValueInt = comm.GetDataInt(offsetVal2 + i);
-                                        devData.GetVariable("InpAutostandardizeTrigger", "", 0, i).Status = InstanceVariables.InstanceDataStatusTypes.Valid;
+                                        devData.GetVariable("InpAutostandardizeTrigger", "", 0, i).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                     }
                                 }
                             }
@@ -221,15 +221,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 for (int i = 0; i < inpCount; i++)
                 {
-                    if (devData.GetVariable(parAdrName, "", 0, i).Status != InstanceVariables.InstanceDataStatusTypes.Valid)
+                    if (devData.GetVariable(parAdrName, "", 0, i).Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                         downloadRequired = true;
                     if (applicationType == ProTracFunctions.Applications.stdSlave)
                     {
-                        if (devData.GetVariable(funcPt.GetInpAutostandardizeValName(devData), "", 0, i).Status != InstanceVariables.InstanceDataStatusTypes.Valid)
+                        if (devData.GetVariable(funcPt.GetInpAutostandardizeValName(devData), "", 0, i).Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                             downloadRequired = true;
                         if (funcPt.IsCompatibleVersion("J", devData))
                         {
-                            if (devData.GetVariable("InpAutostandardizeTrigger", "", 0, i).Status != InstanceVariables.InstanceDataStatusTypes.Valid)
+                            if (devData.GetVariable("InpAutostandardizeTrigger", "", 0, i).Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                                 downloadRequired = true;
                         }
                     }

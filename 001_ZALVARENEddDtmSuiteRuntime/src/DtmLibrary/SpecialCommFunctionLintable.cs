@@ -86,17 +86,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     for (i = 2; i < tableLength; i++)
                     {
                         // Before reading, every point from index 2 upward is preset to endValue
-                        // and marked ModifiedOffline. If the upload stops after the first two
+                        // and marked validModified. If the upload stops after the first two
                         // points, the rest of the table already holds the end value. Points 0 and
                         // 1 are left as they are because the first read overwrites them.
                         InstanceVariable vt = tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableX.ID, i));
                         vt.ValueStr = endValue.ToString();
 
-                        vt.Status = InstanceDataStatusTypes.ModifiedOffline;
+                        vt.Status = InstanceDataStatusTypes.validModified;
 
                         vt = tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableY.ID, i));
                         vt.ValueStr = endValue.ToString();
-                        vt.Status = InstanceDataStatusTypes.ModifiedOffline;
+                        vt.Status = InstanceDataStatusTypes.validModified;
                     }
                     // The first packet reads only points 0 and 1. The index string is
                     // "table,point,axis", where axis 0 is x and axis 1 is y. For example, table 3
@@ -123,19 +123,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         {
                             InstanceVariable vt = tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableX.ID, 0));
                             vt.ValueStr = comm.GetDataString(0);
-                            vt.Status = InstanceDataStatusTypes.ModifiedInSync;
+                            vt.Status = InstanceDataStatusTypes.allDataLoaded;
 
                             vt = tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableY.ID, 0));
                             vt.ValueStr = comm.GetDataString(1);
-                            vt.Status = InstanceDataStatusTypes.ModifiedInSync;
+                            vt.Status = InstanceDataStatusTypes.allDataLoaded;
 
                             vt = tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableX.ID, 1));
                             vt.ValueStr = comm.GetDataString(2);
-                            vt.Status = InstanceDataStatusTypes.ModifiedInSync;
+                            vt.Status = InstanceDataStatusTypes.allDataLoaded;
 
                             vt = tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableY.ID, 1));
                             vt.ValueStr = comm.GetDataString(3);
-                            vt.Status = InstanceDataStatusTypes.ModifiedInSync;
+                            vt.Status = InstanceDataStatusTypes.allDataLoaded;
 
                             // Point 1's x value decides whether more points are read. If it has
                             // already reached endValue, the table is treated as a two-point table
@@ -146,8 +146,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                 // Static pressure sensor only contains two values.
                                 // So leave the upload.
 
-                                tableX.Status = InstanceDataStatusTypes.ModifiedInSync;
-                                tableY.Status = InstanceDataStatusTypes.ModifiedInSync;
+                                tableX.Status = InstanceDataStatusTypes.allDataLoaded;
+                                tableY.Status = InstanceDataStatusTypes.allDataLoaded;
 
                                 state = States.done;
                                 success = true;
@@ -190,7 +190,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             {
                                 InstanceVariable vt = tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableX.ID, i));
                                 vt.ValueStr = comm.GetDataString(i);
-                                vt.Status = InstanceDataStatusTypes.ModifiedInSync;
+                                vt.Status = InstanceDataStatusTypes.allDataLoaded;
                             }
                             state = States.uploadStep3;
                         }
@@ -220,12 +220,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             {
                                 InstanceVariable vt = tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableY.ID, i));
                                 vt.ValueStr = comm.GetDataString(i);
-                                vt.Status = InstanceDataStatusTypes.ModifiedInSync;
+                                vt.Status = InstanceDataStatusTypes.allDataLoaded;
                             }
                             // The array status is set only after both x and y have been read. The
                             // tables count as in sync only after a complete upload.
-                            tableX.Status = InstanceDataStatusTypes.ModifiedInSync;
-                            tableY.Status = InstanceDataStatusTypes.ModifiedInSync;
+                            tableX.Status = InstanceDataStatusTypes.allDataLoaded;
+                            tableY.Status = InstanceDataStatusTypes.allDataLoaded;
 
                             state = States.done;
                             success = true;
@@ -282,15 +282,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             for (i = 0; i < tableLength; i++)
                             {
                                 InstanceVariable vt = tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableX.ID, i));
-                                vt.Status = InstanceDataStatusTypes.ModifiedInSync;
+                                vt.Status = InstanceDataStatusTypes.allDataLoaded;
                             }
                             for (i = 0; i < tableLength; i++)
                             {
                                 InstanceVariable vt = tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableY.ID, i));
-                                vt.Status = InstanceDataStatusTypes.ModifiedInSync;
+                                vt.Status = InstanceDataStatusTypes.allDataLoaded;
                             }
-                            tableX.Status = InstanceDataStatusTypes.ModifiedInSync;
-                            tableY.Status = InstanceDataStatusTypes.ModifiedInSync;
+                            tableX.Status = InstanceDataStatusTypes.allDataLoaded;
+                            tableY.Status = InstanceDataStatusTypes.allDataLoaded;
 
                             state = States.done;
                             success = true;
@@ -351,7 +351,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
         /// <summary>
         /// A transfer is needed when the "ChangeCounterLinTable" counter is present and no longer
-        /// equal, or when either table is not ModifiedInSync. If the counter is missing from the
+        /// equal, or when either table is not allDataLoaded. If the counter is missing from the
         /// list, only the table status decides.
         /// </summary>
         public bool UpDnloadRequired(ArrayList changeCounters)
@@ -370,11 +370,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     upDnloadRequired = true;
                 }
             }
-            if (!(tableX.Status == InstanceDataStatusTypes.ModifiedInSync))
+            if (!(tableX.Status == InstanceDataStatusTypes.allDataLoaded))
             {
                 upDnloadRequired = true;
             }
-            if (!(tableY.Status == InstanceDataStatusTypes.ModifiedInSync))
+            if (!(tableY.Status == InstanceDataStatusTypes.allDataLoaded))
             {
                 upDnloadRequired = true;
             }
@@ -398,11 +398,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     upDnloadRequired = true;
                 }
             }
-            if (!(tableX.Status == InstanceDataStatusTypes.ModifiedInSync))
+            if (!(tableX.Status == InstanceDataStatusTypes.allDataLoaded))
             {
                 upDnloadRequired = true;
             }
-            if (!(tableY.Status == InstanceDataStatusTypes.ModifiedInSync))
+            if (!(tableY.Status == InstanceDataStatusTypes.allDataLoaded))
             {
                 upDnloadRequired = true;
             }

@@ -113,22 +113,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					{
 						InstanceVariable var = tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableX.ID, idx));
 						var.ValueStr = "0";
-						var.Status = InstanceVariables.InstanceDataStatusTypes.invalid;
+						var.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
 						var = tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableY.ID, idx));
 						var.ValueStr = "0";
-						var.Status = InstanceVariables.InstanceDataStatusTypes.invalid;
+						var.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
 						if (densityTempLoad)
 						{
 							var = tableProcessTemp.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableProcessTemp.ID, idx));
 							var.ValueStr = "0";
-							var.Status = InstanceVariables.InstanceDataStatusTypes.invalid;
+							var.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
 						}
 						var = tableCalDate.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableCalDate.ID, idx));
 						var.ValueStr = "0";
-						var.Status = InstanceVariables.InstanceDataStatusTypes.invalid;
+						var.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
 						var = tableActive.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableActive.ID, idx));
 						var.ValueStr = "0";
-						var.Status = InstanceVariables.InstanceDataStatusTypes.invalid;
+						var.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
 					}
 
 					this.comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
@@ -176,15 +176,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 							{
 								InstanceVariable var = tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableX.ID, idx));
 								var.ValueStr = comm.GetDataFloat((idx * 10) + 1).ToString();
-								var.Status = InstanceVariables.InstanceDataStatusTypes.refreshedText;
+								var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 								var = tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableY.ID, idx));
 								var.ValueStr = comm.GetDataFloat((idx * 10) + 2).ToString();
-								var.Status = InstanceVariables.InstanceDataStatusTypes.refreshedText;
+								var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 								if (densityTempLoad)
 								{
 									var = tableProcessTemp.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableProcessTemp.ID, idx));
 									var.ValueStr = comm.GetDataFloat((idx * 10) + 3).ToString();
-									var.Status = InstanceVariables.InstanceDataStatusTypes.refreshedText;
+									var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 								}
 								var = tableCalDate.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableCalDate.ID, idx));
 								byte[] calBytes = comm.GetDataArray((idx * 10) + 4);
@@ -205,21 +205,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 								// stored as a UTC OLE date. downloadCalibrationTime applies the
 								// reverse shift and converts back to local time.
 								var.ValueDbl = calDate.AddSeconds(devData.GetVariable("ActualTimeDifference").ValueDbl).ToUniversalTime().ToOADate();
-								var.Status = InstanceVariables.InstanceDataStatusTypes.refreshedText;
+								var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 								if (ptFunc.IsCompatibleVersion("C", devData))
 								{
 									var = tableActive.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableActive.ID, idx));
 									var.ValueStr = comm.GetDataInt((idx * 10) + 5).ToString();
-									var.Status = InstanceVariables.InstanceDataStatusTypes.refreshedText;
+									var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 								}
 							}
-							tableX.Status = InstanceVariables.InstanceDataStatusTypes.refreshedText;
-							tableY.Status = InstanceVariables.InstanceDataStatusTypes.refreshedText;
+							tableX.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+							tableY.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 							if (densityTempLoad)
-								tableProcessTemp.Status = InstanceVariables.InstanceDataStatusTypes.refreshedText;
-							tableCalDate.Status = InstanceVariables.InstanceDataStatusTypes.refreshedText;
+								tableProcessTemp.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+							tableCalDate.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 							if (ptFunc.IsCompatibleVersion("C", devData))
-								tableActive.Status = InstanceVariables.InstanceDataStatusTypes.refreshedText;
+								tableActive.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 							this.state = States.done;
 						}
 						else
@@ -394,26 +394,26 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 							for (int idx = 0; idx < usedPoints; idx++)
 							{
 								InstanceVariable var = tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableX.ID, idx));
-								var.Status = InstanceVariables.InstanceDataStatusTypes.refreshedText;
+								var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 								var = tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableY.ID, idx));
-								var.Status = InstanceVariables.InstanceDataStatusTypes.refreshedText;
+								var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 								if (densityTempLoad)
 								{
 									var = tableProcessTemp.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableProcessTemp.ID, idx));
-									var.Status = InstanceVariables.InstanceDataStatusTypes.refreshedText;
+									var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 								}
 								if (ptFunc.IsCompatibleVersion("C", devData))
 								{
 									var = tableActive.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableActive.ID, idx));
-									var.Status = InstanceVariables.InstanceDataStatusTypes.refreshedText;
+									var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 								}
 							}
-							tableX.Status = InstanceVariables.InstanceDataStatusTypes.refreshedText;
-							tableY.Status = InstanceVariables.InstanceDataStatusTypes.refreshedText;
+							tableX.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+							tableY.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 							if (densityTempLoad)
-								tableProcessTemp.Status = InstanceVariables.InstanceDataStatusTypes.refreshedText;
+								tableProcessTemp.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 							if (ptFunc.IsCompatibleVersion("C", devData))
-								tableActive.Status = InstanceVariables.InstanceDataStatusTypes.refreshedText;
+								tableActive.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 							// The point count is written only after the points themselves succeed,
 							// so a failed point write leaves the device's count unchanged.
 							this.state = States.downloadUsedPoints;
@@ -514,9 +514,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 							for (int idx = 0; idx < usedPoints; idx++)
 							{
 								InstanceVariable var = tableCalDate.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableCalDate.ID, idx));
-								var.Status = InstanceVariables.InstanceDataStatusTypes.refreshedText;
+								var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 							}
-							tableCalDate.Status = InstanceVariables.InstanceDataStatusTypes.refreshedText;
+							tableCalDate.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 							this.state = States.done;
 						}
 						else
@@ -575,7 +575,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		}
 		/// <summary>
 		/// Returns true when the ChangeCounterLinData counter for this application exists and
-		/// differs, or when the X or Y table is not marked refreshedText. A missing counter alone
+		/// differs, or when the X or Y table is not marked allDataLoaded. A missing counter alone
 		/// does not force a transfer.
 		/// </summary>
 		public bool UpDnloadRequired(ArrayList changeCounters)
@@ -591,11 +591,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					ret = true;
 				}
 			}
-			if(! (((InstanceVariable)tableX).Status == InstanceVariables.InstanceDataStatusTypes.refreshedText))
+			if(! (((InstanceVariable)tableX).Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded))
 			{
 				ret = true;
 			}
-			if(! (((InstanceVariable)tableY).Status == InstanceVariables.InstanceDataStatusTypes.refreshedText))
+			if(! (((InstanceVariable)tableY).Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded))
 			{
 				ret = true;
 			}

@@ -242,25 +242,25 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     {
                         InstanceVariable variable = tableCountRate.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableCountRate.ID, i));
                         variable.ValueStr = "0";
-                        variable.Status = InstanceVariables.InstanceDataStatusTypes.ChangedNotLoaded;
+                        variable.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
                         variable = tableFlow.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableFlow.ID, i));
                         variable.ValueStr = "0";
-                        variable.Status = InstanceVariables.InstanceDataStatusTypes.ChangedNotLoaded;
+                        variable.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
                         variable = tableWeight.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableWeight.ID, i));
                         variable.ValueStr = "0";
-                        variable.Status = InstanceVariables.InstanceDataStatusTypes.ChangedNotLoaded;
+                        variable.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
                         variable = tablePeriod.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tablePeriod.ID, i));
                         variable.ValueStr = "0";
-                        variable.Status = InstanceVariables.InstanceDataStatusTypes.ChangedNotLoaded;
+                        variable.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
                         variable = tableSpeed.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableSpeed.ID, i));
                         variable.ValueStr = "0";
-                        variable.Status = InstanceVariables.InstanceDataStatusTypes.ChangedNotLoaded;
+                        variable.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
                         variable = tableCalDate.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableCalDate.ID, i));
                         variable.ValueStr = "0";
-                        variable.Status = InstanceVariables.InstanceDataStatusTypes.ChangedNotLoaded;
+                        variable.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
                         variable = tableActive.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableActive.ID, i));
                         variable.ValueStr = "0";
-                        variable.Status = InstanceVariables.InstanceDataStatusTypes.ChangedNotLoaded;
+                        variable.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
                     }
                    
                     comm = commServer.NewCommPacket (NetCommWrapper.Command.upload);
@@ -310,19 +310,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             {
                                 InstanceVariable variable = tableCountRate.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableCountRate.ID, i));
                                 variable.ValueStr = comm.GetDataFloat (i * 10 + 1).ToString ();
-                                variable.Status = InstanceVariables.InstanceDataStatusTypes.Loaded;
+                                variable.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                 variable = tableFlow.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableFlow.ID, i));
                                 variable.ValueStr = comm.GetDataFloat (i * 10 + 2).ToString ();
-                                variable.Status = InstanceVariables.InstanceDataStatusTypes.Loaded;
+                                variable.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                 variable = tableWeight.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableWeight.ID, i));
                                 variable.ValueStr = comm.GetDataFloat (i * 10 + 3).ToString ();
-                                variable.Status = InstanceVariables.InstanceDataStatusTypes.Loaded;
+                                variable.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                 variable = tablePeriod.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tablePeriod.ID, i));
                                 variable.ValueStr = comm.GetDataFloat (i * 10 + 4).ToString ();
-                                variable.Status = InstanceVariables.InstanceDataStatusTypes.Loaded;
+                                variable.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                 variable = tableSpeed.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableSpeed.ID, i));
                                 variable.ValueStr = comm.GetDataFloat (i * 10 + 5).ToString ();
-                                variable.Status = InstanceVariables.InstanceDataStatusTypes.Loaded;
+                                variable.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                 variable = tableCalDate.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableCalDate.ID, i));
                                 // The date arrives as six bytes: year since 2000, month, day,
                                 // hour, minute and second. For example, bytes 24,3,15,8,30,0 give
@@ -343,18 +343,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                 // The date is stored as an OLE Automation date (a double), so the
                                 // download step converts it back with FromOADate.
                                 variable.ValueDbl = calTime.ToOADate ();
-                                variable.Status = InstanceVariables.InstanceDataStatusTypes.Loaded;
+                                variable.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                 variable = tableActive.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableActive.ID, i));
                                 variable.ValueStr = comm.GetDataInt (i * 10 + 7).ToString ();
-                                variable.Status = InstanceVariables.InstanceDataStatusTypes.Loaded;
+                                variable.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             }
-                            tableCountRate.Status = InstanceVariables.InstanceDataStatusTypes.Loaded;
-                            tableFlow.Status = InstanceVariables.InstanceDataStatusTypes.Loaded;
-                            tableWeight.Status = InstanceVariables.InstanceDataStatusTypes.Loaded;
-                            tablePeriod.Status = InstanceVariables.InstanceDataStatusTypes.Loaded;
-                            tableSpeed.Status = InstanceVariables.InstanceDataStatusTypes.Loaded;
-                            tableCalDate.Status = InstanceVariables.InstanceDataStatusTypes.Loaded;
-                            tableActive.Status = InstanceVariables.InstanceDataStatusTypes.Loaded;
+                            tableCountRate.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                            tableFlow.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                            tableWeight.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                            tablePeriod.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                            tableSpeed.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                            tableCalDate.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                            tableActive.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             state = States.done;
                         }
                         else
@@ -551,23 +551,23 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             for (int i = 0; i < usedPoints; i++)
                             {
                                 InstanceVariable variable = tableCountRate.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableCountRate.ID, i));
-                                variable.Status = InstanceVariables.InstanceDataStatusTypes.Loaded;
+                                variable.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                 variable = tableWeight.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableWeight.ID, i));
-                                variable.Status = InstanceVariables.InstanceDataStatusTypes.Loaded;
+                                variable.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                 variable = tablePeriod.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tablePeriod.ID, i));
-                                variable.Status = InstanceVariables.InstanceDataStatusTypes.Loaded;
+                                variable.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                 variable = tableSpeed.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableSpeed.ID, i));
-                                variable.Status = InstanceVariables.InstanceDataStatusTypes.Loaded;
+                                variable.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                 variable = tableActive.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableActive.ID, i));
-                                variable.Status = InstanceVariables.InstanceDataStatusTypes.Loaded;
+                                variable.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             }
-                            tableCountRate.Status = InstanceVariables.InstanceDataStatusTypes.Loaded;
-                            tableFlow.Status = InstanceVariables.InstanceDataStatusTypes.Loaded;
-                            tableWeight.Status = InstanceVariables.InstanceDataStatusTypes.Loaded;
-                            tablePeriod.Status = InstanceVariables.InstanceDataStatusTypes.Loaded;
-                            tableSpeed.Status = InstanceVariables.InstanceDataStatusTypes.Loaded;
-                            tableCalDate.Status = InstanceVariables.InstanceDataStatusTypes.Loaded;
-                            tableActive.Status = InstanceVariables.InstanceDataStatusTypes.Loaded;
+                            tableCountRate.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                            tableFlow.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                            tableWeight.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                            tablePeriod.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                            tableSpeed.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                            tableCalDate.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                            tableActive.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             state = States.downloadUsedPoints;
                         }
                         else
@@ -661,9 +661,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             for (int i = 0; i < usedPoints; i++)
                             {
                                 InstanceVariable variable = tableCalDate.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableCalDate.ID, i));
-                                variable.Status = InstanceVariables.InstanceDataStatusTypes.Loaded;
+                                variable.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             }
-                            tableCalDate.Status = InstanceVariables.InstanceDataStatusTypes.Loaded;
+                            tableCalDate.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             state = States.done;
                         }
                         else
@@ -735,23 +735,23 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 }
             }
 
-            if (tableCountRate.Status != InstanceVariables.InstanceDataStatusTypes.Loaded)
+            if (tableCountRate.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
             {
                 ret = true; //upload required
             }
-            if (tableFlow.Status != InstanceVariables.InstanceDataStatusTypes.Loaded)
+            if (tableFlow.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
             {
                 ret = true; //upload required
             }
-            if (tableWeight.Status != InstanceVariables.InstanceDataStatusTypes.Loaded)
+            if (tableWeight.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
             {
                 ret = true; //upload required
             } 
-            if (tablePeriod.Status != InstanceVariables.InstanceDataStatusTypes.Loaded)
+            if (tablePeriod.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
             {
                 ret = true; //upload required
             }
-            if (tableSpeed.Status != InstanceVariables.InstanceDataStatusTypes.Loaded)
+            if (tableSpeed.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
             {
                 ret = true; //upload required
             }

@@ -101,22 +101,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
           {
             var = tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableX.ID, i));
             var.ValueStr = "0";
-            var.Status = InstanceVariables.InstanceDataStatusTypes.commOnly;
+            var.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
             var = tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableY.ID, i));
             var.ValueStr = "0";
-            var.Status = InstanceVariables.InstanceDataStatusTypes.commOnly;
+            var.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
             if (app == "Density")
             {
               var = tableProcessTemp.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableProcessTemp.ID, i));
               var.ValueStr = "0";
-              var.Status = InstanceVariables.InstanceDataStatusTypes.commOnly;
+              var.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
             }
             var = tableCalDate.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableCalDate.ID, i));
             var.ValueStr = "0";
-            var.Status = InstanceVariables.InstanceDataStatusTypes.commOnly;
+            var.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
             var = tableActive.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableActive.ID, i));
             var.ValueStr = "0";
-            var.Status = InstanceVariables.InstanceDataStatusTypes.commOnly;
+            var.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
           }
 
           comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
@@ -152,13 +152,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                 var = tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableX.ID, i));
                 var.ValueStr = data[0].GetDataFloat.ToString();
-                var.Status = InstanceVariables.InstanceDataStatusTypes.valid;
+                var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 var = tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableY.ID, i));
                 var.ValueStr = data[1].GetDataFloat.ToString();
-                var.Status = InstanceVariables.InstanceDataStatusTypes.valid;
+                var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 var = tableActive.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableActive.ID, i));
                 var.ValueStr = data[2].GetDataByte.ToString();
-                var.Status = InstanceVariables.InstanceDataStatusTypes.valid;
+                var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                 var = tableCalDate.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableCalDate.ID, i));
                 // The device stores the date as seconds since 1970-01-01. A raw value of 86400
@@ -168,22 +168,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // stored as an OLE automation date. The download step undoes this in the reverse
                 // order.
                 var.ValueDbl = calDate.AddSeconds(devData.GetVariable("ActualTimeDifference").ValueDbl).ToUniversalTime().ToOADate();
-                var.Status = InstanceVariables.InstanceDataStatusTypes.valid;
+                var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                 if (app == "Density")
                 {
                   var = tableProcessTemp.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableProcessTemp.ID, i));
                   var.ValueStr = data[4].GetDataFloat.ToString();
-                  var.Status = InstanceVariables.InstanceDataStatusTypes.valid;
+                  var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 }
               }
               // The whole tables are marked valid only after every row has been parsed, so a
               // failed read leaves them not valid.
-              tableX.Status = InstanceVariables.InstanceDataStatusTypes.valid;
-              tableY.Status = InstanceVariables.InstanceDataStatusTypes.valid;
-              if (app == "Density") tableProcessTemp.Status = InstanceVariables.InstanceDataStatusTypes.valid;
-              tableCalDate.Status = InstanceVariables.InstanceDataStatusTypes.valid;
-              tableActive.Status = InstanceVariables.InstanceDataStatusTypes.valid;
+              tableX.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+              tableY.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+              if (app == "Density") tableProcessTemp.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+              tableCalDate.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+              tableActive.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
               state = States.done;
             }
             else
@@ -342,21 +342,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
               for (int i = 0; i < usedPoints; i++)
               {
                 var = tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableX.ID, i));
-                var.Status = InstanceVariables.InstanceDataStatusTypes.valid;
+                var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 var = tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableY.ID, i));
-                var.Status = InstanceVariables.InstanceDataStatusTypes.valid;
+                var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 if (app == "Density")
                 {
                   var = tableProcessTemp.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableProcessTemp.ID, i));
-                  var.Status = InstanceVariables.InstanceDataStatusTypes.valid;
+                  var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 }
                 var = tableActive.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableActive.ID, i));
-                var.Status = InstanceVariables.InstanceDataStatusTypes.valid;
+                var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
               }
-              tableX.Status = InstanceVariables.InstanceDataStatusTypes.valid;
-              tableY.Status = InstanceVariables.InstanceDataStatusTypes.valid;
-              if (app == "Density") tableProcessTemp.Status = InstanceVariables.InstanceDataStatusTypes.valid;
-              tableActive.Status = InstanceVariables.InstanceDataStatusTypes.valid;
+              tableX.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+              tableY.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+              if (app == "Density") tableProcessTemp.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+              tableActive.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
               // The row count is written only after all rows were accepted, so the device never
               // announces rows that have not yet been written.
@@ -485,11 +485,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
           updnRequired = true;
         }
       }
-      if (tableX.Status != InstanceVariables.InstanceDataStatusTypes.valid)
+      if (tableX.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
       {
         updnRequired = true;
       }
-      if (tableY.Status != InstanceVariables.InstanceDataStatusTypes.valid)
+      if (tableY.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
       {
         updnRequired = true;
       }

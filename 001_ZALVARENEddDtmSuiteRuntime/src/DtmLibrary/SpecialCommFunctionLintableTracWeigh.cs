@@ -267,25 +267,25 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
           {
             InstanceVariable varTemp = tableCountRate.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableCountRate.ID, i));
             varTemp.ValueStr = "0";
-            varTemp.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusUploaded;
+            varTemp.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             varTemp = tableFlow.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableFlow.ID, i));
             varTemp.ValueStr = "0";
-            varTemp.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusUploaded;
+            varTemp.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             varTemp = tableWeight.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableWeight.ID, i));
             varTemp.ValueStr = "0";
-            varTemp.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusUploaded;
+            varTemp.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             varTemp = tablePeriod.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tablePeriod.ID, i));
             varTemp.ValueStr = "0";
-            varTemp.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusUploaded;
+            varTemp.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             varTemp = tableSpeed.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableSpeed.ID, i));
             varTemp.ValueStr = "0";
-            varTemp.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusUploaded;
+            varTemp.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             varTemp = tableCalDate.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableCalDate.ID, i));
             varTemp.ValueStr = "0";
-            varTemp.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusUploaded;
+            varTemp.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             varTemp = tableActive.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableActive.ID, i));
             varTemp.ValueStr = "0";
-            varTemp.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusUploaded;
+            varTemp.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
           }
 
           comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
@@ -322,19 +322,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                 InstanceVariable varTemp = tableCountRate.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableCountRate.ID, i));
                 varTemp.ValueStr = returnData[0].GetDataFloat.ToString();
-                varTemp.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusWritten;
+                varTemp.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 varTemp = tablePeriod.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tablePeriod.ID, i));
                 varTemp.ValueStr = returnData[1].GetDataFloat.ToString();
-                varTemp.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusWritten;
+                varTemp.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 varTemp = tableWeight.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableWeight.ID, i));
                 varTemp.ValueStr = returnData[2].GetDataFloat.ToString();
-                varTemp.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusWritten;
+                varTemp.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 varTemp = tableSpeed.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableSpeed.ID, i));
                 varTemp.ValueStr = returnData[3].GetDataFloat.ToString();
-                varTemp.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusWritten;
+                varTemp.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 varTemp = tableActive.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableActive.ID, i));
                 varTemp.ValueStr = returnData[4].GetDataByte.ToString();
-                varTemp.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusWritten;
+                varTemp.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                 returnData = new VvoStructElement[1];
                 returnData[0] = new VvoStructElement("Value", "FLOAT");
@@ -342,7 +342,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                 varTemp = tableFlow.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableFlow.ID, i));
                 varTemp.ValueStr = returnData[0].GetDataFloat.ToString();
-                varTemp.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusWritten;
+                varTemp.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                 returnData = new VvoStructElement[1];
                 returnData[0] = new VvoStructElement("SecondsSince_1_1_1970", "ULONG");
@@ -354,15 +354,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // offset before storing it as an OLE Automation date.
                 calDate = new DateTime(1970, 1, 1).AddSeconds(returnData[0].GetDataUInt32);
                 varTemp.ValueDbl = calDate.ToUniversalTime().ToOADate();
-                varTemp.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusWritten;
+                varTemp.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
               }
-              tableCountRate.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusWritten;
-              tableFlow.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusWritten;
-              tableWeight.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusWritten;
-              tablePeriod.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusWritten;
-              tableSpeed.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusWritten;
-              tableCalDate.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusWritten;
-              tableActive.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusWritten;
+              tableCountRate.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+              tableFlow.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+              tableWeight.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+              tablePeriod.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+              tableSpeed.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+              tableCalDate.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+              tableActive.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
               state = States.done;
             }
             else
@@ -543,24 +543,24 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
               for (int i = 0; i < usedPoints; i++)
               {
                 InstanceVariable varTemp = tableCountRate.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableCountRate.ID, i));
-                varTemp.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusWritten;
+                varTemp.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 varTemp = tableWeight.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableWeight.ID, i));
-                varTemp.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusWritten;
+                varTemp.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 varTemp = tablePeriod.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tablePeriod.ID, i));
-                varTemp.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusWritten;
+                varTemp.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 varTemp = tableSpeed.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableSpeed.ID, i));
-                varTemp.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusWritten;
+                varTemp.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 varTemp = tableActive.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableActive.ID, i));
-                varTemp.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusWritten;
+                varTemp.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
               }
 
-              tableCountRate.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusWritten;
-              tableFlow.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusWritten;
-              tableWeight.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusWritten;
-              tablePeriod.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusWritten;
-              tableSpeed.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusWritten;
-              tableCalDate.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusWritten;
-              tableActive.Status = InstanceVariables.InstanceDataStatusTypes.itemstatusWritten;
+              tableCountRate.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+              tableFlow.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+              tableWeight.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+              tablePeriod.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+              tableSpeed.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+              tableCalDate.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+              tableActive.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
               // The row count is written after the rows, so the device's count changes only once
               // the row data has been accepted.
               state = States.downloadUsedPoints;
@@ -696,23 +696,23 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         }
       }
 
-      if (tableCountRate.Status != InstanceVariables.InstanceDataStatusTypes.itemstatusWritten)
+      if (tableCountRate.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
       {
         DnLoadRequired = true;
       }
-      if (tableFlow.Status != InstanceVariables.InstanceDataStatusTypes.itemstatusWritten)
+      if (tableFlow.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
       {
         DnLoadRequired = true;
       }
-      if (tableWeight.Status != InstanceVariables.InstanceDataStatusTypes.itemstatusWritten)
+      if (tableWeight.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
       {
         DnLoadRequired = true;
       }
-      if (tablePeriod.Status != InstanceVariables.InstanceDataStatusTypes.itemstatusWritten)
+      if (tablePeriod.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
       {
         DnLoadRequired = true;
       }
-      if (tableSpeed.Status != InstanceVariables.InstanceDataStatusTypes.itemstatusWritten)
+      if (tableSpeed.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
       {
         DnLoadRequired = true;
       }

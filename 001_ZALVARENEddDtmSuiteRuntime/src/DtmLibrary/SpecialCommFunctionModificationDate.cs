@@ -70,7 +70,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // The local value is marked valid before the device confirms the write, and
                     // the wait state does not inspect the comm status.
                     devData.Variables["LastModificationDate"].ValueDbl = dt.ToOADate();
-                    devData.Variables["LastModificationDate"].Status = InstanceVariables.InstanceDataStatusTypes.valid;
+                    devData.Variables["LastModificationDate"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                     state = States.downloadStep1Wait;
                     break;
                 case States.downloadStep1Wait:
@@ -114,7 +114,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                 d = new DateTime(1970, 1, 1); 
                             }
                             devData.Variables["LastModificationDate"].ValueDbl = d.ToOADate();
-                            devData.Variables["LastModificationDate"].Status = InstanceVariables.InstanceDataStatusTypes.valid;
+                            devData.Variables["LastModificationDate"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                             state = States.done;
                             success = true;

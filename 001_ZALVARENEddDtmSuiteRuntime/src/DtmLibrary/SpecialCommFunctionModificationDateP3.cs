@@ -181,20 +181,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 devdata.GetVariable(parNameLastModificationDateStandardChangeSecond).ValueInt = modificationDate.Second;
                 devdata.GetVariable("LastModificationDate").ValueDbl = modificationDate.ToOADate();
 
-                devdata.GetVariable(parNameLastModificationDateStandardChangeYear).Status = InstanceVariables.InstanceDataStatusTypes.valid;
-                devdata.GetVariable(parNameLastModificationDateStandardChangeMonth).Status = InstanceVariables.InstanceDataStatusTypes.valid;
-                devdata.GetVariable(parNameLastModificationDateStandardChangeDay).Status = InstanceVariables.InstanceDataStatusTypes.valid;
-                devdata.GetVariable(parNameLastModificationDateStandardChangeHour).Status = InstanceVariables.InstanceDataStatusTypes.valid;
-                devdata.GetVariable(parNameLastModificationDateStandardChangeMinute).Status = InstanceVariables.InstanceDataStatusTypes.valid;
-                devdata.GetVariable(parNameLastModificationDateStandardChangeSecond).Status = InstanceVariables.InstanceDataStatusTypes.valid;
-                devdata.GetVariable("LastModificationDate").Status = InstanceVariables.InstanceDataStatusTypes.valid;
+                devdata.GetVariable(parNameLastModificationDateStandardChangeYear).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                devdata.GetVariable(parNameLastModificationDateStandardChangeMonth).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                devdata.GetVariable(parNameLastModificationDateStandardChangeDay).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                devdata.GetVariable(parNameLastModificationDateStandardChangeHour).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                devdata.GetVariable(parNameLastModificationDateStandardChangeMinute).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                devdata.GetVariable(parNameLastModificationDateStandardChangeSecond).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                devdata.GetVariable("LastModificationDate").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             }
             else
             {
                 // With no usable date, the combined value is cleared to 0.0 and marked
-                // notAvailable, and the per-field variables are left unchanged.
+                // defaultData, and the per-field variables are left unchanged.
                 devdata.GetVariable("LastModificationDate").ValueDbl = 0.0;
-                devdata.GetVariable("LastModificationDate").Status = InstanceVariables.InstanceDataStatusTypes.notAvailable;
+                devdata.GetVariable("LastModificationDate").Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
             }
         }
     }

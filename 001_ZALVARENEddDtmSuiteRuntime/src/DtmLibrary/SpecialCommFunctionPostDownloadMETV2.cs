@@ -64,8 +64,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     comm = commServer.NewCommPacket(Command.download);
                     // A view is written only when its MeasuredVariables or MeasuredVariableFormat
                     // value is not in normal status. Otherwise its packet slot stays empty.
-                    if ((devData.GetVariable("DisplayViewAb18MeasuredVariables").Status != InstanceVariables.InstanceDataStatusTypes.STATUS_NORMAL)
-                    || (devData.GetVariable("DisplayViewAb18MeasuredVariableFormat").Status != InstanceVariables.InstanceDataStatusTypes.STATUS_NORMAL))
+                    if ((devData.GetVariable("DisplayViewAb18MeasuredVariables").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
+                    || (devData.GetVariable("DisplayViewAb18MeasuredVariableFormat").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded))
                     {
                         // Slot numbers leave gaps (0-2, 10-12, 20-22), so each display-view group
                         // has its own slot range. Both passes must use the same slots and index
@@ -73,14 +73,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         comm.AddParameter(0, 149, true, CommJob.IndexBytes("1,18,3"));
                         comm.SetData(0, devData.GetVariable("DisplayViewAb18MeasuredVariables").ValueStr == "1" ? "0" : "1");
                     };
-                    if ((devData.GetVariable("DisplayViewAb19MeasuredVariables").Status != InstanceVariables.InstanceDataStatusTypes.STATUS_NORMAL)
-                        || (devData.GetVariable("DisplayViewAb19MeasuredVariableFormat").Status != InstanceVariables.InstanceDataStatusTypes.STATUS_NORMAL))
+                    if ((devData.GetVariable("DisplayViewAb19MeasuredVariables").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
+                        || (devData.GetVariable("DisplayViewAb19MeasuredVariableFormat").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded))
                     {
                         comm.AddParameter(1, 149, true, CommJob.IndexBytes("1,19,3"));
                         comm.SetData(1, devData.GetVariable("DisplayViewAb19MeasuredVariables").ValueStr == "1" ? "0" : "1");
                     }
-                    if ((devData.GetVariable("DisplayViewAb20MeasuredVariables").Status != InstanceVariables.InstanceDataStatusTypes.STATUS_NORMAL)
-                        || (devData.GetVariable("DisplayViewAb20MeasuredVariableFormat").Status != InstanceVariables.InstanceDataStatusTypes.STATUS_NORMAL))
+                    if ((devData.GetVariable("DisplayViewAb20MeasuredVariables").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
+                        || (devData.GetVariable("DisplayViewAb20MeasuredVariableFormat").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded))
                     {
                         comm.AddParameter(2, 149, true, CommJob.IndexBytes("1,20,3"));
                         comm.SetData(2, devData.GetVariable("DisplayViewAb20MeasuredVariables").ValueStr == "1" ? "0" : "1");
@@ -88,20 +88,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // With a DisplayViews value of 0 or 1, only views 18-20 are written.
                     if (displayViews > 1)
                     {
-                        if ((devData.GetVariable("DisplayViewAb21MeasuredVariables").Status != InstanceVariables.InstanceDataStatusTypes.STATUS_NORMAL)
-                            || (devData.GetVariable("DisplayViewAb21MeasuredVariableFormat").Status != InstanceVariables.InstanceDataStatusTypes.STATUS_NORMAL))
+                        if ((devData.GetVariable("DisplayViewAb21MeasuredVariables").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
+                            || (devData.GetVariable("DisplayViewAb21MeasuredVariableFormat").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded))
                         {
                             comm.AddParameter(10, 149, true, CommJob.IndexBytes("1,21,3"));
                             comm.SetData(10, devData.GetVariable("DisplayViewAb21MeasuredVariables").ValueStr == "1" ? "0" : "1");
                         };
-                        if ((devData.GetVariable("DisplayViewAb22MeasuredVariables").Status != InstanceVariables.InstanceDataStatusTypes.STATUS_NORMAL)
-                            || (devData.GetVariable("DisplayViewAb22MeasuredVariableFormat").Status != InstanceVariables.InstanceDataStatusTypes.STATUS_NORMAL))
+                        if ((devData.GetVariable("DisplayViewAb22MeasuredVariables").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
+                            || (devData.GetVariable("DisplayViewAb22MeasuredVariableFormat").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded))
                         {
                             comm.AddParameter(11, 149, true, CommJob.IndexBytes("1,22,3"));
                             comm.SetData(11, devData.GetVariable("DisplayViewAb22MeasuredVariables").ValueStr == "1" ? "0" : "1");
                         };
-                        if ((devData.GetVariable("DisplayViewAb23MeasuredVariables").Status != InstanceVariables.InstanceDataStatusTypes.STATUS_NORMAL)
-                            || (devData.GetVariable("DisplayViewAb23MeasuredVariableFormat").Status != InstanceVariables.InstanceDataStatusTypes.STATUS_NORMAL))
+                        if ((devData.GetVariable("DisplayViewAb23MeasuredVariables").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
+                            || (devData.GetVariable("DisplayViewAb23MeasuredVariableFormat").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded))
                         {
                             comm.AddParameter(12, 149, true, CommJob.IndexBytes("1,23,3"));
                             comm.SetData(12, devData.GetVariable("DisplayViewAb23MeasuredVariables").ValueStr == "1" ? "0" : "1");
@@ -109,20 +109,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     };
                     if (displayViews > 2)
                     {
-                        if ((devData.GetVariable("DisplayViewAb24MeasuredVariables").Status != InstanceVariables.InstanceDataStatusTypes.STATUS_NORMAL)
-                            || (devData.GetVariable("DisplayViewAb24MeasuredVariableFormat").Status != InstanceVariables.InstanceDataStatusTypes.STATUS_NORMAL))
+                        if ((devData.GetVariable("DisplayViewAb24MeasuredVariables").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
+                            || (devData.GetVariable("DisplayViewAb24MeasuredVariableFormat").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded))
                         {
                             comm.AddParameter(20, 149, true, CommJob.IndexBytes("1,24,3"));
                             comm.SetData(20, devData.GetVariable("DisplayViewAb24MeasuredVariables").ValueStr == "1" ? "0" : "1");
                         };
-                        if ((devData.GetVariable("DisplayViewAb25MeasuredVariables").Status != InstanceVariables.InstanceDataStatusTypes.STATUS_NORMAL)
-                            || (devData.GetVariable("DisplayViewAb25MeasuredVariableFormat").Status != InstanceVariables.InstanceDataStatusTypes.STATUS_NORMAL))
+                        if ((devData.GetVariable("DisplayViewAb25MeasuredVariables").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
+                            || (devData.GetVariable("DisplayViewAb25MeasuredVariableFormat").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded))
                         {
                             comm.AddParameter(21, 149, true, CommJob.IndexBytes("1,25,3"));
                             comm.SetData(21, devData.GetVariable("DisplayViewAb25MeasuredVariables").ValueStr == "1" ? "0" : "1");
                         };
-                        if ((devData.GetVariable("DisplayViewAb26MeasuredVariables").Status != InstanceVariables.InstanceDataStatusTypes.STATUS_NORMAL)
-                            || (devData.GetVariable("DisplayViewAb26MeasuredVariableFormat").Status != InstanceVariables.InstanceDataStatusTypes.STATUS_NORMAL))
+                        if ((devData.GetVariable("DisplayViewAb26MeasuredVariables").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
+                            || (devData.GetVariable("DisplayViewAb26MeasuredVariableFormat").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded))
                         {
                             comm.AddParameter(22, 149, true, CommJob.IndexBytes("1,26,3"));
                             comm.SetData(22, devData.GetVariable("DisplayViewAb26MeasuredVariables").ValueStr == "1" ? "0" : "1");
@@ -156,40 +156,40 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     displayViews = devData.GetVariable("DisplayViews").ValueInt;
                     // The packet from the first pass is replaced here without being released.
                     comm = commServer.NewCommPacket(Command.download);
-                    if ((devData.GetVariable("DisplayViewAb18MeasuredVariables").Status != InstanceVariables.InstanceDataStatusTypes.STATUS_NORMAL)
-                    || (devData.GetVariable("DisplayViewAb18MeasuredVariableFormat").Status != InstanceVariables.InstanceDataStatusTypes.STATUS_NORMAL))
+                    if ((devData.GetVariable("DisplayViewAb18MeasuredVariables").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
+                    || (devData.GetVariable("DisplayViewAb18MeasuredVariableFormat").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded))
                     {
                         comm.AddParameter(0, 149, true, CommJob.IndexBytes("1,18,3"));
                         comm.SetData(0, devData.GetVariable("DisplayViewAb18MeasuredVariables").ValueStr);
                     };
-                    if ((devData.GetVariable("DisplayViewAb19MeasuredVariables").Status != InstanceVariables.InstanceDataStatusTypes.STATUS_NORMAL)
-                        || (devData.GetVariable("DisplayViewAb19MeasuredVariableFormat").Status != InstanceVariables.InstanceDataStatusTypes.STATUS_NORMAL))
+                    if ((devData.GetVariable("DisplayViewAb19MeasuredVariables").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
+                        || (devData.GetVariable("DisplayViewAb19MeasuredVariableFormat").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded))
                     {
                         comm.AddParameter(1, 149, true, CommJob.IndexBytes("1,19,3"));
                         comm.SetData(1, devData.GetVariable("DisplayViewAb19MeasuredVariables").ValueStr);
                     }
-                    if ((devData.GetVariable("DisplayViewAb20MeasuredVariables").Status != InstanceVariables.InstanceDataStatusTypes.STATUS_NORMAL)
-                        || (devData.GetVariable("DisplayViewAb20MeasuredVariableFormat").Status != InstanceVariables.InstanceDataStatusTypes.STATUS_NORMAL))
+                    if ((devData.GetVariable("DisplayViewAb20MeasuredVariables").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
+                        || (devData.GetVariable("DisplayViewAb20MeasuredVariableFormat").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded))
                     {
                         comm.AddParameter(2, 149, true, CommJob.IndexBytes("1,20,3"));
                         comm.SetData(2, devData.GetVariable("DisplayViewAb20MeasuredVariables").ValueStr);
                     };
                     if (displayViews > 1)
                     {
-                        if ((devData.GetVariable("DisplayViewAb21MeasuredVariables").Status != InstanceVariables.InstanceDataStatusTypes.STATUS_NORMAL)
-                            || (devData.GetVariable("DisplayViewAb21MeasuredVariableFormat").Status != InstanceVariables.InstanceDataStatusTypes.STATUS_NORMAL))
+                        if ((devData.GetVariable("DisplayViewAb21MeasuredVariables").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
+                            || (devData.GetVariable("DisplayViewAb21MeasuredVariableFormat").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded))
                         {
                             comm.AddParameter(10, 149, true, CommJob.IndexBytes("1,21,3"));
                             comm.SetData(10, devData.GetVariable("DisplayViewAb21MeasuredVariables").ValueStr);
                         };
-                        if ((devData.GetVariable("DisplayViewAb22MeasuredVariables").Status != InstanceVariables.InstanceDataStatusTypes.STATUS_NORMAL)
-                            || (devData.GetVariable("DisplayViewAb22MeasuredVariableFormat").Status != InstanceVariables.InstanceDataStatusTypes.STATUS_NORMAL))
+                        if ((devData.GetVariable("DisplayViewAb22MeasuredVariables").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
+                            || (devData.GetVariable("DisplayViewAb22MeasuredVariableFormat").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded))
                         {
                             comm.AddParameter(11, 149, true, CommJob.IndexBytes("1,22,3"));
                             comm.SetData(11, devData.GetVariable("DisplayViewAb22MeasuredVariables").ValueStr);
                         };
-                        if ((devData.GetVariable("DisplayViewAb23MeasuredVariables").Status != InstanceVariables.InstanceDataStatusTypes.STATUS_NORMAL)
-                            || (devData.GetVariable("DisplayViewAb23MeasuredVariableFormat").Status != InstanceVariables.InstanceDataStatusTypes.STATUS_NORMAL))
+                        if ((devData.GetVariable("DisplayViewAb23MeasuredVariables").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
+                            || (devData.GetVariable("DisplayViewAb23MeasuredVariableFormat").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded))
                         {
                             comm.AddParameter(12, 149, true, CommJob.IndexBytes("1,23,3"));
                             comm.SetData(12, devData.GetVariable("DisplayViewAb23MeasuredVariables").ValueStr);
@@ -197,20 +197,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     };
                     if (displayViews > 2)
                     {
-                        if ((devData.GetVariable("DisplayViewAb24MeasuredVariables").Status != InstanceVariables.InstanceDataStatusTypes.STATUS_NORMAL)
-                            || (devData.GetVariable("DisplayViewAb24MeasuredVariableFormat").Status != InstanceVariables.InstanceDataStatusTypes.STATUS_NORMAL))
+                        if ((devData.GetVariable("DisplayViewAb24MeasuredVariables").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
+                            || (devData.GetVariable("DisplayViewAb24MeasuredVariableFormat").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded))
                         {
                             comm.AddParameter(20, 149, true, CommJob.IndexBytes("1,24,3"));
                             comm.SetData(20, devData.GetVariable("DisplayViewAb24MeasuredVariables").ValueStr);
                         };
-                        if ((devData.GetVariable("DisplayViewAb25MeasuredVariables").Status != InstanceVariables.InstanceDataStatusTypes.STATUS_NORMAL)
-                            || (devData.GetVariable("DisplayViewAb25MeasuredVariableFormat").Status != InstanceVariables.InstanceDataStatusTypes.STATUS_NORMAL))
+                        if ((devData.GetVariable("DisplayViewAb25MeasuredVariables").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
+                            || (devData.GetVariable("DisplayViewAb25MeasuredVariableFormat").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded))
                         {
                             comm.AddParameter(21, 149, true, CommJob.IndexBytes("1,25,3"));
                             comm.SetData(21, devData.GetVariable("DisplayViewAb25MeasuredVariables").ValueStr);
                         };
-                        if ((devData.GetVariable("DisplayViewAb26MeasuredVariables").Status != InstanceVariables.InstanceDataStatusTypes.STATUS_NORMAL)
-                            || (devData.GetVariable("DisplayViewAb26MeasuredVariableFormat").Status != InstanceVariables.InstanceDataStatusTypes.STATUS_NORMAL))
+                        if ((devData.GetVariable("DisplayViewAb26MeasuredVariables").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
+                            || (devData.GetVariable("DisplayViewAb26MeasuredVariableFormat").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded))
                         {
                             comm.AddParameter(22, 149, true, CommJob.IndexBytes("1,26,3"));
                             comm.SetData(22, devData.GetVariable("DisplayViewAb26MeasuredVariables").ValueStr);
@@ -254,7 +254,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                         if (metV2.IsRelayPumpControl(methodArgs, block))
                         {
-                            if (devData.GetVariable("AbRelaisOperationMode", "AB", block).Status != InstanceVariables.InstanceDataStatusTypes.STATUS_NORMAL)
+                            if (devData.GetVariable("AbRelaisOperationMode", "AB", block).Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                             {
                                 comm.AddParameter(
                                     itemRelDataSet,

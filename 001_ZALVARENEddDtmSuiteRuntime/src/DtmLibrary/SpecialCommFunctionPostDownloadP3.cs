@@ -116,7 +116,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         }
                     };
 
-                    if (devData.GetVariable("Sensorlength_ResetValueBehaelterhoehe").Status == InstanceVariables.InstanceDataStatusTypes.STATUS_MODIFIED
+                    if (devData.GetVariable("Sensorlength_ResetValueBehaelterhoehe").Status == InstanceVariables.InstanceDataStatusTypes.validModified
                         || devData.GetVariable("Sensorlength_ResetValueBehaelterhoehe").Modified == 1)
                     {
                         downloadRequired = true;

@@ -140,7 +140,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 }
             };
 
-            if (devData.GetVariable("ApplicationConfigPressure_ActiveApplication").Status == InstanceVariables.InstanceDataStatusTypes.STATUS_MODIFIED)
+            if (devData.GetVariable("ApplicationConfigPressure_ActiveApplication").Status == InstanceVariables.InstanceDataStatusTypes.validModified)
             {
                 applChanged = true;
                 downloadRequired = true;
@@ -148,11 +148,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             // Modified units require a download but do not set applChanged, so DoJob does not
             // write them.
-            if ((devData.GetVariable("DeviceUnits_PhysicalValueUnit").Status == InstanceVariables.InstanceDataStatusTypes.STATUS_MODIFIED)
-                || (devData.GetVariable("DeviceUnits_TemperatureUnit").Status == InstanceVariables.InstanceDataStatusTypes.STATUS_MODIFIED)
-                || (devData.GetVariable("DeviceUnits_DensityUnit").Status == InstanceVariables.InstanceDataStatusTypes.STATUS_MODIFIED)
-                || (devData.GetVariable("DeviceUnits_FlowUnit").Status == InstanceVariables.InstanceDataStatusTypes.STATUS_MODIFIED)
-                || (devData.GetVariable("DeviceUnits_PressureUnit").Status == InstanceVariables.InstanceDataStatusTypes.STATUS_MODIFIED))
+            if ((devData.GetVariable("DeviceUnits_PhysicalValueUnit").Status == InstanceVariables.InstanceDataStatusTypes.validModified)
+                || (devData.GetVariable("DeviceUnits_TemperatureUnit").Status == InstanceVariables.InstanceDataStatusTypes.validModified)
+                || (devData.GetVariable("DeviceUnits_DensityUnit").Status == InstanceVariables.InstanceDataStatusTypes.validModified)
+                || (devData.GetVariable("DeviceUnits_FlowUnit").Status == InstanceVariables.InstanceDataStatusTypes.validModified)
+                || (devData.GetVariable("DeviceUnits_PressureUnit").Status == InstanceVariables.InstanceDataStatusTypes.validModified))
             {
                 downloadRequired = true;
             };

@@ -44,8 +44,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 case States.step1:
                     // Both values are always written together, even when only one of them has been
                     // modified.
-                    if (devData.GetVariable("MediumTypeSel").Status == Variables.InstanceVariables.InstanceDataStatusTypes.STATUS_MODIFIED
-                        || devData.GetVariable("DielectricConstant").Status == Variables.InstanceVariables.InstanceDataStatusTypes.STATUS_MODIFIED)
+                    if (devData.GetVariable("MediumTypeSel").Status == Variables.InstanceVariables.InstanceDataStatusTypes.validModified
+                        || devData.GetVariable("DielectricConstant").Status == Variables.InstanceVariables.InstanceDataStatusTypes.validModified)
                     {
                         //Mark the parameter as changed
                         changedParameterList.Add("MediumTypeSel");

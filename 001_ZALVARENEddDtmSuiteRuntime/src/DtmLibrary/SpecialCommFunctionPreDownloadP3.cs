@@ -199,16 +199,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 }
             }
 
-            if ((devData.GetVariable("Application_MediumType").Status == InstanceVariables.InstanceDataStatusTypes.Changed) ||
-                (devData.GetVariable("Application_ApplicationTypeLiquids").Status == InstanceVariables.InstanceDataStatusTypes.Changed) ||
-                (devData.GetVariable("Application_ApplicationTypeSolids").Status == InstanceVariables.InstanceDataStatusTypes.Changed) ||
-                (devData.GetVariable("Application_MediumLiquids").Status == InstanceVariables.InstanceDataStatusTypes.Changed) ||
-                (devData.GetVariable("Application_MediumSolids").Status == InstanceVariables.InstanceDataStatusTypes.Changed) ||
-                (devData.GetVariable("Application_VesselTopLiquids").Status == InstanceVariables.InstanceDataStatusTypes.Changed) ||
-                (devData.GetVariable("Application_VesselBottomLiquids").Status == InstanceVariables.InstanceDataStatusTypes.Changed) ||
-                (devData.GetVariable("Application_VesselBottomSolids").Status == InstanceVariables.InstanceDataStatusTypes.Changed) ||
-                (devData.GetVariable("Application_PipeDiameter").Status == InstanceVariables.InstanceDataStatusTypes.Changed) ||
-                (devData.GetVariable("Application_VesselHeight_MeasureEnd").Status == InstanceVariables.InstanceDataStatusTypes.Changed))
+            if ((devData.GetVariable("Application_MediumType").Status == InstanceVariables.InstanceDataStatusTypes.validModified) ||
+                (devData.GetVariable("Application_ApplicationTypeLiquids").Status == InstanceVariables.InstanceDataStatusTypes.validModified) ||
+                (devData.GetVariable("Application_ApplicationTypeSolids").Status == InstanceVariables.InstanceDataStatusTypes.validModified) ||
+                (devData.GetVariable("Application_MediumLiquids").Status == InstanceVariables.InstanceDataStatusTypes.validModified) ||
+                (devData.GetVariable("Application_MediumSolids").Status == InstanceVariables.InstanceDataStatusTypes.validModified) ||
+                (devData.GetVariable("Application_VesselTopLiquids").Status == InstanceVariables.InstanceDataStatusTypes.validModified) ||
+                (devData.GetVariable("Application_VesselBottomLiquids").Status == InstanceVariables.InstanceDataStatusTypes.validModified) ||
+                (devData.GetVariable("Application_VesselBottomSolids").Status == InstanceVariables.InstanceDataStatusTypes.validModified) ||
+                (devData.GetVariable("Application_PipeDiameter").Status == InstanceVariables.InstanceDataStatusTypes.validModified) ||
+                (devData.GetVariable("Application_VesselHeight_MeasureEnd").Status == InstanceVariables.InstanceDataStatusTypes.validModified))
             {
                 applChanged = true;
                 retValue = true;
@@ -218,15 +218,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 // For Puls4x devices a changed radar mode forces the whole application block,
                 // since the mode travels in the same packet.
-                if (devData.GetVariable("DeviceConfig_RadarMode_Mode").Status == InstanceVariables.InstanceDataStatusTypes.Changed)
+                if (devData.GetVariable("DeviceConfig_RadarMode_Mode").Status == InstanceVariables.InstanceDataStatusTypes.validModified)
                 {
                     applChanged = true;
                     retValue = true;
                 }
             }
 
-            if (devData.GetVariable("DeviceUnits_PhysicalValueUnit").Status == InstanceVariables.InstanceDataStatusTypes.Changed ||
-                (devData.GetVariable("DeviceUnits_TemperatureUnit").Status == InstanceVariables.InstanceDataStatusTypes.Changed))
+            if (devData.GetVariable("DeviceUnits_PhysicalValueUnit").Status == InstanceVariables.InstanceDataStatusTypes.validModified ||
+                (devData.GetVariable("DeviceUnits_TemperatureUnit").Status == InstanceVariables.InstanceDataStatusTypes.validModified))
             {
                 unitChanged = true;
                 retValue = true;

@@ -37,7 +37,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     {
                         // One out-of-date value among unit, carrier or product is enough to
                         // rewrite all three in the same packet.
-                        if (((this.devData.GetVariable("DensityConcentrationCarrier").Status != InstanceVariables.InstanceDataStatusTypes.statusUpToDate) || (this.devData.GetVariable("DensityConcentrationProduct").Status != InstanceVariables.InstanceDataStatusTypes.statusUpToDate)) || (this.devData.GetVariable("DensityConcentrationUnit").Status != InstanceVariables.InstanceDataStatusTypes.statusUpToDate))
+                        if (((this.devData.GetVariable("DensityConcentrationCarrier").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded) || (this.devData.GetVariable("DensityConcentrationProduct").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)) || (this.devData.GetVariable("DensityConcentrationUnit").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded))
                         {
                             this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.download);
                             string valueStr = this.devData.GetVariable("DensityConcentrationUnit").ValueStr;

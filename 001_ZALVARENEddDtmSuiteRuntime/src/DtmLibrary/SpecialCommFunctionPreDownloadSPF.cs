@@ -81,10 +81,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 case States.uploadStep1:
                     // If no adjustment value changed, the adjustment upload and download are
                     // skipped and the path depends only on the measuring type.
-                    if (devData.GetVariable("AdjustMinPercent").Status != InstanceVariables.InstanceDataStatusTypes.Changed &&
-                        devData.GetVariable("AdjustMaxPercent").Status != InstanceVariables.InstanceDataStatusTypes.Changed &&
-                        devData.GetVariable("AdjustMinPhysical").Status != InstanceVariables.InstanceDataStatusTypes.Changed &&
-                        devData.GetVariable("AdjustMaxPhysical").Status != InstanceVariables.InstanceDataStatusTypes.Changed)
+                    if (devData.GetVariable("AdjustMinPercent").Status != InstanceVariables.InstanceDataStatusTypes.validModified &&
+                        devData.GetVariable("AdjustMaxPercent").Status != InstanceVariables.InstanceDataStatusTypes.validModified &&
+                        devData.GetVariable("AdjustMinPhysical").Status != InstanceVariables.InstanceDataStatusTypes.validModified &&
+                        devData.GetVariable("AdjustMaxPhysical").Status != InstanceVariables.InstanceDataStatusTypes.validModified)
                     {
                         subDeviceId = new ZalvarenSubDeviceId(devData.Variables["SubDeviceType"].ValueStr);
                         if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
@@ -222,7 +222,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     }
                     break;
                 case States.downloadStepTube:
-                    if (devData.Variables["TubeDiameter"].Status == InstanceVariables.InstanceDataStatusTypes.Changed)
+                    if (devData.Variables["TubeDiameter"].Status == InstanceVariables.InstanceDataStatusTypes.validModified)
                     {
                         comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         // Tube diameter goes with parameter 16 set to 1; the correction step then
@@ -243,8 +243,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         commStatus = comm.GetCommStatus();
                         if (commStatus <= 1)
                         {
-                            // Marked Original so the diameter is not sent a second time.
-                            devData.Variables["TubeDiameter"].Status = InstanceVariables.InstanceDataStatusTypes.Original;
+                            // Marked allDataLoaded so the diameter is not sent a second time.
+                            devData.Variables["TubeDiameter"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             state = States.uploadStepCorrection;
                         }
                         else
@@ -337,7 +337,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // have a transaction that is not a VVO one are passed over without any send.
                     if ((devData.Variables[appList[applicationIdx].ToString()] != null))
                     {
-                        if (devData.Variables[appList[applicationIdx]].Status == InstanceVariables.InstanceDataStatusTypes.Changed)
+                        if (devData.Variables[appList[applicationIdx]].Status == InstanceVariables.InstanceDataStatusTypes.validModified)
                         {
                             Parameter par = parList.Items.GetItemByName(appList[applicationIdx]);
                             if (par != null)            // changedParameterList is returned back to the caller and used for GUI-Manipulation
@@ -396,9 +396,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.son &&
                         devData.Variables["PropagationVelocityCorrection"].ToString() != null)
                     {
-                        if (devData.Variables["PropagationVelocityCorrection"].Status != InstanceVariables.InstanceDataStatusTypes.Original)
+                        if (devData.Variables["PropagationVelocityCorrection"].Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                         {       //if there are any changes, the signal properties are set to unfreeze
-                            devData.Variables["FalseSignal"].Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+                            devData.Variables["FalseSignal"].Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                         }
                         // This new packet is never sent; the work in the wait state is done by the
                         // unfreeze job.

@@ -66,10 +66,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     {
                         InstanceVariable var = this.tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(this.tableX.ID, i));
                         var.ValueStr = this.endValue.ToString();
-                        var.Status = InstanceVariables.InstanceDataStatusTypes.statusChanged;
+                        var.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                         var = this.tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(this.tableY.ID, i));
                         var.ValueStr = this.endValue.ToString();
-                        var.Status = InstanceVariables.InstanceDataStatusTypes.statusChanged;
+                        var.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                     }
                     for (int j = 0; j < this.strList.Length; j++)
                     {
@@ -98,23 +98,23 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             this.strList[0].Read(this.comm);
                             InstanceVariable variable = this.tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(this.tableX.ID, 0));
                             variable.ValueDbl = this.strList[0].X1;
-                            variable.Status = InstanceVariables.InstanceDataStatusTypes.statusUpToDate;
+                            variable.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             variable = this.tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(this.tableY.ID, 0));
                             variable.ValueDbl = this.strList[0].Y1;
-                            variable.Status = InstanceVariables.InstanceDataStatusTypes.statusUpToDate;
+                            variable.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             variable = this.tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(this.tableX.ID, 1));
                             variable.ValueDbl = this.strList[0].X2;
-                            variable.Status = InstanceVariables.InstanceDataStatusTypes.statusUpToDate;
+                            variable.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             variable = this.tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(this.tableY.ID, 1));
                             variable.ValueDbl = this.strList[0].Y2;
-                            variable.Status = InstanceVariables.InstanceDataStatusTypes.statusUpToDate;
+                            variable.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             // When point 1's X already reaches the end value the table ends there
                             // and the second read is skipped; the remaining points keep the end
                             // value preset in step 1.
                             if (DtmMethodsBase.DoubleParse(this.tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(this.tableX.ID, 1)).ValueStr) >= this.endValue)
                             {
-                                this.tableX.Status = InstanceVariables.InstanceDataStatusTypes.statusUpToDate;
-                                this.tableY.Status = InstanceVariables.InstanceDataStatusTypes.statusUpToDate;
+                                this.tableX.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                                this.tableY.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                 this.state = States.done;
                                 this.success = true;
                                 base.commFunctionState = CommJob.JobStates.done;
@@ -164,10 +164,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                 this.strList[j].Read(this.comm);
                                 InstanceVariable variable = this.tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(this.tableX.ID, num3));
                                 variable.ValueDbl = this.strList[j].X1;
-                                variable.Status = InstanceVariables.InstanceDataStatusTypes.statusUpToDate;
+                                variable.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                 variable = this.tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(this.tableY.ID, num3));
                                 variable.ValueDbl = this.strList[j].Y1;
-                                variable.Status = InstanceVariables.InstanceDataStatusTypes.statusUpToDate;
+                                variable.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                 num3++;
                                 // Used == 0 means the second point is also valid. The null check
                                 // protects a table with an odd point count, where the last
@@ -178,16 +178,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                     if (variable != null)
                                     {
                                         variable.ValueDbl = this.strList[j].X2;
-                                        variable.Status = InstanceVariables.InstanceDataStatusTypes.statusUpToDate;
+                                        variable.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                         variable = this.tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(this.tableY.ID, num3));
                                         variable.ValueDbl = this.strList[j].Y2;
-                                        variable.Status = InstanceVariables.InstanceDataStatusTypes.statusUpToDate;
+                                        variable.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                     }
                                     num3++;
                                 }
                             }
-                            this.tableX.Status = InstanceVariables.InstanceDataStatusTypes.statusUpToDate;
-                            this.tableY.Status = InstanceVariables.InstanceDataStatusTypes.statusUpToDate;
+                            this.tableX.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                            this.tableY.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             this.state = States.done;
                             this.success = true;
                             base.commFunctionState = CommJob.JobStates.done;
@@ -266,15 +266,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             for (int j = 0; j < this.tableLength; j++)
                             {
                                 InstanceVariable var = this.tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(this.tableX.ID, j));
-                                var.Status = InstanceVariables.InstanceDataStatusTypes.statusUpToDate;
+                                var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             }
                             for (int j = 0; j < this.tableLength; j++)
                             {
                                 InstanceVariable var = this.tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(this.tableY.ID, j));
-                                var.Status = InstanceVariables.InstanceDataStatusTypes.statusUpToDate;
+                                var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             }
-                            this.tableX.Status = InstanceVariables.InstanceDataStatusTypes.statusUpToDate;
-                            this.tableY.Status = InstanceVariables.InstanceDataStatusTypes.statusUpToDate;
+                            this.tableX.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                            this.tableY.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             this.state = States.done;
                             this.success = true;
                             base.commFunctionState = CommJob.JobStates.done;
@@ -340,11 +340,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     flag = true;
                 }
             }
-            if (this.tableX.Status != InstanceVariables.InstanceDataStatusTypes.statusUpToDate)
+            if (this.tableX.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
             {
                 flag = true;
             }
-            if (this.tableY.Status != InstanceVariables.InstanceDataStatusTypes.statusUpToDate)
+            if (this.tableY.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
             {
                 flag = true;
             }
@@ -371,11 +371,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             }
             // Download is driven only by a locally edited status; other non-up-to-date states do
             // not trigger it, unlike the upload check.
-            if (this.tableX.Status == InstanceVariables.InstanceDataStatusTypes.statusLocal)
+            if (this.tableX.Status == InstanceVariables.InstanceDataStatusTypes.validModified)
             {
                 flag = true;
             }
-            if (this.tableY.Status == InstanceVariables.InstanceDataStatusTypes.statusLocal)
+            if (this.tableY.Status == InstanceVariables.InstanceDataStatusTypes.validModified)
             {
                 flag = true;
             }
@@ -394,11 +394,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     flag = true;
                 }
             }
-            if (this.tableX.Status != InstanceVariables.InstanceDataStatusTypes.statusUpToDate)
+            if (this.tableX.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
             {
                 flag = true;
             }
-            if (this.tableY.Status != InstanceVariables.InstanceDataStatusTypes.statusUpToDate)
+            if (this.tableY.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
             {
                 flag = true;
             }

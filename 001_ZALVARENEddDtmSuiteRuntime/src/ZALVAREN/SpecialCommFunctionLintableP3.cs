@@ -88,9 +88,9 @@ namespace ZALVAREN
                             case States.uploadStep1:
 
                                 // Points from index 2 on are preset to the end value and marked
-                                // Cached before the device is read. Any point the second request
+                                // validModified before the device is read. Any point the second request
                                 // does not overwrite then reads as unused, and the table status is
-                                // not PresentInDevice until a read succeeds.
+                                // not allDataLoaded until a read succeeds.
                                 for (int i = 2; i < tableLength; i++)
                                 {
 
@@ -99,11 +99,11 @@ namespace ZALVAREN
 
                                     var = tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableX.ID, i));
                                     var.ValueStr = endValue.ToString();
-                                    var.Status = InstanceVariables.InstanceDataStatusTypes.Cached;
+                                    var.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 
                                     var = tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableY.ID, i));
                                     var.ValueStr = endValue.ToString();
-                                    var.Status = InstanceVariables.InstanceDataStatusTypes.Cached;
+                                    var.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                                 }
 
                                 for (int i = 0; i < strList.Length; i++)
@@ -144,20 +144,20 @@ namespace ZALVAREN
 
                                         var = tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableX.ID, 0));
                                         var.ValueDbl = strList[0].X1;
-                                        var.Status = InstanceVariables.InstanceDataStatusTypes.PresentInDevice;
+                                        var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                                         var = tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableY.ID, 0));
                                         var.ValueDbl = strList[0].Y1;
-                                        var.Status = InstanceVariables.InstanceDataStatusTypes.PresentInDevice;
+                                        var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
 
                                         var = tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableX.ID, 1));
                                         var.ValueDbl = strList[0].X2;
-                                        var.Status = InstanceVariables.InstanceDataStatusTypes.PresentInDevice;
+                                        var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                                         var = tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableY.ID, 1));
                                         var.ValueDbl = strList[0].Y2;
-                                        var.Status = InstanceVariables.InstanceDataStatusTypes.PresentInDevice;
+                                        var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
 
                                         // If point 1 is already at or above the end value, the
@@ -166,8 +166,8 @@ namespace ZALVAREN
                                         // request is skipped.
                                         if (DtmMethodsBase.DoubleParse(tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableX.ID, 1)).ValueStr) >= endValue)
                                         {
-                                            this.tableX.Status = InstanceVariables.InstanceDataStatusTypes.PresentInDevice;
-                                            this.tableY.Status = InstanceVariables.InstanceDataStatusTypes.PresentInDevice;
+                                            this.tableX.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                                            this.tableY.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                                             state = States.done;
 
@@ -237,11 +237,11 @@ namespace ZALVAREN
 
                                             var = tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableX.ID, varCounter));
                                             var.ValueDbl = strList[i].X1;
-                                            var.Status = InstanceVariables.InstanceDataStatusTypes.PresentInDevice;
+                                            var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                                             var = tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableY.ID, varCounter));
                                             var.ValueDbl = strList[i].Y1;
-                                            var.Status = InstanceVariables.InstanceDataStatusTypes.PresentInDevice;
+                                            var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                                             varCounter++;
 
@@ -255,11 +255,11 @@ namespace ZALVAREN
                                                 {
 
                                                     var.ValueDbl = strList[i].X2;
-                                                    var.Status = InstanceVariables.InstanceDataStatusTypes.PresentInDevice;
+                                                    var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                                                     var = tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableY.ID, varCounter));
                                                     var.ValueDbl = strList[i].Y2;
-                                                    var.Status = InstanceVariables.InstanceDataStatusTypes.PresentInDevice;
+                                                    var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                                                 }
                                                 varCounter++;
@@ -268,8 +268,8 @@ namespace ZALVAREN
                                         }
 
 
-                                        this.tableX.Status = InstanceVariables.InstanceDataStatusTypes.PresentInDevice;
-                                        this.tableY.Status = InstanceVariables.InstanceDataStatusTypes.PresentInDevice;
+                                        this.tableX.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                                        this.tableY.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                                         state = States.done;
 
@@ -391,7 +391,7 @@ namespace ZALVAREN
                                             InstanceVariable var;
 
                                             var = tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableX.ID, i));
-                                            var.Status = InstanceVariables.InstanceDataStatusTypes.PresentInDevice;
+                                            var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                         }
 
                                         for (int i = 0; i < tableLength; i++)
@@ -399,11 +399,11 @@ namespace ZALVAREN
                                             InstanceVariable var;
 
                                             var = tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableY.ID, i));
-                                            var.Status = InstanceVariables.InstanceDataStatusTypes.PresentInDevice;
+                                            var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                         }
 
-                                        this.tableX.Status = InstanceVariables.InstanceDataStatusTypes.PresentInDevice;
-                                        this.tableY.Status = InstanceVariables.InstanceDataStatusTypes.PresentInDevice;
+                                        this.tableX.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                                        this.tableY.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                                         state = States.done;
 
@@ -481,14 +481,14 @@ namespace ZALVAREN
                             }
                         }
 
-                        // Any status other than PresentInDevice, not only Cached, requires an
+                        // Any status other than allDataLoaded, not only validModified, requires an
                         // upload.
-                        if (this.tableX.Status != InstanceVariables.InstanceDataStatusTypes.PresentInDevice)
+                        if (this.tableX.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                         {
                             uploadRequired = true;
                         }
 
-                        if (this.tableY.Status != InstanceVariables.InstanceDataStatusTypes.PresentInDevice)
+                        if (this.tableY.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                         {
                             uploadRequired = true;
                         }
@@ -520,14 +520,14 @@ namespace ZALVAREN
                             }
                         }
 
-                        // Unlike the upload check, only a Cached status triggers a download. Other
-                        // statuses that differ from PresentInDevice do not.
-                        if (this.tableX.Status == InstanceVariables.InstanceDataStatusTypes.Cached)
+                        // Unlike the upload check, only a validModified status triggers a download. Other
+                        // statuses that differ from allDataLoaded do not.
+                        if (this.tableX.Status == InstanceVariables.InstanceDataStatusTypes.validModified)
                         {
                             downloadRequired = true;
                         }
 
-                        if (this.tableY.Status == InstanceVariables.InstanceDataStatusTypes.Cached)
+                        if (this.tableY.Status == InstanceVariables.InstanceDataStatusTypes.validModified)
                         {
                             downloadRequired = true;
                         }
@@ -553,12 +553,12 @@ namespace ZALVAREN
                             }
                         }
 
-                        if (this.tableX.Status != InstanceVariables.InstanceDataStatusTypes.PresentInDevice)
+                        if (this.tableX.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                         {
                             updnloadRequired = true;
                         }
 
-                        if (this.tableY.Status != InstanceVariables.InstanceDataStatusTypes.PresentInDevice)
+                        if (this.tableY.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                         {
                             updnloadRequired = true;
                         }

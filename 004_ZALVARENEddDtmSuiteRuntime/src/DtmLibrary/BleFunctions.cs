@@ -4,7 +4,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     using System.Collections;
     using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
     using ZALVAREN.EddDtmSuite.Runtime.Variables;
-    using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+    using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 
     /// <summary>
     /// Devicefunctionen für BLE DTM
@@ -49,12 +49,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public override string GetFirmwareVersionAscii(DtmMethodArgument arg)
         {
             // Stays empty when the variable does not exist, shows "---" when it exists but its
-            // status is not Ok, and gives the device value only when the status is Ok.
+            // status is not allDataLoaded, and gives the device value only when it is allDataLoaded.
             string ret = "";
             InstanceVariable variable = arg.Variables.GetVariable("FirmwareVersionAscii");
             if (variable != null)
             {
-                if (variable.Status == InstanceVariables.InstanceDataStatusTypes.Ok) ret = variable.ValueStr;
+                if (variable.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded) ret = variable.ValueStr;
                 else ret = "---";
             }
             return ret;
@@ -137,19 +137,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             string vendorName = arg.Context.DtmVendor.ShortName;
             IniFile iniFile = new IniFile(vendorName);
 
-            // Ini values are loaded only while both path and name are still Unknown, so values
+            // Ini values are loaded only while both path and name are still defaultData, so values
             // already loaded or entered are kept.
-            if (arg.Variables.GetVariable("LogFilePath").Status == InstanceVariables.InstanceDataStatusTypes.Unknown && 
-                arg.Variables.GetVariable("LogFileName").Status == InstanceVariables.InstanceDataStatusTypes.Unknown)
+            if (arg.Variables.GetVariable("LogFilePath").Status == InstanceVariables.InstanceDataStatusTypes.defaultData && 
+                arg.Variables.GetVariable("LogFileName").Status == InstanceVariables.InstanceDataStatusTypes.defaultData)
             {
                 arg.Variables.GetVariable("LogFilePath").ValueStr = iniFile.GetIniValue("LogFiles", "BleLogfilePath");
                 arg.Variables.GetVariable("LogFileName").ValueStr = iniFile.GetIniValue("LogFiles", "BleLogfileName");
                 arg.Variables.GetVariable("LogFileEnabled").ValueStr = iniFile.GetIniValue("LogFiles", "BleLogfile");
 
-                // Setting the status to Ok stops the ini from being loaded again in this session.
-                arg.Variables.GetVariable("LogFilePath").Status = InstanceVariables.InstanceDataStatusTypes.Ok;
-                arg.Variables.GetVariable("LogFileName").Status = InstanceVariables.InstanceDataStatusTypes.Ok;
-                arg.Variables.GetVariable("LogFileEnabled").Status = InstanceVariables.InstanceDataStatusTypes.Ok;
+                // Setting the status to allDataLoaded stops the ini from being loaded again in this session.
+                arg.Variables.GetVariable("LogFilePath").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                arg.Variables.GetVariable("LogFileName").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                arg.Variables.GetVariable("LogFileEnabled").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             }
             return true;
         }

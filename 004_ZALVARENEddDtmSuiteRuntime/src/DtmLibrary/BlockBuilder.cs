@@ -34,7 +34,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public bool CreateBlock(int blockNo, Object blockDef)
         {
 
-          return  CreateBlock(blockNo, blockDef, InstanceVariables.InstanceDataStatusTypes.Online);
+          return  CreateBlock(blockNo, blockDef, InstanceVariables.InstanceDataStatusTypes.allDataLoaded);
 
 	
         }
@@ -164,7 +164,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 							// Array variables are created with the EDD name and without block
 							// number or block type, unlike scalar variables, which carry blockNo
 							// and the block type.
-							v = new InstanceVariableArray(param.Name, InstanceVariables.InstanceDataTypes.Array);
+							v = new InstanceVariableArray(param.Name, param.DtmDataType);
                             // The default value is assigned before InitVariableArray sizes the
                             // array, so whatever the array init does to the content takes effect
                             // after the default.
@@ -174,7 +174,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 							v.Status = initialState;
 							// An offline-created variable is flagged as modified so it is treated
 							// as a pending change rather than a value read from the device.
-							if (initialState == InstanceVariables.InstanceDataStatusTypes.Offline) v.Modified = 1;
+							if (initialState == InstanceVariables.InstanceDataStatusTypes.validModified) v.Modified = 1;
 						}
 						else
 						{
@@ -186,7 +186,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 							v.ValueStr = bParam.DefaultValue;
 							
 							v.Status = initialState;
-							if (initialState == InstanceVariables.InstanceDataStatusTypes.Offline) v.Modified = 1;
+							if (initialState == InstanceVariables.InstanceDataStatusTypes.validModified) v.Modified = 1;
 						}
 					}
                 }
@@ -333,7 +333,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					// The address is also rewritten when it is equal but still Online, so the
 					// value becomes an offline change and the device-specific FB variables are
 					// released to be read again.
-					if (devData.GetVariable("EbSensorAddress", "EB", ebNo).ValueInt != address || devData.GetVariable("EbSensorAddress", "EB", ebNo).Status == InstanceVariables.InstanceDataStatusTypes.Online)
+					if (devData.GetVariable("EbSensorAddress", "EB", ebNo).ValueInt != address || devData.GetVariable("EbSensorAddress", "EB", ebNo).Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
 					{
 						devData.GetVariable("EbSensorAddress", "EB", ebNo).ValueInt = address;
 						devData.GetVariable("EbSensorAddress", "EB", ebNo).SetOfflineChanged();
@@ -485,7 +485,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				}
 				if (newType != 10) // wenn es nicht ein eigenes Gerät ist
 				{
-					if (devData.GetVariable("EbSensorAddress", "EB", ebNo).ValueInt != address || devData.GetVariable("EbSensorAddress", "EB", ebNo).Status == InstanceVariables.InstanceDataStatusTypes.Online)
+					if (devData.GetVariable("EbSensorAddress", "EB", ebNo).ValueInt != address || devData.GetVariable("EbSensorAddress", "EB", ebNo).Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
 					{
 						devData.GetVariable("EbSensorAddress", "EB", ebNo).ValueInt = address;
 						devData.GetVariable("EbSensorAddress", "EB", ebNo).SetOfflineChanged();
@@ -638,9 +638,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			}
 			if (v != null)
 			{
-				// Only variables in the OnlineChanged state are changed; a missing variable or any
+				// Only variables in the allDataLoaded state are changed; a missing variable or any
 				// other state is left alone.
-				if (v.Status == InstanceVariables.InstanceDataStatusTypes.OnlineChanged) v.SetOfflineChanged();
+				if (v.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded) v.SetOfflineChanged();
 			}
 		}
 

@@ -3,7 +3,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     using System.Collections.Generic;
     using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
     using ZALVAREN.EddDtmSuite.Runtime.Variables;
-    using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+    using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 
     /// <summary>
     /// Devicefunctionen für das Connect4 DTM

@@ -509,13 +509,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // variables must exist, because they are not null-checked.
             if (arg.Variables.GetVariable("TimeFormat") != null)
             {
-                return !(arg.Variables.GetVariable("RealTimeClockDate").Status == InstanceVariables.InstanceDataStatusTypes.Valid && arg.Variables.GetVariable("TimeFormat").Status == InstanceVariables.InstanceDataStatusTypes.Valid)
-                    || arg.Variables.GetVariable("RealTimeClockTime").Status != InstanceVariables.InstanceDataStatusTypes.Valid;
+                return !(arg.Variables.GetVariable("RealTimeClockDate").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded && arg.Variables.GetVariable("TimeFormat").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
+                    || arg.Variables.GetVariable("RealTimeClockTime").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             }
             else
             {
-                return (arg.Variables.GetVariable("RealTimeClockDate").Status != InstanceVariables.InstanceDataStatusTypes.Valid)
-                    || arg.Variables.GetVariable("RealTimeClockTime").Status != InstanceVariables.InstanceDataStatusTypes.Valid;
+                return (arg.Variables.GetVariable("RealTimeClockDate").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
+                    || arg.Variables.GetVariable("RealTimeClockTime").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             }
             
         }
@@ -539,7 +539,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [DtmFunctionAttribute("Genrerische Funktion")]
         [UsedVariables("")]
         [UsedFunctions("")]
-        public object InvokeFunction(string name, DtmMethodArgument arg, object defaultReturn)
+        public object InvokeFunction(string name, DtmMethodArgument arg, object defaultReturn = null)
         {
             // GetMethod searches public instance and static members by exact, case-sensitive name.
             // If a name has overloads, such as FormatInfo or FormatInfoScaling, it throws
@@ -1462,7 +1462,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             if (iv != null)
             {
-                if (iv.Status == InstanceVariables.InstanceDataStatusTypes.Valid)
+                if (iv.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                 {
                     // Ermittle den PA-Status und gibt den DTM-Text rück 
                     sRet = PaOutStatusQualityText(arg,iv.ValueStr);
@@ -1491,7 +1491,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             if (iv != null)
             {
-                if (iv.Status == InstanceVariables.InstanceDataStatusTypes.Valid)
+                if (iv.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                 {
                     // Ermittle den PA-Status und gibt den DTM-Text rück 
                     sRet = PaOutStatusSubstatusText(arg,iv.ValueStr);
@@ -1523,7 +1523,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             if (iv != null)
             {
-                if (iv.Status == InstanceVariables.InstanceDataStatusTypes.Valid)
+                if (iv.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                 {
                     // ValueStr must be a decimal number in 0..255. Anything else makes byte.Parse
                     // throw, and this method does not catch it.

@@ -2,20 +2,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
     using System.Collections.Generic;
     using System.Web;
-    using Common;
-    using ZALVAREN.DeviceDescription;
-    using ZALVAREN.Common;
-    using ZALVAREN.DtmContext.Interface;
-    using ZALVAREN.DtmContext.Implementation;
-    using ZALVAREN.EnvironmentSpecificFunctions;
-    using ZALVAREN.DtmContext.Interface.VariableReferences;
-    using ZALVAREN.DtmContext.Interface.VariableCollections;
     
     
-    public class P3TracFunctions : P3Functions
+    public partial class P3TracFunctions : P3Functions
     {
         
-        public const int UserDefinedUnitNo = 245;
 
         /// <summary>
         /// Trendspeicher: Auswahl der Auslöse-Messgrößen
@@ -24,7 +15,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedVariables("TrendBaseRecordSettings_RecordedValues")]
         [UsedFunctions("IsLevelApplication,IsDensityApplication,IsMassFlowWeighScaleApplication")]
         [DDExportableList]
-        public override ZALVAREN.Common.SelectionList TrendTriggeredValueList(DtmMethodArgument arg) {
+        public override SelectionList TrendTriggeredValueList(DtmMethodArgument arg) {
             // With GenerateMaxEnumList set, this all-ones mask (bits 0 to 27) lets every trigger
             // entry through, so the exported list holds the full enumeration instead of the one
             // set up for the device.
@@ -111,7 +102,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedVariables("")]
         [UsedFunctions("")]
         [DDExportableList]
-        public override ZALVAREN.Common.SelectionList TrendSampleTimeList(DtmMethodArgument arg) {
+        public override SelectionList TrendSampleTimeList(DtmMethodArgument arg) {
             SelectionList selectionList = new SelectionList();
             // Values are sample periods in milliseconds, for example 3600000 ms = 3600 s = 1 h.
             // The stored value is this number, not the label.
@@ -133,7 +124,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedVariables("")]
         [UsedFunctions("TrendRecordedValuesTextId,IsLevelApplication,IsDensityApplication,IsMassFlowWeighScaleApplication")]
         [DDExportableList]
-        public override ZALVAREN.Common.SelectionList TrendRecordedValuesList(DtmMethodArgument arg) {
+        public override SelectionList TrendRecordedValuesList(DtmMethodArgument arg) {
             SelectionList returnSelectionList = new SelectionList();
             // BitEnum marks this list as a set of flags, so several quantities can be recorded at
             // once. Each value has to stay a distinct power of two: 8 | 16 = 24 stores density and

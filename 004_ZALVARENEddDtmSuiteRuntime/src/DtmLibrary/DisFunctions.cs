@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.Tools;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using InstanceDataStatusTypes = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes;
 using System.Xml;
@@ -46,6 +45,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             SV = 12,
             TV = 13,
             QV = 14
+        }
+
+        // Reset ids of the reset job: 2 resets the parameters, 4 is the basic reset, 6 the HART reset.
+        public enum ResetType
+        {
+            ParameterReSet = 2,
+            DeviceBasicRest = 4,
+            HartReset = 6
         }
         #endregion  "enums"
 
@@ -596,7 +603,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 // An empty value is treated like an invalid one, so ValueInt is only read when
                 // there is a value.
-                if (sensorStatVar.Status != InstanceDataStatusTypes.IsValid || sensorStatVar.ValueStr == "")
+                if (sensorStatVar.Status != InstanceDataStatusTypes.allDataLoaded || sensorStatVar.ValueStr == "")
                 {
                     ret = "---";
                 }
@@ -648,7 +655,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             InstanceVariable sensorStatVar = arg.Variables.GetVariable(name);
             // Assumes the variable exists; a missing name throws here.
-            if (sensorStatVar.Status == InstanceDataStatusTypes.IsValid)
+            if (sensorStatVar.Status == InstanceDataStatusTypes.allDataLoaded)
             {
                 string[] values = sensorStatVar.ValueStr.Split(new char[] { '/' });
                 // Only exactly three fields are formatted; any other count leaves "---".
@@ -668,7 +675,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             InstanceVariable devStateOnlineVar = arg.Variables.GetVariable("Loopstatus");
             // An invalid loop status gives "---" before any HART states are merged in.
-            if (devStateOnlineVar.Status != InstanceDataStatusTypes.IsValid)
+            if (devStateOnlineVar.Status != InstanceDataStatusTypes.allDataLoaded)
             {
                 return "---";
             }
@@ -728,7 +735,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if (statusValueVar != null)
             {
                 int deviceStateNo = statusValueVar.ValueInt;
-                if (statusValueVar.Status != InstanceDataStatusTypes.IsValid)
+                if (statusValueVar.Status != InstanceDataStatusTypes.allDataLoaded)
                     ret = "---";
                 else
                     if (deviceStateNo == 0)
@@ -817,7 +824,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             foreach (string v in hartValues)
             {
                 InstanceVariable curVar = arg.Variables.GetVariable(v);
-                if (curVar.Status == InstanceDataStatusTypes.IsValid)
+                if (curVar.Status == InstanceDataStatusTypes.allDataLoaded)
                     if ((ret > curVar.ValueInt && curVar.ValueInt > 0) || ret == 0)
                         ret = curVar.ValueInt;
             }
@@ -1471,7 +1478,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             arg.Variables.GetVariable("HardwareVersionAscii").ValueStr = hardwareVersion;
             // The combined text is marked valid by hand because it is derived here and not read
             // from the device.
-            arg.Variables.GetVariable("HardwareVersionAscii").Status = InstanceDataStatusTypes.IsValid;
+            arg.Variables.GetVariable("HardwareVersionAscii").Status = InstanceDataStatusTypes.allDataLoaded;
         }
 
         [DtmFunction("")]
@@ -1486,7 +1493,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             int selValue = (arg.Variables.GetVariable("HartMasterMode").ValueInt & 0x02) == 0 ? 0 : 1;
 
             target.ValueInt = selValue;
-            arg.Variables.GetVariable("HartMasterModeSel").Status = InstanceDataStatusTypes.IsValid;
+            arg.Variables.GetVariable("HartMasterModeSel").Status = InstanceDataStatusTypes.allDataLoaded;
         }
 
         [DtmFunction("")]
@@ -1621,10 +1628,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 // A firmware mismatch only warns and only when the current firmware was read
                 // validly; it never blocks the import.
-                if (arg.Variables.GetVariable("FirmwareVersion").Status == InstanceDataStatusTypes.IsValid)
+                if (arg.Variables.GetVariable("FirmwareVersion").Status == InstanceDataStatusTypes.allDataLoaded)
                 {
                     Spec.Message = arg.Dictionary.Text("ivo_sId_22"); //Current firmware doesn't match with firmware in file. Parameter set may not be compatible!
-                    Spec.MessageType = ImportCheckItem.ErrorType.Warning;
+                    Spec.MessageType = 1;
                     Spec.Compatibility = ImportCheckItem.CompatibilityState.warning;
                 }
             }
@@ -1665,7 +1672,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 }
 
                 // Values that were not available in the file leave the current value untouched.
-                if (importVar.Status == InstanceDataStatusTypes.NotAvailable)
+                if (importVar.Status == InstanceDataStatusTypes.defaultData)
                     continue;
 
                 if (!options.ImportTag)

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.VvoMessageBox;
+using static ZALVAREN.EddDtmSuite.Runtime.VvoMessageBox;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
@@ -724,7 +724,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             InstanceVariable instVar = arg.Variables.GetVariable("ScalingUnitGroupSel");
             instVar.ValueInt = group;
-            instVar.Status = InstanceVariables.InstanceDataStatusTypes.Apply;
+            instVar.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             // The group is derived, not user-entered, so it is applied without marking it as
             // modified.
             instVar.Modified = 0;
@@ -757,7 +757,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             InstanceVariable instVar = arg.Variables.GetVariable("FlowUnitGroupSel");
             instVar.ValueInt = group;
             // Unlike the scaling group, the modified flag is left as it was here.
-            instVar.Status = InstanceVariables.InstanceDataStatusTypes.Apply;
+            instVar.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
             return true;
         }
@@ -830,14 +830,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             if (ScalingMinValidation(arg))
             {
-                // A passing value only clears a previous Failed status back to Offline; other
+                // A passing value only clears a previous invalidModified status back to allDataLoaded; other
                 // statuses are kept.
-                if (instVar.Status == InstanceVariables.InstanceDataStatusTypes.Failed)
-                    instVar.Status = InstanceVariables.InstanceDataStatusTypes.Offline;
+                if (instVar.Status == InstanceVariables.InstanceDataStatusTypes.invalidModified)
+                    instVar.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             }
             else
             {
-                instVar.Status = InstanceVariables.InstanceDataStatusTypes.Failed;
+                instVar.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
                 // A failing value is flagged modified so it stays pending until corrected.
                 instVar.Modified = 1;
             }
@@ -846,12 +846,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             arg.ValueToCheck = instVar.ValueStr;
             if (ScalingMaxValidation(arg))
             {
-                if (instVar.Status == InstanceVariables.InstanceDataStatusTypes.Failed)
-                    instVar.Status = InstanceVariables.InstanceDataStatusTypes.Offline;
+                if (instVar.Status == InstanceVariables.InstanceDataStatusTypes.invalidModified)
+                    instVar.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             }
             else
             {
-                instVar.Status = InstanceVariables.InstanceDataStatusTypes.Failed;
+                instVar.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
                 instVar.Modified = 1;
             }
             return true;

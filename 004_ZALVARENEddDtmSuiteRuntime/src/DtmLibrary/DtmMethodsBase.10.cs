@@ -7,10 +7,6 @@ using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using System.IO;
 using System.Collections;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Table;
-using System.Web.Script.Serialization;
-using ZALVAREN.EddDtmSuite.Runtime.Expression;
-using ZALVAREN.EddDtmSuite.Runtime.CalibrAssistAPI;
-using ZALVAREN.EddDtmSuite.Runtime.LargeTableInformation;
 
 
 

@@ -4,7 +4,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     using ZALVAREN.EddDtmSuite.Runtime;
     using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
     using ZALVAREN.EddDtmSuite.Runtime.Text;
-    using ZALVAREN.EddDtmSuite.Runtime.Utils;
     using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
     public partial class DtmMethodsBase : IFunctionCall
@@ -85,7 +84,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // "ChangeCounter" get the -1 reset value.
             foreach (InstanceVariable vi in arg.Variables.Variables)
             {
-                vi.Status = InstanceVariables.InstanceDataStatusTypes.Uploaded;
+                vi.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                 if (vi.ID.StartsWith("ChangeCounter")) vi.ValueInt = -1;
             }
@@ -95,7 +94,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 {
                     foreach (InstanceVariable vi in blk.Variables)
                     {
-                        vi.Status = InstanceVariables.InstanceDataStatusTypes.Uploaded;
+                        vi.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                         // Inside blocks, counters are found by IDs that end with "ChangeCounter",
                         // not by their start.
@@ -130,7 +129,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 if (vi.ID.StartsWith("ChangeCounter"))
                 {
-                    vi.Status = InstanceVariables.InstanceDataStatusTypes.Uploaded;
+                    vi.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                     vi.ValueInt = -1;
                 }
@@ -144,7 +143,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         if (vi.ID.EndsWith("ChangeCounter"))
                         {
                             vi.ValueInt = -1;
-                            vi.Status = InstanceVariables.InstanceDataStatusTypes.Uploaded;
+                            vi.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                         }
                     }
                 }
@@ -443,7 +442,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                                 InstanceVariable vi2 = blk2.Variables[vi1.ID];
                                                 // With compareOnlyLoadedData set, only entries
                                                 // marked Loaded on the compare side take part.
-                                                if (compareOnlyLoadedData && vi1.Status != InstanceVariables.InstanceDataStatusTypes.Loaded) continue;
+                                                if (compareOnlyLoadedData && vi1.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded) continue;
 
                                                 // Every compared ID must exist in parList. A
                                                 // parameter carrying a "Dynamic" property is skipped
@@ -485,7 +484,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 foreach (InstanceVariable vi1 in list2)
                 {
-                    if (compareOnlyLoadedData && vi1.Status != InstanceVariables.InstanceDataStatusTypes.Loaded) continue;
+                    if (compareOnlyLoadedData && vi1.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded) continue;
 
                     Parameters p = parList;
                     DeviceDescription.Parameter par = p.Items.GetItemByName(vi1.ID);
@@ -540,7 +539,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public bool ServiceRecordActivated(DtmMethodArgument arg)
         {
             // Any state other than Active counts as not activated.
-            return arg.Context.ServiceRecordState == DtmContext.ServiceRecordStates.Active;
+            return arg.Context.ServiceRecordState == DtmContext.ServiceRecordStates.online;
         }
         
         [DtmFunction("Serviceaufzeichnung noch nicht aktiviert")]

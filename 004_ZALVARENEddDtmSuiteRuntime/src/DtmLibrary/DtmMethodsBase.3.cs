@@ -7,8 +7,6 @@ using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.DtmExport;
-using static ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Labels.Label;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary 
 {
@@ -127,7 +125,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     [UsedFunctions()]
     public bool IsConnectedViaHart(DtmMethodArgument arg)
     {
-      return arg.Context.ConnectedViaFieldbus == DtmContext.FieldbusProtocols.Hart;
+      return arg.Context.ConnectedViaFieldbus == DtmContext.FieldbusProtocols.HART;
     }
 
     /// <summary>
@@ -138,7 +136,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     [UsedFunctions()]
     public bool IsConnectedViaModbus(DtmMethodArgument arg)
     {
-      return arg.Context.ConnectedViaFieldbus == DtmContext.FieldbusProtocols.Modbus;
+      return arg.Context.ConnectedViaFieldbus == DtmContext.FieldbusProtocols.MODBUS;
     }
 
     /// <summary>
@@ -260,7 +258,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     {      
       // Both conditions must hold: a data set state of 1 and a provisional state of Initialized.
       if (devData.DataSetState == 1
-       && devData.ProvDataSetState == InstanceVariables.InstanceDataStatusTypes.Initialized)
+       && devData.ProvDataSetState == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
         return true;
 
       return false;
@@ -293,7 +291,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
           // The first top-level variable that is not selected and not in Default state makes the
           // whole data set count as changed.
-          if (iv.Status != InstanceVariables.InstanceDataStatusTypes.Default)
+          if (iv.Status != InstanceVariables.InstanceDataStatusTypes.defaultData)
         {
           return false;
         }
@@ -311,7 +309,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if (iv.ID == "DeviceTag" || iv.ID == "TargetAddress")
               continue;
 
-            if (iv.Status != InstanceVariables.InstanceDataStatusTypes.Default)
+            if (iv.Status != InstanceVariables.InstanceDataStatusTypes.defaultData)
             {
               return false;
             }
@@ -487,7 +485,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     [UsedFunctions()]
     public bool IsOnline(DtmMethodArgument arg)
     {
-      return arg.Context.ConnectionState == DtmContext.ConnectionStates.ConnectionEstablished;
+      return arg.Context.ConnectionState == DtmContext.ConnectionStates.onlineChecked;
     }
 
     /// <summary>
@@ -500,7 +498,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     {
       // Any state other than ConnectionEstablished counts as offline, including connection states
       // in progress.
-      return !(arg.Context.ConnectionState == DtmContext.ConnectionStates.ConnectionEstablished);
+      return !(arg.Context.ConnectionState == DtmContext.ConnectionStates.onlineChecked);
     }
 
     /// <summary>
@@ -606,11 +604,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         if (var.Modified == 1)
         {
           modifed = true;
-          if (var.Status == InstanceVariables.InstanceDataStatusTypes.Invalid) invalid = true;
+          if (var.Status == InstanceVariables.InstanceDataStatusTypes.invalidModified) invalid = true;
         }
         else
         {
-          if (var.Status == InstanceVariables.InstanceDataStatusTypes.Invalid) invalid = true;
+          if (var.Status == InstanceVariables.InstanceDataStatusTypes.invalidModified) invalid = true;
         }
       }
     }
@@ -800,7 +798,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
       }
       else
       {
-        if (arg.Context.OnlineInfo.LockState == DtmContext.DeviceLockStates.Unlocked)
+        if (arg.Context.OnlineInfo.LockState == DtmContext.DeviceLockStates.parameterizationNotSIL)
         {
           txtId = "userA_sId_237";  // Entriegelt
         }
@@ -808,7 +806,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
           // A Verified device shows the unlocked header only for lockAndVerify; for any other
           // action it shows the locked header.
-          if (arg.Context.OnlineInfo.LockState == DtmContext.DeviceLockStates.Verified)
+          if (arg.Context.OnlineInfo.LockState == DtmContext.DeviceLockStates.verifySIL)
           {
             if (action == SilFunctions.Actions.lockAndVerify)
               txtId = "userA_sId_237";
@@ -843,7 +841,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
       {
         // Verified counts as unlocked here. LockHeaderTextIdAction makes that depend on the action
         // instead.
-        if ((arg.Context.OnlineInfo.LockState == DtmContext.DeviceLockStates.Unlocked) || (arg.Context.OnlineInfo.LockState == DtmContext.DeviceLockStates.Verified))
+        if ((arg.Context.OnlineInfo.LockState == DtmContext.DeviceLockStates.parameterizationNotSIL) || (arg.Context.OnlineInfo.LockState == DtmContext.DeviceLockStates.verifySIL))
         {
           txtId = "userA_sId_237";  // Entriegelt
         }
@@ -887,7 +885,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
       {
         // Unlocked, Verified and locked all get the same info text; only an unknown lock state
         // differs.
-        if ((arg.Context.OnlineInfo.LockState == DtmContext.DeviceLockStates.Unlocked) || (arg.Context.OnlineInfo.LockState == DtmContext.DeviceLockStates.Verified))
+        if ((arg.Context.OnlineInfo.LockState == DtmContext.DeviceLockStates.parameterizationNotSIL) || (arg.Context.OnlineInfo.LockState == DtmContext.DeviceLockStates.verifySIL))
         {
           txtId = "userB_sId_111006_120147"; // Die Parameter koennen geaendert werden.
         }

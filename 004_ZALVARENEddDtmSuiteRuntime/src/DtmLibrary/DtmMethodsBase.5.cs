@@ -913,7 +913,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 arg.Variables.GetVariable("CalibrationDate").ValueDbl = 0.0;
             }
             // The status is set to initial on both paths, including the fallback.
-            arg.Variables.GetVariable("CalibrationDate").Status = InstanceVariables.InstanceDataStatusTypes.INST_DATA_STATUS_INITIAL;
+            arg.Variables.GetVariable("CalibrationDate").Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
         }
 
         /// <summary>
@@ -950,10 +950,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 for (int i = 0; i < varDeviceDetailsColA.Variables.Count; i++)
                 {
                     varDeviceDetailsColA.Variables.GetItemByID("DeviceDetailsColA" + i.ToString()).ValueStr = "";
-                    varDeviceDetailsColA.Variables.GetItemByID("DeviceDetailsColA" + i.ToString()).Status = InstanceVariables.InstanceDataStatusTypes.INST_DATA_STATUS_CLEAR;
+                    varDeviceDetailsColA.Variables.GetItemByID("DeviceDetailsColA" + i.ToString()).Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
 
                     varDeviceDetailsColB.Variables.GetItemByID("DeviceDetailsColB" + i.ToString()).ValueStr = "";
-                    varDeviceDetailsColB.Variables.GetItemByID("DeviceDetailsColB" + i.ToString()).Status = InstanceVariables.InstanceDataStatusTypes.INST_DATA_STATUS_CLEAR;
+                    varDeviceDetailsColB.Variables.GetItemByID("DeviceDetailsColB" + i.ToString()).Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
                 }
             }
             return true;

@@ -2,24 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.FileSystem;
-using ZALVAREN.EddDtmSuite.Runtime.Dictionary;
-using ZALVAREN.EddDtmSuite.Runtime.Tables;
-using ZALVAREN.EddDtmSuite.Runtime.Image;
-using ZALVAREN.EddDtmSuite.Runtime.Image.PlicsLightDiagram;
-using ZALVAREN.EddDtmSuite.Runtime.Channels;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceBehaviour;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.Commands;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Tank;
 using System.Diagnostics;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.Devices;
 using System.Security.Cryptography;
-using ZALVAREN.EddDtmSuite.Runtime.Files;
-using ZALVAREN.EddDtmSuite.Runtime.Pressure;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
 	public partial class DtmMethodsBase : IFunctionCall {
@@ -177,14 +166,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
 			string val = (string)p.GetPropertyValue("Default", defaultValue);
 			int format = (int)p.GetPropertyValue("Format", 4);
 
-			if (p.DtmDataType == InstanceVariables.InstanceDataTypes.Integer)
+			if (p.DtmDataType == InstanceVariables.InstanceDataTypes.Int)
 				arg.Variables.GetVariable(paramName).ValueInt = IntParse(val);
-			if (p.DtmDataType == InstanceVariables.InstanceDataTypes.Float)
+			if (p.DtmDataType == InstanceVariables.InstanceDataTypes.Real)
 				arg.Variables.GetVariable(paramName).ValueDbl = DoubleParse(val);
 			else
 				arg.Variables.GetVariable(paramName).ValueStr = val;
 
-			arg.Variables.GetVariable(paramName).Status = Variables.InstanceVariables.InstanceDataStatusTypes.DS_ALLDATA;
+			arg.Variables.GetVariable(paramName).Status = Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 		}
 
 		/// <summary>
@@ -568,7 +557,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
 			if (al != null) {
 				foreach (InstanceVariable iv in al.Variables) {
 					iv.ValueStr = "";
-					iv.Status = InstanceVariables.InstanceDataStatusTypes.DS_ALLDATA;
+					iv.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 				}
 			}
 
@@ -576,7 +565,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
 			if (al != null) {
 				foreach (InstanceVariable iv in al.Variables) {
 					iv.ValueStr = "";
-					iv.Status = InstanceVariables.InstanceDataStatusTypes.DS_ALLDATA;
+					iv.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 				}
 			}
 
@@ -597,7 +586,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
 			if (p != null) {
 				bool dyn = (bool)p.GetPropertyValue("Dynamic", false, "", arg);
 				if (dyn) doClear = true;
-				if (p.DtmDataType == InstanceVariables.InstanceDataTypes.Integer || p.DtmDataType == InstanceVariables.InstanceDataTypes.Float) {
+				if (p.DtmDataType == InstanceVariables.InstanceDataTypes.Int || p.DtmDataType == InstanceVariables.InstanceDataTypes.Real) {
 					defVal = "0";
 				}
 			}
@@ -609,7 +598,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
 			}
 			if (doClear) {
 				iv.ValueStr = defVal;
-				iv.Status = InstanceVariables.InstanceDataStatusTypes.DS_ALLDATA;
+				iv.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 			}
 		}
         

@@ -442,10 +442,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             TankEnd.CapType EndType = (TankEnd.CapType)arg.Variables.GetVariable("LinAssist_UpperEndSeries").ValueInt;
             switch (EndType)
             {
-                case TankEnd.CapType.Flat:
-                case TankEnd.CapType.Round:
-                case TankEnd.CapType.Conic:
-                case TankEnd.CapType.Kugel:
+                case TankEnd.CapType.Dkloepper:
+                case TankEnd.CapType.Dkorb:
+                case TankEnd.CapType.D6608:
+                case TankEnd.CapType.D6618:
                     return true;
             }
             return false;
@@ -459,10 +459,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             TankEnd.CapType EndType = (TankEnd.CapType)arg.Variables.GetVariable("LinAssist_LowerEndSeries").ValueInt;
             switch (EndType)
             {
-                case TankEnd.CapType.Flat:
-                case TankEnd.CapType.Round:
-                case TankEnd.CapType.Conic:
-                case TankEnd.CapType.Kugel:
+                case TankEnd.CapType.Dkloepper:
+                case TankEnd.CapType.Dkorb:
+                case TankEnd.CapType.D6608:
+                case TankEnd.CapType.D6618:
                     return true;
             }
             return false;
@@ -476,10 +476,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             TankEnd.CapType EndType = (TankEnd.CapType)arg.Variables.GetVariable("LinAssist_LowerEndSeries").ValueInt;
             switch (EndType)
             {
-                case TankEnd.CapType.Flat:
-                case TankEnd.CapType.Round:
-                case TankEnd.CapType.Conic:
-                case TankEnd.CapType.Kugel:
+                case TankEnd.CapType.Dkloepper:
+                case TankEnd.CapType.Dkorb:
+                case TankEnd.CapType.D6608:
+                case TankEnd.CapType.D6618:
                     return true;
             }
             return false;
@@ -494,10 +494,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             TankEnd.CapType EndType = (TankEnd.CapType)arg.Variables.GetVariable("LinAssist_UpperEndSeries").ValueInt;
             switch (EndType)
             {
-                case TankEnd.CapType.Flat:
-                case TankEnd.CapType.Round:
-                case TankEnd.CapType.Conic:
-                case TankEnd.CapType.Kugel:
+                case TankEnd.CapType.Dkloepper:
+                case TankEnd.CapType.Dkorb:
+                case TankEnd.CapType.D6608:
+                case TankEnd.CapType.D6618:
                     return true;
             }
             return false;
@@ -514,8 +514,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             switch (EndType)
             {
                 case TankEnd.CapType.Dkugel:
-                case TankEnd.CapType.Schraeg_L_Unten:
-                case TankEnd.CapType.Schraeg_L_Oben:
+                case TankEnd.CapType.Dkegel:
+                case TankEnd.CapType.DSchraeg:
                     return true;
                 default:
                     break;
@@ -532,8 +532,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             switch (EndType)
             {
                 case TankEnd.CapType.Dkugel:
-                case TankEnd.CapType.Schraeg_L_Unten:
-                case TankEnd.CapType.Schraeg_L_Oben:
+                case TankEnd.CapType.Dkegel:
+                case TankEnd.CapType.DSchraeg:
                     return true;
             }
             return false;

@@ -7,18 +7,11 @@ using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Table;
 using System.IO;
-using ZALVAREN.EddDtmSuite.Runtime.VvoTools;
-using ZALVAREN.EddDtmSuite.Runtime.Cache;
-using ZALVAREN.EddDtmSuite.Runtime.Parser;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceProvider;
 using System.Linq.Expressions;
 using System.Xml;
 using System.Web;
 using System.IO.Compression;
-using ZALVAREN.EnvironmentSpecificFunctions;
 using System.Security.Cryptography;
-using ZALVAREN.EddDtmSuite.Runtime.VvoData;
-using ZALVAREN.EddDtmSuite.Runtime.DTM;
 
 ///<summary>Includes some "OFFLINE" functions</summary>
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
@@ -732,7 +725,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 // Any exception from Start ends in this message box, with the client file name
                 // passed to the text.
-                arg.Context.VvoFdtMessageBox(arg.Dictionary.Text("authorA_sId_69", "myZALVARENClient.exe"), VvoMessageBox.VvoMessageBoxButtons.OK, VvoMessageBox.VvoMessageBoxIcon.Stop, VvoMessageBox.VvoMessageBoxDefaultButton.Button0);
+                arg.Context.VvoFdtMessageBox(arg.Dictionary.Text("authorA_sId_69", "myZALVARENClient.exe"), VvoMessageBox.VvoMessageBoxButtons.OK, VvoMessageBox.VvoMessageBoxIcon.Error, VvoMessageBox.VvoMessageBoxDefaultButton.Button1);
             }
         }
 

@@ -4,10 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Xml;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.Diagnosis;
-using ZALVAREN.EddDtmSuite.Runtime.Messaging;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.Units;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
@@ -195,7 +192,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
       // for user edits.
       if (arg.Cause == DtmMethodArgument.MethodCause.Restore)
       {
-        dVar.Status = InstanceVariables.InstanceDataStatusTypes.isValid;
+        dVar.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
         dVar.Modified = 0;
       }
       else
@@ -244,18 +241,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         // input stays in the variable. Only the status and the return value show the rejection.
         if (changeAccepted)
         {
-          dVar.Status = InstanceVariables.InstanceDataStatusTypes.isEdited;
+          dVar.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 
         }
         else
         {
-          dVar.Status = InstanceVariables.InstanceDataStatusTypes.isInvalid;
+          dVar.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
           res = false;
         }
         dVar.Modified = 1;
       }
       string oldValue = dVar.ValueStr;
-      if (param.DtmDataType == InstanceVariables.InstanceDataTypes.Integer)
+      if (param.DtmDataType == InstanceVariables.InstanceDataTypes.Int)
       {
         int intValue = 0;
         // An integer that cannot be parsed is stored as 0 and no exception is raised. A float that
@@ -264,7 +261,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         catch { }
         dVar.ValueInt = intValue;
       }
-      else if (param.DtmDataType == InstanceVariables.InstanceDataTypes.Float)
+      else if (param.DtmDataType == InstanceVariables.InstanceDataTypes.Real)
       {
         double dblValue = 0;
         try { dblValue = DoubleParse(newValue); }
@@ -514,7 +511,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     [UsedFunctions("")]
     public virtual DtmContext.DeviceLockStates MappingDeviceLockStatesToP3(int deviceLockStateP2, int approvalSil)
     {
-      DtmContext.DeviceLockStates retState = DtmContext.DeviceLockStates.Unlocked;
+      DtmContext.DeviceLockStates retState = DtmContext.DeviceLockStates.parameterizationNotSIL;
       // Undefined, commit, rebootError and any value outside the enum all map to Unlocked. Verify
       // always locks. The userEdit and measuring states depend on whether SIL approval is 1.
       switch ((SilFunctions.SafeParamState)deviceLockStateP2)
@@ -522,19 +519,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         case SilFunctions.SafeParamState.undefined:
           break;
         case SilFunctions.SafeParamState.userEdit:
-          if (approvalSil == 1) retState = DtmContext.DeviceLockStates.SilEditedAlarmToLong;
-          else retState = DtmContext.DeviceLockStates.Undefined;
+          if (approvalSil == 1) retState = DtmContext.DeviceLockStates.parameterizationSIL;
+          else retState = DtmContext.DeviceLockStates.parameterizationNotSIL;
           break;
         case SilFunctions.SafeParamState.commit:
           break;
         case SilFunctions.SafeParamState.rebootError:
           break;
         case SilFunctions.SafeParamState.measuring:
-          if (approvalSil == 1) retState = DtmContext.DeviceLockStates.SilEditedAlarmToShort;
-          else retState = DtmContext.DeviceLockStates.Unlocked;
+          if (approvalSil == 1) retState = DtmContext.DeviceLockStates.safeOperatingModeSIL;
+          else retState = DtmContext.DeviceLockStates.parameterizationNotSIL;
           break;
         case SilFunctions.SafeParamState.verify:
-          retState = DtmContext.DeviceLockStates.LockedNoEdit;
+          retState = DtmContext.DeviceLockStates.verifySIL;
           break;
       }
       return retState;
@@ -738,7 +735,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
       int hartAdd = arg.Variables.GetVariableOrDefault("HartAddress", "0").ValueInt;
       // A non-zero address blocks SIL only when its status is isValid, so an edited, unconfirmed
       // address does not block.
-      if (hartAdd != 0 && arg.Variables.GetVariable("HartAddress").Status == InstanceVariables.InstanceDataStatusTypes.isValid) return false;
+      if (hartAdd != 0 && arg.Variables.GetVariable("HartAddress").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded) return false;
 
       InstanceVariable silLockVar = arg.Variables.GetVariable("ApprovalSilLock");
       // Without an ApprovalSilLock variable, SIL stays enabled.
@@ -922,9 +919,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         string valA = elmNode.GetAttribute("ColA" + i);
         string valB = elmNode.GetAttribute("ColB" + i);
         ColAInstance.Variables.GetItemByID("DeviceDetailsColA" + i).ValueStr = valA;
-        ColAInstance.Variables.GetItemByID("DeviceDetailsColA" + i).Status = InstanceVariables.InstanceDataStatusTypes.isValid;
+        ColAInstance.Variables.GetItemByID("DeviceDetailsColA" + i).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
         ColBInstance.Variables.GetItemByID("DeviceDetailsColB" + i).ValueStr = valB;
-        ColBInstance.Variables.GetItemByID("DeviceDetailsColB" + i).Status = InstanceVariables.InstanceDataStatusTypes.isValid;
+        ColBInstance.Variables.GetItemByID("DeviceDetailsColB" + i).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
       }
     }
@@ -956,7 +953,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
       {
         // A missing variable gives an empty string; a variable that is present but not valid gives
         // "---".
-        if (fwiV.Status == InstanceVariables.InstanceDataStatusTypes.isValid)
+        if (fwiV.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
         {
           DeviceVersionInfo version = new DeviceVersionInfo(fwiV.ValueInt, arg.Context.Plattform=="P3");
           retVers = version.ToString();

@@ -205,6 +205,33 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			: base(co, resPath)
 		{
 		}
+		
+		protected override void LoadData4Dtm()
+		{
+			string filepath = Path.Combine(_context.DtmPath, Path.Combine("xml", "PictureInfos.xml"));
+			_data = (PictureInfos)GenericSerialization.ReadObjectFromXml(filepath, System.Text.Encoding.UTF8, typeof(PictureInfos));
+		}
+		
+		protected override void LoadData4App()
+		{
+			using (Stream s = DataResourceProviderBase.GetStreamOfFileFunc(this._resourcePath))
+			{
+				if (s != null)
+				{
+					using (var stream = new GZipStream(s, CompressionMode.Decompress))
+					{
+						try
+						{
+							_data = (PictureInfos)new XmlSerializer(typeof(PictureInfos)).Deserialize(stream);
+						}
+						catch (Exception exc)
+						{
+							Debug.WriteLine(exc.Message);
+						}
+					}
+				}
+			}
+		}
 	}
 	
 	public class DataResourceProvider4AllPictureLabelInfos : DataResourceProviderBase
@@ -738,7 +765,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 						                                         "Error",
 						                                         VvoMessageBox.VvoMessageBoxButtons.OK,
 						                                         VvoMessageBox.VvoMessageBoxIcon.Error,
-						                                         VvoMessageBox.VvoMessageBoxDefaultButton.OK);
+						                                         VvoMessageBox.VvoMessageBoxDefaultButton.Button1);
 						success = false;
 					}
 				}

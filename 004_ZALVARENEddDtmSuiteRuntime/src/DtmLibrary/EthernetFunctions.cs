@@ -4,7 +4,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     using System.Collections.Generic;
     using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
     using ZALVAREN.EddDtmSuite.Runtime.Variables;
-    using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+    using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
     using System.Collections;
 
 
@@ -52,12 +52,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public override string GetFirmwareVersionAscii(DtmMethodArgument arg)
         {
             // Stays empty when the variable does not exist, shows "---" when it exists but its
-            // status is not Ok, and gives the device value only when the status is Ok.
+            // status is not allDataLoaded, and gives the device value only when it is allDataLoaded.
             string ret = "";
             InstanceVariable variable = arg.Variables.GetVariable("FirmwareVersionAscii");
             if (variable != null)
             {
-                if (variable.Status == InstanceVariables.InstanceDataStatusTypes.Ok) ret = variable.ValueStr;
+                if (variable.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded) ret = variable.ValueStr;
                 else ret = "---";
             }
             return ret;
@@ -144,20 +144,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             string vendorName = arg.Context.DtmVendor.ShortName;
             IniFile iniFile = new IniFile(vendorName);
 
-            // Ini values are loaded only while both path and name are still Unknown, so values
+            // Ini values are loaded only while both path and name are still defaultData, so values
             // already loaded or entered are not overwritten when the page is opened again.
-            if (arg.Variables.GetVariable("LogFilePath").Status == InstanceVariables.InstanceDataStatusTypes.Unknown &&
-                arg.Variables.GetVariable("LogFileName").Status == InstanceVariables.InstanceDataStatusTypes.Unknown)
+            if (arg.Variables.GetVariable("LogFilePath").Status == InstanceVariables.InstanceDataStatusTypes.defaultData &&
+                arg.Variables.GetVariable("LogFileName").Status == InstanceVariables.InstanceDataStatusTypes.defaultData)
             {
                 arg.Variables.GetVariable("LogFilePath").ValueStr = iniFile.GetIniValue("LogFiles", "EthernetLogfilePath");
                 arg.Variables.GetVariable("LogFileName").ValueStr = iniFile.GetIniValue("LogFiles", "EthernetLogfileName");
                 arg.Variables.GetVariable("LogFileEnabled").ValueStr = iniFile.GetIniValue("LogFiles", "EthernetLogfile");
 
-                // Setting the status to Ok stops the condition above from loading the ini again in
+                // Setting the status to allDataLoaded stops the condition above from loading the ini again in
                 // this session.
-                arg.Variables.GetVariable("LogFilePath").Status = InstanceVariables.InstanceDataStatusTypes.Ok;
-                arg.Variables.GetVariable("LogFileName").Status = InstanceVariables.InstanceDataStatusTypes.Ok;
-                arg.Variables.GetVariable("LogFileEnabled").Status = InstanceVariables.InstanceDataStatusTypes.Ok;
+                arg.Variables.GetVariable("LogFilePath").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                arg.Variables.GetVariable("LogFileName").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                arg.Variables.GetVariable("LogFileEnabled").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             }
             return true;
         }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Runtime.Serialization.Json;
-using EnvironmentSpecificFunctions;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization.Json;
-using EnvironmentSpecificFunctions;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {

@@ -5,21 +5,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     using System;
     using System.Collections.Generic;
     using System.Diagnostics;
-    using EnvironmentSpecificFunctions;
-    using ZALVAREN.EddDtmSuite.ContextContract;
-    using ZALVAREN.EddDtmSuite.Core.BlockKeyHandling;
-    using ZALVAREN.EddDtmSuite.Core.DataTypesDefinition;
-    using ZALVAREN.EddDtmSuite.Core.DeviceDescription;
-    using ZALVAREN.EddDtmSuite.Core.DeviceDescription.GroupDefinition;
     using ZALVAREN.EddDtmSuite.Runtime;
-    using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
-    using ZALVAREN.EddDtmSuite.Runtime.DtmFactory;
+    using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
     using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-    using ZALVAREN.EddDtmSuite.Runtime.ErrorHandling;
     using ZALVAREN.EddDtmSuite.Runtime.Variables;
-    using ZALVAREN.EddDtmSuite.Services.CrossCuttingServices;
-    using ZALVAREN.EddDtmSuite.Services.CrossCuttingServices.Model;
-    using ZALVAREN.EddDtmSuite.Services.TextStorage;
     using Newtonsoft.Json;
 using System.Web;
 
@@ -122,67 +111,67 @@ using System.Web;
             int ebSensorType = Int32.Parse(arg.Variables.GetVariable("EbSensorTypeSel", "EB", EbAdr).ValueStr);
 
             // A sensor type with no case below produces an empty list.
-            switch ((MetScanBasics.BlockDefFB.SensorTypes)ebSensorType)
+            switch ((BlockDefFB.SensorTypes)ebSensorType)
             {
-                case MetScanBasics.BlockDefFB.SensorTypes.Son:
-                case MetScanBasics.BlockDefFB.SensorTypes.Puls:
-                case MetScanBasics.BlockDefFB.SensorTypes.Flex:
-                    list.Items.Add(new SelctionListItem(((int)SensorValue.Distance).ToString(), arg.Dictionary.Text("8")));
-                    list.Items.Add(new SelctionListItem(((int)SensorValue.Sensor1).ToString(), arg.Dictionary.Text("6112")));
-                    list.Items.Add(new SelctionListItem(((int)SensorValue.Sensor2).ToString(), arg.Dictionary.Text("6113")));
-                    list.Items.Add(new SelctionListItem(((int)SensorValue.Sensor3).ToString(), arg.Dictionary.Text("6114")));
-                    list.Items.Add(new SelctionListItem(((int)SensorValue.Sensor4).ToString(), arg.Dictionary.Text("6115")));
+                case BlockDefFB.SensorTypes.Son:
+                case BlockDefFB.SensorTypes.Puls:
+                case BlockDefFB.SensorTypes.Flex:
+                    list.Items.Add(new SelctionListItem(((int)BlockDefEB.SensorValues.Phys).ToString(), arg.Dictionary.Text("8")));
+                    list.Items.Add(new SelctionListItem(((int)BlockDefEB.SensorValues.Primary).ToString(), arg.Dictionary.Text("6112")));
+                    list.Items.Add(new SelctionListItem(((int)BlockDefEB.SensorValues.Secondary).ToString(), arg.Dictionary.Text("6113")));
+                    list.Items.Add(new SelctionListItem(((int)BlockDefEB.SensorValues.Third).ToString(), arg.Dictionary.Text("6114")));
+                    list.Items.Add(new SelctionListItem(((int)BlockDefEB.SensorValues.Forth).ToString(), arg.Dictionary.Text("6115")));
                     break;
 
-                case MetScanBasics.BlockDefFB.SensorTypes.InterfaceFlex:
+                case BlockDefFB.SensorTypes.InterfaceFlex:
                     // The no-scaling entry appears only when FbApprovalWhg is "0".
                     if (arg.Variables.GetVariable("FbApprovalWhg", "FB", arg.BlockNo).ValueStr == "0") //immer OUT=false:Direkte Zuweisung ohne Skalierung
-                        list.Items.Add(new SelctionListItem(((int)SensorValue.Noscaling).ToString(), arg.Dictionary.Text("130")));    //Immer anzeigen, wenn nicht ZG
-                    list.Items.Add(new SelctionListItem(((int)SensorValue.OutFlexOut).ToString(), arg.Dictionary.Text("editor2_sId_825")));
+                        list.Items.Add(new SelctionListItem(((int)BlockDefEB.SensorValues.Phys).ToString(), arg.Dictionary.Text("130")));    //Immer anzeigen, wenn nicht ZG
+                    list.Items.Add(new SelctionListItem(((int)BlockDefEB.SensorValues.DistLevelFlex67).ToString(), arg.Dictionary.Text("editor2_sId_825")));
 
-                    list.Items.Add(new SelctionListItem(((int)SensorValue.Sensor1).ToString(), arg.Dictionary.Text("6112")));
-                    list.Items.Add(new SelctionListItem(((int)SensorValue.Sensor2).ToString(), arg.Dictionary.Text("6113")));
-                    list.Items.Add(new SelctionListItem(((int)SensorValue.Sensor3).ToString(), arg.Dictionary.Text("6114")));
-                    list.Items.Add(new SelctionListItem(((int)SensorValue.Sensor4).ToString(), arg.Dictionary.Text("6115")));
+                    list.Items.Add(new SelctionListItem(((int)BlockDefEB.SensorValues.Primary).ToString(), arg.Dictionary.Text("6112")));
+                    list.Items.Add(new SelctionListItem(((int)BlockDefEB.SensorValues.Secondary).ToString(), arg.Dictionary.Text("6113")));
+                    list.Items.Add(new SelctionListItem(((int)BlockDefEB.SensorValues.Third).ToString(), arg.Dictionary.Text("6114")));
+                    list.Items.Add(new SelctionListItem(((int)BlockDefEB.SensorValues.Forth).ToString(), arg.Dictionary.Text("6115")));
                     break;
 
-                case MetScanBasics.BlockDefFB.SensorTypes.Bar:
-                    list.Items.Add(new SelctionListItem(((int)SensorValue.Bar).ToString(), arg.Dictionary.Text("10144")));
+                case BlockDefFB.SensorTypes.Bar:
+                    list.Items.Add(new SelctionListItem(((int)BlockDefEB.SensorValues.Phys).ToString(), arg.Dictionary.Text("10144")));
                     // BigValue1 is offered only when FbApprovalWhg is "0" and the application is
                     // not Level.
                     if (arg.Variables.GetVariable("FbApprovalWhg", "FB", arg.BlockNo).ValueStr == "0" && (arg.Variables.GetVariable("ApplicationSel").ValueInt != (int)MetScanBasics.BlockDefFB.ApplicationTypes.Level))	//Nur ohne ZG anzeigen, nicht fr Level	
-                        list.Items.Add(new SelctionListItem(((int)SensorValue.BigValue1).ToString(), arg.Dictionary.Text("19")));
+                        list.Items.Add(new SelctionListItem(((int)BlockDefEB.SensorValues.Temp).ToString(), arg.Dictionary.Text("19")));
 
-                    list.Items.Add(new SelctionListItem(((int)SensorValue.Sensor1).ToString(), arg.Dictionary.Text("6112")));
-                    list.Items.Add(new SelctionListItem(((int)SensorValue.Sensor2).ToString(), arg.Dictionary.Text("6113")));
-                    list.Items.Add(new SelctionListItem(((int)SensorValue.Sensor3).ToString(), arg.Dictionary.Text("6114")));
-                    list.Items.Add(new SelctionListItem(((int)SensorValue.Sensor4).ToString(), arg.Dictionary.Text("6115")));
+                    list.Items.Add(new SelctionListItem(((int)BlockDefEB.SensorValues.Primary).ToString(), arg.Dictionary.Text("6112")));
+                    list.Items.Add(new SelctionListItem(((int)BlockDefEB.SensorValues.Secondary).ToString(), arg.Dictionary.Text("6113")));
+                    list.Items.Add(new SelctionListItem(((int)BlockDefEB.SensorValues.Third).ToString(), arg.Dictionary.Text("6114")));
+                    list.Items.Add(new SelctionListItem(((int)BlockDefEB.SensorValues.Forth).ToString(), arg.Dictionary.Text("6115")));
                     break;
 
-                case MetScanBasics.BlockDefFB.SensorTypes.Cap:
-                    list.Items.Add(new SelctionListItem(((int)SensorValue.Cap).ToString(), arg.Dictionary.Text("176")));
-                    list.Items.Add(new SelctionListItem(((int)SensorValue.Sensor1).ToString(), arg.Dictionary.Text("6112")));
-                    list.Items.Add(new SelctionListItem(((int)SensorValue.Sensor2).ToString(), arg.Dictionary.Text("6113")));
-                    list.Items.Add(new SelctionListItem(((int)SensorValue.Sensor3).ToString(), arg.Dictionary.Text("6114")));
-                    list.Items.Add(new SelctionListItem(((int)SensorValue.Sensor4).ToString(), arg.Dictionary.Text("6115")));
+                case BlockDefFB.SensorTypes.Cap:
+                    list.Items.Add(new SelctionListItem(((int)BlockDefEB.SensorValues.Phys).ToString(), arg.Dictionary.Text("176")));
+                    list.Items.Add(new SelctionListItem(((int)BlockDefEB.SensorValues.Primary).ToString(), arg.Dictionary.Text("6112")));
+                    list.Items.Add(new SelctionListItem(((int)BlockDefEB.SensorValues.Secondary).ToString(), arg.Dictionary.Text("6113")));
+                    list.Items.Add(new SelctionListItem(((int)BlockDefEB.SensorValues.Third).ToString(), arg.Dictionary.Text("6114")));
+                    list.Items.Add(new SelctionListItem(((int)BlockDefEB.SensorValues.Forth).ToString(), arg.Dictionary.Text("6115")));
                     break;
 
-                case MetScanBasics.BlockDefFB.SensorTypes.Dif:
-                case MetScanBasics.BlockDefFB.SensorTypes.HART:
-                    list.Items.Add(new SelctionListItem(((int)SensorValue.Sensor1).ToString(), arg.Dictionary.Text("6112")));
-                    list.Items.Add(new SelctionListItem(((int)SensorValue.Sensor2).ToString(), arg.Dictionary.Text("6113")));
-                    list.Items.Add(new SelctionListItem(((int)SensorValue.Sensor3).ToString(), arg.Dictionary.Text("6114")));
-                    list.Items.Add(new SelctionListItem(((int)SensorValue.Sensor4).ToString(), arg.Dictionary.Text("6115")));
+                case BlockDefFB.SensorTypes.Dif:
+                case BlockDefFB.SensorTypes.HART:
+                    list.Items.Add(new SelctionListItem(((int)BlockDefEB.SensorValues.Primary).ToString(), arg.Dictionary.Text("6112")));
+                    list.Items.Add(new SelctionListItem(((int)BlockDefEB.SensorValues.Secondary).ToString(), arg.Dictionary.Text("6113")));
+                    list.Items.Add(new SelctionListItem(((int)BlockDefEB.SensorValues.Third).ToString(), arg.Dictionary.Text("6114")));
+                    list.Items.Add(new SelctionListItem(((int)BlockDefEB.SensorValues.Forth).ToString(), arg.Dictionary.Text("6115")));
                     break;
 
 
 
-                case MetScanBasics.BlockDefFB.SensorTypes.Current:
-                    list.Items.Add(new SelctionListItem(((int)SensorValue.LoopCurrent).ToString(), arg.Dictionary.Text("7059")));
+                case BlockDefFB.SensorTypes.Current:
+                    list.Items.Add(new SelctionListItem(((int)BlockDefEB.SensorValues.Phys).ToString(), arg.Dictionary.Text("7059")));
                     break;
 
-                case MetScanBasics.BlockDefFB.SensorTypes.Undefined:
-                    list.Items.Add(new SelctionListItem(((int)SensorValue.Undefined).ToString(), arg.Dictionary.Text("6071")));
+                case BlockDefFB.SensorTypes.Undefined:
+                    list.Items.Add(new SelctionListItem(((int)BlockDefEB.SensorValues.Undefined).ToString(), arg.Dictionary.Text("6071")));
                     break;
             }
             return list;
@@ -271,10 +260,10 @@ using System.Web;
             // The level entry is offered only when both sensor inputs measure distance or the flex
             // output. Its text is taken from the first sensor type, and it is added only when both
             // sensor types map to the same text.
-            if ((arg.Variables.GetVariable("EbValueSel", "EB", 1).ValueInt == (int)MetScanBasics.BlockDefEB.SensorValue.Distance
-                    || arg.Variables.GetVariable("EbValueSel", "EB", 1).ValueInt == (int)MetScanBasics.BlockDefEB.SensorValue.OutFlexOut)
-                && (arg.Variables.GetVariable("EbValueSel", "EB", 2).ValueInt == (int)MetScanBasics.BlockDefEB.SensorValue.Distance
-                    || arg.Variables.GetVariable("EbValueSel", "EB", 2).ValueInt == (int)MetScanBasics.BlockDefEB.SensorValue.OutFlexOut))
+            if ((arg.Variables.GetVariable("EbValueSel", "EB", 1).ValueInt == (int)BlockDefEB.SensorValues.Phys
+                    || arg.Variables.GetVariable("EbValueSel", "EB", 1).ValueInt == (int)BlockDefEB.SensorValues.DistLevelFlex67)
+                && (arg.Variables.GetVariable("EbValueSel", "EB", 2).ValueInt == (int)BlockDefEB.SensorValues.Phys
+                    || arg.Variables.GetVariable("EbValueSel", "EB", 2).ValueInt == (int)BlockDefEB.SensorValues.DistLevelFlex67))
             {
                 // The defaults "a" and "b" differ on purpose, so two unknown sensor types never
                 // compare equal and never produce the level entry.
@@ -282,25 +271,25 @@ using System.Web;
                 switch (arg.Variables.GetVariable("EbSensorTypeSel", "EB", 1).ValueInt)
                 {
                     // Ultrasonic
-                    case (int)MetScanBasics.BlockDefEB.SensorTypes.Son:
+                    case (int)BlockDefFB.SensorTypes.Son:
                     //PulsFlex 1188235 begin
-                    case (int)MetScanBasics.BlockDefEB.SensorTypes.Puls:
+                    case (int)BlockDefFB.SensorTypes.Puls:
 
                     //PulsFlex 1188235 end
-                    case (int)MetScanBasics.BlockDefEB.SensorTypes.Flex:
+                    case (int)BlockDefFB.SensorTypes.Flex:
                     case (int)MetScanBasics.BlockDefEB.SensorTypes.Rfc:
 
                         sensorText1 = "8";    // Distanz
                         break;
 
                     // Radar
-                    case (int)MetScanBasics.BlockDefEB.SensorTypes.Bar:
+                    case (int)BlockDefFB.SensorTypes.Bar:
                         sensorText1 = "10144";
 
                         break;
 
                     // Kapazität
-                    case (int)MetScanBasics.BlockDefEB.SensorTypes.Cap:
+                    case (int)BlockDefFB.SensorTypes.Cap:
                         sensorText1 = "176";
                         break;
 
@@ -312,21 +301,21 @@ using System.Web;
                 switch (arg.Variables.GetVariable("EbSensorTypeSel", "EB", 2).ValueInt)
                 {
                     // Ultrasonic
-                    case (int)MetScanBasics.BlockDefEB.SensorTypes.Son:
-                    case (int)MetScanBasics.BlockDefEB.SensorTypes.Puls:
-                    case (int)MetScanBasics.BlockDefEB.SensorTypes.Flex:
+                    case (int)BlockDefFB.SensorTypes.Son:
+                    case (int)BlockDefFB.SensorTypes.Puls:
+                    case (int)BlockDefFB.SensorTypes.Flex:
                     case (int)MetScanBasics.BlockDefEB.SensorTypes.Rfc:
 
                         sensorText2 = "8";    // Distanz
                         break;
 
                     // Radar
-                    case (int)MetScanBasics.BlockDefEB.SensorTypes.Bar:
+                    case (int)BlockDefFB.SensorTypes.Bar:
                         sensorText2 = "10144";
                         break;
 
                     // Kapazität
-                    case (int)MetScanBasics.BlockDefEB.SensorTypes.Cap:
+                    case (int)BlockDefFB.SensorTypes.Cap:
                         sensorText2 = "176";
                         break;
 
@@ -340,7 +329,7 @@ using System.Web;
                     list.Items.Add(new SelctionListItem((int)MetScanBasics.BlockDefFB.DiffValueSettings.Level, arg.Dictionary.Text(sensorText1)));	//  Füllsthöhe
                 }
             }
-            else if (arg.Variables.GetVariable("EbSensorTypeSel", "EB", 1).ValueInt == (int)MetScanBasics.BlockDefEB.SensorTypes.HART && arg.Variables.GetVariable("EbSensorTypeSel", "EB", 2).ValueInt == (int)MetScanBasics.BlockDefEB.SensorTypes.HART)
+            else if (arg.Variables.GetVariable("EbSensorTypeSel", "EB", 1).ValueInt == (int)BlockDefFB.SensorTypes.HART && arg.Variables.GetVariable("EbSensorTypeSel", "EB", 2).ValueInt == (int)BlockDefFB.SensorTypes.HART)
             {
                 list.Items.Add(new SelctionListItem((int)MetScanBasics.BlockDefFB.DiffValueSettings.HartValueOrPercent, arg.Dictionary.Text("3804")));	//  %
             }
@@ -353,8 +342,8 @@ using System.Web;
             }
 
             // Velocity is offered only when both inputs have selected BigValue1.
-            if (arg.Variables.GetVariable("EbValueSel", "EB", 1).ValueInt == (int)MetScanBasics.BlockDefEB.SensorValue.BigValue1
-                && arg.Variables.GetVariable("EbValueSel", "EB", 2).ValueInt == (int)MetScanBasics.BlockDefEB.SensorValue.BigValue1)
+            if (arg.Variables.GetVariable("EbValueSel", "EB", 1).ValueInt == (int)BlockDefEB.SensorValues.Temp
+                && arg.Variables.GetVariable("EbValueSel", "EB", 2).ValueInt == (int)BlockDefEB.SensorValues.Temp)
             {
                 list.Items.Add(new SelctionListItem((int)MetScanBasics.BlockDefFB.DiffValueSettings.Velocity, arg.Dictionary.Text("19")));	//  Strömungsgeschw
             }

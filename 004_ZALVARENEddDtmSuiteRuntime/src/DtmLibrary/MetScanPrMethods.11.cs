@@ -9,7 +9,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Table;
     using ZALVAREN.EddDtmSuite.Runtime.Text;
 
-    public class MetScanPrMethods : DtmMethodsBase
+    public partial class MetScanPrMethods : DtmMethodsBase
     {
         [DtmFunction("")]
         [UsedVariables("AbRelaisModeSel")]
@@ -21,7 +21,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if (arg.BlockNo >= 8 &&
                 arg.BlockNo <= 11)
             {
-                var abRelaisModeSel = arg.Variables.GetVariable(ProcessVariableNames.AbRelaisModeSel, ProcessVariableNames.GroupTypeAB, arg.BlockNo);
+                var abRelaisModeSel = arg.Variables.GetVariable("AbRelaisModeSel", "AB", arg.BlockNo);
                 if (abRelaisModeSel != null)
                 {
                     // Modes 14 to 17 are the pump-control modes. These same four values are
@@ -104,7 +104,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 if (arg.BlockNo >= 8 &&
                     arg.BlockNo <= 11)
                 {
-                    var abRelaisModeSel = arg.Variables.GetVariable(ProcessVariableNames.AbRelaisModeSel, ProcessVariableNames.GroupTypeAB, arg.BlockNo);
+                    var abRelaisModeSel = arg.Variables.GetVariable("AbRelaisModeSel", "AB", arg.BlockNo);
                     if (abRelaisModeSel != null)
                     {
                         if (abRelaisModeSel.ValueInt == 14 || abRelaisModeSel.ValueInt == 15 || abRelaisModeSel.ValueInt == 16 || abRelaisModeSel.ValueInt == 17) //Pump = Pumpensteuerung
@@ -145,7 +145,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 if (arg.BlockNo >= 8 &&
                     arg.BlockNo <= 11)
                 {
-                    var abRelaisPumpForce = arg.Variables.GetVariable(ProcessVariableNames.AbPumpSwitchingForce, ProcessVariableNames.GroupTypeAB, arg.BlockNo);
+                    var abRelaisPumpForce = arg.Variables.GetVariable("AbPumpSwitchingForce", "AB", arg.BlockNo);
                     if (abRelaisPumpForce != null)
                     {
                         if (abRelaisPumpForce.ValueInt != 0)
@@ -173,10 +173,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     {
                         // This lookup has no null check, unlike the other relay-mode checks, so
                         // AbRelaisModeSel must exist for blocks 8 to 11 on these device types.
-                        if (arg.Variables.GetVariable(ProcessVariableNames.AbRelaisModeSel, ProcessVariableNames.GroupTypeAB, arg.BlockNo).ValueInt == 14 ||
-                            arg.Variables.GetVariable(ProcessVariableNames.AbRelaisModeSel, ProcessVariableNames.GroupTypeAB, arg.BlockNo).ValueInt == 15 ||
-                            arg.Variables.GetVariable(ProcessVariableNames.AbRelaisModeSel, ProcessVariableNames.GroupTypeAB, arg.BlockNo).ValueInt == 16 ||
-                            arg.Variables.GetVariable(ProcessVariableNames.AbRelaisModeSel, ProcessVariableNames.GroupTypeAB, arg.BlockNo).ValueInt == 17)
+                        if (arg.Variables.GetVariable("AbRelaisModeSel", "AB", arg.BlockNo).ValueInt == 14 ||
+                            arg.Variables.GetVariable("AbRelaisModeSel", "AB", arg.BlockNo).ValueInt == 15 ||
+                            arg.Variables.GetVariable("AbRelaisModeSel", "AB", arg.BlockNo).ValueInt == 16 ||
+                            arg.Variables.GetVariable("AbRelaisModeSel", "AB", arg.BlockNo).ValueInt == 17)
                         {
                             return true;
                         }
@@ -202,9 +202,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 {
                     // Relay item numbers are mapped to block numbers per device type, not assumed
                     // to be 8 to 11.
-                    int blockNo = BlockNoFromItemNo(i, ProcessVariableNames.GroupTypeAB, "relais", arg.Context.DeviceTypeId);
+                    int blockNo = BlockNoFromItemNo(i, "AB", "relais", arg.Context.DeviceTypeId);
 
-                    var abRelaisModeSel = arg.Variables.GetVariable(ProcessVariableNames.AbRelaisModeSel, ProcessVariableNames.GroupTypeAB, blockNo);
+                    var abRelaisModeSel = arg.Variables.GetVariable("AbRelaisModeSel", "AB", blockNo);
                     if (abRelaisModeSel != null)
                     {
                         if (abRelaisModeSel.ValueInt == 14 || 
@@ -228,11 +228,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             if (IsCompatibleVersion("S", arg.Variables))
             {
-                if (arg.Context.DtmUser == DtmContext.DtmUsers.Service)
+                if (arg.Context.DtmUser == DtmContext.DtmUsers.ServiceEbene1)
                 {
                     // The extra AT settings are shown only to the service user, with protocol
                     // selection 4.
-                    if (arg.Variables.GetVariable(ProcessVariableNames.Rs232ProtocollSel).ValueInt == 4)
+                    if (arg.Variables.GetVariable("Rs232ProtocollSel").ValueInt == 4)
                     {
                         return true;
                     }
@@ -379,11 +379,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 // The variable's status follows the result, so the editor marks it valid or
                 // invalid.
-                arg.Variables.GetVariable("PppRetry").Status = InstanceVariables.InstanceDataStatusTypes.IsValid;
+                arg.Variables.GetVariable("PppRetry").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             }
             else
             {
-                arg.Variables.GetVariable("PppRetry").Status = InstanceVariables.InstanceDataStatusTypes.TypeNotValid;
+                arg.Variables.GetVariable("PppRetry").Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
                 // On failure the message carries the allowed range, for example "0...10". The
                 // 0.### format on ints simply prints the integer.
                 arg.OutParameter = arg.Dictionary.Text("martin_sId_31", string.Format("{0:0.###}", iMinValue) + "..." + string.Format("{0:0.###}", iMaxValue));
@@ -419,11 +419,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             }
             if (isOk)
             {
-                arg.Variables.GetVariable("PppIdleTimeIn").Status = InstanceVariables.InstanceDataStatusTypes.IsValid;
+                arg.Variables.GetVariable("PppIdleTimeIn").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             }
             else
             {
-                arg.Variables.GetVariable("PppIdleTimeIn").Status = InstanceVariables.InstanceDataStatusTypes.TypeNotValid;
+                arg.Variables.GetVariable("PppIdleTimeIn").Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
                 arg.OutParameter = arg.Dictionary.Text("martin_sId_31", string.Format("{0:0.###}", iMinValue) + "..." + string.Format("{0:0.###}", iMaxValue));
             }
             return isOk;
@@ -458,11 +458,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             }
             if (isOk)
             {
-                arg.Variables.GetVariable("PppIdleTimeOut").Status = InstanceVariables.InstanceDataStatusTypes.IsValid;
+                arg.Variables.GetVariable("PppIdleTimeOut").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             }
             else
             {
-                arg.Variables.GetVariable("PppIdleTimeOut").Status = InstanceVariables.InstanceDataStatusTypes.TypeNotValid;
+                arg.Variables.GetVariable("PppIdleTimeOut").Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
                 arg.OutParameter = arg.Dictionary.Text("martin_sId_31", string.Format("{0:0.###}", iMinValue) + "..." + string.Format("{0:0.###}", iMaxValue));
             }
             return isOk;
@@ -487,10 +487,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 }
                 // One argument is built per EB block so that GetEbInfos reads each input block
                 // with its own block number against the same parsed child list.
-                for (int i = 0; i < arg.Variables.Groups[ProcessVariableNames.GroupTypeEB].Blocks.Count; i++)
+                for (int i = 0; i < arg.Variables.Groups["EB"].Blocks.Count; i++)
                 {
                     DtmMethodArgument daiTemp = new DtmMethodArgument(arg.Variables, arg.Context, arg.Dictionary,
-                        arg.Variables.Groups[ProcessVariableNames.GroupTypeEB].Blocks[i].BlockNoInt, (Parameters)null);
+                        arg.Variables.Groups["EB"].Blocks[i].BlockNoInt, (Parameters)null);
                     GetEbInfos(daiTemp, xmlChildList);
                 }
             }
@@ -560,7 +560,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // A block number of zero or less, or any failure reading the scaling format, falls
                 // back to four decimals.
                 if (arg.BlockNo > 0)
-                    return arg.Variables.GetVariable(ProcessVariableNames.FbScalingFormat, ProcessVariableNames.GroupTypeFB, arg.BlockNo).ValueInt;
+                    return arg.Variables.GetVariable("FbScalingFormat", "FB", arg.BlockNo).ValueInt;
 
             }
             catch
@@ -572,14 +572,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public override int TrendValueFormat(DtmMethodArgument arg)
         {
             int ret = 4;
-            int source = arg.Variables.GetVariable(ProcessVariableNames.TrendValueSel, ProcessVariableNames.TB, arg.BlockNo).ValueInt;
+            int source = arg.Variables.GetVariable("TrendValueSel", "TB", arg.BlockNo).ValueInt;
             // A trend source of 3 takes its decimals from the scaling format. Every other source
             // takes them from the trend unit.
             if (source == 3)
                 ret = FormatInfoScaling(arg);
             else
             {
-                int unit = arg.Variables.GetVariable(ProcessVariableNames.TrendValueUnit, ProcessVariableNames.TB, arg.BlockNo).ValueInt;
+                int unit = arg.Variables.GetVariable("TrendValueUnit", "TB", arg.BlockNo).ValueInt;
                 ret = FormatInfo(arg, unit);
             }
             return ret;
@@ -644,6 +644,23 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         }
 
         #region Met Scan and Pro
+        /// <summary>
+        /// Sensor type codes of FbSensorType, as listed in GetSensortypeForDeviceTypeIdMet.
+        /// </summary>
+        public static class SensorType
+        {
+            public const int Unknown = 0;
+            public const int NormalPressure = 1;
+            public const int LowerPressure = 2;
+            public const int Sonic = 3;
+            public const int Pulse = 4;
+            public const int Flex = 5;
+            public const int Capacitive = 6;
+            public const int Probe = 8;
+            public const int GenericRadar = 13;
+            public const int HighPressure = 14;
+        }
+
         public static int GetSensortypeForDeviceTypeIdMet(string manufacturerId, string typeId, string name)
         {
             // 0 = unknown
@@ -751,7 +768,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
         public static bool IsMetDistanceAdjustment(DtmMethodArgument arg)
         {
-            int iSensorType = arg.Variables.GetVariable(ProcessVariableNames.FbSensorType, ProcessVariableNames.GroupTypeFB, arg.BlockNo).ValueInt;
+            int iSensorType = arg.Variables.GetVariable("FbSensorType", "FB", arg.BlockNo).ValueInt;
             switch (iSensorType)
             {
                 // These sensor types use distance adjustment. This also decides the sign of the
@@ -794,22 +811,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if (ScaledValuesVisible)
             {
                 // get scaling range
-                scaledMin = arg.Variables.GetVariable(MinScaledValueName, ProcessVariableNames.GroupTypeFB, arg.BlockNo).ValueDbl;
-                scaledMax = arg.Variables.GetVariable(MaxScaledValueName, ProcessVariableNames.GroupTypeFB, arg.BlockNo).ValueDbl;
+                scaledMin = arg.Variables.GetVariable(MinScaledValueName, "FB", arg.BlockNo).ValueDbl;
+                scaledMax = arg.Variables.GetVariable(MaxScaledValueName, "FB", arg.BlockNo).ValueDbl;
                 // get scale format, if exists
-                if (ScalingFormatValueName != null && arg.Variables.Exists(ScalingFormatValueName, ProcessVariableNames.GroupTypeFB, arg.BlockNo))
+                if (ScalingFormatValueName != null && arg.Variables.Exists(ScalingFormatValueName, "FB", arg.BlockNo))
                 {
-                    scaleFormat = arg.Variables.GetVariable(ScalingFormatValueName, ProcessVariableNames.GroupTypeFB, arg.BlockNo).ValueInt;
+                    scaleFormat = arg.Variables.GetVariable(ScalingFormatValueName, "FB", arg.BlockNo).ValueInt;
                 }
             }
 
             // get selected linearization table
-            int currentTable = arg.Variables.GetVariable("FbLinearisationTypeSel", ProcessVariableNames.GroupTypeFB, arg.BlockNo).ValueInt;
-            InstanceVariableArray lintabXArray = (InstanceVariableArray)arg.Variables.GetVariable(ProcessVariableNames.LinTabX, ProcessVariableNames.GroupTypeLT, currentTable);
-            InstanceVariableArray lintabYArray = (InstanceVariableArray)arg.Variables.GetVariable(ProcessVariableNames.LinTabY, ProcessVariableNames.GroupTypeLT, currentTable);
+            int currentTable = arg.Variables.GetVariable("FbLinearisationTypeSel", "FB", arg.BlockNo).ValueInt;
+            InstanceVariableArray lintabXArray = (InstanceVariableArray)arg.Variables.GetVariable("LinTabX", "LT", currentTable);
+            InstanceVariableArray lintabYArray = (InstanceVariableArray)arg.Variables.GetVariable("LinTabY", "LT", currentTable);
 
-            double start = arg.Variables.GetVariable(StartHeightParameter, ProcessVariableNames.GroupTypeFB, arg.BlockNo).ValueDbl;
-            double end = arg.Variables.GetVariable(EndHeightParameter, ProcessVariableNames.GroupTypeFB, arg.BlockNo).ValueDbl;
+            double start = arg.Variables.GetVariable(StartHeightParameter, "FB", arg.BlockNo).ValueDbl;
+            double end = arg.Variables.GetVariable(EndHeightParameter, "FB", arg.BlockNo).ValueDbl;
             // With start 0, end 5 and a non-distance sensor, heightRange is -5. A 40 % row then
             // shows -2 in the physical column.
             double heightRange = (end - start) * hFactor;
@@ -857,16 +874,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 {
                     Text = string.Format("{0:0.00}", variable.ValueDbl),
                     IsChanged = variable.Modified != 0,
-                    IsDefault = variable.Status == InstanceVariables.InstanceDataStatusTypes.IsDefault,
-                    IsValid = variable.Status != InstanceVariables.InstanceDataStatusTypes.TypeNotValid
+                    IsDefault = variable.Status == InstanceVariables.InstanceDataStatusTypes.defaultData,
+                    IsValid = variable.Status != InstanceVariables.InstanceDataStatusTypes.invalidModified
                 };
                 variable= lintabYArray.Variables["LinTabY" + row.ToString()];
                 tabVal.TableCols[2].TableRows[row] = new ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Table.TableCell()
                 {
                     Text = string.Format("{0:0.00}", variable.ValueDbl),
                     IsChanged = variable.Modified != 0,
-                    IsDefault = variable.Status == InstanceVariables.InstanceDataStatusTypes.IsDefault,
-                    IsValid = variable.Status != InstanceVariables.InstanceDataStatusTypes.TypeNotValid
+                    IsDefault = variable.Status == InstanceVariables.InstanceDataStatusTypes.defaultData,
+                    IsValid = variable.Status != InstanceVariables.InstanceDataStatusTypes.invalidModified
                 };
                 // The Y percent is mapped linearly onto the scaled range. With scaledMin 0,
                 // scaledMax 200 and Y 25 %, the result is 50.
@@ -875,15 +892,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 {
                     Text = physical.ToString(valueFormat) ?? "",
                     IsChanged = variable.Modified != 0,
-                    IsDefault = variable.Status == InstanceVariables.InstanceDataStatusTypes.IsDefault,
-                    IsValid = variable.Status != InstanceVariables.InstanceDataStatusTypes.TypeNotValid
+                    IsDefault = variable.Status == InstanceVariables.InstanceDataStatusTypes.defaultData,
+                    IsValid = variable.Status != InstanceVariables.InstanceDataStatusTypes.invalidModified
                 };
                 tabVal.TableCols[4].TableRows[row] = new ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Table.TableCell()
                 {
                     Text = scaled.ToString(scaledValueFormat) ?? "",
                     IsChanged = variable.Modified != 0,
-                    IsDefault = variable.Status == InstanceVariables.InstanceDataStatusTypes.IsDefault,
-                    IsValid = variable.Status != InstanceVariables.InstanceDataStatusTypes.TypeNotValid
+                    IsDefault = variable.Status == InstanceVariables.InstanceDataStatusTypes.defaultData,
+                    IsValid = variable.Status != InstanceVariables.InstanceDataStatusTypes.invalidModified
                 };
 
 
@@ -896,7 +913,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         public string GetLinTableHeightHeader(DtmMethodArgument arg)
         {
-            int unitId = arg.Variables.GetVariable(ProcessVariableNames.FbUnitSel, ProcessVariableNames.GroupTypeFB, arg.BlockNo).ValueInt;
+            int unitId = arg.Variables.GetVariable("FbUnitSel", "FB", arg.BlockNo).ValueInt;
             var unitList = new UnitList(arg.Context.TypeData.UnitTableSelection);
             return arg.Dictionary.Text("2003") + " [" + unitList.Unit(unitId) + "]";
         }
@@ -911,11 +928,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             LinTableParameterNames(arg, out MinScaledValueName, out MaxScaledValueName, out EndHeightParameter, out StartHeightParameter, out ScalingFormatValueName, out ScaledHeightVariable);
 
             // When the scaled-unit variable does not exist, the header has no unit suffix.
-            if (!arg.Variables.Exists(ScaledHeightVariable, ProcessVariableNames.GroupTypeFB, arg.BlockNo))
+            if (!arg.Variables.Exists(ScaledHeightVariable, "FB", arg.BlockNo))
                 return arg.Dictionary.Text("10");
             else
             {
-                int unitId = arg.Variables.GetVariable(ScaledHeightVariable, ProcessVariableNames.GroupTypeFB, arg.BlockNo).ValueInt;
+                int unitId = arg.Variables.GetVariable(ScaledHeightVariable, "FB", arg.BlockNo).ValueInt;
                 var unitList = new UnitList(arg.Context.TypeData.UnitTableSelection);
                 return arg.Dictionary.Text("10") + " [" + unitList.Unit(unitId) + "]";
             }
@@ -924,10 +941,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public virtual bool ScaledLinTabVisible(DtmMethodArgument arg)
         {
             // When the FB type variable is missing, scaled columns are hidden.
-            var sensorType = arg.Variables.GetVariable(ProcessVariableNames.FbType, ProcessVariableNames.GroupTypeFB, arg.BlockNo);
+            var sensorType = arg.Variables.GetVariable("FbType", "FB", arg.BlockNo);
             if (sensorType != null)
             {
-                var choosenUnit = arg.Variables.GetVariable(ProcessVariableNames.FbUnitSel, ProcessVariableNames.GroupTypeFB, arg.BlockNo).ValueInt;
+                var choosenUnit = arg.Variables.GetVariable("FbUnitSel", "FB", arg.BlockNo).ValueInt;
                 // Scaled values are shown only for units 44, 45, 47, 48 and 49, and only with
                 // pressure, sonic, probe or flex sensors.
                 switch (choosenUnit)

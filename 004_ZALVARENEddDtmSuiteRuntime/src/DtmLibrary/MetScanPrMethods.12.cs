@@ -2,24 +2,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
     using System;
     using System.IO;
-    using ZALVAREN.EddDtmSuite.Runtime.CommunicationProtocols;
     using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-    using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
-    using ZALVAREN.EddDtmSuite.Runtime.EnvironmentSpecificFunctions;
-    using ZALVAREN.EddDtmSuite.Runtime.Methods;
-    using ZALVAREN.EddDtmSuite.Runtime.PlausibilityCheck;
-    using ZALVAREN.EddDtmSuite.Runtime.Parameters;
-    using ZALVAREN.EddDtmSuite.Runtime.ServerMethods;
-    using ZALVAREN.EddDtmSuite.Runtime.TextStorage;
-    using ZALVAREN.EddDtmSuite.Runtime.Utilities;
+    using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
     using ZALVAREN.EddDtmSuite.Runtime.Variables;
-    using ZALVAREN.EddDtmSuite.Runtime.Flume.Flume.LinearizationFDT12;
-    using ZALVAREN.EddDtmSuite.Runtime.Variables.Variables_OfflineSim;
 
     /// <summary>
     /// Library of functions for device specific behaviour
     /// </summary>
-    public class MetScanPrMethods : DtmMethodsBase
+    public partial class MetScanPrMethods : DtmMethodsBase
     {
         #region Enumerators
 
@@ -524,7 +514,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 var.ValueStr = value;
                 // Marking the variable ReadAndOk keeps the reset value from being treated as
                 // unread.
-                var.Status = InstanceVariables.InstanceDataStatusTypes.ReadAndOk;
+                var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             }
         }
 
@@ -534,13 +524,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 // The array status is set even when the named item is missing, so the table reads
                 // as valid after a reset.
-                va.Status = InstanceVariables.InstanceDataStatusTypes.ReadAndOk;
+                va.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 // Items are looked up by ID. A missing ID leaves the array otherwise unchanged.
                 var var = va.Variables.GetItemByID(name);
                 if (var != null)
                 {
                     var.ValueStr = value;
-                    var.Status = InstanceVariables.InstanceDataStatusTypes.ReadAndOk;
+                    var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 }
             }
         }

@@ -1,16 +1,14 @@
 using System.Collections.Generic;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.UiItems;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
-using ZALVAREN.EddDtmSuite.Runtime.DtmMethod;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
 
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
-	public class MetScanPrMethods : DtmMethodsBase
+	public partial class MetScanPrMethods : DtmMethodsBase
 	{
 
 
@@ -679,7 +677,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 				// The extra entries ip_info_data_7 and ip_info_data_8 are shown only when DHCP is
 				// enabled and the user is a service technician.
-				if (arg.Variables.GetVariable("IpOptionDhcp").ValueInt != 0 && arg.Context.DtmUser == DtmContext.DtmUsers.ServiceTechnican)
+				if (arg.Variables.GetVariable("IpOptionDhcp").ValueInt != 0 && arg.Context.DtmUser == DtmContext.DtmUsers.ServiceEbene1)
 				{
 					mvi = new MvItemInfo("NetworkInfo/ip_info_data_7", arg.Dictionary.Text("6476"));
 					il.Items.Add(mvi);

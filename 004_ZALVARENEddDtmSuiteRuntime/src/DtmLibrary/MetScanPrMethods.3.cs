@@ -1,23 +1,16 @@
 using System;
 using System.Collections.Generic;
-using ZALVAREN.EddDtmSuite.Runtime.DataModel;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.Utilities;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceModel;
 using System.Xml.XPath;
 using Newtonsoft.Json;
-using ZALVAREN.Toolbox.GraphicsHelper;
-using ZALVAREN.EddDtmSuite.Runtime.Environment;
-using ZALVAREN.EddDtmSuite.Runtime.Linearization;
-using ZALVAREN.EddDtmSuite.RuntimeClient.Library;
 
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
     //<inheritdoc />
-    public class MetScanPrMethods : DtmMethodsBase
+    public partial class MetScanPrMethods : DtmMethodsBase
     {
         #region properties
 

@@ -1,10 +1,9 @@
 using System;
 using System.Collections.Generic;
-using ZALVAREN.EddDtmSuite.UniversalFdt.BusinessLogic;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.VvoMessageBox;
+using static ZALVAREN.EddDtmSuite.Runtime.VvoMessageBox;
 using System.Xml;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
@@ -12,7 +11,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// <summary>
     /// Diese Klasse enthält alle funktionalen Methoden, die in der Geräte-Beschreibung verwendet werden, die für diesen Gerätetyp geeignet ist.
     /// </summary>
-    public class MetScanPrMethods : DtmMethodsBase
+    public partial class MetScanPrMethods : DtmMethodsBase
     {
         /// <summary>
         /// Falls PLS-Ausgänge auf skaliert eingestellt sind müssen dort die Einstellungen entsprechend geändert werden
@@ -50,14 +49,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             arg.ValueToCheck = variable.ValueStr;
             if (FbScalingMaxValidation(arg))
             {
-                if (variable.Status == InstanceVariables.InstanceDataStatusTypes.Invalid)
+                if (variable.Status == InstanceVariables.InstanceDataStatusTypes.invalidModified)
                 {
-                    variable.Status = InstanceVariables.InstanceDataStatusTypes.Valid;
+                    variable.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 }
             }
             else
             {
-                variable.Status = InstanceVariables.InstanceDataStatusTypes.Invalid;
+                variable.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
                 variable.Modified = 1;
             }
 
@@ -67,14 +66,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // delegates to it, so both bounds obey the same five-digit rule.
             if (FbScalingMaxValidation(arg))
             {
-                if (variable.Status == InstanceVariables.InstanceDataStatusTypes.Invalid)
+                if (variable.Status == InstanceVariables.InstanceDataStatusTypes.invalidModified)
                 {
-                    variable.Status = InstanceVariables.InstanceDataStatusTypes.Valid;
+                    variable.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 }
             }
             else
             {
-                variable.Status = InstanceVariables.InstanceDataStatusTypes.Invalid;
+                variable.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
                 variable.Modified = 1;
             }
             return true;
@@ -452,7 +451,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if (arg.Variables.GetVariable("EbType", "EB", arg.BlockNo).ValueInt == 4)   //Get Sensor infos
             {
                 // A serial number of 0 or one that is not available keeps the placeholder "---".
-                if ((arg.Variables.GetVariable("EbSensorSerialnumber", "EB", arg.BlockNo).ValueInt == 0) || (arg.Variables.GetVariable("EbSensorSerialnumber", "EB", arg.BlockNo).Status == InstanceVariables.InstanceDataStatusTypes.NotAvailable))
+                if ((arg.Variables.GetVariable("EbSensorSerialnumber", "EB", arg.BlockNo).ValueInt == 0) || (arg.Variables.GetVariable("EbSensorSerialnumber", "EB", arg.BlockNo).Status == InstanceVariables.InstanceDataStatusTypes.defaultData))
                 {
                     //nothing
                 }
@@ -489,7 +488,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 arg.Variables.GetVariable("EbSensorTag", "EB", arg.BlockNo).ValueStr = sensortag;
                 // The tag is shown as NotModified so the text filled in here is not taken as a
                 // user change.
-                arg.Variables.GetVariable("EbSensorTag", "EB", arg.BlockNo).Status = InstanceVariables.InstanceDataStatusTypes.NotModified;
+                arg.Variables.GetVariable("EbSensorTag", "EB", arg.BlockNo).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             }
         }
 
@@ -666,7 +665,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // The group is written as NotModified with Modified 0, because it is derived
                     // from the unit and is not a user edit.
                     fbScaleingUnitGroup.ValueInt = match;
-                    fbScaleingUnitGroup.Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.NotModified;
+                    fbScaleingUnitGroup.Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                     fbScaleingUnitGroup.Modified = 0;
                 }
             }
@@ -775,11 +774,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // Sensor limits are only used when type, unit, sensor type and both limits are all
                 // NotModified; any edited value falls back to computed limits, because the stored
                 // ones may belong to an older setup.
-                if (vType.Status != InstanceVariables.InstanceDataStatusTypes.NotModified) bvariableFresh = false;
-                if (vUnit.Status != InstanceVariables.InstanceDataStatusTypes.NotModified) bvariableFresh = false;
-                if (vstyp.Status != InstanceVariables.InstanceDataStatusTypes.NotModified) bvariableFresh = false;
-                if (vMin.Status != InstanceVariables.InstanceDataStatusTypes.NotModified) bvariableFresh = false;
-                if (vMax.Status != InstanceVariables.InstanceDataStatusTypes.NotModified) bvariableFresh = false;
+                if (vType.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded) bvariableFresh = false;
+                if (vUnit.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded) bvariableFresh = false;
+                if (vstyp.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded) bvariableFresh = false;
+                if (vMin.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded) bvariableFresh = false;
+                if (vMax.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded) bvariableFresh = false;
             }
 
             //Bereichsgrenzen berechnen

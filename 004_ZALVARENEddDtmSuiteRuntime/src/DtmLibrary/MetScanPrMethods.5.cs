@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
@@ -75,10 +75,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             }
             else
             {
-                if (fbType.Status != InstanceDataStatusTypes.IDS_OK) isAdjMax = false;
-                if (fbUnit.Status != InstanceDataStatusTypes.IDS_OK) isAdjMax = false;
-                if (fbSensorType.Status != InstanceDataStatusTypes.IDS_OK) isAdjMax = false;
-                if (fbAdjustMax.Status != InstanceDataStatusTypes.IDS_OK) isAdjMax = false;
+                if (fbType.Status != InstanceDataStatusTypes.allDataLoaded) isAdjMax = false;
+                if (fbUnit.Status != InstanceDataStatusTypes.allDataLoaded) isAdjMax = false;
+                if (fbSensorType.Status != InstanceDataStatusTypes.allDataLoaded) isAdjMax = false;
+                if (fbAdjustMax.Status != InstanceDataStatusTypes.allDataLoaded) isAdjMax = false;
             }
             double max = 0;
             double min = 0;
@@ -493,7 +493,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 case 8:
                 case 10:
-                    if (arg.Variables.GetVariable("AbProbeTime", "AB", arg.BlockNo).Status != InstanceDataStatusTypes.IDS_INVALID)
+                    if (arg.Variables.GetVariable("AbProbeTime", "AB", arg.BlockNo).Status != InstanceDataStatusTypes.invalidModified)
                     {
                         if (arg.Variables.GetVariable("AbProbeTime", "AB", arg.BlockNo).ValueDbl == 0)
                         {
@@ -703,7 +703,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             // current/pulse definition. CreateBlock resets the block to defaults,
                             // so the chosen mode is written back afterward.
                             BlockBuilder builderCurrent = new BlockBuilder(arg.Variables, arg.ParameterList);
-                            builderCurrent.CreateBlock(arg.BlockNo, new BlockDefAbStromPulse(sourceBlock), InstanceDataStatusTypes.IDS_DEFAULT);
+                            builderCurrent.CreateBlock(arg.BlockNo, new BlockDefAbStromPulse(sourceBlock), InstanceDataStatusTypes.defaultData);
                             arg.Variables.GetVariable("AbCurrentModeSel", "AB", arg.BlockNo).ValueInt = currentMode;
                             // The units are recalculated only when the source FB has a scaling
                             // unit, because the rebuilt block has default units.
@@ -731,7 +731,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         case 35:
                         case 36:
                             BlockBuilder builderPuls = new BlockBuilder(arg.Variables, arg.ParameterList);
-                            builderPuls.CreateBlock(arg.BlockNo, new BlockDefAbStromStd(sourceBlock), InstanceDataStatusTypes.IDS_DEFAULT);
+                            builderPuls.CreateBlock(arg.BlockNo, new BlockDefAbStromStd(sourceBlock), InstanceDataStatusTypes.defaultData);
                             arg.Variables.GetVariable("AbCurrentModeSel", "AB", arg.BlockNo).ValueInt = currentMode;
                             break;
                     }

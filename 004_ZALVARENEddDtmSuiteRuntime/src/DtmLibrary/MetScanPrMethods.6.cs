@@ -12,7 +12,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// Provides methods for the standard Met_Scan_Pr DeviceDecription.
     /// These methods may be overwritten by custom implementations.
     /// </summary>
-    public class MetScanPrMethods : DtmMethodsBase
+    public partial class MetScanPrMethods : DtmMethodsBase
     {
         //
         // Public methods which can be called as DTM Methods and/or from DDAPI expressions.
@@ -66,7 +66,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     BlockBuilder builder0 = new BlockBuilder(arg.Variables, arg.ParameterList);
                     // Mode 0 replaces the block with a failure-signal AB. The mode variables are
                     // not written in this branch, only marked as changed after the switch.
-                    builder0.CreateBlock(arg.BlockNo, new BlockDefFailureSignalAB(), InstanceVariables.InstanceDataStatusTypes.OfflineChanged);
+                    builder0.CreateBlock(arg.BlockNo, new BlockDefFailureSignalAB(), InstanceVariables.InstanceDataStatusTypes.validModified);
                     break;
 
                 case 12:
@@ -78,7 +78,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     if (abType != 8)
                     {
                         var builder1 = new BlockBuilder(arg.Variables, arg.ParameterList);
-                        builder1.CreateBlock(arg.BlockNo, new BlockDefAbRelaisPulse(sb), InstanceVariables.InstanceDataStatusTypes.OfflineChanged); // Relais pulse output
+                        builder1.CreateBlock(arg.BlockNo, new BlockDefAbRelaisPulse(sb), InstanceVariables.InstanceDataStatusTypes.validModified); // Relais pulse output
                     }
                     // The mode is written after the block is rebuilt, because CreateBlock
                     // recreates the block's variables and would otherwise reset the new mode.
@@ -103,7 +103,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     if (abType != 13)
                     {
                         var builder2 = new BlockBuilder(arg.Variables, arg.ParameterList);
-                        builder2.CreateBlock(arg.BlockNo, new BlockDefAbRelaisTendence(sb), InstanceVariables.InstanceDataStatusTypes.OfflineChanged); // Tendence output
+                        builder2.CreateBlock(arg.BlockNo, new BlockDefAbRelaisTendence(sb), InstanceVariables.InstanceDataStatusTypes.validModified); // Tendence output
                     }
                     arg.Variables.GetVariable("AbRelaisModeSel", "AB", arg.BlockNo).ValueInt = newAbMode;
                     arg.Variables.GetVariable("AbRelaisModeLocalSel", "AB", arg.BlockNo).ValueInt = newAbMode;
@@ -119,7 +119,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     if (abType != 1)
                     {
                         var bu3 = new BlockBuilder(arg.Variables, arg.ParameterList);
-                        bu3.CreateBlock(arg.BlockNo, new BlockDefAbStandardRelais(sb), InstanceVariables.InstanceDataStatusTypes.OfflineChanged); // Standard Relay output
+                        bu3.CreateBlock(arg.BlockNo, new BlockDefAbStandardRelais(sb), InstanceVariables.InstanceDataStatusTypes.validModified); // Standard Relay output
                     }
                     // Modes 14..17 are the pump-control modes. They need extra variables on top of
                     // the standard relay block.
@@ -132,7 +132,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         { // create AB for on/off monitoring
 
                             BlockBuilder builder10 = new BlockBuilder(arg.Variables, arg.ParameterList);
-                            builder10.CreateBlock(arg.BlockNo, new BlockDefAbPumpStRelaisMoni(sb, newAbMode), InstanceVariables.InstanceDataStatusTypes.OfflineChanged);
+                            builder10.CreateBlock(arg.BlockNo, new BlockDefAbPumpStRelaisMoni(sb, newAbMode), InstanceVariables.InstanceDataStatusTypes.validModified);
                             // The monitoring input is set to the block number plus 3. For example,
                             // AB 5 gets monitoring input 8.
                             arg.Variables.GetVariable("AbPumpMonitoringInput", "AB", arg.BlockNo).ValueInt = (arg.BlockNo + 3);
@@ -144,7 +144,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             if (arg.Variables.GetVariable("AbRelaisGroup", "AB", arg.BlockNo) == null)
                             {
                                 BlockBuilder builder5 = new BlockBuilder(arg.Variables, arg.ParameterList);
-                                builder5.CreateBlock(arg.BlockNo, new BlockDefAbPumpStRelais(sb, newAbMode), InstanceVariables.InstanceDataStatusTypes.OfflineChanged);
+                                builder5.CreateBlock(arg.BlockNo, new BlockDefAbPumpStRelais(sb, newAbMode), InstanceVariables.InstanceDataStatusTypes.validModified);
                             }
                         }
                         // In pump control a wrong-signal fault is reported at once, whatever delay
@@ -243,7 +243,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         if (arg.Variables.GetVariable("AbPumpMonitoringActive", "AB", arg.BlockNo) != null)
                         {
                             BlockBuilder bu10 = new BlockBuilder(arg.Variables, arg.ParameterList);
-                            bu10.CreateBlock(arg.BlockNo, new BlockDefAbStandardRelais(sb), InstanceVariables.InstanceDataStatusTypes.OfflineChanged); // Standard Relay output
+                            bu10.CreateBlock(arg.BlockNo, new BlockDefAbStandardRelais(sb), InstanceVariables.InstanceDataStatusTypes.validModified); // Standard Relay output
                         } 
                     }
 
@@ -1157,11 +1157,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                     // A valid threshold is marked as changed offline, which also
                                     // clears an earlier Error status. An invalid one is flagged
                                     // with Error so that it shows up after rescaling.
-                                    lowerV.Status = InstanceVariables.InstanceDataStatusTypes.OfflineChanged;
+                                    lowerV.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                                 }
                                 else
                                 {
-                                    lowerV.Status = InstanceVariables.InstanceDataStatusTypes.Error;
+                                    lowerV.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
                                 }
 
                                 localArg = new DtmMethodArgument(arg.Variables, arg.Context, arg.Dictionary,
@@ -1169,11 +1169,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                 localArg.ValueToCheck = upperV.ValueStr;
                                 if (abThresholdValidation(localArg, lowerV))
                                 {
-                                    upperV.Status = InstanceVariables.InstanceDataStatusTypes.OfflineChanged;
+                                    upperV.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                                 }
                                 else
                                 {
-                                    upperV.Status = InstanceVariables.InstanceDataStatusTypes.Error;
+                                    upperV.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
                                 }
                             }
                         }
@@ -1275,7 +1275,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             // The value is only checked again if it is currently in Error. A value that is already
             // valid keeps its status untouched.
-            if (var.Status == InstanceVariables.InstanceDataStatusTypes.Error)
+            if (var.Status == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             {
                 // The stored value is checked as the candidate against its partner threshold. If
                 // it now passes, the Error flag is cleared by marking it as changed offline.

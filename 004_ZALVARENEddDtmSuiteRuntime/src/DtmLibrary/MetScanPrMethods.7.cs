@@ -55,7 +55,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // the device's own firmware value is VALID, so an unread version raises nothing.
             if (check.CurrentValue != check.ImportValue)
             {
-                if (arg.Variables.GetVariable("FirmwareVersion").Status == InstanceVariables.InstanceDataStatusTypes.VALID)
+                if (arg.Variables.GetVariable("FirmwareVersion").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                 {
                     check.Message = arg.Dictionary.Text("jordan_sId_22");
                     check.MessageType = 1;
@@ -230,7 +230,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 InstanceVariable importval = arg.Variables.GetVariable(impVariable.ID);
                 if (importval == null)
                     continue;
-                if (impVariable.Status == InstanceVariables.InstanceDataStatusTypes.INVALID)
+                if (impVariable.Status == InstanceVariables.InstanceDataStatusTypes.invalidModified)
                     continue;
 
                 if (!options.ImportTag)
@@ -291,7 +291,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // applies to the FB, AB and MB loops.
                     builder.CreateBlock(i, GetNewEbBlock(typ));
                     arg.Variables.MergeParameters(impEbBlock.Variables, arg.Variables.Groups[groupId].Blocks.GetItemByName(i.ToString()).Variables, true, true, false);
-                    arg.Variables.Groups[groupId].Blocks.GetItemByName(i.ToString()).SetStatus(InstanceVariables.InstanceDataStatusTypes.EXISTING, true);
+                    arg.Variables.Groups[groupId].Blocks.GetItemByName(i.ToString()).SetStatus(InstanceVariables.InstanceDataStatusTypes.validModified, true);
                 }
             }
 
@@ -314,7 +314,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         tag = impFbBlock.Variables.GetItemByID("FbTag").ValueStr;
                     builder.CreateBlock(i, GetNewFbBlock(typ, i, tag));
                     arg.Variables.MergeParameters(impFbBlock.Variables, arg.Variables.Groups[groupId].Blocks.GetItemByName(i.ToString()).Variables, true, true, false);
-                    arg.Variables.Groups[groupId].Blocks.GetItemByName(i.ToString()).SetStatus(InstanceVariables.InstanceDataStatusTypes.EXISTING, true);
+                    arg.Variables.Groups[groupId].Blocks.GetItemByName(i.ToString()).SetStatus(InstanceVariables.InstanceDataStatusTypes.validModified, true);
 
                     arg.Variables.GetVariable("FbTag", groupId, i).ValueStr = tag;
 
@@ -353,7 +353,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     }
                     builder.CreateBlock(i, GetNewAbBlock(typ, AbRelaisMode, 0, arg.Context));
                     arg.Variables.MergeParameters(impAbBlock.Variables, arg.Variables.Groups[groupId].Blocks.GetItemByName(i.ToString()).Variables, true, true, false);
-                    arg.Variables.Groups[groupId].Blocks.GetItemByName(i.ToString()).SetStatus(InstanceVariables.InstanceDataStatusTypes.EXISTING, true);
+                    arg.Variables.Groups[groupId].Blocks.GetItemByName(i.ToString()).SetStatus(InstanceVariables.InstanceDataStatusTypes.validModified, true);
                 }
             }
 
@@ -367,7 +367,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     BlockBuilder builder = new BlockBuilder(arg.Variables, arg.ParameterList);
                     builder.CreateBlock(i, new BlockDefPB("0"));
                     arg.Variables.MergeParameters(impPbBlock.Variables, arg.Variables.Groups[groupId].Blocks.GetItemByName(i.ToString()).Variables, true, true, false);
-                    arg.Variables.Groups[groupId].Blocks.GetItemByName(i.ToString()).SetStatus(InstanceVariables.InstanceDataStatusTypes.EXISTING, true);
+                    arg.Variables.Groups[groupId].Blocks.GetItemByName(i.ToString()).SetStatus(InstanceVariables.InstanceDataStatusTypes.validModified, true);
                 }
             }
 
@@ -383,7 +383,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     int modeSel = arg.Variables.GetVariable("MbModeSel", groupId, i).ValueInt;
                     builder.CreateBlock(i, GetNewMbBlock(typ, modeSel));
                     arg.Variables.MergeParameters(impMbBlock.Variables, arg.Variables.Groups[groupId].Blocks.GetItemByName(i.ToString()).Variables, true, true, false);
-                    arg.Variables.Groups[groupId].Blocks.GetItemByName(i.ToString()).SetStatus(InstanceVariables.InstanceDataStatusTypes.EXISTING, true);
+                    arg.Variables.Groups[groupId].Blocks.GetItemByName(i.ToString()).SetStatus(InstanceVariables.InstanceDataStatusTypes.validModified, true);
                 }
             }
 
@@ -402,7 +402,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             int sourceBlock = arg.Variables.GetVariable("CbSourceBlock", groupId, i).ValueInt;
                             builder.CreateBlock(i, GetNewCbBlock(sourceBlock));
                             arg.Variables.MergeParameters(impCbBlock.Variables, arg.Variables.Groups[groupId].Blocks.GetItemByName(i.ToString()).Variables, true, true, false);
-                            arg.Variables.Groups[groupId].Blocks.GetItemByName(i.ToString()).SetStatus(InstanceVariables.InstanceDataStatusTypes.EXISTING, true);
+                            arg.Variables.Groups[groupId].Blocks.GetItemByName(i.ToString()).SetStatus(InstanceVariables.InstanceDataStatusTypes.validModified, true);
                         }
                     }
                 }
@@ -425,7 +425,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             BlockBuilder builder = new BlockBuilder(arg.Variables, arg.ParameterList);
                             builder.CreateBlock(i, new BlockDefTB("0"));
                             arg.Variables.MergeParameters(impTbBlock.Variables, arg.Variables.Groups[groupId].Blocks.GetItemByName(i.ToString()).Variables, true, true, false);
-                            arg.Variables.Groups[groupId].Blocks.GetItemByName(i.ToString()).SetStatus(InstanceVariables.InstanceDataStatusTypes.EXISTING, true);
+                            arg.Variables.Groups[groupId].Blocks.GetItemByName(i.ToString()).SetStatus(InstanceVariables.InstanceDataStatusTypes.validModified, true);
                         }
                     }
                 }
@@ -438,7 +438,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 if (impLtBlock != null)
                 {
                     arg.Variables.MergeParameters(impLtBlock.Variables, arg.Variables.Groups[groupId].Blocks.GetItemByName(i.ToString()).Variables, true, true, false);
-                    arg.Variables.Groups[groupId].Blocks.GetItemByName(i.ToString()).SetStatus(InstanceVariables.InstanceDataStatusTypes.EXISTING, true);
+                    arg.Variables.Groups[groupId].Blocks.GetItemByName(i.ToString()).SetStatus(InstanceVariables.InstanceDataStatusTypes.validModified, true);
                 }
             }
             

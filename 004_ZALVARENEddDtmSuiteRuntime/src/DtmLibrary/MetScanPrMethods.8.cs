@@ -5,19 +5,7 @@ using System.IO;
 using System.Web.Caching;
 using System.Xml;
 
-using ZALVAREN.EddDtmSuite.Runtime.Dictionary;
-using ZALVAREN.EddDtmSuite.Core.BaseClass;
-using ZALVAREN.EddDtmSuite.Core;
-using ZALVAREN.EddDtmSuite.Core.LoggingConfiguration;
-using ZALVAREN.EddDtmSuite.Core.Storage;
-using ZALVAREN.EddDtmSuite.Core.Interfaces;
-using ZALVAREN.EddDtmSuite.Runtime.DialogLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.VariableLibrary;
-using ZALVAREN.EddDtmSuite.Core.Linearization;
-using ZALVAREN.EddDtmSuite.Runtime.SpecificFunctionality;
 using Newtonsoft.Json;
-using ZALVAREN.EddDtmSuite.Runtime.HtmClient.Abstractions;
-using ZALVAREN.EddDtmSuite.Core.Helpers;
 
 #endregion [using directives]
 
@@ -28,7 +16,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// <summary>
     /// Class for DtmMethods
     /// </summary>
-    public class MetScanPrMethods : DtmMethodsBase
+    public partial class MetScanPrMethods : DtmMethodsBase
     {
         #region [Methodes]
         // Start: MET 311,323,345(RS485) / MET 301(Siemens) -----------------
@@ -244,15 +232,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // FbSourceBlock names the EB block that feeds this FB. Its EbValueSel then decides
             // which application branch applies. Both values are parsed with int.Parse, so a
             // non-numeric string throws.
-            int eb = int.Parse(arg.Variables.GetVariable("FbSourceBlock", Elements.FB, arg.BlockNo).ValueStr);
-            int value = int.Parse(arg.Variables.GetVariable("EbValueSel", Elements.EB, eb).ValueStr);
+            int eb = int.Parse(arg.Variables.GetVariable("FbSourceBlock", "FB", arg.BlockNo).ValueStr);
+            int value = int.Parse(arg.Variables.GetVariable("EbValueSel", "EB", eb).ValueStr);
             // A sensor value that matches no case leaves the list empty; there is no default
             // branch here.
             switch ((BlockDefEB.SensorValues)value)
             {
                 case BlockDefEB.SensorValues.Phys:
                 case BlockDefEB.SensorValues.DistLevelFlex67: // physikalisch
-                    switch ((BlockDefFB.SensorTypes)int.Parse(arg.Variables.GetVariable("FbSensorType", Elements.FB, arg.BlockNo).ValueStr))
+                    switch ((BlockDefFB.SensorTypes)int.Parse(arg.Variables.GetVariable("FbSensorType", "FB", arg.BlockNo).ValueStr))
                     {
                         case BlockDefFB.SensorTypes.Son:
                         case BlockDefFB.SensorTypes.Puls:
@@ -313,18 +301,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             switch (application)
             {
                 case (int)BlockDefFB.FbApplications.Level: // Liste für Füllstand
-                    int eb = int.Parse(arg.Variables.GetVariable("FbSourceBlock", Elements.FB, arg.BlockNo).ValueStr);
-                    int value = int.Parse(arg.Variables.GetVariable("EbValueSel", Elements.EB, eb).ValueStr);
+                    int eb = int.Parse(arg.Variables.GetVariable("FbSourceBlock", "FB", arg.BlockNo).ValueStr);
+                    int value = int.Parse(arg.Variables.GetVariable("EbValueSel", "EB", eb).ValueStr);
                     switch ((BlockDefEB.SensorValues)value)
                     {
                         case BlockDefEB.SensorValues.Phys:
                         case BlockDefEB.SensorValues.DistLevelFlex67: // Physikalisch
-                            switch ((BlockDefFB.SensorTypes)int.Parse(arg.Variables.GetVariable("FbSensorType", Elements.FB, arg.BlockNo).ValueStr))
+                            switch ((BlockDefFB.SensorTypes)int.Parse(arg.Variables.GetVariable("FbSensorType", "FB", arg.BlockNo).ValueStr))
                             {
                                 case BlockDefFB.SensorTypes.Son:
                                 case BlockDefFB.SensorTypes.Puls:
                                 case BlockDefFB.SensorTypes.Flex: // Messgrössenliste für SONAR/RADAR/FLEX
-                                    list.Items.Add(new SelctionListItem(((int)BlockDefFB.UnitApplication.Level).ToString(), arg.Dictionary.Text("4331")));
+                                    list.Items.Add(new SelctionListItem(((int)BlockDefFB.FbApplications.Level).ToString(), arg.Dictionary.Text("4331")));
                                     break;
                                 case BlockDefFB.SensorTypes.InterfaceFlex: // Messgrössenliste für SONAR FLEX
                                     // The source block is read again here as ValueInt for the same
@@ -332,42 +320,42 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                     // the source value is 0, and only if
                                     // InterfaceMeasurementAllowed agrees; otherwise the list may
                                     // stay empty.
-                                    int blockNo = arg.Variables.GetVariable("FbSourceBlock", Elements.FB, arg.BlockNo).ValueInt;
+                                    int blockNo = arg.Variables.GetVariable("FbSourceBlock", "FB", arg.BlockNo).ValueInt;
                                     if (
-                                        arg.Variables.GetVariable("EbValueSel", Elements.EB, blockNo).ValueInt == 0
+                                        arg.Variables.GetVariable("EbValueSel", "EB", blockNo).ValueInt == 0
                                     )
                                     {
-                                        if (InterfaceMeasurementAllowed(arg)) list.Items.Add(new SelctionListItem((int)BlockDefFB.UnitApplication.Interface, arg.Dictionary.Text("3517")));
+                                        if (InterfaceMeasurementAllowed(arg)) list.Items.Add(new SelctionListItem((int)BlockDefFB.FbApplications.Interface, arg.Dictionary.Text("3517")));
                                     }
                                     else
-                                        list.Items.Add(new SelctionListItem(((int)BlockDefFB.UnitApplication.Level).ToString(), arg.Dictionary.Text("4331"))); // Interface und Flex
+                                        list.Items.Add(new SelctionListItem(((int)BlockDefFB.FbApplications.Level).ToString(), arg.Dictionary.Text("4331"))); // Interface und Flex
                                     break;
                                 case BlockDefFB.SensorTypes.Bar: // Messgrössenliste für Druck
                                     // ApplicationSel 2 appears to be the third application, code
                                     // 2, offered for pressure. With that selection, level is
                                     // dropped and only electronics temperature remains.
                                     if (arg.Variables.GetVariable("ApplicationSel").ValueInt == 2)
-                                        list.Items.Add(new SelctionListItem(((int)BlockDefFB.UnitApplication.ElectronicTemp).ToString(), arg.Dictionary.Text("2913")));
+                                        list.Items.Add(new SelctionListItem(((int)BlockDefFB.FbApplications.Pressure).ToString(), arg.Dictionary.Text("2913")));
                                     else
                                     {
-                                        list.Items.Add(new SelctionListItem(((int)BlockDefFB.UnitApplication.Level).ToString(), arg.Dictionary.Text("4331")));
-                                        list.Items.Add(new SelctionListItem(((int)BlockDefFB.UnitApplication.ElectronicTemp).ToString(), arg.Dictionary.Text("2913")));
+                                        list.Items.Add(new SelctionListItem(((int)BlockDefFB.FbApplications.Level).ToString(), arg.Dictionary.Text("4331")));
+                                        list.Items.Add(new SelctionListItem(((int)BlockDefFB.FbApplications.Pressure).ToString(), arg.Dictionary.Text("2913")));
                                     }
                                     break;
                                 case BlockDefFB.SensorTypes.Cap: // Messgrössenliste für Kapazitiv
-                                    list.Items.Add(new SelctionListItem(((int)BlockDefFB.UnitApplication.Level).ToString(), arg.Dictionary.Text("4331")));
+                                    list.Items.Add(new SelctionListItem(((int)BlockDefFB.FbApplications.Level).ToString(), arg.Dictionary.Text("4331")));
                                     break;
                                 case BlockDefFB.SensorTypes.Current: // Messgrössenliste für Strom
                                     // The linearisation entry is only offered when ApprovalWhg
                                     // reads "0". Under the approval, a current input cannot be
                                     // linearised.
                                     if (arg.Variables.GetVariable("ApprovalWhg").ValueStr == "0")
-                                        list.Items.Add(new SelctionListItem(((int)BlockDefFB.UnitApplication.Lin).ToString(), arg.Dictionary.Text("6072")));
-                                    list.Items.Add(new SelctionListItem(((int)BlockDefFB.UnitApplication.Level).ToString(), arg.Dictionary.Text("4331")));
-                                    list.Items.Add(new SelctionListItem(((int)BlockDefFB.UnitApplication.ElectronicTemp).ToString(), arg.Dictionary.Text("2913")));
+                                        list.Items.Add(new SelctionListItem(((int)BlockDefFB.FbApplications.Generic).ToString(), arg.Dictionary.Text("6072")));
+                                    list.Items.Add(new SelctionListItem(((int)BlockDefFB.FbApplications.Level).ToString(), arg.Dictionary.Text("4331")));
+                                    list.Items.Add(new SelctionListItem(((int)BlockDefFB.FbApplications.Pressure).ToString(), arg.Dictionary.Text("2913")));
                                     break;
                                 default:
-                                    list.Items.Add(new SelctionListItem(((int)BlockDefFB.UnitApplication.Unspecific).ToString(), arg.Dictionary.Text("4709")));
+                                    list.Items.Add(new SelctionListItem(((int)BlockDefFB.FbApplications.Undefined).ToString(), arg.Dictionary.Text("4709")));
                                     break;
                             }
                             break;
@@ -378,24 +366,24 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             // This branch is reached only from the Level case of the outer switch,
                             // so the Flow test below never succeeds here; only the Lin entry is
                             // added.
-                            if (application == (int)BlockDefFB.FbApplications.Level) list.Items.Add(new SelctionListItem(((int)BlockDefFB.UnitApplication.Lin).ToString(), arg.Dictionary.Text("6072")));
+                            if (application == (int)BlockDefFB.FbApplications.Level) list.Items.Add(new SelctionListItem(((int)BlockDefFB.FbApplications.Generic).ToString(), arg.Dictionary.Text("6072")));
                             if (application == (int)BlockDefFB.FbApplications.Flow)
                             {
-                                if (FlowMeasurementAllowed(arg)) list.Items.Add(new SelctionListItem((int)BlockDefFB.UnitApplication.Flow, arg.Dictionary.Text("57"))); else list.Items.Add(new SelctionListItem(((int)BlockDefFB.UnitApplication.Lin).ToString(), arg.Dictionary.Text("6072")));
+                                if (FlowMeasurementAllowed(arg)) list.Items.Add(new SelctionListItem((int)BlockDefFB.FbApplications.Flow, arg.Dictionary.Text("57"))); else list.Items.Add(new SelctionListItem(((int)BlockDefFB.FbApplications.Generic).ToString(), arg.Dictionary.Text("6072")));
                             }
                             break;
                     }
                     break;
                 case (int)BlockDefFB.FbApplications.Temperature: // Liste für Temperatur
-                    list.Items.Add(new SelctionListItem((int)BlockDefFB.UnitApplication.Temp, arg.Dictionary.Text("19")));
+                    list.Items.Add(new SelctionListItem((int)BlockDefFB.FbApplications.Temperature, arg.Dictionary.Text("19")));
                     break;
                 case (int)BlockDefFB.FbApplications.Flow: // Liste für Durchfluß
                     // When flow measurement is not allowed, the flow application gets an empty
                     // list. The derived-value branch above falls back to Lin instead.
-                    if (FlowMeasurementAllowed(arg)) list.Items.Add(new SelctionListItem((int)BlockDefFB.UnitApplication.Flow, arg.Dictionary.Text("57")));
+                    if (FlowMeasurementAllowed(arg)) list.Items.Add(new SelctionListItem((int)BlockDefFB.FbApplications.Flow, arg.Dictionary.Text("57")));
                     break;
                 case (int)BlockDefFB.FbApplications.Interface: // Liste für Trennschicht
-                    list.Items.Add(new SelctionListItem((int)BlockDefFB.UnitApplication.Level, arg.Dictionary.Text("4331")));
+                    list.Items.Add(new SelctionListItem((int)BlockDefFB.FbApplications.Level, arg.Dictionary.Text("4331")));
                     break;
             }
 
@@ -413,9 +401,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // cases below.
             int[] unit = { 251 };
             // Ermitteln, welcher FB-Typ
-            int fbType = arg.Variables.GetVariable("FbType", Elements.FB, arg.BlockNo).ValueInt;
+            int fbType = arg.Variables.GetVariable("FbType", "FB", arg.BlockNo).ValueInt;
             // Ermitteln, welcher Sensor-Typ
-            int sensorType = arg.Variables.GetVariable("FbSensorType", Elements.FB, 1).ValueInt;
+            int sensorType = arg.Variables.GetVariable("FbSensorType", "FB", 1).ValueInt;
 
             // FbType is cast to FbApplications, so the FB type values must line up with the
             // application enum values.
@@ -633,7 +621,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             // The choices depend on the output block type AbType; an unknown type offers only
             // "last value".
-            switch (arg.Variables.GetVariable("AbType", Elements.AB, arg.BlockNo).ValueInt)
+            switch (arg.Variables.GetVariable("AbType", "AB", arg.BlockNo).ValueInt)
             {
                 case 10:
                     list.Items.Add(new SelctionListItem((int)0, "0 mA")); // 0 mA bei Störungen

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.UnitSystems;
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
 
@@ -11,7 +10,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 	/// builds a fresh list per call from the block number, device type, firmware compatibility and
 	/// current variable values, so list contents follow the device state at the time of the call.
 	/// </summary>
-	public class MetScanPrMethods : DtmMethodsBase
+	public partial class MetScanPrMethods : DtmMethodsBase
 	{
 		[DtmFunctionAttribute("")]
 		[UsedVariables("AbApprovalWhg,FirmwareVersion")]

@@ -7,7 +7,6 @@ using	ZALVAREN.EddDtmSuite.Runtime.FlumeLinearizationFdt12;
 using	ZALVAREN.EddDtmSuite.Runtime.TextStorage;
 using	ZALVAREN.EddDtmSuite.Runtime.Variables;
 using	ZALVAREN.BelbeZa.DtmContext;
-using String=ZALVAREN.EddDtmSuite.Runtime.Variables.String;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
@@ -32,7 +31,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 							arg.Variables.GetVariable("AbPumpSwitchingForce","AB",blockNo2).ValueInt=1;
 						else
 							arg.Variables.GetVariable("AbPumpSwitchingForce","AB",blockNo2).ValueInt=0;
-						arg.Variables.GetVariable("AbPumpSwitchingForce","AB",blockNo2).Status=InstanceVariables.InstanceDataStatusTypes.Changed;
+						arg.Variables.GetVariable("AbPumpSwitchingForce","AB",blockNo2).Status=InstanceVariables.InstanceDataStatusTypes.validModified;
 					}
 				}
 			}
@@ -58,7 +57,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 							if (arg.Variables.GetVariable("AbRelaisOperationMode","AB",blockNo2).ValueStr=="0")
 							{
 								arg.Variables.GetVariable("AbRelaisOperationMode","AB",blockNo2).ValueStr="255";
-								arg.Variables.GetVariable("AbRelaisOperationMode","AB",blockNo2).Status=InstanceVariables.InstanceDataStatusTypes.Changed;
+								arg.Variables.GetVariable("AbRelaisOperationMode","AB",blockNo2).Status=InstanceVariables.InstanceDataStatusTypes.validModified;
 							}
 							break;
 					}
@@ -376,7 +375,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		[UsedFunctions("")] 
 		public virtual bool HartRetryCountVisible(DtmMethodArgument arg)
 		{
-			if(arg.Context.DtmUser == (ZALVAREN.EddDtmSuite.Runtime.DtmContext.DtmUsers.Experte))
+			if(arg.Context.DtmUser == (ZALVAREN.EddDtmSuite.Runtime.DtmContext.DtmUsers.ServiceEbene2))
 			{
 				return true;
 			}
@@ -439,7 +438,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             }
                         }
                         rsvVariable.Modified = 0;
-                        rsvVariable.Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Uninitialized;
+                        rsvVariable.Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.defaultData;
                     }
                 }
             }

@@ -1,7 +1,5 @@
 using System;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.BitStream;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.Trend;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
@@ -12,7 +10,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// mode switching, default block configuration, tree filtering and per-page change state.
     /// Device types are matched by their six-digit type id string.
     /// </summary>
-    public class MetScanPrMethods : DtmMethodsBase
+    public partial class MetScanPrMethods : DtmMethodsBase
     {
         public const int Met391SilParameterMask = 4096; // initial value = 4096
 

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using DataAccess;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.Structures;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
@@ -159,9 +157,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // confirmation question is always shown.
             setWhgType &= checkWhgMst(1/*FB-1*/, false, arg);
 
-            VvoMessageBox.VvoDialogResult result = VvoMessageBox.VvoDialogResult.Ok;
-            result = arg.Context.VvoFdtQuestionBox(arg.Dictionary.Text("3404"), VvoMessageBox.VvoMessageBoxButtons.OkCancel);
-            if (result == VvoMessageBox.VvoDialogResult.Ok)
+            VvoMessageBox.VvoDialogResult result = VvoMessageBox.VvoDialogResult.OK;
+            result = arg.Context.VvoFdtQuestionBox(arg.Dictionary.Text("3404"), VvoMessageBox.VvoMessageBoxButtons.OKCancel);
+            if (result == VvoMessageBox.VvoDialogResult.OK)
                 return true;
             else
                 return false;
@@ -205,13 +203,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // would have to be changed; otherwise Ok is the default.
                 setWhgType &= checkWhgMst(arg.BlockNo, false, arg);
 
-                VvoMessageBox.VvoDialogResult result = VvoMessageBox.VvoDialogResult.Ok;
+                VvoMessageBox.VvoDialogResult result = VvoMessageBox.VvoDialogResult.OK;
                 if (!setWhgType)
                 {
                     result = arg.Context.VvoFdtQuestionBox(
-                        arg.Dictionary.Text("3404"), VvoMessageBox.VvoMessageBoxButtons.OkCancel);
+                        arg.Dictionary.Text("3404"), VvoMessageBox.VvoMessageBoxButtons.OKCancel);
                 }
-                return result == VvoMessageBox.VvoDialogResult.Ok;
+                return result == VvoMessageBox.VvoDialogResult.OK;
             }
         }
         [DtmFunction("PostEditAction für WHG Option einer Messstelle ändern"), UsedVariables("ApprovalWhg"), UsedFunctions("")]
@@ -485,7 +483,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     if (setWhg)
                     {
                         BlockBuilder bBuilder = new BlockBuilder(arg.Variables, arg.ParameterList);
-                        bBuilder.CreateBlock(abNo, new BlockDefAbStromStd(sourceFb.ToString()), InstanceVariables.InstanceDataStatusTypes.Compatible);
+                        bBuilder.CreateBlock(abNo, new BlockDefAbStromStd(sourceFb.ToString()), InstanceVariables.InstanceDataStatusTypes.validModified);
                     }
                     break;
                 case 8: //Relais Füllstand S1
@@ -494,7 +492,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     if (setWhg)
                     {
                         BlockBuilder bBuilder = new BlockBuilder(arg.Variables, arg.ParameterList);
-                        bBuilder.CreateBlock(abNo, new BlockDefAbStandardRelais(sourceFb.ToString()), InstanceVariables.InstanceDataStatusTypes.Compatible);
+                        bBuilder.CreateBlock(abNo, new BlockDefAbStandardRelais(sourceFb.ToString()), InstanceVariables.InstanceDataStatusTypes.validModified);
                     }
                     break;
                 default:

@@ -1,7 +1,5 @@
 #pragma warning disable 649
 using System;
-using ZALVAREN.EddDtmSuite.Runtime.Ddd;
-using ZALVAREN.EddDtmSuite.Runtime.EnvironmentSpecificFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
@@ -10,7 +8,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 	/// Post-edit and preset handlers for the V2 device family, acting on offline variables of the
 	/// AB (relay) and FB (function) blocks.
 	/// </summary>
-	public class MetV2Functions : MetScanPrMethods
+	public partial class MetV2Functions : MetScanPrMethods
 	{
 		/// <summary>
 		/// Presets the display views for the application of the current function block. Every slot

@@ -1,22 +1,39 @@
-using ZALVAREN.EddDtmSuite.Runtime.Converter;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.MetV2.BlockDefinitions;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.MetV2.FalseSignal;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.MetV2.PumpControl;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.MetV2.Scaling;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.MetV2.SourceTypeSelection;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.MetV2.Types;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
-using ZALVAREN.EddDtmSuite.Runtime.U1504;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
     /// <summary>
     /// Enthält ausschließlich individuelle Funktionen für MET V2.
     /// </summary>
-    public class MetV2Functions : MetScanPrMethods
+    public partial class MetV2Functions : MetScanPrMethods
     {
+        /// <summary>
+        /// Values of the device variables these functions set or compare.
+        /// </summary>
+        private static class VariableValues
+        {
+            public static class AbRelaisModeLocalSel
+            {
+                public const int Fehleranzeige = 0;
+                public const int Pumpenleerlaufschutz_ohne_Auto_Reset = 14;
+                public const int Grenzwertkontakt = 15;
+                public const int Zeitliche_Ueberwachung_der_Grenzwertueberschreitsteuerung = 16;
+                public const int Pumpenleerlaufschutz_mit_Auto_Reset = 17;
+            }
+            public static class AbPumpWeatherActive { public const int Inaktiv = 0; public const int Aktiv = 1; }
+            public static class AbFalseSignalFunction { public const int Aus = 0; }
+            public static class MbType { public const int Automatik = 1; }
+            public static class MbMode { public const int Automatik_ruhend = 0; }
+            public static class MbWeekday { public const int AutomatikwerteWdh = 127; }
+            public static class MbFileType { public const int csvohneTagesdatei = 130; }
+            public static class TrendSourceType { public const int MesswertVonMst = 2; }
+            public static class TrendMode { public const int Min_SingleValue = 0; public const int Max_SingleValue = 1; public const int Min_SingleValue_Max_SingleValue = 2; }
+            public static class DeviceTrendAssist { public const int Aktiv = 1; }
+            public static class DisplayViewAbSourceType { public const int Unterdruecken = 2; }
+        }
+
         /// <summary>
         /// Erzeugt neuen Relaisausgangs-AB falls Betriebsart umgeschaltet wurde
         /// </summary>
@@ -30,7 +47,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             int modeSel = arg.Variables.GetVariable("AbType", "AB", arg.BlockNo).ValueInt;
             int modeSelLocal = arg.Variables.GetVariable("AbRelaisModeLocalSel", "AB", arg.BlockNo).ValueInt;
             string sourceBlock;
-            if (modeSel == BlockDefAbType.Stoermeldeeinrichtung) { sourceBlock = "1"; }//relais 1 hardcoded, because this operation mode should only exist for relais 1
+            if (modeSel == (int)BlockDefAB.AbTypes.FalseSignal) { sourceBlock = "1"; }//relais 1 hardcoded, because this operation mode should only exist for relais 1
             else { sourceBlock = arg.Variables.GetVariable("AbSourceBlock", "AB", arg.BlockNo).ValueStr; }
 
             switch (modeSelLocal)
@@ -39,15 +56,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 case VariableValues.AbRelaisModeLocalSel.Fehleranzeige:
                     // The failure-signal mode always rebuilds the block, whatever the current type
                     // is.
-                    new BlockBuilder(arg.Variables, arg.ParameterList).CreateBlock(arg.BlockNo, new BlockDefFailureSignalAB(), InstanceDataStatusTypes.ValuesAreOffline);
+                    new BlockBuilder(arg.Variables, arg.ParameterList).CreateBlock(arg.BlockNo, new BlockDefFailureSignalAB(), InstanceDataStatusTypes.validModified);
                     break;
                 // Each group rebuilds the block only when the stored type differs from the type
                 // the mode needs. Within the same type, existing block values survive a mode
                 // change.
                 case 12:
                 case 13:
-                    if (modeSel != BlockDefAbType.Relaisausgang)
-                        new BlockBuilder(arg.Variables, arg.ParameterList).CreateBlock(arg.BlockNo, new BlockDefAbRelaisPulse(sourceBlock), InstanceDataStatusTypes.ValuesAreOffline);
+                    if (modeSel != (int)BlockDefAB.AbTypes.RelaisPulse)
+                        new BlockBuilder(arg.Variables, arg.ParameterList).CreateBlock(arg.BlockNo, new BlockDefAbRelaisPulse(sourceBlock), InstanceDataStatusTypes.validModified);
                     arg.Variables.GetVariable("AbRelaisModeSel", "AB", arg.BlockNo).SetOfflineValue(modeSelLocal);
                     arg.Variables.GetVariable("AbRelaisModeLocalSel", "AB", arg.BlockNo).SetOfflineValue(modeSelLocal);
 
@@ -57,14 +74,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     break;
                 case 5:
                 case 6:
-                    if (modeSel != BlockDefAbType.Schalttendenz)
-                        new BlockBuilder(arg.Variables, arg.ParameterList).CreateBlock(arg.BlockNo, new BlockDefAbRelaisTendence(sourceBlock), InstanceDataStatusTypes.ValuesAreOffline);
+                    if (modeSel != (int)BlockDefAB.AbTypes.RelaisTendence)
+                        new BlockBuilder(arg.Variables, arg.ParameterList).CreateBlock(arg.BlockNo, new BlockDefAbRelaisTendence(sourceBlock), InstanceDataStatusTypes.validModified);
                     arg.Variables.GetVariable("AbRelaisModeSel", "AB", arg.BlockNo).SetOfflineValue(modeSelLocal);
                     arg.Variables.GetVariable("AbRelaisModeLocalSel", "AB", arg.BlockNo).SetOfflineValue(modeSelLocal);
                     break;
                 default:
-                    if (modeSel != BlockDefAbType.Grenzschalter)
-                        new BlockBuilder(arg.Variables, arg.ParameterList).CreateBlock(arg.BlockNo, new BlockDefAbStandardRelais(sourceBlock), InstanceDataStatusTypes.ValuesAreOffline);
+                    if (modeSel != (int)BlockDefAB.AbTypes.RelaisStd)
+                        new BlockBuilder(arg.Variables, arg.ParameterList).CreateBlock(arg.BlockNo, new BlockDefAbStandardRelais(sourceBlock), InstanceDataStatusTypes.validModified);
                     arg.Variables.GetVariable("AbRelaisModeSel", "AB", arg.BlockNo).SetOfflineValue(modeSelLocal);
                     arg.Variables.GetVariable("AbRelaisModeLocalSel", "AB", arg.BlockNo).SetOfflineValue(modeSelLocal);
 
@@ -77,7 +94,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             //replaces ab_pumpMonitoring with the corresponding ab
                             if (PumpMonitoringAllowed(arg) && arg.Variables.GetVariable("AbPumpMonitoringActive", "AB", arg.BlockNo) is null)
                             {
-                                new BlockBuilder(arg.Variables, arg.ParameterList).CreateBlock(arg.BlockNo, new BlockDefAbPumpStRelaisMoni(sourceBlock, modeSelLocal), InstanceDataStatusTypes.ValuesAreOffline);
+                                new BlockBuilder(arg.Variables, arg.ParameterList).CreateBlock(arg.BlockNo, new BlockDefAbPumpStRelaisMoni(sourceBlock, modeSelLocal), InstanceDataStatusTypes.validModified);
                                 arg.Variables.GetVariable("AbPumpMonitoringInput", "AB", arg.BlockNo).SetOfflineValue(arg.BlockNo + 3); //arg.Blockno +3 ist hier wie folgt zu verstehen: +1 für Feldeinheit, +2 für relais x Filter (Feldeinheit), +3 für relais x
                             }
                             else
@@ -87,7 +104,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                 // unconditionally below, so it must exist when that line runs.
                                 if (arg.Variables.GetVariable("AbRelaisGroup", "AB", arg.BlockNo) is null)
                                 {
-                                    new BlockBuilder(arg.Variables, arg.ParameterList).CreateBlock(arg.BlockNo, new BlockDefAbPumpStRelais(sourceBlock, modeSelLocal), InstanceDataStatusTypes.ValuesAreOffline);
+                                    new BlockBuilder(arg.Variables, arg.ParameterList).CreateBlock(arg.BlockNo, new BlockDefAbPumpStRelais(sourceBlock, modeSelLocal), InstanceDataStatusTypes.validModified);
                                 }
                             }
 
@@ -124,12 +141,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             // relay order wins. If none match, the relay keeps its own mode.
                             for (int i = 1; i <= NumRelays; i++)
                             {
-                                int blockNo = BlockNoFromItemNo(i, Block.AbId, IndexKeyWord.Relais, arg.Context.DeviceTypeId);
+                                int blockNo = BlockNoFromItemNo(i, "AB", "relais", arg.Context.DeviceTypeId);
                                 // The relay being edited is skipped so it does not copy its own
                                 // value.
                                 if (blockNo != arg.BlockNo)
                                 {
-                                    if (arg.Variables.GetVariable("AbType", "AB", blockNo).ValueInt == BlockDefAbType.Grenzschalter)
+                                    if (arg.Variables.GetVariable("AbType", "AB", blockNo).ValueInt == (int)BlockDefAB.AbTypes.RelaisStd)
                                     {
                                         if (arg.Variables.GetVariable("AbRelaisModeSel", "AB", blockNo).ValueInt == modeCurrentFunction)
                                         {
@@ -157,7 +174,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             // relay block. Without this step the monitoring variables would
                             // remain.
                             if (arg.Variables.GetVariable("AbPumpMonitoringActive", "AB", arg.BlockNo) is not null)
-                                new BlockBuilder(arg.Variables, arg.ParameterList).CreateBlock(arg.BlockNo, new BlockDefAbStandardRelais(sourceBlock), InstanceDataStatusTypes.ValuesAreOffline);
+                                new BlockBuilder(arg.Variables, arg.ParameterList).CreateBlock(arg.BlockNo, new BlockDefAbStandardRelais(sourceBlock), InstanceDataStatusTypes.validModified);
                             break;
                     }
                     // The selection is written again after the inner switch because the block
@@ -189,7 +206,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // The fault-signal relay is always the last relay. Its item number equals the maximum
             // relay count.
             int relaisItemNo = arg.Variables.GetVariable("MaxRelaisCount").ValueInt;
-            int relaisBlockNo = BlockNoFromItemNo(relaisItemNo, Block.AbId, IndexKeyWord.Relais, arg.Context.DeviceTypeId);
+            int relaisBlockNo = BlockNoFromItemNo(relaisItemNo, "AB", "relais", arg.Context.DeviceTypeId);
 
             //Störmelderelais an/aus für alle Relais schalten
 
@@ -208,25 +225,25 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // user's choice decides which block is built.
                     if (arg.Variables.GetVariable("FalseSafeRelayActivate").ValueInt == 1)
                     {
-                        bb.CreateBlock(relaisBlockNo, new BlockDefFailureSignalAB(), InstanceDataStatusTypes.ValuesAreOffline);
+                        bb.CreateBlock(relaisBlockNo, new BlockDefFailureSignalAB(), InstanceDataStatusTypes.validModified);
                     }
                     else
                     {
-                        bb.CreateBlock(relaisBlockNo, new BlockDefAbStandardRelais("0"), InstanceDataStatusTypes.ValuesAreOffline);
+                        bb.CreateBlock(relaisBlockNo, new BlockDefAbStandardRelais("0"), InstanceDataStatusTypes.validModified);
                     }
                 }
             }
 
             //Einstellung der DTM-Variable, um die Benutzeroberfläche anzupassen
-            int relaisBlockNoErrorMessage = BlockNoFromItemNo(relaisItemNo, Block.AbId, IndexKeyWord.Relais, arg.Context.DeviceTypeId);
+            int relaisBlockNoErrorMessage = BlockNoFromItemNo(relaisItemNo, "AB", "relais", arg.Context.DeviceTypeId);
             // The flag is derived again from the resulting relay type, so the UI shows what was
             // actually built rather than the raw input.
-            if (arg.Variables.GetVariable("AbType", "AB", relaisBlockNoErrorMessage).ValueInt == BlockDefAbType.Stoermeldeeinrichtung)
+            if (arg.Variables.GetVariable("AbType", "AB", relaisBlockNoErrorMessage).ValueInt == (int)BlockDefAB.AbTypes.FalseSignal)
                 arg.Variables.GetVariable("FalseSafeRelayActivate").ValueInt = 1;
             else
                 arg.Variables.GetVariable("FalseSafeRelayActivate").ValueInt = 0;
 
-            arg.Variables.GetVariable("FalseSafeRelayActivate").Status = InstanceDataStatusTypes.ValuesAreOffline;
+            arg.Variables.GetVariable("FalseSafeRelayActivate").Status = InstanceDataStatusTypes.validModified;
 
         }
 
@@ -261,11 +278,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 if (!overflow)
                 {
-                    arg.Variables.GetVariable("TrendMaxMemory", "TB", i).Status = InstanceDataStatusTypes.ValuesAreOffline;
+                    arg.Variables.GetVariable("TrendMaxMemory", "TB", i).Status = InstanceDataStatusTypes.validModified;
                 }
                 else
                 {
-                    arg.Variables.GetVariable("TrendMaxMemory", "TB", i).Status = InstanceDataStatusTypes.DeviceConstraintNotRespected;
+                    arg.Variables.GetVariable("TrendMaxMemory", "TB", i).Status = InstanceDataStatusTypes.invalidModified;
                     // Modified is set only in the overflow case, so flagged blocks are treated as
                     // edited.
                     arg.Variables.GetVariable("TrendMaxMemory", "TB", i).Modified = 1;
@@ -548,7 +565,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 num = 1;
 
             arg.Variables.GetVariable("DisplayView1MeasCount").ValueInt = num;
-            arg.Variables.GetVariable("DisplayView1MeasCount").Status = InstanceDataStatusTypes.ValuesAreUploaded;
+            arg.Variables.GetVariable("DisplayView1MeasCount").Status = InstanceDataStatusTypes.allDataLoaded;
         }
 
         /// <summary>
@@ -575,7 +592,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 num = 1;
 
             arg.Variables.GetVariable("DisplayView2MeasCount").ValueInt = num;
-            arg.Variables.GetVariable("DisplayView2MeasCount").Status = InstanceDataStatusTypes.ValuesAreUploaded;
+            arg.Variables.GetVariable("DisplayView2MeasCount").Status = InstanceDataStatusTypes.allDataLoaded;
         }
 
         /// <summary>
@@ -602,7 +619,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 num = 1;
 
             arg.Variables.GetVariable("DisplayView3MeasCount").ValueInt = num;
-            arg.Variables.GetVariable("DisplayView3MeasCount").Status = InstanceDataStatusTypes.ValuesAreUploaded;
+            arg.Variables.GetVariable("DisplayView3MeasCount").Status = InstanceDataStatusTypes.allDataLoaded;
         }
 
         /// <summary>
@@ -615,7 +632,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public void PostReadAbType(DtmMethodArgument arg)
         {
             int relaisItemNo = arg.Variables.GetVariable("MaxRelaisCount").ValueInt;
-            int relaisBlockNo = BlockNoFromItemNo(relaisItemNo, Block.AbId, IndexKeyWord.Relais, arg.Context.DeviceTypeId);
+            int relaisBlockNo = BlockNoFromItemNo(relaisItemNo, "AB", "relais", arg.Context.DeviceTypeId);
 
             InstanceVariable var = arg.Variables.GetVariable("AbType", "AB", relaisBlockNo);
             // If the last relay has no type variable, the flag is reset to 0 and marked as
@@ -623,11 +640,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if (var is null)
             {
                 arg.Variables.GetVariable("FalseSafeRelayActivate").ValueInt = 0;
-                arg.Variables.GetVariable("FalseSafeRelayActivate").Status = InstanceDataStatusTypes.ValuesAreUploaded;
+                arg.Variables.GetVariable("FalseSafeRelayActivate").Status = InstanceDataStatusTypes.allDataLoaded;
             }
             else
             {
-                if (var.ValueInt == BlockDefAbType.Stoermeldeeinrichtung)
+                if (var.ValueInt == (int)BlockDefAB.AbTypes.FalseSignal)
                     arg.Variables.GetVariable("FalseSafeRelayActivate").ValueInt = 1;
                 else
                     arg.Variables.GetVariable("FalseSafeRelayActivate").ValueInt = 0;
@@ -643,7 +660,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 var = arg.Variables.GetVariable("AbType", "AB", i);
                 if (var is not null)
                 {
-                    if (var.ValueInt == BlockDefAbType.NotDefined)
+                    if (var.ValueInt == (int)BlockDefAB.AbTypes.Null)
                     {
                         var.ValueInt = 3;
                         var.SetOfflineChanged();

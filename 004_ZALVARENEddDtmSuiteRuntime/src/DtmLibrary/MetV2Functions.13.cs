@@ -10,7 +10,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 	/// FB - MetV2Functions (derivation dtms properties from meas. point 1
 	/// MST - MetV2Functions (derivation dtms properties from meas. point 2
     /// </summary>
-    public class MetV2Functions : MetScanPrMethods 
+    public partial class MetV2Functions : MetScanPrMethods 
     {
         #region General functions
 
@@ -219,7 +219,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             arg.Variables.GetVariable("DataLoggerActivate").ValueInt = 1;
             // The outer if has no braces, so the else belongs to the inner if. MbType 1 gives 2,
             // any other visible type gives 3, and an invisible MbType leaves 1.
-            if (arg.Variables.GetVariable("MbType", "MB", blockNo).Status != InstanceVariables.InstanceDataStatusTypes.Invisible)
+            if (arg.Variables.GetVariable("MbType", "MB", blockNo).Status != InstanceVariables.InstanceDataStatusTypes.defaultData)
                 if (arg.Variables.GetVariable("MbType", "MB", blockNo).ValueInt == 1)
                     arg.Variables.GetVariable("DataLoggerActivate").ValueInt = 2;
                 else
@@ -434,7 +434,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			{
 				arg.Variables.GetVariable("FalseSafeRelayActivate").ValueInt = 0;
 				// If the device has no such relay block, the option is hidden and reset to 0.
-				arg.Variables.GetVariable("FalseSafeRelayActivate").Status = InstanceVariables.InstanceDataStatusTypes.Invisible;
+				arg.Variables.GetVariable("FalseSafeRelayActivate").Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
 			}
 		}
 

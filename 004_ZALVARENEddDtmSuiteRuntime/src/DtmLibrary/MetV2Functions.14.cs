@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using ZALVAREN.EddDtmSuite.Runtime.Scripting;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.DtmTrendService;
 using Newtonsoft.Json.Linq;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
@@ -12,6 +10,33 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// </summary>
     public partial class MetV2Functions : MetScanPrMethods
     {
+        /// <summary>
+        /// Values of FbApplicationType (see FbApplicationList and the adjustment pictures).
+        /// </summary>
+        private enum FbApplicationTypeValue
+        {
+            OPEN_CHANNEL = 8,
+            WELL = 9,
+            PRESSURIZED_VESSEL = 128,
+            AUTOMATIC_CONTROL = 129,
+            DIFFERENCE = 130,
+            FLOW = 131,
+            FLOWDIFFCALC = 132,
+            DENSITY = 133,
+            CSO = 136,
+        }
+
+        /// <summary>
+        /// Values the trend assistant presets (see PostPageDataLoggerAssist).
+        /// </summary>
+        private enum DtmConstV2 { BOOL_FALSE = 0, BOOL_TRUE = 1, ALLOWED_POINTS_ADJUST = 3 }
+        private enum TrendValueSelOptionCombinedSewerOverflow { Level = 3, VolumeFlow = 19 }
+        private enum TrendSamplerateSelOption15min { Wert60s = 60, Wert900s = 900 }
+        private enum TrendModeSelOption { Normal = 0 }
+        private enum TrendValueSelOptionSource { Value = 2 }
+        private enum TrendTriggerDifferenceOption { Enabled = 1 }
+        private enum TrendStartStopConditionSelOption { Wert0 = 0 }
+
         #region ApplicationWizard-Functions
 
         /// <summary>
@@ -158,7 +183,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // Only these application types lead on from the second adjustment; any other type
                 // returns false for every candidate.
                 case "2Ch-Adjustment-Mst2":
-                    switch (arg.Variables.GetVariable("FbApplicationType", VariableType.FB, arg.BlockNo).ValueInt)
+                    switch (arg.Variables.GetVariable("FbApplicationType", "FB", arg.BlockNo).ValueInt)
                     {
                         case (int)FbApplicationTypeValue.DIFFERENCE:
                         case (int)FbApplicationTypeValue.FLOW:
@@ -234,7 +259,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         // CheckForMstOutput reads ItemNo as the search start; without the reset a
                         // stale value from an earlier pass would skip relays.
                         arg.WizardData.ItemNo = "0";
-                        bReturn = CheckForMstOutput(arg, Mst_SourceBlock.relais.ToString());
+                        bReturn = CheckForMstOutput(arg, "relais");
                     }
                     else
                         bReturn = ("ApplicationAssiFinal" == arg.ValueToCheck);
@@ -244,21 +269,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // Linearization type values of 128 and above stand for a user or copied curve,
                     // which needs the linearization assistant; lower values go on to the
                     // adjustment. For example 5 continues, 129 starts the assistant.
-                    if (arg.Variables.GetVariable("FbLinearisationTypeSel", VariableType.FB, arg.WizardData.MeasurementLoopNo).ValueInt < 128)
+                    if (arg.Variables.GetVariable("FbLinearisationTypeSel", "FB", arg.WizardData.MeasurementLoopNo).ValueInt < 128)
                         bReturn = ("2Ch-Adjustment" == arg.ValueToCheck);
                     else
                         bReturn = "LinAssiStart" == arg.ValueToCheck;
                     break;
 
                 case "2Ch-Linearization-Mst2":
-                    if (arg.Variables.GetVariable("FbLinearisationTypeSel", VariableType.FB, arg.WizardData.MeasurementLoopNo).ValueInt < 128)
+                    if (arg.Variables.GetVariable("FbLinearisationTypeSel", "FB", arg.WizardData.MeasurementLoopNo).ValueInt < 128)
                         bReturn = ("2Ch-Adjustment-Mst2" == arg.ValueToCheck);
                     else
                         bReturn = "LinAssiStart" == arg.ValueToCheck;
                     break;
 
                 case "2Ch-Linearization-Mst3":
-                    if (arg.Variables.GetVariable("FbLinearisationTypeSel", VariableType.FB, arg.WizardData.MeasurementLoopNo).ValueInt < 128)
+                    if (arg.Variables.GetVariable("FbLinearisationTypeSel", "FB", arg.WizardData.MeasurementLoopNo).ValueInt < 128)
                         bReturn = ("2Ch-Scaling-Mst3" == arg.ValueToCheck);
                     else
                         bReturn = "LinAssiStart" == arg.ValueToCheck;
@@ -280,7 +305,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 case "2Ch-Scaling-Mst3":
                     // Calculated flow shows the display page if a totalizer exists, otherwise
                     // looks for a free relay; density always shows the display page.
-                    int FbApplicationValue = arg.Variables.GetVariable("FbApplicationType", VariableType.FB, arg.BlockNo).ValueInt;
+                    int FbApplicationValue = arg.Variables.GetVariable("FbApplicationType", "FB", arg.BlockNo).ValueInt;
                     switch (FbApplicationValue)
                     {
                         case (int)FbApplicationTypeValue.DIFFERENCE:
@@ -293,7 +318,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                 arg.WizardData.ItemNo = "0";
                                 // On false the relay page is not entered and no other candidate of
                                 // this case is accepted.
-                                bReturn = CheckForMstOutput(arg, Mst_SourceBlock.relais.ToString());
+                                bReturn = CheckForMstOutput(arg, "relais");
                             }
                             break;
 
@@ -305,7 +330,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             if ("2Ch-OutputsRelais-Mst3" == arg.ValueToCheck)
                             {
                                 arg.WizardData.ItemNo = "0";
-                                bReturn = CheckForMstOutput(arg, Mst_SourceBlock.relais.ToString());
+                                bReturn = CheckForMstOutput(arg, "relais");
                             }
                             else
                                 bReturn = ("2Ch-DisplayView-Mst3" == arg.ValueToCheck);
@@ -318,7 +343,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 case "2Ch-OutputsRelais-Mst3":
                     if ("2Ch-OutputsRelais-Mst3" == arg.ValueToCheck)
                     {
-                        bReturn = CheckForMstOutput(arg, Mst_SourceBlock.relais.ToString());
+                        bReturn = CheckForMstOutput(arg, "relais");
                     }
                     else
                         bReturn = ("2Ch-DisplayView-Mst3" == arg.ValueToCheck);
@@ -350,7 +375,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             arg.Variables.GetVariable("LinAssist_LinSelection").ValueInt = 4;
 
             //Grundeinstellungen für Assistent am Kanal 1
-            InstanceVariable flowLinTypeSel = arg.Variables.GetVariable("FbLinearisationTypeSel", VariableType.FB, arg.BlockNo);
+            InstanceVariable flowLinTypeSel = arg.Variables.GetVariable("FbLinearisationTypeSel", "FB", arg.BlockNo);
             int LinTypeSel = flowLinTypeSel.ValueInt;
 
             // Types the open channel assistant can handle are preset there; all other types become
@@ -387,7 +412,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             arg.Variables.GetVariable("LinAssist_LinSelection").ValueInt = 4;
 
             //Grundeinstellungen für Assistent am Kanal 1
-            InstanceVariable flowLinTypeSel = arg.Variables.GetVariable("FbLinearisationTypeSel", VariableType.FB, mstNo);
+            InstanceVariable flowLinTypeSel = arg.Variables.GetVariable("FbLinearisationTypeSel", "FB", mstNo);
             int LinTypeSel = flowLinTypeSel.ValueInt;
 
             if (IsStandardFlowLinType(LinTypeSel))
@@ -432,7 +457,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             // Starts after the relay given by ItemNo and stops at the first match, storing its
             // block in GenericAssistentItemNo; false when no relay is left.
-            string blockTag = Mst_DataBlockId.Ab.ToString();
+            string blockTag = "Ab";
             bool bFlag = false;
             int maxCountNumber = 0;
             // ItemNo must parse as an integer; a non-numeric value throws.
@@ -442,11 +467,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             switch (outputName)
             {
                 case "relais":
-                    maxCountNumber = arg.Variables.GetVariable(Mst_GlobalVariableId.MaxRelaisCount.ToString()).ValueInt;
+                    maxCountNumber = arg.Variables.GetVariable("MaxRelaisCount").ValueInt;
                     break;
 
                 case "current":
-                    maxCountNumber = arg.Variables.GetVariable(Mst_GlobalVariableId.MaxStromCount.ToString()).ValueInt;
+                    maxCountNumber = arg.Variables.GetVariable("MaxStromCount").ValueInt;
                     break;
             }
 
@@ -480,7 +505,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         private bool IsOpenFlowMeasurement(DtmMethodArgument arg)
         {
-            InstanceVariable FbApplicationType = arg.Variables.GetVariable("FbApplicationType", VariableType.FB, arg.BlockNo);
+            InstanceVariable FbApplicationType = arg.Variables.GetVariable("FbApplicationType", "FB", arg.BlockNo);
 
             switch (FbApplicationType.ValueInt)
             {
@@ -500,7 +525,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         private bool IsRakeControl(DtmMethodArgument arg)
         {
-            InstanceVariable FbApplicationType = arg.Variables.GetVariable("FbApplicationType", VariableType.FB, arg.BlockNo);
+            InstanceVariable FbApplicationType = arg.Variables.GetVariable("FbApplicationType", "FB", arg.BlockNo);
 
             switch (FbApplicationType.ValueInt)
             {
@@ -517,7 +542,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         private bool IsPressurizedVessel(DtmMethodArgument arg)
         {
-            InstanceVariable FbApplicationType = arg.Variables.GetVariable("FbApplicationType", VariableType.FB, arg.BlockNo);
+            InstanceVariable FbApplicationType = arg.Variables.GetVariable("FbApplicationType", "FB", arg.BlockNo);
 
             switch (FbApplicationType.ValueInt)
             {
@@ -534,7 +559,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         private bool IsCalcDiff(DtmMethodArgument arg)
         {
-            InstanceVariable FbApplicationType = arg.Variables.GetVariable("FbApplicationType", VariableType.FB, arg.BlockNo);
+            InstanceVariable FbApplicationType = arg.Variables.GetVariable("FbApplicationType", "FB", arg.BlockNo);
 
             switch (FbApplicationType.ValueInt)
             {
@@ -554,7 +579,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         private bool IsCalculation(DtmMethodArgument arg)
         {
-            InstanceVariable FbApplicationType = arg.Variables.GetVariable("FbApplicationType", VariableType.FB, arg.BlockNo);
+            InstanceVariable FbApplicationType = arg.Variables.GetVariable("FbApplicationType", "FB", arg.BlockNo);
 
             switch (FbApplicationType.ValueInt)
             {
@@ -573,7 +598,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         private bool IsWell(DtmMethodArgument arg)
         {
-            InstanceVariable FbApplicationType = arg.Variables.GetVariable("FbApplicationType", VariableType.FB, arg.BlockNo);
+            InstanceVariable FbApplicationType = arg.Variables.GetVariable("FbApplicationType", "FB", arg.BlockNo);
 
             switch (FbApplicationType.ValueInt)
             {
@@ -590,7 +615,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         public bool IsCombinedSewerOverflow(DtmMethodArgument arg)
         {
-            InstanceVariable FbApplicationType = arg.Variables.GetVariable("FbApplicationType", VariableType.FB, arg.BlockNo);
+            InstanceVariable FbApplicationType = arg.Variables.GetVariable("FbApplicationType", "FB", arg.BlockNo);
 
             switch (FbApplicationType.ValueInt)
             {
@@ -607,7 +632,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         public bool IsDensity(DtmMethodArgument arg)
         {
-            InstanceVariable FbApplicationType = arg.Variables.GetVariable("FbApplicationType", VariableType.FB, arg.BlockNo);
+            InstanceVariable FbApplicationType = arg.Variables.GetVariable("FbApplicationType", "FB", arg.BlockNo);
 
             switch (FbApplicationType.ValueInt)
             {
@@ -633,8 +658,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         private bool IsSensorTypePressure(DtmMethodArgument arg)
         {
-            if (arg.Variables.GetVariable("FbSensorType", VariableType.FB, arg.BlockNo).ValueInt == (int)FbSensorTypeValue.HYDROSTATIC_PRESSURE ||
-                arg.Variables.GetVariable("FbSensorType", VariableType.FB, arg.BlockNo).ValueInt == (int)FbSensorTypeValue.DIFFERENTIAL_PRESSURE)
+            if (arg.Variables.GetVariable("FbSensorType", "FB", arg.BlockNo).ValueInt == (int)BlockDefFB.SensorTypes.Bar ||
+                arg.Variables.GetVariable("FbSensorType", "FB", arg.BlockNo).ValueInt == (int)BlockDefFB.SensorTypes.Dif)
             {
                 return true;
             }
@@ -650,7 +675,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         private bool CheckForTotalizer(DtmMethodArgument arg)
         {
-            InstanceVariable FbApplicationType = arg.Variables.GetVariable("FbApplicationType", VariableType.FB, arg.BlockNo);
+            InstanceVariable FbApplicationType = arg.Variables.GetVariable("FbApplicationType", "FB", arg.BlockNo);
 
             switch (FbApplicationType.ValueInt)
             {
@@ -676,15 +701,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 // Finds the first pump control relay fed by this loop and stores its block in
                 // GenericAssistentItemNo.
-                measurementLoopNo = arg.Variables.GetVariable(Mst_SourceBlock.AbSourceBlock.ToString(), Mst_DataBlockId.AB.ToString(), arg.BlockNo).ValueInt;
+                measurementLoopNo = arg.Variables.GetVariable("AbSourceBlock", "AB", arg.BlockNo).ValueInt;
             }
 
-            string blockTag = Mst_DataBlockId.Ab.ToString();
-            int maxRelaisCount = arg.Variables.GetVariable(Mst_GlobalVariableId.MaxRelaisCount.ToString()).ValueInt;
+            string blockTag = "Ab";
+            int maxRelaisCount = arg.Variables.GetVariable("MaxRelaisCount").ValueInt;
             for (int i = 1; i <= maxRelaisCount; i++)
             {
-                int blockNo = BlockNoFromItemNo(i, blockTag.ToUpper(), Mst_DataBlockId.relais.ToString(), arg.Context.DeviceTypeId);
-                InstanceVariable sourceBlock = arg.Variables.GetVariable(Mst_SourceBlock.AbSourceBlock.ToString(), Mst_DataBlockId.AB.ToString(), blockNo);
+                int blockNo = BlockNoFromItemNo(i, blockTag.ToUpper(), "relais", arg.Context.DeviceTypeId);
+                InstanceVariable sourceBlock = arg.Variables.GetVariable("AbSourceBlock", "AB", blockNo);
                 if (sourceBlock != null)
                 {
                     if (IsRelayPumpControl(arg, blockNo) && sourceBlock.ValueInt == measurementLoopNo)
@@ -709,20 +734,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 measurementLoopNo = arg.WizardData.MeasurementLoopNo;
             else
             {
-                measurementLoopNo = arg.Variables.GetVariable(Mst_SourceBlock.AbSourceBlock.ToString(), Mst_DataBlockId.AB.ToString(), arg.BlockNo).ValueInt;
+                measurementLoopNo = arg.Variables.GetVariable("AbSourceBlock", "AB", arg.BlockNo).ValueInt;
             }
 
-            string blockTag = Mst_DataBlockId.Ab.ToString();
-            int maxRelaisCount = arg.Variables.GetVariable(Mst_GlobalVariableId.MaxRelaisCount.ToString()).ValueInt;
+            string blockTag = "Ab";
+            int maxRelaisCount = arg.Variables.GetVariable("MaxRelaisCount").ValueInt;
             for (int i = 1; i <= maxRelaisCount; i++)
             {
-                int blockNo = BlockNoFromItemNo(i, blockTag.ToUpper(), Mst_DataBlockId.relais.ToString(), arg.Context.DeviceTypeId);
-                InstanceVariable sourceBlock = arg.Variables.GetVariable(Mst_SourceBlock.AbSourceBlock.ToString(), Mst_DataBlockId.AB.ToString(), blockNo);
+                int blockNo = BlockNoFromItemNo(i, blockTag.ToUpper(), "relais", arg.Context.DeviceTypeId);
+                InstanceVariable sourceBlock = arg.Variables.GetVariable("AbSourceBlock", "AB", blockNo);
                 if (sourceBlock != null)
                 {
                     if (IsRelayPumpControl(arg, blockNo) && sourceBlock.ValueInt == measurementLoopNo)
                     {
-                        if (arg.Variables.GetVariable(Mst_VariableTag.AbPumpWeatherActive.ToString(), Mst_DataBlockId.AB.ToString(), blockNo).ValueInt == 1)
+                        if (arg.Variables.GetVariable("AbPumpWeatherActive", "AB", blockNo).ValueInt == 1)
                         {
                             return true;
                         }
@@ -745,7 +770,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // Covers the three trend recordings 0 to 2.
             for (int i = 0; i < 3; i++)
             {
-                switch (arg.Variables.GetVariable("FbApplicationType", VariableType.FB, arg.BlockNo).ValueInt)
+                switch (arg.Variables.GetVariable("FbApplicationType", "FB", arg.BlockNo).ValueInt)
                 {
                     // The expected sources and values are only checked for CSO; for other types
                     // only the common settings below are compared.
@@ -755,38 +780,38 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             case 0:
                                 // Recording 0 expects loop 1 level at 900 s, recordings 1 and 2
                                 // loop 2 level and volume flow at 60 s.
-                                bFlag = arg.Variables.GetVariable(Mst_VariableTag.TrendSourceBlock.ToString(), Mst_DataBlockId.TB.ToString(), i).ValueInt == 1 ? bFlag : true;
-                                bFlag = arg.Variables.GetVariable(Mst_VariableTag.TrendValueSel.ToString(), Mst_DataBlockId.TB.ToString(), i).ValueInt == (int)TrendValueSelOptionCombinedSewerOverflow.Level ? bFlag : true;
-                                bFlag = arg.Variables.GetVariable(Mst_VariableTag.TrendSamplerateSel.ToString(), Mst_DataBlockId.TB.ToString(), i).ValueInt == (int)TrendSamplerateSelOption15min.Wert900s ? bFlag : true;
+                                bFlag = arg.Variables.GetVariable("TrendSourceBlock", "TB", i).ValueInt == 1 ? bFlag : true;
+                                bFlag = arg.Variables.GetVariable("TrendValueSel", "TB", i).ValueInt == (int)TrendValueSelOptionCombinedSewerOverflow.Level ? bFlag : true;
+                                bFlag = arg.Variables.GetVariable("TrendSamplerateSel", "TB", i).ValueInt == (int)TrendSamplerateSelOption15min.Wert900s ? bFlag : true;
                                 break;
 
                             case 1:
-                                bFlag = arg.Variables.GetVariable(Mst_VariableTag.TrendSourceBlock.ToString(), Mst_DataBlockId.TB.ToString(), i).ValueInt == 2 ? bFlag : true;
-                                bFlag = arg.Variables.GetVariable(Mst_VariableTag.TrendValueSel.ToString(), Mst_DataBlockId.TB.ToString(), i).ValueInt == (int)TrendValueSelOptionCombinedSewerOverflow.Level ? bFlag : true;
-                                bFlag = arg.Variables.GetVariable(Mst_VariableTag.TrendSamplerateSel.ToString(), Mst_DataBlockId.TB.ToString(), i).ValueInt == (int)TrendSamplerateSelOption15min.Wert60s ? bFlag : true;
+                                bFlag = arg.Variables.GetVariable("TrendSourceBlock", "TB", i).ValueInt == 2 ? bFlag : true;
+                                bFlag = arg.Variables.GetVariable("TrendValueSel", "TB", i).ValueInt == (int)TrendValueSelOptionCombinedSewerOverflow.Level ? bFlag : true;
+                                bFlag = arg.Variables.GetVariable("TrendSamplerateSel", "TB", i).ValueInt == (int)TrendSamplerateSelOption15min.Wert60s ? bFlag : true;
                                 break;
 
                             case 2:
-                                bFlag = arg.Variables.GetVariable(Mst_VariableTag.TrendSourceBlock.ToString(), Mst_DataBlockId.TB.ToString(), i).ValueInt == 2 ? bFlag : true;
-                                bFlag = arg.Variables.GetVariable(Mst_VariableTag.TrendValueSel.ToString(), Mst_DataBlockId.TB.ToString(), i).ValueInt == (int)TrendValueSelOptionCombinedSewerOverflow.VolumeFlow ? bFlag : true;
-                                bFlag = arg.Variables.GetVariable(Mst_VariableTag.TrendSamplerateSel.ToString(), Mst_DataBlockId.TB.ToString(), i).ValueInt == (int)TrendSamplerateSelOption15min.Wert60s ? bFlag : true;
+                                bFlag = arg.Variables.GetVariable("TrendSourceBlock", "TB", i).ValueInt == 2 ? bFlag : true;
+                                bFlag = arg.Variables.GetVariable("TrendValueSel", "TB", i).ValueInt == (int)TrendValueSelOptionCombinedSewerOverflow.VolumeFlow ? bFlag : true;
+                                bFlag = arg.Variables.GetVariable("TrendSamplerateSel", "TB", i).ValueInt == (int)TrendSamplerateSelOption15min.Wert60s ? bFlag : true;
                                 break;
                         }
                         break;
                 }
-                bFlag = arg.Variables.GetVariable(Mst_VariableTag.TrendActive.ToString(), Mst_DataBlockId.TB.ToString(), i).ValueInt == (int)DtmConstV2.BOOL_TRUE ? bFlag : true;
-                bFlag = arg.Variables.GetVariable(Mst_VariableTag.TrendModeSel.ToString(), Mst_DataBlockId.TB.ToString(), i).ValueInt == (int)TrendModeSelOption.Normal ? bFlag : true;
-                bFlag = arg.Variables.GetVariable(Mst_VariableTag.TrendSourceType.ToString(), Mst_DataBlockId.TB.ToString(), i).ValueInt == (int)TrendValueSelOptionSource.Value ? bFlag : true;
-                bFlag = arg.Variables.GetVariable(Mst_VariableTag.TrendTriggerDifference.ToString(), Mst_DataBlockId.TB.ToString(), i).ValueInt == (int)TrendTriggerDifferenceOption.Enabled ? bFlag : true;
-                bFlag = arg.Variables.GetVariable(Mst_VariableTag.TrendStartConditionSel.ToString(), Mst_DataBlockId.TB.ToString(), i).ValueInt == (int)TrendStartStopConditionSelOption.Wert0 ? bFlag : true;
-                bFlag = arg.Variables.GetVariable(Mst_VariableTag.TrendStartConditionThreshold.ToString(), Mst_DataBlockId.TB.ToString(), i).ValueInt == 0 ? bFlag : true;
-                bFlag = arg.Variables.GetVariable(Mst_VariableTag.TrendStartConditionEnabled.ToString(), Mst_DataBlockId.TB.ToString(), i).ValueInt == (int)DtmConstV2.BOOL_FALSE ? bFlag : true;
-                bFlag = arg.Variables.GetVariable(Mst_VariableTag.TrendStopConditionSel.ToString(), Mst_DataBlockId.TB.ToString(), i).ValueInt == (int)TrendStartStopConditionSelOption.Wert0 ? bFlag : true;
-                bFlag = arg.Variables.GetVariable(Mst_VariableTag.TrendStopConditionThreshold.ToString(), Mst_DataBlockId.TB.ToString(), i).ValueInt == 0 ? bFlag : true;
-                bFlag = arg.Variables.GetVariable(Mst_VariableTag.TrendStopConditionEnabled.ToString(), Mst_DataBlockId.TB.ToString(), i).ValueInt == (int)DtmConstV2.BOOL_FALSE ? bFlag : true;
-                bFlag = arg.Variables.GetVariable(Mst_VariableTag.TrendStopIfFull.ToString(), Mst_DataBlockId.TB.ToString(), i).ValueInt == (int)DtmConstV2.BOOL_FALSE ? bFlag : true;
+                bFlag = arg.Variables.GetVariable("TrendActive", "TB", i).ValueInt == (int)DtmConstV2.BOOL_TRUE ? bFlag : true;
+                bFlag = arg.Variables.GetVariable("TrendModeSel", "TB", i).ValueInt == (int)TrendModeSelOption.Normal ? bFlag : true;
+                bFlag = arg.Variables.GetVariable("TrendSourceType", "TB", i).ValueInt == (int)TrendValueSelOptionSource.Value ? bFlag : true;
+                bFlag = arg.Variables.GetVariable("TrendTriggerDifference", "TB", i).ValueInt == (int)TrendTriggerDifferenceOption.Enabled ? bFlag : true;
+                bFlag = arg.Variables.GetVariable("TrendStartConditionSel", "TB", i).ValueInt == (int)TrendStartStopConditionSelOption.Wert0 ? bFlag : true;
+                bFlag = arg.Variables.GetVariable("TrendStartConditionThreshold", "TB", i).ValueInt == 0 ? bFlag : true;
+                bFlag = arg.Variables.GetVariable("TrendStartConditionEnabled", "TB", i).ValueInt == (int)DtmConstV2.BOOL_FALSE ? bFlag : true;
+                bFlag = arg.Variables.GetVariable("TrendStopConditionSel", "TB", i).ValueInt == (int)TrendStartStopConditionSelOption.Wert0 ? bFlag : true;
+                bFlag = arg.Variables.GetVariable("TrendStopConditionThreshold", "TB", i).ValueInt == 0 ? bFlag : true;
+                bFlag = arg.Variables.GetVariable("TrendStopConditionEnabled", "TB", i).ValueInt == (int)DtmConstV2.BOOL_FALSE ? bFlag : true;
+                bFlag = arg.Variables.GetVariable("TrendStopIfFull", "TB", i).ValueInt == (int)DtmConstV2.BOOL_FALSE ? bFlag : true;
                 // The expected memory share per recording is 33.
-                bFlag = arg.Variables.GetVariable(Mst_VariableTag.TrendMaxMemory.ToString(), Mst_DataBlockId.TB.ToString(), i).ValueInt == 33 ? bFlag : true;
+                bFlag = arg.Variables.GetVariable("TrendMaxMemory", "TB", i).ValueInt == 33 ? bFlag : true;
             }
             return bFlag;
         }
@@ -803,7 +828,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // The other loop holds a copyable curve if its type is 127 plus its own number,
                 // for example 129 when block 1 checks loop 2.
                 int flowLinTargetType = 127 + mstNo;
-                int flowLinSensorType = arg.Variables.GetVariable("FbLinearisationTypeSel", VariableType.FB, mstNo).ValueInt;
+                int flowLinSensorType = arg.Variables.GetVariable("FbLinearisationTypeSel", "FB", mstNo).ValueInt;
                 if (flowLinTargetType == flowLinSensorType)
                     return true;
             }
@@ -821,19 +846,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if ((arg.AssistantMode) && IsTwoChannelOneSensorApp(arg))
             {
                 //Einheit von Messstelle 1 übernehmen
-                arg.Variables.GetVariable("FbAdjustFormat", VariableType.FB, 1).SetOfflineValue(FormatInfo(arg, arg.Variables.GetVariable("FbUnitSel", VariableType.FB, 1).ValueInt, (int)DtmConstV2.ALLOWED_POINTS_ADJUST));
+                arg.Variables.GetVariable("FbAdjustFormat", "FB", 1).SetOfflineValue(FormatInfo(arg, arg.Variables.GetVariable("FbUnitSel", "FB", 1).ValueInt, (int)DtmConstV2.ALLOWED_POINTS_ADJUST));
                 // Always true here, since the outer condition already needs AssistantMode.
                 if (arg.AssistantMode)
                 {
-                    arg.Variables.GetVariable("FbUnitSel", VariableType.FB, 2).SetOfflineValue(arg.Variables.GetVariable("FbUnitSel", VariableType.FB, 1).ValueInt);
+                    arg.Variables.GetVariable("FbUnitSel", "FB", 2).SetOfflineValue(arg.Variables.GetVariable("FbUnitSel", "FB", 1).ValueInt);
                     // The format is built from the unit just copied to loop 2, so that copy must
                     // come first.
-                    arg.Variables.GetVariable("FbAdjustFormat", VariableType.FB, 2).SetOfflineValue(FormatInfo(arg, arg.Variables.GetVariable("FbUnitSel", VariableType.FB, 2).ValueInt, (int)DtmConstV2.ALLOWED_POINTS_ADJUST));
+                    arg.Variables.GetVariable("FbAdjustFormat", "FB", 2).SetOfflineValue(FormatInfo(arg, arg.Variables.GetVariable("FbUnitSel", "FB", 2).ValueInt, (int)DtmConstV2.ALLOWED_POINTS_ADJUST));
                 }
             }
             else
             {
-                arg.Variables.GetVariable("FbAdjustFormat", VariableType.FB, arg.BlockNo).SetOfflineValue(FormatInfo(arg, arg.Variables.GetVariable("FbUnitSel", VariableType.FB, arg.BlockNo).ValueInt, (int)DtmConstV2.ALLOWED_POINTS_ADJUST));
+                arg.Variables.GetVariable("FbAdjustFormat", "FB", arg.BlockNo).SetOfflineValue(FormatInfo(arg, arg.Variables.GetVariable("FbUnitSel", "FB", arg.BlockNo).ValueInt, (int)DtmConstV2.ALLOWED_POINTS_ADJUST));
             }
         }
 
@@ -845,9 +870,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if ((arg.AssistantMode) && IsTwoChannelOneSensorApp(arg))
             {
                 //Einheit von Messstelle 1 übernehmen
-                arg.Variables.GetVariable("FbUnitSel", VariableType.FB, 2).SetOfflineValue(arg.Variables.GetVariable("FbUnitSel", VariableType.FB, 1).ValueInt);
+                arg.Variables.GetVariable("FbUnitSel", "FB", 2).SetOfflineValue(arg.Variables.GetVariable("FbUnitSel", "FB", 1).ValueInt);
                 // Copies the finished format from loop 1 instead of building it again.
-                arg.Variables.GetVariable("FbAdjustFormat", VariableType.FB, 2).SetOfflineValue(arg.Variables.GetVariable("FbAdjustFormat", VariableType.FB, 1).ValueInt);
+                arg.Variables.GetVariable("FbAdjustFormat", "FB", 2).SetOfflineValue(arg.Variables.GetVariable("FbAdjustFormat", "FB", 1).ValueInt);
             }
         }
 
@@ -860,11 +885,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // numeric.
             int item = int.Parse(arg.WizardData.ItemNo);
             int relayBlock = arg.Variables.GetVariable("AbSourceBlock", "AB", item).ValueInt;
-            int relayWeatherPumpActive = arg.Variables.GetVariable(Mst_VariableTag.AbPumpWeatherActive.ToString(), Mst_DataBlockId.AB.ToString(), item).ValueInt;
+            int relayWeatherPumpActive = arg.Variables.GetVariable("AbPumpWeatherActive", "AB", item).ValueInt;
             int maxRelaisCount = arg.Variables.GetVariable("MaxRelaisCount").ValueInt;
             for (int i = 1; i <= maxRelaisCount; i++)
             {
-                int blockNo = BlockNoFromItemNo(i, Mst_DataBlockId.AB.ToString(), Mst_DataBlockId.relais.ToString(), arg.Context.DeviceTypeId);
+                int blockNo = BlockNoFromItemNo(i, "AB", "relais", arg.Context.DeviceTypeId);
                 // Only pump control relays fed by the same source block as the edited relay are
                 // changed, including the edited relay itself.
                 if (IsRelayPumpControl(arg, blockNo) && (arg.Variables.GetVariable("AbSourceBlock", "AB", blockNo).ValueInt == relayBlock))
@@ -878,10 +903,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // AbPumpWeatherRelay; all others are reset to false.
                     if (relayWeatherPumpActive == 1)
                     {
-                        if (arg.Variables.GetVariable(Mst_VariableTag.AbPumpWeatherRelay.ToString()).ValueInt == i)
+                        if (arg.Variables.GetVariable("AbPumpWeatherRelay").ValueInt == i)
                             relayWeatherPumpValue = (int)DtmConstV2.BOOL_TRUE;
                     }
-                    arg.Variables.GetVariable(Mst_VariableTag.AbPumpWeatherActive.ToString(), Mst_DataBlockId.AB.ToString(), blockNo).SetOfflineValue(relayWeatherPumpValue);
+                    arg.Variables.GetVariable("AbPumpWeatherActive", "AB", blockNo).SetOfflineValue(relayWeatherPumpValue);
 
                     // The edited relay keeps its own local mode and operation mode; only the
                     // others get copies.
@@ -904,7 +929,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             int maxRelaisCount = arg.Variables.GetVariable("MaxRelaisCount").ValueInt;
             for (int i = 1; i <= maxRelaisCount; i++)
             {
-                int blockNo = BlockNoFromItemNo(i, Mst_DataBlockId.AB.ToString(), Mst_DataBlockId.relais.ToString(), arg.Context.DeviceTypeId);
+                int blockNo = BlockNoFromItemNo(i, "AB", "relais", arg.Context.DeviceTypeId);
                 // The edited relay is excluded because it is the copy source.
                 if ((blockNo != item) && IsRelayPumpControl(arg, blockNo) && (arg.Variables.GetVariable("AbSourceBlock", "AB", blockNo).ValueInt == relayBlock))
                 {
@@ -926,8 +951,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             UnitList unitList = new UnitList(arg.Context.TypeData.UnitTableSelection);
             // The pressurized vessel page is preset with the unit and physical maximum of loop 1.
-            arg.Variables.GetVariable("OverpressureUnit").ValueInt = arg.Variables.GetVariable("FbUnitSel", VariableType.FB, 1).ValueInt;
-            arg.Variables.GetVariable("OverpressureMax").ValueDbl = arg.Variables.GetVariable("FbAdjustMaxPhysical", VariableType.FB, 1).ValueDbl;
+            arg.Variables.GetVariable("OverpressureUnit").ValueInt = arg.Variables.GetVariable("FbUnitSel", "FB", 1).ValueInt;
+            arg.Variables.GetVariable("OverpressureMax").ValueDbl = arg.Variables.GetVariable("FbAdjustMaxPhysical", "FB", 1).ValueDbl;
         }
         #endregion
     }

@@ -621,31 +621,31 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // With an active trend every trend value is marked as failed to apply instead of
                 // being changed.
                 arg.Variables.GetVariable("TrendActive", "TB", blockNo).Status =
-                    InstanceVariables.InstanceDataStatusTypes.failedApply;
+                    InstanceVariables.InstanceDataStatusTypes.invalidModified;
                 arg.Variables.GetVariable("TrendSourceBlock", "TB", blockNo).Status =
-                    InstanceVariables.InstanceDataStatusTypes.failedApply;
+                    InstanceVariables.InstanceDataStatusTypes.invalidModified;
                 arg.Variables.GetVariable("TrendValueSel", "TB", blockNo).Status =
-                    InstanceVariables.InstanceDataStatusTypes.failedApply;
+                    InstanceVariables.InstanceDataStatusTypes.invalidModified;
                 arg.Variables.GetVariable("TrendModeSel", "TB", blockNo).Status =
-                    InstanceVariables.InstanceDataStatusTypes.failedApply;
+                    InstanceVariables.InstanceDataStatusTypes.invalidModified;
                 arg.Variables.GetVariable("TrendSamplerateSel", "TB", blockNo).Status =
-                    InstanceVariables.InstanceDataStatusTypes.failedApply;
+                    InstanceVariables.InstanceDataStatusTypes.invalidModified;
                 arg.Variables.GetVariable("TrendTriggerDifference", "TB", blockNo).Status =
-                    InstanceVariables.InstanceDataStatusTypes.failedApply;
+                    InstanceVariables.InstanceDataStatusTypes.invalidModified;
                 arg.Variables.GetVariable("TrendStartConditionSel", "TB", blockNo).Status =
-                    InstanceVariables.InstanceDataStatusTypes.failedApply;
+                    InstanceVariables.InstanceDataStatusTypes.invalidModified;
                 arg.Variables.GetVariable("TrendStartConditionThreshold", "TB", blockNo).Status =
-                    InstanceVariables.InstanceDataStatusTypes.failedApply;
+                    InstanceVariables.InstanceDataStatusTypes.invalidModified;
                 arg.Variables.GetVariable("TrendStartConditionEnabled", "TB", blockNo).Status =
-                    InstanceVariables.InstanceDataStatusTypes.failedApply;
+                    InstanceVariables.InstanceDataStatusTypes.invalidModified;
                 arg.Variables.GetVariable("TrendStopConditionSel", "TB", blockNo).Status =
-                    InstanceVariables.InstanceDataStatusTypes.failedApply;
+                    InstanceVariables.InstanceDataStatusTypes.invalidModified;
                 arg.Variables.GetVariable("TrendStopConditionThreshold", "TB", blockNo).Status =
-                    InstanceVariables.InstanceDataStatusTypes.failedApply;
+                    InstanceVariables.InstanceDataStatusTypes.invalidModified;
                 arg.Variables.GetVariable("TrendStopConditionEnabled", "TB", blockNo).Status =
-                    InstanceVariables.InstanceDataStatusTypes.failedApply;
+                    InstanceVariables.InstanceDataStatusTypes.invalidModified;
                 arg.Variables.GetVariable("TrendStopIfFull", "TB", blockNo).Status =
-                    InstanceVariables.InstanceDataStatusTypes.failedApply;
+                    InstanceVariables.InstanceDataStatusTypes.invalidModified;
             }
             // Trendmode Optionsbuttons stellen
             switch (arg.Variables.GetVariable("TrendModeSel","TB",blockNo).ValueInt)

@@ -1,36 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ZALVAREN.EddDtmSuite.Runtime.BuilderInterface;
-using ZALVAREN.EddDtmSuite.Runtime.DoPattern;
-using ZALVAREN.EddDtmSuite.Runtime.VariableImplementation;
-using ZALVAREN.EddDtmSuite.Runtime.VisualLanguage;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using System.Xml.Serialization;
 using System.Text;
 using System.Xml;
-using ZALVAREN.EddDtmSuite.Framework.Dtms;
-using ZALVAREN.EddDtmSuite.Runtime.WorkInProgress;
-using ZALVAREN.EddDtmSuite.Runtime.ParameterNodeInterface;
-using ZALVAREN.EddDtmSuite.Runtime.Containers;
-using ZALVAREN.EddDtmSuite.Runtime.Logging;
-using ZALVAREN.EddDtmSuite.Runtime.StatusNotification;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.VebaDeviceDescriptionFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.HartIOClient;
-using ZALVAREN.EddDtmSuite.DeviceFunctions;
-using ZALVAREN.EddDtmSuite.Runtime.BaseControls;
-using ZALVAREN.EddDtmSuite.Runtime.ViewModel.BaseControls;
-using ZALVAREN.EddDtmSuite.Runtime.GuiControls;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceInfo;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
-using ZALVAREN.EddDtmSuite.Runtime.DtmConfigStructures.ChannelList;
-using ZALVAREN.EddDtmSuite.Runtime.Enc;
-using ZALVAREN.EddDtmSuite.Runtime.ViewModel.GuiControls;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmStructures;
-using ZALVAREN.EddWvlFDTComTypes;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmInterface;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
@@ -38,7 +15,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     public partial class MetV2Functions : MetScanPrMethods
     {
 
-        public const int UserDefinedUnitNo = 245;
 
 
         #region Datenaktualisierung
@@ -490,6 +466,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     break;
             }
             return min;
+        }
+
+        /// <summary>
+        /// Upper bound of a range given by two ends in any order, rounded up to a whole number.
+        /// </summary>
+        private static double Ceiling(double end1, double end2)
+        {
+            return Math.Ceiling(Math.Max(end1, end2));
+        }
+
+        /// <summary>
+        /// Lower bound of a range given by two ends in any order, rounded down to a whole number.
+        /// </summary>
+        private static double Floor(double end1, double end2)
+        {
+            return Math.Floor(Math.Min(end1, end2));
         }
 
         /// <summary>

@@ -2,12 +2,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
     #region Using
 
-    using ZALVAREN.EddDtmSuite.Runtime.DeviceCommunication;
     using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-    using ZALVAREN.EddDtmSuite.Runtime.DtmFunctions;
     using ZALVAREN.EddDtmSuite.Runtime.GUI;
     using ZALVAREN.EddDtmSuite.Runtime.Tank;
-    using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+    using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
     using System;
     using System.Collections.Generic;
     using System.Globalization;
@@ -288,7 +286,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // not converted like the list entries. Marking the variable as Changed lets the
                 // new value be picked up as an edit.
                 arg.Variables.GetVariable("FbUnitSel", "FB", arg.BlockNo).ValueInt = 45; // m
-                arg.Variables.GetVariable("FbUnitSel", "FB", arg.BlockNo).Status = InstanceDataStatusTypes.Changed;
+                arg.Variables.GetVariable("FbUnitSel", "FB", arg.BlockNo).Status = InstanceDataStatusTypes.validModified;
             }
 
             return returnValue;
@@ -728,7 +726,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             int myDevType = arg.Variables.GetVariable("DeviceType").ValueInt;
             // When the DeviceType variable is locked, every entry shows only the generic name and
             // no model-specific name.
-            bool myDevTypeVarLocked = arg.Variables.GetVariable("DeviceType").Status == InstanceDataStatusTypes.AccessLocked;
+            bool myDevTypeVarLocked = arg.Variables.GetVariable("DeviceType").Status == InstanceDataStatusTypes.allDataLoaded;
             string genericProductName = "VEGAMET ";
 
             switch (myDevType)

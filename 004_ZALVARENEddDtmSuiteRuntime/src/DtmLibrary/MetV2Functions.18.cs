@@ -1,12 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Web;
-using EnvironmentSpecificFunctions;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.TextStorage;
-using ZALVAREN.EddDtmSuite.Runtime.TypeData;
-using ZALVAREN.EddDtmSuite.FlumeLinearizationFdt12;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
@@ -14,7 +10,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 	/// DtmLibary is the container of self defined functions.
 	/// It has to inherit from IDeviceFunction, to provide the neccessary interface.
 	/// </summary>
-	public class MetV2Functions : MetScanPrMethods
+	public partial class MetV2Functions : MetScanPrMethods
 	{
 		#region Generic methods for MET2
 

@@ -1,8 +1,6 @@
 using System;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceRegistry;
 using ZALVAREN.EddDtmSuite.Runtime.Tank;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.RuntimeInterfaces;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {

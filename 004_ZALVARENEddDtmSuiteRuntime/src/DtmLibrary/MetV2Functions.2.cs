@@ -2,11 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.Utility;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
-    public class MetV2Functions : MetScanPrMethods
+    public partial class MetV2Functions : MetScanPrMethods
     {
         /// <summary>
         /// Mit dieser Funktion werden die möglichen Ein- und Ausgänge in Abhängigkeit der aktuellen Applikation ermittelt.

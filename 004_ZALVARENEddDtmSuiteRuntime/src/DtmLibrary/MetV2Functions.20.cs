@@ -4,18 +4,14 @@ using System.Collections.Generic;
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
     using System.Collections;
-    using ZALVAREN.EddDtmSuite.Runtime.Expressions;
     using ZALVAREN.EddDtmSuite.Runtime.GUI;
     using ZALVAREN.EddDtmSuite.Runtime.Tank;
     using ZALVAREN.EddDtmSuite.Runtime.Variables;
-    using ZALVAREN.Foundation.GUI;
-    using ZALVAREN.HART;
-    using Alg = ZALVAREN.EddDtmSuite.Runtime.Libs.EnvironmentSpecificFunctions;
 
     /// <summary>
     /// Class that contains master functions used in WIN-PC. Filterspecific.
     /// </summary>
-    public class MetV2Functions : MetScanPrMethods
+    public partial class MetV2Functions : MetScanPrMethods
     {
         #region Methods
 
@@ -49,12 +45,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if (UnitConversionTable.IsPressureUnit(fbUnit))
             {
                 arg.Variables.GetVariable("FbUnitSel", "FB", arg.BlockNo).ValueInt = (int)MetScanPrMethods.UnitConstants.meter;
-                arg.Variables.GetVariable("FbUnitSel", "FB", arg.BlockNo).Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+                arg.Variables.GetVariable("FbUnitSel", "FB", arg.BlockNo).Status = InstanceVariables.InstanceDataStatusTypes.validModified;
             }
 
             // The status always ends as Unchanged, even after the unit is replaced, so this
             // replacement is not marked as a user change.
-            arg.Variables.GetVariable("FbUnitSel", "FB", arg.BlockNo).Status = InstanceVariables.InstanceDataStatusTypes.Unchanged;
+            arg.Variables.GetVariable("FbUnitSel", "FB", arg.BlockNo).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
         }
 
         /// <summary>
@@ -71,7 +67,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if (UnitConversionTable.IsPressureUnit(fbUnit))
             {
                 arg.Variables.GetVariable("FbUnitSel", "FB", arg.BlockNo).ValueInt = (int)MetScanPrMethods.UnitConstants.meter;
-                arg.Variables.GetVariable("FbUnitSel", "FB", arg.BlockNo).Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+                arg.Variables.GetVariable("FbUnitSel", "FB", arg.BlockNo).Status = InstanceVariables.InstanceDataStatusTypes.validModified;
             }
 
             // The assistant unit is copied after the pressure check, so it never holds a pressure

@@ -3,10 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.HostAdapter;
-using ZALVAREN.EddDtmSuite.Runtime.EDD;
-using ZALVAREN.EddDtmSuite.Runtime.Base.Functions;
-using ZALVAREN.EddDtmSuite.Runtime.Reporting;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
   /// <summary>
@@ -99,11 +95,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
             } else {
                 // Only fbLop and fbAjp are null-checked. fbType, fbUnit and fbSensorType are
                 // dereferenced here and again in the fallback branch.
-                if (fbType.Status      != InstanceVariables.InstanceDataStatusTypes.Valid) variablesAreValid = false;
-                if (fbUnit.Status      != InstanceVariables.InstanceDataStatusTypes.Valid) variablesAreValid = false;
-                if (fbSensorType.Status != InstanceVariables.InstanceDataStatusTypes.Valid) variablesAreValid = false;
-                if (fbLop.Status       != InstanceVariables.InstanceDataStatusTypes.Valid) variablesAreValid = false;
-                if (fbAjp.Status       != InstanceVariables.InstanceDataStatusTypes.Valid) variablesAreValid = false;
+                if (fbType.Status      != InstanceVariables.InstanceDataStatusTypes.allDataLoaded) variablesAreValid = false;
+                if (fbUnit.Status      != InstanceVariables.InstanceDataStatusTypes.allDataLoaded) variablesAreValid = false;
+                if (fbSensorType.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded) variablesAreValid = false;
+                if (fbLop.Status       != InstanceVariables.InstanceDataStatusTypes.allDataLoaded) variablesAreValid = false;
+                if (fbAjp.Status       != InstanceVariables.InstanceDataStatusTypes.allDataLoaded) variablesAreValid = false;
             }
             double upperRangeLimit = 0.0d;
             double lowerRangeLimit = 0.0d;
@@ -919,7 +915,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
 
             if(mv != null) {
                 // Values that are not valid are shown as empty rather than stale text.
-                if(mv.Status == InstanceVariables.InstanceDataStatusTypes.Valid) {
+                if(mv.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded) {
                     result = mv.ValueStr;
                 }
             }

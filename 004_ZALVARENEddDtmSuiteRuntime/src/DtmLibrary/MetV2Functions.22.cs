@@ -6,7 +6,7 @@ using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
-    public class MetV2Functions : MetScanPrMethods
+    public partial class MetV2Functions : MetScanPrMethods
     {
         [DtmFunctionAttribute("Linearisierungstyp für die Durchflussmessung")]
         [UsedVariables("LinAssist_Flow_OpenChannelType,LinAssist_Flow_OpenChannelTypeGroup")]
@@ -500,7 +500,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // A differing firmware version only raises a warning while the current value
                     // still has Default status. Once it has been read or set, the difference is
                     // shown without any message.
-                    if (arg.Variables.GetVariable("FirmwareVersion").Status == InstanceVariables.InstanceDataStatusTypes.Default)
+                    if (arg.Variables.GetVariable("FirmwareVersion").Status == InstanceVariables.InstanceDataStatusTypes.defaultData)
                     {
                         itemFwv.Message = arg.Dictionary.Text("writer_sId_22");
                         itemFwv.MessageType = ImportCheckItem.MessageTypeEnum.warning;
@@ -562,7 +562,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 
                 if (var2 == null)
                     continue;
-                if (var.Status == InstanceVariables.InstanceDataStatusTypes.NoValue)
+                if (var.Status == InstanceVariables.InstanceDataStatusTypes.defaultData)
                     continue;
                 if (par.ImportOption == Parameter.ImportableStates.Forbidden)
                     continue;
@@ -613,7 +613,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 blockBuilder.CreateBlock(blockNo, MetScanPrMethods.GetNewEbBlock(ebTypeValue));
                 arg.Variables.MergeParameters(impBlk.Variables, arg.Variables.Groups["EB"].Blocks.GetItemByName(blockNo.ToString()).Variables, true, true, false);
 
-                arg.Variables.Groups[blockType].Blocks.GetItemByName(blockNo.ToString()).SetStatus(InstanceVariables.InstanceDataStatusTypes.OfflineChanged, true);
+                arg.Variables.Groups[blockType].Blocks.GetItemByName(blockNo.ToString()).SetStatus(InstanceVariables.InstanceDataStatusTypes.validModified, true);
 
             }
             for (int blockNo = 1; blockNo <= (arg.Variables.GetVariable("MaxFbCount").ValueInt); blockNo++)
@@ -635,7 +635,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                 blockBuilder.CreateBlock(blockNo, MetScanPrMethods.GetNewFbBlock(fbTypeValue, blockNo, tg));
                 arg.Variables.MergeParameters(impBlk.Variables, arg.Variables.Groups[blockType].Blocks.GetItemByName(blockNo.ToString()).Variables, true, true, false);
-                arg.Variables.Groups[blockType].Blocks.GetItemByName(blockNo.ToString()).SetStatus(InstanceVariables.InstanceDataStatusTypes.OfflineChanged, true);
+                arg.Variables.Groups[blockType].Blocks.GetItemByName(blockNo.ToString()).SetStatus(InstanceVariables.InstanceDataStatusTypes.validModified, true);
 
                 arg.Variables.GetVariable("FbTag", blockType, blockNo).ValueStr = tg;
             }
@@ -659,7 +659,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 blockBuilder.CreateBlock(blockNo, GetNewAbBlock(abTypeValue,func,0,arg.Context));
                 // Unlike the other block merges, this call passes false as the fourth argument.
                 arg.Variables.MergeParameters(impBlk.Variables, arg.Variables.Groups[blockType].Blocks.GetItemByName(blockNo.ToString()).Variables, true, false, false);
-                arg.Variables.Groups[blockType].Blocks.GetItemByName(blockNo.ToString()).SetStatus(InstanceVariables.InstanceDataStatusTypes.OfflineChanged, true);
+                arg.Variables.Groups[blockType].Blocks.GetItemByName(blockNo.ToString()).SetStatus(InstanceVariables.InstanceDataStatusTypes.validModified, true);
 
             }
             // TB blocks are numbered from 0, so this loop runs 0 to MaxTbCount-1, unlike the EB,
@@ -676,7 +676,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 BlockBuilder blockBuilder = new BlockBuilder(arg.Variables, arg.ParameterList);
                 blockBuilder.CreateBlock(blockNo, new BlockDefTB("0"));
                 arg.Variables.MergeParameters(impBlk.Variables, arg.Variables.Groups[blockType].Blocks.GetItemByName(blockNo.ToString()).Variables, true, true, false);
-                arg.Variables.Groups[blockType].Blocks.GetItemByName(blockNo.ToString()).SetStatus(InstanceVariables.InstanceDataStatusTypes.OfflineChanged, true);
+                arg.Variables.Groups[blockType].Blocks.GetItemByName(blockNo.ToString()).SetStatus(InstanceVariables.InstanceDataStatusTypes.validModified, true);
             }
 
 
@@ -688,7 +688,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 if (impBlk != null)
                 {
                     arg.Variables.MergeParameters(impBlk.Variables, arg.Variables.Groups["MB"].Blocks.GetItemByName("1").Variables, true, true, false);
-                    arg.Variables.Groups["MB"].Blocks.GetItemByName("1").SetStatus(InstanceVariables.InstanceDataStatusTypes.OfflineChanged, true);
+                    arg.Variables.Groups["MB"].Blocks.GetItemByName("1").SetStatus(InstanceVariables.InstanceDataStatusTypes.validModified, true);
                 }
             }
             // Tank blocks are named from 128 upward, so a MaxLtCount of 3 visits the block names
@@ -701,7 +701,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     continue;
                 
                 arg.Variables.MergeParameters(impBlk.Variables, arg.Variables.Groups[blockType].Blocks.GetItemByName(tankNo.ToString()).Variables, true, true, false);
-                arg.Variables.Groups[blockType].Blocks.GetItemByName(tankNo.ToString()).SetStatus(InstanceVariables.InstanceDataStatusTypes.OfflineChanged, true);
+                arg.Variables.Groups[blockType].Blocks.GetItemByName(tankNo.ToString()).SetStatus(InstanceVariables.InstanceDataStatusTypes.validModified, true);
 
             }
             

@@ -3,19 +3,11 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Web;
-using ZALVAREN.EddDtmSuite.Runtime.DebugHelper;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Filter;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.EddInterpreter.ExpressionEvaluator;
-using ZALVAREN.EddDtmSuite.Runtime.Events;
-using ZALVAREN.EddDtmSuite.Runtime.Types;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 using System.Xml;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.VariableLists;
-using ZALVAREN.System.EDD.Dictionaries;
-using ZALVAREN.EddDtmSuite.Runtime.Messaging;
 
 #endregion
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
@@ -25,7 +17,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// MicroWave independent methods
     /// </summary>
     //vvo2 functions
-    public class MetV2Functions: MetScanPrMethods
+    public partial class MetV2Functions: MetScanPrMethods
     {
 
         #region ASSISTANTS
@@ -50,14 +42,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             ArrayList itemList = new ArrayList();
 
             AssistantSummaryItem item = new AssistantSummaryItem();
-            item.ItemType = AssistantSummaryItem.SummaryType.Headline;
+            item.ItemType = AssistantSummaryItem.SummaryType.Caption;
             item.Label = arg.Dictionary.Text("6376");//"Messwert trend";
             itemList.Add(item);
 
             if (trendSourceBlock > 0)
             {
                 item = new AssistantSummaryItem();
-                item.ItemType = AssistantSummaryItem.SummaryType.ListValue;
+                item.ItemType = AssistantSummaryItem.SummaryType.Value;
                 item.Label = arg.Dictionary.Text("6123");// "Messwert";
                 item.Value = arg.Variables.GetVariable("FbTag", "FB", trendSourceBlock).ValueStr
                     + " (" + MstLabelText(trendSourceBlock, arg.Context, arg.Dictionary) + ")";
@@ -65,7 +57,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             }
 
             item = new AssistantSummaryItem();
-            item.ItemType = AssistantSummaryItem.SummaryType.ListValue;
+            item.ItemType = AssistantSummaryItem.SummaryType.Value;
             item.Label = arg.Dictionary.Text("38"); //"Messbereich";
 
             Parameter parameter = arg.ParameterList.Items.GetItemByName("TrendValueSel");
@@ -75,7 +67,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             itemList.Add(item);
 
             item = new AssistantSummaryItem();
-            item.ItemType = AssistantSummaryItem.SummaryType.Headline;
+            item.ItemType = AssistantSummaryItem.SummaryType.Caption;
             item.Label = arg.Dictionary.Text("3852"); //"Trendaufzeichnung";
             itemList.Add(item);
 
@@ -106,13 +98,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             }
 
             item = new AssistantSummaryItem();
-            item.ItemType = AssistantSummaryItem.SummaryType.ListValue;
+            item.ItemType = AssistantSummaryItem.SummaryType.Value;
             item.Label = arg.Dictionary.Text("3855"); //Grundraster:
             item.Value = textPart1;
             itemList.Add(item);
 
             item = new AssistantSummaryItem();
-            item.ItemType = AssistantSummaryItem.SummaryType.ListValue;
+            item.ItemType = AssistantSummaryItem.SummaryType.Value;
             item.Label = arg.Dictionary.Text("3856"); //Schwelle:
             item.Value = textPart2;
             itemList.Add(item);
@@ -123,7 +115,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                "TrendStartConditionThreshold", unit, "TB", blocknumber, valueFormat);
 
             item = new AssistantSummaryItem();
-            item.ItemType = AssistantSummaryItem.SummaryType.ListValue;
+            item.ItemType = AssistantSummaryItem.SummaryType.Value;
             item.Label = arg.Dictionary.Text("3858");  //Start:
             item.Value = textPart1;
             itemList.Add(item);
@@ -132,7 +124,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
               "TrendStopConditionThreshold", unit, "TB", blocknumber, valueFormat);
 
             item = new AssistantSummaryItem();
-            item.ItemType = AssistantSummaryItem.SummaryType.ListValue;
+            item.ItemType = AssistantSummaryItem.SummaryType.Value;
             item.Label = arg.Dictionary.Text("3859");  //Stopp:
             item.Value = textPart1;
             itemList.Add(item);
@@ -145,7 +137,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 textPart1 = arg.Dictionary.Text("2245"); // inaktiv
 
             item = new AssistantSummaryItem();
-            item.ItemType = AssistantSummaryItem.SummaryType.ListValue;
+            item.ItemType = AssistantSummaryItem.SummaryType.Value;
             item.Label = arg.Dictionary.Text("6380");  //Aufzeichnung:
             // The "Aufzeichnung" line always has an empty value and acts as a caption for the next
             // line.
@@ -153,7 +145,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             itemList.Add(item);
 
             item = new AssistantSummaryItem();
-            item.ItemType = AssistantSummaryItem.SummaryType.ListValue;
+            item.ItemType = AssistantSummaryItem.SummaryType.Value;
             item.Label = arg.Dictionary.Text("6381");//"Stoppen wenn voll:";
             item.Value = textPart1;
             itemList.Add(item);
@@ -810,7 +802,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             string namurstate = arg.Variables.GetVariable("MwNamurState").ValueStr;
 
             // A Forbidden status takes priority over the value and gives "---".
-            if (arg.Variables.GetVariable("MwNamurState").Status == InstanceVariables.InstanceDataStatusTypes.Forbidden)
+            if (arg.Variables.GetVariable("MwNamurState").Status == InstanceVariables.InstanceDataStatusTypes.invalidModified)
                 return "---";
             else
             {

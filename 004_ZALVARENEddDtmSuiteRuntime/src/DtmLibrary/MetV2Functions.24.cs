@@ -42,7 +42,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariable iv = arg.Variables.GetVariable("FbMwMstState", "FB", arg.BlockNo);
             string val = iv.ValueStr;
             // An invalid status wins over any stored value, including "0".
-            if (iv.Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Invalid)
+            if (iv.Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified)
             {
                 return "---";
             }
@@ -64,7 +64,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public string DisplayAreasMenuText(DtmMethodArgument arg)
         {
             ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariable iv = arg.Variables.GetVariable("ColourSelectionRangeCount");
-            if (iv != null && iv.Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Valid)
+            if (iv != null && iv.Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
             {
                 // The stored count is shown plus one. Example: a stored 2 displays as "3".
                 return (iv.ValueInt + 1).ToString();

@@ -1,6 +1,5 @@
 using System;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Logging;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {

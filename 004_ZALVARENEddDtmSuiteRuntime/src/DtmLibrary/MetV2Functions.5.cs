@@ -1,24 +1,10 @@
 using System.Collections.Generic;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.ChinaErrorHandling;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceAccess;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
-using ZALVAREN.EddDtmSuite.Runtime.Interoperability.DeviceCommunication;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.HelperClasses;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.FunctionToolsClasses;
-using DeviceAccess.CommunicationService;
-using FlumeLinearizationFdt12.Linearization;
 using ZALVAREN.EddDtmSuite.Runtime.Communication;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
-using ZALVAREN.EddDtmSuite.Runtime.HtmlRenderer;
-using ZALVAREN.EddDtmSuite.Runtime.Interoperability.CommonDataModel;
-using ZALVAREN.EddDtmSuite.Runtime.Interoperability.FdtContextTypes;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.FunctionServices;
-using FlumeLinearizationFdt12.Dialogs;
-using FlumeLinearizationFdt12.Interfaces;
-using FlumeLinearizationFdt12.Match;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
@@ -27,8 +13,41 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// [DtmFunction] method is a UI rule: a bool says whether a field is editable, a SelectionList
     /// fills a combo box, and a void PostEdit method runs after a value is edited.
     /// </summary>
-    public class MetV2Functions : MetScanPrMethods
+    public partial class MetV2Functions : MetScanPrMethods
     {
+        /// <summary>
+        /// HART unit codes these functions compare unit selections with. The five length units
+        /// (ft, m, in, cm, mm) are the ones for which the density of a pressure measuring point
+        /// can be edited.
+        /// </summary>
+        public enum CommonUnit
+        {
+            Milliampere = 39,
+            KilogramPerCbmAt20Grad = 44,
+            KilogramPerCbmAt15Grad = 45,
+            PoundPerCbfAt20Grad = 47,
+            PoundPerCbfAt15Grad = 48,
+            PoundPerCbfAt60Grad = 49,
+            Kilogram = 61,
+        }
+
+        private enum CommonError { None = 0 }
+        private enum TrueFalse { False = 0, True = 1 }
+
+        /// <summary>
+        /// Source types and measured variables of the display view slots (see the presets of
+        /// SetDefaultDisplayView): 2 shows a measured variable; 3 is the scaled value, 19 and 20
+        /// the totalizers.
+        /// </summary>
+        private enum DisplayViewAbValueSourceType { MeasuredVariable = 2 }
+        private enum DisplayViewAbMeasuredVariables { Scaled = 3, TotalizerTitle = 19, Totalizer2Title = 20 }
+
+        /// <summary>
+        /// Values of AbValueSel of a current output.
+        /// </summary>
+        private enum AbValueSel { TaradedLevel = 1, TaradedLevel2 = 2, Level = 3, Conductivity = 4 }
+
+
         /// <summary>
         /// The online table option needs FbUnitSel on the current FB block and a live device
         /// connection. A block without that variable always disables it, even when communication is
@@ -39,7 +58,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("LinAssistModeTankCalculationEnabled")]
         public override bool LinAssistModeOnlineTableEnabled(DtmMethodArgument arg)
         {
-            InstanceVariable variable = arg.Variables.GetVariable("FbUnitSel", GroupType.FB, arg.BlockNo);
+            InstanceVariable variable = arg.Variables.GetVariable("FbUnitSel", "FB", arg.BlockNo);
             if (variable == null) 
                 return false;
 
@@ -55,7 +74,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         public override bool LinAssistModeImportTableEnabled(DtmMethodArgument arg)
         {
-            InstanceVariable variable = arg.Variables.GetVariable("FbUnitSel", GroupType.FB, arg.BlockNo);
+            InstanceVariable variable = arg.Variables.GetVariable("FbUnitSel", "FB", arg.BlockNo);
             if (variable == null)
                 return false;
 
@@ -94,7 +113,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         public bool ConfigurationMet8xxEnabled(DtmMethodArgument arg)
         {
-            return arg.Variables.GetVariable("DeviceName").Status != InstanceVariables.InstanceDataStatusTypes.Loaded;
+            return arg.Variables.GetVariable("DeviceName").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
         }
 
         /// <summary>
@@ -110,7 +129,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // gibt an ob Linearisierungsassistent ausgeführt werden kann
             if (arg.AssistantMode == false)
             {
-                InstanceVariable linearisationUsageVariable = arg.Variables.GetVariable("FbLinearisationTypeSel", GroupType.FB, arg.BlockNo);
+                InstanceVariable linearisationUsageVariable = arg.Variables.GetVariable("FbLinearisationTypeSel", "FB", arg.BlockNo);
                 if (linearisationUsageVariable != null)
                 {
                     if (linearisationUsageVariable.ValueInt >= 128)
@@ -140,12 +159,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 int maxRelaisCount = arg.Variables.GetVariable("MaxRelaisCount").ValueInt;
                 // MaxRelaisCount is used as the item number. This picks the last relay, which is
                 // the one checked for a source measuring point.
-                int blockNo = BlockNoFromItemNo(maxRelaisCount, GroupType.AB, "relais", arg.Context.DeviceTypeId);
-                arg.Variables.GetVariable("AbSourceBlock", GroupType.AB, blockNo);
-                InstanceVariable mstRelay = arg.Variables.GetVariable("AbSourceBlock", GroupType.AB, blockNo);
+                int blockNo = BlockNoFromItemNo(maxRelaisCount, "AB", "relais", arg.Context.DeviceTypeId);
+                arg.Variables.GetVariable("AbSourceBlock", "AB", blockNo);
+                InstanceVariable mstRelay = arg.Variables.GetVariable("AbSourceBlock", "AB", blockNo);
                 if (mstRelay != null)
                 {
-                    int sourceMst = arg.Variables.GetVariable("AbSourceBlock", GroupType.AB, blockNo).ValueInt;
+                    int sourceMst = arg.Variables.GetVariable("AbSourceBlock", "AB", blockNo).ValueInt;
                     // AbSourceBlock holds an FB number. A new argument is built with it as
                     // BlockNo, so IsMstActive evaluates that measuring point rather than the relay
                     // block.
@@ -169,8 +188,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             // für universell, falls Einheit z0-z100% -> comboboxen enabled, falls mA -> comboboxen disabled
             int fbNo = FbNofromEbNodeBlockNo(arg);
-            if (arg.Variables.GetVariable("FbApplicationType", GroupType.FB, fbNo).ValueInt == (int)Mst2BaseValueSel.Universal &&
-                arg.Variables.GetVariable("EbUnitSel", GroupType.EB, arg.BlockNo).ValueInt == (int)CommonUnit.Milliampere)
+            if (arg.Variables.GetVariable("FbApplicationType", "FB", fbNo).ValueInt == (int)Mst2BaseValueSel.Universal &&
+                arg.Variables.GetVariable("EbUnitSel", "EB", arg.BlockNo).ValueInt == (int)CommonUnit.Milliampere)
                 return false;
 
             return true;
@@ -188,7 +207,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             //Wenn Assistent aktiv 
             if (arg.AssistantMode == true && (arg.BlockNo == 1 || arg.BlockNo == 2))
             {
-                int applicationType = arg.Variables.GetVariable("FbApplicationType", GroupType.FB, arg.BlockNo).ValueInt;
+                int applicationType = arg.Variables.GetVariable("FbApplicationType", "FB", arg.BlockNo).ValueInt;
 
                 switch (applicationType)
                 {
@@ -226,7 +245,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             //Wenn Assistent aktiv 
             if (arg.AssistantMode == true && arg.BlockNo == 2)
             {
-                int applicationType = arg.Variables.GetVariable("FbApplicationType", GroupType.FB, arg.BlockNo).ValueInt;
+                int applicationType = arg.Variables.GetVariable("FbApplicationType", "FB", arg.BlockNo).ValueInt;
 
                 if (arg.BlockNo == 1)
                 {
@@ -266,7 +285,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // mass units listed below. Every other unit returns false.
             if (FbDensityVisible(arg))
             {
-                switch (arg.Variables.GetVariable("FbUnitSel", GroupType.FB, arg.BlockNo).ValueInt)
+                switch (arg.Variables.GetVariable("FbUnitSel", "FB", arg.BlockNo).ValueInt)
                 {
                     case (int)CommonUnit.KilogramPerCbmAt20Grad:
                     case (int)CommonUnit.KilogramPerCbmAt15Grad:
@@ -287,7 +306,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         public bool FbTotalizerSettingsEnabled(DtmMethodArgument arg)
         {
-            InstanceVariable variable = arg.Variables.GetVariable("FbTotalizerEnabled", GroupType.FB, arg.BlockNo);
+            InstanceVariable variable = arg.Variables.GetVariable("FbTotalizerEnabled", "FB", arg.BlockNo);
             if (variable != null)
             {
                 if (variable.ValueInt == (int)TrueFalse.True)
@@ -302,7 +321,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         public bool FbTotalizer2SettingsEnabled(DtmMethodArgument arg)
         {
-            InstanceVariable variable = arg.Variables.GetVariable("FbTotalizer2Enabled", GroupType.FB, arg.BlockNo);
+            InstanceVariable variable = arg.Variables.GetVariable("FbTotalizer2Enabled", "FB", arg.BlockNo);
             if (variable != null)
             {
                 if (variable.ValueInt == (int)TrueFalse.True)
@@ -360,9 +379,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             // FbScalingUnitGroupSel is read without a null check, so the variable must exist on
             // every block passed in.
-            if (arg.Variables.GetVariable("FbScalingUnitGroupSel", GroupType.FB, arg.BlockNo).ValueInt == (int)Mst2ScalingUnitGroup.VolumeMass)
+            if (arg.Variables.GetVariable("FbScalingUnitGroupSel", "FB", arg.BlockNo).ValueInt == (int)Mst2ScalingUnitGroup.VolumeMass)
             {
-                InstanceVariable variable = arg.Variables.GetVariable("FbTotalizerEnabled", GroupType.FB, arg.BlockNo);
+                InstanceVariable variable = arg.Variables.GetVariable("FbTotalizerEnabled", "FB", arg.BlockNo);
                 if (variable != null)
                 {
                     if (variable.ValueInt == (int)TrueFalse.True)
@@ -387,9 +406,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 return false;
             }
 
-            if (arg.Variables.GetVariable("FbScalingUnitGroupSel", GroupType.FB, arg.BlockNo).ValueInt == (int)Mst2ScalingUnitGroup.VolumeMass)
+            if (arg.Variables.GetVariable("FbScalingUnitGroupSel", "FB", arg.BlockNo).ValueInt == (int)Mst2ScalingUnitGroup.VolumeMass)
             {
-                InstanceVariable variable = arg.Variables.GetVariable("FbTotalizer2Enabled", GroupType.FB, arg.BlockNo);
+                InstanceVariable variable = arg.Variables.GetVariable("FbTotalizer2Enabled", "FB", arg.BlockNo);
                 if (variable != null)
                 {
                     if (variable.ValueInt == (int)TrueFalse.True)
@@ -413,7 +432,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 if (arg.BlockNo == 1 || (arg.BlockNo == 2 && IsTwoChannelApplication(arg)))
                 {
-                    if (arg.Variables.GetVariable("FbTotalizerEnabled", GroupType.FB, arg.BlockNo).ValueInt == (int)TrueFalse.True)
+                    if (arg.Variables.GetVariable("FbTotalizerEnabled", "FB", arg.BlockNo).ValueInt == (int)TrueFalse.True)
                         return false;
                 }
             }
@@ -435,7 +454,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 if (arg.BlockNo == 1 || (arg.BlockNo == 2 && IsTwoChannelApplication(arg)))
                 {
-                    if (arg.Variables.GetVariable("FbTotalizerEnabled", GroupType.FB, arg.BlockNo).ValueInt == (int)TrueFalse.True)
+                    if (arg.Variables.GetVariable("FbTotalizerEnabled", "FB", arg.BlockNo).ValueInt == (int)TrueFalse.True)
                     {
                         arg.Variables.GetVariable("DisplayViewAb20SourceType").SetOfflineValue((int)DisplayViewAbValueSourceType.MeasuredVariable);
                         // Three display values are used while a totalizer is shown, and this drops
@@ -461,12 +480,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             // Switching off totalizer 1 also switches off totalizer 2, so totalizer 2 can never
             // stay enabled on its own.
-            if (arg.Variables.GetVariable("FbTotalizerEnabled", GroupType.FB, arg.BlockNo).ValueInt == 0)
+            if (arg.Variables.GetVariable("FbTotalizerEnabled", "FB", arg.BlockNo).ValueInt == 0)
             {
                 // auch S2 aus
-                arg.Variables.GetVariable("FbTotalizer2Enabled", GroupType.FB, arg.BlockNo).ValueInt = (int)TrueFalse.False;
+                arg.Variables.GetVariable("FbTotalizer2Enabled", "FB", arg.BlockNo).ValueInt = (int)TrueFalse.False;
                 // SetOfflineChanged marks the variable so the new value is written to the device.
-                arg.Variables.GetVariable("FbTotalizer2Enabled", GroupType.FB, arg.BlockNo).SetOfflineChanged();
+                arg.Variables.GetVariable("FbTotalizer2Enabled", "FB", arg.BlockNo).SetOfflineChanged();
 
 
                 if (arg.BlockNo == 1 || (arg.BlockNo == 2 && IsTwoChannelApplication(arg)))
@@ -484,24 +503,24 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             else
             {
                 // Summenzähler durch den Assistenten einschalten und Werte zurücksetzen siehe P20TEST-1028
-                arg.Variables.GetVariable("FbTotalizerPulseFactor", GroupType.FB, arg.BlockNo).ValueStr = "1";
+                arg.Variables.GetVariable("FbTotalizerPulseFactor", "FB", arg.BlockNo).ValueStr = "1";
                 // The unit, decimal point and scale keep their values. They are only marked as
                 // changed so they are written to the device again along with the reset values.
-                arg.Variables.GetVariable("FbTotalizerPulseFactor", GroupType.FB, arg.BlockNo).SetOfflineChanged();
+                arg.Variables.GetVariable("FbTotalizerPulseFactor", "FB", arg.BlockNo).SetOfflineChanged();
 
                 // Einheiten werden komplett durch das Volumenprofil vorgegeben: siehe P20TEST-1028
-                arg.Variables.GetVariable("FbTotalizerUnitSel", GroupType.FB, arg.BlockNo).SetOfflineChanged();
+                arg.Variables.GetVariable("FbTotalizerUnitSel", "FB", arg.BlockNo).SetOfflineChanged();
                 // siehe P20TEST-1028
-                arg.Variables.GetVariable("FbTotalizerDecimalPointSel", GroupType.FB, arg.BlockNo).SetOfflineChanged();
+                arg.Variables.GetVariable("FbTotalizerDecimalPointSel", "FB", arg.BlockNo).SetOfflineChanged();
                 // Es muss im Gerät eine neue Einheit gesetzt werden
-                arg.Variables.GetVariable("FbTotalizerScale", GroupType.FB, arg.BlockNo).SetOfflineChanged();
+                arg.Variables.GetVariable("FbTotalizerScale", "FB", arg.BlockNo).SetOfflineChanged();
                 // siehe P20TEST-1028
-                arg.Variables.GetVariable("FbTotalizerTotalDigits", GroupType.FB, arg.BlockNo).ValueStr = "9";
+                arg.Variables.GetVariable("FbTotalizerTotalDigits", "FB", arg.BlockNo).ValueStr = "9";
                 // Nine total digits is the value written for a newly enabled totalizer.
-                arg.Variables.GetVariable("FbTotalizerTotalDigits", GroupType.FB, arg.BlockNo).SetOfflineChanged();
+                arg.Variables.GetVariable("FbTotalizerTotalDigits", "FB", arg.BlockNo).SetOfflineChanged();
                 // Im Drawer auf 1 setzen siehe P20TEST-1028
-                arg.Variables.GetVariable("FbTotalizerPulseFactor", GroupType.FB, arg.BlockNo).ValueStr = "1";
-                arg.Variables.GetVariable("FbTotalizerPulseFactor", GroupType.FB, arg.BlockNo).SetOfflineChanged();
+                arg.Variables.GetVariable("FbTotalizerPulseFactor", "FB", arg.BlockNo).ValueStr = "1";
+                arg.Variables.GetVariable("FbTotalizerPulseFactor", "FB", arg.BlockNo).SetOfflineChanged();
 
             }
         }
@@ -516,19 +535,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public override void PostEditTotalizer2Enabled(DtmMethodArgument arg)
         {
             // zweiter Summenzähler
-            arg.Variables.GetVariable("FbTotalizer2PulseFactor", GroupType.FB, arg.BlockNo).ValueStr = "1";
-            arg.Variables.GetVariable("FbTotalizer2PulseFactor", GroupType.FB, arg.BlockNo).SetOfflineChanged();
+            arg.Variables.GetVariable("FbTotalizer2PulseFactor", "FB", arg.BlockNo).ValueStr = "1";
+            arg.Variables.GetVariable("FbTotalizer2PulseFactor", "FB", arg.BlockNo).SetOfflineChanged();
 
             // Einheiten werden komplett durch das Volumenprofil vorgegeben: siehe P20TEST-1028
-            arg.Variables.GetVariable("FbTotalizer2UnitSel", GroupType.FB, arg.BlockNo).SetOfflineChanged();
+            arg.Variables.GetVariable("FbTotalizer2UnitSel", "FB", arg.BlockNo).SetOfflineChanged();
             // siehe P20TEST-1028
-            arg.Variables.GetVariable("FbTotalizer2DecimalPointSel", GroupType.FB, arg.BlockNo).SetOfflineChanged();
+            arg.Variables.GetVariable("FbTotalizer2DecimalPointSel", "FB", arg.BlockNo).SetOfflineChanged();
             // siehe P20TEST-1028
-            arg.Variables.GetVariable("FbTotalizer2TotalDigits", GroupType.FB, arg.BlockNo).ValueStr = "9";
-            arg.Variables.GetVariable("FbTotalizer2TotalDigits", GroupType.FB, arg.BlockNo).SetOfflineChanged();
+            arg.Variables.GetVariable("FbTotalizer2TotalDigits", "FB", arg.BlockNo).ValueStr = "9";
+            arg.Variables.GetVariable("FbTotalizer2TotalDigits", "FB", arg.BlockNo).SetOfflineChanged();
             // Im Drawer auf 1 setzen siehe P20TEST-1028
-            arg.Variables.GetVariable("FbTotalizer2PulseFactor", GroupType.FB, arg.BlockNo).ValueStr = "1";
-            arg.Variables.GetVariable("FbTotalizer2PulseFactor", GroupType.FB, arg.BlockNo).SetOfflineChanged();
+            arg.Variables.GetVariable("FbTotalizer2PulseFactor", "FB", arg.BlockNo).ValueStr = "1";
+            arg.Variables.GetVariable("FbTotalizer2PulseFactor", "FB", arg.BlockNo).SetOfflineChanged();
         }
 
         [DtmFunction("Zeigt an ob AbFalseSignalFunctionSel editierbar ist")]
@@ -540,7 +559,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // relay mode is a switch output or a conductivity or automatic mode.
             if (arg.BlockNo >= 8 && arg.BlockNo <= 11)
             {
-                switch (arg.Variables.GetVariable("AbRelaisModeLocalSel", GroupType.AB, arg.BlockNo).ValueInt)
+                switch (arg.Variables.GetVariable("AbRelaisModeLocalSel", "AB", arg.BlockNo).ValueInt)
                 {
                     case (int)AbValueSourceType.SwitchOutput:
                     case (int)AbConductivitySwitchOutputSel.ConductivityRelais:
@@ -565,33 +584,33 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("ChangeAbUnitValue")]
         public override int NewAbCurrentMode(DtmMethodArgument arg)
         {
-            int variableType = arg.Variables.GetVariable("AbType", GroupType.AB, arg.BlockNo).ValueInt;
+            int variableType = arg.Variables.GetVariable("AbType", "AB", arg.BlockNo).ValueInt;
             int modeSel = 0;
-            string sourceBlock = arg.Variables.GetVariable("AbSourceBlock", GroupType.AB, arg.BlockNo).ValueStr;
+            string sourceBlock = arg.Variables.GetVariable("AbSourceBlock", "AB", arg.BlockNo).ValueStr;
 
             switch (variableType)
             {
-                case (int)OfflineMenueBlockType.StromPulse:
-                    modeSel = arg.Variables.GetVariable("AbCurrentModeSel", GroupType.AB, arg.BlockNo).ValueInt;
+                case (int)BlockDefAB.AbTypes.CurrentStd:
+                    modeSel = arg.Variables.GetVariable("AbCurrentModeSel", "AB", arg.BlockNo).ValueInt;
                     switch (modeSel)
                     {
-                        case (int)AbCurrentModeSel.Distributed4Mode:
-                        case (int)AbCurrentModeSel.Distributed20Mode:
+                        case (int)BlockDefAB.CurrentOutputModes.CuModeFlowPulse:
+                        case (int)BlockDefAB.CurrentOutputModes.CuModeProbePulse:
                             {
                                 BlockBuilder builder = new BlockBuilder(arg.Variables, arg.ParameterList);
                                 // CreateBlock replaces the block's variables, including
                                 // AbCurrentModeSel. The chosen mode, read beforehand, is written
                                 // back afterwards so it is not lost and the change is still
                                 // detected.
-                                builder.CreateBlock(arg.BlockNo, new BlockDefAbStromPulse(sourceBlock), InstanceVariables.InstanceDataStatusTypes.OfflineChanged);
+                                builder.CreateBlock(arg.BlockNo, new BlockDefAbStromPulse(sourceBlock), InstanceVariables.InstanceDataStatusTypes.validModified);
 
                                 // Variable AbCurrentModeSelselbst änderung erkennt da sie anschließen wieder neu gesetzt wird
-                                arg.Variables.GetVariable("AbCurrentModeSel", GroupType.AB, arg.BlockNo).ValueInt = modeSel;
+                                arg.Variables.GetVariable("AbCurrentModeSel", "AB", arg.BlockNo).ValueInt = modeSel;
 
                                 // AbSourceBlock must hold a numeric FB number. A non-numeric value
                                 // makes int.Parse throw.
                                 int sourceMst = int.Parse(sourceBlock);
-                                if (arg.Variables.GetVariable("FbScalingUnitSel", GroupType.FB, sourceMst) != null)
+                                if (arg.Variables.GetVariable("FbScalingUnitSel", "FB", sourceMst) != null)
                                 {
                                     // Only this AB block's unit is refreshed, because changeAllAb
                                     // is false, and only when the source FB has a scaling unit.
@@ -609,20 +628,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             }
                     }
                     break;
-                case (int)OfflineMenueBlockType.StromStandard:
-                    modeSel = arg.Variables.GetVariable("AbCurrentModeSel", GroupType.AB, arg.BlockNo).ValueInt;
+                case (int)BlockDefAB.AbTypes.CurrentPulse:
+                    modeSel = arg.Variables.GetVariable("AbCurrentModeSel", "AB", arg.BlockNo).ValueInt;
                     switch (modeSel)
                     {
-                        case (int)AbCurrentModeSel.MinDefectiveStop:
-                        case (int)AbCurrentModeSel.MaxDefectiveStop:
-                        case (int)AbCurrentModeSel.MinDefectiveHold:
-                        case (int)AbCurrentModeSel.MaxDefectiveHold:
+                        case (int)BlockDefAB.CurrentOutputModes.CuMode_4_20:
+                        case (int)BlockDefAB.CurrentOutputModes.CuMode_0_20:
+                        case (int)BlockDefAB.CurrentOutputModes.CuMode_20_4:
+                        case (int)BlockDefAB.CurrentOutputModes.CuMode_20_0:
                             {
                                 BlockBuilder builder = new BlockBuilder(arg.Variables, arg.ParameterList);
-                                builder.CreateBlock(arg.BlockNo, new BlockDefAbStromStd(sourceBlock), InstanceVariables.InstanceDataStatusTypes.OfflineChanged);
+                                builder.CreateBlock(arg.BlockNo, new BlockDefAbStromStd(sourceBlock), InstanceVariables.InstanceDataStatusTypes.validModified);
 
                                 // Variable AbCurrentModeSelselbst änderung erkennt da sie anschließen wieder neu gesetzt wird
-                                arg.Variables.GetVariable("AbCurrentModeSel", GroupType.AB, arg.BlockNo).ValueInt = modeSel;
+                                arg.Variables.GetVariable("AbCurrentModeSel", "AB", arg.BlockNo).ValueInt = modeSel;
                                 break;
                             }
                         default:
@@ -653,16 +672,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             //Variable AbUnitSel allgemein
 
             //Nodeabhängige Werte erzeugen
-            foreach (var ab in arg.Variables.Groups[GroupType.AB].Blocks)
+            foreach (var ab in arg.Variables.Groups["AB"].Blocks)
             {
                 int blockno = int.Parse(ab.BlockNo);
-                if (BlockArrayNodeFilter(blockno, GroupType.AB, "", arg.Variables, fbNo, arg.Context)) 
+                if (BlockArrayNodeFilter(blockno, "AB", "", arg.Variables, fbNo, arg.Context)) 
                 {
                     if (!changeAllAb && blockno != arg.BlockNo)
                         continue;
 
-                    InstanceVariable abper = arg.Variables.GetVariable("AbType", GroupType.AB, blockno);
-                    InstanceVariable abunit = arg.Variables.GetVariable("AbUnitSel", GroupType.AB, blockno);
+                    InstanceVariable abper = arg.Variables.GetVariable("AbType", "AB", blockno);
+                    InstanceVariable abunit = arg.Variables.GetVariable("AbUnitSel", "AB", blockno);
                     if (abunit != null && abper != null)
                     {
                         // On SIL devices, AB10 and AB11 are always fixed to mA, whatever their
@@ -673,20 +692,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         }
                         else
                         {
-                            if (abper.ValueInt == (int)OfflineMenueBlockType.PulseContact  /*Pcontact*/
-                                || abper.ValueInt == (int)OfflineMenueBlockType.PulseEku) /*Pulswertausgang*/
+                            if (abper.ValueInt == (int)BlockDefAB.AbTypes.RelaisPulse  /*Pcontact*/
+                                || abper.ValueInt == (int)BlockDefAB.AbTypes.CurrentPulse) /*Pulswertausgang*/
                             {
                                 // Pulse outputs take a unit derived from the FB scaling unit. The
                                 // same unit is mirrored into AbFlowPulseValUnit when that variable
                                 // exists.
-                                abunit.ValueInt = GetAbUnitCode((int)arg.Variables.GetVariable("FbScalingUnitSel", GroupType.FB, fbNo).ValueInt);
-                                InstanceVariable absel = arg.Variables.GetVariable("AbFlowPulseValUnit", GroupType.AB, blockno);
+                                abunit.ValueInt = GetAbUnitCode((int)arg.Variables.GetVariable("FbScalingUnitSel", "FB", fbNo).ValueInt);
+                                InstanceVariable absel = arg.Variables.GetVariable("AbFlowPulseValUnit", "AB", blockno);
                                 if (absel != null)
-                                    arg.Variables.GetVariable("AbFlowPulseValUnit", GroupType.AB, blockno).SetOfflineValue(abunit.ValueInt);
+                                    arg.Variables.GetVariable("AbFlowPulseValUnit", "AB", blockno).SetOfflineValue(abunit.ValueInt);
                             }
                             else
                             {
-                                InstanceVariable absel = arg.Variables.GetVariable("AbValueSel", GroupType.AB, blockno);
+                                InstanceVariable absel = arg.Variables.GetVariable("AbValueSel", "AB", blockno);
                                 if (absel != null)
                                 {
                                     // AbValueSel values not listed below leave AbUnitSel
@@ -694,7 +713,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                     switch (absel.ValueInt)
                                     {
                                         case (int)AbValueSel.Level: /*Messwert*/
-                                            abunit.ValueInt = (int)arg.Variables.GetVariable("FbScalingUnitSel", GroupType.FB, fbNo).ValueInt;
+                                            abunit.ValueInt = (int)arg.Variables.GetVariable("FbScalingUnitSel", "FB", fbNo).ValueInt;
                                             break;
                                         case (int)AbValueSel.TaradedLevel: /*vorwärtsgezählter Summenzählerstand 1*/
                                         case (int)AbValueSel.TaradedLevel2: /*vorwartsgezählter Summenzählerstand 2*/
@@ -719,7 +738,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             // Only the 200-hour trend mode allows memory settings. The two longer modes, and any
             // unknown mode, return false.
-            int actionMode = arg.Variables.GetVariable("TrendActionMw", GroupType.TB, arg.BlockNo).ValueInt;
+            int actionMode = arg.Variables.GetVariable("TrendActionMw", "TB", arg.BlockNo).ValueInt;
 
             switch (actionMode)
             {

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using System.Xml.Schema;
-using ZALVAREN.EddDtmSuite.DeviceImplementation.Generated;
-using ZALVAREN.EddDtmSuite.Runtime.Boot;
-using ZALVAREN.EddDtmSuite.DeviceImplementation;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {

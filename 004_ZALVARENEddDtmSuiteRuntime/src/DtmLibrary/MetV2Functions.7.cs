@@ -1,14 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using ZALVAREN.EddDtmSuite.DtmContext;
-using ZALVAREN.EddDtmSuite.Runtime.VariablesHandler;
-using ZALVAREN.EddDtmSuite.Runtime.DtmCommon;
-using ZALVAREN.EddDtmSuite.IppDataStorage;
-using ZALVAREN.EddDtmSuite.Runtime.TypeConversion;
-using ZALVAREN.EddDtmSuite.Device.DeviceDescription;
 
-using ZALVAREN.EddDtmSuite.Linearization;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
@@ -17,7 +10,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// item pairs the value stored in the device variable, as a string or number, with the text
     /// shown to the user.
     /// </summary>
-    public class MetV2Functions : MetScanPrMethods
+    public partial class MetV2Functions : MetScanPrMethods
     {
         // Einheitenliste für individuelle Einheit
         // Es darf natürlich keine Einheitennummer in der rto Datei benutzt werden

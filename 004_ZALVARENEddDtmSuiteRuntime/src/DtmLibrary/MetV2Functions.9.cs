@@ -716,7 +716,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // found. The variable is then marked as locally forced and offline-modified.
                     InstanceVariable result = arg.Variables.GetVariable("FbScalingUnitGroupSel", "FB", i);
                     result.ValueInt = iGroup;
-                    result.Status = InstanceVariables.InstanceDataStatusTypes.LocalForced;
+                    result.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                     result.Modified = (int)ZALVAREN.EddDtmSuite.Runtime.EddStatus.EddStatusModified.Offline;
                 }
             }
@@ -1015,7 +1015,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                     if (var == null)
                     {
-                        block.Variables.Add(new InstanceVariable(varID, InstanceVariables.InstanceDataTypes.View));
+                        block.Variables.Add(new InstanceVariable(varID, InstanceVariables.InstanceDataTypes.Ascii));
                     }
 
                     varID = "FbMwMstStateRemovalTexte";
@@ -1023,7 +1023,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                     if (var == null)
                     {
-                        block.Variables.Add(new InstanceVariable(varID, InstanceVariables.InstanceDataTypes.View));
+                        block.Variables.Add(new InstanceVariable(varID, InstanceVariables.InstanceDataTypes.Ascii));
                     }
                 }
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.Tools;
 
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
@@ -877,7 +876,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					// One TB block with the stop-condition variable present is enough. The
 					// firmware must be at least 1012000 in composite form, and only the IsMet86x
 					// branch looks.
-					if (arg.Variables.GetVariable("TrendStopConditionEnabled", "TB", tbIndex).Status != InstanceVariables.InstanceDataStatusTypes.Unavailable) 
+					if (arg.Variables.GetVariable("TrendStopConditionEnabled", "TB", tbIndex).Status != InstanceVariables.InstanceDataStatusTypes.defaultData) 
 						return true;
 				}				
 			}
@@ -1059,7 +1058,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariable range = arg.Variables.GetVariable("ColourSelectionRangeCount");
 			// Builds the list only while ColourSelectionRangeCount reports Unavailable; any other
 			// status, or a missing variable, gives an empty list.
-			if (range != null && range.Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Unavailable)
+			if (range != null && range.Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.defaultData)
 			{
 				var colors = new List<string>(range.ValueInt);
 				string colorDef = "255:255:255:00";

@@ -10,7 +10,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
     public partial class MetV2Functions : MetScanPrMethods
     {
-        public const int UserDefinedUnitNo = 245;
         
         public MetV2Functions()
         {
@@ -101,7 +100,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if (fwVarAscii != null)
             {
                 var status = fwVarAscii.Status;
-                if (status == InstanceVariables.InstanceDataStatusTypes.Read)
+                if (status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                     result = fwVarAscii.ValueStr;
                 else
                     result = "---";
@@ -310,11 +309,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     int nId = ebList[i - 1].BlockNo;
                     // EB-Block neu erzeugen (HART, Digital oder Strom)
                     if ((nId == 1 || nId == 2) && IsHartChannel(arg))
-                        builder.CreateBlock(nId, new BlockDefEbHart(), InstanceVariables.InstanceDataStatusTypes.Write);
+                        builder.CreateBlock(nId, new BlockDefEbHart(), InstanceVariables.InstanceDataStatusTypes.validModified);
                     else if (nId >= 11 && nId <= 14)
-                        builder.CreateBlock(nId, new BlockDefEbDigital(), InstanceVariables.InstanceDataStatusTypes.Write);
+                        builder.CreateBlock(nId, new BlockDefEbDigital(), InstanceVariables.InstanceDataStatusTypes.validModified);
                     else
-                        builder.CreateBlock(nId, new BlockDefEbStrom(), InstanceVariables.InstanceDataStatusTypes.Write);
+                        builder.CreateBlock(nId, new BlockDefEbStrom(), InstanceVariables.InstanceDataStatusTypes.validModified);
 
                     string fb = "";
                     foreach (var parameter in ebList[i - 1].Items)
@@ -332,13 +331,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     switch (nId)
                     {
                         case 1:
-                            builder.CreateBlock(nId, new BlockDefFbStandardMet8xx("1", "TAG No. 1"), InstanceVariables.InstanceDataStatusTypes.Write);
+                            builder.CreateBlock(nId, new BlockDefFbStandardMet8xx("1", "TAG No. 1"), InstanceVariables.InstanceDataStatusTypes.validModified);
                             break;
                         case 2:
-                            builder.CreateBlock(nId, new BlockDefFbStandardMet8xx("2", "TAG No. 2"), InstanceVariables.InstanceDataStatusTypes.Write);
+                            builder.CreateBlock(nId, new BlockDefFbStandardMet8xx("2", "TAG No. 2"), InstanceVariables.InstanceDataStatusTypes.validModified);
                             break;
                         case 3:
-                            builder.CreateBlock(nId, new BlockDefFbDifferenceMet8xx("TAG No. 3"), InstanceVariables.InstanceDataStatusTypes.Write);
+                            builder.CreateBlock(nId, new BlockDefFbDifferenceMet8xx("TAG No. 3"), InstanceVariables.InstanceDataStatusTypes.validModified);
                             break;
                     }
                     string fb = "";
@@ -375,7 +374,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         case 2:
                         case 3:
                         case 4:
-                            builder.CreateBlock(nId, new BlockDefAbStromStd("1"), InstanceVariables.InstanceDataStatusTypes.Write);
+                            builder.CreateBlock(nId, new BlockDefAbStromStd("1"), InstanceVariables.InstanceDataStatusTypes.validModified);
                             break;
                         case 1:
                         case 8:
@@ -426,7 +425,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     if (arg.Variables.GetVariable("FbType", "FB", i) == null)
                     {
                         if (i == 3)
-                            builder.CreateBlock(i, new BlockDefFbDifferenceMet8xx("TAG No. 3"), InstanceVariables.InstanceDataStatusTypes.Write);
+                            builder.CreateBlock(i, new BlockDefFbDifferenceMet8xx("TAG No. 3"), InstanceVariables.InstanceDataStatusTypes.validModified);
                         else
                             builder.CreateBlock(i, new BlockDefFbStandardMet8xx(i.ToString(), "TAG No. " + i.ToString()));
                     }
@@ -484,7 +483,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                 case 4:
                                     if (!(arg.Variables.GetVariable("MaxStromCount").ValueInt + 1 < i))
                                     {
-                                        builder.CreateBlock(i, new BlockDefAbStromStd("0"), InstanceVariables.InstanceDataStatusTypes.Write);
+                                        builder.CreateBlock(i, new BlockDefAbStromStd("0"), InstanceVariables.InstanceDataStatusTypes.validModified);
                                     }
                                     break;
                                 case 1:
@@ -496,7 +495,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                 case 13:
                                     if (!(arg.Variables.GetVariable("MaxRelaisCount").ValueInt + 7 < i))
                                     {
-                                        builder.CreateBlock(i, new BlockDefAbStandardRelais("0"), InstanceVariables.InstanceDataStatusTypes.Write);
+                                        builder.CreateBlock(i, new BlockDefAbStandardRelais("0"), InstanceVariables.InstanceDataStatusTypes.validModified);
                                     }
                                     break;
                             }
@@ -573,7 +572,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             switch (abLocal)
             {
                 case 0:
-                    builder.CreateBlock(blockNo, new BlockDefFailureSignalAB(), InstanceVariables.InstanceDataStatusTypes.Write);
+                    builder.CreateBlock(blockNo, new BlockDefFailureSignalAB(), InstanceVariables.InstanceDataStatusTypes.validModified);
                     break;
                 case 12:
                 case 13:
@@ -581,7 +580,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // variable already exists, so an existing block of that type keeps its values.
                     if (abType != 8 || abTypeVar == null)
                     {
-                        builder.CreateBlock(blockNo, new BlockDefAbRelaisPulse(abSource), InstanceVariables.InstanceDataStatusTypes.Write);
+                        builder.CreateBlock(blockNo, new BlockDefAbRelaisPulse(abSource), InstanceVariables.InstanceDataStatusTypes.validModified);
                     }
                     break;
                 case 5:
@@ -589,14 +588,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // Same rule for the tendency modes with type 13.
                     if (abType != 13 || abTypeVar == null)
                     {
-                        builder.CreateBlock(blockNo, new BlockDefAbRelaisTendence(abSource), InstanceVariables.InstanceDataStatusTypes.Write);
+                        builder.CreateBlock(blockNo, new BlockDefAbRelaisTendence(abSource), InstanceVariables.InstanceDataStatusTypes.validModified);
                     }
                     break;
                 case 14:
                 case 15:
                 case 16:
                 case 17:
-                    builder.CreateBlock(blockNo, new BlockDefAbPumpStRelaisMoni(abSource, abLocal), InstanceVariables.InstanceDataStatusTypes.Write);
+                    builder.CreateBlock(blockNo, new BlockDefAbPumpStRelaisMoni(abSource, abLocal), InstanceVariables.InstanceDataStatusTypes.validModified);
                     break;
                 default:
                     // The standard relay block is kept only when the type is 1, both variables
@@ -604,7 +603,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // case rebuilds it.
                     if(!(abType == 1 && abTypeVar != null && abRelModVar != null) || abRelModVar.ValueInt != abLocal)
                     {
-                        builder.CreateBlock(blockNo, new BlockDefAbStandardRelais(abSource), InstanceVariables.InstanceDataStatusTypes.Write);
+                        builder.CreateBlock(blockNo, new BlockDefAbStandardRelais(abSource), InstanceVariables.InstanceDataStatusTypes.validModified);
                     }
                     break;
             }

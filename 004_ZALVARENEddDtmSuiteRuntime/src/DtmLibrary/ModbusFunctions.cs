@@ -237,7 +237,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if (version != null)
             {
                 // An invalid version shows "---". A missing variable gives an empty string.
-                if (version.Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Valid)
+                if (version.Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                 {
                     DeviceVersionInfo ivi = new DeviceVersionInfo(version.ValueStr, false, true);
                     text = ivi.ToString();
@@ -386,7 +386,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if (importCheckItem.CurrentValue != importCheckItem.ImportValue)
             {
                 // If Firmware differ and No File Offline data (but Online data) than warning
-                if (arg.Variables.GetVariable("FirmwareVersion").Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Valid)
+                if (arg.Variables.GetVariable("FirmwareVersion").Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                 {
                     importCheckItem.Message = arg.Dictionary.Text("editorE_sId_22");
                     importCheckItem.MessageType = 1;
@@ -501,7 +501,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 {
                     continue;
                 }
-                if (iv.Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Deleted)
+                if (iv.Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.defaultData)
                 {
                     continue;
                 }

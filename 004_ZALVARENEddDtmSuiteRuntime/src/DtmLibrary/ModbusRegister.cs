@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using EnvironmentSpecificFunctions;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
@@ -199,7 +198,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 InstanceVariable tempVar = devData.GetVariable(variableId);
                 if (tempVar != null)
                 {
-                    if (tempVar.Status == InstanceVariables.InstanceDataStatusTypes.okay)
+                    if (tempVar.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                     {
                         value = tempVar.ValueStr;
                     }

@@ -3,13 +3,10 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.EnvironmentSpecificFunctions;
-using ZALVAREN.EddDtmSuite.Runtime.HtmlTools;
-using ZALVAREN.EddDtmSuite.Runtime.TableStorage;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
-    public class P3AirG2Functions : P3AuraFunctions
+    public partial class P3AirG2Functions : P3AuraFunctions
     {
         public P3AirG2Functions()
         {

@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
-using ZALVAREN.EddDtmSuite.Runtime.Context.Dtm;
-using ZALVAREN.EddDtmSuite.Runtime.Context.Dtm.Parameters;
-using ZALVAREN.EddDtmSuite.Runtime.DataAccess.Capabilities;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
-    public class P3AuraFunctions : P3Puls2xFunctions
+    public partial class P3AuraFunctions : P3Puls2xFunctions
     {
         #region Device functions
 

@@ -16,7 +16,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// <summary>
     /// Diese Datei enthaelt dtm-functions fuer Geraetevarianten, die nicht in den bereich des DTM-Services gehören.
     /// </summary>
-    public class P3Bar1xFunctions : P3Functions
+    public partial class P3Bar1xFunctions : P3Functions
     {
         public enum ConfigurationMode { pnp, npn };
         public const int UserDefinedUnitNo = 245; // ParameterWert
@@ -995,8 +995,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // PA (PB und FF) haben spezbl. Codierung. Für die übergabe der Dezimalsstellen werden die Codes in HART-Codes umgewendet
             switch (o.BusType)
             {
-                case ZalvarenSubDeviceId.BusTypes.PA:
-                case ZalvarenSubDeviceId.BusTypes.FF:
+                case ZalvarenSubDeviceId.BusTypes.pb:
+                case ZalvarenSubDeviceId.BusTypes.ff:
                     UnitList unitPA = new UnitList(UnitList.Table.PB_FF);
                     eineinheit = unitPA.GetHartUnit(arg.Variables.GetVariable("PhysicalValue_Unit").ValueInt);
                 break;
@@ -1026,8 +1026,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // PA (PB und FF) haben spezbl. Codierung. Für die übergabe der Dezimalsstellen werden die Codes in HART-Codes umgewendet
             switch (o.BusType)
             {
-                case ZalvarenSubDeviceId.BusTypes.PA:
-                case ZalvarenSubDeviceId.BusTypes.FF:
+                case ZalvarenSubDeviceId.BusTypes.pb:
+                case ZalvarenSubDeviceId.BusTypes.ff:
                     UnitList unitPA = new UnitList(UnitList.Table.PB_FF);
                     // Unlike FormatInfoPhysicalValueUnit, this reads DeviceUnits_PhysicalValueUnit
                     // on every bus type and only treats its value as PB_FF coding on PA and FF.
@@ -2382,7 +2382,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             // Editing is blocked once the device name has been read online. Any other status of
             // that variable keeps the page editable.
-            return !(arg.Variables.GetVariable("DeviceName").Status == InstanceVariables.InstanceDataStatusTypes.online);
+            return !(arg.Variables.GetVariable("DeviceName").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded);
         }
 
         /// <summary>
@@ -2579,7 +2579,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // The firmware difference is only reported when the current firmware value was
                     // read from the device. An offline value gives no warning even if the strings
                     // differ.
-                    if (arg.Variables.GetVariable("FirmwareVersion").Status == InstanceVariables.InstanceDataStatusTypes.online)
+                    if (arg.Variables.GetVariable("FirmwareVersion").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                     {
                         // Zusätzliche Prüfung für Migration E->P
                         item.Message = arg.Dictionary.Text("authorF_sId_22");// message_sId_200811_191404
@@ -2666,7 +2666,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 }
 
                 //schon eingeschriebene Parameter werden nicht überschrieben
-                if (var.Status == InstanceVariables.InstanceDataStatusTypes.offlineChanged)
+                if (var.Status == InstanceVariables.InstanceDataStatusTypes.validModified)
                     continue;
 
 
@@ -2681,7 +2681,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 //write only local
                 if ((string)param.GetPropertyValue("ParameterClass", "") == "L")
                 {
-                    if (var.Status == InstanceVariables.InstanceDataStatusTypes.offline)
+                    if (var.Status == InstanceVariables.InstanceDataStatusTypes.defaultData)
                         continue;
                 }
 
@@ -3163,7 +3163,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 p.Items.Add(new SelctionListItem(1002, arg.Dictionary.Text("authorE_sId_239"))); // 'Gerätereset'
                 // The user-defined reset 5010 (warm start after the minus-one offset) is only
                 // offered when the DTM user is Source.
-                if (arg.Context.DtmUser == DtmContext.DtmUsers.Source) // 'User-Reset'
+                if (arg.Context.DtmUser == DtmContext.DtmUsers.ServiceEbene2) // 'User-Reset'
                     p.Items.Add(new SelctionListItem(5010, arg.Dictionary.Text("authorA_sId_131001_090346")));
             }
 
@@ -3514,7 +3514,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 // The simulation value is preset only from a value read from the device. An
                 // offline measured value leaves the simulation value as it is.
-                if (var.Status == InstanceVariables.InstanceDataStatusTypes.online)
+                if (var.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                 {
                     double fv = var.ValueDbl;
                     // An unknown selection id already gives null in GetMeasuredValueVariable, so
@@ -3664,7 +3664,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             }
             // The composed date is marked online in both cases, so it is treated as read from the
             // device even when it was set to 0.
-            arg.Variables.GetVariable("CalibrationDate").Status = InstanceVariables.InstanceDataStatusTypes.online;
+            arg.Variables.GetVariable("CalibrationDate").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
         }
 
         /// <summary>
@@ -3684,7 +3684,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 // One of the two limits being read from the device is enough to recalculate. An
                 // offline value of the other is still used.
-                if (lowerMeasuringRange.Status == InstanceVariables.InstanceDataStatusTypes.online || upperMeasuringRange.Status == InstanceVariables.InstanceDataStatusTypes.online)
+                if (lowerMeasuringRange.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded || upperMeasuringRange.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                 {
                     // The LED range is widened by 20 % of the span on each side. For example,
                     // lower 0 and upper 10 give a span of 10, min -2 and max 12, before min is
@@ -3721,7 +3721,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if (measurementPrincipleVariable != null)
             {
                 // Wenn Messstelle im Messbereich deratiert: Soll-Min immer Null
-                if (measurementPrincipleVariable.Status == InstanceVariables.InstanceDataStatusTypes.online)
+                if (measurementPrincipleVariable.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                 {
                     // For a derated absolute measuring principle read online, the floor becomes 0.
                     // Negative lower limits are then always raised to 0.
@@ -3761,8 +3761,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if (messageData != "")
             {
                 arg.Variables.GetVariable("OffsetCustomer_Value").ValueStr = messageData;
-                arg.Variables.GetVariable("OffsetCustomer_Value").Status = InstanceVariables.InstanceDataStatusTypes.online;
-                arg.Variables.GetVariable("OffsetCorrectionDirect_SetValue").Status = InstanceVariables.InstanceDataStatusTypes.online;
+                arg.Variables.GetVariable("OffsetCustomer_Value").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                arg.Variables.GetVariable("OffsetCorrectionDirect_SetValue").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 // Clearing the modified flag stops the set value, which
                 // PreEditSensorMountingCorrection preloaded with the live pressure, from being
                 // written back as a user change.
@@ -3945,7 +3945,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             InstanceVariable num = arg.Variables.GetVariable("GlobalSignalisationStyleCurrentOutput_SignalisationStyle");
             if (num != null)
             {
-                if (num.Status == InstanceVariables.InstanceDataStatusTypes.online)
+                if (num.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                 {
                     // The menu shows ranges counted from 1, matching the labels in
                     // SignalisationStyleCurrentOutputList, where value 0 is shown as "1".
@@ -3969,7 +3969,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             InstanceVariable num = arg.Variables.GetVariable("GlobalSignalisationStyleCurrentOutput_SignalisationStyle");
             if (num != null)
             {
-                if (num.Status == InstanceVariables.InstanceDataStatusTypes.online)
+                if (num.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                 {
                     // The number of ranges shown is the style value plus one. For example, style 2
                     // yields colours for ranges 1 to 3. The constructor argument is only an

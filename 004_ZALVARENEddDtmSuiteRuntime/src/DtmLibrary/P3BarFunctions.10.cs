@@ -1,8 +1,5 @@
 using System;
-using ZALVAREN.DTMContext.Commondata;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.Server.FunctionEnvironment;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.ScriptVariable;
 
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
@@ -272,7 +269,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             switch (bustype)
             {
                 case ZalvarenSubDeviceId.BusTypes.pb:
-                case ZalvarenSubDeviceId.BusTypes.pa:
                 case ZalvarenSubDeviceId.BusTypes.ff: 
                     ret = true;
                     break;

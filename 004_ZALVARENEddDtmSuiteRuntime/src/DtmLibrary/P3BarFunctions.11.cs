@@ -1,12 +1,9 @@
 using System;
 using System.Xml;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.SourceTypes;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.DataTypes;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
-using ZALVAREN.EddDtmSuite.Runtime.TextStorage;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 
 
 
@@ -17,7 +14,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// public method is bound to the runtime through its DtmFunctionAttribute, and the
     /// UsedVariables list names the instance variables it reads or writes.
     /// </summary>
-    public class P3BarFunctions : P3Functions
+    public partial class P3BarFunctions : P3Functions
     {
         /// <summary>
         /// The numeric values are compared against
@@ -32,7 +29,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             Density = 3,
             Interface = 4,
             Flow = 5,
-            DensityCompHeight = 6
+            DensityCompHeight = 6,
+            User_defined = 7
         }
 
         #region P3Bar Specific functions (Not used by other set-ups??)
@@ -416,12 +414,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             if (ScalingMinValidation(arg))
             {
-                if (instVar.Status == InstanceVariables.InstanceDataStatusTypes.Invalid)
-                    instVar.Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+                if (instVar.Status == InstanceVariables.InstanceDataStatusTypes.invalidModified)
+                    instVar.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
             }
             else
             {
-                instVar.Status = InstanceVariables.InstanceDataStatusTypes.Invalid;
+                instVar.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
                 instVar.Modified = 1;
             }
 
@@ -433,12 +431,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             if (ScalingMaxValidation(arg))
             {
-                if (instVar.Status == InstanceVariables.InstanceDataStatusTypes.Invalid)
-                    instVar.Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+                if (instVar.Status == InstanceVariables.InstanceDataStatusTypes.invalidModified)
+                    instVar.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
             }
             else
             {
-                instVar.Status = InstanceVariables.InstanceDataStatusTypes.Invalid;
+                instVar.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
                 instVar.Modified = 1;
             }
 
@@ -473,7 +471,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 arg.Variables.GetVariable("CalibrationDate").ValueDbl = 0.0;
             }
 
-            arg.Variables.GetVariable("CalibrationDate").Status = InstanceVariables.InstanceDataStatusTypes.Valid;
+            arg.Variables.GetVariable("CalibrationDate").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
         }
 
 
@@ -502,7 +500,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 arg.Variables.GetVariable("LastModificationDate").ValueDbl = 0.0;
             }
 
-            arg.Variables.GetVariable("LastModificationDate").Status = InstanceVariables.InstanceDataStatusTypes.Valid;
+            arg.Variables.GetVariable("LastModificationDate").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
         }
 
 
@@ -521,7 +519,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 
             arg.Variables.GetVariable("EventHistory").ValueStr = "";
-            arg.Variables.GetVariable("EventHistory").Status = InstanceVariables.InstanceDataStatusTypes.ToBeRead;
+            arg.Variables.GetVariable("EventHistory").Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
 
             return (true);
         }
@@ -539,10 +537,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // -1 looks like a change-counter value the device never reports. Together with
             // ToBeRead, this forces the parameter sets to count as changed and be loaded again.
             arg.Variables.GetVariable("ChangeCounterCustomerParameter").ValueInt = -1;
-            arg.Variables.GetVariable("ChangeCounterCustomerParameter").Status = InstanceVariables.InstanceDataStatusTypes.ToBeRead;
+            arg.Variables.GetVariable("ChangeCounterCustomerParameter").Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
 
             arg.Variables.GetVariable("ChangeCounterLabParameter").ValueInt = -1;
-            arg.Variables.GetVariable("ChangeCounterLabParameter").Status = InstanceVariables.InstanceDataStatusTypes.ToBeRead;
+            arg.Variables.GetVariable("ChangeCounterLabParameter").Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
         }
 
 
@@ -558,8 +556,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public void PostWriteDensityConfigValue(DtmMethodArgument arg)
         {
             // Only the adjustment limits are queued for rereading. No counter is touched here.
-            arg.Variables.GetVariable("AdjustmentData_MaxPhysicalValue").Status = InstanceVariables.InstanceDataStatusTypes.ToBeRead;
-            arg.Variables.GetVariable("AdjustmentData_MinPhysicalValue").Status = InstanceVariables.InstanceDataStatusTypes.ToBeRead;
+            arg.Variables.GetVariable("AdjustmentData_MaxPhysicalValue").Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
+            arg.Variables.GetVariable("AdjustmentData_MinPhysicalValue").Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
         }
 
 
@@ -732,7 +730,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if (messageData != "")
             {
                 arg.Variables.GetVariable("SensorSystemConfig_IsSlaveActive").ValueStr = messageData;
-                arg.Variables.GetVariable("SensorSystemConfig_IsSlaveActive").Status = InstanceVariables.InstanceDataStatusTypes.Valid;
+                arg.Variables.GetVariable("SensorSystemConfig_IsSlaveActive").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                 retValue = true;
             }
@@ -756,12 +754,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 if (OffsetCustomerValueVisible(arg))
                 {
                     arg.Variables.GetVariable("OffsetCustomer_Value").ValueStr = contentList[0];
-                    arg.Variables.GetVariable("OffsetCustomer_Value").Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+                    arg.Variables.GetVariable("OffsetCustomer_Value").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                 }
                 else
                 {
                     arg.Variables.GetVariable("OffsetCustomerInPressureUnit_Value").ValueStr = contentList[0];
-                    arg.Variables.GetVariable("OffsetCustomerInPressureUnit_Value").Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+                    arg.Variables.GetVariable("OffsetCustomerInPressureUnit_Value").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                 }
                 
                 
@@ -772,7 +770,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 if (contentList.Length > 1)
                 {
                     arg.Variables.GetVariable("OffsetStaticPressure_Value").ValueStr = contentList[1];
-                    arg.Variables.GetVariable("OffsetStaticPressure_Value").Status = InstanceVariables.InstanceDataStatusTypes.Valid;
+                    arg.Variables.GetVariable("OffsetStaticPressure_Value").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 }
 
                 retValue = true;

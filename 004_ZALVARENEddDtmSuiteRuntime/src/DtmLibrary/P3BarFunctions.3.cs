@@ -1,11 +1,9 @@
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
-	using DtmContext;
+	using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 	using DeviceDescription;
-	using TextStorage;
-	using ZalvarenDevComLib;
 
-	public class P3BarFunctions : P3Functions
+	public partial class P3BarFunctions : P3Functions
 	{
 		/// <summary>
 		/// Builds the unit choices for the primary measured value. The same HART code appears in

@@ -1,5 +1,5 @@
 using System;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -77,7 +77,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					L.Add(new SimulationItem("ElectronicTemperatureValue_Value","chris_sId_205",P3Functions.Vvo3IndexNo(Vvo3Struct.SimulationTemperature,arg.Context.DeviceTypeId),P3Functions.Vvo3IndexNo(Vvo3Struct.SimulationTemperatureLimits,arg.Context.DeviceTypeId)));
 					// The raw sensor pressure is offered only when the DTM user is VVO; all other
 					// users never see this item.
-					if (arg.Context.DtmUser == DtmUsers.VVO) {
+					if (arg.Context.DtmUser == DtmUsers.ServiceEbene2) {
 						L.Add(new SimulationItem("SimulationSensorPressureValue_Value","alex_sId_131115_132905",P3Functions.Vvo3IndexNo(Vvo3Struct.SimulationSensorPressureValue,arg.Context.DeviceTypeId),P3Functions.Vvo3IndexNo(Vvo3Struct.SimulationSensorPressureValueLimits,arg.Context.DeviceTypeId)));
 					}
 					// HART ends here without any function block outputs; those exist only in the
@@ -105,7 +105,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					L.Add(new SimulationItem("PA_TB1_PrimaryValue_Value",SetLabelValueLinPercent(arg),P3Functions.Vvo3IndexNo(Vvo3Struct.SimulationLinPercent,arg.Context.DeviceTypeId),P3Functions.Vvo3IndexNo(Vvo3Struct.SimulationLinPercentLimits,arg.Context.DeviceTypeId)));
 					L.Add(new SimulationItem("SensorTemperatureValue_Value","alex_sId_130522_134418",P3Functions.Vvo3IndexNo(Vvo3Struct.SimulationSensorTemperatureValue,arg.Context.DeviceTypeId),P3Functions.Vvo3IndexNo(Vvo3Struct.SimulationTemperatureLimits,arg.Context.DeviceTypeId)));
 					L.Add(new SimulationItem("ElectronicTemperatureValue_Value","chris_sId_205",P3Functions.Vvo3IndexNo(Vvo3Struct.SimulationTemperature,arg.Context.DeviceTypeId),P3Functions.Vvo3IndexNo(Vvo3Struct.SimulationTemperatureLimits,arg.Context.DeviceTypeId)));
-					if (arg.Context.DtmUser == DtmUsers.VVO) {
+					if (arg.Context.DtmUser == DtmUsers.ServiceEbene2) {
 						L.Add(new SimulationItem("SimulationSensorPressureValue_Value","alex_sId_131115_132905",P3Functions.Vvo3IndexNo(Vvo3Struct.SimulationSensorPressureValue,arg.Context.DeviceTypeId),P3Functions.Vvo3IndexNo(Vvo3Struct.SimulationSensorPressureValueLimits,arg.Context.DeviceTypeId)));
 					}
 					// The limits of the function block outputs come from GetPaFbOutSimulationRange
@@ -137,7 +137,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					L.Add(new SimulationItem("FF_TB1_PrimaryValue_Value",SetLabelValueLinPercent(arg),P3Functions.Vvo3IndexNo(Vvo3Struct.SimulationLinPercent,arg.Context.DeviceTypeId),P3Functions.Vvo3IndexNo(Vvo3Struct.SimulationLinPercentLimits,arg.Context.DeviceTypeId)));
 					L.Add(new SimulationItem("SensorTemperatureValue_Value","alex_sId_130522_134418",P3Functions.Vvo3IndexNo(Vvo3Struct.SimulationSensorTemperatureValue,arg.Context.DeviceTypeId),P3Functions.Vvo3IndexNo(Vvo3Struct.SimulationTemperatureLimits,arg.Context.DeviceTypeId)));
 					L.Add(new SimulationItem("ElectronicTemperatureValue_Value","chris_sId_205",P3Functions.Vvo3IndexNo(Vvo3Struct.SimulationTemperature,arg.Context.DeviceTypeId),P3Functions.Vvo3IndexNo(Vvo3Struct.SimulationTemperatureLimits,arg.Context.DeviceTypeId)));
-					if (arg.Context.DtmUser == DtmUsers.VVO) {
+					if (arg.Context.DtmUser == DtmUsers.ServiceEbene2) {
 						L.Add(new SimulationItem("SimulationSensorPressureValue_Value","alex_sId_131115_132905",P3Functions.Vvo3IndexNo(Vvo3Struct.SimulationSensorPressureValue,arg.Context.DeviceTypeId),P3Functions.Vvo3IndexNo(Vvo3Struct.SimulationSensorPressureValueLimits,arg.Context.DeviceTypeId)));
 					}
 					L.Add(new SimulationItem("FF_FB1_Out_Value","alex_sId_512",P3Functions.Vvo3IndexNo(Vvo3Struct.SimulationFfFb1, arg.Context.DeviceTypeId), GetFfFbOutSimulationRange(arg, 1)));
@@ -179,31 +179,31 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					{
 						// Code 22 stands for flow in both bus branches, so the codes here appear
 						// to be shared across protocols while the texts differ.
-						L.Items.AddExt(new SelctionListItem("22", arg.Dictionary.Text("57")),new DDL.BoolFunction(IsFlowApplication),arg);
+						L.Items.AddExt(new SelctionListItem("22", arg.Dictionary.Text("57")),new BoolFunction(IsFlowApplication),arg);
 						// Several entries share code 0, each guarded by a different visibility
 						// predicate; the predicates are expected to be mutually exclusive, so only
 						// one text for code 0 survives the filter.
-						L.Items.AddExt(new SelctionListItem("0", arg.Dictionary.Text("2913")), new DDL.BoolFunction(ListItemPhysicalValueProcessPressureVisible), arg);
-						L.Items.AddExt(new SelctionListItem("0", arg.Dictionary.Text("10144")), new DDL.BoolFunction(ListItemPhysicalValuePressureVisible), arg);
-						L.Items.AddExt(new SelctionListItem("0", arg.Dictionary.Text("10139")), new DDL.BoolFunction(ListItemPhysicalValueDiffPressureVisible), arg);
-						L.Items.AddExt(new SelctionListItem("0", arg.Dictionary.Text("2914")), new DDL.BoolFunction(ListItemPhysicalValueDensityVisible), arg);
-						L.Items.AddExt(new SelctionListItem("0", arg.Dictionary.Text("131")), new DDL.BoolFunction(ListItemPhysicalValueInterfaceVisible), arg);
-						L.Items.AddExt(new SelctionListItem("0", arg.Dictionary.Text("2003")), new DDL.BoolFunction(ListItemPhysicalValueHeightVisible), arg);
+						L.Items.AddExt(new SelctionListItem("0", arg.Dictionary.Text("2913")), new BoolFunction(ListItemPhysicalValueProcessPressureVisible), arg);
+						L.Items.AddExt(new SelctionListItem("0", arg.Dictionary.Text("10144")), new BoolFunction(ListItemPhysicalValuePressureVisible), arg);
+						L.Items.AddExt(new SelctionListItem("0", arg.Dictionary.Text("10139")), new BoolFunction(ListItemPhysicalValueDiffPressureVisible), arg);
+						L.Items.AddExt(new SelctionListItem("0", arg.Dictionary.Text("2914")), new BoolFunction(ListItemPhysicalValueDensityVisible), arg);
+						L.Items.AddExt(new SelctionListItem("0", arg.Dictionary.Text("131")), new BoolFunction(ListItemPhysicalValueInterfaceVisible), arg);
+						L.Items.AddExt(new SelctionListItem("0", arg.Dictionary.Text("2003")), new BoolFunction(ListItemPhysicalValueHeightVisible), arg);
 						// Height and density-compensated height both show text 2003 under code 0
 						// and differ only in their predicate.
-						L.Items.AddExt(new SelctionListItem("0", arg.Dictionary.Text("2003")), new DDL.BoolFunction(ListItemPhysicalValueDensityCompHeightVisible), arg);
-						L.Items.AddExt(new SelctionListItem("27", arg.Dictionary.Text("10139")), new DDL.BoolFunction(ChannelDiffPressureVisible), arg);
-						L.Items.AddExt(new SelctionListItem("25", arg.Dictionary.Text("2914")), new DDL.BoolFunction(IsDensityVisible), arg);
-						L.Items.AddExt(new SelctionListItem("21", arg.Dictionary.Text("alex_sId_130522_135259")), new DDL.BoolFunction(StaticPressureVisible), arg);
+						L.Items.AddExt(new SelctionListItem("0", arg.Dictionary.Text("2003")), new BoolFunction(ListItemPhysicalValueDensityCompHeightVisible), arg);
+						L.Items.AddExt(new SelctionListItem("27", arg.Dictionary.Text("10139")), new BoolFunction(ChannelDiffPressureVisible), arg);
+						L.Items.AddExt(new SelctionListItem("25", arg.Dictionary.Text("2914")), new BoolFunction(IsDensityVisible), arg);
+						L.Items.AddExt(new SelctionListItem("21", arg.Dictionary.Text("alex_sId_130522_135259")), new BoolFunction(StaticPressureVisible), arg);
 						// A null predicate and argument mean the item is always shown.
 						L.Items.AddExt(new SelctionListItem("1", arg.Dictionary.Text("9")),null,null);
 						// The main current output is guarded by SimulationCurrentOutputVisible,
 						// which is not named in the UsedFunctions attribute above.
-						L.Items.AddExt(new SelctionListItem("4", arg.Dictionary.Text("3502")),new DDL.BoolFunction(SimulationCurrentOutputVisible),arg);
+						L.Items.AddExt(new SelctionListItem("4", arg.Dictionary.Text("3502")),new BoolFunction(SimulationCurrentOutputVisible),arg);
 						L.Items.AddExt(new SelctionListItem("2", arg.Dictionary.Text("11")),null,null);
 						L.Items.AddExt(new SelctionListItem("26", arg.Dictionary.Text("alex_sId_130522_134418")),null,null);
 						L.Items.AddExt(new SelctionListItem("5", arg.Dictionary.Text("chris_sId_205")),null,null);
-						L.Items.AddExt(new SelctionListItem("20", arg.Dictionary.Text("alex_sId_111021_162327")), new DDL.BoolFunction(CurrentOutput2Visible),arg);
+						L.Items.AddExt(new SelctionListItem("20", arg.Dictionary.Text("alex_sId_111021_162327")), new BoolFunction(CurrentOutput2Visible),arg);
 						break;
 					}
 				// PA and FF share a single list; codes 0, 1 and 2 each carry one text per
@@ -213,31 +213,31 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					{
 						// Process pressure and pressure share the same text key for code 0, and
 						// again for codes 1 and 2, so only their predicates separate them.
-						L.Items.AddExt(new SelctionListItem("0", arg.Dictionary.Text("alex_sId_131030_134730")), new DDL.BoolFunction(ListItemPhysicalValueProcessPressureVisible), arg);
-						L.Items.AddExt(new SelctionListItem("0", arg.Dictionary.Text("alex_sId_131030_140649")), new DDL.BoolFunction(ListItemPhysicalValueHeightVisible), arg);
-						L.Items.AddExt(new SelctionListItem("0", arg.Dictionary.Text("alex_sId_131030_134730")), new DDL.BoolFunction(ListItemPhysicalValuePressureVisible), arg);
-						L.Items.AddExt(new SelctionListItem("0", arg.Dictionary.Text("alex_sId_131030_141205")), new DDL.BoolFunction(ListItemPhysicalValueDiffPressureVisible), arg);
-						L.Items.AddExt(new SelctionListItem("0", arg.Dictionary.Text("alex_sId_131030_141706")), new DDL.BoolFunction(ListItemPhysicalValueInterfaceVisible), arg);
-						L.Items.AddExt(new SelctionListItem("0", arg.Dictionary.Text("alex_sId_131030_142123")), new DDL.BoolFunction(ListItemPhysicalValueDensityVisible), arg);
-						L.Items.AddExt(new SelctionListItem("0", arg.Dictionary.Text("alex_sId_131030_140649")), new DDL.BoolFunction(ListItemPhysicalValueDensityCompHeightVisible), arg);
-						L.Items.AddExt(new SelctionListItem("1", arg.Dictionary.Text("alex_sId_131030_140254")), new DDL.BoolFunction(ListItemPhysicalValueProcessPressureVisible), arg);
-						L.Items.AddExt(new SelctionListItem("1", arg.Dictionary.Text("alex_sId_131030_140916")), new DDL.BoolFunction(ListItemPhysicalValueHeightVisible), arg);
-						L.Items.AddExt(new SelctionListItem("1", arg.Dictionary.Text("alex_sId_131030_140254")), new DDL.BoolFunction(ListItemPhysicalValuePressureVisible), arg);
-						L.Items.AddExt(new SelctionListItem("1", arg.Dictionary.Text("alex_sId_131030_141341")), new DDL.BoolFunction(ListItemPhysicalValueDiffPressureVisible), arg);
-						L.Items.AddExt(new SelctionListItem("1", arg.Dictionary.Text("alex_sId_140123_081823")), new DDL.BoolFunction(ListItemPhysicalValueInterfaceVisible), arg);
-						L.Items.AddExt(new SelctionListItem("1", arg.Dictionary.Text("alex_sId_140123_081702")), new DDL.BoolFunction(ListItemPhysicalValueDensityVisible), arg);
-						L.Items.AddExt(new SelctionListItem("1", arg.Dictionary.Text("alex_sId_131030_140916")), new DDL.BoolFunction(ListItemPhysicalValueDensityCompHeightVisible), arg);
-						L.Items.AddExt(new SelctionListItem("2", arg.Dictionary.Text("alex_sId_131030_140349")), new DDL.BoolFunction(ListItemPhysicalValueProcessPressureVisible), arg);
-						L.Items.AddExt(new SelctionListItem("2", arg.Dictionary.Text("alex_sId_131030_141023")), new DDL.BoolFunction(ListItemPhysicalValueHeightVisible), arg);
-						L.Items.AddExt(new SelctionListItem("2", arg.Dictionary.Text("alex_sId_131030_140349")), new DDL.BoolFunction(ListItemPhysicalValuePressureVisible), arg);
-						L.Items.AddExt(new SelctionListItem("2", arg.Dictionary.Text("alex_sId_131030_141517")), new DDL.BoolFunction(ListItemPhysicalValueDiffPressureVisible), arg);
-						L.Items.AddExt(new SelctionListItem("2", arg.Dictionary.Text("alex_sId_131030_142039")), new DDL.BoolFunction(ListItemPhysicalValueInterfaceVisible), arg);
-						L.Items.AddExt(new SelctionListItem("2", arg.Dictionary.Text("alex_sId_140123_081626")), new DDL.BoolFunction(ListItemPhysicalValueDensityVisible), arg);
-						L.Items.AddExt(new SelctionListItem("2", arg.Dictionary.Text("alex_sId_131030_141023")), new DDL.BoolFunction(ListItemPhysicalValueDensityCompHeightVisible), arg);
-						L.Items.AddExt(new SelctionListItem("22", arg.Dictionary.Text("57")), new DDL.BoolFunction(IsFlowApplication), arg);
-						L.Items.AddExt(new SelctionListItem("27", arg.Dictionary.Text("10139")), new DDL.BoolFunction(ChannelDiffPressureVisible), arg);
-						L.Items.AddExt(new SelctionListItem("25", arg.Dictionary.Text("2914")), new DDL.BoolFunction(IsDensityVisible), arg);
-						L.Items.AddExt(new SelctionListItem("21", arg.Dictionary.Text("alex_sId_130522_135259")), new DDL.BoolFunction(StaticPressureVisible), arg);
+						L.Items.AddExt(new SelctionListItem("0", arg.Dictionary.Text("alex_sId_131030_134730")), new BoolFunction(ListItemPhysicalValueProcessPressureVisible), arg);
+						L.Items.AddExt(new SelctionListItem("0", arg.Dictionary.Text("alex_sId_131030_140649")), new BoolFunction(ListItemPhysicalValueHeightVisible), arg);
+						L.Items.AddExt(new SelctionListItem("0", arg.Dictionary.Text("alex_sId_131030_134730")), new BoolFunction(ListItemPhysicalValuePressureVisible), arg);
+						L.Items.AddExt(new SelctionListItem("0", arg.Dictionary.Text("alex_sId_131030_141205")), new BoolFunction(ListItemPhysicalValueDiffPressureVisible), arg);
+						L.Items.AddExt(new SelctionListItem("0", arg.Dictionary.Text("alex_sId_131030_141706")), new BoolFunction(ListItemPhysicalValueInterfaceVisible), arg);
+						L.Items.AddExt(new SelctionListItem("0", arg.Dictionary.Text("alex_sId_131030_142123")), new BoolFunction(ListItemPhysicalValueDensityVisible), arg);
+						L.Items.AddExt(new SelctionListItem("0", arg.Dictionary.Text("alex_sId_131030_140649")), new BoolFunction(ListItemPhysicalValueDensityCompHeightVisible), arg);
+						L.Items.AddExt(new SelctionListItem("1", arg.Dictionary.Text("alex_sId_131030_140254")), new BoolFunction(ListItemPhysicalValueProcessPressureVisible), arg);
+						L.Items.AddExt(new SelctionListItem("1", arg.Dictionary.Text("alex_sId_131030_140916")), new BoolFunction(ListItemPhysicalValueHeightVisible), arg);
+						L.Items.AddExt(new SelctionListItem("1", arg.Dictionary.Text("alex_sId_131030_140254")), new BoolFunction(ListItemPhysicalValuePressureVisible), arg);
+						L.Items.AddExt(new SelctionListItem("1", arg.Dictionary.Text("alex_sId_131030_141341")), new BoolFunction(ListItemPhysicalValueDiffPressureVisible), arg);
+						L.Items.AddExt(new SelctionListItem("1", arg.Dictionary.Text("alex_sId_140123_081823")), new BoolFunction(ListItemPhysicalValueInterfaceVisible), arg);
+						L.Items.AddExt(new SelctionListItem("1", arg.Dictionary.Text("alex_sId_140123_081702")), new BoolFunction(ListItemPhysicalValueDensityVisible), arg);
+						L.Items.AddExt(new SelctionListItem("1", arg.Dictionary.Text("alex_sId_131030_140916")), new BoolFunction(ListItemPhysicalValueDensityCompHeightVisible), arg);
+						L.Items.AddExt(new SelctionListItem("2", arg.Dictionary.Text("alex_sId_131030_140349")), new BoolFunction(ListItemPhysicalValueProcessPressureVisible), arg);
+						L.Items.AddExt(new SelctionListItem("2", arg.Dictionary.Text("alex_sId_131030_141023")), new BoolFunction(ListItemPhysicalValueHeightVisible), arg);
+						L.Items.AddExt(new SelctionListItem("2", arg.Dictionary.Text("alex_sId_131030_140349")), new BoolFunction(ListItemPhysicalValuePressureVisible), arg);
+						L.Items.AddExt(new SelctionListItem("2", arg.Dictionary.Text("alex_sId_131030_141517")), new BoolFunction(ListItemPhysicalValueDiffPressureVisible), arg);
+						L.Items.AddExt(new SelctionListItem("2", arg.Dictionary.Text("alex_sId_131030_142039")), new BoolFunction(ListItemPhysicalValueInterfaceVisible), arg);
+						L.Items.AddExt(new SelctionListItem("2", arg.Dictionary.Text("alex_sId_140123_081626")), new BoolFunction(ListItemPhysicalValueDensityVisible), arg);
+						L.Items.AddExt(new SelctionListItem("2", arg.Dictionary.Text("alex_sId_131030_141023")), new BoolFunction(ListItemPhysicalValueDensityCompHeightVisible), arg);
+						L.Items.AddExt(new SelctionListItem("22", arg.Dictionary.Text("57")), new BoolFunction(IsFlowApplication), arg);
+						L.Items.AddExt(new SelctionListItem("27", arg.Dictionary.Text("10139")), new BoolFunction(ChannelDiffPressureVisible), arg);
+						L.Items.AddExt(new SelctionListItem("25", arg.Dictionary.Text("2914")), new BoolFunction(IsDensityVisible), arg);
+						L.Items.AddExt(new SelctionListItem("21", arg.Dictionary.Text("alex_sId_130522_135259")), new BoolFunction(StaticPressureVisible), arg);
 						L.Items.AddExt(new SelctionListItem("26", arg.Dictionary.Text("alex_sId_130522_134418")),null,null);
 						L.Items.AddExt(new SelctionListItem("5", arg.Dictionary.Text("chris_sId_205")),null,null);
 						// Codes 7, 8 and 9 select function block outputs 1 to 3 and are always
@@ -294,10 +294,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			Lst.Items.AddExt(new SelctionListItem("1", arg.Dictionary.Text("alex_sId_130830_113659")), null, null);
 			// Codes 2 and 3 follow TempChannelListMasterVisible, and codes 4 and 5 follow
 			// TempChannelListSlaveVisible. Only the master predicate is named in UsedFunctions.
-			Lst.Items.AddExt(new SelctionListItem("2", arg.Dictionary.Text("alex_sId_130830_114022")), new DDL.BoolFunction(TempChannelListMasterVisible), arg);
-			Lst.Items.AddExt(new SelctionListItem("3", arg.Dictionary.Text("alex_sId_130830_114053")), new DDL.BoolFunction(TempChannelListMasterVisible), arg);
-			Lst.Items.AddExt(new SelctionListItem("4", arg.Dictionary.Text("alex_sId_130830_114122")), new DDL.BoolFunction(TempChannelListSlaveVisible), arg);
-			Lst.Items.AddExt(new SelctionListItem("5", arg.Dictionary.Text("alex_sId_130830_114155")), new DDL.BoolFunction(TempChannelListSlaveVisible), arg);
+			Lst.Items.AddExt(new SelctionListItem("2", arg.Dictionary.Text("alex_sId_130830_114022")), new BoolFunction(TempChannelListMasterVisible), arg);
+			Lst.Items.AddExt(new SelctionListItem("3", arg.Dictionary.Text("alex_sId_130830_114053")), new BoolFunction(TempChannelListMasterVisible), arg);
+			Lst.Items.AddExt(new SelctionListItem("4", arg.Dictionary.Text("alex_sId_130830_114122")), new BoolFunction(TempChannelListSlaveVisible), arg);
+			Lst.Items.AddExt(new SelctionListItem("5", arg.Dictionary.Text("alex_sId_130830_114155")), new BoolFunction(TempChannelListSlaveVisible), arg);
 
 			return Lst.FilterVisibleItems(arg.GenerateMaxEnumList);
 		}

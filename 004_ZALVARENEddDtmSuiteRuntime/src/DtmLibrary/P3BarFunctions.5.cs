@@ -9,14 +9,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary // namespace
   using ZALVAREN.EddDtmSuite.Runtime.Variables;
   using ZALVAREN.EddDtmSuite.Runtime.Text;
   using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-  using ZALVAREN.EddDtmSuite.Runtime.Types;
-  using ZALVAREN.EddDtmSuite.Runtime.DataAccess;
   using ZALVAREN.EddDtmSuite;
 
   /// <summary>
   /// P3 EDD -Functions (CS)
   /// </summary>
-  public class P3BarFunctions: P3Functions
+  public partial class P3BarFunctions: P3Functions
   {
     // Erzeugen eines Reset-HinweisText anhand der codierten Reset-NummerP3.
 
@@ -134,11 +132,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary // namespace
       if (bValue)
       {
         // calculate only within the ValidationCheck, no SetOfflineChanged (because we are already called from there)
-        arg.Variables.GetVariable("LinarizationCurve_VesselHeight").Status = InstanceVariables.InstanceDataStatusTypes.Ok;
+        arg.Variables.GetVariable("LinarizationCurve_VesselHeight").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
       }
       else
       {
-        arg.Variables.GetVariable("LinarizationCurve_VesselHeight").Status = InstanceVariables.InstanceDataStatusTypes.LimitError;
+        arg.Variables.GetVariable("LinarizationCurve_VesselHeight").Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
         // wenn es ein Limit-Fehler ist, dann Textparameter holen
         arg.OutParameter = arg.Dictionary.Text("editorA_sId_31", string.Format("{0:0.###}", rangeMin) + "..." + string.Format("{0:0.###}", rangeMax));
       }
@@ -189,7 +187,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary // namespace
         // calculate
         if (bValue)
         {
-          arg.Variables.GetVariable("AdjustmentDataZeroSpan_ZeroPhysicalValue").Status = InstanceVariables.InstanceDataStatusTypes.Ok;
+          arg.Variables.GetVariable("AdjustmentDataZeroSpan_ZeroPhysicalValue").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
           // aktuell eingestellte Einheit
           double SensorEnd = arg.Variables.GetVariable("AdjustmentZeroSpanLimitsMin_SpanPhysicalValue").ValueDbl;
           double ZeroStart = arg.Variables.GetVariable("AdjustmentZeroSpanLimitsMax_SpanPhysicalValue").ValueDbl;
@@ -234,7 +232,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary // namespace
         else
         {
           // Variable setzen
-          arg.Variables.GetVariable("AdjustmentDataZeroSpan_ZeroPhysicalValue").Status = InstanceVariables.InstanceDataStatusTypes.LimitError;
+          arg.Variables.GetVariable("AdjustmentDataZeroSpan_ZeroPhysicalValue").Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
           // wenn es ein Limit-Fehler ist, dann Textparameter holen
           arg.OutParameter = arg.Dictionary.Text("editorA_sId_31", string.Format ("{0:0.###}",dLimitMinZero) + "..." + string.Format ("{0:0.###}",dLimitMaxZero));
         }
@@ -870,7 +868,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary // namespace
         else
           temp.ValueDbl = 100.0;
 
-        temp.Status = InstanceVariables.InstanceDataStatusTypes.Ok;
+        temp.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
         // write y-value
         temp = lnCurveY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(lnCurveY.ID, i));
@@ -880,14 +878,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary // namespace
         else
           temp.ValueDbl = 100.0;
 
-        temp.Status = InstanceVariables.InstanceDataStatusTypes.Ok;
+        temp.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
       }
 
       #endregion
 
 
-      lnCurveX.Status = InstanceVariables.InstanceDataStatusTypes.Ok;
-      lnCurveY.Status = InstanceVariables.InstanceDataStatusTypes.Ok;
+      lnCurveX.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+      lnCurveY.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
       string auxiliary = "";
 

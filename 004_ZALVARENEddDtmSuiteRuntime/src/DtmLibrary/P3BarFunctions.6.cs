@@ -4,13 +4,11 @@ using ZALVAREN.EddDtmSuite.Runtime;
 using System.Collections.Generic;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
-using ZALVAREN.EddDtmSuite.Runtime.Migration;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using DevDev;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
-    public class P3BarFunctions : P3Functions
+    public partial class P3BarFunctions : P3Functions
     {
         #region Linearisierung P3
         #region Assistent P3
@@ -30,70 +28,70 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             ArrayList arList = new ArrayList();
             AssistantSummaryItem lbl;
             lbl = new AssistantSummaryItem();
-            lbl.ItemType = AssistantSummaryItem.SummaryType.Heading;
+            lbl.ItemType = AssistantSummaryItem.SummaryType.Caption;
             lbl.Label = arg.Dictionary.Text("2906");
             arList.Add(lbl);
             lbl = new AssistantSummaryItem();
-            lbl.ItemType = AssistantSummaryItem.SummaryType.LabelValue;
+            lbl.ItemType = AssistantSummaryItem.SummaryType.Value;
             lbl.Label = arg.Dictionary.Text("author1_sId_130523_074459"); //Einheit
             lbl.Value = unitList.Unit(arg.Variables.GetVariable("DeviceUnits_PhysicalValueUnit").ValueInt);
             arList.Add(lbl);
             lbl = new AssistantSummaryItem();
-            lbl.ItemType = AssistantSummaryItem.SummaryType.LabelValue;
+            lbl.ItemType = AssistantSummaryItem.SummaryType.Value;
             lbl.Label = arg.Dictionary.Text("1104"); //Messstoffdichte
             lbl.Value = densUnit;
             arList.Add(lbl);
             lbl = new AssistantSummaryItem();
-            lbl.ItemType = AssistantSummaryItem.SummaryType.LabelValue;
+            lbl.ItemType = AssistantSummaryItem.SummaryType.Value;
             lbl.Label = arg.Dictionary.Text("author1_sId_130529_130904"); //Konfigurationswert ...
             // The density is always shown with 3 decimals, whatever the device unit format is.
             lbl.Value = GetFormatedValue(arg.Variables.GetVariable("ConfigLevelMeasuring_DensityConfigValue").ValueDbl, 3) + " " + densUnit;
             arList.Add(lbl);
 
             lbl = new AssistantSummaryItem();
-            lbl.ItemType = AssistantSummaryItem.SummaryType.Heading;
+            lbl.ItemType = AssistantSummaryItem.SummaryType.Caption;
             lbl.Label = arg.Dictionary.Text("author2_sId_121114_160359");
             arList.Add(lbl);
             lbl = new AssistantSummaryItem();
-            lbl.ItemType = AssistantSummaryItem.SummaryType.LabelValue;
+            lbl.ItemType = AssistantSummaryItem.SummaryType.Value;
             lbl.Label = arg.Dictionary.Text("author1_sId_130319_112538"); //NullPunktDist
             lbl.Value = GetFormatedValue(arg.Variables.GetVariable("LinarizationCurve_SensorZeroToVesselTopDistance").ValueDbl, decimalpoints) + " " + distUnit;
             arList.Add(lbl);
             lbl = new AssistantSummaryItem();
-            lbl.ItemType = AssistantSummaryItem.SummaryType.LabelValue;
+            lbl.ItemType = AssistantSummaryItem.SummaryType.Value;
             lbl.Label = arg.Dictionary.Text("author1_sId_130319_114939"); //DistanceVesselTop
             lbl.Value = GetFormatedValue(arg.Variables.GetVariable("LinarizationCurve_VesselHeight").ValueDbl, decimalpoints) + " " + distUnit;
             arList.Add(lbl);
 
             lbl = new AssistantSummaryItem();
-            lbl.ItemType = AssistantSummaryItem.SummaryType.Heading;
+            lbl.ItemType = AssistantSummaryItem.SummaryType.Caption;
             lbl.Label = arg.Dictionary.Text("3501");
             arList.Add(lbl);
             lbl = new AssistantSummaryItem();
-            lbl.ItemType = AssistantSummaryItem.SummaryType.LabelValue;
+            lbl.ItemType = AssistantSummaryItem.SummaryType.Value;
             lbl.Label = arg.Dictionary.Text("e24");
             // The fixed percentages pair with the positions that follow. 100 % is listed before 0
             // %, matching the max and min physical values.
             lbl.Value = "100 %";
             arList.Add(lbl);
             lbl = new AssistantSummaryItem();
-            lbl.ItemType = AssistantSummaryItem.SummaryType.LabelValue;
+            lbl.ItemType = AssistantSummaryItem.SummaryType.Value;
             lbl.Label = arg.Dictionary.Text("author1_sId_130611_103650"); //100% Position in
             lbl.Value = GetFormatedValue(arg.Variables.GetVariable(GetParNameMaxPhysicalValue(arg)).ValueDbl, decimalpoints) + " " + distUnit;
             arList.Add(lbl);
             lbl = new AssistantSummaryItem();
-            lbl.ItemType = AssistantSummaryItem.SummaryType.LabelValue;
+            lbl.ItemType = AssistantSummaryItem.SummaryType.Value;
             lbl.Label = arg.Dictionary.Text("e23");
             lbl.Value = "0 %";
             arList.Add(lbl);
             lbl = new AssistantSummaryItem();
-            lbl.ItemType = AssistantSummaryItem.SummaryType.LabelValue;
+            lbl.ItemType = AssistantSummaryItem.SummaryType.Value;
             lbl.Label = arg.Dictionary.Text("author1_sId_130611_103304"); //0% Position in
             lbl.Value = GetFormatedValue(arg.Variables.GetVariable(GetParNameMinPhysicalValue(arg)).ValueDbl, decimalpoints) + " " + distUnit;
             arList.Add(lbl);
 
             lbl = new AssistantSummaryItem();
-            lbl.ItemType = AssistantSummaryItem.SummaryType.Heading;
+            lbl.ItemType = AssistantSummaryItem.SummaryType.Caption;
             lbl.Label = arg.Dictionary.Text("3904"); //Skalierung
             arList.Add(lbl);
             // The scaling section depends on the protocol. HART and Modbus show unit, format and
@@ -105,26 +103,26 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // format "0.00" here and "#.##" on the display-format line.
                 string pvUnitFormat = "0." + new string('0', arg.Variables.GetVariable(GetParNameScalingFormat(arg)).ValueInt);
                 lbl = new AssistantSummaryItem();
-                lbl.ItemType = AssistantSummaryItem.SummaryType.LabelValue;
+                lbl.ItemType = AssistantSummaryItem.SummaryType.Value;
                 lbl.Label = arg.Dictionary.Text("2607"); //Einheit
                 lbl.Value = hartDistUnit;
                 arList.Add(lbl);
 
                 lbl = new AssistantSummaryItem();
-                lbl.ItemType = AssistantSummaryItem.SummaryType.LabelValue;
+                lbl.ItemType = AssistantSummaryItem.SummaryType.Value;
                 lbl.Label = arg.Dictionary.Text("4616"); //Anzeige - Format
                 lbl.Value = "#." + new string('#', arg.Variables.GetVariable(GetParNameScalingFormat(arg)).ValueInt);
                 arList.Add(lbl);
 
                 lbl = new AssistantSummaryItem();
-                lbl.ItemType = AssistantSummaryItem.SummaryType.LabelValue;
+                lbl.ItemType = AssistantSummaryItem.SummaryType.Value;
                 lbl.Label = arg.Dictionary.Text("2623"); //Messbereich 0 %
                 // HART and Modbus scaling limits are formatted from the numeric value with the
                 // configured decimals. The other branch shows the stored text unchanged.
                 lbl.Value = arg.Variables.GetVariable(GetParNameMinScale(arg)).ValueDbl.ToString(pvUnitFormat) + " " + hartDistUnit;
                 arList.Add(lbl);
                 lbl = new AssistantSummaryItem();
-                lbl.ItemType = AssistantSummaryItem.SummaryType.LabelValue;
+                lbl.ItemType = AssistantSummaryItem.SummaryType.Value;
                 lbl.Label = arg.Dictionary.Text("2624"); //Messbereich 100 %
                 lbl.Value = arg.Variables.GetVariable(GetParNameMaxScale(arg)).ValueDbl.ToString(pvUnitFormat) + " " + hartDistUnit;
                 arList.Add(lbl);
@@ -136,43 +134,43 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 string distUnitAI = unitList.Unit(PA_FB1_PvScaleUnit(arg));
                 string hartDistUnit = unitList.Unit(arg.Variables.GetVariable(GetParNameScalingUnit(arg)).ValueInt);	
                 lbl = new AssistantSummaryItem();
-                lbl.ItemType = AssistantSummaryItem.SummaryType.LabelValue;
+                lbl.ItemType = AssistantSummaryItem.SummaryType.Value;
                 lbl.Label = arg.Dictionary.Text("3903"); //AI Kanal
                 lbl.Value = DocumentationUtil.FormattedVariableValue(GetParNamePAFB1ChannelData(), arg);
                 arList.Add(lbl);
                 lbl = new AssistantSummaryItem();
-                lbl.ItemType = AssistantSummaryItem.SummaryType.LabelValue;
+                lbl.ItemType = AssistantSummaryItem.SummaryType.Value;
                 lbl.Label = arg.Dictionary.Text("2227"); //4 mA Messwert
                 lbl.Value = arg.Variables.GetVariable(GetParNamePAFB1PVscaleLoScale()).ValueStr + " " + distUnitAI;
                 arList.Add(lbl);
                 lbl = new AssistantSummaryItem();
-                lbl.ItemType = AssistantSummaryItem.SummaryType.LabelValue;
+                lbl.ItemType = AssistantSummaryItem.SummaryType.Value;
                 lbl.Label = arg.Dictionary.Text("2228"); ; //20 mA Messwert
                 lbl.Value = arg.Variables.GetVariable(GetParNamePAFB1PVScaleHiScale()).ValueStr + " " + distUnitAI;
                 arList.Add(lbl);
                 lbl = new AssistantSummaryItem();
-                lbl.ItemType = AssistantSummaryItem.SummaryType.LabelValue;
+                lbl.ItemType = AssistantSummaryItem.SummaryType.Value;
                 lbl.Label = arg.Dictionary.Text("author1_sId_320"); //Übertragungsfunktion
                 lbl.Value = DocumentationUtil.FormattedVariableValue(GetParNamePAFB1LinType(), arg);
                 arList.Add(lbl);
 
                 lbl = new AssistantSummaryItem();
-                lbl.ItemType = AssistantSummaryItem.SummaryType.LabelValue;
+                lbl.ItemType = AssistantSummaryItem.SummaryType.Value;
                 lbl.Label = arg.Dictionary.Text("author1_sId_319"); //PV-Label
                 lbl.Value = hartDistUnit;
                 arList.Add(lbl);
                 lbl = new AssistantSummaryItem();
-                lbl.ItemType = AssistantSummaryItem.SummaryType.LabelValue;
+                lbl.ItemType = AssistantSummaryItem.SummaryType.Value;
                 lbl.Label = arg.Dictionary.Text("4616"); //Anzeige - Format
                 lbl.Value = "#." + new string('#', arg.Variables.GetVariable(GetParNameScalingFormat(arg)).ValueInt);
                 arList.Add(lbl);
                 lbl = new AssistantSummaryItem();
-                lbl.ItemType = AssistantSummaryItem.SummaryType.LabelValue;
+                lbl.ItemType = AssistantSummaryItem.SummaryType.Value;
                 lbl.Label = arg.Dictionary.Text("2229"); //Messbereich 0 %
                 lbl.Value = arg.Variables.GetVariable(GetParNameMinScale(arg)).ValueStr + " " + hartDistUnit;
                 arList.Add(lbl);
                 lbl = new AssistantSummaryItem();
-                lbl.ItemType = AssistantSummaryItem.SummaryType.LabelValue;
+                lbl.ItemType = AssistantSummaryItem.SummaryType.Value;
                 lbl.Label = arg.Dictionary.Text("2230"); ; //Messbereich 100 %
                 lbl.Value = arg.Variables.GetVariable(GetParNameMaxScale(arg)).ValueStr + " " + hartDistUnit;
                 arList.Add(lbl);

@@ -2,7 +2,6 @@ using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.Scripting;
 using DevDescr = ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using Newtonsoft.Json;
 
@@ -274,7 +273,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 // Only a value actually read from the device is copied; a variable that was never
                 // read or is stale would pre-fill a meaningless number.
-                if (instanceVariable.Status == InstanceVariables.InstanceDataStatusTypes.DataRead)
+                if (instanceVariable.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                 {
                     double measuredValue = instanceVariable.ValueDbl;
                     // The selection is compared as text here but as a number in

@@ -1,11 +1,6 @@
 using System.Collections.Generic;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
-using ZALVAREN.EddDtmSuite.Runtime.DtmDictionary;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.InitialisationCommunication;
-using ZALVAREN.EddDtmSuite.Runtime.Parameters;
-using ZALVAREN.EddDtmSuite.Runtime.ProcessVariables;
-using ZALVAREN.EddDtmSuite.Runtime.UnitConversion;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
@@ -186,7 +181,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             mvi.Items.Add(new MvItemInfo("ResetUserMinMaxValuePhysical", "", arg.Dictionary.Text("welsalio_sId_120417_083742"), MvItemInfo.ContolTypeSelection.button));
             // Only the Service user sees the service min/max values, behind a separating label.
             // This pattern repeats for each measured quantity.
-            if (arg.Context.DtmUser == DtmUsers.Service)
+            if (arg.Context.DtmUser == DtmUsers.ServiceEbene1)
             {
                 mvi.Items.Add(new MvItemInfo("Label", arg.Dictionary.Text("welsalio_sId_120417_083503"), MvItemInfo.ContolTypeSelection.label));
                 mvi.Items.Add(new MvItemInfo("ServiceMinMaxValuePhysical_MinValue", arg));
@@ -211,7 +206,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 if (hartVisible == true)
                     mvi.Items.Add(new MvItemInfo("UserMinMaxSensorStaticPressureValue_MaxValueTime", arg));
                 mvi.Items.Add(new MvItemInfo("ResetUserMinMaxStaticPressure", "", arg.Dictionary.Text("welsalio_sId_120417_083742"), MvItemInfo.ContolTypeSelection.button));
-                if (arg.Context.DtmUser == DtmUsers.Service)
+                if (arg.Context.DtmUser == DtmUsers.ServiceEbene1)
                 {
                     mvi.Items.Add(new MvItemInfo("Label", arg.Dictionary.Text("welsalio_sId_120417_083503"), MvItemInfo.ContolTypeSelection.label));
                     mvi.Items.Add(new MvItemInfo("ServiceMinMaxSensorStaticPressureValue_MinValue", arg));
@@ -232,7 +227,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if (hartVisible == true)
                 mvi.Items.Add(new MvItemInfo("UserMinMaxElectronicTemperature_MaxValueTime", arg));
             mvi.Items.Add(new MvItemInfo("ResetUserMinMaxElectronicTemperature", "", arg.Dictionary.Text("welsalio_sId_120417_083742"), MvItemInfo.ContolTypeSelection.button));
-            if (arg.Context.DtmUser == DtmUsers.Service)
+            if (arg.Context.DtmUser == DtmUsers.ServiceEbene1)
             {
                 mvi.Items.Add(new MvItemInfo("Label", arg.Dictionary.Text("welsalio_sId_120417_083503"), MvItemInfo.ContolTypeSelection.label));
                 mvi.Items.Add(new MvItemInfo("ServiceMinMaxElectronicTemperature_MinValue", arg));
@@ -252,7 +247,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if (hartVisible == true)
                 mvi.Items.Add(new MvItemInfo("UserMinMaxSensorTemperatureValue_MaxValueTime", arg));
             mvi.Items.Add(new MvItemInfo("ResetUserMinMaxSensorTemperature", "", arg.Dictionary.Text("welsalio_sId_120417_083742"), MvItemInfo.ContolTypeSelection.button));
-            if (arg.Context.DtmUser == DtmUsers.Service)
+            if (arg.Context.DtmUser == DtmUsers.ServiceEbene1)
             {
                 mvi.Items.Add(new MvItemInfo("Label", arg.Dictionary.Text("welsalio_sId_120417_083503"), MvItemInfo.ContolTypeSelection.label));
                 mvi.Items.Add(new MvItemInfo("ServiceMinMaxSensorTemperatureValue_MinValue", arg));
@@ -698,7 +693,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // not mark the variable as changed.
             InstanceVariable Var = arg.Variables.GetVariable("UnitGroup_ScalingUnitGroup");
             Var.ValueInt = action;
-			Var.Status = InstanceVariables.InstanceDataStatusTypes.OnlyPC;
+			Var.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
             Var.Modified = 0;
             return true;
         }

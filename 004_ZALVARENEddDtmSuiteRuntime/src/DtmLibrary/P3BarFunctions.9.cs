@@ -2,8 +2,6 @@ using System;
 
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceTypeManager;
-using EnvironmentSpecificFunctions;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
@@ -238,6 +236,39 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                break;
          }
          return retVal;
+      }
+
+      /// <summary>
+      /// Parametername des aktuellen physikalischen Messwerts
+      /// </summary>
+      [UsedVariables("PhysicalPressureAndHeightValues_Value1")]
+      [UsedFunctions("")]
+      [DtmFunction("Parametername des physikalischen Messwerts")]
+      public string GetParNameMWPhysicalValue(DtmMethodArgument arg)
+      {
+         return "PhysicalPressureAndHeightValues_Value1";
+      }
+
+      /// <summary>
+      /// Parametername der Einheit des physikalischen Messwerts
+      /// </summary>
+      [UsedVariables("DeviceUnits_PhysicalValueUnit")]
+      [UsedFunctions("")]
+      [DtmFunction("Parametername der Einheit des physikalischen Messwerts")]
+      public string GetParNameMWPhysicalValueUnit(DtmMethodArgument arg)
+      {
+         return "DeviceUnits_PhysicalValueUnit";
+      }
+
+      /// <summary>
+      /// Parametername des Status des physikalischen Messwerts
+      /// </summary>
+      [UsedVariables("PhysicalPressureAndHeightValues_Status1")]
+      [UsedFunctions("")]
+      [DtmFunction("Parametername des Status des physikalischen Messwerts")]
+      public string GetParNameMWPhysicalValueStatus(DtmMethodArgument arg)
+      {
+         return "PhysicalPressureAndHeightValues_Status1";
       }
 
       /// <summary>

@@ -1,12 +1,5 @@
 using System.Collections.Generic;
 
-using DeviceDescription;
-using DtmContext;
-using ZALVAREN.EddDtmSuite.Runtime.DtmFunctions;
-using ZALVAREN.EddDtmSuite.Runtime.DtmVariables;
-using ZALVAREN.EddDtmSuite.Runtime.DtmErrorMessages;
-using ZALVAREN.EddDtmSuite.Runtime.DtmMethods.EddMethodArgument;
-using ZALVARENDeviceId;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary

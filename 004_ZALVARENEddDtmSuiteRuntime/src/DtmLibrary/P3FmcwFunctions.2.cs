@@ -1,5 +1,4 @@
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
-    using ZALVAREN.EddDtmSuite.Runtime.Common.DeviceDescription;
     using System;
 
     public partial class P3FmcwFunctions : P3Functions {

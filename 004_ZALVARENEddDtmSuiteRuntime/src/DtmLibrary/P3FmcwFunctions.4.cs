@@ -4,13 +4,10 @@ using System.Collections.Generic;
 
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.EnumExtension;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.XmlConversion;
 using System.Diagnostics;
 using System.Xml;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceCommunication;
 using System.Web;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
@@ -157,7 +154,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				list.Items.Add(new SelctionListItem(1002, arg.Dictionary.Text("martin_sId_239")));//Kaltstart
 				// The extra reset is offered only to the service user and only in the normal list,
 				// not in the maximal enum list.
-				if (arg.Context.DtmUser == DtmContext.DtmUsers.DtmUserService)
+				if (arg.Context.DtmUser == DtmContext.DtmUsers.ServiceEbene1)
 					list.Items.Add(new SelctionListItem(5010, arg.Dictionary.Text("peter_sId_131001_090346")));//Sicherheitsparameter rücksetzen
 				}
 			
@@ -414,7 +411,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				// the edited status; otherwise no message is set.
 				if (entry.CurrentValue != entry.ImportValue)
 					{
-					if (arg.Variables.GetVariable("FirmwareVersion").Status == InstanceVariables.InstanceDataStatusTypes.InstanceDataStatusEdited)
+					if (arg.Variables.GetVariable("FirmwareVersion").Status == InstanceVariables.InstanceDataStatusTypes.validModified)
 						{
 						entry.Message = arg.Dictionary.Text("jonas_sId_22");
 						// Importing from another platform appends a second hint line to the
@@ -424,7 +421,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 							// Hinweis für einen Import von einem Gerät einer anderen Plattform
 							entry.Message = entry.Message + Environment.NewLine + arg.Dictionary.Text("peter_sId_111215_144434");
 							}
-						entry.MessageType = DtmMethodsBase.ImportCheckItem.MessageKind.Hint;
+						entry.MessageType = 1;
 						entry.Compatibility = DtmMethodsBase.ImportCheckItem.CompatibilityState.warning;
 						}
 					}
@@ -579,7 +576,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					continue;
 
 				// not if only default in import variable
-				if (var.Status == InstanceVariables.InstanceDataStatusTypes.InstanceDataStatusDefault)
+				if (var.Status == InstanceVariables.InstanceDataStatusTypes.defaultData)
 					continue;
 
 				// only variables that should be imported
@@ -602,7 +599,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				// special cases for internal only parameter L
 				if ((string)par.GetPropertyValue("ParameterClass", "") == "L")
 					{
-					if (var.Status == InstanceVariables.InstanceDataStatusTypes.InstanceDataStatusNeverRead)
+					if (var.Status == InstanceVariables.InstanceDataStatusTypes.defaultData)
 						continue;
 					}
 
@@ -644,7 +641,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 				// paramter with other platform number
 				if ((importSubDevice.Plattform != deviceSubDevice.Plattform)//must be checked before the instance status!!
-					&& (var.Status == InstanceVariables.InstanceDataStatusTypes.InstanceDataStatusNeverRead))
+					&& (var.Status == InstanceVariables.InstanceDataStatusTypes.defaultData))
 					{
 					targetVar.ValueStr = var.ValueStr;
 					}
@@ -657,7 +654,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 						// False signal values are copied, the modified flag is cleared and the
 						// status is set to edited instead of marked offline changed.
 						targetVar.ResetModified();
-						targetVar.Status = InstanceVariables.InstanceDataStatusTypes.InstanceDataStatusEdited;
+						targetVar.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 						}
 					// Reseting modified HART address leads to a missing update of the PV/SV header icon, so a DD function is used to update directly
 					else if (var.ID == "HartAddress")
@@ -740,9 +737,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			// their default status.
 			if (IsOnline(arg))
 				{
-				if ((arg.Variables.GetVariable("FalseSignalManualAction_Distance").Status != InstanceVariables.InstanceDataStatusTypes.InstanceDataStatusDefault)
-				&& (arg.Variables.GetVariable("FalseSignalManualEntriesAction_Beginning").Status != InstanceVariables.InstanceDataStatusTypes.InstanceDataStatusDefault)
-				&& (arg.Variables.GetVariable("FalseSignalManualEntriesAction_Ending").Status != InstanceVariables.InstanceDataStatusTypes.InstanceDataStatusDefault))
+				if ((arg.Variables.GetVariable("FalseSignalManualAction_Distance").Status != InstanceVariables.InstanceDataStatusTypes.defaultData)
+				&& (arg.Variables.GetVariable("FalseSignalManualEntriesAction_Beginning").Status != InstanceVariables.InstanceDataStatusTypes.defaultData)
+				&& (arg.Variables.GetVariable("FalseSignalManualEntriesAction_Ending").Status != InstanceVariables.InstanceDataStatusTypes.defaultData))
 					enabled = true;
 				}
 			return enabled;

@@ -11,7 +11,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// <summary>
     /// Methods for P3 FMCW devices
     /// </summary>
-    public class P3FmcwFunctions : P3Functions
+    public partial class P3FmcwFunctions : P3Functions
     {
         /// <summary>
         /// Picks the dynamic-value node that feeds the simulation display of a PA function block.
@@ -562,7 +562,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 arg.Variables.GetVariable("LastModificationDate").ValueDbl = 0;
             }
             //Status auf InSync setzen
-            arg.Variables.GetVariable("LastModificationDate").Status = InstanceVariables.InstanceDataStatusTypes.InSync;
+            arg.Variables.GetVariable("LastModificationDate").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
         }
         #endregion  // Modifikationszeit
 
@@ -593,35 +593,35 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 var.ValueStr = "";
                 // OffSync marks the emptied value as not matching the device, so it is treated as
                 // needing a fresh read rather than as a valid empty value.
-                var.Status = InstanceVariables.InstanceDataStatusTypes.OffSync;
+                var.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
             }
 
             var = (InstanceVariable)arg.Variables.GetVariable("EchoData");
             if (var != null)
             {
                 var.ValueStr = "";
-                var.Status = InstanceVariables.InstanceDataStatusTypes.OffSync;
+                var.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
             }
 
             var = (InstanceVariable)arg.Variables.GetVariable("ComparisonEchoCurve");
             if (var != null)
             {
                 var.ValueStr = "";
-                var.Status = InstanceVariables.InstanceDataStatusTypes.OffSync;
+                var.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
             }
 
             var = (InstanceVariable)arg.Variables.GetVariable("ComparisonEchoData");
             if (var != null)
             {
                 var.ValueStr = "";
-                var.Status = InstanceVariables.InstanceDataStatusTypes.OffSync;
+                var.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
             }
 
             var = (InstanceVariable)arg.Variables.GetVariable("EventHistory");
             if (var != null)
             {
                 var.ValueStr = "";
-                var.Status = InstanceVariables.InstanceDataStatusTypes.OffSync;
+                var.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
             }
             return true;
         }

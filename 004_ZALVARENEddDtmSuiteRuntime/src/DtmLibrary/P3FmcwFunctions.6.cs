@@ -3,25 +3,17 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.BuiltinSpecificFunctions;
-using ZALVAREN.EddDtmSuite.Runtime.DtmSpecificFunctions;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLinearization;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
-using ZALVAREN.EddDtmSuite.Runtime.HartCmd;
-using ZALVAREN.EddDtmSuite.Runtime.HartProtocol;
-using ZALVAREN.EddDtmSuite.Runtime.TextStorage;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.VvoMessageBox;
-using FlumeLinearizationFdt12;
-using EnvironmentSpecificFunctions;
+using static ZALVAREN.EddDtmSuite.Runtime.VvoMessageBox;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
     /// <summary>  Abgeleitetes Function-Objekt für P3 FMCW Devices  </summary>
-    public class P3FmcwFunctions : P3Functions
+    public partial class P3FmcwFunctions : P3Functions
     {
 
         [DtmFunction("")]            
@@ -369,7 +361,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             varScalingUnitGroup.ValueInt = unitSelValue;
             // The group is derived from the unit, not edited by the user, so it is marked
             // NotChanged and unmodified. This keeps it from counting as a pending change.
-            varScalingUnitGroup.Status = InstanceVariables.InstanceDataStatusTypes.NotChanged;
+            varScalingUnitGroup.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             varScalingUnitGroup.Modified = 0;
             return true;
         }
@@ -512,7 +504,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // The preset selection is marked NotChanged so that opening the page does not count as
             // a user edit.
             arg.Variables.GetVariable("FalseSignalFunctionSel").ValueInt = 1;
-            arg.Variables.GetVariable("FalseSignalFunctionSel").Status = InstanceVariables.InstanceDataStatusTypes.NotChanged;
+            arg.Variables.GetVariable("FalseSignalFunctionSel").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
         }
 
 
@@ -709,7 +701,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 // Only an unchanged value still holds what was read from the device. A value the
                 // user edited is not copied into the simulation.
-                if (measuredValue.Status == InstanceVariables.InstanceDataStatusTypes.NotChanged)
+                if (measuredValue.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                 {
                     double newVal = measuredValue.ValueDbl;
                     // The selection IDs match those in GetMeasuredValueVariable. Each one copies
@@ -847,13 +839,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 // A passing value clears only an earlier error status; other statuses stay as they
                 // are.
-                if (vLevel_Scaling_MinScaledValue.Status == InstanceVariables.InstanceDataStatusTypes.ComplexGotError)
-                    vLevel_Scaling_MinScaledValue.Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+                if (vLevel_Scaling_MinScaledValue.Status == InstanceVariables.InstanceDataStatusTypes.invalidModified)
+                    vLevel_Scaling_MinScaledValue.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
             }
             else
             {
                 // Modified is set so the invalid value stays marked for the user.
-                vLevel_Scaling_MinScaledValue.Status = InstanceVariables.InstanceDataStatusTypes.ComplexGotError;
+                vLevel_Scaling_MinScaledValue.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
                 vLevel_Scaling_MinScaledValue.Modified = 1;
             }
 
@@ -861,12 +853,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             arg.ValueToCheck = vLevel_Scaling_MinScaledValue.ValueStr;
             if (ScalingMaxValidation(arg))
             {
-                if (vLevel_Scaling_MinScaledValue.Status == InstanceVariables.InstanceDataStatusTypes.ComplexGotError)
-                    vLevel_Scaling_MinScaledValue.Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+                if (vLevel_Scaling_MinScaledValue.Status == InstanceVariables.InstanceDataStatusTypes.invalidModified)
+                    vLevel_Scaling_MinScaledValue.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
             }
             else
             {
-                vLevel_Scaling_MinScaledValue.Status = InstanceVariables.InstanceDataStatusTypes.ComplexGotError;
+                vLevel_Scaling_MinScaledValue.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
                 vLevel_Scaling_MinScaledValue.Modified = 1;
             }
             return true;
@@ -927,11 +919,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 // A valid input sets the status back to Changed, which also clears an earlier
                 // ComplexGotError.
-                arg.Variables.GetVariable("LinarizationCurve_VesselHeight").Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Changed;
+                arg.Variables.GetVariable("LinarizationCurve_VesselHeight").Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified;
             }
             else
             {
-                arg.Variables.GetVariable("LinarizationCurve_VesselHeight").Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.ComplexGotError;
+                arg.Variables.GetVariable("LinarizationCurve_VesselHeight").Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified;
                 // Limits are shown with up to three decimals and no trailing zeros. Example: 0.5
                 // and 30 give "0.5...30".
                 arg.OutParameter = arg.Dictionary.Text("mira_sId_31", string.Format("{0:0.###}", rangeMin) + "..." + string.Format("{0:0.###}", rangeMax));  //Gültiger Wertebereich: 

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
-using ZALVAREN.EddDtmSuite.Runtime.DtmProperties;
-using ZALVAREN.EddDtmSuite.Runtime.ProtocolGeneral;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
@@ -76,11 +74,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 // Marking the variable OK clears any OUTSIDE_LIMITS status left from an earlier
                 // rejected entry.
-                arg.Variables.GetVariable("LinarizationCurve_SensorZeroToVesselTopDistance").Status = InstanceDataStatusTypes.OK;
+                arg.Variables.GetVariable("LinarizationCurve_SensorZeroToVesselTopDistance").Status = InstanceDataStatusTypes.allDataLoaded;
             }
             else
             {
-                arg.Variables.GetVariable("LinarizationCurve_SensorZeroToVesselTopDistance").Status = InstanceDataStatusTypes.OUTSIDE_LIMITS;
+                arg.Variables.GetVariable("LinarizationCurve_SensorZeroToVesselTopDistance").Status = InstanceDataStatusTypes.invalidModified;
                 // The message shows the allowed range in the user's unit with at most three
                 // decimals. For example, limits 0.5 and 12.25 are shown as "0.5...12.25".
                 arg.OutParameter = arg.Dictionary.Text("editorA_sId_31", string.Format("{0:0.###}", minValue) + "..." + string.Format("{0:0.###}", maxValue));
@@ -542,7 +540,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             item.Items.Add(new MvItemInfo("ResetUserMinMaxLevelDistance", "", arg.Dictionary.Text("editorB_sId_120417_083742"), MvItemInfo.ContolTypeSelection.button));
             // Only the Service user also sees the service min/max values, placed under an extra
             // label. The service values have no reset button here.
-            if (arg.Context.DtmUser == DtmUsers.Service)
+            if (arg.Context.DtmUser == DtmUsers.ServiceEbene1)
             {
                 item.Items.Add(new MvItemInfo("Label", arg.Dictionary.Text("editorB_sId_120417_083503"), MvItemInfo.ContolTypeSelection.label));
                 item.Items.Add(new MvItemInfo("ServiceMinMaxLevelDistance_MinValue", arg.Dictionary.Text("editorB_sId_120423_091530")));
@@ -560,7 +558,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             item.Items.Add(new MvItemInfo("UserMinMaxLevelReliability_MaxValueTime", arg.Dictionary.Text("editorB_sId_120417_081229")));
             item.Items.Add(new MvItemInfo("ResetUserMinMaxLevelReliability", "", arg.Dictionary.Text("editorB_sId_120417_083742"), MvItemInfo.ContolTypeSelection.button));
             // The same Service-only rule applies to the reliability peak values.
-            if (arg.Context.DtmUser == DtmUsers.Service)
+            if (arg.Context.DtmUser == DtmUsers.ServiceEbene1)
             {
                 item.Items.Add(new MvItemInfo("Label", arg.Dictionary.Text("editorB_sId_120417_083503"), MvItemInfo.ContolTypeSelection.label));
                 item.Items.Add(new MvItemInfo("ServiceMinMaxLevelReliability_MinValue", arg.Dictionary.Text("editorB_sId_120417_081132")));
@@ -578,7 +576,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             item.Items.Add(new MvItemInfo("UserMinMaxElectronicTemperature_MaxValueTime", arg.Dictionary.Text("editorB_sId_259")));
             item.Items.Add(new MvItemInfo("ResetUserMinMaxElectronicTemperature", "", arg.Dictionary.Text("editorB_sId_120417_083742"), MvItemInfo.ContolTypeSelection.button));
             // The same Service-only rule applies to the temperature peak values.
-            if (arg.Context.DtmUser == DtmUsers.Service)
+            if (arg.Context.DtmUser == DtmUsers.ServiceEbene1)
             {
                 item.Items.Add(new MvItemInfo("Label", arg.Dictionary.Text("editorB_sId_120417_083503"), MvItemInfo.ContolTypeSelection.label));
                 item.Items.Add(new MvItemInfo("ServiceMinMaxElectronicTemperature_MinValue", arg.Dictionary.Text("editorB_sId_120423_092009")));

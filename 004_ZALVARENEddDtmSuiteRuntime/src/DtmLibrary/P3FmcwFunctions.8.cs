@@ -1,10 +1,7 @@
 #region Using-Direktiven
 
 using System;
-using ZALVAREN.EddDtmSuite.Runtime.DDVariables;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DtmServices;
-using ZALVAREN.EddDtmSuite.Runtime.DtmServices.EnumValueFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using InstanceDataStatusTypes = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes;
 
@@ -12,7 +9,7 @@ using InstanceDataStatusTypes = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceV
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
-    public class P3FmcwFunctions : P3Functions
+    public partial class P3FmcwFunctions : P3Functions
     {
         #region DtmMethodes
 
@@ -502,7 +499,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // The status is set to Modified on both paths, including the fallback 0, so the value
             // always counts as changed after a read.
             arg.Variables.GetVariable("CalibrationDate").Status =
-                InstanceDataStatusTypes.Modified;
+                InstanceDataStatusTypes.validModified;
         }
 
         #endregion

@@ -9,7 +9,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// names, the visibility checks and the two parameter numbers depend on the context or on
     /// variable values.
     /// </summary>
-    public class P3FmcwFunctions : P3Functions
+    public partial class P3FmcwFunctions : P3Functions
     {
         public P3FmcwFunctions() : 
                 base()
@@ -162,7 +162,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // devices use function block 1 output scale parameters. Every other bus type falls
             // back to the Level_Scaling parameters. The three methods that follow use the same
             // mapping, so all four should stay in step.
-            ZalvarenSubDeviceId id = new ZalvarenSubDeviceId((Int64)arg.Context.DeviceTypeId);
+            ZalvarenSubDeviceId id = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
             switch (id.BusType)
             {
                 case ZalvarenSubDeviceId.BusTypes.pb:
@@ -191,7 +191,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             string par = "";
             // Same bus mapping as GetParNameScalingUnit. Here the non-fieldbus default is the
             // number of decimal places shown on the display.
-            ZalvarenSubDeviceId id = new ZalvarenSubDeviceId((Int64)arg.Context.DeviceTypeId);
+            ZalvarenSubDeviceId id = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
             switch (id.BusType)
             {
                 case ZalvarenSubDeviceId.BusTypes.pb:
@@ -219,7 +219,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             string par = "";
             // Same bus mapping as GetParNameScalingUnit, giving the low end of the output scale.
-            ZalvarenSubDeviceId id = new ZalvarenSubDeviceId((Int64)arg.Context.DeviceTypeId);
+            ZalvarenSubDeviceId id = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
             switch (id.BusType)
             {
                 case ZalvarenSubDeviceId.BusTypes.pb:
@@ -247,7 +247,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             string par = "";
             // Same bus mapping as GetParNameScalingUnit, giving the high end of the output scale.
-            ZalvarenSubDeviceId id = new ZalvarenSubDeviceId((Int64)arg.Context.DeviceTypeId);
+            ZalvarenSubDeviceId id = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
             switch (id.BusType)
             {
                 case ZalvarenSubDeviceId.BusTypes.pb:
@@ -936,7 +936,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                 // The fieldbus check runs after the curve-type check and overrides it. On FF
                 // devices the assistant is never offered, whatever the curve type.
-                ZalvarenSubDeviceId id = new ZalvarenSubDeviceId((Int64)arg.Context.DeviceTypeId);
+                ZalvarenSubDeviceId id = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
                 if (id.BusType == ZalvarenSubDeviceId.BusTypes.ff)
                 {
                     show = false;
@@ -1184,7 +1184,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("IsPuls64")]
         public override bool ConfigPageVisible(ZALVAREN.EddDtmSuite.Runtime.DtmContext context)
         {
-            ZalvarenSubDeviceId id = new ZalvarenSubDeviceId((Int64)context.DeviceTypeId);
+            ZalvarenSubDeviceId id = new ZalvarenSubDeviceId(context.DeviceTypeId);
 
             // The IsPuls64 check comes first and wins over the bus type, so a device it accepts
             // always gets the page.
@@ -1217,7 +1217,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             bool show = false;
             // Unlike LinearizationAssistentAvailable, this reads arg.Context without a null check.
-            ZalvarenSubDeviceId id = new ZalvarenSubDeviceId((Int64)arg.Context.DeviceTypeId);
+            ZalvarenSubDeviceId id = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
 
             // Es gibt keine Zusatzfunktionen bei PULS64
             if (!IsPuls64(id.SubId))

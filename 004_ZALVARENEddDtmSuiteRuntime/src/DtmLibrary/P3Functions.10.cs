@@ -4,7 +4,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
 	using System.Xml;
 	using System.Linq;
 	using ZALVAREN.EddDtmSuite.Runtime;
-	using ZALVAREN.EddDtmSuite.Runtime.DD;
 	using ZALVAREN.EddDtmSuite.Runtime.Text;
 
 	

@@ -1,12 +1,7 @@
 using System;
 using System.Collections.Generic;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Compiler;
-using ZALVAREN.EddDtmSuite.Runtime.CommunicationAccess;
-using ZALVAREN.EddDtmSuite.Runtime.DtmAccess;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceBrowser;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceTest;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
@@ -321,7 +316,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if (variable != null)
             {
                 // Only a Good status is trusted for the bit test.
-                if (variable.Status == InstanceVariables.InstanceDataStatusTypes.Good)
+                if (variable.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                 {
                     // The alarm summary is read as its decimal string. A value that int.Parse
                     // cannot read throws here instead of falling back to "---".

@@ -4,19 +4,8 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using System.Xml;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceSelection;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.EddInfrastructure;
-using ZALVAREN.EddDtmSuite.Runtime.Events;
-using ZALVAREN.EddDtmSuite.Runtime.Exceptions;
-using ZALVAREN.EddDtmSuite.Runtime.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.Runtime.Offline;
-using ZALVAREN.EddDtmSuite.Runtime.Runtime.Online;
-using ZALVAREN.EddDtmSuite.Runtime.Runtime.SemiOnline;
-using ZALVAREN.EddDtmSuite.Runtime.Runtime.TypeData;
-using ZALVAREN.EddDtmSuite.Runtime.TextStorage;
-using ZALVAREN.EddDtmSuite.Runtime.Utility;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
@@ -131,7 +120,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             switch (arg.Variables.GetVariable(TrendRecordModeName).ValueInt)
             {
                 case 0:
-                    result = DocumentationUtil.FormattedVariableValue(arg.Variables.GetVariable(TrendRecordSampleTimeName), arg.Context, arg.Variables, arg.ParameterList.Items.GetItemByName(TrendRecordSampleTimeName), arg.Dictionary);
+                    result = DocumentationUtil.FormattedVariableValue(TrendRecordSampleTimeName, arg);
                     // The fallback is used only when the formatter returns nothing. The sample
                     // time is in milliseconds here, so 1500 is shown as "1.5 s".
                     if (result == "") result = (arg.Variables.GetVariable(TrendRecordSampleTimeName).ValueDbl / 1000.0).ToString("0.0") + " s";
@@ -140,7 +129,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     result = arg.Dictionary.Text("2245");
                     break;
                 case 2:
-                    result = DocumentationUtil.FormattedVariableValue(arg.Variables.GetVariable(TrendRecordSampleTimeName), arg.Context, arg.Variables, arg.ParameterList.Items.GetItemByName(TrendRecordSampleTimeName), arg.Dictionary);
+                    result = DocumentationUtil.FormattedVariableValue(TrendRecordSampleTimeName, arg);
                     if (result == "") result = (arg.Variables.GetVariable(TrendRecordSampleTimeName).ValueDbl / 1000.0).ToString("0.0") + " s";
                     break;
             }
@@ -539,7 +528,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             switch (arg.Variables.GetVariable(EchoStorageRecordModeName).ValueInt)
             {
                 case 0:
-                    result = DocumentationUtil.FormattedVariableValue(arg.Variables.GetVariable(EchoStorageRecordTimeName), arg.Context, arg.Variables, arg.ParameterList.Items.GetItemByName(EchoStorageRecordTimeName), arg.Dictionary);
+                    result = DocumentationUtil.FormattedVariableValue(EchoStorageRecordTimeName, arg);
                     // The echo-curve sample time is printed as stored, with no division, so 60
                     // becomes "60.0 s".
                     if (result == "") result = (arg.Variables.GetVariable(EchoStorageRecordTimeName).ValueDbl).ToString("0.0") + " s";
@@ -548,7 +537,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     result = arg.Dictionary.Text("2245");
                     break;
                 case 2:
-                    result = DocumentationUtil.FormattedVariableValue(arg.Variables.GetVariable(EchoStorageRecordTimeName), arg.Context, arg.Variables, arg.ParameterList.Items.GetItemByName(EchoStorageRecordTimeName), arg.Dictionary);
+                    result = DocumentationUtil.FormattedVariableValue(EchoStorageRecordTimeName, arg);
                     if (result == "") result = (arg.Variables.GetVariable(EchoStorageRecordTimeName).ValueDbl).ToString("0.0") + " s";
                     break;
             }

@@ -25,7 +25,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // The result is written as an online value only when both source parts came from the
             // device; otherwise it is kept offline, so the page does not show a computed value as
             // if it had been read.
-            if (arg.Variables.GetVariable("DaylightSavingStart_Hour").Status == InstanceVariables.InstanceDataStatusTypes.Online && arg.Variables.GetVariable("DaylightSavingStart_Minute").Status == InstanceVariables.InstanceDataStatusTypes.Online)
+            if (arg.Variables.GetVariable("DaylightSavingStart_Hour").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded && arg.Variables.GetVariable("DaylightSavingStart_Minute").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                 arg.Variables.GetVariable("DaylightSavingStartTime").SetOnlineValue(tmpDaylightSavingStartTime);
             else
                 arg.Variables.GetVariable("DaylightSavingStartTime").SetOfflineValue(tmpDaylightSavingStartTime);
@@ -33,7 +33,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             int tmpDaylightSavingEndTime = arg.Variables.GetVariable("DaylightSavingEnd_Hour").ValueInt * 3600 + arg.Variables.GetVariable("DaylightSavingEnd_Minute").ValueInt * 60;
             // The end time also checks the status of the start-time hour and minute, not the
             // end-time ones.
-            if (arg.Variables.GetVariable("DaylightSavingStart_Hour").Status == InstanceVariables.InstanceDataStatusTypes.Online && arg.Variables.GetVariable("DaylightSavingStart_Minute").Status == InstanceVariables.InstanceDataStatusTypes.Online)
+            if (arg.Variables.GetVariable("DaylightSavingStart_Hour").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded && arg.Variables.GetVariable("DaylightSavingStart_Minute").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                 arg.Variables.GetVariable("DaylightSavingEndTime").SetOnlineValue(tmpDaylightSavingEndTime);
             else
                 arg.Variables.GetVariable("DaylightSavingEndTime").SetOfflineValue(tmpDaylightSavingEndTime);
@@ -319,7 +319,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             // The status is set to online before the message is parsed, so it stays online even
             // when the message holds no Simulation element or parsing throws.
-            arg.Variables.GetVariable("Simulation_MeasuredValueSelection").Status = InstanceVariables.InstanceDataStatusTypes.Online;
+            arg.Variables.GetVariable("Simulation_MeasuredValueSelection").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
             XmlDocument xmldoc = new XmlDocument();
             xmldoc.LoadXml(messageString);

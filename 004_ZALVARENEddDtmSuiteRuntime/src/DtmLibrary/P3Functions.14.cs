@@ -4,13 +4,11 @@
 using System.Collections.Generic;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.Configurations;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 using System;
 using System.Linq;
 using System.Globalization;
 using System.Xml;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Variable;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Table;
 
 #endregion
@@ -357,7 +355,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public bool AssistantNextButtonEnabled_SetupAssistFinish(DtmMethodArgument arg)
         {
             // Next is allowed for any status other than Invalid, including Default.
-            return !(arg.Variables.GetVariable("SetupAssist_Note").Status == InstanceDataStatusTypes.Invalid);
+            return !(arg.Variables.GetVariable("SetupAssist_Note").Status == InstanceDataStatusTypes.invalidModified);
         }
 
         [DtmFunction("Vorbelegung des Parameters 'Gerätecode' beim Aufruf des Assistenten")]
@@ -442,7 +440,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // A Default status on LinAssistentMode marks the first run of the assistant. On
                 // that run the gauge mode, mode and vessel type are seeded, and the status is
                 // switched to User further down.
-                if (arg.Variables.GetVariable("LinAssistentMode").Status == InstanceDataStatusTypes.Default)
+                if (arg.Variables.GetVariable("LinAssistentMode").Status == InstanceDataStatusTypes.defaultData)
                 {
                     arg.Variables.GetVariable("LinAssist_Gauge_Mode").ValueInt = 0;
                     arg.Variables.GetVariable("LinAssistentMode").ValueInt = (int)LinSelectionPara.TankCalculation;
@@ -518,7 +516,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             // The vessel sizes are converted once, from the HART unit 45 mapping
                             // to the vessel type unit. The status is then set to User, so a later
                             // visit does not convert them again and scale the values twice.
-                            if (arg.Variables.GetVariable("LinAssistentMode").Status == InstanceDataStatusTypes.Default)
+                            if (arg.Variables.GetVariable("LinAssistentMode").Status == InstanceDataStatusTypes.defaultData)
                             {
                                 //convert the Unit for vessel characteristics:
                                 int unitFrom = UnitList.GetUnitCodeFromHart(45, arg.Context);
@@ -533,7 +531,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                 val = arg.Variables.GetVariable("LinAssist_VesselSizeInnerHeight").ValueDbl;
                                 arg.Variables.GetVariable("LinAssist_VesselSizeInnerHeight").ValueDbl = unitList.ConvertUnit(val, unitFrom, unitTo);
 
-                                arg.Variables.GetVariable("LinAssistentMode").Status = InstanceDataStatusTypes.User;
+                                arg.Variables.GetVariable("LinAssistentMode").Status = InstanceDataStatusTypes.validModified;
                             }
                         }
                         break;
@@ -571,7 +569,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             // Reading the selection resets its status and modified flag, so the change is treated
             // as consumed by this refresh.
-            arg.Variables.GetVariable("ModbusRegisterList").Status = InstanceDataStatusTypes.Idle;
+            arg.Variables.GetVariable("ModbusRegisterList").Status = InstanceDataStatusTypes.defaultData;
             arg.Variables.GetVariable("ModbusRegisterList").Modified = 0;
             TableValues ret = new TableValues(numcols, numrows);
 

@@ -2,8 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.CompareEngine.ZalvarenEvaluation;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
@@ -178,7 +177,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // together with Modified 0 keeps the derived group from appearing as a pending
                 // change.
                 TargetInstanceVariable.ValueInt = (int)ScalingGroup;
-                TargetInstanceVariable.Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.ProgValid;
+                TargetInstanceVariable.Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 TargetInstanceVariable.Modified = 0;
                 }
             }

@@ -1,22 +1,9 @@
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using DeviceDescription;
-using DeviceDefinitions;
 using System;
 using System.Collections.Generic;
-using DtmServices;
-using Eth.Signalbeutel;
 using Newtonsoft.Json;
-using ZALVAREN.SensorFirmware.Runtime.DeviceVariableLibrary;
-using ZALVAREN.PhysicalUnits;
-using EnvironmentSpecificFunctions;
-using DeviceCommDriver.Conditions;
-using ZALVAREN.UnitObjects;
-using ZALVAREN.EddDtmSuite.Runtime.DddLibrary;
-using ZALVAREN.BD_Methods;
-using DD.BuiltInFunctions;
 using System.Windows.Forms;
 using System.Drawing.Design;
-using ZALVAREN.Flume;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {

@@ -14,15 +14,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
     using System.Web;
     using System.Windows.Forms;
     using System.Xml;
-    using ZALVAREN.EddDtmSuite.Runtime.CommServices;
     using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
     using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-    using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.P2;
     using ZALVAREN.EddDtmSuite.Runtime.GUI;
-    using ZALVAREN.EddDtmSuite.Runtime.HmdLibrary;
-    using ZALVAREN.EddDtmSuite.Runtime.TypeSupport;
     using ZALVAREN.EddDtmSuite.Runtime.Variables;
-    using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+    using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
     
     #endregion
     
@@ -45,12 +41,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
             // A leading blank line separates this block from earlier summary content. The trailing
             // newlines on some values group the lines that follow.
             asmsI = new AssistantSummaryItem();
-            asmsI.ItemType = AssistantSummaryItem.SummaryType.PLAIN;
+            asmsI.ItemType = AssistantSummaryItem.SummaryType.Text;
             asmsI.Label = endOfLine;
             arList.Add(asmsI);
 
             asmsI = new AssistantSummaryItem();
-            asmsI.ItemType = AssistantSummaryItem.SummaryType.PLAIN;
+            asmsI.ItemType = AssistantSummaryItem.SummaryType.Text;
             Parameter par = arg.ParameterList.Items.GetItemByName(GetParNameTrendRecordedValues());
             asmsI.Label = arg.Dictionary.Text((string)par.GetPropertyValue("LabelId", "", "", arg));
             int function = (int)arg.Variables.GetVariable(GetParNameTrendRecordedValues()).ValueInt;
@@ -58,12 +54,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
             arList.Add(asmsI);
 
             asmsI = new AssistantSummaryItem();
-            asmsI.ItemType = AssistantSummaryItem.SummaryType.PLAIN;
+            asmsI.ItemType = AssistantSummaryItem.SummaryType.Text;
             asmsI.Label = arg.Dictionary.Text("author1_sId_1");
             arList.Add(asmsI);
 
             asmsI = new AssistantSummaryItem();
-            asmsI.ItemType = AssistantSummaryItem.SummaryType.PLAIN;
+            asmsI.ItemType = AssistantSummaryItem.SummaryType.Text;
             par = arg.ParameterList.Items.GetItemByName("DeviceTrendSampleTimeCheck");
             asmsI.Label = StrM2 + arg.Dictionary.Text((string)par.GetPropertyValue("LabelId", "", "", arg));
             if (arg.Variables.GetVariable("DeviceTrendSampleTimeCheck").ValueInt != 0)
@@ -73,7 +69,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
             arList.Add(asmsI);
 
             asmsI = new AssistantSummaryItem();
-            asmsI.ItemType = AssistantSummaryItem.SummaryType.PLAIN;
+            asmsI.ItemType = AssistantSummaryItem.SummaryType.Text;
             par = arg.ParameterList.Items.GetItemByName("DeviceTrendConditionBasedCheck");
             asmsI.Label = StrM2 + arg.Dictionary.Text((string)par.GetPropertyValue("LabelId", "", "", arg));
             if (arg.Variables.GetVariable("DeviceTrendConditionBasedCheck").ValueInt != 0)
@@ -88,7 +84,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
             string Unit = el.Unit(arg.Variables.GetVariable("TrendTriggerUnit").ValueInt);
 
             asmsI = new AssistantSummaryItem();
-            asmsI.ItemType = AssistantSummaryItem.SummaryType.PLAIN;
+            asmsI.ItemType = AssistantSummaryItem.SummaryType.Text;
             par = arg.ParameterList.Items.GetItemByName("DeviceTrendConditionDifferenceCheck");
             asmsI.Label = StrM2 + arg.Dictionary.Text((string)par.GetPropertyValue("LabelId", "", "", arg));
             // The difference value is shown only when condition-based recording is also enabled. A
@@ -100,7 +96,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
             arList.Add(asmsI);
 
             asmsI = new AssistantSummaryItem();
-            asmsI.ItemType = AssistantSummaryItem.SummaryType.PLAIN;
+            asmsI.ItemType = AssistantSummaryItem.SummaryType.Text;
             par = arg.ParameterList.Items.GetItemByName("DeviceTrendConditionStartCheck");
             asmsI.Label = arg.Dictionary.Text((string)par.GetPropertyValue("LabelId", "", "", arg));
             // Start and stop lines are likewise shown only together with condition-based
@@ -112,7 +108,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
             arList.Add(asmsI);
 
             asmsI = new AssistantSummaryItem();
-            asmsI.ItemType = AssistantSummaryItem.SummaryType.PLAIN;
+            asmsI.ItemType = AssistantSummaryItem.SummaryType.Text;
             par = arg.ParameterList.Items.GetItemByName("DeviceTrendConditionStopCheck");
             asmsI.Label = arg.Dictionary.Text((string)par.GetPropertyValue("LabelId", "", "", arg));
             if (arg.Variables.GetVariable("DeviceTrendConditionStopCheck").ValueInt != 0 && arg.Variables.GetVariable("DeviceTrendConditionBasedCheck").ValueInt != 0)
@@ -122,7 +118,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
             arList.Add(asmsI);
 
             asmsI = new AssistantSummaryItem();
-            asmsI.ItemType = AssistantSummaryItem.SummaryType.PLAIN;
+            asmsI.ItemType = AssistantSummaryItem.SummaryType.Text;
             par = arg.ParameterList.Items.GetItemByName("DeviceTrendMemoryCheck");
             asmsI.Label = arg.Dictionary.Text((string)par.GetPropertyValue("LabelId", "", "", arg));
             if (arg.Variables.GetVariable("DeviceTrendMemoryCheck").ValueInt != 0)
@@ -290,7 +286,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
         public virtual void PostEditDeviceVariableCodeForPV(DtmMethodArgument arg) {
             // A changed PV assignment marks channel 1's range limits as changed, so they are
             // treated as pending together with the new PV.
-            if (arg.Variables.GetVariable("HartDynamicVariableChannel_DeviceVariableCodeForPV").Status == InstanceDataStatusTypes.OfflineChanged) {
+            if (arg.Variables.GetVariable("HartDynamicVariableChannel_DeviceVariableCodeForPV").Status == InstanceDataStatusTypes.validModified) {
                 arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MinRange").SetOfflineChanged();
                 arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MaxRange").SetOfflineChanged();
             }
@@ -299,7 +295,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
         [DtmFunction("Post Edit für die Auswahl des Zweiten HART-Wert(SV)"), UsedVariables("HartDynamicVariableChannel_DeviceVariableCodeForSV,AnalogChannel2_AdjustmentConfig_MinRange,AnalogChannel2_AdjustmentConfig_MaxRange"), UsedFunctions("")]
         public virtual void PostEditDeviceVariableCodeForSV(DtmMethodArgument arg) {
             // Same as for PV, but a changed SV assignment marks channel 2's range limits.
-            if (arg.Variables.GetVariable("HartDynamicVariableChannel_DeviceVariableCodeForSV").Status == InstanceDataStatusTypes.OfflineChanged) {
+            if (arg.Variables.GetVariable("HartDynamicVariableChannel_DeviceVariableCodeForSV").Status == InstanceDataStatusTypes.validModified) {
                 arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MinRange").SetOfflineChanged();
                 arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MaxRange").SetOfflineChanged();
             }

@@ -1,20 +1,15 @@
 using System;
 using System.Collections.Generic;
 using ZALVAREN.EddDtmSuite;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContextItems.Communication;
-using ZALVAREN.EddDtmSuite.Runtime.DtmDictionary;
-using ZALVAREN.EddDtmSuite.Runtime.DtmUserDocumentation;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContextItems.Communication.Codecs;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceMemory;
 using System.Runtime.CompilerServices;
 using ZALVAREN.EddDtmSuite.Runtime.Tank;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
-    public class P3Functions : ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodsBase
+    public partial class P3Functions : ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodsBase
     {
         [ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmFunction("Nach einer Änderung der Behälterform, müssen alle Lin.-Parameter auf Default gesetzt werden")]
         [ZALVAREN.EddDtmSuite.UsedVariables("")]
@@ -161,7 +156,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             // This runs only when the value is Adopted. Writing the current value as the online
             // value makes the new display filter count as unchanged and not as a pending edit.
-            if (arg.Variables.GetVariable("ErrorOverviewFilterSelection").Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Adopted)
+            if (arg.Variables.GetVariable("ErrorOverviewFilterSelection").Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified)
             {
                 arg.Variables.GetVariable("ErrorOverviewFilterSelection").SetOnlineValue(arg.Variables.GetVariable("ErrorOverviewFilterSelection").ValueInt);
             }
@@ -329,7 +324,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         withBlock.ValueDbl = 100;
 
                     // Each point is marked Adopted, and both arrays are marked after the loop.
-                    withBlock.Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Adopted;
+                    withBlock.Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified;
                 }
 
                 {
@@ -339,29 +334,29 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     else
                         withBlock1.ValueDbl = 100;
 
-                    withBlock1.Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Adopted;
+                    withBlock1.Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified;
                 }
             }
-            TabX.Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Adopted;
-            TabY.Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Adopted;
+            TabX.Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified;
+            TabY.Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified;
 
             string TD = "";
 
-            // A marker tag in TabX.ValueStr records which kind of curve was saved. Standard leaves
+            // A marker tag in TabX.ValueStr records which kind of curve was saved. Tank calculation leaves
             // the existing text unchanged.
-            switch ((ZALVAREN.EddDtmSuite.Runtime.Tank.LinCurveCalculationTypes)GetLinAssistModeParameter(arg).ValueInt)
+            switch ((LinSelectionPara)GetLinAssistModeParameter(arg).ValueInt)
             {
-                case ZALVAREN.EddDtmSuite.Runtime.Tank.LinCurveCalculationTypes.Standard:
+                case LinSelectionPara.TankCalculation:
                     break;
-                case ZALVAREN.EddDtmSuite.Runtime.Tank.LinCurveCalculationTypes.Manual:
+                case LinSelectionPara.OfflineTable:
                     TD = "<OfflineCurve/>";
                     TabX.ValueStr = TD;
                     break;
-                case ZALVAREN.EddDtmSuite.Runtime.Tank.LinCurveCalculationTypes.Customized:
+                case LinSelectionPara.ImportTable:
                     TD = "<PercentCurve/>";
                     TabX.ValueStr = TD;
                     break;
-                case ZALVAREN.EddDtmSuite.Runtime.Tank.LinCurveCalculationTypes.Online:
+                case LinSelectionPara.OnlineTable:
                     TD = "<OnlineCurve/>";
                     TabX.ValueStr = TD;
                     break;

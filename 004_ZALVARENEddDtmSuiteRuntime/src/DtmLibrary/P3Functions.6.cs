@@ -4,18 +4,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     using System.Collections;
     using System.Collections.Generic;
     using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-    using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
-    using ZALVAREN.EddDtmSuite.Runtime.DtmFunctionLibrary;
-    using ZALVAREN.EddDtmSuite.Runtime.DtmFunctionLibrary.MethodOptionTypes.SpecificFunctionTypes;
-    using ZALVAREN.EddDtmSuite.Runtime.EddbFacade;
-    using ZALVAREN.EddDtmSuite.Runtime.EDDModelEngine;
-    using ZALVAREN.EddDtmSuite.Runtime.EDDModelEngine.GeneratedXmlDeviceModel;
-    using ZALVAREN.EddDtmSuite.Runtime.IOServices;
-    using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
-    using ZALVAREN.EddDtmSuite.Runtime.Variables.TypeVariables;
+    using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
+    using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
    
     /// This function library is considered as the device revision specific library which can be extended by function library v2 or v3 etc.
-    public class P3Functions : DtmMethodsBase
+    public partial class P3Functions : DtmMethodsBase
     {
         /// <summary>
         /// This builds the linearization summary. It starts with a headline and the two vessel
@@ -42,29 +35,29 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             AssistantSummaryItem sumItem = new AssistantSummaryItem();
 
-            sumItem.ItemType = AssistantSummaryItem.SummaryType.Headline;
+            sumItem.ItemType = AssistantSummaryItem.SummaryType.Caption;
             sumItem.Label = arg.Dictionary.Text("writerA_sId_121114_160359");
             retLst.Add(sumItem);
 
             sumItem = new AssistantSummaryItem();
-            sumItem.ItemType = AssistantSummaryItem.SummaryType.ItemValuePair;
+            sumItem.ItemType = AssistantSummaryItem.SummaryType.Value;
             sumItem.Label = arg.Dictionary.Text("writerB_sId_130319_112538");
             sumItem.Value = this.GetFormatedValue(arg.Variables.GetVariable("LinarizationCurve_SensorZeroToVesselTopDistance").ValueDbl, format) + " " + DeviceUnit;
             retLst.Add(sumItem);
 
             sumItem = new AssistantSummaryItem();
-            sumItem.ItemType = AssistantSummaryItem.SummaryType.ItemValuePair;
+            sumItem.ItemType = AssistantSummaryItem.SummaryType.Value;
             sumItem.Label = arg.Dictionary.Text("writerB_sId_130319_114939");
             sumItem.Value = this.GetFormatedValue(arg.Variables.GetVariable("LinarizationCurve_VesselHeight").ValueDbl, format) + " " + DeviceUnit;
             retLst.Add(sumItem);
 
             sumItem = new AssistantSummaryItem();
-            sumItem.ItemType = AssistantSummaryItem.SummaryType.Headline;
+            sumItem.ItemType = AssistantSummaryItem.SummaryType.Caption;
             sumItem.Label = arg.Dictionary.Text("3501");
             retLst.Add(sumItem);
 
             sumItem = new AssistantSummaryItem();
-            sumItem.ItemType = AssistantSummaryItem.SummaryType.ItemValuePair;
+            sumItem.ItemType = AssistantSummaryItem.SummaryType.Value;
             sumItem.Label = arg.Dictionary.Text("e24");
             // The fixed percentages are paired with the physical limits that follow: 100 % with
             // the maximum and 0 % with the minimum.
@@ -72,25 +65,25 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             retLst.Add(sumItem);
 
             sumItem = new AssistantSummaryItem();
-            sumItem.ItemType = AssistantSummaryItem.SummaryType.ItemValuePair;
+            sumItem.ItemType = AssistantSummaryItem.SummaryType.Value;
             sumItem.Label = arg.Dictionary.Text("e3");
             sumItem.Value = this.GetFormatedValue(arg.Variables.GetVariable(this.GetParNameMaxPhysicalValue(arg)).ValueDbl, format) + " " + DeviceUnit;
             retLst.Add(sumItem);
 
             sumItem = new AssistantSummaryItem();
-            sumItem.ItemType = AssistantSummaryItem.SummaryType.ItemValuePair;
+            sumItem.ItemType = AssistantSummaryItem.SummaryType.Value;
             sumItem.Label = arg.Dictionary.Text("e23");
             sumItem.Value = "0 %";
             retLst.Add(sumItem);
 
             sumItem = new AssistantSummaryItem();
-            sumItem.ItemType = AssistantSummaryItem.SummaryType.ItemValuePair;
+            sumItem.ItemType = AssistantSummaryItem.SummaryType.Value;
             sumItem.Label = arg.Dictionary.Text("e4");
             sumItem.Value = this.GetFormatedValue(arg.Variables.GetVariable(this.GetParNameMinPhysicalValue(arg)).ValueDbl, format) + " " + DeviceUnit;
             retLst.Add(sumItem);
 
             sumItem = new AssistantSummaryItem();
-            sumItem.ItemType = AssistantSummaryItem.SummaryType.Headline;
+            sumItem.ItemType = AssistantSummaryItem.SummaryType.Caption;
             sumItem.Label = arg.Dictionary.Text("3904");
             retLst.Add(sumItem);
 
@@ -108,13 +101,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 string scalingFormat = "0." + new string('0', arg.Variables.GetVariable(this.GetParNameScalingFormat(arg)).ValueInt);
 
                 sumItem = new AssistantSummaryItem();
-                sumItem.ItemType = AssistantSummaryItem.SummaryType.ItemValuePair;
+                sumItem.ItemType = AssistantSummaryItem.SummaryType.Value;
                 sumItem.Label = arg.Dictionary.Text("2607");
                 sumItem.Value = DeviceUnitScaling;
                 retLst.Add(sumItem);
 
                 sumItem = new AssistantSummaryItem();
-                sumItem.ItemType = AssistantSummaryItem.SummaryType.ItemValuePair;
+                sumItem.ItemType = AssistantSummaryItem.SummaryType.Value;
                 sumItem.Label = arg.Dictionary.Text("4616");
                 // This is only display text showing the digit count, such as "#.###" for 3. It is
                 // not used to format any value.
@@ -122,13 +115,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 retLst.Add(sumItem);
 
                 sumItem = new AssistantSummaryItem();
-                sumItem.ItemType = AssistantSummaryItem.SummaryType.ItemValuePair;
+                sumItem.ItemType = AssistantSummaryItem.SummaryType.Value;
                 sumItem.Label = arg.Dictionary.Text("2623");
                 sumItem.Value = arg.Variables.GetVariable(this.GetParNameMinScale(arg)).ValueDbl.ToString(scalingFormat) + " " + DeviceUnitScaling;
                 retLst.Add(sumItem);
 
                 sumItem = new AssistantSummaryItem();
-                sumItem.ItemType = AssistantSummaryItem.SummaryType.ItemValuePair;
+                sumItem.ItemType = AssistantSummaryItem.SummaryType.Value;
                 sumItem.Label = arg.Dictionary.Text("2624");
                 sumItem.Value = arg.Variables.GetVariable(this.GetParNameMaxScale(arg)).ValueDbl.ToString(scalingFormat) + " " + DeviceUnitScaling;
                 retLst.Add(sumItem);
@@ -141,13 +134,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 string DeviceUnitOutScale = UnitLst.Unit(arg.Variables.GetVariable(this.GetParNameScalingUnit(arg)).ValueInt);
 
                 sumItem = new AssistantSummaryItem();
-                sumItem.ItemType = AssistantSummaryItem.SummaryType.ItemValuePair;
+                sumItem.ItemType = AssistantSummaryItem.SummaryType.Value;
                 sumItem.Label = arg.Dictionary.Text("3903");
                 sumItem.Value = ZALVAREN.EddDtmSuite.Runtime.DocumentationUtil.FormattedVariableValue(this.GetParNamePAFB1ChannelData(), arg);
                 retLst.Add(sumItem);
 
                 sumItem = new AssistantSummaryItem();
-                sumItem.ItemType = AssistantSummaryItem.SummaryType.ItemValuePair;
+                sumItem.ItemType = AssistantSummaryItem.SummaryType.Value;
                 sumItem.Label = arg.Dictionary.Text("2227");
                 // PA values are shown as their stored strings, so the scaling digit count is not
                 // applied to them.
@@ -155,37 +148,37 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 retLst.Add(sumItem);
 
                 sumItem = new AssistantSummaryItem();
-                sumItem.ItemType = AssistantSummaryItem.SummaryType.ItemValuePair;
+                sumItem.ItemType = AssistantSummaryItem.SummaryType.Value;
                 sumItem.Label = arg.Dictionary.Text("2228");
                 sumItem.Value = arg.Variables.GetVariable(this.GetParNamePAFB1PVScaleHiScale()).ValueStr + " " + DeviceUnitScaling;
                 retLst.Add(sumItem);
 
                 sumItem = new AssistantSummaryItem();
-                sumItem.ItemType = AssistantSummaryItem.SummaryType.ItemValuePair;
+                sumItem.ItemType = AssistantSummaryItem.SummaryType.Value;
                 sumItem.Label = arg.Dictionary.Text("writerB_sId_320");
                 sumItem.Value = ZALVAREN.EddDtmSuite.Runtime.DocumentationUtil.FormattedVariableValue(this.GetParNamePAFB1LinType(), arg);
                 retLst.Add(sumItem);
 
                 sumItem = new AssistantSummaryItem();
-                sumItem.ItemType = AssistantSummaryItem.SummaryType.ItemValuePair;
+                sumItem.ItemType = AssistantSummaryItem.SummaryType.Value;
                 sumItem.Label = arg.Dictionary.Text("writerB_sId_319");
                 sumItem.Value = DeviceUnitOutScale;
                 retLst.Add(sumItem);
 
                 sumItem = new AssistantSummaryItem();
-                sumItem.ItemType = AssistantSummaryItem.SummaryType.ItemValuePair;
+                sumItem.ItemType = AssistantSummaryItem.SummaryType.Value;
                 sumItem.Label = arg.Dictionary.Text("4616");
                 sumItem.Value = "#." + new string('#', arg.Variables.GetVariable(this.GetParNameScalingFormat(arg)).ValueInt);
                 retLst.Add(sumItem);
 
                 sumItem = new AssistantSummaryItem();
-                sumItem.ItemType = AssistantSummaryItem.SummaryType.ItemValuePair;
+                sumItem.ItemType = AssistantSummaryItem.SummaryType.Value;
                 sumItem.Label = arg.Dictionary.Text("2229");
                 sumItem.Value = arg.Variables.GetVariable(this.GetParNameMinScale(arg)).ValueStr + " " + DeviceUnitOutScale;
                 retLst.Add(sumItem);
 
                 sumItem = new AssistantSummaryItem();
-                sumItem.ItemType = AssistantSummaryItem.SummaryType.ItemValuePair;
+                sumItem.ItemType = AssistantSummaryItem.SummaryType.Value;
                 sumItem.Label = arg.Dictionary.Text("2230");
                 sumItem.Value = arg.Variables.GetVariable(this.GetParNameMaxScale(arg)).ValueStr + " " + DeviceUnitOutScale;
                 retLst.Add(sumItem);
@@ -214,7 +207,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             for (int instanc = 0; instanc <= 2; instanc++)
             {
                 AssistantSummaryItem sumItem = new AssistantSummaryItem();
-                sumItem.ItemType = AssistantSummaryItem.SummaryType.Headline;
+                sumItem.ItemType = AssistantSummaryItem.SummaryType.Caption;
                 if (instanc == 0)
                 {
                     sumItem.Label = arg.Dictionary.Text("WriterC_sId_240206_085445");
@@ -230,7 +223,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 retLst.Add(sumItem);
 
                 sumItem = new AssistantSummaryItem();
-                sumItem.ItemType = AssistantSummaryItem.SummaryType.ItemValuePair;
+                sumItem.ItemType = AssistantSummaryItem.SummaryType.Value;
 
                 // Get the object of the message mode paramter  to get the IDs.
                 Parameter messageModeParameter = arg.ParameterList.Items.GetItemByName("HartBurstModeControl_Msg" + instanc + "_BurstModeControlCode");
@@ -279,7 +272,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         sumItem = new AssistantSummaryItem();
                         // An item with empty label and value serves as the blank line separating
                         // the times from the slot list.
-                        sumItem.ItemType = AssistantSummaryItem.SummaryType.ItemValuePair;
+                        sumItem.ItemType = AssistantSummaryItem.SummaryType.Value;
                         sumItem.Label = string.Empty;
                         sumItem.Value = string.Empty;
                         retLst.Add(sumItem);
@@ -291,7 +284,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             if (arg.Variables.GetVariable("HartBurstModeControl_Msg" + instanc + "_DevVarCodeSlot_" + slot).ValueInt != 250)
                             {
                                 sumItem = new AssistantSummaryItem();
-                                sumItem.ItemType = AssistantSummaryItem.SummaryType.ItemValuePair;
+                                sumItem.ItemType = AssistantSummaryItem.SummaryType.Value;
                                 Parameter messageSlotlistParameter = arg.ParameterList.Items.GetItemByName("HartBurstModeControl_Msg" + instanc + "_DevVarCodeSlot_" + slot);
                                 sumItem.Label = arg.Dictionary.Text((string)messageSlotlistParameter.GetPropertyValue("LabelId", string.Empty, string.Empty, arg));
                                 sumItem.Value = ZALVAREN.EddDtmSuite.Runtime.DocumentationUtil.FormattedVariableValue("HartBurstModeControl_Msg" + instanc + "_DevVarCodeSlot_" + slot, arg.Context, arg.Variables, messageSlotlistParameter, arg.Dictionary, arg.BlockNo);
@@ -303,7 +296,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // A blank item is added after each message even when it is off, so the three
                 // message blocks stay visually separated.
                 sumItem = new AssistantSummaryItem();
-                sumItem.ItemType = AssistantSummaryItem.SummaryType.ItemValuePair;
+                sumItem.ItemType = AssistantSummaryItem.SummaryType.Value;
                 sumItem.Label = string.Empty;
                 sumItem.Value = string.Empty;
                 retLst.Add(sumItem);
@@ -377,7 +370,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public bool AssistantNextButtonEnabled_ProofAssistFinish(DtmMethodArgument arg)
         {
             // Next is enabled once the note has any status other than Undefined.
-            return arg.Variables.GetVariable("ProofAssist_Note").Status != InstanceDataStatusTypes.Undefined;
+            return arg.Variables.GetVariable("ProofAssist_Note").Status != InstanceDataStatusTypes.defaultData;
         }
 
         [DtmFunctionAttribute("Next-Button im Assistenten auf Seite 'ProofAssist_CurrentValueUncovered' freigeben")]

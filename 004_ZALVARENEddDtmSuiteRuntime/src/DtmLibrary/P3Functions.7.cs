@@ -1,9 +1,7 @@
 using System;
-using ZALVAREN.EddDtmSuite.Basics;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
-    using Interfaces;
     using DeviceDescription;
     using System.Collections.Generic;
     using System.Xml;
@@ -13,7 +11,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// Alle diese Funktionen können von bedingungen auf Grund der in der drag-und-drop Oberfläche zur Verfü´gung gestellten 
     /// Parameter abhängen.
     /// </summary>
-    public class P3Functions : DtmMethodsBase 
+    public partial class P3Functions : DtmMethodsBase 
     {
         /// <summary>
         /// The base returns an empty string rather than null; derived device classes return the

@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Xml;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.VvoMessageBox;
+using static ZALVAREN.EddDtmSuite.Runtime.VvoMessageBox;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {    
@@ -116,10 +116,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             switch (xeValue.GetAttribute("status"))
                             {
                                 case "3":
-                                    instanceVariable.Status = InstanceVariables.InstanceDataStatusTypes.modified;
+                                    instanceVariable.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                                     break;
                                 default:
-                                    instanceVariable.Status = InstanceVariables.InstanceDataStatusTypes.loaded;
+                                    instanceVariable.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                     break;
                             }
                         }
@@ -768,7 +768,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // assistant starts normally.
             if (arg.Context.CommunicationPossible && !IsPuls(arg.Context.DeviceTypeId))
             {
-                if (arg.Variables.ProvDataSetState == InstanceVariables.InstanceDataStatusTypes.provisionalModified)
+                if (arg.Variables.ProvDataSetState == InstanceVariables.InstanceDataStatusTypes.validModified)
                 {
                     bool bLinAsNeeded = false;
 

@@ -1,9 +1,8 @@
 using System;
 using System.Collections.Generic;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using piraus.HART;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
@@ -265,7 +264,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // treated as a pending edit.
             message.ResetModified();
             message.ParameterStatus = packedMessage.ParameterStatus;
-            message.Status = InstanceVariables.InstanceDataStatusTypes.Read;
+            message.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
         }
 
 

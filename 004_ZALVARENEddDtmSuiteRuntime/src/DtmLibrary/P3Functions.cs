@@ -2,13 +2,12 @@ using System;
 using System.Collections.Generic;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Fdt;
 using ZALVAREN.EddDtmSuite.Runtime.Tank;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
-	public class P3Functions : DtmMethodsBase
+	public partial class P3Functions : DtmMethodsBase
 	{
 		#region general functions
 
@@ -937,5 +936,202 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		#endregion Label der Skalierung 4/0 - 20mA ändern
 
 		#endregion Sensorbasis
+
+		#region Gerätespezifische Eigenschaften (von den Gerätefamilien überschrieben)
+
+		[DtmFunction("Zusatzelektronik vorhanden")]
+		[UsedVariables("")]
+		[UsedFunctions("")]
+		public virtual bool AddElectronicsVisible(DtmMethodArgument arg)
+		{
+			return false;
+		}
+
+		[DtmFunction("Parameteränderungsspeicher vorhanden")]
+		[UsedVariables("")]
+		[UsedFunctions("")]
+		public virtual bool CheckParameterChangeEventsSupported(DtmMethodArgument arg)
+		{
+			return false;
+		}
+
+		[DtmFunction("Sicherheitsänderungsspeicher vorhanden")]
+		[UsedVariables("")]
+		[UsedFunctions("")]
+		public virtual bool CheckSecurityChangeEventsSupported(DtmMethodArgument arg)
+		{
+			return false;
+		}
+
+		[DtmFunction("SIL-Zulässigkeit für Download prüfen")]
+		[UsedVariables("ApprovalSil")]
+		[UsedFunctions("CheckSilVersion")]
+		public virtual bool CheckSilDownload(DtmMethodArgument arg)
+		{
+			// The download is blocked only when the SIL check applies and the SIL of the
+			// connected device differs from ApprovalSil in the DTM data.
+			if (CheckSilVersion(arg) && arg.Context.OnlineInfo.SilDevice != arg.Variables.GetVariable("ApprovalSil").ValueInt)
+				return false;
+			return true;
+		}
+
+		[DtmFunction("Min.-/Max. Strom bei 0/100% anzeigen")]
+		[UsedVariables("")]
+		[UsedFunctions("")]
+		public virtual bool CurrentMinMaxAdjVisible(DtmMethodArgument arg)
+		{
+			return false;
+		}
+
+		[DtmFunction("Sichtbarkeit Stromausgang")]
+		[UsedVariables("")]
+		[UsedFunctions("")]
+		public virtual bool CurrentOutputVisible(DtmMethodArgument arg)
+		{
+			return true;
+		}
+
+		[DtmFunction("Sichtbarkeit Stromausgang 2")]
+		[UsedVariables("")]
+		[UsedFunctions("")]
+		public virtual bool CurrentOutput2Visible(DtmMethodArgument arg)
+		{
+			return false;
+		}
+
+		[DtmFunction("Prüft ob Echokurvenspeicher verfügbar ist")]
+		[UsedVariables("")]
+		[UsedFunctions("")]
+		public virtual bool EchoCurveStorageAvailable(DtmMethodArgument arg)
+		{
+			return false;
+		}
+
+		[DtmFunction("Prüft ob Störechokurvenspeicher verfügbar ist")]
+		[UsedVariables("")]
+		[UsedFunctions("")]
+		public virtual bool FalseEchoCurveStorageAvailable(DtmMethodArgument arg)
+		{
+			return false;
+		}
+
+		[DtmFunction("Frontend-Temperatur vorhanden")]
+		[UsedVariables("")]
+		[UsedFunctions("")]
+		public virtual bool FrontEndTemperatureAvailable(DtmMethodArgument arg)
+		{
+			return true;
+		}
+
+		[DtmFunction("HART vorhanden")]
+		[UsedVariables("")]
+		[UsedFunctions("IsHart")]
+		public virtual bool HartVisible(DtmMethodArgument arg)
+		{
+			return IsHart(arg);
+		}
+
+		[DtmFunction("Elektroniktausch bei SIL-Geräten verfügbar")]
+		[UsedVariables("")]
+		[UsedFunctions("")]
+		public virtual bool HwExchangeSILAvailable(DtmMethodArgument arg)
+		{
+			return false;
+		}
+
+		[DtmFunction("HART-Burstmode verfügbar")]
+		[UsedVariables("")]
+		[UsedFunctions("HartBurstmodeVisible")]
+		public virtual bool IsHartBurstmodeAvailable(DtmMethodArgument arg)
+		{
+			return HartBurstmodeVisible(arg);
+		}
+
+		[DtmFunction("Quarzfrequenz der Echtzeituhr vorhanden")]
+		[UsedVariables("")]
+		[UsedFunctions("")]
+		public virtual bool QuarzFrequencyAvailable(DtmMethodArgument arg)
+		{
+			return true;
+		}
+
+		[DtmFunction("Parameter (Einheiten), die zum Auslesen der Schleppzeiger benötigt werden")]
+		[UsedVariables("")]
+		[UsedFunctions("")]
+		public virtual bool IsMinMaxUnitInfo(DtmMethodArgument arg, string parName)
+		{
+			return false;
+		}
+
+		[DtmFunction("Formatierung für die eingestellte Geräteeinheit")]
+		[UsedVariables("DeviceUnits_PhysicalValueUnit")]
+		[UsedFunctions("FormatInfo")]
+		public virtual int FormatInfoDeviceUnit(DtmMethodArgument arg)
+		{
+			return FormatInfo(arg, arg.Variables.GetVariable("DeviceUnits_PhysicalValueUnit").ValueInt, 3);
+		}
+
+		[DtmFunction("gibt den Parameter für die aktuelle Systemzeit an")]
+		[UsedVariables("")]
+		[UsedFunctions("")]
+		public virtual int GetParNoSystemTime(DtmMethodArgument arg)
+		{
+			return 148;
+		}
+
+		[DtmFunction("gibt den Parameter für das aktuelle Systemzeitformat an")]
+		[UsedVariables("")]
+		[UsedFunctions("")]
+		public virtual int GetParNoSystemTimeFormat(DtmMethodArgument arg)
+		{
+			return 150;
+		}
+
+		[DtmFunction("Channel-Messwert für PA_FB1_Channel - PA_FB3_Channel")]
+		[UsedVariables("")]
+		[UsedFunctions("")]
+		public virtual System.Xml.XmlElement GetPaFbChannelValue(DtmMethodArgument arg, int simuNo, System.Xml.XmlDocument dynInfo)
+		{
+			// Without a channel assignment of the device family no DynVal is known.
+			return null;
+		}
+
+		[DtmFunction("Channel-Einheit für PA_FB1_OUT - PA_FB3_OUT")]
+		[UsedVariables("")]
+		[UsedFunctions("")]
+		public virtual string GetPaFbOutInputUnit(DtmMethodArgument arg, string OutName)
+		{
+			return "";
+		}
+
+		[DtmFunction("Channel-Einheit für FF_FB1_OUT - FF_FB3_OUT")]
+		[UsedVariables("")]
+		[UsedFunctions("")]
+		public virtual string GetFfFbOutInputUnit(DtmMethodArgument arg, string OutName)
+		{
+			return "";
+		}
+
+		[DtmFunction("FF-Diagnose Status das Bit für Simulation abfragen")]
+		[UsedVariables("")]
+		[UsedFunctions("")]
+		public virtual string FfOutSimulationToVvoStatus(DtmMethodArgument arg, System.Xml.XmlDocument dynVarList, string AIFBName, string statStr)
+		{
+			// Without simulation switches of the device family the status stays as read.
+			return statStr;
+		}
+
+		[DtmFunction("")]
+		[UsedVariables("")]
+		[UsedFunctions("ChangeVariable")]
+		public virtual void ImportDeviceUnitCorrection(InstanceVariables var, DtmMethodArgument arg, string NewDeviceUnitName, string NewDeviceUnit)
+		{
+			// The unit change goes to the given variable set (device data or import data).
+			DtmMethodArgument varArg = new DtmMethodArgument(var, arg.Context, arg.Dictionary, arg.BlockNo, arg.ParameterList);
+			varArg.Cause = DtmMethodArgument.MethodCause.Import;
+			ChangeVariable(NewDeviceUnitName, NewDeviceUnit, varArg, arg.ParameterList);
+		}
+
+		#endregion
 	}
 }

@@ -4,11 +4,6 @@ using System.Xml;
 using System.Collections;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.Logbook;
-using ZALVAREN.EddDtmSuite.Runtime.Api.IDD.Context;
-using ZALVAREN.EddDtmSuite.Runtime.Api.IDD.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Api.IDD.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.Api.IDD.Attributes;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {

@@ -2,15 +2,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.Configuration;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.DTMCommunication;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
-    public class P3PointFunctions : P3Functions
+    public partial class P3PointFunctions : P3Functions
     {
         public P3PointFunctions()
         {
@@ -126,7 +124,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public string TeachInStateLabel(DtmMethodArgument arg)
         {
             string varName = "TeachInStatus_TeachInStatus";            
-            string res = DocumentationUtil.FormattedVariableValue(arg.Variables.GetVariable(varName), arg.Context, arg.Variables, arg.ParameterList.Items.GetItemByName(varName), arg.Dictionary);
+            string res = DocumentationUtil.FormattedVariableValue(varName, arg);
             return res;
         }
 
@@ -136,7 +134,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public string TeachInStateP24Label(DtmMethodArgument arg)
         {
             string varName = "TeachInStatusP24_TeachInStatus";            
-            string res = DocumentationUtil.FormattedVariableValue(arg.Variables.GetVariable(varName), arg.Context, arg.Variables, arg.ParameterList.Items.GetItemByName(varName), arg.Dictionary);
+            string res = DocumentationUtil.FormattedVariableValue(varName, arg);
             return res;
         }
 
@@ -1301,7 +1299,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public bool ConfigurationPoint2xEnabled(DtmMethodArgument arg)
         {
             // Editable only until the device name has been read successfully once.
-            return !(arg.Variables.GetVariable("DeviceName").Status == InstanceVariables.InstanceDataStatusTypes.Ok);
+            return !(arg.Variables.GetVariable("DeviceName").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded);
         }
 
         [DtmFunction("Seite Abgleich mit Medium: Button Abgleichwerte übernehmen enablen")]
@@ -1462,7 +1460,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			// successfully. Otherwise the previous offline value stays.
 			if (measuredVariable != null)
             {
-                if (measuredVariable.Status == InstanceVariables.InstanceDataStatusTypes.Ok)
+                if (measuredVariable.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                 {
                     double value = measuredVariable.ValueDbl;
                     switch (selectionId.ToString())
@@ -1496,7 +1494,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             InstanceVariable measuredVariable = GetMeasuredValueVariable(arg, selectionId, busType);
             if (measuredVariable != null)
             {
-				if (measuredVariable.Status == InstanceVariables.InstanceDataStatusTypes.Ok)
+				if (measuredVariable.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
 				{
 					double value = measuredVariable.ValueDbl;
 					switch (selectionId.ToString())
@@ -1659,7 +1657,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				{
 					// The version warning appears only when the device's own firmware value has
 					// been read (status Ok).
-					if (arg.Variables.GetVariable("FirmwareVersion").Status == InstanceVariables.InstanceDataStatusTypes.Ok)
+					if (arg.Variables.GetVariable("FirmwareVersion").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
 					{
 						iRow.Message = arg.Dictionary.Text("authorE_sId_22");
 						if (subDeviceTypeIdImport.Plattform != subDeviceTypeIdCurrent.Plattform)
@@ -1709,7 +1707,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					continue;
 
 				// Check Status 
-				if (iVar.Status == InstanceVariables.InstanceDataStatusTypes.Pending)		// No read from Device
+				if (iVar.Status == InstanceVariables.InstanceDataStatusTypes.defaultData)		// No read from Device
 					continue;
 
 				if (!options.ImportVariables.Contains(iVar.ID))
@@ -1721,7 +1719,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 				if ((string)tPar.GetPropertyValue("ParameterClass", "") == "L")
 				{
-					if (iVar.Status == InstanceVariables.InstanceDataStatusTypes.NotExisting)
+					if (iVar.Status == InstanceVariables.InstanceDataStatusTypes.defaultData)
 						continue;
 				}
 
@@ -1776,7 +1774,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				arg.Variables.GetVariable("LastModificationDate").ValueDbl = 0.0; 
 			}
 
-			arg.Variables.GetVariable("LastModificationDate").Status = InstanceVariables.InstanceDataStatusTypes.Ok; 
+			arg.Variables.GetVariable("LastModificationDate").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded; 
 		}
 		[DtmFunction("Berechnung des Kalibrierdatums aus Einzelwerten")]
 		[UsedVariables("CalibrationDate_CalibrationDateYear,CalibrationDate_CalibrationDateMonth,CalibrationDate_CalibrationDateDay,CalibrationDate")]
@@ -1798,7 +1796,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				arg.Variables.GetVariable("CalibrationDate").ValueDbl = 0.0; 
 			}
 
-			arg.Variables.GetVariable("CalibrationDate").Status = InstanceVariables.InstanceDataStatusTypes.Ok; 
+			arg.Variables.GetVariable("CalibrationDate").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded; 
 		}
 		#endregion Modification-/Calibration-Date
 		#endregion PostReadData
@@ -1818,7 +1816,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // The whole message text is stored as the status value, on the variable that matches
             // the device variant.
             arg.Variables.GetVariable(varName).ValueStr = messageData;
-            arg.Variables.GetVariable(varName).Status = InstanceVariables.InstanceDataStatusTypes.Ok; 
+            arg.Variables.GetVariable(varName).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded; 
             // Clears the persistence flag for the variables after the callback update.
             arg.Variables.Persistent = 0;
             res = true;

@@ -1,22 +1,8 @@
 using System;
 using System.Collections;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.Functions;
-using ZALVAREN.EddDtmSuite.Runtime.Functions.BuiltIn;
-using ZALVAREN.EddDtmSuite.Runtime.Functions.Functions;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceFunctions;
-using ZALVAREN.EddDtmSuite.Runtime.Exceptions;
-using ZALVAREN.EddDtmSuite.Runtime.Interface;
-using ZALVAREN.EddDtmSuite.Runtime.Functions.Interface;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceCommunication;
-using EnvSpecFunc = ZALVAREN.EddDtmSuite.Runtime.EnvironmentSpecificFunctions.EnvSpecFunc;
-using EnvSpecFuncSet = ZALVAREN.EddDtmSuite.Runtime.EnvironmentSpecificFunctions.EnvSpecFuncSet;
-using DtmPgDll = ZALVAREN.EddDtmSuite.Runtime.EnvironmentSpecificFunctions.DtmPgDll;
-using ZALVAREN.EddDtmSuite.Runtime.Utilities.Types;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceCommunication.CommunicationRequest;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.Utilities;
 #if !WDT_DLL
 using System.Windows.Forms;
 #endif
@@ -25,7 +11,7 @@ using System.Windows.Forms;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
-    public class P3Puls2xFunctions : P3FmcwFunctions
+    public partial class P3Puls2xFunctions : P3FmcwFunctions
     {
         /// <summary>
         /// liefert eine Auswahlliste für den Messwert für den Messwertspeicher
@@ -204,7 +190,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     selectionList.Items.AddExt(new SelctionListItem(1004, arg.Dictionary.Text("editorB_sId_238")), null, null);
                 }
                 selectionList.Items.AddExt(new SelctionListItem(1002, arg.Dictionary.Text("editorB_sId_239")), null, null);
-                if (arg.Context.DtmUser == DtmContext.DtmUsers.Deployment) {
+                if (arg.Context.DtmUser == DtmContext.DtmUsers.ServiceEbene2) {
                     selectionList.Items.AddExt(new SelctionListItem(5010, arg.Dictionary.Text("editorA_sId_131001_090346")), null, null);
                 }
             }
@@ -382,7 +368,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedVariables("DeviceIdentificationPULS30_Variant")]
         [UsedFunctions()]
         public virtual bool DisplayVisible(DtmMethodArgument arg) {
-            if (arg.Variables.GetVariable("DeviceIdentificationPULS30_Variant").Status == InstanceVariables.InstanceDataStatusTypes.invalid)
+            if (arg.Variables.GetVariable("DeviceIdentificationPULS30_Variant").Status == InstanceVariables.InstanceDataStatusTypes.invalidModified)
                 return true;
 
             return arg.Variables.GetVariable("DeviceIdentificationPULS30_Variant").ValueInt == 6;
@@ -732,7 +718,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             }
             else {
                 if (ici.CurrentValue != ici.ImportValue) {
-                    if (arg.Variables.GetVariable("FirmwareVersion").Status == InstanceVariables.InstanceDataStatusTypes.errorRead) {
+                    if (arg.Variables.GetVariable("FirmwareVersion").Status == InstanceVariables.InstanceDataStatusTypes.invalidModified) {
                         ici.Message = arg.Dictionary.Text("editorE_sId_22");
                         if (subDevImport.Plattform != subdevCurrent.Plattform) {
                             ici.Message += "\r\n" + arg.Dictionary.Text("editorA_sId_111215_144434");

@@ -9,9 +9,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 	using System.Xml.XPath;
 	using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 	using ZALVAREN.EddDtmSuite.Runtime.GUI;
-	using ZALVAREN.EddDtmSuite.Runtime.Linearisations;
-	using ZALVAREN.EddDtmSuite.Runtime.Profiles;
-	using ZALVAREN.EddDtmSuite.Runtime.TextStorage;
 	using ZALVAREN.EddDtmSuite.Runtime.Tank;
 	using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
@@ -129,7 +126,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				if (impvar.ID == "FalseSignal")
 				{
 					destvar.ResetModified();
-					destvar.Status = InstanceVariables.InstanceDataStatusTypes.Default;
+					destvar.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
 				}
 				else if (impvar.ID == "HartAddress")
 				{
@@ -525,11 +522,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		{
 			SelectionList assistSelection = new SelectionList();
 
-			assistSelection.Items.AddExt(new SelctionListItem(((int)AssistantMode.TankCalculation).ToString(), arg.Dictionary.Text("textA_sId_130313_134222") + "\n" + arg.Dictionary.Text("textA_sId_130313_135713")), LinAssistModeTankCalculationEnabled, arg);
-			assistSelection.Items.AddExt(new SelctionListItem(((int)AssistantMode.OfflineTable).ToString(), arg.Dictionary.Text("textB_sId_180921_145913") + "\n" + arg.Dictionary.Text("textB_sId_190517_131934")), LinAssistModeOfflineTableEnabled, arg);
-			assistSelection.Items.AddExt(new SelctionListItem(((int)AssistantMode.OnlineTable).ToString(), arg.Dictionary.Text("textA_sId_130313_135445") + "\n" + arg.Dictionary.Text("textB_sId_190517_131726")), LinAssistModeOnlineTableEnabled, arg);
-			assistSelection.Items.AddExt(new SelctionListItem(((int)AssistantMode.ImportTable).ToString(), arg.Dictionary.Text("textD_vdsID_271") + "\n" + arg.Dictionary.Text("textB_sId_190517_131546")), LinAssistModeImportTableEnabled, arg);
-			assistSelection.Items.AddExt(new SelctionListItem(((int)AssistantMode.FlowCurve).ToString(), arg.Dictionary.Text("10123") + "\n" + arg.Dictionary.Text("textB_sId_190517_133255")), LinAssistModeFlowCurveEnabled, arg);
+			assistSelection.Items.AddExt(new SelctionListItem(((int)LinSelectionPara.TankCalculation).ToString(), arg.Dictionary.Text("textA_sId_130313_134222") + "\n" + arg.Dictionary.Text("textA_sId_130313_135713")), LinAssistModeTankCalculationEnabled, arg);
+			assistSelection.Items.AddExt(new SelctionListItem(((int)LinSelectionPara.OfflineTable).ToString(), arg.Dictionary.Text("textB_sId_180921_145913") + "\n" + arg.Dictionary.Text("textB_sId_190517_131934")), LinAssistModeOfflineTableEnabled, arg);
+			assistSelection.Items.AddExt(new SelctionListItem(((int)LinSelectionPara.OnlineTable).ToString(), arg.Dictionary.Text("textA_sId_130313_135445") + "\n" + arg.Dictionary.Text("textB_sId_190517_131726")), LinAssistModeOnlineTableEnabled, arg);
+			assistSelection.Items.AddExt(new SelctionListItem(((int)LinSelectionPara.ImportTable).ToString(), arg.Dictionary.Text("textD_vdsID_271") + "\n" + arg.Dictionary.Text("textB_sId_190517_131546")), LinAssistModeImportTableEnabled, arg);
+			assistSelection.Items.AddExt(new SelctionListItem(((int)LinSelectionPara.FlowCurve).ToString(), arg.Dictionary.Text("10123") + "\n" + arg.Dictionary.Text("textB_sId_190517_133255")), LinAssistModeFlowCurveEnabled, arg);
 
 			// Items whose enabled callback says no are removed, unless a maximum enum list is
 			// being generated.
@@ -556,16 +553,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 			switch (arg.Variables.GetVariable("LinAssist_LinSelection").ValueInt)
 			{
-				case (int)Lin.LinSelectionTypesOption.TankCalculation:
+				case (int)LinSelectionPara.TankCalculation:
 					break;
-				case (int)Lin.LinSelectionTypesOption.OfflineTable:
+				case (int)LinSelectionPara.OfflineTable:
 					break;
-				case (int)Lin.LinSelectionTypesOption.OnlineTable:
+				case (int)LinSelectionPara.OnlineTable:
 					arg.Variables.GetVariable("LinAssist_Gauge_Mode").ValueInt = (int)LinearizationDataStorageV2.GaugeModes.Stage;
 					break;
-				case (int)Lin.LinSelectionTypesOption.ImportTable:
+				case (int)LinSelectionPara.ImportTable:
 					break;
-				case (int)Lin.LinSelectionTypesOption.FlowCurve:
+				case (int)LinSelectionPara.FlowCurve:
 					break;
 			}
 		}
@@ -609,7 +606,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			if (!adaptUnit)
 			{
 				arg.Variables.GetVariable("DeviceUnits_PhysicalValueUnit").ValueInt = (int)HartUnits.Distance.meters;//meters
-				arg.Variables.GetVariable("DeviceUnits_PhysicalValueUnit").Status = InstanceVariables.InstanceDataStatusTypes.Online;
+				arg.Variables.GetVariable("DeviceUnits_PhysicalValueUnit").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 			}
 
 			return adjList;
@@ -834,8 +831,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			ZalvarenSubDeviceId.BusTypes busType = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId).BusType;
 			switch (busType)
 			{
-				case ZalvarenSubDeviceId.BusTypes.profibus:
-				case ZalvarenSubDeviceId.BusTypes.fieldbus:
+				case ZalvarenSubDeviceId.BusTypes.pb:
+				case ZalvarenSubDeviceId.BusTypes.ff:
 					var tmpList = new UnitList(UnitList.Table.PB_FF);
 					deviceUnit = tmpList.GetHartUnit(arg.Variables.GetVariable("DeviceUnits_PhysicalValueUnit").ValueInt);
 					break;

@@ -6,7 +6,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// <summary>
     /// P3.Puls2x-Funktionen zur Verwendung bei der Programmierung der EDDs in DD-EditWin
     /// </summary>
-    public class P3Puls2xFunctions : P3FmcwFunctions
+    public partial class P3Puls2xFunctions : P3FmcwFunctions
     {
         /// <summary>
         /// Funktion die bestimmt, welche nächste Assistentenseite betreten wird.

@@ -8,11 +8,9 @@ using System.Runtime.CompilerServices;
 using System.Web;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.DtmCommunication;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Tank;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.Runtime.Tank;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
@@ -620,7 +618,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			System.Collections.ArrayList linList = new System.Collections.ArrayList();
 			AssistantSummaryItem item = new AssistantSummaryItem();
 			
-			item.ItemType = AssistantSummaryItem.SummaryType.Headline;
+			item.ItemType = AssistantSummaryItem.SummaryType.Caption;
 			item.Label = arg.Dictionary.Text("3501"); // Distanzabgleich = Distanzabgleich
 			linList.Add(item);
 
@@ -632,13 +630,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			
 			
 			item = new AssistantSummaryItem();
-			item.ItemType = AssistantSummaryItem.SummaryType.Parameter;
+			item.ItemType = AssistantSummaryItem.SummaryType.Value;
 			item.Label = arg.Dictionary.Text("anton_sId_205");
 			item.Value = GetFormatedValue(arg.Variables.GetVariable("Level_AdjustmentData_MaxPhysicalValue").ValueDbl, dispDecimalPlaces) + " " + unitDevice;
 			linList.Add(item);
 			
 			item = new AssistantSummaryItem();
-			item.ItemType = AssistantSummaryItem.SummaryType.Parameter;
+			item.ItemType = AssistantSummaryItem.SummaryType.Value;
 			item.Label = arg.Dictionary.Text("anton_sId_206");
 			item.Value = GetFormatedValue(arg.Variables.GetVariable("Level_AdjustmentData_MinPhysicalValue").ValueDbl, dispDecimalPlaces) + " " + unitDevice;
 			linList.Add(item);
@@ -647,20 +645,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 			// Skalierung
 			item = new AssistantSummaryItem();
-			item.ItemType = AssistantSummaryItem.SummaryType.Headline;
+			item.ItemType = AssistantSummaryItem.SummaryType.Caption;
 			item.Label = arg.Dictionary.Text("3904"); // Skalierung = 3904;Skalierung
 			linList.Add(item);
 
 			// Einheit: Level_Scaling_ScalingUnit
 			item = new AssistantSummaryItem();
-			item.ItemType = AssistantSummaryItem.SummaryType.Parameter;
+			item.ItemType = AssistantSummaryItem.SummaryType.Value;
 			item.Label = arg.Dictionary.Text("2607");
 			item.Value = unitList.Unit(arg.Variables.GetVariable("Level_Scaling_ScalingUnit").ValueInt);
 			linList.Add(item);
 
 			// Max. Wert 
 			item = new AssistantSummaryItem();
-			item.ItemType = AssistantSummaryItem.SummaryType.Parameter;
+			item.ItemType = AssistantSummaryItem.SummaryType.Value;
 			item.Label = arg.Dictionary.Text("4616");
 			// The entry labelled "4616" shows the display decimal places, which are formatted
 			// through the parameter definition.
@@ -669,14 +667,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			linList.Add(item);
 
 			item = new AssistantSummaryItem();
-			item.ItemType = AssistantSummaryItem.SummaryType.Parameter;
+			item.ItemType = AssistantSummaryItem.SummaryType.Value;
 			item.Label = arg.Dictionary.Text("2624");
 			par = ((NamedItemList<Parameter>) arg.ParameterList.Items).GetItemByName("Level_Scaling_MaxScaledValue");
 			item.Value = DocumentationUtil.FormattedVariableValue("Level_Scaling_MaxScaledValue", arg.Context, arg.Variables, par, arg.Dictionary, arg.BlockNo);
 			linList.Add(item);
 
 			item = new AssistantSummaryItem();
-			item.ItemType = AssistantSummaryItem.SummaryType.Parameter;
+			item.ItemType = AssistantSummaryItem.SummaryType.Value;
 			item.Label = arg.Dictionary.Text("2623");
 			par = ((NamedItemList<Parameter>) arg.ParameterList.Items).GetItemByName("Level_Scaling_MinScaledValue");
 			item.Value = DocumentationUtil.FormattedVariableValue("Level_Scaling_MinScaledValue", arg.Context, arg.Variables, par, arg.Dictionary, arg.BlockNo);

@@ -4,11 +4,10 @@ using System.Linq;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Table;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.VSE.Localization;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
-  public class P3Puls2xFunctions : P3FmcwFunctions
+  public partial class P3Puls2xFunctions : P3FmcwFunctions
   {
     [DtmFunctionAttribute("Daten für Anzeige der Linearisierung im Tabellen-Control")]
     [UsedVariables("Level_Scaling_MaxScaledValue, Level_Scaling_MinScaledValue, Level_Scaling_ScalingUnit")]
@@ -61,15 +60,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         tv.TableCols[0].TableRows[i] = new TableCell() { Text = String.Format("{0}", i + 1) };
         // A cell is flagged invalid only when its status is LimitCorrected. It is marked default
         // when the status is Reset.
-        tv.TableCols[1].TableRows[i] = new TableCell() { Text = String.Format("{0:0.00}", shv.ValueDbl), IsChanged = shv.Modified != 0, IsDefault = shv.Status == InstanceVariables.InstanceDataStatusTypes.Reset, IsValid = shv.Status != InstanceVariables.InstanceDataStatusTypes.LimitCorrected };
+        tv.TableCols[1].TableRows[i] = new TableCell() { Text = String.Format("{0:0.00}", shv.ValueDbl), IsChanged = shv.Modified != 0, IsDefault = shv.Status == InstanceVariables.InstanceDataStatusTypes.defaultData, IsValid = shv.Status != InstanceVariables.InstanceDataStatusTypes.validModified };
         // From here shv is the Y entry. The height and scaled cells take their flags from Y, not
         // from the X value that m was computed from.
         shv = lintaby.Variables["LinTabY" + i.ToString()];
-        tv.TableCols[2].TableRows[i] = new TableCell() { Text = String.Format("{0:0.00}", shv.ValueDbl), IsChanged = shv.Modified != 0, IsDefault = shv.Status == InstanceVariables.InstanceDataStatusTypes.Reset, IsValid = shv.Status != InstanceVariables.InstanceDataStatusTypes.LimitCorrected };   // percent
+        tv.TableCols[2].TableRows[i] = new TableCell() { Text = String.Format("{0:0.00}", shv.ValueDbl), IsChanged = shv.Modified != 0, IsDefault = shv.Status == InstanceVariables.InstanceDataStatusTypes.defaultData, IsValid = shv.Status != InstanceVariables.InstanceDataStatusTypes.validModified };   // percent
         // Scaled value comes from the Y percent. Example: Y 40 % on a 0..200 scale gives 80.
         h = minScal + (diffScal) * shv.ValueDbl / 100.0;
-        tv.TableCols[3].TableRows[i] = new TableCell() { Text = (m.ToString(fmtDevUnit) ?? ""), IsChanged = shv.Modified != 0, IsDefault = shv.Status == InstanceVariables.InstanceDataStatusTypes.Reset, IsValid = shv.Status != InstanceVariables.InstanceDataStatusTypes.LimitCorrected };   // level
-        tv.TableCols[4].TableRows[i] = new TableCell() { Text = (h.ToString(decimPattern) ?? ""), IsChanged = shv.Modified != 0, IsDefault = shv.Status == InstanceVariables.InstanceDataStatusTypes.Reset, IsValid = shv.Status != InstanceVariables.InstanceDataStatusTypes.LimitCorrected };   // scaled
+        tv.TableCols[3].TableRows[i] = new TableCell() { Text = (m.ToString(fmtDevUnit) ?? ""), IsChanged = shv.Modified != 0, IsDefault = shv.Status == InstanceVariables.InstanceDataStatusTypes.defaultData, IsValid = shv.Status != InstanceVariables.InstanceDataStatusTypes.validModified };   // level
+        tv.TableCols[4].TableRows[i] = new TableCell() { Text = (h.ToString(decimPattern) ?? ""), IsChanged = shv.Modified != 0, IsDefault = shv.Status == InstanceVariables.InstanceDataStatusTypes.defaultData, IsValid = shv.Status != InstanceVariables.InstanceDataStatusTypes.validModified };   // scaled
       }
 
       return tv;

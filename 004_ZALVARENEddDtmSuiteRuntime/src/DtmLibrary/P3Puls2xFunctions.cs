@@ -1,19 +1,14 @@
 using System;
 using System.Collections;
 using Newtonsoft.Json;
-using ZALVAREN.EddDtmSuite.Runtime.Communication.HartCommunication;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceInterface;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZalvarenFunctions.ZalvarenDevice;
-using ZALVAREN.EddDtmSuite.Runtime.SupportedDevice;
-using ItemInfo = ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.VvoDeviceTypeInfo.ItemInfo;
 using System.Collections.Generic;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
-    public class P3Puls2xFunctions : P3FmcwFunctions 
+    public partial class P3Puls2xFunctions : P3FmcwFunctions 
     {
         public P3Puls2xFunctions() : base() { }
 
@@ -378,7 +373,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             b.Items.Add(new MvItemInfo("ResetUserMinMaxLevelDistance", "", arg.Dictionary.Text("authorA_sId_120417_083742"), MvItemInfo.ContolTypeSelection.button));
             // Only the Expert role also sees the service peak values. The label is added first so
             // these values appear below their heading.
-            if (arg.Context.DtmUser == DtmContext.DtmUsers.Expert)
+            if (arg.Context.DtmUser == DtmContext.DtmUsers.ServiceEbene2)
             {
                 b.Items.Add(new MvItemInfo("Label", arg.Dictionary.Text("authorA_sId_120417_083503"), MvItemInfo.ContolTypeSelection.label));
                 b.Items.Add(new MvItemInfo("ServiceMinMaxLevelDistance_MinValue", arg.Dictionary.Text("authorA_sId_120423_091530")));
@@ -397,7 +392,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             b.Items.Add(new MvItemInfo("UserMinMaxLevelReliability_MaxValue", arg.Dictionary.Text("authorA_sId_120417_081205")));
             b.Items.Add(new MvItemInfo("UserMinMaxLevelReliability_MaxValueTime", arg.Dictionary.Text("authorA_sId_120417_081229")));
             b.Items.Add(new MvItemInfo("ResetUserMinMaxLevelReliability", "", arg.Dictionary.Text("authorA_sId_120417_083742"), MvItemInfo.ContolTypeSelection.button));
-            if (arg.Context.DtmUser == DtmContext.DtmUsers.Expert)
+            if (arg.Context.DtmUser == DtmContext.DtmUsers.ServiceEbene2)
             {
                 b.Items.Add(new MvItemInfo("Label", arg.Dictionary.Text("authorA_sId_120417_083503"), MvItemInfo.ContolTypeSelection.label));
                 b.Items.Add(new MvItemInfo("ServiceMinMaxLevelReliability_MinValue", arg.Dictionary.Text("authorA_sId_120417_081132")));
@@ -415,7 +410,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             b.Items.Add(new MvItemInfo("UserMinMaxElectronicTemperature_MaxValue", arg.Dictionary.Text("authorA_sId_120423_092027")));
             b.Items.Add(new MvItemInfo("UserMinMaxElectronicTemperature_MaxValueTime", arg.Dictionary.Text("authorA_sId_259")));
             b.Items.Add(new MvItemInfo("ResetUserMinMaxElectronicTemperature", "", arg.Dictionary.Text("authorA_sId_120417_083742"), MvItemInfo.ContolTypeSelection.button));
-            if (arg.Context.DtmUser == DtmContext.DtmUsers.Expert)
+            if (arg.Context.DtmUser == DtmContext.DtmUsers.ServiceEbene2)
             {
                 b.Items.Add(new MvItemInfo("Label", arg.Dictionary.Text("authorA_sId_120417_083503"), MvItemInfo.ContolTypeSelection.label));
                 b.Items.Add(new MvItemInfo("ServiceMinMaxElectronicTemperature_MinValue", arg.Dictionary.Text("authorA_sId_120423_092009")));

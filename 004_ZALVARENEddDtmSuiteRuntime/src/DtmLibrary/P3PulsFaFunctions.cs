@@ -2,23 +2,37 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using s3x.EDDtmWrapper;
 
-using ZALVAREN.EddDtmSuite.Runfiles.EnvironmentSpecificFunctions;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DelegateCommand;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.TextStorage;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
-    public class P3PulsFaFunctions : P3Puls2xFunctions
+    public partial class P3PulsFaFunctions : P3Puls2xFunctions
     {
         /// <summary>
         /// Einheitennummer für die benutzerdefinierte Einheit
         /// </summary>
         public const int UserDefinedUnitNo = 1995;
+
+        /// <summary>
+        /// Abgleich in Distanz oder Füllhöhe (Werte von AdjustmentMode_Mode, siehe AdjustmentModeList)
+        /// </summary>
+        public enum AdjustmentMode
+        {
+            Distance = 0,
+            Height = 1
+        }
+
+        /// <summary>
+        /// Simulierbare Messwerte (Werte von Simulation_MeasuredValueSelection, siehe Simulation_MeasuredValueList)
+        /// </summary>
+        public enum Simulation3MeasAndOut
+        {
+            Distance = 0,
+            Height = 6
+        }
 
         #region General
 
@@ -1073,7 +1087,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             // The note appears only while communication is possible and the adjustment mode is
             // still marked as modified.
-            return (arg.Context.CommunicationPossible && (arg.Variables.GetVariable("AdjustmentMode_Mode").Status == InstanceVariables.InstanceDataStatusTypes.Modified));
+            return (arg.Context.CommunicationPossible && (arg.Variables.GetVariable("AdjustmentMode_Mode").Status == InstanceVariables.InstanceDataStatusTypes.validModified));
         }
 
 
@@ -1388,7 +1402,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // value "0" is labelled "1". For example, a stored 2 is shown as "3". A missing or not
             // Valid variable is shown as "---".
             InstanceVariable numOfDisplayedRanges = arg.Variables.GetVariable("LedRangesNumRanges_SignalisationStyle");
-            if (numOfDisplayedRanges != null && numOfDisplayedRanges.Status == InstanceVariables.InstanceDataStatusTypes.Valid)
+            if (numOfDisplayedRanges != null && numOfDisplayedRanges.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                 return (numOfDisplayedRanges.ValueInt + 1).ToString();
             else
                 return "---";
@@ -1744,7 +1758,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // DeviceVersionInfo, so the comparison is between two strings.
                 if (item.CurrentValue != item.ImportValue)
                 {
-                    if (arg.Variables.GetVariable("FirmwareVersion").Status == InstanceVariables.InstanceDataStatusTypes.Valid)
+                    if (arg.Variables.GetVariable("FirmwareVersion").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                     {
                         // Import device software does not match -> Device will find out how to deal with it
                         item.Message = arg.Dictionary.Text("devG_sId_22");     // "Die Softwarevesionen sind unterschiedlich! Die Parametrierung kann fehlerhaft sein!"
@@ -1817,7 +1831,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // The skip checks run in this order: incomplete status, not selected for import,
                 // firmware version not supported, then the special cases. A variable that passes
                 // all of them is copied.
-                if (var.Status == InstanceVariables.InstanceDataStatusTypes.Incomplete)	// das ist hier auch nötig
+                if (var.Status == InstanceVariables.InstanceDataStatusTypes.defaultData)	// das ist hier auch nötig
                     continue;
 
                 if (!options.ImportVariables.Contains(var.ID))
@@ -1838,7 +1852,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // Parameterklasse "L" (local) nicht importieren, wenn diese im lokal importiert wird
                 if ((string)parameter.GetPropertyValue("ParameterClass", "") == "L")
                 {
-                    if (var.Status == InstanceVariables.InstanceDataStatusTypes.Default)
+                    if (var.Status == InstanceVariables.InstanceDataStatusTypes.defaultData)
                     {
                         continue;
                     }
@@ -1859,7 +1873,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 if (var.ID == "FalseSignal")
                 {
                     instVar.ResetModified();
-                    instVar.Status = InstanceVariables.InstanceDataStatusTypes.Valid;
+                    instVar.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 }
                 else if (var.ID == "HartAddress")
                 {

@@ -938,14 +938,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             if (result == true)
             {
-                arg.Variables.GetVariable(varName_AdjustMaxPhysical).Status = InstanceVariables.InstanceDataStatusTypes.valueOk;
+                arg.Variables.GetVariable(varName_AdjustMaxPhysical).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 return (true);
             }
             else
             {
                 // An invalid value marks the max variable as overridden. A valid value resets it
                 // to valueOk, so the status always follows the last check.
-                arg.Variables.GetVariable(varName_AdjustMaxPhysical).Status = InstanceVariables.InstanceDataStatusTypes.valueOverridden;
+                arg.Variables.GetVariable(varName_AdjustMaxPhysical).Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                 // Abgleichbereich MAX anzeigen
                 // (Max- und Min-Ausgabe verändert sich)
                 ZalvarenSubDeviceId subDeviceTypeData = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
@@ -962,8 +962,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             // RangeMin is read into Max and RangeMax into Min, so the message
                             // shows RangeMin...RangeMax in that order. Defaults are 0.0 and 100.0
                             // when the property yields nothing.
-                            Max = DoubleParse(prm.GetPropertyValue("RangeMin", arg.Context, arg.Variables, arg.Dictionary, "", 0, "0.0"));
-                            Min = DoubleParse(prm.GetPropertyValue("RangeMax", arg.Context, arg.Variables, arg.Dictionary, "", 0, "100.0"));
+                            Max = DoubleParse((string)prm.GetPropertyValue("RangeMin", arg.Context, arg.Variables, arg.Dictionary, "", 0, "0.0"));
+                            Min = DoubleParse((string)prm.GetPropertyValue("RangeMax", arg.Context, arg.Variables, arg.Dictionary, "", 0, "100.0"));
 
                             int newHartUnit = un.GetHartUnit(arg.Variables.GetVariable("DeviceUnit").ValueInt);
                             // Both limits are converted from HART unit 45 into the HART unit

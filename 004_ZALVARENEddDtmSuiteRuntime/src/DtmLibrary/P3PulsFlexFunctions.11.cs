@@ -1,8 +1,7 @@
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
     using ZALVAREN.EddDtmSuite.Runtime.Variables;
-    using ZALVAREN.EddDtmSuite.Runtime.Tools;
     using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-	public class P3PulsFlexFunctions : P3Functions { 
+	public partial class P3PulsFlexFunctions : P3Functions { 
 		#region ValidationCheck für Pulsmessumformer und Flexmessumformer
 		[DtmFunction("Überprüfung auf Grenzwerte für Min.- Abgleich")]
 		[UsedVariables("Interface_AdjustmentData_MaxPhysicalValue,Interface_AdjustmentData_MinPhysicalValue")]
@@ -81,11 +80,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
 			if (valid) {
 				//Wenn eine Änderung von Parametern erfolgt, ist der Parameter "modifiziert" zu kennzeichnen,
 				//damit diese bei "Laden" & "Speichern" canonische Daten berücksichtigt werden.
-				arg.Variables.GetVariable(varName_AdjustMinPhysical).Status = InstanceVariables.InstanceDataStatusTypes.Modified;
+				arg.Variables.GetVariable(varName_AdjustMinPhysical).Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 				return(true);
 			}else {
 				//Wenn eine Prüfung nicht ok ist, dann wird der Parameter zum "Fehlermachen" gekennzeichnet.
-				arg.Variables.GetVariable(varName_AdjustMinPhysical).Status = InstanceVariables.InstanceDataStatusTypes.Faulty;
+				arg.Variables.GetVariable(varName_AdjustMinPhysical).Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
 				// The error range comes from the sub-device of the context's DeviceTypeId. For a
 				// measuring type outside the three cases, min and max stay 0 and the message reads
 				// "0...0".
@@ -195,11 +194,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
 	        if (valid) {
 		        //Wenn eine Änderung von Parametern erfolgt, ist der Parameter "modifiziert" zu kennzeichnen,
 		        //damit diese bei "Laden" & "Speichern" canonische Daten berücksichtigt werden.
-		        arg.Variables.GetVariable(varName_AdjustMinPercent).Status = InstanceVariables.InstanceDataStatusTypes.Modified;
+		        arg.Variables.GetVariable(varName_AdjustMinPercent).Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 		        return(true);
 	        }else {
 		        //Wenn eine Prüfung nicht ok ist, dann wird der Parameter zum "Fehlermachen" gekennzeichnet.
-		        arg.Variables.GetVariable(varName_AdjustMinPercent).Status = InstanceVariables.InstanceDataStatusTypes.Faulty;
+		        arg.Variables.GetVariable(varName_AdjustMinPercent).Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
 		        // The percent range is shown as stored, because percent needs no unit conversion.
 		        Parameter p = arg.ParameterList.Items.GetItemByName(varName_AdjustMinPercent);
 		        double min, max;
@@ -288,11 +287,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
 	        if (valid) {
 		        //Wenn eine Änderung von Parametern erfolgt, ist der Parameter "modifiziert" zu kennzeichnen,
 		        //damit diese bei "Laden" & "Speichern" canonische Daten berücksichtigt werden.
-		        arg.Variables.GetVariable(varName_AdjustMaxPercent).Status = InstanceVariables.InstanceDataStatusTypes.Modified;
+		        arg.Variables.GetVariable(varName_AdjustMaxPercent).Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 		        return(true);
 	        }else {
 		        //Wenn eine Prüfung nicht ok ist, dann wird der Parameter zum "Fehlermachen" gekennzeichnet.
-		        arg.Variables.GetVariable(varName_AdjustMaxPercent).Status = InstanceVariables.InstanceDataStatusTypes.Faulty;
+		        arg.Variables.GetVariable(varName_AdjustMaxPercent).Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
 		        Parameter p = arg.ParameterList.Items.GetItemByName(varName_AdjustMaxPercent);
 		        double min, max;
 		        min = DtmMethodsBase.DoubleParse((string)p.GetPropertyValue("RangeMin", arg.Context, arg.Variables, arg.Dictionary, "", 0, "-10.0"));
@@ -342,10 +341,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
 			if (valid) {
 				//Wenn eine Änderung von Parametern erfolgt, ist der Parameter "modifiziert" zu kennzeichnen,
 				//damit diese bei "Laden" & "Speichern" canonische Daten berücksichtigt werden.
-				arg.Variables.GetVariable("PipeDiameter").Status = InstanceVariables.InstanceDataStatusTypes.Modified;
+				arg.Variables.GetVariable("PipeDiameter").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 			}else {
 				//Wenn eine Prüfung nicht ok ist, dann wird der Parameter zum "Fehlermachen" gekennzeichnet.
-				arg.Variables.GetVariable("PipeDiameter").Status = InstanceVariables.InstanceDataStatusTypes.Faulty;
+				arg.Variables.GetVariable("PipeDiameter").Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
 				arg.OutParameter = arg.Dictionary.Text("user_sId_31", string.Format("{0:0.###}",min)+"..."+string.Format("{0:0.###}",max));
 			}
 			return(valid);
@@ -385,10 +384,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
             if (valid) {
                 //Wenn eine Änderung von Parametern erfolgt, ist der Parameter "modifiziert" zu kennzeichnen,
                 //damit diese bei "Laden" & "Speichern" canonische Daten berücksichtigt werden.
-                arg.Variables.GetVariable("ProbeFlex_Length").Status = InstanceVariables.InstanceDataStatusTypes.Modified;
+                arg.Variables.GetVariable("ProbeFlex_Length").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
             } else {
                 //Wenn eine Prüfung nicht ok ist, dann wird der Parameter zum "Fehlermachen" gekennzeichnet.
-                arg.Variables.GetVariable("ProbeFlex_Length").Status = InstanceVariables.InstanceDataStatusTypes.Faulty;
+                arg.Variables.GetVariable("ProbeFlex_Length").Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
                 arg.OutParameter = arg.Dictionary.Text("user_sId_31", string.Format("{0:0.###}", min) + "..." + string.Format("{0:0.###}", max));
             }
             return (valid);
@@ -427,10 +426,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
 			if (valid) {
 				//Wenn eine Änderung von Parametern erfolgt, ist der Parameter "modifiziert" zu kennzeichnen,
 				//damit diese bei "Laden" & "Speichern" canonische Daten berücksichtigt werden.
-				arg.Variables.GetVariable("LinarizationCurve_VesselHeight").Status = InstanceVariables.InstanceDataStatusTypes.Modified;
+				arg.Variables.GetVariable("LinarizationCurve_VesselHeight").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 			}else {
 				//Wenn eine Prüfung nicht ok ist, dann wird der Parameter zum "Fehlermachen" gekennzeichnet.
-				arg.Variables.GetVariable("LinarizationCurve_VesselHeight").Status = InstanceVariables.InstanceDataStatusTypes.Faulty;
+				arg.Variables.GetVariable("LinarizationCurve_VesselHeight").Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
 				arg.OutParameter = arg.Dictionary.Text("user_sId_31", string.Format("{0:0.###}",min)+"..."+string.Format("{0:0.###}",max));
 			}
 			return(valid);
@@ -469,10 +468,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
 			if (valid) {
 				//Wenn eine Änderung von Parametern erfolgt, ist der Parameter "modifiziert" zu kennzeichnen,
 				//damit diese bei "Laden" & "Speichern" canonische Daten berücksichtigt werden.
-				arg.Variables.GetVariable("LinarizationCurve_SensorZeroToVesselTopDistance").Status = InstanceVariables.InstanceDataStatusTypes.Modified;
+				arg.Variables.GetVariable("LinarizationCurve_SensorZeroToVesselTopDistance").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 			}else {
 				//Wenn eine Prüfung nicht ok ist, dann wird der Parameter zum "Fehlermachen" gekennzeichnet.
-				arg.Variables.GetVariable("LinarizationCurve_SensorZeroToVesselTopDistance").Status = InstanceVariables.InstanceDataStatusTypes.Faulty;
+				arg.Variables.GetVariable("LinarizationCurve_SensorZeroToVesselTopDistance").Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
 				arg.OutParameter = arg.Dictionary.Text("user_sId_31", string.Format("{0:0.###}",min)+"..."+string.Format("{0:0.###}",max));
 				
 			}
@@ -512,10 +511,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
 			if (valid) {
 				//Wenn eine Änderung von Parametern erfolgt, ist der Parameter "modifiziert" zu kennzeichnen,
 				//damit diese bei "Laden" & "Speichern" canonische Daten berücksichtigt werden.
-				arg.Variables.GetVariable(varname_distance).Status = InstanceVariables.InstanceDataStatusTypes.Modified;
+				arg.Variables.GetVariable(varname_distance).Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 			}else {
 				//Wenn eine Prüfung nicht ok ist, dann wird der Parameter zum "Fehlermachen" gekennzeichnet.
-				arg.Variables.GetVariable(varname_distance).Status = InstanceVariables.InstanceDataStatusTypes.Faulty;
+				arg.Variables.GetVariable(varname_distance).Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
 				arg.OutParameter = arg.Dictionary.Text("user_sId_31", string.Format("{0:0.###}",min)+"..."+string.Format("{0:0.###}",max));
 			}
 			return(valid);
@@ -583,10 +582,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
 			if (valid) {
 				//Wenn eine Änderung von Parametern erfolgt, ist der Parameter "modifiziert" zu kennzeichnen,
 				//damit diese bei "Laden" & "Speichern" canonische Daten berücksichtigt werden.
-				arg.Variables.GetVariable(varname).Status = InstanceVariables.InstanceDataStatusTypes.Modified;
+				arg.Variables.GetVariable(varname).Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 			}else {
 				//Wenn eine Prüfung nicht ok ist, dann wird der Parameter zum "Fehlermachen" gekennzeichnet.
-				arg.Variables.GetVariable(varname).Status = InstanceVariables.InstanceDataStatusTypes.Faulty;
+				arg.Variables.GetVariable(varname).Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
 				arg.OutParameter = arg.Dictionary.Text("user_sId_31", string.Format("{0:0.###}",min)+"..."+string.Format("{0:0.###}",max));
 			}
 			return(valid);
@@ -624,10 +623,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
 			if (valid) {
 				//Wenn eine Änderung von Parametern erfolgt, ist der Parameter "modifiziert" zu kennzeichnen,
 				//damit diese bei "Laden" & "Speichern" canonische Daten berücksichtigt werden.
-				arg.Variables.GetVariable("Pin").Status = InstanceVariables.InstanceDataStatusTypes.Modified;
+				arg.Variables.GetVariable("Pin").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 			}else {
 				//Wenn eine Prüfung nicht ok ist, dann wird der Parameter zum "Fehlermachen" gekennzeichnet.
-				arg.Variables.GetVariable("Pin").Status = InstanceVariables.InstanceDataStatusTypes.Faulty;
+				arg.Variables.GetVariable("Pin").Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
 				// The limits are zero-padded to four digits, for example 0001...9999, to match how
 				// a PIN is entered.
 				arg.OutParameter = arg.Dictionary.Text("user_sId_31", string.Format("{0:0000}",min)+"..."+string.Format("{0:0000}",max));

@@ -1,14 +1,12 @@
 using System;
 using System.Collections.Generic;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibraryDictionary;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceDescriptionUIInterface;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
     /// <summary>
     /// Gerätespezifische Funktionen von P3 PULS FLEX
     /// </summary>
-    public class P3PulsFlexFunctions : P3Functions
+    public partial class P3PulsFlexFunctions : P3Functions
     {
 
         /// <summary>

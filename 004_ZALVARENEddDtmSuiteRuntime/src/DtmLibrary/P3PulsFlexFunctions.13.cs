@@ -1,5 +1,7 @@
+using ZALVAREN.EddDtmSuite.Runtime.Variables;
+
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
-	public class P3PulsFlexFunctions : P3Functions {
+	public partial class P3PulsFlexFunctions : P3Functions {
 
 		#region Variable functions ...
 

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
@@ -418,8 +418,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // Serialnumber are values read from a connected device; with offline or default
                 // data the flag passed is true, so the list takes the same path as max-enum
                 // generation.
-                if ((arg.Variables.GetVariable("DeviceName").Status == InstanceDataStatusTypes.ConnectedValue)
-                    && (arg.Variables.GetVariable("Serialnumber").Status == InstanceDataStatusTypes.ConnectedValue))
+                if ((arg.Variables.GetVariable("DeviceName").Status == InstanceDataStatusTypes.allDataLoaded)
+                    && (arg.Variables.GetVariable("Serialnumber").Status == InstanceDataStatusTypes.allDataLoaded))
                 {
                     res = res.FilterVisibleItems(arg.GenerateMaxEnumList);
                 }

@@ -5,11 +5,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     using System.Collections.Generic;
     using System.IO;
     using DeviceDescription;
-    using EnvironmentSpecificFunctions;
-    using TextStorage;
     using Variables;
-    using ZALVAREN.EddDtmSuite.Runtime.Aff;
-    using ZALVAREN.EddDtmSuite.Runtime.Comm;
 
     public partial class P3PulsFlexFunctions : P3Functions
     {
@@ -391,8 +387,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             // A P2 value still waiting for a plausibility check is marked Forcing
                             // in P3, overriding whatever status the copy or SpecialImport just
                             // set.
-                            if (iVOld.Status == InstanceVariables.InstanceDataStatusTypes.Plausibility)
-                                iV.Status = InstanceVariables.InstanceDataStatusTypes.Forcing;
+                            if (iVOld.Status == InstanceVariables.InstanceDataStatusTypes.invalidModified)
+                                iV.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                         }
                     }
                 }
@@ -769,7 +765,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     else
                     {
                         iaNew.Variables[i].ValueStr = "";
-                        iaNew.Variables[i].Status = InstanceVariables.InstanceDataStatusTypes.Plausibility;
+                        iaNew.Variables[i].Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
                     }
                 }
             }

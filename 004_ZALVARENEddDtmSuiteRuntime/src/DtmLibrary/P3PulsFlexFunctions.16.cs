@@ -8,7 +8,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 	/// Dies sind Funktionen, die im EDD benötigt werden, und sich auf alle P3-Geräte (also wohl F16 1.14.x) beziehen (die bestehenden Flex-Funktionen werden wohl nur
 	/// noch für F16 1.13er Firmware relevant sein (auch im EDD)).
 	/// </summary>
-	public class P3PulsFlexFunctions : P3Functions
+	public partial class P3PulsFlexFunctions : P3Functions
 	{
 		/// <inheritdoc/>
 		[DtmFunction("Liste für den Anzeigewert auf Seite Display")]

@@ -2,12 +2,10 @@ using System.Collections.Generic;
 
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Interfaces;
-using ZALVAREN.EddDtmSuite.Runtime.Exceptions;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
-    public class P3PulsFlexFunctions : P3Functions
+    public partial class P3PulsFlexFunctions : P3Functions
     {
         #region linearization
         [DtmFunction("Durchflusseinheit für Formeleingabe"), UsedVariables(""), UsedFunctions("CheckSiLimited")]

@@ -3,12 +3,11 @@ using System.Collections.Generic;
 
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Framework.DevicesDtms;
 using ZALVAREN.EddDtmSuite.Runtime.Tank;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
-    public class P3PulsFlexFunctions : P3Functions
+    public partial class P3PulsFlexFunctions : P3Functions
     {
         #region PostPageSetupAssistantLinearisation odg tank
         #region PostPageSetupAssistantLinMcert

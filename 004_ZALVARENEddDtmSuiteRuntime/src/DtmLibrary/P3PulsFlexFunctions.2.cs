@@ -1,11 +1,7 @@
 using System.Collections.Generic;
 
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext.Enums;
-using ZALVAREN.EddDtmSuite.Runtime.EnvironmentSpecificFunctions;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext.Device;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 
-using ZALVAREN.Common;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {

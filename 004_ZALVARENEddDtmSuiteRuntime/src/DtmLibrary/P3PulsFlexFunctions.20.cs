@@ -1,12 +1,8 @@
 using System.Collections;
 using System.Xml;
-using Asem;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.ValueLimits;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.FunctionLibraries.LinearisationFdt12ns;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.FunctionLibraries.EnvSpecificFunctions;
 using DtmContext = ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 
 /// <summary>
@@ -19,7 +15,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// <summary>
     ///Module für Funktionen zu Puls u. Flex
     /// </summary>
-    public class P3PulsFlexFunctions : P3Functions
+    public partial class P3PulsFlexFunctions : P3Functions
     {
 
         #region Allgemeine Funktionen
@@ -1170,7 +1166,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         arg.Variables.GetVariable("ERValue").ValueStr = doc.DocumentElement.GetAttribute("ervalue");
                         // Marking the value OfflineChanged flags it as a local change that still
                         // has to be written back to the device.
-                        arg.Variables.GetVariable("ERValue").Status = InstanceVariables.InstanceDataStatusTypes.OfflineChanged;
+                        arg.Variables.GetVariable("ERValue").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                     }
                     else
                     {
@@ -1180,7 +1176,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         if (arg.Variables.GetVariable("EndOfProbeErConfig_Er") != null)
                         {
                             arg.Variables.GetVariable("EndOfProbeErConfig_Er").ValueStr = doc.DocumentElement.GetAttribute("ervalue");
-                            arg.Variables.GetVariable("EndOfProbeErConfig_Er").Status = InstanceVariables.InstanceDataStatusTypes.OfflineChanged;
+                            arg.Variables.GetVariable("EndOfProbeErConfig_Er").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                         }
                     }
                     //Hier muss sicher gestellt werden, dass der Wert auf der Gerätebedienung mit berücksichtigt wird

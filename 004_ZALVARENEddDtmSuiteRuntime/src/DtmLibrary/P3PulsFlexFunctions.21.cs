@@ -5,13 +5,12 @@ using System.Collections;
 using System.Collections.Generic;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using SubDeviceId = ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.ZalvarenSubDeviceId;
 
 #endregion USING
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
-	public class P3PulsFlexFunctions: P3Functions
+	public partial class P3PulsFlexFunctions: P3Functions
 	{
         #region Dynamische Variablen
 
@@ -811,7 +810,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 {
                     // The simulation value is overwritten only when the reading is null-free and
                     // has Valid status. Otherwise the previous offline value stays unchanged.
-                    if (curMeasuredValue.Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Valid)
+                    if (curMeasuredValue.Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                     {
                         double x = curMeasuredValue.ValueDbl;
                         // The switch compares the selector as a decimal string, so each case label
@@ -860,7 +859,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 if (curMeasuredValue != null)
                 {
-                    if (curMeasuredValue.Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Valid)
+                    if (curMeasuredValue.Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                     {
                         double x = curMeasuredValue.ValueDbl;
                         // The case labels must match the selector numbers used in

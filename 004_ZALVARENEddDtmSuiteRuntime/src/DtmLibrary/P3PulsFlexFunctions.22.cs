@@ -13,7 +13,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// Helpers for Puls and Flex devices. Anything neither family handles falls through to empty,
     /// null or false results, or to the base class.
     /// </summary>
-    public class P3PulsFlexFunctions : P3Functions
+    public partial class P3PulsFlexFunctions : P3Functions
     {
         /// <summary>
         /// Maps a display selection id to the variable holding that measured value. A Puls device
@@ -194,7 +194,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             InstanceVariable error = arg.Variables.GetVariable(errorVariable);
             if (ok != null && error != null )
             {
-                if (ok.Status == InstanceVariables.InstanceDataStatusTypes.dsState3 && error.Status == InstanceVariables.InstanceDataStatusTypes.dsState3)
+                if (ok.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded && error.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                 {
                     // Looks both variables up again by name rather than using ok and error. The
                     // result is the same objects unless the variable list changes between the
@@ -269,7 +269,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             
             #region Gerät
             AssistantSummaryItem summaryItem = new AssistantSummaryItem();
-            summaryItem.ItemType = AssistantSummaryItem.SummaryType.Sec;
+            summaryItem.ItemType = AssistantSummaryItem.SummaryType.Caption;
             summaryItem.Label = arg.Dictionary.Text("3501"); 
             list.Add(summaryItem);
 
@@ -279,30 +279,30 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             string physUnitStr = unitlist.Unit(arg.Variables.GetVariable("DeviceUnit").ValueInt);
 
             summaryItem = new AssistantSummaryItem();
-            summaryItem.ItemType = AssistantSummaryItem.SummaryType.Val;
+            summaryItem.ItemType = AssistantSummaryItem.SummaryType.Value;
             summaryItem.Label = arg.Dictionary.Text("Dieter_sId_205"); // Bei 100% Füllhöhe
             summaryItem.Value = GetFormatedValue(arg.Variables.GetVariable(GetParNameMaxPhysicalValue(arg)).ValueDbl, digits) + " " + physUnitStr;
             list.Add(summaryItem);
 
             summaryItem = new AssistantSummaryItem();
-            summaryItem.ItemType = AssistantSummaryItem.SummaryType.Val;
+            summaryItem.ItemType = AssistantSummaryItem.SummaryType.Value;
             summaryItem.Label = arg.Dictionary.Text("Dieter_sId_206"); // Bei 0% Füllhöhe
             summaryItem.Value = GetFormatedValue(arg.Variables.GetVariable(GetParNameMinPhysicalValue(arg)).ValueDbl, digits) + " " + physUnitStr;
             list.Add(summaryItem);
 
             summaryItem = new AssistantSummaryItem();
-            summaryItem.ItemType = AssistantSummaryItem.SummaryType.Sec;
+            summaryItem.ItemType = AssistantSummaryItem.SummaryType.Caption;
             summaryItem.Label = arg.Dictionary.Text("3904"); // Skalierung
             list.Add(summaryItem);
 
             summaryItem = new AssistantSummaryItem();
-            summaryItem.ItemType = AssistantSummaryItem.SummaryType.Val;
+            summaryItem.ItemType = AssistantSummaryItem.SummaryType.Value;
             summaryItem.Label = arg.Dictionary.Text("2607"); // Einheit
             summaryItem.Value = unitlist.Unit(arg.Variables.GetVariable(GetParNameScalingUnit(arg)).ValueInt);
             list.Add(summaryItem);
 
             summaryItem = new AssistantSummaryItem();
-            summaryItem.ItemType = AssistantSummaryItem.SummaryType.Val;
+            summaryItem.ItemType = AssistantSummaryItem.SummaryType.Value;
             summaryItem.Label = arg.Dictionary.Text("4616"); // Anzeigeformat
             Parameter par = arg.ParameterList.Items.GetItemByName(GetParNameScalingFormat(arg));
             summaryItem.Value = DocumentationUtil.FormattedVariableValue(GetParNameScalingFormat(arg), arg.Context,
@@ -310,7 +310,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             list.Add(summaryItem);
 
             summaryItem = new AssistantSummaryItem();
-            summaryItem.ItemType = AssistantSummaryItem.SummaryType.Val;
+            summaryItem.ItemType = AssistantSummaryItem.SummaryType.Value;
             summaryItem.Label = arg.Dictionary.Text("2624");                        // Obergrenze
 
             par = arg.ParameterList.Items.GetItemByName(GetParNameMaxScale(arg));
@@ -319,7 +319,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             list.Add(summaryItem);
 
             summaryItem = new AssistantSummaryItem();
-            summaryItem.ItemType = AssistantSummaryItem.SummaryType.Val;
+            summaryItem.ItemType = AssistantSummaryItem.SummaryType.Value;
             summaryItem.Label = arg.Dictionary.Text("2623");                        // Untergrenze
 
             par = arg.ParameterList.Items.GetItemByName(GetParNameMinScale(arg));
@@ -417,8 +417,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         {
                             Text = string.Format("{0:0.00}", variableX.ValueDbl),
                             IsChanged = variableX.Modified != 0,
-                            IsDefault = variableX.Status == InstanceVariables.InstanceDataStatusTypes.dsPerDef,
-                            IsValid = (variableX.Status != InstanceVariables.InstanceDataStatusTypes.dsState4)
+                            IsDefault = variableX.Status == InstanceVariables.InstanceDataStatusTypes.defaultData,
+                            IsValid = (variableX.Status != InstanceVariables.InstanceDataStatusTypes.invalidModified)
                         };
 
                     InstanceVariable variableY = arrayY.Variables["LinTabY" + i.ToString("")];
@@ -428,8 +428,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         {
                             Text = string.Format("{0:0.00}", variableY.ValueDbl),
                             IsChanged = variableY.Modified != 0,
-                            IsDefault = variableY.Status == InstanceVariables.InstanceDataStatusTypes.dsPerDef,
-                            IsValid = (variableY.Status != InstanceVariables.InstanceDataStatusTypes.dsState4)
+                            IsDefault = variableY.Status == InstanceVariables.InstanceDataStatusTypes.defaultData,
+                            IsValid = (variableY.Status != InstanceVariables.InstanceDataStatusTypes.invalidModified)
                         };
 
                     // Maps the Y percent onto the scaling range. Example: min 0, max 200 and Y =
@@ -441,8 +441,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         {
                             Text = height.ToString(formatStringScaled) ?? "",
                             IsChanged = variableY.Modified != 0,
-                            IsDefault = variableY.Status == InstanceVariables.InstanceDataStatusTypes.dsPerDef,
-                            IsValid = (variableY.Status != InstanceVariables.InstanceDataStatusTypes.dsState4)
+                            IsDefault = variableY.Status == InstanceVariables.InstanceDataStatusTypes.defaultData,
+                            IsValid = (variableY.Status != InstanceVariables.InstanceDataStatusTypes.invalidModified)
 
                         };
                     values.TableCols[4].TableRows[i] =
@@ -450,8 +450,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                        {
                            Text = scaled.ToString(formatStringPhysical) ?? "",
                            IsChanged = variableY.Modified != 0,
-                           IsDefault = variableY.Status == InstanceVariables.InstanceDataStatusTypes.dsPerDef,
-                           IsValid = (variableY.Status != InstanceVariables.InstanceDataStatusTypes.dsState4)
+                           IsDefault = variableY.Status == InstanceVariables.InstanceDataStatusTypes.defaultData,
+                           IsValid = (variableY.Status != InstanceVariables.InstanceDataStatusTypes.invalidModified)
                        };
                 }
                 return values;

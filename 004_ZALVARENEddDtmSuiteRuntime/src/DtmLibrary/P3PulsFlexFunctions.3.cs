@@ -1,14 +1,5 @@
 using System;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
-using ZALVAREN.EddDtmSuite.Runtime.Internal;
-using ZALVAREN.EddDtmSuite.Runtime.Internal.DataStorageItems;
-using ZALVAREN.EddDtmSuite.DtmLibraries.DtmDevices;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext.TextIds;
-using ZALVAREN.EddDtmSuite.Runtime.DtmExchangeContext.DataItems.ScalingTables;
-using ZALVAREN.EddDtmSuite.Runtime.Internal.Arguments.ProcessValues;
-using ZALVAREN.EddDtmSuite.DtmLibraries.FlumeServerFunctions;
-using ZALVAREN.EddDtmSuite.DtmLibraries.FlumeCommonFunctions;
-using ZALVAREN.EddDtmSuite.Runtime.DtmExchangeContext.DataItems.DataTypes;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
@@ -203,7 +194,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 					// Service users get a second set of peak values after a separator label. These
 					// values have no reset button in this list, unlike the user set above them.
-					if(arg.Context.DtmUser.Equals(DtmUsers.Service))
+					if(arg.Context.DtmUser.Equals(DtmUsers.ServiceEbene1))
 					{
 						NewItemInfo.Items.Add(new MvItemInfo("Label", arg.Dictionary.Text("dana_sId_120417_083503"),MvItemInfo.ContolTypeSelection.label));
 						NewItemInfo.Items.Add(new MvItemInfo("ServiceMinMaxInterfaceDistance_MinValue", arg.Dictionary.Text("dana_sId_120423_091530")));
@@ -223,7 +214,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				NewItemInfo.Items.Add(new MvItemInfo("UserMinMaxLevelDistance_MaxValueTime", arg.Dictionary.Text("kim_sId_281")));
 				NewItemInfo.Items.Add(new MvItemInfo("ResetUserMinMaxLevelDistance","",arg.Dictionary.Text("dana_sId_120417_083742"),MvItemInfo.ContolTypeSelection.button));
 
-				if(arg.Context.DtmUser.Equals(DtmUsers.Service))
+				if(arg.Context.DtmUser.Equals(DtmUsers.ServiceEbene1))
 				{
 					NewItemInfo.Items.Add(new MvItemInfo("Label", arg.Dictionary.Text("dana_sId_120417_083503"),MvItemInfo.ContolTypeSelection.label));
 					NewItemInfo.Items.Add(new MvItemInfo("ServiceMinMaxLevelDistance_MinValue", arg.Dictionary.Text("dana_sId_120423_091530")));
@@ -245,7 +236,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					NewItemInfo.Items.Add(new MvItemInfo("UserMinMaxInterfaceReliability_MaxValueTime", arg.Dictionary.Text("dana_sId_120417_081229")));
 					NewItemInfo.Items.Add(new MvItemInfo("ResetUserMinMaxInterfaceReliability","", arg.Dictionary.Text("dana_sId_120417_083742"),MvItemInfo.ContolTypeSelection.button));
 
-					if(arg.Context.DtmUser.Equals(DtmUsers.Service))
+					if(arg.Context.DtmUser.Equals(DtmUsers.ServiceEbene1))
 					{
 						NewItemInfo.Items.Add(new MvItemInfo("Label", arg.Dictionary.Text("dana_sId_120417_083503"),MvItemInfo.ContolTypeSelection.label));
 						NewItemInfo.Items.Add(new MvItemInfo("ServiceMinMaxInterfaceReliability_MinValue", arg.Dictionary.Text("dana_sId_120417_081132")));
@@ -264,7 +255,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				NewItemInfo.Items.Add(new MvItemInfo("UserMinMaxLevelReliability_MaxValueTime", arg.Dictionary.Text("dana_sId_120417_081229")));
 				NewItemInfo.Items.Add(new MvItemInfo("ResetUserMinMaxLevelReliability","", arg.Dictionary.Text("dana_sId_120417_083742"),MvItemInfo.ContolTypeSelection.button));
 
-				if(arg.Context.DtmUser.Equals(DtmUsers.Service))
+				if(arg.Context.DtmUser.Equals(DtmUsers.ServiceEbene1))
 				{
 					NewItemInfo.Items.Add(new MvItemInfo("Label", arg.Dictionary.Text("dana_sId_120417_083503"),MvItemInfo.ContolTypeSelection.label));
 					NewItemInfo.Items.Add(new MvItemInfo("ServiceMinMaxLevelReliability_MinValue", arg.Dictionary.Text("dana_sId_120417_081132")));
@@ -283,7 +274,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				NewItemInfo.Items.Add(new MvItemInfo("UserMinMaxElectronicTemperature_MaxValueTime", arg.Dictionary.Text("dana_sId_259")));
 				NewItemInfo.Items.Add(new MvItemInfo("ResetUserMinMaxElectronicTemperature","", arg.Dictionary.Text("dana_sId_120417_083742"),MvItemInfo.ContolTypeSelection.button));
 
-				if(arg.Context.DtmUser.Equals(DtmUsers.Service))
+				if(arg.Context.DtmUser.Equals(DtmUsers.ServiceEbene1))
 				{
 					NewItemInfo.Items.Add(new MvItemInfo("Label", arg.Dictionary.Text("dana_sId_120417_083503"),MvItemInfo.ContolTypeSelection.label));
 					NewItemInfo.Items.Add(new MvItemInfo("ServiceMinMaxElectronicTemperature_MinValue", arg.Dictionary.Text("dana_sId_120423_092009")));
@@ -306,7 +297,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					NewItemInfo.Items.Add(new MvItemInfo("UserMinMaxDielectricity_MaxValueTime", arg.Dictionary.Text("dana_sId_120417_080939")));
 					NewItemInfo.Items.Add(new MvItemInfo("ResetUserMinMaxDielectricity","", arg.Dictionary.Text("dana_sId_120417_083742"),MvItemInfo.ContolTypeSelection.button));
 
-					if(arg.Context.DtmUser.Equals(DtmUsers.Service))
+					if(arg.Context.DtmUser.Equals(DtmUsers.ServiceEbene1))
 					{
 						NewItemInfo.Items.Add(new MvItemInfo("Label", arg.Dictionary.Text("dana_sId_120417_083503"),MvItemInfo.ContolTypeSelection.label));
 						NewItemInfo.Items.Add(new MvItemInfo("ServiceMinMaxDielectricity_MinValue", arg.Dictionary.Text("dana_sId_120417_080746")));

@@ -1,17 +1,12 @@
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
     using System.Collections.Generic;
-    using ZALVAREN.EddDtmSuite.Vml.Runtime;
-    using ZALVAREN.EddDtmSuite.Vml.Runtime.DetaRuntime;
-    using ZALVAREN.EddDtmSuite.CodeFramework.Internals;
-    using ZALVAREN.EddDtmSuite.Metadata;
-    using ZALVAREN.EddDtmSuite.CodeFramework.Dtm4;
 
     /// <summary>
     /// Pulse, sonic and flex variant of P3Functions: overrides the diagnostic-view list and the
     /// measured-value list.
     /// </summary>
-    public class P3PulsFlexFunctions : P3Functions
+    public partial class P3PulsFlexFunctions : P3Functions
     {
         /// <summary>
         /// Returns the three diagnostic views in fixed order: reference curve, echo curve memory,

@@ -1,9 +1,5 @@
 using System;
 using System.Collections;
-using DDL = Softing.FDT12.DDL;
-using ClassLibrary023;
-using ZALVAREN.EddDtmSuite.Runtime.TextStorage;
-using ZALVAREN.EddDtmSuite.Runtime.ZALVAREN;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
@@ -11,7 +7,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 	/// Builds the list of measured values that may be simulated on a Puls or Flex sensor, chosen by
 	/// sensor family, bus type and options.
 	/// </summary>
-	public class P3PulsFlexFunctions : P3Functions
+	public partial class P3PulsFlexFunctions : P3Functions
 	{
 		// Helper functions for DtmDevice  return simulation values
 		[DtmFunction("simulierbare werte"),

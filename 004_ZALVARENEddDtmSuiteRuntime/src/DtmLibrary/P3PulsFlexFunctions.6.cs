@@ -1,14 +1,9 @@
 using System.Collections.Generic;
-using EnvironmentSpecificFunctions;
 using ZALVAREN.EddDtmSuite.Runtime;
-using TextStorage;
-using ZALVAREN.Parametrization;
-using ZALVAREN.Parametrization.Calculations;
-using ZALVAREN.Parametrization.DeviceDescription;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
-    public class P3PulsFlexFunctions : P3Functions
+    public partial class P3PulsFlexFunctions : P3Functions
     {
         [DtmFunctionAttribute("Liste für simulierbare Messwerte auf Seite Simulation")]
         [DDExportableList()]

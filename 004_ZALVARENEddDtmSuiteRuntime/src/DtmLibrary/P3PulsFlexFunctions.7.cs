@@ -1,33 +1,11 @@
 using System;
 
-using EnvironmentSpecificFunctions;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.DevDesLib;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmEchoCurve;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmProvider.EchoProfileLib;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.VariableManager.EchoProfileLib;
-using ZALVAREN.EddDtmSuite.Runtime.EchoCurve.Devices.OSL80.Classes;
-using ZALVAREN.EddDtmSuite.Runtime.EDD.DocumentDescription;
-using ZALVAREN.EddDtmSuite.Runtime.EDD.Environment;
-using ZALVAREN.EddDtmSuite.Runtime.EDD.Methods;
-using ZALVAREN.EddDtmSuite.Runtime.Enums;
-using ZALVAREN.EddDtmSuite.Runtime.Events;
-using ZALVAREN.EddDtmSuite.Runtime.Exceptions;
-using ZALVAREN.EddDtmSuite.Runtime.FactoryCalibration;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.EchoCurve;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.PageContents;
-using ZALVAREN.EddDtmSuite.Runtime.Openbox;
-using ZALVAREN.EddDtmSuite.Runtime.OsSpecificMethod;
-using ZALVAREN.EddDtmSuite.Runtime.Parameters;
-using ZALVAREN.EddDtmSuite.Runtime.Serializable;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.VvoMessageBox;
-using ZALVAREN.EddDtmSuite.Runtime.VvoTextControl;
+using static ZALVAREN.EddDtmSuite.Runtime.VvoMessageBox;
 
-using ZALVAREN.EddDtmSuite.Runtime.EchoCurve.Devices.Flex80.Classes;
-using ZALVAREN.EddDtmSuite.Runtime.EchoCurve.Devices.Flex80.Classes.Boundary;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
@@ -35,42 +13,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     using System;
     using System.Collections.Generic;
     using System.Windows;
-    using System.Windows.Controls;
     using System.Security;
 #if !CommandLineCompiler
     using System.Windows.Forms;
     using System.Windows.Markup;
 #endif
-    using System.Context;
-    using ZALVAREN.EddDtmSuite.Runtime.VvoMessageBox;
+    using static ZALVAREN.EddDtmSuite.Runtime.VvoMessageBox;
     using ZALVAREN.EddDtmSuite.Runtime.Variables;
-    using ZALVAREN.EddDtmSuite.Runtime.VvoTextControl;
-    using ZALVAREN.EddDtmSuite.Runtime.Serializable;
-    using ZALVAREN.EddDtmSuite.Runtime.Parameters;
-    using ZALVAREN.EddDtmSuite.Runtime.DevDesLib;
-    using ZALVAREN.EddDtmSuite.Runtime.Openbox;
-    using ZALVAREN.EddDtmSuite.Runtime.FactoryCalibration;
 
     using ZALVAREN.EddDtmSuite.Runtime.GUI;
-    using ZALVAREN.EddDtmSuite.Runtime.GUI.PageContents;
-    using ZALVAREN.EddDtmSuite.Runtime.Enums;
-    using ZALVAREN.EddDtmSuite.Runtime.EDD.Environment;
-    using ZALVAREN.EddDtmSuite.Runtime.Exceptions;
-    using ZALVAREN.EddDtmSuite.Runtime.EDD.Methods;
-    using ZALVAREN.EddDtmSuite.Runtime.EDD.DocumentDescription;
-    using ZALVAREN.EddDtmSuite.Runtime.OsSpecificMethod;
-    using ZALVAREN.EddDtmSuite.Runtime.Events;
-    using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmProvider.EchoProfileLib;
-    using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.VariableManager.EchoProfileLib;
-    using ZALVAREN.EddDtmSuite.Runtime.EchoCurve.Devices.OSL80.Classes;
-    using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmEchoCurve;
-
-    using ZALVAREN.EddDtmSuite.Runtime.GUI.EchoCurve;
-    using ZALVAREN.EddDtmSuite.Runtime.EchoCurve.Devices.Flex80.Classes;
-    using ZALVAREN.EddDtmSuite.Runtime.EchoCurve.Devices.Flex80.Classes.Boundary;
 
 
-    public class P3PulsFlexFunctions : P3Functions
+
+    public partial class P3PulsFlexFunctions : P3Functions
     {
         
         #region Für den DialogEditor
@@ -87,18 +42,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 VvoDialogResult res =
                     arg.Context.VvoFdtQuestionBox(
                         arg.Dictionary.Text("3403"),
-                            VvoMessageBoxButtons.Ok | VvoMessageBoxButtons.Cancel);
-                if (res == VvoDialogResult.Ok)
+                            VvoMessageBoxButtons.OKCancel);
+                if (res == VvoDialogResult.OK)
                 {
                     // Parameter passen zu den WHG
                     if (CheckWhgParameter(arg, false))
-                        res = VvoDialogResult.Ok;
+                        res = VvoDialogResult.OK;
                     else
                         res = arg.Context.VvoFdtQuestionBox(
                         arg.Dictionary.Text("3404"),
-                            VvoMessageBoxButtons.Ok | VvoMessageBoxButtons.Cancel);
+                            VvoMessageBoxButtons.OKCancel);
 
-                    if (res == VvoDialogResult.Ok)
+                    if (res == VvoDialogResult.OK)
                     {
                         return true;
                     }
@@ -113,8 +68,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 VvoDialogResult res =
                     arg.Context.VvoFdtQuestionBox(
                     arg.Dictionary.Text("3406"),
-                        VvoMessageBoxButtons.Ok | VvoMessageBoxButtons.Cancel);
-                if (res == VvoDialogResult.Ok)
+                        VvoMessageBoxButtons.OKCancel);
+                if (res == VvoDialogResult.OK)
                     return true;
                 else
                     return false;
@@ -192,8 +147,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public bool StartDielectricAssiDn(InstanceVariables devData)
         {
             bool startDialog = false;
-            if (devData.GetVariable("MediumType").Status != InstanceVariables.InstanceDataStatusTypes.Online ||
-                devData.GetVariable("ApplicationTypeLiquids").Status != InstanceVariables.InstanceDataStatusTypes.Online)
+            if (devData.GetVariable("MediumType").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded ||
+                devData.GetVariable("ApplicationTypeLiquids").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
             {
                 startDialog = true;
             }
@@ -358,7 +313,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     if (arg.Variables.GetVariable("OverlappedGasPhase").ValueInt != 0)
                     {
                         arg.Variables.GetVariable("OverlappedGasPhase").ValueInt = 0;
-                        arg.Variables.GetVariable("OverlappedGasPhase").Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+                        arg.Variables.GetVariable("OverlappedGasPhase").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                     }
                 }
             }
@@ -418,7 +373,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         public override void PostEditDeviceVariableCodeForPV(DtmMethodArgument arg)
         {
-            if (arg.Variables.GetVariable("DeviceVariableCodeForPV").Status == InstanceVariables.InstanceDataStatusTypes.Changed)
+            if (arg.Variables.GetVariable("DeviceVariableCodeForPV").Status == InstanceVariables.InstanceDataStatusTypes.validModified)
             {
                 arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MinRange").SetOfflineChanged();
                 arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MaxRange").SetOfflineChanged();
@@ -429,7 +384,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         public override void PostEditDeviceVariableCodeForSV(DtmMethodArgument arg)
         {
-            if (arg.Variables.GetVariable("DeviceVariableCodeForSV").Status == InstanceVariables.InstanceDataStatusTypes.Changed)
+            if (arg.Variables.GetVariable("DeviceVariableCodeForSV").Status == InstanceVariables.InstanceDataStatusTypes.validModified)
             {
                 arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MinRange").SetOfflineChanged();
                 arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MaxRange").SetOfflineChanged();
@@ -455,12 +410,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if (this.ScalingMinValidation(arg))
             {
                 // Fehler entfernen
-                if (var.Status == InstanceVariables.InstanceDataStatusTypes.Invalid)
-                    var.Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+                if (var.Status == InstanceVariables.InstanceDataStatusTypes.invalidModified)
+                    var.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
             }
             else
             {
-                var.Status = InstanceVariables.InstanceDataStatusTypes.Invalid;
+                var.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
                 var.Modified = 1;
             }
 
@@ -470,12 +425,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if (this.ScalingMaxValidation(arg))
             {
                 // Fehler entfernen
-                if (var.Status == InstanceVariables.InstanceDataStatusTypes.Invalid)
-                    var.Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+                if (var.Status == InstanceVariables.InstanceDataStatusTypes.invalidModified)
+                    var.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
             }
             else
             {
-                var.Status = InstanceVariables.InstanceDataStatusTypes.Invalid;
+                var.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
                 var.Modified = 1;
             }
             return true;
@@ -494,12 +449,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if (this.ScalingInterfaceMinValidation(arg))
             {
                 // Fehler entfernen
-                if (var.Status == InstanceVariables.InstanceDataStatusTypes.Invalid)
-                    var.Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+                if (var.Status == InstanceVariables.InstanceDataStatusTypes.invalidModified)
+                    var.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
             }
             else
             {
-                var.Status = InstanceVariables.InstanceDataStatusTypes.Invalid;
+                var.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
                 var.Modified = 1;
             }
 
@@ -509,12 +464,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if (this.ScalingInterfaceMaxValidation(arg))
             {
                 // Fehler entfernen
-                if (var.Status == InstanceVariables.InstanceDataStatusTypes.Invalid)
-                    var.Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+                if (var.Status == InstanceVariables.InstanceDataStatusTypes.invalidModified)
+                    var.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
             }
             else
             {
-                var.Status = InstanceVariables.InstanceDataStatusTypes.Invalid;
+                var.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
                 var.Modified = 1;
             }
             return true;
@@ -581,7 +536,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 arg.Variables.GetVariable("LastModificationDate").ValueDbl = 0;
             }
-            arg.Variables.GetVariable("LastModificationDate").Status = InstanceVariables.InstanceDataStatusTypes.Online;
+            arg.Variables.GetVariable("LastModificationDate").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
         }
 
         [DtmFunction("Seriennummer geändert --> anderes Gerät angeschlossen --> Sensormerkmale etc.. löschen")]
@@ -596,14 +551,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 if (var != null)
                 {
                     var.ValueStr = "";
-                    var.Status = InstanceVariables.InstanceDataStatusTypes.NotRead;
+                    var.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
                 }
 
                 var = arg.Variables.GetVariable("EchoData");
                 if (var != null)
                 {
                     var.ValueStr = "";
-                    var.Status = InstanceVariables.InstanceDataStatusTypes.NotRead;
+                    var.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
                 }
 
                 // Echokurvenvergleich
@@ -611,17 +566,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 if (var != null)
                 {
                     var.ValueStr = "";
-                    var.Status = InstanceVariables.InstanceDataStatusTypes.NotRead;
+                    var.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
                 }
 
                 var = arg.Variables.GetVariable("ComparisonEchoData");
                 if (var != null)
                 {
                     var.ValueStr = "";
-                    var.Status = InstanceVariables.InstanceDataStatusTypes.NotRead;
+                    var.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
                 }
                 arg.Variables.GetVariable("EventHistory").ValueStr = "";
-                arg.Variables.GetVariable("EventHistory").Status = InstanceVariables.InstanceDataStatusTypes.NotRead;
+                arg.Variables.GetVariable("EventHistory").Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
                 return true;
             }
             else
@@ -659,7 +614,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public void PreEditActionERCharacteristics(DtmMethodArgument arg)
         {
             arg.Variables.GetVariable("ERCharacteristics").ValueInt = 0;
-            arg.Variables.GetVariable("ERCharacteristics").Status = InstanceVariables.InstanceDataStatusTypes.Online;
+            arg.Variables.GetVariable("ERCharacteristics").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
         }
 
 
@@ -673,7 +628,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 arg.Variables.GetVariable("ProfileManualAction_Action").ValueInt = (int)FalseSignalActions.ActivateDeactivateEfectiveRangeFlex;
             else
                 arg.Variables.GetVariable("ProfileManualAction_Action").ValueInt = (int)FalseSignalActions.ActivateNew;
-            arg.Variables.GetVariable("ProfileManualAction_Action").Status = InstanceVariables.InstanceDataStatusTypes.Online;
+            arg.Variables.GetVariable("ProfileManualAction_Action").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
             arg.Variables.GetVariable("ProbeLenCalcAuto").ResetModified();
         }
@@ -683,7 +638,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public void PreEditActionProbeLenCalcAuto(DtmMethodArgument arg)
         {
             arg.Variables.GetVariable("ProbeLenCalcAuto").ValueInt = 0;
-            arg.Variables.GetVariable("ProbeLenCalcAuto").Status = InstanceVariables.InstanceDataStatusTypes.Online;
+            arg.Variables.GetVariable("ProbeLenCalcAuto").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             arg.Variables.GetVariable("ProbeLenCalcAuto").ResetModified();
         }
 
@@ -692,7 +647,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         public void PostEditProbeLenCalcAuto(DtmMethodArgument arg)
         {
-            arg.Variables.GetVariable("ProbeLenCalcAuto").Status = InstanceVariables.InstanceDataStatusTypes.Online;
+            arg.Variables.GetVariable("ProbeLenCalcAuto").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             arg.Variables.GetVariable("ProbeLenCalcAuto").ResetModified();
         }
 

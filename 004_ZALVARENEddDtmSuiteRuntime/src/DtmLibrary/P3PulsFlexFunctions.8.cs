@@ -1,11 +1,8 @@
 using System;
-using LinearizationFdt12_namespace;
 using System.Collections.Generic;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.DevicePicture;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.Templates;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 
@@ -14,7 +11,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// <summary>
     /// Class for Zalvaren Plattform3 Functions with Puls&Flex commons
     /// </summary>
-    public class P3PulsFlexFunctions : P3Functions
+    public partial class P3PulsFlexFunctions : P3Functions
     {
         #region Import
 
@@ -144,7 +141,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // read from the device; an offline value gives no message and no warning.
                 if (item.CurrentValue != item.ImportValue)
                 {
-                    if ((arg.Variables.GetVariable("FirmwareVersion").Status == InstanceVariables.InstanceDataStatusTypes.OnlineRead))
+                    if ((arg.Variables.GetVariable("FirmwareVersion").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded))
                     {
                         item.Message = arg.Dictionary.Text("dev2_sId_22");      //Firmware version is not compatible with current device
                         if (curSubDevice.Plattform != newSubDevice.Plattform)
@@ -153,7 +150,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             // rebuild-device import mode has to be chosen.
                             item.Message = item.Message + "\r\n" + arg.Dictionary.Text("dev3_sId_111215_144434");     //Firmware version is ok. You have to select import mode 'rebuild device'
                         }
-                        item.MessageType = DtmMethodsBase.ImportCheckItem.MessageTypes.Help;        //make it an explanation not a warning
+                        item.MessageType = 1;       //make it an explanation not a warning
                         item.Compatibility = DtmMethodsBase.ImportCheckItem.CompatibilityState.warning;
                     }
                 }
@@ -464,7 +461,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         // The false signal value is taken over as if read from the device, so it
                         // is not reported as an offline change.
                         curVarCurrent.ResetModified();
-                        curVarCurrent.Status = InstanceVariables.InstanceDataStatusTypes.OnlineRead;
+                        curVarCurrent.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                     }
                     else if (curVar.ID == "HartAddress") //Stack modus Reset
                     {
@@ -659,7 +656,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     if (curVar.ID == "FalseSignal")
                     {
                         curVarCurrent.ResetModified();
-                        curVarCurrent.Status = InstanceVariables.InstanceDataStatusTypes.OnlineRead;
+                        curVarCurrent.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                     }
                     else if (curVar.ID == "HartAddress") //Stack modus Reset
                     {
@@ -766,6 +763,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 
 
+
+        /// <summary>
+        /// Messgrößen der Einheitenauswahl (Gruppennummer wie in ScalingUnitsList der übrigen P3-Geräte)
+        /// </summary>
+        public enum ScalingUnitTypes
+        {
+            Distance = 0,
+            Velocity = 1,
+            Volumeflow = 2,
+            Mass = 3,
+            Temperature = 4,
+            Pressure = 5
+        }
 
         /// <summary>
         /// Gibt die Messgroesssen-Auswahlliste für Mengenwert, Ausgang und Linearisierung zurueck
@@ -1001,7 +1011,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // The group is set as if read from the device, with status OnlineRead and Modified
             // cleared, so deriving it from the read unit does not mark the parameter as changed.
             var.ValueInt = iMessgrp;
-            var.Status = InstanceVariables.InstanceDataStatusTypes.OnlineRead;
+            var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             var.Modified = 0;
             return true;
         }
@@ -1044,7 +1054,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // The group is set as if read from the device, with status OnlineRead and Modified
             // cleared, so deriving it from the read unit does not mark the parameter as changed.
             var.ValueInt = iMessgrp;
-            var.Status = InstanceVariables.InstanceDataStatusTypes.OnlineRead;
+            var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             var.Modified = 0;
             return true;
             }

@@ -2,15 +2,13 @@ using System;
 using System.Web;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Language;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.GuiLib;
 using System.Xml;
 using System.Collections.Generic;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
-    public class P3PulsFlexFunctions : P3Functions
+    public partial class P3PulsFlexFunctions : P3Functions
     {
         /// <summary>
         /// Wird im 1. BlockAnzeiger-Block verwendet
@@ -260,13 +258,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     case ZalvarenSubDeviceId.MeasuringTypes.puls:
                         // For puls, all three of distance, range start and range end must be
                         // valid. For flex, only the distance must be valid.
-                        if (arg.Variables.GetVariable("FalseSignalFunctionDistance").Status != InstanceVariables.InstanceDataStatusTypes.Invalid &&
-                            arg.Variables.GetVariable("FalseSignalFunctionRangeFrom").Status != InstanceVariables.InstanceDataStatusTypes.Invalid &&
-                            arg.Variables.GetVariable("FalseSignalFunctionRangeTo").Status != InstanceVariables.InstanceDataStatusTypes.Invalid)
+                        if (arg.Variables.GetVariable("FalseSignalFunctionDistance").Status != InstanceVariables.InstanceDataStatusTypes.invalidModified &&
+                            arg.Variables.GetVariable("FalseSignalFunctionRangeFrom").Status != InstanceVariables.InstanceDataStatusTypes.invalidModified &&
+                            arg.Variables.GetVariable("FalseSignalFunctionRangeTo").Status != InstanceVariables.InstanceDataStatusTypes.invalidModified)
                             ret = true;
                         break;
                     case ZalvarenSubDeviceId.MeasuringTypes.flex:
-                        if (arg.Variables.GetVariable("ProfileManualAction_Distance").Status != InstanceVariables.InstanceDataStatusTypes.Invalid)
+                        if (arg.Variables.GetVariable("ProfileManualAction_Distance").Status != InstanceVariables.InstanceDataStatusTypes.invalidModified)
                             ret = true;
                         break;
                 }
@@ -306,7 +304,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         sl.Items.Add(new SelctionListItem(6001, arg.Dictionary.Text("userB_sId_375")));  //Peripherie
                         // The master setting reset is offered to ProOperator and to any higher
                         // user level.
-                        if (arg.Context.DtmUser >= DtmContext.DtmUsers.ProOperator) sl.Items.Add(new SelctionListItem(8004, arg.Dictionary.Text("userB_sId_432")));  //Mastereinstellung
+                        if (arg.Context.DtmUser >= DtmContext.DtmUsers.ServiceEbene1) sl.Items.Add(new SelctionListItem(8004, arg.Dictionary.Text("userB_sId_432")));  //Mastereinstellung
                     }
                     break;
                 case ZalvarenSubDeviceId.MeasuringTypes.flex:
@@ -322,7 +320,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         // Here the trend reset is offered only when the user is exactly
                         // ProOperator. This is unlike the greater-or-equal test in the puls
                         // branch.
-                        if(arg.Context.DtmUser == DtmContext.DtmUsers.ProOperator) sl.Items.Add(new SelctionListItem(5010, arg.Dictionary.Text("userA_sId_131001_090346"))); //Trend im MW Block zurücksetzen
+                        if(arg.Context.DtmUser == DtmContext.DtmUsers.ServiceEbene1) sl.Items.Add(new SelctionListItem(5010, arg.Dictionary.Text("userA_sId_131001_090346"))); //Trend im MW Block zurücksetzen
                     }
                     break;
             }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
@@ -557,7 +557,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public bool ConfigurationEnabled(DtmMethodArgument arg)
         {
             // This is editable only once DeviceName has a status other than Unknown.
-            return arg.Variables.GetVariable("DeviceName").Status != InstanceDataStatusTypes.Unknown;
+            return arg.Variables.GetVariable("DeviceName").Status != InstanceDataStatusTypes.defaultData;
         }
 
         #endregion

@@ -718,7 +718,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             arg.Variables.GetVariable("PulseRateLocal").ValueDbl = double.Parse(xmlDocDataCollect.DocumentElement.GetAttribute("CollectedCounts"));
             // Unlike the other PageName branches, this one sets the status directly to
             // CurrentVarChanged rather than calling SetOfflineChanged.
-            arg.Variables.GetVariable("PulseRateLocal").Status = InstanceVariables.InstanceDataStatusTypes.CurrentVarChanged;
+            arg.Variables.GetVariable("PulseRateLocal").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
             newValueSet = true;
           }
         }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
-using ZALVAREN.EddDtmSuite.Runtime.FlumeLinearization;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 using UnitList = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitList;
@@ -245,7 +244,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 // Only a valid live value is copied, so the simulation value never starts from
                 // stale or unread data.
-                if (measuredValueVar.Status == InstanceVariables.InstanceDataStatusTypes.Valid)
+                if (measuredValueVar.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                 {
                     double value = measuredValueVar.ValueDbl;
                     // The case labels here must match the selection ids in
@@ -620,10 +619,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // All inputs are first converted to SI units (kg, m/s, m) and g/m, so the formulas
             // below work in fixed units. The period is taken in seconds without conversion.
             UnitList UnitList = new UnitList(UnitList.Table.HART);
-            double weight_kg = UnitList.ConvertUnit(weight, weightUnit, (int)FlumeLinearization.UnitCode.kg);
+            double weight_kg = UnitList.ConvertUnit(weight, weightUnit, (int)UnitList.MassUnits.KG);
             double period_s = period; 
-            double speed_m_per_s = UnitList.ConvertUnit(speed, speedUnit, (int)FlumeLinearization.UnitCode.m_per_s);
-            double length_m = UnitList.ConvertUnit(length, lengthUnit, (int)FlumeLinearization.UnitCode.m);
+            double speed_m_per_s = UnitList.ConvertUnit(speed, speedUnit, (int)UnitList.FlowUnits.M_S);
+            double length_m = UnitList.ConvertUnit(length, lengthUnit, (int)UnitList.LengthUnits.M);
             int nMassLayerUnitCode = MassLayerUnit(arg.Variables.GetVariable("Units_MassUnit_Unit").ValueInt);
             double mass_g_per_m = UnitList.ConvertUnit(mass, nMassLayerUnitCode, 248);
                         
@@ -650,7 +649,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         refWeigh = weight_kg / period_s;                // count/s
                 }
                 // The result is treated as kg/s and converted into the configured mass-flow unit.
-                refWeigh = UnitList.ConvertUnit(refWeigh, (int)FlumeLinearization.UnitCode.kg_per_s, arg.Variables.GetVariable("Units_MassFlowUnit_Unit").ValueInt);
+                refWeigh = UnitList.ConvertUnit(refWeigh, UnitList.UnitNo("kg/s"), arg.Variables.GetVariable("Units_MassFlowUnit_Unit").ValueInt);
             }
             else
             {
@@ -710,7 +709,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             bool bVisible = true;
             // All five conditions must hold: the density application, multi-IO electronics, a
             // non-SIL device, additional IO function 1 and temperature mode 4.
-            bVisible = IsApplication(arg, Applications.density) &&
+            bVisible = IsApplication(arg, new Applications[1] { Applications.density }) &&
                        IsMultiIoElectronics(arg) &&
                        IsNotSIL(arg) &&
                        arg.Variables.GetVariable("Density_AdditionalInputOutput_Function").ValueInt == 1 &&

@@ -3,7 +3,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
-using ZALVAREN.EddDtmSuite.Common.Utilities;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using static ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.DeviceTestAssistantDocumentation;
 

@@ -3,12 +3,7 @@ using System.Xml;
 
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Visualization;
-using ZALVAREN.EddDtmSuite.Runtime.CommonInterfaces;
-using ZALVAREN.EddDtmSuite.Runtime.ContextObjects;
-using ZALVAREN.EddDtmSuite.Runtime.Procedures;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.VdsBaseFunctions.Tracing;
 
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary

@@ -8,17 +8,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     using System.Xml.Serialization;
 
 
-    using ZALVAREN.EDDsuite.EnvironmentSpecifics;
     using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-    using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
-    using ZALVAREN.EddDtmSuite.Runtime.DtmContext.DeviceData;
+    using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
     using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-    using ZALVAREN.EddDtmSuite.Runtime.DynamicsF;
-    using ZALVAREN.EddDtmSuite.Runtime.Encodings;
-    using ZALVAREN.EddDtmSuite.Runtime.CommunicationImpl;
-    using ZALVAREN.EddDtmSuite.Runtime.Exceptions;
-    using ZALVAREN.EddDtmSuite.Runtime.TextStorage;
-    using FlumeLinearizationFdt12;
 
     // =======================================================================
     /// <summary>

@@ -289,9 +289,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
           // value that was not set.
           try
           {
-            // The calculated coefficient is used when its status is not Available; otherwise the
+            // The calculated coefficient is used when its status is not defaultData; otherwise the
             // value is chosen by source type.
-            if (arg.Variables.GetVariable("Density_CalculatedAbsorptionCoefficient_Value").Status != InstanceVariables.InstanceDataStatusTypes.Available)
+            if (arg.Variables.GetVariable("Density_CalculatedAbsorptionCoefficient_Value").Status != InstanceVariables.InstanceDataStatusTypes.defaultData)
             {
               absorptionCoefficient = arg.Variables.GetVariable("Density_CalculatedAbsorptionCoefficient_Value").ValueDbl;
             } else {

@@ -3,11 +3,8 @@ using ZALVAREN.EddDtmSuite.Runtime;
 
 #region Using directives
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Database;
-using ZALVAREN.EddDtmSuite.Runtime.Menu;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Tank;
-using ZALVAREN.EddDtmSuite.Runtime.Memory;
 
 #endregion
 

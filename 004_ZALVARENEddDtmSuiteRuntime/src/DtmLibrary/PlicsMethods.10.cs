@@ -6,7 +6,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
     using ZALVAREN.EddDtmSuite.Runtime.Variables;
     using ZALVAREN.EddDtmSuite.Runtime;
-    using ZALVAREN.EddDtmSuite.Runtime.Dictionary;
     using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 
     /// <summary>
@@ -271,8 +270,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // left untouched.
             switch (measType)
             {
-                case ZalvarenSubDeviceId.MeasuringTypes.barAABS:
-                case ZalvarenSubDeviceId.MeasuringTypes.barARel:
+                case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+                case ZalvarenSubDeviceId.MeasuringTypes.barRel:
                 case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                     {
                         // For the three HART bus types nothing is written to the device unit.
@@ -292,28 +291,28 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             {
                                 case 47: // mmwc
                                     devData.GetVariable("DeviceUnit").ValueInt = 44;//m(ws)
-                                    // Status Write marks DeviceUnit to be written to the device.
-                                    devData.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.Write;
+                                    // Status validModified marks DeviceUnit to be written to the device.
+                                    devData.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                                     break;
 
                                 case 3:	 // mbar
                                     devData.GetVariable("DeviceUnit").ValueInt = 6;// mbar
-                                    devData.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.Write;
+                                    devData.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                                     break;
 
                                 case 10: // hPa
                                     devData.GetVariable("DeviceUnit").ValueInt = 7;// hPa
-                                    devData.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.Write;
+                                    devData.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                                     break;
 
                                 case 9:	// bar
                                     devData.GetVariable("DeviceUnit").ValueInt = 8;// bar
-                                    devData.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.Write;
+                                    devData.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                                     break;
 
                                 default: // wenn mmwS -> Sekundärwert und Gerät über Canal ist
                                     devData.GetVariable("DeviceUnit").ValueInt = devData.GetVariable("PaSecondaryValue1Unit").ValueInt;
-                                    devData.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.Write;
+                                    devData.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                                     break;
                             }
                         }
@@ -325,27 +324,27 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             {
                                 case 47: // mmwc
                                     devData.GetVariable("DeviceUnit").ValueInt = 44;//m(ws)
-                                    devData.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.Write;
+                                    devData.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                                     break;
 
                                 case 3:	 // mbar
                                     devData.GetVariable("DeviceUnit").ValueInt = 6;// mbar
-                                    devData.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.Write;
+                                    devData.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                                     break;
 
                                 case 10: // hPa
                                     devData.GetVariable("DeviceUnit").ValueInt = 7;// hPa
-                                    devData.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.Write;
+                                    devData.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                                     break;
 
                                 case 9:	// bar
                                     devData.GetVariable("DeviceUnit").ValueInt = 8;// bar
-                                    devData.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.Write;
+                                    devData.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                                     break;
 
                                 default: // wenn mmwS -> Sekundärwert und Gerät über Canal ist
                                     devData.GetVariable("DeviceUnit").ValueInt = devData.GetVariable("FfSecondaryValue1Unit").ValueInt;
-                                    devData.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.Write;
+                                    devData.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                                     break;
                             }
                         }
@@ -372,8 +371,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             switch (deviceTypeInfo.MeasType)
             {
-                case ZalvarenSubDeviceId.MeasuringTypes.barAABS:
-                case ZalvarenSubDeviceId.MeasuringTypes.barARel:
+                case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+                case ZalvarenSubDeviceId.MeasuringTypes.barRel:
                 case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                     // Visible only for bar types on a bus other than FF whose device type number
                     // is in the list; all other devices hide the application.
@@ -412,8 +411,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             switch (measType)
             {
-                case ZalvarenSubDeviceId.MeasuringTypes.barAABS:
-                case ZalvarenSubDeviceId.MeasuringTypes.barARel:
+                case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+                case ZalvarenSubDeviceId.MeasuringTypes.barRel:
                 case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                     {
                         // Only device type 150 of the bar types hides the PIN; every other device
@@ -1122,8 +1121,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         public bool CalSensorTypeEnabled(DtmMethodArgument arg)
         {
-            // The electrode is disabled whenever DeviceName has Write status.
-            bool result = !(arg.Variables.GetVariable("DeviceName").Status == InstanceVariables.InstanceDataStatusTypes.Write);
+            // The electrode is disabled whenever DeviceName was loaded from the device (allDataLoaded).
+            bool result = !(arg.Variables.GetVariable("DeviceName").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded);
             return result;
         }
 

@@ -24,11 +24,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
 		     XmlElement dynVal = (XmlElement)dynInfo.SelectSingleNode("DynVal[@name=\"Capacitance\"]");
 		     if (dynVal == null)  return false;
-		     if (context.ConnectionState != DtmContext.ConnectionStates.Online)  return false;
+		     if (context.ConnectionState != DtmContext.ConnectionStates.onlineChecked)  return false;
 		     // The capacitance reading is used only when it is reported as set while the device is
 		     // online. In every other case the result is false and MeasValueOffset is left
 		     // unchanged.
-		     if (int.Parse(dynVal.GetAttribute("status")) != (int)InstanceVariables.InstanceDataStatusTypes.ValueSet) return false;
+		     if (int.Parse(dynVal.GetAttribute("status")) != (int)InstanceVariables.InstanceDataStatusTypes.allDataLoaded) return false;
 		     double offsetDevice = deviceData.GetVariable("MeasValueOffsetDevice").ValueDbl;
 		     double capacitance = double.Parse(dynVal.GetAttribute("valueStr"));
 		     // The offset is the stored device offset minus the capacitance just measured.
@@ -48,7 +48,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // The current offset is copied back as the device reference, so the next
             // CapactitanceOffsetCalculation starts from it.
             arg.Variables.GetVariable("MeasValueOffsetDevice").ValueDbl = arg.Variables.GetVariable("MeasValueOffset").ValueDbl;
-            arg.Variables.GetVariable("MeasValueOffsetDevice").Status = InstanceVariables.InstanceDataStatusTypes.ValueSet;
+            arg.Variables.GetVariable("MeasValueOffsetDevice").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             return true;            
         }
 
@@ -348,7 +348,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // firmware value is set.
                 if (importCheckItem.CurrentValue != importCheckItem.ImportValue)
                 {
-                    if (arg.Variables.GetVariable("FirmwareVersion").Status == InstanceVariables.InstanceDataStatusTypes.ValueSet)
+                    if (arg.Variables.GetVariable("FirmwareVersion").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                     {
                         importCheckItem.Message = arg.Dictionary.Text("bernd_sId_22");
                         importCheckItem.MessageType = 1;
@@ -425,9 +425,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 importCheckList.Add(importCheckItem);
                 if (arg.Variables.GetVariable("MeasRangeMax") != null)
                 {
-                    // The measuring range is compared only when MeasRangeMax is not OriginalData,
+                    // The measuring range is compared only when MeasRangeMax is not defaultData,
                     // and both the minimum and the maximum must match.
-                    if (arg.Variables.GetVariable("MeasRangeMax").Status != InstanceVariables.InstanceDataStatusTypes.OriginalData)
+                    if (arg.Variables.GetVariable("MeasRangeMax").Status != InstanceVariables.InstanceDataStatusTypes.defaultData)
                     {
                         if (arg.Variables.GetVariable("MeasRangeMin").ValueDbl != importData.GetVariable("MeasRangeMin").ValueDbl)
                         {
@@ -455,8 +455,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 if (calSensorTypeSel != null)
                 {
                     // The sensor type from the file must equal the current one, unless the file
-                    // marks it as OriginalData.
-                    if (calSensorTypeSel.Status != InstanceVariables.InstanceDataStatusTypes.OriginalData)
+                    // marks it as defaultData.
+                    if (calSensorTypeSel.Status != InstanceVariables.InstanceDataStatusTypes.defaultData)
                     {
                         if (calSensorTypeSel.ValueInt != arg.Variables.GetVariable("CalSensorTypeSel").ValueInt)
                         {
@@ -557,7 +557,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                 if (isLocal == true)  continue;
 
-                if (var.Status == InstanceVariables.InstanceDataStatusTypes.Invalid)
+                if (var.Status == InstanceVariables.InstanceDataStatusTypes.invalidModified)
                     continue;
 
                 // A parameter is left out when it is not valid for the firmware read from the
@@ -640,31 +640,31 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         SetParameterValue(import, "VesselSolidSel", 0);
                         SetParameterValue(import, "VesselLiquidSel", 0);
                         SetParameterValue(import, "TubeDiameter", 0);
-                        SetParameterStatus(import, "ApplicationTypeSel", InstanceVariables.InstanceDataStatusTypes.OriginalData);
-                        SetParameterStatus(import, "VesselSolidSel", InstanceVariables.InstanceDataStatusTypes.OriginalData);
-                        SetParameterStatus(import, "VesselLiquidSel", InstanceVariables.InstanceDataStatusTypes.OriginalData);
-                        SetParameterStatus(import, "TubeDiameter", InstanceVariables.InstanceDataStatusTypes.OriginalData);
+                        SetParameterStatus(import, "ApplicationTypeSel", InstanceVariables.InstanceDataStatusTypes.defaultData);
+                        SetParameterStatus(import, "VesselSolidSel", InstanceVariables.InstanceDataStatusTypes.defaultData);
+                        SetParameterStatus(import, "VesselLiquidSel", InstanceVariables.InstanceDataStatusTypes.defaultData);
+                        SetParameterStatus(import, "TubeDiameter", InstanceVariables.InstanceDataStatusTypes.defaultData);
                     }
                 //Servicemode
                 if (arg.Variables.GetVariable("ServiceFlag") != null)
                     if (arg.Variables.GetVariable("ServiceFlag").ValueInt != 0)
                     {
-                        SetParameterStatus(import, "MediumSolidSel", InstanceVariables.InstanceDataStatusTypes.OriginalData);
-                        SetParameterStatus(import, "MediumLiquidSel", InstanceVariables.InstanceDataStatusTypes.OriginalData);
-                        SetParameterStatus(import, "FastChangeOfLevelSel", InstanceVariables.InstanceDataStatusTypes.OriginalData);
-                        SetParameterStatus(import, "ApplicationTypeSel", InstanceVariables.InstanceDataStatusTypes.OriginalData);
-                        SetParameterStatus(import, "VesselSolidSel", InstanceVariables.InstanceDataStatusTypes.OriginalData);
-                        SetParameterStatus(import, "VesselLiquidSel", InstanceVariables.InstanceDataStatusTypes.OriginalData);
-                        SetParameterStatus(import, "ServiceFlag", InstanceVariables.InstanceDataStatusTypes.OriginalData);
+                        SetParameterStatus(import, "MediumSolidSel", InstanceVariables.InstanceDataStatusTypes.defaultData);
+                        SetParameterStatus(import, "MediumLiquidSel", InstanceVariables.InstanceDataStatusTypes.defaultData);
+                        SetParameterStatus(import, "FastChangeOfLevelSel", InstanceVariables.InstanceDataStatusTypes.defaultData);
+                        SetParameterStatus(import, "ApplicationTypeSel", InstanceVariables.InstanceDataStatusTypes.defaultData);
+                        SetParameterStatus(import, "VesselSolidSel", InstanceVariables.InstanceDataStatusTypes.defaultData);
+                        SetParameterStatus(import, "VesselLiquidSel", InstanceVariables.InstanceDataStatusTypes.defaultData);
+                        SetParameterStatus(import, "ServiceFlag", InstanceVariables.InstanceDataStatusTypes.defaultData);
                     }
                 //Rohrdetektor
                 if (arg.Variables.GetVariable("ServiceFlagRd") != null)
                     if (arg.Variables.GetVariable("ServiceFlagRd").ValueInt != 0)
                     {
-                        SetParameterStatus(import, "TubeDiameter", InstanceVariables.InstanceDataStatusTypes.OriginalData);
-                        SetParameterStatus(import, "VesselSolidSel", InstanceVariables.InstanceDataStatusTypes.OriginalData);
-                        SetParameterStatus(import, "VesselLiquidSel", InstanceVariables.InstanceDataStatusTypes.OriginalData);
-                        SetParameterStatus(import, "ServiceFlagRd", InstanceVariables.InstanceDataStatusTypes.OriginalData);
+                        SetParameterStatus(import, "TubeDiameter", InstanceVariables.InstanceDataStatusTypes.defaultData);
+                        SetParameterStatus(import, "VesselSolidSel", InstanceVariables.InstanceDataStatusTypes.defaultData);
+                        SetParameterStatus(import, "VesselLiquidSel", InstanceVariables.InstanceDataStatusTypes.defaultData);
+                        SetParameterStatus(import, "ServiceFlagRd", InstanceVariables.InstanceDataStatusTypes.defaultData);
                     }
 
             }
@@ -675,13 +675,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 if (arg.Variables.GetVariable("ServiceFlag") != null)
                     if (arg.Variables.GetVariable("ServiceFlag").ValueInt != 0)
                     {
-                        SetParameterStatus(import, "MediumSolidSel", InstanceVariables.InstanceDataStatusTypes.OriginalData);
-                        SetParameterStatus(import, "MediumLiquidSel", InstanceVariables.InstanceDataStatusTypes.OriginalData);
-                        SetParameterStatus(import, "FastChangeOfLevelSel", InstanceVariables.InstanceDataStatusTypes.OriginalData);
-                        SetParameterStatus(import, "ApplicationTypeSel", InstanceVariables.InstanceDataStatusTypes.OriginalData);
-                        SetParameterStatus(import, "VesselSolidSel", InstanceVariables.InstanceDataStatusTypes.OriginalData);
-                        SetParameterStatus(import, "VesselLiquidSel", InstanceVariables.InstanceDataStatusTypes.OriginalData);
-                        SetParameterStatus(import, "ServiceFlag", InstanceVariables.InstanceDataStatusTypes.OriginalData);
+                        SetParameterStatus(import, "MediumSolidSel", InstanceVariables.InstanceDataStatusTypes.defaultData);
+                        SetParameterStatus(import, "MediumLiquidSel", InstanceVariables.InstanceDataStatusTypes.defaultData);
+                        SetParameterStatus(import, "FastChangeOfLevelSel", InstanceVariables.InstanceDataStatusTypes.defaultData);
+                        SetParameterStatus(import, "ApplicationTypeSel", InstanceVariables.InstanceDataStatusTypes.defaultData);
+                        SetParameterStatus(import, "VesselSolidSel", InstanceVariables.InstanceDataStatusTypes.defaultData);
+                        SetParameterStatus(import, "VesselLiquidSel", InstanceVariables.InstanceDataStatusTypes.defaultData);
+                        SetParameterStatus(import, "ServiceFlag", InstanceVariables.InstanceDataStatusTypes.defaultData);
                     }
             }
 

@@ -4,18 +4,11 @@ using System.Linq;
 using System.Xml;
 
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.AdditionalZalvarenFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.Communication;
-using ZALVAREN.EddDtmSuite.Runtime.Communication.Hart;
-using ZALVAREN.EddDtmSuite.Runtime.Communication.Backdoor;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.Units;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.XmlTools;
-using ZALVAREN.EddDtmSuite.Runtime.Environment.Specific;
-using ZALVAREN.EddDtmSuite.Runtime.Scripting;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
@@ -825,10 +818,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			// places turns 1.5 into "1.50".
 			instanceTrendShowVal.ValueStr = instanceTrendShowVal.ValueDbl.ToString("0." + new string('0', DecimalPlaces));
 
-			// Both variables are marked ToDevice so the edited threshold is written on the next
+			// Both variables are marked validModified so the edited threshold is written on the next
 			// download.
-			instanceTrendVal.Status = InstanceVariables.InstanceDataStatusTypes.ToDevice;
-			instanceTrendShowVal.Status = InstanceVariables.InstanceDataStatusTypes.ToDevice;
+			instanceTrendVal.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
+			instanceTrendShowVal.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 		}
 
 		/// <summary>
@@ -1002,17 +995,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		[UsedFunctions("PostReadTrendTriggerDifference,PostReadTrendStartConditionThreshold,PostReadTrendStopConditionThreshold")]
 		public override void ParameterInitCustomization(DtmContext context, InstanceVariables devData, Parameters parList)
 		{
-			// Only variables whose status is FromDevice are recomputed, so show values the user
+			// Only variables whose status is allDataLoaded are recomputed, so show values the user
 			// edited but has not yet written are not overwritten by stale device values.
 			DtmMethodArgument arg = new DtmMethodArgument(devData, context, null);
 			if (devData.GetVariable("TrendTriggerDifferenceShow") != null)
-				if (devData.GetVariable("TrendTriggerDifferenceShow").Status == InstanceVariables.InstanceDataStatusTypes.FromDevice)
+				if (devData.GetVariable("TrendTriggerDifferenceShow").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
 					PostReadTrendTriggerDifference(arg);
 			if (devData.GetVariable("TrendStartConditionThresholdShow") != null)
-				if (devData.GetVariable("TrendStartConditionThresholdShow").Status == InstanceVariables.InstanceDataStatusTypes.FromDevice)
+				if (devData.GetVariable("TrendStartConditionThresholdShow").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
 					PostReadTrendStartConditionThreshold(arg);
 			if (devData.GetVariable("TrendStopConditionThresholdShow") != null)
-				if (devData.GetVariable("TrendStopConditionThresholdShow").Status == InstanceVariables.InstanceDataStatusTypes.FromDevice)
+				if (devData.GetVariable("TrendStopConditionThresholdShow").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
 					PostReadTrendStopConditionThreshold(arg);
 		}
 
@@ -1045,10 +1038,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 							switch (xeValue.GetAttribute("status"))
 							{
 								case "3":
-									instanceVariable.Status = InstanceVariables.InstanceDataStatusTypes.ToDevice;
+									instanceVariable.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 									break;
 								default:
-									instanceVariable.Status = InstanceVariables.InstanceDataStatusTypes.FromDevice;
+									instanceVariable.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 									break;
 							}
 						}
@@ -1070,7 +1063,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			int deviceState = arg.Variables.GetVariable("DeviceState").ValueInt;
 			// A state of 0 or an empty status text shows the bare id; otherwise the text is
 			// appended in parentheses.
-			string id = GetStatusId(arg, deviceState, ZalvarenDeviceStatusInfoCalculations.NONE);
+			string id = GetStatusId(arg, deviceState, (int)NamurStatus.good);
 			string text = GetStatusText(arg, deviceState);
 
 			if (deviceState == 0 || text == "")

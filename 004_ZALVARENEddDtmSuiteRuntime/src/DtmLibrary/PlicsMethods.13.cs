@@ -1,11 +1,9 @@
 #region References
 using System;
 using System.Collections.Generic;
-using Dtm.Datatypes;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Table;
-using EnvironmentSpecificFunctions;
 #endregion
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
@@ -107,8 +105,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 {
                     Text = string.Format("{0:0.00}", varPercent.ValueDbl),
                     IsChanged = varPercent.Modified != 0,
-                    IsDefault = varPercent.Status == InstanceVariables.InstanceDataStatusTypes.Default,
-                    IsValid = varPercent.Status != InstanceVariables.InstanceDataStatusTypes.Undetermined
+                    IsDefault = varPercent.Status == InstanceVariables.InstanceDataStatusTypes.defaultData,
+                    IsValid = varPercent.Status != InstanceVariables.InstanceDataStatusTypes.invalidModified
                 };
 
                 InstanceVariable varPercentScaled = linTabYArray.Variables["LinTabY" + i];
@@ -116,8 +114,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 {
                     Text = string.Format( "{0:0.00}", varPercentScaled.ValueDbl),
                     IsChanged = varPercentScaled.Modified != 0,
-                    IsDefault = varPercentScaled.Status == InstanceVariables.InstanceDataStatusTypes.Default,
-                    IsValid = varPercentScaled.Status != InstanceVariables.InstanceDataStatusTypes.Undetermined
+                    IsDefault = varPercentScaled.Status == InstanceVariables.InstanceDataStatusTypes.defaultData,
+                    IsValid = varPercentScaled.Status != InstanceVariables.InstanceDataStatusTypes.invalidModified
                 };
 
                 double linTabHeight = height;
@@ -132,15 +130,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 {
                     Text = linTabHeight.ToString(heightFormatString) ?? "",
                     IsChanged = varPercentScaled.Modified != 0,
-                    IsDefault = varPercentScaled.Status == InstanceVariables.InstanceDataStatusTypes.Default,
-                    IsValid = varPercentScaled.Status != InstanceVariables.InstanceDataStatusTypes.Undetermined
+                    IsDefault = varPercentScaled.Status == InstanceVariables.InstanceDataStatusTypes.defaultData,
+                    IsValid = varPercentScaled.Status != InstanceVariables.InstanceDataStatusTypes.invalidModified
                 };
                 tableValues.TableCols[4].TableRows[i] = new TableCell
                 {
                     Text = scaledValue.ToString(scaledFormatString) ?? "",
                     IsChanged = varPercentScaled.Modified != 0,
-                    IsDefault = varPercentScaled.Status == InstanceVariables.InstanceDataStatusTypes.Default,
-                    IsValid = varPercentScaled.Status != InstanceVariables.InstanceDataStatusTypes.Undetermined
+                    IsDefault = varPercentScaled.Status == InstanceVariables.InstanceDataStatusTypes.defaultData,
+                    IsValid = varPercentScaled.Status != InstanceVariables.InstanceDataStatusTypes.invalidModified
                 };
             }
             return tableValues;

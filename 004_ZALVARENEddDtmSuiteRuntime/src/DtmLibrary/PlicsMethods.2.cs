@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using DE.Components;
 
 ////////////////////////////////////////////////////////////////
 //  EDD/DTM-Funktionalität für PLICSnn-Geräte
@@ -400,15 +399,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 if (variable != null)
                 {
                     variable.ValueStr = "";
-                    // The cleared values are marked ReadFailed so they count as not read and are
+                    // The cleared values are marked defaultData so they count as not read and are
                     // not shown as valid data.
-                    variable.Status = InstanceVariables.InstanceDataStatusTypes.ReadFailed;
+                    variable.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
                 }
                 variable = arg.Variables.GetVariable("EchoData");
                 if (variable != null)
                 {
                     variable.ValueStr = "";
-                    variable.Status = InstanceVariables.InstanceDataStatusTypes.ReadFailed;
+                    variable.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
                 }
                 return true;
             }
@@ -534,7 +533,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             arg.Variables.GetVariable("FfDeviceId").ValueStr = arg.Variables.GetVariable("FfDeviceId0").ValueStr + arg.Variables.GetVariable("FfDeviceId1").ValueStr;
             // The joined value is built locally and not read from the device, so its status is set
             // to Default.
-            arg.Variables.GetVariable("FfDeviceId").Status = InstanceVariables.InstanceDataStatusTypes.Default;
+            arg.Variables.GetVariable("FfDeviceId").Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
         }
 
         /// <summary>
@@ -548,7 +547,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             // Joined the same way as FfDeviceId: part 0 followed by part 1 with no separator.
             arg.Variables.GetVariable("FfPdTag").ValueStr = arg.Variables.GetVariable("FfPdTag0").ValueStr + arg.Variables.GetVariable("FfPdTag1").ValueStr;
-            arg.Variables.GetVariable("FfPdTag").Status = InstanceVariables.InstanceDataStatusTypes.Default;
+            arg.Variables.GetVariable("FfPdTag").Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
         }
 
         /// <summary>
@@ -562,7 +561,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             // Part 0 followed by part 1 with no separator, the status then set to Default.
             arg.Variables.GetVariable("FfFb1Tag").ValueStr = arg.Variables.GetVariable("FfFb1Tag0").ValueStr + arg.Variables.GetVariable("FfFb1Tag1").ValueStr;
-            arg.Variables.GetVariable("FfFb1Tag").Status = InstanceVariables.InstanceDataStatusTypes.Default;
+            arg.Variables.GetVariable("FfFb1Tag").Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
         }
 
         /// <summary>
@@ -576,7 +575,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             // Part 0 followed by part 1 with no separator, the status then set to Default.
             arg.Variables.GetVariable("FfFb2Tag").ValueStr = arg.Variables.GetVariable("FfFb2Tag0").ValueStr + arg.Variables.GetVariable("FfFb2Tag1").ValueStr;
-            arg.Variables.GetVariable("FfFb2Tag").Status = InstanceVariables.InstanceDataStatusTypes.Default;
+            arg.Variables.GetVariable("FfFb2Tag").Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
         }
 
         /// <summary>
@@ -590,7 +589,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             // Part 0 followed by part 1 with no separator, the status then set to Default.
             arg.Variables.GetVariable("FfFb3Tag").ValueStr = arg.Variables.GetVariable("FfFb3Tag0").ValueStr + arg.Variables.GetVariable("FfFb3Tag1").ValueStr;
-            arg.Variables.GetVariable("FfFb3Tag").Status = InstanceVariables.InstanceDataStatusTypes.Default;
+            arg.Variables.GetVariable("FfFb3Tag").Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
         }
 
 

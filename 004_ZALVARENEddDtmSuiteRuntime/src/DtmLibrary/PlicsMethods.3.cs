@@ -1,21 +1,7 @@
-using EddEditableValue;
-using EddEditableValue.Annotations;
-using EddEditableValue.Annotations.ZalvarenVisualization;
-using EddEditableValue.Constraints;
-using EddEditableValue.Types;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.EnvironmentSpecificFunctions.FlowCalculation;
-using XFlow.Flumes;
-using XFlow.XFlume.OutputValues;
-using XFlow.XFlume.Routines;
-using XFlume = XFlow.XFlume;
-using XFlow.XFlow;
-using XFlow.XFlume;
-using ScalingFunctionTypeEnum = XFlow.XFlume.VariableValues.ScalingFunctionTypeEnum;
-using XFlow.XFlume.VariableValues;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {

@@ -3,13 +3,8 @@ using System.Collections.Generic;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
-    using ZALVAREN.EddDtmSuite.ApplicationService.ApplicationData;
-    using ZALVAREN.EddDtmSuite.DD.ParameterCore;
-    using ZALVAREN.EddDtmSuite.MethodParser.DataTypes;
-    using ZALVAREN.EddDtmSuite.Runtime.Logic.DtmFunction;
-    using ZALVAREN.HLib.Collections;
 
-    public class PlicsMethods : DtmMethodsBase
+    public partial class PlicsMethods : DtmMethodsBase
     {
         [DtmFunction("Schleppzeiger die im DTM-Diagnosefenster angezeigt werden")]
         [UsedVariables()]

@@ -1,10 +1,9 @@
 using System;
 using System.Collections.Generic;
-using EnvironmentSpecificFunctions;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
-    public class PlicsMethods : DtmMethodsBase
+    public partial class PlicsMethods : DtmMethodsBase
     {
         /// <summary>
         /// Beschreibung : [de] "wandelt eine ID in eine Liste um

@@ -1,14 +1,10 @@
 using System.Collections.Generic;
 
-using ZALVAREN.EddDtmSuite.Runtime.SpecifiedDataTypes;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Utilities;
-using ZALVAREN.EddDtmSuite.Runtime.Enumerations .META ;
-using ZALVAREN.EddDtmSuite.Runtime.Enumerations;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
-public class PlicsMethods : DtmMethodsBase 
+public partial class PlicsMethods : DtmMethodsBase 
 {
 
     #region Grundeinstellungen:Ausgang

@@ -1,13 +1,6 @@
 using System;
 using System.Collections.Generic;
-using DtmContext;
-using DtmContext.Helpers;
-using DtmContext.Variables;
-using DtmContext.Variables.InitialValues;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContextLibraryTest;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using AppFunctions;
-using EnvironmentSpecificFunctions;
 
 #pragma warning disable 1591
 

@@ -333,17 +333,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 }
             }
 
-            // NotEditedByMethod is set only on success. Any failure that reaches the else branch
-            // marks the variable ValidationFailed, and the permitted range is then shown in the
+            // allDataLoaded is set only on success. Any failure that reaches the else branch
+            // marks the variable invalidModified, and the permitted range is then shown in the
             // device unit.
             if (successfulParsing)
             {
-                arg.Variables.GetVariable("AdjustMaxPhysical").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.NotEditedByMethod;
+                arg.Variables.GetVariable("AdjustMaxPhysical").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 return true;
             }
             else
             {
-                arg.Variables.GetVariable("AdjustMaxPhysical").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.ValidationFailed;
+                arg.Variables.GetVariable("AdjustMaxPhysical").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified;
                 ZalvarenSubDeviceId zalvarenSubDevice = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
                 ZalvarenSubDeviceId.MeasuringTypes measType = zalvarenSubDevice.MeasType;
                 double tmpMinVal = 0;
@@ -441,12 +441,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             if (successfulParsing)
             {
-                arg.Variables.GetVariable("AdjustMinPhysical").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.NotEditedByMethod;
+                arg.Variables.GetVariable("AdjustMinPhysical").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 return true;
             }
             else
             {
-                arg.Variables.GetVariable("AdjustMinPhysical").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.ValidationFailed;
+                arg.Variables.GetVariable("AdjustMinPhysical").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified;
                 ZalvarenSubDeviceId zalvarenSubDevice = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
                 ZalvarenSubDeviceId.MeasuringTypes measType = zalvarenSubDevice.MeasType;
                 double tmpMinVal = 0;
@@ -517,12 +517,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             if (successfulParsing)
             {
-                arg.Variables.GetVariable("AdjustMinPercent").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.NotEditedByMethod;
+                arg.Variables.GetVariable("AdjustMinPercent").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 return true;
             }
             else
             {
-                arg.Variables.GetVariable("AdjustMinPercent").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.ValidationFailed;
+                arg.Variables.GetVariable("AdjustMinPercent").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified;
                 // The failure text always shows the fixed -10...110 range, whatever range
                 // CheckRanges actually rejected.
                 double tmpMinVal = -10;
@@ -570,12 +570,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             if (successfulParsing)
             {
-                arg.Variables.GetVariable("AdjustMaxPercent").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.NotEditedByMethod;
+                arg.Variables.GetVariable("AdjustMaxPercent").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 return true;
             }
             else
             {
-                arg.Variables.GetVariable("AdjustMaxPercent").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.ValidationFailed;
+                arg.Variables.GetVariable("AdjustMaxPercent").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified;
                 double tmpMinVal = -10;
                 double tmpMaxVal = 110;
                 arg.OutParameter = arg.Dictionary.Text("editor_sId_31", (String.Format("{0:0.###}", tmpMinVal) + "..." + String.Format("{0:0.###}", tmpMaxVal)));//Nicht im erlaubten Bereich ({0})
@@ -620,12 +620,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             }
             if (successfulParsing)
             {
-                arg.Variables.GetVariable("AdjustZeroPhysical").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.NotEditedByMethod;
+                arg.Variables.GetVariable("AdjustZeroPhysical").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 return true;
             }
             else
             {
-                arg.Variables.GetVariable("AdjustZeroPhysical").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.ValidationFailed;
+                arg.Variables.GetVariable("AdjustZeroPhysical").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified;
                 // The zero and span fallback ranges always go through the density conversion from
                 // unit 7, whatever the measuring type.
                 double densityValue = arg.Variables.GetVariable("Density").ValueDbl;
@@ -675,12 +675,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             if (successfulParsing)
             {
-                arg.Variables.GetVariable("AdjustSpanPhysical").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.NotEditedByMethod;
+                arg.Variables.GetVariable("AdjustSpanPhysical").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 return true;
             }
             else
             {
-                arg.Variables.GetVariable("AdjustSpanPhysical").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.ValidationFailed;
+                arg.Variables.GetVariable("AdjustSpanPhysical").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified;
                 double densityValue = arg.Variables.GetVariable("Density").ValueDbl;
                 double fDensity = UnitConversionTable.ConvertUnit(densityValue, arg.Variables.GetVariable("DensityUnitSel").ValueInt, 96);
                 double tmpMinVal = UnitConversionTable.ConvertUnit(arg.Variables.GetVariable("AdjustSpanPhysicalRangeMin").ValueDbl, 7, arg.Variables.GetVariable("DeviceUnit").ValueInt, fDensity);

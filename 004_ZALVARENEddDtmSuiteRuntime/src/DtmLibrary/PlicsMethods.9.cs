@@ -8,7 +8,7 @@ using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
-	public class PlicsMethods : DtmMethodsBase
+	public partial class PlicsMethods : DtmMethodsBase
 	{
 		#region Validation methods
 		#region Verhalten Cockpit
@@ -598,28 +598,28 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 							{
 								case 47:
 									arg.Variables.GetVariable("DeviceUnit").ValueInt = 44;
-									arg.Variables.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.OfflineChanged;
+									arg.Variables.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 									break;
 
 								case 3:
 									arg.Variables.GetVariable("DeviceUnit").ValueInt = 6;
-									arg.Variables.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.OfflineChanged;
+									arg.Variables.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 									break;
 
 								case 10:
 									arg.Variables.GetVariable("DeviceUnit").ValueInt = 7;
-									arg.Variables.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.OfflineChanged;
+									arg.Variables.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 									break;
 
 								case 9:
 									arg.Variables.GetVariable("DeviceUnit").ValueInt = 8;
-									arg.Variables.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.OfflineChanged;
+									arg.Variables.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 									break;
 
 								default:
 									//Prozesswert-Einheit auf Sekundärwert 1-Einheit setzen (Bei Ff mit Einheit auf 4-20 muss aber vorher noch der Sekundärwert angepasst werden)
 									arg.Variables.GetVariable("DeviceUnit").ValueInt = arg.Variables.GetVariable("PaSecondaryValue1Unit").ValueInt;
-									arg.Variables.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.OfflineChanged;
+									arg.Variables.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 									break;
 							}
 							break;
@@ -629,28 +629,28 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 							{
 								case 47:
 									arg.Variables.GetVariable("DeviceUnit").ValueInt = 44;
-									arg.Variables.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.OfflineChanged;
+									arg.Variables.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 									break;
 
 								case 3:
 									arg.Variables.GetVariable("DeviceUnit").ValueInt = 6;
-									arg.Variables.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.OfflineChanged;
+									arg.Variables.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 									break;
 
 								case 10:
 									arg.Variables.GetVariable("DeviceUnit").ValueInt = 7;
-									arg.Variables.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.OfflineChanged;
+									arg.Variables.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 									break;
 
 								case 9:
 									arg.Variables.GetVariable("DeviceUnit").ValueInt = 8;
-									arg.Variables.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.OfflineChanged;
+									arg.Variables.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 									break;
 
 								default:
 									//Prozesswert-Einheit auf Sekundärwert 1-Einheit setzen (Bei Ff mit Einheit auf 4-20 muss aber vorher noch der Sekundärwert angepasst werden
 									arg.Variables.GetVariable("DeviceUnit").ValueInt = arg.Variables.GetVariable("FfSecondaryValue1Unit").ValueInt;
-									arg.Variables.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.OfflineChanged;
+									arg.Variables.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 									break;
 							}
 							break;
@@ -665,13 +665,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 						//Füllstand im Anwendungskontext nur, wenn dies im Gerät eingestellt ist.
 						InstanceVariable iVarAppUnit = arg.Variables.GetVariable("ApplUnitSel");
 						iVarAppUnit.ValueInt = 4; //levelunits
-						iVarAppUnit.Status = InstanceVariables.InstanceDataStatusTypes.OfflineChanged;
+						iVarAppUnit.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 					}
 					else
 					{
 						InstanceVariable iVarAppUnit = arg.Variables.GetVariable("ApplUnitSel");
 						iVarAppUnit.ValueInt = 0; //level unit
-						iVarAppUnit.Status = InstanceVariables.InstanceDataStatusTypes.OfflineChanged;
+						iVarAppUnit.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 					}
 
 					break;
@@ -681,13 +681,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					{
 						InstanceVariable iVarAppUnit = arg.Variables.GetVariable("ApplUnitSel");
 						iVarAppUnit.ValueInt = 4; //levelunits
-						iVarAppUnit.Status = InstanceVariables.InstanceDataStatusTypes.OfflineChanged;
+						iVarAppUnit.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 					}
 					else
 					{
 						InstanceVariable iVarAppUnit = arg.Variables.GetVariable("ApplUnitSel");
 						iVarAppUnit.ValueInt = 0; //level unit
-						iVarAppUnit.Status = InstanceVariables.InstanceDataStatusTypes.OfflineChanged;
+						iVarAppUnit.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 					}
 					break;
 			}
@@ -921,7 +921,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		[UsedFunctions("LevelValueVisible,UnitConversionTable.ConvertUnit")]
 		public static bool PressureOffsetCalculation(DtmContext context, InstanceVariables instanceData, InstanceVariables deviceData, XmlElement dynInfo)
 		{
-			if (context.ConnectionState != DtmContext.ConnectionStates.IsOnline)
+			if (context.ConnectionState != DtmContext.ConnectionStates.onlineChecked)
 				return false;
 
 			ZalvarenSubDeviceId ZalvarenDevice = (new ZalvarenSubDeviceId(context.DeviceTypeId));
@@ -992,7 +992,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		public bool SetOffsetDeviceVal(DtmMethodArgument arg)
 		{
 			arg.Variables.GetVariable("OffsetDeviceVal").ValueDbl = arg.Variables.GetVariable("Offset").ValueDbl;
-			arg.Variables.GetVariable("OffsetDeviceVal").Status = InstanceVariables.InstanceDataStatusTypes.OfflineChanged;
+			arg.Variables.GetVariable("OffsetDeviceVal").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 
 			return true;
 		}

@@ -41,7 +41,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			// Only barDif devices get this extra header line. All other devices get an empty
 			// string.
 			if (subDevice.MeasType==ZalvarenSubDeviceId.MeasuringTypes.barDif){
-				tempStr=arg.Dictionary.Text("2224") + ": " + DocumentationUtil.FormattedVariableValue(arg.Variables.GetVariable("ApplicationType"), arg.Context, arg.Variables, arg.ParameterList.Items.GetItemByName("ApplicationType"), arg.Dictionary);
+				tempStr=arg.Dictionary.Text("2224") + ": " + DocumentationUtil.FormattedVariableValue(arg.Variables.GetVariable("ApplicationType"), arg.Context, arg.Variables, arg.ParameterList.Items.GetItemByName("ApplicationType"), arg.Dictionary, 0, "");
 			}
 			return(tempStr);
 		}
@@ -56,7 +56,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			//wenn "Durchflusstabellen" MessType = 128 und Wertzuordnung für Linearisationstabelle
 			if(LinTabType==5 || LinTabType==6 || LinTabType==8){
 				arg.Variables.GetVariable("LinearisationType").ValueInt=128;
-				arg.Variables.GetVariable("LinearisationType").Status=InstanceVariables.InstanceDataStatusTypes.OfflineChanged;
+				arg.Variables.GetVariable("LinearisationType").Status=InstanceVariables.InstanceDataStatusTypes.validModified;
 				InstanceVariableArray tempVarArrayX=arg.Variables.GetVariable("LinTabX") as InstanceVariableArray;
 				InstanceVariableArray tempVarArrayY=arg.Variables.GetVariable("LinTabY") as InstanceVariableArray;
 				LtPts[] standardTabellePoints = SpecialLinTable(LinTabType);
@@ -74,8 +74,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 						tempVarArrayY.Variables[i].ValueDbl=0;
 					}
 				}
-				tempVarArrayX.Status=InstanceVariables.InstanceDataStatusTypes.OfflineChanged;
-				tempVarArrayY.Status=InstanceVariables.InstanceDataStatusTypes.OfflineChanged;
+				tempVarArrayX.Status=InstanceVariables.InstanceDataStatusTypes.validModified;
+				tempVarArrayY.Status=InstanceVariables.InstanceDataStatusTypes.validModified;
 			}
 			else if(LinTabType==128){
 				arg.Variables.GetVariable("LinearisationType").ValueInt=128;
@@ -103,12 +103,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			// read-back from counting as a user edit.
 			if(!(arg.Variables.GetVariable("LinearisationType").ValueInt==128)){
 				arg.Variables.GetVariable("LinearisationTypeSel").ValueInt=arg.Variables.GetVariable("LinearisationType").ValueInt;
-				arg.Variables.GetVariable("LinearisationTypeSel").Status=InstanceVariables.InstanceDataStatusTypes.OnlineRead;
+				arg.Variables.GetVariable("LinearisationTypeSel").Status=InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 				arg.Variables.GetVariable("LinearisationTypeSel").Modified=0;
 			}
 			else {
 				arg.Variables.GetVariable("LinearisationTypeSel").ValueInt=128;
-				arg.Variables.GetVariable("LinearisationTypeSel").Status=InstanceVariables.InstanceDataStatusTypes.OnlineRead;
+				arg.Variables.GetVariable("LinearisationTypeSel").Status=InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 				// Tries each table number from 5 to 8. The first table whose points all match the
 				// read values sets the selection. If none matches, the selection stays at 128.
 				for(int ltb=5;ltb<=8;ltb++){
@@ -141,7 +141,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					}
 					if(equal){
 						arg.Variables.GetVariable("LinearisationTypeSel").ValueInt=ltb;
-						arg.Variables.GetVariable("LinearisationTypeSel").Status=InstanceVariables.InstanceDataStatusTypes.OnlineRead;
+						arg.Variables.GetVariable("LinearisationTypeSel").Status=InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 						arg.Variables.GetVariable("LinearisationTypeSel").Modified=0;
 						return;
 					}

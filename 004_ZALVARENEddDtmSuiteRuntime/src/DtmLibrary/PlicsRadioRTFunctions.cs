@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ZALVAREN.EddDtmSuite.Runtime.TextStorage;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using System.Xml;
 
@@ -8,6 +7,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
     public class PlicsRadioRTFunctions : MetScanPrMethods
     {
+        // Item numbers of the three inputs and the two switching outputs.
+        private enum MstInputTags { EB1 = 1, EB2 = 2, EB3 = 3, AB4 = 4, AB5 = 5 }
+        // Codes of the measured value kinds as MeasValueTypeText and the measured value page use them.
+        private enum MeasValueSelection { SIGNAL = 0, PROZ = 1, LINPROZ = 2, SKAL = 3 }
+
         public PlicsRadioRTFunctions()
         {
         }
@@ -679,7 +683,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public override bool HartRetryCountVisible(DtmMethodArgument arg)
         {
             // The HART retry count is shown only to the Service user role.
-            if (arg.Context.DtmUser == DtmContext.DtmUsers.Service)
+            if (arg.Context.DtmUser == DtmContext.DtmUsers.ServiceEbene2)
             {
                 return true;
             }
@@ -913,10 +917,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 arg.Variables.GetVariable("T6xInputNo").ValueInt = ((inVal - 1) / 4) + 1;
                 // The derived values are marked as validly read, so they count as device values
                 // and not as offline edits.
-                arg.Variables.GetVariable("T6xInputNo").Status = InstanceVariables.InstanceDataStatusTypes.ValidReadValue;
+                arg.Variables.GetVariable("T6xInputNo").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                 arg.Variables.GetVariable("T6xAddress").ValueInt = arg.Variables.GetVariable("EbSensorAddress", "EB", 1).ValueInt;
-                arg.Variables.GetVariable("T6xAddress").Status = InstanceVariables.InstanceDataStatusTypes.ValidReadValue;
+                arg.Variables.GetVariable("T6xAddress").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             }
         }
 

@@ -1,7 +1,6 @@
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
-    using ZALVAREN.EddDtmSuite.SecureDtmLibraries;
-    public class Plicsmobile2Functions : MetScanPrMethods
+    public partial class Plicsmobile2Functions : MetScanPrMethods
     {
         [DtmFunctionAttribute("")]
         [UsedVariables("MbModeSel")]
@@ -226,9 +225,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         public bool PostPagePowerManagementAssist(DtmMethodArgument arg)
         {
-            // Events are cleared only when the power-scheme variable carries Changed status. This
+            // Events are cleared only when the power-scheme variable carries validModified status. This
             // is compared against PmContinousLocal, the value held before the page.
-            if (arg.Variables.GetVariable("PmContinous").Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Changed)
+            if (arg.Variables.GetVariable("PmContinous").Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified)
             {
                 // Only a switch into or out of scheme value 2 clears the events. A change between
                 // two schemes that are both not 2 leaves them in place.
@@ -627,7 +626,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 if (cbValueSel != 255)
                 {
                     // die Variable muss gültig sein
-                    if (arg.Variables.GetVariable("EbValueSel_" + i, EbVariableTypeName, mstNo).Status != ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Invalid)
+                    if (arg.Variables.GetVariable("EbValueSel_" + i, EbVariableTypeName, mstNo).Status != ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified)
                     {
                         sensorAddress = cbValueSel;
                     }
@@ -908,8 +907,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 arg.Variables.GetVariable("PppModemApn").ValueStr = "";
             }
 
-            // The APN is marked Valid in every case, including when it was set to an empty string.
-            arg.Variables.GetVariable("PppModemApn").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Valid;
+            // The APN is marked allDataLoaded in every case, including when it was set to an empty string.
+            arg.Variables.GetVariable("PppModemApn").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
         }
         [DtmFunctionAttribute("")]
         [UsedVariables("EbUnitSel")]
@@ -925,8 +924,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public void CbValueSelUnitAndStatus(DtmMethodArgument arg, int mstNo, int CbValueSel, out int unitCode, out ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes status)
         {
             ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariable dtmvariable = null;
-            // Selections not listed in the switch keep unit 0 and Invalid status.
-            status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Invalid;
+            // Selections not listed in the switch keep unit 0 and invalidModified status.
+            status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified;
             unitCode = 0;
 
             // '0' Sensor, '10' Variable of Endress+Hauser
@@ -943,10 +942,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // EB_UNIT_DEC_DEGREE;            1
                 case 1:
                 case 2:
-                    // Selections 1 and 2 get a fixed unit code with Valid status and no variable
+                    // Selections 1 and 2 get a fixed unit code with allDataLoaded status and no variable
                     // lookup.
                     unitCode = 57; // EB_UNIT_DEC_DEGREE+VIS_SEAL_CONTINUED_IGNORE_UNIT_CHECK;
-                    status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Valid;
+                    status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                     break;
 
                 // elektr. Strom gemessen am Speisegerät
@@ -975,7 +974,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     break;
             }
 
-            // If the unit variable is missing, the Invalid status and unit 0 set above are kept.
+            // If the unit variable is missing, the invalidModified status and unit 0 set above are kept.
             if (dtmvariable != null)
             {
                 unitCode = dtmvariable.ValueInt;

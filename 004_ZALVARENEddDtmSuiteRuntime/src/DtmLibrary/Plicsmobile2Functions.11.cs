@@ -1,21 +1,10 @@
 using System;
 using System.IO;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.MethodDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Controls;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Device;
-using ZALVAREN.EddDtmSuite.Runtime.Device;
 using ZALVAREN.EddDtmSuite.Runtime.Communication;
-using ZALVAREN.EddDtmSuite.Runtime.Communication.Protocol;
-using ZALVAREN.EddDtmSuite.Runtime.Communication.Protocol.DD;
-using ZALVAREN.EddDtmSuite.Runtime.Communication.Protocol.Hart;
-using ZALVAREN.EddDtmSuite.Runtime.General;
-using ZALVAREN.EddDtmSuite.Runtime.Resources;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Table;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Geraeteliste;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Documentation;
 using System.Xml;
 //*BEGINNNAMESPACES*
 using System.Collections.Generic;
@@ -26,6 +15,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
     public partial class Plicsmobile2Functions : MetScanPrMethods
     {
+        // MbValueSel codes of the output values; each picks the EbUnitSel_n of its value slot.
+        private enum OutputEbSelection { Distance = 0, ZeroMin = 1, Amplitude = 2, RelativeAmplitude = 3, Awv = 7, Range = 10, SignalToNoise = 11, Dos1 = 12, Dos2 = 13, Amplitude2 = 14 }
+
 		//***********************************************************
 		// PLICSMOBILE2-spezifischer Code (generiert aus Device C#-Dateien)
 		//***********************************************************

@@ -7,7 +7,7 @@ using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary 
 {
-      public class Plicsmobile2Functions : MetScanPrMethods
+      public partial class Plicsmobile2Functions : MetScanPrMethods
       {
 
       #region Public Methods
@@ -422,7 +422,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
       {
             // An invalid restart time disables the button. Any other status, including unset,
             // leaves it enabled.
-            if (arg.Variables.GetVariable("RestartTimeLocal").Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.ValueNotValid)
+            if (arg.Variables.GetVariable("RestartTimeLocal").Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified)
                   return false;
             return true;
       }
@@ -716,7 +716,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // Always returns exactly one label-only item.
             AssistantSummaryItem[] retVal = new AssistantSummaryItem[1];
             AssistantSummaryItem item = new AssistantSummaryItem();
-            item.ItemType = AssistantSummaryItem.SummaryType.LabelOnly;
+            item.ItemType = AssistantSummaryItem.SummaryType.Text;
             item.Label = arg.Dictionary.Text("authorB_sId_170124_151559");
             retVal[0] = item;            
             return retVal;
@@ -823,14 +823,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                   arg.Variables.GetVariable("EbValueSel_5", "EB", arg.BlockNo).ValueInt = 255;
                   arg.Variables.GetVariable("EbValueSel_6", "EB", arg.BlockNo).ValueInt = 255;
                   arg.Variables.GetVariable("EbValueSel_7", "EB", arg.BlockNo).ValueInt = 255;
-                  arg.Variables.GetVariable("EbValueSel_0", "EB", arg.BlockNo).Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.ValueInvalid;                
-                  arg.Variables.GetVariable("EbValueSel_1", "EB", arg.BlockNo).Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.ValueInvalid;
-                  arg.Variables.GetVariable("EbValueSel_2", "EB", arg.BlockNo).Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.ValueInvalid;
-                  arg.Variables.GetVariable("EbValueSel_3", "EB", arg.BlockNo).Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.ValueInvalid;
-                  arg.Variables.GetVariable("EbValueSel_4", "EB", arg.BlockNo).Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.ValueInvalid;
-                  arg.Variables.GetVariable("EbValueSel_5", "EB", arg.BlockNo).Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.ValueInvalid;
-                  arg.Variables.GetVariable("EbValueSel_6", "EB", arg.BlockNo).Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.ValueInvalid;
-                  arg.Variables.GetVariable("EbValueSel_7", "EB", arg.BlockNo).Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.ValueInvalid;
+                  arg.Variables.GetVariable("EbValueSel_0", "EB", arg.BlockNo).Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified;                
+                  arg.Variables.GetVariable("EbValueSel_1", "EB", arg.BlockNo).Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified;
+                  arg.Variables.GetVariable("EbValueSel_2", "EB", arg.BlockNo).Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified;
+                  arg.Variables.GetVariable("EbValueSel_3", "EB", arg.BlockNo).Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified;
+                  arg.Variables.GetVariable("EbValueSel_4", "EB", arg.BlockNo).Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified;
+                  arg.Variables.GetVariable("EbValueSel_5", "EB", arg.BlockNo).Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified;
+                  arg.Variables.GetVariable("EbValueSel_6", "EB", arg.BlockNo).Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified;
+                  arg.Variables.GetVariable("EbValueSel_7", "EB", arg.BlockNo).Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified;
 
                   // The sensor type is cleared and marked as changed offline, so that the reset is
                   // carried into the dataset.
@@ -879,7 +879,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                   arg.Variables.GetVariable("EbValueSel_2", "EB", arg.BlockNo).SetOfflineValue(sensorAddress);
                   arg.Variables.GetVariable("EbValueSel_3", "EB", arg.BlockNo).SetOfflineValue(sensorAddress);
                   arg.Variables.GetVariable("FbTag", "FB", arg.BlockNo).ValueStr = "TAG-No. " + arg.BlockNo.ToString();
-                  arg.Variables.GetVariable("FbTag", "FB", arg.BlockNo).Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.ValueInvalid;
+                  arg.Variables.GetVariable("FbTag", "FB", arg.BlockNo).Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified;
 
                   GetFbSourceBlock(arg, arg.BlockNo);
             }

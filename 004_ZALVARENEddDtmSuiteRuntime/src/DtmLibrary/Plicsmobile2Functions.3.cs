@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.CommunicationInterface;		//Für Dialog auf Langzeitsignal
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.CustomApplications;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
@@ -32,27 +30,27 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			AssistantSummaryItem asi=new AssistantSummaryItem();
 
 			//Name der Messstelle
-			asi.ItemType=AssistantSummaryItem.SummaryType.GroupHeader;
+			asi.ItemType=AssistantSummaryItem.SummaryType.Caption;
 			asi.Label=arg.Dictionary.Text("7142",arg.BlockNo.ToString());
 			al.Add(asi);
 
 			//Messstellenbezeichnung inkl. EB-Blocknummer
 			asi=new AssistantSummaryItem();
-			asi.ItemType=AssistantSummaryItem.SummaryType.Row;
+			asi.ItemType=AssistantSummaryItem.SummaryType.Value;
 			asi.Label=arg.Dictionary.Text("6055");
 			asi.Value=arg.Variables.GetVariable("FbTag","FB",arg.BlockNo).ValueStr;
 			al.Add(asi);
 	
 			//Geräteadresse
 			asi=new AssistantSummaryItem();
-			asi.ItemType=AssistantSummaryItem.SummaryType.Row;
+			asi.ItemType=AssistantSummaryItem.SummaryType.Value;
 			asi.Label=arg.Dictionary.Text("40");  
 			asi.Value=arg.Variables.GetVariable("FbSensorAddress","FB",arg.BlockNo).ValueStr;
 			al.Add(asi);
 
 			//Aktive Messwerte
 			asi=new AssistantSummaryItem();
-			asi.ItemType=AssistantSummaryItem.SummaryType.Row;
+			asi.ItemType=AssistantSummaryItem.SummaryType.Value;
 			asi.Label=arg.Dictionary.Text("Mika_sId_151109_134857");
 			string valuestr="";
 			// Sensor value 0 adds four entries at once. The others add one each. A separator comma
@@ -145,7 +143,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 								// At least one other value is selected, so any error marking left
 								// on the five flags by an earlier failed check is cleared back to
 								// a normal offline change.
-								if(arg.Variables.GetVariable(ss,"FB",arg.BlockNo).Status==InstanceVariables.InstanceDataStatusTypes.OfflineModified)
+								if(arg.Variables.GetVariable(ss,"FB",arg.BlockNo).Status==InstanceVariables.InstanceDataStatusTypes.validModified)
 									arg.Variables.GetVariable(ss,"FB",arg.BlockNo).SetOfflineChanged();
 							}
 							return true;
@@ -155,7 +153,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				//Kein einziger FbValueSel war ungleich 0, also Fehlermeldung
 				foreach(string s in strFbBlockValueSelect)
 				{
-					arg.Variables.GetVariable(s,"FB",arg.BlockNo).Status=InstanceVariables.InstanceDataStatusTypes.OfflineModified;
+					arg.Variables.GetVariable(s,"FB",arg.BlockNo).Status=InstanceVariables.InstanceDataStatusTypes.validModified;
 					arg.Variables.GetVariable(s,"FB",arg.BlockNo).Modified=1;
 				}
 				arg.OutParameter=arg.Dictionary.Text("Jonas_sId_170124_151947");
@@ -168,7 +166,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			{
 				foreach(string s in strFbBlockValueSelect)
 				{
-					if(arg.Variables.GetVariable(s,"FB",arg.BlockNo).Status==InstanceVariables.InstanceDataStatusTypes.OfflineModified)
+					if(arg.Variables.GetVariable(s,"FB",arg.BlockNo).Status==InstanceVariables.InstanceDataStatusTypes.validModified)
 						arg.Variables.GetVariable(s,"FB",arg.BlockNo).SetOfflineChanged();
 				}
 				return true;
@@ -479,10 +477,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 						// to Online, so a later pass through this page does not apply it again.
 						// Otherwise only stored types 0..8 are kept. Any other type falls back to
 						// 1 and the block is rebuilt.
-						if(arg.Variables.GetVariable("MessagetListFileNo").Status==InstanceVariables.InstanceDataStatusTypes.Modified && arg.Context.IsApp)
+						if(arg.Variables.GetVariable("MessagetListFileNo").Status==InstanceVariables.InstanceDataStatusTypes.validModified && arg.Context.IsApp)
 						{
 							filetype = arg.Variables.GetVariable("MessagetListFileNo").ValueInt;
-							arg.Variables.GetVariable("MessagetListFileNo").Status = InstanceVariables.InstanceDataStatusTypes.Online;
+							arg.Variables.GetVariable("MessagetListFileNo").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 						}
 						else if(filetype < 0 || filetype > 8)
 						{
@@ -517,7 +515,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				arg.Variables.GetVariable("MessageListMessageType", "MB", arg.BlockNo).ValueInt = TypeVar.ValueInt;
 				arg.Variables.GetVariable("MessageListEventType", "MB", arg.BlockNo).ValueInt = ContentVar.ValueInt;
 				arg.Variables.GetVariable("MessagetListContentType", "MB", arg.BlockNo).ValueInt = FileInfoVar.ValueInt;
-				arg.Variables.Groups["MB"].Blocks.GetItemByName(arg.BlockNo.ToString()).SetStatus(InstanceVariables.InstanceDataStatusTypes.Modified,true);
+				arg.Variables.Groups["MB"].Blocks.GetItemByName(arg.BlockNo.ToString()).SetStatus(InstanceVariables.InstanceDataStatusTypes.validModified,true);
 				if(bSetTemplate)
 				{
 					// Only a new block starts with all measuring points from FbList assigned.

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Web;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
@@ -38,7 +38,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // recipient/subject pair further down.
             if (!bIsRestart)
             {
-                oAssItem.ItemType = AssistantSummaryItem.SummaryType.Delimiter;
+                oAssItem.ItemType = AssistantSummaryItem.SummaryType.Caption;
                 oAssItem.Label = arg.Dictionary.Text("6272");
                 oArrayList.Add(oAssItem);
             }
@@ -50,14 +50,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if (bIsMail && !bIsRestart)
             {
                 oAssItem = new AssistantSummaryItem();
-                oAssItem.ItemType = AssistantSummaryItem.SummaryType.Regular;
+                oAssItem.ItemType = AssistantSummaryItem.SummaryType.Value;
                 oAssItem.Label = arg.Dictionary.Text("40"); // Empfänger
                 oAssItem.Value = sEMailAddress;
                 oArrayList.Add(oAssItem);            
 
                 sEMailAddress = arg.Variables.GetVariable("MailSubject" + arg.BlockNo.ToString()).ValueStr;
                 oAssItem = new AssistantSummaryItem();
-                oAssItem.ItemType = AssistantSummaryItem.SummaryType.Regular;
+                oAssItem.ItemType = AssistantSummaryItem.SummaryType.Value;
                 oAssItem.Label = arg.Dictionary.Text("6284");  //Betreff
                 oAssItem.Value = sEMailAddress;
                 oArrayList.Add(oAssItem);
@@ -66,7 +66,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if(bIsMailWithSubject)
             {
                 oAssItem = new AssistantSummaryItem();
-                oAssItem.ItemType = AssistantSummaryItem.SummaryType.Regular;
+                oAssItem.ItemType = AssistantSummaryItem.SummaryType.Value;
                 oAssItem.Label = arg.Dictionary.Text("29971");  //CC:
                 oAssItem.Value = sEMailAddress;
                 oArrayList.Add(oAssItem);
@@ -74,7 +74,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if(bIsMailWithoutSubject)
             {
                 oAssItem = new AssistantSummaryItem();
-                oAssItem.ItemType = AssistantSummaryItem.SummaryType.Regular;
+                oAssItem.ItemType = AssistantSummaryItem.SummaryType.Value;
                 oAssItem.Label = arg.Dictionary.Text("40"); // Empfänger
                 oAssItem.Value = sEMailAddress;
                 oArrayList.Add(oAssItem);
@@ -88,7 +88,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 // Aktive Zeitüberwachung 
                 oAssItem = new AssistantSummaryItem();
-                oAssItem.ItemType = AssistantSummaryItem.SummaryType.Delimiter;
+                oAssItem.ItemType = AssistantSummaryItem.SummaryType.Caption;
                 oAssItem.Label = arg.Dictionary.Text("6323");  //Momentanwert
                 oArrayList.Add(oAssItem);
 
@@ -104,7 +104,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 				}
                 oAssItem = new AssistantSummaryItem();
-                oAssItem.ItemType = AssistantSummaryItem.SummaryType.Regular;
+                oAssItem.ItemType = AssistantSummaryItem.SummaryType.Value;
                 oAssItem.Label = arg.Dictionary.Text("6324");  //Wert
                 oAssItem.Value = sValue;
                 oArrayList.Add(oAssItem);
@@ -114,12 +114,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 // Max. Kapazität der Sensoren
                 oAssItem = new AssistantSummaryItem();
-                oAssItem.ItemType = AssistantSummaryItem.SummaryType.Delimiter;
+                oAssItem.ItemType = AssistantSummaryItem.SummaryType.Caption;
                 oAssItem.Label = arg.Dictionary.Text("6323");  //Momentanwert
                 oArrayList.Add(oAssItem);
 
                 oAssItem = new AssistantSummaryItem();
-                oAssItem.ItemType = AssistantSummaryItem.SummaryType.Regular;
+                oAssItem.ItemType = AssistantSummaryItem.SummaryType.Value;
                 oAssItem.Label = arg.Dictionary.Text("6324");  //Wert
                 oAssItem.Value = arg.Dictionary.Text("6264");  //Max. Kak
                 oArrayList.Add(oAssItem);
@@ -129,18 +129,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 // Sensor-Ausfall
                 oAssItem = new AssistantSummaryItem();
-                oAssItem.ItemType = AssistantSummaryItem.SummaryType.Delimiter;
+                oAssItem.ItemType = AssistantSummaryItem.SummaryType.Caption;
                 oAssItem.Label = arg.Dictionary.Text("6323");  //Momentanwert
                 oArrayList.Add(oAssItem);
 
                 oAssItem = new AssistantSummaryItem();
-                oAssItem.ItemType = AssistantSummaryItem.SummaryType.Regular;
+                oAssItem.ItemType = AssistantSummaryItem.SummaryType.Value;
                 oAssItem.Label = arg.Dictionary.Text("alex_sId_744");  // Überwachung aktiv
                 oAssItem.Value = GetMbZeitText(arg.BlockNo, arg.Variables, arg.Dictionary, true);
                 oArrayList.Add(oAssItem);
 
                 oAssItem = new AssistantSummaryItem();
-                oAssItem.ItemType = AssistantSummaryItem.SummaryType.Regular;
+                oAssItem.ItemType = AssistantSummaryItem.SummaryType.Value;
                 oAssItem.Label = arg.Dictionary.Text("alex_sId_745");  // Überwachung ausgewählt für
 
                 bool bFirst = true;
@@ -186,7 +186,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // minutes: 150 shows "2 min", and anything under 60 shows "0 min".
                 sValue = (arg.Variables.GetVariable("MbMinTimeIntervall", "MB", arg.BlockNo).ValueInt / 60).ToString() + " min";
                 oAssItem = new AssistantSummaryItem();
-                oAssItem.ItemType = AssistantSummaryItem.SummaryType.Regular;
+                oAssItem.ItemType = AssistantSummaryItem.SummaryType.Value;
                 oAssItem.Label = arg.Dictionary.Text("alex_sId_746");  // Min. Zeitintervall
                 oAssItem.Value = sValue;
                 oArrayList.Add(oAssItem);
@@ -208,12 +208,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 {
                     sValue = arg.Dictionary.Text("SmithJ_sId_171103_071137") + " " + arg.Variables.GetVariable("MbThreshold", "MB", iMb).ValueInt.ToString() + "%";
                     oAssItem = new AssistantSummaryItem();
-                    oAssItem.ItemType = AssistantSummaryItem.SummaryType.Delimiter;
+                    oAssItem.ItemType = AssistantSummaryItem.SummaryType.Caption;
                     oAssItem.Label = arg.Dictionary.Text("6313");  //Momentanwert
                     oArrayList.Add(oAssItem);
 
                     oAssItem = new AssistantSummaryItem();
-                    oAssItem.ItemType = AssistantSummaryItem.SummaryType.Regular;
+                    oAssItem.ItemType = AssistantSummaryItem.SummaryType.Value;
                     oAssItem.Label = arg.Dictionary.Text("6314");  //Wert
                     oAssItem.Value = sValue;
                     oArrayList.Add(oAssItem);
@@ -245,12 +245,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     }
 
                     oAssItem = new AssistantSummaryItem();
-                    oAssItem.ItemType = AssistantSummaryItem.SummaryType.Delimiter;
+                    oAssItem.ItemType = AssistantSummaryItem.SummaryType.Caption;
                     oAssItem.Label = arg.Dictionary.Text("6313");  //Momentanwert
                     oArrayList.Add(oAssItem);
 
                     oAssItem = new AssistantSummaryItem();
-                    oAssItem.ItemType = AssistantSummaryItem.SummaryType.Regular;
+                    oAssItem.ItemType = AssistantSummaryItem.SummaryType.Value;
                     oAssItem.Label = arg.Dictionary.Text("6314");  //Wert
                     oAssItem.Value = sValue;
                     oArrayList.Add(oAssItem);
@@ -266,7 +266,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     sValue = sFormattedValue + " % ";
 
                     oAssItem = new AssistantSummaryItem();
-                    oAssItem.ItemType = AssistantSummaryItem.SummaryType.Regular;
+                    oAssItem.ItemType = AssistantSummaryItem.SummaryType.Value;
                     oAssItem.Label = arg.Dictionary.Text("3706");  // Hysterese
                     oAssItem.Value = sValue;
                     oArrayList.Add(oAssItem);
@@ -285,13 +285,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     sValue = GetMbStorageText(arg, 16); //Speicherinformationen
 
                     oAssItem = new AssistantSummaryItem();
-                    oAssItem.ItemType = AssistantSummaryItem.SummaryType.Delimiter;
+                    oAssItem.ItemType = AssistantSummaryItem.SummaryType.Caption;
                     oAssItem.Label = arg.Dictionary.Text("Alex_sId_160818_085911");    // Zusätzliche EReignisinhalte
                     oArrayList.Add(oAssItem);
 
                     // Speicherinfos anzeigen
                     oAssItem = new AssistantSummaryItem();
-                    oAssItem.ItemType = AssistantSummaryItem.SummaryType.Regular;
+                    oAssItem.ItemType = AssistantSummaryItem.SummaryType.Value;
                     oAssItem.Label = arg.Dictionary.Text("alex_sId_761"); // Speicherinformationen
                     oAssItem.Value = sValue;
                     oArrayList.Add(oAssItem);
@@ -299,7 +299,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             }
 
             oAssItem = new AssistantSummaryItem();
-            oAssItem.ItemType = AssistantSummaryItem.SummaryType.Delimiter;
+            oAssItem.ItemType = AssistantSummaryItem.SummaryType.Caption;
             oAssItem.Label = arg.Dictionary.Text("6315");  // Ausgabe
             oArrayList.Add(oAssItem);
 
@@ -308,7 +308,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 sValue = arg.Dictionary.Text(GetPowerSchemeText(arg));
                 oAssItem = new AssistantSummaryItem();
-                oAssItem.ItemType = AssistantSummaryItem.SummaryType.Regular;
+                oAssItem.ItemType = AssistantSummaryItem.SummaryType.Value;
                 oAssItem.Label = arg.Dictionary.Text("alex_sId_291");  // Stromsparverhalten
                 oAssItem.Value = sValue;
                 oArrayList.Add(oAssItem);
@@ -412,7 +412,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     break;
             }
             oAssItem = new AssistantSummaryItem();
-            oAssItem.ItemType = AssistantSummaryItem.SummaryType.Regular;
+            oAssItem.ItemType = AssistantSummaryItem.SummaryType.Value;
             oAssItem.Label = arg.Dictionary.Text("6369"); // Ausgabegerät
             oAssItem.Value = sValue;
             oArrayList.Add(oAssItem);
@@ -422,7 +422,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if (sFileExtension != "")
             {                
                 oAssItem = new AssistantSummaryItem();
-                oAssItem.ItemType = AssistantSummaryItem.SummaryType.Regular;
+                oAssItem.ItemType = AssistantSummaryItem.SummaryType.Value;
                 oAssItem.Label = arg.Dictionary.Text("6366");  // Dateierweiterung
                 oAssItem.Value = sFileExtension;
                 oArrayList.Add(oAssItem);
@@ -485,7 +485,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 						}
 			        }
 					oAssItem = new AssistantSummaryItem();
-					oAssItem.ItemType = AssistantSummaryItem.SummaryType.Regular;
+					oAssItem.ItemType = AssistantSummaryItem.SummaryType.Value;
 					oAssItem.Label = arg.Dictionary.Text("6125");  //Text
 					oAssItem.Value = sValue;
 					oArrayList.Add(oAssItem);
@@ -506,7 +506,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     case 20:
                         sValue = GetMbFileTypeText(arg.Variables.GetVariable("MbFileType", "MB", arg.BlockNo).ValueInt, arg);
                         oAssItem = new AssistantSummaryItem();
-                        oAssItem.ItemType = AssistantSummaryItem.SummaryType.Regular;
+                        oAssItem.ItemType = AssistantSummaryItem.SummaryType.Value;
                         oAssItem.Label = arg.Dictionary.Text("6318");  // Ausgabeformat
                         oAssItem.Value = sValue;
                         oArrayList.Add(oAssItem);
@@ -541,7 +541,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             sValue = sValue + " \"" + arg.Variables.GetVariable("MbSeparatorField", "MB", arg.BlockNo).ValueStr + "\"";
                         }
                         oAssItem = new AssistantSummaryItem();
-                        oAssItem.ItemType = AssistantSummaryItem.SummaryType.Regular;
+                        oAssItem.ItemType = AssistantSummaryItem.SummaryType.Value;
                         oAssItem.Label = arg.Dictionary.Text("6318");  // Ausgabeformat
                         oAssItem.Value = sValue;
                         oArrayList.Add(oAssItem);
@@ -558,7 +558,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             sValue = arg.Dictionary.Text("2");    // Nein
                         }
                         oAssItem = new AssistantSummaryItem();
-                        oAssItem.ItemType = AssistantSummaryItem.SummaryType.Regular;
+                        oAssItem.ItemType = AssistantSummaryItem.SummaryType.Value;
                         oAssItem.Label = arg.Dictionary.Text("6319");  // Protokollzeile
                         oAssItem.Value = sValue;
                         oArrayList.Add(oAssItem);
@@ -640,14 +640,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		{
 			// Only state 0 (Unlocked) and state 2 (Locked) are mapped. Every other state,
 			// including 1, ends up as Unlocked, and approvalSil is not used.
-			DeviceLockStates result = DeviceLockStates.Unlocked;
+			DeviceLockStates result = DeviceLockStates.parameterizationNotSIL;
 			switch(deviceLockStatePM2)
 			{
 			case 0:
-				result = DeviceLockStates.Unlocked;
+				result = DeviceLockStates.parameterizationNotSIL;
 				break;
 			case 2:
-				result = DeviceLockStates.Locked;
+				result = DeviceLockStates.lockedNotSIL;
 				break;
 			}
 			return result;

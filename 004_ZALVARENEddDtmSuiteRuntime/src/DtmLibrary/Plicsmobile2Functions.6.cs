@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections; // BitArray
-using ZALVAREN.EddProtocols.Ddl; // UShort
-using ZALVAREN.EddProtocols.Ddl.EDDL_Protocol; // varCommission
-using ZALVAREN.DevDescLib; // Documentation
-using ZALVAREN.DevDescLib.Expressions; //Variables
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {

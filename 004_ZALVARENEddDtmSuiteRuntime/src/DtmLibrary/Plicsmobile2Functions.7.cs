@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.InternalCommunication;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
-using ZALVAREN.EddDtmSuite.Runtime.Enums;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
@@ -29,7 +27,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // A selector value of 255 means the value is switched off for this measuring point.
             // Only EbValueSel_0 is read here, and it decides all four of the physical, percent,
             // lin-percent and scaled entries together.
-            if (arg.Variables.GetVariable("EbValueSel_0", EnumEbBlockNo.EB, mstNo).ValueInt != 255)
+            if (arg.Variables.GetVariable("EbValueSel_0", "EB", mstNo).ValueInt != 255)
             {
                 mlRet.Items.Add(new SelctionListItem(constPhysMeasValue, MeasValueTypeText(constPhysMeasValue, arg.Dictionary)));
                 mlRet.Items.Add(new SelctionListItem(constPercMeasValue, MeasValueTypeText(constPercMeasValue, arg.Dictionary)));
@@ -39,19 +37,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             
             // The PV, SV, TV and QV entries each depend on their own selector. Note the index
             // mapping: PV uses selector 7, while SV, TV and QV use selectors 4, 5 and 6.
-            if (arg.Variables.GetVariable("EbValueSel_7", EnumEbBlockNo.EB, mstNo).ValueInt != 255)
+            if (arg.Variables.GetVariable("EbValueSel_7", "EB", mstNo).ValueInt != 255)
             {
                 mlRet.Items.Add(new SelctionListItem(constPvMeasValue, MeasValueTypeText(constPvMeasValue, arg.Dictionary)));
             }
-            if (arg.Variables.GetVariable("EbValueSel_4", EnumEbBlockNo.EB, mstNo).ValueInt != 255)
+            if (arg.Variables.GetVariable("EbValueSel_4", "EB", mstNo).ValueInt != 255)
             {
                 mlRet.Items.Add(new SelctionListItem(constSvMeasValue, MeasValueTypeText(constSvMeasValue, arg.Dictionary)));
             }
-            if (arg.Variables.GetVariable("EbValueSel_5", EnumEbBlockNo.EB, mstNo).ValueInt != 255)
+            if (arg.Variables.GetVariable("EbValueSel_5", "EB", mstNo).ValueInt != 255)
             {
                 mlRet.Items.Add(new SelctionListItem(constTvMeasValue, MeasValueTypeText(constTvMeasValue, arg.Dictionary)));
             }
-            if (arg.Variables.GetVariable("EbValueSel_6", EnumEbBlockNo.EB, mstNo).ValueInt != 255)
+            if (arg.Variables.GetVariable("EbValueSel_6", "EB", mstNo).ValueInt != 255)
             {
                 mlRet.Items.Add(new SelctionListItem(constQvMeasValue, MeasValueTypeText(constQvMeasValue, arg.Dictionary)));
             }
@@ -287,43 +285,43 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // Each selector at 255 hides its value. The order of additions sets the
                     // display order: phys, percent, lin-percent, scaled, then PV, SV, TV and QV.
                     // Selector indexes 7, 4, 5 and 6 belong to PV, SV, TV and QV.
-                    if (arg.Variables.GetVariable("EbValueSel_0", EnumEbBlockNo.EB, mstNo).ValueInt != 255)
+                    if (arg.Variables.GetVariable("EbValueSel_0", "EB", mstNo).ValueInt != 255)
                     {
                         itemInfo = new MvItemInfo("FbMwPhys", MeasValueTypeText(10, arg.Dictionary));
                         bl.Items.Add(itemInfo);
                     }
-                    if (arg.Variables.GetVariable("EbValueSel_1", EnumEbBlockNo.EB, mstNo).ValueInt != 255)
+                    if (arg.Variables.GetVariable("EbValueSel_1", "EB", mstNo).ValueInt != 255)
                     {
                         itemInfo = new MvItemInfo("FbMwProz", MeasValueTypeText(1, arg.Dictionary));
                         bl.Items.Add(itemInfo);
                     }
-                    if (arg.Variables.GetVariable("EbValueSel_2", EnumEbBlockNo.EB, mstNo).ValueInt != 255)
+                    if (arg.Variables.GetVariable("EbValueSel_2", "EB", mstNo).ValueInt != 255)
                     {
                         itemInfo = new MvItemInfo("FbMwLinProz", MeasValueTypeText(2, arg.Dictionary));
                         bl.Items.Add(itemInfo);
                     }
-                    if (arg.Variables.GetVariable("EbValueSel_3", EnumEbBlockNo.EB, mstNo).ValueInt != 255)
+                    if (arg.Variables.GetVariable("EbValueSel_3", "EB", mstNo).ValueInt != 255)
                     {
                         itemInfo = new MvItemInfo("FbMwSkal", MeasValueTypeText(3, arg.Dictionary));
                         bl.Items.Add(itemInfo);
                     }
 
-                    if (arg.Variables.GetVariable("EbValueSel_7", EnumEbBlockNo.EB, mstNo).ValueInt != 255)
+                    if (arg.Variables.GetVariable("EbValueSel_7", "EB", mstNo).ValueInt != 255)
                     {
                         itemInfo = new MvItemInfo("FbMwPv", MeasValueTypeText(11, arg.Dictionary));
                         bl.Items.Add(itemInfo);
                     }
-                    if (arg.Variables.GetVariable("EbValueSel_4", EnumEbBlockNo.EB, mstNo).ValueInt != 255)
+                    if (arg.Variables.GetVariable("EbValueSel_4", "EB", mstNo).ValueInt != 255)
                     {
                         itemInfo = new MvItemInfo("FbMwSv", MeasValueTypeText(12, arg.Dictionary));
                         bl.Items.Add(itemInfo);
                     }
-                    if (arg.Variables.GetVariable("EbValueSel_5", EnumEbBlockNo.EB, mstNo).ValueInt != 255)
+                    if (arg.Variables.GetVariable("EbValueSel_5", "EB", mstNo).ValueInt != 255)
                     {
                         itemInfo = new MvItemInfo("FbMwTv", MeasValueTypeText(13, arg.Dictionary));
                         bl.Items.Add(itemInfo);
                     }
-                    if (arg.Variables.GetVariable("EbValueSel_6", EnumEbBlockNo.EB, mstNo).ValueInt != 255)
+                    if (arg.Variables.GetVariable("EbValueSel_6", "EB", mstNo).ValueInt != 255)
                     {
                         itemInfo = new MvItemInfo("FbMwQv", MeasValueTypeText(14, arg.Dictionary));
                         bl.Items.Add(itemInfo);
@@ -379,7 +377,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     itemInfo.ContentType = "Variable";
                     bl.Items.Add(itemInfo);
 
-                    if (arg.Variables.GetVariable("EbValueSel_0",EnumEbBlockNo.EB, mstNo).ValueInt != 255)
+                    if (arg.Variables.GetVariable("EbValueSel_0","EB", mstNo).ValueInt != 255)
                     {
                         // Item names are qualified with the block name, for example
                         // MST_002/FbMwPhys, so that points with equal item names stay distinct on
@@ -387,38 +385,38 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         itemInfo = new MvItemInfo(@bl.Name + "/" + "FbMwPhys", MeasValueTypeText(10, arg.Dictionary));
                         bl.Items.Add(itemInfo);
                     }
-                    if (arg.Variables.GetVariable("EbValueSel_1", EnumEbBlockNo.EB, mstNo).ValueInt != 255)
+                    if (arg.Variables.GetVariable("EbValueSel_1", "EB", mstNo).ValueInt != 255)
                     {
                         itemInfo = new MvItemInfo(@bl.Name + "/" + "FbMwProz", MeasValueTypeText(1, arg.Dictionary));
                         bl.Items.Add(itemInfo);
                     }
-                    if (arg.Variables.GetVariable("EbValueSel_2", EnumEbBlockNo.EB, mstNo).ValueInt != 255)
+                    if (arg.Variables.GetVariable("EbValueSel_2", "EB", mstNo).ValueInt != 255)
                     {
                         itemInfo = new MvItemInfo(@bl.Name + "/" + "FbMwLinProz", MeasValueTypeText(2, arg.Dictionary));
                         bl.Items.Add(itemInfo);
                     }
-                    if (arg.Variables.GetVariable("EbValueSel_3", EnumEbBlockNo.EB, mstNo).ValueInt != 255)
+                    if (arg.Variables.GetVariable("EbValueSel_3", "EB", mstNo).ValueInt != 255)
                     {
                         itemInfo = new MvItemInfo(@bl.Name + "/" + "FbMwSkal", MeasValueTypeText(3, arg.Dictionary));
                         bl.Items.Add(itemInfo);
                     }
 
-                    if (arg.Variables.GetVariable("EbValueSel_7", EnumEbBlockNo.EB, mstNo).ValueInt != 255)
+                    if (arg.Variables.GetVariable("EbValueSel_7", "EB", mstNo).ValueInt != 255)
                     {
                         itemInfo = new MvItemInfo(@bl.Name + "/" + "FbMwPv", MeasValueTypeText(11, arg.Dictionary));
                         bl.Items.Add(itemInfo);
                     }
-                    if (arg.Variables.GetVariable("EbValueSel_4", EnumEbBlockNo.EB, mstNo).ValueInt != 255)
+                    if (arg.Variables.GetVariable("EbValueSel_4", "EB", mstNo).ValueInt != 255)
                     {
                         itemInfo = new MvItemInfo(@bl.Name + "/" + "FbMwSv", MeasValueTypeText(12, arg.Dictionary));
                         bl.Items.Add(itemInfo);
                     }
-                    if (arg.Variables.GetVariable("EbValueSel_5", EnumEbBlockNo.EB, mstNo).ValueInt != 255)
+                    if (arg.Variables.GetVariable("EbValueSel_5", "EB", mstNo).ValueInt != 255)
                     {
                         itemInfo = new MvItemInfo(@bl.Name + "/" + "FbMwTv", MeasValueTypeText(13, arg.Dictionary));
                         bl.Items.Add(itemInfo);
                     }
-                    if (arg.Variables.GetVariable("EbValueSel_6", EnumEbBlockNo.EB, mstNo).ValueInt != 255)
+                    if (arg.Variables.GetVariable("EbValueSel_6", "EB", mstNo).ValueInt != 255)
                     {
                         itemInfo = new MvItemInfo(@bl.Name + "/" + "FbMwQv", MeasValueTypeText(14, arg.Dictionary));
                         bl.Items.Add(itemInfo);
@@ -465,12 +463,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         public string GetRoaming(DtmMethodArgument arg)
         {
-            // Every GsmState reader returns "---" unless the variable status is Valid. This way
+            // Every GsmState reader returns "---" unless the variable status is allDataLoaded. This way
             // stale or unread data is never shown as a state.
             string ret = "---";
             string variableId = "GsmState";
             InstanceVariable variable = arg.Variables.GetVariable(variableId);
-            if (variable.Status == InstanceDataStatusTypes.Valid)
+            if (variable.Status == InstanceDataStatusTypes.allDataLoaded)
             {
                 // Bit 0 (value 1) of GsmState selects between the two roaming texts. For example,
                 // a GsmState of 9 has bit 0 set.
@@ -487,7 +485,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             string ret = "---";
             string variableId = "GsmState";
             InstanceVariable variable = arg.Variables.GetVariable(variableId);
-            if (variable.Status == InstanceDataStatusTypes.Valid)
+            if (variable.Status == InstanceDataStatusTypes.allDataLoaded)
             {
                 // Bit 3 (value 8) set means UMTS, and clear means GSM. For example, a GsmState of
                 // 30 (binary 11110) gives UMTS.
@@ -506,8 +504,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // including an empty string that splits into a single field, leaves "---".
             string ret = "---";
             string variableId = "FbSensorCommunicationStatistics";
-            InstanceVariable variable = arg.Variables.GetVariable(variableId, EnumFbBlockNo.FB, arg.BlockNo);
-            if (variable.Status == InstanceDataStatusTypes.Valid)
+            InstanceVariable variable = arg.Variables.GetVariable(variableId, "FB", arg.BlockNo);
+            if (variable.Status == InstanceDataStatusTypes.allDataLoaded)
             {
                 string[] statistic = variable.ValueStr.Split(new char[] { '/' });
                 if (statistic.Length == 3)
@@ -573,7 +571,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             string ret = "---";
             string variableId = "NetStatisticSms";
             InstanceVariable variable = arg.Variables.GetVariable(variableId);
-            if (variable.Status == InstanceDataStatusTypes.Valid)
+            if (variable.Status == InstanceDataStatusTypes.allDataLoaded)
             {
                 string[] statistic = variable.ValueStr.Split(new char[] { '/' });
                 if (statistic.Length == 3)
@@ -597,7 +595,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             string ret = "---";
             string variableId = "NetStatisticMail";
             InstanceVariable variable = arg.Variables.GetVariable(variableId);
-            if (variable.Status == InstanceDataStatusTypes.Valid)
+            if (variable.Status == InstanceDataStatusTypes.allDataLoaded)
             {
                 string[] statistic = variable.ValueStr.Split(new char[] { '/' });
                 if (statistic.Length == 3)
@@ -621,7 +619,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             string ret = "---";
             string variableId = "NetStatisticVis";
             InstanceVariable variable = arg.Variables.GetVariable(variableId);
-            if (variable.Status == InstanceDataStatusTypes.Valid)
+            if (variable.Status == InstanceDataStatusTypes.allDataLoaded)
             {
                 string[] statistic = variable.ValueStr.Split(new char[] { '/' });
                 if (statistic.Length == 3)
@@ -645,7 +643,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             string ret = "---";
             string variableId = "NetStatisticVisEncoded";
             InstanceVariable variable = arg.Variables.GetVariable(variableId);
-            if (variable.Status == InstanceDataStatusTypes.Valid)
+            if (variable.Status == InstanceDataStatusTypes.allDataLoaded)
             {
                 string[] statistic = variable.ValueStr.Split(new char[] { '/' });
                 if (statistic.Length == 3)
@@ -669,7 +667,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // Each value's visibility follows its EB selector for the block in arg.BlockNo. A
             // value of 255 hides it, and every other value shows it. Index 7 belongs to PV, and 4,
             // 5 and 6 to SV, TV and QV.
-            return (arg.Variables.GetVariable("EbValueSel_0", EnumEbBlockNo.EB, arg.BlockNo).ValueInt != 255);
+            return (arg.Variables.GetVariable("EbValueSel_0", "EB", arg.BlockNo).ValueInt != 255);
         }
 
         [DtmFunction("Sichtbarkeit Messstelle x: Prozentwert")]
@@ -677,7 +675,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         public bool IsFbMwProzVisible(DtmMethodArgument arg)
         {
-            return (arg.Variables.GetVariable("EbValueSel_1", EnumEbBlockNo.EB, arg.BlockNo).ValueInt != 255);
+            return (arg.Variables.GetVariable("EbValueSel_1", "EB", arg.BlockNo).ValueInt != 255);
         }
 
         [DtmFunction("Sichtbarkeit Messstelle x: Lin-Prozentwert")]
@@ -685,7 +683,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         public bool IsFbMwLinProzVisible(DtmMethodArgument arg)
         {
-            return (arg.Variables.GetVariable("EbValueSel_2", EnumEbBlockNo.EB, arg.BlockNo).ValueInt != 255);
+            return (arg.Variables.GetVariable("EbValueSel_2", "EB", arg.BlockNo).ValueInt != 255);
         }
 
         [DtmFunction("Sichtbarkeit Messstelle x: Skalierter Wert")]
@@ -693,7 +691,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         public bool IsFbMwSkalVisible(DtmMethodArgument arg)
         {
-            return (arg.Variables.GetVariable("EbValueSel_3", EnumEbBlockNo.EB, arg.BlockNo).ValueInt != 255);
+            return (arg.Variables.GetVariable("EbValueSel_3", "EB", arg.BlockNo).ValueInt != 255);
         }
         
         [DtmFunction("Sichtbarkeit Messstelle x: PV")]
@@ -701,7 +699,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         public bool IsFbMwPvVisible(DtmMethodArgument arg)
         {
-            return (arg.Variables.GetVariable("EbValueSel_7", EnumEbBlockNo.EB, arg.BlockNo).ValueInt != 255);
+            return (arg.Variables.GetVariable("EbValueSel_7", "EB", arg.BlockNo).ValueInt != 255);
         }
 
         [DtmFunction("Sichtbarkeit Messstelle x: SV")]
@@ -709,7 +707,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         public bool IsFbMwSvVisible(DtmMethodArgument arg)
         {
-            return (arg.Variables.GetVariable("EbValueSel_4", EnumEbBlockNo.EB, arg.BlockNo).ValueInt != 255);
+            return (arg.Variables.GetVariable("EbValueSel_4", "EB", arg.BlockNo).ValueInt != 255);
         }
 
         [DtmFunction("Sichtbarkeit Messstelle x: TV")]
@@ -717,7 +715,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         public bool IsFbMwTvVisible(DtmMethodArgument arg)
         {
-            return (arg.Variables.GetVariable("EbValueSel_5", EnumEbBlockNo.EB, arg.BlockNo).ValueInt != 255);
+            return (arg.Variables.GetVariable("EbValueSel_5", "EB", arg.BlockNo).ValueInt != 255);
         }
 
         [DtmFunction("Sichtbarkeit Messstelle x: QV")]
@@ -725,7 +723,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         public bool IsFbMwQvVisible(DtmMethodArgument arg)
         {
-            return (arg.Variables.GetVariable("EbValueSel_6", EnumEbBlockNo.EB, arg.BlockNo).ValueInt != 255);
+            return (arg.Variables.GetVariable("EbValueSel_6", "EB", arg.BlockNo).ValueInt != 255);
         }
 
         [DtmFunction("Sichtbarkeit Auslöser für Versand: Zeitpunkt")]
@@ -736,7 +734,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // When PmContinous is 2, the time-point trigger is hidden regardless of MbType.
             // Otherwise it is shown only for MbType 1 or 4.
             if (arg.Variables.GetVariable("PmContinous").ValueInt == 2) return false;
-            int mbType = arg.Variables.GetVariable("MbType", EnumMbBlockNo.MB, arg.BlockNo).ValueInt;
+            int mbType = arg.Variables.GetVariable("MbType", "MB", arg.BlockNo).ValueInt;
             return (mbType == 1 || mbType == 4);
         }
 
@@ -745,7 +743,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         public bool TriggerModeWindowVisible(DtmMethodArgument arg)
         {
-            int mbType = arg.Variables.GetVariable("MbType", EnumMbBlockNo.MB, arg.BlockNo).ValueInt;
+            int mbType = arg.Variables.GetVariable("MbType", "MB", arg.BlockNo).ValueInt;
             // The interval trigger depends only on MbType being 1 or 4. It is not affected by
             // PmContinous.
             return (mbType == 1 || mbType == 4);
@@ -758,7 +756,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             // The threshold trigger is shown only for MbType 2. This means it never appears
             // together with the time-based triggers.
-            return (arg.Variables.GetVariable("MbType", EnumMbBlockNo.MB, arg.BlockNo).ValueInt == 2);
+            return (arg.Variables.GetVariable("MbType", "MB", arg.BlockNo).ValueInt == 2);
         }
 
         [DtmFunction("Sichtbarkeit der Messstellen für den messwertgesteuerten Versand")]
@@ -772,7 +770,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // have already matched.
             if  (  arg.Variables.GetVariable("PmContinous").ValueInt == 1
                 || (  arg.Variables.GetVariable("PmContinous").ValueInt == 2 
-                    &&  arg.Variables.GetVariable("MbPowerScheme", EnumMbBlockNo.MB, arg.BlockNo).ValueInt == 2 && this.BatteryAvailable(arg)
+                    &&  arg.Variables.GetVariable("MbPowerScheme", "MB", arg.BlockNo).ValueInt == 2 && this.BatteryAvailable(arg)
                    )
                 ) return false;
             return true;
@@ -786,7 +784,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // All three conditions must hold: the band variable is reported by the device,
             // communication is possible, and a service login is active. If any one fails, the
             // selection stays hidden.
-            if (   arg.Variables.GetVariable("NetUsedBands").Status != InstanceDataStatusTypes.NotAvailable
+            if (   arg.Variables.GetVariable("NetUsedBands").Status != InstanceDataStatusTypes.defaultData
                 && arg.Context.CommunicationPossible
                 && IsZalvarenService(arg)
                ) return true;

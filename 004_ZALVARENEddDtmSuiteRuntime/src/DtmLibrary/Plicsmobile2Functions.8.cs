@@ -1,8 +1,6 @@
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
     using System;
     using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-    using ZALVAREN.EddDtmSuite.Runtime.DeviceClientAccess;
-    using ZALVAREN.EddDtmSuite.Runtime.CommunicationProtocol;
     using ZALVAREN.EddDtmSuite.Runtime.Variables;
     using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
@@ -10,7 +8,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
     /// <summary>
     /// DTM functions and methods for PLICSMOBILE II devices
     /// </summary>
-    public class Plicsmobile2Functions : MetScanPrMethods {
+    public partial class Plicsmobile2Functions : MetScanPrMethods {
 
 
         //***********************************************************************
@@ -72,8 +70,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
                 int _importFirmware = DtmMethodsBase.IntParse(item.ImportValue.Substring(0, 1));
 
                 // The restart notice appears only when the current firmware value has status
-                // valueChanged. Otherwise a differing version is listed without a message.
-                if (arg.Variables.GetVariable("FirmwareVersion").Status == InstanceVariables.InstanceDataStatusTypes.valueChanged) {
+                // allDataLoaded. Otherwise a differing version is listed without a message.
+                if (arg.Variables.GetVariable("FirmwareVersion").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded) {
                     // Both majors below 2, or both at 2 or above, is a warning. Crossing the 2
                     // boundary in either direction, such as 1 to 2, is an error that makes the
                     // whole check invalid.
@@ -162,7 +160,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
                 // Static values and parameters that the current firmware version does not support
                 // are skipped before the read-only test. DeviceTag is taken over only if
                 // options.ImportTag is set.
-                if (_xmlVar.Status == InstanceVariables.InstanceDataStatusTypes.valueStatic) continue;
+                if (_xmlVar.Status == InstanceVariables.InstanceDataStatusTypes.defaultData) continue;
                 if (options.ImportTag == false && _xmlVar.ID == "DeviceTag") continue;
                 if (!_par.CheckVersion(fwVersion)) continue;
                 if (supressedPardefaults.Contains(variable.ID)) continue;
@@ -201,8 +199,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
                 // untouched.
                 Block block = import.Groups[objName].Blocks.GetItemByName(i.ToString());
                 if (block != null) {
-                    arg.Variables.MergeParameters(block.Variables, arg.Variables.Groups[objName].Blocks.GetItemByName(i.ToString()).Variables, true, true);
-                    arg.Variables.Groups[objName].Blocks.GetItemByName(i.ToString()).SetStatus(InstanceVariables.InstanceDataStatusTypes.valueModified, true);
+                    arg.Variables.MergeParameters(block.Variables, arg.Variables.Groups[objName].Blocks.GetItemByName(i.ToString()).Variables, true, true, false);
+                    arg.Variables.Groups[objName].Blocks.GetItemByName(i.ToString()).SetStatus(InstanceVariables.InstanceDataStatusTypes.validModified, true);
                 }
             }
 
@@ -217,8 +215,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
                     if (options.ImportMstTag)
                         fbTag = block.Variables.GetItemByID("FbTag").ValueStr;
 
-                    arg.Variables.MergeParameters(block.Variables, arg.Variables.Groups[objName].Blocks.GetItemByName(i.ToString()).Variables, true, true);
-                    arg.Variables.Groups[objName].Blocks.GetItemByName(i.ToString()).SetStatus(InstanceVariables.InstanceDataStatusTypes.valueModified, true);
+                    arg.Variables.MergeParameters(block.Variables, arg.Variables.Groups[objName].Blocks.GetItemByName(i.ToString()).Variables, true, true, false);
+                    arg.Variables.Groups[objName].Blocks.GetItemByName(i.ToString()).SetStatus(InstanceVariables.InstanceDataStatusTypes.validModified, true);
 
                     // The restore must follow MergeParameters, because the merge would otherwise
                     // overwrite the tag.
@@ -240,8 +238,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
                     int mbModeSel = arg.Variables.GetVariable("MbModeSel", objName, i).ValueInt;
                     blockBuilder.CreateBlock(i, GetNewMbBlock(mbType, mbModeSel));
                     // Ende Neuanlage im korrekten Typ.
-                    arg.Variables.MergeParameters(block.Variables, arg.Variables.Groups[objName].Blocks.GetItemByName(i.ToString()).Variables, true, true);
-                    arg.Variables.Groups[objName].Blocks.GetItemByName(i.ToString()).SetStatus(InstanceVariables.InstanceDataStatusTypes.valueModified, true);
+                    arg.Variables.MergeParameters(block.Variables, arg.Variables.Groups[objName].Blocks.GetItemByName(i.ToString()).Variables, true, true, false);
+                    arg.Variables.Groups[objName].Blocks.GetItemByName(i.ToString()).SetStatus(InstanceVariables.InstanceDataStatusTypes.validModified, true);
                 }
             }
 
@@ -261,8 +259,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
                     int cbType = arg.Variables.GetVariable("CbSourceBlock", objName, i).ValueInt;
                     blockBuilder.CreateBlock(i, GetNewCbBlock(cbType));
                     // Ende Neuanlage im korrekten Typ.
-                    arg.Variables.MergeParameters(block.Variables, arg.Variables.Groups[objName].Blocks.GetItemByName(i.ToString()).Variables, true, true);
-                    arg.Variables.Groups[objName].Blocks.GetItemByName(i.ToString()).SetStatus(InstanceVariables.InstanceDataStatusTypes.valueModified, true);
+                    arg.Variables.MergeParameters(block.Variables, arg.Variables.Groups[objName].Blocks.GetItemByName(i.ToString()).Variables, true, true, false);
+                    arg.Variables.Groups[objName].Blocks.GetItemByName(i.ToString()).SetStatus(InstanceVariables.InstanceDataStatusTypes.validModified, true);
                 }
             }
 
@@ -271,14 +269,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
             // Falls PB-Block-Typ "Zuletzt in Mehrfachvariable Mbl. gez. MB" auf Spezial VIS-Acku-Mb zurückgebaut werden muss
             InstanceVariable pbSourceBlockVar = arg.Variables.GetVariable("PbSourceBlock", "PB", 16);
             InstanceVariable pbSourceBlockInVar = import.GetVariable("PbSourceBlock", "PB", 16);
-            if (pbSourceBlockVar != null && pbSourceBlockInVar != null && pbSourceBlockInVar.Status == InstanceVariables.InstanceDataStatusTypes.valueChanged) {
+            if (pbSourceBlockVar != null && pbSourceBlockInVar != null && pbSourceBlockInVar.Status == InstanceVariables.InstanceDataStatusTypes.validModified) {
                 pbSourceBlockVar.SetOfflineValue(pbSourceBlockInVar.ValueInt);
             }
 
             // Falls PB-Block-Typ "Zuletzt in Mehrfachvariable Mbl. gez. MB" auf Spezial VIS-Acku-Mb zurückgebaut werden muss
             InstanceVariable pbSourceTypeVar = arg.Variables.GetVariable("PbSourceType", "PB", 16);
             InstanceVariable pbSourceTypeInVar = import.GetVariable("PbSourceType", "PB", 16);
-            if (pbSourceTypeVar != null && pbSourceTypeInVar != null && pbSourceTypeInVar.Status == InstanceVariables.InstanceDataStatusTypes.valueChanged) {
+            if (pbSourceTypeVar != null && pbSourceTypeInVar != null && pbSourceTypeInVar.Status == InstanceVariables.InstanceDataStatusTypes.validModified) {
                 pbSourceTypeVar.SetOfflineValue(pbSourceTypeInVar.ValueInt);
             }
 
@@ -657,9 +655,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
             if (activateMb) {
                 // Spzialschalter AlarmActive per VIS aktivieren
                 if (mbNo == 0) mbNo = AccuStateVisPossible(arg);
-                // The block is rebuilt as a value MB with status valueModified. This replaces
+                // The block is rebuilt as a value MB with status validModified. This replaces
                 // whatever block occupied the slot before the fixed settings are written into it.
-                blockBuilder.CreateBlock(mbNo, new BlockDefMBValue(), InstanceVariables.InstanceDataStatusTypes.valueModified);
+                blockBuilder.CreateBlock(mbNo, new BlockDefMBValue(0), InstanceVariables.InstanceDataStatusTypes.validModified);
                 arg.Variables.GetVariable("MbFileType", "MB", mbNo).ValueInt = 62; // File 62: AlarmActive
                 arg.Variables.GetVariable("MbFileType", "MB", mbNo).SetOfflineChanged();
                 arg.Variables.GetVariable("MbType", "MB", mbNo).ValueInt = 2; // Mbl. gez. MB
@@ -672,13 +670,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
                 arg.Variables.GetVariable("MbThreshold", "MB", mbNo).SetOfflineChanged();
 
                 // Akkuspannung im eigenen Festblock 16 aufbereiten
-                if (arg.Variables.GetVariable("FbSourceBlock", "FB", 16).ValueInt != 121 || arg.Variables.GetVariable("FbSourceBlock", "FB", 16).Status != InstanceVariables.InstanceDataStatusTypes.valueChanged) {
+                if (arg.Variables.GetVariable("FbSourceBlock", "FB", 16).ValueInt != 121 || arg.Variables.GetVariable("FbSourceBlock", "FB", 16).Status != InstanceVariables.InstanceDataStatusTypes.validModified) {
                     arg.Variables.GetVariable("FbSourceBlock", "FB", 16).ValueInt = 121;
                     arg.Variables.GetVariable("FbSourceBlock", "FB", 16).SetOfflineChanged();
                 }
                 // Same rule as above: value 1 is written again unless it is already present with
-                // status valueChanged.
-                if (arg.Variables.GetVariable("FbSourceType", "FB", 16).ValueInt != 1 || arg.Variables.GetVariable("FbSourceType", "FB", 16).Status != InstanceVariables.InstanceDataStatusTypes.valueChanged) {
+                // status validModified.
+                if (arg.Variables.GetVariable("FbSourceType", "FB", 16).ValueInt != 1 || arg.Variables.GetVariable("FbSourceType", "FB", 16).Status != InstanceVariables.InstanceDataStatusTypes.validModified) {
                     arg.Variables.GetVariable("FbSourceType", "FB", 16).ValueInt = 1;
                     arg.Variables.GetVariable("FbSourceType", "FB", 16).SetOfflineChanged();
                 }
@@ -689,12 +687,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
                 // the PB assignment bit would not be set on a fresh configuration.
                 ActivateMst(new DtmMethodArgument(arg.Variables, arg.Context, arg.Dictionary, pbSourceBlock, null));
                 // PB 16 takes its source from block 16 with source type 2. It is rewritten unless
-                // it already holds these values with status valueChanged.
-                if (arg.Variables.GetVariable("PbSourceBlock", "PB", 16).ValueInt != pbSourceBlock || arg.Variables.GetVariable("PbSourceBlock", "PB", 16).Status != InstanceVariables.InstanceDataStatusTypes.valueChanged) {
+                // it already holds these values with status validModified.
+                if (arg.Variables.GetVariable("PbSourceBlock", "PB", 16).ValueInt != pbSourceBlock || arg.Variables.GetVariable("PbSourceBlock", "PB", 16).Status != InstanceVariables.InstanceDataStatusTypes.validModified) {
                     arg.Variables.GetVariable("PbSourceBlock", "PB", 16).ValueInt = pbSourceBlock;
                     arg.Variables.GetVariable("PbSourceBlock", "PB", 16).SetOfflineChanged();
                 }
-                if (arg.Variables.GetVariable("PbSourceType", "PB", 16).ValueInt != 2 || arg.Variables.GetVariable("PbSourceType", "PB", 16).Status != InstanceVariables.InstanceDataStatusTypes.valueChanged) {
+                if (arg.Variables.GetVariable("PbSourceType", "PB", 16).ValueInt != 2 || arg.Variables.GetVariable("PbSourceType", "PB", 16).Status != InstanceVariables.InstanceDataStatusTypes.validModified) {
                     arg.Variables.GetVariable("PbSourceType", "PB", 16).ValueInt = 2;
                     arg.Variables.GetVariable("PbSourceType", "PB", 16).SetOfflineChanged();
                 }
@@ -723,7 +721,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
                 mbNo = AccuStateVisAvailable(arg);
                 // Rebuilt as a plain MB with type 0. The PB 16 and FB 16 settings and the MbList
                 // bit are left as they are.
-                blockBuilder.CreateBlock(mbNo, new BlockDefMB());
+                blockBuilder.CreateBlock(mbNo, new BlockDefMB(0, 0));
                 {
                     arg.Variables.GetVariable("MbType", "MB", mbNo).ValueInt = 0; // MB ohne Funktion
                     arg.Variables.GetVariable("MbType", "MB", mbNo).SetOfflineChanged();
@@ -754,11 +752,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
                 arg.Variables.GetVariable("MbThreshold", "MB", mbNo).SetOfflineChanged();
 
                 // Akkuspannung im eigenen Festblock 16 aufbereiten
-                if (arg.Variables.GetVariable("FbSourceBlock", "FB", 16).ValueInt != 121 || arg.Variables.GetVariable("FbSourceBlock", "FB", 16).Status != InstanceVariables.InstanceDataStatusTypes.valueChanged) {
+                if (arg.Variables.GetVariable("FbSourceBlock", "FB", 16).ValueInt != 121 || arg.Variables.GetVariable("FbSourceBlock", "FB", 16).Status != InstanceVariables.InstanceDataStatusTypes.validModified) {
                     arg.Variables.GetVariable("FbSourceBlock", "FB", 16).ValueInt = 121;
                     arg.Variables.GetVariable("FbSourceBlock", "FB", 16).SetOfflineChanged();
                 }
-                if (arg.Variables.GetVariable("FbSourceType", "FB", 16).ValueInt != 1 || arg.Variables.GetVariable("FbSourceType", "FB", 16).Status != InstanceVariables.InstanceDataStatusTypes.valueChanged) {
+                if (arg.Variables.GetVariable("FbSourceType", "FB", 16).ValueInt != 1 || arg.Variables.GetVariable("FbSourceType", "FB", 16).Status != InstanceVariables.InstanceDataStatusTypes.validModified) {
                     arg.Variables.GetVariable("FbSourceType", "FB", 16).ValueInt = 1;
                     arg.Variables.GetVariable("FbSourceType", "FB", 16).SetOfflineChanged();
                 }
@@ -766,11 +764,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
                 // Akkuspannung im eigenen Plansendeblock 16 aufbereiten
                 int pbSourceBlock = 16;
                 ActivateMst(new DtmMethodArgument(arg.Variables, arg.Context, arg.Dictionary, pbSourceBlock, null));
-                if (arg.Variables.GetVariable("PbSourceBlock", "PB", 16).ValueInt != pbSourceBlock || arg.Variables.GetVariable("PbSourceBlock", "PB", 16).Status != InstanceVariables.InstanceDataStatusTypes.valueChanged) {
+                if (arg.Variables.GetVariable("PbSourceBlock", "PB", 16).ValueInt != pbSourceBlock || arg.Variables.GetVariable("PbSourceBlock", "PB", 16).Status != InstanceVariables.InstanceDataStatusTypes.validModified) {
                     arg.Variables.GetVariable("PbSourceBlock", "PB", 16).ValueInt = pbSourceBlock;
                     arg.Variables.GetVariable("PbSourceBlock", "PB", 16).SetOfflineChanged();
                 }
-                if (arg.Variables.GetVariable("PbSourceType", "PB", 16).ValueInt != 2 || arg.Variables.GetVariable("PbSourceType", "PB", 16).Status != InstanceVariables.InstanceDataStatusTypes.valueChanged) {
+                if (arg.Variables.GetVariable("PbSourceType", "PB", 16).ValueInt != 2 || arg.Variables.GetVariable("PbSourceType", "PB", 16).Status != InstanceVariables.InstanceDataStatusTypes.validModified) {
                     arg.Variables.GetVariable("PbSourceType", "PB", 16).ValueInt = 2;
                     arg.Variables.GetVariable("PbSourceType", "PB", 16).SetOfflineChanged();
                 }

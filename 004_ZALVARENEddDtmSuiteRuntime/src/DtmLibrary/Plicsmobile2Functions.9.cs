@@ -8,12 +8,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     using ZALVAREN.EddDtmSuite.Runtime;
     using ZALVAREN.EddDtmSuite.Runtime.Variables;
     using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-    using ZALVAREN.EddDtmSuite.Runtime.SessionMgt;
     using System.Collections.Generic;
-    using ZALVAREN.EddDtmSuite.Runtime.DtoClasses;
-    using ZALVAREN.EddDtmSuite.Runtime.Decoder;
-    using ZALVAREN.EddDtmSuite.LlView.LanguageFile;
-    using ZALVAREN.EddDtmSuite.Runtime.HartService;
 
 	public partial class Plicsmobile2Functions : MetScanPrMethods
     {
@@ -365,9 +360,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 arg.Variables.GetVariable("AllowRoaming").ValueInt = 0;
             }
-            // The NoCheckOrLinkValue status is set on each derived flag after it is filled in from
+            // The allDataLoaded status is set on each derived flag after it is filled in from
             // the device value.
-            arg.Variables.GetVariable("AllowRoaming").Status = InstanceVariables.InstanceDataStatusTypes.NoCheckOrLinkValue;
+            arg.Variables.GetVariable("AllowRoaming").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
             mask= 0x04;
             // GpsEnabled
@@ -379,7 +374,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 arg.Variables.GetVariable("GpsState").ValueInt = 0;
             }
-            arg.Variables.GetVariable("GpsState").Status = InstanceVariables.InstanceDataStatusTypes.NoCheckOrLinkValue;
+            arg.Variables.GetVariable("GpsState").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
             mask = 0x08;
             // DialUpEnabled
@@ -391,7 +386,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 arg.Variables.GetVariable("DialUpEnabled").ValueInt = 0;
             }
-            arg.Variables.GetVariable("DialUpEnabled").Status = InstanceVariables.InstanceDataStatusTypes.NoCheckOrLinkValue;
+            arg.Variables.GetVariable("DialUpEnabled").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
             mask = 0x10;
             // This checks only bit 4 (0x10). A device value with only bit 5 set therefore reads
@@ -404,7 +399,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 arg.Variables.GetVariable("RemoteMaintenanceEnabled").ValueInt = 0;
             }
-            arg.Variables.GetVariable("RemoteMaintenanceEnabled").Status = InstanceVariables.InstanceDataStatusTypes.NoCheckOrLinkValue;
+            arg.Variables.GetVariable("RemoteMaintenanceEnabled").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
             return true;
         }
@@ -436,7 +431,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // converted text back into HexToIpString.
             string ip = ByteArray.HexToIpString(arg.Variables.GetVariable("IpAddress").ValueStr);
             arg.Variables.GetVariable("IpAddress").ValueStr = ip;
-            arg.Variables.GetVariable("IpAddress").Status = InstanceVariables.InstanceDataStatusTypes.NoCheckOrLinkValue;
+            arg.Variables.GetVariable("IpAddress").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
             return true;
         }
@@ -450,7 +445,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // Only bit 1 (value 2) of HartMasterMode decides the selection. All other bits are
             // ignored. For example, 3 gives 1 and 5 gives 0.
             var.ValueInt = (arg.Variables.GetVariable("HartMasterMode").ValueInt & 2) == 0 ? 0 : 1;
-            arg.Variables.GetVariable("HartMasterModeSel").Status = InstanceVariables.InstanceDataStatusTypes.NoCheckOrLinkValue;
+            arg.Variables.GetVariable("HartMasterModeSel").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
         }
 
         /// <summary>
@@ -887,9 +882,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // Restores the mode chosen by the user, which the copy loop above would otherwise
                 // have overwritten with the old one.
                 arg.Variables.GetVariable("MbModeSel", "MB", arg.BlockNo).SetOfflineValue(mbMode);
-                // Marks the whole rebuilt block as Preset before the sending-time page is
+                // Marks the whole rebuilt block as validModified before the sending-time page is
                 // prepared.
-                arg.Variables.Groups["MB"].Blocks.GetItemByName(arg.BlockNo.ToString()).SetStatus(InstanceVariables.InstanceDataStatusTypes.Preset, true);
+                arg.Variables.Groups["MB"].Blocks.GetItemByName(arg.BlockNo.ToString()).SetStatus(InstanceVariables.InstanceDataStatusTypes.validModified, true);
                 PrePageMessageAssistantSendingTime(arg);
             }
         }

@@ -1,6 +1,4 @@
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.DtmEnvironment;
-using ZALVAREN.EddDtmSuite.Runtime.Logging;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using Newtonsoft.Json.Linq;
 using System;
@@ -9,7 +7,7 @@ using ZALVAREN.EddDtmSuite.Runtime;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
-    public class Plicsmobile2Functions : MetScanPrMethods
+    public partial class Plicsmobile2Functions : MetScanPrMethods
     {
         public Plicsmobile2Functions()
             : base()
@@ -129,7 +127,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                 }
                                 //All NonSimple-Variables of BlockType "FB" will be added to device-variable-collection directly here;
                                 //this could not be done in block creation NonSimple-Variables will not be added!
-                                newInstVar = new InstanceVariable(tmpPar.Name, InstanceVariables.InstanceDataTypes.STRING, i, "FB");
+                                newInstVar = new InstanceVariable(tmpPar.Name, InstanceVariables.InstanceDataTypes.Ascii, i, "FB");
                                 newInstVar.ValueStr = initialValue;
                                 // Blocks[i - 1] maps the 1-based block number onto a 0-based list.
                                 // It relies on the FB group already holding at least i blocks.
@@ -173,7 +171,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // invalid variable shows "---". Callers see two different placeholders.
                 if (FwVersionAscii != null)
                 {
-                    if (FwVersionAscii.Status == InstanceVariables.InstanceDataStatusTypes.VALID)
+                    if (FwVersionAscii.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                     {
                         retVal = FwVersionAscii.ValueStr;
                     }
@@ -187,7 +185,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                 if (FwVersion != null)
                 {
-                    if (FwVersion.Status == InstanceVariables.InstanceDataStatusTypes.VALID)
+                    if (FwVersion.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                     {
                         // FirmwareVersion is read again here and parsed a second time, giving the
                         // same value as devInfo above.

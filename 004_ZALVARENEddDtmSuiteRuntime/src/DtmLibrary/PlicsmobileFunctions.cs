@@ -1,20 +1,9 @@
 using System;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.MethodDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Controls;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Device;
-using ZALVAREN.EddDtmSuite.Runtime.Device;
 using ZALVAREN.EddDtmSuite.Runtime.Communication;
-using ZALVAREN.EddDtmSuite.Runtime.Communication.Protocol;
-using ZALVAREN.EddDtmSuite.Runtime.Communication.Protocol.DD;
-using ZALVAREN.EddDtmSuite.Runtime.Communication.Protocol.Hart;
-using ZALVAREN.EddDtmSuite.Runtime.General;
-using ZALVAREN.EddDtmSuite.Runtime.Resources;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Table;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Geraeteliste;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Documentation;
 using System.Xml;
 
 //*BEGINNNAMESPACES*
@@ -26,6 +15,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
 	public class PlicsmobileFunctions : MetScanPrMethods
 	{
+		// Codes of the measured value kinds as MeasValueTypeText uses them.
+		private enum OutputMstSelection { RelativeLevel = 1, Volume = 2, Distance = 3 }
+		// MbModeSel values of the relay operating modes.
+		private enum RelaisOperatingModeChoices { NC = 0, NS = 1, Trend = 2 }
+		// MbSourceBlock values (EB numbers) of the sensor value and the scaled value.
+		private enum MBHysteresis { InvIntern = 3, prozIntern = 4 }
+		// CbValueSel values of the cell value selection.
+		private enum CbValueTypeSelection { Distance = 0, Self = 1, Awv = 2, Relative = 3 }
+		// Protection states handed to the key storage.
+		private enum KeyStorageProtectionReadState { NOT_PROTECTED = 0, READPROTECTION = 1, PROTECTIONSTATUS_READ_WRITEPROTECTION = 3 }
+
 		//***********************************************************
 		// PLICSMOBILE-spezifischer Code (generiert aus Device C#-Dateien)
 		//***********************************************************
@@ -495,7 +495,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             }
             // Marks the derived APN as unchanged so that filling it after an upload does not count
             // as a user edit.
-            arg.Variables.GetVariable("PppModemApn").Status = InstanceVariables.InstanceDataStatusTypes.Unchanged;
+            arg.Variables.GetVariable("PppModemApn").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
         }
 
         [DtmFunction("")]
@@ -587,11 +587,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public virtual SelectionList EnergieschemaList(DtmMethodArgument arg)
         {
             SelectionList list = new SelectionList();
-            list.Add(new SelctionListItem("0", arg.Dictionary.Text("editorB_sId_442")));  // Normal
+            list.Items.Add(new SelctionListItem("0", arg.Dictionary.Text("editorB_sId_442")));  // Normal
             // Option "1" is offered only when no MB blocks out power saving.
             if (this.PowerSavingModeAvailable(arg))
             {
-                list.Add(new SelctionListItem("1", arg.Dictionary.Text("editorA_sId_292")));
+                list.Items.Add(new SelctionListItem("1", arg.Dictionary.Text("editorA_sId_292")));
             }
             return list;
         }
@@ -603,8 +603,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public virtual SelectionList NetRoamingList(DtmMethodArgument arg)
         {
             SelectionList list = new SelectionList();
-            list.Add(new SelctionListItem("0", arg.Dictionary.Text("2245")));  // Nicht aktiv
-            list.Add(new SelctionListItem("1", arg.Dictionary.Text("6312")));  // Aktiv
+            list.Items.Add(new SelctionListItem("0", arg.Dictionary.Text("2245")));  // Nicht aktiv
+            list.Items.Add(new SelctionListItem("1", arg.Dictionary.Text("6312")));  // Aktiv
             return list;
         }
 
@@ -615,8 +615,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public virtual SelectionList NetConnectionList(DtmMethodArgument arg)
         {
             SelectionList list = new SelectionList();
-            list.Add(new SelctionListItem("0", "GSM"));
-            list.Add(new SelctionListItem("1", "GPRS"));
+            list.Items.Add(new SelctionListItem("0", "GSM"));
+            list.Items.Add(new SelctionListItem("1", "GPRS"));
             return list;
         }
 

@@ -2,7 +2,6 @@ using System;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
-using ZALVAREN.FDT.DTM.CommunicationService.DevCommLayer.Hart;
 using Newtonsoft.Json;
 
 
@@ -52,7 +51,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary //für Zugriff auf Protected-F
                     allItems.ValueDbl = newValue;
                     // Marking each converted item dirty makes it count as changed, so the
                     // converted values are written and not the stale ones.
-                    allItems.Status = EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.dirty;
+                    allItems.Status = EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified;
                 }
 
                 arg.Variables.GetVariable("DensityCalibrationPointX").SetOfflineChanged();
@@ -225,7 +224,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary //für Zugriff auf Protected-F
             }
             // The status is set to clean because the value has just been read and does not need
             // writing back.
-            arg.Variables.GetVariable("DeviceUnit").Status = EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.clean;
+            arg.Variables.GetVariable("DeviceUnit").Status = EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             return true;
         }
 
@@ -243,7 +242,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary //für Zugriff auf Protected-F
             arg.Variables.GetVariable("DeviceUnit").ValueInt = arg.Variables.GetVariable("LevelAdjustUnit").ValueInt;
             // Clean status, because this runs after a read and the copied unit must not be sent to
             // the device again.
-            arg.Variables.GetVariable("DeviceUnit").Status = EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.clean;
+            arg.Variables.GetVariable("DeviceUnit").Status = EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             return true;
         }
 
@@ -259,7 +258,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary //für Zugriff auf Protected-F
         public bool PostReadAdjustDensityUnit(DtmMethodArgument arg)
         {
             arg.Variables.GetVariable("DeviceUnit").ValueInt = arg.Variables.GetVariable("DensityAdjustUnit").ValueInt;
-            arg.Variables.GetVariable("DeviceUnit").Status = EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.clean;
+            arg.Variables.GetVariable("DeviceUnit").Status = EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             return true;
         }
 
@@ -275,7 +274,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary //für Zugriff auf Protected-F
         public bool PostReadAdjustWeighScaleUnit(DtmMethodArgument arg)
         {
             arg.Variables.GetVariable("DeviceUnit").ValueInt = arg.Variables.GetVariable("WeighAdjustUnit").ValueInt;
-            arg.Variables.GetVariable("DeviceUnit").Status = EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.clean;
+            arg.Variables.GetVariable("DeviceUnit").Status = EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
             //Ch10LoadUnit abhängig von der Anwendung übernehmen, 
             // Liste Ch10LoadUnit wird je nach Anwendung erstellt
@@ -284,7 +283,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary //für Zugriff auf Protected-F
                 // The load unit is derived from the current application through Ch10LoadUnitCode,
                 // after DeviceUnit has been set.
                 arg.Variables.GetVariable("Ch10LoadUnit").ValueInt = Ch10LoadUnitCode(arg);
-                arg.Variables.GetVariable("Ch10LoadUnit").Status = EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.clean;
+                arg.Variables.GetVariable("Ch10LoadUnit").Status = EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             }
             return true;
         }

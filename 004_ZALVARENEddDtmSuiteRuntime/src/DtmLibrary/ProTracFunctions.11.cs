@@ -4,11 +4,11 @@ using System.Xml;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.VvoMessageBox;
+using static ZALVAREN.EddDtmSuite.Runtime.VvoMessageBox;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
-    public class ProTracFunctions : PlicsMethods
+    public partial class ProTracFunctions : PlicsMethods
     {
         #region FUNCTION RelayVisible()
 
@@ -60,7 +60,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             bool ret = false;
 
-            if (IsCompatibleVersion(DtmGlobalConstants.VersionGroupH, arg.Variables))
+            if (IsCompatibleVersion("H", arg.Variables))
                 ret = true;
 
             return ret;
@@ -79,7 +79,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             // This is the inverse of DeviceMemoryStorageVisible, so from version group H the
             // status page moves and the storage page appears.
-            if (IsCompatibleVersion(DtmGlobalConstants.VersionGroupH, arg.Variables))
+            if (IsCompatibleVersion("H", arg.Variables))
                 ret = false;
 
             return ret;
@@ -89,15 +89,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         #region FUNCTION XRaySuppressionInfoVisible()
 
         [DtmFunction("Auf Seite 'Stromausgang-Fremdstrahlungsalarm' Info anzeigen, dass Fremdstrahlungsunterdrückung aktiv ist")]
-        [UsedVariables(DtmGlobalConstants.VariableOptXRaySuppression)]
+        [UsedVariables("OptXRaySuppression")]
         [UsedFunctions("IsCompatibleVersion")]
         public bool XRaySuppressionInfoVisible(DtmMethodArgument arg)
         {
-            if (IsCompatibleVersion(DtmGlobalConstants.VersionGroupK, arg.Variables))
+            if (IsCompatibleVersion("K", arg.Variables))
             {
                 // Suppression info appears only from version group K and only when the option
                 // equals 1.
-                if (arg.Variables.GetVariable(DtmGlobalConstants.VariableOptXRaySuppression).ValueInt == 1)
+                if (arg.Variables.GetVariable("OptXRaySuppression").ValueInt == 1)
                     return true;
             }
     
@@ -125,7 +125,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions()]
         public bool IsProTracExtAddressAvailable(DtmMethodArgument arg)
         {
-            if (IsCompatibleVersion(DtmGlobalConstants.VersionGroupL, arg.Variables))
+            if (IsCompatibleVersion("L", arg.Variables))
                 return true;
             else
                 return false;
@@ -140,7 +140,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public bool CurrentOutputActiveVisible(DtmMethodArgument arg)
         {
             bool ret = false;
-            if (IsCompatibleVersion(DtmGlobalConstants.VersionGroupG, arg.Variables))
+            if (IsCompatibleVersion("G", arg.Variables))
             {
                 // This applies only to devices from version group G that carry the SIL approval
                 // flag 1.
@@ -233,7 +233,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public override DtmContext.DeviceLockStates MappingDeviceLockStatesToP3(int DeviceLockStateProTrac, int approvalSil)
         {
             // nur für ProTrac SIL-Geräte relevant!
-            DtmContext.DeviceLockStates ret = DtmContext.DeviceLockStates.lockedForEdit;
+            DtmContext.DeviceLockStates ret = DtmContext.DeviceLockStates.lockedNotSIL;
             // The integer state is cast without range checks. Values outside the enum, undefined,
             // rebootError and commit all keep the default lockedForEdit.
             switch((SilFunctions.SafeParamState) DeviceLockStateProTrac)
@@ -248,14 +248,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         // With approvalSil 1 a measuring device is locked permanently. Other
                         // values give lockedForEdit, the same as the default.
                         if (approvalSil == 1)
-                            ret = DtmContext.DeviceLockStates.lockedForPermanent;
+                            ret = DtmContext.DeviceLockStates.safeOperatingModeSIL;
                         else
-                            ret = DtmContext.DeviceLockStates.lockedForEdit;
+                            ret = DtmContext.DeviceLockStates.lockedNotSIL;
                         break;
                     }
                 case SilFunctions.SafeParamState.verify:
                     {
-                        ret = DtmContext.DeviceLockStates.lockedForCheck;
+                        ret = DtmContext.DeviceLockStates.verifySIL;
                         break;
                     }
                 case SilFunctions.SafeParamState.userEdit:
@@ -263,9 +263,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         // In user edit a SIL-approved device is only open for operate, while a
                         // non-SIL device is fully unlocked.
                         if (approvalSil == 1)
-                            ret = DtmContext.DeviceLockStates.lockedForOperate;
+                            ret = DtmContext.DeviceLockStates.parameterizationSIL;
                         else
-                            ret = DtmContext.DeviceLockStates.unLocked;
+                            ret = DtmContext.DeviceLockStates.parameterizationNotSIL;
                         break;
                     }
                 case SilFunctions.SafeParamState.commit:
@@ -291,8 +291,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             int ret = 6;
             switch (arg.Context.OnlineInfo.LockState)
             {
-                case DtmContext.DeviceLockStates.lockedForEdit:
-                case DtmContext.DeviceLockStates.lockedForPermanent:
+                case DtmContext.DeviceLockStates.lockedNotSIL:
+                case DtmContext.DeviceLockStates.safeOperatingModeSIL:
                     ret = 7;
                     break;
                 default:
@@ -850,7 +850,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             // immer false, wenn die Funktion nicht aufgerufen wird!
             //ansonsten muss die Referenzzeit ab 2.1.0 rw sein
-            if (IsCompatibleVersion(DtmGlobalConstants.VersionGroupK, arg.Variables)) //2.1.0
+            if (IsCompatibleVersion("K", arg.Variables)) //2.1.0
                 return false;
             else
                 return true;
@@ -942,12 +942,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             string firmwareAscii = "";
 
-            InstanceVariable var = arg.Variables.GetVariable(DtmGlobalConstants.VariableFirmwareVersionAscii);
+            InstanceVariable var = arg.Variables.GetVariable("FirmwareVersionAscii");
             if (var != null)
             {
                 // A present but invalid firmware string shows as "---". A missing variable gives
                 // "".
-                if (var.Status == InstanceVariables.InstanceDataStatusTypes.VALID)
+                if (var.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                     firmwareAscii = var.ValueStr;
                 else
                     firmwareAscii = "---";
@@ -977,11 +977,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // null, and the Adj1Point branch below would fail on node.GetAttribute, while the
             // other branches read from DocumentElement directly.
             XmlElement node = (XmlElement)doc.SelectSingleNode("DataCollect");
-            if(doc.DocumentElement.GetAttribute("PageName")== DtmGlobalConstants.PageNameBackgroundRadiation)
+            if(doc.DocumentElement.GetAttribute("PageName")== "BackgroundRadiation")
             {
                 if(doc.DocumentElement.GetAttribute("MgcError") == "true")
                 {
-                    arg.Context.VvoFdtMessageBox(arg.Dictionary.Text("jdoe_sId_120620_112238"), arg.Dictionary.Text("jdoe_sId_283"), VvoMessageBoxButtons.Ok, VvoMessageBoxIcon.Information, VvoMessageBoxDefaultButton.Button1);
+                    arg.Context.VvoFdtMessageBox(arg.Dictionary.Text("jdoe_sId_120620_112238"), arg.Dictionary.Text("jdoe_sId_283"), VvoMessageBoxButtons.OK, VvoMessageBoxIcon.Information, VvoMessageBoxDefaultButton.Button1);
                 }
                 else
                 {
@@ -990,43 +990,43 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // it with the current culture, so "1.5" and "1,5" parse differently by locale.
                     if(doc.DocumentElement.GetAttribute("CollectedCounts") != "")
                     {
-                        arg.Variables.GetVariable(DtmGlobalConstants.VariableBackgroundRadiation).ValueDbl = Double.Parse(doc.DocumentElement.GetAttribute("CollectedCounts"));
-                        arg.Variables.GetVariable(DtmGlobalConstants.VariableBackgroundRadiation).SetOfflineChanged();
+                        arg.Variables.GetVariable("BackgroundRadiation").ValueDbl = Double.Parse(doc.DocumentElement.GetAttribute("CollectedCounts"));
+                        arg.Variables.GetVariable("BackgroundRadiation").SetOfflineChanged();
                         returnValue = true;
                     }
                 }
             }
             
-            else if(doc.DocumentElement.GetAttribute("PageName") == DtmGlobalConstants.PageNameStandardization)
+            else if(doc.DocumentElement.GetAttribute("PageName") == "Standardization")
             {
                 if(doc.DocumentElement.GetAttribute("MgcError") == "true")
                 {
-                    arg.Context.VvoFdtMessageBox(arg.Dictionary.Text("jdoe_sId_120620_112238"), arg.Dictionary.Text("jdoe_sId_297"), VvoMessageBoxButtons.Ok, VvoMessageBoxIcon.Information, VvoMessageBoxDefaultButton.Button1);
+                    arg.Context.VvoFdtMessageBox(arg.Dictionary.Text("jdoe_sId_120620_112238"), arg.Dictionary.Text("jdoe_sId_297"), VvoMessageBoxButtons.OK, VvoMessageBoxIcon.Information, VvoMessageBoxDefaultButton.Button1);
                 }
                 else
                 {
                     if(doc.DocumentElement.GetAttribute("CollectedCounts") != "")
                     {
-                        arg.Variables.GetVariable(DtmGlobalConstants.VariableStandardizationPulseRate).ValueDbl = Double.Parse(doc.DocumentElement.GetAttribute("CollectedCounts"));
-                        arg.Variables.GetVariable(DtmGlobalConstants.VariableStandardizationPulseRate).SetOfflineChanged();
+                        arg.Variables.GetVariable("StandardizationPulseRate").ValueDbl = Double.Parse(doc.DocumentElement.GetAttribute("CollectedCounts"));
+                        arg.Variables.GetVariable("StandardizationPulseRate").SetOfflineChanged();
                         returnValue = true;
                     }
                 }
             }
 
-            else if (doc.DocumentElement.GetAttribute("PageName") == DtmGlobalConstants.PageNameRealValueCorrectionWeighScale)
+            else if (doc.DocumentElement.GetAttribute("PageName") == "RealValueCorrectionWeighScale")
             {
                 if (doc.DocumentElement.GetAttribute("MgcError") == "true")
                 {
-                    arg.Context.VvoFdtMessageBox(arg.Dictionary.Text("jdoe_sId_120620_112238"), arg.Dictionary.Text("jdoe_sId_297"), VvoMessageBoxButtons.Ok, VvoMessageBoxIcon.Information, VvoMessageBoxDefaultButton.Button1);
+                    arg.Context.VvoFdtMessageBox(arg.Dictionary.Text("jdoe_sId_120620_112238"), arg.Dictionary.Text("jdoe_sId_297"), VvoMessageBoxButtons.OK, VvoMessageBoxIcon.Information, VvoMessageBoxDefaultButton.Button1);
                 }
                 else
                 {
                     if (doc.DocumentElement.GetAttribute("CollectedCounts") != "")
                     {
-                        arg.Variables.GetVariable(DtmGlobalConstants.VariablePulseRateLocal).ValueDbl = Double.Parse(doc.DocumentElement.GetAttribute("CollectedCounts"));
+                        arg.Variables.GetVariable("PulseRateLocal").ValueDbl = Double.Parse(doc.DocumentElement.GetAttribute("CollectedCounts"));
                         //damit rw bleibt!
-                        arg.Variables.GetVariable(DtmGlobalConstants.VariablePulseRateLocal).Status = InstanceVariables.InstanceDataStatusTypes.VALID;
+                        arg.Variables.GetVariable("PulseRateLocal").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                         returnValue = true;
                     }
                 }
@@ -1036,7 +1036,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 if(doc.DocumentElement.GetAttribute("MgcError") == "true")
                 {
-                    arg.Context.VvoFdtMessageBox(arg.Dictionary.Text("jdoe_sId_120620_112238"), arg.Dictionary.Text("jdoe_sId_297"), VvoMessageBoxButtons.Ok, VvoMessageBoxIcon.Information, VvoMessageBoxDefaultButton.Button1);
+                    arg.Context.VvoFdtMessageBox(arg.Dictionary.Text("jdoe_sId_120620_112238"), arg.Dictionary.Text("jdoe_sId_297"), VvoMessageBoxButtons.OK, VvoMessageBoxIcon.Information, VvoMessageBoxDefaultButton.Button1);
                 }
                 else
                 {
@@ -1046,13 +1046,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         // true.
                         if(doc.DocumentElement.GetAttribute("Selection") == "min")
                         {
-                            arg.Variables.GetVariable(DtmGlobalConstants.VariablePointLevelCountRateMin).ValueDbl = Double.Parse(node.GetAttribute("CollectedCounts"));
-                            arg.Variables.GetVariable(DtmGlobalConstants.VariablePointLevelCountRateMin).SetOfflineChanged();
+                            arg.Variables.GetVariable("PointLevelCountRateMin").ValueDbl = Double.Parse(node.GetAttribute("CollectedCounts"));
+                            arg.Variables.GetVariable("PointLevelCountRateMin").SetOfflineChanged();
                         }
                         else if(doc.DocumentElement.GetAttribute("Selection") == "max")
                         {
-                            arg.Variables.GetVariable(DtmGlobalConstants.VariablePointLevelCountRateMax).ValueDbl = Double.Parse(node.GetAttribute("CollectedCounts"));
-                            arg.Variables.GetVariable(DtmGlobalConstants.VariablePointLevelCountRateMax).SetOfflineChanged();
+                            arg.Variables.GetVariable("PointLevelCountRateMax").ValueDbl = Double.Parse(node.GetAttribute("CollectedCounts"));
+                            arg.Variables.GetVariable("PointLevelCountRateMax").SetOfflineChanged();
                         }
                         returnValue = true;
                     }
@@ -1082,13 +1082,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public bool IsCompatibleVersion(string versionGroup, InstanceVariables vars)
         {
             DeviceVersionInfo version = new DeviceVersionInfo(0);
-            InstanceVariable FirmwareVersionVar = vars.GetVariable(DtmGlobalConstants.VariableFirmwareVersion);
+            InstanceVariable FirmwareVersionVar = vars.GetVariable("FirmwareVersion");
 
             if (FirmwareVersionVar == null)
                 return false;
             else
             {              
-                version = CompatibleVersion(vars.GetVariable(DtmGlobalConstants.VariableSubDeviceType).ValueStr, versionGroup);
+                version = CompatibleVersion(vars.GetVariable("SubDeviceType").ValueStr, versionGroup);
                 // Firmware versions compare as integers against the composite value of the version
                 // group. A missing firmware variable counts as incompatible, but a missing
                 // SubDeviceType variable would throw on ValueStr.

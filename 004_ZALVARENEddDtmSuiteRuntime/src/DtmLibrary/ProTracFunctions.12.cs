@@ -388,8 +388,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
           }
           // Both recalculated arrays are marked offline-writeable so the new values count as
           // edited and are written to the device.
-          tmpWeighFlowArray.Status = InstanceVariables.InstanceDataStatusTypes.OfflineWriteable;
-          tmpSpeedArray.Status = InstanceVariables.InstanceDataStatusTypes.OfflineWriteable;
+          tmpWeighFlowArray.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
+          tmpSpeedArray.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
         }
       }
       return true;   //die Variable muss bearbeitet werden!
@@ -469,10 +469,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
               switch (xeVariable.GetAttribute("status"))
               {
                 case "3":
-                  var.Status = InstanceVariables.InstanceDataStatusTypes.OfflineReadonly;
+                  var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                   break;
                 default:
-                  var.Status = InstanceVariables.InstanceDataStatusTypes.Online;
+                  var.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                   break;
               }
             }
@@ -1024,7 +1024,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
       // Changing the filter is only a view setting, so the value is committed as online and the
       // page does not show it as modified.
       if (arg.Variables.GetVariable("ErrorOverviewFilterSelection").Status ==
-        InstanceVariables.InstanceDataStatusTypes.OfflineWriteable)
+        InstanceVariables.InstanceDataStatusTypes.validModified)
       {
         arg.Variables.GetVariable("ErrorOverviewFilterSelection")
           .SetOnlineValue(arg.Variables.GetVariable("ErrorOverviewFilterSelection").ValueInt);

@@ -5,10 +5,6 @@ using System.IO;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Table;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.File;
-using ZALVAREN.EddDtmSuite.Runtime.ProductGroups;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.ZalvarenDiagnosticMessages;
-using ZALVAREN.EddDtmSuite.Runtime.DtmDeviceCommunication.ZalvarenServices;
 
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
@@ -19,7 +15,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 	/// Device functions for the ProTrac device family, reached through the PlicsMethods base. They
 	/// cover trend settings, status texts, device-test visibility and the event history table.
 	/// </summary>
-	public class ProTracFunctions:PlicsMethods
+	public partial class ProTracFunctions:PlicsMethods
 	{
 		#region Enum
 
@@ -36,7 +32,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			stdSlave,
 			vaporCompensation,
 			weighScaleSumSlave,
-			normCompensation
+			normCompensation,
+			densityAbsCoefficient,
+			densityCalibration,
+			pointLevelNAMUR,
+			levelSumSlave,
+			volFlow,
+			normalFlow
 		}
 
 		public enum CalibrationMode
@@ -76,7 +78,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			moist = 8,              // Dampfdruck -> PTA
 			norm,                   // Norm -> PTA
 			autoNullrate,           // Auto Null Rate -> PTP,PTA
-			xRaySuppression         // X-Ray Suppression -> PTP,PTA
+			xRaySuppression,        // X-Ray Suppression -> PTP,PTA
+			density
 		}
 
 		public enum ProcessSpeedInputMode
@@ -765,7 +768,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 						// An adjusted density that has been set takes priority. Otherwise the
 						// absorption coefficient of the selected source is used, where
 						// SourceTypeSel 2 chooses CO60 and everything else chooses CS137.
-						if (arg.Variables.GetVariable("AdjDensityAbsCoeff").Status != ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.NotSet) // Abgleichdichte
+						if (arg.Variables.GetVariable("AdjDensityAbsCoeff").Status != ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.defaultData) // Abgleichdichte
 						{
 							density = arg.Variables.GetVariable("AdjDensityAbsCoeff").ValueDbl;
 						}

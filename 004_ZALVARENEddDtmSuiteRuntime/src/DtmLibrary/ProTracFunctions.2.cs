@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.ExchangeObjects.Data;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
@@ -148,12 +147,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 	    // is hidden.
 	    switch (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt)
       {
-        case (int)Applications.PointLevel:
-        case (int)Applications.StandardizationSlave:
+        case (int)Applications.pointLevel:
+        case (int)Applications.stdSlave:
           retval = true;
           break;
 
-        case (int)Applications.XRay:
+        case (int)Applications.xRayAlarm:
           // Only the value 1 of XRaySlaveOutput enables the relay status for XRay; every other
           // value keeps it hidden.
           if (1 == arg.Variables.GetVariable("XRaySlaveOutput").ValueInt)
@@ -295,33 +294,33 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
       // list empty.
       switch (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt)
       {
-        case (int)Applications.Level:
+        case (int)Applications.level:
           retval.Items.Add(new SelctionListItem((int)PVCode.Level, arg.Dictionary.Text("4331")));
           break;
-        case (int)Applications.PointLevel:
-        case (int)Applications.StandardizationSlave:
+        case (int)Applications.pointLevel:
+        case (int)Applications.stdSlave:
           // PointLevel and StandardizationSlave share one text.
           retval.Items.Add(new SelctionListItem((int)PVCode.Level, arg.Dictionary.Text("alex_sId_111102_171959")));
           break;
-        case (int)Applications.Density:
+        case (int)Applications.density:
           retval.Items.Add(new SelctionListItem((int)PVCode.Level, arg.Dictionary.Text("2914")));
           break;
-        case (int)Applications.MassFlow:
-        case (int)Applications.WeighScale:
+        case (int)Applications.massFlow:
+        case (int)Applications.weighScale:
           // MassFlow and WeighScale share one text. WeighScaleSlave uses the same text below, but
           // only when its output flag is set.
           retval.Items.Add(new SelctionListItem((int)PVCode.Level, arg.Dictionary.Text("alex_sId_715")));             
           break;
-        case (int)Applications.WeighScaleSlave:
+        case (int)Applications.weighScaleSumSlave:
           if (xRayOutput) retval.Items.Add(new SelctionListItem((int)PVCode.Level, arg.Dictionary.Text("alex_sId_715")));
           break;
-        case (int)Applications.XRay:
+        case (int)Applications.xRayAlarm:
           if (xRayOutput) retval.Items.Add(new SelctionListItem((int)PVCode.Level, arg.Dictionary.Text("alex_sId_111110_100750")));
           break;
-        case (int)Applications.VaporCompensation:
+        case (int)Applications.vaporCompensation:
           if (xRayOutput) retval.Items.Add(new SelctionListItem((int)PVCode.Level, arg.Dictionary.Text("2914")));
           break;
-        case (int)Applications.SummationSlave:
+        case (int)Applications.summationSlave:
           if (xRayOutput) retval.Items.Add(new SelctionListItem((int)PVCode.Level, arg.Dictionary.Text("4331")));
           break;        
       }      
@@ -353,18 +352,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
       // switch.
       switch (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt)
       {
-        case (int)Applications.Level:
+        case (int)Applications.level:
           // For Level the entry exists only when OptVaporcomp is non-zero.
           if (arg.Variables.GetVariable("OptVaporcomp").ValueInt != 0) retval.Items.Add(new SelctionListItem(((int)TVCode.DensityContentration).ToString(), arg.Dictionary.Text("alex_sId_110921_152600")));
           break;
-        case (int)Applications.Density:
+        case (int)Applications.density:
           // For Density the entry exists only when OptTempcomp is non-zero.
           if (arg.Variables.GetVariable("OptTempcomp").ValueInt != 0) retval.Items.Add(new SelctionListItem(((int)TVCode.DensityContentration).ToString(), arg.Dictionary.Text("7689")));                    
           break;
-        case (int)Applications.MassFlow:
+        case (int)Applications.massFlow:
           retval.Items.Add(new SelctionListItem(((int)TVCode.DensityContentration).ToString(), arg.Dictionary.Text("2914")));          
           break;
-        case (int)Applications.WeighScale:
+        case (int)Applications.weighScale:
           retval.Items.Add(new SelctionListItem(((int)TVCode.DensityContentration).ToString(), arg.Dictionary.Text("alex_sId_110927_090726")));
           break;        
       }
@@ -383,26 +382,26 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
       // flag is set.
       switch (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt)
       {
-        case (int)Applications.Level:
-        case (int)Applications.Density:
-        case (int)Applications.PointLevel:
-        case (int)Applications.StandardizationSlave:
+        case (int)Applications.level:
+        case (int)Applications.density:
+        case (int)Applications.pointLevel:
+        case (int)Applications.stdSlave:
           retval.Items.Add(new SelctionListItem(((int)QVCode.Density).ToString(), arg.Dictionary.Text("alex_sId_452")));
           break;
-        case (int)Applications.MassFlow:
+        case (int)Applications.massFlow:
           retval.Items.Add(new SelctionListItem(((int)QVCode.Density).ToString(), arg.Dictionary.Text("alex_sId_54")));
           break;
-        case(int)Applications.WeighScale:
+        case(int)Applications.weighScale:
           retval.Items.Add(new SelctionListItem(((int)QVCode.Density).ToString(), arg.Dictionary.Text("alex_sId_352")));
           break;
-        case (int)Applications.SummationSlave:
+        case (int)Applications.summationSlave:
           if (xRayOutput) retval.Items.Add(new SelctionListItem(((int)QVCode.Density).ToString(), arg.Dictionary.Text("alex_sId_452")));
           break;
 
-        case (int)Applications.XRay:
+        case (int)Applications.xRayAlarm:
           if (xRayOutput) retval.Items.Add(new SelctionListItem(((int)QVCode.Density).ToString(), arg.Dictionary.Text("alex_sId_452")));
           break;
-        case (int)Applications.VaporCompensation:
+        case (int)Applications.vaporCompensation:
           if (xRayOutput) retval.Items.Add(new SelctionListItem(((int)QVCode.Density).ToString(), arg.Dictionary.Text("alex_sId_452")));
           break;
       }
@@ -428,7 +427,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
       aUnitCodes = this.CheckSiLimited(aUnitCodes, arg);
       // This UnitList is built without the device type id, unlike the adjustment lists further
       // down.
-      UnitList ul = new UnitList((int)DD.Parser.DictionaryService.eFormatKind.Measured);
+      UnitList ul = new UnitList(UnitList.Table.HART);
       for (int i = 0; i < aUnitCodes.Length; i++)
       {
         retval.Items.Add(new SelctionListItem(aUnitCodes[i], ul.Unit(aUnitCodes[i])));
@@ -456,22 +455,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         // on that empty list.
         switch (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt)
         {
-          case (int)Applications.Level:
-          case (int)Applications.SummationSlave:
+          case (int)Applications.level:
+          case (int)Applications.summationSlave:
             retval = this.LevelAdjustUnitList(arg);
             break;
-          case (int)Applications.Density:
-          case (int)Applications.PointLevel:
+          case (int)Applications.density:
+          case (int)Applications.pointLevel:
             retval = this.DensityAdjustUnitList(arg);
             break;
-          case (int)Applications.MassFlow:
+          case (int)Applications.massFlow:
             retval = this.MassFlowAdjustUnitList(arg);
             break;
-          case (int)Applications.WeighScale:
-          case (int)Applications.WeighScaleSlave:
+          case (int)Applications.weighScale:
+          case (int)Applications.weighScaleSumSlave:
             retval = this.WeighScaleAdjustUnitList(arg);
             break;
-          case (int)Applications.VaporCompensation:
+          case (int)Applications.vaporCompensation:
             retval = this.VaporCompensationAdjustUnitList(arg);
             break;
 		    }
@@ -522,14 +521,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         // application returns an empty list.
         switch (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt)
         {
-          case (int)Applications.Density:
-          case (int)Applications.PointLevel:
+          case (int)Applications.density:
+          case (int)Applications.pointLevel:
             retval = this.DensityAdjustUnitList(arg);
             break;
-          case (int)Applications.MassFlow:
+          case (int)Applications.massFlow:
             retval = this.MassFlowAdjustUnitList(arg);
             break;
-          case (int)Applications.VaporCompensation:
+          case (int)Applications.vaporCompensation:
             retval = this.VaporCompensationAdjustUnitList(arg);
             break;
           }
@@ -589,7 +588,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
       aUnitCodes = this.CheckSiLimited(aUnitCodes, arg);
 
       // The array order is the order in which the units appear in the selection list.
-      UnitList ul = new UnitList((int)DD.Parser.DictionaryService.eFormatKind.Measured, arg.Context.DeviceTypeId);
+      UnitList ul = new UnitList(UnitList.Table.HART, arg.Context.DeviceTypeId);
       for (int i = 0; i < aUnitCodes.Length; i++)
       {
         retval.Items.Add(new SelctionListItem(aUnitCodes[i], ul.Unit(aUnitCodes[i])));
@@ -615,7 +614,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
           aUnitCodes = new int[] {0x5c, 0x60, 0x5b, 0x5f, 0x61, 0x5e, 0x5d, 0x62, 0x63, 0x69, 0x5a};
       aUnitCodes = this.CheckSiLimited(aUnitCodes, arg);
 
-      UnitList ul = new UnitList((int)DD.Parser.DictionaryService.eFormatKind.Measured,arg.Context.DeviceTypeId);
+      UnitList ul = new UnitList(UnitList.Table.HART,arg.Context.DeviceTypeId);
       for (int i = 0; i < aUnitCodes.Length; i++)
       {
         retval.Items.Add(new SelctionListItem(aUnitCodes[i], ul.Unit(aUnitCodes[i])));
@@ -638,7 +637,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
       aUnitCodes = new int[] { 0xf8, 0xf7, 0x49, 0x4a, 0x4b, 0x4c, 0x50, 0x51, 0x52, 0x53, 0x54, 0x55, 0x56, 0x57, 0x58, 0x4d, 0x4e, 0x4f };
       aUnitCodes = this.CheckSiLimited(aUnitCodes, arg);
 
-      UnitList ul = new UnitList((int)DD.Parser.DictionaryService.eFormatKind.Measured, arg.Context.DeviceTypeId);
+      UnitList ul = new UnitList(UnitList.Table.HART, arg.Context.DeviceTypeId);
       for (int i = 0; i < aUnitCodes.Length; i++)
       {
         retval.Items.Add(new SelctionListItem(aUnitCodes[i], ul.Unit(aUnitCodes[i])));
@@ -664,7 +663,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
           aUnitCodes = new int[] {0x39, 0x5c, 0x60, 0x5b, 0x5f, 0x61, 0x5e, 0x5d, 0x62, 0x63, 0x65, 0x67, 0x66, 0x69, 0x6a, 0x68, 0x5a};
       aUnitCodes = this.CheckSiLimited(aUnitCodes, arg);
 
-      UnitList ul = new UnitList((int)DD.Parser.DictionaryService.eFormatKind.Measured, arg.Context.DeviceTypeId);
+      UnitList ul = new UnitList(UnitList.Table.HART, arg.Context.DeviceTypeId);
       for (int i = 0; i < aUnitCodes.Length; i++)
       {
         retval.Items.Add(new SelctionListItem(aUnitCodes[i], ul.Unit(aUnitCodes[i])));
@@ -685,7 +684,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
       aUnitCodes = new int[] { 0x39, 0x31, 0x30, 0x2d, 0x2f, 0x2c };
       aUnitCodes = this.CheckSiLimited(aUnitCodes, arg);
 
-      UnitList ul = new UnitList((int)DD.Parser.DictionaryService.eFormatKind.Measured, arg.Context.DeviceTypeId);
+      UnitList ul = new UnitList(UnitList.Table.HART, arg.Context.DeviceTypeId);
       for (int i = 0; i < aUnitCodes.Length; i++)
       {
         retval.Items.Add(new SelctionListItem(aUnitCodes[i], ul.Unit(aUnitCodes[i])));
@@ -706,7 +705,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
       aUnitCodes = new int[] {0x46, 0x47, 0x48, 0x49, 0x4a, 0x4b, 0x4c, 0x50, 0x51, 0x52, 0x53, 0x54, 0x55, 0x56, 0x57, 0x58, 0x4d, 0x4e, 0x4f };
       aUnitCodes = this.CheckSiLimited(aUnitCodes, arg);
 
-      UnitList ul = new UnitList((int)DD.Parser.DictionaryService.eFormatKind.Measured, arg.Context.DeviceTypeId);
+      UnitList ul = new UnitList(UnitList.Table.HART, arg.Context.DeviceTypeId);
       for (int i = 0; i < aUnitCodes.Length; i++)
       {
         retval.Items.Add(new SelctionListItem(aUnitCodes[i], ul.Unit(aUnitCodes[i])));
@@ -730,7 +729,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
       aUnitCodes = new int[] {0x2c, 0x2d, 0x2f, 0x30, 0x31, 0x39, 0x49, 0x4a, 0x4b, 0x4c, 0x4d, 0x4e, 0x4f, 0x50, 0x51, 0x52, 0x53, 0x54, 0x55, 0x56, 0x57, 0x58, 0x5a, 0x5b, 0x5c, 0x5d, 0x5e, 0x5f, 0x60, 0x61, 0x62, 0x63, 0x65, 0x66, 0x67, 0x68, 0x69, 0x6a, 0xac, 0xf7, 0xf8 };
       aUnitCodes = this.CheckSiLimited(aUnitCodes, arg);
 
-      UnitList ul = new UnitList((int)DD.Parser.DictionaryService.eFormatKind.Measured, arg.Context.DeviceTypeId);
+      UnitList ul = new UnitList(UnitList.Table.HART, arg.Context.DeviceTypeId);
       for (int i = 0; i < aUnitCodes.Length; i++)
       {
         retval.Items.Add(new SelctionListItem(aUnitCodes[i], ul.Unit(aUnitCodes[i])));
@@ -757,8 +756,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
           // MassFlow and WeighScale use the mass-flow unit list for the primary variable. Every
           // other application, including unknown ones, falls back to AdjustmentUnitList, which
           // applies the SI limit itself.
-          case (int)Applications.MassFlow:
-          case (int)Applications.WeighScale:
+          case (int)Applications.massFlow:
+          case (int)Applications.weighScale:
             retval = this.MassFlowUnitList(arg);
             break;
           default:
@@ -784,7 +783,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
       aUnitCodes = new int[] {0x2c, 0x2d, 0x2f, 0x30, 0x31, 0x39, 0x46, 0x47, 0x48, 0x49, 0x4a, 0x4b, 0x4c, 0x4d, 0x4e, 0x4f, 0x50, 0x51, 0x52, 0x53, 0x54, 0x55, 0x56, 0x57, 0x58, 0x5a, 0x5b, 0x5c, 0x5d, 0x5e, 0x5f, 0x60, 0x61, 0x62, 0x63, 0x65, 0x66, 0x67, 0x68, 0x69, 0x6a, 0xac, 0xf7, 0xf8 };
       aUnitCodes = this.CheckSiLimited(aUnitCodes, arg);
 
-      UnitList ul = new UnitList((int)DD.Parser.DictionaryService.eFormatKind.Measured, arg.Context.DeviceTypeId);
+      UnitList ul = new UnitList(UnitList.Table.HART, arg.Context.DeviceTypeId);
       for (int i = 0; i < aUnitCodes.Length; i++)
       {
         retval.Items.Add(new SelctionListItem(aUnitCodes[i], ul.Unit(aUnitCodes[i])));
@@ -806,7 +805,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
       aUnitCodes = new int[] { 0x31, 0x30, 0x2d, 0x2f, 0x2c };
       aUnitCodes = this.CheckSiLimited(aUnitCodes, arg);
 
-      UnitList ul = new UnitList((int)DD.Parser.DictionaryService.eFormatKind.Measured);
+      UnitList ul = new UnitList(UnitList.Table.HART);
       for (int i = 0; i < aUnitCodes.Length; i++)
       {
         retval.Items.Add(new SelctionListItem(aUnitCodes[i], ul.Unit(aUnitCodes[i])));
@@ -828,7 +827,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
       aUnitCodes = new int[] {0x3d, 0x3e, 0x3f, 0x40, 0x41};
       aUnitCodes = this.CheckSiLimited(aUnitCodes, arg);
 
-      UnitList ul = new UnitList((int)DD.Parser.DictionaryService.eFormatKind.Measured);
+      UnitList ul = new UnitList(UnitList.Table.HART);
       for (int i = 0; i < aUnitCodes.Length; i++)
       {
         retval.Items.Add(new SelctionListItem(aUnitCodes[i], ul.Unit(aUnitCodes[i])));
@@ -853,7 +852,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
           aUnitCodes = new int[] {0x5c, 0x60, 0x5b, 0x5f, 0x61, 0x5e, 0x5d, 0x62, 0x63, 0x5a};
       aUnitCodes = this.CheckSiLimited(aUnitCodes, arg);
 
-      UnitList ul = new UnitList((int)DD.Parser.DictionaryService.eFormatKind.Measured);
+      UnitList ul = new UnitList(UnitList.Table.HART);
       for (int i = 0; i < aUnitCodes.Length; i++)
       {
         retval.Items.Add(new SelctionListItem(aUnitCodes[i], ul.Unit(aUnitCodes[i])));

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using EnvironmentSpecificFunctions;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {

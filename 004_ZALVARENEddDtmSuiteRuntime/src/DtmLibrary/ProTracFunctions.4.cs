@@ -4,10 +4,7 @@ using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.Device;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.ProjectDatabase;
-using ZALVAREN.EddDtmSuite.Runtime.XmlHandling;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
@@ -239,15 +236,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			// An optional input is listed only if its option is above 0 and its value was actually
 			// loaded. Autostandardize and X-ray also need their digital input selected, meaning a
 			// value of 1.
-			if (devData.GetVariable("OptAutostandardize").ValueInt > 0 && devData.GetVariable("OptAutostandardize").Status == InstanceVariables.InstanceDataStatusTypes.loaded && devData.GetVariable("InpAutostandardizeDig").ValueInt == 1)
+			if (devData.GetVariable("OptAutostandardize").ValueInt > 0 && devData.GetVariable("OptAutostandardize").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded && devData.GetVariable("InpAutostandardizeDig").ValueInt == 1)
 			{
 				res = res + ((int)enEBType.ebTypAutoStd).ToString("00") + ";";
 			}
-			if (devData.GetVariable("OptXRay").ValueInt > 0 && devData.GetVariable("OptXRay").Status == InstanceVariables.InstanceDataStatusTypes.loaded && devData.GetVariable("InpXRayDig").ValueInt == 1)
+			if (devData.GetVariable("OptXRay").ValueInt > 0 && devData.GetVariable("OptXRay").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded && devData.GetVariable("InpXRayDig").ValueInt == 1)
 			{
 				res = res + ((int)enEBType.ebTypXray).ToString("00") + ";";
 			}
-			if (devData.GetVariable("OptTempcomp").ValueInt > 0 && devData.GetVariable("OptTempcomp").Status == InstanceVariables.InstanceDataStatusTypes.loaded)
+			if (devData.GetVariable("OptTempcomp").ValueInt > 0 && devData.GetVariable("OptTempcomp").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
 			{
 				res = res + ((int)enEBType.ebTypTC).ToString("00") + ";";
 			}

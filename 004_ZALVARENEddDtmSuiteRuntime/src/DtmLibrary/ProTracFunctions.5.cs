@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Codesys;
-using ZALVAREN.EddDtmSuite.Runtime.Compiler;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.DTGS;
 
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
@@ -361,7 +358,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 				// Both count rates must have status Ok, meaning they were read from the device. If
 				// either has any other status, the parameter is hidden.
-				if ((arg.Variables.GetVariable("PointLevelCountRateMax").Status !=InstanceVariables.InstanceDataStatusTypes.Ok) || (arg.Variables.GetVariable("PointLevelCountRateMin").Status !=InstanceVariables.InstanceDataStatusTypes.Ok))
+				if ((arg.Variables.GetVariable("PointLevelCountRateMax").Status !=InstanceVariables.InstanceDataStatusTypes.allDataLoaded) || (arg.Variables.GetVariable("PointLevelCountRateMin").Status !=InstanceVariables.InstanceDataStatusTypes.allDataLoaded))
 				{
 					visibleState=false;
 				}

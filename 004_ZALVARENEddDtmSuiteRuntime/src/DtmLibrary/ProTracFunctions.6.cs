@@ -1,12 +1,6 @@
 using System;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext.Dataservices;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DependencyService;
-using ZALVAREN.EddDtmSuite.Runtime.DependencyService.Communication;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext.LayoutService;
-using ZalvarenDeviceDescriptionCSharpRuntime;
-using ZalvarenEnvironment;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
@@ -845,7 +839,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // service level.
             if (this.IsConnectedViaHart(arg))
                 if (arg.Context.CommunicationPossible)
-                    if (arg.Context.CheckUserLevel(DtmContext.DtmUsers.Service.ToString()))
+                    if (arg.Context.CheckUserLevel(DtmContext.DtmUsers.ServiceEbene1.ToString()))
                         result = true;
 
             return result;

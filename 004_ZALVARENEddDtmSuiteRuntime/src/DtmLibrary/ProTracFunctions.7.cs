@@ -3,13 +3,9 @@ using System.Collections.Generic;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
-using EnvironmentSpecificFunctions;
 
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.Representation;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Interface;
-using ZALVAREN.GLA.DeviceFunctions.FSFunctions;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
@@ -30,7 +26,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             // Requires all three: a density application, version B or later, and the general
             // standardization page being visible.
-            if (CheckForDensityApp((Applications)arg.Variables.GetVariable(Variables_Include.ApplicationTypeSel).ValueInt))
+            if (CheckForDensityApp((Applications)arg.Variables.GetVariable("ApplicationTypeSel").ValueInt))
                 if (IsCompatibleVersion("B", arg.Variables))
                     if (StandardizationVisible(arg))
                         visible = true;
@@ -47,8 +43,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			
 			// Calibration info appears only for application type 5 with at least one weigh
 			// calibration point.
-			if (arg.Variables.GetVariable(Variables_Include.ApplicationTypeSel).ValueInt == 5)
-				if(arg.Variables.GetVariable(Variables_Include.WeighCalibrationPoints).ValueInt > 0)
+			if (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == 5)
+				if(arg.Variables.GetVariable("WeighCalibrationPoints").ValueInt > 0)
 					visible = true;
 			
             return visible;
@@ -62,8 +58,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             bool visible = false;
 
             // Maximum vapor gain is shown only for type 1 with vapor compensation enabled.
-            if (arg.Variables.GetVariable(Variables_Include.ApplicationTypeSel).ValueInt == 1)
-                if (arg.Variables.GetVariable(Variables_Include.OptVaporcomp).ValueInt != 0)
+            if (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == 1)
+                if (arg.Variables.GetVariable("OptVaporcomp").ValueInt != 0)
                     visible = true;
 
             return visible;
@@ -76,7 +72,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             bool visible = false;
 
-            if (arg.Variables.GetVariable(Variables_Include.ApplicationTypeSel).ValueInt == 4)
+            if (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == 4)
                 visible = true;
 
             return visible;
@@ -90,12 +86,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             bool visible = false;
 
 			// The same density set as CheckForDensityApp.
-			if ((arg.Variables.GetVariable(Variables_Include.ApplicationTypeSel).ValueInt == 2) ||
-				(arg.Variables.GetVariable(Variables_Include.ApplicationTypeSel).ValueInt == 3) ||
-				(arg.Variables.GetVariable(Variables_Include.ApplicationTypeSel).ValueInt == 4) ||
-				(arg.Variables.GetVariable(Variables_Include.ApplicationTypeSel).ValueInt == 7) ||
-				(arg.Variables.GetVariable(Variables_Include.ApplicationTypeSel).ValueInt == 8) ||
-				(arg.Variables.GetVariable(Variables_Include.ApplicationTypeSel).ValueInt == 9))
+			if ((arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == 2) ||
+				(arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == 3) ||
+				(arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == 4) ||
+				(arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == 7) ||
+				(arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == 8) ||
+				(arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == 9))
                 	visible = true;
 
             return visible;
@@ -109,8 +105,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			bool visible = false;
 
 			// Level linearization applies to types 1 and 6.
-			if( (arg.Variables.GetVariable(Variables_Include.ApplicationTypeSel).ValueInt == 1) ||
-				(arg.Variables.GetVariable(Variables_Include.ApplicationTypeSel).ValueInt == 6))
+			if( (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == 1) ||
+				(arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == 6))
 				visible = true;
 
             return visible;
@@ -167,7 +163,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public bool DisplayValue2Visible(DtmMethodArgument arg)
         {
             // Visible only while the selected display page id is 10004.
-            if (arg.Variables.GetVariable(Variables_Include.PlicscomPageIdSel).ValueInt == 10004)
+            if (arg.Variables.GetVariable("PlicscomPageIdSel").ValueInt == 10004)
                 return true;
             else
                 return false;
@@ -199,7 +195,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public bool IsCommunicationMaster(DtmMethodArgument arg)
         {
             // Address 99 marks the communication master.
-            if (arg.Variables.GetVariable(Variables_Include.MgcAddress).ValueInt == 99)
+            if (arg.Variables.GetVariable("MgcAddress").ValueInt == 99)
                 return true;
             else
                 return false;
@@ -212,11 +208,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             // Mass layer per foot is offered only for weighing on version G or later, and only
             // when the weigh adjustment unit is one of the listed codes.
-            if (arg.Variables.GetVariable(Variables_Include.ApplicationTypeSel).ValueInt == (int)Applications.weighScale)
+            if (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == (int)Applications.weighScale)
             {
                 if (IsCompatibleVersion("G", arg.Variables))
                 {
-                    switch (arg.Variables.GetVariable(Variables_Include.WeighAdjustUnit).ValueInt)
+                    switch (arg.Variables.GetVariable("WeighAdjustUnit").ValueInt)
                     {
                         case 247:
                         case 80:
@@ -243,11 +239,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             // Same rule as MassLayerFeetVisible, but with the set of unit codes for mass layer per
             // meter.
-            if (arg.Variables.GetVariable(Variables_Include.ApplicationTypeSel).ValueInt == (int)Applications.weighScale)
+            if (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == (int)Applications.weighScale)
             {
                 if (IsCompatibleVersion("G", arg.Variables))
                 {
-                    switch (arg.Variables.GetVariable(Variables_Include.WeighAdjustUnit).ValueInt)
+                    switch (arg.Variables.GetVariable("WeighAdjustUnit").ValueInt)
                     {
                         case 248:
                         case 73:
@@ -281,8 +277,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // X-ray suppression is offered from version K on, for every application except
             // weighScale and type 7.
             if (IsCompatibleVersion("K", arg.Variables))
-                if (arg.Variables.GetVariable(Variables_Include.ApplicationTypeSel).ValueInt != (int)Applications.weighScale
-                    && arg.Variables.GetVariable(Variables_Include.ApplicationTypeSel).ValueInt != 7)
+                if (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt != (int)Applications.weighScale
+                    && arg.Variables.GetVariable("ApplicationTypeSel").ValueInt != 7)
                     return true;
 
             return false;
@@ -295,7 +291,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             // The detailed state is shown only while communication is possible and the device
             // state is not 0. Offline it is always hidden.
-            if (arg.Context.CommunicationPossible && (arg.Variables.GetVariable(Variables_Include.DeviceState).ValueInt != 0))
+            if (arg.Context.CommunicationPossible && (arg.Variables.GetVariable("DeviceState").ValueInt != 0))
                 return true;
             else
                 return false;
@@ -312,11 +308,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [DtmFunction]
         [UsedVariables("ApplicationTypeSel")]
         [UsedFunctions("")]
-        public bool IsApplication(DtmMethodArgument arg, Applications[] apps)
+        public bool IsApplication(DtmMethodArgument arg, params Applications[] apps)
         {
             // Returns true if the current application matches any entry of apps. An empty array
             // gives false.
-            int app = arg.Variables.GetVariable(Variables_Include.ApplicationTypeSel).ValueInt;
+            int app = arg.Variables.GetVariable("ApplicationTypeSel").ValueInt;
 
             bool b = false;
             for (int i = 0; i < apps.Length; i++)
@@ -344,9 +340,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             string dt_InData = arg.Context.DeviceTypeId;
 
-            Applications app_sel = (Applications)arg.Variables.GetVariable(Variables_Include.ApplicationTypeSel).ValueInt;
+            Applications app_sel = (Applications)arg.Variables.GetVariable("ApplicationTypeSel").ValueInt;
 
-            int _sil = arg.Variables.GetVariable(Variables_Include.ApprovalSil).ValueInt;
+            int _sil = arg.Variables.GetVariable("ApprovalSil").ValueInt;
 
             switch (app_sel)
             {
@@ -518,7 +514,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             bool m = false;
 
-            Applications app_sel = (Applications)arg.Variables.GetVariable(Variables_Include.ApplicationTypeSel).ValueInt;
+            Applications app_sel = (Applications)arg.Variables.GetVariable("ApplicationTypeSel").ValueInt;
 
             switch (app_sel)
             {
@@ -606,18 +602,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			// The new application is written first because every step below that depends on the
 			// application (unit choice, process value unit, the version and SIL checks) has to see
 			// the new task, not the old one.
-			arg.Variables.GetVariable(Variables_Include.ApplicationTypeSel).ValueInt = (int)newApplication;
-			arg.Variables.GetVariable(Variables_Include.ApplicationTypeSel).SetOfflineChanged();
+			arg.Variables.GetVariable("ApplicationTypeSel").ValueInt = (int)newApplication;
+			arg.Variables.GetVariable("ApplicationTypeSel").SetOfflineChanged();
 
 			// DeviceUnit takes the adjustment unit of the matching measurement family: density
 			// apps use DensityAdjustUnit, weighing apps WeighAdjustUnit, and every other app,
 			// including undefined ones, falls back to LevelAdjustUnit.
 			if (CheckForDensityApp(newApplication))
-				arg.Variables.GetVariable(Variables_Include.DeviceUnit).ValueInt = arg.Variables.GetVariable(Variables_Include.DensityAdjustUnit).ValueInt;
+				arg.Variables.GetVariable("DeviceUnit").ValueInt = arg.Variables.GetVariable("DensityAdjustUnit").ValueInt;
 			else if (CheckForWeighScaleApp(newApplication))
-				arg.Variables.GetVariable(Variables_Include.DeviceUnit).ValueInt = arg.Variables.GetVariable(Variables_Include.WeighAdjustUnit).ValueInt;
+				arg.Variables.GetVariable("DeviceUnit").ValueInt = arg.Variables.GetVariable("WeighAdjustUnit").ValueInt;
 			else
-				arg.Variables.GetVariable(Variables_Include.DeviceUnit).ValueInt = arg.Variables.GetVariable(Variables_Include.LevelAdjustUnit).ValueInt;
+				arg.Variables.GetVariable("DeviceUnit").ValueInt = arg.Variables.GetVariable("LevelAdjustUnit").ValueInt;
 
 			// GetProcessValueUnit runs only after ApplicationTypeSel and DeviceUnit hold their new
 			// values, so anything it reads from them reflects the new task. Moving this call above
@@ -627,47 +623,47 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			// All auxiliary input options are reset to 0 because the set of inputs allowed depends
 			// on the application (see IsPossibleInputForApplication). Inputs kept from the old
 			// task could otherwise stay active under a task that does not allow them.
-			arg.Variables.GetVariable(Variables_Include.OptSummation).ValueInt = 0;
-			arg.Variables.GetVariable(Variables_Include.OptSummation).SetOfflineChanged();
-			arg.Variables.GetVariable(Variables_Include.OptAutostandardize).ValueInt = 0;
-			arg.Variables.GetVariable(Variables_Include.OptAutostandardize).SetOfflineChanged();
-			arg.Variables.GetVariable(Variables_Include.InpAutostandardizeDig).ValueInt = 0;
-			arg.Variables.GetVariable(Variables_Include.InpAutostandardizeDig).SetOfflineChanged();
-			arg.Variables.GetVariable(Variables_Include.OptVaporcomp).ValueInt = 0;
-			arg.Variables.GetVariable(Variables_Include.OptVaporcomp).SetOfflineChanged();
-			arg.Variables.GetVariable(Variables_Include.OptXRay).ValueInt = 0;
-			arg.Variables.GetVariable(Variables_Include.OptXRay).SetOfflineChanged();
-			arg.Variables.GetVariable(Variables_Include.InpXRayDig).ValueInt = 0;
-			arg.Variables.GetVariable(Variables_Include.InpXRayDig).SetOfflineChanged();
-			arg.Variables.GetVariable(Variables_Include.OptTempcomp).ValueInt = 0;
-			arg.Variables.GetVariable(Variables_Include.OptTempcomp).SetOfflineChanged();
+			arg.Variables.GetVariable("OptSummation").ValueInt = 0;
+			arg.Variables.GetVariable("OptSummation").SetOfflineChanged();
+			arg.Variables.GetVariable("OptAutostandardize").ValueInt = 0;
+			arg.Variables.GetVariable("OptAutostandardize").SetOfflineChanged();
+			arg.Variables.GetVariable("InpAutostandardizeDig").ValueInt = 0;
+			arg.Variables.GetVariable("InpAutostandardizeDig").SetOfflineChanged();
+			arg.Variables.GetVariable("OptVaporcomp").ValueInt = 0;
+			arg.Variables.GetVariable("OptVaporcomp").SetOfflineChanged();
+			arg.Variables.GetVariable("OptXRay").ValueInt = 0;
+			arg.Variables.GetVariable("OptXRay").SetOfflineChanged();
+			arg.Variables.GetVariable("InpXRayDig").ValueInt = 0;
+			arg.Variables.GetVariable("InpXRayDig").SetOfflineChanged();
+			arg.Variables.GetVariable("OptTempcomp").ValueInt = 0;
+			arg.Variables.GetVariable("OptTempcomp").SetOfflineChanged();
 
 			// Moisture compensation is reset only on version H or later and only when IsNotSIL
 			// holds. These variables are not touched otherwise.
 			if (IsCompatibleVersion("H", arg.Variables))
 				if (IsNotSIL(arg))
 				{
-					arg.Variables.GetVariable(Variables_Include.OptMoistcomp).ValueInt = 0;
-					arg.Variables.GetVariable(Variables_Include.OptMoistcomp).SetOfflineChanged();
-					arg.Variables.GetVariable(Variables_Include.InpMoist).ValueInt = 0;
+					arg.Variables.GetVariable("OptMoistcomp").ValueInt = 0;
+					arg.Variables.GetVariable("OptMoistcomp").SetOfflineChanged();
+					arg.Variables.GetVariable("InpMoist").ValueInt = 0;
         		}
 
 			// Norm compensation and automatic null rate are reset only from version J on, matching
 			// the version gates that offer these inputs.
 			if (IsCompatibleVersion("J", arg.Variables))
 			{
-				arg.Variables.GetVariable(Variables_Include.OptNormCompensation).ValueInt = 0;
-				arg.Variables.GetVariable(Variables_Include.OptNormCompensation).SetOfflineChanged();
-				arg.Variables.GetVariable(Variables_Include.OptAutoNullrate).ValueInt = 0;
-				arg.Variables.GetVariable(Variables_Include.OptAutoNullrate).SetOfflineChanged();
+				arg.Variables.GetVariable("OptNormCompensation").ValueInt = 0;
+				arg.Variables.GetVariable("OptNormCompensation").SetOfflineChanged();
+				arg.Variables.GetVariable("OptAutoNullrate").ValueInt = 0;
+				arg.Variables.GetVariable("OptAutoNullrate").SetOfflineChanged();
 			}
 
 			// X-ray suppression is reset only from version K on, the same gate
 			// IsPossibleInputForApplication uses for InputTypes.xRaySuppression.
 			if(IsCompatibleVersion("K", arg.Variables))
 			{
-				arg.Variables.GetVariable(Variables_Include.OptXRaySuppression).ValueInt = 0;
-				arg.Variables.GetVariable(Variables_Include.OptXRaySuppression).SetOfflineChanged();
+				arg.Variables.GetVariable("OptXRaySuppression").ValueInt = 0;
+				arg.Variables.GetVariable("OptXRaySuppression").SetOfflineChanged();
 			}
 
 			// Mass flow is the one application where the flow input is mandatory
@@ -675,26 +671,26 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			// and every other application clears it.
 			if (newApplication == Applications.massFlow)
 			{
-				arg.Variables.GetVariable(Variables_Include.InpFlow).ValueInt = 1;
+				arg.Variables.GetVariable("InpFlow").ValueInt = 1;
 			}
 			else
 			{
-				arg.Variables.GetVariable(Variables_Include.InpFlow).ValueInt = 0;
+				arg.Variables.GetVariable("InpFlow").ValueInt = 0;
 			}
-			arg.Variables.GetVariable(Variables_Include.InpFlow).SetOfflineChanged();
-			arg.Variables.GetVariable(Variables_Include.InpProcessSpeed).ValueInt = 0;
-			arg.Variables.GetVariable(Variables_Include.InpProcessSpeed).SetOfflineChanged();
+			arg.Variables.GetVariable("InpFlow").SetOfflineChanged();
+			arg.Variables.GetVariable("InpProcessSpeed").ValueInt = 0;
+			arg.Variables.GetVariable("InpProcessSpeed").SetOfflineChanged();
 			
 			// The display selection is reset because the values it can point at change with the
 			// application.
-			arg.Variables.GetVariable(Variables_Include.DisplayValueSel).ValueInt = 0;
-			arg.Variables.GetVariable(Variables_Include.DisplayValueSel).SetOfflineChanged();
+			arg.Variables.GetVariable("DisplayValueSel").ValueInt = 0;
+			arg.Variables.GetVariable("DisplayValueSel").SetOfflineChanged();
             
             // DisplayedValue2 is reset only from version J on.
             if (IsCompatibleVersion("J", arg.Variables))
             {
-                arg.Variables.GetVariable(Variables_Include.DisplayedValue2).ValueInt = 0;
-                arg.Variables.GetVariable(Variables_Include.DisplayedValue2).SetOfflineChanged();
+                arg.Variables.GetVariable("DisplayedValue2").ValueInt = 0;
+                arg.Variables.GetVariable("DisplayedValue2").SetOfflineChanged();
             }
         }
 
@@ -776,28 +772,28 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			switch (slaveApplication)
 			{
 				case Applications.xRayAlarm:
-					if (variables.GetVariable(Variables_Include.InpXRayDig).ValueInt == 0)
-						inpCount = variables.GetVariable(Variables_Include.OptXRay).ValueInt;
+					if (variables.GetVariable("InpXRayDig").ValueInt == 0)
+						inpCount = variables.GetVariable("OptXRay").ValueInt;
 					else
-						inpCount = variables.GetVariable(Variables_Include.OptXRay).ValueInt + 1;
+						inpCount = variables.GetVariable("OptXRay").ValueInt + 1;
 					break;
 				case Applications.vaporCompensation:
-					inpCount = variables.GetVariable(Variables_Include.OptVaporcomp).ValueInt;
+					inpCount = variables.GetVariable("OptVaporcomp").ValueInt;
 					break;
 				case Applications.stdSlave:
-					if (variables.GetVariable(Variables_Include.InpAutostandardizeDig).ValueInt == 0)
-						inpCount = variables.GetVariable(Variables_Include.OptAutostandardize).ValueInt;
+					if (variables.GetVariable("InpAutostandardizeDig").ValueInt == 0)
+						inpCount = variables.GetVariable("OptAutostandardize").ValueInt;
 					else
-						inpCount = variables.GetVariable(Variables_Include.OptAutostandardize).ValueInt + 1;
+						inpCount = variables.GetVariable("OptAutostandardize").ValueInt + 1;
 					break;
 				case Applications.summationSlave:
-					inpCount = variables.GetVariable(Variables_Include.OptSummation).ValueInt;
+					inpCount = variables.GetVariable("OptSummation").ValueInt;
 					break;
 				case Applications.weighScaleSumSlave:
-					inpCount = variables.GetVariable(Variables_Include.OptSummation).ValueInt;
+					inpCount = variables.GetVariable("OptSummation").ValueInt;
 					break;
                 case Applications.normCompensation:
-					inpCount = variables.GetVariable(Variables_Include.OptNormCompensation).ValueInt;
+					inpCount = variables.GetVariable("OptNormCompensation").ValueInt;
 					break;
 			}
 			return inpCount;
@@ -817,25 +813,25 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             switch (slaveApplication)
             {
                 case Applications.xRayAlarm:
-                    inpCount = variables.GetVariable(Variables_Include.OptXRay).ValueInt;
+                    inpCount = variables.GetVariable("OptXRay").ValueInt;
                     break;
                 case Applications.vaporCompensation:
-                    inpCount = variables.GetVariable(Variables_Include.OptVaporcomp).ValueInt;
+                    inpCount = variables.GetVariable("OptVaporcomp").ValueInt;
                     break;
                 case Applications.stdSlave:
-                    if (variables.GetVariable(Variables_Include.InpAutostandardizeDig).ValueInt == 0)
-                        inpCount = variables.GetVariable(Variables_Include.OptAutostandardize).ValueInt;
+                    if (variables.GetVariable("InpAutostandardizeDig").ValueInt == 0)
+                        inpCount = variables.GetVariable("OptAutostandardize").ValueInt;
                     else
-                        inpCount = variables.GetVariable(Variables_Include.OptAutostandardize).ValueInt + 1;
+                        inpCount = variables.GetVariable("OptAutostandardize").ValueInt + 1;
                     break;
                 case Applications.summationSlave:
-                    inpCount = variables.GetVariable(Variables_Include.OptSummation).ValueInt;
+                    inpCount = variables.GetVariable("OptSummation").ValueInt;
                     break;
                 case Applications.weighScaleSumSlave:
-                    inpCount = variables.GetVariable(Variables_Include.OptSummation).ValueInt;
+                    inpCount = variables.GetVariable("OptSummation").ValueInt;
                     break;
                 case Applications.normCompensation:
-                    inpCount = variables.GetVariable(Variables_Include.OptNormCompensation).ValueInt;
+                    inpCount = variables.GetVariable("OptNormCompensation").ValueInt;
                     break;
             }
             return inpCount;
@@ -856,11 +852,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			{
 				case "TempCompDensity":
 				case "TempCompTemp":
-                    listCount = variables.GetVariable(Variables_Include.TempCompPoints).ValueInt;
+                    listCount = variables.GetVariable("TempCompPoints").ValueInt;
 					break;
 				case "TempCompApiDensity":
 				case "TempCompApiCoeff":
-                    listCount = variables.GetVariable(Variables_Include.TempCompApiPoints).ValueInt;
+                    listCount = variables.GetVariable("TempCompApiPoints").ValueInt;
 					break;
 				case "InpXRayAddr":
 					listCount = GetInputCount(Applications.xRayAlarm, variables);
@@ -887,11 +883,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         public void CheckInputCount(InstanceVariables devData)
 		{
-			if (devData.GetVariable(Variables_Include.OptNormCompensation).ValueInt == 255)
-				devData.GetVariable(Variables_Include.OptNormCompensation).ValueInt = 0;
+			if (devData.GetVariable("OptNormCompensation").ValueInt == 255)
+				devData.GetVariable("OptNormCompensation").ValueInt = 0;
 
-			if (devData.GetVariable(Variables_Include.OptAutoNullrate).ValueInt == 255)
-				devData.GetVariable(Variables_Include.OptAutoNullrate).ValueInt = 0;
+			if (devData.GetVariable("OptAutoNullrate").ValueInt == 255)
+				devData.GetVariable("OptAutoNullrate").ValueInt = 0;
 		}
 
 		/// <summary>
@@ -930,7 +926,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			// The summation slave list only counts when the application type is 1. The weigh-scale
 			// summation list only counts for weighScale. In other applications an address in those
 			// lists is not reported.
-			if (variables.GetVariable(Variables_Include.ApplicationTypeSel).ValueInt == 1)
+			if (variables.GetVariable("ApplicationTypeSel").ValueInt == 1)
 			{
 				if (SlaveIndexInList(address, ref _multipleUse, variables, Applications.summationSlave) >= 0)
 				{
@@ -939,7 +935,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					app = Applications.summationSlave;
 				}
 			}
-			if (variables.GetVariable(Variables_Include.ApplicationTypeSel).ValueInt == (int)Applications.weighScale)
+			if (variables.GetVariable("ApplicationTypeSel").ValueInt == (int)Applications.weighScale)
 			{
 				if (SlaveIndexInList(address, ref _multipleUse, variables, Applications.weighScaleSumSlave) >= 0)
 				{

@@ -183,16 +183,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			if (isOK)
 			{
                 // range check o.k., set variable to changed
-                arg.Variables.GetVariable(string.Format("{0}AdjustOutMax", variablePrefix)).Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Changed;
+                arg.Variables.GetVariable(string.Format("{0}AdjustOutMax", variablePrefix)).Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified;
 
                 // The opposite limit is rewritten with its own current value and marked Changed.
                 // This clears a Comparing_Error left by an earlier failed edit, because the pair
                 // is now consistent again.
-                if (arg.Variables.GetVariable(string.Format("{0}AdjustOutMin", variablePrefix)).Status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Comparing_Error)
+                if (arg.Variables.GetVariable(string.Format("{0}AdjustOutMin", variablePrefix)).Status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified)
                 {
                     // range check o.k., set variable to changed
                     arg.Variables.GetVariable(string.Format("{0}AdjustOutMin", variablePrefix)).ValueDbl = MinPvRange;
-                    arg.Variables.GetVariable(string.Format("{0}AdjustOutMin", variablePrefix)).Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Changed;
+                    arg.Variables.GetVariable(string.Format("{0}AdjustOutMin", variablePrefix)).Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified;
                 }
 
                 return true;
@@ -200,7 +200,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			else
 			{
 				// range check not o.k.
-				arg.Variables.GetVariable(string.Format("{0}AdjustOutMax", variablePrefix)).Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Comparing_Error;
+				arg.Variables.GetVariable(string.Format("{0}AdjustOutMax", variablePrefix)).Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified;
 				return false;
 			}
 		}
@@ -248,13 +248,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if (isOK)
             {
                 // range check o.k., set variable to changed
-                arg.Variables.GetVariable("LevelAdjustOutMax").Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Changed;
+                arg.Variables.GetVariable("LevelAdjustOutMax").Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified;
 
-                if (arg.Variables.GetVariable("LevelAdjustOutMin").Status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Comparing_Error)
+                if (arg.Variables.GetVariable("LevelAdjustOutMin").Status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified)
                 {
                     // range check o.k., set variable to changed
                     arg.Variables.GetVariable("LevelAdjustOutMin").ValueDbl = MinPvRange;
-                    arg.Variables.GetVariable("LevelAdjustOutMin").Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Changed;
+                    arg.Variables.GetVariable("LevelAdjustOutMin").Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified;
                 }
 
                 return true;
@@ -262,7 +262,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             else
             {
                 // range check not o.k.
-                arg.Variables.GetVariable("LevelAdjustOutMax").Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Comparing_Error;
+                arg.Variables.GetVariable("LevelAdjustOutMax").Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified;
                 return false;
             }
         }
@@ -310,13 +310,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if (isOK)
             {
                 // range check o.k., set variable to changed
-                arg.Variables.GetVariable("DensityAdjustOutMax").Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Changed;
+                arg.Variables.GetVariable("DensityAdjustOutMax").Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified;
 
-                if (arg.Variables.GetVariable("DensityAdjustOutMin").Status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Comparing_Error)
+                if (arg.Variables.GetVariable("DensityAdjustOutMin").Status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified)
                 {
                     // range check o.k., set variable to changed
                     arg.Variables.GetVariable("DensityAdjustOutMin").ValueDbl = MinPvRange;
-                    arg.Variables.GetVariable("DensityAdjustOutMin").Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Changed;
+                    arg.Variables.GetVariable("DensityAdjustOutMin").Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified;
                 }
 
                 return true;
@@ -324,7 +324,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             else
             {
                 // range check not o.k.
-                arg.Variables.GetVariable("DensityAdjustOutMax").Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Comparing_Error;
+                arg.Variables.GetVariable("DensityAdjustOutMax").Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified;
                 return false;
             }
         }
@@ -372,13 +372,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if (isOK)
             {
                 // range check o.k., set variable to changed
-                arg.Variables.GetVariable("WeighAdjustOutMax").Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Changed;
+                arg.Variables.GetVariable("WeighAdjustOutMax").Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified;
 
-                if (arg.Variables.GetVariable("WeighAdjustOutMin").Status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Comparing_Error)
+                if (arg.Variables.GetVariable("WeighAdjustOutMin").Status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified)
                 {
                     // range check o.k., set variable to changed
                     arg.Variables.GetVariable("WeighAdjustOutMin").ValueDbl = MinPvRange;
-                    arg.Variables.GetVariable("WeighAdjustOutMin").Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Changed;
+                    arg.Variables.GetVariable("WeighAdjustOutMin").Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified;
                 }
 
                 return true;
@@ -386,7 +386,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             else
             {
                 // range check not o.k.
-                arg.Variables.GetVariable("WeighAdjustOutMax").Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Comparing_Error;
+                arg.Variables.GetVariable("WeighAdjustOutMax").Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified;
                 return false;
             }
         }
@@ -458,14 +458,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			{
 
                 // range check o.k., set variable to changed
-                arg.Variables.GetVariable(string.Format("{0}AdjustOutMin", variablePrefix)).Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Changed;
+                arg.Variables.GetVariable(string.Format("{0}AdjustOutMin", variablePrefix)).Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified;
                 // When Max had been left in Comparing_Error, it is written back with its unchanged
                 // value and marked Changed, because the new Min now makes the pair valid.
-                if (arg.Variables.GetVariable(string.Format("{0}AdjustOutMax", variablePrefix)).Status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Comparing_Error)
+                if (arg.Variables.GetVariable(string.Format("{0}AdjustOutMax", variablePrefix)).Status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified)
                 {
                     // range check o.k., set variable to changed
                     arg.Variables.GetVariable(string.Format("{0}AdjustOutMax", variablePrefix)).ValueDbl = MaxPvRange;
-                    arg.Variables.GetVariable(string.Format("{0}AdjustOutMax", variablePrefix)).Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Changed;
+                    arg.Variables.GetVariable(string.Format("{0}AdjustOutMax", variablePrefix)).Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified;
                 }
 
                 return true;
@@ -473,7 +473,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			else
 			{
 				// range check not o.k.
-				arg.Variables.GetVariable(string.Format("{0}AdjustOutMin", variablePrefix)).Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Comparing_Error;
+				arg.Variables.GetVariable(string.Format("{0}AdjustOutMin", variablePrefix)).Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified;
 				return false;
 			}
 		}
@@ -521,12 +521,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
 
                 // range check o.k., set variable to changed
-                arg.Variables.GetVariable("LevelAdjustOutMin").Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Changed;
-                if (arg.Variables.GetVariable("LevelAdjustOutMax").Status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Comparing_Error)
+                arg.Variables.GetVariable("LevelAdjustOutMin").Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified;
+                if (arg.Variables.GetVariable("LevelAdjustOutMax").Status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified)
                 {
                     // range check o.k., set variable to changed
                     arg.Variables.GetVariable("LevelAdjustOutMax").ValueDbl = MaxPvRange;
-                    arg.Variables.GetVariable("LevelAdjustOutMax").Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Changed;
+                    arg.Variables.GetVariable("LevelAdjustOutMax").Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified;
                 }
 
                 return true;
@@ -534,7 +534,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             else
             {
                 // range check not o.k.
-                arg.Variables.GetVariable("LevelAdjustOutMin").Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Comparing_Error;
+                arg.Variables.GetVariable("LevelAdjustOutMin").Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified;
                 return false;
             }
         }
@@ -582,12 +582,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
 
                 // range check o.k., set variable to changed
-                arg.Variables.GetVariable("DensityAdjustOutMin").Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Changed;
-                if (arg.Variables.GetVariable("DensityAdjustOutMax").Status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Comparing_Error)
+                arg.Variables.GetVariable("DensityAdjustOutMin").Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified;
+                if (arg.Variables.GetVariable("DensityAdjustOutMax").Status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified)
                 {
                     // range check o.k., set variable to changed
                     arg.Variables.GetVariable("DensityAdjustOutMax").ValueDbl = MaxPvRange;
-                    arg.Variables.GetVariable("DensityAdjustOutMax").Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Changed;
+                    arg.Variables.GetVariable("DensityAdjustOutMax").Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified;
                 }
 
                 return true;
@@ -595,7 +595,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             else
             {
                 // range check not o.k.
-                arg.Variables.GetVariable("DensityAdjustOutMin").Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Comparing_Error;
+                arg.Variables.GetVariable("DensityAdjustOutMin").Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified;
                 return false;
             }
         }
@@ -643,12 +643,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
 
                 // range check o.k., set variable to changed
-                arg.Variables.GetVariable("WeighAdjustOutMin").Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Changed;
-                if (arg.Variables.GetVariable("WeighAdjustOutMax").Status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Comparing_Error)
+                arg.Variables.GetVariable("WeighAdjustOutMin").Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified;
+                if (arg.Variables.GetVariable("WeighAdjustOutMax").Status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified)
                 {
                     // range check o.k., set variable to changed
                     arg.Variables.GetVariable("WeighAdjustOutMax").ValueDbl = MaxPvRange;
-                    arg.Variables.GetVariable("WeighAdjustOutMax").Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Changed;
+                    arg.Variables.GetVariable("WeighAdjustOutMax").Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified;
                 }
 
                 return true;
@@ -656,7 +656,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             else
             {
                 // range check not o.k.
-                arg.Variables.GetVariable("WeighAdjustOutMin").Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Comparing_Error;
+                arg.Variables.GetVariable("WeighAdjustOutMin").Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified;
                 return false;
             }
         }
@@ -896,10 +896,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // separator, so any trailing padding spaces in Tag0 stay in the middle of the result.
             arg.Variables.GetVariable("PaFb1TagDescriptor").ValueStr = arg.Variables.GetVariable("PaFb1Tag0").ValueStr +
                                                                         arg.Variables.GetVariable("PaFb1Tag1").ValueStr;
-            // The joined descriptor is marked Modified rather than Changed, which is different
-            // from the status the validation methods set.
+            // The joined descriptor is marked as modified.
             arg.Variables.GetVariable("PaFb1TagDescriptor").Status = Runtime.Variables.
-                                                                     InstanceVariables.InstanceDataStatusTypes.Modified;
+                                                                     InstanceVariables.InstanceDataStatusTypes.validModified;
         }
 
     }

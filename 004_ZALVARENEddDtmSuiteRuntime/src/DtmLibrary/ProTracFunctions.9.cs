@@ -17,7 +17,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             arg.Variables.GetVariable("PaFb2Tag0").ValueStr + arg.Variables.GetVariable("PaFb2Tag1").ValueStr;
         // The status is set to OnlineNotEqualOffline so the joined descriptor counts as differing
         // from the device.
-        arg.Variables.GetVariable("PaFb2TagDescriptor").Status = InstanceVariables.InstanceDataStatusTypes.OnlineNotEqualOffline;
+        arg.Variables.GetVariable("PaFb2TagDescriptor").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
       }
 
 
@@ -28,7 +28,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
       {
           arg.Variables.GetVariable("PaFb3TagDescriptor").ValueStr = 
             arg.Variables.GetVariable("PaFb3Tag0").ValueStr + arg.Variables.GetVariable("PaFb3Tag1").ValueStr;
-        arg.Variables.GetVariable("PaFb3TagDescriptor").Status = InstanceVariables.InstanceDataStatusTypes.OnlineNotEqualOffline;
+        arg.Variables.GetVariable("PaFb3TagDescriptor").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
       }
       
       [DtmFunction("")]
@@ -735,7 +735,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
               InstanceVariable iv = ((InstanceVariableArray)array).Variables.GetItemByID(GetLinTableItemName(((InstanceVariableArray)array).ID, i));
               double newUnit = unitList.ConvertUnit(iv.ValueDbl, oldval, newval);
               iv.ValueDbl = newUnit;
-              iv.Status = InstanceVariables.InstanceDataStatusTypes.OnlineChanged;
+              iv.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
             }
             arg.Variables.GetVariable(type + "CalibrationPointX").SetOfflineChanged();
             arg.Variables.GetVariable(type + "CalibrationPointY").SetOfflineChanged();
@@ -775,7 +775,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             InstanceVariable iv = ((InstanceVariableArray)array).Variables.GetItemByID(GetLinTableItemName(((InstanceVariableArray)array).ID, i));
             double newUnit = unitList.ConvertUnit(iv.ValueDbl, oldval, newval);
             iv.ValueDbl = newUnit;
-            iv.Status = InstanceVariables.InstanceDataStatusTypes.OnlineChanged;
+            iv.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
           }
           arg.Variables.GetVariable("LevelCalibrationPointX").SetOfflineChanged();
           arg.Variables.GetVariable("LevelCalibrationPointY").SetOfflineChanged();

@@ -452,7 +452,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // Max users get the wider lists below. A SubDeviceType that matches no case, or
                 // matches one of the empty cases, leaves applist empty, so only the current value
                 // can appear.
-                if (arg.Context.CheckUserLevel(DtmContext.DtmUsers.MaxUser.ToString()))
+                if (arg.Context.CheckUserLevel(DtmContext.DtmUsers.ServiceEbene2.ToString()))
                     {
                     switch (devType)
                         {                        

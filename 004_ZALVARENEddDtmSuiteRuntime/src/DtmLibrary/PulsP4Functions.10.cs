@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using EnvironmentSpecificFunctions.DataAccess;
-using nsDtmFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
 // DeviceFunctions

@@ -1,19 +1,11 @@
 using System;
 using System.Collections.Generic;
 
-using ZALVAREN.VDM.Interface.DeviceFunctions;
-using ZALVAREN.VDM.SaveLoadInterface;
-using ZALVAREN.VDM.CommunicationInterface;
-using ZALVAREN.VDM.Interface.DataTypes;
 
 
-using DeviceDescription;
-using DtmContext;
 using System.Web;
 
-using ZALVAREN.VDM.Interface.DtmConfiguration;
 using System.Runtime.InteropServices;
-using EnvironmentSpecificFunctions;
 
 
 
@@ -26,8 +18,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 	/// Fixed COM identity of this class; changing it breaks callers that look the class up by this
 	/// GUID.
 	/// </summary>
-	[Guid("BE1E8E04-BBBF-4B11-9556-A9A2EF0025C3")]
-	public class PulsP4Functions : P3FmcwFunctions
+	public partial class PulsP4Functions : P3FmcwFunctions
 	{
 		
 		

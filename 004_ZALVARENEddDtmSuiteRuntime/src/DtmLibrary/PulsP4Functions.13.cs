@@ -1,17 +1,10 @@
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
     using System;
-    using System.Web.Script.Serialization;
     using System.Xml.XPath;
-    using ZALVAREN.FdtToEddl;
     using System.Linq.Expressions;
-    using ZALVAREN.EddDtmSuite.Runtime.Tools.Calculator;
-    using ZALVAREN.EddDtmSuite.Runtime.Shared;
-    using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
+    using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
     using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-    using ZALVAREN.EddDtmSuite.Runtime.DeviceCommunication;
-    using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.ElementRepresentations;
-    using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmInstance;
 
 
     public partial class PulsP4Functions : P3FmcwFunctions

@@ -2,18 +2,8 @@ using System;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using System.Diagnostics;
 using System.IO;
-using EnvironmentSpecificFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.Communication;
-using ZALVAREN.EddDtmSuite.Runtime.Communication.Channel_HartTypes;
-using ZALVAREN.EddDtmSuite.Runtime.AdaptedHart6;
-using ZALVAREN.EddDtmSuite.Runtime.AdaptedHart6.Instruments;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.Generic;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.TextResources;
-using ZALVAREN.EddDtmSuite.Runtime.Ipc;
-using ZALVAREN.EddDtmSuite.Runtime.RuntimeAttributes;
-using ZALVAREN.EddDtmSuite.Runtime.RuntimeContextData;
-using ZALVAREN.EddDtmSuite.Runtime.RuntimeDtm;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
@@ -460,7 +450,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public bool AssistantNextButtonEnabled_NetworkCode(DtmMethodArgument arg)
         {
             // Enabled unless the offline and online network code values differ.
-            return arg.Variables.GetVariable("NetworkCodeTemp").Status != ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.MismatchOfflineOnline;
+            return arg.Variables.GetVariable("NetworkCodeTemp").Status != ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified;
         }
 
 

@@ -4,20 +4,15 @@ using System.Linq;
 using System.Runtime.InteropServices;
 
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Input;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Menu;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Offline;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Table;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 
-using ZALVAREN.TextStorage.API;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
-    [GuidAttribute("BE1E8E04-BBBF-4B11-9556-A9A2EF0025C3")]
-    public class PulsP4Functions : P3FmcwFunctions
+    public partial class PulsP4Functions : P3FmcwFunctions
     {
         /// <summary>
         /// Public static and not readonly, so any caller can change it.
@@ -242,8 +237,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 {
                     Text = string.Format("{0:0.00}", varX.ValueDbl),
                     IsChanged = varX.Modified != 0,
-                    IsDefault = varX.Status == InstanceVariables.InstanceDataStatusTypes.InstanceDataStatusTypes_InstDataStatus_Default,
-                    IsValid = (varX.Status != InstanceVariables.InstanceDataStatusTypes.InstanceDataStatusTypes_InstDataStatus_Invalid)
+                    IsDefault = varX.Status == InstanceVariables.InstanceDataStatusTypes.defaultData,
+                    IsValid = (varX.Status != InstanceVariables.InstanceDataStatusTypes.invalidModified)
                 };
 
 				InstanceVariable varY = yTable.Variables["LinTabY" + nIndex.ToString()];
@@ -251,8 +246,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 {
                     Text = string.Format("{0:0.00}", varY.ValueDbl),
                     IsChanged = varY.Modified != 0,
-                    IsDefault = varY.Status == InstanceVariables.InstanceDataStatusTypes.InstanceDataStatusTypes_InstDataStatus_Default,
-                    IsValid = (varY.Status != InstanceVariables.InstanceDataStatusTypes.InstanceDataStatusTypes_InstDataStatus_Invalid)
+                    IsDefault = varY.Status == InstanceVariables.InstanceDataStatusTypes.defaultData,
+                    IsValid = (varY.Status != InstanceVariables.InstanceDataStatusTypes.invalidModified)
                 };
 
 				// Scaled = minHmi + (maxHmi - minHmi) * Y / 100. Example: 0..200 with Y = 25 gives
@@ -264,15 +259,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 {
                     Text = height.ToString(formatUnit) ?? "",
                     IsChanged = varY.Modified != 0,
-                    IsDefault = varY.Status == InstanceVariables.InstanceDataStatusTypes.InstanceDataStatusTypes_InstDataStatus_Default,
-                    IsValid = (varY.Status != InstanceVariables.InstanceDataStatusTypes.InstanceDataStatusTypes_InstDataStatus_Invalid)
+                    IsDefault = varY.Status == InstanceVariables.InstanceDataStatusTypes.defaultData,
+                    IsValid = (varY.Status != InstanceVariables.InstanceDataStatusTypes.invalidModified)
                 };
 		        values.TableCols[4].TableRows[nIndex] = new TableCell()
                 {
                     Text = scaled.ToString(format) ?? "",
                     IsChanged = varY.Modified != 0,
-                    IsDefault = varY.Status == InstanceVariables.InstanceDataStatusTypes.InstanceDataStatusTypes_InstDataStatus_Default,
-                    IsValid = (varY.Status != InstanceVariables.InstanceDataStatusTypes.InstanceDataStatusTypes_InstDataStatus_Invalid)
+                    IsDefault = varY.Status == InstanceVariables.InstanceDataStatusTypes.defaultData,
+                    IsValid = (varY.Status != InstanceVariables.InstanceDataStatusTypes.invalidModified)
                 };
 			}
 
@@ -418,8 +413,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             // The clock counts as changed when either part does not have Valid status, not only
             // when it is marked modified.
-            data.ActualTimeChangedFlag = arg.Variables.GetVariable("RealTimeClockDate").Status != InstanceVariables.InstanceDataStatusTypes.InstanceDataStatusTypes_InstDataStatus_Valid ||
-                                         arg.Variables.GetVariable("RealTimeClockTime").Status != InstanceVariables.InstanceDataStatusTypes.InstanceDataStatusTypes_InstDataStatus_Valid;
+            data.ActualTimeChangedFlag = arg.Variables.GetVariable("RealTimeClockDate").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded ||
+                                         arg.Variables.GetVariable("RealTimeClockTime").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
             // Date and time are stored as separate second counts from 1970-01-01. The day is taken
             // from the first and the clock time from the second, then the two are combined into

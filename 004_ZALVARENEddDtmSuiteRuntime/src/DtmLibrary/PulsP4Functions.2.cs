@@ -4,14 +4,11 @@ using System.Threading;
 using System.Runtime.InteropServices;
 
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
-using ZALVAREN.EddDtmSuite.Runtime.OfflineControlLib;
-using ZALVAREN.EddDtmSuite.Runtime.TextStorage;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
-    [Guid("BE1E8E04-BBBF-4B11-9556-A9A2EF0025C3")]
-    public class PulsP4Functions : P3FmcwFunctions
+    public partial class PulsP4Functions : P3FmcwFunctions
     {
         [DtmFunction("Funktion die bestimmt, welche nächste Assistentenseite betreten wird.")]
         [UsedVariables("SetupAssist_StringCheck,SetupAssist_ContinueTestActive,SetupAssist_SnrCheck,SetupAssist_FunctionTestCheck,Application_MediumType,SetupAssist_FunctionTestMode,SetupAssist_FunctionTestResult,SetupAssist_MeasuredValuesCheck,SetupAssist_ChainSelectionCheck,SetupAssist_MeasuringChainCheck,SetupAssist_ChangeValueSelection,SetupAssist_SwitchPointSelection,SetupAssist_SwitchPointBelowCheck,SetupAssist_SwitchPointAboveCheck,SetupAssist_RangeSelection")]

@@ -1,12 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using Torvibex.EddDtmSuite.Core.AddIn;
-using Torvibex.EddDtmSuite.Core.DtmMethod;
-using Torvibex.TxDeviceDefinition;
-using TorvibexAddIn;
-using FlumeLinearization;
-using Torvibex.EddDtmSuite.Com;
-using TorvibexAddIn.XXR01;
 
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
@@ -15,8 +8,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 	///     P4 function Class to define methods that are specific to the Puls 64xx and Puls 66xx
 	///     devices
 	/// </summary>
-	[Guid("BE1E8E04-BBBF-4B11-9556-A9A2EF0025C3")]
-	public class PulsP4Functions : P3FmcwFunctions
+	public partial class PulsP4Functions : P3FmcwFunctions
 	{
 
 		/// <summary>
@@ -31,7 +23,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			var channelType = arg.Variables.GetVariable("LinAssist_Flow_OpenChannelType").ValueInt;
 			// The unit list depends on the device type's unit table, and the unit id from it picks
 			// the parameter set, so labels follow the selected unit.
-			var unit = new FlumeLinearization.UnitList(arg.Context.TypeData.UnitTableSelection);
+			var unit = new UnitList(arg.Context.TypeData.UnitTableSelection);
 			var unitId = unit.Unit(arg.Variables.GetVariable("DeviceUnits_PhysicalValueUnit").ValueInt);
 			var parameters = McertDefinitions.GetParameterList(channelType, unitId);
 			// The first parameter named CrestWidth wins; a channel type without that parameter
@@ -51,7 +43,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		public string FlowMcertHumpHeightLabel(DtmMethodArgument arg)
 		{
 			var channelType = arg.Variables.GetVariable("LinAssist_Flow_OpenChannelType").ValueInt;
-			var unit = new FlumeLinearization.UnitList(arg.Context.TypeData.UnitTableSelection);
+			var unit = new UnitList(arg.Context.TypeData.UnitTableSelection);
 			var unitId = unit.Unit(arg.Variables.GetVariable("DeviceUnits_PhysicalValueUnit").ValueInt);
 			var parameters = McertDefinitions.GetParameterList(channelType, unitId);
 			for (int i = 0; i < parameters.Length; i++)
@@ -69,7 +61,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		public string FlowMcertNotchAngleLabel(DtmMethodArgument arg)
 		{
 			var channelType = arg.Variables.GetVariable("LinAssist_Flow_OpenChannelType").ValueInt;
-			var unit = new FlumeLinearization.UnitList(arg.Context.TypeData.UnitTableSelection);
+			var unit = new UnitList(arg.Context.TypeData.UnitTableSelection);
 			var unitId = unit.Unit(arg.Variables.GetVariable("DeviceUnits_PhysicalValueUnit").ValueInt);
 			var parameters = McertDefinitions.GetParameterList(channelType, unitId);
 			for (int i = 0; i < parameters.Length; i++)
@@ -87,7 +79,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		public string FlowMcertSlopeLabel(DtmMethodArgument arg)
 		{
 			var channelType = arg.Variables.GetVariable("LinAssist_Flow_OpenChannelType").ValueInt;
-			var unit = new FlumeLinearization.UnitList(arg.Context.TypeData.UnitTableSelection);
+			var unit = new UnitList(arg.Context.TypeData.UnitTableSelection);
 			var unitId = unit.Unit(arg.Variables.GetVariable("DeviceUnits_PhysicalValueUnit").ValueInt);
 			var parameters = McertDefinitions.GetParameterList(channelType, unitId);
 			for (int i = 0; i < parameters.Length; i++)
@@ -105,7 +97,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		public string FlowMcertThroatLengthLabel(DtmMethodArgument arg)
 		{
 			var channelType = arg.Variables.GetVariable("LinAssist_Flow_OpenChannelType").ValueInt;
-			var unit = new FlumeLinearization.UnitList(arg.Context.TypeData.UnitTableSelection);
+			var unit = new UnitList(arg.Context.TypeData.UnitTableSelection);
 			var unitId = unit.Unit(arg.Variables.GetVariable("DeviceUnits_PhysicalValueUnit").ValueInt);
 			var parameters = McertDefinitions.GetParameterList(channelType, unitId);
 			for (int i = 0; i < parameters.Length; i++)
@@ -123,7 +115,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		public string FlowMcertThroatWidthLabel(DtmMethodArgument arg)
 		{
 			var channelType = arg.Variables.GetVariable("LinAssist_Flow_OpenChannelType").ValueInt;
-			var unit = new FlumeLinearization.UnitList(arg.Context.TypeData.UnitTableSelection);
+			var unit = new UnitList(arg.Context.TypeData.UnitTableSelection);
 			var unitId = unit.Unit(arg.Variables.GetVariable("DeviceUnits_PhysicalValueUnit").ValueInt);
 			var parameters = McertDefinitions.GetParameterList(channelType, unitId);
 			for (int i = 0; i < parameters.Length; i++)
@@ -182,7 +174,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			// Starts as false, so a group value outside 1 to 5 leaves the channel type disabled.
 			var flag = false;
 			{
-				Torvibex.TxDeviceDefinition.SelectionList openChannelTypeGroupSelectionList = new Torvibex.TxDeviceDefinition.SelectionList();
+				SelectionList openChannelTypeGroupSelectionList = new SelectionList();
 			}
 
 			var value = arg.Variables.GetVariable("LinAssist_Flow_OpenChannelTypeGroup").ValueInt;
@@ -226,7 +218,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					if (oldValueInt == newValue)
 						return;
 
-					var unitList = new FlumeLinearization.UnitList(arg.Context.TypeData.UnitTableSelection);
+					var unitList = new UnitList(arg.Context.TypeData.UnitTableSelection);
 
 					var paramVariable = arg.Variables.GetVariable("PA_FB1_OutScale_LoScale");
 					var oldParamValue = arg.Variables.GetVariable("PA_FB1_OutScale_LoScale").ValueDbl;
@@ -246,7 +238,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					if (oldValueInt == newValue)
 						return;
 
-					var unitList = new FlumeLinearization.UnitList(arg.Context.TypeData.UnitTableSelection);
+					var unitList = new UnitList(arg.Context.TypeData.UnitTableSelection);
 
 					var paramVariable = arg.Variables.GetVariable("Level_Scaling_MinScaledValue");
 					var oldParamValue = arg.Variables.GetVariable("Level_Scaling_MinScaledValue").ValueDbl;
@@ -304,7 +296,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				if (oldValueInt == newValue)
 					return;
 
-				var unitList = new FlumeLinearization.UnitList(arg.Context.TypeData.UnitTableSelection);
+				var unitList = new UnitList(arg.Context.TypeData.UnitTableSelection);
 
 				var paramVariable = arg.Variables.GetVariable(String.Format("PA_FB{0}_OutScale_LoScale", fbNo));
 				var oldParamValue = arg.Variables.GetVariable(String.Format("PA_FB{0}_OutScale_LoScale", fbNo)).ValueDbl;
@@ -397,7 +389,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		public bool FlowMcertApproachWidthVisible(DtmMethodArgument arg)
 		{
 			var channelType = arg.Variables.GetVariable("LinAssist_Flow_OpenChannelType").ValueInt;
-			var unit = new FlumeLinearization.UnitList(arg.Context.TypeData.UnitTableSelection);
+			var unit = new UnitList(arg.Context.TypeData.UnitTableSelection);
 			var unitId = unit.Unit(arg.Variables.GetVariable("DeviceUnits_PhysicalValueUnit").ValueInt);
 			var parameters = McertDefinitions.GetParameterList(channelType, unitId);
 			for (int i = 0; i < parameters.Length; i++)
@@ -418,7 +410,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		public bool FlowMcertCrestHeightVisible(DtmMethodArgument arg)
 		{
 			var channelType = arg.Variables.GetVariable("LinAssist_Flow_OpenChannelType").ValueInt;
-			var unit = new FlumeLinearization.UnitList(arg.Context.TypeData.UnitTableSelection);
+			var unit = new UnitList(arg.Context.TypeData.UnitTableSelection);
 			var unitId = unit.Unit(arg.Variables.GetVariable("DeviceUnits_PhysicalValueUnit").ValueInt);
 			var parameters = McertDefinitions.GetParameterList(channelType, unitId);
 			for (int i = 0; i < parameters.Length; i++)
@@ -436,7 +428,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		public bool FlowMcertCrestLengthVisible(DtmMethodArgument arg)
 		{
 			var channelType = arg.Variables.GetVariable("LinAssist_Flow_OpenChannelType").ValueInt;
-			var unit = new FlumeLinearization.UnitList(arg.Context.TypeData.UnitTableSelection);
+			var unit = new UnitList(arg.Context.TypeData.UnitTableSelection);
 			var unitId = unit.Unit(arg.Variables.GetVariable("DeviceUnits_PhysicalValueUnit").ValueInt);
 			var parameters = McertDefinitions.GetParameterList(channelType, unitId);
 			for (int i = 0; i < parameters.Length; i++)
@@ -454,7 +446,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		public bool FlowMcertCrestWidthVisible(DtmMethodArgument arg)
 		{
 			var channelType = arg.Variables.GetVariable("LinAssist_Flow_OpenChannelType").ValueInt;
-			var unit = new FlumeLinearization.UnitList(arg.Context.TypeData.UnitTableSelection);
+			var unit = new UnitList(arg.Context.TypeData.UnitTableSelection);
 			var unitId = unit.Unit(arg.Variables.GetVariable("DeviceUnits_PhysicalValueUnit").ValueInt);
 			var parameters = McertDefinitions.GetParameterList(channelType, unitId);
 			for (int i = 0; i < parameters.Length; i++)
@@ -472,7 +464,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		public bool FlowMcertHumpHeightVisible(DtmMethodArgument arg)
 		{
 			var channelType = arg.Variables.GetVariable("LinAssist_Flow_OpenChannelType").ValueInt;
-			var unit = new FlumeLinearization.UnitList(arg.Context.TypeData.UnitTableSelection);
+			var unit = new UnitList(arg.Context.TypeData.UnitTableSelection);
 			var unitId = unit.Unit(arg.Variables.GetVariable("DeviceUnits_PhysicalValueUnit").ValueInt);
 			var parameters = McertDefinitions.GetParameterList(channelType, unitId);
 			for (int i = 0; i < parameters.Length; i++)
@@ -490,7 +482,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		public bool FlowMcertNotchAngleVisible(DtmMethodArgument arg)
 		{
 			var channelType = arg.Variables.GetVariable("LinAssist_Flow_OpenChannelType").ValueInt;
-			var unit = new FlumeLinearization.UnitList(arg.Context.TypeData.UnitTableSelection);
+			var unit = new UnitList(arg.Context.TypeData.UnitTableSelection);
 			var unitId = unit.Unit(arg.Variables.GetVariable("DeviceUnits_PhysicalValueUnit").ValueInt);
 			var parameters = McertDefinitions.GetParameterList(channelType, unitId);
 			for (int i = 0; i < parameters.Length; i++)
@@ -508,7 +500,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		public bool FlowMcertSlopeVisible(DtmMethodArgument arg)
 		{
 			var channelType = arg.Variables.GetVariable("LinAssist_Flow_OpenChannelType").ValueInt;
-			var unit = new FlumeLinearization.UnitList(arg.Context.TypeData.UnitTableSelection);
+			var unit = new UnitList(arg.Context.TypeData.UnitTableSelection);
 			var unitId = unit.Unit(arg.Variables.GetVariable("DeviceUnits_PhysicalValueUnit").ValueInt);
 			var parameters = McertDefinitions.GetParameterList(channelType, unitId);
 			for (int i = 0; i < parameters.Length; i++)
@@ -526,7 +518,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		public bool FlowMcertThroatLengthVisible(DtmMethodArgument arg)
 		{
 			var channelType = arg.Variables.GetVariable("LinAssist_Flow_OpenChannelType").ValueInt;
-			var unit = new FlumeLinearization.UnitList(arg.Context.TypeData.UnitTableSelection);
+			var unit = new UnitList(arg.Context.TypeData.UnitTableSelection);
 			var unitId = unit.Unit(arg.Variables.GetVariable("DeviceUnits_PhysicalValueUnit").ValueInt);
 			var parameters = McertDefinitions.GetParameterList(channelType, unitId);
 			for (int i = 0; i < parameters.Length; i++)
@@ -544,7 +536,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		public bool FlowMcertThroatWidthVisible(DtmMethodArgument arg)
 		{
 			var channelType = arg.Variables.GetVariable("LinAssist_Flow_OpenChannelType").ValueInt;
-			var unit = new FlumeLinearization.UnitList(arg.Context.TypeData.UnitTableSelection);
+			var unit = new UnitList(arg.Context.TypeData.UnitTableSelection);
 			var unitId = unit.Unit(arg.Variables.GetVariable("DeviceUnits_PhysicalValueUnit").ValueInt);
 			var parameters = McertDefinitions.GetParameterList(channelType, unitId);
 			for (int i = 0; i < parameters.Length; i++)

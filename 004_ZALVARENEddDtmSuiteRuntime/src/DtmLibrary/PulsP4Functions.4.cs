@@ -1,13 +1,9 @@
 using System;
 using System.Runtime.InteropServices;
-using ZALVAREN.Applications.EDDStudio.DtmInterface;
-using ZALVAREN.EddDtmSuite.Runtime.DtmMenus;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.VariableProperties;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 using ZALVAREN.EddDtmSuite.Runtime.Communication;
-using ZALVAREN.EddDtmSuite.Runtime.TextStorage.Interface;
 
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
@@ -28,7 +24,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // version. Only the remaining bus types are gated by the version threshold.
             switch (subDevice.BusType)
             {
-                case ZalvarenSubDeviceId.BusTypes.pn:
+                case ZalvarenSubDeviceId.BusTypes.profinet:
                 case ZalvarenSubDeviceId.BusTypes.pnApl:
                 case ZalvarenSubDeviceId.BusTypes.mtp:
                 case ZalvarenSubDeviceId.BusTypes.mtpApl:
@@ -51,7 +47,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // they always report false. The version check applies only to the other bus types.
             switch (subDevice.BusType)
             {
-                case ZalvarenSubDeviceId.BusTypes.pn:
+                case ZalvarenSubDeviceId.BusTypes.profinet:
                 case ZalvarenSubDeviceId.BusTypes.pnApl:
                 case ZalvarenSubDeviceId.BusTypes.mtp:
                 case ZalvarenSubDeviceId.BusTypes.mtpApl:
@@ -72,7 +68,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             ZalvarenSubDeviceId subDevice = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
             switch (subDevice.BusType)
             {
-                case ZalvarenSubDeviceId.BusTypes.pn:
+                case ZalvarenSubDeviceId.BusTypes.profinet:
                 case ZalvarenSubDeviceId.BusTypes.pnApl:
                 case ZalvarenSubDeviceId.BusTypes.mtp:
                 case ZalvarenSubDeviceId.BusTypes.mtpApl:
@@ -749,7 +745,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // Nothing is pre-filled unless the measured value for the selected source has actually
             // been loaded. A missing variable or an unread value leaves all simulation values
             // unchanged.
-            if (measuredValueVar != null && measuredValueVar.Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.IsLoaded)
+            if (measuredValueVar != null && measuredValueVar.Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
             {
                 double val = measuredValueVar.ValueDbl;
 

@@ -2,13 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using EDD = ZALVAREN.EDDServices;
-using ZALVAREN.EddRuntime;
-using ZALVAREN.EddRuntime.HartCommand;
-using Siemens.Col.Dd.Manager.Dtm;
-using Siemens.Col.Dd.Runtime;
-using Siemens.Col.Dd.Runtime.MemoryAwareClasses;
-using Siemens.Col.Dd.Runtime.StatusMessages;
 using System.Linq;
 
 

@@ -3,19 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.Instance;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.Instance.Protocol;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.Instance.Protocol.Hart;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.Instance.Protocol.ProfiBus;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.Instance.Wizard;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.Instance.Wizard.TypeTables;
-using ZALVAREN.EddDtmSuite.Runtime.DtmSupport;
-using ZALVAREN.EddDtmSuite.Runtime.EnvironmentServices.Interfaces;
-using ZALVAREN.EddDtmSuite.Runtime.EnvironmentServices;
-using ZALVAREN.EddDtmSuite.Runtime.DtmSupport.Generated;
-using ZALVAREN.EddDtmSuite.Runtime.ValueRules;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+using ZALVAREN.EddDtmSuite.Runtime.Variables;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 using System.Text.RegularExpressions;
 
 
@@ -27,15 +17,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     ///  class with all device specific user functions for Pulses
     /// </summary>
     /// 
-    [Guid("BE1E8E04-BBBF-4B11-9556-A9A2EF0025C3")]
-    public class PulsP4Functions : P3FmcwFunctions
+    public partial class PulsP4Functions : P3FmcwFunctions
     {
-        #region Constant
-        /// <summary>
-        /// unit no. to identify user defined units
-        /// </summary>
-        public const int UserDefinedUnitNo = 245;
-        #endregion
         
         #region DTM functions
 
@@ -68,12 +51,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     value = false;
                     if (unitName.Length < 8)
                     {
-                        arg.Variables.GetVariable("NetworkCodeTemp").Status = InstanceVariables.InstanceDataStatusTypes.IDS_Invalid;
+                        arg.Variables.GetVariable("NetworkCodeTemp").Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
                         arg.OutParameter = arg.Dictionary.Text("writerA_sId_240729_142942");
                     }
                     else if (unitName.Length > 20)
                     {
-                        arg.Variables.GetVariable("NetworkCodeTemp").Status = InstanceVariables.InstanceDataStatusTypes.IDS_Invalid;
+                        arg.Variables.GetVariable("NetworkCodeTemp").Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
                         arg.OutParameter = arg.Dictionary.Text("writerA_sId_240729_143217");
                     }
 
@@ -102,12 +85,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 {
                     // A valid code locks the item as valid and not editable, and clears the
                     // message text.
-                    arg.Variables.GetVariable("NetworkCodeTemp").Status = InstanceVariables.InstanceDataStatusTypes.IDS_ValidNotEditable;
+                    arg.Variables.GetVariable("NetworkCodeTemp").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                     arg.OutParameter = "";
                 }
                 else
                 {
-                    arg.Variables.GetVariable("NetworkCodeTemp").Status = InstanceVariables.InstanceDataStatusTypes.IDS_Invalid;
+                    arg.Variables.GetVariable("NetworkCodeTemp").Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
                     arg.OutParameter = arg.Dictionary.Text("writerB_sId_528");
                 }
                 // Modified is set on both the valid and the invalid path, so the host sees the
@@ -155,7 +138,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             ArrayList summaryItemsA = new ArrayList();
             AssistantSummaryItem item = new AssistantSummaryItem();
 
-            item.ItemType = GenericSummaryItemBase.SummaryType.SummaryGroupHeader;
+            item.ItemType = AssistantSummaryItem.SummaryType.Caption;
             item.Label = arg.Dictionary.Text("3501");//Abgleich
             summaryItemsA.Add(item);
             // The same format info is used for both adjustment values, so max and min show the
@@ -163,19 +146,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             int formatInfo = FormatInfoDeviceUnitExtended(arg);
             string unit = unitList.Unit((int)arg.Variables.GetVariable("DeviceUnits_PhysicalValueUnit").ValueInt);
             item = new AssistantSummaryItem();
-            item.ItemType = GenericSummaryItemBase.SummaryType.SummaryItem;
+            item.ItemType = AssistantSummaryItem.SummaryType.Value;
             item.Label = arg.Dictionary.Text("e3");
             item.Value = GetFormatedValue(arg.Variables.GetVariable("Level_AdjustmentData_MaxPhysicalValue").ValueDbl, formatInfo)  + " " + unit;
             summaryItemsA.Add(item);
             item = new AssistantSummaryItem();
-            item.ItemType = GenericSummaryItemBase.SummaryType.SummaryItem;
+            item.ItemType = AssistantSummaryItem.SummaryType.Value;
             item.Label = arg.Dictionary.Text("e4");
             item.Value = GetFormatedValue(arg.Variables.GetVariable("Level_AdjustmentData_MinPhysicalValue").ValueDbl, formatInfo)  + " " + unit;
             summaryItemsA.Add(item);
 
 
             item = new AssistantSummaryItem();
-            item.ItemType = GenericSummaryItemBase.SummaryType.SummaryGroupHeader;
+            item.ItemType = AssistantSummaryItem.SummaryType.Caption;
             item.Label = arg.Dictionary.Text("3904");//Skalierung(Füllstand)
             summaryItemsA.Add(item);
 
@@ -187,42 +170,42 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if (IsPa(arg))
             {//profiBUS
                 item = new AssistantSummaryItem();
-                item.ItemType = GenericSummaryItemBase.SummaryType.SummaryItem;
+                item.ItemType = AssistantSummaryItem.SummaryType.Value;
                 item.Label = arg.Dictionary.Text("3903");//Wert
                 Parameter param = arg.ParameterList.Items.GetItemByName("PA_FB1_Channel_Channel");
                 item.Value = DocumentationUtil.FormattedVariableValue("PA_FB1_Channel_Channel", arg.Context, arg.Variables, param, arg.Dictionary, arg.BlockNo);
                 summaryItemsA.Add(item);
                 item = new AssistantSummaryItem();
-                item.ItemType = GenericSummaryItemBase.SummaryType.SummaryItem;
+                item.ItemType = AssistantSummaryItem.SummaryType.Value;
                 item.Label = arg.Dictionary.Text("2227");//Skala unten
                 param = arg.ParameterList.Items.GetItemByName("PA_FB1_PVScale_LoScale");
                 item.Value = DocumentationUtil.FormattedVariableValue("PA_FB1_PVScale_LoScale", arg.Context, arg.Variables, param, arg.Dictionary, arg.BlockNo);
                 summaryItemsA.Add(item);
                 item = new AssistantSummaryItem();
-                item.ItemType = GenericSummaryItemBase.SummaryType.SummaryItem;
+                item.ItemType = AssistantSummaryItem.SummaryType.Value;
                 item.Label = arg.Dictionary.Text("2228");//Skala oben
                 param = arg.ParameterList.Items.GetItemByName("PA_FB1_PVScale_HiScale");
                 item.Value = DocumentationUtil.FormattedVariableValue("PA_FB1_PVScale_HiScale", arg.Context, arg.Variables, param, arg.Dictionary, arg.BlockNo);
                 summaryItemsA.Add(item);
                 item = new AssistantSummaryItem();
-                item.ItemType = GenericSummaryItemBase.SummaryType.SummaryItem;
+                item.ItemType = AssistantSummaryItem.SummaryType.Value;
                 item.Label = arg.Dictionary.Text("writerB_sId_319");//Einheit
                 item.Value = unitList.Unit((int)arg.Variables.GetVariable("PA_FB1_OutScale_UnitCode").ValueInt);
                 summaryItemsA.Add(item);
                 item = new AssistantSummaryItem();
-                item.ItemType = GenericSummaryItemBase.SummaryType.SummaryItem;
+                item.ItemType = AssistantSummaryItem.SummaryType.Value;
                 item.Label = arg.Dictionary.Text("writerC_sId_490");//Dezimalstellen
                 param = arg.ParameterList.Items.GetItemByName("PA_FB1_OutScale_DecPoint");
                 item.Value = DocumentationUtil.FormattedVariableValue("PA_FB1_OutScale_DecPoint", arg.Context, arg.Variables, param, arg.Dictionary, arg.BlockNo);
                 summaryItemsA.Add(item);
                 item = new AssistantSummaryItem();
-                item.ItemType = GenericSummaryItemBase.SummaryType.SummaryItem;
+                item.ItemType = AssistantSummaryItem.SummaryType.Value;
                 item.Label = arg.Dictionary.Text("2229");//Skala unten
                 param = arg.ParameterList.Items.GetItemByName("PA_FB1_OutScale_LoScale");
                 item.Value = DocumentationUtil.FormattedVariableValue("PA_FB1_OutScale_LoScale", arg.Context, arg.Variables, param, arg.Dictionary, arg.BlockNo);
                 summaryItemsA.Add(item);
                 item = new AssistantSummaryItem();
-                item.ItemType = GenericSummaryItemBase.SummaryType.SummaryItem;
+                item.ItemType = AssistantSummaryItem.SummaryType.Value;
                 item.Label = arg.Dictionary.Text("2230");//Skala oben
                 param = arg.ParameterList.Items.GetItemByName("PA_FB1_OutScale_HiScale");
                 item.Value = DocumentationUtil.FormattedVariableValue("PA_FB1_OutScale_HiScale", arg.Context, arg.Variables, param, arg.Dictionary, arg.BlockNo);
@@ -231,24 +214,24 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             else
             {//hart
                 item = new AssistantSummaryItem();
-                item.ItemType = GenericSummaryItemBase.SummaryType.SummaryItem;
+                item.ItemType = AssistantSummaryItem.SummaryType.Value;
                 item.Label = arg.Dictionary.Text("2607");//EInheit
                 item.Value = unitList.Unit((int)arg.Variables.GetVariable("Level_Scaling_ScalingUnit").ValueInt);
                 summaryItemsA.Add(item);
                 item = new AssistantSummaryItem();
-                item.ItemType = GenericSummaryItemBase.SummaryType.SummaryItem;
+                item.ItemType = AssistantSummaryItem.SummaryType.Value;
                 item.Label = arg.Dictionary.Text("4616");//Dezimal
                 Parameter param = arg.ParameterList.Items.GetItemByName("Level_Scaling_DecimalPlacesDisplay");
                 item.Value = DocumentationUtil.FormattedVariableValue("Level_Scaling_DecimalPlacesDisplay", arg.Context, arg.Variables, param, arg.Dictionary, arg.BlockNo);
                 summaryItemsA.Add(item);
                 item = new AssistantSummaryItem();
-                item.ItemType = GenericSummaryItemBase.SummaryType.SummaryItem;
+                item.ItemType = AssistantSummaryItem.SummaryType.Value;
                 item.Label = arg.Dictionary.Text("2624");//Oben
                 param = arg.ParameterList.Items.GetItemByName("Level_Scaling_MaxScaledValue");
                 item.Value = DocumentationUtil.FormattedVariableValue("Level_Scaling_MaxScaledValue", arg.Context, arg.Variables, param, arg.Dictionary, arg.BlockNo);
                 summaryItemsA.Add(item);
                 item = new AssistantSummaryItem();
-                item.ItemType = GenericSummaryItemBase.SummaryType.SummaryItem;
+                item.ItemType = AssistantSummaryItem.SummaryType.Value;
                 item.Label = arg.Dictionary.Text("2623");//Unten
                 param = arg.ParameterList.Items.GetItemByName("Level_Scaling_MinScaledValue");
                 item.Value = DocumentationUtil.FormattedVariableValue("Level_Scaling_MinScaledValue", arg.Context, arg.Variables, param, arg.Dictionary, arg.BlockNo);
@@ -283,10 +266,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // display languages, whatever their firmware version.
             switch (subDevId.BusType)
             {
-                case ZalvarenSubDeviceId.BusTypes.BT_Profibus:
-                case ZalvarenSubDeviceId.BusTypes.BT_FoundationFieldbus:
-                case ZalvarenSubDeviceId.BusTypes.BT_Modbus:
-                case ZalvarenSubDeviceId.BusTypes.BT_Profinet:
+                case ZalvarenSubDeviceId.BusTypes.pb:
+                case ZalvarenSubDeviceId.BusTypes.ff:
+                case ZalvarenSubDeviceId.BusTypes.modbus:
+                case ZalvarenSubDeviceId.BusTypes.profinet:
                     return true;
                 default:
                     {
@@ -313,10 +296,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             ZalvarenSubDeviceId subDevId = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
             switch (subDevId.BusType)
             {
-                case ZalvarenSubDeviceId.BusTypes.BT_Profibus:
-                case ZalvarenSubDeviceId.BusTypes.BT_FoundationFieldbus:
-                case ZalvarenSubDeviceId.BusTypes.BT_Modbus:
-                case ZalvarenSubDeviceId.BusTypes.BT_Profinet:
+                case ZalvarenSubDeviceId.BusTypes.pb:
+                case ZalvarenSubDeviceId.BusTypes.ff:
+                case ZalvarenSubDeviceId.BusTypes.modbus:
+                case ZalvarenSubDeviceId.BusTypes.profinet:
                     return true;
                 default:
                     {

@@ -3,11 +3,10 @@ using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
-    [System.Runtime.InteropServices.Guid("BE1E8E04-BBBF-4B11-9556-A9A2EF0025C3")]
     // DO NOT ADD ANY ADDITIONAL NAMESPACES THAT ARE NOT COVERED BY THE SANDBOX RESTRICTIONS AND ARE NOT PART OF THE .NET FRAMEWORK!!
     // YOU SHOULD ALSO NOT ADD IMPLEMENTATIONS OF INTERFACES IN THIS FILE!!!
 
-    public class PulsP4Functions : P3FmcwFunctions
+    public partial class PulsP4Functions : P3FmcwFunctions
     {
         #region Setup Assist
 

@@ -1,12 +1,6 @@
 using System.Collections.Generic;
 
-using ZALVAREN.EddDtmSuite.Runtime.Base;
 using ZALVAREN.EddDtmSuite.Runtime.Communication;
-using ZALVAREN.EddDtmSuite.Runtime.Hart;
-using ZALVAREN.EddDtmSuite.Runtime.Hart.CommandTree.Hart;
-using ZALVAREN.EddDtmSuite.Runtime.Hart.CommandTree.Hcf.EddParser;
-using ZALVAREN.EddDtmSuite.Runtime.Levels.Function;
-using ZALVAREN.EddDtmSuite.Runtime.Typen;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
@@ -279,7 +273,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // The field is shown when daylight saving is enabled, when the value was not read from
             // the device (for example offline), or in service mode.
             return arg.Variables.GetVariable("DaylightSaving_Enabled").ValueInt == 1 || 
-                   arg.Variables.GetVariable("DaylightSaving_Enabled").Status != ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.ReadFromDevice || IsZalvarenService(arg);
+                   arg.Variables.GetVariable("DaylightSaving_Enabled").Status != ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded || IsZalvarenService(arg);
         }
 
         //-----------------------------------------------------------------------------------------------------
@@ -357,7 +351,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             // Editing is allowed only while DeviceName was not read from the device. The status of
             // this one variable stands in for the state of the whole page.
-            return arg.Variables.GetVariable("DeviceName").Status != ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.ReadFromDevice;
+            return arg.Variables.GetVariable("DeviceName").Status != ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
         }
 
 
@@ -401,7 +395,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // off, and only if that value was read from the device. An offline or not-yet-read
             // value therefore locks the field.
             return arg.Variables.GetVariable("APL_Protocols_Profinet").ValueInt == 0 
-                && arg.Variables.GetVariable("APL_Protocols_Profinet").Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.ReadFromDevice;
+                && arg.Variables.GetVariable("APL_Protocols_Profinet").Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
         }
 
         //-----------------------------------------------------------------------------------------------------
@@ -416,7 +410,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // This is the mirror of AplProtocolsDhcpEnabled. Change the two together so the mutual
             // lock holds.
             return arg.Variables.GetVariable("APL_Protocols_DHCP").ValueInt == 0 
-                && arg.Variables.GetVariable("APL_Protocols_DHCP").Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.ReadFromDevice;
+                && arg.Variables.GetVariable("APL_Protocols_DHCP").Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
         }
 
         //-----------------------------------------------------------------------------------------------------

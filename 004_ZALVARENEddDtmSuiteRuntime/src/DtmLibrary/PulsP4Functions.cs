@@ -1,19 +1,19 @@
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
     using DeviceDescription;
-    using DtmContext;
+    using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
     using GUI;
     using Tank;
     using System.Collections.Generic;
     using System.Linq;
     using System.Runtime.InteropServices;
-    using Variables.InstanceVariables;
+    using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 
     /// <summary>
     /// Puls P4 Functions
     /// </summary>
     [Guid("BE1E8E04-BBBF-4B11-9556-A9A2EF0025C3")]
-    public class PulsP4Functions : P3FmcwFunctions
+    public partial class PulsP4Functions : P3FmcwFunctions
     {
         /// <summary>
         /// Id des Usereinheit
@@ -279,7 +279,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // Marking the variable Changed makes the fallback count as a user edit, not just a
                 // shown value. The written code is the HART code 45 as it stands.
                 arg.Variables.GetVariable("DeviceUnits_PhysicalValueUnit").ValueInt = 45; // m
-                arg.Variables.GetVariable("DeviceUnits_PhysicalValueUnit").Status = InstanceDataStatusTypes.Changed;
+                arg.Variables.GetVariable("DeviceUnits_PhysicalValueUnit").Status = InstanceDataStatusTypes.validModified;
             }
 
             return list;

@@ -1,6 +1,5 @@
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
-    using SystemFunctions;
 
     /// <summary>
     /// PulsP4 functions
@@ -32,14 +31,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public override SelectionList LinAssistLinSelectionList(DtmMethodArgument arg)
         {
             SelectionList selectionList = new SelectionList();
-            // The key is the LinAssistMode value as text, which PrePageActionLinAssistLinSelection
+            // The key is the LinSelectionPara value as text, which PrePageActionLinAssistLinSelection
             // casts back; renumbering the enum changes stored selections. Each label is a title
             // and a description joined by a line break.
-            selectionList.Items.AddExt(new SelctionListItem(((int)LinAssistMode.Tankcalculation).ToString(), arg.Dictionary.Text("devA_sId_130313_134222") + "\n" + arg.Dictionary.Text("devA_sId_130313_135713")), new BoolFunction(LinAssistModeTankCalculationEnabled), arg);
-            selectionList.Items.AddExt(new SelctionListItem(((int)LinAssistMode.OfflineTable).ToString(), arg.Dictionary.Text("DevB_sId_180921_145913") + "\n" + arg.Dictionary.Text("DevB_sId_190517_131934")), new BoolFunction(LinAssistModeOfflineTableEnabled), arg);
-            selectionList.Items.AddExt(new SelctionListItem(((int)LinAssistMode.OnlineTable).ToString(), arg.Dictionary.Text("devA_sId_130313_135445") + "\n" + arg.Dictionary.Text("DevB_sId_190517_131726")), new BoolFunction(LinAssistModeOnlineTableEnabled), arg);
-            selectionList.Items.AddExt(new SelctionListItem(((int)LinAssistMode.ImportTable).ToString(), arg.Dictionary.Text("devF_vdsID_271") + "\n" + arg.Dictionary.Text("DevB_sId_190517_131546")), new BoolFunction(LinAssistModeImportTableEnabled), arg);
-            selectionList.Items.AddExt(new SelctionListItem(((int)LinAssistMode.FlowCurve).ToString(), arg.Dictionary.Text("10123") + "\n" + arg.Dictionary.Text("DevB_sId_190517_133255")), new BoolFunction(LinAssistModeFlowCurveEnabled), arg);
+            selectionList.Items.AddExt(new SelctionListItem(((int)LinSelectionPara.TankCalculation).ToString(), arg.Dictionary.Text("devA_sId_130313_134222") + "\n" + arg.Dictionary.Text("devA_sId_130313_135713")), new BoolFunction(LinAssistModeTankCalculationEnabled), arg);
+            selectionList.Items.AddExt(new SelctionListItem(((int)LinSelectionPara.OfflineTable).ToString(), arg.Dictionary.Text("DevB_sId_180921_145913") + "\n" + arg.Dictionary.Text("DevB_sId_190517_131934")), new BoolFunction(LinAssistModeOfflineTableEnabled), arg);
+            selectionList.Items.AddExt(new SelctionListItem(((int)LinSelectionPara.OnlineTable).ToString(), arg.Dictionary.Text("devA_sId_130313_135445") + "\n" + arg.Dictionary.Text("DevB_sId_190517_131726")), new BoolFunction(LinAssistModeOnlineTableEnabled), arg);
+            selectionList.Items.AddExt(new SelctionListItem(((int)LinSelectionPara.ImportTable).ToString(), arg.Dictionary.Text("devF_vdsID_271") + "\n" + arg.Dictionary.Text("DevB_sId_190517_131546")), new BoolFunction(LinAssistModeImportTableEnabled), arg);
+            selectionList.Items.AddExt(new SelctionListItem(((int)LinSelectionPara.FlowCurve).ToString(), arg.Dictionary.Text("10123") + "\n" + arg.Dictionary.Text("DevB_sId_190517_133255")), new BoolFunction(LinAssistModeFlowCurveEnabled), arg);
             // Each entry carries a BoolFunction that decides its visibility; FilterVisibleItems
             // drops disabled entries unless GenerateMaxEnumList asks for the full list, so the
             // export still sees every mode.
@@ -63,23 +62,23 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             LinearizationDataStorageV2 storage = new LinearizationDataStorageV2(arg);
             storage.ReadVariablesFromLinearizationDocu();
 
-            // The stored selection is cast straight to LinAssistMode; a value outside the enum
+            // The stored selection is cast straight to LinSelectionPara; a value outside the enum
             // matches no case, so LinAssist_Gauge_Mode stays at the 0 set above.
-            LinAssistMode mode = (LinAssistMode)arg.Variables.GetVariable("LinAssist_LinSelection").ValueInt;
+            LinSelectionPara mode = (LinSelectionPara)arg.Variables.GetVariable("LinAssist_LinSelection").ValueInt;
             switch (mode)
             {
-                case LinAssistMode.Tankcalculation:
+                case LinSelectionPara.TankCalculation:
                     break;
-                case LinAssistMode.FlowCurve:
+                case LinSelectionPara.FlowCurve:
                     break;
-                case LinAssistMode.OfflineTable:
+                case LinSelectionPara.OfflineTable:
                     break;
-                case LinAssistMode.OnlineTable:
+                case LinSelectionPara.OnlineTable:
                     // Only the online table records values from the running gauge, so it is the
                     // one mode that switches LinAssist_Gauge_Mode on.
                     arg.Variables.GetVariable("LinAssist_Gauge_Mode").ValueInt = 1; 
                     break;
-                case LinAssistMode.ImportTable:
+                case LinSelectionPara.ImportTable:
                     break;
             }
         }

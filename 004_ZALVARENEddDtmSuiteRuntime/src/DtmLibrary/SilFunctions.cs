@@ -160,7 +160,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary { //  if you want to use your 
         public static bool SilDownloadQuestion(DtmMethodArgument arg) {
             // The warning icon and Button2 as the default make No the preselected choice, so
             // pressing Enter does not continue the download.
-            ZALVAREN.EddDtmSuite.Runtime.VvoMessageBox.VvoDialogResult result = arg.Context.VvoFdtMessageBox(arg.Dictionary.Text("UserC_sId_120418_084419"), Runtime.VvoMessageBox.VvoMessageBoxButtons.YesNo, Runtime.VvoMessageBox.VvoMessageBoxIcon.Warning, Runtime.VvoMessageBox.VvoMessageBoxDefaultButton.Button2);
+            ZALVAREN.EddDtmSuite.Runtime.VvoMessageBox.VvoDialogResult result = arg.Context.VvoFdtMessageBox(arg.Dictionary.Text("UserC_sId_120418_084419"), Runtime.VvoMessageBox.VvoMessageBoxButtons.YesNo, Runtime.VvoMessageBox.VvoMessageBoxIcon.Exclamation, Runtime.VvoMessageBox.VvoMessageBoxDefaultButton.Button2);
             if (result == Runtime.VvoMessageBox.VvoDialogResult.Yes)
                 return true;
             return false;

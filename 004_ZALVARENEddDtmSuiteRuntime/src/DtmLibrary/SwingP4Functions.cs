@@ -7,7 +7,7 @@ using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
-	public class SwingP4Functions : P3Functions
+	public partial class SwingP4Functions : P3Functions
 	{
 		private enum MinMaxSwitchMode
 		{
@@ -1284,7 +1284,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     public bool ConfigurationEnabled(DtmMethodArgument arg)
     {
       // Editing stays possible until the device name has been received from the device once.
-      return (arg.Variables.GetVariable("DeviceName").Status != InstanceVariables.InstanceDataStatusTypes.Received);
+      return (arg.Variables.GetVariable("DeviceName").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded);
     }
 
     [DtmFunction("Unterschiedlicher Stromwerte bei Bedeckt/Unbedeckt für Min-Trockenlaufschutz/Max-Überfüllsicherung"), UsedVariables(new string[1] { "MinMaxSwitch_SwitchSetting" }), UsedFunctions(new string[0] { })]
@@ -2122,7 +2122,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
       {
         // The value is only copied when the measured value has been received from the device.
         // Otherwise the simulation fields keep their old values.
-        if (mv.Status == InstanceVariables.InstanceDataStatusTypes.Received)
+        if (mv.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
         {
           double value = mv.ValueDbl;
           switch (selectionId.ToString())
@@ -2190,7 +2190,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         arg.Variables.GetVariable("CalibrationDate").ValueDbl = 0.0;
       }
       // The status is set to Received even when the date fell back to 0.0.
-      arg.Variables.GetVariable("CalibrationDate").Status = InstanceVariables.InstanceDataStatusTypes.Received;
+      arg.Variables.GetVariable("CalibrationDate").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
     }
 
     [DtmFunction("XML Info für Reset-Job"), UsedVariables(new string[0] { }), UsedFunctions(new string[0] { })]

@@ -1,9 +1,7 @@
 using System;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.Interfaces;
 using System.Collections.Generic;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Table;
-using ZALVAREN.EddDtmSuite.Runtime.OsSpecificFunctionality;
 using System.IO;
 using Newtonsoft.Json;
 using System.Xml.Xsl;
@@ -61,7 +59,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // InterpreteEventDateAsNumber selects the display form. When it is true,
                     // EventDate is shown as a count with an "h" suffix, so 1234 becomes "1234h".
                     // Otherwise the stored time is converted to local time before formatting.
-                    strArr[1] = statusItem.InterpreteEventDateAsNumber ? string.Format("{0}h", statusItem.EventDate) : statusItem.EventDateTime.ToLocalTime().ToShortDateTimeString();
+                    strArr[1] = statusItem.InterpreteEventDateAsNumber ? string.Format("{0}h", statusItem.EventDate) : OsSpecificMethods.ToShortDateTimeString(statusItem.EventDateTime.ToLocalTime());
                     strArr[2] = statusItem.EventTypeString(arg);
 
                     // The status ID and its text are looked up through f, the function set for the
@@ -87,7 +85,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // Parameter and security rows use fixed icon paths under "misc". Status rows
                     // take their icon from the NAMUR device state instead.
                     strArr[0] = Path.Combine("misc", "stift-klein.bmp");
-                    strArr[1] = parameterItem.InterpreteEventDateAsNumber ? string.Format("{0}h", parameterItem.EventDate) : parameterItem.EventDateTime.ToLocalTime().ToShortDateTimeString();
+                    strArr[1] = parameterItem.InterpreteEventDateAsNumber ? string.Format("{0}h", parameterItem.EventDate) : OsSpecificMethods.ToShortDateTimeString(parameterItem.EventDateTime.ToLocalTime());
                     strArr[2] = arg.Dictionary.Text("editor_sId_487");
                     strArr[3] = parameterItem.EventItemChangedBy(arg);
                     strArr[4] = f.GetEventListParameterLabel(arg, parameterItem.Index, parameterItem.SubIndex, transactions, eventListLabels);
@@ -101,7 +99,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     string[] strArr = new string[cols];
                     EventHistorySecurityItem securityItem = evh[i] as EventHistorySecurityItem;
                     strArr[0] = Path.Combine("misc", "dtm-toolbar-icon-sicherheit_16x16.png");
-                    strArr[1] = securityItem.InterpreteEventDateAsNumber ? string.Format("{0}h", securityItem.EventDate) : securityItem.EventDateTime.ToLocalTime().ToShortDateTimeString();
+                    strArr[1] = securityItem.InterpreteEventDateAsNumber ? string.Format("{0}h", securityItem.EventDate) : OsSpecificMethods.ToShortDateTimeString(securityItem.EventDateTime.ToLocalTime());
                     // Security entries have no event-type text, so column 2 stays empty rather
                     // than null.
                     strArr[2] = "";
@@ -1036,6 +1034,88 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             SimulationFrequencyValue = 216,
             SimulationCoverageState = 217,
             SimulationAmplitude1ValuePercent = 218,
+            ActivateWatchdog = 219,
+            Application = 220,
+            ClosedManualFalseEchoList = 221,
+            Commmand_72_150_2182 = 222,
+            CommunicationState = 223,
+            DevInfo = 224,
+            DeviceMode = 225,
+            DeviceStatus = 226,
+            EBO_CHANGE_COUNTER = 227,
+            EBO_DTM_ACTION = 228,
+            EBO_DTM_BUSY = 229,
+            EBO_DTM_CLOSE_REQUEST = 230,
+            EBO_DTM_DATA = 231,
+            EBO_DTM_PACKET_COUNT = 232,
+            EBO_DTM_PACKET_POINTER = 233,
+            EBO_DTM_STATUS = 234,
+            EchoCurveAdditionalDataEntireLevel = 235,
+            EchoCurveAdditionalDataInterfaceLevel = 236,
+            EchoCurveAdditionalDataInterfaceLevelPercent = 237,
+            EventStatus = 238,
+            FalseEchoControl = 239,
+            FalseEchoDetails = 240,
+            FalseEchoFlex = 241,
+            FalseEchoFlexInfo = 242,
+            FalseEchoFunctions = 243,
+            FalseEchoFunctionsP2 = 244,
+            FalseEchoGradient = 245,
+            FalseEchoList = 246,
+            FalseEchoManualSingle = 247,
+            FalseEchoPanelCmds = 248,
+            FalseEchoRegion = 249,
+            FalseEchoUploadInfo = 250,
+            FalseEchos = 251,
+            FdtTypeManagement = 252,
+            FunctionCheckRequired = 253,
+            MainParFl = 254,
+            ManualFalseEchoControl = 255,
+            ManualFalseEchoList = 256,
+            ManualFalseEchoUpload = 257,
+            Measurement = 258,
+            MicrowaveCouplingTestResult = 259,
+            PerformMicrowaveCouplingTest = 260,
+            PhysicalRepresentation = 261,
+            Predefined = 262,
+            ProzessStatus = 263,
+            RangeEchoAttr = 264,
+            ReferencedParameters = 265,
+            S_LIN_ACTION_REQUEST = 266,
+            S_LIN_ADDR_PTR = 267,
+            S_LIN_PACKET_COUNT = 268,
+            S_LIN_PACKET_DATA_REQUEST = 269,
+            S_LIN_STATUS_REQUEST = 270,
+            S_LIN_TRANSMISSION_FINISHED = 271,
+            SdInfo = 272,
+            SignalStatus01 = 273,
+            StartDevice = 274,
+            SwVersions = 275,
+            VVO_STRUCT_AssistData_DataRequest = 276,
+            VVO_STRUCT_AssistData_DataResponse = 277,
+            VVO_STRUCT_AssistData_PacketCount = 278,
+            VVO_STRUCT_AssistData_PacketPointer = 279,
+            VVO_STRUCT_AssistData_ReadData = 280,
+            VVO_STRUCT_AssistData_TransmissionFinished = 281,
+            eeMemory = 282,
+            falseSignalSetFixed = 283,
+            in_dev_txt_field_B = 284,
+            in_dev_txt_field_B_no = 285,
+            in_dev_txt_field_C = 286,
+            in_dev_txt_field_C_no = 287,
+            pSensor = 288,
+            sil = 289,
+            sil_status = 290,
+            useDefaultAddress = 291,
+            vstFalseEchoObject = 292,
+            vvo3Blocking0 = 293,
+            vvo3FalseSignalState = 294,
+            vvo3FalseSignalSuppression = 295,
+            vvoStructIdDisplayUnit = 296,
+            vvoStructIdFalseEchoCheck = 297,
+            vvoStructIdFalseEchoFunctions = 298,
+            vvoStructIdPrimaryFalseEchoFunctions = 299,
+            vvoStructIdSecondaryFalseEchoFunctions = 300,
         }
 
         /// <summary>
@@ -1048,6 +1128,48 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public static int Vvo3IndexNo(Vvo3Struct structure, string deviceTypeId)
         {
             return (int)structure;
+        }
+
+        /// <summary>
+        /// Auswahl im Linearisierungsassistenten (Wert von LinAssist_LinSelection bzw. LinAssistentMode)
+        /// </summary>
+        public enum LinSelectionPara
+        {
+            /// <summary>
+            /// Behälterberechnung
+            /// </summary>
+            TankCalculation = 0,
+            /// <summary>
+            /// Peiltabelle (offline eingegeben)
+            /// </summary>
+            OfflineTable = 1,
+            /// <summary>
+            /// Auslitern (online aufgenommen)
+            /// </summary>
+            OnlineTable = 2,
+            /// <summary>
+            /// Tabelle importieren
+            /// </summary>
+            ImportTable = 3,
+            /// <summary>
+            /// Durchflusskurve
+            /// </summary>
+            FlowCurve = 4,
+        }
+
+        /// <summary>
+        /// Zeichen der Symbolschrift für die Testergebnisse (GetFontIcon)
+        /// </summary>
+        public enum FontIcons
+        {
+            /// <summary>
+            /// Test bestanden
+            /// </summary>
+            IconTestPass = 0xE95E,
+            /// <summary>
+            /// Test nicht bestanden
+            /// </summary>
+            IconTestFail = 0xE995,
         }
 
         /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ZALVAREN.DtmContext;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {

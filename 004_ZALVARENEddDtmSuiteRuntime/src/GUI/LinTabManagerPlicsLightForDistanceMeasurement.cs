@@ -1,11 +1,9 @@
 using System.Collections.Generic;
 using System;
 using System.Linq;
-using ZALVAREN.EddDtmSuite.Runtime.TwiceTheTruth.addons.AvgTable;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
-using ZALVAREN.EddDtmSuite.Runtime.TwiceTheTruth;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {

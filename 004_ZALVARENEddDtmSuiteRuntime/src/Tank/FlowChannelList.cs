@@ -1,6 +1,4 @@
-using ZALVAREN.EddDtmSuite.Resources;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.Functions.Units.Converters;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 {    

@@ -746,7 +746,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
         {
         public PacketCount(DtmContext context) : base(context)
             {
-            StructIndex = P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.NumberPacketsInCurve, context.DeviceTypeId);
+            StructIndex = P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.EchoCurveNumberOfPackages, context.DeviceTypeId);
             RequestData = new CommPacket.VvoStructElement[1];
             // Count is 0 here, set by its field initializer. ReadData picks up the value returned
             // by the device.

@@ -30,7 +30,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
         {
             // The struct index depends on the device type, so the same packet can map to a
             // different index on each device type.
-            this.StructIndex = P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.EchoPacket, context.DeviceTypeId);
+            this.StructIndex = P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.EchoCurveRead, context.DeviceTypeId);
 
             // Element order sets the field order of the struct: packet number first, then the data
             // bytes.
@@ -74,7 +74,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
             : base(context)
         {
             // The index is looked up per device type, like the echo packet read.
-            this.StructIndex = P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.EchoTransferFinished, context.DeviceTypeId);
+            this.StructIndex = P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.EchoCurveTransmissionFinished, context.DeviceTypeId);
           
             RequestData = new CommPacket.VvoStructElement[1];
 

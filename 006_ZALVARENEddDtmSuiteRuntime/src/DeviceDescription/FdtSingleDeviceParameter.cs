@@ -8,11 +8,8 @@ using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
-using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.Enum;
-using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.Structs;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML;
 
-using ZALVAREN.EddDtmSuite.Runtime.Device;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 

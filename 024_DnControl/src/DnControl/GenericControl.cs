@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls;
 using MelravexVbCallback;
-using MELRAVEX.EddDtmSuite.Runtime;
+using VVO.EddDtmSuite.Runtime;
 using Jigfdt.Fdt100;
 
 namespace DnControl
@@ -40,6 +40,17 @@ namespace DnControl
         private IDtm dtm = null;
 
         private VbGuiCallbackObjectClass vbCallback;
+
+        /// <summary>
+        /// The callback object hands the init and release messages back to this control, so the
+        /// screen is built and released on the control's side.
+        /// </summary>
+        public GenericControl()
+        {
+            InitializeComponent();
+            vbCallback = new VbGuiCallbackObjectClass();
+            vbCallback.CallbackEvent += new CallbackEventHandler(vbCallback_CallbackEvent);
+        }
 
         /// <summary>
         /// Child and components are released only when disposing is true; on the finalizer path
@@ -173,6 +184,14 @@ namespace DnControl
             Debug.WriteLine("-Init", "GenericControl");
             return res;
         }
+        /// <summary>
+        /// The screen's caption becomes the caption of this control.
+        /// </summary>
+        private void child_TextChanged(object sender, EventArgs e)
+        {
+            this.Text = child.Text;
+        }
+
         /// <summary>
         /// Needs the child created by InitInvoke; the result is whatever the child returns.
         /// </summary>

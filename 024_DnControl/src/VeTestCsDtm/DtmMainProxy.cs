@@ -2,7 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using ZALVAREN;
 using ZALVAREN.EddDtmSuite.Runtime;
-using MELRAVEX.EddDtmSuite.Runtime;
+using VVO.EddDtmSuite.Runtime;
 using Jigfdt.Fdt100;
 using Jigfdt.COMInterop;
 using System.Diagnostics;
@@ -16,7 +16,7 @@ namespace VeTestCsDtm
     /// throws InvalidCastException to the caller.
     /// </summary>
     [GuidAttribute("EBC7C9CD-96F4-3367-B2AC-E947368FD962")]
-    public class DtmMainProxy : MarshalByRefObject, IDtm, IDtmInformation, IFdtEvents, IDtmParameter, IDtmOnlineParameter, IDtmChannel, IDtmActiveXInformation, UCOMIPersist, UCOMIPersistPropertyBag, UCOMIPersistStreamInit, IDtmBo, IDtmOnlineDiagnosis, IDtmDocumentation, IDtmSingleDeviceDataAccess, IDtmSingleInstanceDataAccess, IDtm2, IDtmInformation2, IDtmDiagnosis, IDtmHardwareIdentification
+    public class DtmMainProxy : MarshalByRefObject, IDtm, IDtmInformation, IFdtEvents, IDtmParameter, IDtmOnlineParameter, IDtmChannel, IDtmActiveXInformation, UCOMIPersist, UCOMIPersistPropertyBag, UCOMIPersistStreamInit, IDtmBo, IDtmCore, IDtmOnlineDiagnosis, IDtmDocumentation, IDtmSingleDeviceDataAccess, IDtmSingleInstanceDataAccess, IDtm2, IDtmInformation2, IDtmDiagnosis, IDtmHardwareIdentification
     {
         private DtmBo        bo              = null;
         private IDtm         dtm             = null;
@@ -432,7 +432,7 @@ namespace VeTestCsDtm
             return dtmBo.CallbackMessageString(messageType, messageData);
         }
 
-        public bool CallbackRegisterGui(string invokeId, string applicationId, MELRAVEX.EddDtmSuite.Runtime.IDtmGui control)
+        public bool CallbackRegisterGui(string invokeId, string applicationId, VVO.EddDtmSuite.Runtime.IDtmGui control)
         {
             Debug.Write("DtmMainProxy::RegisterGui "+invokeId);
             return dtmBo.CallbackRegisterGui(invokeId, applicationId, control);
@@ -443,6 +443,21 @@ namespace VeTestCsDtm
             Debug.Write("DtmMainProxy::UnRegisterGui");
             bool result =  dtmBo.CallbackUnRegisterGui(invokeId);
             return result;
+        }
+        #endregion
+        #region IDtmCore Member
+
+        /// <summary>
+        /// A control's private message goes to the engine as a callback message; before Init the
+        /// answer is an empty string.
+        /// </summary>
+        public string SendPrivateMessage(string messageType, string messageData)
+        {
+            if (dtmBo != null)
+            {
+                return dtmBo.CallbackMessageString(messageType, messageData);
+            }
+            return "";
         }
         #endregion
         #region IDtmOnlineDiagnosis

@@ -231,7 +231,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.TableActions
             }
             // Marks the data set as changed and not yet persisted, so the reset is saved with the
             // device data.
-            arg.Variables.ProvDataSetState = InstanceVariables.InstanceDataStatusTypes.InstanceDataStatusTypeAdded;
+            arg.Variables.ProvDataSetState = InstanceVariables.InstanceDataStatusTypes.validModified;
             arg.Variables.Persistent = 0;
         }
         

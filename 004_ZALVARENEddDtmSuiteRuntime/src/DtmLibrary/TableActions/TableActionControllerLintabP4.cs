@@ -165,7 +165,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.TableActions
                 messagebox?.Invoke(arg.Dictionary.Text("6451"), arg.Dictionary.Text("3337"), "ok", null);
             }
             // Marks the data set as changed offline even when nothing was imported.
-            arg.Variables.ProvDataSetState = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.ModifiedOffline;
+            arg.Variables.ProvDataSetState = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified;
             arg.Variables.Persistent = 0;
         }
 
@@ -249,7 +249,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.TableActions
                     arrayY.SetOfflineChanged();
                 }
             }
-            arg.Variables.ProvDataSetState = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.ModifiedOffline;
+            arg.Variables.ProvDataSetState = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified;
             arg.Variables.Persistent = 0;
         }
 
@@ -271,7 +271,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.TableActions
                     arrayY.SetOfflineChanged();
                 }
             }
-            arg.Variables.ProvDataSetState = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.ModifiedOffline;
+            arg.Variables.ProvDataSetState = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified;
             arg.Variables.Persistent = 0;
         }
 
