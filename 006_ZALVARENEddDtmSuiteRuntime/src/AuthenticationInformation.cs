@@ -263,7 +263,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             InstanceVariable var = devData.GetVariable("BlePinDialogMessage");
             if (var == null)
             {
-                var = new InstanceVariable("BlePinDialogMessage", InstanceVariables.InstanceDataTypes.String);
+                var = new InstanceVariable("BlePinDialogMessage", InstanceVariables.InstanceDataTypes.Ascii);
                 devData.Variables.Add(var);
             }
             var.ValueStr = csrBlePinData;

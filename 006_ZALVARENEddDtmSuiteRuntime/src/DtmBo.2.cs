@@ -703,7 +703,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             // Failing the schema check gives an empty string, not an error. A parse error is
             // reported, but the unfinished XML is still returned.
-            string tmp = deviceInfos.GetXmlStructure(context.DtmPath, context.DtmVersion, context.DtmDate, context.Fdt121Frame, context.DtmProgId);
+            string tmp = VvoDeviceTypeInfoFunctions.GetXmlStructure(deviceInfos, context.DtmPath, context.DtmVersion, context.DtmDate, context.Fdt121Frame, context.DtmProgId);
 
             FdtXmlDocument doc = new FdtXmlDocument(tmp);
             isAllowed = XmlSchemaCheck.CheckXmlInformationSchema(doc);
@@ -738,7 +738,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     XmlElement xeContainerEle = (XmlElement)Item;
                     XmlElement xeVersionEle = (XmlElement)xeContainerEle.SelectSingleNode("fdt:VersionInformation", deviceTypeList.NamespaceManager);
                     VvoDeviceTypeInfo info = deviceInfos.Items.GetItemByName( xeVersionEle.Attributes.GetNamedItem("name").Value);
-                    info.CompleteXmlDocument(xeContainerEle, deviceTypeList.NamespaceManager, text, dtmPath, useDtmInfoTypeDescriptorText);
+                    VvoDeviceTypeInfoFunctions.CompleteXmlDocument(info, xeContainerEle, deviceTypeList.NamespaceManager, text, dtmPath, useDtmInfoTypeDescriptorText);
                 }
             }
             catch
@@ -874,7 +874,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 FdtXmlDocument doc = new FdtXmlDocument(tmp);
                 FdtXmlElement node = doc.SelectSingleElement("x:FDT/fdt:DtmDeviceType");
 
-                thisDeviceInfo.CompleteXmlDocument(node.Element, doc.NamespaceManager, dictionary, context.DtmPath, context.SpecificFunctionContext.StartOptions.UseDtmInfoTypeDescriptorText);
+                VvoDeviceTypeInfoFunctions.CompleteXmlDocument(thisDeviceInfo, node.Element, doc.NamespaceManager, dictionary, context.DtmPath, context.SpecificFunctionContext.StartOptions.UseDtmInfoTypeDescriptorText);
                 tmp = doc.Document.OuterXml;
             } catch {}
             return tmp;

@@ -15,7 +15,7 @@ using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation;
 using ZALVAREN.EddDtmSuite.Runtime.PictureGeneration;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation.LocalTimeEvents;
+using static ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation.LocalTimeEvents;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
@@ -457,46 +457,46 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // • Complete output of all labels of the ‘CommunicationState’ and 
                 // ‘EventListDescription’ elements
                 // • Listing all pictures of the device data files (into a subfolder Pictures). ..."
-               ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.EventListLabels listLabels = Variables.VariableHandling.LoadEventListLabels(context);
-               ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SelectionLists enumLists = Variables.VariableHandling.LoadEventListEnums(context);
-               ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Pages pages = Variables.VariableHandling.LoadNavigationPages(context.DeviceTypeId, context);
-               ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Treenodes treenodes = Variables.VariableHandling.LoadNavigationNodesTree(context.DeviceTypeId, context);
+               ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.EventListLabels listLabels = VariableHandling.LoadEventListLabels(context);
+               ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SelectionLists enumLists = VariableHandling.LoadEventListEnums(context);
+               ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Pages pages = VariableHandling.LoadNavigationPages(context.DeviceTypeId, context);
+               ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Treenodes treenodes = VariableHandling.LoadNavigationNodesTree(context.DeviceTypeId, context);
              ZALVAREN.EddDtmSuite.Runtime.PictureGeneration.SensorDocumentation.DtmPicturePath = context.DtmPicturePath;
              // The offline device data is the default source. The cases below that need live
              // values set up the environment again with onlineData.
              documentation.SetEnvironmentDeviceDocumentation(this.devData, this.parList,this.transactionsList, this.context, this.dictionary,
-                       pages, treenodes, listLabels, enumLists, false, SensorDocumentation.PictureGenerator, PrintSelection.printAll, thisDeviceInfo, null);
+                       pages, treenodes, listLabels, enumLists, false, SensorDocumentation.PictureGenerator, PrintSelection.Default, thisDeviceInfo, null);
                 switch (iFunctionID)
                 {
-                    case DtmFunctions.FunctionID.GetDocumentation:      // in diesem Fall werden die Geräteparameter ausgewertet
+                    case DtmFunctions.FunctionID.fdtOfflineParameterize:      // in diesem Fall werden die Geräteparameter ausgewertet
                         documentation.GenerateDocumentation("");
                         break;
-                    case DtmFunctions.FunctionID.StartComplete:         // in diesem Fall müssen online-Parameter ausgewertet werden
+                    case DtmFunctions.FunctionID.fdtOnlineParameterize:         // in diesem Fall müssen online-Parameter ausgewertet werden
                         documentation.SetEnvironmentDeviceDocumentation(this.onlineData, this.parList,this.transactionsList, this.context, this.dictionary,
                                                                      pages, treenodes, listLabels, enumLists, false,
-                                                                     SensorDocumentation.PictureGenerator, PrintSelection.printAll, thisDeviceInfo, null);
+                                                                     SensorDocumentation.PictureGenerator, PrintSelection.Default, thisDeviceInfo, null);
                         documentation.GenerateDocumentation("");
                         break;
-                    case DtmFunctions.FunctionID.IDtmDocumentation_GetMeasuredValuesDocumentation:
+                    case DtmFunctions.FunctionID.fdtObserve:
                         // Here the device info argument is null, whereas the other setups pass
                         // thisDeviceInfo.
                         documentation.SetEnvironmentDeviceDocumentation(this.onlineData, this.parList, this.transactionsList, this.context, this.dictionary,
                                                                      pages, treenodes, listLabels, enumLists, false,
-                                                                     SensorDocumentation.PictureGenerator, PrintSelection.printAll, null, null);
+                                                                     SensorDocumentation.PictureGenerator, PrintSelection.Default, null, null);
                         documentation.GenerateMeasValuesDocumentation(this.xeDynamicValues, this.thisDeviceInfo);
                         break;
-                    case DtmFunctions.FunctionID.IDtmDocumentation_GetDiagnosisDocumentation:
+                    case DtmFunctions.FunctionID.fdtDiagnosis:
                         documentation.GenerateDiagnosisDocumentation(this.xeDynamicValues, this.thisDeviceInfo, this.onlineData);
                         break;
-                    case DtmFunctions.FunctionID.IDtmDocumentation_GetConfigurationDocumentation:
+                    case DtmFunctions.FunctionID.fdtConfiguration:
                         documentation.GenerateConfigurationDocumentation(this.xeDynamicValues, this.thisDeviceInfo);
                         break;
                     // The information and miscellaneous requests generate nothing extra. They
                     // still return whatever GetDocumentation produces from the environment set
                     // above.
-                    case DtmFunctions.FunctionID.IDtmDocumentation_GetInformationDocumentation:
+                    case DtmFunctions.FunctionID.fdtIdentify:
                         break;
-                    case DtmFunctions.FunctionID.IDtmDocumentation_GetMiscellaneousDocumentation:
+                    case DtmFunctions.FunctionID.fdtAssetManagement:
                         break;
                 }
                 sReturn = documentation.GetDocumentation(functionCall, false);

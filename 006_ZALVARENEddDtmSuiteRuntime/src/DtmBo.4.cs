@@ -105,11 +105,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // Any value other than "0" selects the service user.
                     if (messageData != "0")
                     {
-                        context.DtmUser = DtmContext.DtmUsers.ServiceUser;
+                        context.DtmUser = DtmContext.DtmUsers.ServiceEbene1;
                     }
                     else
                     {
-                        context.DtmUser = DtmContext.DtmUsers.NormalUser;
+                        context.DtmUser = DtmContext.DtmUsers.Kunde;
                     }
 
                     sendContextChanged();
@@ -182,11 +182,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // off.
                     if (messageData == "True")
                     {
-                        context.ServiceRecordState = DtmContext.ServiceRecordStates.On;
+                        context.ServiceRecordState = DtmContext.ServiceRecordStates.online;
                     }
                     else
                     {
-                        context.ServiceRecordState = DtmContext.ServiceRecordStates.Off;
+                        context.ServiceRecordState = DtmContext.ServiceRecordStates.offline;
                     }
 
                     sendContextChanged();
@@ -545,9 +545,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 case "IVVOParent_VVOFunction_open_update_ui":
                     if( P3Functions.IsApl(context.DeviceTypeId) )
-                        FdtUiFunctions.ShowFdtUi(DtmFunctions.FunctionID.ALTISPECIFICUPDATE, context);
+                        FdtUiFunctions.ShowFdtUi(DtmFunctions.FunctionID.zalvarenDeviceUpdateApl, context);
                     else
-                        FdtUiFunctions.ShowFdtUi(DtmFunctions.FunctionID.UPDATE, context);
+                        FdtUiFunctions.ShowFdtUi(DtmFunctions.FunctionID.zalvarenDeviceUpdate, context);
                     break;
 
                     // Scan & add children (child = scan & add device/dtm in the bus/network)
@@ -590,7 +590,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // PROTRAC field devices are recognized by measuring type before the table of
                     // device type ids is consulted.
                     ZalvarenSubDeviceId vsDeviceId = new ZalvarenSubDeviceId(context.DeviceTypeId);
-                    if (vsDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.ProtracFieldDevice)
+                    if (vsDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
                     {
                         return "PROTRAC_BUS";
                     }

@@ -19,7 +19,6 @@ using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 
-using ChannelStateEnum = VVO.EddDtmSuite.Runtime.SpecialFunctions.ChannelStateEnum;
 #endregion
 
 namespace ZALVAREN.EddDtmSuite.Runtime
@@ -531,7 +530,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             string retValue = "";
             DtmRegistry regAccess = new DtmRegistry(context.DtmVendor.ShortName);
-            retValue = regAccess.ReadRegValueUser(DtmRegistry.RegPath.UserInstanceParameterPersitence, progId, "?");
+            retValue = regAccess.ReadRegValueUser(DtmRegistry.RegPath.PreferenceTypes, progId, "?");
             return (retValue);
         }
 
@@ -545,42 +544,42 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             string newWrapperProgId = "";
             ZalvarenSubDeviceId subDev = new ZalvarenSubDeviceId(subDevId);
-            if (subDev.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Ultrasonic)
+            if (subDev.MeasType == ZalvarenSubDeviceId.MeasuringTypes.son)
             {
                 newWrapperProgId = "VEGASONP2.CSPFDTMP2";
             }
-            if (subDev.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Radar)
+            if (subDev.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls)
             {
                 newWrapperProgId = "VEGAPULSP2.CSPFDTMP2";
             }
-            if (subDev.MeasType == ZalvarenSubDeviceId.MeasuringTypes.GuidedMicrowave)
+            if (subDev.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
             {
                 if (subDev.Plattform == "P3")
                     newWrapperProgId = "VEGADTMWRP.DTMFLEXP3";
                 else
                     newWrapperProgId = "VEGAFLEXP2.CSPFDTMP2";
             }
-            if (subDev.MeasType == ZalvarenSubDeviceId.MeasuringTypes.PressureSensor || 
-                subDev.MeasType == ZalvarenSubDeviceId.MeasuringTypes.PressureIndicator)
+            if (subDev.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barRel || 
+                subDev.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barAbs)
             {
                 if (subDev.Plattform == "P3") // vBar
                     newWrapperProgId = "VEGABARP3.DTMBARP3";
                 else
                     newWrapperProgId = "VVODRUCKP2.CDRUCKP2DTM"; // vPr
             }
-            if (subDev.MeasType == ZalvarenSubDeviceId.MeasuringTypes.DifferentialPressure)
+            if (subDev.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif)
             {
                 newWrapperProgId = "VEGADTMWRP.DTMDIFMAIN";
             }
-            if (subDev.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Capacitive)
+            if (subDev.MeasType == ZalvarenSubDeviceId.MeasuringTypes.cap)
             {
                 newWrapperProgId = "VEGACALP2.CCALP2DTM";
             }
-            if (subDev.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Radiometric)
+            if (subDev.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
             {
                 newWrapperProgId = "VEGADTMWRP.DTMPROTRACMAIN";
             }
-            if (subDev.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Tracker)
+            if (subDev.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTracG3)
             {
                 newWrapperProgId = "VEGATRAC.DTMMAIN";
             }
@@ -625,7 +624,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 newWrapperProgId = "PLICSRADIO.CPRAD";
             }
-            if (subDev.MeasType == ZalvarenSubDeviceId.MeasuringTypes.RadarGeneration4)
+            if (subDev.MeasType == ZalvarenSubDeviceId.MeasuringTypes.fmcw)
             {
                 newWrapperProgId = "VEGAPULSP4.DTMMAIN";
             }

@@ -64,7 +64,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 default:
                     // Any type check state other than ok, including one not yet decided, keeps the
                     // job queued.
-                    startJob = this.context.OnlineInfo.TypeCheckState == OnlineDeviceTypeInfo.TypeCheckInfo.ok;
+                    startJob = this.context.OnlineInfo.TypeCheckState == OnlineDeviceTypeInfo.TypeCheckInfo.checkedOk;
                     break;
             }
             return startJob;

@@ -8,7 +8,6 @@ using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using vvoMessages = ZALVAREN.VvoUtil.ResourceHandling.VvoMessages;
 namespace ZALVAREN.EddDtmSuite.Runtime
 
 {
@@ -245,7 +244,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         // A real change marks the data set transient and valid-modified before the save request,
         // so the frame sees unsaved data. The save request is sent even when nothing changed.
         devData.Persistent = 0;
-        devData.DataSetState = (int)Variables.InstanceVariables.InstanceDataSetTypes.validModified;
+        devData.DataSetState = (int)Variables.InstanceVariables.InstanceDataStatusTypes.validModified;
         CheckChannelConfigChanges();
       }
       FdtSaveRequest();
@@ -386,7 +385,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
               // UI clients.
               if (Mgc.ValueInt != 99)
               {
-                if(Mgc.Status != InstanceVariables.InstanceDataStatusTypes.newDefault)
+                if(Mgc.Status != InstanceVariables.InstanceDataStatusTypes.defaultData)
                 {
                   Mgc.ValueInt = 99;
                   InstanceVariables newInstData = new InstanceVariables(true);
@@ -507,7 +506,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
       passwordInputBoxData = sPasswordInputBoxData;
       DtmMethodArgument arg = new DtmMethodArgument(devData, context, dictionary);
       FdtUiFunctions fdtUi = new FdtUiFunctions(context, devData);
-      fdtUi.ShowFdtDialog(FdtInterface.DtmFunctions.FunctionID.PasswordInputBox, context.FrameName);
+      fdtUi.ShowFdtDialog(FdtInterface.DtmFunctions.FunctionID.zalvarenPasswordLogin, context.FrameName);
     }
     #endregion
 

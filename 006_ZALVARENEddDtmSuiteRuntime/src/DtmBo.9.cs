@@ -19,6 +19,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         private static readonly string[] p3Namespaces = { "P3", "P3Bar", "P3FMCW", "P3Bar1x", "Point2x", "Puls2x", "PulsP4", "Aura", "PulsFa", "P3Trac", "SwingP4", "Air2" };
 
         /// <summary>
+        /// The request type of each queued job; a job class may report another type of its own
+        /// (an FDT upload runs as uploadGui).
+        /// </summary>
+        private System.Collections.Generic.Dictionary<CommJob, JT> requestedJobTypes = new System.Collections.Generic.Dictionary<CommJob, JT>();
+
+        /// <summary>
         /// Creates the job for the request and queues it. False when the device family has no job
         /// for the request type.
         /// </summary>
@@ -32,9 +38,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             }
             if (job.JobFinishedCallback == null)
                 job.JobFinishedCallback = jrd.JobFinishedCallback;
-            jobs.Add(job);
-            startTimer();
-            return true;
+            requestedJobTypes[job] = jrd.JobType;
+            return jobs.Add(job);
         }
 
         /// <summary>
@@ -238,9 +243,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             res.Canceled = job.Canceled ? 1 : 0;
             job.GetSpecificData(ref res);
 
+            JT requested;
+            if (!requestedJobTypes.TryGetValue(job, out requested))
+                requested = job.JobType;
+            long nextStart = 0;
+            if (!isCyclicJob(index, ref nextStart))
+                requestedJobTypes.Remove(job);
+
             try
             {
-                switch (job.JobType)
+                switch (requested)
                 {
                     case JT.uploadFdt:
                         fdtLock.LockedBy &= ~(int)FdtLock.LockSrc.lockedByUpload;

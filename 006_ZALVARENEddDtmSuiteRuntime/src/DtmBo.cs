@@ -16,7 +16,7 @@ using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation.LocalTimeEvents;
+using static ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation.LocalTimeEvents;
 using System.Diagnostics;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation;
 using System.Runtime.InteropServices;
@@ -263,7 +263,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (context.SpecificFunctionContext.StartOptions.ServiceLogin == true)
             {
                 context.FdtUser = FdtTypes.FdtUsers.PlanningEngineer;
-                context.DtmUser = DtmContext.DtmUsers.serviceEngineerClient;
+                context.DtmUser = DtmContext.DtmUsers.ServiceEbene1;
             }
             #endregion update Context.SpecificFunctionContext.FdtUser and Context.SpecificFunctionContext.FdtUserName
 
@@ -418,7 +418,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 
                 // Only in synchronized mode and for data uploaded earlier. Each ChangeCounter
-                // variable is set to -1 with status d. The data set is marked as changed in the
+                // variable is set to -1 with status defaultData. The data set is marked as changed in the
                 // device, so the first send does not show the wrong password dialog, since the
                 // device has no password yet.
                 if (context.SpecificFunctionContext.StartOptions.SynchronizedMode == true && devData.UploadState == 1)
@@ -432,7 +432,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (var.ID.StartsWith("ChangeCounter"))
                         {
                             var.ValueInt = -1;
-                            var.Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.d;
+                            var.Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.defaultData;
                         }
                     }
                     // sonst gibt es beim ankoppeln einen falschen Warndialog, weil die Passwörter nicht übertragen wurden. 
@@ -686,7 +686,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 return false;
             }
 
-            uint functionID = DtmFunctions.GetFunctionIdFromXML(functionCall);
+            uint functionID = (uint)DtmFunctions.GetFunctionIdFromXML(functionCall);
             switch (functionID)
             {
                 case (uint)Runtime.FdtInterface.DtmFunctions.FunctionID.zalvarenParameterDump:
@@ -749,7 +749,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // byte array.
                         new PulsP4Functions().SetupAssistReadWorkInProgressData(argument, "");
 
-                        doc.SetEnvironmentDeviceDocumentation(argument.Variables, argument.ParameterList, transactionsList, argument.Context, argument.Dictionary, navigationPages, navigationStructure, eventTextList, eventListSelectionTable, false, PictureGeneration.SensorDocumentation.PictureGenerator, PrintSelection.SetupAssist, null, null );
+                        doc.SetEnvironmentDeviceDocumentation(argument.Variables, argument.ParameterList, transactionsList, argument.Context, argument.Dictionary, navigationPages, navigationStructure, eventTextList, eventListSelectionTable, false, PictureGeneration.SensorDocumentation.PictureGenerator, PrintSelection.Default, null, null );
                         doc.GenerateSilSetupDocumentation(argument);
                         // The stream is disposed when the viewer call returns, so the viewer must
                         // finish with the content inside this block.

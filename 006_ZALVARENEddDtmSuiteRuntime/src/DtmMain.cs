@@ -4,7 +4,6 @@ using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using Interop.FDT;
 namespace ZALVAREN.EddDtmSuite.Runtime
 {
 	/// <summary>
@@ -165,7 +164,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			// also used as the sub-device type.
 			me.SetAttribute("address", "99");
 			me.SetAttribute("tag", devData.GetVariable("DeviceTag").ValueStr);
-			me.SetAttribute("manufacturerId", ((subDeviceType.BusType == ZalvarenSubDeviceId.BusTypes.Profibus) ? ("5654347") : ("98")));
+			me.SetAttribute("manufacturerId", ((subDeviceType.BusType == ZalvarenSubDeviceId.BusTypes.pb) ? ("5654347") : ("98")));
 			me.SetAttribute("deviceTypeId", context.DeviceTypeId);
 			me.SetAttribute("subDeviceType", context.DeviceTypeId);
 			me.SetAttribute("name", devData.GetVariable("DeviceName").ValueStr);

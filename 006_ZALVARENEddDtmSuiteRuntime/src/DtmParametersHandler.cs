@@ -455,7 +455,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
       if (sOldTag != sNewTag)
       {
         deviceData.GetVariable("DeviceTag").ValueStr = sNewTag;
-        deviceData.GetVariable("DeviceTag").Status = InstanceVariables.InstanceDataStatusTypes.modified;
+        deviceData.GetVariable("DeviceTag").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
         return true;
       }
       else return false;

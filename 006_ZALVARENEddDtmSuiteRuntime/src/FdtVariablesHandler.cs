@@ -103,7 +103,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							case InstanceVariables.InstanceDataTypes.Int:
 								type = "int";
 								break;
-							case InstanceVariables.InstanceDataTypes.Float:
+							case InstanceVariables.InstanceDataTypes.Real:
 								type = "float";
 								break;
 						}
@@ -438,11 +438,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     asciiSerial.ValueStr = value;
                                     if (DtmMethodsBase.IsDeviceWithIntegratedBle(new DtmMethodArgument(deviceData, context, dictionary)))
                                     {
-                                        asciiSerial.Status = InstanceVariables.InstanceDataStatusTypes.Wrong;
+                                        asciiSerial.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
                                     }
                                     else
                                     {
-                                        asciiSerial.Status = InstanceVariables.InstanceDataStatusTypes.Ok;
+                                        asciiSerial.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                     }
                                     anyParameterChanged = true;
                                 }

@@ -258,7 +258,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // The variable is marked Inconsistent before ChangeVariable so the change
                         // is treated as coming from the device; on a failed status it is set
                         // Consistent and its value is left untouched.
-                        var.Status = InstanceVariables.InstanceDataStatusTypes.Inconsistent;
+                        var.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
                         f.ChangeVariable(var.ID, "", 0, valueStr, arg, paramList);
                         // ChangeVariable receives arg and may alter its Cause; the UTC correction
                         // runs only while the cause is still Download.
@@ -282,7 +282,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     else
                     {
-                        var.Status = InstanceVariables.InstanceDataStatusTypes.Consistent;
+                        var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                     }
                     var.ParameterStatus = parStat;
                 }
@@ -365,7 +365,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 {
                     // Variables still Inconsistent are skipped, as are those outside the firmware
                     // version or marked with an "UploadException" property.
-                    if (v.Status != InstanceVariables.InstanceDataStatusTypes.Inconsistent)
+                    if (v.Status != InstanceVariables.InstanceDataStatusTypes.invalidModified)
                         ul = true;
                     if (p.CheckVersion(context.OnlineInfo.FirmwareVersion) == false)
                         ul = false;

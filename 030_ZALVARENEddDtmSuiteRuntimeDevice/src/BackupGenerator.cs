@@ -6,8 +6,6 @@ using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using System.Diagnostics;
-using EnvironmentSpecificFunctions.EchoCurves;
-using EnvironmentSpecificFunctions;
 using System.Globalization;
 using System.IO;
 using VendorSpecifics;

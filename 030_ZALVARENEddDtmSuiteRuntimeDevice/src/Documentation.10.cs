@@ -9,8 +9,6 @@ using System.Threading;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation.Reports;
 using System.Xml;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using DD = ZALVAREN.Ddi.Contracts;
-using PictureGenerator;
 using ZALVAREN.Documentation.Contracts;
 namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 {

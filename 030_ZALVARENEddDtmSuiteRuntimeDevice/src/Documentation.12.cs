@@ -5,15 +5,7 @@ using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.Documentation.Contracts;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using System.EnvironmentSpecificFunctions;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceFunctions.DeviceDocumentation;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceFunctions.Echofile;
-using ZALVAREN.EddDtmSuite.Runtime.PictureGeneration.Echofile;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceFunctions.ImpedanceRecord;
-using ZALVAREN.EddDtmSuite.Runtime.PictureGeneration.ImpedanceRecord;
-using ZALVAREN.EddDtmSuite.Runtime.PictureGeneration.MeasurementRecord;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 {

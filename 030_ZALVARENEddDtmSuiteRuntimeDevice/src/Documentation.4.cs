@@ -3,14 +3,8 @@ using System.Diagnostics;
 using System.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML;
-using ZALVAREN.EddDtmSuite.Runtime.ByLoader;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.AbstractDevice;
-using ZALVAREN.EddDtmSuite.Runtime.Configuration;
-using ZALVAREN.EddDtmSuite.Runtime.Dictionary;
 
-using ZALVAREN.DTM.FDT.TypeA;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 

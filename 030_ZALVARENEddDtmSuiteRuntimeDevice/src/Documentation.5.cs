@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.Dtm;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.Interfaces;
-using ZALVAREN.EddDtmSuite.Runtime.UtilityFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 using PD = ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;

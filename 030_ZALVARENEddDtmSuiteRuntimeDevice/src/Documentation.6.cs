@@ -3,14 +3,8 @@ using System.Collections.Generic;
 using System.Xml;
 
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.Parameters;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.PeakValues;
-using ZALVAREN.EddDtmSuite.Runtime.Dictionary;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceFunctions;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceCommunication;
-using ZALVAREN.EddDtmSuite.Runtime.UserInterface;
 using System.Diagnostics;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation;
 
@@ -56,8 +50,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                     // SXmlElement that represent pageArea 
                     SXmlElement pageValue = new SXmlElement("Page");
-                    this.AddAttribute("Label", page.Blocks[j].Label, pageValue);
-                    this.AddAttribute("PageName", page.Blocks[j].Name, pageValue);
+                    AddAttribute("Label", page.Blocks[j].Label, pageValue);
+                    AddAttribute("PageName", page.Blocks[j].Name, pageValue);
 
                     // Every case below fills pageValue and then breaks. The page is still appended
                     // at the end of the try block, so a ContentType with no content, or one that
@@ -158,9 +152,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                 }
 
                                 SXmlElement parameter = new SXmlElement("Parameter");
-                                this.AddAttribute("Name", item.Name, parameter);
-                                this.AddAttribute("Text", item.Label, parameter);
-                                this.AddAttribute("Value", value, parameter);
+                                AddAttribute("Name", item.Name, parameter);
+                                AddAttribute("Text", item.Label, parameter);
+                                AddAttribute("Value", value, parameter);
                                 pageValue.AddElement(parameter);
 
                             }
@@ -257,9 +251,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
 
                                 SXmlElement parameter = new SXmlElement("Parameter");
-                                this.AddAttribute("Name", item.Name, parameter);
-                                this.AddAttribute("Text", item.Label, parameter);
-                                this.AddAttribute("Value", value, parameter);
+                                AddAttribute("Name", item.Name, parameter);
+                                AddAttribute("Text", item.Label, parameter);
+                                AddAttribute("Value", value, parameter);
                                 pageValue.AddElement(parameter);
 
                             }
@@ -343,9 +337,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
 
                                 SXmlElement parameter = new SXmlElement("Parameter");
-                                this.AddAttribute("Name", item.Name, parameter);
-                                this.AddAttribute("Text", item.Label, parameter);
-                                this.AddAttribute("Value", value, parameter);
+                                AddAttribute("Name", item.Name, parameter);
+                                AddAttribute("Text", item.Label, parameter);
+                                AddAttribute("Value", value, parameter);
                                 pageValue.AddElement(parameter);
 
                             }
@@ -374,9 +368,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                     }
 
                                     SXmlElement parameter = new SXmlElement("Parameter");
-                                    this.AddAttribute("Name", item.Name, parameter);
-                                    this.AddAttribute("Text", item.Label, parameter);
-                                    this.AddAttribute("Value", value, parameter);
+                                    AddAttribute("Name", item.Name, parameter);
+                                    AddAttribute("Text", item.Label, parameter);
+                                    AddAttribute("Value", value, parameter);
                                     pageValue.AddElement(parameter);
 
                                 }
@@ -391,22 +385,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                 // per row. Cell names follow the pattern <BlockName>Col<n>Row<r>,
                                 // so the row index must match across all columns.
                                 SXmlElement table = new SXmlElement("Parameter");
-                                this.AddAttribute("Name", page.Blocks[j].Name + "Table", table);
-                                this.AddAttribute("Text", page.Blocks[j].Label, table);
+                                AddAttribute("Name", page.Blocks[j].Name + "Table", table);
+                                AddAttribute("Text", page.Blocks[j].Label, table);
 
                                 SXmlElement tableValue = new SXmlElement("Table");
-                                this.AddAttribute("Name", page.Blocks[j].Name + "Table", tableValue);
-                                this.AddAttribute("Visible", true.ToString(), tableValue);
+                                AddAttribute("Name", page.Blocks[j].Name + "Table", tableValue);
+                                AddAttribute("Visible", true.ToString(), tableValue);
 
                                 SXmlElement col1 = new SXmlElement("Column");
-                                this.AddAttribute("Name", page.Blocks[j].Name + "Col1", col1);
-                                this.AddAttribute("Text", dictionary.Text("kai_sId_265"), col1);
+                                AddAttribute("Name", page.Blocks[j].Name + "Col1", col1);
+                                AddAttribute("Text", dictionary.Text("kai_sId_265"), col1);
                                 SXmlElement col2 = new SXmlElement("Column");
-                                this.AddAttribute("Name", page.Blocks[j].Name + "Col2", col2);
-                                this.AddAttribute("Text", dictionary.Text("3516"), col2);
+                                AddAttribute("Name", page.Blocks[j].Name + "Col2", col2);
+                                AddAttribute("Text", dictionary.Text("3516"), col2);
                                 SXmlElement col3 = new SXmlElement("Column");
-                                this.AddAttribute("Name", page.Blocks[j].Name + "Col3", col3);
-                                this.AddAttribute("Text", dictionary.Text("Kai_sId_510"), col3);
+                                AddAttribute("Name", page.Blocks[j].Name + "Col3", col3);
+                                AddAttribute("Text", dictionary.Text("Kai_sId_510"), col3);
 
                                 // row 
 
@@ -439,23 +433,23 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                     }
 
                                     SXmlElement parameter = new SXmlElement("Parameter");
-                                    this.AddAttribute("Name", page.Blocks[j].Name + "Col1Row" + Row.ToString(), parameter);
+                                    AddAttribute("Name", page.Blocks[j].Name + "Col1Row" + Row.ToString(), parameter);
                                     // Each cell carries the row label as its Text in all three
                                     // columns. Only Value differs from column to column.
-                                    this.AddAttribute("Text", txtValue[0], parameter);
-                                    this.AddAttribute("Value", txtValue[0], parameter);
+                                    AddAttribute("Text", txtValue[0], parameter);
+                                    AddAttribute("Value", txtValue[0], parameter);
                                     col1.AddElement(parameter);
 
                                     parameter = new SXmlElement("Parameter");
-                                    this.AddAttribute("Name", page.Blocks[j].Name + "Col2Row" + Row.ToString(), parameter);
-                                    this.AddAttribute("Text", txtValue[0], parameter);
-                                    this.AddAttribute("Value", txtValue[1], parameter);
+                                    AddAttribute("Name", page.Blocks[j].Name + "Col2Row" + Row.ToString(), parameter);
+                                    AddAttribute("Text", txtValue[0], parameter);
+                                    AddAttribute("Value", txtValue[1], parameter);
                                     col2.AddElement(parameter);
 
                                     parameter = new SXmlElement("Parameter");
-                                    this.AddAttribute("Name", page.Blocks[j].Name + "Col3Row" + Row.ToString(), parameter);
-                                    this.AddAttribute("Text", txtValue[0], parameter);
-                                    this.AddAttribute("Value", txtValue[2], parameter);
+                                    AddAttribute("Name", page.Blocks[j].Name + "Col3Row" + Row.ToString(), parameter);
+                                    AddAttribute("Text", txtValue[0], parameter);
+                                    AddAttribute("Value", txtValue[2], parameter);
                                     col3.AddElement(parameter);
 
                                     Row++;
@@ -477,22 +471,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                         case "NetStatisticsPM2":
                             {
                                 SXmlElement table = new SXmlElement("Parameter");
-                                this.AddAttribute("Name", page.Blocks[j].Name + "Table", table);
-                                this.AddAttribute("Text", page.Blocks[j].Label, table);
+                                AddAttribute("Name", page.Blocks[j].Name + "Table", table);
+                                AddAttribute("Text", page.Blocks[j].Label, table);
 
                                 SXmlElement tableValue = new SXmlElement("Table");
-                                this.AddAttribute("Name", page.Blocks[j].Name + "Table", tableValue);
-                                this.AddAttribute("Visible", true.ToString(), tableValue);
+                                AddAttribute("Name", page.Blocks[j].Name + "Table", tableValue);
+                                AddAttribute("Visible", true.ToString(), tableValue);
 
                                 SXmlElement col1 = new SXmlElement("Column");
-                                this.AddAttribute("Name", page.Blocks[j].Name + "Col1", col1);
-                                this.AddAttribute("Text", dictionary.Text("kai_sId_265"), col1);
+                                AddAttribute("Name", page.Blocks[j].Name + "Col1", col1);
+                                AddAttribute("Text", dictionary.Text("kai_sId_265"), col1);
                                 SXmlElement col2 = new SXmlElement("Column");
-                                this.AddAttribute("Name", page.Blocks[j].Name + "Col2", col2);
-                                this.AddAttribute("Text", dictionary.Text("3516"), col2);
+                                AddAttribute("Name", page.Blocks[j].Name + "Col2", col2);
+                                AddAttribute("Text", dictionary.Text("3516"), col2);
                                 SXmlElement col3 = new SXmlElement("Column");
-                                this.AddAttribute("Name", page.Blocks[j].Name + "Col3", col3);
-                                this.AddAttribute("Text", dictionary.Text("Kai_sId_510"), col3);
+                                AddAttribute("Name", page.Blocks[j].Name + "Col3", col3);
+                                AddAttribute("Text", dictionary.Text("Kai_sId_510"), col3);
 
                                 // row 
 
@@ -517,21 +511,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                     }
 
                                     SXmlElement parameter = new SXmlElement("Parameter");
-                                    this.AddAttribute("Name", page.Blocks[j].Name + "Col1Row" + Row.ToString(), parameter);
-                                    this.AddAttribute("Text", txtValue[0], parameter);
-                                    this.AddAttribute("Value", txtValue[0], parameter);
+                                    AddAttribute("Name", page.Blocks[j].Name + "Col1Row" + Row.ToString(), parameter);
+                                    AddAttribute("Text", txtValue[0], parameter);
+                                    AddAttribute("Value", txtValue[0], parameter);
                                     col1.AddElement(parameter);
 
                                     parameter = new SXmlElement("Parameter");
-                                    this.AddAttribute("Name", page.Blocks[j].Name + "Col2Row" + Row.ToString(), parameter);
-                                    this.AddAttribute("Text", txtValue[0], parameter);
-                                    this.AddAttribute("Value", txtValue[1], parameter);
+                                    AddAttribute("Name", page.Blocks[j].Name + "Col2Row" + Row.ToString(), parameter);
+                                    AddAttribute("Text", txtValue[0], parameter);
+                                    AddAttribute("Value", txtValue[1], parameter);
                                     col2.AddElement(parameter);
 
                                     parameter = new SXmlElement("Parameter");
-                                    this.AddAttribute("Name", page.Blocks[j].Name + "Col3Row" + Row.ToString(), parameter);
-                                    this.AddAttribute("Text", txtValue[0], parameter);
-                                    this.AddAttribute("Value", txtValue[2], parameter);
+                                    AddAttribute("Name", page.Blocks[j].Name + "Col3Row" + Row.ToString(), parameter);
+                                    AddAttribute("Text", txtValue[0], parameter);
+                                    AddAttribute("Value", txtValue[2], parameter);
                                     col3.AddElement(parameter);
 
                                     Row++;
@@ -551,22 +545,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                         case "Statistics":
                             {
                                 SXmlElement table = new SXmlElement("Parameter");
-                                this.AddAttribute("Name", page.Blocks[j].Name + "Table", table);
-                                this.AddAttribute("Text", page.Blocks[j].Label, table);
+                                AddAttribute("Name", page.Blocks[j].Name + "Table", table);
+                                AddAttribute("Text", page.Blocks[j].Label, table);
 
                                 SXmlElement tableValue = new SXmlElement("Table");
-                                this.AddAttribute("Name", page.Blocks[j].Name + "Table", tableValue);
-                                this.AddAttribute("Visible", true.ToString(), tableValue);
+                                AddAttribute("Name", page.Blocks[j].Name + "Table", tableValue);
+                                AddAttribute("Visible", true.ToString(), tableValue);
 
                                 SXmlElement col1 = new SXmlElement("Column");
-                                this.AddAttribute("Name", page.Blocks[j].Name + "Col1", col1);
-                                this.AddAttribute("Text", dictionary.Text("4342"), col1);
+                                AddAttribute("Name", page.Blocks[j].Name + "Col1", col1);
+                                AddAttribute("Text", dictionary.Text("4342"), col1);
                                 SXmlElement col2 = new SXmlElement("Column");
-                                this.AddAttribute("Name", page.Blocks[j].Name + "Col2", col2);
-                                this.AddAttribute("Text", dictionary.Text("3516"), col2);
+                                AddAttribute("Name", page.Blocks[j].Name + "Col2", col2);
+                                AddAttribute("Text", dictionary.Text("3516"), col2);
                                 SXmlElement col3 = new SXmlElement("Column");
-                                this.AddAttribute("Name", page.Blocks[j].Name + "Col3", col3);
-                                this.AddAttribute("Text", dictionary.Text("6451"), col3);
+                                AddAttribute("Name", page.Blocks[j].Name + "Col3", col3);
+                                AddAttribute("Text", dictionary.Text("6451"), col3);
 
                                 // Each STATISTIK element directly below a child of dynInfo is one
                                 // row. The row number comes from its parent's name, not from a
@@ -597,23 +591,23 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                     }
 
                                     SXmlElement parameter = new SXmlElement("Parameter");
-                                    this.AddAttribute("Name", page.Blocks[j].Name + "Col1Row" + intValue.ToString(), parameter);
+                                    AddAttribute("Name", page.Blocks[j].Name + "Col1Row" + intValue.ToString(), parameter);
                                     // The cell Text holds the row number taken from the parent's
                                     // name, while column 1's Value holds the label.
-                                    this.AddAttribute("Text", intValue.ToString(), parameter);
-                                    this.AddAttribute("Value", txtValue[0], parameter);
+                                    AddAttribute("Text", intValue.ToString(), parameter);
+                                    AddAttribute("Value", txtValue[0], parameter);
                                     col1.AddElement(parameter);
 
                                     parameter = new SXmlElement("Parameter");
-                                    this.AddAttribute("Name", page.Blocks[j].Name + "Col2Row" + intValue.ToString(), parameter);
-                                    this.AddAttribute("Text", intValue.ToString(), parameter);
-                                    this.AddAttribute("Value", txtValue[1], parameter);
+                                    AddAttribute("Name", page.Blocks[j].Name + "Col2Row" + intValue.ToString(), parameter);
+                                    AddAttribute("Text", intValue.ToString(), parameter);
+                                    AddAttribute("Value", txtValue[1], parameter);
                                     col2.AddElement(parameter);
 
                                     parameter = new SXmlElement("Parameter");
-                                    this.AddAttribute("Name", page.Blocks[j].Name + "Col3Row" + intValue.ToString(), parameter);
-                                    this.AddAttribute("Text", intValue.ToString(), parameter);
-                                    this.AddAttribute("Value", txtValue[2], parameter);
+                                    AddAttribute("Name", page.Blocks[j].Name + "Col3Row" + intValue.ToString(), parameter);
+                                    AddAttribute("Text", intValue.ToString(), parameter);
+                                    AddAttribute("Value", txtValue[2], parameter);
                                     col3.AddElement(parameter);
                                 }
 
@@ -630,22 +624,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                         case "StatisticsPM2":
                             {
                                 SXmlElement table = new SXmlElement("Parameter");
-                                this.AddAttribute("Name", page.Blocks[j].Name + "Table", table);
-                                this.AddAttribute("Text", page.Blocks[j].Label, table);
+                                AddAttribute("Name", page.Blocks[j].Name + "Table", table);
+                                AddAttribute("Text", page.Blocks[j].Label, table);
 
                                 SXmlElement tableValue = new SXmlElement("Table");
-                                this.AddAttribute("Name", page.Blocks[j].Name + "Table", tableValue);
-                                this.AddAttribute("Visible", true.ToString(), tableValue);
+                                AddAttribute("Name", page.Blocks[j].Name + "Table", tableValue);
+                                AddAttribute("Visible", true.ToString(), tableValue);
 
                                 SXmlElement col1 = new SXmlElement("Column");
-                                this.AddAttribute("Name", page.Blocks[j].Name + "Col1", col1);
-                                this.AddAttribute("Text", dictionary.Text("6123"), col1);
+                                AddAttribute("Name", page.Blocks[j].Name + "Col1", col1);
+                                AddAttribute("Text", dictionary.Text("6123"), col1);
                                 SXmlElement col2 = new SXmlElement("Column");
-                                this.AddAttribute("Name", page.Blocks[j].Name + "Col2", col2);
-                                this.AddAttribute("Text", dictionary.Text("3516"), col2);
+                                AddAttribute("Name", page.Blocks[j].Name + "Col2", col2);
+                                AddAttribute("Text", dictionary.Text("3516"), col2);
                                 SXmlElement col3 = new SXmlElement("Column");
-                                this.AddAttribute("Name", page.Blocks[j].Name + "Col3", col3);
-                                this.AddAttribute("Text", dictionary.Text("6451"), col3);
+                                AddAttribute("Name", page.Blocks[j].Name + "Col3", col3);
+                                AddAttribute("Text", dictionary.Text("6451"), col3);
 
                                 // Same parsing as Statistics. Only the header text of column 1
                                 // differs, so a change to either must be made in both.
@@ -666,21 +660,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                     }
 
                                     SXmlElement parameter = new SXmlElement("Parameter");
-                                    this.AddAttribute("Name", page.Blocks[j].Name + "Col1Row" + intValue.ToString(), parameter);
-                                    this.AddAttribute("Text", intValue.ToString(), parameter);
-                                    this.AddAttribute("Value", txtValue[0], parameter);
+                                    AddAttribute("Name", page.Blocks[j].Name + "Col1Row" + intValue.ToString(), parameter);
+                                    AddAttribute("Text", intValue.ToString(), parameter);
+                                    AddAttribute("Value", txtValue[0], parameter);
                                     col1.AddElement(parameter);
 
                                     parameter = new SXmlElement("Parameter");
-                                    this.AddAttribute("Name", page.Blocks[j].Name + "Col2Row" + intValue.ToString(), parameter);
-                                    this.AddAttribute("Text", intValue.ToString(), parameter);
-                                    this.AddAttribute("Value", txtValue[1], parameter);
+                                    AddAttribute("Name", page.Blocks[j].Name + "Col2Row" + intValue.ToString(), parameter);
+                                    AddAttribute("Text", intValue.ToString(), parameter);
+                                    AddAttribute("Value", txtValue[1], parameter);
                                     col2.AddElement(parameter);
 
                                     parameter = new SXmlElement("Parameter");
-                                    this.AddAttribute("Name", page.Blocks[j].Name + "Col3Row" + intValue.ToString(), parameter);
-                                    this.AddAttribute("Text", intValue.ToString(), parameter);
-                                    this.AddAttribute("Value", txtValue[2], parameter);
+                                    AddAttribute("Name", page.Blocks[j].Name + "Col3Row" + intValue.ToString(), parameter);
+                                    AddAttribute("Text", intValue.ToString(), parameter);
+                                    AddAttribute("Value", txtValue[2], parameter);
                                     col3.AddElement(parameter);
                                 }
 
@@ -727,9 +721,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                 }
 
                                 SXmlElement parameter = new SXmlElement("Parameter");
-                                this.AddAttribute("Name", page.Blocks[j].Name, parameter);
-                                this.AddAttribute("Text", page.Blocks[j].Label, parameter);
-                                this.AddAttribute("Value", value, parameter);
+                                AddAttribute("Name", page.Blocks[j].Name, parameter);
+                                AddAttribute("Text", page.Blocks[j].Label, parameter);
+                                AddAttribute("Value", value, parameter);
                                 pageValue.AddElement(parameter);
 
 
@@ -739,22 +733,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                         case "ModbusStatistics":
                             {
                                 SXmlElement table = new SXmlElement("Parameter");
-                                this.AddAttribute("Name", page.Blocks[j].Name + "Table", table);
-                                this.AddAttribute("Text", page.Blocks[j].Label, table);
+                                AddAttribute("Name", page.Blocks[j].Name + "Table", table);
+                                AddAttribute("Text", page.Blocks[j].Label, table);
 
                                 SXmlElement tableValue = new SXmlElement("Table");
-                                this.AddAttribute("Name", page.Blocks[j].Name + "Table", tableValue);
-                                this.AddAttribute("Visible", true.ToString(), tableValue);
+                                AddAttribute("Name", page.Blocks[j].Name + "Table", tableValue);
+                                AddAttribute("Visible", true.ToString(), tableValue);
 
                                 SXmlElement col1 = new SXmlElement("Column");
-                                this.AddAttribute("Name", page.Blocks[j].Name + "Col1", col1);
-                                this.AddAttribute("Text", dictionary.Text("jonas_sId_111028_105805"), col1);
+                                AddAttribute("Name", page.Blocks[j].Name + "Col1", col1);
+                                AddAttribute("Text", dictionary.Text("jonas_sId_111028_105805"), col1);
                                 SXmlElement col2 = new SXmlElement("Column");
-                                this.AddAttribute("Name", page.Blocks[j].Name + "Col2", col2);
-                                this.AddAttribute("Text", dictionary.Text("Kai_sId_510"), col2);
+                                AddAttribute("Name", page.Blocks[j].Name + "Col2", col2);
+                                AddAttribute("Text", dictionary.Text("Kai_sId_510"), col2);
                                 SXmlElement col3 = new SXmlElement("Column");
-                                this.AddAttribute("Name", page.Blocks[j].Name + "Col3", col3);
-                                this.AddAttribute("Text", dictionary.Text("6451"), col3);
+                                AddAttribute("Name", page.Blocks[j].Name + "Col3", col3);
+                                AddAttribute("Text", dictionary.Text("6451"), col3);
 
                                 //  MODBUS_STATISTIK
                                 for (int row = 1; row <= 3; ++row)
@@ -798,21 +792,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                     }
 
                                     SXmlElement parameter = new SXmlElement("Parameter");
-                                    this.AddAttribute("Name", page.Blocks[j].Name + "Col1Row" + row.ToString(), parameter);
-                                    this.AddAttribute("Text", txtValue[0], parameter);
-                                    this.AddAttribute("Value", txtValue[0], parameter);
+                                    AddAttribute("Name", page.Blocks[j].Name + "Col1Row" + row.ToString(), parameter);
+                                    AddAttribute("Text", txtValue[0], parameter);
+                                    AddAttribute("Value", txtValue[0], parameter);
                                     col1.AddElement(parameter);
 
                                     parameter = new SXmlElement("Parameter");
-                                    this.AddAttribute("Name", page.Blocks[j].Name + "Col2Row" + row.ToString(), parameter);
-                                    this.AddAttribute("Text", txtValue[0], parameter);
-                                    this.AddAttribute("Value", txtValue[1], parameter);
+                                    AddAttribute("Name", page.Blocks[j].Name + "Col2Row" + row.ToString(), parameter);
+                                    AddAttribute("Text", txtValue[0], parameter);
+                                    AddAttribute("Value", txtValue[1], parameter);
                                     col2.AddElement(parameter);
 
                                     parameter = new SXmlElement("Parameter");
-                                    this.AddAttribute("Name", page.Blocks[j].Name + "Col3Row" + row.ToString(), parameter);
-                                    this.AddAttribute("Text", txtValue[0], parameter);
-                                    this.AddAttribute("Value", txtValue[2], parameter);
+                                    AddAttribute("Name", page.Blocks[j].Name + "Col3Row" + row.ToString(), parameter);
+                                    AddAttribute("Text", txtValue[0], parameter);
+                                    AddAttribute("Value", txtValue[2], parameter);
                                     col3.AddElement(parameter);
                                 }
 
@@ -828,19 +822,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                         case "ModbusSensorStatistics":
                             {
                                 SXmlElement table = new SXmlElement("Parameter");
-                                this.AddAttribute("Name", page.Blocks[j].Name + "Table", table);
-                                this.AddAttribute("Text", page.Blocks[j].Label, table);
+                                AddAttribute("Name", page.Blocks[j].Name + "Table", table);
+                                AddAttribute("Text", page.Blocks[j].Label, table);
 
                                 SXmlElement tableValue = new SXmlElement("Table");
-                                this.AddAttribute("Name", page.Blocks[j].Name + "Table", tableValue);
-                                this.AddAttribute("Visible", true.ToString(), tableValue);
+                                AddAttribute("Name", page.Blocks[j].Name + "Table", tableValue);
+                                AddAttribute("Visible", true.ToString(), tableValue);
 
                                 SXmlElement col1 = new SXmlElement("Column");
-                                this.AddAttribute("Name", page.Blocks[j].Name + "Col1", col1);
-                                this.AddAttribute("Text", dictionary.Text("Kai_sId_510"), col1);
+                                AddAttribute("Name", page.Blocks[j].Name + "Col1", col1);
+                                AddAttribute("Text", dictionary.Text("Kai_sId_510"), col1);
                                 SXmlElement col2 = new SXmlElement("Column");
-                                this.AddAttribute("Name", page.Blocks[j].Name + "Col2", col2);
-                                this.AddAttribute("Text", dictionary.Text("6451"), col2);
+                                AddAttribute("Name", page.Blocks[j].Name + "Col2", col2);
+                                AddAttribute("Text", dictionary.Text("6451"), col2);
 
                                 // row 
 
@@ -865,15 +859,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                     }
 
                                     SXmlElement parameter = new SXmlElement("Parameter");
-                                    this.AddAttribute("Name", page.Blocks[j].Name + "Col1Row" + Row.ToString(), parameter);
-                                    this.AddAttribute("Text", txtValue[0], parameter);
-                                    this.AddAttribute("Value", txtValue[0], parameter);
+                                    AddAttribute("Name", page.Blocks[j].Name + "Col1Row" + Row.ToString(), parameter);
+                                    AddAttribute("Text", txtValue[0], parameter);
+                                    AddAttribute("Value", txtValue[0], parameter);
                                     col1.AddElement(parameter);
 
                                     parameter = new SXmlElement("Parameter");
-                                    this.AddAttribute("Name", page.Blocks[j].Name + "Col2Row" + Row.ToString(), parameter);
-                                    this.AddAttribute("Text", txtValue[1], parameter);
-                                    this.AddAttribute("Value", txtValue[1], parameter);
+                                    AddAttribute("Name", page.Blocks[j].Name + "Col2Row" + Row.ToString(), parameter);
+                                    AddAttribute("Text", txtValue[1], parameter);
+                                    AddAttribute("Value", txtValue[1], parameter);
                                     col2.AddElement(parameter);
 
                                     Row++;

@@ -1,20 +1,12 @@
-using Documentation.Contracts;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Xml;
 using System.Xml.Serialization;
-using ZALVAREN.EddDtmSuite.Runtime.Common.Extensions;
-using ZALVAREN.EddDtmSuite.Runtime.DataObjects.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceFunctions;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceFunctions.Mds;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.EddFileData;
-using ZALVAREN.EddDtmSuite.Runtime.EnvironmentSpecificFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.EddFileData.Block;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 {

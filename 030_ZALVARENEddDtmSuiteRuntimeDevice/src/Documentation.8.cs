@@ -6,12 +6,10 @@ using System.Xml.Serialization;
 
 using System.Diagnostics;
 
-using ImageGenerator = PictureGenerator.ImageGenerator;
 
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.BuiltinFunctions;
 
 
 

@@ -47,36 +47,36 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     {
                         case MvItemInfoList.ViewTypeSelection.ViewParameter:
                             param = new SXmlElement("Parameter");
-                            this.AddAttribute("Name", pageInfo.Name, param);
-                            this.AddAttribute("Text", pageInfo.Label, param);
+                            AddAttribute("Name", pageInfo.Name, param);
+                            AddAttribute("Text", pageInfo.Label, param);
                             // For a single-parameter block, only the error text of the diagnosis
                             // page result is shown as the value.
                             DiagnosisItemDataDiagPage p = pageInfo.DataFunction.Invoke(dynInfo, pageInfo.Name, context) as DiagnosisItemDataDiagPage;
-                            this.AddAttribute("Value", p.ErrorText, param);
+                            AddAttribute("Value", p.ErrorText, param);
                             root.AddElement(param);
                             break;
 
                         case MvItemInfoList.ViewTypeSelection.ViewPage:
                             page = new SXmlElement("Page");
-                            this.AddAttribute("Label", pageInfo.Label, page);
-                            this.AddAttribute("PageName", pageInfo.Name, page);
+                            AddAttribute("Label", pageInfo.Label, page);
+                            AddAttribute("PageName", pageInfo.Name, page);
 
                             for (int j = 0; j < pageInfo.Items.Count; j++)
                             {
                                 param = new SXmlElement("Parameter");
-                                this.AddAttribute("Name", pageInfo.Items[j].Name, param);
-                                this.AddAttribute("Text", pageInfo.Items[j].Label, param);
+                                AddAttribute("Name", pageInfo.Items[j].Name, param);
+                                AddAttribute("Text", pageInfo.Items[j].Label, param);
                                 if (pageInfo.Items[j].DataFunction != null)
                                 {
                                     DiagnosisItemDataDiagParameter p2 = pageInfo.Items[j].DataFunction.Invoke(dynInfo, pageInfo.Items[j].Name, context) as DiagnosisItemDataDiagParameter;
-                                    this.AddAttribute("Value", p2.Text, param);
+                                    AddAttribute("Value", p2.Text, param);
                                 }
                                 else
                                 {
                                     // A parameter without a data function still gets a Value
                                     // attribute; a single space is written instead of an empty
                                     // string.
-                                    this.AddAttribute("Value", " ", param);
+                                    AddAttribute("Value", " ", param);
                                 }
                                 page.AddElement(param);
                             }
@@ -87,19 +87,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
 
                             page = new SXmlElement("Page");
-                            this.AddAttribute("Label", pageInfo.Label, page);
-                            this.AddAttribute("PageName", pageInfo.Name, page);
+                            AddAttribute("Label", pageInfo.Label, page);
+                            AddAttribute("PageName", pageInfo.Name, page);
                             // The cast assumes table blocks are MvTableItemInfo. Any exception
                             // from here on is caught below and drops only this page.
                             MvTableItemInfo table = pageInfo as MvTableItemInfo;
 
                             SXmlElement param2 = new SXmlElement("Parameter");
-                            this.AddAttribute("Name", pageInfo.Name + "Table", param2);
-                            this.AddAttribute("Text", "", param2);
+                            AddAttribute("Name", pageInfo.Name + "Table", param2);
+                            AddAttribute("Text", "", param2);
 
                             SXmlElement bmTable = new SXmlElement("Table");
-                            this.AddAttribute("Name", pageInfo.Name + "Table", bmTable);
-                            this.AddAttribute("Visible", true.ToString(), bmTable);
+                            AddAttribute("Name", pageInfo.Name + "Table", bmTable);
+                            AddAttribute("Visible", true.ToString(), bmTable);
 
                             // The caption count fixes the number of columns. Each data row must
                             // hold at least this many cells, and any cells beyond it are ignored.
@@ -108,8 +108,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                             for (int k = 0; k < numCol; k++)
                             {
                                 cols[k] = new SXmlElement("Column");
-                                this.AddAttribute("Name", pageInfo.Name + "Col" + k.ToString(), cols[k]);
-                                this.AddAttribute("Text", table.Caption[k], cols[k]);
+                                AddAttribute("Name", pageInfo.Name + "Col" + k.ToString(), cols[k]);
+                                AddAttribute("Text", table.Caption[k], cols[k]);
                             }
                             DiagnosisItemDataDiagTable tableData = pageInfo.DataFunction.Invoke(dynInfo, pageInfo.Name, context) as DiagnosisItemDataDiagTable;
 
@@ -122,8 +122,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                 for (int m = 0; m < numCol; m++)
                                 {
                                     param = new SXmlElement("Parameter");
-                                    this.AddAttribute("Name", pageInfo.Name + "Col" + m.ToString() + "Row" + k.ToString(), param);
-                                    this.AddAttribute("Value", row[m], param);
+                                    AddAttribute("Name", pageInfo.Name + "Col" + m.ToString() + "Row" + k.ToString(), param);
+                                    AddAttribute("Value", row[m], param);
                                     cols[m].AddElement(param);
                                 }
                             }

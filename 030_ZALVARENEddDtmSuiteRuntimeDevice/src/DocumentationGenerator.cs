@@ -1,25 +1,13 @@
 using System;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using System.EnvironmentSpecificFunctions;
 using System.IO;
 using System.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using ZALVAREN.Documentation.Contracts.Enums;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.PictureGeneration;
-using ZALVAREN.EddDtmSuite.Runtime.PictureGeneration.MeasurementRecord;
-using ZALVAREN.EddDtmSuite.Runtime.ZalvarenController.ToolsData;
-using ZALVAREN.EddDtmSuite.Runtime.Interfaces;
-using ZALVAREN.EddDtmSuite.Runtime.Tracer;
-using ZALVAREN.EddDtmSuite.Runtime.PictureGeneration.Echofile;
-using ZALVAREN.EddDtmSuite.Runtime.PictureGeneration.ImpedanceRecord;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceFunctions.ImpedanceRecord;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceFunctions.Echofile;
-using PictureGenerator;
-using static System.EnvironmentSpecificFunctions.Delegates;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 {

@@ -1,5 +1,4 @@
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using System.EnvironmentSpecificFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.Documentation.Contracts;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;

@@ -3,10 +3,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
     using System;
     using System.Collections.Generic;
     using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-    using ZALVAREN.EddDtmSuite.Runtime.DeviceFunctions;
     using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
     using ZALVAREN.EddDtmSuite.Runtime.Tank;
-    using ZALVAREN.EddDtmSuite.Runtime.Tank.Peak;
     using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
     public partial class SpecialPages

@@ -4,12 +4,8 @@ using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.Device;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation;
-using ZALVAREN.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.Gui;
 using ZALVAREN.EddDtmSuite.Runtime.Communication;
-using ZALVAREN.EddDtmSuite.Runtime.Device.Constants;
 using System.Resources;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation

@@ -7,12 +7,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
     using Text;
     using Variables;
-    using TankUI;
-    using Picture;
     using DtmLibrary;
-    using LocalTimeEvents;
-    using EchoFile;
-    using PeakValues;
+    using static ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation.LocalTimeEvents;
 
     using DocContracts = ZALVAREN.Documentation.Contracts;
     using PictureType = ZALVAREN.Documentation.Contracts.Enums.PictureType;

@@ -5,9 +5,7 @@ using ZALVAREN.Documentation.Contracts.DataObjects;
 using ZALVAREN.Documentation.Contracts.Enums;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.EnvironmentConnector;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.MenuDisplayFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.Documentation.Contracts.DataObjects;
 using ZALVAREN.Documentation.Contracts.Enums;
@@ -12,11 +11,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 {
     public partial class SpecialPages
     {
-        private static DtmContext context = new DtmContext();
-        private static InstanceVariables devData;        
-        private static TextProvider dictionary;
-        private static Parameters paramList = null;
-
         /// <summary>
         /// Lists the display and colour-signalling settings for a MetV2 device. Conditional entries
         /// depend on the current selections.

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using LocalTimeEvents;
+using static ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation.LocalTimeEvents;
 using ZALVAREN.Documentation.Contracts;
 using ZALVAREN.Documentation.Contracts.Enums;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;

@@ -2,13 +2,12 @@ using System;
 using System.Xml;
 using System.Diagnostics;
 using System.Drawing;
-using ZALVAREN.EddDtmSuite.LocalTimeEvents;
+using static ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation.LocalTimeEvents;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using System.Xml.XPath;
-using ZALVAREN.EddDtmSuite.Runtime.Device;
 using System.Xml.Schema;
 using DocContract = ZALVAREN.Documentation.Contracts.Enums;
 

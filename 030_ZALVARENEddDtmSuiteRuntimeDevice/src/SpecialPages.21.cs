@@ -4,10 +4,6 @@ using System.Drawing;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Core.Environment;
-using ZALVAREN.EddDtmSuite.Runtime.AnalogOutput;
-using ZALVAREN.EddDtmSuite.Core.Types.DeviceType;
-using ZALVAREN.EddDtmSuite.EnvironmentSpecificFunctions;
 using ZALVAREN.Documentation.Contracts;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation

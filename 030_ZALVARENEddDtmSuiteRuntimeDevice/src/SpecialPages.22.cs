@@ -1,10 +1,8 @@
 using System.Collections.Generic;
-using ZALVAREN.EddDtmSuite.Runtime.Device;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.Tank;
-using ZALVAREN.EddDtmSuite.Runtime.Device.Const;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 {
@@ -37,16 +35,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 switch (tank_null.TankType)
                 {
 
-                    case TankDefinitionBase.TankTypes.H:
+                    case TankDefinitionBase.TankTypes.TankCylSt:
                         label2 = dictionary.Text("101550000");
                         break;
-                    case TankDefinitionBase.TankTypes.Ly:
+                    case TankDefinitionBase.TankTypes.TankCylLy:
                         label2 = dictionary.Text("3004");
                         break;
-                    case TankDefinitionBase.TankTypes.Sphere:
+                    case TankDefinitionBase.TankTypes.TankSphere:
                         label2 = dictionary.Text("1039");
                         break;
-                    case TankDefinitionBase.TankTypes.Segment:
+                    case TankDefinitionBase.TankTypes.TankUserDef:
                         label2 = dictionary.Text("104950000");
                         break;
                 }
@@ -162,7 +160,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                 // The shape pages are appended after FadePart, so in the report they always follow
                 // the adjustment heights. Tank types not listed here get no shape page.
-                if (tank_null.TankType == TankDefinitionBase.TankTypes.Segment)
+                if (tank_null.TankType == TankDefinitionBase.TankTypes.TankUserDef)
                 {
                     // The explicit cast relies on TankType Segment always belonging to a
                     // TankDefinitionSegment. Any other object throws InvalidCastException.
@@ -194,7 +192,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                         string value = "H = " + segment.Height.ToString("0.####") + "   ";
                         switch (segment.Shape)
                         {
-                            case TankSegment.TankSegmentType.Tank3DSegBox:
+                            case TankSegment.TankSegmentType.box:
                                 {
                                     // Each cast assumes that the Shape value matches the concrete
                                     // segment class. A mismatch throws InvalidCastException.
@@ -204,7 +202,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                 }
                                 break;
 
-                            case TankSegment.TankSegmentType.Tank3DSegPyramid:
+                            case TankSegment.TankSegmentType.pyramid:
                                 {
                                     TankSegmentPyramid pyramid = (TankSegmentPyramid)segment;
                                     text = dictionary.Text("jonas_sId_69");
@@ -213,7 +211,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                 }
                                 break;
 
-                            case TankSegment.TankSegmentType.Tank3DSegCylinder:
+                            case TankSegment.TankSegmentType.cylinder:
                                 {
                                     TankSegmentCylinder cylinder = (TankSegmentCylinder)segment;
                                     text = dictionary.Text("jonas_sId_68");
@@ -221,7 +219,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                 }
                                 break;
 
-                            case TankSegment.TankSegmentType.Tank3DSegCone:
+                            case TankSegment.TankSegmentType.cone:
                                 {
                                     TankSegmentCone cone = (TankSegmentCone)segment;
                                     text = dictionary.Text("jonas_sId_67");
@@ -239,7 +237,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                     xmlPage.AddElement(xmlPage3);
                 }
-                else if (tank_null.TankType == TankDefinitionBase.TankTypes.Sphere)
+                else if (tank_null.TankType == TankDefinitionBase.TankTypes.TankSphere)
                 {
                     SXmlElement xmlPage4 = new SXmlElement("Page");
 
@@ -259,7 +257,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                     xmlPage.AddElement(xmlPage4);
                 }
-                else if (tank_null.TankType == TankDefinitionBase.TankTypes.Ly)
+                else if (tank_null.TankType == TankDefinitionBase.TankTypes.TankCylLy)
                 {
                     // The explicit cast relies on TankType Ly always belonging to a
                     // TankDefinitionLy.
@@ -311,25 +309,25 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     // written.
                     switch (tank6.top.Bodentyp)
                     {
-                        case TankEnd.CapType.HalfSphere:
+                        case TankEnd.CapType.Dkloepper:
                             text2 = dictionary.Text("jonas_sId_70");
                             break;
-                        case TankEnd.CapType.Ellipsoid:
+                        case TankEnd.CapType.Dkorb:
                             text2 = dictionary.Text("jonas_sId_71");
                             break;
-                        case TankEnd.CapType.Toricsegment:
+                        case TankEnd.CapType.D6608:
                             text2 = dictionary.Text("jonas_sId_72");
                             break;
-                        case TankEnd.CapType.Flat:
+                        case TankEnd.CapType.Dkugel:
                             text2 = dictionary.Text("102050000");
                             break;
-                        case TankEnd.CapType.OpenTop:
+                        case TankEnd.CapType.Dflach:
                             text2 = dictionary.Text("106550000");
                             break;
-                        case TankEnd.CapType.Cone:
+                        case TankEnd.CapType.Dkegel:
                             text2 = dictionary.Text("jonas_sId_67");
                             break;
-                        case TankEnd.CapType.Chord:
+                        case TankEnd.CapType.DSchraeg:
                             text2 = dictionary.Text("tobias_sId_243");
                             break;
                     }
@@ -341,9 +339,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     // Chord caps show the form only, and an open cap adds nothing.
                     switch (tank6.top.Bodentyp)
                     {
-                        case TankEnd.CapType.HalfSphere:
-                        case TankEnd.CapType.Ellipsoid:
-                        case TankEnd.CapType.Toricsegment:
+                        case TankEnd.CapType.Dkloepper:
+                        case TankEnd.CapType.Dkorb:
+                        case TankEnd.CapType.D6608:
                             xmlRecord = new SXmlElement("Parameter");
                             Documentation.AddAttribute("Name", "TopThick", xmlRecord);
                             Documentation.AddAttribute("Text", dictionary.Text("101250000"), xmlRecord);
@@ -362,7 +360,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                             xmlPage6.AddElement(xmlRecord);
                             break;
 
-                        case TankEnd.CapType.Flat:
+                        case TankEnd.CapType.Dkugel:
                             xmlRecord = new SXmlElement("Parameter");
                             Documentation.AddAttribute("Name", "TopHeight", xmlRecord);
                             // The flat cap thickness is labelled "D" and taken from the cap's
@@ -373,7 +371,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                             xmlPage6.AddElement(xmlRecord);
                             break;
 
-                        case TankEnd.CapType.OpenTop:
+                        case TankEnd.CapType.Dflach:
                             // Nothing to do
                             break;
                     }
@@ -394,25 +392,25 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     // written.
                     switch (tank6.bottom.Bodentyp)
                     {
-                        case TankEnd.CapType.HalfSphere:
+                        case TankEnd.CapType.Dkloepper:
                             text2 = dictionary.Text("jonas_sId_70");
                             break;
-                        case TankEnd.CapType.Ellipsoid:
+                        case TankEnd.CapType.Dkorb:
                             text2 = dictionary.Text("jonas_sId_71");
                             break;
-                        case TankEnd.CapType.Toricsegment:
+                        case TankEnd.CapType.D6608:
                             text2 = dictionary.Text("jonas_sId_72");
                             break;
-                        case TankEnd.CapType.Flat:
+                        case TankEnd.CapType.Dkugel:
                             text2 = dictionary.Text("102050000");
                             break;
-                        case TankEnd.CapType.OpenTop:
+                        case TankEnd.CapType.Dflach:
                             text2 = dictionary.Text("106550000");
                             break;
-                        case TankEnd.CapType.Cone:
+                        case TankEnd.CapType.Dkegel:
                             text2 = dictionary.Text("jonas_sId_67");
                             break;
-                        case TankEnd.CapType.Chord:
+                        case TankEnd.CapType.DSchraeg:
                             text2 = dictionary.Text("tobias_sId_243");
                             break;
                     }
@@ -424,9 +422,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     // on this page.
                     switch (tank6.bottom.Bodentyp)
                     {
-                        case TankEnd.CapType.HalfSphere:
-                        case TankEnd.CapType.Ellipsoid:
-                        case TankEnd.CapType.Toricsegment:
+                        case TankEnd.CapType.Dkloepper:
+                        case TankEnd.CapType.Dkorb:
+                        case TankEnd.CapType.D6608:
                             xmlRecord = new SXmlElement("Parameter");
                             Documentation.AddAttribute("Name", "BottomThick", xmlRecord);
                             Documentation.AddAttribute("Text", dictionary.Text("101250000"), xmlRecord);
@@ -442,7 +440,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                             xmlPage7.AddElement(xmlRecord);
                             break;
 
-                        case TankEnd.CapType.Flat:
+                        case TankEnd.CapType.Dkugel:
                             xmlRecord = new SXmlElement("Parameter");
                             Documentation.AddAttribute("Name", "BottomHeight", xmlRecord);
                             Documentation.AddAttribute("Text", "D", xmlRecord);
@@ -451,14 +449,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                             xmlPage7.AddElement(xmlRecord);
                             break;
 
-                        case TankEnd.CapType.OpenTop:
+                        case TankEnd.CapType.Dflach:
                             // Nothing to do
                             break;
                     }
 
                     xmlPage.AddElement(xmlPage7);
                 }
-                else if (tank_null.TankType == TankDefinitionBase.TankTypes.H)
+                else if (tank_null.TankType == TankDefinitionBase.TankTypes.TankCylSt)
                 {
                     // The explicit cast relies on TankType H always belonging to a
                     // TankDefinitionSt.
@@ -477,25 +475,25 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     string text3 = "";
                     switch (tank7.top.Bodentyp)
                     {
-                        case TankEnd.CapType.HalfSphere:
+                        case TankEnd.CapType.Dkloepper:
                             text3 = dictionary.Text("jonas_sId_70");
                             break;
-                        case TankEnd.CapType.Ellipsoid:
+                        case TankEnd.CapType.Dkorb:
                             text3 = dictionary.Text("jonas_sId_71");
                             break;
-                        case TankEnd.CapType.Toricsegment:
+                        case TankEnd.CapType.D6608:
                             text3 = dictionary.Text("jonas_sId_72");
                             break;
-                        case TankEnd.CapType.Flat:
+                        case TankEnd.CapType.Dkugel:
                             text3 = dictionary.Text("102050000");
                             break;
-                        case TankEnd.CapType.OpenTop:
+                        case TankEnd.CapType.Dflach:
                             text3 = dictionary.Text("106550000");
                             break;
-                        case TankEnd.CapType.Cone:
+                        case TankEnd.CapType.Dkegel:
                             text3 = dictionary.Text("jonas_sId_67");
                             break;
-                        case TankEnd.CapType.Chord:
+                        case TankEnd.CapType.DSchraeg:
                             text3 = dictionary.Text("tobias_sId_243");
                             break;
                     }
@@ -507,9 +505,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     // whereas a chord top lists nothing beyond its form.
                     switch (tank7.top.Bodentyp)
                     {
-                        case TankEnd.CapType.HalfSphere:
-                        case TankEnd.CapType.Ellipsoid:
-                        case TankEnd.CapType.Toricsegment:
+                        case TankEnd.CapType.Dkloepper:
+                        case TankEnd.CapType.Dkorb:
+                        case TankEnd.CapType.D6608:
                             xmlRecord = new SXmlElement("Parameter");
                             Documentation.AddAttribute("Name", "TopThick", xmlRecord);
                             Documentation.AddAttribute("Text", dictionary.Text("101250000"), xmlRecord);
@@ -525,7 +523,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                             xmlPage8.AddElement(xmlRecord);
                             break;
 
-                        case TankEnd.CapType.Flat:
+                        case TankEnd.CapType.Dkugel:
                             xmlRecord = new SXmlElement("Parameter");
                             Documentation.AddAttribute("Name", "TopHeight", xmlRecord);
                             Documentation.AddAttribute("Text", "D", xmlRecord);
@@ -534,7 +532,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                             xmlPage8.AddElement(xmlRecord);
                             break;
 
-                        case TankEnd.CapType.Cone:
+                        case TankEnd.CapType.Dkegel:
                             xmlRecord = new SXmlElement("Parameter");
                             Documentation.AddAttribute("Name", "TopDia", xmlRecord);
                             Documentation.AddAttribute("Text", "D", xmlRecord);
@@ -552,7 +550,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                             xmlPage8.AddElement(xmlRecord);
                             break;
 
-                        case TankEnd.CapType.OpenTop:
+                        case TankEnd.CapType.Dflach:
                             // Nothing to do
                             break;
                     }
@@ -596,25 +594,25 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     // written.
                     switch (tank7.bottom.Bodentyp)
                     {
-                        case TankEnd.CapType.HalfSphere:
+                        case TankEnd.CapType.Dkloepper:
                             text3 = dictionary.Text("jonas_sId_70");
                             break;
-                        case TankEnd.CapType.Ellipsoid:
+                        case TankEnd.CapType.Dkorb:
                             text3 = dictionary.Text("jonas_sId_71");
                             break;
-                        case TankEnd.CapType.Toricsegment:
+                        case TankEnd.CapType.D6608:
                             text3 = dictionary.Text("jonas_sId_72");
                             break;
-                        case TankEnd.CapType.Flat:
+                        case TankEnd.CapType.Dkugel:
                             text3 = dictionary.Text("102050000");
                             break;
-                        case TankEnd.CapType.OpenTop:
+                        case TankEnd.CapType.Dflach:
                             text3 = dictionary.Text("106550000");
                             break;
-                        case TankEnd.CapType.Cone:
+                        case TankEnd.CapType.Dkegel:
                             text3 = dictionary.Text("jonas_sId_67");
                             break;
-                        case TankEnd.CapType.Chord:
+                        case TankEnd.CapType.DSchraeg:
                             text3 = dictionary.Text("tobias_sId_243");
                             break;
                     }
@@ -626,9 +624,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     // cap switch has no such case.
                     switch (tank7.bottom.Bodentyp)
                     {
-                        case TankEnd.CapType.HalfSphere:
-                        case TankEnd.CapType.Ellipsoid:
-                        case TankEnd.CapType.Toricsegment:
+                        case TankEnd.CapType.Dkloepper:
+                        case TankEnd.CapType.Dkorb:
+                        case TankEnd.CapType.D6608:
                             xmlRecord = new SXmlElement("Parameter");
                             Documentation.AddAttribute("Name", "BottomThick", xmlRecord);
                             Documentation.AddAttribute("Text", dictionary.Text("101250000"), xmlRecord);
@@ -644,7 +642,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                             xmlPage10.AddElement(xmlRecord);
                             break;
 
-                        case TankEnd.CapType.Flat:
+                        case TankEnd.CapType.Dkugel:
                             xmlRecord = new SXmlElement("Parameter");
                             Documentation.AddAttribute("Name", "BottomHeight", xmlRecord);
                             Documentation.AddAttribute("Text", "D", xmlRecord);
@@ -655,7 +653,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                         // A chord bottom reports only its Height, taken from the TankEnd base
                         // class, so no cast is needed.
-                        case TankEnd.CapType.Chord:
+                        case TankEnd.CapType.DSchraeg:
                             xmlRecord = new SXmlElement("Parameter");
                             Documentation.AddAttribute("Name", "BottomHeight", xmlRecord);
                             Documentation.AddAttribute("Text", "L", xmlRecord);
@@ -664,7 +662,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                             xmlPage10.AddElement(xmlRecord);
                             break;
 
-                        case TankEnd.CapType.Cone:
+                        case TankEnd.CapType.Dkegel:
                             xmlRecord = new SXmlElement("Parameter");
                             Documentation.AddAttribute("Name", "BottomDia", xmlRecord);
                             Documentation.AddAttribute("Text", "D", xmlRecord);
@@ -680,7 +678,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                             xmlPage10.AddElement(xmlRecord);
                             break;
 
-                        case TankEnd.CapType.OpenTop:
+                        case TankEnd.CapType.Dflach:
                             // Nothing to do
                             break;
                     }

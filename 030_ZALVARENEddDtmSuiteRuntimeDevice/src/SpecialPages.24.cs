@@ -8,7 +8,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 	using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 	using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
-	using ZALVAREN.EddDtmSuite.Runtime.Documentation;
 
 	public partial class SpecialPages
 	{

@@ -9,8 +9,6 @@ using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.Tank;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.PictureGenerator;
-using ZALVAREN.TextStorage;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 {

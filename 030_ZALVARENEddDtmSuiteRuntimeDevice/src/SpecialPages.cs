@@ -11,7 +11,6 @@ using ZALVAREN.Documentation.Contracts.Enums;
 using ZALVAREN.Documentation.Contracts.DataObjects;
 using System.Diagnostics;
 using ZALVAREN.EddDtmSuite.Runtime.Tank;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmState;
 using System.Linq;
 using Newtonsoft.Json;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.Documentation.PRESETS;
 using ZALVAREN.Documentation.Contracts;
 using System.Drawing;
 

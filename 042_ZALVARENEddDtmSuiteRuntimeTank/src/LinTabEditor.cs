@@ -10,7 +10,6 @@ using System.Windows.Forms;
 using System.Data;
 using System.IO;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.PictureGenerator;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 {

@@ -409,41 +409,41 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 		}
 
 		/// <summary>
-		/// Box-to-property mapping: txtA11 to A1, txtA12 to A2, txtA21 to B1, txtA22 to B2. For a
-		/// cone, the bottom diameter is therefore written as B1.
+		/// Box-to-property mapping: txtA11 to xT, txtA12 to yT, txtA21 to xB, txtA22 to yB. For a
+		/// cone, the bottom diameter is therefore written as xB.
 		/// </summary>
 		private void txtH_TextChanged(object sender, System.EventArgs e)
 		{
 			if (noChange) return;
-			seg.SetProperty(TankSegment.Properties.height, txtH.Text);
+			seg.SetProperty(TankSegment.Properties.h, txtH.Text);
 			if (OnChanged != null) OnChanged(this.Index);
 		}
 
 		private void txtA11_TextChanged(object sender, System.EventArgs e)
 		{
 			if (noChange) return;
-			seg.SetProperty(TankSegment.Properties.A1, txtA11.Text);
+			seg.SetProperty(TankSegment.Properties.xT, txtA11.Text);
 			if (OnChanged != null) OnChanged(this.Index);
 		}
 
 		private void txtA12_TextChanged(object sender, System.EventArgs e)
 		{
 			if (noChange) return;
-			seg.SetProperty(TankSegment.Properties.A2, txtA12.Text);
+			seg.SetProperty(TankSegment.Properties.yT, txtA12.Text);
 			if (OnChanged != null) OnChanged(this.Index);
 		}
 
 		private void txtA21_TextChanged(object sender, System.EventArgs e)
 		{
 			if (noChange) return;
-			seg.SetProperty(TankSegment.Properties.B1, txtA21.Text);
+			seg.SetProperty(TankSegment.Properties.xB, txtA21.Text);
 			if (OnChanged != null) OnChanged(this.Index);
 		}
 
 		private void txtA22_TextChanged(object sender, System.EventArgs e)
 		{
 			if (noChange) return;
-			seg.SetProperty(TankSegment.Properties.B2, txtA22.Text);
+			seg.SetProperty(TankSegment.Properties.yB, txtA22.Text);
 			if (OnChanged != null) OnChanged(this.Index);
 		}
 

@@ -5,7 +5,6 @@ using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.sgControls;
-using ZALVAREN.EddDtmSuite.Runtime.Complex;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 {

@@ -227,21 +227,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 			string str="";
 			switch((TankEnd.CapType)lstForm.CurrentValueId)
 			{
-				case TankEnd.CapType.Kloepper:
-				case TankEnd.CapType.Korbbogen:
-				case TankEnd.CapType.DIN6608:
+				case TankEnd.CapType.Dkloepper:
+				case TankEnd.CapType.Dkorb:
+				case TankEnd.CapType.D6608:
 					str="kloepper";
 					break;
-				case TankEnd.CapType.FlatBottom:
+				case TankEnd.CapType.Dflach:
 					str="flat";
 					break;
-				case TankEnd.CapType.Spheric:
+				case TankEnd.CapType.Dkugel:
 					str="sphere";
 					break;
-				case TankEnd.CapType.Cone:
+				case TankEnd.CapType.Dkegel:
 					str="cone";
 					break;
-				case TankEnd.CapType.Slope:
+				case TankEnd.CapType.DSchraeg:
 					str="slope";
 					break;
 			}
@@ -296,33 +296,33 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 			//create new TankEnd type
 			switch((TankEnd.CapType)lstForm.CurrentValueId)
 			{
-				case TankEnd.CapType.Kloepper:
+				case TankEnd.CapType.Dkloepper:
 					cap=new TankEndKloepper();
 					cap.InnerDia=innerDia;
 					break;
-				case TankEnd.CapType.Korbbogen:
+				case TankEnd.CapType.Dkorb:
 					cap=new TankEndKorbbogen();
 					cap.InnerDia=innerDia;
 					break;
-				case TankEnd.CapType.DIN6608:
+				case TankEnd.CapType.D6608:
 					cap=new TankEndDin6608();
 					cap.InnerDia=innerDia;
 					break;
-				case TankEnd.CapType.FlatBottom:
+				case TankEnd.CapType.Dflach:
 					cap=new TankEndFlat();
 					break;
-				case TankEnd.CapType.Spheric:
+				case TankEnd.CapType.Dkugel:
 					cap=new TankEndSpheric();
 					cap.InnerDia=innerDia;
 					(cap as TankEndSpheric).Height=innerDia/2;
 					break;
-				case TankEnd.CapType.Cone:
+				case TankEnd.CapType.Dkegel:
 					cap=new TankEndCone();
 					cap.InnerDia=innerDia;
 					(cap as TankEndCone).EndDia=innerDia/2;
 					(cap as TankEndCone).Height=innerDia/2;
 					break;
-				case TankEnd.CapType.Slope:
+				case TankEnd.CapType.DSchraeg:
 					cap=new TankEndSlope();
 					cap.InnerDia=innerDia;
 					(cap as TankEndSlope).Height=innerDia/2;
@@ -368,10 +368,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 			int[] pos={12,42,72,102};
 			switch((TankEnd.CapType)lstForm.CurrentValueId)
 			{
-				case TankEnd.CapType.Kloepper:
-				case TankEnd.CapType.Korbbogen:
-				case TankEnd.CapType.DIN6608:
-				case TankEnd.CapType.TwoSectionBottom:
+				case TankEnd.CapType.Dkloepper:
+				case TankEnd.CapType.Dkorb:
+				case TankEnd.CapType.D6608:
+				case TankEnd.CapType.D6618:
 				{
 					txtH1.Visible=true;
 					txtH1.Label=dictionary.Text("editorA_sId_92")+"(h1)";//möglicher Bereich
@@ -391,14 +391,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 					txtH1.Top=pos[2];
 					break;
 				}
-				case TankEnd.CapType.FlatBottom:
+				case TankEnd.CapType.Dflach:
 				{//no controls
 					txtH1.Visible=false;
 					txtThk.Visible=false;
 					txtL1.Visible=false;
 					break;
 				}
-				case TankEnd.CapType.Spheric:
+				case TankEnd.CapType.Dkugel:
 				{
 					txtH1.Visible=true;
 					txtH1.Label="L";
@@ -410,7 +410,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 					txtH1.Top=pos[1];
 					break;
 				}
-				case TankEnd.CapType.Cone:
+				case TankEnd.CapType.Dkegel:
 				{
 					txtH1.Visible=true;
 					txtH1.Label="D";
@@ -426,7 +426,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 					txtL1.Top=pos[2];
 					break;
 				}
-				case TankEnd.CapType.Slope:
+				case TankEnd.CapType.DSchraeg:
 				{	
 					txtH1.Visible=false;
 					txtThk.Visible=false;
@@ -447,29 +447,29 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 		{
 			switch((TankEnd.CapType)lstForm.CurrentValueId)
 			{
-				case TankEnd.CapType.Kloepper:
-				case TankEnd.CapType.Korbbogen:
-				case TankEnd.CapType.DIN6608:
-				case TankEnd.CapType.TwoSectionBottom:
+				case TankEnd.CapType.Dkloepper:
+				case TankEnd.CapType.Dkorb:
+				case TankEnd.CapType.D6608:
+				case TankEnd.CapType.D6618:
 				{
 					(cap as TankEndRounded).H1=DtmMethodsBase.DoubleParse(txtH1.CurrentValue);
 					(cap as TankEndRounded).WallThk=DtmMethodsBase.DoubleParse(txtThk.CurrentValue);
 					break;
 				}
-				case TankEnd.CapType.FlatBottom:
+				case TankEnd.CapType.Dflach:
 					break;
-				case TankEnd.CapType.Spheric:
+				case TankEnd.CapType.Dkugel:
 				{
 					(cap as TankEndSpheric).Height=DtmMethodsBase.DoubleParse(txtH1.CurrentValue);
 					break;
 				}
-				case TankEnd.CapType.Cone:
+				case TankEnd.CapType.Dkegel:
 				{
 					(cap as TankEndCone).EndDia=DtmMethodsBase.DoubleParse(txtH1.CurrentValue);
 					(cap as TankEndCone).Height=DtmMethodsBase.DoubleParse(txtL1.CurrentValue);
 					break;
 				}
-				case TankEnd.CapType.Slope:
+				case TankEnd.CapType.DSchraeg:
 				{	
 					(cap as TankEndSlope).Height=DtmMethodsBase.DoubleParse(txtL1.CurrentValue);
 					break;
@@ -512,10 +512,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 		{
 			switch((TankEnd.CapType)lstForm.CurrentValueId)
 			{
-				case TankEnd.CapType.Kloepper:
-				case TankEnd.CapType.Korbbogen:
-				case TankEnd.CapType.DIN6608:
-				case TankEnd.CapType.TwoSectionBottom:
+				case TankEnd.CapType.Dkloepper:
+				case TankEnd.CapType.Dkorb:
+				case TankEnd.CapType.D6608:
+				case TankEnd.CapType.D6618:
 				{
 					(cap as TankEndRounded).H1=DtmMethodsBase.DoubleParse(txtH1.CurrentValue);
 					double thk=DtmMethodsBase.DoubleParse(txtThk.CurrentValue);

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
-using ZALVAREN.GUIBase;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
@@ -834,22 +833,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 
 		private void menuInsBox_Click(object sender, System.EventArgs e)
 		{
-			((TankEditSeg)editPage).EditAction(TankEditSeg.EditActions.add, TankSegment.TankSegmentType.Box);
+			((TankEditSeg)editPage).EditAction(TankEditSeg.EditActions.add, TankSegment.TankSegmentType.box);
 		}
 
 		private void menuInsCone_Click(object sender, System.EventArgs e)
 		{
-			((TankEditSeg)editPage).EditAction(TankEditSeg.EditActions.add, TankSegment.TankSegmentType.Cone);
+			((TankEditSeg)editPage).EditAction(TankEditSeg.EditActions.add, TankSegment.TankSegmentType.cone);
 		}
 
 		private void menuInsCyl_Click(object sender, System.EventArgs e)
 		{
-			((TankEditSeg)editPage).EditAction(TankEditSeg.EditActions.add, TankSegment.TankSegmentType.Cylinder);
+			((TankEditSeg)editPage).EditAction(TankEditSeg.EditActions.add, TankSegment.TankSegmentType.cylinder);
 		}
 
 		private void menuInsPyr_Click(object sender, System.EventArgs e)
 		{
-			((TankEditSeg)editPage).EditAction(TankEditSeg.EditActions.add, TankSegment.TankSegmentType.Pyramid);
+			((TankEditSeg)editPage).EditAction(TankEditSeg.EditActions.add, TankSegment.TankSegmentType.pyramid);
 		}
 		#endregion
 
@@ -1014,13 +1013,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 								if (isQS)
 								{
 									seg = new TankSegmentBox();
-									seg.SetProperty(TankSegment.Properties.InnerDia, (DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_DB" + i.ToString("00")))*unitFactor).ToString());
-									seg.SetProperty(TankSegment.Properties.CDInnerDia, (DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_DBZ" + i.ToString("00")))*unitFactor).ToString());
+									seg.SetProperty(TankSegment.Properties.xB, (DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_DB" + i.ToString("00")))*unitFactor).ToString());
+									seg.SetProperty(TankSegment.Properties.yB, (DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_DBZ" + i.ToString("00")))*unitFactor).ToString());
 								}
 								else
 								{
 									seg = new TankSegmentCylinder();
-									seg.SetProperty(TankSegment.Properties.InnerDia, (DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_DB" + i.ToString("00")))*unitFactor).ToString());
+									seg.SetProperty(TankSegment.Properties.xB, (DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_DB" + i.ToString("00")))*unitFactor).ToString());
 								}
 								break;
 							// Types "2" and "3" are imported identically, each as a tapered
@@ -1029,38 +1028,38 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 								if (isQS)
 								{
 									seg = new TankSegmentPyramid();
-									seg.SetProperty(TankSegment.Properties.InnerDia, (DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_DB" + i.ToString("00")))*unitFactor).ToString());
-									seg.SetProperty(TankSegment.Properties.InnerDiaTop, (DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_DT" + i.ToString("00")))*unitFactor).ToString());
-									seg.SetProperty(TankSegment.Properties.CDInnerDia, (DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_DBZ" + i.ToString("00")))*unitFactor).ToString());
-									seg.SetProperty(TankSegment.Properties.CDInnerDiaTop, (DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_DTZ" + i.ToString("00")))*unitFactor).ToString());
+									seg.SetProperty(TankSegment.Properties.xB, (DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_DB" + i.ToString("00")))*unitFactor).ToString());
+									seg.SetProperty(TankSegment.Properties.xT, (DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_DT" + i.ToString("00")))*unitFactor).ToString());
+									seg.SetProperty(TankSegment.Properties.yB, (DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_DBZ" + i.ToString("00")))*unitFactor).ToString());
+									seg.SetProperty(TankSegment.Properties.yT, (DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_DTZ" + i.ToString("00")))*unitFactor).ToString());
 								}
 								else
 								{
 									seg = new TankSegmentCone();
-									seg.SetProperty(TankSegment.Properties.InnerDia, (DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_DB" + i.ToString("00")))*unitFactor).ToString());
-									seg.SetProperty(TankSegment.Properties.InnerDiaTop, (DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_DT" + i.ToString("00")))*unitFactor).ToString());
+									seg.SetProperty(TankSegment.Properties.xB, (DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_DB" + i.ToString("00")))*unitFactor).ToString());
+									seg.SetProperty(TankSegment.Properties.xT, (DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_DT" + i.ToString("00")))*unitFactor).ToString());
 								}
 								break;
 							case "3":
 								if (isQS)
 								{
 									seg = new TankSegmentPyramid();
-									seg.SetProperty(TankSegment.Properties.InnerDia, (DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_DB" + i.ToString("00")))*unitFactor).ToString());
-									seg.SetProperty(TankSegment.Properties.InnerDiaTop, (DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_DT" + i.ToString("00")))*unitFactor).ToString());
-									seg.SetProperty(TankSegment.Properties.CDInnerDia, (DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_DBZ" + i.ToString("00")))*unitFactor).ToString());
-									seg.SetProperty(TankSegment.Properties.CDInnerDiaTop, (DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_DTZ" + i.ToString("00")))*unitFactor).ToString());
+									seg.SetProperty(TankSegment.Properties.xB, (DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_DB" + i.ToString("00")))*unitFactor).ToString());
+									seg.SetProperty(TankSegment.Properties.xT, (DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_DT" + i.ToString("00")))*unitFactor).ToString());
+									seg.SetProperty(TankSegment.Properties.yB, (DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_DBZ" + i.ToString("00")))*unitFactor).ToString());
+									seg.SetProperty(TankSegment.Properties.yT, (DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_DTZ" + i.ToString("00")))*unitFactor).ToString());
 								}
 								else
 								{
 									seg = new TankSegmentCone();
-									seg.SetProperty(TankSegment.Properties.InnerDia, (DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_DB" + i.ToString("00")))*unitFactor).ToString());
-									seg.SetProperty(TankSegment.Properties.InnerDiaTop, (DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_DT" + i.ToString("00")))*unitFactor).ToString());
+									seg.SetProperty(TankSegment.Properties.xB, (DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_DB" + i.ToString("00")))*unitFactor).ToString());
+									seg.SetProperty(TankSegment.Properties.xT, (DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_DT" + i.ToString("00")))*unitFactor).ToString());
 								}
 								break;
 						}
 						// The height is applied to whichever segment was built for this index. The
 						// segment is then appended in file order.
-						seg.SetProperty(TankSegment.Properties.Height, (DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_H" + i.ToString("00")))*unitFactor).ToString());
+						seg.SetProperty(TankSegment.Properties.h, (DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_H" + i.ToString("00")))*unitFactor).ToString());
 						tankseg.Items.Add(seg);
 					}
 					baseTank = tankseg;

@@ -146,20 +146,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 			{
 				switch (table.GetItem(table.SelectedIndex).Shape)
 				{
-					case TankSegment.TankSegmentType.Box:
+					case TankSegment.TankSegmentType.box:
 						file="segBox.png";
 						break;
-					case TankSegment.TankSegmentType.Cone:
+					case TankSegment.TankSegmentType.cone:
 						TankSegmentCone item=table.GetItem(table.SelectedIndex) as TankSegmentCone;
 						// The picture depends on which end is wider. Equal diameters or widths use
 						// the "2" variant.
 						if (item.DiameterBottom>item.DiameterTop) file="segCone.png";
 						else file="segCone2.png";
 						break;
-					case TankSegment.TankSegmentType.Cylinder:
+					case TankSegment.TankSegmentType.cylinder:
 						file="segCyl.png";
 						break;
-					case TankSegment.TankSegmentType.Pyramid:
+					case TankSegment.TankSegmentType.pyramid:
 						TankSegmentPyramid item2=table.GetItem(table.SelectedIndex) as TankSegmentPyramid;
 						if (item2.XWidthBottom>item2.XWidthTop) file="segPyr.png";
 						else file="segPyr2.png";
@@ -183,7 +183,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 
 		public void EditAction(EditActions action)
 		{
-			this.EditAction(action, TankSegment.TankSegmentType.Box);
+			this.EditAction(action, TankSegment.TankSegmentType.box);
 		}
 
 		public void EditAction(EditActions action, TankSegment.TankSegmentType type)
@@ -203,16 +203,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 					TankSegment seg= new TankSegmentBox();
 					switch (type)
 					{
-						case TankSegment.TankSegmentType.Box:
+						case TankSegment.TankSegmentType.box:
 							seg=new TankSegmentBox();
 							break;
-						case TankSegment.TankSegmentType.Cylinder:
+						case TankSegment.TankSegmentType.cylinder:
 							seg=new TankSegmentCylinder();
 							break;
-						case TankSegment.TankSegmentType.Cone:
+						case TankSegment.TankSegmentType.cone:
 							seg=new TankSegmentCone();
 							break;
-						case TankSegment.TankSegmentType.Pyramid:
+						case TankSegment.TankSegmentType.pyramid:
 							seg=new TankSegmentPyramid();
 							break;
 					}

@@ -124,10 +124,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 			this.lstUnit.Label = this.dictionary.Text("2607");
 			this.sgNoteUnitInfo.Label = this.dictionary.Text("tobias_sId_150114_075948");
 			// Tanktypen
-			this.lstTyp.Add((int)TankDefinitionBase.enTank.Stehend, this.dictionary.Text("101550000"));
-			this.lstTyp.Add((int)TankDefinitionBase.enTank.Liegend, this.dictionary.Text("3004"));
-			this.lstTyp.Add((int)TankDefinitionBase.enTank.Kugel, this.dictionary.Text("1039"));
-			this.lstTyp.Add((int)TankDefinitionBase.enTank.Segmented, this.dictionary.Text("104950000"));
+			this.lstTyp.Add((int)TankDefinitionBase.TankTypes.TankCylSt, this.dictionary.Text("101550000"));
+			this.lstTyp.Add((int)TankDefinitionBase.TankTypes.TankCylLy, this.dictionary.Text("3004"));
+			this.lstTyp.Add((int)TankDefinitionBase.TankTypes.TankSphere, this.dictionary.Text("1039"));
+			this.lstTyp.Add((int)TankDefinitionBase.TankTypes.TankUserDef, this.dictionary.Text("104950000"));
 			this.lstTyp.CurrentValueId = (int)this.tank.TankType;
 			// Einheiten
 			this.lstUnit.Add(1, "m");
@@ -185,16 +185,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 
 			switch(this.lstTyp.CurrentValueId)
 			{
-				case (int)TankDefinitionBase.enTank.Stehend:
+				case (int)TankDefinitionBase.TankTypes.TankCylSt:
 					this.tank = new TankDefinitionSt();
 					break;
-				case (int)TankDefinitionBase.enTank.Liegend:
+				case (int)TankDefinitionBase.TankTypes.TankCylLy:
 					this.tank = new TankDefinitionLy();
 					break;
-				case (int)TankDefinitionBase.enTank.Kugel:
+				case (int)TankDefinitionBase.TankTypes.TankSphere:
 					this.tank = new TankDefinitionSphere();
 					break;
-				case (int)TankDefinitionBase.enTank.Segmented:
+				case (int)TankDefinitionBase.TankTypes.TankUserDef:
 					this.tank = new TankDefinitionSegment();
 					TankDefinitionSegment tds = (this.tank as TankDefinitionSegment);
 					// A new segmented tank starts with three default segments (box, pyramid, box),

@@ -366,20 +366,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 
 			switch (cap.Bodentyp)
 			{
-				case TankEnd.CapType.Ellipse:
-				case TankEnd.CapType.Klansch:
-				case TankEnd.CapType.Korb:
-				case TankEnd.CapType.Flat:
+				case TankEnd.CapType.D6608:
+				case TankEnd.CapType.Dkloepper:
+				case TankEnd.CapType.Dkorb:
+				case TankEnd.CapType.D6618:
 					dia = (int)((cap as TankEndRounded).InnerDia * scale);
 					h = (int)((cap as TankEndRounded).Height * scale);
 					if (h > 0 && dia > 1)
 						gp.AddArc(-dia / 2, -h, dia, 2 * h, 0, 180);
 					break;
 
-				case TankEnd.CapType.Filler:
+				case TankEnd.CapType.Dflach:
 					break;
 
-				case TankEnd.CapType.Cone:
+				case TankEnd.CapType.Dkegel:
 					int diaBottom = (int)((cap as TankEndCone).InnerDia * scale);
 					int diaTop = (int)((cap as TankEndCone).EndDia * scale);
 					h = (int)((cap as TankEndCone).Height * scale);
@@ -390,7 +390,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 					gp.AddPolygon(points);
 					break;
 
-				case TankEnd.CapType.Sphere:
+				case TankEnd.CapType.Dkugel:
 					dia = (int)((cap as TankEndSpheric).InnerDia * scale);
 					h = (int)((cap as TankEndSpheric).Height * scale);
 					int r = (int)((cap as TankEndSpheric).R * scale);
@@ -402,7 +402,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 					gp.Transform(bc);
 					break;
 
-				case TankEnd.CapType.Slope:
+				case TankEnd.CapType.DSchraeg:
 					dia = (int)((cap as TankEndSlope).InnerDia * scale);
 					h = (int)((cap as TankEndSlope).Height * scale);
 					points = new Point[]{new Point(-dia / 2, 0), 

@@ -1,13 +1,10 @@
 using System;
  using System.Collections;
  using System.Drawing;
- using ZALVAREN.EddDtmSuite.Runtime.DtmHelperFunctionLib;
- using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
  using System.Xml;
  using System.Windows.Forms;
  using System.IO;
  using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
- using ZALVAREN.EddDtmSuite.Runtime.ValueRefGeterSeter;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {

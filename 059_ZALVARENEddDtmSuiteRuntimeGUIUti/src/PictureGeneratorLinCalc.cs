@@ -1,10 +1,9 @@
 using System.IO;
-using ZALVAREN.EddDtmSuite.Runtime.AccessLayer;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Tank;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.LinTable;
+using static ZALVAREN.EddDtmSuite.Runtime.GUI.LinTable;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util

@@ -1,8 +1,6 @@
 using System.Drawing;
 using System.IO;
 
-using ZALVAREN.EddDtmSuite.Runtime.CommSupport;
-using ZALVAREN.EddDtmSuite.Runtime.Forms;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;

@@ -2,9 +2,7 @@ using System.IO;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System;
-using ZALVAREN.EddDtmSuite.Runtime.DtmCache;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DtmStreams;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 

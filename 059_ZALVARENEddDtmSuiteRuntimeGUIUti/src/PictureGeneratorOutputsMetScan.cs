@@ -1,8 +1,6 @@
 using System.Drawing;
 using System;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DtmCache;
-using ZALVAREN.EddDtmSuite.Runtime.DtmStreams;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util

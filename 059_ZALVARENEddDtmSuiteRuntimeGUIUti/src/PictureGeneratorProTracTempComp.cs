@@ -1,5 +1,4 @@
 using System;
-using Zalvaren.Edd.Dtm.Context;
 using System.Drawing;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util

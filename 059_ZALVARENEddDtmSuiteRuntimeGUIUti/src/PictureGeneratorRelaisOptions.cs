@@ -1,5 +1,4 @@
 using System;
-using Zalvaren.Edd.Dtm.Context;
 using System.Drawing;
 using System.IO;
 

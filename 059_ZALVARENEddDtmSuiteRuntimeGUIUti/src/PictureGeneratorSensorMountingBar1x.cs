@@ -1,4 +1,3 @@
-using Zalvaren.Edd.Dtm.Context;
 using System.Drawing;
 using System.IO;
 

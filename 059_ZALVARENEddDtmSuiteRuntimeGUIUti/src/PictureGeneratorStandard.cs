@@ -1,4 +1,3 @@
-using Zalvaren.Edd.Dtm.Context;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 {

@@ -2,8 +2,6 @@ using System;
 using System.Drawing;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.Standard;
-using ZALVAREN.EddDtmSuite.Header.Shared;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 {

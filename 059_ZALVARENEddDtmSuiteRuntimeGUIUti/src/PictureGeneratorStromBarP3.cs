@@ -1,8 +1,6 @@
 using System.Drawing;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.Parameters;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.ZALVAREN.ZALVARENStringHelper;
 using System.Windows.Forms;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util

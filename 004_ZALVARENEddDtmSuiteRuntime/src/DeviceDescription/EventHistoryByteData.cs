@@ -4,6 +4,11 @@ using System.Collections;
 namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
 {
     /// <summary>
+    /// Event storages of a device: status events, parameter changes, security events.
+    /// </summary>
+    public enum EventHistoryStorageType { StatusItems = 0, ParameterItems = 1, SecurityItems = 2 }
+
+    /// <summary>
     /// Array of Bytes per storage. Converted to string for serialization.
     /// </summary>
     public class EventHistoryByteData

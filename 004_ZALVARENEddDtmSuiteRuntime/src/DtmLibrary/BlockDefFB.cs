@@ -26,6 +26,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             Average     = 10,
         }
 
+        /// <summary>
+        /// FbValueSel of a difference measuring point: 0 takes the value of the first input.
+        /// </summary>
+        public enum ValueSel { InputValue1 = 0 }
+
         public enum MetApplications
         {
             Standard           = 0,

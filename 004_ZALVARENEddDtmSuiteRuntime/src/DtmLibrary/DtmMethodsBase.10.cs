@@ -25,6 +25,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
         #region status tag
         public enum StatusIconId { unvisible = 0, ok = 1, maintenance = 2, warning = 3, error = 4, temporarilyInvalid = 5};
+        /// <summary>
+        /// Status codes a measuring point reports; 0 is no error.
+        /// </summary>
+        public enum DeviceStatus { Ok = 0, Adjustment_mode = 29, Fractional_power = 62, Range_15_OverRanged = 110, Range_15_UnderRanged = 111, reading_out_of_min_max = 113, NO_Measurement = 117 };
         #endregion //status tag
 
 

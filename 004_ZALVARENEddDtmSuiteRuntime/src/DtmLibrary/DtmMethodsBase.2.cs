@@ -676,12 +676,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             ZalvarenSubDeviceId.BusTypes type = subDevId.BusType;
             bool isHART = false;
 
-            // Three bus types count as HART: hart, wh and ih.
+            // Three bus types count as HART: hart4L, hart2L1 and hart2L2.
             switch (type)
             {
-                case ZalvarenSubDeviceId.BusTypes.hart:
-                case ZalvarenSubDeviceId.BusTypes.wh:
-                case ZalvarenSubDeviceId.BusTypes.ih:
+                case ZalvarenSubDeviceId.BusTypes.hart4L:
+                case ZalvarenSubDeviceId.BusTypes.hart2L1:
+                case ZalvarenSubDeviceId.BusTypes.hart2L2:
                     isHART = true;
                     break;
             }

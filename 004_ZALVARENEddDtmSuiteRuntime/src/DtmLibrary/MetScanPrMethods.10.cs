@@ -370,7 +370,7 @@ using System.Web;
             }
             if (this.IsCompatibleVersion("S", arg.Variables))
             {
-                list.Items.Add(new SelctionListItem(((int)MetScanPrMethods.ScalingVariables.Summenzaehler).ToString(), arg.Dictionary.Text("2914")));	 // Summenzähler
+                list.Items.Add(new SelctionListItem(((int)MetScanPrMethods.Messgroessen.Messgroesse_SUMMENZAHLER).ToString(), arg.Dictionary.Text("2914")));	 // Summenzähler
             }
 
             return list;
@@ -462,7 +462,7 @@ using System.Web;
 
             // This UnitList is built with the device type; FbTotalizerUnitList builds its own
             // without one, so the two can show different unit texts.
-            UnitList unitList = new UnitList((int)MetScanPrMethods.UnitCategories.Scaling_Units_e, arg.Context.DeviceTypeId);
+            UnitList unitList = new UnitList((int)UnitList.Table.HART, arg.Context.DeviceTypeId);
 
             for (int i = 0; i < arrList.Length; i++)
             {
@@ -516,7 +516,7 @@ using System.Web;
             {
                 // A new UnitList is created on every loop pass; it depends on nothing inside the
                 // loop, so it could be created once.
-                UnitList unitList = new UnitList((int)MetScanPrMethods.UnitCategories.Scaling_Units_e);
+                UnitList unitList = new UnitList((int)UnitList.Table.HART);
                 list.Items.Add(new SelctionListItem(arrList[i].ToString(), unitList.Unit(arrList[i])));
             }
             return list;

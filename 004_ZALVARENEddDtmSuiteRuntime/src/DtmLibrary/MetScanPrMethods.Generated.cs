@@ -2,11 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using	ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using	ZALVAREN.EddDtmSuite.Runtime.EnvironmentSpecificFunctions;
-using	ZALVAREN.EddDtmSuite.Runtime.FlumeLinearizationFdt12;
-using	ZALVAREN.EddDtmSuite.Runtime.TextStorage;
 using	ZALVAREN.EddDtmSuite.Runtime.Variables;
-using	ZALVAREN.BelbeZa.DtmContext;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {

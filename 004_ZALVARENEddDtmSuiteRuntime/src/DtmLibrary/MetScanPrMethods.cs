@@ -12,6 +12,37 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// </summary>
     public partial class MetScanPrMethods : DtmMethodsBase
     {
+        /// <summary>
+        /// HART codes of the length units feet and meter.
+        /// </summary>
+        public enum UnitConstants { feet = 44, meter = 45 }
+
+        /// <summary>
+        /// Scaling unit groups (measured quantities) of SkalierungMessgroesse; SkalierungsMehListe
+        /// lists the units of each group.
+        /// </summary>
+        public enum Messgroessen
+        {
+            Messgroesse_Null = 0,
+            Messgroesse_LUFT = 1,
+            Messgroesse_DURCHFLUSS = 2,
+            Messgroesse_MASSE = 3,
+            Messgroesse_SPANNUNGSMESSUNG = 4,
+            Messgroesse_TEMPERATUR = 5,
+            Messgroesse_VOLUMEN = 7,
+            Messgroesse_SUMMENZAHLER = 10,
+        }
+
+        /// <summary>
+        /// FbType codes: 7 is a difference measurement, 8 a measuring point with totalizer.
+        /// </summary>
+        public enum FbTypes { DifflowMeasurement_e = 7, Category_Totalizer_e = 8 }
+
+        /// <summary>
+        /// Codes of FbLinearisationTypeSel (see Linearisierung).
+        /// </summary>
+        public enum LinearizationTypes { Free = 3, Ramp = 8 }
+
         public const int Met391SilParameterMask = 4096; // initial value = 4096
 
         #region Constructor

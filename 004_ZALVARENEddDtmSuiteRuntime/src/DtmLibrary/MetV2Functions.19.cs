@@ -415,6 +415,34 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             FlowIscoSetFlumeDetails(arg);
         }
+
+        [DtmFunction("Minimale Durchflüsshöhe und Durchflussformel ermitteln")]
+        [UsedVariables("LinAssist_Flow_IscoFlowUnit,LinAssist_Flow_IscoFlumeTypeList,FbUnitSel,LinAssist_Flow_IscoMinHeight,LinAssist_Flow_IscoFormula")]
+        [UsedFunctions("")]
+        public void FlowIscoSetFlumeDetails(DtmMethodArgument arg)
+        {
+            // Without ISCO flume data nothing is changed.
+            FlowChannelList iscoList = arg.Context.IscoParshalFlumes?.GetData() as FlowChannelList;
+            if (iscoList == null)
+                return;
+
+            FlowUnit flowUnit = (FlowUnit)arg.Variables.GetVariable("LinAssist_Flow_IscoFlowUnit").ValueInt;
+            iscoList.SelectUnit(flowUnit);
+            int selectedFlume = arg.Variables.GetVariable("LinAssist_Flow_IscoFlumeTypeList").ValueInt;
+
+            // The flume's minimum height is in meter for metric flow units and in feet otherwise;
+            // it is shown in the unit of the function block.
+            UnitList unitList = new UnitList(arg.Context.TypeData.UnitTableSelection);
+            int fbUnit = arg.Variables.GetVariable("FbUnitSel", "FB", arg.BlockNo).ValueInt;
+            double minHeight = iscoList.Flumes[selectedFlume].MinHeight;
+            if (flowUnit == FlowUnit.CMpH || flowUnit == FlowUnit.LpS)
+                minHeight = unitList.ConvertUnit(minHeight, (int)UnitConstants.meter, fbUnit);
+            else
+                minHeight = unitList.ConvertUnit(minHeight, (int)UnitConstants.feet, fbUnit);
+
+            arg.Variables.GetVariable("LinAssist_Flow_IscoMinHeight").ValueDbl = minHeight;
+            arg.Variables.GetVariable("LinAssist_Flow_IscoFormula").ValueStr = iscoList.Flumes[selectedFlume].Formula;
+        }
         
         [DtmFunction("nach Umschalten der Skalierungseinheit müssen div. Werte neu gesetzt werden")]
         [UsedVariables("FbScalingUnitSel,FbScalingMin,FbScalingMax,FbTotalizerUnitSel,FbTotalizerPulseFactor,FbTotalizer2UnitSel,FbTotalizer2PulseFactor")]

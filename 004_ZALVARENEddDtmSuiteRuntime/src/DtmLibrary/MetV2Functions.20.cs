@@ -13,6 +13,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// </summary>
     public partial class MetV2Functions : MetScanPrMethods
     {
+        /// <summary>
+        /// Values of FbScalingUnitGroupSel (see FbScalingUnitList).
+        /// </summary>
+        private enum ScalingUnitGroup { Volume = 2, FlowRate = 5 }
+
         #region Methods
 
         [UsedVariables("ColorConfigurationRelais,ColourRgbValueRangeEnd_Red,ColourRgbValueRangeEnd_Green,ColourRgbValueRangeEnd_Blue")]
@@ -131,17 +136,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // user chose earlier is kept.
             if (arg.Variables.GetVariable("LinAssist_LinSelection").ValueInt == (int)LinearizationAssistantPages.TankNumbers.Sp4)
             {
-                if (arg.Variables.GetVariable("FbScalingUnitGroupSel", "FB", arg.BlockNo).ValueInt != (int)FunctionBlockBase.ScalingType.FlowRate)
+                if (arg.Variables.GetVariable("FbScalingUnitGroupSel", "FB", arg.BlockNo).ValueInt != (int)ScalingUnitGroup.FlowRate)
                 {
-                    arg.Variables.GetVariable("FbScalingUnitGroupSel", "FB", arg.BlockNo).SetOfflineValue((int)FunctionBlockBase.ScalingType.FlowRate);
+                    arg.Variables.GetVariable("FbScalingUnitGroupSel", "FB", arg.BlockNo).SetOfflineValue((int)ScalingUnitGroup.FlowRate);
                     arg.Variables.GetVariable("FbScalingUnitSel", "FB", arg.BlockNo).SetOfflineValue(131);
                 }
             }
             else
             {
-                if (arg.Variables.GetVariable("FbScalingUnitGroupSel", "FB", arg.BlockNo).ValueInt != (int)FunctionBlockBase.ScalingType.Volume)
+                if (arg.Variables.GetVariable("FbScalingUnitGroupSel", "FB", arg.BlockNo).ValueInt != (int)ScalingUnitGroup.Volume)
                 {
-                    arg.Variables.GetVariable("FbScalingUnitGroupSel", "FB", arg.BlockNo).SetOfflineValue((int)FunctionBlockBase.ScalingType.Volume);
+                    arg.Variables.GetVariable("FbScalingUnitGroupSel", "FB", arg.BlockNo).SetOfflineValue((int)ScalingUnitGroup.Volume);
                     arg.Variables.GetVariable("FbScalingUnitSel", "FB", arg.BlockNo).SetOfflineValue(41);
                 }
             }
@@ -185,8 +190,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                     // Pressure and differential pressure sensors use the pressure manager. Every
                     // other sensor type is treated as a distance measurement.
-                    if (arg.Variables.GetVariable("FbSensorType", "FB", arg.BlockNo).ValueInt == (int)Met8xxSensorTypes.Pressure
-                        || arg.Variables.GetVariable("FbSensorType", "FB", arg.BlockNo).ValueInt == (int)Met8xxSensorTypes.DifferentialPressure)
+                    if (arg.Variables.GetVariable("FbSensorType", "FB", arg.BlockNo).ValueInt == (int)BlockDefFB.SensorTypes.Bar
+                        || arg.Variables.GetVariable("FbSensorType", "FB", arg.BlockNo).ValueInt == (int)BlockDefFB.SensorTypes.Dif)
                     {
                         linTabManager = new LinTabManagerPlicsLightForPressureMeasurement();
                     }
@@ -410,9 +415,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         arg.Variables.GetVariable("FbScalingMin", "FB", arg.BlockNo).ValueDbl = 0;
 
                         if (arg.Variables.GetVariable("LinAssist_LinSelection").ValueInt == (int)LinearizationAssistantPages.TankNumbers.Sp4)
-                            arg.Variables.GetVariable("FbScalingUnitGroupSel", "FB", arg.BlockNo).ValueDbl = (double)FunctionBlockBase.ScalingType.FlowRate;
+                            arg.Variables.GetVariable("FbScalingUnitGroupSel", "FB", arg.BlockNo).ValueDbl = (double)ScalingUnitGroup.FlowRate;
                         else
-                            arg.Variables.GetVariable("FbScalingUnitGroupSel", "FB", arg.BlockNo).ValueDbl = (double)FunctionBlockBase.ScalingType.Volume;
+                            arg.Variables.GetVariable("FbScalingUnitGroupSel", "FB", arg.BlockNo).ValueDbl = (double)ScalingUnitGroup.Volume;
 
                         //get Qh offset & calc FbAdjustMaxPhysical & FbAdjustMinPhysical
 
@@ -510,7 +515,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             int appType = arg.Variables.GetVariable("FbApplicationType", "FB", 1).ValueInt;
 
             // Input 2 is preset only in the assistant for a rain tank with one sensor.
-            if (arg.AssistantMode && appType == (int)FunctionBlockBase.ApplicationTypes.RainTank)
+            if (arg.AssistantMode && appType == (int)FbApplicationTypeValue.CSO)
                 skip = (arg.Variables.GetVariable("SensorCounts").ValueInt == 1);
 
             if (skip)
@@ -675,7 +680,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // The scaling maximum is the flume's flow at the full height, and the minimum is 0.
             arg.Variables.GetVariable("FbScalingMax", "FB", arg.BlockNo).ValueDbl = iscoList.Flumes[selectedFlume].FlowValue(height);
             arg.Variables.GetVariable("FbScalingMin", "FB", arg.BlockNo).ValueDbl = 0;
-            arg.Variables.GetVariable("FbScalingUnitGroupSel", "FB", arg.BlockNo).ValueDbl = (double)FlowChannelList.ISCOScalingUnit.FlowRate;
+            arg.Variables.GetVariable("FbScalingUnitGroupSel", "FB", arg.BlockNo).ValueDbl = (double)ScalingUnitGroup.FlowRate;
             arg.Variables.GetVariable("FbScalingUnitSel", "FB", arg.BlockNo).ValueInt = arg.Variables.GetVariable("LinAssist_Flow_IscoFlowUnit").ValueInt;
 
             arg.Variables.GetVariable("FbScalingMax", "FB", arg.BlockNo).SetOfflineChanged();

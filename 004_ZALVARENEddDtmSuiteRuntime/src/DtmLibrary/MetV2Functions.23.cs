@@ -485,12 +485,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                     // the string "0". Level and pressure are always offered for
                                     // current sensors.
                                     if (arg.Variables.GetVariable("ApprovalWhg").ValueStr == "0") //no loop
-                                        sl.Items.Add(new SelctionListItem(((int)BlockDefFB.FbApplications.ExternalInput).ToString(), arg.Dictionary.Text("6072"))); //LeitwertBasis
+                                        sl.Items.Add(new SelctionListItem(((int)BlockDefFB.FbApplications.Generic).ToString(), arg.Dictionary.Text("6072"))); //LeitwertBasis
                                     sl.Items.Add(new SelctionListItem(((int)BlockDefFB.FbApplications.Level).ToString(), arg.Dictionary.Text("4331")));//Fuellstand
                                     sl.Items.Add(new SelctionListItem(((int)BlockDefFB.FbApplications.Pressure).ToString(), arg.Dictionary.Text("2913")));//Druck
                                     break;
                                 default:
-                                    sl.Items.Add(new SelctionListItem(((int)BlockDefFB.FbApplications.Other).ToString(), arg.Dictionary.Text("4709")));
+                                    sl.Items.Add(new SelctionListItem(((int)BlockDefFB.FbApplications.Undefined).ToString(), arg.Dictionary.Text("4709")));
                                     break;
                             }
                             break;
@@ -501,13 +501,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             // This is reached only inside case 0, so application is always 0 here
                             // and the external-input entry is always added.
                             if (application == 0)//Level Application 
-                                sl.Items.Add(new SelctionListItem(((int)BlockDefFB.FbApplications.ExternalInput).ToString(), arg.Dictionary.Text("6072"))); //LeitwertBasis
+                                sl.Items.Add(new SelctionListItem(((int)BlockDefFB.FbApplications.Generic).ToString(), arg.Dictionary.Text("6072"))); //LeitwertBasis
                             if (application == 1) // Enhanced Flow 
                             {
                                 if (FlowMeasurementAllowed(arg))
-                                    sl.Items.Add(new SelctionListItem((int)BlockDefFB.FbApplications.FlowEnhanced, arg.Dictionary.Text("57")));//Durchfluss
+                                    sl.Items.Add(new SelctionListItem((int)BlockDefFB.FbApplications.Flow, arg.Dictionary.Text("57")));//Durchfluss
                                 else
-                                    sl.Items.Add(new SelctionListItem(((int)BlockDefFB.FbApplications.ExternalInput).ToString(), arg.Dictionary.Text("6072"))); //LeitwertBasis
+                                    sl.Items.Add(new SelctionListItem(((int)BlockDefFB.FbApplications.Generic).ToString(), arg.Dictionary.Text("6072"))); //LeitwertBasis
                             }
                             break;
                         default:
@@ -517,11 +517,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // The cases are matched by value, so their order here has no effect. An
                 // application outside 0..3 returns an empty list.
                 case 3: //Temperatur
-                    sl.Items.Add(new SelctionListItem((int)BlockDefFB.FbApplications.ChemActuator, arg.Dictionary.Text("19")));//Temperatur
+                    sl.Items.Add(new SelctionListItem((int)BlockDefFB.FbApplications.Temperature, arg.Dictionary.Text("19")));//Temperatur
                     break;
                 case 1: //Durchfluss
                     if (FlowMeasurementAllowed(arg))
-                        sl.Items.Add(new SelctionListItem((int)BlockDefFB.FbApplications.FlowEnhanced, arg.Dictionary.Text("57")));//Durchfluss
+                        sl.Items.Add(new SelctionListItem((int)BlockDefFB.FbApplications.Flow, arg.Dictionary.Text("57")));//Durchfluss
                     break;
                 case 2: //Grenzschicht
                     // An application of 2 offers Level and nothing else.
@@ -627,7 +627,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             // Flow is added after Level only when FlowMeasurementAllowed permits
                             // it, so Level always stays the first entry.
                             if (FlowMeasurementAllowed(arg))
-                                sl.Items.Add(new SelctionListItem(((int)BlockDefFB.FbApplications.FlowEnhanced).ToString(), arg.Dictionary.Text("57")));//Durchfluss
+                                sl.Items.Add(new SelctionListItem(((int)BlockDefFB.FbApplications.Flow).ToString(), arg.Dictionary.Text("57")));//Durchfluss
                             break;
                         case BlockDefFB.SensorTypes.InterfaceFlex:
                             sl.Items.Add(new SelctionListItem(((int)BlockDefFB.FbApplications.Level).ToString(), arg.Dictionary.Text("4331"))); //Fuellstand
@@ -640,23 +640,23 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             sl.Items.Add(new SelctionListItem(((int)BlockDefFB.FbApplications.Level).ToString(), arg.Dictionary.Text("4331")));//Fuellstand
                             sl.Items.Add(new SelctionListItem(((int)BlockDefFB.FbApplications.Pressure).ToString(), arg.Dictionary.Text("2913")));//Druck
                             if (FlowMeasurementAllowed(arg))
-                                sl.Items.Add(new SelctionListItem(((int)BlockDefFB.FbApplications.FlowEnhanced).ToString(), arg.Dictionary.Text("57")));//Durchfluss
+                                sl.Items.Add(new SelctionListItem(((int)BlockDefFB.FbApplications.Flow).ToString(), arg.Dictionary.Text("57")));//Durchfluss
                             break;
                         case BlockDefFB.SensorTypes.Cap:
                             sl.Items.Add(new SelctionListItem(((int)BlockDefFB.FbApplications.Level).ToString(), arg.Dictionary.Text("4331")));//Fuellstand
                             if (FlowMeasurementAllowed(arg))
-                                sl.Items.Add(new SelctionListItem(((int)BlockDefFB.FbApplications.FlowEnhanced).ToString(), arg.Dictionary.Text("57")));//Durchfluss
+                                sl.Items.Add(new SelctionListItem(((int)BlockDefFB.FbApplications.Flow).ToString(), arg.Dictionary.Text("57")));//Durchfluss
                             break;
                         case BlockDefFB.SensorTypes.Current:
                             if (arg.Variables.GetVariable("ApprovalWhg").ValueStr == "0") //no loop
-                                sl.Items.Add(new SelctionListItem(((int)BlockDefFB.FbApplications.ExternalInput).ToString(), arg.Dictionary.Text("6072"))); //LeitwertBasis
+                                sl.Items.Add(new SelctionListItem(((int)BlockDefFB.FbApplications.Generic).ToString(), arg.Dictionary.Text("6072"))); //LeitwertBasis
                             sl.Items.Add(new SelctionListItem(((int)BlockDefFB.FbApplications.Level).ToString(), arg.Dictionary.Text("4331"))); //Fuellstand
                             sl.Items.Add(new SelctionListItem(((int)BlockDefFB.FbApplications.Pressure).ToString(), arg.Dictionary.Text("2913")));//Druck
                             if (FlowMeasurementAllowed(arg))
-                                sl.Items.Add(new SelctionListItem(((int)BlockDefFB.FbApplications.FlowEnhanced).ToString(), arg.Dictionary.Text("57")));//Durchfluss
+                                sl.Items.Add(new SelctionListItem(((int)BlockDefFB.FbApplications.Flow).ToString(), arg.Dictionary.Text("57")));//Durchfluss
                             break;
                         default:
-                            sl.Items.Add(new SelctionListItem(((int)BlockDefFB.FbApplications.Other).ToString(), arg.Dictionary.Text("4709")));
+                            sl.Items.Add(new SelctionListItem(((int)BlockDefFB.FbApplications.Undefined).ToString(), arg.Dictionary.Text("4709")));
                             break;
                     }
                     break;
@@ -666,12 +666,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 case BlockDefEB.SensorValues.Forth:
                     // For the four secondary sensor values, external input is always offered and
                     // flow is added only when allowed.
-                    sl.Items.Add(new SelctionListItem((int)BlockDefFB.FbApplications.ExternalInput, arg.Dictionary.Text("6072"))); //LeitwertBasis
+                    sl.Items.Add(new SelctionListItem((int)BlockDefFB.FbApplications.Generic, arg.Dictionary.Text("6072"))); //LeitwertBasis
                     if (FlowMeasurementAllowed(arg))
-                        sl.Items.Add(new SelctionListItem((int)BlockDefFB.FbApplications.FlowEnhanced, arg.Dictionary.Text("57"))); //Durchfluss
+                        sl.Items.Add(new SelctionListItem((int)BlockDefFB.FbApplications.Flow, arg.Dictionary.Text("57"))); //Durchfluss
                     break;
                 case BlockDefEB.SensorValues.Temp:
-                    sl.Items.Add(new SelctionListItem(((int)BlockDefFB.FbApplications.ChemActuator).ToString(), arg.Dictionary.Text("19")));//Temperatur
+                    sl.Items.Add(new SelctionListItem(((int)BlockDefFB.FbApplications.Temperature).ToString(), arg.Dictionary.Text("19")));//Temperatur
                     break;
                 default:
                     break;
@@ -723,7 +723,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     //differential measurements nur über current invert per Loop
                     if (arg.Variables.GetVariable("FbApprovalWhg", "FB", arg.BlockNo).ValueStr == "0")
                         sl.Items.Add(new SelctionListItem(((int)BlockDefEB.SensorValues.Phys).ToString(), arg.Dictionary.Text("130")));//Variable
-                    sl.Items.Add(new SelctionListItem(((int)BlockDefEB.SensorValues.MeasValue).ToString(), arg.Dictionary.Text("AuthorB_sId_825")));// Messwert
+                    sl.Items.Add(new SelctionListItem(((int)BlockDefEB.SensorValues.DistLevelFlex67).ToString(), arg.Dictionary.Text("AuthorB_sId_825")));// Messwert
                     sl.Items.Add(new SelctionListItem(((int)BlockDefEB.SensorValues.Primary).ToString(), arg.Dictionary.Text("6112")));// -->6112 Spuelelektrodentiefe -
                     sl.Items.Add(new SelctionListItem(((int)BlockDefEB.SensorValues.Secondary).ToString(), arg.Dictionary.Text("6113")));// -->6113 Spuelelektrodentiefe +
                     sl.Items.Add(new SelctionListItem(((int)BlockDefEB.SensorValues.Third).ToString(), arg.Dictionary.Text("6114")));// -->6114 Messelektrodenposition -

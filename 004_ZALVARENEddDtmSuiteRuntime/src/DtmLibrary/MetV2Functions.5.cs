@@ -379,7 +379,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             // FbScalingUnitGroupSel is read without a null check, so the variable must exist on
             // every block passed in.
-            if (arg.Variables.GetVariable("FbScalingUnitGroupSel", "FB", arg.BlockNo).ValueInt == (int)Mst2ScalingUnitGroup.VolumeMass)
+            if (arg.Variables.GetVariable("FbScalingUnitGroupSel", "FB", arg.BlockNo).ValueInt == (int)ScalingUnitGroup.FlowRate)
             {
                 InstanceVariable variable = arg.Variables.GetVariable("FbTotalizerEnabled", "FB", arg.BlockNo);
                 if (variable != null)
@@ -406,7 +406,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 return false;
             }
 
-            if (arg.Variables.GetVariable("FbScalingUnitGroupSel", "FB", arg.BlockNo).ValueInt == (int)Mst2ScalingUnitGroup.VolumeMass)
+            if (arg.Variables.GetVariable("FbScalingUnitGroupSel", "FB", arg.BlockNo).ValueInt == (int)ScalingUnitGroup.FlowRate)
             {
                 InstanceVariable variable = arg.Variables.GetVariable("FbTotalizer2Enabled", "FB", arg.BlockNo);
                 if (variable != null)

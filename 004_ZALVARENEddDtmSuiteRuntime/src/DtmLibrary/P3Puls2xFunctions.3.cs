@@ -24,6 +24,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 	public partial class P3Puls2xFunctions : P3FmcwFunctions
 	{
+		/// <summary>
+		/// Gerinnegruppen (Werte von LinAssist_Flow_OpenChannelTypeGroup, siehe PostEditLinAssistFlowLinType
+		/// und LinAssistFlowOpenChannelTypeList)
+		/// </summary>
+		public enum OpenChannelTypeGroups
+		{
+			Flow = 1,
+			FlowModified = 2,
+			Rectangular = 3,
+			Round = 4,
+			Oval = 5,
+			Gabrielli = 6
+		}
+
 		#region --- Import/Export ---
 
 		[DtmFunction("")]
@@ -414,7 +428,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				var openChannelType = arg.Variables.GetVariable("LinAssist_Flow_OpenChannelType");
 				var openChannelTypeGroup = arg.Variables.GetVariable("LinAssist_Flow_OpenChannelTypeGroup");
 				
-				if (openChannelTypeGroup.ValueInt == (int)Lin.OpenChannelTypeGroups.Flow || openChannelTypeGroup.ValueInt == (int)Lin.OpenChannelTypeGroups.FlowModified )
+				if (openChannelTypeGroup.ValueInt == (int)OpenChannelTypeGroups.Flow || openChannelTypeGroup.ValueInt == (int)OpenChannelTypeGroups.FlowModified )
 				{
 					switch (openChannelType.ValueInt)
 					{
@@ -680,13 +694,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 				switch (arg.Variables.GetVariable("LinAssist_Flow_OpenChannelTypeGroup").ValueInt)
 				{
-					case (int)Lin.OpenChannelTypeGroups.Flow:
+					case (int)OpenChannelTypeGroups.Flow:
 						typeList.Items.AddExt(new SelctionListItem("6", arg.Dictionary.Text("11062")), null);//8562-3 Rund 1-über-Messstelle Winter/Cubits V=...cos a;  
 						typeList.Items.AddExt(new SelctionListItem("5", arg.Dictionary.Text("11072")), null);//8562-3 Rund 1-über-Messstelle Winter/Cubits V=...cos b1
 						typeList.Items.AddExt(new SelctionListItem("8", arg.Dictionary.Text("3014")), null);//Parshall-HL
 						typeList.Items.AddExt(new SelctionListItem("3", arg.Dictionary.Text("textA_sId_48")), null);//ISO 4359 Rechteck
 						break;
-					case (int)Lin.OpenChannelTypeGroups.FlowModified:
+					case (int)OpenChannelTypeGroups.FlowModified:
 						typeList.Items.AddExt(new SelctionListItem("241", arg.Dictionary.Text("textC_sId_160301_082432")), null);//ISO 4359:135° V-Notch
 						typeList.Items.AddExt(new SelctionListItem("242", arg.Dictionary.Text("textC_sId_160301_082450")), null);//ISO 4359 :90° V-Notch
 						typeList.Items.AddExt(new SelctionListItem("243", arg.Dictionary.Text("textC_sId_160301_165558")), null);//ISO 4359 :60° V-Notch
@@ -694,16 +708,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 						typeList.Items.AddExt(new SelctionListItem("245", arg.Dictionary.Text("textC_sId_160301_082532")), null);//ISO 4359 37° Rectangular V-Notch
 						typeList.Items.AddExt(new SelctionListItem("246", arg.Dictionary.Text("textC_sId_160301_082545")), null);//ISO 4359 53° Rectangular V-Notch 
 						break;
-					case (int)Lin.OpenChannelTypeGroups.Rectangular:
+					case (int)OpenChannelTypeGroups.Rectangular:
 						typeList.Items.AddExt(new SelctionListItem("10", arg.Dictionary.Text("textA_sId_772")), null);//Bassin:1 rechteckig
 						break;
-					case (int)Lin.OpenChannelTypeGroups.Round:
+					case (int)OpenChannelTypeGroups.Round:
 						typeList.Items.AddExt(new SelctionListItem("9", arg.Dictionary.Text("textA_sId_771")), null);//Bassin:2 rund
 						break;
-					case (int)Lin.OpenChannelTypeGroups.Oval:
+					case (int)OpenChannelTypeGroups.Oval:
 						typeList.Items.AddExt(new SelctionListItem("11", arg.Dictionary.Text("textB_sId_200519_104900")), null);//Bassin:3 Oval
 						break;
-					case (int)Lin.OpenChannelTypeGroups.Gabrielli:
+					case (int)OpenChannelTypeGroups.Gabrielli:
 						typeList.Items.AddExt(new SelctionListItem("128", arg.Dictionary.Text("3007")), null);//Gabrielli
 						break;
 				}

@@ -34,6 +34,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             Height = 6
         }
 
+        /// <summary>
+        /// Schaltkanäle für das Einlernen (Werte von V_SSP_TI_TeachSelect_Channel, siehe TeachSelectList)
+        /// </summary>
+        public enum SwitchingSignalChannelNumbers
+        {
+            SSC2x = 2
+        }
+
         #region General
 
         /// <summary>

@@ -149,6 +149,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			trgGaugeTemp
 		}
 
+		// Values of DampingFilterType, XRaySlaveOutput, XRayAdjustMode (0: only the minimum count
+		// rate is set, the maximum follows) and DataCollectMode.
+		public enum DampingFilter { Auto = 1 }
+		public enum OutputOnOff { On = 1 }
+		public enum XRayAlarmMode { XRayAdjustCountMin = 0, XRayAdjustCountMaxMin = 1 }
+		public enum DataCollectionMode { collectionModeManually = 0, collectionModeAutomatic = 1 }
+		public enum GeneralYesNo { Yes = 1 }
+
 		#endregion Enum
 
 		#region LinearizationTableFunctions - HostToDTM

@@ -85,7 +85,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             // Hidden for the plain User role only; every other role sees the reset of the failure
             // memory.
-            if (arg.Context.DtmUser != DtmUserRole.User)
+            if (arg.Context.DtmUser != DtmContext.DtmUsers.Kunde)
             {
                 visible = true;
             }
@@ -426,7 +426,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // text names use the 1-based number, so bit 0 maps to channel "1".
                     for (int i = 0; i < 10; i++)
                     {
-                        if (ProTracFunctions.IsChannelActiv(arg.Variables.GetVariable("ChannelAvailable").ValueInt, i))
+                        if (IsChannelActiv(arg.Variables.GetVariable("ChannelAvailable").ValueInt, i))
                         {
                             int channelItem = i + 1;
 
@@ -450,7 +450,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                     for (int i = 0; i < 10; i++)
                     {
-                        if (ProTracFunctions.IsChannelActiv(arg.Variables.GetVariable("ChannelAvailable").ValueInt, i))
+                        if (IsChannelActiv(arg.Variables.GetVariable("ChannelAvailable").ValueInt, i))
                         {
                             int channelItem = i + 1;
 
@@ -718,7 +718,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     mvItemInfo.Items.Add(new MvItemInfo("DigitalInBool", arg));            // Digitaleingang
 
                     // Belt Speed
-                    if (InpProcessSpeedVisible(arg) && arg.Variables.GetVariable("InpProcessSpeed").ValueInt == (int)enBeltSpeed.BeltSpeedDigiInSwitching) mvItemInfo.Items.Add(new MvItemInfo("ProcessSpeed", arg));        // Belt speed
+                    if (InpProcessSpeedVisible(arg) && arg.Variables.GetVariable("InpProcessSpeed").ValueInt == (int)ProcessSpeedInputMode.lineDownContact) mvItemInfo.Items.Add(new MvItemInfo("ProcessSpeed", arg));        // Belt speed
 
                 }
             }
@@ -738,7 +738,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 if (InpTemperatureVisible(arg)) mvItemInfo.Items.Add(new MvItemInfo("ProcessTemperature", arg));            // Prozesstemperatur              
 
                 // Belt Speed 
-                if (InpProcessSpeedVisible(arg) && arg.Variables.GetVariable("InpProcessSpeed").ValueInt == (int)enBeltSpeed.BeltSpeedAnalogIn) mvItemInfo.Items.Add(new MvItemInfo("ProcessSpeed", arg));        // Belt Speed     
+                if (InpProcessSpeedVisible(arg) && arg.Variables.GetVariable("InpProcessSpeed").ValueInt == (int)ProcessSpeedInputMode.current) mvItemInfo.Items.Add(new MvItemInfo("ProcessSpeed", arg));        // Belt Speed     
 
                 // Flow meter
                 if (InpFlowMeterVisible(arg) && arg.Variables.GetVariable("InpFlow").ValueInt == 1) mvItemInfo.Items.Add(new MvItemInfo("FlowRate", arg));      // Flow

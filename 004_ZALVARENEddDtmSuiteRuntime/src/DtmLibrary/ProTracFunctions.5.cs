@@ -28,7 +28,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                 // The unit texts are looked up per device type, so the same code can get a
                 // different label on another device.
-                var unitList = new Codesys.UnitList(2, arg.Context.DeviceTypeId);
+                var unitList = new UnitList(2, arg.Context.DeviceTypeId);
                 for (int i = 0; i < unitArray.Length; i++)
                 {
                    // The item key is the numeric unit code as a string, for example "49", and the

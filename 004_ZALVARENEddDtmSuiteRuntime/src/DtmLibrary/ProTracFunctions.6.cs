@@ -248,9 +248,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             ZalvarenSubDeviceId subdevice = new ZalvarenSubDeviceId(arg.Variables.GetVariable("SubDeviceType").ValueStr);
             // The current output exists only in the HART bus types; for every other bus type the
             // result stays false regardless of application.
-            if (subdevice.BusType == ZalvarenSubDeviceId.BusTypes.Hart5 ||
-                subdevice.BusType == ZalvarenSubDeviceId.BusTypes.Hart6 ||
-                subdevice.BusType == ZalvarenSubDeviceId.BusTypes.Hart7)
+            if (subdevice.BusType == ZalvarenSubDeviceId.BusTypes.hart4L ||
+                subdevice.BusType == ZalvarenSubDeviceId.BusTypes.hart2L1 ||
+                subdevice.BusType == ZalvarenSubDeviceId.BusTypes.hart2L2)
             {
 
                 // Unlike the relay output, point level (3) and application 8 always show the
@@ -318,7 +318,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             bool result = true;
 
             // Process speed occupies the input when its source is Analog.
-            if (mode != enAnalogInput.inpAnalogBS && arg.Variables.GetVariable("InpProcessSpeed").ValueInt == (int)InpProcessSpeed.Analog)
+            if (mode != enAnalogInput.inpAnalogBS && arg.Variables.GetVariable("InpProcessSpeed").ValueInt == (int)ProcessSpeedInputMode.current)
             {
                 result = false;
             }
@@ -355,8 +355,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             // Shown for both NoInput and StopSignal, because a constant speed value is needed in
             // both cases; every other source hides it.
-            if (arg.Variables.GetVariable("InpProcessSpeed").ValueInt != (int)InpProcessSpeed.NoInput &&
-                arg.Variables.GetVariable("InpProcessSpeed").ValueInt != (int)InpProcessSpeed.StopSignal)
+            if (arg.Variables.GetVariable("InpProcessSpeed").ValueInt != (int)ProcessSpeedInputMode.none &&
+                arg.Variables.GetVariable("InpProcessSpeed").ValueInt != (int)ProcessSpeedInputMode.lineDownContact)
                 result = false;
 
             return result;
@@ -369,7 +369,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             bool result = true;
 
-            if (arg.Variables.GetVariable("InpProcessSpeed").ValueInt != (int)InpProcessSpeed.Analog)
+            if (arg.Variables.GetVariable("InpProcessSpeed").ValueInt != (int)ProcessSpeedInputMode.current)
                 result = false;
 
             return result;
@@ -382,7 +382,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             bool result = true;
 
-            if (arg.Variables.GetVariable("InpProcessSpeed").ValueInt != (int)InpProcessSpeed.Digital)
+            if (arg.Variables.GetVariable("InpProcessSpeed").ValueInt != (int)ProcessSpeedInputMode.frequency)
                 result = false;
 
             return result;
@@ -395,7 +395,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             bool result = true;
 
-            if (arg.Variables.GetVariable("InpProcessSpeed").ValueInt != (int)InpProcessSpeed.StopSignal)
+            if (arg.Variables.GetVariable("InpProcessSpeed").ValueInt != (int)ProcessSpeedInputMode.lineDownContact)
                 result = false;
 
             return result;
@@ -409,8 +409,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             bool result = true;
 
             // Shown for both measured sources, analog and digital; NoInput and StopSignal hide it.
-            if (arg.Variables.GetVariable("InpProcessSpeed").ValueInt != (int)InpProcessSpeed.Analog &&
-                arg.Variables.GetVariable("InpProcessSpeed").ValueInt != (int)InpProcessSpeed.Digital)
+            if (arg.Variables.GetVariable("InpProcessSpeed").ValueInt != (int)ProcessSpeedInputMode.current &&
+                arg.Variables.GetVariable("InpProcessSpeed").ValueInt != (int)ProcessSpeedInputMode.frequency)
                 result = false;
 
             return result;
@@ -672,7 +672,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             bool result = true;
 
-            if (arg.Variables.GetVariable("InpFlow").ValueInt != (int)InpFlow.AnalogInput)
+            if (arg.Variables.GetVariable("InpFlow").ValueInt != (int)FlowInputMode.current)
                 result = false;
 
             return result;
@@ -686,7 +686,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             bool result = true;
 
-            if (arg.Variables.GetVariable("InpFlow").ValueInt != (int)InpFlow.DigitalInput)
+            if (arg.Variables.GetVariable("InpFlow").ValueInt != (int)FlowInputMode.frequency)
                 result = false;
 
             return result;

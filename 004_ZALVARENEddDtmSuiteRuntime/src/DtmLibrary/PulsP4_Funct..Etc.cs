@@ -7,6 +7,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     public partial class PulsP4Functions:P3FmcwFunctions
     {
         /// <summary>
+        /// Filterbits der Ereignisanzeige (ErrorOverviewFilterSelection): 0x01 Status-, 0x02 Parameter-, 0x04 Sicherheitseinträge
+        /// </summary>
+        public enum ErrorEntryMessageType
+        {
+            Error = 0x01,
+            Warning = 0x02,
+            Info = 0x04
+        }
+
+        /// <summary>
         /// Liste der Aktionen für Störsignale editieren
         /// </summary>
         [DtmFunction("Liste der Aktionen für Störsignale editieren")]

@@ -40,12 +40,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
             {
                 case HeightUnit.m:                    
                     flowUnitList.Items.Add(new SelctionListItem((int)FlowUnit.LpS, ul.Unit((int)FlowUnit.LpS)));
-                    flowUnitList.Items.Add(new SelctionListItem((int)FlowUnit.m3ph, ul.Unit((int)FlowUnit.m3ph)));
+                    flowUnitList.Items.Add(new SelctionListItem((int)FlowUnit.CMpH, ul.Unit((int)FlowUnit.CMpH)));
                     break;
                 case HeightUnit.ft:
-                    flowUnitList.Items.Add(new SelctionListItem((int)FlowUnit.ft3ph, ul.Unit((int)FlowUnit.ft3ph)));
-                    flowUnitList.Items.Add(new SelctionListItem((int)FlowUnit.galph, ul.Unit((int)FlowUnit.galph)));
-                    flowUnitList.Items.Add(new SelctionListItem((int)FlowUnit.Mgalph, ul.Unit((int)FlowUnit.Mgalph)));
+                    flowUnitList.Items.Add(new SelctionListItem((int)FlowUnit.CFpS, ul.Unit((int)FlowUnit.CFpS)));
+                    flowUnitList.Items.Add(new SelctionListItem((int)FlowUnit.GpM, ul.Unit((int)FlowUnit.GpM)));
+                    flowUnitList.Items.Add(new SelctionListItem((int)FlowUnit.MGpD, ul.Unit((int)FlowUnit.MGpD)));
                     break;
             }            
             return flowUnitList;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using stateDrivenGui;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All;

@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using stateDrivenGui;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All;

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Drawing;
 using System.Drawing.Text;
 using System.Diagnostics;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.Echo;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 {
