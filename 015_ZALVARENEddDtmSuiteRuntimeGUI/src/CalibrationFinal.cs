@@ -9,7 +9,7 @@ using ZALVAREN.EddDtmSuite.Runtime.Controls;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {
-	public class CalibrationFinal : AssistentPageBase
+	public class CalibrationFinalTrac : AssistentPageBase
 	{
 		private InstanceVariableArray ivX = null;
 		private InstanceVariableArray ivY = null;
@@ -29,7 +29,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		/// </summary>
 		private System.ComponentModel.Container components = null;
 
-		public CalibrationFinal()
+		public CalibrationFinalTrac()
 		{
 			// This call is required by the Windows.Forms Designer.
 			InitializeComponent();

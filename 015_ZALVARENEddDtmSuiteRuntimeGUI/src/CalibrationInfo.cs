@@ -22,7 +22,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
     /// <summary>
     /// Info page for selecting the calibration method.
     /// </summary>
-    public class CalibrationInfo : AssistentPageBase
+    public class CalibrationInfoTrac : AssistentPageBase
 	{
         private System.Windows.Forms.PictureBox pictureArea;
         private PictureGenerator pictGen;
@@ -31,7 +31,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         private sgLabel sgLabelMode;
         private System.ComponentModel.Container components = null;
 
-		public CalibrationInfo()
+		public CalibrationInfoTrac()
 		{
 			// This call is required by the Windows.Forms Designer.
 			InitializeComponent();

@@ -168,10 +168,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             switch (this.CurrentStep.Name)
             {
                 case AssHelper.AssistentSteps.stepCalInfo:
-                    return new CalibrationInfo();
+                    return new CalibrationInfoTrac();
 
                 case AssHelper.AssistentSteps.stepNullGetCounts:
-                    return new CalibrationNullGetCounts();
+                    return new CalibrationNullGetCountsTrac();
 
                 case AssHelper.AssistentSteps.stepGetCounts:
                     return new CalibrationGetCounts();
@@ -183,13 +183,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     return new CalibrationWeightStatic();
 
                 case AssHelper.AssistentSteps.stepNullCalInfoFinal:
-                    return new CalibrationNullInfoV3();
+                    return new CalibrationNullInfoV3Trac();
 
                 case AssHelper.AssistentSteps.stepPulseCalInfoFinal:
                     return new CalibrationPulseInfo();
 
                 case AssHelper.AssistentSteps.stepCalInfoFinal:
-                    return new CalibrationFinal();
+                    return new CalibrationFinalTrac();
             }
 
             return null;

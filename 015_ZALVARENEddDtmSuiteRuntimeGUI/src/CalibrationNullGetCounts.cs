@@ -19,7 +19,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
     /// <summary>
     /// Page for measuring the zero rate counts.
     /// </summary>
-    public class CalibrationNullGetCounts : AssistentPageBase
+    public class CalibrationNullGetCountsTrac : AssistentPageBase
 	{
         private System.Windows.Forms.PictureBox pictureArea;
         private sgNote sgNote1;
@@ -28,7 +28,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
         private System.ComponentModel.Container components = null;
 
-		public CalibrationNullGetCounts()
+		public CalibrationNullGetCountsTrac()
 		{
 			// This call is required by the Windows.Forms Designer.
 			InitializeComponent();

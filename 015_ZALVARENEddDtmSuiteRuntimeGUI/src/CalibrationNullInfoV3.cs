@@ -1,6 +1,6 @@
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {
-  public class CalibrationNullInfoV3 : AssistentPageBase
+  public class CalibrationNullInfoV3Trac : AssistentPageBase
   {
     private System.Windows.Forms.PictureBox pictureArea;
     private ZALVAREN.EddDtmSuite.Runtime.GUI.Util.PictureGenerator pictGen;
@@ -12,7 +12,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
     private ZALVAREN.EddDtmSuite.sgControls.sgTextBox sgTextBoxCorrectionValue;
     private System.ComponentModel.Container components;
 
-    public CalibrationNullInfoV3()
+    public CalibrationNullInfoV3Trac()
     {
       InitializeComponent();
     }

@@ -5,7 +5,6 @@ using ZALVAREN.EddDtmSuite.Runtime.DeviceFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.EnvironmentSpecificFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.PictureGenerator;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.Dictionary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 using ZALVAREN.EddDtmSuite.Runtime;

@@ -537,7 +537,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     echoFile.SensorInfo.DeviceVersion = SoftwareVersion.ToString();
 
                     // convert P3 measurement units
-                    if (subDeviceId.BusType == ZalvarenSubDeviceId.BusTypes.OutputHART420mA || subDeviceId.BusType == ZalvarenSubDeviceId.BusTypes.OutputHART420mAFourWire || subDeviceId.BusType == ZalvarenSubDeviceId.BusTypes.OutputHARTSwitchOutput1 || subDeviceId.BusType == ZalvarenSubDeviceId.BusTypes.OutputHARTSwitchOutput2)
+                    if (subDeviceId.BusType == ZalvarenSubDeviceId.BusTypes.hart2L1 || subDeviceId.BusType == ZalvarenSubDeviceId.BusTypes.hart4L || subDeviceId.BusType == ZalvarenSubDeviceId.BusTypes.hart2L2 || subDeviceId.BusType == ZalvarenSubDeviceId.BusTypes.hart2L2)
                     {
                         UnitList pl = new UnitList(UnitList.Table.P3);
                         measureUnit = pl.GetHartUnit(measureUnit);
@@ -604,43 +604,43 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                 // P2 curves are read as raw strings through VariablesAccess. Each item is stored
                 // at the index of its own enum value.
-                echoShot.Items[(int)EchoShot.EchoShotItems.Detection] = new EchoShotItem(EchoShot.EchoShotItems.Detection, VariablesAccess.GetValue("FalseSignalSuppression"));
-                echoShot.Items[(int)EchoShot.EchoShotItems.Echo] = new EchoShotItem(EchoShot.EchoShotItems.Echo, VariablesAccess.GetValue("EchoCurve"));
-                echoShot.Items[(int)EchoShot.EchoShotItems.Original] = new EchoShotItem(EchoShot.EchoShotItems.Original, VariablesAccess.GetValue("EchoData"));
-                echoShot.Items[(int)EchoShot.EchoShotItems.FalseSignal] = new EchoShotItem(EchoShot.EchoShotItems.FalseSignal, VariablesAccess.GetValue("FalseSignal"));
-                echoShot.Items[(int)EchoShot.EchoShotItems.EchoEnd] = new EchoShotItem(EchoShot.EchoShotItems.EchoEnd, VariablesAccess.GetValue("EchoCurveRangeLimitEnd"));
-                // FMCW radars deliver separate linear and log raw curves. Other types place the
+                echoShot.Items[(int)EchoShot.EchoShotItems.Stoerechokurve] = new EchoShotItem(EchoShot.EchoShotItems.Stoerechokurve, VariablesAccess.GetValue("FalseSignalSuppression"));
+                echoShot.Items[(int)EchoShot.EchoShotItems.Echokurve] = new EchoShotItem(EchoShot.EchoShotItems.Echokurve, VariablesAccess.GetValue("EchoCurve"));
+                echoShot.Items[(int)EchoShot.EchoShotItems.Echos] = new EchoShotItem(EchoShot.EchoShotItems.Echos, VariablesAccess.GetValue("EchoData"));
+                echoShot.Items[(int)EchoShot.EchoShotItems.Stoerechos] = new EchoShotItem(EchoShot.EchoShotItems.Stoerechos, VariablesAccess.GetValue("FalseSignal"));
+                echoShot.Items[(int)EchoShot.EchoShotItems.MB_Ende] = new EchoShotItem(EchoShot.EchoShotItems.MB_Ende, VariablesAccess.GetValue("EchoCurveRangeLimitEnd"));
+                // Flex sensors deliver separate linear and log raw curves. Other types place the
                 // raw curve in the linear slot and leave the log slot empty.
-                if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FMCWRadar)
+                if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
                 {
-                    echoShot.Items[(int)EchoShot.EchoShotItems.AbbildungLin] = new EchoShotItem(EchoShot.EchoShotItems.AbbildungLin, VariablesAccess.GetValue("EchoCurveRwLin"));
-                    echoShot.Items[(int)EchoShot.EchoShotItems.Abbildung] = new EchoShotItem(EchoShot.EchoShotItems.Abbildung, VariablesAccess.GetValue("EchoCurveRw"));
+                    echoShot.Items[(int)EchoShot.EchoShotItems.Rohwertkurve] = new EchoShotItem(EchoShot.EchoShotItems.Rohwertkurve, VariablesAccess.GetValue("EchoCurveRwLin"));
+                    echoShot.Items[(int)EchoShot.EchoShotItems.log_Echokurve] = new EchoShotItem(EchoShot.EchoShotItems.log_Echokurve, VariablesAccess.GetValue("EchoCurveRw"));
                 }
                 else
                 {
-                    echoShot.Items[(int)EchoShot.EchoShotItems.AbbildungLin] = new EchoShotItem(EchoShot.EchoShotItems.AbbildungLin, VariablesAccess.GetValue("EchoCurveRw"));
-                    echoShot.Items[(int)EchoShot.EchoShotItems.Abbildung] = new EchoShotItem(EchoShot.EchoShotItems.Abbildung, "");
+                    echoShot.Items[(int)EchoShot.EchoShotItems.Rohwertkurve] = new EchoShotItem(EchoShot.EchoShotItems.Rohwertkurve, VariablesAccess.GetValue("EchoCurveRw"));
+                    echoShot.Items[(int)EchoShot.EchoShotItems.log_Echokurve] = new EchoShotItem(EchoShot.EchoShotItems.log_Echokurve, "");
                 }
                 echoShot.MB_Start = DtmMethodsBase.DoubleParse(VariablesAccess.GetValue("EchoCurveRangeLimitStart"));
 
-                echoShot.Items[(int)EchoShot.EchoShotItems.DTM] = new EchoShotItem(EchoShot.EchoShotItems.DTM, VariablesAccess.GetValue("EchoCurveDistance"));
-                echoShot.Items[(int)EchoShot.EchoShotItems.Bestaetigung] = new EchoShotItem(EchoShot.EchoShotItems.Bestaetigung, VariablesAccess.GetValue("EchoCurveApproval"));
-                echoShot.Items[(int)EchoShot.EchoShotItems.DTMInt] = new EchoShotItem(EchoShot.EchoShotItems.DTMInt, "0");
+                echoShot.Items[(int)EchoShot.EchoShotItems.Distanz] = new EchoShotItem(EchoShot.EchoShotItems.Distanz, VariablesAccess.GetValue("EchoCurveDistance"));
+                echoShot.Items[(int)EchoShot.EchoShotItems.Dist_Status] = new EchoShotItem(EchoShot.EchoShotItems.Dist_Status, VariablesAccess.GetValue("EchoCurveApproval"));
+                echoShot.Items[(int)EchoShot.EchoShotItems.Echo_vermessen] = new EchoShotItem(EchoShot.EchoShotItems.Echo_vermessen, "0");
 
-                echoShot.Items[(int)EchoShot.EchoShotItems.Loss_Of_Signal] = new EchoShotItem(EchoShot.EchoShotItems.Loss_Of_Signal, VariablesAccess.GetValue("EchoCurvePercent"));
+                echoShot.Items[(int)EchoShot.EchoShotItems.Percent] = new EchoShotItem(EchoShot.EchoShotItems.Percent, VariablesAccess.GetValue("EchoCurvePercent"));
 
                 // The second distance and approval are used only for FMCW radar devices with type
                 // number "67".
-                if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FMCWRadar && subDeviceId.DeviceTypeNo == "67")
+                if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex && subDeviceId.DeviceTypeNo == "67")
                 {
-                    echoShot.Items[(int)EchoShot.EchoShotItems.DTM2] = new EchoShotItem(EchoShot.EchoShotItems.DTM2, VariablesAccess.GetValue("EchoCurveDistance2"));
-                    echoShot.Items[(int)EchoShot.EchoShotItems.Bestaetigung2] = new EchoShotItem(EchoShot.EchoShotItems.Bestaetigung2, VariablesAccess.GetValue("EchoCurveApprovalInterface"));
-                    echoShot.Items[(int)EchoShot.EchoShotItems.DTMInt2] = new EchoShotItem(EchoShot.EchoShotItems.DTMInt2, "0");
+                    echoShot.Items[(int)EchoShot.EchoShotItems.Distanz_2] = new EchoShotItem(EchoShot.EchoShotItems.Distanz_2, VariablesAccess.GetValue("EchoCurveDistance2"));
+                    echoShot.Items[(int)EchoShot.EchoShotItems.Dist_Status_2] = new EchoShotItem(EchoShot.EchoShotItems.Dist_Status_2, VariablesAccess.GetValue("EchoCurveApprovalInterface"));
+                    echoShot.Items[(int)EchoShot.EchoShotItems.Echo_vermessen_2] = new EchoShotItem(EchoShot.EchoShotItems.Echo_vermessen_2, "0");
                 }
 
 
-                echoShot.Items[(int)EchoShot.EchoShotItems.FST_GradFront] = new EchoShotItem(EchoShot.EchoShotItems.FST_GradFront, VariablesAccess.GetValue("GradientFSTFront"));
-                echoShot.Items[(int)EchoShot.EchoShotItems.FST_GradBack] = new EchoShotItem(EchoShot.EchoShotItems.FST_GradBack, VariablesAccess.GetValue("GradientFSTback"));
+                echoShot.Items[(int)EchoShot.EchoShotItems.St_Steigung_a] = new EchoShotItem(EchoShot.EchoShotItems.St_Steigung_a, VariablesAccess.GetValue("GradientFSTFront"));
+                echoShot.Items[(int)EchoShot.EchoShotItems.St_Steigung_e] = new EchoShotItem(EchoShot.EchoShotItems.St_Steigung_e, VariablesAccess.GetValue("GradientFSTback"));
 
                 // Abgleich
                 double masseMax = DtmMethodsBase.DoubleParse(VariablesAccess.GetValue("AdjustMaxPhysical"));
@@ -656,7 +656,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                 echoShot.Max_Abgleich = System.Math.Round(deltamasse, 7);
                 echoShot.Min_Abgleich = System.Math.Round(yabschnitt, 7);
-                echoShot.Items[(int)EchoShot.EchoShotItems.Marker] = new EchoShotItem(EchoShot.EchoShotItems.Marker, "0");
+                echoShot.Items[(int)EchoShot.EchoShotItems.Echos_vermessen_id] = new EchoShotItem(EchoShot.EchoShotItems.Echos_vermessen_id, "0");
             }
             else if (context.Plattform == "P3")
             {
@@ -665,13 +665,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 // A P3 echo curve is '#'-separated. Part 0 is the date value, followed by the log,
                 // linear and, for non-FMCW types, the exponential curve.
                 string[] vStrEchoCurveArray = vStrEchoCurve.Split('#');
-                if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FMCWRadar)
+                if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
                 {
                     if (vStrEchoCurveArray.Length >= 3)
                     {
                         echoShot.DateValue = DtmMethodsBase.DoubleParse(vStrEchoCurveArray[0]);
-                        echoShot.Items[(int)EchoShot.EchoShotItems.AbbildungFMCW_P3] = new EchoShotItem(EchoShot.EchoShotItems.Abbildung_P3, vStrEchoCurveArray[1]);
-                        echoShot.Items[(int)EchoShot.EchoShotItems.AbbildungLinFMCW_P3] = new EchoShotItem(EchoShot.EchoShotItems.AbbildungLin_P3, vStrEchoCurveArray[2]);
+                        echoShot.Items[(int)EchoShot.EchoShotItems.RawCurveP3Volt] = new EchoShotItem(EchoShot.EchoShotItems.EchoCurveP3, vStrEchoCurveArray[1]);
+                        echoShot.Items[(int)EchoShot.EchoShotItems.BaselineCurveP3Volt] = new EchoShotItem(EchoShot.EchoShotItems.RawCurveP3, vStrEchoCurveArray[2]);
                     }
                 }
                 else
@@ -681,13 +681,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     if (vStrEchoCurveArray.Length >= 4)
                     {
                         echoShot.DateValue = DtmMethodsBase.DoubleParse(vStrEchoCurveArray[0]);
-                        echoShot.Items[(int)EchoShot.EchoShotItems.Abbildung_P3] = new EchoShotItem(EchoShot.EchoShotItems.Abbildung_P3, vStrEchoCurveArray[1]);
-                        echoShot.Items[(int)EchoShot.EchoShotItems.AbbildungLin_P3] = new EchoShotItem(EchoShot.EchoShotItems.AbbildungLin_P3, vStrEchoCurveArray[2]);
-                        echoShot.Items[(int)EchoShot.EchoShotItems.AbbildungExp_P3] = new EchoShotItem(EchoShot.EchoShotItems.AbbildungExp_P3, vStrEchoCurveArray[3]);
+                        echoShot.Items[(int)EchoShot.EchoShotItems.EchoCurveP3] = new EchoShotItem(EchoShot.EchoShotItems.EchoCurveP3, vStrEchoCurveArray[1]);
+                        echoShot.Items[(int)EchoShot.EchoShotItems.RawCurveP3] = new EchoShotItem(EchoShot.EchoShotItems.RawCurveP3, vStrEchoCurveArray[2]);
+                        echoShot.Items[(int)EchoShot.EchoShotItems.DetectionCurveP3] = new EchoShotItem(EchoShot.EchoShotItems.DetectionCurveP3, vStrEchoCurveArray[3]);
                     }
                     else
                     {
-                        echoShot.Items[(int)EchoShot.EchoShotItems.Abbildung_P3] = new EchoShotItem(EchoShot.EchoShotItems.Abbildung_P3, VariablesAccess.GetValue("EchoCurve"));
+                        echoShot.Items[(int)EchoShot.EchoShotItems.EchoCurveP3] = new EchoShotItem(EchoShot.EchoShotItems.EchoCurveP3, VariablesAccess.GetValue("EchoCurve"));
                     }
                 }
 
@@ -697,42 +697,42 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 {
                     // When EchoData has a date, it replaces the date taken from the echo curve.
                     echoShot.DateValue = DtmMethodsBase.DoubleParse(vStrEchoDataArray[0]);
-                    echoShot.Items[(int)EchoShot.EchoShotItems.Original_P3] = new EchoShotItem(EchoShot.EchoShotItems.Original_P3, vStrEchoDataArray[1]);
-                    echoShot.Items[(int)EchoShot.EchoShotItems.OriginalExp_P3] = new EchoShotItem(EchoShot.EchoShotItems.OriginalExp_P3, vStrEchoDataArray[2]);
+                    echoShot.Items[(int)EchoShot.EchoShotItems.EchosP3] = new EchoShotItem(EchoShot.EchoShotItems.EchosP3, vStrEchoDataArray[1]);
+                    echoShot.Items[(int)EchoShot.EchoShotItems.FalseSignalsP3] = new EchoShotItem(EchoShot.EchoShotItems.FalseSignalsP3, vStrEchoDataArray[2]);
                 }
                 else
                 {
-                    echoShot.Items[(int)EchoShot.EchoShotItems.Original_P3] = new EchoShotItem(EchoShot.EchoShotItems.Original_P3, VariablesAccess.GetValue("EchoData"));
+                    echoShot.Items[(int)EchoShot.EchoShotItems.EchosP3] = new EchoShotItem(EchoShot.EchoShotItems.EchosP3, VariablesAccess.GetValue("EchoData"));
                 }
 
-                echoShot.Items[(int)EchoShot.EchoShotItems.Detection_P3] = new EchoShotItem(EchoShot.EchoShotItems.Detection_P3, VariablesAccess.GetValue("FalseSignalSuppression"));
-                echoShot.Items[(int)EchoShot.EchoShotItems.Marker] = new EchoShotItem(EchoShot.EchoShotItems.Marker, "0");
+                echoShot.Items[(int)EchoShot.EchoShotItems.FalseSignalCurveP3] = new EchoShotItem(EchoShot.EchoShotItems.FalseSignalCurveP3, VariablesAccess.GetValue("FalseSignalSuppression"));
+                echoShot.Items[(int)EchoShot.EchoShotItems.Echos_vermessen_id] = new EchoShotItem(EchoShot.EchoShotItems.Echos_vermessen_id, "0");
 
-                if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FMCWRadar)
+                if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
                 {
-                    echoShot.Items[(int)EchoShot.EchoShotItems.AdditionalInformation] = new EchoShotItem(EchoShot.EchoShotItems.AdditionalInformation, VariablesAccess.GetValue("EchoCurveAddData"));
-                    AdditionalInformationEchoCurveP3Flex FlexAddData = (AdditionalInformationEchoCurveP3Flex)echoShot.GetItemData((int)EchoShot.EchoShotItems.AdditionalInformation);
+                    echoShot.Items[(int)EchoShot.EchoShotItems.AdditionalInformationEchoCurveFlexP3] = new EchoShotItem(EchoShot.EchoShotItems.AdditionalInformationEchoCurveFlexP3, VariablesAccess.GetValue("EchoCurveAddData"));
+                    AdditionalInformationEchoCurveP3Flex FlexAddData = (AdditionalInformationEchoCurveP3Flex)echoShot.GetItemData((int)EchoShot.EchoShotItems.AdditionalInformationEchoCurveFlexP3);
 
                 }
                 else
                 {
-                    echoShot.Items[(int)EchoShot.EchoShotItems.ApprovalDetection_P3] = new EchoShotItem(EchoShot.EchoShotItems.ApprovalDetection_P3, VariablesAccess.GetValue("EchoCurveAddData"));
+                    echoShot.Items[(int)EchoShot.EchoShotItems.AdditionalInformationEchoCurve] = new EchoShotItem(EchoShot.EchoShotItems.AdditionalInformationEchoCurve, VariablesAccess.GetValue("EchoCurveAddData"));
                 }
 
                 // Optional curves are added only when the device delivered data, so empty slots
                 // stay unset.
                 if (!string.IsNullOrEmpty(VariablesAccess.GetValue("OverfillingDetectionData")))
                 {
-                    echoShot.Items[(int)EchoShot.EchoShotItems.OverfillingDetection_P3] = new EchoShotItem(EchoShot.EchoShotItems.OverfillingDetection_P3, VariablesAccess.GetValue("OverfillingDetectionData"));
+                    echoShot.Items[(int)EchoShot.EchoShotItems.OverfillingDetectionDataP3] = new EchoShotItem(EchoShot.EchoShotItems.OverfillingDetectionDataP3, VariablesAccess.GetValue("OverfillingDetectionData"));
                 }
 
                 if (!string.IsNullOrEmpty(VariablesAccess.GetValue("SilFunctionTestData")))
                 {
-                    echoShot.Items[(int)EchoShot.EchoShotItems.FunctionTestSilCurve_P3] = new EchoShotItem(EchoShot.EchoShotItems.FunctionTestSilCurve_P3, VariablesAccess.GetValue("SilFunctionTestData"));
+                    echoShot.Items[(int)EchoShot.EchoShotItems.SilFunctionTestData] = new EchoShotItem(EchoShot.EchoShotItems.SilFunctionTestData, VariablesAccess.GetValue("SilFunctionTestData"));
                 }
                 if (!string.IsNullOrEmpty(VariablesAccess.GetValue("SilFunctionTestCurve")))
                 {
-                    echoShot.Items[(int)EchoShot.EchoShotItems.FunctionTestSilCurveEd_P3] = new EchoShotItem(EchoShot.EchoShotItems.FunctionTestSilCurveEd_P3, VariablesAccess.GetValue("SilFunctionTestCurve"));
+                    echoShot.Items[(int)EchoShot.EchoShotItems.SilFunctionTestCurve] = new EchoShotItem(EchoShot.EchoShotItems.SilFunctionTestCurve, VariablesAccess.GetValue("SilFunctionTestCurve"));
                 }
 
                 // MB_Start starts at 0 and can only decrease, down to the most negative -XOffset
@@ -749,7 +749,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             // get all factors
             if (context.Plattform == "P2")
             {
-                EchoKurveData detectionCurve = (EchoKurveData)echoShot.GetItemData((int)EchoShot.EchoShotItems.Detection);
+                EchoKurveData detectionCurve = (EchoKurveData)echoShot.GetItemData((int)EchoShot.EchoShotItems.Stoerechokurve);
                 if (detectionCurve != null)
                 {
                     // Each curve found overwrites DateValue, so the last non-null curve in this
@@ -759,7 +759,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     if (detectionCurve.BereichseingrenzungEnd > minRb) minRb = detectionCurve.BereichseingrenzungEnd;
                 }
 
-                EchoKurveData abbildungFSM77 = (EchoKurveData)echoShot.GetItemData((int)EchoShot.EchoShotItems.Abbildung);
+                EchoKurveData abbildungFSM77 = (EchoKurveData)echoShot.GetItemData((int)EchoShot.EchoShotItems.log_Echokurve);
                 if (abbildungFSM77 != null)
                 {
                     echoShot.DateValue = abbildungFSM77.Date;
@@ -767,7 +767,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     if (abbildungFSM77.BereichseingrenzungEnd > minRb) minRb = abbildungFSM77.BereichseingrenzungEnd;
                 }
 
-                EchoKurveData abbildung = (EchoKurveData)echoShot.GetItemData((int)EchoShot.EchoShotItems.Echo);
+                EchoKurveData abbildung = (EchoKurveData)echoShot.GetItemData((int)EchoShot.EchoShotItems.Echokurve);
                 if (abbildung != null)
                 {
                     echoShot.DateValue = abbildung.Date;
@@ -775,51 +775,51 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     if (abbildung.BereichseingrenzungEnd > minRb) minRb = abbildung.BereichseingrenzungEnd;
                 }
 
-                EchoKurveData abbildungFSM77_Lin = (EchoKurveData)echoShot.GetItemData((int)EchoShot.EchoShotItems.AbbildungLin);
+                EchoKurveData abbildungFSM77_Lin = (EchoKurveData)echoShot.GetItemData((int)EchoShot.EchoShotItems.Rohwertkurve);
                 if (abbildungFSM77_Lin != null)
                 {
                     echoShot.DateValue = abbildungFSM77_Lin.Date;
-                    if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FMCWRadar)
+                    if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
                         abbildungFSM77_Lin.AbtastrateGesamt = VariablesAccess.GetDblValue("EchoCurveScanRateLin");
                     else
                         abbildungFSM77_Lin.AbtastrateGesamt = VariablesAccess.GetDblValue("EchoCurveScanRateRw");
                     if (abbildungFSM77_Lin.BereichseingrenzungEnd > minRb) minRb = abbildungFSM77_Lin.BereichseingrenzungEnd;
                 }
 
-                double ab = (double)echoShot.GetItemData((int)EchoShot.EchoShotItems.EchoEnd);
+                double ab = (double)echoShot.GetItemData((int)EchoShot.EchoShotItems.MB_Ende);
                 // The stored echo end is replaced when it is zero or ends before any curve's
                 // range. On P3, the echo end is always replaced.
                 if ((int)ab == 0 || ab < minRb)
                 {
-                    echoShot.Items[(int)EchoShot.EchoShotItems.EchoEnd] = new EchoShotItem(EchoShot.EchoShotItems.EchoEnd, minRb.ToString());
+                    echoShot.Items[(int)EchoShot.EchoShotItems.MB_Ende] = new EchoShotItem(EchoShot.EchoShotItems.MB_Ende, minRb.ToString());
                 }
             }
             else if (context.Plattform == "P3")
             {
                 CurveDataP3 curveData;
-                if ((curveData = (CurveDataP3)echoShot.GetItemData((int)EchoShot.EchoShotItems.Detection_P3)) != null)
+                if ((curveData = (CurveDataP3)echoShot.GetItemData((int)EchoShot.EchoShotItems.FalseSignalCurveP3)) != null)
                 {
                     if (curveData.BereichseingrenzungEnd > minRb) minRb = curveData.BereichseingrenzungEnd;
                     // A negative X offset moves the measuring range start below zero so the
                     // shifted curve still fits.
                     if (-curveData.XOffset < echoShot.MB_Start) echoShot.MB_Start = -curveData.XOffset;
                 }
-                if ((curveData = (CurveDataP3)echoShot.GetItemData((int)EchoShot.EchoShotItems.AbbildungLin_P3)) != null)
+                if ((curveData = (CurveDataP3)echoShot.GetItemData((int)EchoShot.EchoShotItems.RawCurveP3)) != null)
                 {
                     if (curveData.BereichseingrenzungEnd > minRb) minRb = curveData.BereichseingrenzungEnd;
                     if (-curveData.XOffset < echoShot.MB_Start) echoShot.MB_Start = -curveData.XOffset;
                 }
-                if ((curveData = (CurveDataP3)echoShot.GetItemData((int)EchoShot.EchoShotItems.Abbildung_P3)) != null)
+                if ((curveData = (CurveDataP3)echoShot.GetItemData((int)EchoShot.EchoShotItems.EchoCurveP3)) != null)
                 {
                     if (curveData.BereichseingrenzungEnd > minRb) minRb = curveData.BereichseingrenzungEnd;
                     if (-curveData.XOffset < echoShot.MB_Start) echoShot.MB_Start = -curveData.XOffset;
                 }
-                if ((curveData = (CurveDataP3)echoShot.GetItemData((int)EchoShot.EchoShotItems.AbbildungExp_P3)) != null)
+                if ((curveData = (CurveDataP3)echoShot.GetItemData((int)EchoShot.EchoShotItems.DetectionCurveP3)) != null)
                 {
                     if (curveData.BereichseingrenzungEnd > minRb) minRb = curveData.BereichseingrenzungEnd;
                     if (-curveData.XOffset < echoShot.MB_Start) echoShot.MB_Start = -curveData.XOffset;
                 }
-                if ((curveData = (CurveDataP3)echoShot.GetItemData((int)EchoShot.EchoShotItems.AbbildungFMCW_P3)) != null)
+                if ((curveData = (CurveDataP3)echoShot.GetItemData((int)EchoShot.EchoShotItems.RawCurveP3Volt)) != null)
                 {
                     if (curveData.BereichseingrenzungEnd > minRb) minRb = curveData.BereichseingrenzungEnd;
                     if (-curveData.XOffset < echoShot.MB_Start) echoShot.MB_Start = -curveData.XOffset;
@@ -827,7 +827,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     if (curveData.MinValue < minDistance) minDistance = curveData.MinValue;
                     if (curveData.MaxValue > maxDistance) maxDistance = curveData.MaxValue;
                 }
-                if ((curveData = (CurveDataP3)echoShot.GetItemData((int)EchoShot.EchoShotItems.AbbildungLinFMCW_P3)) != null)
+                if ((curveData = (CurveDataP3)echoShot.GetItemData((int)EchoShot.EchoShotItems.BaselineCurveP3Volt)) != null)
                 {
                     if (curveData.BereichseingrenzungEnd > minRb) minRb = curveData.BereichseingrenzungEnd;
                     if (-curveData.XOffset < echoShot.MB_Start) echoShot.MB_Start = -curveData.XOffset;
@@ -849,7 +849,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 else
                     echoSensorInfo.Max_dB = "150";
 
-                echoShot.Items[(int)EchoShot.EchoShotItems.EchoEnd] = new EchoShotItem(EchoShot.EchoShotItems.EchoEnd, minRb.ToString());
+                echoShot.Items[(int)EchoShot.EchoShotItems.MB_Ende] = new EchoShotItem(EchoShot.EchoShotItems.MB_Ende, minRb.ToString());
             }
             echoFile.AddShot(echoShot);
 
@@ -950,7 +950,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
         #region InitializeRequestEchoCurveListers
         /// <summary>
-        /// Request settings for a full P2 echo upload. FMCW radars ask for raw, linear raw and SW
+        /// Request settings for a full P2 echo upload. Flex sensors ask for raw, linear raw and SW
         /// curves; other types ask for raw and echo curves. All types use extended range, echo data
         /// and a scan rate of 1.
         /// </summary>
@@ -967,7 +967,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             else
                 requestEchoCurves.NewEcholoader = false;
 
-            if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FMCWRadar)
+            if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
             {
                 requestEchoCurves.RwCurveUpload = true;
                 requestEchoCurves.RwLinCurveUpload = true;
@@ -997,16 +997,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             requestEchoCurves.RawCurveUpload = true;
             requestEchoCurves.EchoCurveUpload = true;
             requestEchoCurves.EchosUpload = true;
-            if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.PulseRadar)
+            if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls)
                 requestEchoCurves.DetectionCurveUpload = true;
-            // Thermoflex and Thermomelt need the detection curve and the SIL function test data.
+            // fmcw and fmcwV2 sensors need the detection curve and the SIL function test data.
             // The SIL curve read back later is stored only when present.
-            if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Thermoflex || subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Thermomelt)
+            if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.fmcw || subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.fmcwV2)
             {
                 requestEchoCurves.DetectionCurveUpload = true;
                 requestEchoCurves.SilFunctionTestDataUpload = true;
             }
-            if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FMCWRadar)
+            if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
             {
                 requestEchoCurves.DifferenceBaselineUpload = true;
                 requestEchoCurves.BaselineUpload = true;

@@ -501,9 +501,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                             }
 
                             string ident = pe.Indent == 2 ? @"    " : @"";
-                            if (pe.Type != PageElement.InputFieldType.Separator)
+                            if (pe.Type != PageElement.InputFieldType.Gruppe)
                             {
-                                if (pe.Type == PageElement.InputFieldType.Label || pe.Type == PageElement.InputFieldType.LabelNoSpace)
+                                if (pe.Type == PageElement.InputFieldType.Label || pe.Type == PageElement.InputFieldType.Note)
                                 {
                                     // On the lab page, each label starts a new sub-page. The
                                     // sub-page collected so far is attached to the outer lab page
@@ -553,7 +553,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                         }
                                     }
                                 }
-                                else if ((pe.Type == PageElement.InputFieldType.Edit || pe.Type == PageElement.InputFieldType.EditEnabled) && para == null && dataVar == null)
+                                else if ((pe.Type == PageElement.InputFieldType.TextBox || pe.Type == PageElement.InputFieldType.TextBoxMultiline) && para == null && dataVar == null)
                                 {
                                     ElementProperty ep_functionValue = pe.PropertyList.GetItemByName("ValueFunction");
                                     if (ep_functionValue != null)
@@ -601,7 +601,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                         }
                                     }
                                 }
-                                else if (pe.Type == PageElement.InputFieldType.DateTime || pe.Type == PageElement.InputFieldType.StartDateTime)
+                                else if (pe.Type == PageElement.InputFieldType.DatePicker || pe.Type == PageElement.InputFieldType.TimePicker)
                                 {
                                     if (docException == DocumentationException.noPrint && !(PrintingSelection == PrintSelection.DataForStatistics)) continue;
 
@@ -617,7 +617,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                         // is only passed on to special pages.
                                         DateTime result = new DateTime(1970, 1, 1).AddSeconds(dataVar.ValueDbl);
                                         string value = result.ToShortTimeString();
-                                        if (pe.Type == PageElement.InputFieldType.DateTime)
+                                        if (pe.Type == PageElement.InputFieldType.DatePicker)
                                         {
                                             if (pe.Format == 0)
                                             {
@@ -659,7 +659,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                         parentElement.AddElement(e);
                                     }
                                 }
-                                else if (pe.Type == PageElement.InputFieldType.CheckBoxList)
+                                else if (pe.Type == PageElement.InputFieldType.Wochentage)
                                 {
                                     if (docException == DocumentationException.noPrint && !(PrintingSelection == PrintSelection.DataForStatistics)) continue;
 
@@ -671,7 +671,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                                         string name = pe.ID;
                                         string value = "-";
-                                        // The CheckBoxList branch reads dataVar and para without a
+                                        // The Wochentage branch reads dataVar and para without a
                                         // null test, so both must exist for such elements.
                                         int intValue = dataVar.ValueInt;
                                         List<string> icons = new List<string>();
@@ -890,7 +890,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                             Variables.InstanceVariable ve = DevData.GetVariable(pe.ID);
                                             if (ve != null)
                                             {
-                                                if (ve.Status == InstanceVariables.InstanceDataStatusTypes.Unknown) value = "---";
+                                                if (ve.Status == InstanceVariables.InstanceDataStatusTypes.defaultData) value = "---";
                                             }
                                         }
 
@@ -907,9 +907,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                             if (!hart7)
                                             {
                                                 ZalvarenSubDeviceId vsdi = new ZalvarenSubDeviceId(Context.DeviceTypeId);
-                                                if (vsdi.BusType == ZalvarenSubDeviceId.BusTypes.Pa) statusReference = dmb.PaOutStatusToVvoStatus(statusReference);
-                                                if (vsdi.BusType == ZalvarenSubDeviceId.BusTypes.PNd || vsdi.BusType == ZalvarenSubDeviceId.BusTypes.PNe) statusReference = dmb.PnOutStatusToVvoStatus(statusReference);
-                                                if (vsdi.BusType == ZalvarenSubDeviceId.BusTypes.Ff) statusReference = dmb.FfOutStatusToVvoStatus(statusReference);
+                                                if (vsdi.BusType == ZalvarenSubDeviceId.BusTypes.pb) statusReference = dmb.PaOutStatusToVvoStatus(statusReference);
+                                                if (vsdi.BusType == ZalvarenSubDeviceId.BusTypes.profinet || vsdi.BusType == ZalvarenSubDeviceId.BusTypes.profinet) statusReference = dmb.PnOutStatusToVvoStatus(statusReference);
+                                                if (vsdi.BusType == ZalvarenSubDeviceId.BusTypes.ff) statusReference = dmb.FfOutStatusToVvoStatus(statusReference);
                                             }
 
                                             int opState = DtmMethodsBase.IntParse(statusReference);
@@ -930,7 +930,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                         // Sync state normally follows the variable's own status.
                                         // The cases below make some entries follow the sync state
                                         // of a related variable instead, or force the state.
-                                        bool synchronized = dataVar.Status == InstanceVariables.InstanceDataStatusTypes.SyncedFromDevice;
+                                        bool synchronized = dataVar.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                         bool visible = VariablesAccess.IsVisible(pe.ID, iBlockNo);
                                         visible &= (bool)resolveFunction(pe.PropertyList.GetItemByName("Visible"), iBlockNo, DevData, true);
                                         if (bIgnoreBlockNoEnabled) visible = true;
@@ -976,10 +976,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                                                 case "PaSecondaryValue2Unit":
                                                     ZalvarenSubDeviceId zalvarenSubDevId = new ZalvarenSubDeviceId(Context.DeviceTypeId);
-                                                    if (zalvarenSubDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.LfTemp 
-                                                        || zalvarenSubDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.STemp 
-                                                        || zalvarenSubDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Pressure)
-                                                        synchronized = dataVar.Status == InstanceVariables.InstanceDataStatusTypes.Unknown;
+                                                    if (zalvarenSubDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barRel 
+                                                        || zalvarenSubDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barAbs 
+                                                        || zalvarenSubDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif)
+                                                        synchronized = dataVar.Status == InstanceVariables.InstanceDataStatusTypes.defaultData;
                                                     break;
 
                                                 case "PinEnabled":

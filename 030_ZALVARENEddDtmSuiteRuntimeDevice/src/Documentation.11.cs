@@ -31,7 +31,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 PrintDetails details = new PrintDetails();                
                 details.Headline = dictionary.Text("Author1_sId_190311_160408");
                 details.HeadlineDescription = dictionary.Text("Author1_sId_190311_160408");
-                details.DocumentType = ZALVAREN.Documentation.Contracts.DocumentType.SilProofTest.ToString();
+                details.DocumentType = DocumentType.SilProofTest.ToString();
                 details.PrintDeviceData = true;
                 string strStepSuccess = dictionary.Text("Author1_sId_180927_072529") + "\t\t" + dictionary.Text("Author2_sId_510");
                 string strStepFailure = dictionary.Text("Author1_sId_180927_072631") + "\t\t" + dictionary.Text("Author1_sId_180926_111456");

@@ -106,7 +106,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                                 // 5.3 but only if the type is "Parameter". No "Actions" or "Groups"
                                                 switch (pageElement.Type)
                                                 {
-                                                    case PageElement.InputFieldType.IFTParameter:
+                                                    case PageElement.InputFieldType.TextBox:
                                                         // 6. Get the labelid from the parameter
                                                         string strMeldung = "";
                                                         if (param != null) strMeldung = (string)param.GetPropertyValue("LabelId", context, devData, dictionary, "", 0, "");

@@ -37,7 +37,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 ElementResult r;
 
                 ZalvarenSubDeviceId zalvarenSubDeviceId = new ZalvarenSubDeviceId(VariablesAccess.GetValue("SubDeviceType"));
-                if (zalvarenSubDeviceId.BusType == ZalvarenSubDeviceId.BusTypes.FfBus)
+                if (zalvarenSubDeviceId.BusType == ZalvarenSubDeviceId.BusTypes.ff)
                 {
                     if (zalvarenSubDeviceId.Plattform == "P3")
                         r = new ElementResult("DeviceTag", VariablesAccess.GetName("FF_RB_PDTag_Text"), VariablesAccess.GetValue("FF_RB_PDTag_Text"));
@@ -88,13 +88,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                 // Only FF, Profibus UPA, HART, HART multiplexer and analog buses produce an
                 // address entry. Other bus types get no DeviceAddress at all.
-                if (zalvarenSubDeviceId.BusType == ZalvarenSubDeviceId.BusTypes.FfBus)
+                if (zalvarenSubDeviceId.BusType == ZalvarenSubDeviceId.BusTypes.ff)
                 {
                     r = new ElementResult("DeviceAddress", VariablesAccess.GetName("FfNodeAddress"), VariablesAccess.GetValue("FfNodeAddress"));
                     r.Synchronized = VariablesAccess.IsSyncronized("FfNodeAddress");
                     nav.DeviceData.Add(r);
                 }
-                else if (zalvarenSubDeviceId.BusType == ZalvarenSubDeviceId.BusTypes.ProfibusUpa)
+                else if (zalvarenSubDeviceId.BusType == ZalvarenSubDeviceId.BusTypes.pb)
                 {
 
                     if (zalvarenSubDeviceId.Plattform == "P3")
@@ -111,7 +111,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     r.Synchronized = true;
                     nav.DeviceData.Add(r);
                 }
-                else if (zalvarenSubDeviceId.BusType == ZalvarenSubDeviceId.BusTypes.Hart || zalvarenSubDeviceId.BusType == ZalvarenSubDeviceId.BusTypes.HartMux || zalvarenSubDeviceId.BusType == ZalvarenSubDeviceId.BusTypes.Analog)
+                else if (zalvarenSubDeviceId.BusType == ZalvarenSubDeviceId.BusTypes.hart4L || zalvarenSubDeviceId.BusType == ZalvarenSubDeviceId.BusTypes.hart2L1 || zalvarenSubDeviceId.BusType == ZalvarenSubDeviceId.BusTypes.hart2L2)
                 {
                     // An empty HART address produces no row at all, rather than an empty one.
                     if (VariablesAccess.GetValue("HartAddress") != "")
@@ -122,7 +122,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     }
 
 
-                    if (zalvarenSubDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Ms7x00)
+                    if (zalvarenSubDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
                     {
 						if (VariablesAccess.GetValue("MgcAddress") != "") 
                         {
@@ -160,10 +160,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     {
                         r = new ElementResult("ApprovalWhg", VariablesAccess.GetName("ApprovalWhg"), VariablesAccess.GetValue("ApprovalWhg"));
                         InstanceVariable whg = VariablesAccess.GetInstanceVariable("ApprovalWhg");
-                        // Both Syncronized and New count as synchronized here, so a freshly
+                        // Both allDataLoaded and defaultData count as synchronized here, so a freshly
                         // created value is not flagged as out of sync. A null instance variable
                         // would throw and end the method.
-                        r.Synchronized = (whg.Status == InstanceVariables.InstanceDataStatusTypes.Syncronized) || (whg.Status == InstanceVariables.InstanceDataStatusTypes.New);
+                        r.Synchronized = (whg.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded) || (whg.Status == InstanceVariables.InstanceDataStatusTypes.defaultData);
                         nav.DeviceData.Add(r);
                     }
                 }
@@ -171,14 +171,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 if (t.CheckSil(mArg))
                 {
                     // By De Morgan this reads as: context.Plattform is "P3", or the measuring type
-                    // is Ms6xxxEx, or it is Ms7x00. This test uses context.Plattform, while the
+                    // is cap, or it is proTrac. This test uses context.Plattform, while the
                     // device tag and address branches use zalvarenSubDeviceId.Plattform.
-                    if (!(context.Plattform != "P3" && zalvarenSubDeviceId.MeasType != ZalvarenSubDeviceId.MeasuringTypes.Ms6xxxEx) || zalvarenSubDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Ms7x00)
+                    if (!(context.Plattform != "P3" && zalvarenSubDeviceId.MeasType != ZalvarenSubDeviceId.MeasuringTypes.cap) || zalvarenSubDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
                         if (VariablesAccess.GetValue("ApprovalSil") != "")
                         {
                             r = new ElementResult("ApprovalSil", VariablesAccess.GetName("ApprovalSil"), VariablesAccess.GetValue("ApprovalSil"));
                             InstanceVariable sil = VariablesAccess.GetInstanceVariable("ApprovalSil");
-                            r.Synchronized = (sil.Status == InstanceVariables.InstanceDataStatusTypes.Syncronized) || (sil.Status == InstanceVariables.InstanceDataStatusTypes.New);
+                            r.Synchronized = (sil.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded) || (sil.Status == InstanceVariables.InstanceDataStatusTypes.defaultData);
                             nav.DeviceData.Add(r);
                         }
                 }
@@ -190,8 +190,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 nav.DeviceData.Add(r);
 
                 // Measuring range
-                if ((zalvarenSubDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Ms5x00) || (zalvarenSubDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.MsPressEmpty) ||
-                    (zalvarenSubDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Ms2x00))
+                if ((zalvarenSubDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barRel) || (zalvarenSubDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barAbs) ||
+                    (zalvarenSubDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif))
                 {
                     UnitList units = new UnitList(2);
                     string measRange = "";
@@ -207,7 +207,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     // min and max values are printed as read, without conversion.
                     measRange += units.Unit(7); // mbar
 
-                    if (zalvarenSubDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Ms5x00 || zalvarenSubDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.MsPressEmpty)
+                    if (zalvarenSubDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barRel || zalvarenSubDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barAbs)
                     {
                         // Only MeasurementType 3 and 2 append a bracketed suffix. Any other value
                         // leaves the range text without one.
@@ -284,7 +284,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 string dccName = dictionary.Text("editorC_sId_180413_143554");
                 // The text in brackets tells an emulated connection apart from a live one. The
                 // result is shaped as "CollectionName DtmCollection (label)".
-                if (context.ConnectionState == DtmContext.ConnectionStates.Emulation)
+                if (context.ConnectionState == DtmContext.ConnectionStates.noCommSet)
                     dccName = dictionary.Text("editorD_sId_200228_085725");
                 r = new ElementResult("DTM_Collection", "", context.DtmVendor.CollectionName + " " + context.DtmCollection + " (" + dccName + ")");
                 r.Visible = false; // statt auf der Seite wird diese in den Metadaten der PDF hinterlegt

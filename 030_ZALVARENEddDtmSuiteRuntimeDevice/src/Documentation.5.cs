@@ -25,8 +25,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             ZalvarenSubDeviceId devType = new ZalvarenSubDeviceId(context.DeviceTypeId);
 
 
-            bool vbn = (devType.MeasType == ZalvarenSubDeviceId.MeasuringTypes.BATTERY_POWERED_CONTROLLER); 
-            bool ris = (devType.MeasType == ZalvarenSubDeviceId.MeasuringTypes.ROTATION_SPEED_INDICATOR);
+            bool vbn = (devType.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Met6xx); 
+            bool ris = (devType.MeasType == ZalvarenSubDeviceId.MeasuringTypes.iotTerminal);
             bool dis = (devType.FamilyName == "DISG1");
 
             // The family check comes before the measuring-type and platform checks, so a DISG1
@@ -84,7 +84,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 MvItemInfoList diagElectronicList = new MvItemInfoList();
                 MvItemInfoList diagMethodVarAdjustList = new MvItemInfoList();
 
-                if (devType.MeasType == ZalvarenSubDeviceId.MeasuringTypes.PRO_TRAC_III)
+                if (devType.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
                 {
                     diagCountRateList = (MvItemInfoList)funcBase.InvokeFunction("DiagnosisWindowCountRateList", new DtmMethodArgument(devData, context, dictionary, 0, parList), null);
                     diagDigitalInList = (MvItemInfoList)funcBase.InvokeFunction("DiagnosisWindowDigitalInputList", new DtmMethodArgument(devData, context, dictionary, 0, parList), null);
@@ -447,11 +447,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                     AddAttribute("Value", funcBase.GetFirmwareVersionAscii(arg), elementDiagInfo2);
                                     diagPage.AddElement(elementDiagInfo2);
 
-                                    // By De Morgan's law, this condition is true for ECHO_PRO,
-                                    // ECHO_PRO_PLUS or MICROWAVE_BARRIER. For those types the
+                                    // By De Morgan's law, this condition is true for barRel,
+                                    // barAbs or barDif. For those types the
                                     // measuring range is added.
-                                    if (!((devType2.MeasType != ZalvarenSubDeviceId.MeasuringTypes.ECHO_PRO) && (devType2.MeasType != ZalvarenSubDeviceId.MeasuringTypes.ECHO_PRO_PLUS)) ||
-                                        (devType2.MeasType == ZalvarenSubDeviceId.MeasuringTypes.MICROWAVE_BARRIER))
+                                    if (!((devType2.MeasType != ZalvarenSubDeviceId.MeasuringTypes.barRel) && (devType2.MeasType != ZalvarenSubDeviceId.MeasuringTypes.barAbs)) ||
+                                        (devType2.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif))
                                     {
                                         // Both the minimum and the maximum take their unit from
                                         // the "UnitCode" of MeasRangeMax. If that parameter is
@@ -472,7 +472,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                         diagPage.AddElement(elementDiagInfo4);
 
                                     }
-                                    if (devType2.MeasType == ZalvarenSubDeviceId.MeasuringTypes.ECHO_PRO || devType2.MeasType == ZalvarenSubDeviceId.MeasuringTypes.ECHO_PRO_PLUS)
+                                    if (devType2.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barRel || devType2.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barAbs)
                                     {
                                         string measType = "---";
                                         // A MeasurementType of "3" and a MeasurementType of "2"

@@ -91,15 +91,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                     break;
                                 case PageElement.InputFieldType.RadioButton:
                                     break;
-                                case PageElement.InputFieldType.GroupBox:
+                                case PageElement.InputFieldType.Gruppe:
                                     break;
                                 case PageElement.InputFieldType.TextBox:
                                     break;
                                 case PageElement.InputFieldType.CheckBox:
                                     break;
-                                case PageElement.InputFieldType.ImageBox:
+                                case PageElement.InputFieldType.PictureBox:
                                     break;
-                                case PageElement.InputFieldType.ParameterValue:
+                                case PageElement.InputFieldType.Messwertanzeige:
 
                                     if (type != null)
                                     {
@@ -205,15 +205,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                                     break;
                                                 case PageElement.InputFieldType.RadioButton:
                                                     break;
-                                                case PageElement.InputFieldType.GroupBox:
+                                                case PageElement.InputFieldType.Gruppe:
                                                     break;
                                                 case PageElement.InputFieldType.TextBox:
                                                     break;
                                                 case PageElement.InputFieldType.CheckBox:
                                                     break;
-                                                case PageElement.InputFieldType.ImageBox:
+                                                case PageElement.InputFieldType.PictureBox:
                                                     break;
-                                                case PageElement.InputFieldType.ParameterValue:
+                                                case PageElement.InputFieldType.Messwertanzeige:
 
                                                     // Starts empty so that, when there is no parameter
                                                     // definition, only the page element's LabelId can
@@ -259,11 +259,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                                                 // value is formatted from the variable. For other
                                                                 // bus types, it is turned into status text from the
                                                                 // variable's ValueStr.
-                                                                if (busType == ZalvarenSubDeviceId.BusTypes.MODBUS ||
-                                                     busType == ZalvarenSubDeviceId.BusTypes.HART)
+                                                                if (busType == ZalvarenSubDeviceId.BusTypes.modbus ||
+                                                     busType == ZalvarenSubDeviceId.BusTypes.hart4L)
                                                                     o = DocumentationUtil.FormattedVariableValue(arg.Variables.GetVariable(RevNr.ID),
                                                                                                                  arg.Context, arg.Variables, paramList.Items.GetItemByName(RevNr.ID),
-                                                                                                                 arg.Dictionary);
+                                                                                                                 arg.Dictionary, 0, "");
                                                                 else
                                                                     o = funcMethods.GetMvalStatusText(arg, arg.Variables.GetVariable(RevNr.ID).ValueStr);
 
@@ -279,7 +279,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                                             {
                                                                 o = DocumentationUtil.FormattedVariableValue(arg.Variables.GetVariable(RevNr.ID),
                                                                                                              arg.Context, arg.Variables, paramList.Items.GetItemByName(RevNr.ID),
-                                                                                                             arg.Dictionary);
+                                                                                                             arg.Dictionary, 0, "");
                                                                 if (o != "")
                                                                     strValue = o;
                                                                 else

@@ -130,11 +130,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                     
                                     switch (subId.BusType)
                                     {
-                                        case ZalvarenSubDeviceId.BusTypes.ANALOG:
-                                        case ZalvarenSubDeviceId.BusTypes.BUS:
-                                        case ZalvarenSubDeviceId.BusTypes.PA_FF:
-                                        case ZalvarenSubDeviceId.BusTypes.HART:
-                                        case ZalvarenSubDeviceId.BusTypes.FF:
+                                        case ZalvarenSubDeviceId.BusTypes.hart4L:
+                                        case ZalvarenSubDeviceId.BusTypes.vbus:
+                                        case ZalvarenSubDeviceId.BusTypes.modbus:
+                                        case ZalvarenSubDeviceId.BusTypes.hart2L1:
+                                        case ZalvarenSubDeviceId.BusTypes.hart2L2:
 
                                             // A raw status of "0" is shown as "OK" without a text
                                             // lookup; an empty value means nothing was read.
@@ -147,11 +147,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                             break;
 
 
-                                        case ZalvarenSubDeviceId.BusTypes.PA:
+                                        case ZalvarenSubDeviceId.BusTypes.pb:
                                             value = DtmInterface.PaOutStatusQualityText(Args, ((XmlElement)dynVal).GetAttribute("valueStr"));
                                             break;
 
-                                        case ZalvarenSubDeviceId.BusTypes.FF_PA_V9:
+                                        case ZalvarenSubDeviceId.BusTypes.ff:
                                             value = DtmInterface.PaOutStatusQualityText(Args, ((XmlElement)dynVal).GetAttribute("valueStr"));
                                             break;
 

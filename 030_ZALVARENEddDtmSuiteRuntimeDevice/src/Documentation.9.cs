@@ -163,9 +163,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             SXmlElement root = new SXmlElement("root");
             ZalvarenSubDeviceId viewType = new ZalvarenSubDeviceId(context.DeviceTypeId);
 
-            // NM42_MFM devices take a separate path and return before the platform, WHG and SIL
+            // Met6xx devices take a separate path and return before the platform, WHG and SIL
             // checks below.
-            bool MET42 = viewType.MeasType == ZalvarenSubDeviceId.MeasuringTypes.NM42_MFM;
+            bool MET42 = viewType.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Met6xx;
             if (MET42)
             {
                 return BuildConfigurationMet(dynInfo);
@@ -175,9 +175,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             DtmMethodsBase Fun = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
             if (Fun.PlattformSwitchSupport(context))
             {
-                // The device version row is added for Radar devices only, and only when platform
+                // The device version row is added for puls devices only, and only when platform
                 // switching is supported.
-                if (viewType.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Radar)   // only usable for PLICSPlus devices, because all other devices have other values of the variable
+                if (viewType.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls)   // only usable for PLICSPlus devices, because all other devices have other values of the variable
                 {
                     // With neither firmware config value, the label stays empty, but the
                     // DeviceVersion row is still written with an empty value.
@@ -401,7 +401,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     // Unlike the other entries, this one also counts as synchronized when its
                     // status is STATUS_READ, so a value read but not yet marked synchronized is
                     // not flagged.
-                    elementResult.Synchronized = var.Status == InstanceVariables.InstanceDataStatusTypes.STATUS_SYNCHRONIZED || var.Status == InstanceVariables.InstanceDataStatusTypes.STATUS_READ;
+                    elementResult.Synchronized = var.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded || var.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                     homePage.Items.Add(elementResult);
                 }
@@ -414,7 +414,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 {
                     elementResult = new ElementResult("ApprovalSil", VariablesAccess.GetName("ApprovalSil"), VariablesAccess.GetValue("ApprovalSil"));
                     InstanceVariable var = VariablesAccess.GetInstanceVariable("ApprovalSil", -1);
-                    elementResult.Synchronized = var.Status == InstanceVariables.InstanceDataStatusTypes.STATUS_SYNCHRONIZED || var.Status == InstanceVariables.InstanceDataStatusTypes.STATUS_READ;
+                    elementResult.Synchronized = var.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded || var.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                     homePage.Items.Add(elementResult);
                 }
             }

@@ -16,6 +16,7 @@ using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Tank;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using InstanceVariable = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariable;
+using ImageConverter = Fdt1SpecificFunctions.ImageConverter;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 {

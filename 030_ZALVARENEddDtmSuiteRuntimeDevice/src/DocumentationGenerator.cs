@@ -40,12 +40,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     // The local time passed in is stored as a UTC OLE Automation date, so readers
                     // must convert it back to local time themselves.
                     arg.Variables.GetVariable("ExportTime").ValueDbl = time.ToUniversalTime().ToOADate();
-                    arg.Variables.GetVariable("ExportTime").Status = InstanceVariables.InstanceDataStatusTypes.InstDataStatusValid;
+                    arg.Variables.GetVariable("ExportTime").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 }
                 if (arg.Variables.GetVariable("BackupSource") != null)
                 {
                     arg.Variables.GetVariable("BackupSource").ValueStr = "DTM";
-                    arg.Variables.GetVariable("BackupSource").Status = InstanceVariables.InstanceDataStatusTypes.InstDataStatusValid;
+                    arg.Variables.GetVariable("BackupSource").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 }
 
                 ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables instVar = arg.Variables;
@@ -112,12 +112,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             if (arg.Variables.GetVariable("ExportTime") != null)
             {
                 arg.Variables.GetVariable("ExportTime").ValueDbl = time.ToUniversalTime().ToOADate();
-                arg.Variables.GetVariable("ExportTime").Status = InstanceVariables.InstanceDataStatusTypes.InstDataStatusValid;
+                arg.Variables.GetVariable("ExportTime").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             }
             if (arg.Variables.GetVariable("BackupSource") != null)
             {
                 arg.Variables.GetVariable("BackupSource").ValueStr = "DTM";
-                arg.Variables.GetVariable("BackupSource").Status = InstanceVariables.InstanceDataStatusTypes.InstDataStatusValid;
+                arg.Variables.GetVariable("BackupSource").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             }
 
             // ExportTime and BackupSource are set before the backup set is built, so the backup

@@ -139,7 +139,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     Documentation.AddAttribute("SplitPageAlowed", true.ToString(), display);
                     Documentation.AddAttribute("Label", dictionary.Text("7142", i.ToString()), display);
 
-                    isToolTip = devData.GetVariable("FbTag", "FB", i).Status == InstanceVariables.InstanceDataStatusTypes.Supplied;
+                    isToolTip = devData.GetVariable("FbTag", "FB", i).Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                     AddParameter("FbTag" + i.ToString(), dictionary.Text("6055"), VariablesAccess.GetValue("FbTag", i), VariablesAccess.IsSyncronized("FbTag", i), true, display);
 
                     // Alle Werte des Meastalk durchsuchen
@@ -148,7 +148,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                         // Ist Label zugewiesen?
                         if (devData.GetVariable("EbValueSel_" + j.ToString(), "EB", i).ValueInt != 255)
                         {
-                            isToolTip = devData.GetVariable("EbValueSel_" + j.ToString(), "EB", i).Status == InstanceVariables.InstanceDataStatusTypes.Supplied;
+                            isToolTip = devData.GetVariable("EbValueSel_" + j.ToString(), "EB", i).Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             AddParameter("EbValueSel_" + j.ToString(), " ", dictionary.Text(fm.EbValueTextId(j)), VariablesAccess.IsSyncronized("EbValueSel_" + j.ToString(), i), true, display);
                         }
                     }

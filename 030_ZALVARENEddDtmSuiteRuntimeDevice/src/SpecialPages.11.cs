@@ -74,7 +74,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     InstanceVariable variable = devData.GetVariable(id);
                     if (variable != null)
                     {
-                        if (variable.Status == InstanceVariables.InstanceDataStatusTypes.Unknown)
+                        if (variable.Status == InstanceVariables.InstanceDataStatusTypes.defaultData)
                         {
                             sXValue = "---";
                         }

@@ -56,19 +56,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     // Label.
                     switch (msgTyp)
                     {
-                        case BlockDefMB.MbTypes.TIMER:
+                        case BlockDefMB.MbTypes.Time:
                             Documentation.AddAttribute("PageName", "TimeControlledMessages", typPage);
                             Documentation.AddAttribute("Label", dictionary.Text("6311"), typPage);
                             break;
-                        case BlockDefMB.MbTypes.STATUS:
+                        case BlockDefMB.MbTypes.Status:
                             Documentation.AddAttribute("PageName", "StatusControlledMessages", typPage);
                             Documentation.AddAttribute("Label", dictionary.Text("6310"), typPage);
                             break;
-                        case BlockDefMB.MbTypes.THRESHOLD:
+                        case BlockDefMB.MbTypes.Value:
                             Documentation.AddAttribute("PageName", "EventControlledMessages", typPage);
                             Documentation.AddAttribute("Label", dictionary.Text("6309"), typPage);
                             break;
-                        case BlockDefMB.MbTypes.EVENTTIMER:
+                        case BlockDefMB.MbTypes.ValueTime:
                             Documentation.AddAttribute("PageName", "EventTimeControlledMessages", typPage);
                             Documentation.AddAttribute("Label", dictionary.Text("editor1_sId_758"), typPage);
                             break;
@@ -153,8 +153,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
 
                                 // These literals must match the numeric values of
-                                // BlockDefMB.MbTypes: 2 is THRESHOLD, 4 EVENTTIMER, 3 STATUS and 1
-                                // TIMER, going by the labels used at lines 46 to 60.
+                                // BlockDefMB.MbTypes: 2 is Value, 4 ValueTime, 3 Status and 1
+                                // Time, going by the labels used at lines 46 to 60.
                                 if (type == 2) //Event
                                 {
                                     page = new SXmlElement("Page");

@@ -158,7 +158,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 
                 if (itemNo > 0)
                 {
-                    sunit = TextBlocks.TB.ToString();
+                    sunit = InstanceVariables.BlockTypes.TB.ToString();
 
                     AddParameter("Messtelle", dictionary.Text("6123"),
                                                 VariablesAccess.GetValue("FbTag", itemNo) + " (" + MetScanPrMethods.MstLabelText(itemNo, context, dictionary) + ")",
@@ -374,7 +374,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 if(context != null && context.TypeData != null)
                     unitList          = new UnitList(context.TypeData.UnitTableSelection);
                 else
-                    unitList          = new UnitList(UnitTableNo.SxtDefault);
+                    unitList          = new UnitList(UnitList.Table.Standard);
 
                 string measunit     = unitList.Unit(devData.GetVariable(sTrendTriggerUnit).ValueInt);
                 string sSampleTimeValue          = "";
@@ -529,9 +529,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                 #region time "calculation"
                 // The memory fill level and the maximum duration are worked out only while the
-                // device is connected and idle. In any other state all three status cells show
+                // device is online and checked. In any other state all three status cells show
                 // "---", and that also replaces the status text already chosen above.
-                if (context.ConnectionState == DtmContext.ConnectionStates.ConnectedAndIdle) 
+                if (context.ConnectionState == DtmContext.ConnectionStates.onlineChecked) 
                 {
                     sMemory = noOfDatasets.ToString() + " / " + maxDataSetsTotal.ToString();
                     // The product is taken in long so that a long sample interval times a large

@@ -47,12 +47,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                 switch (application)
                 {
-                    case ProTracFunctions.Applications.Geben:
-                    case ProTracFunctions.Applications.Metermatik:
-                    case ProTracFunctions.Applications.Sentry:
-                    case ProTracFunctions.Applications.Masscontrol:
-                    case ProTracFunctions.Applications.Masscontrol_MK2:
-                    case ProTracFunctions.Applications.Massometer:
+                    case ProTracFunctions.Applications.pointLevel:
+                    case ProTracFunctions.Applications.densityAbsCoefficient:
+                    case ProTracFunctions.Applications.density:
+                    case ProTracFunctions.Applications.densityCalibration:
+                    case ProTracFunctions.Applications.pointLevelNAMUR:
+                    case ProTracFunctions.Applications.volFlow:
                         // Both branches show the same value and unit; only the label text depends
                         // on the "L" version check.
                         if (Fct.IsCompatibleVersion("L", devAction.Variables))
@@ -61,8 +61,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                             AddParameter("DensityPipeDiameter", dictionary.Text("4505"), VariablesAccess.GetValue("DensityPipeDiameter") + " " + VariablesAccess.GetValue("DensityPipeDiameterUnit"), VariablesAccess.IsSyncronized("DensityPipeDiameter"), VariablesAccess.IsVisible("DensityPipeDiameter"), parentElement);
                         break;
 
-                    case ProTracFunctions.Applications.Masscontrol_PhaseFlow:
-                    case ProTracFunctions.Applications.Masscontrol_TwoPost:
+                    case ProTracFunctions.Applications.massFlow:
+                    case ProTracFunctions.Applications.weighScale:
                         //***********Weighting calibration null rate***********
                         string sweighCalibrationNullRateDateAsText = "";
                         // A zero null-rate date means none was recorded; it is shown as an empty
@@ -144,7 +144,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                 // PictureGenerator is optional. A null or empty result adds no picture, but the
                 // Image element below still references sCurveName.
-                string base64Image = PictureGenerator?.Invoke(PictureType.LinearizationCurve, curveGraphic);
+                string base64Image = PictureGenerator?.Invoke(PictureType.ProtracLinearisationCurve, curveGraphic);
                 if (!string.IsNullOrEmpty(base64Image))
                 {
                     DocContracts.Picture pic = new DocContracts.Picture { PictureAsBytes = base64Image };
@@ -211,8 +211,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 // variable names; the default branch uses the density arrays.
                 switch (application)
                 {
-                    case ProTracFunctions.Applications.Level:
-                    case ProTracFunctions.Applications.PointLevel:
+                    case ProTracFunctions.Applications.level:
+                    case ProTracFunctions.Applications.levelSumSlave:
                         sAdjUnit = dictionary.Text("4331") + " [" + sAdjUnit + "]";
                         mCalPntX = devData.GetVariable("LevelCalibrationPointX") as InstanceVariableArray;
                         mCalPntY = devData.GetVariable("LevelCalibrationPointY") as InstanceVariableArray;
@@ -221,8 +221,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                         mCalPntDate = devData.GetVariable("LevelCalibrationDate") as InstanceVariableArray;
                         break;
 
-                    case ProTracFunctions.Applications.Masscontrol_PhaseFlow:
-                    case ProTracFunctions.Applications.Masscontrol_TwoPost:
+                    case ProTracFunctions.Applications.massFlow:
+                    case ProTracFunctions.Applications.weighScale:
 
                         sWeighUnit = vo.Unit(devAction.Variables.GetVariable("WeighAdjustUnit").ValueInt);
 
@@ -270,11 +270,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 Documentation.AddAttribute("Name", "DateTime", elCol3);
                 Documentation.AddAttribute("Text", dictionary.Text("authorC_sId_137"), elCol3);
 
-                // The process temperature column exists only for Sentry with temperature
+                // The process temperature column exists only for density with temperature
                 // compensation enabled. mCalPntT is read only in that case.
-                bool ppiTemperatureSupport = (application == ProTracFunctions.Applications.Sentry) && (devData.GetVariable("OptTempcomp").ValueInt != 0);
+                bool ppiTemperatureSupport = (application == ProTracFunctions.Applications.density) && (devData.GetVariable("OptTempcomp").ValueInt != 0);
 
-                bool flowOrRate = (context.DtmUser == DtmContext.DtmUsers.TechService) || (context.DtmUser == DtmContext.DtmUsers.LabDisplay);
+                bool flowOrRate = (context.DtmUser == DtmContext.DtmUsers.ServiceEbene1) || (context.DtmUser == DtmContext.DtmUsers.ServiceEbene2);
 
                 ArrayList mChX = new ArrayList();
                 ArrayList mChY = new ArrayList();
@@ -388,8 +388,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                 switch (application)
                 {
-                    case ProTracFunctions.Applications.Masscontrol_PhaseFlow:
-                    case ProTracFunctions.Applications.Masscontrol_TwoPost:
+                    case ProTracFunctions.Applications.massFlow:
+                    case ProTracFunctions.Applications.weighScale:
                         // These visibility checks match the ones used when filling the rows, so a
                         // column is attached only if it received cells.
                         if (Fct.WeightColVisible(devAction))
@@ -459,12 +459,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 ProTracFunctions Fct = (ProTracFunctions)DtmMethodsBase.GetFunctionsByNamespace(devAction.Context.FunctionNameSpace);
 
                 ProTracFunctions.Applications application = (ProTracFunctions.Applications)(VariablesAccess.GetIntValue("ApplicationTypeSel"));
-                // Only Geben and Masscontrol_MK2 produce point-level entries; every other
+                // Only pointLevel and pointLevelNAMUR produce point-level entries; every other
                 // application adds nothing.
                 switch (application)
                 {
-                    case ProTracFunctions.Applications.Geben:
-                    case ProTracFunctions.Applications.Masscontrol_MK2:
+                    case ProTracFunctions.Applications.pointLevel:
+                    case ProTracFunctions.Applications.pointLevelNAMUR:
                         //point level adjustmentmode
                         if (devData.GetVariable("PointLevelAdjustMode").ValueInt == 0)
                         {

@@ -283,16 +283,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 ProTracFunctions pro = new ProTracFunctions();
                 if (sPageName == "InputNormCompensation")
                 {
-                    inputApp = ProTracFunctions.Applications.NormCompensation;
+                    inputApp = ProTracFunctions.Applications.normCompensation;
                 }
                 else
                 {
                     // Outside vapor-free norm compensation, the device class decides between the
-                    // Procon and Tank input lists.
-                    if (pro.GetDeviceClass(context.DeviceTypeId) == ProTracFunctions.ProtracDeviceClass.Proto)
-                        inputApp = ProTracFunctions.Applications.Procon;
+                    // weighScaleSumSlave and summationSlave input lists.
+                    if (pro.GetDeviceClass(context.DeviceTypeId) == ProTracFunctions.ProtracDeviceClass.weigh)
+                        inputApp = ProTracFunctions.Applications.weighScaleSumSlave;
                     else
-                        inputApp = ProTracFunctions.Applications.Tank;
+                        inputApp = ProTracFunctions.Applications.summationSlave;
                 }
 
                 string sListName = pro.GetInputListName(inputApp);
@@ -405,7 +405,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 // text and lists its child inputs.
                 if (BlockNo == 0)
                 {
-                    if (new ProTracFunctions().IsDigitalInputFree(ProTracFunctions.enDigInput.XRayAlarm, args))
+                    if (new ProTracFunctions().IsDigitalInputFree(ProTracFunctions.enDigInput.inpDigXRay, args))
                     {
                         if (devData.GetVariable("InpXRayDig").ValueInt == (int)DigitalInput.Digital)
                         {
@@ -414,7 +414,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                         }
                     }
                 }
-                bStatus = (devData.GetVariable("InpXRayDig").Status == InstanceVariables.InstanceDataStatusTypes.existent);
+                bStatus = (devData.GetVariable("InpXRayDig").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded);
 
                 AddParameter("Input", sText, sValue, bStatus, true, parentElement);
 
@@ -422,7 +422,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 if (iDigInput == 0)
                 {
             	    //Add List of Chosen/OptionalInputs at this point            
-                    InputChildList(parentElement,sChildList,iAppBlockNo,ProTracFunctions.Applications.XRayAlarm);
+                    InputChildList(parentElement,sChildList,iAppBlockNo,ProTracFunctions.Applications.xRayAlarm);
                 }
             }
             catch (Exception ex)
@@ -471,7 +471,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 int iDigInput = 0;
                 if (BlockNo == 0)
                 {
-                    if (new ProTracFunctions().IsDigitalInputFree(ProTracFunctions.enDigInput.Standardize, args))
+                    if (new ProTracFunctions().IsDigitalInputFree(ProTracFunctions.enDigInput.inpDigAS, args))
                     {
                         if (devData.GetVariable("InpAutostandardizeDig").ValueInt == (int)DigitalInput.Digital)
                         {
@@ -480,13 +480,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                         }
                     }
                 }
-                bStdStatus = (devData.GetVariable("InpAutostandardizeDig").Status == InstanceVariables.InstanceDataStatusTypes.existent);
+                bStdStatus = (devData.GetVariable("InpAutostandardizeDig").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded);
                 // A digital input reads its single value variable. Otherwise the value comes from
                 // the per-block element of the autostandardize array.
                 if (iDigInput != 0)
                 {
                     sStdVal = devData.GetVariable("InpAutostandardizeDigVal").ValueStr;
-                    bStatus = (devData.GetVariable("InpAutostandardizeDigVal").Status == InstanceVariables.InstanceDataStatusTypes.existent);
+                    bStatus = (devData.GetVariable("InpAutostandardizeDigVal").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded);
                 }
                 else
                 {
@@ -495,7 +495,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     // looks up the name plus "1".
                     InstanceVariable varStdVal = arStdVal.Variables.GetItemByID(pro.GetInpAutostandardizeValName(devData) + iAppBlockNo.ToString());
                     sStdVal = varStdVal.ValueStr;
-                    bStatus = (varStdVal.Status == InstanceVariables.InstanceDataStatusTypes.existent);
+                    bStatus = (varStdVal.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded);
                 }
                 // Devices at version H or later get an extra trigger row. From version J an analog
                 // input reads its own per-block trigger instead of the shared one.
@@ -505,12 +505,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     if (pro.IsCompatibleVersion("J", args.Variables) && devData.GetVariable("InpAutostandardizeDig").ValueInt == (int)DigitalInput.Analog)
                     {
                         iTrigger = devData.GetVariable("InpAutostandardizeTrigger", "", 0, iAppBlockNo).ValueInt;
-                        bConfigurable = (devData.GetVariable("InpAutostandardizeTrigger", "", 0, iAppBlockNo).Status == InstanceVariables.InstanceDataStatusTypes.existent);
+                        bConfigurable = (devData.GetVariable("InpAutostandardizeTrigger", "", 0, iAppBlockNo).Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded);
                     }
                     else
                     {
                         iTrigger = devData.GetVariable("StandardizationTrigger").ValueInt;
-                        bConfigurable = devData.GetVariable("StandardizationTrigger").Status == InstanceVariables.InstanceDataStatusTypes.existent;
+                        bConfigurable = devData.GetVariable("StandardizationTrigger").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                     }
 
                     // Any trigger value other than analog is printed as digital.
@@ -529,7 +529,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 if (iDigInput == 0)
                 {
                     //Add List of Chosen/OptionalInputs at this point            
-                    InputChildList(parentElement, sChildList, iAppBlockNo, ProTracFunctions.Applications.Standardization);
+                    InputChildList(parentElement, sChildList, iAppBlockNo, ProTracFunctions.Applications.stdSlave);
                 }
             }
             catch (Exception ex)
@@ -546,7 +546,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             try
             {
                 // This page contains only the child input list for vapor compensation.
-                InputChildList(parentElement, sChildList, BlockNo, ProTracFunctions.Applications.VaporComp);
+                InputChildList(parentElement, sChildList, BlockNo, ProTracFunctions.Applications.vaporCompensation);
             }
             catch (Exception ex)
             {
@@ -561,13 +561,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 string sText = dictionary.Text("7657");      // Ref. Counts
                 string sValUnit = DtmMethodsBase.UnitString("240", "VVO2");
                 string sValue = devData.GetVariable("InpVaporRefCounts").ValueStr;
-                bool bStatus = devData.GetVariable("InpVaporRefCounts").Status == InstanceVariables.InstanceDataStatusTypes.existent;
+                bool bStatus = devData.GetVariable("InpVaporRefCounts").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 // Reference counts are printed with the same count unit as the X-ray page.
                 AddParameter("RefCounts", sText, sValue + " " + sValUnit, bStatus, true, parentElement);
 
                 string sText2 = dictionary.Text("editorA_sId_110824_161648");      // calc. factor
                 string sValue2 = devData.GetVariable("VaporCorrectionFactor").ValueStr;
-                bool bStatus2 = devData.GetVariable("VaporCorrectionFactor").Status == InstanceVariables.InstanceDataStatusTypes.existent;
+                bool bStatus2 = devData.GetVariable("VaporCorrectionFactor").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 AddParameter("calcFactor", sText2, sValue2, bStatus2, true, parentElement);
             }
             catch (Exception ex)
@@ -588,7 +588,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 if (igDecayCompensationDate != null)
                 {
                     string sText0 = dictionary.Text("editorB_sId_180725_100701");
-                    bool bStatus0 = igDecayCompensationDate.Status == InstanceVariables.InstanceDataStatusTypes.existent;
+                    bool bStatus0 = igDecayCompensationDate.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                     byte[] aDateTime = ByteArray.HexToBytes(igDecayCompensationDate.ValueStr);
                     // The bytes hold year offset from 2000, month, day, hour, minute and second.
                     // Out-of-range bytes throw, which also skips the source type row below.
@@ -599,7 +599,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 }
 
                 string sText3 = dictionary.Text("7639");
-                bool bStatus3 = devData.GetVariable("SourceTypeSel").Status == InstanceVariables.InstanceDataStatusTypes.existent;
+                bool bStatus3 = devData.GetVariable("SourceTypeSel").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 // Index -1 is passed for a variable that is not an array element.
                 string sValue3 = DocumentationUtil.FormattedVariableValue("SourceTypeSel", context, devData, paramList.Items.GetItemByName("SourceTypeSel"), dictionary, -1);
                 AddParameter("SourceTypeSel", sText3, sValue3, bStatus3, true, parentElement);

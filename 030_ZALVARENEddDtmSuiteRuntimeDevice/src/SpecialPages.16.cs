@@ -304,11 +304,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 {
                     if (methodArg.Variables.GetVariable("ColourBaseBlockNo").ValueInt == 3)
                     {
-                        displayAreasSettings.PercentScale = DisplayAreasSettingsDto.PercentScaleMode.Range;
+                        displayAreasSettings.PercentScale = DisplayAreasSettingsDto.PercentScaleMode.differentialMeasurementRange;
                     }
                     else
                     {
-                        displayAreasSettings.PercentScale = DisplayAreasSettingsDto.PercentScaleMode.Complete;
+                        displayAreasSettings.PercentScale = DisplayAreasSettingsDto.PercentScaleMode.standardRange;
                     }
                 }
 

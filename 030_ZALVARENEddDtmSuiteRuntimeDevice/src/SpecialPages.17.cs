@@ -100,8 +100,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     // The same name is given to AddImage and to the Image reference below, so the
                     // parameter can point at the generated picture. Both must stay equal.
                     string imageName = sPageName + "Visualization";
-                    string image = PictureGenerator?.Invoke(PictureType.DisplayAreas, info);
-                    AddImage(imageName, PictureType.DisplayAreas, info, 0.75);
+                    string image = PictureGenerator?.Invoke(PictureType.DisplayAreasSettings, info);
+                    AddImage(imageName, PictureType.DisplayAreasSettings, info, 0.75);
 
                     // Append the created image for Swing
                     SXmlElement xmlParam = new SXmlElement("Parameter");

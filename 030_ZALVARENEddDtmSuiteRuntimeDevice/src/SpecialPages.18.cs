@@ -98,15 +98,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 // keeps its default mode.
                 if (P3Functions.IsMetV2(argument.Context.DeviceTypeId))
                 {
-                    // Block number 3 selects the Percent_At3 scale, and any other block selects
-                    // Percent_At20.
+                    // Block number 3 selects the differentialMeasurementRange scale, and any other block selects
+                    // standardRange.
                     if (argument.Variables.GetVariable("ColourBaseBlockNo").ValueInt == 3)
                     {
-                        displayAreasSettings.PercentScale = DisplayAreasSettingsDto.PercentScaleMode.Percent_At3;
+                        displayAreasSettings.PercentScale = DisplayAreasSettingsDto.PercentScaleMode.differentialMeasurementRange;
                     }
                     else
                     {
-                        displayAreasSettings.PercentScale = DisplayAreasSettingsDto.PercentScaleMode.Percent_At20;
+                        displayAreasSettings.PercentScale = DisplayAreasSettingsDto.PercentScaleMode.standardRange;
                     }
                 }
 
@@ -192,7 +192,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 // The bitmap name comes from the page name. The same name is written into the
                 // Image element below, which ties the parameter entry to the rendered picture.
                 var bitmapName = sPageName + "Visualization";
-                AddImage(bitmapName, PictureType.DisplayAreasPicture, displayAreasSettings, 0.75);
+                AddImage(bitmapName, PictureType.DisplayAreasSettings, displayAreasSettings, 0.75);
 
                 SXmlElement parameter = null;
 

@@ -53,11 +53,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                 // Only the thickness applications show the material thickness, with the distance
                 // unit appended to the value.
-                if (app == P3TracFunctions.Applications.ThicknessGage || app == P3TracFunctions.Applications.ThicknessContinousCounting)
+                if (app == P3TracFunctions.Applications.density || app == P3TracFunctions.Applications.secondaryMode)
                 {
                     AddParameter("Density_ThicknessOfProcessMaterial_Value", dictionary.Text("author3_sId_200724_144158"), VariablesAccess.GetValue("Density_ThicknessOfProcessMaterial_Value") + " " + VariablesAccess.GetValue("Units_DistanceUnit_Unit"), VariablesAccess.IsSyncronized("Density_ThicknessOfProcessMaterial_Value"), VariablesAccess.IsVisible("Density_ThicknessOfProcessMaterial_Value"), parentElement);
                 }
-                else if (app == P3TracFunctions.Applications.ContentomatProBeltScale)
+                else if (app == P3TracFunctions.Applications.massFlow)
                 {
                     String lastZeroAdjustTimestamp = "";
                     // A stored value of 0 means no zero adjustment has been recorded, so the
@@ -219,7 +219,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     // assigned stay null, and the matching columns must then stay hidden.
                     switch (app)
                     {
-                        case P3TracFunctions.Applications.LevelGage:
+                        case P3TracFunctions.Applications.level:
                             name = dictionary.Text("4331") + " [" + sAdjustmentUnit + "]"; ;
                             LinCountRateArr = devData.GetVariable("LevelCalibrationPointX") as InstanceVariableArray;
                             LinAdjArr = devData.GetVariable("LevelCalibrationPointY") as InstanceVariableArray;
@@ -227,7 +227,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                             ActiveArr = devData.GetVariable("LevelCalibrationPointActive") as InstanceVariableArray;
                             DateTimeArr = devData.GetVariable("LevelCalibrationDate") as InstanceVariableArray;
                             break;
-                        case P3TracFunctions.Applications.ContentomatProBeltScale:
+                        case P3TracFunctions.Applications.massFlow:
                             // For belt scales, the adjustment column shows either mass flow or
                             // load. The same flag picks both the header unit and the array the
                             // values come from, so the two always agree.
@@ -277,8 +277,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                     // The process temperature column is shown only for the thickness gage, even
                     // though the level and density arrays also exist.
-                    Boolean showProcessTempCol = app == P3TracFunctions.Applications.ThicknessGage;
-                    bool showDateTime = context.DtmUser == DtmContext.DtmUsers.Admin || context.DtmUser == DtmContext.DtmUsers.Expert;
+                    Boolean showProcessTempCol = app == P3TracFunctions.Applications.density;
+                    bool showDateTime = context.DtmUser == DtmContext.DtmUsers.ServiceEbene1 || context.DtmUser == DtmContext.DtmUsers.ServiceEbene2;
 
 
                     // Only active points go into these lists, in the same order for count rate and
@@ -388,7 +388,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     // and process temperature only for the other applications.
                     switch (app)
                     {
-                        case P3TracFunctions.Applications.ContentomatProBeltScale:
+                        case P3TracFunctions.Applications.massFlow:
                             if (functions.WeightColVisible(arg)) table.AddElement(column3);
                             if (functions.MassColVisible(arg)) table.AddElement(column6);
                             if (functions.PeriodColVisible(arg)) table.AddElement(column7);
@@ -456,8 +456,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                 switch (app)
                 {
-                    case ProTracFunctions.Applications.WeighingFeeder:
-                    case ProTracFunctions.Applications.WeighingFeeder_Ex:
+                    case ProTracFunctions.Applications.pointLevel:
+                    case ProTracFunctions.Applications.pointLevelNAMUR:
                         // Adjustment mode 0 shows the count rate, the percentage delta and the
                         // sample count. Any other mode shows both count rate limits and the sample
                         // count.

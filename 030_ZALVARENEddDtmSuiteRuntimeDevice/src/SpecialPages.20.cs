@@ -128,20 +128,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
           CurrentComparisonShot.DateValue = DtmMethodsBase.DoubleParse(curveData[0]);
 
           CurveDataP3 BereichCurveData = new CurveDataP3(curveData[1]);
-          // Puls, Fmcw and Puls4x curves go into BereichCurveDataArray22, and Flex curves go into
-          // FlexCurveData33. MB_Start and MB1End are then taken from the range limits of that
+          // Puls, Fmcw and Puls4x curves go into EchoCurveP3, and Flex curves go into
+          // RawCurveP3Volt. MB_Start and MB_Ende are then taken from the range limits of that
           // stored item.
           if(P3Functions.IsPuls(context.DeviceTypeId) || P3Functions.IsFmcw(context.DeviceTypeId) || P3Functions.IsPuls4x(context.DeviceTypeId))
           {
-            CurrentComparisonShot.Items[(int)EchoShot.EchoShotItems.BereichCurveDataArray22] = new EchoShotItem(EchoShot.EchoShotItems.BereichCurveDataArray22, BereichCurveData.Serialize());
-            CurrentComparisonShot.Items[(int)EchoShot.EchoShotItems.MB1End] = new EchoShotItem(EchoShot.EchoShotItems.MB1End, ((CurveDataP3)CurrentComparisonShot.GetItemData((int)EchoShot.EchoShotItems.BereichCurveDataArray22)).BereichseingrenzungEnd.ToString());
-            CurrentComparisonShot.MB_Start = ((CurveDataP3)CurrentComparisonShot.GetItemData((int)EchoShot.EchoShotItems.BereichCurveDataArray22)).BereichseingrenzungStart;
+            CurrentComparisonShot.Items[(int)EchoShot.EchoShotItems.EchoCurveP3] = new EchoShotItem(EchoShot.EchoShotItems.EchoCurveP3, BereichCurveData.Serialize());
+            CurrentComparisonShot.Items[(int)EchoShot.EchoShotItems.MB_Ende] = new EchoShotItem(EchoShot.EchoShotItems.MB_Ende, ((CurveDataP3)CurrentComparisonShot.GetItemData((int)EchoShot.EchoShotItems.EchoCurveP3)).BereichseingrenzungEnd.ToString());
+            CurrentComparisonShot.MB_Start = ((CurveDataP3)CurrentComparisonShot.GetItemData((int)EchoShot.EchoShotItems.EchoCurveP3)).BereichseingrenzungStart;
           }
           if (P3Functions.IsFlex(context.DeviceTypeId))
           {
-            CurrentComparisonShot.Items[(int)EchoShot.EchoShotItems.FlexCurveData33] = new EchoShotItem(EchoShot.EchoShotItems.FlexCurveData33, BereichCurveData.Serialize());
-            CurrentComparisonShot.Items[(int)EchoShot.EchoShotItems.MB1End] = new EchoShotItem(EchoShot.EchoShotItems.MB1End, ((CurveDataP3)CurrentComparisonShot.GetItemData((int)EchoShot.EchoShotItems.FlexCurveData33)).BereichseingrenzungEnd.ToString());
-            CurrentComparisonShot.MB_Start = ((CurveDataP3)CurrentComparisonShot.GetItemData((int)EchoShot.EchoShotItems.FlexCurveData33)).BereichseingrenzungStart;
+            CurrentComparisonShot.Items[(int)EchoShot.EchoShotItems.RawCurveP3Volt] = new EchoShotItem(EchoShot.EchoShotItems.RawCurveP3Volt, BereichCurveData.Serialize());
+            CurrentComparisonShot.Items[(int)EchoShot.EchoShotItems.MB_Ende] = new EchoShotItem(EchoShot.EchoShotItems.MB_Ende, ((CurveDataP3)CurrentComparisonShot.GetItemData((int)EchoShot.EchoShotItems.RawCurveP3Volt)).BereichseingrenzungEnd.ToString());
+            CurrentComparisonShot.MB_Start = ((CurveDataP3)CurrentComparisonShot.GetItemData((int)EchoShot.EchoShotItems.RawCurveP3Volt)).BereichseingrenzungStart;
           }
         }
         //Daten
@@ -152,7 +152,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
           // When both strings carry a date, the echo-data date overwrites the one taken from the
           // curve string.
           CurrentComparisonShot.DateValue = DtmMethodsBase.DoubleParse(echoData[0]);
-          CurrentComparisonShot.Items[(int)EchoShot.EchoShotItems.EchosDataArray24] = new EchoShotItem(EchoShot.EchoShotItems.EchosDataArray24, echoData[1]);
+          CurrentComparisonShot.Items[(int)EchoShot.EchoShotItems.EchosP3] = new EchoShotItem(EchoShot.EchoShotItems.EchosP3, echoData[1]);
         }
 
         // ADData-Curve
@@ -160,13 +160,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
         {
           // Both branches read the same ComparisonEchoCurveAddData variable. It is treated as AD
           // data for pulse and FMCW devices and as tank data for Flex devices.
-          CurrentComparisonShot.Items[(int)EchoShot.EchoShotItems.ADCurveData28] = new EchoShotItem(EchoShot.EchoShotItems.ADCurveData28, VariablesAccess.GetValue("ComparisonEchoCurveAddData"));
+          CurrentComparisonShot.Items[(int)EchoShot.EchoShotItems.AdditionalInformationEchoCurve] = new EchoShotItem(EchoShot.EchoShotItems.AdditionalInformationEchoCurve, VariablesAccess.GetValue("ComparisonEchoCurveAddData"));
         }
 
         // Tank Curve
         if (P3Functions.IsFlex(context.DeviceTypeId))
         {
-          CurrentComparisonShot.Items[(int)EchoShot.EchoShotItems.TankCurveData37] = new EchoShotItem(EchoShot.EchoShotItems.TankCurveData37, VariablesAccess.GetValue("ComparisonEchoCurveAddData"));
+          CurrentComparisonShot.Items[(int)EchoShot.EchoShotItems.AdditionalInformationEchoCurveFlexP3] = new EchoShotItem(EchoShot.EchoShotItems.AdditionalInformationEchoCurveFlexP3, VariablesAccess.GetValue("ComparisonEchoCurveAddData"));
         }
 
         //Maximaler Messbereich f. die Skala
@@ -176,23 +176,23 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
         double MinVoltage = double.MaxValue;
         double MaxVoltage = double.MinValue;
         CurveDataP3 AktCurveData;
-        if ((AktCurveData = (CurveDataP3)CurrentComparisonShot.GetItemData((int)EchoShot.EchoShotItems.CurveDataArray25)) != null)
+        if ((AktCurveData = (CurveDataP3)CurrentComparisonShot.GetItemData((int)EchoShot.EchoShotItems.FalseSignalCurveP3)) != null)
         {
           if (AktCurveData.BereichseingrenzungEnd > MaxWert) MaxWert = AktCurveData.BereichseingrenzungEnd;
         }
-        if ((AktCurveData = (CurveDataP3)CurrentComparisonShot.GetItemData((int)EchoShot.EchoShotItems.BereichCurveDataArray20)) != null)
+        if ((AktCurveData = (CurveDataP3)CurrentComparisonShot.GetItemData((int)EchoShot.EchoShotItems.RawCurveP3)) != null)
         {
           if (AktCurveData.BereichseingrenzungEnd > MaxWert) MaxWert = AktCurveData.BereichseingrenzungEnd;
         }
-        if ((AktCurveData = (CurveDataP3)CurrentComparisonShot.GetItemData((int)EchoShot.EchoShotItems.BereichCurveDataArray22)) != null) 
+        if ((AktCurveData = (CurveDataP3)CurrentComparisonShot.GetItemData((int)EchoShot.EchoShotItems.EchoCurveP3)) != null) 
         {
           if (AktCurveData.BereichseingrenzungEnd > MaxWert) MaxWert = AktCurveData.BereichseingrenzungEnd;
         }
-        if ((AktCurveData = (CurveDataP3)CurrentComparisonShot.GetItemData((int)EchoShot.EchoShotItems.PulsCurveData24)) != null)
+        if ((AktCurveData = (CurveDataP3)CurrentComparisonShot.GetItemData((int)EchoShot.EchoShotItems.DetectionCurveP3)) != null)
         {
           if (AktCurveData.BereichseingrenzungEnd > MaxWert) MaxWert = AktCurveData.BereichseingrenzungEnd;
         }
-        if ((AktCurveData = (CurveDataP3) CurrentComparisonShot.GetItemData((int) EchoShot.EchoShotItems.FlexCurveData33)) != null)
+        if ((AktCurveData = (CurveDataP3) CurrentComparisonShot.GetItemData((int) EchoShot.EchoShotItems.RawCurveP3Volt)) != null)
         {
           if (AktCurveData.BereichseingrenzungEnd > MaxWert) MaxWert = AktCurveData.BereichseingrenzungEnd;
           if (AktCurveData.MinValue < MinVoltage) MinVoltage = AktCurveData.MinValue;
@@ -210,12 +210,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
           SensorInfo.Max_dB = devData.GetVariable("ElectronicsVariantPulsRadar").ValueInt == 3 ? "150" : "130";
         else 
           SensorInfo.Max_dB = "150";
-        // MB1End is only set from the curve string for Puls, Fmcw, Puls4x and Flex devices. When
+        // MB_Ende is only set from the curve string for Puls, Fmcw, Puls4x and Flex devices. When
         // it is still zero, the range end falls back to MaxWert, the largest
         // BereichseingrenzungEnd found among the curve items.
-        if ((int)(double)CurrentComparisonShot.GetItemData((int)EchoShot.EchoShotItems.MB1End) == 0)
+        if ((int)(double)CurrentComparisonShot.GetItemData((int)EchoShot.EchoShotItems.MB_Ende) == 0)
         {
-          CurrentComparisonShot.Items[(int)EchoShot.EchoShotItems.MB1End] = new EchoShotItem(EchoShot.EchoShotItems.MB1End, MaxWert.ToString());
+          CurrentComparisonShot.Items[(int)EchoShot.EchoShotItems.MB_Ende] = new EchoShotItem(EchoShot.EchoShotItems.MB_Ende, MaxWert.ToString());
         }
         // DateValue holds a UTC OLE Automation date at this point; it is converted to local time
         // only for the image timestamp further down.
@@ -264,7 +264,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
           {
             MaxVoltage = (float)System.Math.Round(MaxVoltage + 0.1f, 1);
             MinVoltage = (float)System.Math.Round(MinVoltage - 0.1f, 1);
-            Viewer.Zoom(CurrentComparisonShot.MB_Start, (double)CurrentComparisonShot.GetItemData((int)EchoShot.EchoShotItems.MB1End), MinVoltage, MaxVoltage);
+            Viewer.Zoom(CurrentComparisonShot.MB_Start, (double)CurrentComparisonShot.GetItemData((int)EchoShot.EchoShotItems.MB_Ende), MinVoltage, MaxVoltage);
           }
         }
 
@@ -308,13 +308,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
         SXmlElement Column2 = new SXmlElement("Column");
         Documentation.AddAttribute("Name", "Amplitude", Column2);
-        if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Puls
-           || subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Fmcw
-           || subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Puls4x)
+        if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls
+           || subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.fmcw
+           || subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.fmcwV2)
         {
           Documentation.AddAttribute("Text", dictionary.Text("2706") + " [dB]", Column2);
         }
-        else if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Flex)
+        else if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
         {
           Documentation.AddAttribute("Text", dictionary.Text("2706") + " [mV]", Column2);
         }
@@ -329,13 +329,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
         SXmlElement Column5 = new SXmlElement("Column");
         Documentation.AddAttribute("Name", "Reliability", Column5);
-        if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Puls
-          || subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Fmcw
-          || subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Puls4x)
+        if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls
+          || subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.fmcw
+          || subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.fmcwV2)
         {
           Documentation.AddAttribute("Text", dictionary.Text("4654") + " [dB]", Column5);
         }
-        else if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Flex)
+        else if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
         {
           Documentation.AddAttribute("Text", dictionary.Text("devA_sId_120426_144043") +  " [mV]", Column5);
         }
@@ -350,7 +350,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
         if (echoData.Length >= 3)
         {
-          EchosDataP3 AktEchosData = (EchosDataP3)CurrentComparisonShot.GetItemData((int)EchoShot.EchoShotItems.EchosDataArray24);
+          EchosDataP3 AktEchosData = (EchosDataP3)CurrentComparisonShot.GetItemData((int)EchoShot.EchoShotItems.EchosP3);
           if (AktEchosData != null)
           {
             int nrOfEchos = AktEchosData.AnzahlEchos;
@@ -409,13 +409,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             Tabelle.AddElement(Column3);
             // Flex devices get no FalseEcho column, and Fmcw and Puls4x devices get no Mobility
             // column. The values are still collected in the loop above.
-            if(!(subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Flex))
+            if(!(subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex))
             {
               Tabelle.AddElement(Column4);
             }
             Tabelle.AddElement(Column5);
-            if (!(subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Fmcw
-              || subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Puls4x))
+            if (!(subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.fmcw
+              || subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.fmcwV2))
             {
               Tabelle.AddElement(Column6);
             }

@@ -77,7 +77,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 }
                 // The image is registered under the same key that the Image element references
                 // below. If the two keys differ, the report cannot resolve the picture.
-                AddImage(key, ZALVAREN.Documentation.Contracts.Enums.PictureType.eWithoutAlarm,
+                AddImage(key, ZALVAREN.Documentation.Contracts.Enums.PictureType.Tank,
                     tank_null, 0.5);
                 SXmlElement xmlParameter2 = new SXmlElement("Parameter");
                 Documentation.AddAttribute("Name", "TankDefTankPict", xmlParameter2);
@@ -758,7 +758,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                         Documentation.AddAttribute("Name", "LinTableLinPercent_" + i.ToString(), xmlRecord2);
                         // The point volume is (Vol_100 × Yp / 100 + Vol_0) × dVolFactor. For
                         // example, Vol_100 10, Yp 50, Vol_0 2 and a factor of 1 give 7.
-                        Documentation.AddAttribute("Value", ((((((((LinCurveDefinition)tank_null).Vol_100 * ((LinCurveDefinition)tank_null).Yp[i])) / (100d)) + ((LinCurveDefinition)tank_null).Vol_0)) * (dVolFactor)).ToString(sVolFormat), xmlRecord2);
+                        Documentation.AddAttribute("Value", ((((((tank_null.Vol_100 * ((LinCurveDefinition)tank_null).Yp[i])) / (100d)) + tank_null.Vol_0)) * (dVolFactor)).ToString(sVolFormat), xmlRecord2);
                         xmlColumn4.AddElement(xmlRecord2);
                     }
                     xmlTable.AddElement(xmlColumn);

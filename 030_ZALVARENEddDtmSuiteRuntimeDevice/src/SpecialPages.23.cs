@@ -74,7 +74,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
       int openChannelType = arg.Variables.GetVariable("LinAssist_Flow_OpenChannelType").ValueInt;
       // The channel type picks the flume picture at scale 0.75, and the name passed here must
       // match the Image element above.
-      AddImage(picture, PictureType.FlowMeter, openChannelType, 0.75);
+      AddImage(picture, PictureType.Flume, openChannelType, 0.75);
       
       return elemPage;
     }
@@ -142,7 +142,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
       elemPage.AddElement(elemParameter);
 
       // This page uses a fixed formula picture rather than a picture chosen by channel type.
-      AddImage(picture, PictureType.FlowMeter, "PgMETxxx_Durchfluss_Formel.png", 0.75);
+      AddImage(picture, PictureType.Flume, "PgMETxxx_Durchfluss_Formel.png", 0.75);
 
       return elemPage;
     }

@@ -193,7 +193,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     Color color = viewSettings.LinearisationBackgroundColorStandard;
                     DtmLibrary.ZalvarenSubDeviceId zalvarenSubDeviceId = new DtmLibrary.ZalvarenSubDeviceId(context.DeviceTypeId);
                     // Neutral P3 measuring types use their own background colour.
-                    if (zalvarenSubDeviceId.Plattform == "P3" && zalvarenSubDeviceId.MeasType == DtmLibrary.ZalvarenSubDeviceId.MeasuringTypes.rfNeutral)
+                    if (zalvarenSubDeviceId.Plattform == "P3" && zalvarenSubDeviceId.MeasType == DtmLibrary.ZalvarenSubDeviceId.MeasuringTypes.barDif)
                     {
                         color = viewSettings.LinearisationBackgroundColorNeutral;
                     }

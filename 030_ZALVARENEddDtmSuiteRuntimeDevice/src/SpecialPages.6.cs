@@ -161,7 +161,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     var sub = new ZalvarenSubDeviceId(context.DeviceTypeId);
                     // P3 flow devices use the neutral background colour; every other device keeps
                     // the standard one.
-                    if (sub.Plattform == "P3" && sub.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Flow)
+                    if (sub.Plattform == "P3" && sub.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif)
                     {
                         bgColor = settings.LinearisationBackgroundColorNeutral;
                     }
@@ -425,7 +425,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
             // With no generator, or an empty result, no picture is stored and any existing picture
             // of that name is kept.
-            string imgPath = pictureGenerator?.Invoke(PictureType.LinearisationCurvePicture, dataObject);
+            string imgPath = pictureGenerator?.Invoke(PictureType.LinearisationCurve, dataObject);
 
             if(!string.IsNullOrEmpty(imgPath))
             {
@@ -463,7 +463,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             Documentation.AddAttribute("Name", "DeviceDetails", R_DeviceDetails);
             // Pressure gauge, absolute pressure and differential pressure devices get their own
             // heading text; every other measuring type gets the general one.
-            if (measType.MeasType == ZalvarenSubDeviceId.MeasuringTypes.PressureGauge || measType.MeasType == ZalvarenSubDeviceId.MeasuringTypes.PressureAbs || measType.MeasType == ZalvarenSubDeviceId.MeasuringTypes.DifferentialPressure)
+            if (measType.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barRel || measType.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barAbs || measType.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif)
                 Documentation.AddAttribute("Text", dictionary.Text("6109"), R_DeviceDetails);
             else
                 Documentation.AddAttribute("Text", dictionary.Text("4754"), R_DeviceDetails);

@@ -38,10 +38,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
         ZalvarenSubDeviceId subDevice = new ZalvarenSubDeviceId(context.DeviceTypeId);
         // For PMD67 both units are taken from the device. strUnit set here is overwritten again
         // before each use in the P2 branch.
-        if (subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.PMD67)
+        if (subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
         {
           strUnit = unitList.Unit(240);
-          temperatureUnit = DocumentationUtil.FormattedVariableValue("TempCompUnit", context, devData, paramList.Items.GetItemByName("TempCompUnit"), dictionary);
+          temperatureUnit = DocumentationUtil.FormattedVariableValue("TempCompUnit", context, devData, paramList.Items.GetItemByName("TempCompUnit"), dictionary, 0);
         }
 
         #region P2
@@ -51,7 +51,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
         {
           // PMD67 builds separate pages for peaks, electronics, adjustment and pulse rates. Other
           // P2 types write their peak rows directly into parentElement without a page wrapper.
-          if (subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.PMD67)
+          if (subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
           {
             // Peak - Minimal -/ maximal Werte
             ProTracFunctions proTracFunctions;
@@ -67,7 +67,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             Documentation.AddAttribute("PageName", "PeakMeasValMinMax", elementMain);
             Documentation.AddAttribute("Label", dictionary.Text("editor1_sId_436"), elementMain);
 
-            strUnit = DocumentationUtil.FormattedVariableValue("DeviceUnit", context, devData, paramList.Items.GetItemByName("DeviceUnit"), dictionary);
+            strUnit = DocumentationUtil.FormattedVariableValue("DeviceUnit", context, devData, paramList.Items.GetItemByName("DeviceUnit"), dictionary, 0);
             // The device unit is the fallback for the peak rows. It remains in place only when the
             // parameter is not found in paramList.
             MinMaxPeakStr = strUnit;
@@ -311,7 +311,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
           else
           {
             // Peak - Minimal -/ maximal Werte
-            strUnit = DocumentationUtil.FormattedVariableValue("DeviceUnit", context, devData, paramList.Items.GetItemByName("DeviceUnit"), dictionary);
+            strUnit = DocumentationUtil.FormattedVariableValue("DeviceUnit", context, devData, paramList.Items.GetItemByName("DeviceUnit"), dictionary, 0);
             MinMaxPeakStr = strUnit;
             par = paramList.Items.GetItemByName("PeakMeasValMin");
             if (par != null)
@@ -407,11 +407,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             // strUnit set here is used for the level, interface, capacitance and pressure values.
             // Each page that has its own unit variable overwrites strUnit before its rows, so page
             // order matters: a later page relying on this value must come before any reassignment.
-            strUnit = DocumentationUtil.FormattedVariableValue(nameDeviceUnitParameter, context, devData, paramList.Items.GetItemByName(nameDeviceUnitParameter), dictionary);
+            strUnit = DocumentationUtil.FormattedVariableValue(nameDeviceUnitParameter, context, devData, paramList.Items.GetItemByName(nameDeviceUnitParameter), dictionary, 0);
           }
 
           // Measuring types that are not handled by any branch below get no P3 peak pages.
-          if (subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Level)
+          if (subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
           {
             // Peak - Minimal -/ maximal Werte
             SXmlElement elementMain = new SXmlElement("Page");
@@ -422,10 +422,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             strValue = VariablesAccess.GetValue("UserMinMaxLevelDistance_MinValue");
             strName = VariablesAccess.GetName("UserMinMaxLevelDistance_MinValue");
             InstanceDataStatusTypes status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxLevelDistance_MinValue").Status;
-            // A value whose status is StatusAdjustment is printed as "---", still followed by the
+            // A value whose status is defaultData is printed as "---", still followed by the
             // unit, so the row stays in the table without showing a number. Every min/max value
             // below follows this rule.
-            if (status == InstanceDataStatusTypes.StatusAdjustment)
+            if (status == InstanceDataStatusTypes.defaultData)
             {
               strValue = "---";
             }
@@ -443,7 +443,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxLevelDistance_MinValueTime").Status;
             // A non-positive time means no entry was ever recorded. It prints as "---" instead of
             // the 1970 epoch date. An adjustment status on the time variable blanks it as well.
-            if ((status == InstanceDataStatusTypes.StatusAdjustment) || (entryTime <= 0L))
+            if ((status == InstanceDataStatusTypes.defaultData) || (entryTime <= 0L))
             {
               strValue = "---";
             }
@@ -452,7 +452,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             strValue = VariablesAccess.GetValue("UserMinMaxLevelDistance_MaxValue");
             strName = VariablesAccess.GetName("UserMinMaxLevelDistance_MaxValue");
             status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxLevelDistance_MaxValue").Status;
-            if (status == InstanceDataStatusTypes.StatusAdjustment)
+            if (status == InstanceDataStatusTypes.defaultData)
             {
               strValue = "---";
             }
@@ -464,7 +464,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             strValue = dateTime.ToString("G");
             strName = VariablesAccess.GetName("UserMinMaxLevelDistance_MaxValueTime");
             status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxLevelDistance_MaxValueTime").Status;
-            if ((status == InstanceDataStatusTypes.StatusAdjustment) || (entryTime <= 0L))
+            if ((status == InstanceDataStatusTypes.defaultData) || (entryTime <= 0L))
             {
               strValue = "---";
             }
@@ -483,7 +483,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
               strValue = VariablesAccess.GetValue("UserMinMaxInterfaceDistance_MinValue");
               strName = VariablesAccess.GetName("UserMinMaxInterfaceDistance_MinValue");
               status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxInterfaceDistance_MinValue").Status;
-              if (status == InstanceDataStatusTypes.StatusAdjustment)
+              if (status == InstanceDataStatusTypes.defaultData)
               {
                 strValue = "---";
               }
@@ -495,7 +495,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
               strValue = dateTime.ToString("G");
               strName = VariablesAccess.GetName("UserMinMaxInterfaceDistance_MinValueTime");
               status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxInterfaceDistance_MinValueTime").Status;
-              if ((status == InstanceDataStatusTypes.StatusAdjustment) || (entryTime <= 0L))
+              if ((status == InstanceDataStatusTypes.defaultData) || (entryTime <= 0L))
               {
                 strValue = "---";
               }
@@ -504,7 +504,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
               strValue = VariablesAccess.GetValue("UserMinMaxInterfaceDistance_MaxValue");
               strName = VariablesAccess.GetName("UserMinMaxInterfaceDistance_MaxValue");
               status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxInterfaceDistance_MaxValue").Status;
-              if (status == InstanceDataStatusTypes.StatusAdjustment)
+              if (status == InstanceDataStatusTypes.defaultData)
               {
                 strValue = "---";
               }
@@ -516,7 +516,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
               strValue = dateTime.ToString("G");
               strName = VariablesAccess.GetName("UserMinMaxInterfaceDistance_MaxValueTime");
               status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxInterfaceDistance_MaxValueTime").Status;
-              if ((status == InstanceDataStatusTypes.StatusAdjustment) || (entryTime <= 0L))
+              if ((status == InstanceDataStatusTypes.defaultData) || (entryTime <= 0L))
               {
                 strValue = "---";
               }
@@ -535,7 +535,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             strValue = VariablesAccess.GetValue("UserMinMaxLevelReliability_MinValue");
             strName = VariablesAccess.GetName("UserMinMaxLevelReliability_MinValue");
             status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxLevelReliability_MinValue").Status;
-            if (status == InstanceDataStatusTypes.StatusAdjustment)
+            if (status == InstanceDataStatusTypes.defaultData)
             {
               strValue = "---";
             }
@@ -547,7 +547,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             strValue = dateTime.ToString("G");
             strName = VariablesAccess.GetName("UserMinMaxLevelReliability_MinValueTime");
             status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxLevelReliability_MinValueTime").Status;
-            if ((status == InstanceDataStatusTypes.StatusAdjustment) || (entryTime <= 0L))
+            if ((status == InstanceDataStatusTypes.defaultData) || (entryTime <= 0L))
             {
               strValue = "---";
             }
@@ -556,7 +556,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             strValue = VariablesAccess.GetValue("UserMinMaxLevelReliability_MaxValue");
             strName = VariablesAccess.GetName("UserMinMaxLevelReliability_MaxValue");
             status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxLevelReliability_MaxValue").Status;
-            if (status == InstanceDataStatusTypes.StatusAdjustment)
+            if (status == InstanceDataStatusTypes.defaultData)
             {
               strValue = "---";
             }
@@ -568,7 +568,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             strValue = dateTime.ToString("G");
             strName = VariablesAccess.GetName("UserMinMaxLevelReliability_MaxValueTime");
             status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxLevelReliability_MaxValueTime").Status;
-            if ((status == InstanceDataStatusTypes.StatusAdjustment) || (entryTime <= 0L))
+            if ((status == InstanceDataStatusTypes.defaultData) || (entryTime <= 0L))
             {
               strValue = "---";
             }
@@ -589,7 +589,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
               strValue = VariablesAccess.GetValue("UserMinMaxInterfaceReliability_MinValue");
               strName = VariablesAccess.GetName("UserMinMaxInterfaceReliability_MinValue");
               status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxInterfaceReliability_MinValue").Status;
-              if (status == InstanceDataStatusTypes.StatusAdjustment)
+              if (status == InstanceDataStatusTypes.defaultData)
               {
                 strValue = "---";
               }
@@ -601,7 +601,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
               strValue = dateTime.ToString("G");
               strName = VariablesAccess.GetName("UserMinMaxInterfaceReliability_MinValueTime");
               status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxInterfaceReliability_MinValueTime").Status;
-              if ((status == InstanceDataStatusTypes.StatusAdjustment) || (entryTime <= 0L))
+              if ((status == InstanceDataStatusTypes.defaultData) || (entryTime <= 0L))
               {
                 strValue = "---";
               }
@@ -610,7 +610,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
               strValue = VariablesAccess.GetValue("UserMinMaxInterfaceReliability_MaxValue");
               strName = VariablesAccess.GetName("UserMinMaxInterfaceReliability_MaxValue");
               status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxInterfaceReliability_MaxValue").Status;
-              if (status == InstanceDataStatusTypes.StatusAdjustment)
+              if (status == InstanceDataStatusTypes.defaultData)
               {
                 strValue = "---";
               }
@@ -622,7 +622,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
               strValue = dateTime.ToString("G");
               strName = VariablesAccess.GetName("UserMinMaxInterfaceReliability_MaxValueTime");
               status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxInterfaceReliability_MaxValueTime").Status;
-              if ((status == InstanceDataStatusTypes.StatusAdjustment) || (entryTime <= 0L))
+              if ((status == InstanceDataStatusTypes.defaultData) || (entryTime <= 0L))
               {
                 strValue = "---";
               }
@@ -642,7 +642,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             strValue = VariablesAccess.GetValue("UserMinMaxElectronicTemperature_MinValue");
             strName = VariablesAccess.GetName("UserMinMaxElectronicTemperature_MinValue");
             status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxElectronicTemperature_MinValue").Status;
-            if (status == InstanceDataStatusTypes.StatusAdjustment)
+            if (status == InstanceDataStatusTypes.defaultData)
             {
               strValue = "---";
             }
@@ -654,7 +654,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             strValue = dateTime.ToString("G");
             strName = VariablesAccess.GetName("UserMinMaxElectronicTemperature_MinValueTime");
             status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxElectronicTemperature_MinValueTime").Status;
-            if ((status == InstanceDataStatusTypes.StatusAdjustment) || (entryTime <= 0L))
+            if ((status == InstanceDataStatusTypes.defaultData) || (entryTime <= 0L))
             {
               strValue = "---";
             }
@@ -663,7 +663,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             strValue = VariablesAccess.GetValue("UserMinMaxElectronicTemperature_MaxValue");
             strName = VariablesAccess.GetName("UserMinMaxElectronicTemperature_MaxValue");
             status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxElectronicTemperature_MaxValue").Status;
-            if (status == InstanceDataStatusTypes.StatusAdjustment)
+            if (status == InstanceDataStatusTypes.defaultData)
             {
               strValue = "---";
             }
@@ -675,7 +675,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             strValue = dateTime.ToString("G");
             strName = VariablesAccess.GetName("UserMinMaxElectronicTemperature_MaxValueTime");
             status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxElectronicTemperature_MaxValueTime").Status;
-            if ((status == InstanceDataStatusTypes.StatusAdjustment) || (entryTime <= 0L))
+            if ((status == InstanceDataStatusTypes.defaultData) || (entryTime <= 0L))
             {
               strValue = "---";
             }
@@ -696,7 +696,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
               strValue = VariablesAccess.GetValue("UserMinMaxDielectricity_MinValue");
               strName = VariablesAccess.GetName("UserMinMaxDielectricity_MinValue");
               status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxDielectricity_MinValue").Status;
-              if (status == InstanceDataStatusTypes.StatusAdjustment)
+              if (status == InstanceDataStatusTypes.defaultData)
               {
                 strValue = "---";
               }
@@ -708,7 +708,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
               strValue = dateTime.ToString("G");
               strName = VariablesAccess.GetName("UserMinMaxDielectricity_MinValueTime");
               status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxDielectricity_MinValueTime").Status;
-              if ((status == InstanceDataStatusTypes.StatusAdjustment) || (entryTime <= 0L))
+              if ((status == InstanceDataStatusTypes.defaultData) || (entryTime <= 0L))
               {
                 strValue = "---";
               }
@@ -717,7 +717,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
               strValue = VariablesAccess.GetValue("UserMinMaxDielectricity_MaxValue");
               strName = VariablesAccess.GetName("UserMinMaxDielectricity_MaxValue");
               status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxDielectricity_MaxValue").Status;
-              if (status == InstanceDataStatusTypes.StatusAdjustment)
+              if (status == InstanceDataStatusTypes.defaultData)
               {
                 strValue = "---";
               }
@@ -729,7 +729,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
               strValue = dateTime.ToString("G");
               strName = VariablesAccess.GetName("UserMinMaxDielectricity_MaxValueTime");
               status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxDielectricity_MaxValueTime").Status;
-              if ((status == InstanceDataStatusTypes.StatusAdjustment) || (entryTime <= 0L))
+              if ((status == InstanceDataStatusTypes.defaultData) || (entryTime <= 0L))
               {
                 strValue = "---";
               }
@@ -738,7 +738,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             }
           }
           else
-                    if (subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Capacity)
+                    if (subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.cap)
           {
             // Peak - Minimal -/ maximal Werte
             SXmlElement elementMain = new SXmlElement("Page");
@@ -749,7 +749,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             strValue = VariablesAccess.GetValue("Peak_MinPhysicalValue");
             strName = VariablesAccess.GetName("Peak_MinPhysicalValue");
             InstanceDataStatusTypes status = argIDtmMethodArgument.Variables.GetVariable("Peak_MinPhysicalValue").Status;
-            if (status == InstanceDataStatusTypes.StatusAdjustment)
+            if (status == InstanceDataStatusTypes.defaultData)
             {
               strValue = "---";
             }
@@ -763,7 +763,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             strValue = dateTime.ToString("G");
             strName = VariablesAccess.GetName("Peak_TimeMinPhysicalValue_s");
             status = argIDtmMethodArgument.Variables.GetVariable("Peak_TimeMinPhysicalValue_s").Status;
-            if ((status == InstanceDataStatusTypes.StatusAdjustment) || (entryTime <= 0L))
+            if ((status == InstanceDataStatusTypes.defaultData) || (entryTime <= 0L))
             {
               strValue = "---";
             }
@@ -772,7 +772,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             strValue = VariablesAccess.GetValue("Peak_MaxPhysicalValue");
             strName = VariablesAccess.GetName("Peak_MaxPhysicalValue");
             status = argIDtmMethodArgument.Variables.GetVariable("Peak_MaxPhysicalValue").Status;
-            if (status == InstanceDataStatusTypes.StatusAdjustment)
+            if (status == InstanceDataStatusTypes.defaultData)
             {
               strValue = "---";
             }
@@ -784,7 +784,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             strValue = dateTime.ToString("G");
             strName = VariablesAccess.GetName("Peak_TimeMaxPhysicalValue_s");
             status = argIDtmMethodArgument.Variables.GetVariable("Peak_TimeMaxPhysicalValue_s").Status;
-            if ((status == InstanceDataStatusTypes.StatusAdjustment) || (entryTime <= 0L))
+            if ((status == InstanceDataStatusTypes.defaultData) || (entryTime <= 0L))
             {
               strValue = "---";
             }
@@ -804,7 +804,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
               strValue = VariablesAccess.GetValue("Peak_MinElectronicTemperature");
               strName = VariablesAccess.GetName("Peak_MinElectronicTemperature");
               status = argIDtmMethodArgument.Variables.GetVariable("Peak_MinElectronicTemperature").Status;
-              if (status == InstanceDataStatusTypes.StatusAdjustment)
+              if (status == InstanceDataStatusTypes.defaultData)
               {
                 strValue = "---";
               }
@@ -816,7 +816,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
               strValue = dateTime.ToString("G");
               strName = VariablesAccess.GetName("Peak_TimeMinElectronicTemperature");
               status = argIDtmMethodArgument.Variables.GetVariable("Peak_TimeMinElectronicTemperature").Status;
-              if ((status == InstanceDataStatusTypes.StatusAdjustment) || (entryTime <= 0L))
+              if ((status == InstanceDataStatusTypes.defaultData) || (entryTime <= 0L))
               {
                 strValue = "---";
               }
@@ -825,7 +825,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
               strValue = VariablesAccess.GetValue("Peak_MaxElectronicTemperature");
               strName = VariablesAccess.GetName("Peak_MaxElectronicTemperature");
               status = argIDtmMethodArgument.Variables.GetVariable("Peak_MaxElectronicTemperature").Status;
-              if (status == InstanceDataStatusTypes.StatusAdjustment)
+              if (status == InstanceDataStatusTypes.defaultData)
               {
                 strValue = "---";
               }
@@ -837,7 +837,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
               strValue = dateTime.ToString("G");
               strName = VariablesAccess.GetName("Peak_TimeMaxElectronicTemperature");
               status = argIDtmMethodArgument.Variables.GetVariable("Peak_TimeMaxElectronicTemperature").Status;
-              if ((status == InstanceDataStatusTypes.StatusAdjustment) || (entryTime <= 0L))
+              if ((status == InstanceDataStatusTypes.defaultData) || (entryTime <= 0L))
               {
                 strValue = "---";
               }
@@ -846,9 +846,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             }
           }
           else
-           if ((subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.PressureABS) ||
-            (subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.PressureREL) ||
-            (subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.DifferentialPressure))
+           if ((subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barAbs) ||
+            (subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barRel) ||
+            (subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif))
           {
             // Pressure types need P3BarFunctions from the same namespace. The cast fails if that
             // namespace maps to another function set.
@@ -865,7 +865,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             strValue = VariablesAccess.GetValue("UserMinMaxValuePhysical_MinValue");
             strName = VariablesAccess.GetName("UserMinMaxValuePhysical_MinValue");
             InstanceDataStatusTypes status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxValuePhysical_MinValue").Status;
-            if (status == InstanceDataStatusTypes.StatusAdjustment)
+            if (status == InstanceDataStatusTypes.defaultData)
               strValue = "---";
             // strName is read but not used here. The label text comes from the P3BarFunctions
             // label id.
@@ -877,14 +877,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             strValue = dateTime.ToString("G");
             strName = VariablesAccess.GetName("UserMinMaxValuePhysical_MinValueTime");
             status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxValuePhysical_MinValueTime").Status;
-            if ((status == InstanceDataStatusTypes.StatusAdjustment) || (entryTime <= 0L))
+            if ((status == InstanceDataStatusTypes.defaultData) || (entryTime <= 0L))
               strValue = "---";
             AddParameter("UserMinMaxValuePhysical_MinValueTime", dictionary.Text(P3BarFunctions.SetMinMaxMinTimeLabelId(argIDtmMethodArgument)), strValue, elementMain);
 
             strValue = VariablesAccess.GetValue("UserMinMaxValuePhysical_MaxValue");
             strName = VariablesAccess.GetName("UserMinMaxValuePhysical_MaxValue");
             status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxValuePhysical_MaxValue").Status;
-            if (status == InstanceDataStatusTypes.StatusAdjustment)
+            if (status == InstanceDataStatusTypes.defaultData)
               strValue = "---";
             AddParameter("UserMinMaxValuePhysical_MaxValue", dictionary.Text(P3BarFunctions.SetMinMaxMaxPhysLabelId(argIDtmMethodArgument)), strValue + " " + strUnit, elementMain);
 
@@ -894,7 +894,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             strValue = dateTime.ToString("G");
             strName = VariablesAccess.GetName("UserMinMaxValuePhysical_MaxValueTime");
             status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxValuePhysical_MaxValueTime").Status;
-            if ((status == InstanceDataStatusTypes.StatusAdjustment) || (entryTime <= 0L))
+            if ((status == InstanceDataStatusTypes.defaultData) || (entryTime <= 0L))
               strValue = "---";
             AddParameter("UserMinMaxValuePhysical_MaxValueTime", dictionary.Text(P3BarFunctions.SetMinMaxMaxTimeLabelId(argIDtmMethodArgument)), strValue, elementMain);
             parentElement.AddElement(elementMain);
@@ -910,7 +910,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
               strValue = VariablesAccess.GetValue("UserMinMaxSensorStaticPressureValue_MinValue");
               strName = VariablesAccess.GetName("UserMinMaxSensorStaticPressureValue_MinValue");
               status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxSensorStaticPressureValue_MinValue").Status;
-              if (status == InstanceDataStatusTypes.StatusAdjustment)
+              if (status == InstanceDataStatusTypes.defaultData)
                 strValue = "---";
 
               AddParameter("UserMinMaxSensorStaticPressureValue_MinValue", strName, strValue + " " + strUnit, elementMain);
@@ -921,14 +921,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
               strValue = dateTime.ToString("G");
               strName = VariablesAccess.GetName("UserMinMaxSensorStaticPressureValue_MinValueTime");
               status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxSensorStaticPressureValue_MinValueTime").Status;
-              if ((status == InstanceDataStatusTypes.StatusAdjustment) || (entryTime <= 0L))
+              if ((status == InstanceDataStatusTypes.defaultData) || (entryTime <= 0L))
                 strValue = "---";
               AddParameter("UserMinMaxSensorStaticPressureValue_MinValueTime", strName, strValue, elementMain);
 
               strValue = VariablesAccess.GetValue("UserMinMaxSensorStaticPressureValue_MaxValue");
               strName = VariablesAccess.GetName("UserMinMaxSensorStaticPressureValue_MaxValue");
               status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxSensorStaticPressureValue_MaxValue").Status;
-              if (status == InstanceDataStatusTypes.StatusAdjustment)
+              if (status == InstanceDataStatusTypes.defaultData)
                 strValue = "---";
               AddParameter("UserMinMaxSensorStaticPressureValue_MaxValue", strName, strValue + " " + strUnit, elementMain);
 
@@ -938,7 +938,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
               strValue = dateTime.ToString("G");
               strName = VariablesAccess.GetName("UserMinMaxSensorStaticPressureValue_MaxValueTime");
               status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxSensorStaticPressureValue_MaxValueTime").Status;
-              if ((status == InstanceDataStatusTypes.StatusAdjustment) || (entryTime <= 0L))
+              if ((status == InstanceDataStatusTypes.defaultData) || (entryTime <= 0L))
                 strValue = "---";
               AddParameter("UserMinMaxSensorStaticPressureValue_MaxValueTime", strName, strValue, elementMain);
               parentElement.AddElement(elementMain);
@@ -954,7 +954,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             strValue = VariablesAccess.GetValue("UserMinMaxElectronicTemperature_MinValue");
             strName = VariablesAccess.GetName("UserMinMaxElectronicTemperature_MinValue");
             status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxElectronicTemperature_MinValue").Status;
-            if (status == InstanceDataStatusTypes.StatusAdjustment)
+            if (status == InstanceDataStatusTypes.defaultData)
               strValue = "---";
             AddParameter("UserMinMaxElectronicTemperature_MinValue", strName, strValue + " " + strUnit, elementMain);
 
@@ -964,14 +964,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             strValue = dateTime.ToString("G");
             strName = VariablesAccess.GetName("UserMinMaxElectronicTemperature_MinValueTime");
             status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxElectronicTemperature_MinValueTime").Status;
-            if ((status == InstanceDataStatusTypes.StatusAdjustment) || (entryTime <= 0L))
+            if ((status == InstanceDataStatusTypes.defaultData) || (entryTime <= 0L))
               strValue = "---";
             AddParameter("UserMinMaxElectronicTemperature_MinValueTime", strName, strValue, elementMain);
 
             strValue = VariablesAccess.GetValue("UserMinMaxElectronicTemperature_MaxValue");
             strName = VariablesAccess.GetName("UserMinMaxElectronicTemperature_MaxValue");
             status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxElectronicTemperature_MaxValue").Status;
-            if (status == InstanceDataStatusTypes.StatusAdjustment)
+            if (status == InstanceDataStatusTypes.defaultData)
               strValue = "---";
             AddParameter("UserMinMaxElectronicTemperature_MaxValue", strName, strValue + " " + strUnit, elementMain);
 
@@ -981,7 +981,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             strValue = dateTime.ToString("G");
             strName = VariablesAccess.GetName("UserMinMaxElectronicTemperature_MaxValueTime");
             status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxElectronicTemperature_MaxValueTime").Status;
-            if ((status == InstanceDataStatusTypes.StatusAdjustment) || (entryTime <= 0L))
+            if ((status == InstanceDataStatusTypes.defaultData) || (entryTime <= 0L))
               strValue = "---";
             AddParameter("UserMinMaxElectronicTemperature_MaxValueTime", strName, strValue, elementMain);
             parentElement.AddElement(elementMain);
@@ -997,7 +997,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             strValue = VariablesAccess.GetValue("UserMinMaxSensorTemperatureValue_MinValue");
             strName = VariablesAccess.GetName("UserMinMaxSensorTemperatureValue_MinValue");
             status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxSensorTemperatureValue_MinValue").Status;
-            if (status == InstanceDataStatusTypes.StatusAdjustment)
+            if (status == InstanceDataStatusTypes.defaultData)
               strValue = "---";
             AddParameter("UserMinMaxSensorTemperatureValue_MinValue", strName, strValue + " " + strUnit, elementMain);
 
@@ -1007,14 +1007,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             strValue = dateTime.ToString("G");
             strName = VariablesAccess.GetName("UserMinMaxSensorTemperatureValue_MinValueTime");
             status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxSensorTemperatureValue_MinValueTime").Status;
-            if ((status == InstanceDataStatusTypes.StatusAdjustment) || (entryTime <= 0L))
+            if ((status == InstanceDataStatusTypes.defaultData) || (entryTime <= 0L))
               strValue = "---";
             AddParameter("UserMinMaxSensorTemperatureValue_MinValueTime", strName, strValue, elementMain);
 
             strValue = VariablesAccess.GetValue("UserMinMaxSensorTemperatureValue_MaxValue");
             strName = VariablesAccess.GetName("UserMinMaxSensorTemperatureValue_MaxValue");
             status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxSensorTemperatureValue_MaxValue").Status;
-            if (status == InstanceDataStatusTypes.StatusAdjustment)
+            if (status == InstanceDataStatusTypes.defaultData)
               strValue = "---";
             AddParameter("UserMinMaxSensorTemperatureValue_MaxValue", strName, strValue + " " + strUnit, elementMain);
 
@@ -1024,13 +1024,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             strValue = dateTime.ToString("G");
             strName = VariablesAccess.GetName("UserMinMaxSensorTemperatureValue_MaxValueTime");
             status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxSensorTemperatureValue_MaxValueTime").Status;
-            if ((status == InstanceDataStatusTypes.StatusAdjustment) || (entryTime <= 0L))
+            if ((status == InstanceDataStatusTypes.defaultData) || (entryTime <= 0L))
               strValue = "---";
             AddParameter("UserMinMaxSensorTemperatureValue_MaxValueTime", strName, strValue, elementMain);
             parentElement.AddElement(elementMain);
           }
           else
-                    if (subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.ZalvarenPuls)
+                    if (subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls)
           {
             // Peak - Minimal -/ maximal Werte
             SXmlElement elementMain = new SXmlElement("Page");
@@ -1041,7 +1041,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             strValue = VariablesAccess.GetValue("UserMinMaxLevelDistance_MinValue");
             strName = VariablesAccess.GetName("UserMinMaxLevelDistance_MinValue");
             InstanceDataStatusTypes status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxLevelDistance_MinValue").Status;
-            if (status == InstanceDataStatusTypes.StatusAdjustment)
+            if (status == InstanceDataStatusTypes.defaultData)
             {
               strValue = "---";
             }
@@ -1053,7 +1053,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             strValue = dateTime.ToString("G");
             strName = VariablesAccess.GetName("UserMinMaxLevelDistance_MinValueTime");
             status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxLevelDistance_MinValueTime").Status;
-            if ((status == InstanceDataStatusTypes.StatusAdjustment) || (entryTime <= 0L))
+            if ((status == InstanceDataStatusTypes.defaultData) || (entryTime <= 0L))
             {
               strValue = "---";
             }
@@ -1062,7 +1062,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             strValue = VariablesAccess.GetValue("UserMinMaxLevelDistance_MaxValue");
             strName = VariablesAccess.GetName("UserMinMaxLevelDistance_MaxValue");
             status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxLevelDistance_MaxValue").Status;
-            if (status == InstanceDataStatusTypes.StatusAdjustment)
+            if (status == InstanceDataStatusTypes.defaultData)
             {
               strValue = "---";
             }
@@ -1074,7 +1074,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             strValue = dateTime.ToString("G");
             strName = VariablesAccess.GetName("UserMinMaxLevelDistance_MaxValueTime");
             status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxLevelDistance_MaxValueTime").Status;
-            if ((status == InstanceDataStatusTypes.StatusAdjustment) || (entryTime <= 0L))
+            if ((status == InstanceDataStatusTypes.defaultData) || (entryTime <= 0L))
             {
               strValue = "---";
             }
@@ -1091,7 +1091,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             strValue = VariablesAccess.GetValue("UserMinMaxLevelReliability_MinValue");
             strName = VariablesAccess.GetName("UserMinMaxLevelReliability_MinValue");
             status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxLevelReliability_MinValue").Status;
-            if (status == InstanceDataStatusTypes.StatusAdjustment)
+            if (status == InstanceDataStatusTypes.defaultData)
             {
               strValue = "---";
             }
@@ -1103,7 +1103,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             strValue = dateTime.ToString("G");
             strName = VariablesAccess.GetName("UserMinMaxLevelReliability_MinValueTime");
             status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxLevelReliability_MinValueTime").Status;
-            if ((status == InstanceDataStatusTypes.StatusAdjustment) || (entryTime <= 0L))
+            if ((status == InstanceDataStatusTypes.defaultData) || (entryTime <= 0L))
             {
               strValue = "---";
             }
@@ -1112,7 +1112,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             strValue = VariablesAccess.GetValue("UserMinMaxLevelReliability_MaxValue");
             strName = VariablesAccess.GetName("UserMinMaxLevelReliability_MaxValue");
             status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxLevelReliability_MaxValue").Status;
-            if (status == InstanceDataStatusTypes.StatusAdjustment)
+            if (status == InstanceDataStatusTypes.defaultData)
             {
               strValue = "---";
             }
@@ -1124,7 +1124,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             strValue = dateTime.ToString("G");
             strName = VariablesAccess.GetName("UserMinMaxLevelReliability_MaxValueTime");
             status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxLevelReliability_MaxValueTime").Status;
-            if ((status == InstanceDataStatusTypes.StatusAdjustment) || (entryTime <= 0L))
+            if ((status == InstanceDataStatusTypes.defaultData) || (entryTime <= 0L))
             {
               strValue = "---";
             }
@@ -1143,7 +1143,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             strValue = VariablesAccess.GetValue("UserMinMaxElectronicTemperature_MinValue");
             strName = VariablesAccess.GetName("UserMinMaxElectronicTemperature_MinValue");
             status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxElectronicTemperature_MinValue").Status;
-            if (status == InstanceDataStatusTypes.StatusAdjustment)
+            if (status == InstanceDataStatusTypes.defaultData)
             {
               strValue = "---";
             }
@@ -1155,7 +1155,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             strValue = dateTime.ToString("G");
             strName = VariablesAccess.GetName("UserMinMaxElectronicTemperature_MinValueTime");
             status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxElectronicTemperature_MinValueTime").Status;
-            if ((status == InstanceDataStatusTypes.StatusAdjustment) || (entryTime <= 0L))
+            if ((status == InstanceDataStatusTypes.defaultData) || (entryTime <= 0L))
             {
               strValue = "---";
             }
@@ -1164,7 +1164,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             strValue = VariablesAccess.GetValue("UserMinMaxElectronicTemperature_MaxValue");
             strName = VariablesAccess.GetName("UserMinMaxElectronicTemperature_MaxValue");
             status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxElectronicTemperature_MaxValue").Status;
-            if (status == InstanceDataStatusTypes.StatusAdjustment)
+            if (status == InstanceDataStatusTypes.defaultData)
             {
               strValue = "---";
             }
@@ -1176,7 +1176,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             strValue = dateTime.ToString("G");
             strName = VariablesAccess.GetName("UserMinMaxElectronicTemperature_MaxValueTime");
             status = argIDtmMethodArgument.Variables.GetVariable("UserMinMaxElectronicTemperature_MaxValueTime").Status;
-            if ((status == InstanceDataStatusTypes.StatusAdjustment) || (entryTime <= 0L))
+            if ((status == InstanceDataStatusTypes.defaultData) || (entryTime <= 0L))
             {
               strValue = "---";
             }

@@ -583,7 +583,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation {
                     ZalvarenSubDeviceId subDev = new ZalvarenSubDeviceId(context.DeviceTypeId);
                     // Distance measurement on the P3 platform uses the neutral background colour
                     // in place of the standard one.
-                    if (subDev.Plattform == "P3" && subDev.MeasType == ZalvarenSubDeviceId.MeasuringTypes.PlicsDistance) {
+                    if (subDev.Plattform == "P3" && subDev.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif) {
                         backColor = viewSettings.LinearisationBackgroundColorNeutral;
                     }
 
@@ -609,7 +609,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation {
                     // it holds XML.
                     if (arg.Variables.Exists("LinearizationDocu_01")) {
                         // mcert values
-                        TankDefinitionBase tank = TankDefinitionBase.GetTankFromVariables(arg.Variables, calculateCompensatedVolume: true, dtmContext: arg.Context);
+                        TankDefinitionBase tank = TankDefinitionBase.GetTankFromVariables(arg.Variables, true, arg.Context);
                         if (tank != null) {
                             // The tank must be calculated before its table is built, so that the
                             // derived volumes are present.

@@ -23,12 +23,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation {
         /// <param name="StoerEchodata"></param>
         /// <param name="Note"></param>
         /// <returns></returns>
-        public static SXmlElement SingleEchoCurve(Image img, string Date, string FileName, string ShotNr, string[,] Echodata, string[,] StoerEchodata, string Note, string PageNameId, ZalvarenSubDeviceId.MeasuringTypes MeasType = ZalvarenSubDeviceId.MeasuringTypes.not_initialised, string Unit = null) {
+        public static SXmlElement SingleEchoCurve(Image img, string Date, string FileName, string ShotNr, string[,] Echodata, string[,] StoerEchodata, string Note, string PageNameId, ZalvarenSubDeviceId.MeasuringTypes MeasType = ZalvarenSubDeviceId.MeasuringTypes.undefined, string Unit = null) {
             SXmlElement documentation = new SXmlElement("root");
 
             // not_initialised acts as a "not passed" marker. In that case the measuring type is
             // derived from the device's SubDeviceType variable, so callers may leave MeasType out.
-            if (MeasType == ZalvarenSubDeviceId.MeasuringTypes.not_initialised) {
+            if (MeasType == ZalvarenSubDeviceId.MeasuringTypes.undefined) {
                 ZalvarenSubDeviceId subdevice = new ZalvarenSubDeviceId(VariablesAccess.GetValue("SubDeviceType"));
                 MeasType = subdevice.MeasType;
             }
@@ -161,7 +161,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation {
             Documentation.AddAttribute("Name", "Amplitude", Column1);
             // Guide_Rod devices on P3 report amplitude in mV. Every other combination, including
             // Guide_Rod on P2, uses dB.
-            if (context.Plattform == "P3" && MeasType == ZalvarenSubDeviceId.MeasuringTypes.Guide_Rod)
+            if (context.Plattform == "P3" && MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
                 Documentation.AddAttribute("Text", dictionary.Text("2706") + " [mV]", Column1);
             else
                 Documentation.AddAttribute("Text", dictionary.Text("2706") + " [dB]", Column1);
@@ -196,7 +196,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation {
                 Documentation.AddAttribute("Name", "Messsicher", Column4);
                 // The Messsicher header unit follows the same rule as the amplitude column: mV for
                 // Guide_Rod, dB otherwise.
-                if (MeasType == ZalvarenSubDeviceId.MeasuringTypes.Guide_Rod)
+                if (MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
                     Documentation.AddAttribute("Text", dictionary.Text("dev1_sId_120426_144043") + " [mV]", Column4);
                 else
                     Documentation.AddAttribute("Text", dictionary.Text("4654") + " [dB]", Column4);
@@ -245,12 +245,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation {
                 // On P3 with Guide_Rod, Column3 is kept out of the table even though the loop
                 // above has already filled its cells. This keeps the visible columns in step with
                 // the headers chosen for that measuring type.
-                if (!(context.Plattform == "P3" && MeasType == ZalvarenSubDeviceId.MeasuringTypes.Guide_Rod))
+                if (!(context.Plattform == "P3" && MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex))
                     Table.AddElement(Column3);
                 Table.AddElement(Column4);
                 // The Width/Treshold/Mobilitaet column is dropped for TransitTime, regardless of
                 // platform.
-                if (MeasType != ZalvarenSubDeviceId.MeasuringTypes.TransitTime) { Table.AddElement(Column5); };
+                if (MeasType != ZalvarenSubDeviceId.MeasuringTypes.fmcw) { Table.AddElement(Column5); };
 
                 // Only P3 has a sixth column (Fuellstand), which is filled from field 6. P2 rows
                 // use fields 0 to 5 only.

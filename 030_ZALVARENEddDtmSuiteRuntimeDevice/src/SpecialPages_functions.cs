@@ -50,47 +50,47 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             {
                 sensorInfo.Version = EchoFileBase.CurrentFileVersionP2;
 
-                echoShot.Items[(int)EchoShot.EchoShotItems.FSTdata] = new EchoShotItem(EchoShot.EchoShotItems.FSTdata,VariablesAccess.GetValue("FalseSignalSuppression")); 
-                echoShot.Items[(int)EchoShot.EchoShotItems.normdata] = new EchoShotItem(EchoShot.EchoShotItems.normdata,VariablesAccess.GetValue("EchoCurve")); 
-                echoShot.Items[(int)EchoShot.EchoShotItems.echodata] = new EchoShotItem(EchoShot.EchoShotItems.echodata,VariablesAccess.GetValue("EchoData"));
-                echoShot.Items[(int)EchoShot.EchoShotItems.orgdata] = new EchoShotItem(EchoShot.EchoShotItems.orgdata, VariablesAccess.GetValue("FalseSignal"));
-                echoShot.Items[(int)EchoShot.EchoShotItems.LFMWchange] = new EchoShotItem(EchoShot.EchoShotItems.LFMWchange, VariablesAccess.GetValue("EchoCurveRangeLimitEnd"));
-                // On BoltTemp sensors, CalData takes the linearised curve and EchoOffset takes the
-                // raw curve. Other sensors put the raw curve in CalData and leave EchoOffset
+                echoShot.Items[(int)EchoShot.EchoShotItems.Stoerechokurve] = new EchoShotItem(EchoShot.EchoShotItems.Stoerechokurve,VariablesAccess.GetValue("FalseSignalSuppression")); 
+                echoShot.Items[(int)EchoShot.EchoShotItems.Echokurve] = new EchoShotItem(EchoShot.EchoShotItems.Echokurve,VariablesAccess.GetValue("EchoCurve")); 
+                echoShot.Items[(int)EchoShot.EchoShotItems.Echos] = new EchoShotItem(EchoShot.EchoShotItems.Echos,VariablesAccess.GetValue("EchoData"));
+                echoShot.Items[(int)EchoShot.EchoShotItems.Stoerechos] = new EchoShotItem(EchoShot.EchoShotItems.Stoerechos, VariablesAccess.GetValue("FalseSignal"));
+                echoShot.Items[(int)EchoShot.EchoShotItems.MB_Ende] = new EchoShotItem(EchoShot.EchoShotItems.MB_Ende, VariablesAccess.GetValue("EchoCurveRangeLimitEnd"));
+                // On flex sensors, Rohwertkurve takes the linearised curve and log_Echokurve takes the
+                // raw curve. Other sensors put the raw curve in Rohwertkurve and leave log_Echokurve
                 // empty.
-                if (sdiVariables.MeasType == ZalvarenSubDeviceId.MeasuringTypes.BoltTemp)
+                if (sdiVariables.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
                 {
-                    echoShot.Items[(int)EchoShot.EchoShotItems.CalData] = new EchoShotItem(EchoShot.EchoShotItems.CalData, VariablesAccess.GetValue("EchoCurveRwLin"));
-                    echoShot.Items[(int)EchoShot.EchoShotItems.EchoOffset] = new EchoShotItem(EchoShot.EchoShotItems.EchoOffset, VariablesAccess.GetValue("EchoCurveRw"));
+                    echoShot.Items[(int)EchoShot.EchoShotItems.Rohwertkurve] = new EchoShotItem(EchoShot.EchoShotItems.Rohwertkurve, VariablesAccess.GetValue("EchoCurveRwLin"));
+                    echoShot.Items[(int)EchoShot.EchoShotItems.log_Echokurve] = new EchoShotItem(EchoShot.EchoShotItems.log_Echokurve, VariablesAccess.GetValue("EchoCurveRw"));
                 }
                 else
                 {
-                    echoShot.Items[(int)EchoShot.EchoShotItems.CalData] = new EchoShotItem(EchoShot.EchoShotItems.CalData, VariablesAccess.GetValue("EchoCurveRw"));
-                    echoShot.Items[(int)EchoShot.EchoShotItems.EchoOffset] = new EchoShotItem(EchoShot.EchoShotItems.EchoOffset, "");
+                    echoShot.Items[(int)EchoShot.EchoShotItems.Rohwertkurve] = new EchoShotItem(EchoShot.EchoShotItems.Rohwertkurve, VariablesAccess.GetValue("EchoCurveRw"));
+                    echoShot.Items[(int)EchoShot.EchoShotItems.log_Echokurve] = new EchoShotItem(EchoShot.EchoShotItems.log_Echokurve, "");
                 }
 
                 // The P2 range start comes straight from the device. On P3 it is reset to 0 and
                 // then lowered from the curve offsets.
                 echoShot.MB_Start = DtmMethodsBase.DoubleParse(VariablesAccess.GetValue("EchoCurveRangeLimitStart"));
 
-                echoShot.Items[(int)EchoShot.EchoShotItems.AbstandChange] = new EchoShotItem(EchoShot.EchoShotItems.AbstandChange, VariablesAccess.GetValue("EchoCurveDistance"));
-                echoShot.Items[(int)EchoShot.EchoShotItems.FSTChange] = new EchoShotItem(EchoShot.EchoShotItems.FSTChange, VariablesAccess.GetValue("EchoCurveApproval"));
+                echoShot.Items[(int)EchoShot.EchoShotItems.Distanz] = new EchoShotItem(EchoShot.EchoShotItems.Distanz, VariablesAccess.GetValue("EchoCurveDistance"));
+                echoShot.Items[(int)EchoShot.EchoShotItems.Dist_Status] = new EchoShotItem(EchoShot.EchoShotItems.Dist_Status, VariablesAccess.GetValue("EchoCurveApproval"));
                 // The required distances are fixed at "0" here. Only the changed distances and the
                 // approval come from device variables.
-                echoShot.Items[(int)EchoShot.EchoShotItems.AbstandErf] = new EchoShotItem(EchoShot.EchoShotItems.AbstandErf, "0");
-                echoShot.Items[(int)EchoShot.EchoShotItems.FuelLevelPercent] = new EchoShotItem(EchoShot.EchoShotItems.FuelLevelPercent, VariablesAccess.GetValue("EchoCurvePercent"));
+                echoShot.Items[(int)EchoShot.EchoShotItems.Echo_vermessen] = new EchoShotItem(EchoShot.EchoShotItems.Echo_vermessen, "0");
+                echoShot.Items[(int)EchoShot.EchoShotItems.Percent] = new EchoShotItem(EchoShot.EchoShotItems.Percent, VariablesAccess.GetValue("EchoCurvePercent"));
 
                 // The second distance, the interface approval and the second required distance are
-                // only set for BoltTemp devices whose sub-device type number is "67".
-                if (sdiVariables.MeasType == ZalvarenSubDeviceId.MeasuringTypes.BoltTemp && sdiVariables.DeviceTypeNo == "67")
+                // only set for flex devices whose sub-device type number is "67".
+                if (sdiVariables.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex && sdiVariables.DeviceTypeNo == "67")
                 {
-                    echoShot.Items[(int)EchoShot.EchoShotItems.AbstandChange2] = new EchoShotItem(EchoShot.EchoShotItems.AbstandChange2, VariablesAccess.GetValue("EchoCurveDistance2"));
-                    echoShot.Items[(int)EchoShot.EchoShotItems.InterfaceApproval] = new EchoShotItem(EchoShot.EchoShotItems.InterfaceApproval, VariablesAccess.GetValue("EchoCurveApprovalInterface"));
-                    echoShot.Items[(int)EchoShot.EchoShotItems.AbstandErf2] = new EchoShotItem(EchoShot.EchoShotItems.AbstandErf2, "0");
+                    echoShot.Items[(int)EchoShot.EchoShotItems.Distanz_2] = new EchoShotItem(EchoShot.EchoShotItems.Distanz_2, VariablesAccess.GetValue("EchoCurveDistance2"));
+                    echoShot.Items[(int)EchoShot.EchoShotItems.Dist_Status_2] = new EchoShotItem(EchoShot.EchoShotItems.Dist_Status_2, VariablesAccess.GetValue("EchoCurveApprovalInterface"));
+                    echoShot.Items[(int)EchoShot.EchoShotItems.Echo_vermessen_2] = new EchoShotItem(EchoShot.EchoShotItems.Echo_vermessen_2, "0");
                 }
 
-                echoShot.Items[(int)EchoShot.EchoShotItems.FilterGradientFST_front] = new EchoShotItem(EchoShot.EchoShotItems.FilterGradientFST_front, VariablesAccess.GetValue("GradientFSTFront"));
-                echoShot.Items[(int)EchoShot.EchoShotItems.FilterGradientFST_back] = new EchoShotItem(EchoShot.EchoShotItems.FilterGradientFST_back, VariablesAccess.GetValue("GradientFSTback"));
+                echoShot.Items[(int)EchoShot.EchoShotItems.St_Steigung_a] = new EchoShotItem(EchoShot.EchoShotItems.St_Steigung_a, VariablesAccess.GetValue("GradientFSTFront"));
+                echoShot.Items[(int)EchoShot.EchoShotItems.St_Steigung_e] = new EchoShotItem(EchoShot.EchoShotItems.St_Steigung_e, VariablesAccess.GetValue("GradientFSTback"));
 
                 double dMaxPhy = DtmMethodsBase.DoubleParse(VariablesAccess.GetValue("AdjustMaxPhysical"));
                 double dMinPhy = DtmMethodsBase.DoubleParse(VariablesAccess.GetValue("AdjustMinPhysical"));
@@ -108,7 +108,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 echoShot.Max_Abgleich = Math.Round(dUpper, 7);
                 echoShot.Min_Abgleich = Math.Round(dZero, 7);
 
-                echoShot.Items[(int)EchoShot.EchoShotItems.AbstandErfChanged] = new EchoShotItem(EchoShot.EchoShotItems.AbstandErfChanged, "0");
+                echoShot.Items[(int)EchoShot.EchoShotItems.Echos_vermessen_id] = new EchoShotItem(EchoShot.EchoShotItems.Echos_vermessen_id, "0");
 
             }
             else if (context.Plattform == "P3")
@@ -121,12 +121,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 // followed by one or two curve payloads.
                 string[] sArray = stmp.Split(new char[] { '#' });
                 // sonar (empty) sonde or sonar (unused) flex
-                if (sdiVariables.MeasType == ZalvarenSubDeviceId.MeasuringTypes.BoltTemp)
+                if (sdiVariables.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
                 {
                     if (sArray.Length >= 3)
                     {
                         echoShot.DateValue = DtmMethodsBase.DoubleParse(sArray[0]);
-                        echoShot.Items[(int)EchoShot.EchoShotItems.normdataBoltTempSondP3] = new EchoShotItem(EchoShot.EchoShotItems.normdataEchoShotItems, sArray[1]);
+                        echoShot.Items[(int)EchoShot.EchoShotItems.RawCurveP3Volt] = new EchoShotItem(EchoShot.EchoShotItems.EchoCurveP3, sArray[1]);
                     }
                 }
                 else
@@ -136,12 +136,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     if (sArray.Length >= 4)
                     {
                         echoShot.DateValue = DtmMethodsBase.DoubleParse(sArray[0]);
-                        echoShot.Items[(int)EchoShot.EchoShotItems.normdataEchoShotItems] = new EchoShotItem(EchoShot.EchoShotItems.normdataEchoShotItems, sArray[1]);
-                        echoShot.Items[(int)EchoShot.EchoShotItems.normdataAnotherEchoShotItems] = new EchoShotItem(EchoShot.EchoShotItems.normdataAnotherEchoShotItems, sArray[2]);
+                        echoShot.Items[(int)EchoShot.EchoShotItems.EchoCurveP3] = new EchoShotItem(EchoShot.EchoShotItems.EchoCurveP3, sArray[1]);
+                        echoShot.Items[(int)EchoShot.EchoShotItems.RawCurveP3] = new EchoShotItem(EchoShot.EchoShotItems.RawCurveP3, sArray[2]);
                     }
                     else
                     {
-                        echoShot.Items[(int)EchoShot.EchoShotItems.normdataEchoShotItems] = new EchoShotItem(EchoShot.EchoShotItems.normdataEchoShotItems, VariablesAccess.GetValue("EchoCurve"));
+                        echoShot.Items[(int)EchoShot.EchoShotItems.EchoCurveP3] = new EchoShotItem(EchoShot.EchoShotItems.EchoCurveP3, VariablesAccess.GetValue("EchoCurve"));
                     }
                 }
                 stmp = VariablesAccess.GetValue("EchoData");
@@ -151,26 +151,26 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 if (sArray.Length >= 3)
                 {
                     echoShot.DateValue = DtmMethodsBase.DoubleParse(sArray[0]);
-                    echoShot.Items[(int)EchoShot.EchoShotItems.UsedArrayP3] = new EchoShotItem(EchoShot.EchoShotItems.UsedArrayP3, sArray[1]);
-                    echoShot.Items[(int)EchoShot.EchoShotItems.EvalArrayP3] = new EchoShotItem(EchoShot.EchoShotItems.EvalArrayP3, sArray[2]);
+                    echoShot.Items[(int)EchoShot.EchoShotItems.EchosP3] = new EchoShotItem(EchoShot.EchoShotItems.EchosP3, sArray[1]);
+                    echoShot.Items[(int)EchoShot.EchoShotItems.FalseSignalsP3] = new EchoShotItem(EchoShot.EchoShotItems.FalseSignalsP3, sArray[2]);
                 }
                 else
                 {
-                    echoShot.Items[(int)EchoShot.EchoShotItems.UsedArrayP3] = new EchoShotItem(EchoShot.EchoShotItems.UsedArrayP3, VariablesAccess.GetValue("EchoData"));
+                    echoShot.Items[(int)EchoShot.EchoShotItems.EchosP3] = new EchoShotItem(EchoShot.EchoShotItems.EchosP3, VariablesAccess.GetValue("EchoData"));
                 }
 
-                echoShot.Items[(int)EchoShot.EchoShotItems.OrgArrayP3] = new EchoShotItem(EchoShot.EchoShotItems.OrgArrayP3, VariablesAccess.GetValue("FalseSignalSuppression"));
+                echoShot.Items[(int)EchoShot.EchoShotItems.FalseSignalCurveP3] = new EchoShotItem(EchoShot.EchoShotItems.FalseSignalCurveP3, VariablesAccess.GetValue("FalseSignalSuppression"));
 
-                echoShot.Items[(int)EchoShot.EchoShotItems.AbstandErfChanged] = new EchoShotItem(EchoShot.EchoShotItems.AbstandErfChanged, "0");
+                echoShot.Items[(int)EchoShot.EchoShotItems.Echos_vermessen_id] = new EchoShotItem(EchoShot.EchoShotItems.Echos_vermessen_id, "0");
 
-                if (sdiVariables.MeasType == ZalvarenSubDeviceId.MeasuringTypes.BoltTemp)
+                if (sdiVariables.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
                 {
-                    echoShot.Items[(int)EchoShot.EchoShotItems.BoltTempSondP3] = new EchoShotItem(EchoShot.EchoShotItems.BoltTempSondP3, VariablesAccess.GetValue("EchoCurveAddData"));
-                    AdditionalInformationEchoCurveP3Flex ei = (AdditionalInformationEchoCurveP3Flex)echoShot.GetItemData((int)EchoShot.EchoShotItems.BoltTempSondP3);
+                    echoShot.Items[(int)EchoShot.EchoShotItems.AdditionalInformationEchoCurveFlexP3] = new EchoShotItem(EchoShot.EchoShotItems.AdditionalInformationEchoCurveFlexP3, VariablesAccess.GetValue("EchoCurveAddData"));
+                    AdditionalInformationEchoCurveP3Flex ei = (AdditionalInformationEchoCurveP3Flex)echoShot.GetItemData((int)EchoShot.EchoShotItems.AdditionalInformationEchoCurveFlexP3);
                 }
                 else
                 {
-                    echoShot.Items[(int)EchoShot.EchoShotItems.AddInfoEchoKurveP3] = new EchoShotItem(EchoShot.EchoShotItems.AddInfoEchoKurveP3, VariablesAccess.GetValue("EchoCurveAddData"));
+                    echoShot.Items[(int)EchoShot.EchoShotItems.AdditionalInformationEchoCurve] = new EchoShotItem(EchoShot.EchoShotItems.AdditionalInformationEchoCurve, VariablesAccess.GetValue("EchoCurveAddData"));
                 }
 
                 // The range start begins at 0 here and is only ever lowered below, to the most
@@ -191,36 +191,36 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 EchoKurveData echoKurveData;
 
                 // Max und OffSet setzen
-                echoKurveData = (EchoKurveData)echoShot.GetItemData((int)EchoShot.EchoShotItems.FSTdata);
+                echoKurveData = (EchoKurveData)echoShot.GetItemData((int)EchoShot.EchoShotItems.Stoerechokurve);
                 if (echoKurveData != null)
                 {
                     // Each curve that is present overwrites DateValue. The last present curve in
-                    // this order, CalData, decides the timestamp.
+                    // this order, Rohwertkurve, decides the timestamp.
                     echoShot.DateValue = echoKurveData.Date;
                     // Each P2 curve gets the scan rate that matches its own source variable. The
                     // distances drawn depend on this pairing.
                     echoKurveData.AbtastrateGesamt = VariablesAccess.GetDblValue("FalseSignalScanRate");
                     if (echoKurveData.BereichseingrenzungEnd > mx) mx = echoKurveData.BereichseingrenzungEnd;
                 }
-                echoKurveData = (EchoKurveData)echoShot.GetItemData((int)EchoShot.EchoShotItems.EchoOffset);
+                echoKurveData = (EchoKurveData)echoShot.GetItemData((int)EchoShot.EchoShotItems.log_Echokurve);
                 if (echoKurveData != null)
                 {
                     echoShot.DateValue = echoKurveData.Date;
                     echoKurveData.AbtastrateGesamt = VariablesAccess.GetDblValue("EchoCurveScanRateRw");
                     if (echoKurveData.BereichseingrenzungEnd > mx) mx = echoKurveData.BereichseingrenzungEnd;
                 }
-                echoKurveData = (EchoKurveData)echoShot.GetItemData((int)EchoShot.EchoShotItems.normdata);
+                echoKurveData = (EchoKurveData)echoShot.GetItemData((int)EchoShot.EchoShotItems.Echokurve);
                 if (echoKurveData != null)
                 {
                     echoShot.DateValue = echoKurveData.Date;
                     echoKurveData.AbtastrateGesamt = VariablesAccess.GetDblValue("EchoCurveScanRate");
                     if (echoKurveData.BereichseingrenzungEnd > mx) mx = echoKurveData.BereichseingrenzungEnd;
                 }
-                echoKurveData = (EchoKurveData)echoShot.GetItemData((int)EchoShot.EchoShotItems.CalData);
+                echoKurveData = (EchoKurveData)echoShot.GetItemData((int)EchoShot.EchoShotItems.Rohwertkurve);
                 if (echoKurveData != null)
                 {
                     echoShot.DateValue = echoKurveData.Date;
-                    if (sdiVariables.MeasType == ZalvarenSubDeviceId.MeasuringTypes.BoltTemp)
+                    if (sdiVariables.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
                         echoKurveData.AbtastrateGesamt = VariablesAccess.GetDblValue("EchoCurveScanRateLin");
                     else
                         echoKurveData.AbtastrateGesamt = VariablesAccess.GetDblValue("EchoCurveScanRateRw");
@@ -229,10 +229,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                 // The range end set from EchoCurveRangeLimitEnd is only kept if it is non-zero and
                 // covers every curve. Otherwise it is replaced by mx, so no curve is clipped.
-                double dMessAb = (double)echoShot.GetItemData((int)EchoShot.EchoShotItems.LFMWchange);
+                double dMessAb = (double)echoShot.GetItemData((int)EchoShot.EchoShotItems.MB_Ende);
                 if ((int)dMessAb == 0 || dMessAb < mx)
                 {
-                    echoShot.Items[(int)EchoShot.EchoShotItems.LFMWchange] = new EchoShotItem(EchoShot.EchoShotItems.LFMWchange, mx.ToString());
+                    echoShot.Items[(int)EchoShot.EchoShotItems.MB_Ende] = new EchoShotItem(EchoShot.EchoShotItems.MB_Ende, mx.ToString());
                 }
             }
             else if (context.Plattform == "P3")
@@ -240,7 +240,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 CurveDataP3 curveDataP3;
 
                 // Max und OffSet setzen
-                curveDataP3 = (CurveDataP3)echoShot.GetItemData((int)EchoShot.EchoShotItems.OrgArrayP3);
+                curveDataP3 = (CurveDataP3)echoShot.GetItemData((int)EchoShot.EchoShotItems.FalseSignalCurveP3);
                 if (curveDataP3 != null)
                 {
                     if (curveDataP3.BereichseingrenzungEnd > mx) mx = curveDataP3.BereichseingrenzungEnd;
@@ -249,21 +249,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     if (-curveDataP3.XOffset < echoShot.MB_Start) echoShot.MB_Start = -curveDataP3.XOffset;
                 }
 
-                curveDataP3 = (CurveDataP3)echoShot.GetItemData((int)EchoShot.EchoShotItems.normdataAnotherEchoShotItems);
+                curveDataP3 = (CurveDataP3)echoShot.GetItemData((int)EchoShot.EchoShotItems.RawCurveP3);
                 if (curveDataP3 != null)
                 {
                     if (curveDataP3.BereichseingrenzungEnd > mx) mx = curveDataP3.BereichseingrenzungEnd;
                     if (-curveDataP3.XOffset < echoShot.MB_Start) echoShot.MB_Start = -curveDataP3.XOffset;
                 }
 
-                curveDataP3 = (CurveDataP3)echoShot.GetItemData((int)EchoShot.EchoShotItems.normdataEchoShotItems);
+                curveDataP3 = (CurveDataP3)echoShot.GetItemData((int)EchoShot.EchoShotItems.EchoCurveP3);
                 if (curveDataP3 != null)
                 {
                     if (curveDataP3.BereichseingrenzungEnd > mx) mx = curveDataP3.BereichseingrenzungEnd;
                     if (-curveDataP3.XOffset < echoShot.MB_Start) echoShot.MB_Start = -curveDataP3.XOffset;
                 }
 
-                curveDataP3 = (CurveDataP3)echoShot.GetItemData((int)EchoShot.EchoShotItems.normdataFlexP3);
+                curveDataP3 = (CurveDataP3)echoShot.GetItemData((int)EchoShot.EchoShotItems.DetectionCurveP3);
                 if (curveDataP3 != null)
                 {
                     if (curveDataP3.BereichseingrenzungEnd > mx) mx = curveDataP3.BereichseingrenzungEnd;
@@ -271,7 +271,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 }
 
                 // get y values for proper zoom
-                curveDataP3 = (CurveDataP3)echoShot.GetItemData((int)EchoShot.EchoShotItems.normdataBoltTempSondP3);
+                curveDataP3 = (CurveDataP3)echoShot.GetItemData((int)EchoShot.EchoShotItems.RawCurveP3Volt);
                 if (curveDataP3 != null)
                 {
                     if (curveDataP3.BereichseingrenzungEnd > mx) mx = curveDataP3.BereichseingrenzungEnd;
@@ -279,7 +279,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     if (curveDataP3.MinValue < maxX2) maxX2 = curveDataP3.MinValue;
                     if (curveDataP3.MaxValue > minX2) minX2 = curveDataP3.MaxValue;
                 }
-                curveDataP3 = (CurveDataP3)echoShot.GetItemData((int)EchoShot.EchoShotItems.normdataAnotherBoltTempSondP3);
+                curveDataP3 = (CurveDataP3)echoShot.GetItemData((int)EchoShot.EchoShotItems.BaselineCurveP3Volt);
                 if (curveDataP3 != null)
                 {
                     if (curveDataP3.BereichseingrenzungEnd > mx) mx = curveDataP3.BereichseingrenzungEnd;
@@ -308,7 +308,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                 // On P3 the range end is always the largest range end found, with no device limit
                 // involved.
-                echoShot.Items[(int)EchoShot.EchoShotItems.LFMWchange] = new EchoShotItem(EchoShot.EchoShotItems.LFMWchange, mx.ToString());
+                echoShot.Items[(int)EchoShot.EchoShotItems.MB_Ende] = new EchoShotItem(EchoShot.EchoShotItems.MB_Ende, mx.ToString());
 
                 // add functiontest curves - do not call for sonar sensors as they do not have that variable available.
                 if (devData.GetVariable("SilFunctionTestCurve") != null &&
@@ -377,7 +377,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             // signal and the function test texts.
             if (context.Plattform == "P3")
             {
-                if (sdiVariables.MeasType == ZalvarenSubDeviceId.MeasuringTypes.BoltTemp)
+                if (sdiVariables.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
                     echoCurveViewer.SetCurvesName(dictionary.Text("2807"), dictionary.Text("2797"), string.Empty, string.Empty, string.Empty, string.Empty);
                 else
                     echoCurveViewer.SetCurvesName(dictionary.Text("2807"), dictionary.Text("2806"), dictionary.Text("178"), dictionary.Text("jonas_sId_89"), string.Empty, string.Empty);
@@ -388,7 +388,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             }
             else
             {
-                if (sdiVariables.MeasType == ZalvarenSubDeviceId.MeasuringTypes.BoltTemp)
+                if (sdiVariables.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
                     echoCurveViewer.SetCurvesName(dictionary.Text("2807"), dictionary.Text("2797"), dictionary.Text("178"), dictionary.Text("2799"), string.Empty, string.Empty);
                 else
                     echoCurveViewer.SetCurvesName(dictionary.Text("2807"), dictionary.Text("2806"), dictionary.Text("178"), dictionary.Text("2799"), string.Empty, string.Empty);
@@ -410,7 +410,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     minX2 = (float)Math.Round(minX2 + 0.1f, 1);
                     maxX2 = (float)Math.Round(maxX2 - 0.1f, 1);
                     // The x-range runs from the range start to the final range end.
-                    echoCurveViewer.Zoom(echoShot.MB_Start, (double)echoShot.GetItemData((int)EchoShot.EchoShotItems.LFMWchange), maxX2, minX2);
+                    echoCurveViewer.Zoom(echoShot.MB_Start, (double)echoShot.GetItemData((int)EchoShot.EchoShotItems.MB_Ende), maxX2, minX2);
                 }
             }
 
@@ -489,7 +489,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 Documentation.AddAttribute("Name", "Treshold", xmlTres);
                 Documentation.AddAttribute("Text", dictionary.Text("2703") + " [dB]", xmlTres);
 
-                EchodatenType ded = (EchodatenType)echoShot.GetItemData((int)EchoShot.EchoShotItems.echodata);
+                EchodatenType ded = (EchodatenType)echoShot.GetItemData((int)EchoShot.EchoShotItems.Echos);
 
                 if (ded != null)
                 {
@@ -552,11 +552,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 xmlAmp = new SXmlElement("Column");
                 Documentation.AddAttribute("Name", "Amplitude", xmlAmp);
 
-                // The amplitude and reliability columns are in dB for radar, ultrasonic and RFCap
-                // sensors and in mV for BoltTemp. Any other type gets no text attribute.
-                if (sdiVariables.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Rader || sdiVariables.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Ultrasonic || sdiVariables.MeasType == ZalvarenSubDeviceId.MeasuringTypes.RFCap)
+                // The amplitude and reliability columns are in dB for puls, fmcw and fmcwV2
+                // sensors and in mV for flex. Any other type gets no text attribute.
+                if (sdiVariables.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls || sdiVariables.MeasType == ZalvarenSubDeviceId.MeasuringTypes.fmcw || sdiVariables.MeasType == ZalvarenSubDeviceId.MeasuringTypes.fmcwV2)
                     Documentation.AddAttribute("Text", dictionary.Text("2706") + " [dB]", xmlAmp);
-                else if (sdiVariables.MeasType == ZalvarenSubDeviceId.MeasuringTypes.BoltTemp)
+                else if (sdiVariables.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
                     Documentation.AddAttribute("Text", dictionary.Text("2706") + " [mV]", xmlAmp);
 
                 xmlWidth = new SXmlElement("Column");
@@ -570,9 +570,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 xmlReliability = new SXmlElement("Column");
                 Documentation.AddAttribute("Name", "Reliability", xmlReliability);
 
-                if (sdiVariables.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Rader || sdiVariables.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Ultrasonic || sdiVariables.MeasType == ZalvarenSubDeviceId.MeasuringTypes.RFCap)
+                if (sdiVariables.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls || sdiVariables.MeasType == ZalvarenSubDeviceId.MeasuringTypes.fmcw || sdiVariables.MeasType == ZalvarenSubDeviceId.MeasuringTypes.fmcwV2)
                     Documentation.AddAttribute("Text", dictionary.Text("4654") + " [dB]", xmlReliability);
-                else if (sdiVariables.MeasType == ZalvarenSubDeviceId.MeasuringTypes.BoltTemp)
+                else if (sdiVariables.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
                     Documentation.AddAttribute("Text", dictionary.Text("jonas_sId_120426_144043") + " [mV]", xmlReliability);
 
                 xmlMobility = new SXmlElement("Column");
@@ -589,7 +589,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 // them the used array holds the raw string, and no table is written.
                 if (sArray.Length >= 3)
                 {
-                    EchosDataP3 echosDataP3 = (EchosDataP3)echoShot.GetItemData((int)EchoShot.EchoShotItems.UsedArrayP3);
+                    EchosDataP3 echosDataP3 = (EchosDataP3)echoShot.GetItemData((int)EchoShot.EchoShotItems.EchosP3);
 
                     if (echosDataP3 != null)
                     {
@@ -620,15 +620,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                         xmlTable.AddElement(xmlDist);
                         xmlTable.AddElement(xmlAmp);
                         xmlTable.AddElement(xmlWidth);
-                        // The false-echo column is left out for BoltTemp sensors, and the mobility
-                        // column for ultrasonic and RFCap sensors. The other columns always
+                        // The false-echo column is left out for flex sensors, and the mobility
+                        // column for fmcw and fmcwV2 sensors. The other columns always
                         // appear, in this order.
-                        if (!(sdiVariables.MeasType == ZalvarenSubDeviceId.MeasuringTypes.BoltTemp))
+                        if (!(sdiVariables.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex))
                         {
                             xmlTable.AddElement(xmlFalseEcho);
                         }
                         xmlTable.AddElement(xmlReliability);
-                        if (!(sdiVariables.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Ultrasonic || sdiVariables.MeasType == ZalvarenSubDeviceId.MeasuringTypes.RFCap))
+                        if (!(sdiVariables.MeasType == ZalvarenSubDeviceId.MeasuringTypes.fmcw || sdiVariables.MeasType == ZalvarenSubDeviceId.MeasuringTypes.fmcwV2))
                             xmlTable.AddElement(xmlMobility);
                         xmlTable.AddElement(xmlLevel);
 
@@ -650,7 +650,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
         private void GenerateEchoPicture(Func<PictureType, object, string> pictureGenerator, EchoCurveViewer dataObject, string pictureName)
         {
             // A missing generator or an empty result leaves the image list unchanged.
-            string encodedPicture = pictureGenerator != null ? pictureGenerator(PictureType.Generated, dataObject) : null;
+            string encodedPicture = pictureGenerator != null ? pictureGenerator(PictureType.EchoCurve, dataObject) : null;
 
             if (string.IsNullOrEmpty(encodedPicture))
                 return;

@@ -125,6 +125,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             return val;
         }
 
+        public static InstanceVariable GetInstanceVariable(string id)
+        {
+            return GetInstanceVariable(id, -1);
+        }
+
         public static InstanceVariable GetInstanceVariable(string id, int BlockNo)
         {
             InstanceVariable var = null;
@@ -165,7 +170,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             InstanceVariable var = GetInstanceVariable(id, BlockNo);
 			if(var != null)
 			{
-				if(var.Status == InstanceVariables.InstanceDataStatusTypes.IsSysnchronized) return true;
+				if(var.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded) return true;
 			}
 			return false;
 		}

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.Windows.Forms;
-using PG = PictureGenerator;
 using TextStorage;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;

@@ -21,7 +21,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 	/// every step-specific branch treats "stepUnlockInfo" specially and everything else as the
 	/// verify-final path.
 	/// </summary>
-	public class LockUnlockFinal : AssistentPageBase
+	public class LockUnlockFinalP3 : AssistentPageBase
 	{
         private System.Windows.Forms.PictureBox pictureBox1;
         private System.Windows.Forms.Label labelSummery2;
@@ -33,7 +33,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         /// </summary>
         private System.ComponentModel.Container components = null;
 
-        public LockUnlockFinal()
+        public LockUnlockFinalP3()
         {
             // This call is required by the Windows.Forms Designer.
             InitializeComponent();            

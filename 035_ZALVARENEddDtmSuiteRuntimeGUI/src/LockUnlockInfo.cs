@@ -23,7 +23,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 	/// Error and notice page shown when a verification step fails, or when function verification is
 	/// deferred.
 	/// </summary>
-	public class LockUnlockInfo : AssistentPageBase
+	public class LockUnlockInfoP3 : AssistentPageBase
 	{
         private Runtime.Controls.RTBox rtBox1;
         private System.Windows.Forms.PictureBox pictureInfoVerString;
@@ -35,7 +35,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         /// </summary>
         private System.ComponentModel.Container components = null;
 
-        public LockUnlockInfo()
+        public LockUnlockInfoP3()
         {
             // This call is required by the Windows.Forms Designer.
             InitializeComponent();

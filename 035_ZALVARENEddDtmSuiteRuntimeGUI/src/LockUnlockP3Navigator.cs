@@ -271,7 +271,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                             return new LockUnlockDeviceCode();
                         }else
                         {
-                            return new LockUnlockPin();
+                            return new LockUnlockPinP3();
                         }
                     }else
                     {
@@ -279,30 +279,30 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         if (bas.IsMet8xx(arg))
                             return new LockUnlockDeviceCode();
                         else
-                            return new LockUnlockPin();
+                            return new LockUnlockPinP3();
                     }
                     
                 case "stepUnlockInfo":
-                    return new LockUnlockFinal();
+                    return new LockUnlockFinalP3();
                 case "stepVerifyString":
-                    return new LockUnlockVerifyString();
+                    return new LockUnlockVerifyStringP3();
                 case "stepVerifySnr":
-                    return new LockUnlockVerifySnr();
+                    return new LockUnlockVerifySnrP3();
                 case "stepVerifyFunction":
-                    return new LockUnlockVerifyFunction();
+                    return new LockUnlockVerifyFunctionP3();
                     
                 case "stepVerify":
-                    return new LockUnlockVerify();
+                    return new LockUnlockVerifyP3();
                 case "stepVerifyStringError":
                 case "stepVerifySnrError":
-                    return new LockUnlockInfo();
+                    return new LockUnlockInfoP3();
                 case "stepVerifyFunctionError":
                 case "stepVerifyFunctionLater":
-                    return new LockUnlockInfo();
+                    return new LockUnlockInfoP3();
                 case "stepVerifyError":
-                    return new LockUnlockInfo();
+                    return new LockUnlockInfoP3();
                 case "stepVerifyFinal":
-                    return new LockUnlockFinal();
+                    return new LockUnlockFinalP3();
                     
 			}
 			// Unknown step names give no page.

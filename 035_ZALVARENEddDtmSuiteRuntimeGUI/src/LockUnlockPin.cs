@@ -16,7 +16,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
     /// lock action, counts down a lockout after wrong entries and records the resulting protection
     /// state.
     /// </summary>
-    public class LockUnlockPin : AssistentPageBase
+    public class LockUnlockPinP3 : AssistentPageBase
     {
         private sgControls.sgLabel sgLabelPin;
         private sgControls.sgNote sgNotePin;
@@ -31,7 +31,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         private  PictureGenerator pictGen;
         private System.ComponentModel.Container components = null;
 
-        public LockUnlockPin()
+        public LockUnlockPinP3()
         {
             InitializeComponent();
 

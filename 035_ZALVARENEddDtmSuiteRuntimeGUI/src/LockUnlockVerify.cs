@@ -9,7 +9,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
     /// Wizard page that shows the changed parameters, the serial number and the change counts after
     /// a lock or unlock, and asks the user to confirm them.
     /// </summary>
-    public class LockUnlockVerify : AssistentPageBase
+    public class LockUnlockVerifyP3 : AssistentPageBase
     {
         #region Auto Generated Code
         private System.Windows.Forms.ColumnHeader columnValue;
@@ -36,7 +36,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         /// </summary>
         private System.ComponentModel.Container components = null;
 
-        public LockUnlockVerify()
+        public LockUnlockVerifyP3()
         {
             // Dieser Aufruf ist für den Windows Form-Designer erforderlich.
             InitializeComponent();

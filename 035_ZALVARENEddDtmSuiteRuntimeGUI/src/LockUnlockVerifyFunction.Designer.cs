@@ -7,7 +7,7 @@ using ZALVAREN.EddDtmSuite.sgControls;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {
-	public class LockUnlockVerifyFunction : AssistentPageBase
+	public class LockUnlockVerifyFunctionP3 : AssistentPageBase
 	{
 		private RadioButton radioNo;
 		private RadioButton radioYes;
@@ -20,7 +20,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		/// </summary>
 		private System.ComponentModel.Container components = null;
 
-		public LockUnlockVerifyFunction()
+		public LockUnlockVerifyFunctionP3()
 		{
 			// The InitializeComponent() call is required for Windows Forms designer support.
 			InitializeComponent();

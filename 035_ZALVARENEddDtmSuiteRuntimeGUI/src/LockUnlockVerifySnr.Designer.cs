@@ -7,7 +7,7 @@ using ZALVAREN.EddDtmSuite.sgControls;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {
-	public class LockUnlockVerifySnr : AssistentPageBase
+	public class LockUnlockVerifySnrP3 : AssistentPageBase
 	{
 		private RadioButton radioNo;
 		private RadioButton radioYes;
@@ -19,7 +19,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		private System.ComponentModel.Container components = null;
 		#endregion
 		
-		public LockUnlockVerifySnr()
+		public LockUnlockVerifySnrP3()
 		{
 			
 			// The InitializeComponent() call is required for Windows Forms designer support.

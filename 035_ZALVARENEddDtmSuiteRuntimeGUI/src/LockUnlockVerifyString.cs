@@ -7,7 +7,7 @@ using ZALVAREN.EddDtmSuite.sgControls;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {
-	public class LockUnlockVerifyString : AssistentPageBase
+	public class LockUnlockVerifyStringP3 : AssistentPageBase
 	{
 		private TextBox textVerify;
 		private PictureBox pictureBox1;
@@ -22,7 +22,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		/// </summary>
 		private System.ComponentModel.Container components = null;
 
-		public LockUnlockVerifyString()
+		public LockUnlockVerifyStringP3()
 		{
 			// The InitializeComponent() call is required for Windows Forms designer support.
 			InitializeComponent();
@@ -52,7 +52,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		#region Designer Generated Code
 		private void InitializeComponent()
 		{
-			System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(LockUnlockVerifyString));
+			System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(LockUnlockVerifyStringP3));
 			this.lblDeviceString = new System.Windows.Forms.Label();
 			this.textVerify = new System.Windows.Forms.TextBox();
 			this.pictureBox1 = new System.Windows.Forms.PictureBox();

@@ -94,9 +94,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// Extensions come from vendor-specific settings, so matching a file by extension must use
         /// these fields rather than literal strings.
         /// </summary>
-        public static readonly string EchoCurveExt = ZALVAREN.EddDtmSuite.Runtime.VendorSpecifics.FileExtensions.EchoP1FileExtension;
-        public static readonly string EchoCurveP2Ext = ZALVAREN.EddDtmSuite.Runtime.VendorSpecifics.FileExtensions.EchoP2FileExtension;
-        public static readonly string EchoCurveP3Ext = ZALVAREN.EddDtmSuite.Runtime.VendorSpecifics.FileExtensions.EchoP3FileExtension;
+        public static readonly string EchoCurveExt = global::VendorSpecifics.FileExtensions.EchoP1FileExtension;
+        public static readonly string EchoCurveP2Ext = global::VendorSpecifics.FileExtensions.EchoP2FileExtension;
+        public static readonly string EchoCurveP3Ext = global::VendorSpecifics.FileExtensions.EchoP3FileExtension;
 
 		// Methoden
 		/// <summary>

@@ -81,7 +81,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             ZalvarenSubDeviceId subDevice = new ZalvarenSubDeviceId(deviceTypeNo);
 
             // bestimmt anhand der im Sensor gespeicherten Geräte die Radar-Technologie
-            bret = subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.BidirectionalRadar;
+            bret = subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex;
             return bret;
         }
 
@@ -96,9 +96,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             ZalvarenSubDeviceId subDevice = new ZalvarenSubDeviceId(deviceTypeNo);
 
             // bestimmt anhand der im Sensor gespeicherten Geräte die Radar-Technologie
-            bret = subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.BidirectionalRadar;
+            bret = subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex;
 
-            // Both the bidirectional radar type and device number "67" are required.
+            // Both the flex type and device number "67" are required.
             bret &= subDevice.DeviceTypeNo == "67";
             return bret;
 		}
@@ -114,9 +114,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             ZalvarenSubDeviceId subDevice = new ZalvarenSubDeviceId(deviceTypeNo);
 
             // bestimmt anhand der im Sensor gespeicherten Geräte die Radar-Technologie
-            bret = subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.BidirectionalRadar;
+            bret = subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex;
 
-            // Needs bidirectional radar on platform "P3"; IsP3Sensor checks the platform alone.
+            // Needs flex on platform "P3"; IsP3Sensor checks the platform alone.
             bret &= subDevice.Plattform == "P3";
             return bret;
 		}
@@ -132,7 +132,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // bestimmt anhand der im Sensor gespeicherten Geräte die Radar-Technologie
             // Puls-Sensor
             ZalvarenSubDeviceId subDevice = new ZalvarenSubDeviceId(deviceTypeNo);
-            bret = subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Puls;
+            bret = subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls;
             return bret;
 		}
 
@@ -146,7 +146,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             ZalvarenSubDeviceId subDevice = new ZalvarenSubDeviceId(deviceTypeNo);
 
-            bret = subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FMCW;
+            bret = subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.fmcw;
             return bret;
         }
         public bool IsPuls2x()
@@ -155,7 +155,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             ZalvarenSubDeviceId subDevice = new ZalvarenSubDeviceId(deviceTypeNo);
 
-            bret = subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Puls2x;
+            bret = subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.fmcwV2;
             // The device numbers listed in IsPuls6x are excluded here, so the two methods never
             // both return true.
             return bret && !IsPuls6x();
@@ -191,7 +191,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // checks.
             ZalvarenSubDeviceId subDevice = new ZalvarenSubDeviceId(DeviceTypeNo);
 
-            bret = subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Ultrasonic;
+            bret = subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.son;
             return bret;
         }
 
@@ -225,7 +225,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				// technologies keep 120.
 				if (subDevice.DeviceTypeNo != null)
 				{
-					if (subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Ultrasonic)
+					if (subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.son)
 					{
                         switch (DtmMethodsBase.IntParse(subDevice.DeviceTypeNo))
 						{
@@ -240,7 +240,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						}
 					}
 
-					if (subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Puls)
+					if (subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls)
 					{
                         switch (DtmMethodsBase.IntParse(subDevice.DeviceTypeNo))
 						{
@@ -257,9 +257,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						}
 					}
 
-					// FMCW and Puls2x always get 150, whatever their device number.
-					if (subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FMCW ||
-						subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Puls2x)
+					// fmcw and fmcwV2 always get 150, whatever their device number.
+					if (subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.fmcw ||
+						subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.fmcwV2)
 					{
 						result = 150;
 					}

@@ -3,8 +3,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
     using System;
     using System.Windows.Forms;
     using System.IO;
-    using ZALVAREN.EddDtmSuite.Runtime.DevicesAdapterInterface;
-    using ZALVAREN.Edd.Common;
     using ZALVAREN.EddDtmSuite.Runtime.GUI.GenericControls;
     /// <summary>
     /// page to send a service support request

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.Controls.DiagPageTableSg;
 using ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl;
 using ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.List;
 using ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Page;

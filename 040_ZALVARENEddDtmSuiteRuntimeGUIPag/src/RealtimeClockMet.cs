@@ -14,7 +14,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
 	/// <summary>
 	/// Page for time setting in MetScanPr
 	/// </summary>	
-	public class RealtimeClockMet : GuiBase.specialPagePict
+	public class RealtimeClockMet : ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.specialPagePict
 	{
 		private System.Windows.Forms.DateTimePicker dtpTime;
 		private System.Windows.Forms.DateTimePicker dtpDate;

@@ -315,7 +315,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank {
 			else
 				dt.Columns["Distance"].Caption = dictionary.Text("devA_sId_121114_160359") + "\n" + dictionary.Text("2003") + " [" + sDeviceUnit + "]";
 
-			if (sApplication == DtmLibrary.P3BarFunctions.Application.FLOW)
+			if (sApplication == DtmLibrary.P3BarFunctions.Application.Flow)
 				dt.Columns["FillHeight"].Caption = dictionary.Text("devB_sId_130326_110816") + " \n" + dictionary.Text("57") + " [" + sFlowUnit + "]";
 			else
 				dt.Columns["FillHeight"].Caption = dictionary.Text("devB_sId_130326_110816") + " \n" + dictionary.Text("2003") + " [" + sDeviceUnit + "]";
@@ -418,7 +418,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank {
 			}
 			// Fill height is shown only when distance is in a device unit or the application is
 			// flow.
-			if (!sDeviceUnitDistance && sApplication != DtmLibrary.P3BarFunctions.Application.FLOW)
+			if (!sDeviceUnitDistance && sApplication != DtmLibrary.P3BarFunctions.Application.Flow)
 				m_dgts.GridColumnStyles[colFh].Width = 0;
 
 			if (maximizeTable)

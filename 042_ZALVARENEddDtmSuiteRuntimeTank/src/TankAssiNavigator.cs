@@ -28,8 +28,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
                     ZalvarenSubDeviceId subDeviceIdMask = new ZalvarenSubDeviceId(assiData.Context.DeviceTypeId);
 
                     // Hides the adjustment page only on platform "P3" when the measuring type is
-                    // not onlyQ.
-                    if ((subDeviceIdMask.MeasType != ZalvarenSubDeviceId.MeasuringTypes.onlyQ)
+                    // not barDif.
+                    if ((subDeviceIdMask.MeasType != ZalvarenSubDeviceId.MeasuringTypes.barDif)
                         && (subDeviceIdMask.Plattform == "P3"))
                         showAdjustmentPage = false;
                 }

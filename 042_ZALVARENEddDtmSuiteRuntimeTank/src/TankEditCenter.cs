@@ -64,7 +64,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
             this.txtH.CurrentValue = null;
             this.txtH.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Large;
             this.txtH.Format = ZALVAREN.EddDtmSuite.sgControls.Format.KeyUnit;
-            this.txtH.FormatInfo = ZALVAREN.EddDtmSuite.sgControls.FormatInfo.None;
+            this.txtH.FormatInfo = 0;
             this.txtH.HelpLink = null;
             this.txtH.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.PagePlus;
             this.txtH.Label = "Länge zylindrischer Teil (L)";
@@ -90,7 +90,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
             this.txtDia.CurrentValue = null;
             this.txtDia.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Large;
             this.txtDia.Format = ZALVAREN.EddDtmSuite.sgControls.Format.KeyUnit;
-            this.txtDia.FormatInfo = ZALVAREN.EddDtmSuite.sgControls.FormatInfo.None;
+            this.txtDia.FormatInfo = 0;
             this.txtDia.HelpLink = null;
             this.txtDia.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.PagePlus;
             this.txtDia.Label = "Innendurchmesser (D)";
@@ -117,7 +117,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
             this.txtAl.CurrentValue = null;
             this.txtAl.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Large;
             this.txtAl.Format = ZALVAREN.EddDtmSuite.sgControls.Format.KeyUnit;
-            this.txtAl.FormatInfo = ZALVAREN.EddDtmSuite.sgControls.FormatInfo.None;
+            this.txtAl.FormatInfo = 0;
             this.txtAl.HelpLink = null;
             this.txtAl.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.PagePlus;
             this.txtAl.Label = "Neigungswinkel (a)";
@@ -163,7 +163,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
             this.txtHTotal.CurrentValue = null;
             this.txtHTotal.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Large;
             this.txtHTotal.Format = ZALVAREN.EddDtmSuite.sgControls.Format.KeyUnit;
-            this.txtHTotal.FormatInfo = ZALVAREN.EddDtmSuite.sgControls.FormatInfo.None;
+            this.txtHTotal.FormatInfo = 0;
             this.txtHTotal.HelpLink = null;
             this.txtHTotal.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.PagePlus;
             this.txtHTotal.Label = "gesamthöhe (innenmaß) (L)";

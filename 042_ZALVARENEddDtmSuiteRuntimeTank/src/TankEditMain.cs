@@ -359,12 +359,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 		}
 
 		/// <summary>
-		/// The page is reloaded and the host notified only when the navigator's result differs from
-		/// noFail.
+		/// The page is reloaded and the host notified only when the navigator moved to a new step
+		/// (NextStep returns 0 at the end of the wizard).
 		/// </summary>
 		public void NextStep()
 		{
-			if (Navigator.NextStep((object)tank) != AssiNavigator.FailReasonType.noFail)
+			if (Navigator.NextStep((object)tank) != 0)
 			{
 				loadPage(false);
 				if (OnStepChanged != null) OnStepChanged(this, new EventArgs());

@@ -21,7 +21,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 	/// <summary>
 	/// Zusammenfassung für MailTime.
 	/// </summary>
-	public class MailTime : ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.AssistentPageBase
+	public class MailTime : ZALVAREN.EddDtmSuite.Runtime.GUI.AssistentPageBase
 	{
 		private int mbNo;
 		private int mbType;

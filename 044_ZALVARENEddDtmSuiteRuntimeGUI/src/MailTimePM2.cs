@@ -13,7 +13,7 @@ using EDT = ZALVAREN.EddDtmSuite.Runtime.ElementaryDataTypes;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {
-	public class MailTimePM2 : ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.AssistentPageBase
+	public class MailTimePM2 : ZALVAREN.EddDtmSuite.Runtime.GUI.AssistentPageBase
 	{
 		private int mbNo;
 		private int mbType;

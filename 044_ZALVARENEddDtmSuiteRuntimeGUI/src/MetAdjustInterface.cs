@@ -235,11 +235,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             SelectionList selList = MethodClass.FbUnitList(dtmArg);
             foreach(SelctionListItem item in selList.Items)
                 sgUnit.Add(int.Parse(item.Name), item.Label);
-            sgUnit.CurrentValueId = arg.Variables.GetVariable("FbUnitSel", "FB").ValueInt;
+            sgUnit.CurrentValueId = arg.Variables.GetVariable("FbUnitSel", "FB", 1).ValueInt;
             //DK value
             sgDC.Format = Format.Float;
             sgDC.FormatInfo = 3;
-            sgDC.CurrentValue = arg.Variables.GetVariable("FbDkValue", "FB").ValueStr;
+            sgDC.CurrentValue = arg.Variables.GetVariable("FbDkValue", "FB", 1).ValueStr;
             //Adjust Min MAX
             if (arg.Variables.GetVariable("FbAdjustMinPercent", "FB", conse_block).ValueDbl != 0) {arg.Variables.GetVariable("FbAdjustMinPercent", "FB", conse_block).ValueDbl = 0.0; arg.Variables.GetVariable("FbAdjustMinPercent", "FB", conse_block).SetOfflineChanged();}
             if (arg.Variables.GetVariable("FbAdjustMaxPercent", "FB", conse_block).ValueDbl != 100) {arg.Variables.GetVariable("FbAdjustMaxPercent", "FB", conse_block).ValueDbl = 100.0; arg.Variables.GetVariable("FbAdjustMaxPercent", "FB", conse_block).SetOfflineChanged();}
@@ -249,7 +249,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             sgMin.FormatInfo = 3;
             sgMax.FormatInfo = 3;
             // Both value fields show the unit of the current FbUnitSel selection.
-            string name = DtmMethodsBase.UnitString(arg.Variables.GetVariable("FbUnitSel", "FB").ValueInt, "VVO2");
+            string name = DtmMethodsBase.UnitString(arg.Variables.GetVariable("FbUnitSel", "FB", 1).ValueInt, "VVO2");
             sgMax.CurrentUnit = name;
             sgMin.CurrentUnit = name;
             sgMin.CurrentValue = arg.Variables.GetVariable("FbAdjustMinPhysical", "FB",conse_block).ValueStr;
@@ -257,8 +257,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
             // Block 2 follows the unit of the first block. It is only written and marked when the
             // two differ.
-            if (arg.Variables.GetVariable("FbUnitSel", "FB").ValueInt != arg.Variables.GetVariable("FbUnitSel", "FB", 2).ValueInt) {
-                arg.Variables.GetVariable("FbUnitSel", "FB", 2).ValueInt = arg.Variables.GetVariable("FbUnitSel", "FB").ValueInt; arg.Variables.GetVariable("FbUnitSel", "FB", 2).SetOfflineChanged(); }
+            if (arg.Variables.GetVariable("FbUnitSel", "FB", 1).ValueInt != arg.Variables.GetVariable("FbUnitSel", "FB", 2).ValueInt) {
+                arg.Variables.GetVariable("FbUnitSel", "FB", 2).ValueInt = arg.Variables.GetVariable("FbUnitSel", "FB", 1).ValueInt; arg.Variables.GetVariable("FbUnitSel", "FB", 2).SetOfflineChanged(); }
 
             // If the stored adjustment fails the same check that ValidatePage uses, both fields
             // are shown empty. The device variables keep their values; an empty field is left
@@ -271,7 +271,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // Block 3 keeps min minus max as its span: with min 0.2 and max 1.5 it stores -1.3,
             // and the percent pair is fixed at 0 and 100 just above. It is only written when it
             // differs, so an unchanged span is not marked as changed.
-            double msp = arg.Variables.GetVariable("FbAdjustMinPhysical", "FB").ValueDbl - arg.Variables.GetVariable("FbAdjustMaxPhysical", "FB").ValueDbl;
+            double msp = arg.Variables.GetVariable("FbAdjustMinPhysical", "FB", 1).ValueDbl - arg.Variables.GetVariable("FbAdjustMaxPhysical", "FB", 1).ValueDbl;
             if (arg.Variables.GetVariable("FbAdjustMaxPhysical", "FB", 3).ValueDbl != msp) {
                 arg.Variables.GetVariable("FbAdjustMaxPhysical", "FB", 3).ValueDbl = msp; arg.Variables.GetVariable("FbAdjustMaxPhysical", "FB", 3).SetOfflineChanged(); }
             showInfo();
@@ -287,16 +287,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // Changes caused by initPage are ignored.
             if (initControlFlag) return;
             // actual unit
-            if (arg.Variables.GetVariable("FbUnitSel", "FB").ValueInt != sgUnit.CurrentValueId)
+            if (arg.Variables.GetVariable("FbUnitSel", "FB", 1).ValueInt != sgUnit.CurrentValueId)
             {
-            arg.Variables.GetVariable("FbUnitSel", "FB").ValueInt = sgUnit.CurrentValueId;
+            arg.Variables.GetVariable("FbUnitSel", "FB", 1).ValueInt = sgUnit.CurrentValueId;
             // A unit change is written to the first block and to blocks 2 and 3 together, so all
             // three always carry the same unit after a user change.
             arg.Variables.GetVariable("FbUnitSel", "FB", 2).ValueInt = sgUnit.CurrentValueId; arg.Variables.GetVariable("FbUnitSel", "FB", 3).ValueInt = sgUnit.CurrentValueId;
-            arg.Variables.GetVariable("FbUnitSel", "FB").SetOfflineChanged();
+            arg.Variables.GetVariable("FbUnitSel", "FB", 1).SetOfflineChanged();
             arg.Variables.GetVariable("FbUnitSel", "FB", 2).SetOfflineChanged(); arg.Variables.GetVariable("FbUnitSel", "FB", 3).SetOfflineChanged();
                 //update display unit
-            string name = DtmMethodsBase.UnitString(arg.Variables.GetVariable("FbUnitSel", "FB").ValueInt, "VVO2");
+            string name = DtmMethodsBase.UnitString(arg.Variables.GetVariable("FbUnitSel", "FB", 1).ValueInt, "VVO2");
             sgMax.CurrentUnit = name;
             sgMin.CurrentUnit = name;
             }
@@ -308,9 +308,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // The DK value is written and marked only when the parsed number differs from the
             // stored one.
             double val = DtmMethodsBase.DoubleParse(sgDC.CurrentValue);
-            if (arg.Variables.GetVariable("FbDkValue", "FB").ValueDbl != val) {
-            arg.Variables.GetVariable("FbDkValue", "FB").ValueDbl = val;
-            arg.Variables.GetVariable("FbDkValue", "FB").SetOfflineChanged(); }
+            if (arg.Variables.GetVariable("FbDkValue", "FB", 1).ValueDbl != val) {
+            arg.Variables.GetVariable("FbDkValue", "FB", 1).ValueDbl = val;
+            arg.Variables.GetVariable("FbDkValue", "FB", 1).SetOfflineChanged(); }
         }
 
         private void sgMax_ValueChanged(object sender, EventArgs e)
@@ -330,30 +330,30 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             if (initControlFlag) return;
             // The stored values are the defaults for each field, so an empty min or max field
             // keeps its current value instead of becoming a parsed zero.
-            double min = arg.Variables.GetVariable("FbAdjustMinPhysical", "FB").ValueDbl, max = arg.Variables.GetVariable("FbAdjustMaxPhysical", "FB").ValueDbl;
+            double min = arg.Variables.GetVariable("FbAdjustMinPhysical", "FB", 1).ValueDbl, max = arg.Variables.GetVariable("FbAdjustMaxPhysical", "FB", 1).ValueDbl;
             if (sgMin.CurrentValue != "") { min = DtmMethodsBase.DoubleParse(sgMin.CurrentValue); }
             if (sgMax.CurrentValue != "") { max = DtmMethodsBase.DoubleParse(sgMax.CurrentValue); }
 
-            if (arg.Variables.GetVariable("FbAdjustMinPhysical", "FB").ValueDbl != min) { 
-                arg.Variables.GetVariable("FbAdjustMinPhysical", "FB").ValueDbl = min;
+            if (arg.Variables.GetVariable("FbAdjustMinPhysical", "FB", 1).ValueDbl != min) { 
+                arg.Variables.GetVariable("FbAdjustMinPhysical", "FB", 1).ValueDbl = min;
                 // Block 2 mirrors the new min, and block 3 is rebuilt as 0 and min - max. All six
                 // adjustment variables are marked changed, because the block 3 span depends on
                 // both ends.
                 arg.Variables.GetVariable("FbAdjustMinPhysical", "FB", 2).ValueDbl = min; arg.Variables.GetVariable("FbAdjustMinPhysical", "FB", 3).ValueDbl = 0.0; arg.Variables.GetVariable("FbAdjustMaxPhysical", "FB", 3).ValueDbl = min - max;
-                arg.Variables.GetVariable("FbAdjustMinPhysical", "FB").SetOfflineChanged();
+                arg.Variables.GetVariable("FbAdjustMinPhysical", "FB", 1).SetOfflineChanged();
                 arg.Variables.GetVariable("FbAdjustMinPhysical", "FB", 2).SetOfflineChanged(); arg.Variables.GetVariable("FbAdjustMinPhysical", "FB", 3).SetOfflineChanged();
-                arg.Variables.GetVariable("FbAdjustMaxPhysical", "FB").SetOfflineChanged();
+                arg.Variables.GetVariable("FbAdjustMaxPhysical", "FB", 1).SetOfflineChanged();
                 arg.Variables.GetVariable("FbAdjustMaxPhysical", "FB", 2).SetOfflineChanged(); arg.Variables.GetVariable("FbAdjustMaxPhysical", "FB", 3).SetOfflineChanged();
             }
-            if (arg.Variables.GetVariable("FbAdjustMaxPhysical", "FB").ValueDbl != max) {
-                arg.Variables.GetVariable("FbAdjustMaxPhysical", "FB").ValueDbl = max;
+            if (arg.Variables.GetVariable("FbAdjustMaxPhysical", "FB", 1).ValueDbl != max) {
+                arg.Variables.GetVariable("FbAdjustMaxPhysical", "FB", 1).ValueDbl = max;
                 // Same sequence as the min branch. If min and max both change in one event, this
                 // branch runs a second time with the new min already stored, so the block 3 span
                 // ends up as new min - new max.
                 arg.Variables.GetVariable("FbAdjustMaxPhysical", "FB", 2).ValueDbl = max; arg.Variables.GetVariable("FbAdjustMinPhysical", "FB", 3).ValueDbl = 0.0; arg.Variables.GetVariable("FbAdjustMaxPhysical", "FB", 3).ValueDbl = min - max;
-                arg.Variables.GetVariable("FbAdjustMinPhysical", "FB").SetOfflineChanged();
+                arg.Variables.GetVariable("FbAdjustMinPhysical", "FB", 1).SetOfflineChanged();
                 arg.Variables.GetVariable("FbAdjustMinPhysical", "FB", 2).SetOfflineChanged(); arg.Variables.GetVariable("FbAdjustMinPhysical", "FB", 3).SetOfflineChanged();
-                arg.Variables.GetVariable("FbAdjustMaxPhysical", "FB").SetOfflineChanged();
+                arg.Variables.GetVariable("FbAdjustMaxPhysical", "FB", 1).SetOfflineChanged();
                 arg.Variables.GetVariable("FbAdjustMaxPhysical", "FB", 2).SetOfflineChanged(); arg.Variables.GetVariable("FbAdjustMaxPhysical", "FB", 3).SetOfflineChanged();
             }
         }

@@ -310,21 +310,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				sec.Bold = true;
 				// FbSourceBlock of the FB gives the EB block number that is used below for the
 				// sensor type and address.
-				blockNr = arg.Variables.GetVariable("FbSourceBlock", InstanceVariables.BlockType.FB, restartBlock).ValueInt;
+				blockNr = arg.Variables.GetVariable("FbSourceBlock", "FB", restartBlock).ValueInt;
 				// The AB block that belongs to a measuring point is looked up by item number and
 				// the "dis" filter; the AB numbers need not match the FB numbers.
-				int blockNoAB = functions.BlockNoFromItemNo(restartBlock, InstanceVariables.BlockType.AB, "dis", arg.Context.DeviceTypeId);
+				int blockNoAB = functions.BlockNoFromItemNo(restartBlock, "AB", "dis", arg.Context.DeviceTypeId);
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("4555") + twoTabs + functions.SensortypeText(blockNr, arg) + lineFeed, "600;4000");
 				// The sensor address line appears only for an EB of type 4, a HART input; other
 				// input types have no address to show.
-				if(arg.Variables.GetVariable("EbType", InstanceVariables.BlockType.EB, blockNr).ValueInt == 4) //Hart Device
+				if(arg.Variables.GetVariable("EbType", "EB", blockNr).ValueInt == 4) //Hart Device
 				{
-					sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("40") + twoTabs + arg.Variables.GetVariable("EbSensorAddress", InstanceVariables.BlockType.EB, blockNr).ValueStr + lineFeed, "600;4000");
+					sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("40") + twoTabs + arg.Variables.GetVariable("EbSensorAddress", "EB", blockNr).ValueStr + lineFeed, "600;4000");
 				}
-				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6055") + twoTabs + arg.Variables.GetVariable("FbTag", InstanceVariables.BlockType.FB, restartBlock).ValueStr + lineFeed, "600;4000");
+				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6055") + twoTabs + arg.Variables.GetVariable("FbTag", "FB", restartBlock).ValueStr + lineFeed, "600;4000");
 
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("2606") + twoTabs + AnwendungText(restartBlock) + lineFeed, "600;4000");
-				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6215") + twoTabs + MstMsgText(arg.Variables.GetVariable("AbValueSel", InstanceVariables.BlockType.AB, blockNoAB).ValueInt) + lineFeed, "600;4000");
+				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6215") + twoTabs + MstMsgText(arg.Variables.GetVariable("AbValueSel", "AB", blockNoAB).ValueInt) + lineFeed, "600;4000");
 				sec = rtBox1.Add(lineFeed, "");
 				rtBox1.RefreshText();
 
@@ -337,42 +337,42 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				// from them, so point 3 lists no sensor type and no address.
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6123") + " 1" + lineFeed, "300");
 				sec.Bold = true;
-				blockNr = arg.Variables.GetVariable("FbSourceBlock", InstanceVariables.BlockType.FB, 1).ValueInt;
-				int blockNoAB = functions.BlockNoFromItemNo(1, InstanceVariables.BlockType.AB, "dis", arg.Context.DeviceTypeId);
+				blockNr = arg.Variables.GetVariable("FbSourceBlock", "FB", 1).ValueInt;
+				int blockNoAB = functions.BlockNoFromItemNo(1, "AB", "dis", arg.Context.DeviceTypeId);
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("4555") + twoTabs + functions.SensortypeText(blockNr, arg) + lineFeed, "600;4000");
 				// Unlike the single-point branch, the address here is shown without checking the
 				// EB type.
-				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("40") + twoTabs + arg.Variables.GetVariable("EbSensorAddress", InstanceVariables.BlockType.EB, blockNr).ValueStr + lineFeed, "600;4000");
-				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6055") + twoTabs + arg.Variables.GetVariable("FbTag", InstanceVariables.BlockType.FB, 1).ValueStr + lineFeed, "600;4000");
+				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("40") + twoTabs + arg.Variables.GetVariable("EbSensorAddress", "EB", blockNr).ValueStr + lineFeed, "600;4000");
+				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6055") + twoTabs + arg.Variables.GetVariable("FbTag", "FB", 1).ValueStr + lineFeed, "600;4000");
 
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("2606") + twoTabs + AnwendungText(1) + lineFeed, "600;4000");
-				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6215") + twoTabs + MstMsgText(arg.Variables.GetVariable("AbValueSel", InstanceVariables.BlockType.AB, blockNoAB).ValueInt) + lineFeed, "600;4000");
+				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6215") + twoTabs + MstMsgText(arg.Variables.GetVariable("AbValueSel", "AB", blockNoAB).ValueInt) + lineFeed, "600;4000");
 
 				sec = rtBox1.Add(lineFeed, "");
 
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6123") + " 2" + lineFeed, "300");
 				sec.Bold = true;
-				blockNr = arg.Variables.GetVariable("FbSourceBlock", InstanceVariables.BlockType.FB, 2).ValueInt;
-				blockNoAB = functions.BlockNoFromItemNo(2, InstanceVariables.BlockType.AB, "dis", arg.Context.DeviceTypeId);
+				blockNr = arg.Variables.GetVariable("FbSourceBlock", "FB", 2).ValueInt;
+				blockNoAB = functions.BlockNoFromItemNo(2, "AB", "dis", arg.Context.DeviceTypeId);
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("4555") + twoTabs + functions.SensortypeText(blockNr, arg) + lineFeed, "600;4000");
-				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("40") + twoTabs + arg.Variables.GetVariable("EbSensorAddress", InstanceVariables.BlockType.EB, blockNr).ValueStr + lineFeed, "600;4000");
-				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6055") + twoTabs + arg.Variables.GetVariable("FbTag", InstanceVariables.BlockType.FB, 2).ValueStr + lineFeed, "600;4000");
+				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("40") + twoTabs + arg.Variables.GetVariable("EbSensorAddress", "EB", blockNr).ValueStr + lineFeed, "600;4000");
+				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6055") + twoTabs + arg.Variables.GetVariable("FbTag", "FB", 2).ValueStr + lineFeed, "600;4000");
 
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("2606") + twoTabs + AnwendungText(2) + lineFeed, "600;4000");
-				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6215") + twoTabs + MstMsgText(arg.Variables.GetVariable("AbValueSel", InstanceVariables.BlockType.AB, blockNoAB).ValueInt) + lineFeed, "600;4000");
+				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6215") + twoTabs + MstMsgText(arg.Variables.GetVariable("AbValueSel", "AB", blockNoAB).ValueInt) + lineFeed, "600;4000");
 
 				sec = rtBox1.Add(lineFeed, "");
 
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6123") + " 3" + lineFeed, "300");
 				sec.Bold = true;
-				blockNr = arg.Variables.GetVariable("FbSourceBlock", InstanceVariables.BlockType.FB, 3).ValueInt;
-				blockNoAB = functions.BlockNoFromItemNo(3, InstanceVariables.BlockType.AB, "dis", arg.Context.DeviceTypeId);
+				blockNr = arg.Variables.GetVariable("FbSourceBlock", "FB", 3).ValueInt;
+				blockNoAB = functions.BlockNoFromItemNo(3, "AB", "dis", arg.Context.DeviceTypeId);
 				// Point 3 still looks up blockNr and blockNoAB; blockNr is not used for output
 				// here.
-				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6055") + twoTabs + arg.Variables.GetVariable("FbTag", InstanceVariables.BlockType.FB, 3).ValueStr + lineFeed, "600;4000");
+				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6055") + twoTabs + arg.Variables.GetVariable("FbTag", "FB", 3).ValueStr + lineFeed, "600;4000");
 
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("2606") + twoTabs + AnwendungText(3) + lineFeed, "600;4000");
-				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6215") + twoTabs + MstMsgText(arg.Variables.GetVariable("AbValueSel", InstanceVariables.BlockType.AB, blockNoAB).ValueInt) + lineFeed, "600;4000");
+				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6215") + twoTabs + MstMsgText(arg.Variables.GetVariable("AbValueSel", "AB", blockNoAB).ValueInt) + lineFeed, "600;4000");
 				rtBox1.RefreshText();
 			}
 		}
@@ -419,11 +419,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				sec = rtBox1.Add(lineFeed, "");
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6123") + " " + restartBlock.ToString() + lineFeed, "300");
 				sec.Bold = true;
-				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6055") + twoTabs + arg.Variables.GetVariable("FbTag", InstanceVariables.BlockType.FB, restartBlock).ValueStr + lineFeed, "600;4000");
+				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6055") + twoTabs + arg.Variables.GetVariable("FbTag", "FB", restartBlock).ValueStr + lineFeed, "600;4000");
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("2606") + twoTabs + AnwendungText(restartBlock) + lineFeed, "600;4000");
 
-				int blockNoAB = functions.BlockNoFromItemNo(restartBlock, InstanceVariables.BlockType.AB, "dis", arg.Context.DeviceTypeId);
-				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6215") + twoTabs + MstMsgText(arg.Variables.GetVariable("AbValueSel", InstanceVariables.BlockType.AB, blockNoAB).ValueInt) + lineFeed, "600;4000");
+				int blockNoAB = functions.BlockNoFromItemNo(restartBlock, "AB", "dis", arg.Context.DeviceTypeId);
+				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6215") + twoTabs + MstMsgText(arg.Variables.GetVariable("AbValueSel", "AB", blockNoAB).ValueInt) + lineFeed, "600;4000");
 				// The FbDkValue line is shown only for measuring point 1, and it is always read
 				// from FB 1.
 				if(restartBlock == 1)
@@ -431,8 +431,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6208") + twoTabs + FormattedValue("FbDkValue", 1) + lineFeed, "600;4000");
 				}
 				// format is read but not used in the output below.
-				format = arg.Variables.GetVariable("FbAdjustFormat", InstanceVariables.BlockType.FB, restartBlock).ValueInt;
-				unit = arg.Variables.GetVariable("FbUnitSel", InstanceVariables.BlockType.FB, restartBlock).ValueInt;
+				format = arg.Variables.GetVariable("FbAdjustFormat", "FB", restartBlock).ValueInt;
+				unit = arg.Variables.GetVariable("FbUnitSel", "FB", restartBlock).ValueInt;
 				// "VVO2" picks the unit table that is used for the unit text in every summary on
 				// this page.
 				unitText = DtmMethodsBase.UnitString(unit, "VVO2");
@@ -454,17 +454,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					sec = rtBox1.Add(lineFeed, "");
 					sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6123") + " " + i.ToString() + lineFeed, "300");
 					sec.Bold = true;
-					sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6055") + twoTabs + arg.Variables.GetVariable("FbTag", InstanceVariables.BlockType.FB, i).ValueStr + lineFeed, "600;4000");
+					sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6055") + twoTabs + arg.Variables.GetVariable("FbTag", "FB", i).ValueStr + lineFeed, "600;4000");
 					sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("2606") + twoTabs + AnwendungText(i) + lineFeed, "600;4000");
 
-					int blockNoAB = functions.BlockNoFromItemNo(i, InstanceVariables.BlockType.AB, "dis", arg.Context.DeviceTypeId);
-					sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6215") + twoTabs + MstMsgText(arg.Variables.GetVariable("AbValueSel", InstanceVariables.BlockType.AB, blockNoAB).ValueInt) + lineFeed, "600;4000");
+					int blockNoAB = functions.BlockNoFromItemNo(i, "AB", "dis", arg.Context.DeviceTypeId);
+					sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6215") + twoTabs + MstMsgText(arg.Variables.GetVariable("AbValueSel", "AB", blockNoAB).ValueInt) + lineFeed, "600;4000");
 					if(i == 1)
 					{
 						sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6208") + twoTabs + FormattedValue("FbDkValue", 1) + lineFeed, "600;4000");
 					}
-					format = arg.Variables.GetVariable("FbAdjustFormat", InstanceVariables.BlockType.FB, i).ValueInt;
-					unit = arg.Variables.GetVariable("FbUnitSel", InstanceVariables.BlockType.FB, i).ValueInt;
+					format = arg.Variables.GetVariable("FbAdjustFormat", "FB", i).ValueInt;
+					unit = arg.Variables.GetVariable("FbUnitSel", "FB", i).ValueInt;
 					unitText = DtmMethodsBase.UnitString(unit, "VVO2");
 					// AB.AdjustMinPercent
 					// AB.AdjustMaxPercent
@@ -477,16 +477,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				int i1To1 = 3;
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6123") + " 3" + lineFeed, "300");
 				sec.Bold = true;
-				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6055") + twoTabs + arg.Variables.GetVariable("FbTag", InstanceVariables.BlockType.FB, i1To1).ValueStr + lineFeed, "600;4000");
+				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6055") + twoTabs + arg.Variables.GetVariable("FbTag", "FB", i1To1).ValueStr + lineFeed, "600;4000");
 
-				int blockNoAB1To1 = functions.BlockNoFromItemNo(i1To1, InstanceVariables.BlockType.AB, "dis", arg.Context.DeviceTypeId);
+				int blockNoAB1To1 = functions.BlockNoFromItemNo(i1To1, "AB", "dis", arg.Context.DeviceTypeId);
 				// This writes into the instance data while building the display, so opening this
 				// page changes AbValueSel of point 3's AB block to 10 in the DTM data.
-				arg.Variables.GetVariable("AbValueSel", InstanceVariables.BlockType.AB, blockNoAB1To1).ValueInt = valueFrom1To1; // set value independent from config
-				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6215") + twoTabs + MstMsgText(arg.Variables.GetVariable("AbValueSel", InstanceVariables.BlockType.AB, blockNoAB1To1).ValueInt) + lineFeed, "600;4000");
+				arg.Variables.GetVariable("AbValueSel", "AB", blockNoAB1To1).ValueInt = valueFrom1To1; // set value independent from config
+				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6215") + twoTabs + MstMsgText(arg.Variables.GetVariable("AbValueSel", "AB", blockNoAB1To1).ValueInt) + lineFeed, "600;4000");
 
-				format = arg.Variables.GetVariable("FbAdjustFormat", InstanceVariables.BlockType.FB, i1To1).ValueInt;
-				unit = arg.Variables.GetVariable("FbUnitSel", InstanceVariables.BlockType.FB, i1To1).ValueInt;
+				format = arg.Variables.GetVariable("FbAdjustFormat", "FB", i1To1).ValueInt;
+				unit = arg.Variables.GetVariable("FbUnitSel", "FB", i1To1).ValueInt;
 				unitText = DtmMethodsBase.UnitString(unit, "VVO2");
 				// AB.AdjustMinPercent
 				// AB.AdjustMaxPercent
@@ -533,15 +533,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				sec = rtBox1.Add(lineFeed, "");
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6123") + " " + restartBlock.ToString() + lineFeed, "300");
 				sec.Bold = true;
-				blockNr = arg.Variables.GetVariable("FbSourceBlock", InstanceVariables.BlockType.FB, restartBlock).ValueInt;
-				int blockNoAB = functions.BlockNoFromItemNo(restartBlock, InstanceVariables.BlockType.AB, "dis", arg.Context.DeviceTypeId);
+				blockNr = arg.Variables.GetVariable("FbSourceBlock", "FB", restartBlock).ValueInt;
+				int blockNoAB = functions.BlockNoFromItemNo(restartBlock, "AB", "dis", arg.Context.DeviceTypeId);
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("4555") + twoTabs + functions.SensortypeText(blockNr, arg) + lineFeed, "600;4000");
-				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("40") + twoTabs + arg.Variables.GetVariable("EbSensorAddress", InstanceVariables.BlockType.EB, blockNr).ValueStr + lineFeed, "600;4000");
-				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6055") + twoTabs + arg.Variables.GetVariable("FbTag", InstanceVariables.BlockType.FB, restartBlock).ValueStr + lineFeed, "600;4000");
+				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("40") + twoTabs + arg.Variables.GetVariable("EbSensorAddress", "EB", blockNr).ValueStr + lineFeed, "600;4000");
+				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6055") + twoTabs + arg.Variables.GetVariable("FbTag", "FB", restartBlock).ValueStr + lineFeed, "600;4000");
 
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("2606") + twoTabs + AnwendungText(restartBlock) + lineFeed, "600;4000");
 				string text = "";
-				int unitFB = arg.Variables.GetVariable("FbUnitSel", InstanceVariables.BlockType.FB, restartBlock).ValueInt;
+				int unitFB = arg.Variables.GetVariable("FbUnitSel", "FB", restartBlock).ValueInt;
 				// The max adjustment line puts the physical value first and then its percent, for
 				// example "2.000 m ... 100.00 %".
 				text = FormattedValue("FbAdjustMaxPhysical", restartBlock) + " " + DtmMethodsBase.UnitString(unitFB, "VVO2");
@@ -553,7 +553,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				text += " ... " + FormattedValue("FbAdjustMinPercent", restartBlock) + " %";
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("e23") + twoTabs + text + lineFeed, "600;4000");
 
-				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6215") + twoTabs + MstMsgText(arg.Variables.GetVariable("AbValueSel", InstanceVariables.BlockType.AB, blockNoAB).ValueInt) + lineFeed, "600;4000");
+				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6215") + twoTabs + MstMsgText(arg.Variables.GetVariable("AbValueSel", "AB", blockNoAB).ValueInt) + lineFeed, "600;4000");
 				sec = rtBox1.Add(lineFeed, "");
 				rtBox1.RefreshText();
 			}
@@ -562,17 +562,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				sec = rtBox1.Add(lineFeed, "");
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6123") + " 1" + lineFeed, "300");
 				sec.Bold = true;
-				blockNr = arg.Variables.GetVariable("FbSourceBlock", InstanceVariables.BlockType.FB, 1).ValueInt;
-				int blockNoAB = functions.BlockNoFromItemNo(1, InstanceVariables.BlockType.AB, "dis", arg.Context.DeviceTypeId);
+				blockNr = arg.Variables.GetVariable("FbSourceBlock", "FB", 1).ValueInt;
+				int blockNoAB = functions.BlockNoFromItemNo(1, "AB", "dis", arg.Context.DeviceTypeId);
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("4555") + twoTabs + functions.SensortypeText(blockNr, arg) + lineFeed, "600;4000");
-				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("40") + twoTabs + arg.Variables.GetVariable("EbSensorAddress", InstanceVariables.BlockType.EB, blockNr).ValueStr + lineFeed, "600;4000");
-				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6055") + twoTabs + arg.Variables.GetVariable("FbTag", InstanceVariables.BlockType.FB, 1).ValueStr + lineFeed, "600;4000");
+				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("40") + twoTabs + arg.Variables.GetVariable("EbSensorAddress", "EB", blockNr).ValueStr + lineFeed, "600;4000");
+				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6055") + twoTabs + arg.Variables.GetVariable("FbTag", "FB", 1).ValueStr + lineFeed, "600;4000");
 
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("2606") + twoTabs + AnwendungText(1) + lineFeed, "600;4000");
 				string text = "";
 				int unitFB;
 				int fb = 1;
-				unitFB = arg.Variables.GetVariable("FbUnitSel", InstanceVariables.BlockType.FB, fb).ValueInt;
+				unitFB = arg.Variables.GetVariable("FbUnitSel", "FB", fb).ValueInt;
 
 				text = FormattedValue("FbAdjustMaxPhysical", fb) + " " + DtmMethodsBase.UnitString(unitFB, "VVO2");
 				text += " ... " + FormattedValue("FbAdjustMaxPercent", fb) + " %";
@@ -581,24 +581,24 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				text += " ... " + FormattedValue("FbAdjustMinPercent", fb) + " %";
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("e23") + twoTabs + text + lineFeed, "600;4000");
 
-				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6215") + twoTabs + MstMsgText(arg.Variables.GetVariable("AbValueSel", InstanceVariables.BlockType.AB, blockNoAB).ValueInt) + lineFeed, "600;4000");
+				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6215") + twoTabs + MstMsgText(arg.Variables.GetVariable("AbValueSel", "AB", blockNoAB).ValueInt) + lineFeed, "600;4000");
 
 				sec = rtBox1.Add(lineFeed, "");
 
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6123") + " 2" + lineFeed, "300");
 				sec.Bold = true;
 
-				blockNr = arg.Variables.GetVariable("FbSourceBlock", InstanceVariables.BlockType.FB, 2).ValueInt;
-				blockNoAB = functions.BlockNoFromItemNo(2, InstanceVariables.BlockType.AB, "dis", arg.Context.DeviceTypeId);
+				blockNr = arg.Variables.GetVariable("FbSourceBlock", "FB", 2).ValueInt;
+				blockNoAB = functions.BlockNoFromItemNo(2, "AB", "dis", arg.Context.DeviceTypeId);
 
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("4555") + twoTabs + functions.SensortypeText(blockNr, arg) + lineFeed, "600;4000");
-				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("40") + twoTabs + arg.Variables.GetVariable("EbSensorAddress", InstanceVariables.BlockType.EB, blockNr).ValueStr + lineFeed, "600;4000");
-				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6055") + twoTabs + arg.Variables.GetVariable("FbTag", InstanceVariables.BlockType.FB, 2).ValueStr + lineFeed, "600;4000");
+				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("40") + twoTabs + arg.Variables.GetVariable("EbSensorAddress", "EB", blockNr).ValueStr + lineFeed, "600;4000");
+				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6055") + twoTabs + arg.Variables.GetVariable("FbTag", "FB", 2).ValueStr + lineFeed, "600;4000");
 
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("2606") + twoTabs + AnwendungText(2) + lineFeed, "600;4000");
 				text = "";
 				fb = 2;
-				unitFB = arg.Variables.GetVariable("FbUnitSel", InstanceVariables.BlockType.FB, fb).ValueInt;
+				unitFB = arg.Variables.GetVariable("FbUnitSel", "FB", fb).ValueInt;
 
 				text = FormattedValue("FbAdjustMaxPhysical", fb) + " " + DtmMethodsBase.UnitString(unitFB, "VVO2");
 				text += " ... " + FormattedValue("FbAdjustMaxPercent", fb) + " %";
@@ -607,16 +607,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				text += " ... " + FormattedValue("FbAdjustMinPercent", fb) + " %";
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("e23") + twoTabs + text + lineFeed, "600;4000");
 
-				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6215") + twoTabs + MstMsgText(arg.Variables.GetVariable("AbValueSel", InstanceVariables.BlockType.AB, blockNoAB).ValueInt) + lineFeed, "600;4000");
+				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6215") + twoTabs + MstMsgText(arg.Variables.GetVariable("AbValueSel", "AB", blockNoAB).ValueInt) + lineFeed, "600;4000");
 
 				sec = rtBox1.Add(lineFeed, "");
 
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6123") + " 3" + lineFeed, "300");
 				sec.Bold = true;
-				blockNr = arg.Variables.GetVariable("FbSourceBlock", InstanceVariables.BlockType.FB, 3).ValueInt;
-				blockNoAB = functions.BlockNoFromItemNo(3, InstanceVariables.BlockType.AB, "dis", arg.Context.DeviceTypeId);
+				blockNr = arg.Variables.GetVariable("FbSourceBlock", "FB", 3).ValueInt;
+				blockNoAB = functions.BlockNoFromItemNo(3, "AB", "dis", arg.Context.DeviceTypeId);
 
-				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6055") + twoTabs + arg.Variables.GetVariable("FbTag", InstanceVariables.BlockType.FB, 3).ValueStr + lineFeed, "600;4000");
+				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6055") + twoTabs + arg.Variables.GetVariable("FbTag", "FB", 3).ValueStr + lineFeed, "600;4000");
 
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("2606") + twoTabs + AnwendungText(3) + lineFeed, "600;4000");
 				text = "";
@@ -624,11 +624,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 				// Point 3 of the pressure vessel application also shows its density in its own
 				// density unit, which can differ from the adjustment unit FbUnitSel.
-				unitFB = arg.Variables.GetVariable("FbDensityUnitSel", InstanceVariables.BlockType.FB, fb).ValueInt;
+				unitFB = arg.Variables.GetVariable("FbDensityUnitSel", "FB", fb).ValueInt;
 				text = FormattedValue("FbDensity", fb) + " " + DtmMethodsBase.UnitString(unitFB, "VVO2");
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("2914") + twoTabs + text + lineFeed, "600;4000");
 
-				unitFB = arg.Variables.GetVariable("FbUnitSel", InstanceVariables.BlockType.FB, fb).ValueInt;
+				unitFB = arg.Variables.GetVariable("FbUnitSel", "FB", fb).ValueInt;
 				text = FormattedValue("FbAdjustMaxPhysical", fb) + " " + DtmMethodsBase.UnitString(unitFB, "VVO2");
 				text += " ... " + FormattedValue("FbAdjustMaxPercent", fb) + " %";
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("e24") + twoTabs + text + lineFeed, "600;4000");
@@ -639,7 +639,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				// Here the point 3 value selection comes after a blank line, unlike points 1 and
 				// 2, where it follows the adjustment lines directly.
 				sec = rtBox1.Add(lineFeed, "");
-				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6215") + twoTabs + MstMsgText(arg.Variables.GetVariable("AbValueSel", InstanceVariables.BlockType.AB, blockNoAB).ValueInt) + lineFeed, "600;4000");
+				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6215") + twoTabs + MstMsgText(arg.Variables.GetVariable("AbValueSel", "AB", blockNoAB).ValueInt) + lineFeed, "600;4000");
 				rtBox1.RefreshText();
 			}
 		}
@@ -682,15 +682,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				sec = rtBox1.Add(lineFeed, "");
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6123") + " " + restartBlock.ToString() + lineFeed, "300");
 				sec.Bold = true;
-				blockNr = arg.Variables.GetVariable("FbSourceBlock", InstanceVariables.BlockType.FB, restartBlock).ValueInt;
-				int blockNoAB = functions.BlockNoFromItemNo(restartBlock, InstanceVariables.BlockType.AB, "dis", arg.Context.DeviceTypeId);
+				blockNr = arg.Variables.GetVariable("FbSourceBlock", "FB", restartBlock).ValueInt;
+				int blockNoAB = functions.BlockNoFromItemNo(restartBlock, "AB", "dis", arg.Context.DeviceTypeId);
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("4555") + twoTabs + functions.SensortypeText(blockNr, arg) + lineFeed, "600;4000");
-				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("40") + twoTabs + arg.Variables.GetVariable("EbSensorAddress", InstanceVariables.BlockType.EB, blockNr).ValueStr + lineFeed, "600;4000");
-				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6055") + twoTabs + arg.Variables.GetVariable("FbTag", InstanceVariables.BlockType.FB, restartBlock).ValueStr + lineFeed, "600;4000");
+				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("40") + twoTabs + arg.Variables.GetVariable("EbSensorAddress", "EB", blockNr).ValueStr + lineFeed, "600;4000");
+				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6055") + twoTabs + arg.Variables.GetVariable("FbTag", "FB", restartBlock).ValueStr + lineFeed, "600;4000");
 
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("2606") + twoTabs + AnwendungText(restartBlock) + lineFeed, "600;4000");
 				string text = "";
-				int unitFB = arg.Variables.GetVariable("FbUnitSel", InstanceVariables.BlockType.FB, restartBlock).ValueInt;
+				int unitFB = arg.Variables.GetVariable("FbUnitSel", "FB", restartBlock).ValueInt;
 				text = FormattedValue("FbAdjustMaxPhysical", restartBlock) + " " + DtmMethodsBase.UnitString(unitFB, "VVO2");
 				text += " ... " + FormattedValue("FbAdjustMaxPercent", restartBlock) + " %";
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("e24") + twoTabs + text + lineFeed, "600;4000");
@@ -698,7 +698,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				text += " ... " + FormattedValue("FbAdjustMinPercent", restartBlock) + " %";
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("e23") + twoTabs + text + lineFeed, "600;4000");
 
-				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6215") + twoTabs + MstMsgText(arg.Variables.GetVariable("AbValueSel", InstanceVariables.BlockType.AB, blockNoAB).ValueInt) + lineFeed, "600;4000");
+				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6215") + twoTabs + MstMsgText(arg.Variables.GetVariable("AbValueSel", "AB", blockNoAB).ValueInt) + lineFeed, "600;4000");
 				sec = rtBox1.Add(lineFeed, "");
 				rtBox1.RefreshText();
 			}
@@ -707,17 +707,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				sec = rtBox1.Add(lineFeed, "");
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6123") + " 1" + lineFeed, "300");
 				sec.Bold = true;
-				blockNr = arg.Variables.GetVariable("FbSourceBlock", InstanceVariables.BlockType.FB, 1).ValueInt;
-				int blockNoAB = functions.BlockNoFromItemNo(1, InstanceVariables.BlockType.AB, "dis", arg.Context.DeviceTypeId);
+				blockNr = arg.Variables.GetVariable("FbSourceBlock", "FB", 1).ValueInt;
+				int blockNoAB = functions.BlockNoFromItemNo(1, "AB", "dis", arg.Context.DeviceTypeId);
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("4555") + twoTabs + functions.SensortypeText(blockNr, arg) + lineFeed, "600;4000");
-				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("40") + twoTabs + arg.Variables.GetVariable("EbSensorAddress", InstanceVariables.BlockType.EB, blockNr).ValueStr + lineFeed, "600;4000");
-				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6055") + twoTabs + arg.Variables.GetVariable("FbTag", InstanceVariables.BlockType.FB, 1).ValueStr + lineFeed, "600;4000");
+				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("40") + twoTabs + arg.Variables.GetVariable("EbSensorAddress", "EB", blockNr).ValueStr + lineFeed, "600;4000");
+				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6055") + twoTabs + arg.Variables.GetVariable("FbTag", "FB", 1).ValueStr + lineFeed, "600;4000");
 
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("2606") + twoTabs + AnwendungText(1) + lineFeed, "600;4000");
 				string text = "";
 				int unitFB;
 				int fb = 1;
-				unitFB = arg.Variables.GetVariable("FbUnitSel", InstanceVariables.BlockType.FB, fb).ValueInt;
+				unitFB = arg.Variables.GetVariable("FbUnitSel", "FB", fb).ValueInt;
 				text = FormattedValue("FbAdjustMaxPhysical", fb) + " " + DtmMethodsBase.UnitString(unitFB, "VVO2");
 				text += " ... " + FormattedValue("FbAdjustMaxPercent", fb) + " %";
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("e24") + twoTabs + text + lineFeed, "600;4000");
@@ -725,22 +725,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				text += " ... " + FormattedValue("FbAdjustMinPercent", fb) + " %";
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("e23") + twoTabs + text + lineFeed, "600;4000");
 
-				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6215") + twoTabs + MstMsgText(arg.Variables.GetVariable("AbValueSel", InstanceVariables.BlockType.AB, blockNoAB).ValueInt) + lineFeed, "600;4000");
+				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6215") + twoTabs + MstMsgText(arg.Variables.GetVariable("AbValueSel", "AB", blockNoAB).ValueInt) + lineFeed, "600;4000");
 
 				sec = rtBox1.Add(lineFeed, "");
 
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6123") + " 2" + lineFeed, "300");
 				sec.Bold = true;
-				blockNr = arg.Variables.GetVariable("FbSourceBlock", InstanceVariables.BlockType.FB, 2).ValueInt;
-				blockNoAB = functions.BlockNoFromItemNo(2, InstanceVariables.BlockType.AB, "dis", arg.Context.DeviceTypeId);
+				blockNr = arg.Variables.GetVariable("FbSourceBlock", "FB", 2).ValueInt;
+				blockNoAB = functions.BlockNoFromItemNo(2, "AB", "dis", arg.Context.DeviceTypeId);
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("4555") + twoTabs + functions.SensortypeText(blockNr, arg) + lineFeed, "600;4000");
-				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("40") + twoTabs + arg.Variables.GetVariable("EbSensorAddress", InstanceVariables.BlockType.EB, blockNr).ValueStr + lineFeed, "600;4000");
-				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6055") + twoTabs + arg.Variables.GetVariable("FbTag", InstanceVariables.BlockType.FB, 2).ValueStr + lineFeed, "600;4000");
+				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("40") + twoTabs + arg.Variables.GetVariable("EbSensorAddress", "EB", blockNr).ValueStr + lineFeed, "600;4000");
+				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6055") + twoTabs + arg.Variables.GetVariable("FbTag", "FB", 2).ValueStr + lineFeed, "600;4000");
 
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("2606") + twoTabs + AnwendungText(2) + lineFeed, "600;4000");
 				text = "";
 				fb = 2;
-				unitFB = arg.Variables.GetVariable("FbUnitSel", InstanceVariables.BlockType.FB, fb).ValueInt;
+				unitFB = arg.Variables.GetVariable("FbUnitSel", "FB", fb).ValueInt;
 				text = FormattedValue("FbAdjustMaxPhysical", fb) + " " + DtmMethodsBase.UnitString(unitFB, "VVO2");
 				text += " ... " + FormattedValue("FbAdjustMaxPercent", fb) + " %";
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("e24") + twoTabs + text + lineFeed, "600;4000");
@@ -748,21 +748,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				text += " ... " + FormattedValue("FbAdjustMinPercent", fb) + " %";
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("e23") + twoTabs + text + lineFeed, "600;4000");
 
-				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6215") + twoTabs + MstMsgText(arg.Variables.GetVariable("AbValueSel", InstanceVariables.BlockType.AB, blockNoAB).ValueInt) + lineFeed, "600;4000");
+				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6215") + twoTabs + MstMsgText(arg.Variables.GetVariable("AbValueSel", "AB", blockNoAB).ValueInt) + lineFeed, "600;4000");
 
 				sec = rtBox1.Add(lineFeed, "");
 
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6123") + " 3" + lineFeed, "300");
 				sec.Bold = true;
-				blockNr = arg.Variables.GetVariable("FbSourceBlock", InstanceVariables.BlockType.FB, 3).ValueInt;
-				blockNoAB = functions.BlockNoFromItemNo(3, InstanceVariables.BlockType.AB, "dis", arg.Context.DeviceTypeId);
+				blockNr = arg.Variables.GetVariable("FbSourceBlock", "FB", 3).ValueInt;
+				blockNoAB = functions.BlockNoFromItemNo(3, "AB", "dis", arg.Context.DeviceTypeId);
 
-				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6055") + twoTabs + arg.Variables.GetVariable("FbTag", InstanceVariables.BlockType.FB, 3).ValueStr + lineFeed, "600;4000");
+				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6055") + twoTabs + arg.Variables.GetVariable("FbTag", "FB", 3).ValueStr + lineFeed, "600;4000");
 
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("2606") + twoTabs + AnwendungText(3) + lineFeed, "600;4000");
 				text = "";
 				fb = 3;
-				unitFB = arg.Variables.GetVariable("FbUnitSel", InstanceVariables.BlockType.FB, fb).ValueInt;
+				unitFB = arg.Variables.GetVariable("FbUnitSel", "FB", fb).ValueInt;
 				text = FormattedValue("FbAdjustMaxPhysical", fb) + " " + DtmMethodsBase.UnitString(unitFB, "VVO2");
 				text += " ... " + FormattedValue("FbAdjustMaxPercent", fb) + " %";
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("e24") + twoTabs + text + lineFeed, "600;4000");
@@ -773,14 +773,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				sec = rtBox1.Add(lineFeed, "");
 				// The scaling unit comes from FbScalingUnitSel of FB 3, separate from the
 				// adjustment unit above.
-				string unitOut = DtmMethodsBase.UnitString(arg.Variables.GetVariable("FbScalingUnitSel", InstanceVariables.BlockType.FB, fb).ValueInt, "VVO2");
+				string unitOut = DtmMethodsBase.UnitString(arg.Variables.GetVariable("FbScalingUnitSel", "FB", fb).ValueInt, "VVO2");
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("Dev2_sId_140731_073818") + twoTabs + unitOut + lineFeed, "600;4000");
 				// Scaling limits use a fixed three-decimal format, for example 12.5 shows as
 				// "12.500", instead of the parameter's own formatting.
-				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("2623") + twoTabs + arg.Variables.GetVariable("FbScalingMin", InstanceVariables.BlockType.FB, fb).ValueDbl.ToString("0.000") + " " + unitOut + lineFeed, "600;4000");
-				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("2624") + twoTabs + arg.Variables.GetVariable("FbScalingMax", InstanceVariables.BlockType.FB, fb).ValueDbl.ToString("0.000") + " " + unitOut + lineFeed, "600;4000");
+				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("2623") + twoTabs + arg.Variables.GetVariable("FbScalingMin", "FB", fb).ValueDbl.ToString("0.000") + " " + unitOut + lineFeed, "600;4000");
+				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("2624") + twoTabs + arg.Variables.GetVariable("FbScalingMax", "FB", fb).ValueDbl.ToString("0.000") + " " + unitOut + lineFeed, "600;4000");
 				sec = rtBox1.Add(lineFeed, "");
-				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6215") + twoTabs + MstMsgText(arg.Variables.GetVariable("AbValueSel", InstanceVariables.BlockType.AB, blockNoAB).ValueInt) + lineFeed, "600;4000");
+				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6215") + twoTabs + MstMsgText(arg.Variables.GetVariable("AbValueSel", "AB", blockNoAB).ValueInt) + lineFeed, "600;4000");
 				sec = rtBox1.Add(lineFeed, "");
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("3546") + lineFeed, "300");
 				sec.Bold = true;
@@ -809,14 +809,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		restartBlock = int.Parse(step.BlockNo);
 
 		// An empty filter is passed for the FB lookup, while the AB lookups elsewhere pass "dis".
-		int blockNoFB =  functions.BlockNoFromItemNo(restartBlock, InstanceVariables.BlockType.FB, "", arg.Context.DeviceTypeId);
+		int blockNoFB =  functions.BlockNoFromItemNo(restartBlock, "FB", "", arg.Context.DeviceTypeId);
 		labelInfo1.Text = arg.Dictionary.Text("7318");
 		sec = rtBox1.Add(lineFeed, "");
 		sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6123") + " " + restartBlock.ToString() + lineFeed, "300");
 		sec.Bold = true;
 
 		sec = rtBox1.Add(lineFeed, "");
-		sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6055") + twoTabs + arg.Variables.GetVariable("FbTag", InstanceVariables.BlockType.FB, blockNoFB).ValueStr + lineFeed, "600;4000");
+		sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6055") + twoTabs + arg.Variables.GetVariable("FbTag", "FB", blockNoFB).ValueStr + lineFeed, "600;4000");
 
 		sec = rtBox1.Add(lineFeed, "");
 		blockNr = blockNoFB;
@@ -824,10 +824,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("4555") + twoTabs + "PLICSRADIO T6x" + lineFeed, "600;4000");
 		// This block uses wider first tab stops (800) than the other lines, so these entries are
 		// indented further.
-		sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("40") + twoTabs + arg.Variables.GetVariable("EbSensorAddress", InstanceVariables.BlockType.EB, blockNr).ValueStr + lineFeed, "800;4000");
+		sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("40") + twoTabs + arg.Variables.GetVariable("EbSensorAddress", "EB", blockNr).ValueStr + lineFeed, "800;4000");
 		// The EB value selection is turned into a T6x input number by
 		// GetT6xInputNoFromC62InputSel.
-		int t6xInput = functions.GetT6xInputNoFromC62InputSel(arg.Variables.GetVariable("EbValueSel", InstanceVariables.BlockType.EB, blockNr).ValueInt);
+		int t6xInput = functions.GetT6xInputNoFromC62InputSel(arg.Variables.GetVariable("EbValueSel", "EB", blockNr).ValueInt);
 		sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("7314") + twoTabs + t6xInput.ToString() + lineFeed, "800;4000");
 		sec = rtBox1.Add(lineFeed, "");
 
@@ -848,8 +848,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		// line, one line per PB index.
 		for(int i = 1; i <= maxPbCount; i++)
 		{
-		  InstanceVariable pbSourceBlock = arg.Variables.GetVariable("PbSourceBlock", InstanceVariables.BlockType.PB, i);
-		  int ItemNrFormBlockNr = functions.ItemNoFromBlockNo(pbSourceBlock.ValueInt, InstanceVariables.BlockType.FB, arg.Context.DeviceTypeId);
+		  InstanceVariable pbSourceBlock = arg.Variables.GetVariable("PbSourceBlock", "PB", i);
+		  int ItemNrFormBlockNr = functions.ItemNoFromBlockNo(pbSourceBlock.ValueInt, "FB", arg.Context.DeviceTypeId);
 		  if(ItemNrFormBlockNr == restartBlock)
 		  {
 			source = arg.Dictionary.Text("7329", i.ToString());
@@ -879,8 +879,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		bool isPbVisible = false;
 		// MailFileType sets the three flags from the file type; more than one can be true, and
 		// each adds its own section below.
-		MetScanPrMethods.MailFileType(arg.Variables.GetVariable("MbFileType", InstanceVariables.BlockType.MB, restartBlock).ValueInt, ref isMail, ref isWebVV, ref isPbVisible);
-		int mbType = arg.Variables.GetVariable("MbType", InstanceVariables.BlockType.MB, restartBlock).ValueInt;
+		MetScanPrMethods.MailFileType(arg.Variables.GetVariable("MbFileType", "MB", restartBlock).ValueInt, ref isMail, ref isWebVV, ref isPbVisible);
+		int mbType = arg.Variables.GetVariable("MbType", "MB", restartBlock).ValueInt;
 
 		// E-Mail Server
 		RtSection sec = rtBox1.Add(arg.Dictionary.Text("6272") + lineFeed, "0");
@@ -912,7 +912,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		// decides the final text of labelInfo1.
 		if(isPbVisible)
 		{
-		  int fileType = arg.Variables.GetVariable("MbFileType", InstanceVariables.BlockType.MB, restartBlock).ValueInt;
+		  int fileType = arg.Variables.GetVariable("MbFileType", "MB", restartBlock).ValueInt;
 		  // File types 60, 61, 63 and 64 pick the WEB-VV heading; any other type shows the other
 		  // server heading.
 		  switch(fileType)
@@ -944,9 +944,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			PlicsmobileFunctions functionspm = new PlicsmobileFunctions();
 			// For this device the source block is passed straight to the unit lookup and is not
 			// mapped to an item number.
-			fb =  arg.Variables.GetVariable("MbSourceBlock", InstanceVariables.BlockType.MB, restartBlock).ValueInt;
+			fb =  arg.Variables.GetVariable("MbSourceBlock", "MB", restartBlock).ValueInt;
 			unit = DtmMethodsBase.UnitString(functionspm.GetUnitForInputValue(fb, arg.Variables), "VVO2");
-			sensor = functions.GetMbBaText(arg.Variables.GetVariable("MbModeSel", InstanceVariables.BlockType.MB, restartBlock).ValueInt, 2, restartBlock, arg.Variables, arg.Dictionary, arg.Context.DeviceTypeId) + " / " + FormattedValue("MbThreshold", restartBlock) + unit;
+			sensor = functions.GetMbBaText(arg.Variables.GetVariable("MbModeSel", "MB", restartBlock).ValueInt, 2, restartBlock, arg.Variables, arg.Dictionary, arg.Context.DeviceTypeId) + " / " + FormattedValue("MbThreshold", restartBlock) + unit;
 
 			sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6314") + twoTabs + sensor + lineFeed, "600;3000");
 			if(functions.IsCompatibleVersion("C", arg.Variables))
@@ -958,7 +958,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		  }
 		  else if(functions.IsPlicsMobile2(arg))
 		  {
-			fb =  arg.Variables.GetVariable("MbSourceBlock", InstanceVariables.BlockType.MB, restartBlock).ValueInt;
+			fb =  arg.Variables.GetVariable("MbSourceBlock", "MB", restartBlock).ValueInt;
 			Plicsmobile2Functions functionspm2 = new Plicsmobile2Functions();
 			// Source block 16 is treated as a percent threshold with its own text; other sources
 			// show mode, threshold, unit and tag.
@@ -966,16 +966,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			{
 			  // The threshold is read as an integer here, so any fraction is cut off, while the
 			  // other paths use FormattedValue.
-			  sensor = arg.Dictionary.Text("Dev3_sId_171103_071137") + " " + arg.Variables.GetVariable("MbThreshold", InstanceVariables.BlockType.MB, restartBlock).ValueInt.ToString() + "%";
+			  sensor = arg.Dictionary.Text("Dev3_sId_171103_071137") + " " + arg.Variables.GetVariable("MbThreshold", "MB", restartBlock).ValueInt.ToString() + "%";
 			  sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6314") + twoTabs + sensor + lineFeed, "600;3000");
 			}
 			else
 			{
-			  unit = DtmMethodsBase.UnitString(functions.GetUnitForOutValue(arg.Variables.GetVariable("MbValueSel", InstanceVariables.BlockType.MB, restartBlock).ValueInt, fb, arg.Variables), "VVO2");
+			  unit = DtmMethodsBase.UnitString(functions.GetUnitForOutValue(arg.Variables.GetVariable("MbValueSel", "MB", restartBlock).ValueInt, fb, arg.Variables), "VVO2");
 			  // If FB fb has no FbTag variable, sensor keeps its earlier value, which can be the
 			  // empty string or text from an earlier section.
-			  if(arg.Variables.GetVariable("FbTag", InstanceVariables.BlockType.FB, fb) != null)
-				  sensor = functions.GetMbBaText(arg.Variables.GetVariable("MbModeSel", InstanceVariables.BlockType.MB, restartBlock).ValueInt, 2, restartBlock, arg.Variables, arg.Dictionary, arg.Context.DeviceTypeId) + " / " + FormattedValue("MbThreshold", restartBlock) + unit + " / " + arg.Dictionary.Text("6123") + ": " + arg.Variables.GetVariable("FbTag", InstanceVariables.BlockType.FB, fb).ValueStr;
+			  if(arg.Variables.GetVariable("FbTag", "FB", fb) != null)
+				  sensor = functions.GetMbBaText(arg.Variables.GetVariable("MbModeSel", "MB", restartBlock).ValueInt, 2, restartBlock, arg.Variables, arg.Dictionary, arg.Context.DeviceTypeId) + " / " + FormattedValue("MbThreshold", restartBlock) + unit + " / " + arg.Dictionary.Text("6123") + ": " + arg.Variables.GetVariable("FbTag", "FB", fb).ValueStr;
 
 			  sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6314") + twoTabs + sensor + lineFeed, "600;3000");
 			  sensor = arg.Dictionary.Text("Dev2_sId_160509_161216") + "\t" + FormattedValue("MbHysteresis", restartBlock) + " %   " + functions.GetMbHystBezug(restartBlock, arg.Variables, arg.Dictionary);
@@ -984,20 +984,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		  }
 		  else
 		  {
-			fb =  arg.Variables.GetVariable("MbSourceBlock", InstanceVariables.BlockType.MB, restartBlock).ValueInt;
-			unit = DtmMethodsBase.UnitString(functions.GetUnitForOutValue(arg.Variables.GetVariable("MbValueSel", InstanceVariables.BlockType.MB, restartBlock).ValueInt, fb, arg.Variables), "VVO2");
-			int value = functions.ItemNoFromBlockNo(fb, InstanceVariables.BlockType.FB, arg.Context.DeviceTypeId);
-			if(arg.Variables.GetVariable("FbTag", InstanceVariables.BlockType.FB, fb) != null)
+			fb =  arg.Variables.GetVariable("MbSourceBlock", "MB", restartBlock).ValueInt;
+			unit = DtmMethodsBase.UnitString(functions.GetUnitForOutValue(arg.Variables.GetVariable("MbValueSel", "MB", restartBlock).ValueInt, fb, arg.Variables), "VVO2");
+			int value = functions.ItemNoFromBlockNo(fb, "FB", arg.Context.DeviceTypeId);
+			if(arg.Variables.GetVariable("FbTag", "FB", fb) != null)
 			{
 			  // For device 160662, items above 3 leave out the threshold and unit and show only
 			  // mode and tag.
 			  if(arg.Context.DeviceTypeId == "160662" && value > 3)
 			  {
-				sensor = functions.GetMbBaText(arg.Variables.GetVariable("MbModeSel", InstanceVariables.BlockType.MB, restartBlock).ValueInt, 2, restartBlock, arg.Variables, arg.Dictionary, arg.Context.DeviceTypeId) + " / " + arg.Dictionary.Text("6123") + ": " + arg.Variables.GetVariable("FbTag", InstanceVariables.BlockType.FB, fb).ValueStr;
+				sensor = functions.GetMbBaText(arg.Variables.GetVariable("MbModeSel", "MB", restartBlock).ValueInt, 2, restartBlock, arg.Variables, arg.Dictionary, arg.Context.DeviceTypeId) + " / " + arg.Dictionary.Text("6123") + ": " + arg.Variables.GetVariable("FbTag", "FB", fb).ValueStr;
 			  }
 			  else
 			  {
-				sensor = functions.GetMbBaText(arg.Variables.GetVariable("MbModeSel", InstanceVariables.BlockType.MB, restartBlock).ValueInt, 2, restartBlock, arg.Variables, arg.Dictionary, arg.Context.DeviceTypeId) + " / " + FormattedValue("MbThreshold", restartBlock) + unit + " / " + arg.Dictionary.Text("6123") + ": " + arg.Variables.GetVariable("FbTag", InstanceVariables.BlockType.FB, fb).ValueStr;
+				sensor = functions.GetMbBaText(arg.Variables.GetVariable("MbModeSel", "MB", restartBlock).ValueInt, 2, restartBlock, arg.Variables, arg.Dictionary, arg.Context.DeviceTypeId) + " / " + FormattedValue("MbThreshold", restartBlock) + unit + " / " + arg.Dictionary.Text("6123") + ": " + arg.Variables.GetVariable("FbTag", "FB", fb).ValueStr;
 			  }
 			}
 
@@ -1042,7 +1042,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			  // out.
 			  if(thrIndex != 0)
 			  {
-				sensor = arg.Dictionary.Text("Dev3_sId_171026_075056") + " " + arg.Variables.GetVariable("MbThreshold", InstanceVariables.BlockType.MB, thrIndex).ValueInt.ToString() + "%";
+				sensor = arg.Dictionary.Text("Dev3_sId_171026_075056") + " " + arg.Variables.GetVariable("MbThreshold", "MB", thrIndex).ValueInt.ToString() + "%";
 				sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("dev2_sId_745") + twoTabs + sensor + lineFeed, "600;3000");
 			  }
 			}
@@ -1069,7 +1069,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		  str = functions.GetMbZeitText(restartBlock, arg.Variables, arg.Dictionary, true);
 		  sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("dev2_sId_744") + twoTabs + str + lineFeed, "600;3000");
 		  sec = rtBox1.Add(lineFeed, "");
-		  ByteArray mbCbAssignment = new ByteArray(arg.Variables.GetVariable("MbCbAssignment", InstanceVariables.BlockType.MB, restartBlock).ValueStr);
+		  ByteArray mbCbAssignment = new ByteArray(arg.Variables.GetVariable("MbCbAssignment", "MB", restartBlock).ValueStr);
 		  UnitList units = new UnitList(2);
 		  bool first = true;
 		  // Bit i-1 of the CB assignment stands for measuring point i, so point 1 is bit 0.
@@ -1077,12 +1077,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		  {
 			if(mbCbAssignment.GetBit(i-1) == true)
 			{
-			  sensor = arg.Dictionary.Text("dev2_sId_757") + " / " + arg.Variables.GetVariable("CbThreshold", InstanceVariables.BlockType.CB, i).ValueStr;
+			  sensor = arg.Dictionary.Text("dev2_sId_757") + " / " + arg.Variables.GetVariable("CbThreshold", "CB", i).ValueStr;
 			  // sel is read but not used.
-			  int sel = arg.Variables.GetVariable("CbValueSel", InstanceVariables.BlockType.CB, i).ValueInt;
-			  sensor = sensor + " " + units.Unit(arg.Variables.GetVariable("CbValueUnit", InstanceVariables.BlockType.CB, i).ValueInt);
-			  if(arg.Variables.GetVariable("FbTag", InstanceVariables.BlockType.FB, i) != null)
-				sensor = sensor + " / " + arg.Dictionary.Text("6123") + " " + i.ToString() + ": " + arg.Variables.GetVariable("FbTag", InstanceVariables.BlockType.FB, i).ValueStr;
+			  int sel = arg.Variables.GetVariable("CbValueSel", "CB", i).ValueInt;
+			  sensor = sensor + " " + units.Unit(arg.Variables.GetVariable("CbValueUnit", "CB", i).ValueInt);
+			  if(arg.Variables.GetVariable("FbTag", "FB", i) != null)
+				sensor = sensor + " / " + arg.Dictionary.Text("6123") + " " + i.ToString() + ": " + arg.Variables.GetVariable("FbTag", "FB", i).ValueStr;
 			  // The first assigned point carries the label and later points are indented under it;
 			  // first also tells the lines below whether any point was listed.
 			  if(first)
@@ -1104,7 +1104,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			  int thrIndex = functionsP2.AccuStateVisAvailable(arg);
 			  if(thrIndex != 0)
 			  {
-				sensor = arg.Dictionary.Text("Dev3_sId_171026_075056") + " " + arg.Variables.GetVariable("MbThreshold", InstanceVariables.BlockType.MB, thrIndex).ValueInt.ToString() + "%";
+				sensor = arg.Dictionary.Text("Dev3_sId_171026_075056") + " " + arg.Variables.GetVariable("MbThreshold", "MB", thrIndex).ValueInt.ToString() + "%";
 				// The battery line does not clear first, so the interval line below still depends
 				// only on the CB points listed.
 				if(first)
@@ -1120,7 +1120,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		  {
 			// The interval is stored in seconds and shown in whole minutes by integer division,
 			// for example 330 s gives 5 min.
-			int minutes = arg.Variables.GetVariable("MbMinTimeIntervall", InstanceVariables.BlockType.MB, restartBlock).ValueInt/60;
+			int minutes = arg.Variables.GetVariable("MbMinTimeIntervall", "MB", restartBlock).ValueInt/60;
 			sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("dev2_sId_746") + twoTabs + minutes.ToString() + " min" + lineFeed, "600;3000");
 		  }
 		  sec = rtBox1.Add(lineFeed, "");
@@ -1142,7 +1142,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 		// This switch fills sensor with the transport and unit with the content type; unit stays
 		// "" for types that only need one line.
-		switch(arg.Variables.GetVariable("MbFileType", InstanceVariables.BlockType.MB, restartBlock).ValueInt)
+		switch(arg.Variables.GetVariable("MbFileType", "MB", restartBlock).ValueInt)
 		{
 		  case 0:
 		  case 1:
@@ -1250,22 +1250,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		int firstMstForAttachementsIndex = 0;
 		int restartBlockFromMb = 0;
 		// The same file type chooses how the assigned measuring points or modems are listed.
-		switch(arg.Variables.GetVariable("MbFileType", InstanceVariables.BlockType.MB, restartBlock).ValueInt)
+		switch(arg.Variables.GetVariable("MbFileType", "MB", restartBlock).ValueInt)
 		{
 		  case 20:
 		  case 21:
 		  case 22:
 		  case 23:
 		  case 24:
-			ByteArray pbAssignment = new ByteArray(arg.Variables.GetVariable("MbPbAssignment", InstanceVariables.BlockType.MB, restartBlock).ValueStr);
+			ByteArray pbAssignment = new ByteArray(arg.Variables.GetVariable("MbPbAssignment", "MB", restartBlock).ValueStr);
 			firstMstForAttachementsIndex = 0;
 			// Trend blocks are counted from 0 here, so bit i of the PB assignment matches TB block
 			// i, while the label shows i+1.
 			for(int i = 0; i < arg.Variables.GetVariable("MaxTbCount").ValueInt; ++i)
 			{
-			  if(arg.Variables.GetVariable("TrendActive", InstanceVariables.BlockType.TB, i).ValueInt == 1)
+			  if(arg.Variables.GetVariable("TrendActive", "TB", i).ValueInt == 1)
 			  {
-				restartBlockFromMb = arg.Variables.GetVariable("TrendSourceBlock", InstanceVariables.BlockType.TB, i).ValueInt;
+				restartBlockFromMb = arg.Variables.GetVariable("TrendSourceBlock", "TB", i).ValueInt;
 				// A trend with no source block (0 or below) is skipped, even when it is active and
 				// assigned.
 				if(restartBlockFromMb > 0)
@@ -1281,12 +1281,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					  // as an index.
 					  if(firstMstForAttachementsIndex == 0)
 					  {
-						unit = arg.Dictionary.Text("4363") + " " + (i + 1).ToString() + "\t(" + arg.Variables.GetVariable("FbTag", InstanceVariables.BlockType.FB, restartBlockFromMb).ValueStr + ")";
+						unit = arg.Dictionary.Text("4363") + " " + (i + 1).ToString() + "\t(" + arg.Variables.GetVariable("FbTag", "FB", restartBlockFromMb).ValueStr + ")";
 						sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("4363") + twoTabs + unit + lineFeed, "600;3000;5000");
 					  }
 					  else
 					  {
-						unit = arg.Dictionary.Text("4363") + " " + (i + 1).ToString() + "\t(" + arg.Variables.GetVariable("FbTag", InstanceVariables.BlockType.FB, restartBlockFromMb).ValueStr + ")";
+						unit = arg.Dictionary.Text("4363") + " " + (i + 1).ToString() + "\t(" + arg.Variables.GetVariable("FbTag", "FB", restartBlockFromMb).ValueStr + ")";
 						sec = rtBox1.Add(twoTabs + twoTabs + unit + lineFeed, "600;3000;5000");
 					  }
 					  firstMstForAttachementsIndex++;
@@ -1313,7 +1313,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		  case 242:
 			if(functions.IsPlicsMobile2(arg))
 			{
-			  ByteArray pbAssignmentp2 = new ByteArray(arg.Variables.GetVariable("MbPbAssignment", InstanceVariables.BlockType.MB, restartBlock).ValueStr);
+			  ByteArray pbAssignmentp2 = new ByteArray(arg.Variables.GetVariable("MbPbAssignment", "MB", restartBlock).ValueStr);
 			  bool first = true;
 			  // i holds MaxMstCount and j runs from 1, so assignment bit j-1 belongs to measuring
 			  // point j.
@@ -1350,7 +1350,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		  case 11:
 			if(functions.IsPlicsMobile(arg))
 			{
-			  ByteArray pbAssignmentM = new ByteArray(arg.Variables.GetVariable("MbPbAssignment", InstanceVariables.BlockType.MB, restartBlock).ValueStr);
+			  ByteArray pbAssignmentM = new ByteArray(arg.Variables.GetVariable("MbPbAssignment", "MB", restartBlock).ValueStr);
 			  // The four modem entries follow assignment bits 0 to 3 in this order.
 			  string[] plicsmobileModems = new string[4]{arg.Dictionary.Text("3102"), arg.Dictionary.Text("3113"), arg.Dictionary.Text("3804"), arg.Dictionary.Text("10")};
 			  sec = rtBox1.Add(lineFeed, "");
@@ -1372,7 +1372,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			}
 			else if(functions.IsPlicsMobile2(arg))
 			{
-			  ByteArray pbAssignmentp2 = new ByteArray(arg.Variables.GetVariable("MbPbAssignment", InstanceVariables.BlockType.MB, restartBlock).ValueStr);
+			  ByteArray pbAssignmentp2 = new ByteArray(arg.Variables.GetVariable("MbPbAssignment", "MB", restartBlock).ValueStr);
 			  bool first = true;
 			  for(int i = arg.Variables.GetVariable("MaxMstCount").ValueInt, j = 1; j <= i; j++)
 			  {
@@ -1395,7 +1395,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			}
 			else
 			{
-			  ByteArray pbAssignmentList = new ByteArray(arg.Variables.GetVariable("MbPbAssignment", InstanceVariables.BlockType.MB, restartBlock).ValueStr);
+			  ByteArray pbAssignmentList = new ByteArray(arg.Variables.GetVariable("MbPbAssignment", "MB", restartBlock).ValueStr);
 			  unit = "";
 			  for(int i = 1; i <= arg.Variables.GetVariable("MaxPbCount").ValueInt; ++i)
 			  {
@@ -1403,16 +1403,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				{
 				  string strPb = arg.Dictionary.Text("4351", i.ToString());
 				  // A PB without a PbSourceBlock variable is listed without a tag.
-				  if(arg.Variables.GetVariable("PbSourceBlock", InstanceVariables.BlockType.PB, i) != null)
+				  if(arg.Variables.GetVariable("PbSourceBlock", "PB", i) != null)
 				  {
-					InstanceVariable pbSourceBlock = arg.Variables.GetVariable("PbSourceBlock", InstanceVariables.BlockType.PB, i);
+					InstanceVariable pbSourceBlock = arg.Variables.GetVariable("PbSourceBlock", "PB", i);
 
-					int itemNoFromBlockNo = functions.ItemNoFromBlockNo(pbSourceBlock.ValueInt, InstanceVariables.BlockType.FB, arg.Context.DeviceTypeId);
+					int itemNoFromBlockNo = functions.ItemNoFromBlockNo(pbSourceBlock.ValueInt, "FB", arg.Context.DeviceTypeId);
 					// The check uses the item number, but the tag is read with the raw block
 					// number; both must exist for the line to work.
-					if(arg.Variables.GetVariable("FbTag", InstanceVariables.BlockType.FB, itemNoFromBlockNo) != null)
+					if(arg.Variables.GetVariable("FbTag", "FB", itemNoFromBlockNo) != null)
 					{
-					  strPb = strPb + "\t" + "(" + arg.Variables.GetVariable("FbTag", InstanceVariables.BlockType.FB, pbSourceBlock.ValueInt).ValueStr + ")";
+					  strPb = strPb + "\t" + "(" + arg.Variables.GetVariable("FbTag", "FB", pbSourceBlock.ValueInt).ValueStr + ")";
 					}
 				  }
 
@@ -1444,7 +1444,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		{
 		  if(!functions.IsPlicsMobile2(arg))
 		  {
-			if(arg.Variables.GetVariable("MbFileType", InstanceVariables.BlockType.MB, restartBlock).ValueInt != 13)
+			if(arg.Variables.GetVariable("MbFileType", "MB", restartBlock).ValueInt != 13)
 			{
 			  sec = rtBox1.Add(lineFeed, "");
 			  // One more is counted for every three assigned PBs, starting at 1, for example 0 to
@@ -1459,11 +1459,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		{
 		  //Anhang
 		  sec = rtBox1.Add(lineFeed, "");
-		  unit = functions.GetMbFileTypeText(arg.Variables.GetVariable("MbFileType", InstanceVariables.BlockType.MB, restartBlock).ValueInt, arg);
+		  unit = functions.GetMbFileTypeText(arg.Variables.GetVariable("MbFileType", "MB", restartBlock).ValueInt, arg);
 
 		  // Types 9, 11, 13 and 20 show only the attachment text; the CSV types also show the
 		  // decimal and field separators and the status option.
-		  switch(arg.Variables.GetVariable("MbFileType", InstanceVariables.BlockType.MB, restartBlock).ValueInt)
+		  switch(arg.Variables.GetVariable("MbFileType", "MB", restartBlock).ValueInt)
 		  {
 		  case 9:
 		  case 11:
@@ -1486,24 +1486,24 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		  case 24:
 			sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6318") + twoTabs + unit + lineFeed, "600;3000");
 			// This second GetMbFileTypeText result is replaced before it is used.
-			unit = functions.GetMbFileTypeText(arg.Variables.GetVariable("MbFileType", InstanceVariables.BlockType.MB, restartBlock).ValueInt, arg);
-			sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6321") + " \"" + arg.Variables.GetVariable("MbSeparatorDp", InstanceVariables.BlockType.MB, restartBlock).ValueStr + "\"" + lineFeed, "4000");
+			unit = functions.GetMbFileTypeText(arg.Variables.GetVariable("MbFileType", "MB", restartBlock).ValueInt, arg);
+			sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6321") + " \"" + arg.Variables.GetVariable("MbSeparatorDp", "MB", restartBlock).ValueStr + "\"" + lineFeed, "4000");
 
 			// A tab field separator is shown as the word TAB because the character itself would
 			// not be visible in the summary.
-			if(arg.Variables.GetVariable("MbSeparatorField", InstanceVariables.BlockType.MB, restartBlock).ValueStr == "\t")
+			if(arg.Variables.GetVariable("MbSeparatorField", "MB", restartBlock).ValueStr == "\t")
 			{
 			  unit = " \"TAB\"";
 			}
 			else
 			{
-			  unit = " \"" + arg.Variables.GetVariable("MbSeparatorField", InstanceVariables.BlockType.MB, restartBlock).ValueStr + "\"";
+			  unit = " \"" + arg.Variables.GetVariable("MbSeparatorField", "MB", restartBlock).ValueStr + "\"";
 			}
 			sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6322") + unit + lineFeed + lineFeed, "4000");
 
 			// The status line shows whether the file type offers the status option, not a stored
 			// user setting.
-			if(functions.MbFileTypeHasStatusOption(arg.Variables.GetVariable("MbFileType", InstanceVariables.BlockType.MB, restartBlock).ValueInt) == true)
+			if(functions.MbFileTypeHasStatusOption(arg.Variables.GetVariable("MbFileType", "MB", restartBlock).ValueInt) == true)
 			{
 			  unit = arg.Dictionary.Text("1");//"Ja"; 
 			}
@@ -1559,14 +1559,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 	  string twoTabs = "\t";
 	  string lineFeed = "\n";
 	  int i = arg.BlockNo;
-	  int msselekt = arg.Variables.GetVariable("TrendSourceBlock", InstanceVariables.BlockType.TB, i).ValueInt;
+	  int msselekt = arg.Variables.GetVariable("TrendSourceBlock", "TB", i).ValueInt;
 	  
-	  string unit = DtmMethodsBase.UnitString(arg.Variables.GetVariable("TrendValueUnit", InstanceVariables.BlockType.TB, i).ValueInt, "VVO2");
+	  string unit = DtmMethodsBase.UnitString(arg.Variables.GetVariable("TrendValueUnit", "TB", i).ValueInt, "VVO2");
 	  string sensor;
 	  // One format from TrendValueFormat is used for the trigger difference and for the start and
 	  // stop thresholds.
 	  int format = functions.TrendValueFormat(arg);
-	  string mindif = functions.GetFormatedValue(arg.Variables.GetVariable("TrendTriggerDifference", InstanceVariables.BlockType.TB, i).ValueDbl, format);
+	  string mindif = functions.GetFormatedValue(arg.Variables.GetVariable("TrendTriggerDifference", "TB", i).ValueDbl, format);
 
 	  string bezugString = "";
 	  //Event
@@ -1577,12 +1577,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 	  if(msselekt > 0)
 	  {
 		sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6123") + twoTabs 
-		  + arg.Variables.GetVariable("FbTag", InstanceVariables.BlockType.FB, msselekt).ValueStr 
+		  + arg.Variables.GetVariable("FbTag", "FB", msselekt).ValueStr 
 		  + " (" + MetScanPrMethods.MstLabelText(msselekt, arg.Context, arg.Dictionary) + ")" 
 		  + lineFeed, "600;3000");
 	  }
 
-	  sensor = functions.MeasValueTypeText(arg.Variables.GetVariable("TrendValueSel", InstanceVariables.BlockType.TB, i).ValueInt, arg.Dictionary);
+	  sensor = functions.MeasValueTypeText(arg.Variables.GetVariable("TrendValueSel", "TB", i).ValueInt, arg.Dictionary);
 
 	  sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("38") + twoTabs + sensor + lineFeed , "600;3000"); 
 	  rtBox1.Add(lineFeed, "");
@@ -1592,15 +1592,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 	  sec.Bold = true;
 
 	  // The trigger difference text is value plus unit, and it is shown only for modes 1 and 2.
-	  bezugString = mindif + " " + DtmMethodsBase.UnitString(arg.Variables.GetVariable("TrendValueUnit", InstanceVariables.BlockType.TB, i).ValueInt, "VVO2");
+	  bezugString = mindif + " " + DtmMethodsBase.UnitString(arg.Variables.GetVariable("TrendValueUnit", "TB", i).ValueInt, "VVO2");
 
 	  string bezugString1 ="";
 	  // Mode 0 is time-triggered, 1 is signal-triggered and 2 is combined; any other value leaves
 	  // the interval text as the measured value text and the difference empty.
-	  switch(arg.Variables.GetVariable("TrendModeSel", InstanceVariables.BlockType.TB, i).ValueInt)
+	  switch(arg.Variables.GetVariable("TrendModeSel", "TB", i).ValueInt)
 	  {
 		case 0:// zeitgetriggert
-		  sensor = functions.TrendRasterText(arg.Variables.GetVariable("TrendSamplerateSel", InstanceVariables.BlockType.TB, i).ValueDbl);
+		  sensor = functions.TrendRasterText(arg.Variables.GetVariable("TrendSamplerateSel", "TB", i).ValueDbl);
 		  bezugString1 = arg.Dictionary.Text("2245");//keiner
 		  break;
 		case 1: //signalgetriggert
@@ -1608,7 +1608,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		  bezugString1 = bezugString;
 		  break;
 		case 2://kombiniert
-		  sensor = functions.TrendRasterText(arg.Variables.GetVariable("TrendSamplerateSel", InstanceVariables.BlockType.TB, i).ValueDbl);
+		  sensor = functions.TrendRasterText(arg.Variables.GetVariable("TrendSamplerateSel", "TB", i).ValueDbl);
 		  bezugString1 = bezugString ;
 		  break;
 	  }
@@ -1617,17 +1617,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 	  sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("3856") + twoTabs + bezugString1 + lineFeed + lineFeed, "600;3000"); 
 
 	  sensor = functions.TriggerCondition_Value_Unit(arg, "TrendStartConditionEnabled", 
-		"TrendStartConditionSel", "TrendStartConditionThreshold", unit, InstanceVariables.BlockType.TB, i, format);
+		"TrendStartConditionSel", "TrendStartConditionThreshold", unit, "TB", i, format);
 
 	  sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("3858") + twoTabs + sensor + lineFeed, "600;3000"); 
 
 	  sensor = functions.TriggerCondition_Value_Unit(arg, "TrendStopConditionEnabled", 
-		"TrendStopConditionSel", "TrendStopConditionThreshold", unit, InstanceVariables.BlockType.TB, i, format);
+		"TrendStopConditionSel", "TrendStopConditionThreshold", unit, "TB", i, format);
 
 	  sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("3859") + twoTabs + sensor + lineFeed + lineFeed, "600;3000"); 
 
 	  // Stop-if-full is shown as the start-and-stop text when 1, and as none otherwise.
-	  if(arg.Variables.GetVariable("TrendStopIfFull", InstanceVariables.BlockType.TB, i).ValueInt == 1)
+	  if(arg.Variables.GetVariable("TrendStopIfFull", "TB", i).ValueInt == 1)
 	  {
 		sensor = arg.Dictionary.Text("5253");//"Start und Stop";
 	  }
@@ -1699,10 +1699,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		sec.Bold = true;
 		sec.FontSize = 11.25f;
 
-		int blockNr = arg.Variables.GetVariable("FbSourceBlock", InstanceVariables.BlockType.FB, type).ValueInt;
+		int blockNr = arg.Variables.GetVariable("FbSourceBlock", "FB", type).ValueInt;
 		// blockNoAB is not used here.
-		int blockNoAB = functions.BlockNoFromItemNo(type, InstanceVariables.BlockType.AB, "dis", arg.Context.DeviceTypeId);
-		sec = rtBox1.Add(tabs + arg.Dictionary.Text("6055") + twoTabs + arg.Variables.GetVariable("FbTag", InstanceVariables.BlockType.FB, type).ValueStr + lineFeed, tabSetting);//name from eb
+		int blockNoAB = functions.BlockNoFromItemNo(type, "AB", "dis", arg.Context.DeviceTypeId);
+		sec = rtBox1.Add(tabs + arg.Dictionary.Text("6055") + twoTabs + arg.Variables.GetVariable("FbTag", "FB", type).ValueStr + lineFeed, tabSetting);//name from eb
 		rtBox1.Add(lineFeed, "");	
 		//
 		// sensors
@@ -1711,10 +1711,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		sec.Bold = true;
 		// Sensor type 10 is shown through the value selection label from EbValueList instead of
 		// the sensor type text.
-		if(arg.Variables.GetVariable("EbSensorTypeSel", InstanceVariables.BlockType.EB, blockNr).ValueInt == 10)//customer
+		if(arg.Variables.GetVariable("EbSensorTypeSel", "EB", blockNr).ValueInt == 10)//customer
 		{
 		  SelectionList range = functions.EbValueList(arg);
-		  int selek = arg.Variables.GetVariable("EbValueSel", InstanceVariables.BlockType.EB, blockNr).ValueInt;
+		  int selek = arg.Variables.GetVariable("EbValueSel", "EB", blockNr).ValueInt;
 		  // The selection is looked up by its number as a string; a value not in the list fails
 		  // when Label is read.
 		  SelctionListItem item = range.Items[selek.ToString()];
@@ -1730,9 +1730,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		  }
 
 		}
-		if(arg.Variables.GetVariable("EbType", InstanceVariables.BlockType.EB, blockNr).ValueInt == 4) //Hart Device
+		if(arg.Variables.GetVariable("EbType", "EB", blockNr).ValueInt == 4) //Hart Device
 		{
-		  sec = rtBox1.Add(tabs + arg.Dictionary.Text("40") + twoTabs + arg.Variables.GetVariable("EbSensorAddress", InstanceVariables.BlockType.EB, blockNr).ValueStr + lineFeed, tabSetting);
+		  sec = rtBox1.Add(tabs + arg.Dictionary.Text("40") + twoTabs + arg.Variables.GetVariable("EbSensorAddress", "EB", blockNr).ValueStr + lineFeed, tabSetting);
 		}
 		rtBox1.Add(lineFeed, "");	
 
@@ -1757,11 +1757,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		sec.FontSize = 11.25f;
 		for (int i = 1; i <= arg.Variables.GetVariable("MaxRelaisCount").ValueInt; ++i)
 		{
-		  int blockNoRelais = functions.BlockNoFromItemNo(i, InstanceVariables.BlockType.AB, "relais", arg.Context.DeviceTypeId);
+		  int blockNoRelais = functions.BlockNoFromItemNo(i, "AB", "relais", arg.Context.DeviceTypeId);
 
 		  // Only relays that BlockArrayNodeFilter accepts are shown; a relay that is filtered out
 		  // adds nothing.
-		  if(functions.BlockArrayNodeFilter(blockNoRelais, InstanceVariables.BlockType.AB, "relais", 
+		  if(functions.BlockArrayNodeFilter(blockNoRelais, "AB", "relais", 
 			arg.Variables, 1, arg.Context) == true)
 		  {
 			//
@@ -1790,7 +1790,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		{
 		  // The WEB-VV event uses the MB block that the navigator keeps for it.
 		  int blockNo = gui.WebVVMb;
-		  int mbType = arg.Variables.GetVariable("MbType", InstanceVariables.BlockType.MB, blockNo).ValueInt;
+		  int mbType = arg.Variables.GetVariable("MbType", "MB", blockNo).ValueInt;
 		  sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("dev1_sId_128") + lineFeed, tabSetting); //"WebVV-Event-Logbuch"
 		  sec.Bold = true;
 
@@ -1816,7 +1816,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		  sec.Bold = true;
 		  // Types not listed keep the unit from the time-model text above, or "" if there was
 		  // none.
-		  switch(arg.Variables.GetVariable("MbFileType", InstanceVariables.BlockType.MB, blockNo).ValueInt)
+		  switch(arg.Variables.GetVariable("MbFileType", "MB", blockNo).ValueInt)
 		  {
 		  case 40:
 			unit = arg.Dictionary.Text("Dev2_sId_170421_131539"); //"PLICScom BIN";
@@ -1872,7 +1872,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			sec.Bold = true;
 
 			sec = rtBox1.Add(lineFeed, "");
-			sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6055") + twoTabs + arg.Variables.GetVariable("FbTag", InstanceVariables.BlockType.FB, fb).ValueStr + lineFeed, "600;4000");
+			sec = rtBox1.Add(twoTabs + arg.Dictionary.Text("6055") + twoTabs + arg.Variables.GetVariable("FbTag", "FB", fb).ValueStr + lineFeed, "600;4000");
 			sec = rtBox1.Add(tabs + arg.Dictionary.Text("40") + twoTabs + functions.GetEbSensorAddress(arg, fb).ToString()+ lineFeed, "600;4000");
 
 			sec = rtBox1.Add(lineFeed, "");
@@ -1885,7 +1885,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				int[] seleks = new int[]{0, 1, 2, 3, 7, 4, 5, 6 };
 				for(int j=0; j<seleks.Length; j++)
 				{
-					if(arg.Variables.GetVariable("EbValueSel_" + seleks[j].ToString(), InstanceVariables.BlockType.EB, ebnr).ValueInt == 255)
+					if(arg.Variables.GetVariable("EbValueSel_" + seleks[j].ToString(), "EB", ebnr).ValueInt == 255)
 						continue;
 					sec = rtBox1.Add(tabs + arg.Dictionary.Text(functions.EbValueTextId(seleks[j])) + lineFeed, "4000");
 			}

@@ -273,7 +273,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					// has another mode, has a source block other than 1, or has no
 					// AbPumpMonitoringActive variable. Rebuilding comes first because the
 					// variables written below must exist in the new block definition.
-					if (!((type == (int)MetDefinitions.AssTypes.Relais) &&
+					if (!((type == (int)BlockDefAB.AbTypes.RelaisStd) &&
 						(arg.Variables.GetVariable ("AbRelaisModeSel", "AB", iBlk).ValueInt == mode) &&
 						(arg.Variables.GetVariable ("AbSourceBlock", "AB", iBlk).ValueInt == 1)) ||
 						(arg.Variables.GetVariable ("AbPumpMonitoringActive", "AB", iBlk) == null)) {
@@ -330,10 +330,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					// An unchecked relay is released only when its mode is one of the pump modes;
 					// relays used for other functions keep their settings. The released relay goes
 					// back to mode 1 for both the mode and the local mode.
-					if ((arg.Variables.GetVariable ("AbRelaisModeSel", "AB", iBlk).ValueInt == (int)MetDefinitions.RelaisModes.PumpA) ||
-						(arg.Variables.GetVariable ("AbRelaisModeSel", "AB", iBlk).ValueInt == (int)MetDefinitions.RelaisModes.PumpB) ||
-						(arg.Variables.GetVariable ("AbRelaisModeSel", "AB", iBlk).ValueInt == (int)MetDefinitions.RelaisModes.PrimaryPumpA) ||
-						(arg.Variables.GetVariable ("AbRelaisModeSel", "AB", iBlk).ValueInt == (int)MetDefinitions.RelaisModes.PrimaryPumpB)) {
+					if ((arg.Variables.GetVariable ("AbRelaisModeSel", "AB", iBlk).ValueInt == (int)BlockDefAB.RelaisOutputModes.PumpSt1) ||
+						(arg.Variables.GetVariable ("AbRelaisModeSel", "AB", iBlk).ValueInt == (int)BlockDefAB.RelaisOutputModes.PumpSt2) ||
+						(arg.Variables.GetVariable ("AbRelaisModeSel", "AB", iBlk).ValueInt == (int)BlockDefAB.RelaisOutputModes.PumpSt3) ||
+						(arg.Variables.GetVariable ("AbRelaisModeSel", "AB", iBlk).ValueInt == (int)BlockDefAB.RelaisOutputModes.PumpSt4)) {
 						int modeDefault = 1;
 						arg.Variables.GetVariable ("AbRelaisModeSel", "AB", iBlk).ValueInt = modeDefault;
 						arg.Variables.GetVariable ("AbRelaisModeLocalSel", "AB", iBlk).ValueInt = modeDefault;
@@ -357,7 +357,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			this.sgCheckboxWeather.Label = arg.Dictionary.Text ("Roland_sId_150615_111533");
 			this.sgDropdownWeatherList.Label = arg.Dictionary.Text ("Roland_sId_150615_112801");
 
-			int modeNo = (int)MetDefinitions.RelaisModes.PumpA;
+			int modeNo = (int)BlockDefAB.RelaisOutputModes.PumpSt1;
 
 			abs = MetAssistentFunctions.PumpRelaisAbList (arg);
 			if (abs.Length != 0) {
@@ -385,11 +385,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				// A relay counts as a pump relay only when its type is relay, its mode is one of
 				// the four pump modes and its source block is 1; this is the same test
 				// ValidatePage uses when it decides whether to rebuild.
-				if (type.ValueInt == (int)MetDefinitions.AssTypes.Relais) {
-					if (((arg.Variables.GetVariable ("AbRelaisModeSel", "AB", abNo).ValueInt == (int)MetDefinitions.RelaisModes.PumpA) ||
-						(arg.Variables.GetVariable ("AbRelaisModeSel", "AB", abNo).ValueInt == (int)MetDefinitions.RelaisModes.PumpB) ||
-						(arg.Variables.GetVariable ("AbRelaisModeSel", "AB", abNo).ValueInt == (int)MetDefinitions.RelaisModes.PrimaryPumpA) ||
-						(arg.Variables.GetVariable ("AbRelaisModeSel", "AB", abNo).ValueInt == (int)MetDefinitions.RelaisModes.PrimaryPumpB)) &&
+				if (type.ValueInt == (int)BlockDefAB.AbTypes.RelaisStd) {
+					if (((arg.Variables.GetVariable ("AbRelaisModeSel", "AB", abNo).ValueInt == (int)BlockDefAB.RelaisOutputModes.PumpSt1) ||
+						(arg.Variables.GetVariable ("AbRelaisModeSel", "AB", abNo).ValueInt == (int)BlockDefAB.RelaisOutputModes.PumpSt2) ||
+						(arg.Variables.GetVariable ("AbRelaisModeSel", "AB", abNo).ValueInt == (int)BlockDefAB.RelaisOutputModes.PumpSt3) ||
+						(arg.Variables.GetVariable ("AbRelaisModeSel", "AB", abNo).ValueInt == (int)BlockDefAB.RelaisOutputModes.PumpSt4)) &&
 						(arg.Variables.GetVariable ("AbSourceBlock", "AB", abNo).ValueInt == 1)) {
 						check[i].Checked = true;
 					} else {
@@ -410,8 +410,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				// The weather checkbox and dropdown are filled only from a relay in a B pump mode
 				// that has weather active; if several match, the last one found wins.
 				for (int i = 0; i < abs.Length; i++) {
-					if ((arg.Variables.GetVariable ("AbRelaisModeSel", "AB", abs[i]).ValueInt == (int)MetDefinitions.RelaisModes.PumpB) ||
-						(arg.Variables.GetVariable ("AbRelaisModeSel", "AB", abs[i]).ValueInt == (int)MetDefinitions.RelaisModes.PrimaryPumpB)) {
+					if ((arg.Variables.GetVariable ("AbRelaisModeSel", "AB", abs[i]).ValueInt == (int)BlockDefAB.RelaisOutputModes.PumpSt2) ||
+						(arg.Variables.GetVariable ("AbRelaisModeSel", "AB", abs[i]).ValueInt == (int)BlockDefAB.RelaisOutputModes.PumpSt4)) {
 						if (arg.Variables.GetVariable ("AbPumpWeatherActive", "AB", abs[i]).ValueInt == 1) {
 							sgCheckboxWeather.CurrentValue = true;
 							int itemId = met.ItemNoFromBlockNo (abs[i], "AB",arg.Context.DeviceTypeId);
@@ -430,18 +430,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		{
 			SelectionList selList = new SelectionList ();
       if (arg.Context.DeviceTypeId == "160391" || arg.Context.DeviceTypeId == "161391") {
-        selList.Items.Add (new SelctionListItem ((int)MetDefinitions.RelaisModes.PumpA, arg.Dictionary.Text ("roland_sId_510", "1")));
-        selList.Items.Add (new SelctionListItem ((int)MetDefinitions.RelaisModes.PumpB, arg.Dictionary.Text ("roland_sId_510", "2")));
+        selList.Items.Add (new SelctionListItem ((int)BlockDefAB.RelaisOutputModes.PumpSt1, arg.Dictionary.Text ("roland_sId_510", "1")));
+        selList.Items.Add (new SelctionListItem ((int)BlockDefAB.RelaisOutputModes.PumpSt2, arg.Dictionary.Text ("roland_sId_510", "2")));
         MetScanPrMethods met = new MetScanPrMethods ();
         // The primary pump modes are offered only when the device is compatible with version "O";
         // otherwise only PumpA and PumpB can be chosen.
         if( met.IsCompatibleVersion("O", arg.Variables) ) {
-          selList.Items.Add (new SelctionListItem((int)MetDefinitions.RelaisModes.PrimaryPumpA, arg.Dictionary.Text("roland_sId_511", "3") ));
-          selList.Items.Add (new SelctionListItem((int)MetDefinitions.RelaisModes.PrimaryPumpB, arg.Dictionary.Text("roland_sId_511", "4") ));
+          selList.Items.Add (new SelctionListItem((int)BlockDefAB.RelaisOutputModes.PumpSt3, arg.Dictionary.Text("roland_sId_511", "3") ));
+          selList.Items.Add (new SelctionListItem((int)BlockDefAB.RelaisOutputModes.PumpSt4, arg.Dictionary.Text("roland_sId_511", "4") ));
         }
       } else {
-        selList.Items.Add (new SelctionListItem ((int)MetDefinitions.RelaisModes.PumpA, arg.Dictionary.Text ("6406") + " 1"));
-        selList.Items.Add (new SelctionListItem ((int)MetDefinitions.RelaisModes.PumpB, arg.Dictionary.Text ("6406") + " 2"));
+        selList.Items.Add (new SelctionListItem ((int)BlockDefAB.RelaisOutputModes.PumpSt1, arg.Dictionary.Text ("6406") + " 1"));
+        selList.Items.Add (new SelctionListItem ((int)BlockDefAB.RelaisOutputModes.PumpSt2, arg.Dictionary.Text ("6406") + " 2"));
       }
 			return selList;
 		}
@@ -545,8 +545,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					// Weather operation is offered only in the two B modes. Any other mode clears
 					// the checkbox as well, so switching away from B leaves no weather selection
 					// behind that ValidatePage could write.
-					if ((mode == (int)MetDefinitions.RelaisModes.PumpB) ||
-						(mode == (int)MetDefinitions.RelaisModes.PrimaryPumpB)) {
+					if ((mode == (int)BlockDefAB.RelaisOutputModes.PumpSt2) ||
+						(mode == (int)BlockDefAB.RelaisOutputModes.PumpSt4)) {
 						sgCheckboxWeather.Visible = true;
 						if (sgCheckboxWeather.CurrentValue) {
 							sgDropdownWeatherList.Visible = true;
@@ -585,16 +585,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				filename = "Pages\\PgMET_Pump_Weather.png";
 			} else {
 				switch (sgMode.CurrentValueId) {
-					case (int)MetDefinitions.RelaisModes.PumpA:
+					case (int)BlockDefAB.RelaisOutputModes.PumpSt1:
 						filename = "Pages\\PgMET6xx_REL_Pump1a.png";
 						break;
-					case (int)MetDefinitions.RelaisModes.PumpB:
+					case (int)BlockDefAB.RelaisOutputModes.PumpSt2:
 						filename = "Pages\\PgMET6xx_REL_Pump2a.png";
 						break;
-					case (int)MetDefinitions.RelaisModes.PrimaryPumpA:
+					case (int)BlockDefAB.RelaisOutputModes.PumpSt3:
 						filename = "Pages\\PgMET6xx_REL_Pump1a.png";
 						break;
-					case (int)MetDefinitions.RelaisModes.PrimaryPumpB:
+					case (int)BlockDefAB.RelaisOutputModes.PumpSt4:
 						filename = "Pages\\PgMET6xx_REL_Pump2a.png";
 						break;
 				}

@@ -21,7 +21,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 	/// <summary>
 	/// Summary description for TrendModus.
 	/// </summary>
-	public class TrendModus : ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.AssistentPageBase
+	public class TrendModus : ZALVAREN.EddDtmSuite.Runtime.GUI.AssistentPageBase
 	{
 		/// <summary>
 		/// Number of the TB block this page edits. It is set from the wizard step in initPage, so

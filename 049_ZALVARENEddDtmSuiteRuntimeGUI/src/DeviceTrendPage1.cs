@@ -13,7 +13,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
   /// First wizard page. It picks which measured value the trend records and whether temperature is
   /// recorded too.
   /// </summary>
-  public class DeviceTrendPage1 : ZALVAREN.EddDtmSuite.Runtime.GUI.Util.AssistentPageBase {
+  public class DeviceTrendPage1 : ZALVAREN.EddDtmSuite.Runtime.GUI.AssistentPageBase {
     internal static int marginLeft = 30;
 
     private bool tempVisible = false;

@@ -13,7 +13,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
   /// Second wizard page. It sets a sampling interval, a change-threshold trigger, or both, and
   /// stores the combination in TrendModeSel.
   /// </summary>
-  public class DeviceTrendPage2 : ZALVAREN.EddDtmSuite.Runtime.GUI.Util.AssistentPageBase {
+  public class DeviceTrendPage2 : ZALVAREN.EddDtmSuite.Runtime.GUI.AssistentPageBase {
 
     private bool initFlag;
 

@@ -13,7 +13,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
   /// Third wizard page. It sets optional start and stop threshold conditions and whether recording
   /// stops when memory is full.
   /// </summary>
-  public class DeviceTrendPage3 : ZALVAREN.EddDtmSuite.Runtime.GUI.Util.AssistentPageBase {
+  public class DeviceTrendPage3 : ZALVAREN.EddDtmSuite.Runtime.GUI.AssistentPageBase {
 
     private System.Windows.Forms.CheckBox checkStart;
     private System.Windows.Forms.CheckBox checkStop;

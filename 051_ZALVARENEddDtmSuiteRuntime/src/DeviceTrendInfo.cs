@@ -272,13 +272,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			// The sub device type string is parsed again in each helper; all of them must read the
 			// same string for the branches to agree.
 			ZalvarenSubDeviceId subDevice = new ZalvarenSubDeviceId(SubDeviceType);
-			if (subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.MET) {
+			if (subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Met6xx) {
 				curveName = GetCurvesNameMET();
 			} else if (subDevice.IsHartDevice() || subDevice.IsSVersion()) {
 				curveName = GetCurvesNameHart(SubDeviceType);
-			} else if (subDevice.BusType == ZalvarenSubDeviceId.BusTypes.Profibus) {
+			} else if (subDevice.BusType == ZalvarenSubDeviceId.BusTypes.pb) {
                 curveName = GetCurvesNamePb(SubDeviceType);
-            } else if (subDevice.BusType == ZalvarenSubDeviceId.BusTypes.Foundation) {
+            } else if (subDevice.BusType == ZalvarenSubDeviceId.BusTypes.ff) {
                 curveName = GetCurvesNameFf(SubDeviceType);
             }
 			return curveName;
@@ -303,9 +303,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							curveName = "128";
 						} else {
 							switch (subDevice.MeasType) {
-								case ZalvarenSubDeviceId.MeasuringTypes.Pressure:
-								case ZalvarenSubDeviceId.MeasuringTypes.RS:
-									// Pressure and RS devices get their own key only when the unit
+								case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+								case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+									// barRel and barAbs devices get their own key only when the unit
 									// is a pressure unit; any other unit falls back to the shared
 									// key "2003".
 									if (isDruckMeh(trendMerkmalMeh)) {
@@ -314,14 +314,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 										curveName = "2003";
 									}
 									break;
-								case ZalvarenSubDeviceId.MeasuringTypes.DMP:
+								case ZalvarenSubDeviceId.MeasuringTypes.barDif:
 									if (isDruckMeh(trendMerkmalMeh)) {
 										curveName = "10139";
 									} else {
 										curveName = "2003";
 									}
 									break;
-								case ZalvarenSubDeviceId.MeasuringTypes.PS:
+								case ZalvarenSubDeviceId.MeasuringTypes.cap:
 									UnitList unitList = new UnitList(2);
 									// Only the unit number registered for "pF" gives the special
 									// key; every other unit falls back to "2003".
@@ -334,7 +334,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								default:
 									// Only the suffix of the sub device type is checked, together
 									// with the ultrasonic measuring type.
-									if(subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Ultrasonic && SubDeviceType.EndsWith("67")) {
+									if(subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex && SubDeviceType.EndsWith("67")) {
                                     // Note: There is a TVT67 in XML File also with the StatusModel-Enum == 2, so this has to be treated as exception, the same was done for the trendMesswertAuswahl == 4
                                     // NOTE: be careful when using subDevice.IsTVT() --> that will include the TVT67 as well
 										curveName = "130";
@@ -348,7 +348,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					break;
 				case 1: {
 						// MODBUS-RTU
-						if (subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.DMP && trendMesswertSelect == 4) {
+						if (subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif && trendMesswertSelect == 4) {
 							curveName = "alpha_sId_124";
 						} else {
 							curveName = "9";
@@ -357,7 +357,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					break;
 				case 2: {
 						// MODBUS-ASCII
-						if (subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.DMP && trendMesswertSelect == 4 && (trendMesswertNr == 3 || trendMesswertNr == 10)) {
+						if (subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif && trendMesswertSelect == 4 && (trendMesswertNr == 3 || trendMesswertNr == 10)) {
 							curveName = "beta_sId_52";
 						} else {
 							curveName = "11";
@@ -378,7 +378,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						// Original Signal Linear
                         // Note: There is a TVT67 in XML File also with the StatusModel-Enum == 2, so this has to be treated as exception, the same was done for the rSetting_SubDeviceId == "TVT67"
 						if (trendMesswertNr == 1 && trendMesswertSelect == 2) {
-							if (subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Ultrasonic && SubDeviceType.EndsWith("67")) {
+							if (subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex && SubDeviceType.EndsWith("67")) {
 								curveName = "131";
 							} else {
 								curveName = "2003";
@@ -395,8 +395,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			return curveName;
 		}
 		/// <summary>
-		/// Profibus variant. Pressure, RS and DMP share one branch here, unlike the HART variant,
-		/// which treats DMP separately.
+		/// Profibus variant. barRel, barAbs and barDif share one branch here, unlike the HART variant,
+		/// which treats barDif separately.
 		/// </summary>
 		private string GetCurvesNamePb(string SubDeviceType) {
 			string curveName = "";
@@ -417,9 +417,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						else {
 							switch (subDevice.MeasType) 
 							{
-								case ZalvarenSubDeviceId.MeasuringTypes.Pressure:
-								case ZalvarenSubDeviceId.MeasuringTypes.RS:
-								case ZalvarenSubDeviceId.MeasuringTypes.DMP:
+								case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+								case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+								case ZalvarenSubDeviceId.MeasuringTypes.barDif:
 									if (isDruckMeh(trendMerkmalMeh)) 
 									{
                                         curveName = "47";
@@ -430,7 +430,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     }
                                     break;
 								default:
-                                    if(subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Ultrasonic && SubDeviceType.EndsWith("67")) {
+                                    if(subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex && SubDeviceType.EndsWith("67")) {
                                     // Note: There is a TVT67 in XML File also with the StatusModel-Enum == 2, so this has to be treated as exception, the same was done for the trendMesswertAuswahl == 4
                                     // NOTE: be careful when using subDevice.IsTVT() --> that will include the TVT67 as well
                                         curveName = "130";
@@ -446,9 +446,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				case 1: // MLM-Temperatur
 					switch (subDevice.MeasType) 
 					{
-						case ZalvarenSubDeviceId.MeasuringTypes.Pressure:
-						case ZalvarenSubDeviceId.MeasuringTypes.RS:
-						case ZalvarenSubDeviceId.MeasuringTypes.DMP:
+						case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+						case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+						case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                             curveName = "46";
 							break;
 						default:
@@ -469,9 +469,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					}
 					switch (subDevice.MeasType) 
 					{
-						case ZalvarenSubDeviceId.MeasuringTypes.Pressure:
-						case ZalvarenSubDeviceId.MeasuringTypes.RS:
-						case ZalvarenSubDeviceId.MeasuringTypes.DMP:
+						case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+						case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+						case ZalvarenSubDeviceId.MeasuringTypes.barDif:
 
 							 if (trendMesswertNr==3 && trendMesswertSelect == 2) 
 							 {
@@ -503,7 +503,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // Note: There is a TVT67 in XML File also with the StatusModel-Enum == 2, so this has to be treated as exception, the same was done for the rSetting_SubDeviceId == "TVT67"
 					if (trendMesswertNr==1 && trendMesswertSelect == 2) 
 					{
-						if (subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Ultrasonic && SubDeviceType.EndsWith("67")) {
+						if (subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex && SubDeviceType.EndsWith("67")) {
 							curveName = "131";
 						} else {
 							curveName = "2003";
@@ -535,13 +535,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					{
 							switch (subDevice.MeasType) 
 							{
-								case ZalvarenSubDeviceId.MeasuringTypes.Pressure:
-								case ZalvarenSubDeviceId.MeasuringTypes.RS:
-								case ZalvarenSubDeviceId.MeasuringTypes.DMP:
+								case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+								case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+								case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                                     curveName = "47";
                                     break;
 								default:
-                                    if(subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Ultrasonic && SubDeviceType.EndsWith("67")) {
+                                    if(subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex && SubDeviceType.EndsWith("67")) {
                                     // Note: There is a TVT67 in XML File also with the StatusModel-Enum == 2, so this has to be treated as exception, the same was done for the trendMesswertAuswahl == 4
                                     // NOTE: be careful when using subDevice.IsTVT() --> that will include the TVT67 as well
                                         curveName = "130";
@@ -555,9 +555,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				case 1: // MLM Temperatur TBM Temperatur
 					switch (subDevice.MeasType) 
 					{
-						case ZalvarenSubDeviceId.MeasuringTypes.Pressure:
-						case ZalvarenSubDeviceId.MeasuringTypes.RS:
-						case ZalvarenSubDeviceId.MeasuringTypes.DMP:
+						case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+						case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+						case ZalvarenSubDeviceId.MeasuringTypes.barDif:
 							curveName = "46";
 							break;
 						default:
@@ -599,7 +599,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // Note: There is a TVT67 in XML File also with the StatusModel-Enum == 2, so this has to be treated as exception, the same was done for the rSetting_SubDeviceId == "TVT67"
 					if (trendMesswertNr==1 && trendMesswertSelect == 2) 
 					{
-						if (subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Ultrasonic && SubDeviceType.EndsWith("67")) {
+						if (subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex && SubDeviceType.EndsWith("67")) {
 							curveName = "131";
 						} else {
 							curveName = "2003";

@@ -618,7 +618,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			catch
 			{
 				if (dictionary != null)
-					lastError = dictionary.Text("111", new string[1] { fileInfo.Name });
+					lastError = dictionary.Text("111", fileInfo.Name);
 				else
 					lastError = "Error when opening file " + fileInfo.Name;
 			}

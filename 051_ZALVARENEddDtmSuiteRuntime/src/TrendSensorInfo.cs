@@ -36,7 +36,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // The answer depends only on DeviceTypeNo, so it must be set before this is called.
             bool isMet = false;
             ZalvarenSubDeviceId subDevId = new ZalvarenSubDeviceId(DeviceTypeNo);
-            isMet = subDevId.MeasType == ZalvarenSubDeviceId.MeasurementType.TypeMetFSK;
+            isMet = subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Met6xx;
             return isMet;
         }
     }

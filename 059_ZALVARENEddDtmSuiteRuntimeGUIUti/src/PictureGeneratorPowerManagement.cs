@@ -11,12 +11,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
     {
         protected override System.Drawing.Bitmap getPicture(string selectedItem)
         {
-            Bitmap picture = new Bitmap(PictureGenerator.standardPictureWidth, PictureGenerator.standardPictureHeight);
+            Bitmap picture = new Bitmap(standardPictureWidth, standardPictureHeight);
             Graphics g = Graphics.FromImage(picture);
             pictureFilename = PagePictureFiles.PictureGeneratorPowerManagement(instData, context);
             string filePath = System.IO.Path.Combine(pictPath, "pages\\" + pictureFilename);
             Image background = LoadPictureFile(filePath);
-            g.DrawImage(background, 0, 0, PictureGenerator.standardPictureWidth, PictureGenerator.standardPictureHeight);
+            g.DrawImage(background, 0, 0, standardPictureWidth, standardPictureHeight);
             // The labels are drawn only when the label info file for the same picture loaded
             // successfully; otherwise the bare background is returned.
             picInfoFound = loadPicInfo("pages\\" + pictureFilename);

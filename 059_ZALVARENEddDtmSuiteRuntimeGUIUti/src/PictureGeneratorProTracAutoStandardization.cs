@@ -15,15 +15,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
         protected override System.Drawing.Bitmap getPicture(string selectedItem)
         {
-            Bitmap picture = new Bitmap(PictureGenerator.standardPictureWidth,
-                                        PictureGenerator.standardPictureHeight);
+            Bitmap picture = new Bitmap(standardPictureWidth,
+                                        standardPictureHeight);
             Graphics g = Graphics.FromImage(picture);
 
             pictureFilename = PagePictureFiles.PictureGeneratorProTracAutoStandardization(instData);
             string filePath = System.IO.Path.Combine(pictPath, "pages\\" + pictureFilename);
             Image background = LoadPictureFile(filePath);
-            g.DrawImage(background, 0, 0, PictureGenerator.standardPictureWidth,
-                                          PictureGenerator.standardPictureHeight);
+            g.DrawImage(background, 0, 0, standardPictureWidth,
+                                          standardPictureHeight);
 
             picInfoFound = loadPicInfo("pages\\" + pictureFilename);
             if (picInfoFound == (int)FileError.happyPath)

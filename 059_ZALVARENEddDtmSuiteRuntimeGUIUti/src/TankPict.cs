@@ -351,5 +351,65 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             }
             return image;
         }
+
+        /// <summary>
+        /// Outline of a tank end, its base line at y = 0; h gets the scaled height of the end.
+        /// </summary>
+        private GraphicsPath getCap(TankEnd cap, ref int h)
+        {
+            GraphicsPath gp = new GraphicsPath();
+            int dia = 0;
+
+            switch (cap.Bodentyp)
+            {
+                case TankEnd.CapType.D6608:
+                case TankEnd.CapType.Dkloepper:
+                case TankEnd.CapType.Dkorb:
+                case TankEnd.CapType.D6618:
+                    dia = (int)((cap as TankEndRounded).InnerDia * scale);
+                    h = (int)((cap as TankEndRounded).Height * scale);
+                    if (h > 0 && dia > 1)
+                        gp.AddArc(-dia / 2, -h, dia, 2 * h, 0, 180);
+                    break;
+
+                case TankEnd.CapType.Dflach:
+                    break;
+
+                case TankEnd.CapType.Dkegel:
+                    int diaBottom = (int)((cap as TankEndCone).InnerDia * scale);
+                    int diaTop = (int)((cap as TankEndCone).EndDia * scale);
+                    h = (int)((cap as TankEndCone).Height * scale);
+                    Point[] points = new Point[]{    new Point(-diaBottom / 2, 0), 
+                                                    new Point(diaBottom / 2, 0),
+                                                    new Point(diaTop / 2, h),
+                                                    new Point(-diaTop / 2, h)};
+                    gp.AddPolygon(points);
+                    break;
+
+                case TankEnd.CapType.Dkugel:
+                    dia = (int)((cap as TankEndSpheric).InnerDia * scale);
+                    h = (int)((cap as TankEndSpheric).Height * scale);
+                    int r = (int)((cap as TankEndSpheric).R * scale);
+                    double angle = Math.Atan2(dia / 2, r - h) * 180 / Math.PI;
+                    if (h > 0 && dia > 1 && r > 0)
+                        gp.AddArc(-r, -r, 2 * r, 2 * r, 90 - (float)angle, (float)(angle * 2));
+                    Matrix bc = new Matrix();
+                    bc.Translate(0, h - r);
+                    gp.Transform(bc);
+                    break;
+
+                case TankEnd.CapType.DSchraeg:
+                    dia = (int)((cap as TankEndSlope).InnerDia * scale);
+                    h = (int)((cap as TankEndSlope).Height * scale);
+                    points = new Point[]{new Point(-dia / 2, 0), 
+                                               new Point(dia / 2, 0),
+                                               new Point(dia / 2, h)};
+                    gp.AddPolygon(points);
+                    break;
+
+            }
+
+            return gp;
+        }
     }
 }

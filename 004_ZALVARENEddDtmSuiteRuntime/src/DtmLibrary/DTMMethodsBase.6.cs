@@ -1005,7 +1005,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             ZalvarenSubDeviceId.MeasuringTypes v = id.MeasType;
 
             //Füllstandsfunktion ist aktiv
-            if (v == ZalvarenSubDeviceId.MeasuringTypes.pulse ||
+            if (v == ZalvarenSubDeviceId.MeasuringTypes.puls ||
                 v == ZalvarenSubDeviceId.MeasuringTypes.fmcw ||
                 v == ZalvarenSubDeviceId.MeasuringTypes.barDif)
             {

@@ -492,7 +492,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // Parameters that evaluate as Dynamic for this context are skipped, and so are
                     // those without a TransactionName. The Dynamic value must be a boolean, or the
                     // cast throws.
-                    if ((bool)par.GetPropertyValue("Dynamic", context, devData) || tn == null) continue;
+                    if ((bool)par.GetPropertyValue("Dynamic", context, devData, null, "", 0, false) || tn == null) continue;
                     InstanceVariable vi2 = devData.GetVariable(vi1.ID);
                     if (vi2 == null)
                     {
@@ -557,6 +557,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public virtual bool SerialnumberAsciiAvailable()
         { 
             return false; 
+        }
+
+        /// <summary>
+        /// Sub device type of a device that reported none ("0"), built from its fieldbus device
+        /// type, bus type and measuring type as in the identification of older devices. Devices of
+        /// another manufacturer than 0x62 give "0", an unknown device type.
+        /// </summary>
+        public virtual string GetSubDeviceTypeForBusId(int manufacturerId, int deviceType, string busType, string measType, DtmContext context)
+        {
+            if (manufacturerId != 0x62)
+                return "0";
+            return new ZalvarenSubDeviceId(deviceType.ToString(), busType, measType).SubId;
         }
 
         [DtmFunction("Gibt an ob das Strukturelement ConnectionState bei Parameter ParameterizationState vorhanden ist")]
@@ -663,8 +675,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public bool IsZalvarenService(DtmMethodArgument arg)
         {
             // Access levels are ordered, so Service and every level above it pass.
-            DtmContext.DtmAccessLevels level = arg.Context.DtmUser;
-            return level >= DtmContext.DtmAccessLevels.Service;
+            DtmContext.DtmUsers level = arg.Context.DtmUser;
+            return level >= DtmContext.DtmUsers.ServiceEbene1;
         }
         
         [DtmFunction("HART")]

@@ -535,6 +535,45 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     }
 
     /// <summary>
+    /// Parameters of a comma separated list that are read from the device: defined in the
+    /// parameter list with a TransactionName, not dynamic, and present in the instance data.
+    /// With onlyNotLoaded, those whose value was already loaded from the device are left out.
+    /// Returns the names comma separated, or "" when nothing is to be read.
+    /// </summary>
+    public string ParameterListForPage(string parameterNames, InstanceVariables devData, Parameters paramList, bool onlyNotLoaded)
+    {
+      List<string> names = new List<string>();
+      foreach (string item in parameterNames.Split(','))
+      {
+        string name = item.Trim();
+        Parameter par = paramList.Items.GetItemByName(name);
+        if (par == null || names.Contains(name)) continue;
+        if (par.PropertyList.GetItemByName("TransactionName") == null || (bool)par.GetPropertyValue("Dynamic", false)) continue;
+        InstanceVariable var = devData.GetVariable(name);
+        if (var == null) continue;
+        if (onlyNotLoaded && var.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded) continue;
+        names.Add(name);
+      }
+      return string.Join(",", names);
+    }
+
+    /// <summary>
+    /// The parameters of the elements of a page (see the list variant). Each name is followed by
+    /// a comma, so the lists of several pages can be joined; an unknown page gives "".
+    /// Not public: device functions are looked up by name.
+    /// </summary>
+    internal string ParameterListForPage(string pageName, Pages pages, InstanceVariables devData, Parameters paramList, bool onlyNotLoaded)
+    {
+      Page page = pages.getPageByName(pageName);
+      if (page == null) return "";
+      List<string> ids = new List<string>();
+      foreach (PageElement element in page.PageElements)
+        ids.Add(element.ID);
+      string list = ParameterListForPage(string.Join(",", ids), devData, paramList, onlyNotLoaded);
+      return list == "" ? "" : list + ",";
+    }
+
+    /// <summary>
     /// Defaultmethode für Änderungskennung mit Seitenname
     /// </summary>
     [DtmFunctionAttribute("ermittelt Änderungskennung für eine Seite im Parameterbaum")]

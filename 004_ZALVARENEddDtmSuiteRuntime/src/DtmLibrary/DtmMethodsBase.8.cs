@@ -106,7 +106,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                             Func<DeviceErrorCode, ErrorTextKontextCollection> textCollectionSelection)
         {
             var referenceList = new List<string>();
-            DeviceErrorCodes codes = arg.Context.LoadDeviceErrorCodes();
+            DeviceErrorCodes codes = arg.Context.DeviceErrorCodes?.GetData() as DeviceErrorCodes;
             string value = arg.Variables.GetVariable(variableName).ValueStr;
             // The variable value is parsed as an integer error code; a non-numeric value makes
             // int.Parse throw.
@@ -161,7 +161,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public List<DeviceErrorCode> GetErrorList(DtmMethodArgument arg, byte[] activeStates, int activeMainState, int namurState)
         {
 
-            DeviceErrorCodes codes = arg.Context.LoadDeviceErrorCodes();
+            DeviceErrorCodes codes = arg.Context.DeviceErrorCodes?.GetData() as DeviceErrorCodes;
             var expandList = new List<DeviceErrorCode>();
             byte[] bitMask = new byte[] { 0x01, 0x02, 0x04, 0x08, 0x10, 0x20, 0x40, 0x80 };
 
@@ -240,7 +240,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions()]
         public DeviceErrorCode GetDeviceErrorCode(DtmMethodArgument arg, int errorCode)
         {
-            DeviceErrorCodes codes = arg.Context.LoadDeviceErrorCodes();
+            DeviceErrorCodes codes = arg.Context.DeviceErrorCodes?.GetData() as DeviceErrorCodes;
 
             if (codes == null)
                 return null;

@@ -378,7 +378,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 table.TableCols[i].Header = label;
                 table.TableCols[i].Id = pgeCol.Id;
                 table.TableCols[i].Width = pgeCol.Width;
-                table.TableCols[i].IsImage = pgeCol.Format == TableColumn.CellFormat.IMAGE;
+                table.TableCols[i].IsImage = pgeCol.Format == TableColumn.CellFormat.Image;
                 table.TableCols[i].ValueAlign = cellAlign;
             }
 
@@ -526,9 +526,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public static bool IsDistanceAdjustment(DtmMethodArgument arg)
         {
             ZalvarenSubDeviceId subId = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
-            // True only for the sur, flex, son, fmcw and fmcwV2 measuring types; every other type
+            // True only for the puls, flex, son, fmcw and fmcwV2 measuring types; every other type
             // gives false.
-            return subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.sur ||
+            return subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls ||
                 subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex ||
                 subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.son ||
                 subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.fmcw ||
@@ -608,11 +608,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 }
             }
 
-            // On P2 the sur/flex branch and the other branch set identical names. For pb and ff
+            // On P2 the puls/flex branch and the other branch set identical names. For pb and ff
             // buses scalingFormat stays null.
             if (arg.Context.Plattform == "P2")
             {
-                if (subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.sur ||
+                if (subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls ||
                     subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
                 {
                     minPhysical = "AdjustMinPhysical";

@@ -798,11 +798,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 {
                     dMin = -273.15;
                     dMax = 9999.99;
-                    // The fixed limits are given in degrees Celsius and are converted to the
+                    // The fixed limits are given in degrees Celsius (unit code 32) and are converted to the
                     // selected unit before comparison, so -273.15...9999.99 degC becomes the
                     // matching range in the chosen unit.
-                    dMin = UnitConversionTable.ConvertUnit(dMin, (int)VVOXMLCLASSESForParameterStructure.ValueUnits.degC, vUnit.ValueInt);
-                    dMax = UnitConversionTable.ConvertUnit(dMax, (int)VVOXMLCLASSESForParameterStructure.ValueUnits.degC, vUnit.ValueInt);
+                    dMin = UnitConversionTable.ConvertUnit(dMin, 32, vUnit.ValueInt);
+                    dMax = UnitConversionTable.ConvertUnit(dMax, 32, vUnit.ValueInt);
                 }
                 //Für Differenzmessung...
                 else if (vType.ValueInt == 7)

@@ -80,9 +80,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             list.Items.Add(new SelctionListItem(1, "Phoenix Contact PSI Data/Fax"));
             list.Items.Add(new SelctionListItem(2, "Siemens-GSM / Insys-GPRS"));
             // The "not present" choice is only offered when no modem is set yet, or to users with
-            // at least Office rights. A lower user who already has a modem configured therefore
+            // at least service rights. A lower user who already has a modem configured therefore
             // cannot remove it again.
-            if (arg.Variables.GetVariable("SmsModem").ValueInt == 0 || arg.Context.DtmUser >= ZalvarenGrants.Office)
+            if (arg.Variables.GetVariable("SmsModem").ValueInt == 0 || arg.Context.DtmUser >= DtmContext.DtmUsers.ServiceEbene1)
             {
                 list.Items.Add(new SelctionListItem(0, arg.Dictionary.Text("6359"))); // nicht vorhanden
             }

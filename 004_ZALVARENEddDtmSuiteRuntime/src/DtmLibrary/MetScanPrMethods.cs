@@ -43,6 +43,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// </summary>
         public enum LinearizationTypes { Free = 3, Ramp = 8 }
 
+        /// <summary>
+        /// FbSourceBlock of the second onboard sensor input.
+        /// </summary>
+        public enum SourceBlock { Sensor2 = 2 }
+
+        /// <summary>
+        /// Protection state numbers of the KeyStorage entry (see GetKeyStorageProtectionStates).
+        /// </summary>
+        public enum AccessibilityState { CompleteAccessAllowed = 1, DisplayOnly = 2, AdjustmentAndDisplay = 3 }
+
         public const int Met391SilParameterMask = 4096; // initial value = 4096
 
         #region Constructor
@@ -69,7 +79,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     arg.Context,
                     arg.Variables,
                     arg.ParameterList.Items.GetItemByName("CommunicationHardwareSel"),
-                    arg.Dictionary));
+                    arg.Dictionary, 0, "none"));
         }
         #endregion
 

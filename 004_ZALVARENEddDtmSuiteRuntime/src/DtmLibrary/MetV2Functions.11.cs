@@ -353,7 +353,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		public override void PostEditAbValueSel(DtmMethodArgument arg)
 		{
 			arg.Variables.GetVariable("AbValueSelLocal").ValueInt = arg.Variables.GetVariable("AbValueSel", "AB", arg.BlockNo).ValueInt;
-			var pumpRelayBlocks = MetAssistentV2Functions.PumpRelaisAbList(arg);
+			var pumpRelayBlocks = MetAssistentFunctions.PumpRelaisAbList(arg);
 
 			for (int i = 0; i < pumpRelayBlocks.Length; i++)
 			{

@@ -97,7 +97,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             // Only relays in this list are looked at; an empty list leaves every local value as it
             // was.
-            int[] pumpRelaisAbList = MetAssistentV2Functions.PumpRelaisAbList(arg);
+            int[] pumpRelaisAbList = MetAssistentFunctions.PumpRelaisAbList(arg);
 
             for (int i = 0; i < pumpRelaisAbList.Length; i++)
             {
@@ -265,7 +265,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             // This write-back is the mirror of the pre-page copy and uses the same relay list and
             // modes 15 and 17.
-            int[] pumpRelaisAbList = MetAssistentV2Functions.PumpRelaisAbList(arg);
+            int[] pumpRelaisAbList = MetAssistentFunctions.PumpRelaisAbList(arg);
 
             for (int i = 0; i < pumpRelaisAbList.Length; i++)
             {

@@ -18,6 +18,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     public partial class MetV2Functions : MetScanPrMethods
     {
         /// <summary>
+        /// Codes of TrendValueSel as listed by TrendValueSelList (see MeasValueTypeText).
+        /// </summary>
+        private enum MeasValueTypes { Level = 0, Percentage = 1, Temperature = 2, Interface = 3, Distance = 7, Totalizer1 = 19, Totalizer2 = 20 }
+
+        /// <summary>
         /// Funktion die bestimmt, welche nächste Assistentenseite betreten wird.
         /// </summary>
         /// <returns>gibt true falls Seite sichtbar ist.</returns>

@@ -131,10 +131,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [DtmFunction("Vorbelegung der Messgröße und der Maßeinheit auf der Seite Skalierung")]
         public void PrePageLinAssistScaling(DtmMethodArgument arg)
         {
-            // The Sp4 selection is preset to the flow-rate group and every other selection to
+            // The flow curve selection is preset to the flow-rate group and every other selection to
             // volume. The unit code is written only when the group actually changes, so a unit the
             // user chose earlier is kept.
-            if (arg.Variables.GetVariable("LinAssist_LinSelection").ValueInt == (int)LinearizationAssistantPages.TankNumbers.Sp4)
+            if (arg.Variables.GetVariable("LinAssist_LinSelection").ValueInt == (int)P3Functions.LinSelectionPara.FlowCurve)
             {
                 if (arg.Variables.GetVariable("FbScalingUnitGroupSel", "FB", arg.BlockNo).ValueInt != (int)ScalingUnitGroup.FlowRate)
                 {
@@ -181,10 +181,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // leaves every variable as it is.
             if (methods.IsMet8xx(arg))
             {
-                // Only the Sp1 and Sp4 selections build a table here. Any other selection passes
+                // Only the offline table and flow curve selections build a table here. Any other selection passes
                 // through untouched.
-                if (arg.Variables.GetVariable("LinAssist_LinSelection").ValueInt == (int)LinearizationAssistantPages.TankNumbers.Sp1
-                    || arg.Variables.GetVariable("LinAssist_LinSelection").ValueInt == (int)LinearizationAssistantPages.TankNumbers.Sp4)
+                if (arg.Variables.GetVariable("LinAssist_LinSelection").ValueInt == (int)P3Functions.LinSelectionPara.OfflineTable
+                    || arg.Variables.GetVariable("LinAssist_LinSelection").ValueInt == (int)P3Functions.LinSelectionPara.FlowCurve)
                 {
                     LinTabManagerPlicsLightBase linTabManager;
 
@@ -414,7 +414,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         arg.Variables.GetVariable("FbScalingMax", "FB", arg.BlockNo).ValueDbl = linTabManager.Scale100;
                         arg.Variables.GetVariable("FbScalingMin", "FB", arg.BlockNo).ValueDbl = 0;
 
-                        if (arg.Variables.GetVariable("LinAssist_LinSelection").ValueInt == (int)LinearizationAssistantPages.TankNumbers.Sp4)
+                        if (arg.Variables.GetVariable("LinAssist_LinSelection").ValueInt == (int)P3Functions.LinSelectionPara.FlowCurve)
                             arg.Variables.GetVariable("FbScalingUnitGroupSel", "FB", arg.BlockNo).ValueDbl = (double)ScalingUnitGroup.FlowRate;
                         else
                             arg.Variables.GetVariable("FbScalingUnitGroupSel", "FB", arg.BlockNo).ValueDbl = (double)ScalingUnitGroup.Volume;
@@ -452,7 +452,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         arg.Variables.GetVariable("FbAdjustMinPhysical", "FB", arg.BlockNo).SetOfflineChanged();
 
                         // Only the Sp4 flow selection stores a Qh offset.
-                        if (arg.Variables.GetVariable("LinAssist_LinSelection").ValueInt == (int)LinearizationAssistantPages.TankNumbers.Sp4)
+                        if (arg.Variables.GetVariable("LinAssist_LinSelection").ValueInt == (int)P3Functions.LinSelectionPara.FlowCurve)
                             arg.Variables.GetVariable("LinAssist_QhOffset").ValueDbl = (double)qhOffset;
                     }
                 }
@@ -606,8 +606,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 arg.Variables.GetVariable("LinAssist_AdjustMaxPhysical").ValueDbl,
                 100.0,
                 100.0,
-                out hRangeMin,
-                out hRangeMax);
+                ref hRangeMin,
+                ref hRangeMax);
 
             // In distance measurement the physical values fall as the level rises, so the
             // subtraction is reversed to keep the height positive. Example: min 5, max 1 gives 4.

@@ -503,7 +503,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     if (arg.Variables.GetVariable("FirmwareVersion").Status == InstanceVariables.InstanceDataStatusTypes.defaultData)
                     {
                         itemFwv.Message = arg.Dictionary.Text("writer_sId_22");
-                        itemFwv.MessageType = ImportCheckItem.MessageTypeEnum.warning;
+                        itemFwv.MessageType = (int)ImportCheckItem.CompatibilityState.warning;
                         itemFwv.Compatibility = ImportCheckItem.CompatibilityState.warning;
                     }
                 }
@@ -564,7 +564,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     continue;
                 if (var.Status == InstanceVariables.InstanceDataStatusTypes.defaultData)
                     continue;
-                if (par.ImportOption == Parameter.ImportableStates.Forbidden)
+                if (par.ImportOption == Parameter.ImportableStates.NotImportable)
                     continue;
                 // don't import TAG, if options.ImportTag is false
                 if (options.ImportTag == false && var.ID == "DeviceTag")

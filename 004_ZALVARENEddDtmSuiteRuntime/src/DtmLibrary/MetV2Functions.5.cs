@@ -782,8 +782,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         public bool AdjCurrentValueEnabled(DtmMethodArgument arg)
         {
-            // The current value is editable in every DTM state except Connected.
-            return arg.Context.DtmState != FdtTypes.FdtStates.Connected;
+            // The current value is editable in every DTM state except online.
+            return arg.Context.DtmState != FdtTypes.FdtStates.online;
         }
 
         [DtmFunction("Bei der Auswahl skaliert oder Summenzähler soll das Format auf Einstellung 'automatisch' nicht änderbar sein")]

@@ -12,6 +12,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// </summary>
     public partial class MetV2Functions : MetScanPrMethods
     {
+        /// <summary>
+        /// Codes of MeasValueTypeText for the measured values of a measuring point.
+        /// </summary>
+        private static class MetMeasValueType
+        {
+            public const int ProzValue = 1;
+            public const int LinValue = 2;
+            public const int SklValue = 3;
+            public const int HeightValue = 7;
+            public const int PhysValue = 10;
+        }
+
         // Einheitenliste für individuelle Einheit
         // Es darf natürlich keine Einheitennummer in der rto Datei benutzt werden
         // Aber auch nicht die SItwice Fremdnummer

@@ -10,6 +10,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     public partial class MetV2Functions : MetScanPrMethods
     {
         /// <summary>
+        /// Codes of TrendValueSel (the measured values of DisplayViewMeasuredVariablesList: 0 physical,
+        /// 1 percent, 2 lin. percent, 3 scaled, 7 height, 19 and 20 the totalizers; 5, 17 and 18 the
+        /// temperatures), the percent unit and the decimal places of a trend value.
+        /// </summary>
+        private static class ConfigConstants
+        {
+            public enum TrendMeasuredValuesSetVariable { Lvl = 0, Temp1 = 1, Temp2 = 2, ValueScalThUnit = 3, OtherTemp1 = 5, ValueMeasured = 7, CellTemp = 17, OtherTemp2 = 18, TotalizerFluxUnit = 19, Totalizer2FluxUnit = 20 }
+            public enum AbUnitCode { LVL_Percent = 57 }
+            public enum FormatInfo { FORMAT_999 = 0, FORMAT_9_9 = 1 }
+        }
+
+        /// <summary>
         /// Builds the scaling page heading for one measuring point. Blocks 1 and 2 get their own
         /// tag "(M1)" or "(M2)". Any other block gets a tag that combines both points, chosen by
         /// the application rule of that block. Rules not listed leave the text with no number and
@@ -717,7 +729,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     InstanceVariable result = arg.Variables.GetVariable("FbScalingUnitGroupSel", "FB", i);
                     result.ValueInt = iGroup;
                     result.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
-                    result.Modified = (int)ZALVAREN.EddDtmSuite.Runtime.EddStatus.EddStatusModified.Offline;
+                    result.Modified = 1;
                 }
             }
             // Always returns true, whatever was found.
@@ -768,7 +780,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             // The first pump relay in mode 15 or 17 supplies the unit. If no relay matches,
             // percent is returned.
-            int[] pumparr = MetAssistentV2Functions.PumpRelaisAbList(arg);
+            int[] pumparr = MetAssistentFunctions.PumpRelaisAbList(arg);
 
             for (int i = 0; i < pumparr.Length; i++)
             {

@@ -917,7 +917,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                         // A fresh instance is used only to resolve the variable name, which is
                         // chosen from the device data.
-                        PlicsMethods pm = new ProTracFunctions();
+                        ProTracFunctions pm = new ProTracFunctions();
                         GetChangedStatusForVariable(ref modifed, ref invalid, devData.GetVariable(pm.GetInpAutostandardizeValName(devData), "", 0, blockNo));
 
                         if (blockNo == 0)

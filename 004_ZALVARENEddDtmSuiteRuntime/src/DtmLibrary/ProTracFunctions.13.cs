@@ -149,13 +149,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			trgGaugeTemp
 		}
 
-		// Values of DampingFilterType, XRaySlaveOutput, XRayAdjustMode (0: only the minimum count
+		// Values of DampingFilterType, XRayAdjustMode (0: only the minimum count
 		// rate is set, the maximum follows) and DataCollectMode.
 		public enum DampingFilter { Auto = 1 }
-		public enum OutputOnOff { On = 1 }
 		public enum XRayAlarmMode { XRayAdjustCountMin = 0, XRayAdjustCountMaxMin = 1 }
 		public enum DataCollectionMode { collectionModeManually = 0, collectionModeAutomatic = 1 }
 		public enum GeneralYesNo { Yes = 1 }
+		// Slave output setting (SsSlaveOutput, XRaySlaveOutput, VaporSlaveOutput, ...): 1 outputs the measured value.
+		public enum enOutput { scan = 1 }
+		// Codes of RelayValueSel (0 count rate, 1 signal quality, 5 X-ray alarm) and of DisplayValueSel (15 temperature).
+		public enum XRayValue { Countrate = 0, Signalqualitaet = 1, XRayRelay = 5, XRayOberflaechentemperatur = 15 }
 
 		#endregion Enum
 

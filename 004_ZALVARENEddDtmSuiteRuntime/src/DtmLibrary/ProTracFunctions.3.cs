@@ -508,7 +508,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                     // For X-ray the relay is always shown, while the current needs the slave
                     // output to be scan.
-                    if (arg.Variables.GetVariable("XRaySlaveOutput").ValueInt == (int)enXRayLineOut.scan)
+                    if (arg.Variables.GetVariable("XRaySlaveOutput").ValueInt == (int)enOutput.scan)
                     {
                         if (IsHart(arg)) measvals.Items.Add(new MvItemInfo("Current", arg.Dictionary.Text("3502")));       // Stromausgang
                     }
@@ -516,7 +516,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                 case 9:
 
-                    if (arg.Variables.GetVariable("VaporSlaveOutput").ValueInt == (int)enVaporOut.scan)
+                    if (arg.Variables.GetVariable("VaporSlaveOutput").ValueInt == (int)enOutput.scan)
                     {
                         measvals.Items.Add(new MvItemInfo("RelayOut", arg.Dictionary.Text("7321")));        // Relaisausgang (Signal)
                         if (IsHart(arg)) measvals.Items.Add(new MvItemInfo("Current", arg.Dictionary.Text("3502")));           // Stromausgang

@@ -1045,7 +1045,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // Missing variable is treated as output off instead of failing.
             if (null != arg.Variables.GetVariable("XRaySlaveOutput"))
             {
-                return arg.Variables.GetVariable("XRaySlaveOutput").ValueInt == (int)OutputOnOff.On;
+                return arg.Variables.GetVariable("XRaySlaveOutput").ValueInt == (int)enOutput.scan;
             }
             return false;
 

@@ -755,10 +755,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation.Reports
 
                         switch (keyValuePair.Value[i].Result)
                         {
-                            case TestResult.Ok:
+                            case TestResult.Success:
                                 testResultText = arg.Dictionary.Text("5");
                                 break;
-                            case TestResult.Failed:
+                            case TestResult.Fail:
                                 testResultText = arg.Dictionary.Text("149");
 
                                 if (!string.IsNullOrEmpty(keyValuePair.Value[i].ErrorMessage))
@@ -769,7 +769,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation.Reports
                                 }
 
                                 break;
-                            case TestResult.Aborted:
+                            case TestResult.NotTested:
                             default:
                                 testResultText = "-";
                                 // Only aborted results and unrecognised enum values set this flag.
@@ -841,9 +841,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation.Reports
         {
             switch (testResult)
             {
-                case TestResult.Ok:
+                case TestResult.Success:
                     return "SPECIAL_CHARACTER__TEST_OK";
-                case TestResult.Failed:
+                case TestResult.Fail:
                     return "SPECIAL_CHARACTER__TEST_FAILED";
                 default:
                     return string.Empty;

@@ -308,9 +308,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation.Reports
         {
             switch (testResult)
             {
-                case TestResult.Passed:
+                case TestResult.Success:
                     return "SPECIAL_CHARACTER__TEST_OK";
-                case TestResult.Failed:
+                case TestResult.Fail:
                     return "SPECIAL_CHARACTER__TEST_FAILED";
                 default:
                     return string.Empty;

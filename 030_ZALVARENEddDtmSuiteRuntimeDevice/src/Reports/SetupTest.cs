@@ -707,10 +707,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation.Reports
     {
       switch (testResult)
       {
-        case DtmLibrary.TestResult.Passed:
+        case DtmLibrary.TestResult.Success:
           return "SPECIAL_CHARACTER__TEST_OK";
 
-        case DtmLibrary.TestResult.Failed:
+        case DtmLibrary.TestResult.Fail:
           return "SPECIAL_CHARACTER__TEST_FAILED";
       }
       return string.Empty;
@@ -765,18 +765,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation.Reports
           {
             shot.DateValue = DtmMethodsBase.DoubleParse(chainL[0]);
             CurveDataP3 tmpCurve = new CurveDataP3(chainL[1]);
-            // The curve goes to the chain-5 slot for pulse, FMCW and Puls4x devices, and to the
-            // chain-80 slot for Flex devices.
+            // The curve goes to the EchoCurveP3 slot for pulse, FMCW and Puls4x devices, and to the
+            // RawCurveP3Volt slot for Flex devices.
             if (P3Functions.IsPuls(arg.Context.DeviceTypeId) ||
               P3Functions.IsFmcw(arg.Context.DeviceTypeId) || P3Functions.IsPuls4x(arg.Context.DeviceTypeId))
             {
-              shot.Items[(int)EchoShot.EchoShotItems.SetupAssistEchocurveChain5] =
-                new EchoShotItem(EchoShot.EchoShotItems.SetupAssistEchocurveChain5, tmpCurve.Serialize());
+              shot.Items[(int)EchoShot.EchoShotItems.EchoCurveP3] =
+                new EchoShotItem(EchoShot.EchoShotItems.EchoCurveP3, tmpCurve.Serialize());
             }
             if (P3Functions.IsFlex(arg.Context.DeviceTypeId))
             {
-              shot.Items[(int)EchoShot.EchoShotItems.SetupAssistEchocurveChain80] =
-                new EchoShotItem(EchoShot.EchoShotItems.SetupAssistEchocurveChain80, tmpCurve.Serialize());
+              shot.Items[(int)EchoShot.EchoShotItems.RawCurveP3Volt] =
+                new EchoShotItem(EchoShot.EchoShotItems.RawCurveP3Volt, tmpCurve.Serialize());
             }
           }
 
@@ -787,35 +787,35 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation.Reports
           if (kurveDatas.Length >= 3)
           {
             shot.DateValue = DtmMethodsBase.DoubleParse(kurveDatas[0]);
-            shot.Items[(int)EchoShot.EchoShotItems.SetupAssist] =
-              new EchoShotItem(EchoShot.EchoShotItems.SetupAssist, kurveDatas[1]);
+            shot.Items[(int)EchoShot.EchoShotItems.EchosP3] =
+              new EchoShotItem(EchoShot.EchoShotItems.EchosP3, kurveDatas[1]);
           }
 
           if (P3Functions.IsPuls(arg.Context.DeviceTypeId) ||
             P3Functions.IsFmcw(arg.Context.DeviceTypeId) || P3Functions.IsPuls4x(arg.Context.DeviceTypeId))
           {
-            shot.Items[(int)EchoShot.EchoShotItems.SetupAssistEchocurveAdditionalData5] =
-              new EchoShotItem(EchoShot.EchoShotItems.SetupAssistEchocurveAdditionalData5, kurveadd);
+            shot.Items[(int)EchoShot.EchoShotItems.AdditionalInformationEchoCurve] =
+              new EchoShotItem(EchoShot.EchoShotItems.AdditionalInformationEchoCurve, kurveadd);
           }
           if (P3Functions.IsFlex(arg.Context.DeviceTypeId))
           {
-            shot.Items[(int)EchoShot.EchoShotItems.SetupAssistEchocurveAdditionalData80] =
-              new EchoShotItem(EchoShot.EchoShotItems.SetupAssistEchocurveAdditionalData80, kurveadd);
+            shot.Items[(int)EchoShot.EchoShotItems.AdditionalInformationEchoCurveFlexP3] =
+              new EchoShotItem(EchoShot.EchoShotItems.AdditionalInformationEchoCurveFlexP3, kurveadd);
           }
         }
         if (!string.IsNullOrEmpty(suppressionData))
         {
-          shot.Items[(int)EchoShot.EchoShotItems.SetupAssistFalseEchoSuppressionData] =
-            new EchoShotItem(EchoShot.EchoShotItems.SetupAssistFalseEchoSuppressionData, suppressionData);
+          shot.Items[(int)EchoShot.EchoShotItems.FalseSignalCurveP3] =
+            new EchoShotItem(EchoShot.EchoShotItems.FalseSignalCurveP3, suppressionData);
         }
 
         // maxDist becomes the largest range end of all curves present. maxDistFlex starts at 0, so
         // only a negative range start lowers it. The amplitude limits are taken only from the
-        // chain-80 curve.
+        // RawCurveP3Volt curve.
         double maxDist = 0; double maxDistFlex = 0;
         double minAmp = double.MaxValue; double maxAmp = double.MinValue;
         CurveDataP3 curveDataB;
-        if ((curveDataB = (CurveDataP3)shot.GetItemData((int)EchoShot.EchoShotItems.SetupAssistFalseEchoSuppressionData)) != null)
+        if ((curveDataB = (CurveDataP3)shot.GetItemData((int)EchoShot.EchoShotItems.FalseSignalCurveP3)) != null)
         {
           if (curveDataB.BereichseingrenzungEnd > maxDist)
             maxDist = curveDataB.BereichseingrenzungEnd;
@@ -829,7 +829,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation.Reports
           if (curveDataB.BereichseingrenzungStart < maxDistFlex)
             maxDistFlex = curveDataB.BereichseingrenzungStart;
         }
-        if ((curveDataB = (CurveDataP3)shot.GetItemData((int)EchoShot.EchoShotItems.SetupAssistEchocurveChain5)) != null)
+        if ((curveDataB = (CurveDataP3)shot.GetItemData((int)EchoShot.EchoShotItems.EchoCurveP3)) != null)
         {
           if (curveDataB.BereichseingrenzungEnd > maxDist)
             maxDist = curveDataB.BereichseingrenzungEnd;
@@ -843,7 +843,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation.Reports
           if (curveDataB.BereichseingrenzungStart < maxDistFlex)
             maxDistFlex = curveDataB.BereichseingrenzungStart;
         }
-        if ((curveDataB = (CurveDataP3)shot.GetItemData((int)EchoShot.EchoShotItems.SetupAssistEchocurveChain80)) != null)
+        if ((curveDataB = (CurveDataP3)shot.GetItemData((int)EchoShot.EchoShotItems.RawCurveP3Volt)) != null)
         {
           if (curveDataB.BereichseingrenzungEnd > maxDist)
             maxDist = curveDataB.BereichseingrenzungEnd;
@@ -870,12 +870,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation.Reports
         else
           rdaSensorInfo.Max_dB = Convert.ToString(150);
 
-        // When the shot has no measuring range (MB is 0), the largest range end found above is
-        // used instead. For example, curve ends of 12.5 and 20 give an MB of 20.
-        if ((int)((double)shot.GetItemData((int)EchoShot.EchoShotItems.MB)) == 0)
+        // When the shot has no measuring range (MB_Ende is 0), the largest range end found above is
+        // used instead. For example, curve ends of 12.5 and 20 give an MB_Ende of 20.
+        if ((int)((double)shot.GetItemData((int)EchoShot.EchoShotItems.MB_Ende)) == 0)
         {
-          shot.Items[(int)EchoShot.EchoShotItems.MB] =
-            new EchoShotItem(EchoShot.EchoShotItems.MB, maxDist.ToString());
+          shot.Items[(int)EchoShot.EchoShotItems.MB_Ende] =
+            new EchoShotItem(EchoShot.EchoShotItems.MB_Ende, maxDist.ToString());
         }
 
         GUI.Util.EchoCurveViewer echoCurveView = new GUI.Util.EchoCurveViewer();
@@ -915,19 +915,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation.Reports
 
         if (rdaSensorInfo.IsFlexP3())
         {
-          // Amplitude zoom needs at least one chain-80 curve, since otherwise min stays above max.
+          // Amplitude zoom needs at least one RawCurveP3Volt curve, since otherwise min stays above max.
           if (minAmp < maxAmp)
           {
             //Respect the real values (do not optimize plot view)
             maxAmp = (float)Math.Round(maxAmp + 0.1f, 1);
             minAmp = (float)Math.Round(minAmp - 0.1f, 1);
             echoCurveView.Zoom(shot.MB_Start,
-              (double)(shot.GetItemData((int)EchoShot.EchoShotItems.MB)), minAmp, maxAmp);
+              (double)(shot.GetItemData((int)EchoShot.EchoShotItems.MB_Ende)), minAmp, maxAmp);
           }
         }
         // Without a picture generator, or if it returns nothing, the diagram is skipped and the
         // page keeps only its title.
-        string diagramPic = _pictureGenerator?.Invoke(DocumentationContracts.Enums.PictureType.Png, echoCurveView);
+        string diagramPic = _pictureGenerator?.Invoke(DocumentationContracts.Enums.PictureType.EchoCurve, echoCurveView);
         if (!string.IsNullOrEmpty(diagramPic))
         {
           ZALVAREN.Documentation.Contracts.Picture systemPicture = new Picture() { PictureAsBytes = diagramPic };

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Xml;
 
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.Assistants;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 {

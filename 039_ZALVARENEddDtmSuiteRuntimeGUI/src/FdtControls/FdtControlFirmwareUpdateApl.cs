@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.EDDEngineLib;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls

@@ -8,29 +8,18 @@ using System.IO;
 
 using ZALVAREN.Documentation.Contracts.Enums;
 
-using ZALVAREN.EddDtmSuite.Error;
-using ZALVAREN.EddDtmSuite.EDD;
 using ZALVAREN.EddDtmSuite.sgControls;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.CommunicationInterface;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation.LocalTimeEvents;
+using static ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation.LocalTimeEvents;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.uc;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.UserControls;
 using ZALVAREN.EddDtmSuite.Runtime.PictureGeneration;
-using ZALVAREN.EddDtmSuite.Runtime.PowerFile.PowerFileData;
-using ZALVAREN.EddDtmSuite.Runtime.SeriaNumberGenerator;
-using ZALVAREN.EddDtmSuite.Runtime.ServiceRecording;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Varlist;
 
-using ZALVAREN.Service.SWM.Ui.SprintProcess;
 
-using ProgressIndicator;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 {

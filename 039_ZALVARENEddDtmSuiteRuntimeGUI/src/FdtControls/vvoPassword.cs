@@ -4,8 +4,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.FDT;
-using ZALVAREN.EddDtmSuite.FunctionLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls

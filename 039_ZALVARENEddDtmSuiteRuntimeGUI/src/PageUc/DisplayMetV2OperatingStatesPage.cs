@@ -4,18 +4,11 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Windows.Forms;
-using ZALVAREN.EddDtmSuite.CommFunctionLibrary;
-using ZALVAREN.EddDtmSuite.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Models;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.Dialogs;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
-using ZALVAREN.EddDtmSuite.Runtime.GenericControls;
-using ZALVAREN.EddDtmSuite.Runtime.Services.NotificationService;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Documentation;
 using ZALVAREN.EddDtmSuite.sgControls;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc;
 

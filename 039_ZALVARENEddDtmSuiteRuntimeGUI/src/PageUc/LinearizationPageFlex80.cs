@@ -2,13 +2,12 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using System.IO;
-using ZALVAREN.EddDtmSuite.Runtime.CommJob;
-using ZALVAREN.EddDtmSuite.Runtime.CommServices;
+using static ZALVAREN.EddDtmSuite.Runtime.CommJob;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.LinTable;
+using static ZALVAREN.EddDtmSuite.Runtime.GUI.LinTable;
 using ZALVAREN.EddDtmSuite.Runtime.Tank;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc

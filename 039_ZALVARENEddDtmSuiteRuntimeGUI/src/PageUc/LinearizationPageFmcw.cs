@@ -3,20 +3,17 @@ using System.Drawing;
 using System.Collections.Generic;	// List
 using System.Windows.Forms;
 
-using ZALVAREN.EddDtmSuite.Runtime.CommJob;
+using static ZALVAREN.EddDtmSuite.Runtime.CommJob;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.Enums;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.LinTable;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.RelMethods;
+using static ZALVAREN.EddDtmSuite.Runtime.GUI.LinTable;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using ZALVAREN.EddDtmSuite.Runtime.Tank;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 
 using System.Xml;
 
-using ZALVAREN.EddDtmSuite.Language;
 
 
 

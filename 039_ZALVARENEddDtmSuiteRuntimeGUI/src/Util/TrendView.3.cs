@@ -2,12 +2,10 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
-using ZALVAREN.CommFunctionLibrary;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using C1.Win.C1FlexGrid;
 using System.Reflection;
-using UserContols.Resources;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 {
@@ -147,7 +145,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                     {
                         if (context != null)
                         {
-                            panelRecordStop.Visible = context.ConnectionState == DtmContext.ConnectionStates.ExternalData;
+                            panelRecordStop.Visible = context.ConnectionState == DtmContext.ConnectionStates.onlineChecked;
                             dynValuesStatusInfo1.Visible = false;
                         }
                         else
@@ -628,7 +626,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                 miFileNew.Enabled = true;
                 timerScrollWoData.Stop();
                 // context is read here without a null check, unlike in the TrendManager setter.
-                if (context.ConnectionState == DtmContext.ConnectionStates.Offline)
+                if (context.ConnectionState == DtmContext.ConnectionStates.noCommSet)
                 {
                     panelRecordStop.Enabled = false;
                     panelRecordStop.Visible = false;

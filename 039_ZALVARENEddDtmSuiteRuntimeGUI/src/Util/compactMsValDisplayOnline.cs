@@ -2,11 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.ComponentModel;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.Menu;
-using ZALVAREN.EddDtmSuite.Runtime.EddUiServices;
-using ZALVAREN.EddDtmSuite.Runtime.DTMFunctionality;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
-using ZALVAREN.EddDtmSuite.Runtime.ServiceCommands;
 
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util

@@ -5,7 +5,6 @@ using System.Xml;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.Dictionary;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.FdtInterface
 {

@@ -6,7 +6,6 @@ using System.Drawing.Drawing2D;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.Exceptions;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI {

@@ -4,9 +4,6 @@ using System;
 using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using EC               = ZALVAREN.EddDtmSuite.Runtime.EC;
-using ErrorClass       = ZALVAREN.EddDtmSuite.Runtime.ErrorClass;
-using KnownVariables   = ZALVAREN.EddDtmSuite.Runtime.KnownVariables;
 // ----------------------------------------------------------------------------
 
 namespace GuiBase

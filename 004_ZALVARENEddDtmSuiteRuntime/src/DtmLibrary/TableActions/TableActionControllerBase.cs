@@ -110,12 +110,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.TableActions
                     // Format defaults to 4 when the parameter does not define one. An edit
                     // parameter that is missing from the parameter list would throw at this point.
                     pe.Format = (int)p.GetPropertyValue("Format", 4);
-                    pe.Type = DeviceDescription.PageElement.InputFieldType.Parameter;
+                    pe.Type = DeviceDescription.PageElement.InputFieldType.TextBox;
                     // Parameters that have a list function are shown as a selection list instead
                     // of a plain input field.
                     if (p.PropertyList.GetItemByName("ListFunction") != null)
                     {
-                        pe.Type = DeviceDescription.PageElement.InputFieldType.List;
+                        pe.Type = DeviceDescription.PageElement.InputFieldType.ListBox;
                     }
                     
                     page.PageElements.Add(pe);

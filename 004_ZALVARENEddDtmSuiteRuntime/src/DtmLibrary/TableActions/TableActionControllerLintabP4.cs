@@ -346,7 +346,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.TableActions
                     ID = "GenericTableLinTableEditMode",
                     Indent = 1,
                     EditSize = 4,
-                    Type = PageElement.InputFieldType.EnabledCheckBox
+                    Type = PageElement.InputFieldType.CheckBox
                 };
 
                 page.PageElements.Add(combobox);

@@ -12,7 +12,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 	/// <summary>
 	/// Zusammenfassung für InputVaporCompPage.
 	/// </summary>
-	public class InputVaporCompPage : ZALVAREN.EddDtmSuite.Runtime.GUI.specialPagePict
+	public class InputVaporCompPage : ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.specialPagePict
 	{
 		private int inputNo;
 		private System.Windows.Forms.Button cmdModify;

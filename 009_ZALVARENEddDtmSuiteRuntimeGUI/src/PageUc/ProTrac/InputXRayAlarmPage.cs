@@ -11,7 +11,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 	/// <summary>
 	/// Zusammenfassung für InputXRayAlarmPage.
 	/// </summary>
-	public class InputXRayAlarmPage : ZALVAREN.EddDtmSuite.Runtime.GUI.specialPagePict
+	public class InputXRayAlarmPage : ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.specialPagePict
 	{
 		private int inputNo;
 		private System.Windows.Forms.Button cmdModify;

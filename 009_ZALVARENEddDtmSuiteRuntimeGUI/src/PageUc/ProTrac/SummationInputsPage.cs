@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.DtmGui;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
-using ZALVAREN.EddDtmSuite.Runtime.PictureGenerator;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.sgControls;
 //für GetChildList

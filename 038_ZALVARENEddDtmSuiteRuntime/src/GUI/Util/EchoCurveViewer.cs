@@ -385,7 +385,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
 				// This local hides the field of the same name. The field is only refreshed in
 				// GetBitmap.
-				bool bFlexSensor = (subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Typ_Flex4);
+				bool bFlexSensor = (subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex);
 				if (bFlexSensor)
 				{
 					// Flex sensors use a voltage Y range. It is fixed at -0.8..1.6 V except on the
@@ -679,7 +679,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 				spgOffset = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodsBase.DoubleParse (SensorInfo.Spg_offset);
 				ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.ZalvarenSubDeviceId subDevice = new ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.ZalvarenSubDeviceId (SensorInfo.DeviceTypeNo);
 
-				bool bFlexSensor = (subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Typ_Flex4);
+				bool bFlexSensor = (subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex);
 				// Unlike SetSensorInfo, this always uses -0.8..1.6 V for flex sensors, regardless
 				// of platform.
 				if (bFlexSensor)
@@ -737,7 +737,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
 			int showUnitOffsetType = 0;
 
-			bFlexSensor = (subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Typ_Flex4);
+			bFlexSensor = (subDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex);
 
 			// Each bit selects one diagram part. Flags are kept in fields for the duration of this
 			// call.

@@ -5,11 +5,7 @@ using System.Drawing;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
-using Jacksonsoft;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceFunctions;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.PublicUserControls;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
-using ZALVAREN.EddDtmSuite.Runtime.Util;
 using FileDialog = ZALVAREN.EddDtmSuite.Runtime.GUI.PublicUserControls.FileDialog;
 using UserControl = System.Windows.Forms.UserControl;
 

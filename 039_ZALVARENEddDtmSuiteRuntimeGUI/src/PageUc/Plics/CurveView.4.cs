@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.CommunicationToIodd;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 {

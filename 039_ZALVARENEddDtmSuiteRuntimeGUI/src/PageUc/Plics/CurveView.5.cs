@@ -236,14 +236,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                 // present, the Flex values win.
                 if (es != null)
                 {
-                    AdditionalInformationEchoCurveP3 aiEchoCurve = (AdditionalInformationEchoCurveP3)(es.GetItemData(EchoListCommand.AdditionalInformationEchoCurve));
+                    AdditionalInformationEchoCurveP3 aiEchoCurve = (AdditionalInformationEchoCurveP3)(es.GetItemData((int)EchoShot.EchoShotItems.AdditionalInformationEchoCurve));
                     if (aiEchoCurve != null)
                     {
                         fMinAdjastment = (float)aiEchoCurve.MinAdjustment;
                         fMaxAdjastment = (float)aiEchoCurve.MaxAdjustment;
                     }
 
-                    AdditionalInformationEchoCurveP3Flex aiEchoCurveFlex = (AdditionalInformationEchoCurveP3Flex)(es.GetItemData(EchoListCommand.AdditionalInformationEchoCurveFlex));
+                    AdditionalInformationEchoCurveP3Flex aiEchoCurveFlex = (AdditionalInformationEchoCurveP3Flex)(es.GetItemData((int)EchoShot.EchoShotItems.AdditionalInformationEchoCurveFlexP3));
                     if (aiEchoCurveFlex != null)
                     {
                         fMinAdjastment = (float)aiEchoCurveFlex.AbgleichMinGesamtfuellstand;
@@ -322,13 +322,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                 {
                     if (es != null)
                     {
-                        AdditionalInformationEchoCurveP3 aiEchoCurve = (AdditionalInformationEchoCurveP3)(es.GetItemData(EchoListCommand.AdditionalInformationEchoCurve));
+                        AdditionalInformationEchoCurveP3 aiEchoCurve = (AdditionalInformationEchoCurveP3)(es.GetItemData((int)EchoShot.EchoShotItems.AdditionalInformationEchoCurve));
                         if (aiEchoCurve != null)
                         {
                             fFoa1 = (float)aiEchoCurve.FocusRangeStart;
                             fFoa2 = (float)aiEchoCurve.FocusRangeEnd;
                         }
-                        AdditionalInformationEchoCurveP3Flex aiEchoCurveFlex = (AdditionalInformationEchoCurveP3Flex)(es.GetItemData(EchoListCommand.AdditionalInformationEchoCurveFlex));
+                        AdditionalInformationEchoCurveP3Flex aiEchoCurveFlex = (AdditionalInformationEchoCurveP3Flex)(es.GetItemData((int)EchoShot.EchoShotItems.AdditionalInformationEchoCurveFlexP3));
                         float fFoa1FlexTR = 0;
                         float fFoa2FlexTR = 0;
                         if (aiEchoCurveFlex != null)
@@ -412,8 +412,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                     float sensor_length = 0;
                     float end_of_lin = 0;
 
-                    AdditionalInformationEchoCurveP3 aiEchoCurve = (AdditionalInformationEchoCurveP3)(es.GetItemData(EchoListCommand.AdditionalInformationEchoCurve));
-                    AdditionalInformationEchoCurveP3Flex aiEchoCurveFlex = (AdditionalInformationEchoCurveP3Flex)(es.GetItemData(EchoListCommand.AdditionalInformationEchoCurveFlex));
+                    AdditionalInformationEchoCurveP3 aiEchoCurve = (AdditionalInformationEchoCurveP3)(es.GetItemData((int)EchoShot.EchoShotItems.AdditionalInformationEchoCurve));
+                    AdditionalInformationEchoCurveP3Flex aiEchoCurveFlex = (AdditionalInformationEchoCurveP3Flex)(es.GetItemData((int)EchoShot.EchoShotItems.AdditionalInformationEchoCurveFlexP3));
 
                     if (aiEchoCurve != null || aiEchoCurveFlex != null)
                     {
@@ -439,7 +439,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                         }
                         // Caps the end mark at the largest distance the echo list covers. The
                         // (double) unboxing requires that this item be present as a boxed double.
-                        if (sensor_length > (double)es.GetItemData(EchoListCommand.MaxDistance)) sensor_length = (float)(double)es.GetItemData(EchoListCommand.MaxDistance);
+                        if (sensor_length > (double)es.GetItemData((int)EchoShot.EchoShotItems.MB_Ende)) sensor_length = (float)(double)es.GetItemData((int)EchoShot.EchoShotItems.MB_Ende);
 
                         StringFormat sFormat = new StringFormat();
                         sFormat.FormatFlags = StringFormatFlags.DirectionVertical;
@@ -574,15 +574,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
                 // Vergleichslinie
                 float fSCANovf = 0;
-                EchoKurveData echoKurveData = es != null ? (EchoKurveData)es.GetItemData(EchoListCommand.EchoKurveData) : null;
+                EchoKurveData echoKurveData = es != null ? (EchoKurveData)es.GetItemData((int)EchoShot.EchoShotItems.Stoerechokurve) : null;
 
                 // The EchoKurveData value is divided by 100 before use, while the plain list entry
                 // is parsed and used as it stands. A value of 0 or below means no comparison line.
                 if (echoKurveData != null && echoKurveData.EndStoerechospeicher > 0)
                     fSCANovf = (float)(echoKurveData.EndStoerechospeicher) / 100;
-                else if (es != null && es.GetItemData(EchoListCommand.EndStoerechospeicher) != null && DtmMethodsBase.DoubleParse(es.GetItemData(EchoListCommand.EndStoerechospeicher).ToString()) > 0)
+                else if (es != null && es.GetItemData((int)EchoShot.EchoShotItems.ST_Ende) != null && DtmMethodsBase.DoubleParse(es.GetItemData((int)EchoShot.EchoShotItems.ST_Ende).ToString()) > 0)
                 {
-                    fSCANovf = (float)(DtmMethodsBase.DoubleParse(es.GetItemData(EchoListCommand.EndStoerechospeicher).ToString()));
+                    fSCANovf = (float)(DtmMethodsBase.DoubleParse(es.GetItemData((int)EchoShot.EchoShotItems.ST_Ende).ToString()));
                 }
                 if (fSCANovf > 0)
                 {

@@ -4,12 +4,10 @@ using System.Windows.Forms;
 
 using System.Drawing;
 
-using ZALVAREN.EddDtmSuite.Runtime.Util;
 
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using System.Threading;
 
-using ZALVAREN.EddDtmSuite.Runtime.GUI.StdDataTypes;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.IO;
 
 
-using ZALVAREN.FDT.Common;
 
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;

@@ -10,28 +10,10 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Xml.Serialization;
 
-using EchoFile;
-using RTReportBox;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.Controls.DockedDialog;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.Device;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.Device.Plics;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.TrendWindow;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.Controls.Common;
-using ZALVAREN.EddDtmSuite.Runtime.TrendFile;
-using ZALVAREN.EddDtmSuite.Runtime.TrendFile.Dat;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.TrendFile;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.TrendFile.Dat;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.TrendWindow;
 // For Dialogs P3.
-using ZALVAREN.EddDtmSuite.Runtime.GUI.Controls.Dialog.Plics.P3;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.Forms.Plics.P3;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.EchoCurveP3;
-using ZALVAREN.EddDtmSuite.Runtime.Services.LoggingService;
 
-using ZALVAREN.EddDtmSuite.Runtime.GUI.Controls.Dialog.Plics.P3.Dialog;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.Dialog.Plics;
 
 #endregion
 
@@ -114,8 +96,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                                 }
                                 if (es != null)
                                 {
-                                    esiePlus3 = (AdditionalInformationEchoCurveP3)es.GetItemData((int)EchoFileItems.AdditionalInformationEchoCurveP3);
-                                    esiePlusMFlex = (AdditionalInformationEchoCurveP3Flex)es.GetItemData((int)EchoFileItems.AdditionalInformationEchoCurveP3Flex);
+                                    esiePlus3 = (AdditionalInformationEchoCurveP3)es.GetItemData((int)EchoShot.EchoShotItems.AdditionalInformationEchoCurve);
+                                    esiePlusMFlex = (AdditionalInformationEchoCurveP3Flex)es.GetItemData((int)EchoShot.EchoShotItems.AdditionalInformationEchoCurveFlexP3);
 
                                     int iIndex = 0;
                                     int iCount = 0;
@@ -139,7 +121,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
                                     // If present, the adjustment item overrides the P3 record's
                                     // values.
-                                    AbgleichInformationen pai = (AbgleichInformationen)es.GetItemData((int)EchoFileItems.AbgleichInformationen);
+                                    AbgleichInformationen pai = (AbgleichInformationen)es.GetItemData((int)EchoShot.EchoShotItems.AbgleichInfoP2);
                                     if (pai != null)
                                     {
                                         minPos = (float)pai.MinAbgleich;
@@ -256,7 +238,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                                     // adjustment block, so it has to be fetched here. For the
                                     // others it is already loaded, or null.
                                     if (P3Functions.IsAura(context.DeviceTypeId) || P3Functions.IsPuls42(context.DeviceTypeId) || P3Functions.IsAirG2(context.DeviceTypeId))
-                                        esiePlus3 = (AdditionalInformationEchoCurveP3)es.GetItemData((int)EchoFileItems.AdditionalInformationEchoCurveP3);
+                                        esiePlus3 = (AdditionalInformationEchoCurveP3)es.GetItemData((int)EchoShot.EchoShotItems.AdditionalInformationEchoCurve);
 
                                     if (esiePlus3 != null)
                                     {
@@ -393,7 +375,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                             // on top of the curves.
                             if (es != null)
                             {
-                                SilFunctionTestData silFunctionTestData = (SilFunctionTestData)es.GetItemData((int)EchoFileItems.SilFunctionTestData);
+                                SilFunctionTestData silFunctionTestData = (SilFunctionTestData)es.GetItemData((int)EchoShot.EchoShotItems.SilFunctionTestData);
                                 SilFunctionTestDataPart silFunctionTestPart = null;
 
                                 if (silFunctionTestData != null)
@@ -430,7 +412,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                             if (es != null)
                             {
                                 float wal = 0;
-                                EchoKurveData eccp = (EchoKurveData)es.GetItemData((int)EchoFileItems.EchoKurveData);
+                                EchoKurveData eccp = (EchoKurveData)es.GetItemData((int)EchoShot.EchoShotItems.Stoerechokurve);
 
                                 // EndStoerechospeicher is divided by 100 before use, so a stored
                                 // 250 gives 2.5 on the distance axis. Only if that is 0, or no
@@ -438,9 +420,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                                 // fallback.
                                 if ((eccp != null) && (eccp.EndStoerechospeicher > 0))
                                     wal = (float)eccp.EndStoerechospeicher / 100;
-                                else if ((es.GetItemData((int)EchoFileItems.WeiteresAnzeigeEnde) != null) && (DtmMethodsBase.DoubleParse(es.GetItemData((int)EchoFileItems.WeiteresAnzeigeEnde).ToString()) > 0))
+                                else if ((es.GetItemData((int)EchoShot.EchoShotItems.ST_Ende) != null) && (DtmMethodsBase.DoubleParse(es.GetItemData((int)EchoShot.EchoShotItems.ST_Ende).ToString()) > 0))
                                 {
-                                    wal = (float)DtmMethodsBase.DoubleParse(es.GetItemData((int)EchoFileItems.WeiteresAnzeigeEnde).ToString());
+                                    wal = (float)DtmMethodsBase.DoubleParse(es.GetItemData((int)EchoShot.EchoShotItems.ST_Ende).ToString());
                                 }
 
                                 if (wal > 0)
@@ -498,11 +480,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                                 }
 
                                 // The safety position is limited to the measuring distance of the
-                                // shot. The Entfernung item is unboxed as a double. Any other
+                                // shot. The MB_Ende item is unboxed as a double. Any other
                                 // stored type throws, and the catch at the end of this method then
                                 // aborts the whole paint.
-                                if (posAddRange > (double)es.GetItemData((int)EchoFileItems.Entfernung))
-                                    posAddRange = (float)(double)es.GetItemData((int)EchoFileItems.Entfernung);
+                                if (posAddRange > (double)es.GetItemData((int)EchoShot.EchoShotItems.MB_Ende))
+                                    posAddRange = (float)(double)es.GetItemData((int)EchoShot.EchoShotItems.MB_Ende);
                                 StringFormat sfVertical = new StringFormat();
                                 sfVertical.FormatFlags = StringFormatFlags.DirectionVertical;
                                 sfVertical.Alignment = StringAlignment.Center;
@@ -635,7 +617,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                             bSilFunctionTestResultVisible = false;
                             if (es != null)
                             {
-                                SilFunctionTestData silFunctionTestData = (SilFunctionTestData)es.GetItemData((int)EchoFileItems.SilFunctionTestData);
+                                SilFunctionTestData silFunctionTestData = (SilFunctionTestData)es.GetItemData((int)EchoShot.EchoShotItems.SilFunctionTestData);
                                 SilFunctionTestDataPart silFunctionTestPart = null;
 
                                 if (silFunctionTestData != null)
@@ -1245,19 +1227,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                                 imgX.Dispose();
                             // The X-axis rectangle starts 10 px in and 6 px down, so the ticks
                             // line up with the bitmap panel beside the Y-axis panel.
-                            imgX = ecv.GetBitmap(new Size(panelX.Width, panelX.Height), new Rectangle(10, 6, panelBitmap.Width, panelX.Height - 6), ref epi, (int)DtmConstants.Mark.AxisX);
+                            imgX = ecv.GetBitmap(new Size(panelX.Width, panelX.Height), new Rectangle(10, 6, panelBitmap.Width, panelX.Height - 6), ref epi, 4, 1, 1);
                             panelX.Refresh();
 
                             if (imgY != null)
                                 imgY.Dispose();
-                            imgY = ecv.GetBitmap(new Size(panelY.Width, panelY.Height), new Rectangle(0, 5, panelY.Width, panelBitmap.Height), ref epi, (int)DtmConstants.Mark.AxisY);
+                            imgY = ecv.GetBitmap(new Size(panelY.Width, panelY.Height), new Rectangle(0, 5, panelY.Width, panelBitmap.Height), ref epi, 8, 1, 1);
                             panelY.Refresh();
 
                             if (imgDist != null)
                                 imgDist.Dispose();
                             // The distance axis is 30 px taller than its panel and shifted left by
                             // iOffPanelDistLeft, to line up with the bitmap panel.
-                            imgDist = ecv.GetBitmap(new Size(panelDist.Width, panelDist.Height + 30), new Rectangle(-iOffPanelDistLeft, 0, panelBitmap.Width, panelDist.Height + 30), ref epi, (int)DtmConstants.Mark.Distance);
+                            imgDist = ecv.GetBitmap(new Size(panelDist.Width, panelDist.Height + 30), new Rectangle(-iOffPanelDistLeft, 0, panelBitmap.Width, panelDist.Height + 30), ref epi, 16, 1, 1);
                             panelDist.Refresh();
                             #endregion
 

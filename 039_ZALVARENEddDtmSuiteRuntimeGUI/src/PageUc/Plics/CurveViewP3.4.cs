@@ -169,7 +169,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
                 if (null != es)
                 {
-                    AdditionalInformationEchoCurveP3 adInfoFmcw = (AdditionalInformationEchoCurveP3)es.GetItemData((int)EchoFileP3.EchoParameter.ECHO_ADD_INFO);
+                    AdditionalInformationEchoCurveP3 adInfoFmcw = (AdditionalInformationEchoCurveP3)es.GetItemData((int)EchoShot.EchoShotItems.AdditionalInformationEchoCurve);
                     if (null != adInfoFmcw)
                     {
                         fAdjMin = (float)adInfoFmcw.MinAdjustment;
@@ -179,7 +179,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                     // This block runs after the FMCW block, so when both records exist the Flex
                     // values take precedence. The separation-layer values read here do not feed
                     // into the shading.
-                    AdditionalInformationEchoCurveP3Flex adInfoFlex = (AdditionalInformationEchoCurveP3Flex)es.GetItemData((int)EchoFileP3.EchoParameter.FLEX);
+                    AdditionalInformationEchoCurveP3Flex adInfoFlex = (AdditionalInformationEchoCurveP3Flex)es.GetItemData((int)EchoShot.EchoShotItems.AdditionalInformationEchoCurveFlexP3);
                     if (null != adInfoFlex)
                     {
                         fAdjMin = (float)adInfoFlex.AbgleichMinGesamtfuellstand;
@@ -291,7 +291,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                 {
                     if (null != es)
                     {
-                        AdditionalInformationEchoCurveP3 adInfoFmcw = (AdditionalInformationEchoCurveP3)es.GetItemData((int)EchoFileP3.EchoParameter.ECHO_ADD_INFO);
+                        AdditionalInformationEchoCurveP3 adInfoFmcw = (AdditionalInformationEchoCurveP3)es.GetItemData((int)EchoShot.EchoShotItems.AdditionalInformationEchoCurve);
                         if (null != adInfoFmcw)
                         {
                             adjFokusStart = (float)adInfoFmcw.FocusRangeStart;
@@ -299,7 +299,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
                         }
 
-                        AdditionalInformationEchoCurveP3Flex adInfoFlex = (AdditionalInformationEchoCurveP3Flex)es.GetItemData((int)EchoFileP3.EchoParameter.FLEX);
+                        AdditionalInformationEchoCurveP3Flex adInfoFlex = (AdditionalInformationEchoCurveP3Flex)es.GetItemData((int)EchoShot.EchoShotItems.AdditionalInformationEchoCurveFlexP3);
                         float adjFokusSepStart = (float)0;
                         float adjFokusSepEnd = (float)0;
                         if (null != adInfoFlex)
@@ -406,7 +406,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
                 if (null != es)
                 {
-                    SilFunctionTestData silFctData = (SilFunctionTestData)es.GetItemData((int)EchoFileP3.EchoParameter.SIL_FUNCTION_TEST_DATA);
+                    SilFunctionTestData silFctData = (SilFunctionTestData)es.GetItemData((int)EchoShot.EchoShotItems.SilFunctionTestData);
                     SilFunctionTestDataPart part = null;
                     if (null != silFctData)
                     {
@@ -459,8 +459,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                     float fMaxAdjustment = 0;
                     float fTemporary = 0;
 
-                    AdditionalInformationEchoCurveP3 adInfoFmcw = (AdditionalInformationEchoCurveP3)es.GetItemData((int)EchoFileP3.EchoParameter.ECHO_ADD_INFO);
-                    AdditionalInformationEchoCurveP3Flex adInfoFlex = (AdditionalInformationEchoCurveP3Flex)es.GetItemData((int)EchoFileP3.EchoParameter.FLEX);
+                    AdditionalInformationEchoCurveP3 adInfoFmcw = (AdditionalInformationEchoCurveP3)es.GetItemData((int)EchoShot.EchoShotItems.AdditionalInformationEchoCurve);
+                    AdditionalInformationEchoCurveP3Flex adInfoFlex = (AdditionalInformationEchoCurveP3Flex)es.GetItemData((int)EchoShot.EchoShotItems.AdditionalInformationEchoCurveFlexP3);
                     if (null != adInfoFmcw || null != adInfoFlex)
                     {
                         string strLabelText1 = "";
@@ -485,8 +485,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                         }
                         // The upper marker is capped at the DROP_HEIGHT value. The item is cast to
                         // double directly, so that parameter must be stored as a boxed double.
-                        if (fMaxAdjustment > (double)es.GetItemData((int)EchoFileP3.EchoParameter.DROP_HEIGHT))
-                            fMaxAdjustment = (float)((double)es.GetItemData((int)EchoFileP3.EchoParameter.DROP_HEIGHT));
+                        if (fMaxAdjustment > (double)es.GetItemData((int)EchoShot.EchoShotItems.MB_Ende))
+                            fMaxAdjustment = (float)((double)es.GetItemData((int)EchoShot.EchoShotItems.MB_Ende));
 
                         // zeichne die Abgleichmarkierungen
                         StringFormat sf = new StringFormat();
@@ -636,7 +636,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                 #region DTM Markierung des orange Bereichs fuer Messbereichsanfang-Endanfang
                 if (null != es)
                 {
-                    SilFunctionTestData silFctData = (SilFunctionTestData)es.GetItemData((int)EchoFileP3.EchoParameter.SIL_FUNCTION_TEST_DATA);
+                    SilFunctionTestData silFctData = (SilFunctionTestData)es.GetItemData((int)EchoShot.EchoShotItems.SilFunctionTestData);
                     SilFunctionTestDataPart part = null;
                     if (null != silFctData)
                     {
@@ -742,12 +742,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                 /// // Messbereichsanfang
                 float rightMBA = 0;
                 // es is dereferenced here without the null checks used above.
-                EchoKurveData dataP1 = (EchoKurveData)es.GetItemData((int)EchoFileP3.EchoParameter.ECHOKURVE_DATA);
+                EchoKurveData dataP1 = (EchoKurveData)es.GetItemData((int)EchoShot.EchoShotItems.Stoerechokurve);
                 if (null != dataP1 && dataP1.EndStoerechospeicher > 0)
                     rightMBA = ((float)dataP1.EndStoerechospeicher / 100);
-                else if (null != es.GetItemData((int)EchoFileP3.EchoParameter.MBA) && DtmMethodsBase.DoubleParse(es.GetItemData((int)EchoFileP3.EchoParameter.MBA).ToString()) > 0)
+                else if (null != es.GetItemData((int)EchoShot.EchoShotItems.ST_Ende) && DtmMethodsBase.DoubleParse(es.GetItemData((int)EchoShot.EchoShotItems.ST_Ende).ToString()) > 0)
                 {	//+++ MBA +++ 
-                    rightMBA = ((float)DtmMethodsBase.DoubleParse(es.GetItemData((int)EchoFileP3.EchoParameter.MBA).ToString()));
+                    rightMBA = ((float)DtmMethodsBase.DoubleParse(es.GetItemData((int)EchoShot.EchoShotItems.ST_Ende).ToString()));
                 }
                 if (rightMBA > 0)
                 {

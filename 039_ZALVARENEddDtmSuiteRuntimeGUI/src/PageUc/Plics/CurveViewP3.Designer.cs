@@ -1,32 +1,17 @@
 using ZALVAREN;
-using ZALVAREN.Resources;
 using ZALVAREN.EddDtmSuite;
-using ZALVAREN.EddDtmSuite.Runtime.Delegate;
-using ZALVAREN.EddDtmSuite.Runtime.Config;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls;
 using PScaleType = ZALVAREN.EddDtmSuite.Runtime.Delegate.CommFunctionType.PlotScaleType;
 using System;
 using System.IO.Ports;
 using System.Collections.Generic;
-using EDDFunctionLibrary;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using EmpKey;
-using ZALVAREN.DocuItBase;
-using ZALVAREN.PSetupBase;
-using ZALVAREN.PDocuBase;
-using GuiDis;
 using System.Threading;
-using ZALVAREN.DVUPDATEBASE;
-using ZALVAREN.GuiModbus;
-using ZALVAREN.StdCommFunc;
-using ZALVAREN.EddDtmSuite.Runtime.ExceptionHandling;
-using ZALVAREN.plcBase;
 using TrendData = ZALVAREN.EddDtmSuite.Runtime.GUI.TrendData;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics;
-using ZALVAREN.SILfunctionTestBase;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 {

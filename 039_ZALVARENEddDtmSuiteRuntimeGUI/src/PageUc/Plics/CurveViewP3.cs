@@ -6,17 +6,11 @@ using System.Drawing.Text;
 using System.Windows.Forms;
 
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.Echoview;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.Util.Sighelper;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.Util.UiToolKit;
-using ZALVAREN.EddDtmSuite.Runtime.Resources;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 
-using ZALVAREN.EddDtmSuite.Runtime.GUI.Util.UiToolKit.SgNet;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.Util.CurveView;
 #endregion
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
@@ -377,10 +371,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
 		# region Components
 
-		/// <summary> 
-		/// Required designer variable.
-		/// </summary>
-		private System.ComponentModel.IContainer components;
 
 		# endregion Components
 

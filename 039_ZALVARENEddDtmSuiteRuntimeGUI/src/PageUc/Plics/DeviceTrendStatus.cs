@@ -386,7 +386,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                     // attribute decides whether the device counts as supporting trends.
                     devSupportsTrend = el.GetAttribute("enabled") == "1";
                 }
-                if (context.ConnectionState == DtmContext.ConnectionStates.Duplex && devSupportsTrend)
+                if (context.ConnectionState == DtmContext.ConnectionStates.onlineChecked && devSupportsTrend)
                 {
                     if (changeWaitFlag)
                     {

@@ -13,21 +13,11 @@ using System.Xml;
 
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.ExchangeUtil;
-using ZALVAREN.EddDtmSuite.Runtime.Documentation;
-using ZALVAREN.EddDtmSuite.Lib.Guid;
-using ZALVAREN.EddDtmSuite.C1.Win.C1FlexGrid;
-using ZALVAREN.EddDtmSuite.Lib.FdtFunctions;
-using ZALVAREN.EddDtmSuite.Debugging;
 using ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl;
 using ZALVAREN.EddDtmSuite.Runtime.Controls;
 using ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Page;
 using ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.List;
-using ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Enumerations;
-using ZALVAREN.EddDtmSuite.Runtime.DisplayFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Diagnose;
-using ZALVAREN.EddDtmSuite.Runtime.Documentation.ControlClasses.Trend;
-using SourceGrid.DataGridWrapper;
 using System.Drawing.Printing;
 #endregion
 

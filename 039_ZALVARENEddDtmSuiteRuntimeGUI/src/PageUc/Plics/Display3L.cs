@@ -16,17 +16,12 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
-using ZALVAREN.EddDtmSuite.Runtime.Communication.Hart;
-using ZALVAREN.EddDtmSuite.Runtime.Communication.Serial;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.sgControls;
-using ZALVAREN.EddDtmSuite.Runtime.Communication.Interface;
-using ZALVAREN.EddDtmSuite.Runtime.Communication.HCF;
-using ZALVAREN.EddDtmSuite.Runtime.Communication.ModBus;
 using System.IO;
 using System.Xml.Serialization;
 

@@ -2,7 +2,6 @@
 
 using System;
 using System.Linq;
-using ZALVAREN.EddDtmSuite.DtmResources;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc;

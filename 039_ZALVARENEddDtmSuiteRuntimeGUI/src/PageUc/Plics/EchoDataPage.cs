@@ -4,8 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Data.OleDb;
 
-using ZALVAREN.EddDtmSuite.Runtime.EnvironmentSpecificFunctions;
-using ZALVAREN.EddDtmSuite.Runtime.ConfigurationCollector;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime;
 

@@ -1,4 +1,3 @@
-using sgControls;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using System.Drawing;

@@ -351,7 +351,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 							bool bExtra = ((iVal & 0x1) == 0x1);
 							if ((iVal & (0x1 | 0x4 | 0x8 | 0x10) ) == (0x1 | 0x4 | 0x8 | 0x10) // simulation mode or standard values coming from pro trac
 								|| ( (subId.Plattform == "P3" 
-								|| subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.PTI20 ) 
+								|| subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTracG3 ) 
 								&& (iVal & 0x1) != 0x1 
 								&& (iVal & 0x80000) != 0x80000))
 							{// simulation value
@@ -474,10 +474,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 				iStatus = (int)alCurveStatus[i];
 				int iVal = iStatus & ~0x1000;
 				bool bError;
-				// P3 and PTI20 devices flag errors only with codes 0x1 or 0x80000; others use
+				// P3 and proTracG3 devices flag errors only with codes 0x1 or 0x80000; others use
 				// codes below 1000 except the simulation pattern, plus 0x2000 and 0x8000.
 				if (subId.Plattform == "P3" 
-					|| subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.PTI20 )
+					|| subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTracG3 )
 					bError = (iVal == 0x1 || iVal == 0x80000);
 				else
 					bError = (iVal > 0 && iVal < 1000 && iVal != (0x1 | 0x4 | 0x8 | 0x10))
@@ -520,7 +520,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
 			ZalvarenSubDeviceId subId = new ZalvarenSubDeviceId(trendData.trendSensorInfo.DeviceTypeNo);
 			if (subId.Plattform == "P3" 
-				|| subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.PTI20 )
+				|| subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTracG3 )
 			{
 				iVal = iStatus & ~0x1000;
 				if (iVal == 0)
@@ -549,7 +549,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 					retstring = sKommunikationsStoerung;
 				else if (iVal < 1000)
 				{
-					if (subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.PTI20)
+					if (subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTracG3)
 					{// special PTi20 error
 						ProTracFunctions pyt = new ProTracFunctions();
 						retstring = sStoerung + " (X " + iVal.ToString("000") + ")";
@@ -674,12 +674,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 							dtDateOfValue = curdate;
 							int iVal = iError & ~0x1000;
 							if ((subId.Plattform != "P3"
-								&& subId.MeasType != ZalvarenSubDeviceId.MeasuringTypes.PTI20
+								&& subId.MeasType != ZalvarenSubDeviceId.MeasuringTypes.proTracG3
 								&& (iVal == (0x1 | 0x4 | 0x8 | 0x10)
 								|| iVal == 0x0
 								|| (iVal & 0x2000) == 0x2000))
 								|| ((subId.Plattform == "P3" 
-								|| subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.PTI20 ) 
+								|| subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTracG3 ) 
 								&& iVal != 0x1
 								&& (iVal & 0x80000) != 0x80000))
 							{
@@ -727,7 +727,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 							|| iVal == 0x0
 							|| (iVal & 0x2000) == 0x2000))
 							|| ((subId.Plattform == "P3" 
-							|| subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.PTI20 ) 
+							|| subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTracG3 ) 
 							&& iVal != 0x1
 							&& (iVal & 0x80000) != 0x80000))
 						{

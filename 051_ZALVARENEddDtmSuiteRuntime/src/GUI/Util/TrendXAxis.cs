@@ -11,7 +11,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 	{
 		public TrendXAxis()
 		{
-			orientation = AxesOrientation.Horizontal;
+			orientation = 0; // horizontal
 		}
 
 		public override void Initialize(double min, double max, Rectangle graphArea, double zoomfactor)

@@ -11,7 +11,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 	{
 		public TrendYAxis()
 		{
-			orientation = AxesOrientation.Vertical;
+			orientation = 1; // vertical
 		}
 
 		public override void Initialize(double min, double max, Rectangle graphArea, double zoomfactor)

@@ -280,6 +280,23 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
       /// <summary>
       /// Each change immediately re-initialises the picture for the current page.
       /// </summary>
+      /// <summary>
+      /// Sets up the picture area of the page: the page's picture generator, or else its fixed
+      /// picture (PictureId, a path under Bitmaps), and shows the picture.
+      /// </summary>
+      protected void initPicture(EddDtmSuite.Runtime.DeviceDescription.Page page)
+      {
+         panelPict.Visible = showPictureArea;
+         pictGen = null;
+         if (page == null || !showPictureArea) return;
+
+         pictGen = page.PictureGenerator != "" ? EddDtmSuite.Runtime.GUI.Util.PictureGenerator.GetPictureGenerator(page.PictureGenerator) : new EddDtmSuite.Runtime.GUI.Util.PictureGenerator();
+         pictGen.Initialize(context.DtmPath + "\\Bitmaps\\", viewSettings, devData, blockNo, dictionary, context);
+         pictGen.AssistantMode = assistantMode;
+         if (page.PictureId != "") pictGen.PictureName = page.PictureId;
+         showPicture();
+      }
+
       public override bool ShowPictureArea { set { showPictureArea = value; initPicture(pg); } }
 
       public override void Release()

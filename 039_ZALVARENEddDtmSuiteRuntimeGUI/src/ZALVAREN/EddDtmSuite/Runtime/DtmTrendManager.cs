@@ -50,8 +50,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			this.bRecordOn = false;
 			this.bEmptyFile = true;
 			this.bLoadUnits = true;
-			this.lastState = DtmContext.ConnectionStates.None;
-			this.lastServiceRecordState = DtmContext.ConnectionStates.None;
+			this.lastState = DtmContext.ConnectionStates.noCommSet;
+			this.lastServiceRecordState = DtmContext.ConnectionStates.noCommSet;
 			iNrOfMeasValues = 0;
 			ServiceRecordActive = false;
 		}
@@ -94,7 +94,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				if (context.ConnectionState != this.lastState)
 				{
 					// start
-					if (context.ConnectionState != DtmContext.ConnectionStates.Offline)
+					if (context.ConnectionState != DtmContext.ConnectionStates.noCommSet)
 					{
 						// AutoLoggingAvailable is reset to true at the end of every call, so on a
 						// state change recording is switched on even without the autostart option.
@@ -104,7 +104,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						}
 					}
 					// stop -> repeat last value one second later
-					if (context.ConnectionState == DtmContext.ConnectionStates.None)
+					if (context.ConnectionState == DtmContext.ConnectionStates.noCommSet)
 					{
 						TrendData resultData;
 						this.GetTrendCurve(out resultData);
@@ -1307,7 +1307,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 															{
 																// An empty referenced status is set to 0x80000 in
 																// Analyze state and 0x8000 otherwise.
-																if (context.ConnectionState == DtmContext.ConnectionStates.Analyze)
+																if (context.ConnectionState == DtmContext.ConnectionStates.onlineNotChecked)
 																	statusList[iIndex] = 0x80000;
 																else
 																	statusList[iIndex] = 0x8000;
@@ -1328,7 +1328,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 																	statusList[iIndex] = 0;
 																	break;
 																default:
-																	if (context.ConnectionState == DtmContext.ConnectionStates.Analyze)
+																	if (context.ConnectionState == DtmContext.ConnectionStates.onlineNotChecked)
 																		statusList[iIndex] = 0x80000;
 																	else
 																		statusList[iIndex] = 0x8000;
@@ -1478,7 +1478,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 												{
 													// A missing device state is stored as 0x80 in
 													// Analyze state or 0x8000 otherwise.
-													if (context.ConnectionState == DtmContext.ConnectionStates.Analyze)
+													if (context.ConnectionState == DtmContext.ConnectionStates.onlineNotChecked)
 														stateWord = 0x80;	// DeviceState
 													else
 														stateWord = 0x8000;	// DeviceState
@@ -1766,6 +1766,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		public bool IsRecordFile
 		{
 			get { return bRecordFile; }
+		}
+
+		public bool IsEmptyFile
+		{
+			get { return bEmptyFile; }
 		}
 
 		public void OnParameterChanged()

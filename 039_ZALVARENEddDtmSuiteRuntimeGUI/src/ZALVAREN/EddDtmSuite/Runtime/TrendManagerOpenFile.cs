@@ -1,11 +1,9 @@
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.Communication.Modbus.Pr;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using System.Windows.Forms;
 using System.IO;
-using ZALVAREN.EddDtmSuite.Runtime.Utilities;
 
 
 namespace ZALVAREN.EddDtmSuite.Runtime

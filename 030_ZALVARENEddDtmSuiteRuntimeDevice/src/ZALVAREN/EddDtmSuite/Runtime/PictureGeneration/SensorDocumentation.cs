@@ -9,6 +9,8 @@ using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using ZALVAREN.EddDtmSuite.Runtime.Tank;
 using Size = System.Drawing.Size;
+using ImageConverter = Fdt1SpecificFunctions.ImageConverter;
+using TankPict = ZALVAREN.EddDtmSuite.Runtime.Tank.TankPict;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.PictureGeneration
 {
@@ -32,9 +34,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.PictureGeneration
         {
             switch (pictureType)
             {
-                case PictureType.Linarisation:
+                case PictureType.LinearisationCurve:
                     return LinPictureGenerator(arg);
-                case PictureType.ProtracLinearisation:
+                case PictureType.ProtracLinearisationCurve:
                     return ProtracLinPictureGenerator(arg);
                 case PictureType.DisplayAreasSettings:
                     return DisplayAreasSettingsPictureGenerator(arg);
@@ -86,14 +88,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.PictureGeneration
                 return null;
             }
             PictureGeneratorDisplayArea pictureGeneratorDisplayArea = new PictureGeneratorDisplayArea();
-            // Only the Normal and Diff modes switch the percent scale on; any other mode leaves
+            // Only the standardRange and differentialMeasurementRange modes switch the percent scale on; any other mode leaves
             // ShowPercentScale at the default of the new instance.
-            if (displayAreasSettingsDto.PercentScale == DisplayAreasSettingsDto.PercentScaleMode.Normal)
+            if (displayAreasSettingsDto.PercentScale == DisplayAreasSettingsDto.PercentScaleMode.standardRange)
             {
                 pictureGeneratorDisplayArea.ShowPercentScale = true;
                 pictureGeneratorDisplayArea.PercentScaleDiffMeasurement = false;
             }
-            if (displayAreasSettingsDto.PercentScale == DisplayAreasSettingsDto.PercentScaleMode.Diff)
+            if (displayAreasSettingsDto.PercentScale == DisplayAreasSettingsDto.PercentScaleMode.differentialMeasurementRange)
             {
                 pictureGeneratorDisplayArea.ShowPercentScale = true;
                 pictureGeneratorDisplayArea.PercentScaleDiffMeasurement = true;

@@ -6,7 +6,6 @@ using System.Xml;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.sgControls;
-using ZALVAREN.DeviceDescriptions;
 
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
@@ -129,7 +128,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // Optional values are written only while the variable still has Default
                     // status. Anything the user or device already set is left alone, and rv stays
                     // false.
-                    if (p.Status == InstanceVariables.InstanceDataStatusTypes.Default)     // Option? Ist das erste Change auf einen Default-Inhalt!!!
+                    if (p.Status == InstanceVariables.InstanceDataStatusTypes.defaultData)     // Option? Ist das erste Change auf einen Default-Inhalt!!!
                     {
                         // In this branch the variable is flagged offline-changed even when the new
                         // value equals the old one. The Default status is then no longer there, so
@@ -192,7 +191,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // Primär-Messstelle
             hasChanged = false;
             bNo = 1;
-            hasChanged = SetAssiParameter(DI2Variable.FbType.ToString(), ((int)FbTypeAusw.Trennschichthoehe).ToString(), fsForce, bNo, "FB", hasChanged);
+            hasChanged = SetAssiParameter(DI2Variable.FbType.ToString(), ((int)BlockDefFB.FbApplications.Interface).ToString(), fsForce, bNo, "FB", hasChanged);
             SetAssiParameter(DI2Variable.FbSensorType.ToString(), ((int)FbSensorTypeTRschAusw.Trennschicht_1_2).ToString(), fsForce, bNo, "FB", hasChanged);
             SetAssiParameter(DI2Variable.FbValueSel.ToString(), 0.ToString(), fsForce, bNo, "FB", hasChanged);
             // The tag text comes from the dictionary in the current UI language. Its length
@@ -255,7 +254,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // 2-Leiter Messstelle
             hasChanged = false;
             bNo = 3;
-            hasChanged = SetAssiParameter(DI2Variable.FbType.ToString(), (int)FbTypeAusw.Diff_Messung, fsForce, bNo, "FB", hasChanged);
+            hasChanged = SetAssiParameter(DI2Variable.FbType.ToString(), (int)BlockDefFB.FbApplications.Difference, fsForce, bNo, "FB", hasChanged);
             SetAssiParameter(DI2Variable.FbSensorType.ToString(), ((int)FbSensorTypeTRschAusw.Trennschicht_1_2).ToString(), fsForce, bNo, "FB", hasChanged);
             SetAssiParameter(DI2Variable.FbValueSel.ToString(), 0.ToString(), fsForce, bNo, "FB", hasChanged);
             SetAssiParameter(DI2Variable.FbValue2Sel.ToString(), ((int)FbValue2AnwAusw.IDM_200_DIFF).ToString(), fsForce, bNo, "FB", hasChanged);
@@ -372,7 +371,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // 2-Leiter Messstelle
             hasChanged = false;
             bNo = 3;
-            hasChanged = SetAssiParameter(DI2Variable.FbType.ToString(), (int)FbTypeAusw.Diff_Messung, fsForce, bNo, "FB", hasChanged);
+            hasChanged = SetAssiParameter(DI2Variable.FbType.ToString(), (int)BlockDefFB.FbApplications.Difference, fsForce, bNo, "FB", hasChanged);
             SetAssiParameter(DI2Variable.FbSensorType.ToString(), ((int)FbSensorTypeBaseAusw.Durchstrahlung).ToString(), fsForce, bNo, "FB", hasChanged);
             SetAssiParameter(DI2Variable.FbValueSel.ToString(), 0, fsForce, bNo, "FB", hasChanged);
             SetAssiParameter(DI2Variable.FbValue2Sel.ToString(), (int)FbValue2BaseAusw.Diff_MIND1_g_cm2__MIND2_g_cm2, fsForce, bNo, "FB", hasChanged);
@@ -623,7 +622,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // 2-Leiter Messstelle
             hasChanged = false;
             bNo = 3;
-            hasChanged = SetAssiParameter(DI2Variable.FbType.ToString(), (int)FbTypeAusw.Diff_Messung, fsForce, bNo, "FB", hasChanged);
+            hasChanged = SetAssiParameter(DI2Variable.FbType.ToString(), (int)BlockDefFB.FbApplications.Difference, fsForce, bNo, "FB", hasChanged);
             SetAssiParameter(DI2Variable.FbSensorType.ToString(), ((int)FbSensorTypeBaseAusw.Durchstrahlung).ToString(), fsForce, bNo, "FB", hasChanged);
             SetAssiParameter(DI2Variable.FbValueSel.ToString(), 0, fsForce, bNo, "FB", hasChanged);
             SetAssiParameter(DI2Variable.FbValue2Sel.ToString(), ((int)FbValue2BaseAusw.Diff_MIND1_g_cm2__MIND2_g_cm2).ToString(), fsForce, bNo, "FB", hasChanged);
@@ -685,7 +684,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 switch (arg.Variables.GetVariable(DI2Variable.ApplicationSel.ToString()).ValueInt)
                 {
-                    case (int)ApplicationAusw.DenMessSte:
+                    case (int)BlockDefFB.DeviceApplications.Density:
                         // Überprüfen
                         MetScanPrMethods dMessSt = DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace) as MetScanPrMethods;
                         SelectionList sleb = dMessSt.EbValueList(new DtmMethodArgument(arg.Variables, arg.Context, arg.Dictionary, blockNo, arg.ParameterList));
@@ -696,10 +695,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     case (int)ApplicationAusw.Flex_Anwendung:
                         retval = false;
                         break;
-                    case (int)ApplicationAusw.DrBehMst:
+                    case (int)BlockDefFB.DeviceApplications.PressVessel:
                         retval = false;
                         break;
-                    case (int)ApplicationAusw.Trennschichtmessung:
+                    case (int)BlockDefFB.DeviceApplications.Interface:
                         retval = false;
                         break;
                     default:
@@ -734,16 +733,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 switch (arg.Variables.GetVariable(DI2Variable.ApplicationSel.ToString()).ValueInt)
                 {
-                    case (int)ApplicationAusw.DenMessSte:
+                    case (int)BlockDefFB.DeviceApplications.Density:
                         retval = true;
                         break;
                     case (int)ApplicationAusw.Flex_Anwendung:
                         retval = false;
                         break;
-                    case (int)ApplicationAusw.DrBehMst:
+                    case (int)BlockDefFB.DeviceApplications.PressVessel:
                         retval = true;
                         break;
-                    case (int)ApplicationAusw.Trennschichtmessung:
+                    case (int)BlockDefFB.DeviceApplications.Interface:
                         retval = true;
                         break;
                     default:
@@ -824,12 +823,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // number is not the same as the relay index.
                 int abBlockNo = mf.BlockNoFromItemNo(i, "AB", "relais", arg.Context.DeviceTypeId);
                 InstanceVariable iVariable = arg.Variables.GetVariable(DI2Variable.AbType.ToString(), "AB", abBlockNo);
-                if (iVariable.ValueInt == (int)ZalvarenFunctionTypes.AbTypes.Relais)
+                if (iVariable.ValueInt == (int)BlockDefAB.AbTypes.RelaisStd)
                 {
-                    if (arg.Variables.GetVariable(DI2Variable.AbRelaisModeSel.ToString(), "AB", abBlockNo).ValueInt == (int)AbRelaisModeAusw.PumpenLeer ||
-                        arg.Variables.GetVariable(DI2Variable.AbRelaisModeSel.ToString(), "AB", abBlockNo).ValueInt == (int)AbRelaisModeAusw.PumpeVoll ||
-                        arg.Variables.GetVariable(DI2Variable.AbRelaisModeSel.ToString(), "AB", abBlockNo).ValueInt == (int)AbRelaisModeAusw.ExEntleerungspumpe ||
-                        arg.Variables.GetVariable(DI2Variable.AbRelaisModeSel.ToString(), "AB", abBlockNo).ValueInt == (int)AbRelaisModeAusw.PumpeAnAusBer)
+                    if (arg.Variables.GetVariable(DI2Variable.AbRelaisModeSel.ToString(), "AB", abBlockNo).ValueInt == (int)BlockDefAB.RelaisOutputModes.PumpSt1 ||
+                        arg.Variables.GetVariable(DI2Variable.AbRelaisModeSel.ToString(), "AB", abBlockNo).ValueInt == (int)BlockDefAB.RelaisOutputModes.PumpSt2 ||
+                        arg.Variables.GetVariable(DI2Variable.AbRelaisModeSel.ToString(), "AB", abBlockNo).ValueInt == (int)BlockDefAB.RelaisOutputModes.PumpSt3 ||
+                        arg.Variables.GetVariable(DI2Variable.AbRelaisModeSel.ToString(), "AB", abBlockNo).ValueInt == (int)BlockDefAB.RelaisOutputModes.PumpSt4)
                     {
                         newList.Add(abBlockNo);
                     }
@@ -857,11 +856,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 InstanceVariable iVariable = arg.Variables.GetVariable(DI2Variable.AbType.ToString(), "AB", abBlockNo);
                 switch (iVariable.ValueInt)
                 {
-                    case (int)ZalvarenFunctionTypes.AbTypes.Relais:
-                        if (arg.Variables.GetVariable(DI2Variable.AbRelaisModeSel.ToString(), "AB", abBlockNo).ValueInt == (int)AbRelaisModeAusw.PumpenLeer ||
-                        arg.Variables.GetVariable(DI2Variable.AbRelaisModeSel.ToString(), "AB", abBlockNo).ValueInt == (int)AbRelaisModeAusw.PumpeVoll ||
-                        arg.Variables.GetVariable(DI2Variable.AbRelaisModeSel.ToString(), "AB", abBlockNo).ValueInt == (int)AbRelaisModeAusw.ExEntleerungspumpe ||
-                        arg.Variables.GetVariable(DI2Variable.AbRelaisModeSel.ToString(), "AB", abBlockNo).ValueInt == (int)AbRelaisModeAusw.PumpeAnAusBer)
+                    case (int)BlockDefAB.AbTypes.RelaisStd:
+                        if (arg.Variables.GetVariable(DI2Variable.AbRelaisModeSel.ToString(), "AB", abBlockNo).ValueInt == (int)BlockDefAB.RelaisOutputModes.PumpSt1 ||
+                        arg.Variables.GetVariable(DI2Variable.AbRelaisModeSel.ToString(), "AB", abBlockNo).ValueInt == (int)BlockDefAB.RelaisOutputModes.PumpSt2 ||
+                        arg.Variables.GetVariable(DI2Variable.AbRelaisModeSel.ToString(), "AB", abBlockNo).ValueInt == (int)BlockDefAB.RelaisOutputModes.PumpSt3 ||
+                        arg.Variables.GetVariable(DI2Variable.AbRelaisModeSel.ToString(), "AB", abBlockNo).ValueInt == (int)BlockDefAB.RelaisOutputModes.PumpSt4)
                         {
                             // Pump relays are left out here, because PumpRelaisAbList lists them.
                             continue;
@@ -877,7 +876,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         break;
                     case (int)ZalvarenFunctionTypes.AbTypes.TSS_Schreiberanschluss:
                         continue;
-                    case (int)ZalvarenFunctionTypes.AbTypes.ExStromausgang:
+                    case (int)BlockDefAB.AbTypes.CurrentStd:
                     case (int)ZalvarenFunctionTypes.AbTypes.USS:
                         if (source != 0)
                         {

@@ -1,0 +1,267 @@
+using System;
+using System.Windows.Forms;
+using System.Xml;
+using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
+
+namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
+{
+    /// <summary>
+    /// MainView: GUI states, communication panel, toolbar and the buttons of the page area.
+    /// </summary>
+    public partial class MainView : FdtControlBase, IHostInterface
+    {
+        #region GUI states
+        /// <summary>
+        /// Works on the dataset alone: no job stays pending, the tree shows the offline pages and
+        /// the view is usable again.
+        /// </summary>
+        private void switchToOfflineMode()
+        {
+            connectionState = ConnectionStates.Offline;
+            pendingCommJob = null;
+            state = GuiStates.running;
+            enterRunningMode();
+        }
+
+        /// <summary>
+        /// Start-up jobs are done. With requestDynamicValues the measured values are requested
+        /// from a connected device.
+        /// </summary>
+        private void gotoRunningState(bool requestDynamicValues)
+        {
+            state = GuiStates.running;
+            enterRunningMode();
+            if (requestDynamicValues && connectionState == ConnectionStates.Online && dynValues != null)
+                StartCommJob(JobRequestData.CreateJobRequestDataDynValues(dynValues.GetRequestDataXml()));
+        }
+
+        private void enterRunningMode()
+        {
+            buildTree(true);
+            setInfo();
+            setLockMode();
+            setToolbar();
+            updateStatusBar();
+            if (pageControl != null)
+                (pageControl as IPageInterface).OnOnlineStateChanged();
+        }
+
+        /// <summary>
+        /// Everything before closing is done: the frame is asked to close the view.
+        /// </summary>
+        private void prepareReadyToClose()
+        {
+            state = GuiStates.sendingCloseRequest;
+            closeUIRequest();
+        }
+
+        /// <summary>
+        /// Reads the parameters of one page from the device, or all of them for an empty page name.
+        /// </summary>
+        private bool startUpload(string pageName)
+        {
+            JobRequestData rd = new JobRequestData();
+            rd.BlockingGui = true;
+            rd.JobType = CommJob.JobTypes.ParameterUpload;
+            if (pageName != "")
+            {
+                DtmMethodsBase functions = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
+                rd.JobType = CommJob.JobTypes.PageUpload;
+                if (functions is P3Functions)
+                    rd.SpecificData = ((P3Functions)functions).ParameterListForPage(pageName, pgs, devData, paramList, false);
+            }
+            return StartCommJob(rd);
+        }
+        #endregion
+
+        #region host actions
+        /// <summary>
+        /// Actions the pages ask of the view. Answers "1"/"0" for started jobs; the business
+        /// object's answer for the requests it serves; "" for an unknown action.
+        /// </summary>
+        public string DoActions(string actionType, string actionData, int blockNo)
+        {
+            JobRequestData rd;
+            switch (actionType)
+            {
+                case "UploadPage":
+                    rd = new JobRequestData();
+                    rd.JobType = CommJob.JobTypes.PageUpload;
+                    rd.SpecificData = actionData;
+                    rd.BlockingGui = true;
+                    return StartCommJob(rd) ? "1" : "0";
+
+                case "Download":
+                    rd = new JobRequestData();
+                    rd.JobType = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace) is P3Functions
+                        ? CommJob.JobTypes.ParameterDownload3 : CommJob.JobTypes.ParameterDownload;
+                    rd.SpecificData = actionData;
+                    rd.BlockingGui = true;
+                    return StartCommJob(rd) ? "1" : "0";
+
+                case "ShowProgress":
+                    showCommPanel(actionData);
+                    return "";
+
+                case "UpdateDynamicVariables":
+                    if (dynValues == null || connectionState != ConnectionStates.Online)
+                        return "0";
+                    return StartCommJob(JobRequestData.CreateJobRequestDataDynValues(dynValues.GetRequestDataXml())) ? "1" : "0";
+
+                case "UpdateDtmTrendRecord":
+                    setToolbar();
+                    return "";
+
+                case "GetChildList":
+                case "GetChildAndSelfList":
+                case "SetCommJobData":
+                case "GetRunningGuiList":
+                    return sendMessageToBoString(actionType, actionData);
+            }
+            return "";
+        }
+        #endregion
+
+        #region communication panel
+        /// <summary>
+        /// Shows or hides the communication panel from &lt;ShowProgress Visible="true|false" commLabel="..."/&gt;.
+        /// </summary>
+        private void showCommPanel(string progressXml)
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(progressXml);
+            XmlElement e = doc.DocumentElement;
+            panelCommunicationVisible = e.GetAttribute("Visible").ToLower() == "true";
+            if (e.HasAttribute("commLabel"))
+                labelPanelCommunicationInfo.Text = e.GetAttribute("commLabel");
+
+            panelCommunication.Visible = panelCommunicationVisible;
+            if (panelCommunicationVisible)
+            {
+                centerCommPanel();
+                panelCommunication.BringToFront();
+                progressIndicatorCommunication.Start();
+            }
+            else
+                progressIndicatorCommunication.Stop();
+        }
+
+        private void centerCommPanel()
+        {
+            panelCommunication.Left = Math.Max(0, (Width - panelCommunication.Width) / 2);
+            panelCommunication.Top = Math.Max(0, (Height - panelCommunication.Height) / 2);
+        }
+
+        private void centerCreateDocumentationPanel()
+        {
+            panelCreateDocumentation.Left = Math.Max(0, (Width - panelCreateDocumentation.Width) / 2);
+            panelCreateDocumentation.Top = Math.Max(0, (Height - panelCreateDocumentation.Height) / 2);
+        }
+
+        private void buttonCancelCommAction_Click(object sender, EventArgs e)
+        {
+            if (pendingCommJob != null)
+                sendMessageToBo("CancelCommJob", pendingCommJob.Serialize());
+        }
+
+        private void cmdCloseNoCommunication_Click(object sender, EventArgs e)
+        {
+            panelNoCommunication.Visible = false;
+        }
+        #endregion
+
+        #region toolbar, view menu, page buttons
+        private void setToolbar()
+        {
+            bool online = connectionState == ConnectionStates.Online;
+            bool idle = state == GuiStates.running && pendingCommJob == null;
+
+            toolBarButtonUpload.Visible = context.CommunicationPossible;
+            toolBarButtonUploadSep.Visible = context.CommunicationPossible;
+            toolBarButtonUpload.Enabled = online && idle;
+            menuItemLoadAll.Enabled = online && idle;
+            menuItemChangeAddress.Enabled = online && idle;
+            toolBarButtonPrint.Enabled = idle;
+
+            menuItemViewAdditionalInfos.Checked = panelInfo.Visible;
+            menuItemViewIdentification.Checked = panelHeader.Visible;
+            menuItemViewEcho.Checked = viewSettings.ShowEchoCurve;
+            menuItemViewDtmTrend.Checked = viewSettings.ShowDtmTrend;
+        }
+
+        private void menuItemView_Click(object sender, EventArgs e)
+        {
+            MenuItem item = (MenuItem)sender;
+            item.Checked = !item.Checked;
+            if (item == menuItemViewAdditionalInfos)
+            {
+                viewSettings.ShowAddInfo = item.Checked;
+                panelInfo.Visible = item.Checked;
+            }
+            else if (item == menuItemViewIdentification)
+                panelHeader.Visible = item.Checked;
+            else if (item == menuItemViewEcho)
+                viewSettings.ShowEchoCurve = item.Checked;
+            else if (item == menuItemViewDtmTrend)
+                viewSettings.ShowDtmTrend = item.Checked;
+
+            if (pageControl != null)
+                (pageControl as IPageInterface).OnViewSettingsChanged(viewSettings);
+        }
+
+        /// <summary>
+        /// Takes the page's values into the dataset; the business object stores them and reports
+        /// the change back to every view.
+        /// </summary>
+        private bool applyPage()
+        {
+            if (pageControl == null || !(pageControl as IPageInterface).OnApply())
+                return false;
+            sendMessageToBo("SetOfflineData", devData.Serialize());
+            return true;
+        }
+
+        private void cmdApply_Click(object sender, EventArgs e)
+        {
+            applyPage();
+        }
+
+        private void cmdOK_Click(object sender, EventArgs e)
+        {
+            if (applyPage())
+                prepareReadyToClose();
+        }
+
+        private void cmdCancel_Click(object sender, EventArgs e)
+        {
+            prepareReadyToClose();
+        }
+
+        private void UserControl1_Resize(object sender, EventArgs e)
+        {
+            if (resizeActive)
+                return;
+            resizeActive = true;
+            if (panelCommunicationVisible)
+                centerCommPanel();
+            if (panelCreateDocumentationVisible)
+                centerCreateDocumentationPanel();
+            resizeActive = false;
+        }
+
+        private void splitter1_SplitterMoved(object sender, SplitterEventArgs e)
+        {
+            _splitterMoved = true;
+        }
+
+        private void splitterPage_SplitterMoved(object sender, SplitterEventArgs e)
+        {
+            // The page keeps at least its minimal height above the lower area.
+            if (panelPage.Height < minimalSplitterPositionPageBottom)
+                panelExtra.Height = Math.Max(0, panelParameter.Height - minimalSplitterPositionPageBottom - splitterPage.Height);
+            iSplitterPositionPageBottom = panelExtra.Height;
+            _splitterMoved = true;
+        }
+        #endregion
+    }
+}

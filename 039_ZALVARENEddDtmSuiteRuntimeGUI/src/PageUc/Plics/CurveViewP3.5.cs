@@ -1,0 +1,177 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
+{
+    public partial class CurveViewP3 : UserControl, ICurveViewBase, IMessageFilter
+    {
+        /// <summary>
+        /// Enlarges the picture by dx/dy pixels (white), keeping what is drawn; bmp and g are
+        /// replaced, so later drawing goes to the enlarged picture.
+        /// </summary>
+        private void ResizePicture(ref Bitmap bmp, ref Graphics g, int dx, int dy)
+        {
+            Bitmap bmpNew = new Bitmap(bmp.Width + dx, bmp.Height + dy);
+            Graphics gNew = Graphics.FromImage(bmpNew);
+            gNew.TextRenderingHint = g.TextRenderingHint;
+            gNew.Clear(Color.White);
+            gNew.DrawImage(bmp, 0, 0, bmp.Width, bmp.Height);
+            g.Dispose();
+            bmp.Dispose();
+            bmp = bmpNew;
+            g = gNew;
+        }
+
+        /// <summary>
+        /// A button's tooltip text is its Tag; it shows in lblToolTip after the hover delay.
+        /// </summary>
+        private void bt_MouseHover(object sender, EventArgs e)
+        {
+            Control bt = (Control)sender;
+            if (!(bt.Tag is string) || (string)bt.Tag == "")
+                return;
+            lblToolTip.Text = (string)bt.Tag;
+            Point p = PointToClient(bt.Parent.PointToScreen(new Point(bt.Left, bt.Bottom + 2)));
+            lblToolTip.Location = new Point(Math.Max(0, Math.Min(p.X, Width - lblToolTip.Width)), p.Y);
+            timerToolTip.Interval = 500;
+            timerToolTip.Start();
+        }
+
+        private void bt_MouseMove(object sender, MouseEventArgs e)
+        {
+            // Moving over the button restarts the delay while the tip is not shown yet.
+            if (!lblToolTip.Visible && timerToolTip.Enabled)
+            {
+                timerToolTip.Stop();
+                timerToolTip.Start();
+            }
+        }
+
+        private void bt_MouseLeave(object sender, EventArgs e)
+        {
+            timerToolTip.Stop();
+            lblToolTip.Visible = false;
+        }
+
+        private void timerToolTip_Tick(object sender, EventArgs e)
+        {
+            timerToolTip.Stop();
+            lblToolTip.Visible = true;
+            lblToolTip.BringToFront();
+        }
+
+        /// <summary>
+        /// Draws the text turned by 90 degrees (reading upwards); Alignment places it along the
+        /// vertical, LineAlignment across it.
+        /// </summary>
+        private void DrawVerticalText(Graphics gr, string sText, Font font, Brush textColor, int iPosX, int iPosY, StringFormat sf)
+        {
+            SizeF size = gr.MeasureString(sText, font);
+            Bitmap bitmap = new Bitmap((int)(size.Height + 1), (int)(size.Width + 1));
+            Graphics graph = Graphics.FromImage(bitmap);
+            graph.TextRenderingHint = textRenderingHint;
+            graph.TranslateTransform(0, bitmap.Height);
+            graph.RotateTransform(-90);
+            graph.DrawString(sText, font, textColor, 0, 0);
+            graph.ResetTransform();
+            graph.Flush();
+
+            int offsetLeft = 0;
+            int offsetTop = 0;
+            if ((sf.Alignment & StringAlignment.Center) == StringAlignment.Center)
+                offsetTop = -bitmap.Height / 2;
+            else if ((sf.Alignment & StringAlignment.Far) == StringAlignment.Far)
+                offsetTop = -bitmap.Height;
+            if ((sf.LineAlignment & StringAlignment.Center) == StringAlignment.Center)
+                offsetLeft = -bitmap.Width / 2;
+            else if ((sf.LineAlignment & StringAlignment.Far) == StringAlignment.Far)
+                offsetLeft = -bitmap.Width;
+
+            gr.DrawImage(bitmap, iPosX + offsetLeft, iPosY + offsetTop);
+            graph.Dispose();
+            bitmap.Dispose();
+        }
+
+        /// <summary>
+        /// After a zoom the pictures cover just the shown range again (a pan widens them).
+        /// </summary>
+        private void calcBitmapSize()
+        {
+            fStartXBack = fStartXShow;
+            fEndXBack = fEndXShow;
+            fStartYBack = fStartYShow;
+            fEndYBack = fEndYShow;
+        }
+
+        /// <summary>
+        /// Size of a picture covering the Back range at the scale of the shown range.
+        /// </summary>
+        private Size backBitmapSize()
+        {
+            int w = panelBitmap.Width;
+            int h = panelBitmap.Height;
+            if (fEndXShow != fStartXShow)
+                w = (int)Math.Round(panelBitmap.Width * (double)(fEndXBack - fStartXBack) / (fEndXShow - fStartXShow));
+            if (fEndYShow != fStartYShow)
+                h = (int)Math.Round(panelBitmap.Height * (double)(fEndYBack - fStartYBack) / (fEndYShow - fStartYShow));
+            return new Size(Math.Max(1, w), Math.Max(1, h));
+        }
+
+        private static void replaceImage(ref Image target, Image newImage)
+        {
+            if (target != null)
+                target.Dispose();
+            target = newImage;
+        }
+
+        /// <summary>
+        /// Renders grid, saved and live curves for the Back range and paints the view.
+        /// </summary>
+        private void getBitmap()
+        {
+            if (ecv == null || ecv.SensorInfo == null || panelBitmap.Width <= 0 || panelBitmap.Height <= 0)
+                return;
+            Size size = backBitmapSize();
+            int curveCodierung = 0;
+            if (context.Plattform == "P3")
+            {
+                if (bEchoCurveActive) curveCodierung += 16384;
+                if (bDetectionCurveActive) curveCodierung += 8192;
+                if (bErrorCurveActive) curveCodierung += 32768;
+                if (bRawCurveActive) curveCodierung += 4096;
+                if (bEchoCurveComparisonActive) curveCodierung += 65536;
+                if (bOverfillActive) curveCodierung += 131072;
+                if (bRawCurveVoltActive) curveCodierung += 1048576;
+                if (bBaselineCurveActive) curveCodierung += 2097152;
+                if (bDifferenceBaselineCurveActive) curveCodierung += 4194304;
+                if (bDetectionCurveVoltPosActive) curveCodierung += 8388608;
+                if (bDetectionCurveVoltNegActive) curveCodierung += 16777216;
+                if (bSilFunctionTestWithMediumActive) curveCodierung += 67108864;
+                if (bSilFunctionTestWithoutMediumActive) curveCodierung += 134217728;
+            }
+            else
+            {
+                if (bEchoCurveActive) curveCodierung += 1024;
+                if (bDetectionCurveActive) curveCodierung += 256;
+                if (bErrorCurveActive) curveCodierung += 512;
+                if (bEchoCurveLogActive) curveCodierung += 2048;
+            }
+            if (bOptionsEchodataActive) curveCodierung += 33554432;
+
+            ecv.Zoom(fStartXBack, fEndXBack, fStartYBack, fEndYBack);
+            replaceImage(ref imgGrid, ecv.GetBitmap(size, ref epi, bOverfillActive ? 2 + 0x20 + 0x60000 : 2 + 0x20, 1.0, 1.0));
+
+            replaceImage(ref imgSaved, null);
+            if (esSaved != null)
+            {
+                // ecv holds one data set: the saved one only for its layer, then the live one again.
+                ecv.SetData(esSaved);
+                replaceImage(ref imgSaved, ecv.GetBitmap(size, ref epi, 2 + iSavedCurvesShows, 1.0, 1.0));
+                ecv.SetData(es);
+            }
+            replaceImage(ref img, ecv.GetBitmap(size, ref epi, 2 + curveCodierung, 1.0, 1.0));
+            panelBitmapPaint();
+        }
+    }
+}
