@@ -74,12 +74,7 @@ namespace EddDtmSuite.Tests
 			return adapter;
 		}
 
-		// Initialize reads the DebugInfo option through IniFile (007), whose kernel32 profile
-		// functions Mono lacks (EntryPointNotFoundException); both tests pass once IniFile reads
-		// the ini file itself there.
-		const string IniFileUnderMono = "IniFile.GetIniValue needs kernel32's GetPrivateProfileInt, missing under Mono";
-
-		[Fact(Skip = IniFileUnderMono)]
+		[Fact]
 		public void ConnectsRunsATransactionAndDisconnects()
 		{
 			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.0.57"), 0))
@@ -88,7 +83,7 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
-		[Fact(Skip = IniFileUnderMono)]
+		[Fact]
 		public void ScanFindsTheDeviceBehindTheRouterAddress()
 		{
 			// in a network of its own, so that the scan's broadcasts reach no host but this one

@@ -66,8 +66,8 @@ namespace EddDtmSuite.Tests
 		public void AccessProjectIsConvertedThroughTheDatabase()
 		{
 			string dir = Folder();
-			string old = Write(dir, "old.PW", "<PwProject>\n  <PARAMETER><TAG>LT1</TAG><DEVICENAME>VEGAWELL 5x HART</DEVICENAME></PARAMETER>\n  <PARAMETER><TAG>LT2</TAG><DEVICENAME>VEGAFLEX</DEVICENAME></PARAMETER>\n</PwProject>");
-			string clean = Write(dir, "clean.PW", "<PwProject>\n  <PARAMETER><TAG>LT2</TAG><DEVICENAME>VEGAFLEX</DEVICENAME></PARAMETER>\n</PwProject>");
+			string old = Write(dir, "old.PW", "<PwProject>\n  <PARAMETER><TAG>LT1</TAG><DEVICENAME>VEGAWELL 5x HART</DEVICENAME></PARAMETER>\n  <PARAMETER><TAG>LT2</TAG><DEVICENAME>Level Sensor</DEVICENAME></PARAMETER>\n</PwProject>");
+			string clean = Write(dir, "clean.PW", "<PwProject>\n  <PARAMETER><TAG>LT2</TAG><DEVICENAME>Level Sensor</DEVICENAME></PARAMETER>\n</PwProject>");
 
 			string[] converted, notConverted, corrupted;
 			new PwProjectFileConverter().ConvertFiles(new[] { old, clean }, out converted, out notConverted, out corrupted);
@@ -77,7 +77,7 @@ namespace EddDtmSuite.Tests
 			Assert.Empty(corrupted);
 			string result = File.ReadAllText(Path.Combine(dir, "old_converted.PW"));
 			Assert.Contains("<DEVICENAME>VEGAWELL 5x</DEVICENAME>", result);
-			Assert.Contains("<DEVICENAME>VEGAFLEX</DEVICENAME>", result);
+			Assert.Contains("<DEVICENAME>Level Sensor</DEVICENAME>", result);
 			Assert.Contains("VEGAWELL 5x HART", File.ReadAllText(old));
 		}
 

@@ -2,17 +2,13 @@ using DataSystem.Interface;
 using DataSystem.Interface.CommonInformation;
 using DataSystem.Interface.CustomerInfo;
 using DataSystem.Interface.DeviceList;
-using DataSystem.Interface.DeviceList.Filter;
-using DataViewerSetting;
+using static DataSystem.Interface.DeviceList.Filter;
 using DtmLib;
-using Infragistics;
 using Infragistics.Windows;
 using Infragistics.Windows.Controls;
 using Infragistics.Windows.DataPresenter;
 using Infragistics.Windows.DockManager;
-using Infragistics.Windows.Editors;
 using Infragistics.Windows.Ribbon;
-using IdentityModel.OidcClient;
 using Microsoft.Extensions.Logging;
 using Microsoft.Win32;
 using System;
@@ -32,7 +28,7 @@ using System.Web;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using ZALVAREN.VDS.Import;
+using System.Windows.Threading;
 using ZALVAREN.VDS.Setting;
 using ZALVAREN.VDS.WebServiceConnection;
 
@@ -1064,6 +1060,7 @@ public partial class MainWindow : XamRibbonWindow, INotifyPropertyChanged
     this.timerRefresh.Start();
     this.PendingDeviceListRefresh = false;
 
+    NetworkChange.NetworkAvailabilityChanged -= this.NetworkChange_NetworkAvailabilityChanged;
     NetworkChange.NetworkAvailabilityChanged += this.NetworkChange_NetworkAvailabilityChanged;
     return bConnecitonOk;
   }

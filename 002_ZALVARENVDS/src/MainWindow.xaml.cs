@@ -1,13 +1,10 @@
 #pragma warning disable CS0168, 1591
 
-using DataSystem.Interface.DataSystemServices;
 using DataSystem.Interface.DeviceList;
 using DataSystem.RestClient;
 using DtmLib;
 using Infragistics.Windows.DataPresenter;
 using Infragistics.Windows.DockManager;
-using Infragistics.Windows.DockManager.Events;
-using Microsoft.Web.WebView2.Wpf;
 using Microsoft.Win32;
 using System;
 using System.Collections;
@@ -22,7 +19,6 @@ using System.Net.Http;
 using System.Net.NetworkInformation;
 using System.Reflection;
 using System.Runtime.InteropServices;
-using System.Text.Json;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
@@ -180,7 +176,7 @@ public partial class MainWindow : INotifyPropertyChanged
         // Settings are loaded before InitializeComponent and before anything below, because the
         // branch list choice, the window title and the refresh interval all read userSettings.
         LoadSettingsAndSetColors(forceSartWithLocalDatabase);
-        string vdsFileName = Environment.ProcessPath.Replace(".vshost.", ".");
+        string vdsFileName = Process.GetCurrentProcess().MainModule.FileName.Replace(".vshost.", ".");
         Microsoft.Extensions.Logging.LoggerExtensions.LogInformation(VdsLogger.Logger, $"VDS.MainWindow: +InitializeComponent {DateTime.Now.ToLongTimeString()}");
         try
         {
@@ -286,43 +282,43 @@ public partial class MainWindow : INotifyPropertyChanged
             // Optional extensions are added only when configured. The event list and peak
             // indicator extensions are added without a check, and empty entries are removed at the
             // end.
-            if (!string.IsNullOrWhiteSpace(VDS.VendorSpecifics.FileExtensions.EchoP2FileExtension))
+            if (!string.IsNullOrWhiteSpace(VendorSpecifics.FileExtensions.EchoP2FileExtension))
             {
-                alAllFiles.Add(VDS.VendorSpecifics.FileExtensions.EchoP2FileExtension);
+                alAllFiles.Add(VendorSpecifics.FileExtensions.EchoP2FileExtension);
             }
-            if (!string.IsNullOrWhiteSpace(VDS.VendorSpecifics.FileExtensions.EchoP3FileExtension))
+            if (!string.IsNullOrWhiteSpace(VendorSpecifics.FileExtensions.EchoP3FileExtension))
             {
-                alAllFiles.Add(VDS.VendorSpecifics.FileExtensions.EchoP3FileExtension);
+                alAllFiles.Add(VendorSpecifics.FileExtensions.EchoP3FileExtension);
             }
-            if (!string.IsNullOrWhiteSpace(VDS.VendorSpecifics.FileExtensions.DTMTrendFileExtension))
+            if (!string.IsNullOrWhiteSpace(VendorSpecifics.FileExtensions.DTMTrendFileExtension))
             {
-                alAllFiles.Add(VDS.VendorSpecifics.FileExtensions.DTMTrendFileExtension);
+                alAllFiles.Add(VendorSpecifics.FileExtensions.DTMTrendFileExtension);
             }
-            if (!string.IsNullOrWhiteSpace(VDS.VendorSpecifics.FileExtensions.DeviceTrendFileExtension))
+            if (!string.IsNullOrWhiteSpace(VendorSpecifics.FileExtensions.DeviceTrendFileExtension))
             {
-                alAllFiles.Add(VDS.VendorSpecifics.FileExtensions.DeviceTrendFileExtension);
+                alAllFiles.Add(VendorSpecifics.FileExtensions.DeviceTrendFileExtension);
             }
-            if (!string.IsNullOrWhiteSpace(VDS.VendorSpecifics.FileExtensions.DeviceTrendP3FileExtension))
+            if (!string.IsNullOrWhiteSpace(VendorSpecifics.FileExtensions.DeviceTrendP3FileExtension))
             {
-                alAllFiles.Add(VDS.VendorSpecifics.FileExtensions.DeviceTrendP3FileExtension);
+                alAllFiles.Add(VendorSpecifics.FileExtensions.DeviceTrendP3FileExtension);
             }
-            alAllFiles.Add(VDS.VendorSpecifics.FileExtensions.EventListFileExtension);
+            alAllFiles.Add(VendorSpecifics.FileExtensions.EventListFileExtension);
             
-            foreach (string item in VDS.VendorSpecifics.FileExtensions.ImportP2FileExtensions)
+            foreach (string item in VendorSpecifics.FileExtensions.ImportP2FileExtensions)
             {
                 alAllFiles.Add(item);
             }
-            foreach (string item2 in VDS.VendorSpecifics.FileExtensions.ImportP3FileExtensions)
+            foreach (string item2 in VendorSpecifics.FileExtensions.ImportP3FileExtensions)
             {
                 alAllFiles.Add(item2);
             }
-            alAllFiles.Add(VDS.VendorSpecifics.FileExtensions.PeakIndicatorFileExtension);
-            if (!string.IsNullOrWhiteSpace(VDS.VendorSpecifics.FileExtensions.BackupDescriptionFileExtension))
+            alAllFiles.Add(VendorSpecifics.FileExtensions.PeakIndicatorFileExtension);
+            if (!string.IsNullOrWhiteSpace(VendorSpecifics.FileExtensions.BackupDescriptionFileExtension))
             {
-                alAllFiles.Add(VDS.VendorSpecifics.FileExtensions.BackupDescriptionFileExtension);
+                alAllFiles.Add(VendorSpecifics.FileExtensions.BackupDescriptionFileExtension);
             }
         }
-        catch (VDS.VendorSpecifics.LoadXmlException ex14)
+        catch (VendorSpecifics.LoadXmlException ex14)
         {
             Microsoft.Extensions.Logging.LoggerExtensions.LogError(VdsLogger.Logger, MethodBase.GetCurrentMethod().Name + ": " + GetType().Name + " Error: " + ex14.Message);
             startupErrorMessageId = "robin_sId_50";
@@ -353,30 +349,30 @@ public partial class MainWindow : INotifyPropertyChanged
         }
         try
         {
-            if (!string.IsNullOrWhiteSpace(VDS.VendorSpecifics.FileExtensions.NoteFileExtension))
+            if (!string.IsNullOrWhiteSpace(VendorSpecifics.FileExtensions.NoteFileExtension))
             {
-                alAllFiles.Add(VDS.VendorSpecifics.FileExtensions.NoteFileExtension);
+                alAllFiles.Add(VendorSpecifics.FileExtensions.NoteFileExtension);
             }
             // The notes extension is skipped when it matches the vendor note extension, so the
             // same entry is not registered twice.
-            if (VDS.PathSettings.Paths.Vendor == "ZALVAREN" && sNotesExtention != VDS.VendorSpecifics.FileExtensions.NoteFileExtension)
+            if (VDS.PathSettings.Paths.Vendor == "ZALVAREN" && sNotesExtention != VendorSpecifics.FileExtensions.NoteFileExtension)
             {
                 alAllFiles.Add(sNotesExtention);
             }
             // The export extension follows the vendor data viewer extension and is assigned only
             // when the vendor files load without error.
-            sVdsDataExportExtention = VDS.VendorSpecifics.FileExtensions.DataViewerFileExtension;
-            alAllFiles.Add(VDS.VendorSpecifics.FileExtensions.DataViewerFileExtension);
-            if (!string.IsNullOrWhiteSpace(VDS.VendorSpecifics.FileExtensions.ImpedanceFileExtension))
+            sVdsDataExportExtention = VendorSpecifics.FileExtensions.DataViewerFileExtension;
+            alAllFiles.Add(VendorSpecifics.FileExtensions.DataViewerFileExtension);
+            if (!string.IsNullOrWhiteSpace(VendorSpecifics.FileExtensions.ImpedanceFileExtension))
             {
-                alAllFiles.Add(VDS.VendorSpecifics.FileExtensions.ImpedanceFileExtension);
+                alAllFiles.Add(VendorSpecifics.FileExtensions.ImpedanceFileExtension);
             }
-            if (!string.IsNullOrWhiteSpace(VDS.VendorSpecifics.FileExtensions.ServiceRecordingInfoFileExtension))
+            if (!string.IsNullOrWhiteSpace(VendorSpecifics.FileExtensions.ServiceRecordingInfoFileExtension))
             {
-                alAllFiles.Add(VDS.VendorSpecifics.FileExtensions.ServiceRecordingInfoFileExtension);
+                alAllFiles.Add(VendorSpecifics.FileExtensions.ServiceRecordingInfoFileExtension);
             }
         }
-        catch (VDS.VendorSpecifics.LoadXmlException ex16)
+        catch (VendorSpecifics.LoadXmlException ex16)
         {
             Microsoft.Extensions.Logging.LoggerExtensions.LogError(VdsLogger.Logger, MethodBase.GetCurrentMethod().Name + ": " + GetType().Name + " Error: " + ex16.Message);
             startupErrorMessageId = "robin_sId_50";
@@ -385,55 +381,55 @@ public partial class MainWindow : INotifyPropertyChanged
         alAllFiles.Add(sServiceRecordExtention);
         try
         {
-            string[] allImportFileExtensions = VDS.VendorSpecifics.AdditionalFileExtensions.AllImportFileExtensions;
+            string[] allImportFileExtensions = VendorSpecifics.AdditionalFileExtensions.AllImportFileExtensions;
             // Each additional group may be null or empty. A null array is skipped here, because
             // AddRange would throw on it.
             if (allImportFileExtensions != null && allImportFileExtensions.Length != 0)
             {
-                alAllFiles.AddRange(VDS.VendorSpecifics.AdditionalFileExtensions.AllImportFileExtensions);
+                alAllFiles.AddRange(VendorSpecifics.AdditionalFileExtensions.AllImportFileExtensions);
             }
-            string[] allEchoFileExtensions = VDS.VendorSpecifics.AdditionalFileExtensions.AllEchoFileExtensions;
+            string[] allEchoFileExtensions = VendorSpecifics.AdditionalFileExtensions.AllEchoFileExtensions;
             if (allEchoFileExtensions != null && allEchoFileExtensions.Length != 0)
             {
-                alAllFiles.AddRange(VDS.VendorSpecifics.AdditionalFileExtensions.AllEchoFileExtensions);
+                alAllFiles.AddRange(VendorSpecifics.AdditionalFileExtensions.AllEchoFileExtensions);
             }
-            string[] allTrendFileExtensions = VDS.VendorSpecifics.AdditionalFileExtensions.AllTrendFileExtensions;
+            string[] allTrendFileExtensions = VendorSpecifics.AdditionalFileExtensions.AllTrendFileExtensions;
             if (allTrendFileExtensions != null && allTrendFileExtensions.Length != 0)
             {
-                alAllFiles.AddRange(VDS.VendorSpecifics.AdditionalFileExtensions.AllTrendFileExtensions);
+                alAllFiles.AddRange(VendorSpecifics.AdditionalFileExtensions.AllTrendFileExtensions);
             }
-            string[] allEventListFileExtensions = VDS.VendorSpecifics.AdditionalFileExtensions.AllEventListFileExtensions;
+            string[] allEventListFileExtensions = VendorSpecifics.AdditionalFileExtensions.AllEventListFileExtensions;
             if (allEventListFileExtensions != null && allEventListFileExtensions.Length != 0)
             {
-                alAllFiles.AddRange(VDS.VendorSpecifics.AdditionalFileExtensions.AllEventListFileExtensions);
+                alAllFiles.AddRange(VendorSpecifics.AdditionalFileExtensions.AllEventListFileExtensions);
             }
-            string[] allImpedanceFileExtensions = VDS.VendorSpecifics.AdditionalFileExtensions.AllImpedanceFileExtensions;
+            string[] allImpedanceFileExtensions = VendorSpecifics.AdditionalFileExtensions.AllImpedanceFileExtensions;
             if (allImpedanceFileExtensions != null && allImpedanceFileExtensions.Length != 0)
             {
-                alAllFiles.AddRange(VDS.VendorSpecifics.AdditionalFileExtensions.AllImpedanceFileExtensions);
+                alAllFiles.AddRange(VendorSpecifics.AdditionalFileExtensions.AllImpedanceFileExtensions);
             }
-            string[] allNoteFileExtensions = VDS.VendorSpecifics.AdditionalFileExtensions.AllNoteFileExtensions;
+            string[] allNoteFileExtensions = VendorSpecifics.AdditionalFileExtensions.AllNoteFileExtensions;
             if (allNoteFileExtensions != null && allNoteFileExtensions.Length != 0)
             {
-                alAllFiles.AddRange(VDS.VendorSpecifics.AdditionalFileExtensions.AllNoteFileExtensions);
+                alAllFiles.AddRange(VendorSpecifics.AdditionalFileExtensions.AllNoteFileExtensions);
             }
-            string[] allDataViewerFileExtensions = VDS.VendorSpecifics.AdditionalFileExtensions.AllDataViewerFileExtensions;
+            string[] allDataViewerFileExtensions = VendorSpecifics.AdditionalFileExtensions.AllDataViewerFileExtensions;
             if (allDataViewerFileExtensions != null && allDataViewerFileExtensions.Length != 0)
             {
-                alAllFiles.AddRange(VDS.VendorSpecifics.AdditionalFileExtensions.AllDataViewerFileExtensions);
+                alAllFiles.AddRange(VendorSpecifics.AdditionalFileExtensions.AllDataViewerFileExtensions);
             }
-            string[] allServiceRecordingInfoFileExtensions = VDS.VendorSpecifics.AdditionalFileExtensions.AllServiceRecordingInfoFileExtensions;
+            string[] allServiceRecordingInfoFileExtensions = VendorSpecifics.AdditionalFileExtensions.AllServiceRecordingInfoFileExtensions;
             if (allServiceRecordingInfoFileExtensions != null && allServiceRecordingInfoFileExtensions.Length != 0)
             {
-                alAllFiles.AddRange(VDS.VendorSpecifics.AdditionalFileExtensions.AllServiceRecordingInfoFileExtensions);
+                alAllFiles.AddRange(VendorSpecifics.AdditionalFileExtensions.AllServiceRecordingInfoFileExtensions);
             }
-            string[] allBackupDescriptionFileExtensions = VDS.VendorSpecifics.AdditionalFileExtensions.AllBackupDescriptionFileExtensions;
+            string[] allBackupDescriptionFileExtensions = VendorSpecifics.AdditionalFileExtensions.AllBackupDescriptionFileExtensions;
             if (allBackupDescriptionFileExtensions != null && allBackupDescriptionFileExtensions.Length != 0)
             {
-                alAllFiles.AddRange(VDS.VendorSpecifics.AdditionalFileExtensions.AllBackupDescriptionFileExtensions);
+                alAllFiles.AddRange(VendorSpecifics.AdditionalFileExtensions.AllBackupDescriptionFileExtensions);
             }
         }
-        catch (VDS.VendorSpecifics.LoadXmlException ex18)
+        catch (VendorSpecifics.LoadXmlException ex18)
         {
             Microsoft.Extensions.Logging.LoggerExtensions.LogError(VdsLogger.Logger, MethodBase.GetCurrentMethod().Name + ": " + GetType().Name + " Error: " + ex18.Message);
             startupErrorMessageId = "robin_sId_50";
@@ -530,7 +526,7 @@ public partial class MainWindow : INotifyPropertyChanged
         // database is in use. Otherwise the stored choice stays.
         if (VDS.PathSettings.Paths.Vendor == "ZALVAREN" && forceSartWithLocalDatabase && userSettings.Connection.ExternalDatabaseInUse)
         {
-            userSettings.Connection.CurrentDatabase = ConnectionSettings.DatabaseUsage.Local;
+            userSettings.Connection.CurrentDatabase = ConnectionSettings.DatabaseUsage.LiteDatabase;
         }
         // Log files older than 31 days are deleted regardless of size.
         DateTime cutOffDate = DateTime.Now.AddDays(-31.0);

@@ -9,7 +9,7 @@ using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {

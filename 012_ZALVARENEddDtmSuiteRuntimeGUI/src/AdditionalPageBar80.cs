@@ -9,7 +9,7 @@ using ZALVAREN.Documentation.Contracts;
 using GuiBase;
 using ZALVAREN.EddDtmSuite.sgControls;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.CommJob;
+using static ZALVAREN.EddDtmSuite.Runtime.CommJob;
 using ZALVAREN.EddDtmSuite.Runtime.CommService;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
@@ -464,8 +464,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         // Which of the two extra steps runs is decided by addFunction, which the button handlers
         // and the UploadDeviceData branch set before the save result comes back. Any other value,
         // including the initial empty string, only releases navigation.
-        if ((res.JobType == CommJob.JobTypes.SaveDevice.ToString()) ||
-          (res.JobType == CommJob.JobTypes.SaveRetain.ToString()))
+        if ((res.JobType == CommJob.JobTypes.uploadGui.ToString()) ||
+          (res.JobType == CommJob.JobTypes.uploadGui.ToString()))
         {
           if (res.Success == 1)
           {
@@ -503,12 +503,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 // ExportTime is stored as an OLE Automation date converted to UTC, and marked
                 // ReadOnly so the backup carries it as a fixed value.
                 this.arg.Variables.GetVariable("ExportTime").ValueDbl = utcTimestamp.ToUniversalTime().ToOADate();
-                this.arg.Variables.GetVariable("ExportTime").Status = InstanceVariables.InstanceDataStatusTypes.ReadOnly;
+                this.arg.Variables.GetVariable("ExportTime").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
               }
               if (this.arg.Variables.GetVariable("BackupSource") != null)
               {
                 this.arg.Variables.GetVariable("BackupSource").ValueStr = "DTM";
-                this.arg.Variables.GetVariable("BackupSource").Status = InstanceVariables.InstanceDataStatusTypes.ReadOnly;
+                this.arg.Variables.GetVariable("BackupSource").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
               }
 
               BackupCreator.CreateBackupFile(exportFilePathWithoutExtension,
@@ -538,13 +538,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 // This uses the timestamp captured at button click, not the current time, so the
                 // ExportTime inside the PDF matches the time in the file name built then.
                 this.arg.Variables.GetVariable("ExportTime").ValueDbl = exportDocumentTimestamp.ToUniversalTime().ToOADate();
-                this.arg.Variables.GetVariable("ExportTime").Status = InstanceVariables.InstanceDataStatusTypes.ReadOnly;
+                this.arg.Variables.GetVariable("ExportTime").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
               }
               // Quelle setzen
               if (this.arg.Variables.GetVariable("BackupSource") != null)
               {
                 this.arg.Variables.GetVariable("BackupSource").ValueStr = "DTM";
-                this.arg.Variables.GetVariable("BackupSource").Status = InstanceVariables.InstanceDataStatusTypes.ReadOnly;
+                this.arg.Variables.GetVariable("BackupSource").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
               }
 
               //Create the documentation
@@ -589,7 +589,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
           else
             arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("authorC_sId_248"));
         }
-        else if (res.JobType == CommJob.JobTypes.CmdLockInstrument.ToString())
+        else if (res.JobType == CommJob.JobTypes.lockingP3.ToString())
         {
           if (res.Success == 1)
           {
@@ -625,7 +625,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
           else
             arg.Context.SpecificFunctionContext.FdtInfoBox(arg.Dictionary.Text("authorA_sId_120522_135008")); // Sperren nicht möglich
         }
-        else if (res.JobType == CommJob.JobTypes.UploadDeviceData.ToString())
+        else if (res.JobType == CommJob.JobTypes.deviceDetails.ToString())
         {
           if (res.Success == 1)
           {
@@ -714,7 +714,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
       {
         // Status None on the first entry means the details were never loaded. An empty colA leaves
         // loadDeviceDetails true.
-        if (colA.Variables[0].Status != InstanceVariables.InstanceDataStatusTypes.None) // None = noch nicht geladen
+        if (colA.Variables[0].Status != InstanceVariables.InstanceDataStatusTypes.defaultData) // None = noch nicht geladen
         {
           loadDeviceDetails = false;
         }

@@ -634,7 +634,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             if (messageData is CommServiceResult)
             {
                 CommServiceResult result = messageData as CommServiceResult;
-                if (result.JobType == CommJob.JobTypes.DataExchange.ToString())
+                if (result.JobType == CommJob.JobTypes.dynamicValues.ToString())
                 {                    
                     XmlElement tempNode = ((CsrDynValues)result.SpecificData).GetDynValues();
                     if (tempNode != null)
@@ -655,7 +655,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     }
                 }
 
-                if (result.JobType == CommJob.JobTypes.Upload.ToString())
+                if (result.JobType == CommJob.JobTypes.uploadGui.ToString())
                 {
                     if (result.Success == 1)
                     {
@@ -671,7 +671,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     }
                 }
 
-                if (result.JobType == CommJob.JobTypes.UploadNonSync.ToString())
+                if (result.JobType == CommJob.JobTypes.uploadGuiNonSync.ToString())
                 {
                     if (result.Success == 1)
                     {
@@ -697,7 +697,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
                 // Navigation is released before Success is checked, so the page never stays locked
                 // after a download attempt. onAsyncActionFinished runs only on success.
-                if (result.JobType == CommJob.JobTypes.Download.ToString())
+                if (result.JobType == CommJob.JobTypes.downloadGui.ToString())
                 {
                     navigator.BlockStepForward = false;
                     navigator.BlockStepBack = false;

@@ -476,8 +476,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			{
 				CommServiceResult commServiceResult = messageData as CommServiceResult;
 				if (
-					(commServiceResult.JobType == CommJob.JobTypes.DownloadInstanceData.ToString()) ||
-					(commServiceResult.JobType == CommJob.JobTypes.DownloadAll.ToString())
+					(commServiceResult.JobType == CommJob.JobTypes.uploadGuiNonSync.ToString()) ||
+					(commServiceResult.JobType == CommJob.JobTypes.uploadGuiNonSync.ToString())
 					)
 				{
 					if (commServiceResult.Success == 1)
@@ -492,7 +492,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 						arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("dev2_sId_248"));
 					}
 				}
-				if (commServiceResult.JobType == CommJob.JobTypes.SyncUpload.ToString())
+				if (commServiceResult.JobType == CommJob.JobTypes.downloadGui.ToString())
 				{
 					if (commServiceResult.Success == 1)
 					{
@@ -503,7 +503,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 						arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("dev2_sId_248"));
 					}
 				}
-				if (commServiceResult.JobType == CommJob.JobTypes.Function.ToString())
+				if (commServiceResult.JobType == CommJob.JobTypes.reset.ToString())
 				{
 					if (commServiceResult.Success == 1)
 					{

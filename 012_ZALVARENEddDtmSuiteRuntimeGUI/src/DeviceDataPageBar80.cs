@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.ComponentModel;
 using ZALVAREN.EddDtmSuite.sgControls;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
@@ -422,7 +422,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             {
                 CommServiceResult csr = messageData as CommServiceResult;
                 
-                if (csr.JobType == CommJob.JobTypes.ReadIdentification.ToString())
+                if (csr.JobType == CommJob.JobTypes.ident.ToString())
                 {
                     CsrDeviceIdent specificData = csr.SpecificData as CsrDeviceIdent;
                     // The lock state comes from the identification result and is checked on the
@@ -430,8 +430,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     // device identification data, the cast gives null and this line throws.
                     LockState = (DeviceLockStates)specificData.LockState;
                 }
-                if (csr.JobType == CommJob.JobTypes.WriteVariables.ToString()
-                    || csr.JobType == CommJob.JobTypes.ReadVariables.ToString())
+                if (csr.JobType == CommJob.JobTypes.downloadGui.ToString()
+                    || csr.JobType == CommJob.JobTypes.uploadGuiNonSync.ToString())
                 {
                     if (csr.Success == 1)
                     {
@@ -458,7 +458,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         this.arg.Context.SpecificFunctionContext.FdtExclamationBox(this.arg.Dictionary.Text("stefan_sId_248"));
                     }
                 }
-                if (csr.JobType == CommJob.JobTypes.WriteSlaveTransmitterActivationStatus.ToString())
+                if (csr.JobType == CommJob.JobTypes.slaveActivation.ToString())
                 {
                     if (csr.Success == 1)
                     {

@@ -12,13 +12,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 	// Specific imports
 	using ZALVAREN.EddDtmSuite.Runtime;
-	using ZALVAREN.EddDtmSuite.Runtime.CommJob;
+	using static ZALVAREN.EddDtmSuite.Runtime.CommJob;
 	using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary; //Parameterlist
 
 	using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 
 	using ZALVAREN.EddDtmSuite.sgControls; // TextBox, CheckBox, DropdownList, LimitIndicator, MeasurementValue, Note, InfoNotification
-	using ZALVAREN.EddDtmSuite.VvoProgressBar;
 
 	//Zusätzliche Imports für Common Profile
 
@@ -400,7 +399,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 				// Both upload job types are handled alike, so a later synchronous upload refreshes
 				// the page the same way as the initial non-synchronous one.
-				if ((result.JobType == CommJob.JobTypes.Upload.ToString()) || (result.JobType == CommJob.JobTypes.UploadNonSync.ToString()))
+				if ((result.JobType == CommJob.JobTypes.uploadGui.ToString()) || (result.JobType == CommJob.JobTypes.uploadGuiNonSync.ToString()))
 				{
 					if (result.Success == 1)
 					{
@@ -415,7 +414,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 						this.arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("devB_sId_248"));
 				}
 
-				if (result.JobType == CommJob.JobTypes.Download.ToString())
+				if (result.JobType == CommJob.JobTypes.downloadGui.ToString())
 				{
 					if (result.Success == 1)
 						onAsyncActionFinished(true);

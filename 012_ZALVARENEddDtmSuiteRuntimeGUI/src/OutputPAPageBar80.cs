@@ -374,8 +374,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 CommServiceResult res = messageData as CommServiceResult;
                 // Either upload kind refreshes the controls and releases the navigation block. A
                 // failed upload only shows the message box.
-                if (res.JobType == CommJob.JobTypes.UploadNonSync.ToString() ||
-                    res.JobType == CommJob.JobTypes.UploadAll.ToString())
+                if (res.JobType == CommJob.JobTypes.uploadGuiNonSync.ToString() ||
+                    res.JobType == CommJob.JobTypes.uploadGui.ToString())
                 {
                     if (res.Success == 1)
                     {
@@ -391,7 +391,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 }
                 // Only a successful download reports the asynchronous action as finished. A
                 // failure shows the same message box as a failed upload.
-                if (res.JobType == CommJob.JobTypes.Download.ToString())
+                if (res.JobType == CommJob.JobTypes.downloadGui.ToString())
                 {
                     if (res.Success == 1)
                         onAsyncActionFinished(true);

@@ -513,8 +513,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             {
                 CommServiceResult resData = messageData as CommServiceResult;
                 // upload
-                if ((resData.JobType == CommJob.JobTypes.UploadActiveExludeNonSync.ToString()) ||
-                    (resData.JobType == CommJob.JobTypes.UploadNonSync.ToString()))
+                if ((resData.JobType == CommJob.JobTypes.uploadGuiNonSync.ToString()) ||
+                    (resData.JobType == CommJob.JobTypes.uploadGuiNonSync.ToString()))
                 {
                     // After a successful upload the controls and the picture are rebuilt from the
                     // newly read values. A failed upload only shows a message box and leaves the
@@ -531,7 +531,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     }
                 }
                 // download
-                if (resData.JobType == CommJob.JobTypes.StoreReboot.ToString())
+                if (resData.JobType == CommJob.JobTypes.downloadGui.ToString())
                 {
                     if (resData.Success == CommServiceResult.Succeded.OK)
                     {

@@ -2,7 +2,7 @@ using System.Resources;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.sgControls;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
@@ -14,7 +14,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
     using System.Windows.Forms;
     using Runtime;
     using ZALVAREN.EddDtmSuite.Runtime.Variables;
-    using ZALVAREN.EddDtmSuite.Runtime.CommJob;
+    using static ZALVAREN.EddDtmSuite.Runtime.CommJob;
 
     /// <summary>
     /// Pressure Setup Assistant Page (compact)
@@ -482,7 +482,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             if (messageData is CommServiceResult)
             {
                 CommServiceResult csr = messageData as CommServiceResult;
-                if (csr.JobType == CommJob.JobTypes.DdReadDynValues.ToString())
+                if (csr.JobType == CommJob.JobTypes.dynamicValues.ToString())
                 {
                     System.Xml.XmlElement devStat = (csr.SpecificData as CsrDynValues).GetDynValues();
                     if (devStat != null)
@@ -512,13 +512,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                             sgTextBoxStaticPressureValue.CurrentValue = "---";
                     }
                 }
-                if (csr.JobType == CommJob.JobTypes.DdReadDevIdent.ToString())
+                if (csr.JobType == CommJob.JobTypes.ident.ToString())
                 {
                     CsrDeviceIdent specificData = csr.SpecificData as CsrDeviceIdent;
                     LockState = (DeviceLockStates)specificData.LockState;
                 }
                 // A failed measuring range write shows a message and leaves navigation blocked.
-                if (csr.JobType == CommJob.JobTypes.DdWriteMeasuringRange.ToString())
+                if (csr.JobType == CommJob.JobTypes.uploadGuiNonSync.ToString())
                 {
                     if (csr.Success == (int)CommJob.ServiceSuccess.Ok)
                     {
@@ -534,7 +534,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 }
                 // After a successful offset write, a one-shot timer triggers a single refresh of
                 // the live values one second later.
-                if (csr.JobType == CommJob.JobTypes.DdWriteOffset.ToString())
+                if (csr.JobType == CommJob.JobTypes.offsetCorrectionBarP3.ToString())
                 {
                     if (csr.Success == (int)CommJob.ServiceSuccess.Ok)
                     {
@@ -546,7 +546,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         this.onDataChanged();
                     }
                 }
-                if (csr.JobType == CommJob.JobTypes.DdWriteCompensationValue.ToString())
+                if (csr.JobType == CommJob.JobTypes.downloadGui.ToString())
                 {
                     if (csr.Success == (int)CommJob.ServiceSuccess.Ok)
                     {
@@ -560,7 +560,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 // The correction result is a ';'-separated string. The first part is the offset,
                 // and an optional second part is the static pressure offset. For example,
                 // "0.12;0.03" sets both, while "0.12" sets only the offset.
-                if (csr.JobType == CommJob.JobTypes.DdOffsetCorrectionBar.ToString())
+                if (csr.JobType == CommJob.JobTypes.offsetCorrectionBarP3.ToString())
                 {
                     if (csr.Success == (int)CommJob.ServiceSuccess.Ok)
                     {
@@ -578,17 +578,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                                 // Marking the variables with DtmStatus flags them as changed by
                                 // the DTM; downloadRequired then makes the page send them on
                                 // leaving.
-                                arg.Variables.GetVariable("OffsetCustomer_Value").Status = InstanceVariables.InstanceDataStatusTypes.DtmStatus;
+                                arg.Variables.GetVariable("OffsetCustomer_Value").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                             }
                             else
                             {
                                 arg.Variables.GetVariable("OffsetCustomerInPressureUnit_Value").ValueStr = values[0];
-                                arg.Variables.GetVariable("OffsetCustomerInPressureUnit_Value").Status = InstanceVariables.InstanceDataStatusTypes.DtmStatus;
+                                arg.Variables.GetVariable("OffsetCustomerInPressureUnit_Value").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                             }
                             if (values.Length > 1)
                             {
                                 arg.Variables.GetVariable("OffsetStaticPressure_Value").ValueStr = values[1];
-                                arg.Variables.GetVariable("OffsetStaticPressure_Value").Status = InstanceVariables.InstanceDataStatusTypes.DtmStatus;
+                                arg.Variables.GetVariable("OffsetStaticPressure_Value").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                             }
                             this.downloadRequired = true;
                             this.OnParameterChanged();

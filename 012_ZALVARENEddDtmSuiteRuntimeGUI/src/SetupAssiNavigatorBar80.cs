@@ -8,7 +8,7 @@ using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {
@@ -48,8 +48,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
       // get complete backup, if complete data is available. It is needed in case the user deleted data
       if (methodArgument.Variables.GetVariable("DeviceName").Status==
-        InstanceDataStatusTypes.userParameterized && methodArgument.Variables.GetVariable("Serialnumber").Status==
-        InstanceDataStatusTypes.userParameterized)
+        InstanceDataStatusTypes.allDataLoaded && methodArgument.Variables.GetVariable("Serialnumber").Status==
+        InstanceDataStatusTypes.allDataLoaded)
         DevDataBackup = methodArgument.Variables.Serialize();
 
       ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.P3BarFunctions p3bar = new ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.P3BarFunctions();

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.Controls;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI

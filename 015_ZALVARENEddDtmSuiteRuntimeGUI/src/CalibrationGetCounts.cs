@@ -268,12 +268,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				// 124. With a single reading the sum is used as it stands.
 				if( MeasNo > 1 )
 					counts = counts / MeasNo;
-				(navigator as ZALVAREN.EddDtmSuite.Runtime.GUI.CalibrationNavigatorTrac).CalibrationCounts = counts.ToString("0");
+				(navigator as ICalibrationNavigator).CalibrationCounts = counts.ToString("0");
 
 				// In static mode the belt speed handed on is the maximum process speed, not a
 				// measured value.
 				P3TracFunctions pf = new P3TracFunctions();
-				(navigator as ZALVAREN.EddDtmSuite.Runtime.GUI.CalibrationNavigatorTrac).CalibrationSpeed = pf.ProcessSpeedMax(arg).ToString();
+				(navigator as ICalibrationNavigator).CalibrationSpeed = pf.ProcessSpeedMax(arg).ToString();
 			}
 
 			return (true); 
@@ -361,7 +361,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			if(messageData is CommServiceResult)
 			{
 				CommServiceResult csr = (CommServiceResult)messageData;
-				if( csr.JobType == CommJob.JobTypes.AccessGetDynValues.ToString() )
+				if( csr.JobType == CommJob.JobTypes.dynamicValues.ToString() )
 				{
 					CsrDynValues dynValues = (CsrDynValues)csr.SpecificData;
 					XmlElement dynValuesElement = dynValues.GetDynValues();
@@ -379,10 +379,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				}
 				// Any result other than alive data is acknowledged with "1" and not processed
 				// further.
-				if( csr.JobType != CommJob.JobTypes.PPAccessAliveData.ToString() )
+				if( csr.JobType != CommJob.JobTypes.dataCollect.ToString() )
 					return "1";
 
-				if( csr.JobType == CommJob.JobTypes.PPAccessAliveData.ToString() )
+				if( csr.JobType == CommJob.JobTypes.dataCollect.ToString() )
 				{
 					P3TracFunctions pf = new P3TracFunctions();
 					// cast to string, check for data collect
@@ -432,9 +432,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 								if( detailPage == "CalibrationGetCountsDynamic" )
 								{
 									// für dyna. Kali:
-									(navigator as ZALVAREN.EddDtmSuite.Runtime.GUI.CalibrationNavigatorTrac).CalibrationCounts = pageData.GetAttribute("CollectedCounts");
-									(navigator as ZALVAREN.EddDtmSuite.Runtime.GUI.CalibrationNavigatorTrac).CalibrationSpeed = pageData.GetAttribute("Speed");
-									(navigator as ZALVAREN.EddDtmSuite.Runtime.GUI.CalibrationNavigatorTrac).CalibrationTime = pageData.GetAttribute("Period");
+									(navigator as ICalibrationNavigator).CalibrationCounts = pageData.GetAttribute("CollectedCounts");
+									(navigator as ICalibrationNavigator).CalibrationSpeed = pageData.GetAttribute("Speed");
+									(navigator as ICalibrationNavigator).CalibrationTime = pageData.GetAttribute("Period");
 
 									navigator.BlockStepForward = false;
 									this.onDataChanged();

@@ -7,9 +7,6 @@ using System.Resources;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.DataStorage;
-using ZALVAREN.EddDtmSuite.Runtime.CommServices;
-using ZALVAREN.EddDtmSuite.Runtime.CommServices.ServiceDetails.DeviceCommService;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
 
@@ -257,7 +254,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // get size of embedded controls
             int width = SpecialPage.EmbeddedControlWidth(this.Width);
 
-            int[] tabPositions = ZALVAREN.EddDtmSuite.sgControls.sgBaseControl.GetTabPositions(width, (int)EditSize.middle);
+            int[] tabPositions = ZALVAREN.EddDtmSuite.sgControls.sgBaseControl.GetTabPositions(width, (int)ZALVAREN.EddDtmSuite.sgControls.EditSize.middle);
 
             // align desired controls
             this.sgLabelMode.Left = SpecialPage.FieldsMarginLeft;

@@ -1,16 +1,13 @@
 using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DataStorage;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.ProcessValues;
-using ZALVAREN.EddDtmSuite.Runtime.CommServices;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {
     /// <summary>
     /// sets up the assistent pages for the calibration
     /// </summary>
-    public class CalibrationNavigatorTrac : AssiNavigator
+    public class CalibrationNavigatorTrac : AssiNavigator, ICalibrationNavigator
     {
         #region fields
 
@@ -38,7 +35,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             : base(assiData, assistentType)
         {
             this.arg = assiData;
-            this.downloadRequest = DownloadRequestMode.none;
+            this.downloadRequest = DownloadRequestMode.no;
         }
         #endregion
 

@@ -3,11 +3,9 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
+using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceFunctions;
-using ZALVAREN.EddDtmSuite.Runtime.DataStorage;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.CommServices;
 using System.Xml;
 
 
@@ -252,9 +250,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             {
                 CommServiceResult resData = messageData as CommServiceResult;
 
-                if (resData.JobType == CommJob.JobTypes.DataCollect.ToString())
+                if (resData.JobType == CommJob.JobTypes.dataCollect.ToString())
                 {
-                    if (resData.Success == (int)CommServices.CommServices.ErrorCodes.Success)
+                    if (resData.Success == 1)
                     {
                         XmlDocument resultDoc = new XmlDocument();
                         // No resolver, so the result XML cannot pull in external entities or DTDs
@@ -281,7 +279,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 }
             }
             // The callback always returns success, whatever the job result was.
-            return ((int)CommLayer.GetResult.Success).ToString();
+            return "1";
         }
         #region private functions
 
@@ -313,7 +311,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // get size of embedded controls
             int width = SpecialPage.EmbeddedControlWidth(this.Width);
 
-            int[] tabPositions = ZALVAREN.EddDtmSuite.sgControls.sgBaseControl.GetTabPositions(width, (int)EditSize.middle);
+            int[] tabPositions = ZALVAREN.EddDtmSuite.sgControls.sgBaseControl.GetTabPositions(width, (int)ZALVAREN.EddDtmSuite.sgControls.EditSize.middle);
 
             // align desired controls           
             this.sgNote1.Left = SpecialPage.FieldsMarginLeft;

@@ -254,7 +254,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
       if (messageData is ZALVAREN.EddDtmSuite.Runtime.CommServiceResult)
       {
         ZALVAREN.EddDtmSuite.Runtime.CommServiceResult commServiceResult = messageData as ZALVAREN.EddDtmSuite.Runtime.CommServiceResult;
-        if (commServiceResult.JobType == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.DataCollect.ToString())
+        if (commServiceResult.JobType == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.dataCollect.ToString())
         {
           if (commServiceResult.Success == 1)
           {
@@ -291,14 +291,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
           else
             arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("editorC_sId_248"));
         }
-        if (commServiceResult.JobType == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.Download.ToString())
+        if (commServiceResult.JobType == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.downloadFdt.ToString())
         {
           if (commServiceResult.Success == 1)
             onAsyncActionFinished(true);
           else
             arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("editorC_sId_248"));
         }
-        if (commServiceResult.JobType == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.GetDynValues.ToString())
+        if (commServiceResult.JobType == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.dynamicValues.ToString())
         {
           System.Xml.XmlElement dynValues = (commServiceResult.SpecificData as ZALVAREN.EddDtmSuite.Runtime.CsrDynValues).GetDynValues();
           double num = 0.0;

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.sgControls;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.Dictionary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc;
 
@@ -258,18 +257,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
             //Datacollect beim Geraet auslösen.
             if (messageData is CommServiceResult) {
                 CommServiceResult result = messageData as CommServiceResult;
-                if ((result.JobType == CommJob.JobTypes.DevFuncCall.ToString())) {
+                if ((result.JobType == CommJob.JobTypes.dataCollect.ToString())) {
                     //Start Pulsmessung.
                     if (result.Success == 1) {
                         //TaraResult auswerten.
                         System.Xml.XmlDocument docResult = new System.Xml.XmlDocument();
                         docResult.LoadXml(result.SpecificData as string);
 
-                        (navigator as CalibrationNavigatorTrac).TaraDifference = docResult.DocumentElement.GetAttribute("TaraDifference");
-                        (navigator as CalibrationNavigatorTrac).CountAverage = docResult.DocumentElement.GetAttribute("CollectedCounts");
+                        (navigator as ICalibrationNavigator).TaraDifference = docResult.DocumentElement.GetAttribute("TaraDifference");
+                        (navigator as ICalibrationNavigator).CountAverage = docResult.DocumentElement.GetAttribute("CollectedCounts");
                         sgTextBoxOldCounts.CurrentValue = arg.Variables.GetVariable("PulseRateLocal").ValueStr;
-                        sgTextBoxCounts.CurrentValue = (navigator as CalibrationNavigatorTrac).CountAverage;
-                        sgTextBoxProzess.CurrentValue = (navigator as CalibrationNavigatorTrac).TaraDifference;
+                        sgTextBoxCounts.CurrentValue = (navigator as ICalibrationNavigator).CountAverage;
+                        sgTextBoxProzess.CurrentValue = (navigator as ICalibrationNavigator).TaraDifference;
                         // The measured rate is written back as the online value of PulseRateLocal,
                         // so the later download sends this rate even if the user does not edit it.
                         arg.Variables.GetVariable("PulseRateLocal").SetOnlineValue(DtmMethodsBase.DoubleParse(sgTextBoxCounts.CurrentValue));
@@ -287,7 +286,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
                 }
                 // The download reply is handled apart from the measurement reply; only a
                 // successful download finishes the asynchronous action.
-                if ((result.JobType == CommJob.JobTypes.Download.ToString())) {
+                if ((result.JobType == CommJob.JobTypes.downloadFdt.ToString())) {
                     if (result.Success == 1) {
                         base.onAsyncActionFinished(true);
                     }
@@ -350,7 +349,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
                 arg.Variables.GetVariable("PulseRateLocal").ValueDbl = DtmMethodsBase.DoubleParse(sgTextBoxCounts.CurrentValue);
                 // Marking the variable Local flags it as edited on the client, so the download
                 // carries the corrected rate.
-                arg.Variables.GetVariable("PulseRateLocal").Status = InstanceVariables.InstanceDataStatusTypes.Local;
+                arg.Variables.GetVariable("PulseRateLocal").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                 sgTextBoxCounts.State = State.Valid;
             }        
 

@@ -236,11 +236,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		// </summary>
 		public override bool ValidatePage()
 		{
-			((CalibrationNavigatorTrac)navigator).CalibrationWeight = sgTextBoxWeight.CurrentValue;
+			((ICalibrationNavigator)navigator).CalibrationWeight = sgTextBoxWeight.CurrentValue;
 
-            ((CalibrationNavigatorTrac)navigator).CalibrationTime = sgTextBoxTime.CurrentValue;
-            ((CalibrationNavigatorTrac)navigator).CalibrationCounts = sgTextBoxCounts.CurrentValue;
-            ((CalibrationNavigatorTrac)navigator).CalibrationSpeed = sgTextBoxSpeed.CurrentValue;
+            ((ICalibrationNavigator)navigator).CalibrationTime = sgTextBoxTime.CurrentValue;
+            ((ICalibrationNavigator)navigator).CalibrationCounts = sgTextBoxCounts.CurrentValue;
+            ((ICalibrationNavigator)navigator).CalibrationSpeed = sgTextBoxSpeed.CurrentValue;
 
             // The page always validates. Values go to the navigator as entered, including an empty
             // weight.
@@ -305,13 +305,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// The stored weight is written only after the unit list has been refilled and the mass
 			// unit selected, so the value appears next to the unit chosen from the totalizer
 			// units.
-			sgTextBoxWeight.CurrentValue = ((CalibrationNavigatorTrac)navigator).CalibrationWeight;
+			sgTextBoxWeight.CurrentValue = ((ICalibrationNavigator)navigator).CalibrationWeight;
 
 			// These values come from the navigator, so the measured data are shown again when the
 			// page is re-entered.
-			sgTextBoxTime.CurrentValue = ((CalibrationNavigatorTrac)navigator).CalibrationTime;
-			sgTextBoxCounts.CurrentValue = ((CalibrationNavigatorTrac)navigator).CalibrationCounts;
-			sgTextBoxSpeed.CurrentValue = ((CalibrationNavigatorTrac)navigator).CalibrationSpeed;
+			sgTextBoxTime.CurrentValue = ((ICalibrationNavigator)navigator).CalibrationTime;
+			sgTextBoxCounts.CurrentValue = ((ICalibrationNavigator)navigator).CalibrationCounts;
+			sgTextBoxSpeed.CurrentValue = ((ICalibrationNavigator)navigator).CalibrationSpeed;
 
 			// Once this page has been shown, the wizard does not allow stepping back to earlier
 			// pages.
@@ -384,7 +384,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		/// </summary>
 		private void sgTextBoxWeight_UnitChanged(object sender, EventArgs e)
 		{
-			( (CalibrationNavigatorTrac)navigator ).CalibrationWeightUnitId = sgTextBoxWeight.CurrentUnitId();
+			( (ICalibrationNavigator)navigator ).CalibrationWeightUnitId = sgTextBoxWeight.CurrentUnitId();
 		}
 	}
 }

@@ -189,10 +189,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // whatever it holds, even empty or null.
             if (sgTextBoxWeight.CurrentValue != "" && sgTextBoxLength.CurrentValue != "")
             {
-                ((CalibrationNavigatorTrac)navigator).CalibrationWeight = sgTextBoxWeight.CurrentValue;
-                ((CalibrationNavigatorTrac)navigator).CalibrationCounts = sgTextBoxCounts.CurrentValue;
-                ((CalibrationNavigatorTrac)navigator).CalibrationLength = sgTextBoxLength.CurrentValue;
-                ((CalibrationNavigatorTrac)navigator).CalibrationLengthUnitId = sgTextBoxLength.CurrentUnitId();
+                ((ICalibrationNavigator)navigator).CalibrationWeight = sgTextBoxWeight.CurrentValue;
+                ((ICalibrationNavigator)navigator).CalibrationCounts = sgTextBoxCounts.CurrentValue;
+                ((ICalibrationNavigator)navigator).CalibrationLength = sgTextBoxLength.CurrentValue;
+                ((ICalibrationNavigator)navigator).CalibrationLengthUnitId = sgTextBoxLength.CurrentUnitId();
                 return true;
             }
             // On missing input the page stays put and the user gets a message box instead of
@@ -243,15 +243,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
             // The navigator holds the values between visits, so these reads overwrite the defaults
             // set above; the unit lists must be filled first so the stored units can be selected.
-            sgTextBoxWeight.CurrentValue = ((CalibrationNavigatorTrac)navigator).CalibrationWeight;
+            sgTextBoxWeight.CurrentValue = ((ICalibrationNavigator)navigator).CalibrationWeight;
             // The weight unit comes from the device's mass-unit variable, not from the navigator,
             // so a unit chosen earlier is not restored here.
             sgTextBoxWeight.CurrentUnit = unitList.Unit(arg.Variables.GetVariable("Units_MassUnit_Unit").ValueInt);
 
-            sgTextBoxCounts.CurrentValue = ((CalibrationNavigatorTrac)navigator).CalibrationCounts;
+            sgTextBoxCounts.CurrentValue = ((ICalibrationNavigator)navigator).CalibrationCounts;
 
-            sgTextBoxLength.CurrentValue = ((CalibrationNavigatorTrac)navigator).CalibrationLength;
-            sgTextBoxLength.CurrentUnit = unitList.Unit(((CalibrationNavigatorTrac)navigator).CalibrationLengthUnitId);
+            sgTextBoxLength.CurrentValue = ((ICalibrationNavigator)navigator).CalibrationLength;
+            sgTextBoxLength.CurrentUnit = unitList.Unit(((ICalibrationNavigator)navigator).CalibrationLengthUnitId);
 
             // Stepping back is blocked while this page is shown.
             navigator.BlockStepBack = true;
@@ -286,7 +286,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         /// </summary>
         private void sgTextBoxWeight_UnitChanged(object sender, EventArgs e)
         {
-            ((CalibrationNavigatorTrac)navigator).CalibrationWeightUnitId = sgTextBoxWeight.CurrentUnitId();
+            ((ICalibrationNavigator)navigator).CalibrationWeightUnitId = sgTextBoxWeight.CurrentUnitId();
         }
 
         #endregion

@@ -532,7 +532,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Modbus
         {
             // Only results of the register access job are handled; any other job type is ignored
             // and still answered with "1".
-            if (messageData.JobType == CommJob.JobTypes.MODBUS_REGISTER_ACCESS.ToString())
+            if (messageData.JobType == CommJob.JobTypes.modbusRegister.ToString())
             {
                 if (messageData.Success != 0)
                 {

@@ -215,7 +215,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Modbus
 
     public override string ServiceCallback (string messageType, CommServiceResult messageData)
     {
-      if (messageData.JobType == CommJob.JobTypes.ModbusReadRegister.ToString ())
+      if (messageData.JobType == CommJob.JobTypes.modbusRegister.ToString ())
       {
         if (messageData.Success != 0)
         {

@@ -10,7 +10,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
     using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
     using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
     using ZALVAREN.EddDtmSuite.Runtime.Util;
-    using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
+    using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 #endif
     using System.Windows.Forms;
     using ZALVAREN.EddDtmSuite.sgControls;
@@ -511,7 +511,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 
 
                 // Live-Update Status-Meldungen
-                if (csr.JobType == CommJob.JobTypes.AbrufDynVal.ToString())
+                if (csr.JobType == CommJob.JobTypes.dynamicValues.ToString())
                 {
                     CsrDynValues csrDynValues = csr.SpecificData as CsrDynValues;
 
@@ -534,7 +534,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     }
                 }
                 #region Upload (10)
-                if (csr.JobType == CommJob.JobTypes.Upload.ToString())
+                if (csr.JobType == CommJob.JobTypes.uploadGuiNonSync.ToString())
                 {
                     if (csr.Success == 1)
                     {
@@ -554,7 +554,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 }
                 #endregion
 
-                if (csr.JobType == CommJob.JobTypes.Download.ToString())
+                if (csr.JobType == CommJob.JobTypes.downloadGui.ToString())
                 {
                     if (csr.Success == 1)
                     {
@@ -580,7 +580,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 }
 
 
-                if (csr.JobType == CommJob.JobTypes.GekapselterKommandoAusfuehren.ToString())
+                if (csr.JobType == CommJob.JobTypes.downloadGui.ToString())
                 {
                     if (csr.Success == 1)
                     {
@@ -601,7 +601,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     }
                 }
 
-                else if (csr.JobType == CommJob.JobTypes.COM_Error.ToString())
+                else if (csr.JobType == CommJob.JobTypes.echoCurveStorage.ToString())
                 {
                     navigator.BlockStepForward = false;
                     navigator.BlockStepBack = false;

@@ -446,8 +446,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
         // A full upload is treated the same as a non-synchronised one. Both leave fresh device
         // values that the controls must show.
-        if (csr.JobType == CommJob.JobTypes.UploadNonSync.ToString()
-          || csr.JobType == CommJob.JobTypes.UploadAll.ToString())
+        if (csr.JobType == CommJob.JobTypes.uploadGuiNonSync.ToString()
+          || csr.JobType == CommJob.JobTypes.uploadGui.ToString())
         {
           if (csr.Success == 1)
           {
@@ -465,7 +465,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
         // After a successful download, the navigator is told the asynchronous step has finished.
         // On failure it is not told.
-        if (csr.JobType == CommJob.JobTypes.Download.ToString())
+        if (csr.JobType == CommJob.JobTypes.downloadGui.ToString())
         {
           if (csr.Success == 1)
           {

@@ -6,7 +6,7 @@ using ZALVAREN.EddDtmSuite.Runtime.EnvironmentSpecificFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.Dictionary;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.Parameter;
 using ZALVAREN.EddDtmSuite.Runtime.Communication;
@@ -86,8 +86,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             this.downloadRequest = DownloadRequestMode.noRequest;
 
             // if the upper data area has already been edited, these data can be used with the result that the user need not edit step 1
-            if (assiDataX.Variables.GetVariable("DeviceName").Status == InstanceDataStatusTypes.userValue &&
-                assiDataX.Variables.GetVariable("Serialnumber").Status == InstanceDataStatusTypes.userValue)
+            if (assiDataX.Variables.GetVariable("DeviceName").Status == InstanceDataStatusTypes.allDataLoaded &&
+                assiDataX.Variables.GetVariable("Serialnumber").Status == InstanceDataStatusTypes.allDataLoaded)
             {
                 // Captures all instance variables at construction, before any wizard page has
                 // changed them.

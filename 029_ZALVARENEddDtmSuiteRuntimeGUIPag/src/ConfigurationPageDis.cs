@@ -127,7 +127,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc {
 			checkBoxHart.Checked = devData.GetVariable("HartCommunication").ValueInt == 820;
 			// Editing is only allowed while the variable's status is Edited; in any other status
 			// the box stays read-only.
-			checkBoxHart.Enabled = devData.GetVariable("HartCommunication").Status == InstanceVariables.InstanceDataStatusTypes.Edited;
+			checkBoxHart.Enabled = devData.GetVariable("HartCommunication").Status == InstanceVariables.InstanceDataStatusTypes.validModified;
 			return true;
 		}
 		#endregion

@@ -227,13 +227,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc {
 		public override string ServiceCallback(string messageType, CommServiceResult messageData) 
 		{
 			// reinit screen after readParamJob has finished
-			if (messageData.JobType == CommJob.JobTypes.ReadParamSet.ToString())
+			if (messageData.JobType == CommJob.JobTypes.uploadGuiNonSync.ToString())
 			{	
 				// A finished parameter read rebuilds the whole list from the new data.
 				AddInitialisation();
 			}
 
-			if (messageData.JobType == CommJob.JobTypes.MethodCall.ToString()) 
+			if (messageData.JobType == CommJob.JobTypes.dynamicValues.ToString()) 
 			{
 				// The cast yields null when SpecificData is not a CsrDynValues, and the following
 				// call then throws.

@@ -217,11 +217,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc {
 		public override string ServiceCallback(string messageType, CommServiceResult messageData) {
 			// A finished parameter read rebuilds the blocks; a MethodCall only refreshes values in
 			// the tables built last.
-			if (messageData.JobType == CommJob.JobTypes.ReadParamSet.ToString())
+			if (messageData.JobType == CommJob.JobTypes.uploadGuiNonSync.ToString())
 			{	
 				AddInitialisation();
 			}
-			if (messageData.JobType == CommJob.JobTypes.MethodCall.ToString()) {
+			if (messageData.JobType == CommJob.JobTypes.dynamicValues.ToString()) {
 				updateValues(messageType, messageData);
 			}
 			return "1";

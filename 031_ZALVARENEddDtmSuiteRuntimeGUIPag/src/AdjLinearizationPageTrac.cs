@@ -1553,7 +1553,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Trac
         {
             // Dynamic values only refresh m_processTemp; it is copied into the Temp cell of the
             // next collected count row.
-            if (messageData.JobType == CommJob.JobTypes.GetDynValues.ToString())
+            if (messageData.JobType == CommJob.JobTypes.dynamicValues.ToString())
             {
                 CsrDynValues csrDynamicValue = messageData.SpecificData as CsrDynValues;
                 System.Xml.XmlElement dval = csrDynamicValue.GetDynValues();
@@ -1565,7 +1565,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Trac
                 return "1";
             }
 
-            if (messageData.JobType != CommJob.JobTypes.PageSpecialDataCollect.ToString()) return "1";
+            if (messageData.JobType != CommJob.JobTypes.dataCollect.ToString()) return "1";
             CommServiceResult csresult = messageData;
             if (csresult.SpecificData != null)
             {

@@ -312,7 +312,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				Runtime.CommServiceResult result = messageData as Runtime.CommServiceResult;
 				// Only download and set-parameter results are handled. A failed result shows a
 				// warning and never finishes the async action.
-				if (result.JobType == Runtime.CommJob.JobTypes.Download.ToString() || result.JobType == Runtime.CommJob.JobTypes.SetParameter.ToString())
+				if (result.JobType == Runtime.CommJob.JobTypes.downloadGui.ToString() || result.JobType == Runtime.CommJob.JobTypes.downloadGui.ToString())
 				{
 					if (result.Success == (int)ZALVAREN.EddDtmSuite.Runtime.CommServiceResult.SuccessValues.OK)
 					{
@@ -505,7 +505,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				{
 					// The probe type is imported only when the file marks the calibration sensor
 					// type with status UserIdle.
-					if (var.Status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.UserIdle)
+					if (var.Status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.defaultData)
 					{
 						importOptions.ImportProbeType = true;
 					}

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using System.Xml;
 using System.IO;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.CsrHwExchange;
+using static ZALVAREN.EddDtmSuite.Runtime.CsrHwExchange;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {
@@ -278,9 +278,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				CommServiceResult m = messageData as CommServiceResult;
 				// Only the three service-menu write jobs end the action; other callbacks are
 				// acknowledged with "1" and ignored.
-				if (m.JobType == CommJob.JobTypes.ServiceMenuWriteStart.ToString() || 
-					m.JobType == CommJob.JobTypes.ServiceMenuWrite.ToString() || 
-					m.JobType == CommJob.JobTypes.ServiceMenuWriteDLLDate.ToString())
+				if (m.JobType == CommJob.JobTypes.hardwareExchangeP2.ToString() || 
+					m.JobType == CommJob.JobTypes.hardwareExchangeP2.ToString() || 
+					m.JobType == CommJob.JobTypes.hardwareExchangeP2.ToString())
 				{
 					// On failure the action is not finished and step-back stays as it is; only a
 					// message is shown.

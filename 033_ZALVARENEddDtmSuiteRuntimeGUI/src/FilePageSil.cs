@@ -284,8 +284,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			{
 				CommServiceResult serviceResult = messageData as CommServiceResult;
 				// depending on jobType and success (int 1 = success, else false)
-                if (serviceResult.JobType == CommJob.JobTypes.SetServiceDtm.ToString() ||
-                    serviceResult.JobType == CommJob.JobTypes.SetFactorySettings.ToString())
+                if (serviceResult.JobType == CommJob.JobTypes.hardwareExchangeP3Sil.ToString() ||
+                    serviceResult.JobType == CommJob.JobTypes.hardwareExchangeP3Sil.ToString())
 				{
 					// A successful write is followed by a verify action; the page only finishes
 					// once the verify result arrives below.
@@ -303,7 +303,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					}
 				}
 
-                if (serviceResult.JobType == CommJob.JobTypes.SetErasableMemoryManagerpart_flex1e.ToString())
+                if (serviceResult.JobType == CommJob.JobTypes.hardwareVerifyP3Sil.ToString())
                 {
                     if (serviceResult.Success == 1)
                     {

@@ -155,7 +155,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			{
 				CommServiceResult serviceResult = messageData as CommServiceResult;
 				// depending on jobType and success (int 1 = success, else false)
-				if (serviceResult.JobType == CommJob.JobTypes.ResetChangeCounter.ToString() || serviceResult.JobType == CommJob.JobTypes.Upload.ToString())
+				if (serviceResult.JobType == CommJob.JobTypes.reset.ToString() || serviceResult.JobType == CommJob.JobTypes.uploadGui.ToString())
 				{
 					if (serviceResult.Success == 1)
 					{

@@ -4,7 +4,7 @@ using System.Xml;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.CsrHwExchange;
+using static ZALVAREN.EddDtmSuite.Runtime.CsrHwExchange;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
     {

@@ -6,7 +6,7 @@ using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using DtmLibrary = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.ApplicationComponent;
-using ZALVAREN.EddDtmSuite.Runtime.CsrHwExchange;
+using static ZALVAREN.EddDtmSuite.Runtime.CsrHwExchange;
 using ZALVAREN.EddDtmSuite.Runtime.Settings;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML;
 using System.Xml;
@@ -67,8 +67,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
       this.silDevice = false;
 
       // Is device connected, read data for backup.
-      if (args.Variables.GetVariable("DeviceName").Status == Variables.InstanceVariables.InstanceDataStatusTypes.valid &&
-        args.Variables.GetVariable("Serialnumber").Status == Variables.InstanceVariables.InstanceDataStatusTypes.valid)
+      if (args.Variables.GetVariable("DeviceName").Status == Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded &&
+        args.Variables.GetVariable("Serialnumber").Status == Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
       {
         DevDataBackup = args.Variables.Serialize();
       }

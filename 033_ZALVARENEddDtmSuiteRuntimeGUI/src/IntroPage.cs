@@ -175,9 +175,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             {
                 CommServiceResult res = messageData as CommServiceResult;
 
-                if (res.JobType == CommJob.JobTypes.CreateDeviceWith.ToString()
-                    || res.JobType == CommJob.JobTypes.CreateDeviceAuto.ToString()
-                    || res.JobType == CommJob.JobTypes.Online.ToString()
+                if (res.JobType == CommJob.JobTypes.ident.ToString()
+                    || res.JobType == CommJob.JobTypes.ident.ToString()
+                    || res.JobType == CommJob.JobTypes.ident.ToString()
                     )
                 {
                     if (res.Success == 1)

@@ -483,9 +483,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				CommServiceResult result = messageData as CommServiceResult;
                 // Only these job types end the asynchronous step. A failure shows a message and
                 // does not release the navigator.
-                if (result.JobType == CommJob.JobTypes.Ident.ToString() ||
-                    result.JobType == CommJob.JobTypes.Overview.ToString() ||
-                    result.JobType == CommJob.JobTypes.ServiceExchange.ToString())
+                if (result.JobType == CommJob.JobTypes.ident.ToString() ||
+                    result.JobType == CommJob.JobTypes.hwScan.ToString() ||
+                    result.JobType == CommJob.JobTypes.hardwareExchangeP2.ToString())
 				{
 					if(result.Success == 1)
 					{

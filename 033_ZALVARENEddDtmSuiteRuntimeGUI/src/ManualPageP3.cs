@@ -8,8 +8,8 @@ using C1.Win.C1FlexGrid;
 using ZALVAREN.EddDtmSuite.sgControls;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.CsrHwExchange;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.ZalvarenSubDeviceId;
+using static ZALVAREN.EddDtmSuite.Runtime.CsrHwExchange;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.ZalvarenSubDeviceId;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
     public class ManualPageP3 : AssistentPageBase {
@@ -378,8 +378,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
         public override string CallbackMessage(string messageType, object messageData) {
             if (messageData is CommServiceResult) {
                 CommServiceResult jobResult = messageData as CommServiceResult;
-                if (jobResult.JobType == CommJob.JobTypes.ExportServiceData.ToString() ||
-                    jobResult.JobType == CommJob.JobTypes.ImportServiceData.ToString()) {
+                if (jobResult.JobType == CommJob.JobTypes.hardwareExchangeP3.ToString() ||
+                    jobResult.JobType == CommJob.JobTypes.hardwareExchangeP3.ToString()) {
                     if (jobResult.Success == 1) {
                         this.navigator.BlockStepBack = false;
                         this.onAsyncActionFinished(true);

@@ -303,7 +303,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             if (var.ID.StartsWith("ChangeCounter"))
             {
               var.ValueInt = -1;
-              var.Status = InstanceVariables.InstanceDataStatusTypes.modVarNoCommCopy;
+              var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             }
           }          
         
@@ -343,7 +343,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
       {
         CommServiceResult result = messageData as CommServiceResult;
         //Download or Receive has finished.
-        if (result.JobType == CommJob.JobTypes.Download.ToString() || result.JobType == CommJob.JobTypes.Receive.ToString())
+        if (result.JobType == CommJob.JobTypes.downloadGui.ToString() || result.JobType == CommJob.JobTypes.uploadGui.ToString())
         {
           if (result.Success == 1)
           {

@@ -1,6 +1,6 @@
 using System;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc;
 using ZALVAREN.EddDtmSuite.sgControls;
@@ -334,7 +334,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             if (messageData is CommServiceResult)
             {
                 CommServiceResult csr = messageData as CommServiceResult;
-                if (csr.JobType == CommJob.JobTypes.ReturnLocked.ToString())
+                if (csr.JobType == CommJob.JobTypes.lockingP3V2.ToString())
                 {
                     if (csr.Success == 1)
                     {
@@ -344,7 +344,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         {
                             // Same test as the enclosing condition, so this branch always runs; it
                             // sets the countdown or clears it before the completion check below.
-                            if (csr.JobType == CommJob.JobTypes.ReturnLocked.ToString())
+                            if (csr.JobType == CommJob.JobTypes.lockingP3V2.ToString())
                             {
                                 // A positive wait time means the device rejects attempts for that
                                 // many seconds; the timer restarts so a countdown already running

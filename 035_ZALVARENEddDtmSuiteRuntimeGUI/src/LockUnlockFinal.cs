@@ -7,8 +7,7 @@ using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.Controls;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc;
-using ZALVAREN.EddDtmSuite.TextStorage;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
@@ -198,10 +197,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             {
                 CommServiceResult result = messageData as CommServiceResult;
                 
-                if  (result.JobType == CommJob.JobTypes.Lock.ToString()  ||
-                     result.JobType == CommJob.JobTypes.Unlock.ToString()  ||
-                     result.JobType == CommJob.JobTypes.VerifyAccessProt.ToString()     ||
-                     result.JobType == CommJob.JobTypes.CSR_LOCKING.ToString()
+                if  (result.JobType == CommJob.JobTypes.lockingP3.ToString()  ||
+                     result.JobType == CommJob.JobTypes.lockingP3V2.ToString()  ||
+                     result.JobType == CommJob.JobTypes.lockingP3.ToString()     ||
+                     result.JobType == CommJob.JobTypes.lockingP3V2.ToString()
                     )
                 {
                     // Success == 1 only means the job ran; whether the device accepted the lock or

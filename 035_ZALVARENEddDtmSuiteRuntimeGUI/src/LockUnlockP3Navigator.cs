@@ -2,8 +2,7 @@ using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
-using ZALVAREN.EddDtmSuite.CommFunctionLibrary.Xml;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {
@@ -39,7 +38,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             verifyData = null;
             inputPin = "";
             mode = "";
-            downloadRequest = DownloadRequestMode.NONE;
+            downloadRequest = DownloadRequestMode.no;
             // Initial action from the device lock state: an open device is to be locked, a locked
             // one unlocked, and unknown or T_LOCKED devices get UnknownSil. A state not listed
             // keeps the enum default.

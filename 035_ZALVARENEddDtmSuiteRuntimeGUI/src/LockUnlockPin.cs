@@ -6,7 +6,7 @@ using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
@@ -416,17 +416,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             if (messageData is CommServiceResult)
             {
                 CommServiceResult jobResult = messageData as CommServiceResult;
-                if (jobResult.JobType == CommJob.JobTypes.actionSoftlock.ToString() ||
-                    jobResult.JobType == CommJob.JobTypes.actionHardlock.ToString() ||
-                    jobResult.JobType == CommJob.JobTypes.actionSoftUnlock.ToString() ||
-                    jobResult.JobType == CommJob.JobTypes.actionHardUnlock.ToString())
+                if (jobResult.JobType == CommJob.JobTypes.lockingP3.ToString() ||
+                    jobResult.JobType == CommJob.JobTypes.lockingP3V2.ToString() ||
+                    jobResult.JobType == CommJob.JobTypes.lockingP3.ToString() ||
+                    jobResult.JobType == CommJob.JobTypes.lockingP3V2.ToString())
                 {
                     if (jobResult.Success == 1)
                     {
                         CsrLocking csr = jobResult.SpecificData as CsrLocking;
                         if (csr.Success)
                         {
-                            if (jobResult.JobType == CommJob.JobTypes.actionHardlock.ToString()) 
+                            if (jobResult.JobType == CommJob.JobTypes.lockingP3V2.ToString()) 
                             {
                                 // Only hard-lock jobs carry a lockout. Stop before Start makes a
                                 // new wait time restart the countdown instead of running alongside
@@ -470,11 +470,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                                 // The Bluetooth PIN is written only after soft-lock and
                                 // hard-unlock jobs. The default user PIN is written after every
                                 // successful job.
-                                if (jobResult.JobType == CommJob.JobTypes.actionSoftlock.ToString() || jobResult.JobType == CommJob.JobTypes.actionHardUnlock.ToString())
+                                if (jobResult.JobType == CommJob.JobTypes.lockingP3.ToString() || jobResult.JobType == CommJob.JobTypes.lockingP3V2.ToString())
                                     keySt.WriteBluetoothPin(arg.Context.OnlineInfo.SerialNumber, sgTextBoxPin.CurrentValue);
 
                                 // Hard-lock jobs record no protection state here.
-                                if (jobResult.JobType != CommJob.JobTypes.actionHardlock.ToString())
+                                if (jobResult.JobType != CommJob.JobTypes.lockingP3V2.ToString())
                                 {
                                     int protState=0;
 

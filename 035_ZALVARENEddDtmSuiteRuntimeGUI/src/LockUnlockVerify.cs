@@ -528,9 +528,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
                 // Only results of the three locking jobs are handled. Any other result falls
                 // through and the method still returns "1".
-                if (result.JobType == CommJob.JobTypes.LockingOn.ToString() ||
-                    result.JobType == CommJob.JobTypes.LockingOff.ToString() || 
-                    result.JobType == CommJob.JobTypes.LockingVerify.ToString())
+                if (result.JobType == CommJob.JobTypes.lockingP3.ToString() ||
+                    result.JobType == CommJob.JobTypes.lockingP3V2.ToString() || 
+                    result.JobType == CommJob.JobTypes.lockingP3.ToString())
                 {
                     // A failed transport shows a message but never calls onAsyncActionFinished, so
                     // a waiting action is not completed on this path.

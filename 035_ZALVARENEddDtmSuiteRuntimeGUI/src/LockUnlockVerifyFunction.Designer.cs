@@ -251,7 +251,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			if (messageData is Runtime.CommServiceResult)
 			{
 				Runtime.CommServiceResult result = messageData as Runtime.CommServiceResult;
-				if (result.JobType == Runtime.CommJob.JobTypes.ReadSilStatus.ToString())
+				if (result.JobType == Runtime.CommJob.JobTypes.lockingP3.ToString())
 				{
 					if (result.Success == (int)Runtime.CommServiceResult.Result.Success)
 					{

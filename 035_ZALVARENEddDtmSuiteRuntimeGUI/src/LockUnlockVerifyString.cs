@@ -268,7 +268,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			if (messageData is Runtime.CommServiceResult)
 			{
 				Runtime.CommServiceResult result = messageData as Runtime.CommServiceResult;
-				if (result.JobType == Runtime.CommJob.JobTypes.ReadSilStatus.ToString() || result.JobType == Runtime.CommJob.JobTypes.GetDevicePinUnprotected.ToString()  || result.JobType == Runtime.CommJob.JobTypes.GetDevicePinProtected.ToString() || result.JobType == Runtime.CommJob.JobTypes.EnableDevicePasswordProtection.ToString())
+				if (result.JobType == Runtime.CommJob.JobTypes.lockingP3.ToString() || result.JobType == Runtime.CommJob.JobTypes.lockingP3.ToString()  || result.JobType == Runtime.CommJob.JobTypes.lockingP3V2.ToString() || result.JobType == Runtime.CommJob.JobTypes.lockingP3V2.ToString())
 				{
 					if (result.Success == (int)Runtime.CommServiceResult.Result.Success)
 					{

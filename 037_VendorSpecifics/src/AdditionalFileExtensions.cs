@@ -147,6 +147,28 @@ namespace VendorSpecifics {
             }
         }
 
+        public static string[] AllServiceRecordingInfoFileExtensions {
+            get {
+                VendorFileExtensionCollection vendorFileExts = GetInstance().VendorFileExts;
+                ArrayList list = new ArrayList();
+                foreach(VendorFileExtension vendorFileExt in vendorFileExts) {
+                    list.Add(vendorFileExt.FileExtensions.ServiceRecordingInfoFileExt);
+                }
+                return (string[])list.ToArray(typeof(string));
+            }
+        }
+
+        public static string[] AllBackupDescriptionFileExtensions {
+            get {
+                VendorFileExtensionCollection vendorFileExts = GetInstance().VendorFileExts;
+                ArrayList list = new ArrayList();
+                foreach(VendorFileExtension vendorFileExt in vendorFileExts) {
+                    list.Add(vendorFileExt.FileExtensions.BackupDescriptionFileExt);
+                }
+                return (string[])list.ToArray(typeof(string));
+            }
+        }
+
         /// <summary>
         /// Unlike the single-kind lists, this skips null P2/P3 values, so its length can differ
         /// from twice the import entry count.

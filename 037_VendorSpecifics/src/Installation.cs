@@ -37,6 +37,13 @@ namespace VendorSpecifics
 			}
 		}
 
+		/// <summary>
+		/// The installation this assembly belongs to: the install path is the folder of this assembly.
+		/// </summary>
+		public Installation( String progid ) : this( progid, System.Reflection.Assembly.GetExecutingAssembly( ).Location )
+		{
+		}
+
 		public String InstallPath
 		{
 			get { return pahtRef.InstallPath; }

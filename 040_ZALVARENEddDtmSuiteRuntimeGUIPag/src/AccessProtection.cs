@@ -331,7 +331,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
                 CommServiceResult cr = messageData as CommServiceResult;
                 if (cr != null)
                 {
-                    if (cr.JobType == CommJob.JobTypes.comVvoPassword.ToString())
+                    if (cr.JobType == CommJob.JobTypes.vvoPassword.ToString())
                     {
                         // Shown only for the request started by the PSK button; other password
                         // replies are ignored.

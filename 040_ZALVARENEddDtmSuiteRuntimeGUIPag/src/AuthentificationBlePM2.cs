@@ -164,7 +164,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
                 CommServiceResult csr = messageData;
                 if (csr != null)
                 {
-                    if (csr.JobType == CommJob.JobTypes.AuthentificationPM2.ToString())
+                    if (csr.JobType == CommJob.JobTypes.authentificationPM2.ToString())
                     {
                         CsrAuthentification satdata = csr.SpecificData as CsrAuthentification;
                         // The code box keeps its previous value when the device reports an empty

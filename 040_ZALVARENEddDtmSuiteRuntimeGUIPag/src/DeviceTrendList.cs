@@ -5,7 +5,7 @@ using System.Xml;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.BrowseTreeObjects;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
@@ -526,7 +526,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
 					for(int i=0;  i< devData.Groups["TB"].Blocks[tb.ToString()].Variables.Count;  i++)
 					{
 						InstanceVariable variable = devData.Groups["TB"].Blocks[tb.ToString()].Variables[i];
-						if (variable.Status == InstanceVariables.InstanceDataStatusTypes.Offline)
+						if (variable.Status == InstanceVariables.InstanceDataStatusTypes.defaultData)
 						{
 							ret = true;
 							break;
@@ -573,7 +573,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
 		{
 			// Only method-call results carry dynamic values; other jobs are acknowledged without
 			// changes.
-			if (messageData.JobType != CommJob.JobTypes.MethodCall.ToString())	return("1");
+			if (messageData.JobType != CommJob.JobTypes.deviceTrend.ToString())	return("1");
 			
 			// Cached so CheckAllStartStop can later decide between start and stop from the same
 			// data.

@@ -499,7 +499,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
                     for (int j = 0; j < devData.Groups["TB"].Blocks[i.ToString()].Variables.Count; j++)
                     {
                         InstanceVariable var = (InstanceVariable)devData.Groups["TB"].Blocks[i.ToString()].Variables[j];
-                        if (var.Status == InstanceVariables.InstanceDataStatusTypes.statusOffline)
+                        if (var.Status == InstanceVariables.InstanceDataStatusTypes.defaultData)
                         {
                             ret = true;
                             break;
@@ -543,7 +543,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
         {
             // Only answers to reading the dynamic variables update the list. Every other job type
             // is acknowledged with "1" and changes nothing.
-            if (messageData.JobType != CommJob.JobTypes.cjtReadDynamicVariables.ToString())  //cjtReadDynamicVariables
+            if (messageData.JobType != CommJob.JobTypes.dynamicValues.ToString())  //cjtReadDynamicVariables
             {
                 return "1";
             }

@@ -13,7 +13,7 @@ using ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.List;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.FunctionLibrary;
@@ -309,7 +309,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr {
 		public override string ServiceCallback(string messageType, CommServiceResult messageData) {
             // Only deviceDiagValue jobs update this page. Any other job returns "1" without
             // touching the list.
-            if (messageData.JobType != CommJob.JobTypes.deviceDiagValue.ToString()) return "1";
+            if (messageData.JobType != CommJob.JobTypes.dynamicValues.ToString()) return "1";
 
 		    XmlElement e, status_el, block;
             XmlElement gr = (XmlElement)((CsrDynValues)messageData.SpecificData).GetDynValues();

@@ -431,11 +431,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
                     // shown as Error with a "min...max" tooltip built from the parameter's range.
                     switch (devData.GetVariable("Backlight").Status)
                     {
-                        case Variables.InstanceVariables.InstanceDataStatusTypes.STATUS_INVALID:
+                        case Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified:
                             this.sgBacklight.State = ZALVAREN.EddDtmSuite.sgControls.State.Modified;
                             sgBacklight.ToolTipStatus = dictionary.Text("mira_sId_30");
                             break;
-                        case Variables.InstanceVariables.InstanceDataStatusTypes.STATUS_OUT_OF_RANGE:
+                        case Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified:
                             RangeChecker rangeChecker = new RangeChecker(context, dictionary, devData, paramList);
                             this.sgBacklight.ToolTipStatus = dictionary.Text("mira_sId_31", rangeChecker.GetRangeValue("RangeMin", paramList.Items.GetItemByName("Backlight")).ToString() + "..."
                                 + rangeChecker.GetRangeValue("RangeMax", paramList.Items.GetItemByName("Backlight")).ToString());

@@ -338,7 +338,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
 		
 			// The delayed test is offered only to users at Expert level or above, and only on a
 			// device that passes the version check for "R".
-			if (this.context.DtmUser >= EnumDtmUser.Expert && methods.IsCompatibleVersion("R", this.devData))
+			if (this.context.DtmUser >= DtmContext.DtmUsers.ServiceEbene1 && methods.IsCompatibleVersion("R", this.devData))
 			{
 				this.menuItemTestDelayed.Visible = true;
 				this.buttonTestDelayed.Visible = true;

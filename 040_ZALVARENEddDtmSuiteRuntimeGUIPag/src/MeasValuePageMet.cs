@@ -218,7 +218,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
                        
             // Only dynamic-value read results are processed; every other job type is acknowledged
             // with "1" unchanged.
-            if (messageData.JobType != CommJob.JobTypes.ReadDynValuesNew.ToString()) return "1";
+            if (messageData.JobType != CommJob.JobTypes.dynamicValues.ToString()) return "1";
 
             //Standardablauf und PLU-Ablauf
             messageStructure = (messageData.SpecificData as CsrDynValues).GetDynValues();       //Datenstruktur des Services

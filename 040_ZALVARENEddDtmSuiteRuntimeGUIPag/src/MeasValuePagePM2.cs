@@ -230,7 +230,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
 		{
             // Only recurring-read results update the page; any other job is acknowledged with "1"
             // and otherwise ignored.
-            if (messageData.JobType != CommJob.JobTypes.RecurringRead.ToString()) return "1";
+            if (messageData.JobType != CommJob.JobTypes.dynamicValues.ToString()) return "1";
 
             // The cast assumes recurring reads carry CsrDynValues; a null result here or in
             // retrieveValues throws before any block is updated.

@@ -330,7 +330,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
                 devData.GetVariable("EbValueSel_" + i.ToString(), "EB", mstNo).ValueInt = 255;
                 devData.GetVariable("EbValueSel_" + i.ToString(), "EB", mstNo).SetOfflineChanged();
                 devData.GetVariable("EbUnitSel_" + i.ToString(), "EB", mstNo).ValueInt = 0;
-                devData.GetVariable("EbUnitSel_" + i.ToString(), "EB", mstNo).Status = Variables.InstanceVariables.InstanceDataStatusTypes.DataOffline;
+                devData.GetVariable("EbUnitSel_" + i.ToString(), "EB", mstNo).Status = Variables.InstanceVariables.InstanceDataStatusTypes.defaultData;
             }
 
             devData.GetVariable("FbSensorType", "FB", mstNo).ValueInt = 0;

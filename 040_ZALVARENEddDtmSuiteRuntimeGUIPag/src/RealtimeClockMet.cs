@@ -346,7 +346,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
 
 		public override string ServiceCallback(string messageType, CommServiceResult messageData)
 		{
-			if (messageData.JobType != CommJob.JobTypes.ReadDynInfo.ToString()) return "1";
+			if (messageData.JobType != CommJob.JobTypes.dynamicValues.ToString()) return "1";
 
 			// Readings are taken only while waiting for the first value or for a download result.
 			// In running or editing state they are ignored, so a poll cannot overwrite the user's

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Library;
 using ZALVAREN.EddDtmSuite.Runtime.Language.Dictionary;
 using ZALVAREN.EddDtmSuite.Runtime.DataStorage.DeviceContext;
@@ -346,7 +346,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
             DtmMethodArgument argument = new DtmMethodArgument(this.devData, this.context, this.dictionary, mstNo, this.paramList);
             // Defaults are written before deactivation so the point is both inactive and reset in
             // one action.
-            functions.SetMstToDefaultValues(argument, InstanceDataStatusTypes.Default);
+            functions.SetMstToDefaultValues(argument, InstanceDataStatusTypes.defaultData);
             functions.DeActivateMst(argument);
             // Marking FbType offline-changed makes checkChangedMst report this point as modified
             // after updateList runs.

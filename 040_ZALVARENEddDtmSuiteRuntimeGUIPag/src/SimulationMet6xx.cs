@@ -93,7 +93,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
         {
             // Only cyclic value updates are processed. Every other job type is acknowledged with
             // "1" and leaves the page unchanged.
-            if (messageData.JobType != CommJob.JobTypes.CyclicalValues.ToString()) return ("1");
+            if (messageData.JobType != CommJob.JobTypes.dynamicValues.ToString()) return ("1");
 
             // dynInfo always holds the newest cyclic snapshot. GetSelMsg reads it, so simulation
             // requests are built from the node names of the latest data.

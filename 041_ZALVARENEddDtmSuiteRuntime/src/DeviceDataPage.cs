@@ -7,7 +7,7 @@ using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 using ZALVAREN.EddDtmSuite.Runtime.DtmFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.Documentation;
 using ZALVAREN.EddDtmSuite.sgControls;
@@ -569,7 +569,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 {
                     CommServiceResult csr = messageData as CommServiceResult;
 
-                    if (csr.JobType == CommJob.JobTypes.GetIdentNoLock.ToString())
+                    if (csr.JobType == CommJob.JobTypes.ident.ToString())
                     {
                         CsrDeviceIdent csd = csr.SpecificData as CsrDeviceIdent;
                         // csd is not checked for null. SpecificData has to hold a CsrDeviceIdent
@@ -577,8 +577,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         LockState = (DeviceLockStates)csd.LockState;
                     }
 
-                    if (csr.JobType == CommJob.JobTypes.ProbLenCalculateAutomatic.ToString() ||
-                        csr.JobType == CommJob.JobTypes.ProbLenCalculateVendorSpecific.ToString())
+                    if (csr.JobType == CommJob.JobTypes.probeLenCalculate.ToString() ||
+                        csr.JobType == CommJob.JobTypes.probeLenCalculate.ToString())
                     {
                         if (csr.Success == (int)CommServiceResult.CsrWriteSuccessState.Succeeded)
                         {
@@ -607,7 +607,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
 
                     // result of a download
-                    if (csr.JobType == CommJob.JobTypes.Download.ToString())
+                    if (csr.JobType == CommJob.JobTypes.downloadGui.ToString())
                     {
                         if (csr.Success == (int)CommServiceResult.CsrWriteSuccessState.Succeeded)
                         {
@@ -619,7 +619,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                     }
 
-                    if (csr.JobType == CommJob.JobTypes.VendorSpecific.ToString())
+                    if (csr.JobType == CommJob.JobTypes.probeLenCalculate.ToString())
                     {
                         if ((int)csr.Success == (int)CommServiceResult.CsrWriteSuccessState.Succeeded)
                         {
@@ -627,7 +627,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // is marked as changed on the device, and downloadRequired makes the
                             // next step write it back.
                             arg.Variables.GetVariable("ProbeFlex_Length").ValueStr = (String)csr.SpecificData;
-                            arg.Variables.GetVariable("ProbeFlex_Length").Status = InstanceVariables.InstanceDataStatusTypes.IdsDeviceChanged;
+                            arg.Variables.GetVariable("ProbeFlex_Length").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                             downloadRequired = true;
                             sgTextBoxNewSL.UpdateValue();
                             updateControls();
@@ -638,7 +638,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                     }
 
-                    if (csr.JobType == CommJob.JobTypes.WriteDeviceAddress.ToString())
+                    if (csr.JobType == CommJob.JobTypes.changeDeviceAddress.ToString())
                     {
                         if ((int)csr.Success == (int)CommServiceResult.CsrWriteSuccessState.Succeeded)
                         {
@@ -681,7 +681,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 }
 
                 //save to keystorage if required
-                if(arg.Variables.GetVariable("DeviceTag").Status == InstanceVariables.InstanceDataStatusTypes.IdsUserChangedValue)
+                if(arg.Variables.GetVariable("DeviceTag").Status == InstanceVariables.InstanceDataStatusTypes.validModified)
                 {
                     DtmMethodsBase dtm = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace);
                     KeyStorage ks = new KeyStorage(arg.Context.ToolsMyZalvarenClientPath);
@@ -743,7 +743,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     arg.Variables.GetVariable("ProbeFlex_Length").ValueDbl = probeLength;
                     // The status is set as user-changed even when the value did not change, so the
                     // restored length counts as an edit.
-                    arg.Variables.GetVariable("ProbeFlex_Length").Status = InstanceVariables.InstanceDataStatusTypes.IdsUserChangedValue;
+                    arg.Variables.GetVariable("ProbeFlex_Length").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                     sgTextBoxNewSL.UpdateValue();
                     sgTextBoxNewSL.Visible = false;
                     sgLabelAuto.Visible = false;

@@ -6,6 +6,7 @@ using System.IO;
 using System.Windows.Forms;
 using PWBaseAddin.BaseControls;
 using PWID.Interfaces;
+using PWUtil5;
 using ZALVAREN.DtmLib;
 using ZALVAREN.ProjectWizzardPW5;
 

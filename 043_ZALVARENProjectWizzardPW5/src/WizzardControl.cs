@@ -20,8 +20,6 @@ using PWID.EventArgs;
 using PWID.Enumerations;
 
 using ZALVAREN.DtmLib;
-using ZalvarenSpecifics;
-using InitialScan;
 using BleCentralCheck;
 
 using PWUtil5;
@@ -32,6 +30,7 @@ using Microsoft.Win32;
 using System.Xml.Serialization;
 using PWID;
 using System.Linq;
+using static ZALVAREN.ProjectWizzardPW5.clsScanner;
 #endregion
 
 namespace ZALVAREN.ProjectWizzardPW5
@@ -112,7 +111,7 @@ namespace ZALVAREN.ProjectWizzardPW5
 
             String ConfigDir = System.IO.Path.GetDirectoryName(this.GetType().Assembly.Location);
             // The search animation file has to sit next to the add-in assembly.
-            animatedImage = new Bitmap(ConfigDir + "\\dsearch.gif");
+            animatedImage = new Bitmap(Path.Combine(ConfigDir, "dsearch.gif"));
             ImageAnimator.Animate(animatedImage, this.OnFrameChanged);
             ScanRunning = false;
 

@@ -66,3 +66,17 @@ namespace ZALVAREN.ProjectWizzardPW5
         }
     }
 }
+
+namespace ZALVAREN.ProjectWizzardPW5
+{
+    /// <summary>
+    /// The connection a scan starts from; stored by name in the settings file.
+    /// </summary>
+    public enum scanType
+    {
+        RS232,
+        TCPIP,
+        USB,
+        Bluetooth
+    }
+}

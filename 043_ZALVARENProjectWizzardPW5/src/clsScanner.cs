@@ -1,4 +1,3 @@
-using EnvironmentSpecificFunctions;
 using Jigfdt.Fdt100;
 using Microsoft.Win32;
 using System;
@@ -11,7 +10,6 @@ using System.Xml;
 using System.Linq;
 
 using ZALVAREN.DtmLib;
-using ZALVAREN.Properties;
 
 using VVOInterfaceLib;
 using System.Threading;
@@ -829,6 +827,23 @@ namespace ZALVAREN.ProjectWizzardPW5
                 }
             }
             this.m_ActualNode.EndReleaseObjectPointer(this.m_ActualNode.BeginReleaseObjectPointer(this.m_ActualNode.Id, null, null));
+        }
+        /// <summary>
+        /// The communication of the node's DTM channel with the given path (the caption of the
+        /// channel's project node), or null when the DTM has no such channel.
+        /// </summary>
+        private IFdtCommunication GetFdtCommunication(PWID.Interfaces.IPACTwareProjectNode node, string channelPath)
+        {
+            Jigfdt.Fdt100.IDtmChannel dtm = node.EndGetObjectPointer(node.BeginGetObjectPointer(node.Id, null, null)) as Jigfdt.Fdt100.IDtmChannel;
+            if (dtm != null && dtm.GetChannels() != null)
+            {
+                foreach (Jigfdt.Fdt100.IFdtChannel channel in dtm.GetChannels())
+                {
+                    if (channel is IFdtCommunication && channel.GetChannelPath() == channelPath)
+                        return (IFdtCommunication)channel;
+                }
+            }
+            return null;
         }
         /// <summary>
         /// Returns the first channel that is not itself a communication channel, or null when the

@@ -8,7 +8,6 @@ using System.Xml;
 using ZALVAREN.ProjectWizzard.OEM;
 using ZALVAREN.ProjectWizzardPW5;
 using ZALVAREN.EddDtmSuite;
-using ZALVAREN.ProjectWizzardAddinPW5;
 using PWID.Interfaces;
 
 namespace ZALVAREN.ProjectWizzardPW5

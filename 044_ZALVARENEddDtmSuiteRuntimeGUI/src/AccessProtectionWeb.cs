@@ -4,15 +4,10 @@ using System.ComponentModel;
 using System.Windows.Forms;
 
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.Protocols.HART;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZalvarenDnHtmlViewer;
 
-using Analog_Input = ZALVAREN.EddDtmSuite.Runtime.Generated.Analog_Input;
-using CHCharacteristic = ZALVAREN.EddDtmSuite.Runtime.Generated.CHCharacteristic;
 
 using ZALVAREN.EddDtmSuite.sgControls;
 

@@ -80,7 +80,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					// values below are set. Done the other way round, the defaults would overwrite
 					// these settings.
 					mst.ActivateMst(assiData);
-					mst.SetMstToDefaultValues(assiData, InstanceVariables.InstanceDataStatusTypes.offline);
+					mst.SetMstToDefaultValues(assiData, InstanceVariables.InstanceDataStatusTypes.validModified);
 
 					// set default values to ABValue and PBValue
 					InstanceVariable iv;

@@ -246,7 +246,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             if (messageType == "ServiceCallback")
             {
                 ZALVAREN.EddDtmSuite.Runtime.CommServiceResult csr = messageData as ZALVAREN.EddDtmSuite.Runtime.CommServiceResult;
-                if (csr.JobType == Runtime.CommJob.JobTypes.CsrAuthentification.ToString())
+                if (csr.JobType == Runtime.CommJob.JobTypes.authentificationPM2.ToString())
                 {
                     // A failed job moves to the error state before the switch, so a failed
                     // download skips the key store write and only hides communication.

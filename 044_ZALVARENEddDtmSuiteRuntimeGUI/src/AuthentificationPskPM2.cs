@@ -255,7 +255,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             {
 
                 ZALVAREN.EddDtmSuite.Runtime.CommServiceResult csr = messageData as ZALVAREN.EddDtmSuite.Runtime.CommServiceResult;
-                if (csr.JobType == Runtime.CommJob.JobTypes.CsrAuthentification.ToString())
+                if (csr.JobType == Runtime.CommJob.JobTypes.authentificationPM2.ToString())
                 {
                     // A failed job switches to error before the switch, so a failed download never
                     // writes the key store.

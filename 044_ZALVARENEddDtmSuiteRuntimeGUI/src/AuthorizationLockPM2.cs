@@ -254,7 +254,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 CommServiceResult csr = messageData as CommServiceResult;
                 // Callbacks for other job types pass through untouched, since this page only
                 // finishes its own LockUnlock job.
-                if ( csr.JobType == CommJob.JobTypes.LockUnlock.ToString() )
+                if ( csr.JobType == CommJob.JobTypes.lockingPM2.ToString() )
                 {
                     // Success here only means the service call went through. Whether the device
                     // accepted the PIN is checked separately in CsrLocking.

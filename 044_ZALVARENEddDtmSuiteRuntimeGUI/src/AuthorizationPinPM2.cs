@@ -283,7 +283,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             if (messageType == "ServiceCallback")
             {
                 CommServiceResult csr = messageData as CommServiceResult;
-                if (csr.JobType == CommJob.JobTypes.Authorization.ToString())
+                if (csr.JobType == CommJob.JobTypes.authorizationPM2.ToString())
                 {
                     // A failed job switches to error before the switch, so the switch then runs
                     // the error branch.

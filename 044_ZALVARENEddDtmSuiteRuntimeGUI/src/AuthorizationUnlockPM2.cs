@@ -244,7 +244,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             if (messageType == "ServiceCallback")
             {
                 CommServiceResult csr = messageData as CommServiceResult;
-                if (csr.JobType == CommJob.JobTypes.Locking.ToString())
+                if (csr.JobType == CommJob.JobTypes.lockingPM2.ToString())
                 {
                     // Success == 1 only means the job ran; the device answer in CsrLocking decides
                     // whether the PIN was accepted.

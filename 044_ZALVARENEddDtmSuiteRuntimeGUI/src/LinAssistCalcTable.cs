@@ -501,7 +501,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     linTabXItem.ValueDbl = 100;
 
                 // Each point is marked with the same status as a value received from the device.
-                linTabXItem.Status = InstanceVariables.InstanceDataStatusTypes.VariableStatusRcvFromDevice;
+                linTabXItem.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                 linTabYItem = linTabY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(linTabY.ID, linarizationPointIndex));
                 // Y follows the same rule as X so both arrays stay the same length and are paired
@@ -511,13 +511,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 else
                     linTabYItem.ValueDbl = 100;
 
-                linTabYItem.Status = InstanceVariables.InstanceDataStatusTypes.VariableStatusRcvFromDevice;
+                linTabYItem.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             }
 
 
             // The array status is set only after all of its items have been filled.
-            linTabX.Status = InstanceVariables.InstanceDataStatusTypes.VariableStatusRcvFromDevice;
-            linTabY.Status = InstanceVariables.InstanceDataStatusTypes.VariableStatusRcvFromDevice;
+            linTabX.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+            linTabY.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
             // The serialized tank is stored alongside the X table so the tank definition is kept
             // with the written values.

@@ -9,14 +9,10 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using System.Xml;
-using LinTable;
-using ZALVAREN.EddDtmSuite.DeviceFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.sgControls;
-using VVO.GUI.Base;
-using ZalvarenPluginsCommon;
 
 #endregion
 
@@ -979,8 +975,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					bNoRefresh = true;
 
 					id = 0;
-					Matching m = ltm.ScaledTable.FindXPt (x, out id);
-					if (m == Matching.EqualMatch)
+					LinTable.Matching m = ltm.ScaledTable.FindXPt (x, out id);
+					if (m == LinTable.Matching.exactMatch)
 					{
 						float currentPercentX = ltm.PercentTable.Pts[id].X;
 						// Each row's new index is found by exact height match; a row with no exact
@@ -994,7 +990,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 						id = 0;
 						x = DtmMethodsBase.FloatParse (tableRow[colVsX].ToString ());
 						m = ltm.ScaledTable.FindXPt (x, out id);
-						if (m == Matching.EqualMatch)
+						if (m == LinTable.Matching.exactMatch)
 						{
 							float currentPercentX = ltm.PercentTable.Pts[id].X;
 							ltm.ScaledTable.FindXPt (x, out id);
@@ -1080,7 +1076,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			int id = 0;
 			// A point at an exactly equal height only gets its volume replaced, so the point count
 			// stays the same.
-			if (ltm.ScaledTable.FindXPt (height, out id) == Matching.EqualMatch)
+			if (ltm.ScaledTable.FindXPt (height, out id) == LinTable.Matching.exactMatch)
 			{
 				ltm.ChangeScaledTablePointVolume(value, id);
 			}

@@ -8,7 +8,6 @@ using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.Tank;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
-using CommunicationFunctionsLibrary;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {

@@ -343,7 +343,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				{
 					switch (	table.GetItem(table.SelectedIndex).Shape )
 					{
-						case TankSegment.TankSegmentType.Cone:
+						case TankSegment.TankSegmentType.cone:
 							TankSegmentCone itemC = (table.GetItem(table.SelectedIndex) as TankSegmentCone);
 							// A cone or pyramid whose bottom is wider than its top gets "_up",
 							// otherwise "_dn"; equal widths count as "_dn".
@@ -352,7 +352,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 							else
 								selectedItemType += "_dn";
 							break;
-						case TankSegment.TankSegmentType.Pyramid:
+						case TankSegment.TankSegmentType.pyramid:
 							TankSegmentPyramid itemP = (table.GetItem(table.SelectedIndex) as TankSegmentPyramid);
 							if (itemP.XWidthBottom > itemP.XWidthTop)
 								selectedItemType += "_up";
@@ -373,7 +373,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			TankDefinitionSegment tnk = this.tank;
 			switch (action)
 			{
-				case TankEditSeg.EditActions.Insert:
+				case TankEditSeg.EditActions.add:
 					// Insert is refused once the tank holds 9 segments, so at most 9 can exist;
 					// the toolbar gives no feedback when this happens.
 					if (tnk.Items.Count > 8) { return; } // not more than 9 segments allowed
@@ -381,13 +381,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					TankSegment newseg = new TankSegmentBox();
 					switch (type)
 					{
-						case TankSegment.TankSegmentType.Box :
+						case TankSegment.TankSegmentType.box :
 							newseg = new TankSegmentBox(); break;
-						case TankSegment.TankSegmentType.Cylinder :
+						case TankSegment.TankSegmentType.cylinder :
 							newseg = new TankSegmentCylinder(); break;
-						case TankSegment.TankSegmentType.Cone :
+						case TankSegment.TankSegmentType.cone :
 							newseg = new TankSegmentCone(); break;
-						case TankSegment.TankSegmentType.Pyramid :
+						case TankSegment.TankSegmentType.pyramid :
 							newseg = new TankSegmentPyramid(); break;
 					}
 					// The new segment goes directly after the selected row; with row 2 selected it
@@ -397,7 +397,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					tnk.InsertSegment(newseg, sel, true);
 					table.Insert(newseg, sel);
 					break;
-				case TankEditSeg.EditActions.Delete:
+				case TankEditSeg.EditActions.delete:
 					// The last remaining segment can never be deleted, so the tank always keeps at
 					// least one segment.
 					if (table.Count > 1)
@@ -411,12 +411,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 						table.ResizeTab();
 					}
 					break;
-				case TankEditSeg.EditActions.Down:
+				case TankEditSeg.EditActions.moveDown:
 					sel = table.SelectedIndex;					
 					tnk.Items.MoveDown(sel);
 					table.MoveDown(sel);					
 					break;
-				case TankEditSeg.EditActions.Up:
+				case TankEditSeg.EditActions.moveUp:
 					sel = table.SelectedIndex;
 					// Up moves the table row before the tank entry, while Down moves the tank
 					// entry first; both use the index read before either move.
@@ -451,13 +451,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			{
 				case "segDelete":
 					// The segment type argument is ignored for delete and move, so 0 is passed.
-					EditAction(TankEditSeg.EditActions.Delete, 0);
+					EditAction(TankEditSeg.EditActions.delete, 0);
 					break;
 				case "segUp":
-					EditAction(TankEditSeg.EditActions.Up, 0);
+					EditAction(TankEditSeg.EditActions.moveUp, 0);
 					break;
 				case "segDown":
-					EditAction(TankEditSeg.EditActions.Down, 0);
+					EditAction(TankEditSeg.EditActions.moveDown, 0);
 					break;
 				default:
 					break;
@@ -466,20 +466,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 		private void menuInsBox_Click(object sender, System.EventArgs e)
 		{
-			EditAction(TankEditSeg.EditActions.Insert, TankSegment.TankSegmentType.Box);
+			EditAction(TankEditSeg.EditActions.add, TankSegment.TankSegmentType.box);
 		}
 		private void menuInsCone_Click(object sender, System.EventArgs e)
 		{
-			EditAction(TankEditSeg.EditActions.Insert, TankSegment.TankSegmentType.Cone);
+			EditAction(TankEditSeg.EditActions.add, TankSegment.TankSegmentType.cone);
 		}
 		private void menuInsCyl_Click(object sender, System.EventArgs e)
 		{
-			EditAction(TankEditSeg.EditActions.Insert, TankSegment.TankSegmentType.Cylinder);
+			EditAction(TankEditSeg.EditActions.add, TankSegment.TankSegmentType.cylinder);
 		}
 
 		private void menuInsPyr_Click(object sender, System.EventArgs e)
 		{
-			EditAction(TankEditSeg.EditActions.Insert, TankSegment.TankSegmentType.Pyramid);
+			EditAction(TankEditSeg.EditActions.add, TankSegment.TankSegmentType.pyramid);
 		}
 	}
 }

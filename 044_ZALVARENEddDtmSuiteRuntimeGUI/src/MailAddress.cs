@@ -4,7 +4,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
 	using System.ComponentModel;
 	using System.Drawing;
 	using System.Windows.Forms;
-	using ZALVAREN.EddDtmSuite.Runtime.Common;
 	using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc;
 	using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 	using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;

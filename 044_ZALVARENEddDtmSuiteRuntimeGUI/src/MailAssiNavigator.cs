@@ -3,9 +3,7 @@ using System.Collections.Generic;
 
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.Dictionary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.StampLibrary.Stamp;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 using ZALVAREN.EddDtmSuite.sgControls;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
@@ -303,7 +303,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // time-triggered block before any of its variables are read.
             if (arg.Variables.GetVariable("MbFileType", "MB", mbNo) == null)
             {   // Block nicht vorhanden
-                bldr.CreateBlock(mbNo, new BlockDefMBTimeTime(), InstanceVariables.InstanceDataStatusTypes.ModeOfflineData);
+                bldr.CreateBlock(mbNo, new BlockDefMBTimeTime(), InstanceVariables.InstanceDataStatusTypes.validModified);
                 // Only on the wizard's first step are old address and subject values cleared, so
                 // they are not carried into the new block.
                 if (((MailAssiNavigator)this.navigator).StepCnt == 0)
@@ -380,7 +380,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     if (DtmMethodsBase.IsPlicsMobile2(arg.Context.DeviceTypeId))
                     {
                         sgTypeSelection.Add(6, arg.Dictionary.Text("Dev_sId_150914_081239"));
-                        if (arg.Context.DtmUser >= DtmUserTypes.Service)
+                        if (arg.Context.DtmUser >= DtmContext.DtmUsers.ServiceEbene1)
                             sgTypeSelection.Add(5, arg.Dictionary.Text("Dev_sId_160616_135816"));
                     }
                     else
@@ -388,12 +388,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         if (func.IsCompatibleVersion("V", arg.Variables))
                         {
                             sgTypeSelection.Add(6, arg.Dictionary.Text("Dev_sId_150914_081239"));
-                            if (arg.Context.DtmUser >= DtmUserTypes.Service)
+                            if (arg.Context.DtmUser >= DtmContext.DtmUsers.ServiceEbene1)
                                 sgTypeSelection.Add(5, arg.Dictionary.Text("Dev_sId_160616_135816"));
                         }
 
                         // Users below Service level see these entries only on 160761 or 160762.
-                        if (!(arg.Context.DtmUser < DtmUserTypes.Service && arg.Context.DeviceTypeId != "160761") || arg.Context.DeviceTypeId == "160762")
+                        if (!(arg.Context.DtmUser < DtmContext.DtmUsers.ServiceEbene1 && arg.Context.DeviceTypeId != "160761") || arg.Context.DeviceTypeId == "160762")
                         {
                             sgTypeSelection.Add(2, arg.Dictionary.Text("Dev_sId_170421_131539"));
                             if (func.IsCompatibleVersion("O", arg.Variables))
@@ -401,7 +401,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                                 sgTypeSelection.Add(3, arg.Dictionary.Text("dev2_sId_51"));
                             }
 
-                            if (func.IsCompatibleVersion("Q", arg.Variables) && arg.Context.DtmUser >= DtmUserTypes.Service)
+                            if (func.IsCompatibleVersion("Q", arg.Variables) && arg.Context.DtmUser >= DtmContext.DtmUsers.ServiceEbene1)
                             {
                                 sgTypeSelection.Add(4, arg.Dictionary.Text("dev_sId_826"));
                             }
@@ -503,7 +503,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         sgContent.Add(1, arg.Dictionary.Text("6408"));
                         sgContent.Add(2, arg.Dictionary.Text("6410"));
                     }
-                    if (arg.Context.DtmUser >= DtmUserTypes.Service)
+                    if (arg.Context.DtmUser >= DtmContext.DtmUsers.ServiceEbene1)
                     {
                         sgContent.Add(3, arg.Dictionary.Text("6454"));
                         if (func.IsCompatibleVersion("R", arg.Variables))
@@ -618,13 +618,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     switch (sgEventType.CurrentValueId)
                     {
                         case 1:
-                            bldr.CreateBlock(mbNo, new BlockDefMBTimeTime(), InstanceVariables.InstanceDataStatusTypes.ModeOfflineData);
+                            bldr.CreateBlock(mbNo, new BlockDefMBTimeTime(), InstanceVariables.InstanceDataStatusTypes.validModified);
                             break;
                         case 2:
-                            bldr.CreateBlock(mbNo, new BlockDefMBValue(0), InstanceVariables.InstanceDataStatusTypes.ModeOfflineData);
+                            bldr.CreateBlock(mbNo, new BlockDefMBValue(0), InstanceVariables.InstanceDataStatusTypes.validModified);
                             break;
                         case 3:
-                            bldr.CreateBlock(mbNo, new BlockDefMBStatus(), InstanceVariables.InstanceDataStatusTypes.ModeOfflineData);
+                            bldr.CreateBlock(mbNo, new BlockDefMBStatus(), InstanceVariables.InstanceDataStatusTypes.validModified);
                             break;
                     }
                     break;
@@ -637,10 +637,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     {
                         case 1:
                             // Transfer types use interval variants of the block definitions.
-                            bldr.CreateBlock(mbNo, new BlockDefMBTimeIntervall(), InstanceVariables.InstanceDataStatusTypes.ModeOfflineData);
+                            bldr.CreateBlock(mbNo, new BlockDefMBTimeIntervall(), InstanceVariables.InstanceDataStatusTypes.validModified);
                             break;
                         case 4:
-                            bldr.CreateBlock(mbNo, new BlockDefMBValueTimeIntervall(), InstanceVariables.InstanceDataStatusTypes.ModeOfflineData);
+                            bldr.CreateBlock(mbNo, new BlockDefMBValueTimeIntervall(), InstanceVariables.InstanceDataStatusTypes.validModified);
                             break;
                     }
                     break;
@@ -819,15 +819,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
         private void MailEventType_Resize(object sender, System.EventArgs e)
         {
-            int editWidth = EmbeddedControlWidth(this.Width);
+            int editWidth = PageUc.SpecialPage.EmbeddedControlWidth(this.Width);
             // indent is computed but not applied to any control here.
-            int indent = sgBaseControl.GetTabPositions(editWidth, 24)[(int)Indent.LevelOne] + FieldsMarginLeft;
+            int indent = sgBaseControl.GetTabPositions(editWidth, 24)[(int)Indent.LevelOne] + PageUc.SpecialPage.FieldsMarginLeft;
 
 
-            this.sgTypeSelection.Left = FieldsMarginLeft;
-            this.sgEventType.Left = FieldsMarginLeft;
-            this.sgContent.Left = FieldsMarginLeft;
-            this.sgTextBoxFileNr.Left = FieldsMarginLeft;
+            this.sgTypeSelection.Left = PageUc.SpecialPage.FieldsMarginLeft;
+            this.sgEventType.Left = PageUc.SpecialPage.FieldsMarginLeft;
+            this.sgContent.Left = PageUc.SpecialPage.FieldsMarginLeft;
+            this.sgTextBoxFileNr.Left = PageUc.SpecialPage.FieldsMarginLeft;
 
             this.sgTypeSelection.Width = editWidth;
             this.sgEventType.Width = editWidth;

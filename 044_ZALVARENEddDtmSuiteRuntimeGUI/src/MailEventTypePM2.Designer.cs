@@ -2,15 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using ZALVAREN.EddDtmSuite.Runtime.Colibri;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.dlgMessageBox;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.Arrays;
 using ZALVAREN.EddDtmSuite.sgControls;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc;
-using DevComDataReader = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.HiddenHart.DevComDataReader;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {
@@ -338,10 +334,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             {
                 if (this.arg.Variables.GetVariable("PmContinous").ValueInt == 2)
                     builder.CreateBlock(mbNo, new BlockDefMBTimeIntervall(),
-                                     InstanceVariables.InstanceDataStatusTypes.Offline);
+                                     InstanceVariables.InstanceDataStatusTypes.validModified);
                 else
                     builder.CreateBlock(mbNo, new BlockDefMBTimeTime(),
-                                     InstanceVariables.InstanceDataStatusTypes.Offline);
+                                     InstanceVariables.InstanceDataStatusTypes.validModified);
 
                 if ((this.navigator as MailAssiNavigator).StepCnt == 0)
                 {
@@ -756,15 +752,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     {
                         case 1:     // Time - Time
                             builder.CreateBlock(mbNo, new BlockDefMBTimeTime(),
-                                                InstanceVariables.InstanceDataStatusTypes.Offline);
+                                                InstanceVariables.InstanceDataStatusTypes.validModified);
                             break;
                         case 2:     // Value
                             builder.CreateBlock(mbNo, new BlockDefMBValue(0),
-                                                InstanceVariables.InstanceDataStatusTypes.Offline);
+                                                InstanceVariables.InstanceDataStatusTypes.validModified);
                             break;
                         case 3:     // Value - Status
                             builder.CreateBlock(mbNo, new BlockDefMBStatus(),
-                                                InstanceVariables.InstanceDataStatusTypes.Offline);
+                                                InstanceVariables.InstanceDataStatusTypes.validModified);
                             break;
                     }
                     break;
@@ -775,11 +771,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     {
                         case 1:     // Time - Intervall
                             builder.CreateBlock(mbNo, new BlockDefMBTimeIntervall(),
-                                                InstanceVariables.InstanceDataStatusTypes.Offline);
+                                                InstanceVariables.InstanceDataStatusTypes.validModified);
                             break;
                         case 4:     // Value - Time - Intervall
                             builder.CreateBlock(mbNo, new BlockDefMBValueTimeIntervall(),
-                                                InstanceVariables.InstanceDataStatusTypes.Offline);
+                                                InstanceVariables.InstanceDataStatusTypes.validModified);
                             break;
                     }
                     break;

@@ -578,13 +578,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                   // not all devices have this variable
                   haveNewValues = false;
                 } else {
-                  if (fbVariableSel.Status != InstanceVariables.InstanceDataStatusTypes.Online)
+                  if (fbVariableSel.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                     haveNewValues = false;
-                  if (arg.Variables.GetVariable("FbUnitSel", "FB", i).Status != InstanceVariables.InstanceDataStatusTypes.Online)
+                  if (arg.Variables.GetVariable("FbUnitSel", "FB", i).Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                     haveNewValues = false;
-                  if (fbVariableSensor.Status != InstanceVariables.InstanceDataStatusTypes.Online)
+                  if (fbVariableSensor.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                     haveNewValues = false;
-                  if (fbVariableMaxMeasrange.Status != InstanceVariables.InstanceDataStatusTypes.Online)
+                  if (fbVariableMaxMeasrange.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                     haveNewValues = false;
                 }
 

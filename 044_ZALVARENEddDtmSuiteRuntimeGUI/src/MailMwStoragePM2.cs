@@ -4,12 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using ZALVAREN.EddDtmSuite.sgControls;
-using ZALVAREN.EddDtmSuite.Runtime.Settings;
-using ZALVAREN.EddDtmSuite.Runtime.FDT.GUI;
-using ZALVAREN.EddDtmSuite.Runtime.Methods;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
-using ZALVAREN.EddDtmSuite.Runtime.FDT;
-using ZALVAREN.EddDtmSuite.Runtime.DDInterpreter;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI

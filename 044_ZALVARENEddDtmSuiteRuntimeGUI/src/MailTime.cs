@@ -3,18 +3,12 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.sgControls;
-using ZALVAREN.EddDtmSuite.sgControls.CommFunctionLibrary;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.Interfaces;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.ParameterClasses;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.ControlFactory;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.Error;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.PgSpecific.Data;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {
@@ -901,7 +895,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			
 			BlockBuilder bldBlock = new BlockBuilder(arg.Variables,arg.ParameterList);
 
-			bldBlock.CreateBlock(mbNo, new BlockDefMBTimeIntervall(), InstanceDataStatusTypes.kIDStatusOffline);
+			bldBlock.CreateBlock(mbNo, new BlockDefMBTimeIntervall(), InstanceDataStatusTypes.validModified);
 			
 			arg.Variables.GetVariable("MbPbAssignment", "MB", mbNo).ValueStr	= MbPbAssignment;
 			arg.Variables.GetVariable("MbFileType", "MB", mbNo).ValueStr		= MbFileType;
@@ -1064,7 +1058,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		
 			// GetNewMbBlock picks the block layout from the type and mode. The new block is
 			// created with offline status.
-			bldBlock.CreateBlock(mbNo, MetScanPrMethods.GetNewMbBlock(MbType, mbMode), InstanceDataStatusTypes.kIDStatusOffline);
+			bldBlock.CreateBlock(mbNo, MetScanPrMethods.GetNewMbBlock(MbType, mbMode), InstanceDataStatusTypes.validModified);
 		}
 		
 		//--- aenderung fr von (photo) -------- --------------------------------
@@ -1546,8 +1540,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		{
 			// The panels and the trigger list are aligned to the second tab stop of the embedded
 			// width, so the layout follows the page width.
-			int tab		= EmbeddedControlWidth(Width);
-			int left	= sgControls.sgBaseControl.GetTabPositions(tab,24)[1] + FieldsMarginLeft;
+			int tab		= SpecialPage.EmbeddedControlWidth(Width);
+			int left	= sgControls.sgBaseControl.GetTabPositions(tab,24)[1] + SpecialPage.FieldsMarginLeft;
 
 			fraTimeFI.Left	= left;
 			fraTimeI.Left	= left; 

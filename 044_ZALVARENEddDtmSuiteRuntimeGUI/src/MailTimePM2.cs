@@ -1,5 +1,4 @@
 using System;
-using ZALVAREN.EddDtmSuite.Runtime.Util;
 
 using System.Drawing;
 using System.ComponentModel;
@@ -7,9 +6,7 @@ using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc;
-using FCIL1 = ZALVAREN.EddDtmSuite.Runtime.FunctionLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
-using EDT = ZALVAREN.EddDtmSuite.Runtime.ElementaryDataTypes;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {
@@ -823,7 +820,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			string _MbInterval = arg.Variables.GetVariable("MbInterval", "MB",mbNo).ValueStr;
 
 			BlockBuilder builder = new BlockBuilder(arg.Variables, arg.ParameterList);
-			builder.CreateBlock(this.mbNo, new BlockDefMBTimeIntervall(), InstanceDataStatusTypes.offline);
+			builder.CreateBlock(this.mbNo, new BlockDefMBTimeIntervall(), InstanceDataStatusTypes.validModified);
 
 			// AttributeDefaultValueMethod DoMbTimeIntervall 
 			arg.Variables.GetVariable("MbPbAssignment", "MB",mbNo).ValueStr = _MbPbAssignment;
@@ -978,7 +975,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		private void createBlock(int mbNo, int MbType, int mbMode)
 		{
 			BlockBuilder builder = new BlockBuilder(arg.Variables, arg.ParameterList);
-			builder.CreateBlock(mbNo, MetScanPrMethods.GetNewMbBlock(MbType,mbMode), InstanceDataStatusTypes.offline);
+			builder.CreateBlock(mbNo, MetScanPrMethods.GetNewMbBlock(MbType,mbMode), InstanceDataStatusTypes.validModified);
 		}
 
 		/// <summary>

@@ -2,17 +2,11 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using sg.GUI.Controls;
-using FDT12;
 
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceVariableAccess;
-using ZALVAREN.EddDtmSuite.Runtime.GuiGeneral;
 using ZALVAREN.EddDtmSuite.sgControls;
 
 
-using ZALVAREN.EddDtmSuite.Runtime.DeviceCommAccess;
-using ZALVAREN.EddDtmSuite.Runtime.ACtxtStorage;
 
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc;
@@ -384,6 +378,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			this.txtVal.Text         = this.arg.Variables.GetVariable("MbThreshold", "MB", this.mbNo).ValueStr;
 			showInfo("");
 			initControlFlag = false;
+		}
+
+		/// <summary>
+		/// A new picture generator is created and initialised on every call, so the picture always
+		/// reflects the variables as they are now.
+		/// </summary>
+		private void showInfo(string selectedItem)
+		{
+			pictGen = PictureGenerator.GetPictureGenerator("PictureGeneratorMeasuredTrigger");
+			pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", viewSettings, arg.Variables, arg.BlockNo, arg.Dictionary, arg.Context);
+			pictureHd.Image = (Image)pictGen.GetPicture(selectedItem);
 		}
 
 		private void lstValMstChanged()

@@ -354,6 +354,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             initControlFlag = false;
         }
 
+        /// <summary>
+        /// A new picture generator is created and initialised on every call, so the picture always
+        /// reflects the variables as they are now.
+        /// </summary>
+        private void showInfo(string selectedItem)
+        {
+            pictGen = PictureGenerator.GetPictureGenerator("PictureGeneratorMeasuredTrigger");
+            pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", viewSettings, arg.Variables, arg.BlockNo, arg.Dictionary, arg.Context);
+            pictureHd.Image = (Image)pictGen.GetPicture(selectedItem);
+        }
+
         private void lstValTrig_SelectedIndexChanged(object sender, EventArgs e)
         {
             int mode = lstValTrig.ListEx();

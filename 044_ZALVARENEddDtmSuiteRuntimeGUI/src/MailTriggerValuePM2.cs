@@ -384,7 +384,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // without a valid message block number.
             mbNo = Int32.Parse(step.BlockNo);
             
-            MetScanPrMethods.MailFileType(arg.Variables.GetVariable("MbFileType", VariableScope.MB, mbNo).ValueInt,  ref isEmail, ref  isSMS, ref isWebVV);
+            MetScanPrMethods.MailFileType(arg.Variables.GetVariable("MbFileType", "MB", mbNo).ValueInt,  ref isEmail, ref  isSMS, ref isWebVV);
             initStepValue();
             ChangeVisible();
 			return true;
@@ -415,7 +415,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             lstValTrig.AddItemEx(func.GetMbBaText(mbBaSchwelleHigh, mbValue, mbNo, arg.Variables, arg.Dictionary, arg.Context.DeviceTypeId), mbBaSchwelleHigh);
             lstValTrig.AddItemEx(func.GetMbBaText(mbBaSchwelleLow, mbValue, mbNo, arg.Variables, arg.Dictionary, arg.Context.DeviceTypeId), mbBaSchwelleLow);
             // Selects the stored trigger direction by its value (1 or 0), not by list position.
-            lstValTrig.SetListEx(arg.Variables.GetVariable("MbModeSel",   VariableScope.MB, mbNo).ValueInt);
+            lstValTrig.SetListEx(arg.Variables.GetVariable("MbModeSel",   "MB", mbNo).ValueInt);
 
             DtmMethodsBase _functionsNameSpace = DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace);
             if (func.MbSourceBlockMstVisible(arg))
@@ -427,7 +427,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 {
                     if (func.IsMstActive(new DtmMethodArgument(arg.Variables, arg.Context,arg.Dictionary,mstCount))) 
                     {
-                        int blockNo = func.BlockNoFromItemNo(mstCount, BlockType.FB, "mst", arg.Context.DeviceTypeId); 
+                        int blockNo = func.BlockNoFromItemNo(mstCount, "FB", "mst", arg.Context.DeviceTypeId); 
                         lstValMst.AddItemEx(MetScanPrMethods.MstLabelText(mstCount,arg.Context, arg.Dictionary), blockNo);
                     }
                         
@@ -440,7 +440,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
             
 
-            lstValMst.SetListEx(arg.Variables.GetVariable("MbSourceBlock", VariableScope.MB, mbNo).ValueInt);
+            lstValMst.SetListEx(arg.Variables.GetVariable("MbSourceBlock", "MB", mbNo).ValueInt);
             // The stored source block is not in the list, for example because that sensor is now
             // inactive. The first entry is then selected and written back so that the
             // configuration matches what is shown. If the list is empty, nothing is selected and
@@ -450,23 +450,23 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 if (lstValMst.Items.Count > 0) 
                 {
                     lstValMst.SelectedIndex = 0;
-                    if (arg.Variables.GetVariable("MbSourceBlock", VariableScope.MB, mbNo).ValueInt != lstValMst.ListEx())
+                    if (arg.Variables.GetVariable("MbSourceBlock", "MB", mbNo).ValueInt != lstValMst.ListEx())
                     {
-                        arg.Variables.GetVariable("MbSourceBlock", VariableScope.MB, mbNo).ValueInt = lstValMst.ListEx();
-                        arg.Variables.GetVariable("MbSourceBlock", VariableScope.MB, mbNo).SetOfflineChanged();
+                        arg.Variables.GetVariable("MbSourceBlock", "MB", mbNo).ValueInt = lstValMst.ListEx();
+                        arg.Variables.GetVariable("MbSourceBlock", "MB", mbNo).SetOfflineChanged();
                     }
                     
                 }   
             }
 
-            txtHyst.Text = arg.Variables.GetVariable("MbHysteresis",   VariableScope.MB, mbNo).ValueStr;
+            txtHyst.Text = arg.Variables.GetVariable("MbHysteresis",   "MB", mbNo).ValueStr;
             lblval6.Text = func.GetMbHystBezug(mbNo, arg.Variables, arg.Dictionary);
-            txtVal.Text  = arg.Variables.GetVariable("MbThreshold",    VariableScope.MB, mbNo).ValueStr;
+            txtVal.Text  = arg.Variables.GetVariable("MbThreshold",    "MB", mbNo).ValueStr;
 
             //Accu
             if (lstValMst.ListEx() == 16)
             {
-                sgTextBoxAccuLoad.CurrentValue = arg.Variables.GetVariable("MbThreshold", VariableScope.MB, mbNo).ValueStr;
+                sgTextBoxAccuLoad.CurrentValue = arg.Variables.GetVariable("MbThreshold", "MB", mbNo).ValueStr;
             }
             else
             {
@@ -497,31 +497,31 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         private void initValueMsg()
         {
             int mstBlockNo = lstValMst.ListEx();
-            int mstItemNo = func.ItemNoFromBlockNo(mstBlockNo, BlockType.FB, arg.Context.DeviceTypeId);
+            int mstItemNo = func.ItemNoFromBlockNo(mstBlockNo, "FB", arg.Context.DeviceTypeId);
             lstValMsg.Items.Clear();
             // Only item numbers 1 to 15 are sensors. The battery or an unknown block leaves the
             // list empty.
             if (mstItemNo > 0 && mstItemNo < 16) 
             {
-                if (arg.Variables.GetVariable("EbValueSel_0", VariableScope.EB, mstItemNo).ValueInt != 255)
+                if (arg.Variables.GetVariable("EbValueSel_0", "EB", mstItemNo).ValueInt != 255)
                 {
                     lstValMsg.AddItemEx(func.MeasValueTypeText(msgEBWert, arg.Dictionary), msgEBWert);
                     lstValMsg.AddItemEx(func.MeasValueTypeText(msgProz, arg.Dictionary), msgProz);
                     lstValMsg.AddItemEx(func.MeasValueTypeText(msgLinProz, arg.Dictionary), msgLinProz);
                     lstValMsg.AddItemEx(func.MeasValueTypeText(msgSkal, arg.Dictionary), msgSkal);
                 }
-                if (arg.Variables.GetVariable("EbValueSel_7", VariableScope.EB, mstItemNo).ValueInt != 255)
+                if (arg.Variables.GetVariable("EbValueSel_7", "EB", mstItemNo).ValueInt != 255)
                     lstValMsg.AddItemEx(func.MeasValueTypeText(msgPv, arg.Dictionary), msgPv);
-                if (arg.Variables.GetVariable("EbValueSel_4", VariableScope.EB, mstItemNo).ValueInt != 255)
+                if (arg.Variables.GetVariable("EbValueSel_4", "EB", mstItemNo).ValueInt != 255)
                     lstValMsg.AddItemEx(func.MeasValueTypeText(msgSv, arg.Dictionary), msgSv);
-                if (arg.Variables.GetVariable("EbValueSel_5", VariableScope.EB, mstItemNo).ValueInt != 255)
+                if (arg.Variables.GetVariable("EbValueSel_5", "EB", mstItemNo).ValueInt != 255)
                     lstValMsg.AddItemEx(func.MeasValueTypeText(msgTv, arg.Dictionary), msgTv); 
-                if (arg.Variables.GetVariable("EbValueSel_6", VariableScope.EB, mstItemNo).ValueInt != 255)
+                if (arg.Variables.GetVariable("EbValueSel_6", "EB", mstItemNo).ValueInt != 255)
                     lstValMsg.AddItemEx(func.MeasValueTypeText(msgQv, arg.Dictionary), msgQv);   
 
                 // Selecting the stored value type may raise lstValMsg_SelectedIndexChanged, which
                 // refreshes the unit label.
-                lstValMsg.SetListEx(arg.Variables.GetVariable("MbValueSel", VariableScope.MB, mbNo).ValueInt);
+                lstValMsg.SetListEx(arg.Variables.GetVariable("MbValueSel", "MB", mbNo).ValueInt);
             
             }
         }
@@ -545,19 +545,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 // An empty or non-numeric entry goes through DoubleParse before it is compared
                 // with the stored threshold.
                 double istValue = DtmMethodsBase.DoubleParse(sgTextBoxAccuLoad.CurrentValue);
-                if (arg.Variables.GetVariable("MbThreshold", VariableScope.MB, mbNo).ValueDbl != istValue)
+                if (arg.Variables.GetVariable("MbThreshold", "MB", mbNo).ValueDbl != istValue)
                 {
-                    arg.Variables.GetVariable("MbThreshold", VariableScope.MB, mbNo).ValueDbl = istValue;
-                    arg.Variables.GetVariable("MbThreshold", VariableScope.MB, mbNo).SetOfflineChanged();
+                    arg.Variables.GetVariable("MbThreshold", "MB", mbNo).ValueDbl = istValue;
+                    arg.Variables.GetVariable("MbThreshold", "MB", mbNo).SetOfflineChanged();
                 }
             }
             else
             {
-                int mstItemNo = func.ItemNoFromBlockNo(mstBlockNo, BlockType.FB, arg.Context.DeviceTypeId); 
-                if (arg.Variables.GetVariable("MbSourceBlock",   VariableScope.MB, mbNo).ValueInt != mstBlockNo) 
+                int mstItemNo = func.ItemNoFromBlockNo(mstBlockNo, "FB", arg.Context.DeviceTypeId); 
+                if (arg.Variables.GetVariable("MbSourceBlock",   "MB", mbNo).ValueInt != mstBlockNo) 
                 {
-                    arg.Variables.GetVariable("MbSourceBlock",   VariableScope.MB, mbNo).ValueInt = mstBlockNo;
-                    arg.Variables.GetVariable("MbSourceBlock",   VariableScope.MB, mbNo).SetOfflineChanged();
+                    arg.Variables.GetVariable("MbSourceBlock",   "MB", mbNo).ValueInt = mstBlockNo;
+                    arg.Variables.GetVariable("MbSourceBlock",   "MB", mbNo).SetOfflineChanged();
                 }
                 // The value types depend on the sensor, so the list is rebuilt after every sensor
                 // change.
@@ -572,8 +572,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         private void lstValTrig_SelectedIndexChanged(object sender, System.EventArgs e)
         {
             int index = lstValTrig.ListEx();
-            arg.Variables.GetVariable("MbModeSel",   VariableScope.MB, mbNo).ValueInt = index;
-            arg.Variables.GetVariable("MbModeSel",   VariableScope.MB, mbNo).SetOfflineChanged();
+            arg.Variables.GetVariable("MbModeSel",   "MB", mbNo).ValueInt = index;
+            arg.Variables.GetVariable("MbModeSel",   "MB", mbNo).SetOfflineChanged();
             showInfo("");
         }
 
@@ -582,11 +582,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             int index = lstValMsg.ListEx();
             // The unit is looked up from the stored source block, so it follows the last source
             // that was written, not necessarily the combo box.
-            int mstBlockNo = arg.Variables.GetVariable("MbSourceBlock", VariableScope.MB, mbNo).ValueInt; 
-            if (arg.Variables.GetVariable("MbValueSel",   VariableScope.MB, mbNo).ValueInt != index)
+            int mstBlockNo = arg.Variables.GetVariable("MbSourceBlock", "MB", mbNo).ValueInt; 
+            if (arg.Variables.GetVariable("MbValueSel",   "MB", mbNo).ValueInt != index)
             {
-                arg.Variables.GetVariable("MbValueSel",   VariableScope.MB, mbNo).ValueInt = index;
-                arg.Variables.GetVariable("MbValueSel",   VariableScope.MB, mbNo).SetOfflineChanged();
+                arg.Variables.GetVariable("MbValueSel",   "MB", mbNo).ValueInt = index;
+                arg.Variables.GetVariable("MbValueSel",   "MB", mbNo).SetOfflineChanged();
             }
             if (mstBlockNo > 0 && mstBlockNo <= arg.Variables.GetVariable("MaxMstCount").ValueInt)  
             {
@@ -603,10 +603,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         {
             if (initControlFlag) return;
             double d = DtmMethodsBase.DoubleParse(txtVal.Text);
-            if (arg.Variables.GetVariable("MbThreshold",   VariableScope.MB, mbNo).ValueDbl != d)
+            if (arg.Variables.GetVariable("MbThreshold",   "MB", mbNo).ValueDbl != d)
             {
-                arg.Variables.GetVariable("MbThreshold",   VariableScope.MB, mbNo).ValueDbl = d;
-                arg.Variables.GetVariable("MbThreshold",   VariableScope.MB, mbNo).SetOfflineChanged();
+                arg.Variables.GetVariable("MbThreshold",   "MB", mbNo).ValueDbl = d;
+                arg.Variables.GetVariable("MbThreshold",   "MB", mbNo).SetOfflineChanged();
             }
         }
 
@@ -619,12 +619,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         {
             if (initControlFlag) return;
             double d = DtmMethodsBase.DoubleParse(txtHyst.Text);
-            if (arg.Variables.GetVariable("MbHysteresis",   VariableScope.MB, mbNo).ValueInt != (int)d)
+            if (arg.Variables.GetVariable("MbHysteresis",   "MB", mbNo).ValueInt != (int)d)
             {
-                arg.Variables.GetVariable("MbHysteresis",   VariableScope.MB, mbNo).ValueInt = (int)d;	
+                arg.Variables.GetVariable("MbHysteresis",   "MB", mbNo).ValueInt = (int)d;	
 
-                arg.Variables.GetVariable("MbHysteresis",   VariableScope.MB, mbNo).SetOfflineChanged();   
-                txtHyst.Text = arg.Variables.GetVariable("MbHysteresis",   VariableScope.MB, mbNo).ValueStr;
+                arg.Variables.GetVariable("MbHysteresis",   "MB", mbNo).SetOfflineChanged();   
+                txtHyst.Text = arg.Variables.GetVariable("MbHysteresis",   "MB", mbNo).ValueStr;
                 // The reference text for the hysteresis depends on its value, so it is refreshed
                 // together with it.
                 lblval6.Text = func.GetMbHystBezug(mbNo, arg.Variables, arg.Dictionary);
@@ -730,10 +730,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // integer, for example "20".
             if (func.ValidationCheckMbThreshold(checkArg))
             {
-                 if (arg.Variables.GetVariable("MbThreshold", VariableScope.MB, mbNo).ValueDbl != inputValue)
+                 if (arg.Variables.GetVariable("MbThreshold", "MB", mbNo).ValueDbl != inputValue)
                 {
-                     arg.Variables.GetVariable("MbThreshold", VariableScope.MB, mbNo).ValueDbl = inputValue;	
-                     arg.Variables.GetVariable("MbThreshold", VariableScope.MB, mbNo).SetOfflineChanged();
+                     arg.Variables.GetVariable("MbThreshold", "MB", mbNo).ValueDbl = inputValue;	
+                     arg.Variables.GetVariable("MbThreshold", "MB", mbNo).SetOfflineChanged();
                      sgTextBoxAccuLoad.State = State.Warning;
                  }
             }

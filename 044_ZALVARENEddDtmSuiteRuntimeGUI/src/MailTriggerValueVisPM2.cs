@@ -4,7 +4,6 @@ using System.Windows.Forms;
 
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
-using ZALVAREN.EddDtmSuite.Types.Descriptions;
 using ZALVAREN.EddDtmSuite.sgControls;
 
 

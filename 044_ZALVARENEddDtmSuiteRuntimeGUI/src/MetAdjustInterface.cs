@@ -117,7 +117,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             this.sgDC.CurrentValue = null;
             this.sgDC.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Full;
             this.sgDC.Format = ZALVAREN.EddDtmSuite.sgControls.Format.String;
-            this.sgDC.FormatInfo = ((uint)(0u));
+            this.sgDC.FormatInfo = 0;
             this.sgDC.HelpLink = null;
             this.sgDC.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Levle1;
             this.sgDC.Label = "DK Wert oberes Produkt";
@@ -137,7 +137,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             this.sgMax.CurrentValue = null;
             this.sgMax.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Full;
             this.sgMax.Format = ZALVAREN.EddDtmSuite.sgControls.Format.String;
-            this.sgMax.FormatInfo = ((uint)(0u));
+            this.sgMax.FormatInfo = 0;
             this.sgMax.HelpLink = null;
             this.sgMax.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Levle1;
             this.sgMax.Label = "Max-Abgleich      100%";
@@ -157,7 +157,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             this.sgMin.CurrentValue = null;
             this.sgMin.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Full;
             this.sgMin.Format = ZALVAREN.EddDtmSuite.sgControls.Format.String;
-            this.sgMin.FormatInfo = ((uint)(0u));
+            this.sgMin.FormatInfo = 0;
             this.sgMin.HelpLink = null;
             this.sgMin.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Levle1;
             this.sgMin.Label = "Min-Abgleich      0%";
@@ -230,8 +230,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             //adjust unit IDs
             sgUnit.Clear();
             MetScanPrMethods MethodClass = DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace) as MetScanPrMethods;
-            // Built with EditState.Device, so the unit list comes from the device state.
-            DtmMethodArgument dtmArg = new DtmMethodArgument(arg.Variables, arg.Context, arg.Dictionary, EditState.Device, arg.ParameterList);
+            // Built for block 1, so the unit list is the one of the first block.
+            DtmMethodArgument dtmArg = new DtmMethodArgument(arg.Variables, arg.Context, arg.Dictionary, conse_block, arg.ParameterList);
             SelectionList selList = MethodClass.FbUnitList(dtmArg);
             foreach(SelctionListItem item in selList.Items)
                 sgUnit.Add(int.Parse(item.Name), item.Label);
@@ -281,6 +281,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         }
                
         #endregion
+
+        /// <summary>
+        /// Shows the application picture of the first block, which holds the interface adjustment.
+        /// </summary>
+        private void showInfo()
+        {
+            pictGen = ZALVAREN.EddDtmSuite.Runtime.GUI.Util.PictureGenerator.GetPictureGenerator("PictureGeneratorMetApplication");
+            pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", viewSettings, arg.Variables, 1, arg.Dictionary, arg.Context);
+            pictureAppl.Image = pictGen.GetPicture("");
+        }
 
         private void sgUnit_ValueChanged(object sender, EventArgs e)
         {

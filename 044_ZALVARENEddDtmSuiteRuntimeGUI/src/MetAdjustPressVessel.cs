@@ -305,6 +305,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         }
 
         /// <summary>
+        /// Shows the application picture of block 3, which holds the adjustment values.
+        /// </summary>
+        private void showInfo()
+        {
+            pictGen = PictureGenerator.GetPictureGenerator("PictureGeneratorMetApplication");
+            pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", viewSettings, arg.Variables, 3, arg.Dictionary, arg.Context);
+            pictureAppl.Image = pictGen.GetPicture("");
+        }
+
+        /// <summary>
         /// Anzeige der Werte
         /// </summary>
         private bool showValues()

@@ -6,10 +6,7 @@ using System.Xml.XPath;
 
 using Microsoft.Win32;
 
-using ZALVAREN.EddDtmSuite.SgComponentSuite.GuiBase;
-using ZALVAREN.EddDtmSuite.SgComponentSuite.GuiBase.Diagram;
 
-using ZALVAREN.EddDtmSuite.EnviromentSpecificFunctions;
 
 using System.Runtime.Remoting;
 

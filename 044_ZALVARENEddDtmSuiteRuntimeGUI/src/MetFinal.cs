@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.ComponentModel;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.EDDEngine;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Controls;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
@@ -164,7 +163,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				data.SpecificData = arg.Variables.GetVariable("MaxBatteryCapacity").ValueStr;
 				// The variable is marked valid before the job starts, so it counts as valid even
 				// if the write later fails.
-				arg.Variables.GetVariable("MaxBatteryCapacity").Status = InstanceVariables.InstanceDataStatusTypes.StatusValid;
+				arg.Variables.GetVariable("MaxBatteryCapacity").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
 				// The error text from the job is not checked and the page still returns true, so a
 				// failed write does not hold the wizard on this page.

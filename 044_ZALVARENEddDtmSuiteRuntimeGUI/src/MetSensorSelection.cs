@@ -12,8 +12,6 @@ using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using System.Diagnostics;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc;
 using ZALVAREN.EddDtmSuite.sgControls;
-using Offline_Assistent_MetApplikation.GUI;
-using Offline_Assistent_MetApplikationPr;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {
@@ -666,6 +664,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
       }      
       return retVal;
     }
+
+		/// <summary>
+		/// Shows the picture of the sensor type selected for the input block of this measuring point.
+		/// </summary>
+		private void showInfo()
+		{
+			pictGen = PictureGenerator.GetPictureGenerator("PictureGeneratorMetSensorSel");
+			pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", viewSettings, arg.Variables, mstNo, arg.Dictionary, arg.Context);
+			pictureAppl.Image = pictGen.GetPicture(arg.Variables.GetVariable("EbSensorTypeSel", "EB", eb).ValueStr);
+		}
 
 		private void listSensor_SelectedIndexChanged(object sender, System.EventArgs e)
 		{

@@ -621,6 +621,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		}
 
 		/// <summary>
+		/// Shows the application picture of the measuring point of this step.
+		/// </summary>
+		private void showInfo()
+		{
+			pictGen = PictureGenerator.GetPictureGenerator("PictureGeneratorMetApplication");
+			pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", viewSettings, arg.Variables, int.Parse(step.BlockNo), arg.Dictionary, arg.Context);
+			pictureAppl.Image = (Image)pictGen.GetPicture("");
+		}
+
+		/// <summary>
 		/// Writes the choice at once so that showInfo reflects the new measured variable.
 		/// </summary>
 		private void SelectedIndexChanged(object sender, System.EventArgs e)

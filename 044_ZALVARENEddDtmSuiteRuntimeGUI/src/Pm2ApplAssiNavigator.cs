@@ -3,15 +3,11 @@ using System.Xml;
 
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.Interfaces;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 
-using ZALVAREN.EddDtmSuite.Runtime.DataModel;
-using ZALVAREN.EddDtmSuite.Runtime.DataModel.Persistence;
 
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All;
 
-using ZALVAREN.Dnv.DeviceAccess.General;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {

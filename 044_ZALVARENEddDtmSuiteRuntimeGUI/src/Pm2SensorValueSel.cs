@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.Base;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 
 #pragma warning disable CS0108

@@ -307,10 +307,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             {
                 string result = "";
                 JobRequestData jobRequestData = new JobRequestData();
-                jobRequestData.JobType = CommJob.JobTypes.sendCommandSafetyDat;
+                jobRequestData.JobType = CommJob.JobTypes.simCard;
                 jobRequestData.BlockingGui = false;
                 jobRequestData.SendFdtOnProgress = false;
-                CsrSimCard data = new CsrSimCard(CsrSimCard.Modes.GetInfo);
+                CsrSimCard data = new CsrSimCard(CsrSimCard.Modes.readTryPin);
                 jobRequestData.SpecificData = data.Serialize();
                 onStartCommJob(jobRequestData, ref result);
                 // A result other than "1" means the job was never started. The page then refuses
@@ -349,10 +349,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 return false;
             string result = "";
             JobRequestData jobRequestData = new JobRequestData();
-            jobRequestData.JobType = CommJob.JobTypes.sendCommandSafetyDat;
+            jobRequestData.JobType = CommJob.JobTypes.simCard;
             jobRequestData.BlockingGui = false;
             jobRequestData.SendFdtOnProgress = false;
-            CsrSimCard data = new CsrSimCard(CsrSimCard.Modes.WritePin);
+            CsrSimCard data = new CsrSimCard(CsrSimCard.Modes.writePin);
             // The PIN is sent as an integer, so leading zeros are not kept. For example, "0042"
             // goes out as 42.
             data.Pin = DtmLibrary.DtmMethodsBase.IntParse(sgTextBoxPin.CurrentValue);
@@ -376,7 +376,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             else if (messageData is CommServiceResult)
             {
                 CommServiceResult commResult = messageData as CommServiceResult;
-                if (commResult.JobType == CommJob.JobTypes.readDynValues.ToString())
+                if (commResult.JobType == CommJob.JobTypes.dynamicValues.ToString())
                 {
                     XmlElement dynValuesElement = (commResult.SpecificData as CsrDynValues).GetDynValues();
                     XmlElement cardAvailable = (XmlElement)dynValuesElement.SelectSingleNode("SB_001/CARD_AVAILABLE");
@@ -406,7 +406,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     // handling below.
                     return "1";
                 }
-                else if (commResult.JobType == CommJob.JobTypes.sendCommandSafetyDat.ToString())
+                else if (commResult.JobType == CommJob.JobTypes.simCard.ToString())
                 {
                     hideCommunication();
                     // When the job fails, the count becomes "---" but tryRemaining keeps its
@@ -420,7 +420,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     CsrSimCard data = commResult.SpecificData as CsrSimCard;
                     // GetInfo and WritePin replies share this job type and are told apart by the
                     // mode of the returned data.
-                    if (data.Mode == CsrSimCard.Modes.GetInfo)
+                    if (data.Mode == CsrSimCard.Modes.readTryPin)
                     {
                         simPinActive = data.SimPinActive;
                         if (simPinActive)
@@ -438,7 +438,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                             onDataChanged();
                         }
                     }
-                    if (data.Mode == CsrSimCard.Modes.WritePin)
+                    if (data.Mode == CsrSimCard.Modes.writePin)
                     {
                         (navigator as PmSimCardAssi).LastActionResult = data.ActionResult;
 

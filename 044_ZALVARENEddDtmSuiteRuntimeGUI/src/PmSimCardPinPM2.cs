@@ -344,7 +344,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
             // Asks the device for card state and PIN attempts. The reply comes back asynchronously
             // in CallbackMessage as an EddInitCommand result in Info mode.
-            readRemaining(CsrSimCard.Modes.Info);
+            readRemaining(CsrSimCard.Modes.readTryPin);
             base.showCommunication(arg.Dictionary.Text("103"));
 
             pictureArea.Image = Util.PictureGenerator.LoadPictureFile(arg.Context.DtmPath, @"Bitmaps\Pages\PgPMOBILE2_SIM.png");
@@ -405,7 +405,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             if (tryRemaining <= 0) return false;
             string resStr = "";
             JobRequestData jobData = new JobRequestData();
-            jobData.JobType = CommJob.JobTypes.EddInitCommand;
+            jobData.JobType = CommJob.JobTypes.simCard;
             jobData.BlockingGui = false;
             jobData.SendFdtOnProgress = false;
 
@@ -414,13 +414,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // PIN.
             if (readPuk)
             {
-                csrSimCard = new CsrSimCard(CsrSimCard.Modes.PinPuk);
+                csrSimCard = new CsrSimCard(CsrSimCard.Modes.loginPuk);
                 csrSimCard.Puk = DtmMethodsBase.IntParse(sgTextBoxPuk.CurrentValue);
                 csrSimCard.Pin = DtmMethodsBase.IntParse(sgTextBoxPin.CurrentValue);
             }
             else
             {
-                csrSimCard = new CsrSimCard(CsrSimCard.Modes.Pin);
+                csrSimCard = new CsrSimCard(CsrSimCard.Modes.loginPin);
                 csrSimCard.Pin = DtmMethodsBase.IntParse(sgTextBoxPin.CurrentValue);
             }
 
@@ -454,7 +454,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 // Dynamic values report only whether a card is present. Forward is unblocked only
                 // while the PIN is active, so a missing card or an inactive PIN keeps the page
                 // blocked.
-                if (csr.JobType == CommJob.JobTypes.EddDynValue.ToString())
+                if (csr.JobType == CommJob.JobTypes.dynamicValues.ToString())
                 {
                     XmlElement dynElements = (csr.SpecificData as CsrDynValues).GetDynValues();
                     // CARD_AVAILABLE == 1 => Card available!
@@ -479,7 +479,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     return "1";
                 }
                 
-                if (csr.JobType == CommJob.JobTypes.EddInitCommand.ToString())
+                if (csr.JobType == CommJob.JobTypes.simCard.ToString())
                 {
                     // Hide the communication dialog now.
                     base.hideCommunication();
@@ -494,7 +494,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     }
 
                     CsrSimCard cde = (csr.SpecificData as CsrSimCard);
-                    if (cde.Mode == CsrSimCard.Modes.Info)
+                    if (cde.Mode == CsrSimCard.Modes.readTryPin)
                     {
                         simPinActive = cde.SimPinActive;
                         if (simPinActive)
@@ -505,12 +505,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                             // When the PIN is already exhausted on entry, the page switches to PUK
                             // mode and asks for the PUK count. The next reply arrives in InfoPuk
                             // mode.
-                            if(cde.Mode == CsrSimCard.Modes.Info && tryRemaining == 0)
+                            if(cde.Mode == CsrSimCard.Modes.readTryPin && tryRemaining == 0)
                             {
                                 readPuk = true;
                                 (navigator as PmSimCardAssi).CurrentStep.LastStep = true;
                                 initStepSimCardPuk();
-                                readRemaining(CsrSimCard.Modes.InfoPuk);
+                                readRemaining(CsrSimCard.Modes.readTryPuk);
                                 base.showCommunication(arg.Dictionary.Text("103"));
                             }
                         }
@@ -524,13 +524,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         }                        
                     }
                     // The PUK count replaces the exhausted PIN count shown above.
-                    if (cde.Mode == CsrSimCard.Modes.InfoPuk)
+                    if (cde.Mode == CsrSimCard.Modes.readTryPuk)
                     {
                         sgNoteSimPinActive.Visible = false;
                         setTryRemaining(cde.TryRemaining);
                         checkValidInput();
                     }
-                    if (cde.Mode == CsrSimCard.Modes.Pin || cde.Mode == CsrSimCard.Modes.PinPuk)
+                    if (cde.Mode == CsrSimCard.Modes.loginPin || cde.Mode == CsrSimCard.Modes.loginPuk)
                     {
                         (navigator as PmSimCardAssi).LastActionResult = cde.ActionResult;
                         if (cde.WriteSuccess)
@@ -542,12 +542,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                             // The last PIN attempt failed, so the page switches to PUK mode. The
                             // setTryRemaining below then shows 0 until the InfoPuk reply brings
                             // the PUK count.
-                            if (cde.Mode == CsrSimCard.Modes.Pin && cde.TryRemaining == 0)
+                            if (cde.Mode == CsrSimCard.Modes.loginPin && cde.TryRemaining == 0)
                             {
                                 readPuk = true;
                                 (navigator as PmSimCardAssi).CurrentStep.LastStep = true;
                                 initStepSimCardPuk();
-                                readRemaining(CsrSimCard.Modes.InfoPuk);
+                                readRemaining(CsrSimCard.Modes.readTryPuk);
                                 base.showCommunication(arg.Dictionary.Text("103"));
                             }
                             setTryRemaining(cde.TryRemaining);
@@ -588,7 +588,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         {
             string resStr = "";
             JobRequestData jobData = new JobRequestData();
-            jobData.JobType = CommJob.JobTypes.EddInitCommand;
+            jobData.JobType = CommJob.JobTypes.simCard;
             jobData.BlockingGui = false;
             jobData.SendFdtOnProgress = false;
 

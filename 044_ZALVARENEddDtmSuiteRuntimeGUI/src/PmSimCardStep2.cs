@@ -2,11 +2,9 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
-using ZALVAREN.EddDtmSuite.Base.IDD;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using ZALVAREN.EddDtmSuite.sgControls;
-using ZALVAREN.EddDtmSuite.Runtime.EDDEngine;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
@@ -198,11 +196,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 
 				JobRequestData jobData = new JobRequestData();
-				jobData.JobType = CommJob.JobTypes.PmSimCard_OutWork;
+				jobData.JobType = CommJob.JobTypes.simCard;
 				jobData.BlockingGui = false;
 				jobData.SendFdtOnProgress = false;
 
-				CsrSimCard specific = new CsrSimCard(CsrSimCard.Modes.WritePin);
+				CsrSimCard specific = new CsrSimCard(CsrSimCard.Modes.writePin);
 				specific.Pin = DtmMethodsBase.IntParse(sgTextBox1.CurrentValue);
 
 				jobData.SpecificData = specific.Serialize();
@@ -232,7 +230,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				CommServiceResult result = messageData as CommServiceResult;
 
 				// Results of other job types pass through untouched and still get "1" back.
-				if (result.JobType == CommJob.JobTypes.PmSimCard_OutWork.ToString())
+				if (result.JobType == CommJob.JobTypes.simCard.ToString())
 				{
 					// The progress display is closed before any message box so it does not stay
 					// open behind the error.
@@ -246,7 +244,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					}
 
 					CsrSimCard csr = result.SpecificData as CsrSimCard;
-					if (csr.Mode == CsrSimCard.Modes.WritePin) 
+					if (csr.Mode == CsrSimCard.Modes.writePin) 
 					{
 						if (csr.WriteSuccess) 
 						{

@@ -210,7 +210,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         CommServiceResult res = messageData as CommServiceResult;
         // Only answers to the provider list request are handled; every message is acknowledged
         // with "1".
-        if (res.JobType == CommJob.JobTypes.GetProviderList.ToString())
+        if (res.JobType == CommJob.JobTypes.providerListPM2.ToString())
         {
           if(res.Success == 1)
           {

@@ -8,7 +8,7 @@ using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.sgControls;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc;
@@ -327,9 +327,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
                         // baut das Kommunikations-Segemnt
                         if (listEx(comboBoxValTime) == 1)
-                            blkBuilder.CreateBlock(newNumMb, new BlockDefMBTimeIntervall(), InstanceVariables.InstanceDataStatusTypes.idsClearCreate);
+                            blkBuilder.CreateBlock(newNumMb, new BlockDefMBTimeIntervall(), InstanceVariables.InstanceDataStatusTypes.validModified);
                         else
-                            blkBuilder.CreateBlock(newNumMb, new BlockDefMBValueTimeIntervall(), InstanceVariables.InstanceDataStatusTypes.idsClearCreate);
+                            blkBuilder.CreateBlock(newNumMb, new BlockDefMBValueTimeIntervall(), InstanceVariables.InstanceDataStatusTypes.validModified);
 
                         // setzt die Datei-Art auf Web-VV
                         if (method.IsCompatibleVersion("V", arg.Variables))
@@ -354,9 +354,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     {
                         // setzt den Typ neu
                         if (listEx(comboBoxValTime) == 1)
-                            blkBuilder.CreateBlock(newNumMb, new BlockDefMBTimeIntervall(), InstanceVariables.InstanceDataStatusTypes.idsClearCreate);
+                            blkBuilder.CreateBlock(newNumMb, new BlockDefMBTimeIntervall(), InstanceVariables.InstanceDataStatusTypes.validModified);
                         else
-                            blkBuilder.CreateBlock(newNumMb, new BlockDefMBValueTimeIntervall(), InstanceVariables.InstanceDataStatusTypes.idsClearCreate);
+                            blkBuilder.CreateBlock(newNumMb, new BlockDefMBValueTimeIntervall(), InstanceVariables.InstanceDataStatusTypes.validModified);
 
                         // setzt die Datei-Art auf Web-VV
                         if (method.IsCompatibleVersion("V", arg.Variables))

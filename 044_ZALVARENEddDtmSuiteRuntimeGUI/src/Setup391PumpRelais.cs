@@ -278,7 +278,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 						(arg.Variables.GetVariable ("AbSourceBlock", "AB", iBlk).ValueInt == 1)) ||
 						(arg.Variables.GetVariable ("AbPumpMonitoringActive", "AB", iBlk) == null)) {
 						BlockBuilder bldr = new BlockBuilder (arg.Variables, arg.ParameterList);
-						bldr.CreateBlock (iBlk, new BlockDefAbPumpStRelaisMoni ("1", mode), InstanceVariables.InstanceDataStatusTypes.Offline);
+						bldr.CreateBlock (iBlk, new BlockDefAbPumpStRelaisMoni ("1", mode), InstanceVariables.InstanceDataStatusTypes.validModified);
 						arg.Variables.GetVariable ("AbRelaisModeSel", "AB", iBlk).ValueInt = mode;
 						arg.Variables.GetVariable ("AbRelaisModeLocalSel", "AB", iBlk).ValueInt = mode;
 						arg.Variables.GetVariable ("AbRelaisModeSel", "AB", iBlk).SetOfflineChanged ();

@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.Props;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc;
 
@@ -14,10 +13,8 @@ using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.EnvironmentService;
 using ZALVAREN.EddDtmSuite.sgControls;
 
-using ZALVAREN.EddDtmSuite.EnvironmentFunctions.Utilities;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {

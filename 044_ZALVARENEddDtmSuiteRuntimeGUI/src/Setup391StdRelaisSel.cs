@@ -251,6 +251,18 @@ public class Setup391StdRelaisSel : AssistentPageBase
 
 // ------------------------------------------------------------------------
 
+    /// <summary>
+    /// Shows the relay picture of the first standard relay of the list.
+    /// </summary>
+    private void showInfo()
+    {
+        if (this.abs.Length == 0)
+            return;
+        this.pictGen = PictureGenerator.GetPictureGenerator("PictureGeneratorRelais");
+        this.pictGen.Initialize(this.arg.Context.DtmPath + "\\Bitmaps\\", this.viewSettings, this.arg.Variables, this.abs[0], this.arg.Dictionary, this.arg.Context);
+        this.pictureArea.Image = this.pictGen.GetPicture("");
+    }
+
     protected override bool initPage()
     {
         this.minimumSize = new Size(592,470);

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
@@ -204,14 +204,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     // Rebuild the block only when its type, mode or source block differs from the
                     // target; otherwise the existing parameters are kept and only the fault
                     // reaction and polarity below are rewritten.
-                    if (abType != (int)EddDtm.AbType.pumpStarkegradabhaengigesRelais || arg.Variables.GetVariable("AbRelaisModeSel", "AB", a).ValueInt != mode || arg.Variables.GetVariable("AbSourceBlock", "AB", a).ValueInt != (int)EddDtm.AbSourceBlockType.pumpRelais)
+                    if (abType != (int)BlockDefAB.AbTypes.RelaisStd || arg.Variables.GetVariable("AbRelaisModeSel", "AB", a).ValueInt != mode || arg.Variables.GetVariable("AbSourceBlock", "AB", a).ValueInt != 1)
                     {
                         // hier für alle Relais die einfachen Defaults setzen
                         BlockBuilder b = new BlockBuilder(arg.Variables, arg.ParameterList);
                         // CreateBlock loads factory-setting defaults for the whole block, so the
                         // mode and source block assignments after it must follow it or they would
                         // be overwritten.
-                        b.CreateBlock(a, new BlockDefAbPumpStRelaisMoni("1", mode), InstanceDataStatusTypes.FactorySetting);
+                        b.CreateBlock(a, new BlockDefAbPumpStRelaisMoni("1", mode), InstanceDataStatusTypes.defaultData);
                         // 4289 AbRelaisModeSel immer setzen
                         arg.Variables.GetVariable("AbRelaisModeSel", "AB", a).ValueInt = mode;
                         // 4296 AbRelaisModeLocalSel immer setzen
@@ -225,16 +225,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         // later.
                         arg.Variables.GetVariable("AbRelaisModeLocalSel", "AB", a).SetOfflineChanged();
                         // zusätzliche Variablen
-                        arg.Variables.GetVariable("AbSourceBlock", "AB", a).ValueInt = (int)EddDtm.AbSourceBlockType.pumpRelais;
+                        arg.Variables.GetVariable("AbSourceBlock", "AB", a).ValueInt = 1;
                         arg.Variables.GetVariable("AbSourceBlock", "AB", a).SetOfflineChanged();
                     }
 
                     // Fehlerreaktion setzen, verschoben von Sollstufe hierher
-                    if (arg.Variables.GetVariable("AbFalseSignalFunctionSel", "AB", a).ValueInt != (int)EddDtm.AbFalseSignalFunction.noChange)
+                    if (arg.Variables.GetVariable("AbFalseSignalFunctionSel", "AB", a).ValueInt != 0)
                     {
                         // The fault reaction is forced to noChange on every checked relay, whether
                         // or not the block was rebuilt.
-                        arg.Variables.GetVariable("AbFalseSignalFunctionSel", "AB", a).ValueInt = (int)EddDtm.AbFalseSignalFunction.noChange;
+                        arg.Variables.GetVariable("AbFalseSignalFunctionSel", "AB", a).ValueInt = 0;
                         arg.Variables.GetVariable("AbFalseSignalFunctionSel", "AB", a).SetOfflineChanged();
                     }
 
@@ -308,7 +308,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 // A relay shows as checked only if its block type is the pump relay type, its mode
                 // is 14 to 17 and its source block is pumpRelais; any other combination shows
                 // unchecked.
-                if (variableAbType.ValueInt == (int)EddDtm.AbType.pumpStarkegradabhaengigesRelais)
+                if (variableAbType.ValueInt == (int)BlockDefAB.AbTypes.RelaisStd)
                 {	// die Gerätevariable hat einen der Pumpen-Modi gesetzt, das muss auch auf der GUI dargestellt werden
 
                     // Relais ist aktiv (ist Pumprelais+ Magnetventil)
@@ -316,7 +316,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         arg.Variables.GetVariable("AbRelaisModeSel", "AB", a).ValueInt == 15 ||
                         arg.Variables.GetVariable("AbRelaisModeSel", "AB", a).ValueInt == 16 ||
                         arg.Variables.GetVariable("AbRelaisModeSel", "AB", a).ValueInt == 17 )
-                        && arg.Variables.GetVariable("AbSourceBlock", "AB", a).ValueInt == (int)EddDtm.AbSourceBlockType.pumpRelais)
+                        && arg.Variables.GetVariable("AbSourceBlock", "AB", a).ValueInt == 1)
                     {
                         check[i].Checked = true;
                     }
@@ -393,7 +393,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         {
             // Aligns all relay checkboxes and the mode dropdown on the second tab stop of the
             // embedded control width, plus the page's left margin.
-            int embeddedControlWidth = EmbeddedControlWidth(this.Width);
+            int embeddedControlWidth = SpecialPage.EmbeddedControlWidth(this.Width);
             embeddedControlWidth = sgBaseControl.GetTabPositions(embeddedControlWidth, 24)[1];
             embeddedControlWidth += SpecialPage.FieldsMarginLeft;
             checkRelais1.Left = embeddedControlWidth;

@@ -6,9 +6,7 @@ using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
-using ZALVAREN.EddDtmSuite.Runtime.Context;
 using ZALVAREN.EddDtmSuite.sgControls;
-using ZALVAREN.Vrep.DeviceDescriptionLanguageLib;
 
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI

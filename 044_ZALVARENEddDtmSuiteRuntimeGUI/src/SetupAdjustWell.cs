@@ -6,9 +6,7 @@ using System.Windows.Forms;
 using System.Xml;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.BaseClasses;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.CommServUc;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc;
 using ZALVAREN.EddDtmSuite.sgControls;
 
@@ -655,6 +653,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             this.sgMeasValue.Width = itemwidth;
         }
         
+        /// <summary>
+        /// Sets up the adjustment picture generator of this block (the field Enter handlers reuse it)
+        /// and shows its picture.
+        /// </summary>
+        private void showInfo()
+        {
+            pictGen = PictureGenerator.GetPictureGenerator("PictureGeneratorAdjustmentMet");
+            pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", viewSettings, arg.Variables, arg.BlockNo, arg.Dictionary, arg.Context);
+            pictureAppl.Image = pictGen.GetPicture("");
+        }
+
         /// <summary>
         /// Event-Handler SensorParameter head height
         /// </summary>

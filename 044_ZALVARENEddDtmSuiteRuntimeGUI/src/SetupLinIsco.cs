@@ -6,7 +6,6 @@ using System.IO;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using System.Runtime.CompilerServices;
-using TextStorageInterface;
 
 using ZALVAREN.EddDtmSuite;
 using ZALVAREN.EddDtmSuite.sgControls;

@@ -136,7 +136,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             this.sgFbScalingMax.CurrentValue = null;
             this.sgFbScalingMax.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.s255;
             this.sgFbScalingMax.Format = ZALVAREN.EddDtmSuite.sgControls.Format.g;
-            this.sgFbScalingMax.FormatInfo = ((uint)(0u));
+            this.sgFbScalingMax.FormatInfo = 0;
             this.sgFbScalingMax.HelpLink = null;
             this.sgFbScalingMax.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.One;
             this.sgFbScalingMax.Label = "100%";
@@ -200,7 +200,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             this.sgFbScalingMin.CurrentValue = null;
             this.sgFbScalingMin.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.s255;
             this.sgFbScalingMin.Format = ZALVAREN.EddDtmSuite.sgControls.Format.g;
-            this.sgFbScalingMin.FormatInfo = ((uint)(0u));
+            this.sgFbScalingMin.FormatInfo = 0;
             this.sgFbScalingMin.HelpLink = null;
             this.sgFbScalingMin.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.One;
             this.sgFbScalingMin.Label = "0%";

@@ -3,15 +3,10 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using ZALVAREN.EddDtmSuite.Runtime.common;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.Library;
 using ZALVAREN.EddDtmSuite.sgControls;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
-using EDDgrid = ZALVAREN.EddDtmSuite.sgControls.sgGrid;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUiInterface;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.Page;
 
 #pragma warning disable 1591
 

@@ -4,7 +4,6 @@ using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Events;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {
@@ -895,5 +894,38 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         }
         #endregion
 
+    }
+
+    /// <summary>
+    /// Application settings chosen on the measuring function page. -1 means nothing chosen yet;
+    /// the pages then take the first list entry.
+    /// </summary>
+    public class AppSetupParameter
+    {
+        public int Application { get; set; } = -1;
+        public int AppUnit { get; set; } = -1;
+        public int AppOpenChannelType { get; set; } = -1;
+        public int AppOpenChannelTypePreselection { get; set; } = -1;
+    }
+
+    /// <summary>
+    /// Flow formula settings (Q = K * h^Exp) of the formula linearisation page. A flow unit of -1
+    /// means none was chosen yet.
+    /// </summary>
+    public class LinFormulaParameter
+    {
+        public double FactorK { get; set; }
+        public double ExponentExp { get; set; }
+        public double MinFlowHeight { get; set; }
+        public int FlowUnit { get; set; } = -1;
+    }
+
+    /// <summary>
+    /// Flume and flow unit chosen on the Isco linearisation page; -1 means none was chosen yet.
+    /// </summary>
+    public class LinIscoParameter
+    {
+        public int FlumeTypeList { get; set; } = -1;
+        public int FlowUnit { get; set; } = -1;
     }
 }

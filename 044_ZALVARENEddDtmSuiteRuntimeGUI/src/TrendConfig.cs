@@ -4,16 +4,10 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 
-using ZALVAREN.EddDtmSuite.GUI.ControlBasics ;
 using ZALVAREN.EddDtmSuite.Runtime.GUI ;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.CommonFunctionLibrary;
 
-using ZALVAREN.MetScanPr.Generic ;
-using ZALVAREN.MetScanPr.Generic.DtmFunctions ;
 
-using MetScanPrGUI.TextStorage;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {

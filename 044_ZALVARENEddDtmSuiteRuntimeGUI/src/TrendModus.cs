@@ -2,18 +2,11 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using ZALVAREN.EddDtmSuite.DtmContext;
-using ZALVAREN.EddDtmSuite.DtmLibrary;
-using ZALVAREN.EddDtmSuite.EddDescParams;
-using ZALVAREN.EddDtmSuite.DeviceFunctions;
-using ZALVAREN.EddDtmSuite.DeviceFunctions.Variables;
-using ZALVAREN.EddDtmSuite.DeviceFunctions.Variables.MultiLanguage;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.Controls;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 using ZALVAREN.EddDtmSuite.sgControls;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI

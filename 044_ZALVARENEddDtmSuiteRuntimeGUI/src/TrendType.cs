@@ -3,18 +3,11 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using System.ComponentModel;
-using ZALVAREN.EddDtmSuite.DtmContext;
-using ZALVAREN.EddDtmSuite.DtmLibrary;
-using ZALVAREN.EddDtmSuite.EddDescParams;
-using ZALVAREN.EddDtmSuite.DeviceFunctions;
-using ZALVAREN.EddDtmSuite.DeviceFunctions.Variables;
-using ZALVAREN.EddDtmSuite.DeviceFunctions.Variables.MultiLanguage;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.Controls;
 using ZALVAREN.EddDtmSuite.sgControls;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
@@ -227,11 +220,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			if (arg.Variables.GetVariable("TrendActive", "TB", tbNo) == null)
 			{
 				BlockBuilder tb = new BlockBuilder(arg.Variables, arg.ParameterList);
-				tb.CreateBlock(tbNo, new BlockDefTB(memory), InstanceDataStatusTypes.Changed);
+				tb.CreateBlock(tbNo, new BlockDefTB(memory), InstanceDataStatusTypes.validModified);
 			}
 			else
 			{
-				arg.Variables.Groups["TB"].Blocks[tbNo.ToString()].SetStatus(InstanceDataStatusTypes.Changed, true);
+				arg.Variables.Groups["TB"].Blocks[tbNo.ToString()].SetStatus(InstanceDataStatusTypes.validModified, true);
 			}
 
 			// Default-MST

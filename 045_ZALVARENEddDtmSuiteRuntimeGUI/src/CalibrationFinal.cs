@@ -4,12 +4,9 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using ZALVAREN.EddDtmSuite.Runtime.Controls;
-using ZALVAREN.EddDtmSuite.Runtime.Enums;
-using ZALVAREN.EddDtmSuite.Runtime.Gui;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.HartFunctions;
 
 #pragma warning disable 1591
 
@@ -327,7 +324,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
       // The density mode summary shows a belt length, while the other modes show a measuring time
       // in seconds. Entered values are shown as typed, followed by their unit text.
-      if (this.arg.Variables.GetVariable("WeighCalibrationMode").ValueInt == (int)WeighCalibrationMode.DensityFluidGamma)
+      if (this.arg.Variables.GetVariable("WeighCalibrationMode").ValueInt == (int)ProTracFunctions.CalibrationMode.calStatic)
       {
         int lengthUnit = (navigator as CalibrationNavigator).CalibrationLengthUnitId;
         

@@ -8,7 +8,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 	/// Depending on the assistant type and the version of the device, the steps of the
 	/// null calibration, the pulse calibration or the weigh calibration are provided.
 	/// </summary>
-	public class CalibrationNavigator : AssiNavigator
+	public class CalibrationNavigator : AssiNavigator, ICalibrationNavigator
 	{
 		/// <summary>
 		/// Set in the constructor and set again in getFirstStep from the argument passed there;
@@ -39,7 +39,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			:base(assiData, assistentType)
 		{
 			arg = assiData;
-			downloadRequest = DownloadRequestMode.Directly;
+			downloadRequest = DownloadRequestMode.yes;
 		}
 
 		protected override Runtime.DeviceDescription.AssiStep getFirstStep(object assiData)

@@ -249,7 +249,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			if (messageData is CommServiceResult)
 			{
 				CommServiceResult result = messageData as CommServiceResult;
-				if (result.JobType == Runtime.CommJob.JobTypes.DevicePerformMethodV2.ToString())
+				if (result.JobType == Runtime.CommJob.JobTypes.dataCollect.ToString())
 				{
 					if (result.Success == 1)
 					{

@@ -290,7 +290,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
       if (messageData is CommServiceResult)
       {
         CommServiceResult cServiceResult = messageData as CommServiceResult;
-        if (cServiceResult.JobType == CommJob.JobTypes.GetCounts.ToString())
+        if (cServiceResult.JobType == CommJob.JobTypes.dataCollect.ToString())
         {
           // Both job types show the same message on failure and leave the page waiting, because
           // onAsyncActionFinished is not called.
@@ -322,7 +322,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("stefan_sId_248"));
           }
         }
-        if (cServiceResult.JobType == CommJob.JobTypes.Download.ToString())
+        if (cServiceResult.JobType == CommJob.JobTypes.downloadFdt.ToString())
         {
           if(cServiceResult.Success == 1)
           {

@@ -345,7 +345,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				{
 				// handle results of a forgound Communication
 				CommServiceResult res = messageData as CommServiceResult;
-				if(res.JobType == CommJob.JobTypes.GetCounts.ToString())
+				if(res.JobType == CommJob.JobTypes.dataCollect.ToString())
 					{
 					if(res.Success == 1)
 						{
@@ -380,7 +380,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 						}
 					}
 
-				if(res.JobType == CommJob.JobTypes.SearchAddress.ToString())
+				if(res.JobType == CommJob.JobTypes.downloadFdt.ToString())
 					{
 					if(res.Success == 1)
 						{
@@ -394,7 +394,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 						}
 					}
 
-				if(res.JobType == CommJob.JobTypes.GetDynValues.ToString())
+				if(res.JobType == CommJob.JobTypes.dynamicValues.ToString())
 					{
 					// Without a ProcessValue entry the field shows "---" with no unit, so an old
 					// reading is never left on screen.

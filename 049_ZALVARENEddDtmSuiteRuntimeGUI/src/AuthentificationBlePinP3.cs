@@ -248,7 +248,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 // without a check.
                 CommServiceResult data = messageData as CommServiceResult;
                 //Service wurde ausgeführt
-                if (data.JobType == CommJob.JobTypes.DtmService.ToString())
+                if (data.JobType == CommJob.JobTypes.authentificationP3.ToString())
                 {
                     // A failed service switches to error, so the switch below hides the work area
                     // instead of taking a value or storing the code.

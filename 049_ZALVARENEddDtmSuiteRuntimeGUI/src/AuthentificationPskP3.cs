@@ -251,7 +251,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             {
                 CommServiceResult data = messageData as CommServiceResult;
                 //Service wurde ausgeführt
-                if (data.JobType == CommJob.JobTypes.DtmService.ToString())
+                if (data.JobType == CommJob.JobTypes.authentificationP3.ToString())
                 {
                     // A failed service forces error, so the connecting and download branches are
                     // skipped.

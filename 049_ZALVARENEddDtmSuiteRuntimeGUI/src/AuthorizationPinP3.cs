@@ -292,7 +292,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			{
 				CommServiceResult job = messageData as CommServiceResult;
 
-				if (job.JobType == CommJob.JobTypes.CsrAuthorization.ToString())
+				if (job.JobType == CommJob.JobTypes.authorizationP3V2.ToString())
 				{
 					// A failed job sets the error state before the switch, so the download branch
 					// never stores a code or a protection state.

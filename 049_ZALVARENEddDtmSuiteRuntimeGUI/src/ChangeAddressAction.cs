@@ -5,7 +5,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Xml;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.CommJob;
+using static ZALVAREN.EddDtmSuite.Runtime.CommJob;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
@@ -840,7 +840,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
 				jobRequest.BlockingGui = true;
 				jobRequest.SendFdtOnProgress = false;
 				jobRequest.SpecificData = xmlSpecificDocument.OuterXml;
-				jobRequest.JobType = CommJob.JobTypes.UncertainService;
+				jobRequest.JobType = CommJob.JobTypes.changeDeviceAddress;
 				jobRequest.GuiId = "unknown";
 				string commJobResultMessage="";
 				// The flag is set and cancel is blocked before the job starts, so a reopened page
@@ -877,7 +877,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
 				// Only UncertainService jobs are handled, which is the type
 				// StartAsynchronousAction submits. Other callbacks fall through and "1" is still
 				// returned.
-				if(result.JobType == CommJob.JobTypes.UncertainService.ToString() ) {
+				if(result.JobType == CommJob.JobTypes.changeDeviceAddress.ToString() ) {
 					// Job done, parse return code
 					bAddressChangeRunning=false;
 					if(result.Success == 1) {

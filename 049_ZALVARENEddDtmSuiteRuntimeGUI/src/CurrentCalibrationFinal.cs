@@ -190,7 +190,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             if (messageData is ProgressInfo)
             {
                 ProgressInfo info = messageData as ProgressInfo;
-                if (info.JobType == CommJob.JobTypes.FunctionTest)
+                if (info.JobType == CommJob.JobTypes.currentOutputCalibration)
                 {
                     // The device's answers to "initStep2" and to a cancel both let the wizard go
                     // on.
@@ -213,7 +213,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             {
                 CommServiceResult result = messageData as CommServiceResult;
 
-                if (result.JobType == CommJob.JobTypes.FunctionTest.ToString())
+                if (result.JobType == CommJob.JobTypes.currentOutputCalibration.ToString())
                 {
                     // When the FunctionTest job ends, the page is released even if the job failed;
                     // a Success of 0 also shows a warning.

@@ -132,7 +132,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             string result = "";
 
             JobRequestData jobData = new JobRequestData();
-            jobData.JobType = CommJob.JobTypes.FunctionTest;
+            jobData.JobType = CommJob.JobTypes.currentOutputCalibration;
             // The job runs without blocking the GUI, so the page waits for callbacks instead of a
             // return value.
             jobData.BlockingGui = false;
@@ -161,7 +161,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             if (messageData is ProgressInfo)
             {
                 ProgressInfo info = messageData as ProgressInfo;
-                if (info.JobType == CommJob.JobTypes.FunctionTest)
+                if (info.JobType == CommJob.JobTypes.currentOutputCalibration)
                 {
                     // The device's answer to its first initialisation step is the signal that the
                     // next page can open.
@@ -176,7 +176,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             {
                 CommServiceResult result = messageData as CommServiceResult;
 
-                if (result.JobType == CommJob.JobTypes.FunctionTest.ToString())
+                if (result.JobType == CommJob.JobTypes.currentOutputCalibration.ToString())
                 {
                     // If the job ends before that answer, the step is finished as failed and the
                     // wizard does not move on.

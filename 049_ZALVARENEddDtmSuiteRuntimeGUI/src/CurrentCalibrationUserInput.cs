@@ -208,7 +208,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             if (messageData is ProgressInfo)
             {
                 ProgressInfo info = messageData as ProgressInfo;
-                if (info.JobType == CommJob.JobTypes.FunctionTest)
+                if (info.JobType == CommJob.JobTypes.currentOutputCalibration)
                 {
                     // Any of these device answers ends the waiting state and lets the wizard go
                     // on.
@@ -228,7 +228,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             {
                 CommServiceResult result = messageData as CommServiceResult;
 
-                if (result.JobType == CommJob.JobTypes.FunctionTest.ToString())
+                if (result.JobType == CommJob.JobTypes.currentOutputCalibration.ToString())
                 {
                     hideCommunication();
                     // The job ending during a step counts as a failure for the page.

@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 using ZALVAREN.EddDtmSuite.sgControls;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
@@ -640,10 +640,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
                     // Both threshold values are marked valid and unmodified after ChangeVariable
                     // runs, whether or not their boxes were ticked.
-                    arg.Variables.GetVariable(_startTriggerValue).Status = InstanceDataStatusTypes.STATUS_VALID;
+                    arg.Variables.GetVariable(_startTriggerValue).Status = InstanceDataStatusTypes.allDataLoaded;
                     arg.Variables.GetVariable(_startTriggerValue).Modified = 0;
 
-                    arg.Variables.GetVariable(_stopTriggerValue).Status = InstanceDataStatusTypes.STATUS_VALID;
+                    arg.Variables.GetVariable(_stopTriggerValue).Status = InstanceDataStatusTypes.allDataLoaded;
                     arg.Variables.GetVariable(_stopTriggerValue).Modified = 0;
                 }
 
@@ -708,10 +708,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     functions.ChangeVariable(_stopTriggerValue, textStop.Text, tmpArg, arg.ParameterList);
                 }
 
-                arg.Variables.GetVariable(_startTriggerValue).Status = InstanceDataStatusTypes.STATUS_VALID;
+                arg.Variables.GetVariable(_startTriggerValue).Status = InstanceDataStatusTypes.allDataLoaded;
                 arg.Variables.GetVariable(_startTriggerValue).Modified = 0;
 
-                arg.Variables.GetVariable(_stopTriggerValue).Status = InstanceDataStatusTypes.STATUS_VALID;
+                arg.Variables.GetVariable(_stopTriggerValue).Status = InstanceDataStatusTypes.allDataLoaded;
                 arg.Variables.GetVariable(_stopTriggerValue).Modified = 0;
 
                 if (!success)

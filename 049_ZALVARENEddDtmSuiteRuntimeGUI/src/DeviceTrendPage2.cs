@@ -169,7 +169,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
 
         // The variable is marked for sending to the device with its modified flag cleared, and
         // this happens even when ChangeVariable failed.
-        arg.Variables.GetVariable("TrendTriggerDifferenceShow").Status=InstanceVariables.InstanceDataStatusTypes.ValueToDevice;
+        arg.Variables.GetVariable("TrendTriggerDifferenceShow").Status=InstanceVariables.InstanceDataStatusTypes.validModified;
         arg.Variables.GetVariable("TrendTriggerDifferenceShow").Modified=0;
         mode = 1;
       }

@@ -223,10 +223,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
       }
       // Both thresholds are marked for sending to the device even if their condition is unchecked,
       // so stored values are sent unchanged.
-      arg.Variables.GetVariable("TrendStartConditionThresholdShow").Status = InstanceVariables.InstanceDataStatusTypes.ValueToDevice;
+      arg.Variables.GetVariable("TrendStartConditionThresholdShow").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
       arg.Variables.GetVariable("TrendStartConditionThresholdShow").Modified = 0;
 
-      arg.Variables.GetVariable("TrendStopConditionThresholdShow").Status = InstanceVariables.InstanceDataStatusTypes.ValueToDevice;
+      arg.Variables.GetVariable("TrendStopConditionThresholdShow").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
       arg.Variables.GetVariable("TrendStopConditionThresholdShow").Modified = 0;
       return true;
     }

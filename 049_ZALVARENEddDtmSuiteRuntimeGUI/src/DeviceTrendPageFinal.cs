@@ -501,7 +501,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			{
 				CommServiceResult csr = messageData as CommServiceResult;
 				// JobType is compared as a string against the enum member name.
-				if (csr.JobType == CommJob.JobTypes.Download.ToString())
+				if (csr.JobType == CommJob.JobTypes.deviceTrend.ToString())
 				{
 					if (csr.Success == 1)
 					{
@@ -532,7 +532,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				}
 
                 // Same handling as Download, for the StartRecording job type.
-                if (csr.JobType == CommJob.JobTypes.StartRecording.ToString())
+                if (csr.JobType == CommJob.JobTypes.echoCurveStorage.ToString())
                 {
                     if (csr.Success == 1)
                     {

@@ -6,20 +6,13 @@ using ZALVAREN.EddDtmSuite.sgControls;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.CommJob;
+using static ZALVAREN.EddDtmSuite.Runtime.CommJob;
 using System.Xml;
 
-using DevByEddDetailId = ZALVAREN.EddDtmSuite.Runtime.DevByEddDetailId;
-using IDeviceDetail = ZALVAREN.EddDtmSuite.Runtime.IDeviceDetail;
-using DeviceKnownFromCommissioning = ZALVAREN.EddDtmSuite.Runtime.DeviceKnownFromCommissioning;
-using IDevice = ZALVAREN.EddDtmSuite.Runtime.IDevice;
 
 using Microsoft.Win32;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.DebugServiceCommunication;
-using ZALVAREN.EddDtmSuite.Runtime.CommRequest;
 
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.Internal;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
 
@@ -160,6 +153,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         #endregion
 
         /// <summary>
+        /// Shows the dielectric calculation picture.
+        /// </summary>
+        private void showInfo()
+        {
+            pictGen = ZALVAREN.EddDtmSuite.Runtime.GUI.Util.PictureGenerator.GetPictureGenerator("PictureGeneratorDielectricCalcFlexP3");
+            pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", viewSettings, arg.Variables, 0, arg.Dictionary, arg.Context);
+            pictureArea.Image = (Image)pictGen.GetPicture("");
+        }
+
+        /// <summary>
         /// The entry field stays disabled until the first live level update fills it, so the user
         /// always starts from a value that was read from the device.
         /// </summary>
@@ -177,7 +180,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 
         /// <summary>
-        /// Sends the entered distance as a DcMeasurement job of type Efk_DC, with DcI2 always "0";
+        /// Sends the entered distance as a DcMeasurement job (dcMeasurement), with DcI2 always "0";
         /// the result comes back through CallbackMessage. It returns false and shows a warning only
         /// when the field is empty.
         /// </summary>
@@ -201,7 +204,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 wake.BlockingGui = true;
                 wake.SendFdtOnProgress = false;
                 wake.SpecificData = xmlDoc.InnerXml;
-                wake.JobType = JobTypes.Efk_DC;
+                wake.JobType = JobTypes.dcMeasurement;
                 wake.GuiId = "unknown";
                 String returnData = "";
                 onStartCommJob(wake, ref returnData);
@@ -217,8 +220,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 
         /// <summary>
-        /// Handles two kinds of callback: live level values, which prefill the distance, and the
-        /// Efk_DC result, which is either stored or turned into a message. It always returns "1".
+        /// Handles two kinds of callback: live level values, which prefill the distance, and the        /// dcMeasurement result, which is either stored or turned into a message. It always returns "1".
         /// </summary>
         public override string CallbackMessage(String messageType, Object messageData)
         {
@@ -226,7 +228,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             {
                 CommServiceResult csr = messageData as CommServiceResult;
                 //Liveview Update
-                if (csr.JobType == JobTypes.Efk_LD.ToString())
+                if (csr.JobType == JobTypes.dynamicValues.ToString())
                 {
                     CsrDynValues specX = csr.SpecificData as CsrDynValues;
                     XmlElement xDynValues = specX.GetDynValues();
@@ -266,7 +268,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     }
                 }
 
-                if (csr.JobType == JobTypes.Efk_DC.ToString())
+                if (csr.JobType == JobTypes.dcMeasurement.ToString())
                 {
                     // An empty result string is handled below as an error, because LoadXml would
                     // throw on it.

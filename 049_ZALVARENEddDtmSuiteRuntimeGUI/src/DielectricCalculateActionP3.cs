@@ -6,7 +6,7 @@ using ZALVAREN.EddDtmSuite.sgControls;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.CommJob;
+using static ZALVAREN.EddDtmSuite.Runtime.CommJob;
 using System.Xml;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
@@ -222,7 +222,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             {
                 CommServiceResult csr = messageData as CommServiceResult;
                 //Liveview Update
-                if (csr.JobType == JobTypes.Efk_LD.ToString()  && !userInputFlag)
+                if (csr.JobType == JobTypes.dynamicValues.ToString()  && !userInputFlag)
                 {
                     CsrDynValues specX = csr.SpecificData as CsrDynValues;
                     XmlElement xDynValues = specX.GetDynValues();
@@ -267,7 +267,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     }
                 }
 
-                if (csr.JobType == JobTypes.LESAV_ERCALCULATE_P3.ToString())
+                if (csr.JobType == JobTypes.erCalculate.ToString())
                 {
 
                     if (csr.Success == 1)

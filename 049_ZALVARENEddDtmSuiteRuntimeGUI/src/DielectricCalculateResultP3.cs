@@ -233,7 +233,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 CommServiceResult result = messageData as CommServiceResult;
                 // Callbacks for other job types are ignored so they cannot finish this page's
                 // action.
-                if (result.JobType == CommJob.JobTypes.ERCalculate.ToString())
+                if (result.JobType == CommJob.JobTypes.erCalculate.ToString())
                 {
                     // Only a Success value of exactly 1 counts as success.
                     if (result.Success == 1)

@@ -618,7 +618,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     // is taken again from the match because the point may have moved after
                     // sorting.
                     LinTable.Matching bMatched = ltm.ScaledTable.FindXPt(fPercent, out id);
-                    if (bMatched == LinTable.Matching.fullMatch)    // then current row
+                    if (bMatched == LinTable.Matching.exactMatch)    // then current row
                     {
                         float thisX = ltm.PercentTable.Pts[id].X;
                         row[colDist] = ltm.GetDisplayedDistance(thisX);
@@ -637,7 +637,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         id = 0;
                         fPercent = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodsBase.FloatParse(r[colVsX].ToString()));
                         bMatched = ltm.ScaledTable.FindXPt(fPercent, out id);
-                        if (bMatched == LinTable.Matching.fullMatch)
+                        if (bMatched == LinTable.Matching.exactMatch)
                         {
                             float thisX = ltm.PercentTable.Pts[id].X;
                             r[colDist] = ltm.GetDisplayedDistance(thisX);
@@ -669,7 +669,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             float fMatchHeight = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodsBase.FloatParse(row[colVsX].ToString());
             LinTable.Matching bMatched = ltm.ScaledTable.FindXPt(fMatchHeight, out id);
 
-            if (bMatched == LinTable.Matching.fullMatch)
+            if (bMatched == LinTable.Matching.exactMatch)
             {
                 ltm.DeleteTablePoint(id);
                 // Fälschlich gelöschte Werte korrigieren

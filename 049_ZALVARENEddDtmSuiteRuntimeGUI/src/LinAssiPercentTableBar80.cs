@@ -622,7 +622,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     // ph is the edited percent value, yet it is looked up among the ScaledTable X
                     // values. The display cells are only refreshed when that lookup finds a match.
                     LinTable.Matching ret = ltm.ScaledTable.FindXPt(ph, out foundId);
-                    if (ret == LinTable.Matching.Found)
+                    if (ret == LinTable.Matching.exactMatch)
                     {
                         // edited point is in list, set values from PercentTable
                         float tempH = (ltm.PercentTable.Pts[foundId] as LinTable.LinPoint).X;
@@ -642,7 +642,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         ph = DtmMethodsBase.FloatParse(row[colVsX].ToString());
                         ret = ltm.ScaledTable.FindXPt(ph, out foundId);
 
-                        if (ret == LinTable.Matching.Found)
+                        if (ret == LinTable.Matching.exactMatch)
                         {
                             // edited point is in list, set values from PercentTable
                             float tempH = (ltm.PercentTable.Pts[foundId] as LinTable.LinPoint).X;
@@ -676,7 +676,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             float ph = DtmMethodsBase.FloatParse(e.Row[colVsX].ToString());
             LinTable.Matching ret = ltm.ScaledTable.FindXPt(ph, out foundId);
 
-            if (ret == LinTable.Matching.Found)
+            if (ret == LinTable.Matching.exactMatch)
             {
                 ltm.DeleteTablePoint(foundId);
             }

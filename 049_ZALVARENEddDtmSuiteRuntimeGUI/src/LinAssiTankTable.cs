@@ -11,7 +11,6 @@ using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Kernel;
 using ZALVAREN.EddDtmSuite.sgControls;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
@@ -635,7 +634,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					r.BeginEdit();
 					idx = 0;
 					LinTable.Matching m =  ltm.ScaledTable.FindXPt(X,out idx);
-					if ( m == LinTable.Matching.EXACT) {
+					if ( m == LinTable.Matching.exactMatch) {
 						float pctVal = ltm.PercentTable.Pts[idx].X;
 						r[colDist] = ltm.GetDisplayedDistance( pctVal );
 						r[colFh] = ltm.GetDisplayedHeight( pctVal );
@@ -653,7 +652,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 						idx = 0;
 						X = DtmMethodsBase.FloatParse(dr[colVsX].ToString());
 						m =  ltm.ScaledTable.FindXPt(X,out idx);
-						if ( m == LinTable.Matching.EXACT) {
+						if ( m == LinTable.Matching.exactMatch) {
 							float pctVal = ltm.PercentTable.Pts[idx].X;
 							dr[colDist] = ltm.GetDisplayedDistance( pctVal );
 							dr[colFh] = ltm.GetDisplayedHeight( pctVal );
@@ -679,7 +678,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			Int32 idx = 0;
 			float X = DtmMethodsBase.FloatParse(e.Row[colVsX].ToString()); 
 			LinTable.Matching m =  ltm.ScaledTable.FindXPt(X,out idx); 
-			if ( m == LinTable.Matching.EXACT) { 
+			if ( m == LinTable.Matching.exactMatch) { 
 				ltm.DeleteTablePoint( idx );
 				// If removing the point puts the 100 % adjustment height above the vessel height,
 				// the adjustment is reset to span the whole vessel.

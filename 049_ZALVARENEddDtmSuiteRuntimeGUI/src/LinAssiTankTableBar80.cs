@@ -505,7 +505,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     // The Id of this row and of every other row is then rewritten from the new
                     // index.
                     LinTable.Matching matching = this.ltm.ScaledTable.FindXPt(vSx, out lid);
-                    if (matching == LinTable.Matching.Exact)
+                    if (matching == LinTable.Matching.exactMatch)
                     {
                         float pct = this.ltm.PercentTable.Pts[lid].X;
                         row[this.colFh] = this.ltm.GetDisplayedHeight(pct);
@@ -520,7 +520,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         lid = 0;
                         vSx = DtmMethodsBase.FloatParse(row2[this.colVsX].ToString());
                         matching = this.ltm.ScaledTable.FindXPt(vSx, out lid);
-                        if (matching == LinTable.Matching.Exact)
+                        if (matching == LinTable.Matching.exactMatch)
                         {
                             float rowPct = this.ltm.PercentTable.Pts[lid].X;
                             row2[this.colFh] = this.ltm.GetDisplayedHeight(rowPct);
@@ -551,7 +551,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             int index = 0;
             float x = DtmMethodsBase.FloatParse(e.Row[this.colVsX].ToString());
             LinTable.Matching matching = this.ltm.ScaledTable.FindXPt(x, out index);
-            if (matching == LinTable.Matching.Exact)
+            if (matching == LinTable.Matching.exactMatch)
             {
                 this.ltm.DeleteTablePoint(index);
             }

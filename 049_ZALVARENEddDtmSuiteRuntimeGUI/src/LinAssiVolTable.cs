@@ -923,8 +923,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     row = 0;
                     // The edited row is located again by its height, because adding or moving a
                     // point can change its index in the sorted table.
-                    ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.LinTable.Matching m = ltm.ScaledTable.FindXPt(x, out row);
-                    if (m == ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.LinTable.Matching.Found)
+                    ZALVAREN.EddDtmSuite.Runtime.GUI.LinTable.Matching m = ltm.ScaledTable.FindXPt(x, out row);
+                    if (m == ZALVAREN.EddDtmSuite.Runtime.GUI.LinTable.Matching.exactMatch)
                     {
                         float h = ltm.PercentTable.Pts[row].X;
                         rLinTab[colDist] = ltm.GetDisplayedDistance(h);
@@ -943,7 +943,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         row = 0;
                         x = DtmLibrary.DtmMethodsBase.FloatParse(r[colVsX].ToString());
                         m = ltm.ScaledTable.FindXPt(x, out row);
-                        if (m == ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.LinTable.Matching.Found)
+                        if (m == ZALVAREN.EddDtmSuite.Runtime.GUI.LinTable.Matching.exactMatch)
                         {
                             float h = ltm.PercentTable.Pts[row].X;
                             r[colDist] = ltm.GetDisplayedDistance(h);
@@ -972,8 +972,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             int row = 0;
             float x = DtmLibrary.DtmMethodsBase.FloatParse(e.Row[colVsX].ToString());
 
-            ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.LinTable.Matching m = ltm.ScaledTable.FindXPt(x, out row);
-            if (m == ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.LinTable.Matching.Found)
+            ZALVAREN.EddDtmSuite.Runtime.GUI.LinTable.Matching m = ltm.ScaledTable.FindXPt(x, out row);
+            if (m == ZALVAREN.EddDtmSuite.Runtime.GUI.LinTable.Matching.exactMatch)
             {
                 ltm.DeleteTablePoint(row);
                 // If the top point removed leaves the 100 % adjustment height above the vessel
@@ -1034,7 +1034,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			int row;
             // An existing point at the same height only has its volume replaced, so the 33-point
             // limit applies only when a new point is added.
-            if (ltm.ScaledTable.FindXPt(actHeight, out row) == ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.LinTable.Matching.Found)
+            if (ltm.ScaledTable.FindXPt(actHeight, out row) == ZALVAREN.EddDtmSuite.Runtime.GUI.LinTable.Matching.exactMatch)
             {
                 ltm.ChangeScaledTablePointVolume(actVolume, row);
             }

@@ -723,7 +723,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
             CommServiceResult csr = (CommServiceResult)messageData;
 
-            if (csr.JobType == CommJob.JobTypes.DynValues.ToString())
+            if (csr.JobType == CommJob.JobTypes.dynamicValues.ToString())
             {
                 // While the measured-height box is editable, which happens only offline, incoming
                 // measured values are ignored so they do not overwrite what the user typed.
@@ -762,7 +762,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 }
             }
 
-            if (csr.JobType == CommJob.JobTypes.LinearizationAssiDownload.ToString())
+            if (csr.JobType == CommJob.JobTypes.linearizationAssiDownload.ToString())
             {
                 this.hideCommunication();
             }
@@ -968,7 +968,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     // Adding or moving a point can reorder the table. The index is therefore
                     // looked up again by height, and the row's Id is rewritten to match.
                     LinTable.Matching exact = ltm.ScaledTable.FindXPt(x, out id);
-                    if (exact == LinTable.Matching.Exact)
+                    if (exact == LinTable.Matching.exactMatch)
                     {
                         float xf = ltm.PercentTable.Pts[id].X;
                         row[colFh] = ltm.GetDisplayedHeight(xf);
@@ -986,7 +986,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         id = 0;
                         x = DtmMethodsBase.FloatParse(rowi[colVsX].ToString()) + ltm.SocketH;
                         exact = ltm.ScaledTable.FindXPt(x, out id);
-                        if (exact == LinTable.Matching.Exact)
+                        if (exact == LinTable.Matching.exactMatch)
                         {
                             float xf = ltm.PercentTable.Pts[id].X;
                             rowi[colFh] = ltm.GetDisplayedHeight(xf);
@@ -1016,7 +1016,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // that matches no point leaves ltm unchanged.
             float x = DtmMethodsBase.FloatParse(e.Row[colVsX].ToString()) + ltm.SocketH;
             LinTable.Matching exact = ltm.ScaledTable.FindXPt(x, out id);
-            if (exact == LinTable.Matching.Exact)
+            if (exact == LinTable.Matching.exactMatch)
             {
                 ltm.DeleteTablePoint(id);
                 // After a deletion, the 100 % adjustment can lie above the vessel height. In that
@@ -1087,7 +1087,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             int id = 0;
             // A height that already exists only gets a new volume, so the same height never
             // appears twice.
-            if (ltm.ScaledTable.FindXPt(inputDistFromSensor, out id) == LinTable.Matching.Exact)
+            if (ltm.ScaledTable.FindXPt(inputDistFromSensor, out id) == LinTable.Matching.exactMatch)
             {
                 ltm.ChangeScaledTablePointVolume(inputVolume, id);
             }

@@ -340,7 +340,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 ZALVAREN.EddDtmSuite.Runtime.CommServiceResult result = messageData as ZALVAREN.EddDtmSuite.Runtime.CommServiceResult;
                 // Only results of locking, unlocking and parameter-verification jobs are handled.
                 // Any other message is ignored, and "1" is returned in every case.
-                if (result.JobType == CommJob.JobTypes.Locking.ToString() || result.JobType == CommJob.JobTypes.Unlocking.ToString() || result.JobType == CommJob.JobTypes.VerifyParam.ToString())
+                if (result.JobType == CommJob.JobTypes.lockingP4.ToString() || result.JobType == CommJob.JobTypes.lockingP4.ToString() || result.JobType == CommJob.JobTypes.lockingP4.ToString())
                 {
                     // A Success of 1 means the communication job itself succeeded; whether the
                     // device accepted the request is then read from CsrLocking. When communication

@@ -382,9 +382,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			if (messageData is CommServiceResult)
 			{
 				CommServiceResult res = messageData as CommServiceResult;
-				if (res.JobType == CommJob.JobTypes.Lock.ToString()
-					|| res.JobType == CommJob.JobTypes.Unlock.ToString()
-					|| res.JobType == CommJob.JobTypes.CheckLock.ToString())
+				if (res.JobType == CommJob.JobTypes.lockingP4.ToString()
+					|| res.JobType == CommJob.JobTypes.lockingP4.ToString()
+					|| res.JobType == CommJob.JobTypes.lockingP4.ToString())
 				{
 					// A Success of 1 only means the communication job completed; the device's own
 					// locking result is checked separately in CsrLocking.Success.

@@ -15,20 +15,14 @@ using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
-using ZALVAREN.EddDtmSuite.Runtime.CommunicationSupport.VVOProtocol4;
-using ZALVAREN.EddDtmSuite.Runtime.PictureGeneration.SensorDocumentation;
-using ZALVAREN.EddDtmSuite.ConfigurationDataStore;
-using ZALVAREN.EddDtmSuite.Parser;
+using static ZALVAREN.EddDtmSuite.Runtime.PictureGeneration.SensorDocumentation;
 using System.IO;
 
 using Documentation = ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation.Documentation;
 
 using ZALVAREN.Documentation.Contracts.Enums;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation.Subsections;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation.SubSections;
 
-using ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation.LocalTimeEvents;
-using ZALVAREN.EddDtmSuite.Runtime.DialogHandling;
+using static ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation.LocalTimeEvents;
 using System.Xml.Serialization;
 #endregion
 

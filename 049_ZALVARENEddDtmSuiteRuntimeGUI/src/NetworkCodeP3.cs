@@ -240,7 +240,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					// messageData is expected to be a CommServiceResult for this message type, and
 					// it is used without a null check.
 					ZALVAREN.EddDtmSuite.Runtime.CommServiceResult csRetVal = messageData as ZALVAREN.EddDtmSuite.Runtime.CommServiceResult;
-					if (csRetVal.JobType == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.WriteOnline.ToString())
+					if (csRetVal.JobType == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.networkCodeP3.ToString())
 					{
 						// A failed write switches the state to error. The switch below then skips
 						// saving, so the code is stored locally only after the device accepted it.

@@ -10,7 +10,7 @@ using ZALVAREN.EddDtmSuite.sgControls;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation;
 using System.Xml;
 using ZALVAREN.EddDtmSuite.Runtime.PictureGeneration;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation.LocalTimeEvents;
+using static ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation.LocalTimeEvents;
 using System.IO;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI

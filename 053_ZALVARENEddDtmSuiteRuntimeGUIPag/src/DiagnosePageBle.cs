@@ -127,7 +127,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
         /// </summary>
         public override string ServiceCallback(string messageType, CommServiceResult messageData)
         {
-            if (messageData.JobType == CommJob.JobTypes.CJ_GET_DISPLAY.ToString())
+            if (messageData.JobType == CommJob.JobTypes.deviceDetails.ToString())
             {
                 // A display request rebuilds the whole page, texts and list alike. The callback
                 // always returns "1".
@@ -568,7 +568,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
         {
             // dynInfo is replaced only for an instance-data-block read. Every other job leaves it
             // unchanged, and "1" is returned in both cases.
-            if (messageData.JobType != CommJob.JobTypes.CJ_READ_INSTANCE_DATA_BLOCK.ToString())
+            if (messageData.JobType != CommJob.JobTypes.dynamicValues.ToString())
                 return "1";
             else
                 dynInfo = (messageData.SpecificData as CsrDynValues).GetDynValues();

@@ -234,7 +234,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc {
       public override string ServiceCallback (string messageType, CommServiceResult messageData) {
          // Only BleCom results are taken. The string "1" is returned whether or not the job
          // matched.
-         if (messageData.JobType != CommJob.JobTypes.BleCom.ToString())
+         if (messageData.JobType != CommJob.JobTypes.dynamicValues.ToString())
             return "1";
          // The cast with "as" yields null if SpecificData is not CsrDynValues, and the
          // GetDynValues call then throws.
@@ -257,7 +257,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc {
          // Applying again with the same state raises nothing.
          if (devData.GetVariable("LogFileEnabled").ValueInt!=enabled){
             devData.GetVariable("LogFileEnabled").ValueInt = enabled;
-            devData.GetVariable("LogFileEnabled").Status = InstanceVariables.InstanceDataStatusTypes.isModified;
+            devData.GetVariable("LogFileEnabled").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
             base.OnParameterChanged(false); 
                                      
             }
@@ -294,7 +294,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc {
             }
          // A device value that is not isUnknown wins over the remembered ini choice, so a session
          // that already set LogFileEnabled keeps that setting.
-         if(devData.GetVariable("LogFileEnabled").Status!=InstanceVariables.InstanceDataStatusTypes.isUnknown)
+         if(devData.GetVariable("LogFileEnabled").Status!=InstanceVariables.InstanceDataStatusTypes.defaultData)
             sgCheckboxLogFile.CurrentValue = (devData.GetVariable("LogFileEnabled").ValueInt==1);
          else
             sgCheckboxLogFile.CurrentValue = sgCheckboxLogFileSave.CurrentValue;

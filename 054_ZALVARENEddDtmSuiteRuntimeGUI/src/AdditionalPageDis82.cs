@@ -13,7 +13,7 @@ using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation.LocalTimeEvents;
+using static ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation.LocalTimeEvents;
 using ZALVAREN.EddDtmSuite.Runtime.PictureGeneration;
 
 using ZALVAREN.Documentation.Contracts.Enums;
@@ -435,7 +435,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
                 // A successful LockFlash/UnlockFlash result runs the pending saveParam or docu
                 // work and then releases all navigation blocks, even when addFunction is empty.
-                if (result.JobType == CommJob.JobTypes.LockFlash.ToString() || result.JobType == CommJob.JobTypes.UnlockFlash.ToString())
+                if (result.JobType == CommJob.JobTypes.lockingDis82.ToString() || result.JobType == CommJob.JobTypes.lockingDis82.ToString())
                 {
                     // A Success value of 1 means the job succeeded; any other value takes the
                     // failure branch.
@@ -475,12 +475,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                                 // Stored as a UTC OLE Automation date, which is a double counting
                                 // days.
                                 arg.Variables.GetVariable("ExportTime").ValueDbl = backupDateTime.ToUniversalTime().ToOADate();
-                                arg.Variables.GetVariable("ExportTime").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Valid;
+                                arg.Variables.GetVariable("ExportTime").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             }
                             if (arg.Variables.GetVariable("BackupSource") != null)
                             {
                                 arg.Variables.GetVariable("BackupSource").ValueStr = "DTM";
-                                arg.Variables.GetVariable("BackupSource").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Valid;
+                                arg.Variables.GetVariable("BackupSource").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             }
                             BackupCreator.CreateBackupFile(filePathForBackupFile, backupDateTime, arg.Variables, arg.ParameterList, arg.Context, arg.Dictionary);
                         }
@@ -501,12 +501,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                                 // The time is taken here when the record is built, not when the
                                 // button was clicked.
                                 arg.Variables.GetVariable("ExportTime").ValueDbl = DateTime.UtcNow.ToOADate();
-                                arg.Variables.GetVariable("ExportTime").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Valid;
+                                arg.Variables.GetVariable("ExportTime").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             }
                             if (arg.Variables.GetVariable("BackupSource") != null)
                             {
                                 arg.Variables.GetVariable("BackupSource").ValueStr = "DTM";
-                                arg.Variables.GetVariable("BackupSource").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Valid;
+                                arg.Variables.GetVariable("BackupSource").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             }
                             DeviceDocumentation.Documentation documentation = new DeviceDocumentation.Documentation();
                             Transactions transactions = VariableHandling.LoadTransactionData(arg.Context.DeviceTypeId, arg.Context);
@@ -562,7 +562,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                             arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("devC_sId_248"));
                     }
                 }
-                if (result.JobType == CommJob.JobTypes.WriteDefaultUserPin.ToString())
+                if (result.JobType == CommJob.JobTypes.pin.ToString())
                 {
                     if (result.Success == 1)
                     {
@@ -597,7 +597,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         arg.Context.SpecificFunctionContext.FdtInfoBox(arg.Dictionary.Text("devA_sId_120522_135008"));
                     }
                 }
-                if (result.JobType == CommJob.JobTypes.ReadProxy.ToString())
+                if (result.JobType == CommJob.JobTypes.uploadGui.ToString())
                 {
                     if (result.Success == 1)
                     {
@@ -686,7 +686,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             {
                 // Device details count as current only when the first ColA entry has Read status.
                 // Only entry 0 is checked, and an empty ColA counts as current.
-                if (deviceDetailsColA.Variables.Count > 0 && (deviceDetailsColA.Variables[0].Status != InstanceVariables.InstanceDataStatusTypes.Read))
+                if (deviceDetailsColA.Variables.Count > 0 && (deviceDetailsColA.Variables[0].Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded))
                 {
                     isDetailOk = false;
                 }

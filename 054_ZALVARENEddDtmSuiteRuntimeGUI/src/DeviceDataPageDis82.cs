@@ -309,7 +309,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
 			navigator.BlockStepForward = false;
 			// only validate tag
 			bool Success = arg.Variables.GetVariable("DeviceTag").Status !=
-				InstanceVariables.InstanceDataStatusTypes.InvalidString;
+				InstanceVariables.InstanceDataStatusTypes.invalidModified;
 			
 			// show prompting AssistentPage
 			if (!Success)
@@ -394,16 +394,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
 				CsrDeviceIdent csrIdent = null;
 
 				//Bei CommunicationServerResults mit JobType DeviceIdent (1) beim Return auf CsrDeviceIdent casten
-				if (csr.JobType == CommJob.JobTypes.deviceIdent.ToString()) 
+				if (csr.JobType == CommJob.JobTypes.ident.ToString()) 
 					csrIdent = csr.SpecificData as CsrDeviceIdent;
 
 				//Wenn der JobType "DeviceIdent" (1) ist..
-				if (csr.JobType == CommJob.JobTypes.deviceIdent.ToString()) 
+				if (csr.JobType == CommJob.JobTypes.ident.ToString()) 
 					LockState = (DtmContext.DeviceLockStates) csrIdent.LockState;
 
 				//JobType "deviceWriteRawData" oder "deviceReadRawData"
-				if (csr.JobType == CommJob.JobTypes.deviceWriteRawData.ToString()
-					|| csr.JobType == CommJob.JobTypes.deviceReadRawData.ToString())
+				if (csr.JobType == CommJob.JobTypes.downloadGui.ToString()
+					|| csr.JobType == CommJob.JobTypes.uploadGuiNonSync.ToString())
 				
 				{
 					// Only Success == 1 counts as success. On any other value the forward button
@@ -434,7 +434,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
 					}
 				}
 
-				if (csr.JobType == CommJob.JobTypes.callSpecificFunctionAsync.ToString()) {
+				if (csr.JobType == CommJob.JobTypes.downloadGui.ToString()) {
 					if (csr.Success == 1) 
 					{
 						onAsyncActionFinished(true);

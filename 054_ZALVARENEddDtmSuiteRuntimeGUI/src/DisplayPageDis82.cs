@@ -352,8 +352,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
 			if (messageData is CommServiceResult) {
 				CommServiceResult csResult = messageData as CommServiceResult;
 
-				if (csResult.JobType == CommJob.JobTypes.ReadVariables.ToString() ||
-					csResult.JobType == CommJob.JobTypes.WriteVariables.ToString()) {
+				if (csResult.JobType == CommJob.JobTypes.uploadGuiNonSync.ToString() ||
+					csResult.JobType == CommJob.JobTypes.downloadGui.ToString()) {
 
 					if (csResult.Success == 1) {
 						// A successful read or write refreshes every dropdown and the preview from
@@ -364,7 +364,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
 						arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("dev2_sId_248")); // Fehler in der Kommunikation!
 					}
 				}
-				if (csResult.JobType == CommJob.JobTypes.Download.ToString()) {
+				if (csResult.JobType == CommJob.JobTypes.downloadGui.ToString()) {
 					if (csResult.Success == 1) {
 						// Only a successful download ends the async action. On failure, a message
 						// box appears and onAsyncActionFinished is not called.

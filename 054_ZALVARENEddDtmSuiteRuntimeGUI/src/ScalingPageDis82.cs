@@ -300,7 +300,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// text box is visible; a hidden label field never stops navigation, whatever its
 			// status.
 			bool userDefinedUnitValid = !
-				(arg.Variables.GetVariable("UserDefinedUnit").Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.AlarmFault 
+				(arg.Variables.GetVariable("UserDefinedUnit").Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified 
 				&& this.sgTextBoxUserDefinedUnit.Visible == true);
 			if (! userDefinedUnitValid)
 				arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("8057") + " (" + this.sgTextBoxUserDefinedUnit.Label + ")");
@@ -363,7 +363,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
                 // Read and write results refresh every control so the dropdowns and text boxes
                 // show the device values after the transfer.
-                if ((result.JobType == CommJob.JobTypes.Read.ToString()) || (result.JobType == CommJob.JobTypes.Write.ToString()))
+                if ((result.JobType == CommJob.JobTypes.uploadGuiNonSync.ToString()) || (result.JobType == CommJob.JobTypes.downloadGui.ToString()))
 				{
 					if (result.Success == 1) 
 					{
@@ -375,7 +375,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					}
 				}
 
-                if (result.JobType == CommJob.JobTypes.Download.ToString())
+                if (result.JobType == CommJob.JobTypes.downloadGui.ToString())
                 {
                     if (result.Success == 1)
                     {

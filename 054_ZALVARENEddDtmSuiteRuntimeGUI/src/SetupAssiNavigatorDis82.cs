@@ -40,8 +40,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
             // A backup is kept only when both DeviceName and Serialnumber report LimitsInvalid;
             // otherwise DevDataBackup stays empty.
-            if (MArg.Variables.GetVariable("DeviceName").Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.LimitsInvalid &&
-                MArg.Variables.GetVariable("Serialnumber").Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.LimitsInvalid)
+            if (MArg.Variables.GetVariable("DeviceName").Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified &&
+                MArg.Variables.GetVariable("Serialnumber").Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified)
             {
                 DevDataBackup = MArg.Variables.Serialize();
             }

@@ -10,8 +10,6 @@ using ZALVAREN.EddDtmSuite.Runtime.croPrimitives;
 
 using ZALVAREN.EddDtmSuite.Runtime.Controls;
 using ZALVAREN.EddDtmSuite.sgControls;
-using ZALVAREN.EddDtmSuite.VvoControl;
-using ZALVAREN.EddDtmSuite.VvoSgControls;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {
@@ -192,9 +190,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			if(messageData is CommServiceResult)
 			{
 				CommServiceResult result = messageData as CommServiceResult;
-                if (result.JobType == CommJob.JobTypes.CsLocking.ToString()
-                    || result.JobType == CommJob.JobTypes.CsVerifyStringActionMgr.ToString()
-                    || result.JobType == CommJob.JobTypes.CsVerifyFunctionSpecific.ToString()
+                if (result.JobType == CommJob.JobTypes.lockingProTrac.ToString()
+                    || result.JobType == CommJob.JobTypes.lockingP3.ToString()
+                    || result.JobType == CommJob.JobTypes.lockingP3V2.ToString()
                     )
                 {
                     // Success == 1 means the communication job itself completed; rData.Success

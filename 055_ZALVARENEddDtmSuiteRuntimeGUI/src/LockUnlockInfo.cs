@@ -6,12 +6,9 @@ using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.croPrimitives;
 
 using ZALVAREN.EddDtmSuite.Runtime.Controls;
 using ZALVAREN.EddDtmSuite.sgControls;
-using ZALVAREN.EddDtmSuite.VvoControl;
-using ZALVAREN.EddDtmSuite.VvoSgControls;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI

@@ -1,13 +1,11 @@
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 
 using ZALVAREN.EddDtmSuite.Runtime.Controls;
 using ZALVAREN.EddDtmSuite.sgControls;
-using ZALVAREN.EddDtmSuite.VvoControl;
-using ZALVAREN.EddDtmSuite.VvoSgControls;
 
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
@@ -42,7 +40,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             verifyData = null;
             inputPin = "";
             // <add key="0" value="DontPrepare"/>
-            downloadRequest = DownloadRequestMode.DontPrepare;
+            downloadRequest = DownloadRequestMode.no;
 
             // The starting action depends on the online lock state; any state not listed keeps the
             // enum's default action.

@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 using ZALVAREN.EddDtmSuite.sgControls;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
@@ -323,9 +323,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				CommServiceResult csr = messageData as CommServiceResult;
 				// Results of other job types fall through and still answer "1" without finishing
 				// the async action.
-				if (csr.JobType == CommJob.JobTypes.Lock.ToString()
+				if (csr.JobType == CommJob.JobTypes.lockingP3.ToString()
 					|| 
-					csr.JobType == CommJob.JobTypes.VerifyDataTetcSet.ToString()
+					csr.JobType == CommJob.JobTypes.lockingP3V2.ToString()
 					)
 				{
 					// ueberpruefen, ob die Lockaktion erfolgreich war

@@ -313,7 +313,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			if (messageData is CommServiceResult)
 			{
 				CommServiceResult result = messageData as CommServiceResult;
-				if (result.JobType == CommJob.JobTypes.SetLock.ToString())
+				if (result.JobType == CommJob.JobTypes.lockingProTrac.ToString())
 				{
 					this.navigator.BlockStepCancel = false;
 					if (result.Success == 1)

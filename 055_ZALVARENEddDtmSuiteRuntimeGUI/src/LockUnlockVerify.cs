@@ -8,7 +8,6 @@ using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc;
 using ZALVAREN.EddDtmSuite.sgControls;
-using RTReportBox;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
@@ -519,9 +518,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             {
                 CommServiceResult result = messageData as CommServiceResult;
 
-                if (result.JobType == CommJob.JobTypes.JobLocking.ToString() ||
-                    result.JobType == CommJob.JobTypes.JobUnlocking.ToString() ||
-                    result.JobType == CommJob.JobTypes.JobVerifyingLocking.ToString())
+                if (result.JobType == CommJob.JobTypes.lockingProTrac.ToString() ||
+                    result.JobType == CommJob.JobTypes.lockingP3.ToString() ||
+                    result.JobType == CommJob.JobTypes.lockingP3V2.ToString())
                 {
                     // Success == 1 means the job finished; any other value is treated as a
                     // timeout, and no onAsyncActionFinished is sent in that branch.

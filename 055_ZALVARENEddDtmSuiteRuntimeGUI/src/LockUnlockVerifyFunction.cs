@@ -279,7 +279,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             {
                 CommServiceResult cm = messageData as CommServiceResult;
                 //lettura verify start
-                if (cm.JobType == CommJob.JobTypes.CcLockUnlockDevice.ToString())
+                if (cm.JobType == CommJob.JobTypes.lockingP3.ToString())
                 {
                     // Success == 1 means the lock or unlock job completed; any other value ends
                     // the async step as failed and shows a message.

@@ -222,7 +222,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             {
                 CommServiceResult cm = messageData as CommServiceResult;
                 //letture verify start
-                if (cm.JobType == CommJob.JobTypes.CcLockUnlockDevice.ToString() || cm.JobType == CommJob.JobTypes.GcSilConstAndDeviceSnr.ToString() || cm.JobType == CommJob.JobTypes.DcReadDeviceSnr.ToString())
+                if (cm.JobType == CommJob.JobTypes.lockingP3.ToString() || cm.JobType == CommJob.JobTypes.lockingProTrac.ToString() || cm.JobType == CommJob.JobTypes.lockingP3V2.ToString())
                 {
                     if (cm.Success == 1)
                     {

@@ -61,21 +61,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
          }
          switch (endType)
          {
-            case TankEnd.CapType.AScarp:
-            case TankEnd.CapType.bScarp:
-            case TankEnd.CapType.cScarp:
+            case TankEnd.CapType.Dkloepper:
+            case TankEnd.CapType.Dkorb:
+            case TankEnd.CapType.D6608:
+            case TankEnd.CapType.D6618:
                p = "kloepper";
                break;
-            case TankEnd.CapType.FlatEnd2:
+            case TankEnd.CapType.Dflach:
                p = "flat";
                break;
-            case TankEnd.CapType.SphereEnd:
+            case TankEnd.CapType.Dkugel:
                p = "sphere";
                break;
-            case TankEnd.CapType.ConeEnd:
+            case TankEnd.CapType.Dkegel:
                p = "cone";
                break;
-            case TankEnd.CapType.SlopeEnd:
+            case TankEnd.CapType.DSchraeg:
                p = "slope";
                break;
             default:
@@ -115,21 +116,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
          }
          switch (endType)
          {
-            case TankEnd.CapType.AScarp:
-            case TankEnd.CapType.bScarp:
-            case TankEnd.CapType.cScarp:
+            case TankEnd.CapType.Dkloepper:
+            case TankEnd.CapType.Dkorb:
+            case TankEnd.CapType.D6608:
+            case TankEnd.CapType.D6618:
                p = "kloepper";
                break;
-            case TankEnd.CapType.FlatEnd2:
+            case TankEnd.CapType.Dflach:
                p = "flat";
                break;
-            case TankEnd.CapType.SphereEnd:
+            case TankEnd.CapType.Dkugel:
                p = "sphere";
                break;
-            case TankEnd.CapType.ConeEnd:
+            case TankEnd.CapType.Dkegel:
                p = "cone";
                break;
-            case TankEnd.CapType.SlopeEnd:
+            case TankEnd.CapType.DSchraeg:
                p = "slope";
                break;
             default:

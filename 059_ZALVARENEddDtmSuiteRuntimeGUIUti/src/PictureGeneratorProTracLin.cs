@@ -230,7 +230,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                             if (condCorr.ValueDbl != correlation)
                             {
                                 condCorr.ValueDbl = correlation;
-                                condCorr.Modified = DeviceFunctions.ModifiedTypes.Application;
+                                condCorr.Modified = VariableReadStatus.DataModified;
                             }
                 }
             }

@@ -242,7 +242,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                             if (condCorr.ValueDbl != correlation)
                             {
                                 condCorr.ValueDbl = correlation;
-                                condCorr.Modified = DeviceFunctions.ModifiedTypes.Application;
+                                condCorr.Modified = VariableReadStatus.DataModified;
                             }
                 }
             }

@@ -24,7 +24,7 @@ namespace DeviceStandIn
 		private volatile bool running = true;
 
 		public IPEndPoint VvoEndPoint { get; }
-		public string DeviceName { get; set; } = "VEGAPULS 6X";
+		public string DeviceName { get; set; } = "Radar Sensor 6X";
 		public uint SerialNumber { get; set; } = 43215678;
 		public string Manufacturer { get; set; } = "98";
 		public string DeviceType { get; set; } = "160600";

@@ -113,7 +113,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.HwExchange
             {
                 CommServiceResult sr = messageData as CommServiceResult;
 
-                if (sr.JobType == (CommJob.JobTypes.HwExchange).ToString())
+                if (sr.JobType == (CommJob.JobTypes.hardwareExchangeP4).ToString())
                 {
                     if (sr.Success == 1)
                     {

@@ -16,6 +16,45 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
     {
         private ViewSettings viewSettings = new ViewSettings();
 
+        #region start
+        /// <summary>
+        /// Reads the dataset and the device description, fills tree, header and status bar and
+        /// shows the first page. Online functions (diagnosis, observe, online parameterization)
+        /// first identify the device; the result arrives in serviceCallback.
+        /// </summary>
+        protected override bool addFdtAxInit()
+        {
+            devData = InstanceVariables.DeSerialize(sendMessageToBoString("GetOfflineData", ""));
+            paramList = VariableHandling.LoadParameterData(context.DeviceTypeId, context);
+            transactionsList = VariableHandling.LoadTransactionData(context.DeviceTypeId, context);
+            pgs = VariableHandling.LoadNavigationPages(context.DeviceTypeId, context);
+            tree = VariableHandling.LoadNavigationNodesTree(context.DeviceTypeId, context);
+            dynValues = new DynamicValueManager(fdtInvokeId);
+
+            statusBar1.Initialize(context);
+            panelHeader.Initialize(dictionary, context, devData);
+            connectionState = ConnectionStates.Offline;
+            state = GuiStates.running;
+            buildTree(false);
+            setInfo();
+            setLockMode();
+            setToolbar();
+            updateStatusBar();
+            if (treeView1.Nodes.Count > 0)
+                treeView1.SelectedNode = treeView1.Nodes[0];
+
+            if (fdtAppId == 6 || fdtAppId == 9 || fdtAppId == 12)
+            {
+                if (startCommJob(CommJob.JobTypes.DeviceIdentification))
+                    state = GuiStates.identification;
+                else
+                    context.SpecificFunctionContext.OnError(dictionary.Text("tom_sId_3"));
+                setLockMode();
+            }
+            return true;
+        }
+        #endregion
+
         #region navigation tree
         /// <summary>
         /// Builds the navigation tree from the device description's Navigation. Returns true when

@@ -262,6 +262,36 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             iSplitterPositionPageBottom = panelExtra.Height;
             _splitterMoved = true;
         }
+
+        /// <summary>
+        /// Upload reads the shown page from the device; a click on the face of a drop-down button
+        /// opens its menu like the arrow does.
+        /// </summary>
+        private void toolBar1_ButtonClick(object sender, ToolBarButtonClickEventArgs e)
+        {
+            if (e.Button == toolBarButtonUpload)
+            {
+                startUpload(currentPage != null ? currentPage.Name : "");
+                return;
+            }
+            if (e.Button.Style == ToolBarButtonStyle.DropDownButton && e.Button.DropDownMenu is ContextMenu)
+                ((ContextMenu)e.Button.DropDownMenu).Show(toolBar1, new System.Drawing.Point(e.Button.Rectangle.Left, e.Button.Rectangle.Bottom));
+        }
+
+        private void menuItemLoadAll_Click(object sender, EventArgs e)
+        {
+            startUpload("");
+        }
+
+        private void statusBar1_DrawItem(object sender, StatusBarDrawItemEventArgs sbdevent)
+        {
+            statusBar1.Draw(sbdevent);
+        }
+
+        private void splitterPage_Paint(object sender, PaintEventArgs e)
+        {
+            ControlPaint.DrawBorder3D(e.Graphics, splitterPage.ClientRectangle, Border3DStyle.Raised);
+        }
         #endregion
     }
 }

@@ -189,5 +189,63 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             lblToolTip.Visible = true;
             lblToolTip.BringToFront();
         }
+
+        /// <summary>
+        /// Opens the curve selection panel beside its docked tab and closes the other one.
+        /// </summary>
+        private void dockedDialogCurve1SelectAnchor_MouseHover(object sender, EventArgs e)
+        {
+            showCurveSelect(panelCurve1Select, dockedDialogCurve1SelectAnchor, panelCurve2Select);
+        }
+
+        private void dockedDialogCurve2SelectAnchor_MouseHover(object sender, EventArgs e)
+        {
+            showCurveSelect(panelCurve2Select, dockedDialogCurve2SelectAnchor, panelCurve1Select);
+        }
+
+        private void showCurveSelect(Panel panel, Control anchor, Panel other)
+        {
+            other.Visible = false;
+            panel.Location = new Point(anchor.Left - panel.Width, anchor.Top);
+            panel.Visible = true;
+            panel.BringToFront();
+        }
+
+        /// <summary>
+        /// The menu entries that need a shown trend are enabled only with data.
+        /// </summary>
+        private void ShowContextMenuWithData(bool bWithData)
+        {
+            miPrint.Enabled = bWithData;
+            miInfo.Enabled = bWithData;
+            miUnzoom.Enabled = bWithData;
+            miCurve1.Enabled = bWithData;
+            miCurve2.Enabled = bWithData;
+            miCenterCurve1.Enabled = bWithData;
+            miCenterCurve2.Enabled = bWithData;
+        }
+
+        /// <summary>
+        /// A right click opens the menu only when no second click (zoom out) followed in time.
+        /// </summary>
+        private void timerShowContextMenu_Tick(object sender, EventArgs e)
+        {
+            timerShowContextMenu.Stop();
+            if (!bDisableContextMenu)
+                contextMenu1.Show(panelBitmap, panelBitmap.PointToClient(Control.MousePosition));
+        }
+
+        private void timerNoDblClick_Tick(object sender, EventArgs e)
+        {
+            timerNoDblClick.Stop();
+            bNoDblClick = false;
+        }
+
+        /// <summary>The status line asks for new values: the host is told.</summary>
+        private void dynValuesStatusInfo1_ManualActualize(object sender, EventArgs e)
+        {
+            if (ManualActualize != null)
+                ManualActualize();
+        }
     }
 }

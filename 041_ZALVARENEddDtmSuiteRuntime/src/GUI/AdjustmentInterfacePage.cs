@@ -440,10 +440,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			//schreibe Abgleichswerte in Interface-Abgleich da noch nicht ausgelesen-
 			navigator.BlockStepForward = false;
             //INTERFACE-ABGLEICH 
-            if (!((arg.Variables.GetVariable("Level_AdjustmentData_MaxPercentValue").Status == InstanceVariables.InstanceDataStatusTypes.NotChecked
-                && arg.Variables.GetVariable("Level_AdjustmentData_MinPercentValue").Status == InstanceVariables.InstanceDataStatusTypes.NotChecked
-                && arg.Variables.GetVariable("Level_AdjustmentData_MaxPhysicalValue").Status == InstanceVariables.InstanceDataStatusTypes.NotChecked
-                && arg.Variables.GetVariable("Level_AdjustmentData_MinPhysicalValue").Status == InstanceVariables.InstanceDataStatusTypes.NotChecked)))
+            if (!((arg.Variables.GetVariable("Level_AdjustmentData_MaxPercentValue").Status == InstanceVariables.InstanceDataStatusTypes.defaultData
+                && arg.Variables.GetVariable("Level_AdjustmentData_MinPercentValue").Status == InstanceVariables.InstanceDataStatusTypes.defaultData
+                && arg.Variables.GetVariable("Level_AdjustmentData_MaxPhysicalValue").Status == InstanceVariables.InstanceDataStatusTypes.defaultData
+                && arg.Variables.GetVariable("Level_AdjustmentData_MinPhysicalValue").Status == InstanceVariables.InstanceDataStatusTypes.defaultData)))
 			{
 				// The values are copied first and flagged with SetOfflineChanged afterwards, so
 				// the flagged variables already hold the copied numbers.
@@ -595,7 +595,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			if ((messageData is CommServiceResult))
 			{
 				CommServiceResult retData = (messageData as CommServiceResult);
-				if (retData.JobType == CommJob.JobTypes.DynValues.ToString())
+				if (retData.JobType == CommJob.JobTypes.dynamicValues.ToString())
 				{
 					CsrDynValues specificData = (retData.SpecificData as CsrDynValues);
 					System.Xml.XmlElement xDynValues = specificData.GetDynValues();
@@ -628,7 +628,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 				// On a successful upload, the controls are refreshed from the uploaded variables
 				// before navigation is released.
-				if (retData.JobType == CommJob.JobTypes.QSUpload.ToString())
+				if (retData.JobType == CommJob.JobTypes.uploadGuiNonSync.ToString())
 				{
 					if (retData.Success == 1)
 					{
@@ -644,7 +644,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					}
 				}
 
-				if (retData.JobType == CommJob.JobTypes.QSDownload.ToString())
+				if (retData.JobType == CommJob.JobTypes.downloadGui.ToString())
 				{
 					if (retData.Success == 1)
 					{
@@ -670,7 +670,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 				// A successful Flex_2_3 job chains straight into storing the comparison echo
 				// curve.
-				if (retData.JobType == CommJob.JobTypes.Flex_2_3.ToString())
+				if (retData.JobType == CommJob.JobTypes.downloadGui.ToString())
 				{
 					if (retData.Success == 1)
 					{
@@ -692,7 +692,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 				// Navigation is unblocked whatever the outcome, so a failed DownloadSpecific job
 				// cannot leave the wizard stuck.
-				if (retData.JobType == CommJob.JobTypes.DownloadSpecific.ToString())
+				if (retData.JobType == CommJob.JobTypes.echoCurveStorage.ToString())
 				{
 					navigator.BlockStepForward = false;
 					navigator.BlockStepBack = false;

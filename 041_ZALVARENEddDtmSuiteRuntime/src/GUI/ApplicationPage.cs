@@ -474,8 +474,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     // type were not changed since they were read. If any of them was changed, the
                     // mappings are fully rewritten. If none was, only values that clash with the
                     // current application are corrected.
-                    if (arg.Variables.GetVariable("ApplicationTypeLiquids").Status != InstanceDataStatusTypes.Retentive || arg.Variables.GetVariable("ApplicationTypeSolids").Status != InstanceDataStatusTypes.Retentive
-                        || arg.Variables.GetVariable("MediumType").Status != InstanceDataStatusTypes.Retentive)
+                    if (arg.Variables.GetVariable("ApplicationTypeLiquids").Status != InstanceDataStatusTypes.allDataLoaded || arg.Variables.GetVariable("ApplicationTypeSolids").Status != InstanceDataStatusTypes.allDataLoaded
+                        || arg.Variables.GetVariable("MediumType").Status != InstanceDataStatusTypes.allDataLoaded)
                     {
                         // Interface and non-interface applications get different channel pairs for
                         // FB1 and FB2. FB3 is left alone on this path and is only corrected in the
@@ -492,8 +492,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         }
                         // Setting the status to Manually marks these values as user-changed, so
                         // the later selective download includes them.
-                        arg.Variables.GetVariable("PA_FB1_Channel_Data").Status = InstanceDataStatusTypes.Manually;
-                        arg.Variables.GetVariable("PA_FB2_Channel_Data").Status = InstanceDataStatusTypes.Manually;
+                        arg.Variables.GetVariable("PA_FB1_Channel_Data").Status = InstanceDataStatusTypes.validModified;
+                        arg.Variables.GetVariable("PA_FB2_Channel_Data").Status = InstanceDataStatusTypes.validModified;
 
                         // Both function blocks are rescaled to a fixed 0..100 range. This is
                         // independent of which channel was chosen.
@@ -502,10 +502,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         arg.Variables.GetVariable("PA_FB2_PVscale_HiScale").ValueInt = 100;
                         arg.Variables.GetVariable("PA_FB2_PVscale_LoScale").ValueInt = 0;
 
-                        arg.Variables.GetVariable("PA_FB1_PVscale_HiScale").Status = InstanceDataStatusTypes.Manually;
-                        arg.Variables.GetVariable("PA_FB1_PVscale_LoScale").Status = InstanceDataStatusTypes.Manually;
-                        arg.Variables.GetVariable("PA_FB2_PVscale_HiScale").Status = InstanceDataStatusTypes.Manually;
-                        arg.Variables.GetVariable("PA_FB2_PVscale_LoScale").Status = InstanceDataStatusTypes.Manually;
+                        arg.Variables.GetVariable("PA_FB1_PVscale_HiScale").Status = InstanceDataStatusTypes.validModified;
+                        arg.Variables.GetVariable("PA_FB1_PVscale_LoScale").Status = InstanceDataStatusTypes.validModified;
+                        arg.Variables.GetVariable("PA_FB2_PVscale_HiScale").Status = InstanceDataStatusTypes.validModified;
+                        arg.Variables.GetVariable("PA_FB2_PVscale_LoScale").Status = InstanceDataStatusTypes.validModified;
                         // downloadRequired makes StartAsynchronousAction send the download.
                         // Without it, the remapped channels would stay only in the instance data.
                         downloadRequired = true;
@@ -520,19 +520,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                             if (arg.Variables.GetVariable("PA_FB1_Channel_Data").ValueInt >= 500 && arg.Variables.GetVariable("PA_FB1_Channel_Data").ValueInt <= 574)
                             {
                                 arg.Variables.GetVariable("PA_FB1_Channel_Data").ValueInt = 264;
-                                arg.Variables.GetVariable("PA_FB1_Channel_Data").Status = InstanceDataStatusTypes.Manually;
+                                arg.Variables.GetVariable("PA_FB1_Channel_Data").Status = InstanceDataStatusTypes.validModified;
                                 downloadRequired = true;
                             }
                             if (arg.Variables.GetVariable("PA_FB2_Channel_Data").ValueInt >= 500 && arg.Variables.GetVariable("PA_FB2_Channel_Data").ValueInt <= 574)
                             {
                                 arg.Variables.GetVariable("PA_FB2_Channel_Data").ValueInt = 314;
-                                arg.Variables.GetVariable("PA_FB2_Channel_Data").Status = InstanceDataStatusTypes.Manually;
+                                arg.Variables.GetVariable("PA_FB2_Channel_Data").Status = InstanceDataStatusTypes.validModified;
                                 downloadRequired = true;
                             }
                             if (arg.Variables.GetVariable("PA_FB3_Channel_Data").ValueInt >= 500 && arg.Variables.GetVariable("PA_FB3_Channel_Data").ValueInt <= 574)
                             {
                                 arg.Variables.GetVariable("PA_FB3_Channel_Data").ValueInt = 272;
-                                arg.Variables.GetVariable("PA_FB3_Channel_Data").Status = InstanceDataStatusTypes.Manually;
+                                arg.Variables.GetVariable("PA_FB3_Channel_Data").Status = InstanceDataStatusTypes.validModified;
                                 downloadRequired = true;
                             }
                         }
@@ -544,19 +544,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                             if (arg.Variables.GetVariable("PA_FB1_Channel_Data").ValueInt == 312)
                             {
                                 arg.Variables.GetVariable("PA_FB1_Channel_Data").ValueInt = 520;
-                                arg.Variables.GetVariable("PA_FB1_Channel_Data").Status = InstanceDataStatusTypes.Manually;
+                                arg.Variables.GetVariable("PA_FB1_Channel_Data").Status = InstanceDataStatusTypes.validModified;
                                 downloadRequired = true;
                             }
                             if (arg.Variables.GetVariable("PA_FB2_Channel_Data").ValueInt == 312)
                             {
                                 arg.Variables.GetVariable("PA_FB2_Channel_Data").ValueInt = 264;
-                                arg.Variables.GetVariable("PA_FB2_Channel_Data").Status = InstanceDataStatusTypes.Manually;
+                                arg.Variables.GetVariable("PA_FB2_Channel_Data").Status = InstanceDataStatusTypes.validModified;
                                 downloadRequired = true;
                             }
                             if (arg.Variables.GetVariable("PA_FB3_Channel_Data").ValueInt == 312)
                             {
                                 arg.Variables.GetVariable("PA_FB3_Channel_Data").ValueInt = 272;
-                                arg.Variables.GetVariable("PA_FB3_Channel_Data").Status = InstanceDataStatusTypes.Manually;
+                                arg.Variables.GetVariable("PA_FB3_Channel_Data").Status = InstanceDataStatusTypes.validModified;
                                 downloadRequired = true;
                             }
                         }
@@ -568,23 +568,23 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 case ZalvarenSubDeviceId.BusTypes.MODBUS_V0:
                     // This follows the same rule as the PA case, but for the Modbus PV/SV codes.
                     // There are no scale ranges to reset here.
-                    if (arg.Variables.GetVariable("ApplicationTypeLiquids").Status != InstanceDataStatusTypes.Retentive || arg.Variables.GetVariable("ApplicationTypeSolids").Status != InstanceDataStatusTypes.Retentive
-                        || arg.Variables.GetVariable("MediumType").Status != InstanceDataStatusTypes.Retentive)
+                    if (arg.Variables.GetVariable("ApplicationTypeLiquids").Status != InstanceDataStatusTypes.allDataLoaded || arg.Variables.GetVariable("ApplicationTypeSolids").Status != InstanceDataStatusTypes.allDataLoaded
+                        || arg.Variables.GetVariable("MediumType").Status != InstanceDataStatusTypes.allDataLoaded)
                     {
                         if (func.IsInterfaceApp(arg))
                         {
                             arg.Variables.GetVariable("Modbus_DeviceVariableCodeForPV").ValueInt = 8;
-                            arg.Variables.GetVariable("Modbus_DeviceVariableCodeForPV").Status= InstanceDataStatusTypes.Manually;
+                            arg.Variables.GetVariable("Modbus_DeviceVariableCodeForPV").Status= InstanceDataStatusTypes.validModified;
                             arg.Variables.GetVariable("Modbus_DeviceVariableCodeForSV").ValueInt = 2;
-                            arg.Variables.GetVariable("Modbus_DeviceVariableCodeForSV").Status = InstanceDataStatusTypes.Manually;
+                            arg.Variables.GetVariable("Modbus_DeviceVariableCodeForSV").Status = InstanceDataStatusTypes.validModified;
                             downloadRequired = true;
                         }
                         else
                         {
                             arg.Variables.GetVariable("Modbus_DeviceVariableCodeForPV").ValueInt = 2;
-                            arg.Variables.GetVariable("Modbus_DeviceVariableCodeForPV").Status = InstanceDataStatusTypes.Manually;
+                            arg.Variables.GetVariable("Modbus_DeviceVariableCodeForPV").Status = InstanceDataStatusTypes.validModified;
                             arg.Variables.GetVariable("Modbus_DeviceVariableCodeForSV").ValueInt = 0;
-                            arg.Variables.GetVariable("Modbus_DeviceVariableCodeForSV").Status = InstanceDataStatusTypes.Manually;
+                            arg.Variables.GetVariable("Modbus_DeviceVariableCodeForSV").Status = InstanceDataStatusTypes.validModified;
                             downloadRequired = true;
                         }
                     }
@@ -604,7 +604,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                                 case 11:
                                 case 12:
                                     arg.Variables.GetVariable("Modbus_DeviceVariableCodeForPV").ValueInt = 2;
-                                    arg.Variables.GetVariable("Modbus_DeviceVariableCodeForPV").Status = InstanceDataStatusTypes.Manually;
+                                    arg.Variables.GetVariable("Modbus_DeviceVariableCodeForPV").Status = InstanceDataStatusTypes.validModified;
                                     downloadRequired = true;
                                     break;
 								default:
@@ -618,7 +618,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                             if (arg.Variables.GetVariable("Modbus_DeviceVariableCodeForPV").ValueInt == 13)
                             {
                                 arg.Variables.GetVariable("Modbus_DeviceVariableCodeForPV").ValueInt = 8;
-                                arg.Variables.GetVariable("Modbus_DeviceVariableCodeForPV").Status = InstanceDataStatusTypes.Manually;
+                                arg.Variables.GetVariable("Modbus_DeviceVariableCodeForPV").Status = InstanceDataStatusTypes.validModified;
                                 downloadRequired = true;
                             }
                         }
@@ -628,30 +628,30 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 // This default case covers every bus type not listed above. It also adjusts the
                 // analog channel ranges, and it touches channel 2 only when func reports the
                 // second current output as visible.
-                if (arg.Variables.GetVariable("ApplicationTypeLiquids").Status != InstanceDataStatusTypes.Retentive || arg.Variables.GetVariable("ApplicationTypeSolids").Status != InstanceDataStatusTypes.Retentive
-                        || arg.Variables.GetVariable("MediumType").Status != InstanceDataStatusTypes.Retentive)
+                if (arg.Variables.GetVariable("ApplicationTypeLiquids").Status != InstanceDataStatusTypes.allDataLoaded || arg.Variables.GetVariable("ApplicationTypeSolids").Status != InstanceDataStatusTypes.allDataLoaded
+                        || arg.Variables.GetVariable("MediumType").Status != InstanceDataStatusTypes.allDataLoaded)
                     {
                         if (func.IsInterfaceApp(arg))
                         {
                             arg.Variables.GetVariable("DeviceVariableCodeForPV").ValueInt = 8;
-                            arg.Variables.GetVariable("DeviceVariableCodeForPV").Status = InstanceDataStatusTypes.Manually;
+                            arg.Variables.GetVariable("DeviceVariableCodeForPV").Status = InstanceDataStatusTypes.validModified;
 
                             arg.Variables.GetVariable("DeviceVariableCodeForSV").ValueInt = 2;
-                            arg.Variables.GetVariable("DeviceVariableCodeForSV").Status = InstanceDataStatusTypes.Manually;
+                            arg.Variables.GetVariable("DeviceVariableCodeForSV").Status = InstanceDataStatusTypes.validModified;
 
                             // Channel 1 is always set to a 0..100 range, whether the application
                             // is interface or not.
                             arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MinRange").ValueInt = 0;
-                            arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MinRange").Status = InstanceDataStatusTypes.Manually;
+                            arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MinRange").Status = InstanceDataStatusTypes.validModified;
                             arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MaxRange").ValueInt = 100;
-                            arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MaxRange").Status = InstanceDataStatusTypes.Manually;
+                            arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MaxRange").Status = InstanceDataStatusTypes.validModified;
 
                             if (func.CurrentOutput2Visible(arg))
                             {
                                 arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MinRange").ValueInt = 0;
-                                arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MinRange").Status = InstanceDataStatusTypes.Manually;
+                                arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MinRange").Status = InstanceDataStatusTypes.validModified;
                                 arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MaxRange").ValueInt = 100;
-                                arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MaxRange").Status = InstanceDataStatusTypes.Manually;
+                                arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MaxRange").Status = InstanceDataStatusTypes.validModified;
                             }
 
                             downloadRequired = true;
@@ -659,15 +659,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         else
                         {
                             arg.Variables.GetVariable("DeviceVariableCodeForPV").ValueInt = 2;
-                            arg.Variables.GetVariable("DeviceVariableCodeForPV").Status = InstanceDataStatusTypes.Manually;
+                            arg.Variables.GetVariable("DeviceVariableCodeForPV").Status = InstanceDataStatusTypes.validModified;
 
                             arg.Variables.GetVariable("DeviceVariableCodeForSV").ValueInt = 0;
-                            arg.Variables.GetVariable("DeviceVariableCodeForSV").Status = InstanceDataStatusTypes.Manually;
+                            arg.Variables.GetVariable("DeviceVariableCodeForSV").Status = InstanceDataStatusTypes.validModified;
 
                             arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MinRange").ValueInt = 0;
-                            arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MinRange").Status = InstanceDataStatusTypes.Manually;
+                            arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MinRange").Status = InstanceDataStatusTypes.validModified;
                             arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MaxRange").ValueInt = 100;
-                            arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MaxRange").Status = InstanceDataStatusTypes.Manually;
+                            arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MaxRange").Status = InstanceDataStatusTypes.validModified;
 
                             if (func.CurrentOutput2Visible(arg))
                             {
@@ -675,9 +675,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                                 // adjustment's min/max physical values instead of 0..100. ValueDbl
                                 // keeps fractional limits, for example 0.25 and 12.5.
                                 arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MinRange").ValueDbl = arg.Variables.GetVariable("Level_AdjustmentData_MinPhysicalValue").ValueDbl;
-                                arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MinRange").Status = InstanceDataStatusTypes.Manually;
+                                arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MinRange").Status = InstanceDataStatusTypes.validModified;
                                 arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MaxRange").ValueDbl = arg.Variables.GetVariable("Level_AdjustmentData_MaxPhysicalValue").ValueDbl;
-                                arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MaxRange").Status = InstanceDataStatusTypes.Manually;
+                                arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MaxRange").Status = InstanceDataStatusTypes.validModified;
                             }
 
                             downloadRequired = true;
@@ -699,12 +699,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                                 case 11:
                                 case 12:
                                     arg.Variables.GetVariable("DeviceVariableCodeForPV").ValueInt = 2;
-                                    arg.Variables.GetVariable("DeviceVariableCodeForPV").Status = InstanceDataStatusTypes.Manually;
+                                    arg.Variables.GetVariable("DeviceVariableCodeForPV").Status = InstanceDataStatusTypes.validModified;
 
                                     arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MinRange").ValueInt = 0;
-                                    arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MinRange").Status = InstanceDataStatusTypes.Manually;
+                                    arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MinRange").Status = InstanceDataStatusTypes.validModified;
                                     arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MaxRange").ValueInt = 100;
-                                    arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MaxRange").Status = InstanceDataStatusTypes.Manually;
+                                    arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MaxRange").Status = InstanceDataStatusTypes.validModified;
 
                                     downloadRequired = true;
                                     break;
@@ -727,12 +727,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                                     case 11:
                                     case 12:
                                         arg.Variables.GetVariable("DeviceVariableCodeForSV").ValueInt = 0;
-                                        arg.Variables.GetVariable("DeviceVariableCodeForSV").Status = InstanceDataStatusTypes.Manually;
+                                        arg.Variables.GetVariable("DeviceVariableCodeForSV").Status = InstanceDataStatusTypes.validModified;
 
                                         arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MinRange").ValueDbl = arg.Variables.GetVariable("Level_AdjustmentData_MinPhysicalValue").ValueDbl;
-                                        arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MinRange").Status = InstanceDataStatusTypes.Manually;
+                                        arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MinRange").Status = InstanceDataStatusTypes.validModified;
                                         arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MaxRange").ValueDbl = arg.Variables.GetVariable("Level_AdjustmentData_MaxPhysicalValue").ValueDbl;
-                                        arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MaxRange").Status = InstanceDataStatusTypes.Manually;
+                                        arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MaxRange").Status = InstanceDataStatusTypes.validModified;
 
                                         downloadRequired = true;
                                         break;
@@ -746,12 +746,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                             if (arg.Variables.GetVariable("DeviceVariableCodeForPV").ValueInt == 13)
                             {
                                 arg.Variables.GetVariable("DeviceVariableCodeForPV").ValueInt = 8;
-                                arg.Variables.GetVariable("DeviceVariableCodeForPV").Status = InstanceDataStatusTypes.Manually;
+                                arg.Variables.GetVariable("DeviceVariableCodeForPV").Status = InstanceDataStatusTypes.validModified;
 
                                 arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MinRange").ValueInt = 0;
-                                arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MinRange").Status = InstanceDataStatusTypes.Manually;
+                                arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MinRange").Status = InstanceDataStatusTypes.validModified;
                                 arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MaxRange").ValueInt = 100;
-                                arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MaxRange").Status = InstanceDataStatusTypes.Manually;
+                                arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MaxRange").Status = InstanceDataStatusTypes.validModified;
 
 
                                 downloadRequired = true;
@@ -768,12 +768,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                                 if (arg.Variables.GetVariable("DeviceVariableCodeForSV").ValueInt == 13)
                                 {
                                     arg.Variables.GetVariable("DeviceVariableCodeForSV").ValueInt = 2;
-                                    arg.Variables.GetVariable("DeviceVariableCodeForSV").Status = InstanceDataStatusTypes.Manually;
+                                    arg.Variables.GetVariable("DeviceVariableCodeForSV").Status = InstanceDataStatusTypes.validModified;
 
                                     arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MinRange").ValueDbl = arg.Variables.GetVariable("Level_AdjustmentData_MinPhysicalValue").ValueDbl;
-                                    arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MinRange").Status = InstanceDataStatusTypes.Manually;
+                                    arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MinRange").Status = InstanceDataStatusTypes.validModified;
                                     arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MaxRange").ValueDbl = arg.Variables.GetVariable("Level_AdjustmentData_MaxPhysicalValue").ValueDbl;
-                                    arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MaxRange").Status = InstanceDataStatusTypes.Manually;
+                                    arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MaxRange").Status = InstanceDataStatusTypes.validModified;
 
                                     downloadRequired = true;
                                 }
@@ -930,7 +930,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 CommServiceResult jobResult = messageData as CommServiceResult;
                 // Upload jobs of type UserExpanded or UserExpanded1 end the initial upload started
                 // in initPage. On success the controls are refreshed and navigation is released.
-                if (jobResult.JobType == CommJob.JobTypes.UserExpanded.ToString() || jobResult.JobType == CommJob.JobTypes.UserExpanded1.ToString())
+                if (jobResult.JobType == CommJob.JobTypes.uploadGuiNonSync.ToString() || jobResult.JobType == CommJob.JobTypes.uploadGuiNonSync.ToString())
                 {
                     if (jobResult.Success == 1)
                     {
@@ -949,7 +949,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 // A UserExpanded2 result may chain a second action. For liquid medium type 0 with
                 // ERCharacteristics index 1 in an interface application, an Er calculation
                 // download is sent. Otherwise the asynchronous step is finished.
-                if (jobResult.JobType == CommJob.JobTypes.UserExpanded2.ToString())
+                if (jobResult.JobType == CommJob.JobTypes.downloadGui.ToString())
                 {
                     if (jobResult.Success == 1)
                     {
@@ -970,7 +970,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 // The UserUpload result reports the Er measurement. On failure, ERCharacteristics
                 // is set back to index 0 and pushed to the variable through OnValueChanged before
                 // the controls are refreshed.
-                if (jobResult.JobType == CommJob.JobTypes.UserUpload.ToString())
+                if (jobResult.JobType == CommJob.JobTypes.assistantDownload.ToString())
                 {
                     if (jobResult.Success == 1)
                     {

@@ -395,7 +395,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             if (messageData is CommServiceResult)
             {
                 CommServiceResult csr = messageData as CommServiceResult;
-                if (csr.JobType == CommJob.JobTypes.DynValReadWrite.ToString())
+                if (csr.JobType == CommJob.JobTypes.dynamicValues.ToString())
                 {
                     XmlElement res = (csr.SpecificData as CsrDynValues).GetDynValues();
                     if (res != null)
@@ -424,7 +424,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
                 // A successful echo-curve refresh is the point where navigation is released and
                 // the visibility rules are re-evaluated against fresh variables.
-                if (csr.JobType == CommJob.JobTypes.PutRequestEchoCurves.ToString()) // EchoCurvesRefresh
+                if (csr.JobType == CommJob.JobTypes.deviceCurves.ToString()) // EchoCurvesRefresh
                 {
                     if (csr.Success == 1)
                     {
@@ -441,7 +441,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
                 // After the preparation step succeeds, the distance, status and profile values are
                 // read again, so the range display reflects the new suppression.
-                if (csr.JobType == CommJob.JobTypes.FalseSignalPre.ToString()) //Falsesignal Jetzt durchführen
+                if (csr.JobType == CommJob.JobTypes.falseSignal.ToString()) //Falsesignal Jetzt durchführen
                 {
                     if (csr.Success == 1)
                     {
@@ -460,7 +460,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
                 // Only the final FalseSignal job ends the asynchronous action. Failures show the
                 // message box and leave it open.
-                if (csr.JobType == CommJob.JobTypes.FalseSignal.ToString())
+                if (csr.JobType == CommJob.JobTypes.falseSignal.ToString())
                 {
                     if (csr.Success == 1)
                     {
@@ -474,7 +474,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
                 // After a full upload, the dynamic values are read again only if the device is
                 // still reachable.
-                if (csr.JobType == CommJob.JobTypes.UploadAllPost.ToString()) // upload all 
+                if (csr.JobType == CommJob.JobTypes.uploadGuiNonSync.ToString()) // upload all 
                 {
                     if (csr.Success == 1)
                     {                        
@@ -545,7 +545,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             }
 
             //falsesignal on => show infotext           
-            if ((arg.Variables.GetVariable("ProfileStatus_Mode").ValueInt != 0) && (arg.Variables.GetVariable("ProfileStatus_Length").Status == InstanceVariables.InstanceDataStatusTypes.ok))
+            if ((arg.Variables.GetVariable("ProfileStatus_Mode").ValueInt != 0) && (arg.Variables.GetVariable("ProfileStatus_Length").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded))
             {
                 string value = DocumentationUtil.FormattedVariableValue(arg.Variables.GetVariable("ProfileStatus_Length"), arg.Context, arg.Variables, arg.ParameterList.Items.GetItemByName("ProfileStatus_Length"), arg.Dictionary, 0, "");
 

@@ -308,8 +308,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             if (messageData is CommServiceResult)
             {
                 CommServiceResult res = messageData as CommServiceResult;
-                if (res.JobType == CommJob.JobTypes.UploadNonSync.ToString()
-                    || res.JobType == CommJob.JobTypes.UploadNonSyncPropagate.ToString())
+                if (res.JobType == CommJob.JobTypes.uploadGuiNonSync.ToString()
+                    || res.JobType == CommJob.JobTypes.uploadGuiNonSync.ToString())
                 {
                     // Controls and the picture are refreshed only after a successful upload, and
                     // only then is navigation released.
@@ -329,7 +329,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
                 // A successful download finishes the asynchronous step that
                 // StartAsynchronousAction began.
-                if (res.JobType == CommJob.JobTypes.DownloadSync.ToString())
+                if (res.JobType == CommJob.JobTypes.downloadGui.ToString())
                 {
                     if (res.Success == 1)
                     {

@@ -667,7 +667,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.FdtInterface
 			uint gatewayTypeId, parentTypeId;
 			string parentInstanceId;
 
-			int result = ParentDtm.GetParentDtmDeviceTypeId(context, parentDtmSystemTag, out gatewayTypeId, out parentTypeId, out parentInstanceId);
+			bool result = ParentDtm.GetParentDtmDeviceTypeId(context, parentDtmSystemTag, out gatewayTypeId, out parentTypeId, out parentInstanceId);
 			this.parentDeviceTypeId = parentTypeId;
 		}
 		// Firmwareupdate auch für PLICSGW deaktivieren 
@@ -944,7 +944,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.FdtInterface
 		   uint gatewayTypeId, parentTypeId;
 		   string parentInstanceId;
 
-		   int result = ParentDtm.GetParentDtmDeviceTypeId(context, parentDtmSystemTag, out gatewayTypeId, out parentTypeId, out parentInstanceId);
+		   bool result = ParentDtm.GetParentDtmDeviceTypeId(context, parentDtmSystemTag, out gatewayTypeId, out parentTypeId, out parentInstanceId);
 		   this.parentDeviceTypeId = parentTypeId;
 	   }
 

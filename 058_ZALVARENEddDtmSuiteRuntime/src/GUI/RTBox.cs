@@ -27,14 +27,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Controls
 	/// <summary>
 	/// Read-only report box: text is added section by section, then shown by RefreshText.
 	/// </summary>
-	public class RTBox : RichTextBox
+	public class RTBox : UserControl
 	{
 		private readonly List<RtSection> sections = new List<RtSection>();
+		private readonly RichTextBox box = new RichTextBox { Dock = DockStyle.Fill, ReadOnly = true, BorderStyle = BorderStyle.None };
 
 		public RTBox()
 		{
-			ReadOnly = true;
+			Controls.Add(box);
 			BackColor = System.Drawing.SystemColors.Window;
+		}
+
+		protected override void OnBackColorChanged(System.EventArgs e)
+		{
+			base.OnBackColorChanged(e);
+			box.BackColor = BackColor;
 		}
 
 		/// <summary>Appends a section; its font settings may be changed until RefreshText.</summary>
@@ -46,10 +53,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Controls
 		}
 
 		/// <summary>Removes all sections and the shown text.</summary>
-		public new void Clear()
+		public void Clear()
 		{
 			sections.Clear();
-			base.Clear();
+			box.Clear();
 		}
 
 		/// <summary>Shows the sections added so far.</summary>
@@ -83,7 +90,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Controls
 				rtf.Append('}');
 			}
 			rtf.Append('}');
-			Rtf = rtf.ToString();
+			box.Rtf = rtf.ToString();
 		}
 	}
 }

@@ -5,7 +5,7 @@ using System.Xml;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 using GuiEnvironmentSpecificFunctions;
 using ZALVAREN.EddDtmSuite.sgControls;
 
@@ -261,8 +261,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
                     sgPLNumSamples.Enabled = false;
                     // The sample count is shown only when both count rates have left their default
                     // status; otherwise "---" marks it as not yet known.
-                    if (devData.GetVariable(parNameMin).Status == InstanceDataStatusTypes.Default ||
-                        devData.GetVariable(parNameMax).Status == InstanceDataStatusTypes.Default)
+                    if (devData.GetVariable(parNameMin).Status == InstanceDataStatusTypes.defaultData ||
+                        devData.GetVariable(parNameMax).Status == InstanceDataStatusTypes.defaultData)
                         sgPLNumSamples.CurrentValue = "---";
                     else
                         sgPLNumSamples.CurrentValue = devData.GetVariable("PointLevelNumSamples").ValueStr;
@@ -502,27 +502,27 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
             status = devData.GetVariable(parNameMin).Status;
             // Changed values, offline or online, show as Normal and default values as Edited. Any
             // other status leaves the control's state as it was.
-            if (status == InstanceDataStatusTypes.OfflineValueChanged || status == InstanceDataStatusTypes.OnlineValueChanged)
+            if (status == InstanceDataStatusTypes.validModified || status == InstanceDataStatusTypes.validModified)
                 sgCountsMin.State = sgControls.State.Normal;
-            else if (status == InstanceDataStatusTypes.Invalid)
+            else if (status == InstanceDataStatusTypes.invalidModified)
                 sgCountsMin.State = sgControls.State.Invalid;
-            else if (status == InstanceDataStatusTypes.Default)
+            else if (status == InstanceDataStatusTypes.defaultData)
                 sgCountsMin.State = sgControls.State.Edited;
 
             status = devData.GetVariable(parNameMax).Status;
-            if (status == InstanceDataStatusTypes.OfflineValueChanged || status == InstanceDataStatusTypes.OnlineValueChanged)
+            if (status == InstanceDataStatusTypes.validModified || status == InstanceDataStatusTypes.validModified)
                 sgCountsMax.State = sgControls.State.Normal;
-            else if (status == InstanceDataStatusTypes.Invalid)
+            else if (status == InstanceDataStatusTypes.invalidModified)
                 sgCountsMax.State = sgControls.State.Invalid;
-            else if (status == InstanceDataStatusTypes.Default)
+            else if (status == InstanceDataStatusTypes.defaultData)
                 sgCountsMax.State = sgControls.State.Edited;
 
             status = devData.GetVariable("PointLevelPercentDeltai").Status;
-            if (status == InstanceDataStatusTypes.OfflineValueChanged || status == InstanceDataStatusTypes.OnlineValueChanged)
+            if (status == InstanceDataStatusTypes.validModified || status == InstanceDataStatusTypes.validModified)
                 sgPLDeltaI.State = sgControls.State.Normal;
-            else if (status == InstanceDataStatusTypes.Invalid)
+            else if (status == InstanceDataStatusTypes.invalidModified)
                 sgPLDeltaI.State = sgControls.State.Invalid;
-            else if (status == InstanceDataStatusTypes.Default)
+            else if (status == InstanceDataStatusTypes.defaultData)
                 sgPLDeltaI.State = sgControls.State.Edited;
 
             // Outside types 3 and 8 parname stays empty, and the status lookup below runs with an
@@ -536,18 +536,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
                     break;
             }
             status = devData.GetVariable(parname).Status;
-            if (status == InstanceDataStatusTypes.OfflineValueChanged || status == InstanceDataStatusTypes.OnlineValueChanged)
+            if (status == InstanceDataStatusTypes.validModified || status == InstanceDataStatusTypes.validModified)
                 sgTypeList.State = sgControls.State.Normal;
-            else if (status == InstanceDataStatusTypes.Invalid)
+            else if (status == InstanceDataStatusTypes.invalidModified)
                 sgTypeList.State = sgControls.State.Invalid;
-            else if (status == InstanceDataStatusTypes.Default)
+            else if (status == InstanceDataStatusTypes.defaultData)
                 sgTypeList.State = sgControls.State.Edited;
         }
 
         public override string ServiceCallback(string messageType, CommServiceResult messageData)
         {
             // Every path returns "1", whether the message is handled or not.
-            if (messageData.JobType != CommJob.JobTypes.CountRateAcquisition.ToString()) return "1";
+            if (messageData.JobType != CommJob.JobTypes.dataCollect.ToString()) return "1";
 
             CommServiceResult o = messageData;
             if (o == null) return "1";

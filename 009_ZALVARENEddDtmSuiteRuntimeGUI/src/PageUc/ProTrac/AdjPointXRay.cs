@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.CommFunctionLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 {
@@ -514,43 +514,43 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
     private void updateStatus()
     {
       InstanceDataStatusTypes p = devData.GetVariable("XRayAdjustCountRateMin").Status;
-      if (p == InstanceDataStatusTypes.Initial || p == InstanceDataStatusTypes.Normal)
+      if (p == InstanceDataStatusTypes.defaultData || p == InstanceDataStatusTypes.allDataLoaded)
         sgBackgroundCountsMin.State = sgControls.State.Normal;
-      else if (p == InstanceDataStatusTypes.Error)
+      else if (p == InstanceDataStatusTypes.invalidModified)
         sgBackgroundCountsMin.State = sgControls.State.Error;
-      else if (p == InstanceDataStatusTypes.Changed)
+      else if (p == InstanceDataStatusTypes.validModified)
         sgBackgroundCountsMin.State = sgControls.State.Change;
 
       p = devData.GetVariable("XRayAdjustCountRateMax").Status;
-      if (p == InstanceDataStatusTypes.Initial || p == InstanceDataStatusTypes.Normal)
+      if (p == InstanceDataStatusTypes.defaultData || p == InstanceDataStatusTypes.allDataLoaded)
         sgCountsMax.State = sgControls.State.Normal;
-      else if (p == InstanceDataStatusTypes.Error)
+      else if (p == InstanceDataStatusTypes.invalidModified)
         sgCountsMax.State = sgControls.State.Error;
-      else if (p == InstanceDataStatusTypes.Changed)
+      else if (p == InstanceDataStatusTypes.validModified)
         sgCountsMax.State = sgControls.State.Change;
 
       p = devData.GetVariable("XRaySigmaCoeffMax").Status;
-      if (p == InstanceDataStatusTypes.Initial || p == InstanceDataStatusTypes.Normal)
+      if (p == InstanceDataStatusTypes.defaultData || p == InstanceDataStatusTypes.allDataLoaded)
         sgXRayCoeffMax.State = sgControls.State.Normal;
-      else if (p == InstanceDataStatusTypes.Error)
+      else if (p == InstanceDataStatusTypes.invalidModified)
         sgXRayCoeffMax.State = sgControls.State.Error;
-      else if (p == InstanceDataStatusTypes.Changed)
+      else if (p == InstanceDataStatusTypes.validModified)
         sgXRayCoeffMax.State = sgControls.State.Change;
 
       p = devData.GetVariable("XRaySigmaCoeffMin").Status;
-      if (p == InstanceDataStatusTypes.Initial || p == InstanceDataStatusTypes.Normal)
+      if (p == InstanceDataStatusTypes.defaultData || p == InstanceDataStatusTypes.allDataLoaded)
         sgXRayCoeffMin.State = sgControls.State.Normal;
-      else if (p == InstanceDataStatusTypes.Error)
+      else if (p == InstanceDataStatusTypes.invalidModified)
         sgXRayCoeffMin.State = sgControls.State.Error;
-      else if (p == InstanceDataStatusTypes.Changed)
+      else if (p == InstanceDataStatusTypes.validModified)
         sgXRayCoeffMin.State = sgControls.State.Change;
 
       p = devData.GetVariable("XRayAdjustMode").Status;
-      if (p == InstanceDataStatusTypes.Initial || p == InstanceDataStatusTypes.Normal)
+      if (p == InstanceDataStatusTypes.defaultData || p == InstanceDataStatusTypes.allDataLoaded)
         sgTypeList.State = sgControls.State.Normal;
-      else if (p == InstanceDataStatusTypes.Error)
+      else if (p == InstanceDataStatusTypes.invalidModified)
         sgTypeList.State = sgControls.State.Error;
-      else if (p == InstanceDataStatusTypes.Changed)
+      else if (p == InstanceDataStatusTypes.validModified)
         sgTypeList.State = sgControls.State.Change;
     }
     #endregion
@@ -563,7 +563,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
     public override string ServiceCallback(string messageType, CommServiceResult messageData)
     {
       // Die Result wird in der CommAccessGUI abgehandelt es kommen nur noch die Messwerte an.
-      if (messageData.JobType != CommJob.JobTypes.VariableAccess.ToString())
+      if (messageData.JobType != CommJob.JobTypes.dataCollect.ToString())
         return "1";
 
       if (messageData is CommServiceResult)

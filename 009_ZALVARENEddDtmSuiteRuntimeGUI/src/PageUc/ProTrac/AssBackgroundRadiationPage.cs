@@ -227,7 +227,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 			if (messageData is CommServiceResult)
 			{
 				CommServiceResult callbackData = messageData as CommServiceResult;
-				if (callbackData.JobType == CommJob.JobTypes.DownloadParameter.ToString())
+				if (callbackData.JobType == CommJob.JobTypes.downloadGui.ToString())
 				{
 					if (callbackData.Success == 1)
 					{
@@ -245,7 +245,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 				}
                 // Result of the GetCounts request started by sgButtonModify_Click; the page name
                 // filters out collections of other pages.
-                if (callbackData.JobType == CommJob.JobTypes.DownloadBuffer.ToString())
+                if (callbackData.JobType == CommJob.JobTypes.dataCollect.ToString())
                 {
                     XmlDocument dataCollectRes = new XmlDocument();
                     dataCollectRes.LoadXml(callbackData.SpecificData as string);

@@ -6,7 +6,7 @@ using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 {
@@ -301,9 +301,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 						}
 						else
 						{
-							arg.Variables.GetVariable("InpAutostandardizeDig").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.osValid;
+							arg.Variables.GetVariable("InpAutostandardizeDig").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 							arg.Variables.GetVariable("InpAutostandardizeDig").ResetModified();
-							arg.Variables.GetVariable("OptAutostandardize").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.osValid;
+							arg.Variables.GetVariable("OptAutostandardize").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 							arg.Variables.GetVariable("OptAutostandardize").ResetModified();
 						}
 						break;

@@ -168,7 +168,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 				CommServiceResult commResult = messageData as CommServiceResult;
 				// Only the address-write result ends the action; other job results are ignored
 				// here.
-				if (commResult.JobType == CommJob.JobTypes.DevWriteDevAddress.ToString())
+				if (commResult.JobType == CommJob.JobTypes.changeDeviceAddress.ToString())
 				{
 					if(commResult.Success == 1)
 					{	

@@ -331,7 +331,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
             bool dynFlag = false;
             // This check must come before the early return below, because StartupDone is not a
             // cyclic job and would otherwise never reach it.
-            if (messageData.JobType == CommJob.JobTypes.StartupDone.ToString())
+            if (messageData.JobType == CommJob.JobTypes.downloadGui.ToString())
             {
                 // Default Parameter Download hat abgeschlossen, für Aenderung in der Reiter HIDE/SHOW wieder die Anzeige zu anzunehmen;
                 // ansonsten wird die Anzeige angehalten.
@@ -339,7 +339,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
             }
 
             // Only cyclic dynamic data updates the page; every other job type just returns "1".
-            if (messageData.JobType != CommJob.JobTypes.CyclicDynamicData.ToString())
+            if (messageData.JobType != CommJob.JobTypes.dynamicValues.ToString())
                 return ("1");
 
             XmlElement dynValues = (messageData.SpecificData as CsrDynValues).GetDynValues();

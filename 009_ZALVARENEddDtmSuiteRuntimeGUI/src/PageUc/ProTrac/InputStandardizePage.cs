@@ -358,12 +358,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
         private void updateStatus()
         {
             Runtime.Variables.InstanceVariables.InstanceDataStatusTypes status = devData.GetVariable("InpAutostandardizeDig").Status;
-            if (status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Edited
-                || status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.NotDownloadable)
+            if (status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.defaultData
+                || status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                 this.sgInputSel.State = State.Nothing;
-            else if (status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Fix)
+            else if (status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified)
                 this.sgInputSel.State = State.Fixed;
-            else if (status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Changed)
+            else if (status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified)
                 this.sgInputSel.State = State.Modified;
 
             // A selection other than 0 means the digital input, which has one scalar correction
@@ -373,12 +373,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
                 this.sgStdValue.CurrentValue = devData.GetVariable("InpAutostandardizeDigVal").ValueStr;
 
                 status = devData.GetVariable("InpAutostandardizeDigVal").Status;
-                if (status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Edited
-                    || status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.NotDownloadable)
+                if (status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.defaultData
+                    || status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                     this.sgStdValue.State = State.Nothing;
-                else if (status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Fix)
+                else if (status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified)
                     this.sgStdValue.State = State.Fixed;
-                else if (status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Changed)
+                else if (status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified)
                     this.sgStdValue.State = State.Modified;
             }
             else
@@ -389,12 +389,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
                 this.sgStdValue.CurrentValue = astdVal.Variables.GetItemByID(func.GetInpAutostandardizeValName(this.devData) + this.inputNo.ToString()).ValueStr;
 
                 status = astdVal.Variables.GetItemByID(func.GetInpAutostandardizeValName(this.devData) + this.inputNo.ToString()).Status;
-                if (status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Edited
-                    || status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.NotDownloadable)
+                if (status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.defaultData
+                    || status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                     this.sgStdValue.State = State.Nothing;
-                else if (status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Fix)
+                else if (status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified)
                     this.sgStdValue.State = State.Fixed;
-                else if (status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Changed)
+                else if (status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified)
                     this.sgStdValue.State = State.Modified;
             }
             // This must use the same version and input test as AddInitialisation and
@@ -406,23 +406,23 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
                     && this.devData.GetVariable("InpAutostandardizeDig").ValueInt == 0)
                 {
                     status = devData.GetVariable("InpAutostandardizeTrigger", "", 0, this.blockNo).Status;
-                    if (status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Edited
-                        || status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.NotDownloadable)
+                    if (status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.defaultData
+                        || status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                         this.sgTriggerSel.State = State.Nothing;
-                    else if (status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Fix)
+                    else if (status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified)
                         this.sgTriggerSel.State = State.Fixed;
-                    else if (status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Changed)
+                    else if (status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified)
                         this.sgTriggerSel.State = State.Modified;
                 }
                 else
                 {
                     status = devData.GetVariable("StandardizationTrigger").Status;
-                    if (status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Edited
-                        || status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.NotDownloadable)
+                    if (status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.defaultData
+                        || status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                         this.sgTriggerSel.State = State.Nothing;
-                    else if (status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Fix)
+                    else if (status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified)
                         this.sgTriggerSel.State = State.Fixed;
-                    else if (status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Changed)
+                    else if (status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified)
                         this.sgTriggerSel.State = State.Modified;
                 }
             }

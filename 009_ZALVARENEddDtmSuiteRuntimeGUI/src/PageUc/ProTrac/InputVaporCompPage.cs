@@ -178,7 +178,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 		/// </summary>
 		public override string ServiceCallback(string messageType, CommServiceResult messageData)
 		{
-			if (messageData.JobType != CommJob.JobTypes.ReadEniData.ToString())
+			if (messageData.JobType != CommJob.JobTypes.dataCollect.ToString())
 				return "1";
 
             CommServiceResult service = messageData;

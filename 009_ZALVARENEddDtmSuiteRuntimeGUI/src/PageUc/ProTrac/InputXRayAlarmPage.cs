@@ -180,12 +180,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 			sgInputSel.CurrentValueId = otherInput;
 			InstanceVariables.InstanceDataStatusTypes statusText = devData.GetVariable("InpXRayDig").Status;
 			// Status values other than these four leave the designer's state unchanged.
-			if (statusText == InstanceVariables.InstanceDataStatusTypes.OfflineChanged
-				||statusText == InstanceVariables.InstanceDataStatusTypes.OfflineCheckAgain)
+			if (statusText == InstanceVariables.InstanceDataStatusTypes.defaultData
+				||statusText == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
 				sgInputSel.State = sgControls.State.NORMAL;
-			else if (statusText ==  InstanceVariables.InstanceDataStatusTypes.Validating)
+			else if (statusText ==  InstanceVariables.InstanceDataStatusTypes.validModified)
                 sgInputSel.State = sgControls.State.WAITING;	
-			else if (statusText ==  InstanceVariables.InstanceDataStatusTypes.Invalid)
+			else if (statusText ==  InstanceVariables.InstanceDataStatusTypes.invalidModified)
 				sgInputSel.State = sgControls.State.ERROR;
 
 			// When the digital input is chosen, the normal-input details and the assistant button

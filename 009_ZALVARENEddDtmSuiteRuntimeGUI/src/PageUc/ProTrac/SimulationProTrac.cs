@@ -5,7 +5,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Xml;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.CommJob;
+using static ZALVAREN.EddDtmSuite.Runtime.CommJob;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
@@ -566,7 +566,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 		{
 			// Only poll results update the page. Other job types are acknowledged with "1" and
 			// ignored.
-			if(messageData.JobType != CommJob.JobTypes.Poll.ToString())
+			if(messageData.JobType != CommJob.JobTypes.dynamicValues.ToString())
 				return "1";
 
 			dynInfo = (messageData.SpecificData as CsrDynValues).GetDynValues();

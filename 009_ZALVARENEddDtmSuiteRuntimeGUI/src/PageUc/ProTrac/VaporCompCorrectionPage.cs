@@ -8,7 +8,7 @@ using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.CsrDevices;
 using ZALVAREN.EddDtmSuite.Runtime.DesignCapabilities;
 using ZALVAREN.EddDtmSuite.Runtime.Variables.DeviceVariables;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 {
@@ -307,7 +307,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 
     public override string ServiceCallback(string messageType, CommServiceResult messageData)
     {
-      if (messageData.JobType == CommJob.JobTypes.DeviceSpecificMethod.ToString())
+      if (messageData.JobType == CommJob.JobTypes.vaporCalculate.ToString())
       {
         CommServiceResult result = messageData as CommServiceResult;
 
@@ -329,7 +329,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
             devData.GetVariable("VaporCorrectionFactor").ValueDbl = DtmMethodsBase.DoubleParse(sgTextBoxCalcFactor.CurrentValue);
             // The reference count is marked offline and unmodified once the device has returned a
             // factor, so it is not reported as a pending change.
-            devData.GetVariable("InpVaporRefCounts").Status = InstanceDataStatusTypes.Offline;
+            devData.GetVariable("InpVaporRefCounts").Status = InstanceDataStatusTypes.defaultData;
             devData.GetVariable("InpVaporRefCounts").ResetModified();
 
             OnParameterChanged(false);
@@ -340,7 +340,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
           }
         }
       }
-      else if (messageData.JobType == CommJob.JobTypes.GetDynamicValues.ToString())
+      else if (messageData.JobType == CommJob.JobTypes.dynamicValues.ToString())
       {
         // Only the ProcessValue entry is used; if it is absent the display shows "---" with an
         // empty unit.

@@ -1,5 +1,5 @@
 using System;
-using ZALVAREN.EddDtmSuite.Runtime.CommJob;
+using static ZALVAREN.EddDtmSuite.Runtime.CommJob;
 using ZALVAREN.EddDtmSuite.Runtime.PageBase;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.EddLanguage;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.EddLanguage.Implementation;
@@ -383,8 +383,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
             Variables.InstanceVariables.InstanceDataStatusTypes status = devData.GetVariable("InpVaporRefCounts").Status;
             // The reference counts show the normal state only when the device data is cached or
             // available.
-            if (status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.ValidCachedData ||
-                status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Available)
+            if (status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded ||
+                status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                 sgRefCounts.State = State.Normal;
 
             sgDynProcessValue.State = State.Normal;
@@ -402,7 +402,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
         /// </summary>
         public override string ServiceCallback(string messageType, ZALVAREN.EddDtmSuite.Runtime.CommServiceResult messageData)
         {
-            if (messageData.JobType == CommJob.JobTypes.CollectVaporCounts.ToString())
+            if (messageData.JobType == CommJob.JobTypes.dataCollect.ToString())
             {
                 CommServiceResult referenceResult = messageData as CommServiceResult;
 
@@ -447,7 +447,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
                     sgButtonGetCounts.Enabled = true;
                 }
             }
-            else if (messageData.JobType == CommJob.JobTypes.VaporCompCalculate.ToString())
+            else if (messageData.JobType == CommJob.JobTypes.vaporCalculate.ToString())
             {
                 CommServiceResult referenceResult = messageData as CommServiceResult;
 
@@ -469,7 +469,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
                         // as valid cached data and not modified, so they no longer show as pending
                         // offline changes.
                         sgRefCounts.State = State.Normal;
-                        devData.GetVariable("InpVaporRefCounts").Status = Variables.InstanceVariables.InstanceDataStatusTypes.ValidCachedData;
+                        devData.GetVariable("InpVaporRefCounts").Status = Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                         devData.GetVariable("InpVaporRefCounts").ResetModified();
                         this.OnParameterChanged(false);
                     }
@@ -479,7 +479,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
                     }
                 }
             }
-            else if (messageData.JobType == CommJob.JobTypes.ReadDynValues.ToString())
+            else if (messageData.JobType == CommJob.JobTypes.dynamicValues.ToString())
             {
                 // If the live values hold no ProcessValue entry, the field shows "---" with an
                 // empty unit.

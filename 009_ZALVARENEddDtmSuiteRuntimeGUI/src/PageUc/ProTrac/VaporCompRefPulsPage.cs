@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-using ZALVAREN.EddDtmSuite.Runtime.CommJob;
+using static ZALVAREN.EddDtmSuite.Runtime.CommJob;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
@@ -84,8 +84,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
          InstanceVariables.InstanceDataStatusTypes state = devData.GetVariable("InpVaporRefCounts").Status;
          // Local or DD-preset values are shown as Normal; any other status keeps the state set in
          // the designer.
-         if ((state == InstanceVariables.InstanceDataStatusTypes.Local) ||
-             (state == InstanceVariables.InstanceDataStatusTypes.FromDdPreset))
+         if ((state == InstanceVariables.InstanceDataStatusTypes.validModified) ||
+             (state == InstanceVariables.InstanceDataStatusTypes.defaultData))
             sgRefCounts.State = State.Normal;
 
 
@@ -99,7 +99,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
       /// </summary>
       public override string ServiceCallback(string messageType, CommServiceResult messageData)
       {
-         if (messageData.JobType == CommJob.JobTypes.UserAction.ToString())
+         if (messageData.JobType == CommJob.JobTypes.dataCollect.ToString())
          {
             switch (messageData as CommServiceResult)
             {

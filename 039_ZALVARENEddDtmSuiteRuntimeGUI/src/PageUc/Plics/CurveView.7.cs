@@ -155,5 +155,40 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             }
             panelBitmapPaint();
         }
+
+        /// <summary>
+        /// + and - zoom like the buttons, Home shows the whole picture; the arrow keys are taken
+        /// by PreFilterMessage.
+        /// </summary>
+        private void controlsPanelBitmap_KeyDown(object sender, KeyEventArgs e)
+        {
+            switch (e.KeyCode)
+            {
+                case Keys.Add:
+                case Keys.Oemplus:
+                    btZoomIn_Click(this, EventArgs.Empty);
+                    break;
+                case Keys.Subtract:
+                case Keys.OemMinus:
+                    btZoomOut_Click(this, EventArgs.Empty);
+                    break;
+                case Keys.Home:
+                    bt100Percent_Click(this, EventArgs.Empty);
+                    break;
+                default:
+                    return;
+            }
+            e.Handled = true;
+        }
+
+        /// <summary>
+        /// The keyboard focus goes back to the hidden key button, where PreFilterMessage reads the
+        /// arrow keys.
+        /// </summary>
+        private void controlsPanelBitmap_KeyUp(object sender, KeyEventArgs e)
+        {
+            if (sender != buttonKeyControls)
+                buttonKeyControls.Focus();
+        }
     }
 }

@@ -173,5 +173,105 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             replaceImage(ref img, ecv.GetBitmap(size, ref epi, 2 + curveCodierung, 1.0, 1.0));
             panelBitmapPaint();
         }
+
+        /// <summary>
+        /// One handler for every curve and option check box: its Tag names what it switches. The
+        /// owner is told of the change and the picture is drawn again.
+        /// </summary>
+        private void checkBoxCurveSel1_Click(object sender, EventArgs e)
+        {
+            CheckBox cb = (CheckBox)sender;
+            bool on = cb.Checked;
+            switch ((string)cb.Tag)
+            {
+                case "bEchoCurveActive":
+                    bEchoCurveActive = on;
+                    if (EchoCurveSelected != null) EchoCurveSelected(on);
+                    break;
+                case "bDetectionCurveActive":
+                    bDetectionCurveActive = on;
+                    if (DetectionCurveSelected != null) DetectionCurveSelected(on);
+                    break;
+                case "bErrorCurveActive":
+                    bErrorCurveActive = on;
+                    if (ErrorCurveSelected != null) ErrorCurveSelected(on);
+                    break;
+                case "bRawCurveActive":
+                    bRawCurveActive = on;
+                    if (RawCurveSelected != null) RawCurveSelected(on);
+                    break;
+                case "bOverfillActive":
+                    bOverfillActive = on;
+                    if (OverfillSelected != null) OverfillSelected(on);
+                    break;
+                case "bSilFunctionTestWithMediumActive":
+                    bSilFunctionTestWithMediumActive = on;
+                    if (SilFunctionTestCurveSelected != null) SilFunctionTestCurveSelected(on);
+                    break;
+                case "bSilFunctionTestWithoutMediumActive":
+                    bSilFunctionTestWithoutMediumActive = on;
+                    if (SilFunctionTestCurveSelected != null) SilFunctionTestCurveSelected(on);
+                    break;
+                case "bEchoCurveComparisonActive":
+                    bEchoCurveComparisonActive = on;
+                    if (EchoCurveComparisonSelected != null) EchoCurveComparisonSelected(on);
+                    break;
+                case "bFocusAreaActive":
+                    bFocusAreaActive = on;
+                    break;
+                case "bOptionsHighres":
+                    bOptionsHighresActive = on;
+                    if (ResolutionChanged != null) ResolutionChanged(on ? 1 : 0);
+                    break;
+                case "bOptionsExtended":
+                    bOptionsExtendedActive = on;
+                    if (ExtendedRangeActive != null) ExtendedRangeActive(on);
+                    break;
+                case "bOptionsLegende":
+                    bOptionsLegendeActive = on;
+                    break;
+                case "EchoDataTable":
+                    bEchoDataTableVisible = on;
+                    if (ShowEchoTable != null) ShowEchoTable(on);
+                    break;
+            }
+            calcBitmapSize();
+            getBitmap();
+        }
+
+        /// <summary>
+        /// + and - zoom like the buttons, Home shows the whole picture; the arrow keys are taken
+        /// by PreFilterMessage.
+        /// </summary>
+        private void controlsPanelBitmap_KeyDown(object sender, KeyEventArgs e)
+        {
+            switch (e.KeyCode)
+            {
+                case Keys.Add:
+                case Keys.Oemplus:
+                    btZoomIn_Click(this, EventArgs.Empty);
+                    break;
+                case Keys.Subtract:
+                case Keys.OemMinus:
+                    btZoomOut_Click(this, EventArgs.Empty);
+                    break;
+                case Keys.Home:
+                    bt100Percent_Click(this, EventArgs.Empty);
+                    break;
+                default:
+                    return;
+            }
+            e.Handled = true;
+        }
+
+        /// <summary>
+        /// The keyboard focus goes back to the hidden key button, where PreFilterMessage reads the
+        /// arrow keys.
+        /// </summary>
+        private void controlsPanelBitmap_KeyUp(object sender, KeyEventArgs e)
+        {
+            if (sender != buttonKeyControls)
+                buttonKeyControls.Focus();
+        }
     }
 }

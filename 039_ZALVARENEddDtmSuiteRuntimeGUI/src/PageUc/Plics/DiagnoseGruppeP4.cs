@@ -76,7 +76,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 			this.lblHeader = new System.Windows.Forms.Label();
             this.exList1 = new ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.ExList();
             this.lblHdInfo = new System.Windows.Forms.Label();
-            this.dynValuesStatusInfo1 = new ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.UserContols.DynValuesStatusInfo();
+            this.dynValuesStatusInfo1 = new global::UserContols.DynValuesStatusInfo();
             this.SuspendLayout();
             // 
             // lblHeader

@@ -50,7 +50,7 @@ namespace ZALVAREN.DtmLib
 
 			try
 			{
-                TextProvider.LanguageID eLang = TextProvider.LanguageID.English;
+                TextProvider.LanguageID eLang = TextProvider.LanguageID.EN;
 				eLang = (TextProvider.LanguageID)iLanId;
                 dictionary = new TextProvider(Path + "\\" + "language");
 				dictionary.ChangeLanguage((int)eLang);

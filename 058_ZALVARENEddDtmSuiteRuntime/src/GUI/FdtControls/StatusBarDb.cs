@@ -361,7 +361,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 default:
                     break;
             }
-            if (context.DtmUser != FdtTypes.DtmUsers.DtmOperator)
+            if (context.DtmUser != DtmContext.DtmUsers.Kunde)
             {
                 txt = dictionary.Text("txt_sId_10");//"Expert User";
             }

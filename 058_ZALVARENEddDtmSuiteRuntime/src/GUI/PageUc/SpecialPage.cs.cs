@@ -192,7 +192,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
             // Without HelpLink the topic is derived from the page name, e.g. page "Display" gives
             // "Display.html".
             helpLink = Pg.Name + ".html";
-            if (Pg.OnlineHelpMode == EddDtmSuite.Runtime.DeviceDescription.Page.HelpMode.NotForeseen )
+            if (Pg.OnlineHelpMode == EddDtmSuite.Runtime.DeviceDescription.Page.HelpMode.NoHelp )
             {
                // Pages whose help is not foreseen get an empty keyword, so no topic is linked.
                helpLink = "";

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.IO;
-using Device = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmDevice;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {

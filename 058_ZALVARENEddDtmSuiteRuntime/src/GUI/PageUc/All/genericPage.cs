@@ -374,7 +374,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
 
                 switch (editField.Type)
                 {
-                    case PageElement.InputFieldType.DropDown:
+                    case PageElement.InputFieldType.ListBox:
                     case PageElement.InputFieldType.RadioButton:
                         {
                             // In assistant mode, ChangeVariable uses the assistant formula instead
@@ -423,21 +423,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                         resolveFunction(editField.PropertyList.GetItemByName("PostEditAction"), blockNo, devData, true);
                         break;
                     }
-                    case PageElement.InputFieldType.MultilineTextBox: // 
+                    case PageElement.InputFieldType.TextBoxMultiline: // 
                         {
                             bool valid = ((sgMultilineTextBox)edfSender).ValidateInputFormat(); // already called from control
                             functionsize.ChangeVariable(editField.ID, blockType.ToString(), localBlockNo, ((sgMultilineTextBox)edfSender).CurrentValue, arg, paramList, valid);
                             resolveFunction(editField.PropertyList.GetItemByName("PostEditAction"), blockNo, devData, true);
                             break;
                         }
-                    case PageElement.InputFieldType.WeekDays:
+                    case PageElement.InputFieldType.Wochentage:
                         {
                             functionsize.ChangeVariable(editField.ID, blockType.ToString(), localBlockNo, ((sgWeekDays)edfSender).CurrentValue.ToString(), arg, paramList);
                             resolveFunction(editField.PropertyList.GetItemByName("PostEditAction"), localBlockNo, devData, true);
                             break;
                         }
-                    case PageElement.InputFieldType.DateTime: // 14
-                    case PageElement.InputFieldType.Date: // 15
+                    case PageElement.InputFieldType.DatePicker: // 14
+                    case PageElement.InputFieldType.TimePicker: // 15
                         {
                             // Dates are stored as Unix time, the same form that updateFields reads
                             // back through CurrentValueUnixTime.
@@ -758,7 +758,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
 
                     switch (editField.Type)
                     {
-                        case PageElement.InputFieldType.DropDown: // DropDown (1)
+                        case PageElement.InputFieldType.ListBox: // DropDown (1)
                             // A dropdown, radio button or checkbox is created only when a
                             // parameter exists. Without one, the element gets no control.
                             if (param != null)
@@ -790,7 +790,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                             }
                             break;
                         case PageElement.InputFieldType.TextBox: // TextBox (0) and Destination UnitCode Dropdown (8)
-                        case PageElement.InputFieldType.UnitCodeSelect:
+                        case PageElement.InputFieldType.Messwertanzeige:
                             if (param != null)
                             {
                                 sgTextBox newItem = new sgTextBox();
@@ -839,7 +839,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                             today.BlockNo = myBlockNo;
                             break;
 
-                        case PageElement.InputFieldType.MultilineTextBox: //13
+                        case PageElement.InputFieldType.TextBoxMultiline: //13
                             sgMultilineTextBox mul = new sgMultilineTextBox();
                             mul.UseAutoLabelHeight = true;
                             mul.ValueChanged += new EventHandler(this.editFields_OnChanged);
@@ -855,7 +855,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
 
                             break;
 
-                        case PageElement.InputFieldType.ExpanderTextBox: //16
+                        case PageElement.InputFieldType.DetailExpanderText: //16
                             {
                                 sgExpanderTextBox expandTxtbox = new sgExpanderTextBox();
                                 expandTxtbox.UseAutoLabelHeight = true;
@@ -942,7 +942,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                                 }
                                 break;
                             }
-                        case PageElement.InputFieldType.Picture: // 12
+                        case PageElement.InputFieldType.PictureBox: // 12
                             {
                                 // create dynamic sgPictureBox element
                                 sgPictureBox mySgPictureBox = new sgPictureBox() { UseAutoLabelHeight = true }; ;
@@ -984,7 +984,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                                 break;
                             }
 
-                        case PageElement.InputFieldType.WeekDays: // // 9
+                        case PageElement.InputFieldType.Wochentage: // // 9
                             {
                                 sgWeekDays wd = new sgWeekDays();
                                 field = wd;
@@ -1004,7 +1004,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                                 rowCount = 3;
                                 break;
                             }
-                        case PageElement.InputFieldType.DateTime: // 14
+                        case PageElement.InputFieldType.DatePicker: // 14
                             {
                                 sgDateTimePicker datetime = new sgDateTimePicker();
                                 field = datetime;
@@ -1020,7 +1020,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
 
                                 break;
                             }
-                        case PageElement.InputFieldType.Date: // 15
+                        case PageElement.InputFieldType.TimePicker: // 15
                             {
                                 sgDateTimePicker date = new sgDateTimePicker();
                                 field = date;
@@ -1114,7 +1114,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                         if (width > SpecialPage.FieldsMaxWidth)
                             width = SpecialPage.FieldsMaxWidth;
 
-                        if (editField.Type == PageElement.InputFieldType.WeekDays)
+                        if (editField.Type == PageElement.InputFieldType.Wochentage)
                             field.Size = new Size(width - marginLeft - marginRight, SpecialPage.FieldsHeight * 2);
                         else
                             field.Size = new Size(width - marginLeft - marginRight, SpecialPage.FieldsHeight);
@@ -1142,7 +1142,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                         hp.SetHelpNavigator(field, HelpNavigator.Topic);
                         // Without online help the keyword is cleared. The field still shows help
                         // only when private dialogs are enabled.
-                        if (pg.OnlineHelpMode == Page.HelpMode.None)
+                        if (pg.OnlineHelpMode == Page.HelpMode.NoHelp)
                         {
                             hp.SetHelpKeyword(field, "");
                             hp.SetShowHelp(field, context.PrivateDialogEnabled);
@@ -1210,10 +1210,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                     Ret = context.VvoFdtMessageBox(text, VvoMessageBox.VvoMessageBoxButtons.YesNo, VvoMessageBox.VvoMessageBoxIcon.Question, VvoMessageBox.VvoMessageBoxDefaultButton.Button1);
                     break;
                 case "okCancel":
-                    Ret = context.VvoFdtMessageBox(text, VvoMessageBox.VvoMessageBoxButtons.OkCancel, VvoMessageBox.VvoMessageBoxIcon.Question, VvoMessageBox.VvoMessageBoxDefaultButton.Button1);
+                    Ret = context.VvoFdtMessageBox(text, VvoMessageBox.VvoMessageBoxButtons.OKCancel, VvoMessageBox.VvoMessageBoxIcon.Question, VvoMessageBox.VvoMessageBoxDefaultButton.Button1);
                     break;
                 case "ok":
-                    Ret = context.VvoFdtMessageBox(text, VvoMessageBox.VvoMessageBoxButtons.Ok, VvoMessageBox.VvoMessageBoxIcon.Asterisk, VvoMessageBox.VvoMessageBoxDefaultButton.Button1);
+                    Ret = context.VvoFdtMessageBox(text, VvoMessageBox.VvoMessageBoxButtons.OK, VvoMessageBox.VvoMessageBoxIcon.Information, VvoMessageBox.VvoMessageBoxDefaultButton.Button1);
                     break;
             }
 
@@ -1353,7 +1353,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
 
                 InstanceVariable variable; // used for variables below
                 // Description Label
-                if (editField.Type == PageElement.InputFieldType.Label || editField.Type == PageElement.InputFieldType.Picture) // 4 || 12
+                if (editField.Type == PageElement.InputFieldType.Label || editField.Type == PageElement.InputFieldType.PictureBox) // 4 || 12
                 {
                     // get Element: EditFields can be
                     // 1. Method Function 
@@ -1514,7 +1514,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
 
                 switch (editField.Type)
                 {
-                    case PageElement.InputFieldType.DropDown:
+                    case PageElement.InputFieldType.ListBox:
                     case PageElement.InputFieldType.RadioButton:
                         if (edfVisible)
                         {
@@ -1550,7 +1550,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                         break;
 
                     case PageElement.InputFieldType.TextBox: // 0
-                    case PageElement.InputFieldType.UnitCodeSelect: // 8
+                    case PageElement.InputFieldType.Messwertanzeige: // 8
                         if (edfVisible)
                         {
 
@@ -1677,7 +1677,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                             }
 
                             if (locked || pageDisabled) enabled = false;
-                            if (editField.Type == PageElement.InputFieldType.UnitCodeSelect)
+                            if (editField.Type == PageElement.InputFieldType.Messwertanzeige)
                             {
                                 // Unit selectors cannot be typed into. They stay enabled so their
                                 // value remains readable.
@@ -1749,7 +1749,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                         }
                         break;
 
-                    case PageElement.InputFieldType.MultilineTextBox: // MultilineTextBox (13)
+                    case PageElement.InputFieldType.TextBoxMultiline: // MultilineTextBox (13)
                         if (edfVisible)
                         {
 
@@ -1788,7 +1788,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                         break;
 
 
-                    case PageElement.InputFieldType.ExpanderTextBox: // MultilineReadonlyTextBox (16)
+                    case PageElement.InputFieldType.DetailExpanderText: // MultilineReadonlyTextBox (16)
                         if (edfVisible)
                         {
                             // Sets new value to control
@@ -1888,7 +1888,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                         editFields[i].Enabled = editField.Editable & enabled;
                         break;
 
-                    case PageElement.InputFieldType.WeekDays: // WeekdayBox (9)
+                    case PageElement.InputFieldType.Wochentage: // WeekdayBox (9)
                         sgWeekDays dow = (sgWeekDays)editFields[i];
                         if (param != null)
                         {
@@ -1903,7 +1903,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                         }
                         break;
 
-                    case PageElement.InputFieldType.DateTime: // 14
+                    case PageElement.InputFieldType.DatePicker: // 14
                         sgDateTimePicker dt = editFields[i] as sgDateTimePicker;
                         if (dt != null)
                         {
@@ -1934,7 +1934,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                         }
                         break;
 
-                    case PageElement.InputFieldType.Date: // 15
+                    case PageElement.InputFieldType.TimePicker: // 15
                         sgDateTimePicker d = editFields[i] as sgDateTimePicker;
                         if (d != null)
                         {
@@ -2020,7 +2020,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                         }
                         break;
 
-                    case PageElement.InputFieldType.Picture: // 12
+                    case PageElement.InputFieldType.PictureBox: // 12
                         sgPictureBox pic = editFields[i] as sgPictureBox;
                         if (pic != null)
                         {
@@ -2320,7 +2320,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                             if (valueFunctionProperty != null) editFields[i].Label = (string)this.resolveFunction(valueFunctionProperty, this.blockNo, devData, "");
                             break;
                         case PageElement.InputFieldType.TextBox: // TextBox (0) and Destination UnitCode Dropdown (8)
-                        case PageElement.InputFieldType.UnitCodeSelect:
+                        case PageElement.InputFieldType.Messwertanzeige:
                             sgTextBox t;
                             if (valueFunctionProperty != null && (t = editFields[i] as sgTextBox) != null)
                             {
@@ -2382,7 +2382,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                     PageElement editField = pg.PageElements[i];
                     switch (editField.Type)
                     {
-                        case PageElement.InputFieldType.UnitCodeSelect: // Destination UnitCode Dropdown (8)
+                        case PageElement.InputFieldType.Messwertanzeige: // Destination UnitCode Dropdown (8)
                             ElementPropertyMethod propValFunct = editField.PropertyList.GetItemByName("TooltipId") as ElementPropertyMethod;
                             String fieldToolTip = "";
                             if (propValFunct != null)

@@ -34,7 +34,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         {
             DtmMethodArgument args = new DtmMethodArgument(this.devData, this.context, this.dictionary, this.blockNo, this.paramList);
 
-            if (messageData.JobType == CommJob.JobTypes.comCAN_ReadSimulationValue.ToString())
+            if (messageData.JobType == CommJob.JobTypes.dynamicValues.ToString())
             {
                 CommServiceResult result = messageData;
 

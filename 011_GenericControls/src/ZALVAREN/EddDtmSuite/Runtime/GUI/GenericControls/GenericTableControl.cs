@@ -131,6 +131,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.GenericControls
                 this.tableView.SelectedIndexChanged += OnSelectionChanged;                
             }
         }      
+        /// <summary>
+        /// Number of rows shown.
+        /// </summary>
+        public int TableItemsCount
+        {
+            get { return this.tableView.Items.Count; }
+        }
+        /// <summary>
+        /// Text of the cell in column col of the shown row (in the order on screen).
+        /// </summary>
+        public string GetTableValue(int col, int row)
+        {
+            return this.tableView.Items[row].SubItems[col].Text;
+        }
         #endregion
         #region IEditor Members
         public int RequiredHeight

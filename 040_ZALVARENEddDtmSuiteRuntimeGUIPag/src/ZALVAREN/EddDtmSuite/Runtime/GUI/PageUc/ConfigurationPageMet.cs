@@ -125,7 +125,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 		protected override bool AddInitialisation()
 		{
             // Editing needs the device name to be readable, meaning not in the offline status.
-            bool edit = devData.GetVariable(InstanceDataNames.DeviceName).Status != InstanceVariables.InstanceDataStatusTypes.offline;
+            bool edit = devData.GetVariable(InstanceDataNames.DeviceName).Status != InstanceVariables.InstanceDataStatusTypes.defaultData;
             bool isScanner = false;
             bool isScannerDirectUsbInvalid = false;
 
@@ -190,7 +190,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                         this.sgSil.Visible = true;
                         this.sgSil.Enabled = true;
                         // Shown but greyed out while the approval value is offline.
-                        if (devData.GetVariable(InstanceDataNames.ApprovalSil).Status == InstanceVariables.InstanceDataStatusTypes.offline)
+                        if (devData.GetVariable(InstanceDataNames.ApprovalSil).Status == InstanceVariables.InstanceDataStatusTypes.defaultData)
                             this.sgSil.Enabled = false;
                     }
 
@@ -246,7 +246,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                 {
                     this.sgSil.Visible = true;
                     this.sgSil.Enabled = true;
-                    if (devData.GetVariable(InstanceDataNames.ApprovalSil).Status == InstanceVariables.InstanceDataStatusTypes.offline)
+                    if (devData.GetVariable(InstanceDataNames.ApprovalSil).Status == InstanceVariables.InstanceDataStatusTypes.defaultData)
                         this.sgSil.Enabled = false;
                 }
             }
@@ -268,7 +268,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
             else
             {
                 // Releasing the interface lock follows the same offline rule as AddInitialisation.
-                bool edit = devData.GetVariable(InstanceDataNames.DeviceName).Status != InstanceVariables.InstanceDataStatusTypes.offline;
+                bool edit = devData.GetVariable(InstanceDataNames.DeviceName).Status != InstanceVariables.InstanceDataStatusTypes.defaultData;
                 this.sgInterface.Enabled = edit;
             }
         }

@@ -1,0 +1,106 @@
+using System;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Windows.Forms;
+using AddinHost;
+using DeviceStandIn;
+using Microsoft.Win32;
+using PWID.Enumerations;
+using PWID.Interfaces;
+using Xunit;
+
+namespace EddDtmSuite.Tests
+{
+	public class ProjectWizardTests
+	{
+		static ProjectWizardTests()
+		{
+			// Mono's registry stands in for the Windows one; keep it in a temp folder unless one is set already.
+			if (Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH") == null)
+				Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "reg" + Path.GetRandomFileName()));
+			// as the host does: no kernel32 port probe here
+			Registry.CurrentUser.CreateSubKey(@"SOFTWARE\ZALVAREN\ProjectWizzard\HWconfig").SetValue("autoDetect", 0);
+		}
+
+		static T Find<T>(Control root, string name) where T : Control
+		{
+			return (T)root.Controls.Find(name, true).Single();
+		}
+
+		[Fact]
+		public void WizardScansTcpIpAndAddsTheIdentifiedDeviceToTheProject()
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.0.71"), 0) { Tag = "LT 4711", SerialNumber = 12345678 })
+			{
+				Frame frame = new Frame("127.0.0.71");
+				string status = null;
+				frame.WindowOpened += window =>
+				{
+					window.Shown += (s, e) =>
+					{
+						Find<RadioButton>(window, "rbTCPIP").Checked = true;
+						Find<CheckBox>(window, "cbAutoClose").Checked = true;
+						Find<Button>(window, "bttnStart").PerformClick();
+					};
+					window.FormClosing += (s, e) => status = Find<Label>(window, "labelDeviceCount").Text;
+				};
+
+				Assert.True(AddinHost.Program.Run(frame));
+
+				IPACTwareProjectNode[] nodes = frame.Project.Collection.ToArray();
+				IPACTwareProjectNode ethernet = nodes.Single(n => n.DeviceName == "ZALVAREN Ethernet" && n.NodeTyp == PACTwareEnumProjectNodeTyp.NtDevice);
+				IPACTwareProjectNode sensor = nodes.Single(n => n.DeviceName == "Radar Sensor 6X");
+				Assert.Same(ethernet.Children.Single(), sensor.Parents.Single());
+				Assert.Equal("Ethernet", sensor.Parents.Single().Caption);
+				Assert.Equal(PACTwareEnumNodeOnlineState.Connected, sensor.OnlineState);
+				Assert.Equal("1", status);
+				Assert.Empty(frame.WindowCollection);
+			}
+		}
+
+		[Fact]
+		public void OptionsPageSavesTheScanSettingsAsAutostartLink()
+		{
+			Frame frame = new Frame();
+			ZALVAREN.ProjectWizzardPW5.Addin addin = new ZALVAREN.ProjectWizzardPW5.Addin();
+			Assert.True(addin.Initialize(frame));
+			string name = "Wizard " + Path.GetRandomFileName().Replace(".", "");
+			string link = null;
+			frame.WindowOpened += window =>
+			{
+				window.Shown += (s, e) =>
+				{
+					Find<TextBox>(window, "tbLinkTitle").Text = name;
+					Find<RadioButton>(window, "rbTCPIP").Checked = true;
+					Find<CheckBox>(window, "cbAutoUpload").Checked = true;
+					Find<CheckBox>(window, "cbScanSelectStep").Checked = true;
+					try
+					{
+						Find<Button>(window, "bttnOK").PerformClick();
+					}
+					catch (Win32Exception)
+					{
+						// the link folder is opened last; this machine has no desktop program to open folders with
+					}
+					link = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory), "ZALVAREN Autostart for PACTware", name + ".desktop");
+					window.Close();
+				};
+			};
+			try
+			{
+				Assert.True(frame.ShowWindow(addin, PACTwareEnumUserinterfaceType.Options, ""));
+				string entry = File.ReadAllText(link);
+				Assert.Contains("\" /VEGAscan:setonline /VEGAscan:autoupload /VEGAscan:scanselectstep /VEGAscan:TCPIP\n", entry);
+				Assert.Contains("Name=" + name + "\n", entry);
+			}
+			finally
+			{
+				addin.Unload();
+				if (link != null)
+					File.Delete(link);
+			}
+		}
+	}
+}
