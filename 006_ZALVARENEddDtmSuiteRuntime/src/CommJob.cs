@@ -396,7 +396,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     break;
                 case States.initUploadErrors:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.GetService);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     // All four indices carry ErrorLogNr as the entry number, so each round reads
                     // the entry after the one read before.
                     comm.AddParameter(1, 0xC4, true, IndexBytes("1," + ErrorLogNr.ToString() + ",0"));
@@ -484,7 +484,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				case States.initUploadWarnings:                
 					ProTracFunctions Pf = new ProTracFunctions();
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.GetService);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					// Density and weigh-scale applications read the warning from a different index
 					// than level applications; this throws if the "ApplicationTypeSel" variable is
 					// missing.

@@ -96,7 +96,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             progressData.AddStep((int)States.waitingHart, 10, stepText);
             progressData.AddStep((int)States.waitingRestart, 30, stepText);
 
-            comm = commServer.NewCommPacket(NetCommWrapper.Command.SetDataStruct);
+            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
             // The value written below is a single UBYTE element: 1 turns HART on and 0 turns it
             // off.
             comm.AddParameterG3(1, 501, 3); // syntax5, slot,index
@@ -143,7 +143,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // CompareTo returns -1 only when waitTime is strictly earlier than now.
             if ((waitTime.CompareTo(DateTime.Now) == -1) && (context.OnlineInfo.IsDeviceConnected) &&(context.CommunicationPossible))
             {
-              comm = commServer.NewCommPacket(NetCommWrapper.Command.RequestDataVariable);
+              comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
               // Reading DeviceName is used only as a probe that the device answers after the
               // restart; the value itself is not used.
               comm.AddParameterG3(1, "DeviceName", transactionsList, 1);

@@ -135,7 +135,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 #region Authentification Upload
                 case States.initUploadBlePin:
 
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.UploadAdjustment);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                     // The progress step is keyed by the state id and has a weight of 50. The
                     // progress value is then read from the new packet.
@@ -177,7 +177,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 case States.initUploadPinMode:
 
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.UploadAdjustment);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                     comm.AddParameterG3(1, "AccessProtection_ActiveMode", transactionsList, 1);
 
@@ -218,7 +218,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 case States.initUploadPsk:
 
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.UploadAdjustment);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                     // This uses the same step id as the Bluetooth PIN upload, so both uploads
                     // report under one progress step.
@@ -261,7 +261,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 case States.initDownloadBlePin:
 
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.DownloadAdjustment);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     progressData.AddStep((int)States.initDownloadBlePin, 50, dictionary.Text("Author_sId_160920_071239") + "...");
                     progress = progressData.GetProgressInfo((int)state, comm.GetProgress(), jobType);
 
@@ -296,7 +296,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 case States.initDownloadPsk:
 
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.DownloadAdjustment);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     progressData.AddStep((int)States.initDownloadBlePin, 50, dictionary.Text("Author_sId_160920_071239") + "...");
                     progress = progressData.GetProgressInfo((int)state, comm.GetProgress(), jobType);
 

@@ -131,7 +131,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 #region Authentification Upload
                 case States.initUploadBlePin:
 
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.UploadAdjustment);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                     progressData.AddStep((int)States.initUploadBlePin, 50, dictionary.Text("Author_sId_160928_144818") + "...");
                     progress = progressData.GetProgressInfo((int)state, comm.GetProgress(), jobType);
@@ -171,7 +171,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 case States.initUploadPsk:
 
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.UploadAdjustment);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                     progressData.AddStep((int)States.initUploadPsk, 50, dictionary.Text("Author_sId_160928_144818") + "...");
                     progress = progressData.GetProgressInfo((int)state, comm.GetProgress(), jobType);
@@ -217,7 +217,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 case States.initDownloadBlePin:
 
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.DownloadAdjustment);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                     progressData.AddStep((int)States.initDownloadBlePin, 50, dictionary.Text("Author_sId_160920_071239") + "...");
                     progress = progressData.GetProgressInfo((int)state, comm.GetProgress(), jobType);
@@ -256,7 +256,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 case States.initDownloadPsk:
 
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.DownloadAdjustment);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                     // This uses the same progress step id as the Bluetooth PIN download.
                     progressData.AddStep((int)States.initDownloadBlePin, 50, dictionary.Text("Author_sId_160920_071239") + "...");

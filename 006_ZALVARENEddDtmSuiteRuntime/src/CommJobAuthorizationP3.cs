@@ -103,7 +103,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 #region Authorization Download
                 case States.initDownloadPin:
 
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.DownloadAdjustment);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                     progressData.AddStep((int)States.initDownloadPin, 50, dictionary.Text("Author_sId_160921_140108") + "...");
                     progress = progressData.GetProgressInfo((int)state, comm.GetProgress(), jobType);
@@ -153,7 +153,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         {
                             // A new packet replaces the finished one, and the PIN goes out in its
                             // own transaction before the mode is raised again.
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.DownloadAdjustment);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                             comm.AddParameter(1, 161, false, IndexBytes("1"));
                             comm.SetData(1, newPinPw);
 
@@ -179,7 +179,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // PwPin is recorded only after the device has accepted it.
                             sr.PwPin = newPinPw;
 
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.DownloadAdjustment);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                             comm.AddParameter(1, 137, true, IndexBytes("2,0"));
                             // The mode is written last, so the lock is not enabled before the PIN
                             // has been accepted.

@@ -170,7 +170,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 switch (state)
                 {
                     case States.initAuthorization:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteP3);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         this.progressData.AddStep(13, 50, dictionary.Text("Tobias_sId_160921_140108") + "...");
                         progress = progressData.GetProgressInfo((int)state, comm.GetProgress(), jobType);
 
@@ -200,7 +200,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 }
                                 else
                                 {
-                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadP3);
+                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                     comm.AddParameterG3(1, "AccessProtection_Salt", transactionsList, 1);
                                     state = States.waitingUploadSalt;
                                 }
@@ -246,7 +246,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     case States.initRandomData:
 
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadP3);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameterG3(1, "AccessProtection_RandomBytes", transactionsList, 1);
                         state = States.waitingRandomData;
 
@@ -283,7 +283,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     case States.initUnlock:
 
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteP3);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         // The two halves of hash 2 are sent together in one packet as two
                         // parameters. Their order, Unlock1 then Unlock2, matches the way the hash
                         // was split.
@@ -315,7 +315,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // temporary hash the device will check against.
                         if (calculateHashTemps())
                         {
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteP3);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                             comm.AddParameterG3(1, "AccessProtection_SetHashTemp1", transactionsList, 1, hashedTempPart1);
                             comm.AddParameterG3(2, "AccessProtection_SetHashTemp2", transactionsList, 1, hashedTempPart2);
                             state = States.waitingSetHashTemp;
@@ -346,7 +346,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
 
                     case States.initActiveMode:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadP3);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameterG3(1, "AccessProtection_ActiveMode", transactionsList, 1);
                         state = States.waitingActiveMode;
                         break;
@@ -430,7 +430,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             commStatus = comm.GetCommStatus();
                             if (commStatus == SIError.OK)
                             {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadP3);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 comm.AddParameterG3(1, 520);
                                 state = States.synchronizeData;
                             }
@@ -449,7 +449,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             commStatus = comm.GetCommStatus();
                             if (commStatus == SIError.OK)
                             {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteP3);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                 comm.AddParameter(1, 161, false, IndexBytes("1"));
                                 comm.SetData(1, newPinPw);
                                 state = States.waitingDownloadPin;
@@ -470,7 +470,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             if (commStatus == SIError.OK)
                             {
                                 sr.PwPin = newPinPw;
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteP3);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                 comm.AddParameter(1, 137, true, IndexBytes("2,0"));
                                 comm.SetData(1, newPinMode);
                                 state = States.waitingDownloadMode;

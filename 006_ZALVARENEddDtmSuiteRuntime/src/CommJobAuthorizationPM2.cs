@@ -115,7 +115,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 {
                     case States.initDownloadPin:
 
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteP3);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         this.progressData.AddStep(0, 50, dictionary.Text("Tobias_sId_160921_140108") + "...");
                         progress = progressData.GetProgressInfo((int)state, comm.GetProgress(), jobType);
                         // Mode 0 is always written first, whatever mode was requested. This turns
@@ -155,7 +155,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             commStatus = comm.GetCommStatus();
                             if (commStatus == SIError.OK)
                             {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteP3);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                 // The new PIN is written to parameter 161 only after the mode has
                                 // been set to 0.
                                 comm.AddParameter(1, 161, false, IndexBytes("1"));
@@ -178,7 +178,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             if (commStatus == SIError.OK)
                             {
                                 sr.PwPin = newPinPw;
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteP3);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                 // The requested mode is written last, so protection is only
                                 // switched back on once the new PIN has been accepted.
                                 comm.AddParameter(1, 137, true, IndexBytes("2,0"));

@@ -76,7 +76,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             progressData.AddStep((int)States.waitingSetup2, 60, dictionary.Text("FentaTia_sId_220103_111258"));
             progressData.AddStep((int)States.waitingReload, 30, dictionary.Text("6103"));
 
-            comm = commServer.NewCommPacket(NetCommWrapper.Command.SetDataStruct);
+            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
             comm.AddParameter(1, 20, true, CommJob.IndexBytes("9"));
             comm.SetData(1, "1");
             state = States.waitingSetup1;
@@ -91,7 +91,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 // The same index is read back. While the setup is running, the device reports
                 // progress there instead of a result code.
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.RequestDataVariable);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameter(1, 20, true, CommJob.IndexBytes("9"));
                 state = States.waitingSetup2;
               }

@@ -142,7 +142,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // One read packet carries the address as parameter 1 and its writability or
                     // validity as parameter 2; the evaluation state reads them back by the same
                     // indices.
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.UnTa);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     switch (busType)
                     {
                         case "PB_DPV1":     // Profibus
@@ -264,7 +264,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 // Check DD Lock State
                 case States.ccSendChkDeviceLockReq:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.UnTa);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     // The device type id divided by 10000 selects the family, for example 11164 /
                     // 10000 = 1. uint.Parse throws if the id is not numeric.
                     switch (uint.Parse(context.DeviceTypeId) / 10000)
@@ -444,7 +444,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // Check address writability in Profibus; required if the Profibus device is the leading device 
                 case States.checkAddressWritablePb:
                     #region checkAddressWritablePb
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.UnTa);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     comm.AddParameterG3(1, 16419);                 // DP ADDRESS WRITABILITY (0x4023)
                     state = States.waitingCheckAddressWritablePb;
                     #endregion
@@ -491,7 +491,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 case States.changeAddressPb:
                     #region changeAddressPb
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.UnTaW);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     comm.AddParameterG3(1, 16418);         // DP ADDRESS (0x4022)
                     CommPacket.VvoStructElement[] setDataPb;
                     setDataPb = new CommPacket.VvoStructElement[1];
@@ -540,7 +540,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 case States.changeAddressModbus:
                     #region changeAddressModbus
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.UnTaW);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     // Parameter 6 takes both Modbus addresses in one write, so an empty field
                     // sends the stored value again instead of leaving it out.
                     comm.AddParameterG3(1, 6);		// modbus
@@ -606,7 +606,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 case States.changeAddressHart:
                     #region changeAddressHart
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.UnTaW);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     comm.AddParameterG3(1, 60006);	    // HARTADDRESS + LOOP current mode (0xEA66)
                     CommPacket.VvoStructElement[] setDataHart;
                     setDataHart = new CommPacket.VvoStructElement[2];
@@ -648,7 +648,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 case States.reestablishConnection:
                     #region reestablishConnection
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.UnTa);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     // A request with an empty index is used to check that the device answers after
                     // the reconnect.
                     comm.AddParameter(1, 11, false, IndexBytes(""));
@@ -688,7 +688,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 case States.getAddressWritabilityAfterAddrChangePb:
                     #region getAddressWritabilityAfterAddrChangePb
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.UnTa);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     comm.AddParameterG3(1, 16419);               // DP ADDRESS WRITABILITY (0x4023)
                     state = States.waitingGetAddressWritabilityAfterAddrChangePb;
                     #endregion

@@ -179,7 +179,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 // sCheck: ------------
                 case States.ccSendCommCheckReq:
-                    comm = commServer.NewCommPacket( NetCommWrapper.Command.execSyncJob );
+                    comm = commServer.NewCommPacket( NetCommWrapper.Command.upload );
                     comm.AddParameter(1, 11, false, IndexBytes(""));
 
                     jobState = States.ccEvalCommCheckResp;
@@ -214,7 +214,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 // idI2C: ------------
                 case States.idI2CSendIdentifyReq:
-                    comm = commServer.NewCommPacket( NetCommWrapper.Command.execSyncJob );
+                    comm = commServer.NewCommPacket( NetCommWrapper.Command.upload );
                     comm.AddParameter(1, 93, false, IndexBytes("0"));
                     comm.AddParameter(2, 29, true, IndexBytes("0"));
                     comm.AddParameter(3, 93, false, IndexBytes("7"));
@@ -391,7 +391,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             switch (parameters.BusTypeSensor)
                             {
                                 case "HART":
-                                    comm = commServer.NewCommPacket( NetCommWrapper.Command.execSyncJob );
+                                    comm = commServer.NewCommPacket( NetCommWrapper.Command.upload );
                                     comm.AddParameter(1, 48, false, IndexBytes("6,8") );
                                     comm.SetSubAddr("0");
 
@@ -399,7 +399,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     break;
 
                                 case "PB_DPV1":
-                                    comm = commServer.NewCommPacket( NetCommWrapper.Command.execSyncJob );
+                                    comm = commServer.NewCommPacket( NetCommWrapper.Command.upload );
                                     comm.AddParameter(1, 48, false, IndexBytes("7,8") );
                                     comm.AddParameter(2, 48, false, IndexBytes("7,9") );
                                     comm.SetSubAddr("0");
@@ -408,7 +408,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     break;
 
                                 case "FF":
-                                    comm = commServer.NewCommPacket( NetCommWrapper.Command.execSyncJob );
+                                    comm = commServer.NewCommPacket( NetCommWrapper.Command.upload );
                                     comm.AddParameter(1, 48, false, IndexBytes("9,8") );
                                     comm.SetSubAddr("0");
 
@@ -435,7 +435,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             switch(parameters.BusTypeSensor)
                             {
                                 case "HART":
-                                    comm = commServer.NewCommPacket( NetCommWrapper.Command.execSyncJob );
+                                    comm = commServer.NewCommPacket( NetCommWrapper.Command.upload );
                                     comm.AddParameterG3(1, 60007);
                                     comm.SetSubAddr("0");
 
@@ -443,7 +443,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     break;
 
                                 case "PB_DPV1":
-                                    comm = commServer.NewCommPacket( NetCommWrapper.Command.execSyncJob );
+                                    comm = commServer.NewCommPacket( NetCommWrapper.Command.upload );
                                     comm.AddParameterG3(1, 16418);
                                     comm.AddParameterG3(2, 16419);
                                     comm.SetSubAddr("0");
@@ -452,7 +452,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     break;
 
                                 case "FF":
-                                    comm = commServer.NewCommPacket( NetCommWrapper.Command.execSyncJob );
+                                    comm = commServer.NewCommPacket( NetCommWrapper.Command.upload );
                                     comm.AddParameterG3(1, 16427);
                                     comm.SetSubAddr("0");
 
@@ -814,7 +814,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             switch (parameters.BusTypeSensor)
                             {
                                 case "HART":        // P1
-                                    comm = commServer.NewCommPacket( NetCommWrapper.Command.execSyncWriteJob );
+                                    comm = commServer.NewCommPacket( NetCommWrapper.Command.download );
                                     comm.AddParameter(1, 48, false, IndexBytes("6,8") );
                                     comm.SetData(1, parameters.NewAddress);
                                     comm.SetSubAddr("0");
@@ -823,7 +823,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     break;
 
                                 case "PB_DPV1":     // P1 / online only
-                                    comm = commServer.NewCommPacket( NetCommWrapper.Command.execSyncWriteJob );
+                                    comm = commServer.NewCommPacket( NetCommWrapper.Command.download );
                                     comm.AddParameter(1, 48, false, IndexBytes("7,8") );
                                     comm.SetData(1, parameters.NewAddress);
                                     comm.SetSubAddr("0");
@@ -843,7 +843,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             switch(parameters.BusTypeSensor)
                             {
                                 case "HART":        // P2 / online plus
-                                    comm = commServer.NewCommPacket( NetCommWrapper.Command.execSyncWriteJob );
+                                    comm = commServer.NewCommPacket( NetCommWrapper.Command.download );
                                     // P2 devices write the address through a different parameter
                                     // and index than P1.
                                     comm.AddParameter(1, 44, true, IndexBytes("1,0") );
@@ -854,7 +854,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     break;
 
                                 case "PB_DPV1":     // P2
-                                    comm = commServer.NewCommPacket( NetCommWrapper.Command.execSyncWriteJob );
+                                    comm = commServer.NewCommPacket( NetCommWrapper.Command.download );
                                     comm.AddParameter(1, 44, true, IndexBytes("2,0") );
                                     comm.SetData(1, parameters.NewAddress);
                                     comm.SetSubAddr("0");
@@ -874,7 +874,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             switch(parameters.BusTypeSensor)
                             {
                                 case "HART":		// P3 HART
-                                    comm = commServer.NewCommPacket( NetCommWrapper.Command.execSyncWriteJob );
+                                    comm = commServer.NewCommPacket( NetCommWrapper.Command.download );
                                     comm.AddParameterG3(1, 60006 );
                                     CommPacket.VvoStructElement[] elements = new CommPacket.VvoStructElement[] {
                                                     new CommPacket.VvoStructElement("PollingAddress_Data", "UBYTE", parameters.NewAddress),
@@ -886,7 +886,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     break;
 
                                 case "PB_DPV1":		// P3 Profibus
-                                    comm = commServer.NewCommPacket( NetCommWrapper.Command.execSyncWriteJob );
+                                    comm = commServer.NewCommPacket( NetCommWrapper.Command.download );
                                     comm.AddParameterG3(1, 16418 );
                                     elements = new CommPacket.VvoStructElement[] {
                                                     new CommPacket.VvoStructElement("PA_PB_DeviceAddress_Data", "UBYTE", parameters.NewAddress) };

@@ -127,7 +127,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 state = States.initStep2Req;
                                 break;
                             case "setStep1":
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteParameters);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                 comm.AddParameter(1, 96, true, IndexBytes("136, 1, 0, 2, 3"));
                                 // The user's measured current for step 1. A successful write
                                 // advances automatically to step 2.
@@ -135,13 +135,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 state = States.setStep1Resp;
                                 break;
                             case "setStep2":
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteParameters);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                 comm.AddParameter(1, 96, true, IndexBytes("136, 2, 0, 2, 3"));
                                 comm.SetData(1, currentEnteredByUser);  
                                 state = States.setStep2Resp;
                                 break;
                             case "cancel":
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteParameters);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                 // Writing 0 to parameter 95 at "136, 0, 2, 3" is the same reset
                                 // that step 3 uses to return to normal operation.
                                 comm.AddParameter(1, 95, true, IndexBytes("136, 0, 2, 3"));
@@ -163,7 +163,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     #region Step 1 -> init activate step 1 (current_range_index = 0)
 
                     case States.initStep1Req:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteParameters);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                         //setup cfCurrent for 001, output range 1 2 or 3
                         comm.AddParameter(1, 95, true, CommJob.IndexBytes("136,0,2,3"));  //Setting combine in 'range_ref' = steady current and DigitalOut State
@@ -183,7 +183,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     #region Step 2 -> init activate step 2 (current_range_index = 1)
 
                     case States.initStep2Req:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteParameters);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                         //setup cfCurrent for 001, output range 1 2 or 3
                         comm.AddParameter(1, 95, true, CommJob.IndexBytes("136,0,2,3"));  //Setting combine in 'range_ref' = steady current and DigitalOut State
@@ -205,7 +205,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // normal output, and the reset to normal must follow the range flag written in
                     // the same packet.
                     case States.initStep3Req:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteParameters);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                         comm.AddParameter(1, 95, true, CommJob.IndexBytes("136, 2, 2, 3"));  //Setting combine in 'range_ref' = steady current and DigitalOut State
                         comm.SetData(1, 1);
@@ -224,7 +224,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
                  
                     case States.initStep4Req:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteParameters);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                         //reset 'Loop develop check' 
                         comm.AddParameter(1, 81, true, CommJob.IndexBytes("128"));
@@ -285,7 +285,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
 
                     case States.currentReq:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadParameters);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameter(1, 27, true, CommJob.IndexBytes("0, 39, 2, 3"));
                         state = States.currentResp;
                         break;

@@ -90,7 +90,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                   // lower current is held locally until setStep2 sends both values together.
                   case "setStep1": state = States.initStep2Req; break;
                   case "setStep2":
-                     comm = commServer.NewCommPacket(NetCommWrapper.Command.SetParamStructG3);
+                     comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                      comm.AddParameterG3(1, (int)vvo3Index.CurrentCalibrationValues);
                      CommPacket.VvoStructElement[] reqData = new CommPacket.VvoStructElement[2];
                      // The cast to uint truncates any fraction left after scaling, so 4.0005
@@ -101,7 +101,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                      state = States.setStep2Resp;
                      break;
                   case "cancel":
-                     comm = commServer.NewCommPacket(NetCommWrapper.Command.SetParamStructG3);
+                     comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                      comm.AddParameterG3(1, (int)vvo3Index.CurrentOutputCalibrationAbort);
                      CommPacket.VvoStructElement[] cancelData = new CommPacket.VvoStructElement[1];
                      cancelData[0] = new CommPacket.VvoStructElement("Abort", "UBYTE", 1);
@@ -116,7 +116,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                nextStepRequest = "";
                break;
             case States.initStep1Req:
-               comm = commServer.NewCommPacket(NetCommWrapper.Command.SetParamStructG3);
+               comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                comm.AddParameterG3(1, (int)vvo3Index.CurrentCalibrationPoint);
                CommPacket.VvoStructElement[] initData = new CommPacket.VvoStructElement[2];
                // Point type 0 with value 10 selects the lower calibration point.
@@ -126,7 +126,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                state = States.initStep1Resp;
                break;
             case States.initStep2Req:
-               comm = commServer.NewCommPacket(NetCommWrapper.Command.SetParamStructG3);
+               comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                comm.AddParameterG3(1, (int)vvo3Index.CurrentCalibrationPoint);
                CommPacket.VvoStructElement[] initData1 = new CommPacket.VvoStructElement[2];
                // Point type 1 with value 90 selects the upper calibration point.
@@ -188,7 +188,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                }
                break;
             case States.currentReq:
-               comm = commServer.NewCommPacket(NetCommWrapper.Command.GetPredefValue);
+               comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                // This read does not use the vvo3Index values.
                comm.AddParameterG3(1, 296, 4);
                state = States.currentResp;

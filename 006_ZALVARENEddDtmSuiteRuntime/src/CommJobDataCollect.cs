@@ -205,7 +205,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 //
                 case States.initMgcError:
                     {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.VvoRead3);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameter(1, 180, true, CommJob.IndexBytes( "94,32"));
                         state = States.waitingMgcError;
                         break;
@@ -256,7 +256,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.initDataCollect:
                     {
                         progress = progressData.GetProgressInfo((int)state, 1, jobType);
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.VvoWrite3);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         if (subAdr != "")
                             comm.SetSubAddr(subAdr);
                         comm.AddParameter(1, 180, true, CommJob.IndexBytes("3,32"));
@@ -313,7 +313,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // polls it to completion.
                         if (startMeasurenment)
                         {
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.VvoWrite3);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                             if (subAdr != "")
                                 comm.SetSubAddr(subAdr);
                             comm.AddParameter(1, 180, true, CommJob.IndexBytes("3,32"));
@@ -333,7 +333,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // finishes polling this stop write before reading results.
                         if (stopMeasurenment)
                         {
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.VvoWrite3);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                             if (subAdr != "")
                                 comm.SetSubAddr(subAdr);
 
@@ -351,7 +351,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             commStatus = comm.GetCommStatus();
                             if (commStatus == 0)
                             {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.VvoRead3);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 if (subAdr != "")
                                     comm.SetSubAddr(subAdr);
 
@@ -401,7 +401,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 //
                 case States.initNullrate:
                     {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.VvoWrite3);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         if (subAdr != "")
                             comm.SetSubAddr(subAdr);
                         // The caller's Period is written to the device before the collection
@@ -427,7 +427,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.initTimeToCollect:
                     {
                        
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.VvoRead3);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         if (subAdr != "")
                             comm.SetSubAddr(subAdr);
                         //
@@ -495,7 +495,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 //
                 case States.initTimeLoop:
                     {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.VvoRead3);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         if (subAdr != "")
                             comm.SetSubAddr(subAdr);
                         comm.AddParameter(1, 180, true, CommJob.IndexBytes("7,32"));
@@ -598,7 +598,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 //
                 case States.initReferenceRate:
                     {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.VvoRead3);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         if (subAdr != "")
                             comm.SetSubAddr(subAdr);
                         comm.AddParameter(1, 176, true, CommJob.IndexBytes("159,16,240"));
@@ -626,7 +626,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     //
                 case States.CancelAction:
                     {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.VvoWrite3);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         // Only the stop command is sent here, and no sub-address is set on this
                         // packet, unlike the other writes.
                         comm.AddParameter(1, 180, true, CommJob.IndexBytes("4,32"));

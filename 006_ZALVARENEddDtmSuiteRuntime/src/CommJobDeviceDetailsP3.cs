@@ -199,7 +199,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
             textNo = 0;
             rowNo = 0;
             textRow = "";
-            comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteLocalVariable);
+            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
             structElement = new CommPacket.VvoStructElement[1];
             // Writing 0 to the pointer variable before reading makes the reads start from text 0,
             // matching textNo.
@@ -222,7 +222,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
             break;
 
           case States.loadText:
-            comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadLocalVariable);
+            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
             comm.AddParameterG3(1, idxText);     // Variable-number-1
             state = States.waitingText;
             break;

@@ -111,7 +111,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             this.progressData.AddStep((int)States.waitingStepPlics1, 50, dictionary.Text(@"4214") + ".");
                             this.progressData.AddStep((int)States.waitingStepPlics2, 50, dictionary.Text(@"4214") + "..");
                             //plics central device
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.CMD_COMMAND);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             ZalvarenSubDeviceId subDeviceId = new ZalvarenSubDeviceId(expectedDtmTypeId);
                             // The type id selects the command family. 90000 and
                             // Profibus/Foundation types other than the two PLICSCOM ids go to the
@@ -170,7 +170,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 									// Commstatus ok but status could be other then ok (e.g 0x0014)
                                     if (comm.GetDataString(1) == @"65535")
                                     {
-                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.CMD_COMMAND);
+                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                         comm.AddParameterG3(1, 1);
                                         DtmMethodsBase functions = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
                                         if (functions.SerialnumberAsciiAvailable())
@@ -183,7 +183,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     else if (comm.GetDataString(1) == @"20" || (comm.GetDataString(1) == @"0")) //beware that error8 and DIP is also 20
                                     {
                                         // General MET module 0095000
-                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.CMD_COMMAND);
+                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                         comm.AddParameter(1, 72, true, CommJob.IndexBytes(@"0,0"));      // Serialnumber
                                         comm.AddParameter(2, 41, true, CommJob.IndexBytes(@"0,0"));      // Device Version
                                         comm.AddParameter(3, 9, true, CommJob.IndexBytes(@""));          // Devicename
@@ -311,7 +311,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 	                                    ZalvarenSubDeviceId subDevId = new ZalvarenSubDeviceId(deviceTypeNo, busType, measType);
 	                                    subDeviceTypeId = subDevId.SubId;
 
-	                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.CMD_COMMAND);
+	                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                         // Several of these checks may add parameter 1. If more
                                         // than one matched, the later AddParameter call uses the
                                         // same slot; the shown code does not say which one wins.
@@ -436,7 +436,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     }
                                     if (subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.LevelRadar)
                                     {
-                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.CMD_COMMAND);
+                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                         comm.AddParameter(1, 33, true, CommJob.IndexBytes(@"4"));        // SIL
                                         state = States.waitingP2Sil;
                                         runNow = true;
@@ -473,7 +473,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								if (commStatus == CommOk)
 								{
 									silDevice = comm.GetDataInt(1);
-									comm = commServer.NewCommPacket(NetCommWrapper.Command.CMD_COMMAND);
+									comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 									comm.AddParameter(1, 211, true, CommJob.IndexBytes(@"0"));      // SIL state
 									state = States.waitingP2SilState;
 									runNow = true;
@@ -507,7 +507,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 									// ends the job successfully with that state.
 									if (silState == DtmContext.DeviceLockStates.Pending && retryCnt < 3)
 									{
-										comm = commServer.NewCommPacket(NetCommWrapper.Command.CMD_SET);
+										comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 										comm.AddParameter(1, 211, true, CommJob.IndexBytes(@"1"));      // SIL state
 										comm.SetData(1, @"1");
 
@@ -598,7 +598,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 									if (expectedDtmTypeId == @"160765" || expectedDtmTypeId == @"160766") // PLICSCOM
 									{
-										comm = commServer.NewCommPacket(NetCommWrapper.Command.CMD_COMMAND);
+										comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 										comm.AddParameterG3(1, 16);	// Versions info - Firmware
 										comm.AddParameterG3(2, 17);	// Versions info - Hardware
 										state = States.waitingPlicscom;
@@ -628,7 +628,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 											if (expectedDtmTypeId == @"1011110" && commServer.GetBusTypeParent() == @"HART")
 												commServer.OneParamPerTel = true;
 
-											comm = commServer.NewCommPacket(NetCommWrapper.Command.CMD_COMMAND);
+											comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 											comm.AddParameterG3(1, sidx);	// Measurement principle
 											state = States.initStepG3;
 										}
@@ -679,7 +679,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     else
                                     {
 										runningBootPart = false;
-										comm = commServer.NewCommPacket(NetCommWrapper.Command.CMD_COMMAND);
+										comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 										comm.AddParameterG3(2, 12);	// firmware versions
 										// Parameter slots are fixed: 2 firmware, 3 lock state, 4
 										// spare electronics, 5 name, 6 WHG, and 7 electronics only
@@ -843,7 +843,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							ZalvarenSubDeviceId subDevId1 = new ZalvarenSubDeviceId(subDeviceTypeId);
 							if(subDevId1.BusType == ZalvarenSubDeviceId.BusTypes.Foundation)
                             {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.CMD_COMMAND);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 								comm.AddParameterG3(1, 16390);	// 16390 = Method: GetResourceBlockInformation
 								state = States.waitingSimuLockG3;
 							}
@@ -919,7 +919,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								{
 									//status is just info, do not test it, empty response will work
                                     // GoSysSercomm
-									comm = commServer.NewCommPacket(NetCommWrapper.Command.CMD_COMMAND);
+									comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 									comm.AddParameter(1, 72, true, CommJob.IndexBytes(@"0,0"));      // Serialnumber            
 									comm.AddParameter(2, 41, true, CommJob.IndexBytes(@"0,0"));      // Device Version            
 									comm.AddParameter(3, 9, true, CommJob.IndexBytes(@""));          // Devicename
@@ -1050,7 +1050,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 	                                    // check for SIL switch state of KH / VIM11
 										if (comm.GetDataString(4) == @"1391") // for KH always SIL, old FW
 										{
-											comm = commServer.NewCommPacket(NetCommWrapper.Command.CMD_COMMAND);
+											comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 											comm.AddParameter(1, 33, true, CommJob.IndexBytes(@"4,1,0"));      // silGET
 											state = States.waitingMetSil;
 											runNow = true;
@@ -1058,7 +1058,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 										}
 										else if (subDeviceTypeId == @"160820") // ConnectionLock Adapter old SW
 										{
-											comm = commServer.NewCommPacket(NetCommWrapper.Command.CMD_COMMAND);
+											comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 											comm.AddParameter(1, 137, true, CommJob.IndexBytes(@"0,0"));      // PINswitch for Adapter
 											state = States.waitingDisPin;
 											runNow = true;
@@ -1067,7 +1067,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 										else if (DtmMethodsBase.IsPlicsMobile2(subDeviceTypeId))// all services adapters new SW
 										{
-											comm = commServer.NewCommPacket(NetCommWrapper.Command.CMD_COMMAND);
+											comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 											comm.AddParameter(1, 161, false, CommJob.IndexBytes(@"0"));      // PINswitch for Adapter
 											state = States.waitingPM2Pin;
 											runNow = true;
@@ -1075,7 +1075,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 										}
 										else if (subDeviceTypeId.Substring(0, 3) == @"162") // SIL Modules
 										{
-											comm = commServer.NewCommPacket(NetCommWrapper.Command.CMD_COMMAND);
+											comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 											comm.AddParameterG3(1, 223);	// silState
 											state = States.waitingMet8xx;
 											runNow = true;
@@ -1188,7 +1188,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								{
 									MetScanPrMethods mString = new MetScanPrMethods();
 									silDevice = comm.GetDataInt(1);
-									comm = commServer.NewCommPacket(NetCommWrapper.Command.CMD_COMMAND);
+									comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 									comm.AddParameter(1, 4307, true, CommJob.IndexBytes(@"0"));      // SIL state
 									state = States.waitingMetSilState;
 									runNow = true;
@@ -1221,7 +1221,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 									// the MET mapping.
 									if(silState == DtmContext.DeviceLockStates.Pending  && retryCnt < 3)
 									{
-										comm = commServer.NewCommPacket(NetCommWrapper.Command.CMD_SET);
+										comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 										comm.AddParameter(1, 4307, true, CommJob.IndexBytes(@"1"));      // SIL state
 										comm.SetData(1, @"1");
 

@@ -377,7 +377,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 // request device info
 			if (!StateInitialized)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.pc_read);	
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);	
 				comm.AddParameter(1, 135, true, CommJob.IndexBytes("0,0"));
 				StateInitialized = true;
 				// here the state data will be returned from the job request
@@ -405,7 +405,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 // request device info
 			if (!StateInitialized)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.pc_read);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				comm.AddParameter(1, 134, true, CommJob.IndexBytes("1," + blockNr.ToString() + ",3"));
 				StateInitialized = true;
 				// here the state data will be returned from the job request
@@ -433,7 +433,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 // request device info
 			if (!StateInitialized)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.pc_write);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 					
 				xmlDoc = new XmlDocument();
 				xmlDoc.XmlResolver = null;
@@ -486,7 +486,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 // request device info
 			if (!StateInitialized)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.pc_read);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				comm.AddParameter(1, 134, true, CommJob.IndexBytes("1," + knr.ToString() + ",0"));
 				comm.AddParameter(2, 134, true, CommJob.IndexBytes("1," + knr.ToString() + ",1"));
 				comm.AddParameter(3, 134, true, CommJob.IndexBytes("1," + knr.ToString() + ",4"));
@@ -566,7 +566,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 // request device info
 			if (!StateInitialized)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.pc_read);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				comm.AddParameter(1, 68, true, CommJob.IndexBytes("0,0,1,0"));
 				comm.AddParameter(2, 68, true, CommJob.IndexBytes("0,1,1,0"));
 				comm.AddParameter(3, 68, true, CommJob.IndexBytes("0,2,1,0"));
@@ -603,7 +603,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			if (!StateInitialized)
 			{
 // set start
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.pc_write);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 				comm.AddParameter(1, 142, true, CommJob.IndexBytes("9," + knr.ToString() + ",0,51"));
 				// The range is sent relative to the device time: seconds before now are negative.
 				// The start is moved back by timeOverlapping seconds so consecutive rounds
@@ -652,7 +652,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 // request device info
 			if (!StateInitialized)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.pc_write);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 				comm.AddParameter(1, 141, true, CommJob.IndexBytes("9," + knr.ToString() + "," + compression.ToString()));
 				comm.SetData(1,"1");
 				StateInitialized = true;
@@ -680,7 +680,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 // request device info
 			if (!StateInitialized)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.pc_read);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				comm.AddParameter(1, 141, true, CommJob.IndexBytes("9," + knr.ToString() + "," + compression.ToString()));
 				StateInitialized = true;
 				// here the state data will be returned from the job request
@@ -726,7 +726,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 // request device info
 			if (!StateInitialized)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.pc_read);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				comm.AddParameter(1, 143, true, CommJob.IndexBytes("9," + knr.ToString() + "," + compression.ToString()));
 				comm.AddParameter(2, 142, true, CommJob.IndexBytes("9," + knr.ToString() + ",8,251"));
 				comm.AddParameter(3, 142, true, CommJob.IndexBytes("9," + knr.ToString() + ",9,251"));
@@ -785,7 +785,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 // request device info
 			if (!StateInitialized)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.pc_read);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				// At most eleven packets (firstPack to firstPack+10) go into one request.
 				// Parameter numbers start at 1 for each batch, so they index the response in the
 				// same order.

@@ -319,7 +319,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.GET);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameter(1, 135, true, IndexBytes("0,0"));
 
                 StateInitialized = true;
@@ -351,7 +351,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if(!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.GET);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameter(1, 134, true, IndexBytes("1," + knr.ToString() + ",3"));      
 
                 StateInitialized = true;
@@ -383,7 +383,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.SET);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 // This expects a TB_000/Download element in the request XML, and the attributes
                 // below must be present on it. A missing element gives a null reference here.
                 XmlElement xeTrendParam = (XmlElement)xmlDoc.DocumentElement.SelectSingleNode("TB_000/Download");
@@ -474,7 +474,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.SET);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameter(1, 135, true, IndexBytes("0,0"));
                 // The upload action is written after the parameter set, because the Stop path runs
                 // DnTrendParameterAction first and only then this method.
@@ -510,7 +510,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.GET);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 // After the action is written, only the maximum trend count is read back. The job
                 // then finishes.
                 comm.AddParameter(1, 134, true, IndexBytes("0,0,2"));
@@ -549,7 +549,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.GET);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameter(1, 134, true, IndexBytes("1," + knr.ToString() + ",0")); //TrendStartConditionAttr
                 comm.AddParameter(2, 134, true, IndexBytes("1," + knr.ToString() + ",1")); //TrendStopConditionAttr
                 comm.AddParameter(3, 134, true, IndexBytes("1," + knr.ToString() + ",4")); //TrendSampleTimeCount
@@ -643,7 +643,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.GET);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameter(1, 68, true, IndexBytes("0,0,1,0"));
                 comm.AddParameter(2, 68, true, IndexBytes("0,1,1,0"));
                 comm.AddParameter(3, 68, true, IndexBytes("0,2,1,0"));
@@ -682,7 +682,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.SET);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 // The start and end of the requested range are written before the range request is
                 // triggered. RequestRange and WaitRequestRange rely on these values already being
                 // set.
@@ -718,7 +718,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.SET);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 // Writing 1 to parameter 141 for this trend and compression index starts the range
                 // preparation. WaitRequestRange polls the same parameter for its completion.
                 comm.AddParameter(1, 141, true, IndexBytes("9," + knr.ToString() + "," + compression.ToString()));
@@ -751,7 +751,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.GET);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameter(1, 141, true, IndexBytes("9," + knr.ToString() + "," + compression.ToString()));
 
                 StateInitialized = true;
@@ -803,7 +803,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.GET);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameter(1, 141, true, IndexBytes("9," + knr.ToString() + "," + compression.ToString()));
                 comm.AddParameter(2, 143, true, IndexBytes("9," + knr.ToString() + "," + compression.ToString()));
                 comm.AddParameter(3, 142, true, IndexBytes("9," + knr.ToString() + ",0,51"));
@@ -874,7 +874,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if(!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.GET);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                 // Each GET asks for at most 11 packets, firstPack through firstPack+10, clamped to
                 // the last packet. Example: anzahlPack = 25 gives the batches 0..10, 11..21 and

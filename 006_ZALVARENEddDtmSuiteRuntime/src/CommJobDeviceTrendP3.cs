@@ -372,7 +372,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                         // Tells the device the transfer for this Gui_Id is finished, so a canceled
                         // download does not leave the device's curve request open.
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadVariableCommand);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         comm.AddParameterG3(1, Vvo3Index.TrendCurveTransmissionFinished);
                         CommPacket.VvoStructElement[] data = new CommPacket.VvoStructElement[] {
                         new CommPacket.VvoStructElement("Gui_Id", "UWORD", gui_Id),
@@ -415,7 +415,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadVariableCommand);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 // Both the settings and the activation are taken from the TB_000/Download
                 // attributes. An attribute that is missing comes back from GetAttribute as an
                 // empty string.
@@ -510,7 +510,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadVariableCommand);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                 comm.AddParameterG3(1, Vvo3Index.TrendActivation);
                 CommPacket.VvoStructElement[] data = new CommPacket.VvoStructElement[] {
@@ -553,7 +553,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 XmlElement startTime = (XmlElement)xmlDoc.DocumentElement.SelectSingleNode("TB_000/STARTTIME");
                 XmlElement endTime = (XmlElement)xmlDoc.DocumentElement.SelectSingleNode("TB_000/ENDTIME");
 
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadVariableCommand);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                 comm.AddParameterG3(1, Vvo3Index.TrendCurveRequestStartStopTime);
                 CommPacket.VvoStructElement[] data = new CommPacket.VvoStructElement[] {
@@ -590,7 +590,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadProcessDataCommand);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameterG3(1, Vvo3Index.TrendCurveStatus);
 
                 StateInitialized = true;
@@ -640,7 +640,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadProcessDataCommand);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameterG3(1, Vvo3Index.TrendCurvePacketCount);
                 comm.AddParameterG3(2, Vvo3Index.TrendBaseRecordSettings);
                 comm.AddParameterG3(3, Vvo3Index.TrendStatus);
@@ -707,7 +707,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // file.
                 if (packetCount != 0)
                 {
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadProcessDataCommand);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     comm.AddParameterG3(1, Vvo3Index.TrendCurvePacketRead);
 
                     StateInitialized = true;
@@ -798,7 +798,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadVariableCommand);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                 comm.AddParameterG3(1, Vvo3Index.TrendCurvePacketPointer);
                 CommPacket.VvoStructElement[] data = new CommPacket.VvoStructElement[] 
@@ -829,7 +829,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadVariableCommand);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                 comm.AddParameterG3(1, Vvo3Index.TrendCurveTransmissionFinished);
                 CommPacket.VvoStructElement[] data = new CommPacket.VvoStructElement[] {

@@ -377,7 +377,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // content is not checked, because the job ends as canceled either way.
                     case States.terminate:
                         {
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.proTrac);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                             comm.AddParameterG3(1, Vvo3Index.TrendCurveTransmissionFinished);
 
@@ -428,7 +428,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.proTrac);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                 // The XML must contain TB_000/Download, otherwise element is null and the
                 // attribute reads throw. The struct element indices 0..5 must match the device's
@@ -500,7 +500,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.proTrac);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                 // Writing "0" to the activation parameter stops the recording. Record settings are
                 // left untouched.
@@ -543,7 +543,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 XmlElement startElement = (XmlElement)(xmlDoc.DocumentElement.SelectSingleNode("TB_000/STARTTIME"));
                 XmlElement endElement = (XmlElement)(xmlDoc.DocumentElement.SelectSingleNode("TB_000/ENDTIME"));
 
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.proTrac);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                 comm.AddParameter(1, 233, true, IndexBytes(""));
                 comm.SetStructData(1, 0, startElement.GetAttribute("valueStr"));
@@ -586,7 +586,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.proTracRead);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                 comm.AddParameter(1, 235, true, IndexBytes(""));
                 StateInitialized = true;
@@ -633,7 +633,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.proTracRead);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameter(1, 236, true, IndexBytes(""));
                 comm.AddParameter(2, 257, true, IndexBytes(""));
                 comm.AddParameter(3, 259, true, IndexBytes(""));
@@ -696,7 +696,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 if (packetCount != 0)
                 {
                     // Auftrag vorbereiten
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.proTracRead);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     comm.AddParameter(1, 238, true, IndexBytes(""));
                     StateInitialized = true;
                     loop = true;
@@ -810,7 +810,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.proTrac);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameter(1, 239, true, IndexBytes(""));
                 comm.SetStructData(1, 0, gui_Id.ToString());
                 comm.SetStructData(1, 1, packetNo.ToString());
@@ -842,7 +842,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.proTrac);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                 comm.AddParameter(1, 237, true, IndexBytes(""));
                 comm.SetData(1, gui_Id.ToString());

@@ -326,7 +326,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					case States.standardParameter:
 						// All standard parameters go in one DOWNLOAD packet, in the order from
 						// getDownloadItemList.
-						comm = commServer.NewCommPacket(NetCommWrapper.Command.DOWNLOAD);
+						comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 						items = getDownloadItemList();
 
 						for (int ix = 0; ix < items.Count; ix++)
@@ -391,7 +391,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						if (comm.PollAsync()) // poll document
 						{
 							commStatus = comm.GetCommStatus();
-							// ERR_CHECK_DATA counts as a partial success. The job goes on to the
+							// VVOErrorCode counts as a partial success. The job goes on to the
 							// linearization table, but the parameters the instrument rejected are
 							// listed in errorLogger. Items whose DownloadException is "2" are
 							// never listed.

@@ -107,7 +107,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					break;
 
 				case States.standardParameter:
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.P3RequestDownloadStandardParameter);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 					items = getDownloadItemList();
 
 					// Parameter in das Kommunikationspaket legen
@@ -174,7 +174,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 									// Items whose DownloadException is "2" are left out of the
 									// error log even when the device reports a bad status for
 									// them.
-									if (comm.GetParameterStatus(di.CommIndex) != (int)NetCommWrapper.Status.Ok && di.DownloadException != "2") {
+									if (comm.GetParameterStatus(di.CommIndex) != 0 && di.DownloadException != "2") {
 										string errMsg = di.GetErrorInfo(comm, parList, context, devData, dictionary, transactionsList);
 										if (errMsg != "") errorLogger.Add(errMsg);
 									}

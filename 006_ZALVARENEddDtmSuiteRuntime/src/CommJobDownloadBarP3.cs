@@ -220,7 +220,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					break;
 
 				case States.standardParameter:
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteInstances);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
 					// Items f√ºr die Kommunikations- Schicht zusammenbauen
 					items = getDownloadItemList();

@@ -102,7 +102,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     break;
 
                 case States.standardParameter:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.csSetCacheList);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                     // The item list is rebuilt from changedParameterList every time this state is
                     // entered, so items from an earlier pass are never sent again.
@@ -172,7 +172,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         (devData.GetVariable("DisplayedValue4Sel").Status == InstanceVariables.InstanceDataStatusTypes.validModified) ||
                         !(changeCounters[index] as ChangeCounter).IsEqual())
                     {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.csSetCacheList);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         int k = 0;
                         // Each of the four displayed values adds three parameters: selection, unit
                         // and decimal point. So k runs from 0 to 11, and value i uses the second
@@ -259,7 +259,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // The HART master mode is kept in one bit of a parameter that holds other
                         // bits too. The parameter is read first so the other bits survive the
                         // write.
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.csGetParList);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameter(1, 0x2A, true, new int[3] { 1, 0, 0 });
                         state = States.waitUploadHartMasterMode;
                     }
@@ -304,7 +304,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 
                                 // A new packet replaces the read packet in comm, and the read
                                 // packet is not released here.
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.csSetCacheList);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                 comm.AddParameter(1, 0x2A, true, new int[3] { 1, 0, 0 });
                                 comm.SetData(1, value);
                                 state = States.waitDownloadHartMasterMode;

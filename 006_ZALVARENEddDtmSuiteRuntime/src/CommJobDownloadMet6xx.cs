@@ -216,7 +216,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // Header (non-block) parameters go first in one packet. changedParameterList
                 // collects their names so the final reload can use them.
                 case States.standardParameter:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.SendMethod);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     items.Clear();
                     this.getDownloadItemList(items, this.changedParameterList);
                     for (int i = 0; i < items.Count; i++)
@@ -286,7 +286,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         {
                             if (devData.GetVariable("MaxTbCount").ValueInt > 0)
                             {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.GetMethod);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                 for (int i = 0; i < devData.GetVariable("MaxTbCount").ValueInt; i++)
                                 {
                                     // Index bytes are "i,1", so parameter 135 is read for trend i
@@ -637,7 +637,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // A new send packet is made even when the file is skipped. initPin adds the
                     // PIN to the packet created in initFile3, so that packet must stay the last
                     // one built before initPin.
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.SendMethod);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     ChangeCounter filechangeCounter = changeCounters.GetItem("ChangeCounterFile1");
                     if (filechangeCounter != null)
                     {
@@ -670,7 +670,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.initFile2:
                     bl = "file2";
                     fileNr = 2;
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.SendMethod);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     filechangeCounter = changeCounters.GetItem("ChangeCounterFile2");
                     if (filechangeCounter != null)
                     {
@@ -702,7 +702,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.initFile3:
                     bl = "file3";
                     fileNr = 3;
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.SendMethod);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     filechangeCounter = changeCounters.GetItem("ChangeCounterFile3");
                     if (filechangeCounter != null)
                     {
@@ -790,7 +790,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     items.Clear();
                     int index = 0;
                     int blockNo = 10;
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.GetMethod);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     // Packet indices 1 to 7 are, in order: block 10 mode, lower threshold and
                     // upper threshold; block 11 mode, lower threshold and upper threshold; then
                     // the PIN. waitLoadSilParameter reads them back in exactly this order.
@@ -875,7 +875,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     items.Clear();
                     blockNo = 10;
                     index = 0;
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.SendMethod);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     // Only changed values are added, so packet indices are dense from 1. If
                     // nothing was flagged, the state is never reached.
                     if (this.relais3ChangedSil[0])
@@ -950,7 +950,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (arg2.Variables.GetVariable("RadioChannel").Status == InstanceVariables.InstanceDataStatusTypes.changedAdd ||
                             arg2.Variables.GetVariable("RadioPin").Status == InstanceVariables.InstanceDataStatusTypes.changedAdd)
                         {
-                            this.comm = commServer.NewCommPacket(NetCommWrapper.Command.SendMethod);
+                            this.comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                             comm.AddParameter(1, 20, true, new int[] { 10 });
                             comm.SetData(1, "1");
                             this.state = States.waitPostDownloadActions;
@@ -1274,7 +1274,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // vorbereiten
             if (!this.StateInitialized)
             {
-                this.comm = commServer.NewCommPacket(NetCommWrapper.Command.SendMethod);
+                this.comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 for (int i = 0; i < this.items.Count; i++)
                 {
                     upDownloadItem item = this.items[i] as upDownloadItem;
@@ -1330,7 +1330,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     mbView.SetBit(item.BlockNo - 1, false);
                 }
 
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.SendMethod);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameter(1, 156, true, CommJob.IndexBytes("6,1,0"));
                 byte[] arr = ByteArray.HexToBytes(mbView.StringValue);
                 comm.SetDataArray(1, arr);
@@ -1369,7 +1369,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 ByteArray mbView = new ByteArray(this.devData.GetVariable("MbList").ValueStr);
 
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.SendMethod);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameter(1, 156, true, CommJob.IndexBytes("6,1,0"));
                 byte[] arr = ByteArray.HexToBytes(mbView.StringValue);
                 comm.SetDataArray(1, arr);

@@ -193,7 +193,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     #region standardParameter
                     case States.standardParameter:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.downloadMetStandard);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                         // The parameterless list overload reads only top-level variables and
                         // records each changed name in changedParameterList.
@@ -268,7 +268,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             met5Methods = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace) as MetScanPrMethods;
                             argA = new DtmMethodArgument(devData, context, dictionary);
 
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.downloadActionTb);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                             for (int blNo = 0; blNo < devData.GetVariable("MaxTbCount").ValueInt; blNo++)
                             {
@@ -961,7 +961,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.downloadMetStandard);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 for (int i = 0; i < items.Count; i++)
                 {
                     upDownloadItem item = (upDownloadItem)items[i];
@@ -1018,7 +1018,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     bl.SetBit(item.BlockNo - 1, false);
                 }
                 
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.downloadMetStandard);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameter(1, 156, true, IndexBytes("6,1,0"));
                 byte[] ba = ByteArray.HexToBytes(bl.StringValue);
                 comm.SetDataArray(1, ba);
@@ -1056,7 +1056,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (!StateInitialized)
             {
                 ByteArray bl = new ByteArray(devData.GetVariable("MbList").ValueStr);
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.downloadMetStandard);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameter(1, 156, true, IndexBytes("6,1,0"));
                 byte[] ba = ByteArray.HexToBytes(bl.StringValue);
                 comm.SetDataArray(1, ba);
@@ -1096,7 +1096,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // number.
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.downloadMetStandard);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 for (int i = 0; i < devData.GetVariable("MaxTbCount").ValueInt; i++)
                 {
                     if (devData.GetVariable("TrendStopConditionEnabled", "TB", i).Status != 

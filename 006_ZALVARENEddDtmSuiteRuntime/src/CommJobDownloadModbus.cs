@@ -78,7 +78,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
         case States.standardParameter:
           // All changed parameters go into one write-array packet. CommIndex is the item's
           // position in that packet and is used later to look up its per-parameter status.
-          comm = commServer.NewCommPacket(NetCommWrapper.Command.cwcWriteArray);
+          comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
           items.Clear();
           getDownloadItemList(items, changedParameterList);
           for (int i = 0; i < items.Count; i++) {
@@ -96,14 +96,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
           // and is polled again on the next call.
           if (comm.PollAsync()) {
             commStatus = comm.GetCommStatus();
-            // InterruptedByDevice still counts as success: the device rejected only some
+            // VVOErrorCode still counts as success: the device rejected only some
             // parameters, and those are collected into errorLogger rather than failing the whole
             // job.
             if ((commStatus == NetCommWrapper.Status.Ok) || (commStatus == NetCommWrapper.Status.InterruptedByDevice)) {
               if (commStatus == NetCommWrapper.Status.InterruptedByDevice) {
                 for (int i = 0; i < items.Count; i++) {
                   upDownloadItem item = items[i] as upDownloadItem;
-                  if (comm.GetParameterStatus(item.CommIndex) != NetCommWrapper.Status.Ok) {
+                  if (comm.GetParameterStatus(item.CommIndex) != 0) {
                     string errMsg = item.GetErrorInfo(comm, parList, context, devData, dictionary, transactionsList);
                     // An empty error text means the item had nothing to report, so nothing is
                     // logged.
@@ -174,7 +174,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
     }
 
     public override void GetSpecificData(ref CommServiceResult res) {
-      // Only an Ok status returns device data. InterruptedByDevice, although it lets the job
+      // Only an Ok status returns device data. VVOErrorCode, although it lets the job
       // succeed, takes the error branch here.
       if (commStatus == NetCommWrapper.Status.Ok) {
         CsrUpDownload specData = new CsrUpDownload();

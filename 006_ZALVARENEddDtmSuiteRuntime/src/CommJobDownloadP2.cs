@@ -226,7 +226,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					break;
 
 				case States.standardParameter:
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.VvoDownload);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 					// Passing changedParameterList makes every selected vvo parameter get
 					// recorded, so the later reload reads back exactly what was written.
 					items = getDownloadItemList("vvo", changedParameterList);

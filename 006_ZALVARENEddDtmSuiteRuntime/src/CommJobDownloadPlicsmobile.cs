@@ -110,7 +110,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						}
 						break;
 					case States.standardParameter:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.eWriteParameterList);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         items.Clear();
                         getDownloadItemList(items, changedParameterList);
                         // CommIndex is the item's position in this packet. The status check after
@@ -238,7 +238,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					case States.initFile1:
 						string filestr = "file1";
 						int fileIndex = 1;
-						comm = commServer.NewCommPacket(NetCommWrapper.Command.eWriteParameterList);
+						comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 						ChangeCounter chc = changeCounters.GetItem("ChangeCounterFile1");
 						fileLoader = new SpecialCommFunctionFileLoader(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, devData, parList, transactionsList, fileIndex);
 						// A file is written when its parameters changed locally or when its change
@@ -263,7 +263,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					case States.initFile2:
 						filestr = "file2";
 						fileIndex = 2;
-						comm = commServer.NewCommPacket(NetCommWrapper.Command.eWriteParameterList);
+						comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 						chc = changeCounters.GetItem("ChangeCounterFile2");
 						fileLoader = new SpecialCommFunctionFileLoader(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, devData, parList, transactionsList, fileIndex);
 						// File 2 follows the same rule as file 1, using its own change counter.
@@ -286,7 +286,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					case States.initFile3:
 						filestr = "file3";
 						fileIndex = 3;
-						comm = commServer.NewCommPacket(NetCommWrapper.Command.eWriteParameterList);
+						comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 						chc = changeCounters.GetItem("ChangeCounterFile3");
 						fileLoader = new SpecialCommFunctionFileLoader(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, devData, parList, transactionsList, fileIndex);
 						// File 3 follows the same rule. After it comes the post-download step.

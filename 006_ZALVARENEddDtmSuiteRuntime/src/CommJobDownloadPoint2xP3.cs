@@ -135,7 +135,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						}
 						break;
 					case States.standardParameter:
-						comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteParameter);
+						comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 						// Each item's CommIndex is its position in this list; the error check
 						// after the write looks up parameter status by that index.
 						items = getDownloadItemList();

@@ -187,7 +187,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
           // The loop index becomes CommIndex. waitingStandardParameter uses it to look up each
           // parameter's status in the same packet, so the order of items and packet entries must
           // match.
-          comm = commServer.NewCommPacket(NetCommWrapper.Command.downloadParameterList); 
+          comm = commServer.NewCommPacket(NetCommWrapper.Command.download); 
           // Passing changedParameterList records every downloaded parameter name. The reload step
           // reads back only the names in this list.
           items = getDownloadItemList("vvo", changedParameterList);          

@@ -216,7 +216,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					break;
 
 				case States.standardParameter:
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.downloadParameterGroup);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 					// CommIndex is reassigned from the sorted position, so GetParameterStatus
 					// later matches each item to its slot in the packet.
 					items = getDownloadItemList();

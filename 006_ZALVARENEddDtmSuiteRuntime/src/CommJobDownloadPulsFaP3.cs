@@ -155,7 +155,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		
 		
 				case States.standardParameter:
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.cmdGWseawrite);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 		
 					items = getDownloadItemList();
 					for (int i = 0; i < items.Count; i++)

@@ -125,7 +125,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                         break;
                     case States.standardParameter:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.cwcWriteArray);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         items = getDownloadItemList();
                         for (int i = 0; i < items.Count; i++)
                         {
@@ -189,10 +189,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     for (int i = 0; i < items.Count; i++)
                                     {
                                         upDownloadItemP3 item = items[i] as upDownloadItemP3;
-                                        NetCommWrapper.Status paraStatus = comm.GetParameterStatus(item.CommIndex);
+                                        int paraStatus = comm.GetParameterStatus(item.CommIndex);
                                         // Items with DownloadException "2" are left out of the
                                         // error list even if the device rejected them.
-                                        if (paraStatus != NetCommWrapper.Status.Ok && item.DownloadException != "2")
+                                        if (paraStatus != 0 && item.DownloadException != "2")
                                         {
                                             string errMsg = item.GetErrorInfo(comm, parList, context, devData, dictionary, transactionsList);
                                             if (errMsg != "") { errorLogger.Add(errMsg); }

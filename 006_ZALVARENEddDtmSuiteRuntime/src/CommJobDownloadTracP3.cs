@@ -174,7 +174,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // All writable, changed parameters go out in one SendParameter3 packet.
                     // CommIndex is the item's position in that packet, which is used later to look
                     // up its status.
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.SendParameter3);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     items = getDownloadItemList();
 
                     for (int i = 0; i < items.Count; i++)
@@ -227,7 +227,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        // eZalvarenError means the transfer finished but some parameters were
+                        // VVOErrorCode means the transfer finished but some parameters were
                         // rejected. It is treated like success for the job flow: the rejected
                         // parameters are logged and the job continues.
                         if (commStatus == (int)NetCommWrapper.Status.eSuccess ||

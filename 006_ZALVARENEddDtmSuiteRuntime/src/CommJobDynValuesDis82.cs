@@ -237,7 +237,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
 			int idx = 0;
 
-			comm = commServer.NewCommPacket(NetCommWrapper.Command.csfStd);
+			comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
 			foreach (XmlElement variable in dynVarList.SelectNodes("DynValues/*"))
             {
@@ -383,7 +383,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (!StateInitialized)
             {
                 int param = 0;
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.csfStd);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameter(param, 158, true, CommJob.IndexBytes("9,6,0,0,0,1,1"));
                 StateInitialized = true;
             }
@@ -432,7 +432,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (!StateInitialized)
             {
                 int param = 0;
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.csfStd);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameter(param, 158, true, CommJob.IndexBytes("9,1,0,0,0,1,1"));
                 StateInitialized = true;
             }

@@ -158,7 +158,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // the last unit-bearing value registered before it, or 0 if there was none.
                 int unitCode = 0;
 
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.SetRTParameter);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                 foreach (XmlElement blobElement in dynVarList.SelectNodes("DynValues/*"))
                 {

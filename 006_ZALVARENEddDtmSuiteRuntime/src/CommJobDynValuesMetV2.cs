@@ -424,7 +424,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			{
 				// Requests a freeze handle. Byte 0 of the reply becomes the handle used by every
 				// read in NewMvRequest and then by MvFreezeDelete.
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.Command213);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				// freeze handle
 				comm.AddParameter(1, 172, true, CommJob.IndexBytes("0,0,0,0"));
 				StateInitialized = true;
@@ -464,7 +464,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				// numbers 1..9 must match the SaveNewMv calls in the poll branch.
 				int commOffset = 128;
 
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.Command213);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				// handle, comRow + 1, block 1, 000 change counter SB
 				//		   comRow + 16, block 1, 001 statusSB
 				//		   comRow + 1, block 1, 002 statusEB
@@ -863,7 +863,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodArgument args = new ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodArgument(devData, context, dictionary);
 			if(!StateInitialized)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.Command213);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				// Parameter number 11 is reused here because this packet is separate from the one
 				// in NewMvRequest.
 				comm.AddParameter(11, 4123, true, CommJob.IndexBytes("0,32,8,1")); //ElectronicTemp_001
@@ -977,7 +977,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			if(!StateInitialized)
 			{
 				byte[] dataBytes = new byte[0];
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.Command212);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 				// Frees the freeze handle on the device. The empty data array is the write payload
 				// of this command.
 				comm.AddParameter(1, 172, true, CommJob.IndexBytes(FreezeHandle.ToString() + ",0,0,0"));
@@ -1053,7 +1053,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					return true;
 
 				int commCnt = 0;
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.Command213);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				// Each node gets its packet index in "idx", so the poll branch can find its reply
 				// without relying on the node order.
 				foreach(XmlNode node in dynVarList.SelectNodes("DynValues/NetworkInfo/*"))
@@ -1124,7 +1124,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				if(!functions.SimCardInfoAvailable(args))
 					return true;
 
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.Command213);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				//SIMCARD_ID
 				comm.AddParameter(1, 48, true, CommJob.IndexBytes("21,0,1,0"));
 				//SIMCARD_STATIONARYDATA
@@ -1185,7 +1185,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				// The device clock is set to local time plus the requested difference, e.g.
 				// difference -3600 writes a time one hour behind this PC.
 				DateTime newDateTime = DateTime.Now.AddSeconds(newTimeDifference);
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.Command212);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 				comm.AddParameter(1, 68, true, CommJob.IndexBytes("0,0,1,0"));
 				comm.SetData(1, newDateTime.Year.ToString());
 				comm.AddParameter(2, 68, true, CommJob.IndexBytes("0,1,1,0"));
@@ -1240,7 +1240,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						newTimeUploadRequired = true;
 						
 						//When set new time get Changecounter for actual refresh!
-						comm = commServer.NewCommPacket(NetCommWrapper.Command.Command213);
+						comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 						comm.AddParameter(1, 8, true, CommJob.IndexBytes("6,1,0"));
 						timeSubStateLoadCC = true;
 					}
@@ -1253,7 +1253,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if(!StateInitialized)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.Command213);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				int commRead;
 				// Parameters 1..8 are only sent when a fresh time reading is needed. Otherwise
 				// trend parameters still start at 8, leaving those numbers unused.
@@ -1447,7 +1447,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 					if(!StateInitialized)
 					{
-						comm = commServer.NewCommPacket(NetCommWrapper.Command.Command213);
+						comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 						foreach(XmlNode node in dynVarList.SelectNodes("DynValues/*/RelaisStatistic"))
 						{
 							// The relay number is taken from the last three characters of the
@@ -1516,7 +1516,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.MetScanPrMethods functions = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace) as ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.MetScanPrMethods;
 
 				int commCnt = 0;
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.Command213);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				foreach(XmlNode node in dynVarList.SelectNodes("DynValues/*/SensorSTATUS"))
 				{
 					int mstNr = int.Parse(node.ParentNode.Name.Substring(node.ParentNode.Name.Length-3));
@@ -1579,7 +1579,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				if(!StateInitialized)
 				{
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.Command213);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					comm.AddParameter(1, 4123, true, CommJob.IndexBytes("0,39,2,2"));  //Cpu usage
 					comm.AddParameter(2, 4171, true, CommJob.IndexBytes("0,2,2"));	   //Simulation flag
 					comm.AddParameter(3, 4307, true, CommJob.IndexBytes("0"));		   //SilStatus
@@ -2051,7 +2051,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			int newCmdReqNr = 0;
 			
 			// set command request nr
-			comm = commServer.NewCommPacket(NetCommWrapper.Command.Command213);
+			comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 			// Parameter order defines the read order in c62GetDynParam. Both must be changed
 			// together.
 			comm.AddParameter(++newCmdReqNr, 8, true,  CommJob.IndexBytes("7,1,0"));
@@ -2454,7 +2454,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			var functions = new ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.MetScanPrMethods();
 			if(!StateInitialized)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.Command212);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 				// Writes the activation flag for every simulatable value, and a value only where
 				// simulation is "1". An all-"0" list thus switches simulation off on the device.
 				foreach(XmlNode mstNode in dynVarList.DocumentElement.SelectNodes("*"))
@@ -2586,7 +2586,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 			if(!StateInitialized)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.Command212);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 				foreach(XmlNode mstNode in dynVarList.DocumentElement.SelectNodes("*"))
 				{
 					if(mstNode.Name.StartsWith("MST_"))

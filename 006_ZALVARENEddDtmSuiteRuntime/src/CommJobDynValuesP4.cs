@@ -248,7 +248,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							devDataChanged = false;
 						}
 						setActive();
-						comm = commServer.NewCommPacket(NetCommWrapper.Command.vvoSlowParamGet);
+						comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 						items = getUploadItemList();
 						for (int i = 0; i < items.Count; i++)
 						{
@@ -1042,7 +1042,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			{
 				// The time to write is the PC time shifted by the requested difference in seconds.
 				var systemTime = DateTime.Now.AddSeconds(newTimeDifference);
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.vvoSlowParamSet);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 				comm.AddParameterG3(1, vvo3Index.TimeFormat);
 				var dataStruct = new CommPacket.VvoStructElement[1];
 				dataStruct[0] = new CommPacket.VvoStructElement("TimeFormat", "UBYTE", newTimeFormat);
@@ -1099,7 +1099,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			{
 				if (!stateInitialized)
 				{
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.vvoSlowParamGet);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					comm.AddParameterG3(1, vvo3Index.TimeFormat);
 					comm.AddParameterG3(2, vvo3Index.Time);
 					stateInitialized = true;
@@ -1194,7 +1194,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if (!stateInitialized)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.vvoSlowParamGet);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				comm.AddParameterG3(1, vvo3Index.TimeFormat);
 				comm.AddParameterG3(2, vvo3Index.Time);
 				stateInitialized = true;
@@ -1270,7 +1270,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			int count = 0;
 			if (!stateInitialized)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.vvoSlowParamSet);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 				var xmlDoc = new XmlDocument();
 				xmlDoc.XmlResolver = null;
 				xmlDoc.LoadXml(newSimulationXml);
@@ -1429,7 +1429,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             int count = 0;
             if (!stateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.vvoSlowParamGet);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 foreach (XmlElement node in dynVarList.SelectNodes("DynValues/DynVal[@simulationEnabled=\"1\"]"))
                 {
                     if(int.Parse(node.GetAttribute("simulationRangeIndex")) != 0)// special case CurrentValue_Value = static value
@@ -1494,7 +1494,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			bool simuActive = false;
 			if (!stateInitialized)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.vvoSlowParamGet);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				foreach (XmlElement node in dynVarList.SelectNodes("DynValues/DynVal[@simulationEnabled=\"1\"]"))
 				{
 					comm.AddParameterG3(count, int.Parse(node.GetAttribute("simulationIndex")));

@@ -317,7 +317,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			
             int paramCnt = 0;
 
-            comm = commServer.NewCommPacket(NetCommWrapper.Command.pollRead);
+            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
             comm.AddParameter(++paramCnt, 8, true, IndexBytes("7,1,0"));
 
@@ -709,7 +709,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 // Each date part is written as its own decimal string to a separate index of
                 // object 68. TimeInfos reads the same indices back.
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.pollWrite);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameter(1, 68, true, IndexBytes("0,0,1,0"));
                 comm.SetData(1, vvoNow.Year.ToString());
 
@@ -764,7 +764,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (comm.PollAsync())
                     {
                         newTimeUploadRequired = true;
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.pollRead);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameter(1, 8, true, IndexBytes("6,1,0"));
                         timeSubStateLoadCC = true;
                     }                    
@@ -782,7 +782,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.pollRead);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 if (newTimeUploadRequired)
                 {
                     comm.AddParameter(1, 68, true, IndexBytes("0,0,1,0"));

@@ -1079,7 +1079,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case ZalvarenSubDeviceId.BusTypes.Hart485:
                     case ZalvarenSubDeviceId.BusTypes.BlueTooth:
                         {
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.Simulation);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                             comm.AddParameter(1, 75, true, IndexBytes("0,1,2"));  // Primary 
                             comm.SetData(1, enabled[cnt]);
                             cnt++;
@@ -1115,7 +1115,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     case ZalvarenSubDeviceId.BusTypes.Pa:
                         {
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.Simulation);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                             switch (measType)
                             {
                                 case ZalvarenSubDeviceId.MeasuringTypes.LevelHydrostatic:
@@ -1195,7 +1195,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     case ZalvarenSubDeviceId.BusTypes.Ff:
                         {
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.Simulation);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                             switch (measType)
                             {
                                 case ZalvarenSubDeviceId.MeasuringTypes.LevelHydrostatic:
@@ -1286,7 +1286,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 {
                     if (sim.GetAttribute("enabled") == "1")
                     {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.Simulation);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         double value = double.Parse(sim.GetAttribute("value"));
                         switch (bus)
                         {

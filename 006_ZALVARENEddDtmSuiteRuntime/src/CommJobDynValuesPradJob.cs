@@ -257,7 +257,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // in GetDynParam.
             int pId = 0;//packet ID
 
-            comm = commServer.NewCommPacket(NetCommWrapper.Command.VVO_SET_CMD);
+            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
             // SB_001, index: 0.7.1
             comm.AddParameter(++pId, 8, true, IndexBytes("7,1,0"));

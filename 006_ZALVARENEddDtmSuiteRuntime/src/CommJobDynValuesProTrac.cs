@@ -196,7 +196,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     break;
 
                 case States.standardParameter:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.cmdUpload_ListIndex);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     items = getUploadItemList();
                     for (int i = 0; i < items.Count; i++)
                     {
@@ -736,7 +736,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // the format goes to index 3. DateTimeInfos reads the same layout back from 0,0 to
                 // 0,5.
                 DateTime newDateTime = DateTime.Now.AddSeconds(newTimeDifference);
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.cmdDownload_ListIndex);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameter(1, 68, true, CommJob.IndexBytes("4,0"));
                 comm.SetData(1, newDateTime.Year.ToString());
                 comm.AddParameter(2, 68, true, CommJob.IndexBytes("4,1"));
@@ -770,7 +770,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.cmdDownload_ListIndex);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 // Writing 1 here starts the device-side time action. WaitingTimeAction then polls
                 // the same index until the device resets it to 0.
                 comm.AddParameter(1, 20, true, CommJob.IndexBytes("14"));
@@ -793,7 +793,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 return true;
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.cmdUpload_ListIndex);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameter(1, 20, true, CommJob.IndexBytes("14"));
                 StateInitialized = true;
             }
@@ -830,7 +830,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.cmdUpload_ListIndex);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 // When no upload is needed the packet carries no parameters. It is still polled so
                 // that the state machine advances through the same path.
                 if (newTimeUploadRequired)
@@ -927,7 +927,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 ZalvarenSubDeviceId.MeasuringTypes measType = stDevType.MeasType;
 
                 int parIdx = 0;
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.cmdUpload_ListIndex);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 // The order of these reads must match the order in which results are read back
                 // below: CountRate, ProcessValue, AnalogIn, DigitalIn, RelayOut, then the optional
                 // SwitchingState, then the bus-specific entries.
@@ -1129,7 +1129,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 _simulationList.LoadXml(newSimulationXml);
                 int parIdx = 0;
                 bool relaisSimulation = false;
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.cmdDownload_ListIndex);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 foreach (XmlElement dynVarsXmlElement in _simulationList.SelectNodes("Simulation/*"))
                 {
                     string enabled = dynVarsXmlElement.GetAttribute("enabled");
@@ -1271,7 +1271,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // A new packet is created for each enabled entry, replacing the previous
                         // one. Only the last enabled entry is in the packet that gets polled, and
                         // i keeps counting across packets.
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.cmdDownload_ListIndex);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         string enabled = dynVarsXmlElement.GetAttribute("enabled");
                         string value = dynVarsXmlElement.GetAttribute("value");
                         switch (dynVarsXmlElement.GetAttribute("name"))

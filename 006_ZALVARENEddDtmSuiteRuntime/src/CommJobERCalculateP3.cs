@@ -108,7 +108,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         progressData.AddStep(1, 40, dictionary.Text("developerA_sId_120215_140947"));
                         progressData.AddStep(2, 80, dictionary.Text("developerA_sId_120215_140947"));
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ExecActionGC75_Write);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         if (application == "interface")
                             comm.AddParameterG3(1, 164); // Casing_End_Calculate_ER
                         else
@@ -124,7 +124,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     else
                     {
                         progressData.AddStep(1, 40, dictionary.Text("developerB_sId_153"));
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ExecActionGC75_Write);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         if (application == "interface")
                             comm.AddParameterG3(1, 158, 7); // Calibration_End_Calc_ER
                         else
@@ -161,7 +161,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.initActionFinished:
                     // Each poll cycle needs a new read packet. A packet that has already been
                     // polled to completion is not reused.
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.ExecActionGC75_Read);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     if (application == "interface")
                         comm.AddParameterG3(1, 164); // Casing_End_Calculate_ER
                     else
@@ -185,7 +185,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // device reports zero, with no retry limit.
                             if (logicalItems[0].GetDataByte == 0)
                             {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.ExecActionGC75_Read);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 if (application == "interface")
                                     comm.AddParameterG3(1, 166); // Casing_End_Calc_Results
                                 else

@@ -1643,7 +1643,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // length, leaving room for the response framing. It is sent with the load request,
                 // and this line also sets it for the store request.
                 packetSize = (ushort)(commServer.MaxDataLenResp - 14);
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.VvoCommCommand);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 // Request index of the store command. Only the selection byte below differs
                 // between logbook and comparison.
                 comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(ResultNames.GetStorageCurveReq, this.context.DeviceTypeId));
@@ -1687,7 +1687,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.VvoCommQuery);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(ResultNames.GetStorageCurveResp, this.context.DeviceTypeId));
                 this.StateInitialized = true;
                 loop = true;
@@ -1753,7 +1753,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 byte timeout = 60;
                 // Sets the packet size requested from the device for the transfer.
                 packetSize = (ushort)(commServer.MaxDataLenResp - 14);
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.VvoCommCommand);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 CommPacket.VvoStructElement[] data;
                 if( this.storageSel == StorageSelection.storedCurves )
                 {
@@ -1830,7 +1830,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.VvoCommQuery);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 // The readiness of a comparison load is also queried through the event-curve
                 // response index.
                 comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(ResultNames.GetEventCurveResp, this.context.DeviceTypeId));
@@ -1893,7 +1893,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.VvoCommQuery);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(ResultNames.GetPacketCount, this.context.DeviceTypeId));
                 this.StateInitialized = true;
                 loop = true;
@@ -1936,7 +1936,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // with the generic error text.
                 if( this.packetCount != 0 )
                 {
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.VvoCommQuery);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(ResultNames.GetDataPacketReq, this.context.DeviceTypeId));
                     this.StateInitialized = true;
                     loop = true;
@@ -2039,7 +2039,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.VvoCommCommand);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(ResultNames.SetPacketPointer, this.context.DeviceTypeId));
                 CommPacket.VvoStructElement[] data = new CommPacket.VvoStructElement[2];        // Datenstruktur 
 
@@ -2072,7 +2072,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // on cancel.
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.VvoCommCommand);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(ResultNames.SetDataTransmissionFinished, this.context.DeviceTypeId));
                 CommPacket.VvoStructElement[] data = new CommPacket.VvoStructElement[1];        // Datenstruktur 
 
@@ -2098,7 +2098,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.VvoCommCommand); 
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download); 
                 // Stop is a single activation command with enable 0.
                 if (actionSel == ActionSelection.stopRecording)
                 {

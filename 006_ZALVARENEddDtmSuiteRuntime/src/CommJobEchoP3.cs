@@ -321,7 +321,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					}
 					this.items = upDownloadItemP3.GetUploadItemListP3(items, devData, context, parList, transactionsList);
 					
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.GetVariableValue);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					for (int i = 0; i < this.items.Count; i++)
 					{
 						upDownloadItemP3 item = this.items[i] as upDownloadItemP3;
@@ -366,7 +366,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					break;
 					
 				case States.requestCurve:
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.SetVariableValue);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 					
 					ushort requestMask;
 
@@ -483,7 +483,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					}
 					break;
 				case States.checkReady:
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.GetVariableValue);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					
 					curveStatus = new EchoCurveStatus(context);
 					comm.AddParameterG3(curveStatus.CommIndex, curveStatus.StructIndex);
@@ -539,7 +539,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					if (deviceFamily == deviceFamilyTypes.Puls
 						|| deviceFamily == deviceFamilyTypes.Fmcw)
 					{
-						comm = commServer.NewCommPacket(NetCommWrapper.Command.GetVariableValue);
+						comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 						comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.EchoCurveAdditionalDataEntireLevel, context.DeviceTypeId));
 						comm.AddParameterG3(2, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.EchoCurveAdditionalDataInterfaceLevel, context.DeviceTypeId));
 						comm.AddParameterG3(3, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.EchoCurveAdditionalDataInterfaceLevelPercent, context.DeviceTypeId));
@@ -597,7 +597,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					}
 					break;
 				case States.packetCount:
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.GetVariableValue);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					
 					curvePacketCount = new PacketCount(context);
 					comm.AddParameterG3(curvePacketCount.CommIndex, curvePacketCount.StructIndex);
@@ -627,7 +627,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					}
 					break;
 				case States.setPacketPointer:
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.SetVariableValue);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 					
 					comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.EchoCurveSeek, context.DeviceTypeId));
 					
@@ -659,7 +659,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					}
 					break;
 				case States.uploadPacketData:
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.GetVariableValue);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					
 					curveRead = new EchoCurvePacketRead(context);
 					comm.AddParameterG3(curveRead.CommIndex, curveRead.StructIndex);
@@ -723,7 +723,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					}
 					break;
 				case States.terminate:
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.SetVariableValue);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 					
 					EchoCurveTransmissionFinished transferFinished = new EchoCurveTransmissionFinished(guiId, context);
 									                                                         

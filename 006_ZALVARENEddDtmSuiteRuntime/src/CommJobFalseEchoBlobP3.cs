@@ -273,9 +273,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     else
                                     {
                                         // After a successful write the local curve counts as
-                                        // matching the device, so it is marked VALID and no longer
+                                        // matching the device, so it is marked allDataLoaded and no longer
                                         // modified.
-                                        devData.GetVariable("FalseEchoCurveBlob").Status = InstanceVariables.InstanceDataStatusTypes.VALID;
+                                        devData.GetVariable("FalseEchoCurveBlob").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                         devData.GetVariable("FalseEchoCurveBlob").Modified = 0;
                                         state = States.waitFalseSignalState;
                                     }
@@ -349,9 +349,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             ChangeCounter cc = changeCounters.GetItem("ChangeCounterFalseSignalAdministrator");
             if (cc != null)
             {
-                // An INVALID stored curve never causes a download through the counter comparison,
-                // but a WRITING status or a Modified flag still does.
-                if (devData.GetVariable("FalseEchoCurveBlob").Status == InstanceVariables.InstanceDataStatusTypes.INVALID)
+                // An invalidModified stored curve never causes a download through the counter comparison,
+                // but a validModified status or a Modified flag still does.
+                if (devData.GetVariable("FalseEchoCurveBlob").Status == InstanceVariables.InstanceDataStatusTypes.invalidModified)
                 {
                 }
                 else if (cc.IsEqual() == false)
@@ -360,7 +360,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 }
             }
 
-            if (devData.GetVariable("FalseEchoCurveBlob").Status == InstanceVariables.InstanceDataStatusTypes.WRITING
+            if (devData.GetVariable("FalseEchoCurveBlob").Status == InstanceVariables.InstanceDataStatusTypes.validModified
                  || devData.GetVariable("FalseEchoCurveBlob").Modified == ((byte)1))
             {
                 _ret = true;
@@ -389,7 +389,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             }
 
             devData.GetVariable("FalseEchoCurveBlob").ValueStr = th;
-            devData.GetVariable("FalseEchoCurveBlob").Status = InstanceVariables.InstanceDataStatusTypes.VALID;
+            devData.GetVariable("FalseEchoCurveBlob").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             devData.GetVariable("FalseEchoCurveBlob").Modified = ((byte)0);
             
             // Always returns true, so the error branch after transmissionFinished is never reached
@@ -406,7 +406,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 byte timeout = 60; //Sekunden
 
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.SetDataG3);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                 if (this.actionSel == ActionSelection.loadCurveBlob)
                 {
@@ -467,7 +467,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (StateInitialized == false)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.GetDataG3);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                 comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.EBO_DTM_STATUS, context.DeviceTypeId));
 
@@ -489,7 +489,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     comm.GetDataStructG3(1, ref elements, false);
 
                     // Status 0 repeats the status query on the next pass; 1 and 2 continue; 3
-                    // marks the stored curve INVALID and ends in error. Any other value also
+                    // marks the stored curve invalidModified and ends in error. Any other value also
                     // continues.
                     switch (elements[1].GetDataByte)
                     {
@@ -499,7 +499,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         case 3: 
                             {
                                 setErrorStat();
-                                devData.GetVariable("FalseEchoCurveBlob").Status = InstanceVariables.InstanceDataStatusTypes.INVALID;
+                                devData.GetVariable("FalseEchoCurveBlob").Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
                                 return false;
                             }
 
@@ -523,7 +523,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (StateInitialized == false)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.GetDataG3);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                 comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.EBO_DTM_PACKET_COUNT, context.DeviceTypeId));
 
@@ -566,7 +566,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 if (packetCount > 0)
                 {
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.GetDataG3);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                     comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.EBO_DTM_DATA, context.DeviceTypeId));
 
@@ -669,7 +669,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 if (packetCount > 0)
                 {
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.SetDataG3);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                     comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.EBO_DTM_DATA, context.DeviceTypeId));
 
@@ -734,7 +734,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (StateInitialized == false)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.SetDataG3);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                 comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.EBO_DTM_PACKET_POINTER, context.DeviceTypeId));
 
@@ -775,7 +775,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (StateInitialized == false)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.SetDataG3);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                 comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.EBO_DTM_CLOSE_REQUEST, context.DeviceTypeId));
 
@@ -812,7 +812,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             }
             else if (StateInitialized == false)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.GetDataG3);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                 comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.EBO_DTM_BUSY, context.DeviceTypeId));
 
@@ -861,7 +861,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (StateInitialized == false)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.GetDataG3);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                 comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.EBO_CHANGE_COUNTER, context.DeviceTypeId),
                     (byte)(CommFunctionLibrary.EBO_DIF_CHANGE_COUNTER_ID.EBO_CHANGE_COUNTER_SINGLE_IMAGE));
@@ -884,9 +884,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     comm.GetDataStructG3(1, ref elements,false);
 
                     devData.GetVariable("ChangeCounterFalseSignalAdministrator").ValueStr = elements[0].GetDataUInt16.ToString();
-                    devData.GetVariable("ChangeCounterFalseSignalAdministrator").Status = InstanceVariables.InstanceDataStatusTypes.VALID;
+                    devData.GetVariable("ChangeCounterFalseSignalAdministrator").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                     devData.GetVariable("FalseEchoBlob_ChangeCounter").ValueStr = elements[0].GetDataUInt16.ToString();
-                    devData.GetVariable("FalseEchoBlob_ChangeCounter").Status = InstanceVariables.InstanceDataStatusTypes.VALID;
+                    devData.GetVariable("FalseEchoBlob_ChangeCounter").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 }
                 // Returns true even on a failed read; the counters are then left unchanged, and
                 // commStatus keeps the failure code for GetSpecificData.

@@ -166,7 +166,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             break;
                         }
                         items = upDownloadItemP3.GetUploadItemListP3(parameters, devData, context, parList, transactionsList);
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.DATAREQUEST_G3);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         for (int i = 0; i < items.Count; i++)
                         {
                             upDownloadItemP3 item = items[i] as upDownloadItemP3;
@@ -184,9 +184,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            // Status 1 is accepted here as well as TRANS_ERROR_OK, so a partial
+                            // Status 1 is accepted here as well as VVOCommState.OK, so a partial
                             // answer still goes on into the false-signal step.
-                            if (commStatus == CommPacket.TRANS_ERROR_OK ||
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK ||
                                 commStatus == 1)
                             { 
                                 // Copy uploaded valid parameters  into the corresponding device data variables
@@ -246,8 +246,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (falseSignalEditPuls.DoJob())
                         {
                             // For Puls the reload happens only when the manager ended with
-                            // TRANS_ERROR_OK. Any other status ends the job in error.
-                            if(falseSignalEditPuls.CommStatus == CommPacket.TRANS_ERROR_OK)
+                            // VVOCommState.OK. Any other status ends the job in error.
+                            if(falseSignalEditPuls.CommStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 if (initDataEchoCurveP3.ReloadFalseSignalAfterDownload)
                                 {
@@ -438,7 +438,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
            // A zero status with the cancel flag set is reported as canceled. Any other status is
            // reported as an error carrying lastError.
-           if(commStatus == CommPacket.TRANS_ERROR_OK )    
+           if(commStatus == (int)NetCommWrapper.VVOCommState.OK )    
            {
                if(Canceled)
                {
@@ -499,7 +499,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             States state = States.init;
             NetCommWrapper commServer;
             CommPacket comm;
-            public int CommStatus = CommPacket.TRANS_ERROR_OK;
+            public int CommStatus = (int)NetCommWrapper.VVOCommState.OK;
             enum States
             {
                 init,
@@ -553,7 +553,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     //#################################################################################
                     case States.init:
                         //pack command to expert manager
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.RUN_FUNCTION_G3);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.FalseEchoGradient, context.DeviceTypeId));
                         CommPacket.VvoStructElement[] initMethodCmd = new CommPacket.VvoStructElement[2];
                         // Only element 0 is filled, although the array has two slots.
@@ -569,7 +569,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             CommStatus = comm.GetCommStatus();
-                            if (CommStatus == CommPacket.TRANS_ERROR_OK)
+                            if (CommStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 state = States.checkStatus;
                             }
@@ -586,7 +586,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     //#################################################################################
                     case States.checkStatus:
                         //pack command to expert manager
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.DATAREQUEST_G3);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         echo = new FalseEchoUpload(context);
                         comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.FalseEchoUploadInfo, context.DeviceTypeId));
                         state = States.waitCheckStatus;
@@ -596,7 +596,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             CommStatus = comm.GetCommStatus();
-                            if (CommStatus == CommPacket.TRANS_ERROR_OK)
+                            if (CommStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 CommPacket.VvoStructElement[] sloefOutElements = new CommPacket.VvoStructElement[3];
                                 sloefOutElements[0] = new CommPacket.VvoStructElement("state", "UBYTE");
@@ -634,7 +634,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     //#################################################################################
                     case States.uploadEcho:
                         //pack command to expert manager
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.DATAREQUEST_G3);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         // Each read gets a new record object, so every entry stored in echoList is
                         // a separate instance.
                         echo = new FalseEchoUpload(context);
@@ -646,7 +646,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             CommStatus = comm.GetCommStatus();
-                            if (CommStatus == CommPacket.TRANS_ERROR_OK)
+                            if (CommStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 comm.GetDataStructG3(echo.CommIndex, ref echo.RequestData, false);
                                 echo.ReadData();
@@ -686,7 +686,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             States state = States.init;
             NetCommWrapper commServer;
             CommPacket comm;
-            public int CommStatus = CommPacket.TRANS_ERROR_OK;
+            public int CommStatus = (int)NetCommWrapper.VVOCommState.OK;
             enum States
             {
                 init,
@@ -738,7 +738,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     //#################################################################################
                     case States.init:
                         //pack command to expert manager
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.RUN_FUNCTION_G3);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.FalseEchoPanelCmds, context.DeviceTypeId));
                         cmd = new CommPacket.VvoStructElement[1];
                         cmd[0] = new CommPacket.VvoStructElement("cmd", "UBYTE", (byte)P3Functions.FalseEcho.InitPreview);
@@ -751,7 +751,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             CommStatus = comm.GetCommStatus();
-                            if (CommStatus == CommPacket.TRANS_ERROR_OK)
+                            if (CommStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 state = States.checkStatus;
                             }
@@ -768,7 +768,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     //#################################################################################
                     case States.checkStatus:
                         //pack command to expert manager
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.DATAREQUEST_G3);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         // The record object is created here and reused by uploadEcho. A new one is
                         // created on every status round, so each stored echo stays a separate
                         // instance.
@@ -781,7 +781,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             CommStatus = comm.GetCommStatus();
-                            if (CommStatus == CommPacket.TRANS_ERROR_OK)
+                            if (CommStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 cmd = new CommPacket.VvoStructElement[1];
                                 cmd[0] = new CommPacket.VvoStructElement("action", "UBYTE");
@@ -808,7 +808,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                      //#################################################################################
                     case States.uploadEcho:
                         //pack command to expert manager
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.DATAREQUEST_G3);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameterG3(echo.CommIndex, echo.StructIndex);
                         state = States.waitUploadEcho;
                         break;
@@ -817,7 +817,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if(comm.PollAsync())
                         {
                             CommStatus = comm.GetCommStatus();
-                            if (CommStatus == CommPacket.TRANS_ERROR_OK)
+                            if (CommStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 comm.GetDataStructG3(echo.CommIndex, ref echo.RequestData, false);
                                 echo.ReadData();
@@ -842,7 +842,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                      //#################################################################################
                      case States.uploadEchoNext:
                         //pack command to expert manager
-                         comm = commServer.NewCommPacket(NetCommWrapper.Command.RUN_FUNCTION_G3);
+                         comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                          comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.FalseEchoPanelCmds, context.DeviceTypeId));
                          cmd = new CommPacket.VvoStructElement[1];
                          // This accepts the echo just read and asks for the next preview. Skipping
@@ -857,7 +857,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                          if (comm.PollAsync())
                          {
                              CommStatus = comm.GetCommStatus();
-                             if (CommStatus == CommPacket.TRANS_ERROR_OK)
+                             if (CommStatus == (int)NetCommWrapper.VVOCommState.OK)
                              {
                                  state = States.checkStatus;
                              }
@@ -892,7 +892,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             falseSignalCmdsFlex action;
             CommPacket comm;
             RequestEchoCurvesP3 requestData;
-            public int CommStatus = CommPacket.TRANS_ERROR_OK;
+            public int CommStatus = (int)NetCommWrapper.VVOCommState.OK;
             int deviceUnit = 0;
             enum States
             {
@@ -949,7 +949,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     //#################################################################################
                     case States.unit:
                         //pack command to expert manager	
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.DATAREQUEST_G3);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameterG3(1 , P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.Measurement , context.DeviceTypeId));
                         state = States.waitUnit;
                         break;
@@ -958,7 +958,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             CommStatus = comm.GetCommStatus();
-                            if (CommStatus == CommPacket.TRANS_ERROR_OK)
+                            if (CommStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 cmd = new CommPacket.VvoStructElement[1];
                                 cmd[0] = new CommPacket.VvoStructElement("dev", "UWORD");
@@ -977,7 +977,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     //#################################################################################
                     case States.command:
                         //pack command to expert manager	
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.RUN_FUNCTION_G3);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         switch (action)
                         {
                             case falseSignalCmdsFlex.CreateFalseSignal:
@@ -1021,7 +1021,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             CommStatus = comm.GetCommStatus();
-                            if (CommStatus == CommPacket.TRANS_ERROR_OK)
+                            if (CommStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 state = States.checkCommand;
                             }
@@ -1034,7 +1034,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     //#################################################################################
                     case States.checkCommand:
                         //pack command to expert manager
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.DATAREQUEST_G3);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.FalseEchoFlex, context.DeviceTypeId));
                         state = States.waitCheckCommand;
                         break;
@@ -1043,7 +1043,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             CommStatus = comm.GetCommStatus();
-                            if (CommStatus == CommPacket.TRANS_ERROR_OK)
+                            if (CommStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 cmd = new CommPacket.VvoStructElement[1];
                                 cmd[0] = new CommPacket.VvoStructElement("error", "UBYTE");
@@ -1065,7 +1065,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                      //#################################################################################
                     case States.checkStatus:
                         //pack command to expert manager
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.DATAREQUEST_G3);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.FalseEchoFlexInfo, context.DeviceTypeId));
                         state = States.waitCheckStatus;
                         break;
@@ -1074,7 +1074,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             CommStatus = comm.GetCommStatus();
-                            if (CommStatus == CommPacket.TRANS_ERROR_OK)
+                            if (CommStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 cmd = new CommPacket.VvoStructElement[1];
                                 cmd[0] = new CommPacket.VvoStructElement("error", "UBYTE");
@@ -1119,7 +1119,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             falseSignalCmdsPuls action;
             CommPacket comm;
             RequestEchoCurvesP3 requestData;
-            public int CommStatus = CommPacket.TRANS_ERROR_OK;
+            public int CommStatus = (int)NetCommWrapper.VVOCommState.OK;
             int deviceUnit = 0;
             enum States
             {
@@ -1209,7 +1209,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     //#################################################################################
                     case States.unit:
                         //pack command to expert manager	
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.DATAREQUEST_G3);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.Measurement, context.DeviceTypeId));
                         state = States.waitUnit;
                         break;
@@ -1218,7 +1218,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             CommStatus = comm.GetCommStatus();
-                            if (CommStatus == CommPacket.TRANS_ERROR_OK)
+                            if (CommStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 cmd = new CommPacket.VvoStructElement[1];
                                 cmd[0] = new CommPacket.VvoStructElement("dev", "UWORD");
@@ -1236,7 +1236,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     //#################################################################################
                     case States.command:
                         //pack command to expert manager	
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.RUN_FUNCTION_G3);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         // For EditManualFalseEcho no packet data is set. The packet created above
                         // is replaced before its first use.
                         switch (action)
@@ -1390,7 +1390,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             {
                                 if (!EditEchoDnList[i])
                                 {
-                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.RUN_FUNCTION_G3);
+                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                     comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.FalseSignalCmdEditManualFalseEcho, context.DeviceTypeId));
                                     cmd = new CommPacket.VvoStructElement[5];
                                     cmd[0] = new CommPacket.VvoStructElement("cmd", "UBYTE", ((byte)falseSignalCmdsPuls.EditManualFalseEcho));
@@ -1428,7 +1428,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             {
                                 if (!UsedFalseEchoList[i])
                                 {
-                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.RUN_FUNCTION_G3);
+                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                     comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.FalseSignalCmdDeleteManualFalseEcho, context.DeviceTypeId));
                                     cmd = new CommPacket.VvoStructElement[5];
                                     cmd[0] = new CommPacket.VvoStructElement("cmd", "UBYTE", ((byte)falseSignalCmdsPuls.DeleteManualFalseEcho));
@@ -1467,7 +1467,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             {
                                 if (!UsedFalseEchoDnList[i])
                                 {
-                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.RUN_FUNCTION_G3);
+                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                     comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.FalseSignalCmdAddManualFalseEcho, context.DeviceTypeId));
                                     cmd = new CommPacket.VvoStructElement[4];
                                     cmd[0] = new CommPacket.VvoStructElement("cmd", "UBYTE", ((byte)falseSignalCmdsPuls.AddManualFalseEcho));
@@ -1498,7 +1498,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             CommStatus = comm.GetCommStatus();
-                            if (CommStatus == CommPacket.TRANS_ERROR_OK)
+                            if (CommStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 state = States.checkStatusManual;
                             }
@@ -1512,7 +1512,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     //#################################################################################
                     case States.checkStatusManual:
                         //pack command to expert manager
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.DATAREQUEST_G3);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.FalseEchoUploadInfo, context.DeviceTypeId));
                         state = States.waitCheckStatusManual;
                     break;
@@ -1521,7 +1521,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             CommStatus = comm.GetCommStatus();
-                            if (CommStatus == CommPacket.TRANS_ERROR_OK)
+                            if (CommStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 cmd = new CommPacket.VvoStructElement[3];
                                 cmd[0] = new CommPacket.VvoStructElement("state", "UBYTE");
@@ -1597,7 +1597,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             CommStatus = comm.GetCommStatus();
-                            if (CommStatus == CommPacket.TRANS_ERROR_OK)
+                            if (CommStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 state = States.checkStatus;
                             }
@@ -1610,7 +1610,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     //#################################################################################
                     case States.checkStatus:
                         //pack command to expert manager
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.DATAREQUEST_G3);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.FalseEchoUploadInfo, context.DeviceTypeId));
                         state = States.waitCheckStatus;
                         break;
@@ -1619,7 +1619,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             CommStatus = comm.GetCommStatus();
-                            if (CommStatus == CommPacket.TRANS_ERROR_OK)
+                            if (CommStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 cmd = new CommPacket.VvoStructElement[3];
                                 cmd[0] = new CommPacket.VvoStructElement("state", "UBYTE");
@@ -1679,7 +1679,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // command per entry, in list order.
                         if (echoNo < downloadEchos.FalseSignalsCount)
                         {
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.RUN_FUNCTION_G3);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                             comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.FalseSignalCmdAddManualFalseEcho, context.DeviceTypeId));
                             cmd = new CommPacket.VvoStructElement[4];
                             cmd[0] = new CommPacket.VvoStructElement("cmd", "UBYTE", ((byte)falseSignalCmdsPuls.AddManualFalseEcho));
@@ -1699,7 +1699,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             CommStatus = comm.GetCommStatus();
-                            if (CommStatus == CommPacket.TRANS_ERROR_OK)
+                            if (CommStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 echoNo++;
                                 state = States.checkStatus;
@@ -1731,7 +1731,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             falseSignalCmdsFmcw action;
             CommPacket comm;
             RequestEchoCurvesP3 requestData;
-            public int CommStatus = CommPacket.TRANS_ERROR_OK;
+            public int CommStatus = (int)NetCommWrapper.VVOCommState.OK;
             int deviceUnit = 0;
             enum States
             {
@@ -1819,7 +1819,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     //#################################################################################
                     case States.unit:
                         //pack command to expert manager	
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.DATAREQUEST_G3);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.Measurement, context.DeviceTypeId));
                         state = States.waitUnit;
                         break;
@@ -1828,7 +1828,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             CommStatus = comm.GetCommStatus();
-                            if (CommStatus == CommPacket.TRANS_ERROR_OK)
+                            if (CommStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 cmd = new CommPacket.VvoStructElement[1];
                                 cmd[0] = new CommPacket.VvoStructElement("dev", "UWORD");
@@ -1846,7 +1846,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     //#################################################################################
                     case States.command:
                         //pack command to expert manager	
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.RUN_FUNCTION_G3);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         switch (action)
                         {
                             case falseSignalCmdsFmcw.ExtendFalseSignal:
@@ -1951,7 +1951,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             {
                                 if (!EditEchoDnList[i])
                                 {
-                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.RUN_FUNCTION_G3);
+                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                     comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.FalseEchoManualSingle, context.DeviceTypeId));
                                     //#2281 for FMCW we have to set a new transaction
                                     cmd = new CommPacket.VvoStructElement[5];
@@ -1989,7 +1989,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             {
                                 if (!UsedFalseEchoList[i])
                                 {
-                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.RUN_FUNCTION_G3);
+                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                     comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.FalseEchoManualSingle, context.DeviceTypeId));
                                     cmd = new CommPacket.VvoStructElement[5];
                                     cmd[0] = new CommPacket.VvoStructElement("cmd", "UBYTE", ((byte)falseSignalCmdsFmcw.DeleteManualFalseEcho));
@@ -2025,7 +2025,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             {
                                 if (!UsedFalseEchoDnList[i])
                                 {
-                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.RUN_FUNCTION_G3);
+                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                     comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.FalseEchoManualSingle, context.DeviceTypeId));
                                     cmd = new CommPacket.VvoStructElement[5];
                                     cmd[0] = new CommPacket.VvoStructElement("cmd", "UBYTE", ((byte)falseSignalCmdsFmcw.AddManualFalseEcho));
@@ -2058,7 +2058,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             CommStatus = comm.GetCommStatus();
-                            if (CommStatus == CommPacket.TRANS_ERROR_OK)
+                            if (CommStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 state = States.checkStatusManual;
                             }
@@ -2072,7 +2072,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     //#################################################################################
                     case States.checkStatusManual:
                         //pack command to expert manager
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.DATAREQUEST_G3);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         // #2281 for FMCW use false echo mailbox with list size 0
                         comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.FalseEchoManualSingle, context.DeviceTypeId));
                         state = States.waitCheckStatusManual;
@@ -2082,7 +2082,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             CommStatus = comm.GetCommStatus();
-                            if (CommStatus == CommPacket.TRANS_ERROR_OK)
+                            if (CommStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 cmd = new CommPacket.VvoStructElement[5];
                                 cmd[0] = new CommPacket.VvoStructElement("state", "UBYTE");
@@ -2151,7 +2151,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             CommStatus = comm.GetCommStatus();
-                            if (CommStatus == CommPacket.TRANS_ERROR_OK)
+                            if (CommStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 state = States.checkStatus;
                             }
@@ -2164,7 +2164,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     //#################################################################################
                     case States.checkStatus:
                         //pack command to expert manager
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.DATAREQUEST_G3);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         // #2281 for FMCW we have to check against the false echo and/or region mailboxes
                         if (action == falseSignalCmdsFmcw.DeleteRegion)
                             comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.FalseEchoManualSingle, context.DeviceTypeId));
@@ -2177,7 +2177,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             CommStatus = comm.GetCommStatus();
-                            if (CommStatus == CommPacket.TRANS_ERROR_OK)
+                            if (CommStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 // #2281
                                 cmd = new CommPacket.VvoStructElement[2];
@@ -2203,7 +2203,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // unit and sends them one by one in list order.
                         if (echoNo < downloadEchos.FalseSignalsCount)
                         {
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.RUN_FUNCTION_G3);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                             comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.FalseSignalCmdAddManualFalseEcho, context.DeviceTypeId));
                             cmd = new CommPacket.VvoStructElement[4];
                             cmd[0] = new CommPacket.VvoStructElement("cmd", "UBYTE", ((byte)falseSignalCmdsFmcw.AddManualFalseEcho));
@@ -2223,7 +2223,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             CommStatus = comm.GetCommStatus();
-                            if (CommStatus == CommPacket.TRANS_ERROR_OK)
+                            if (CommStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 echoNo++;
                                 state = States.checkStatus;

@@ -79,7 +79,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case States.notStarted:
                         // When offline, the job ends as a success without any device traffic. The
                         // caller must not read the join state as meaningful then.
-                        if (context.ConnectionState == DtmContext.ConnectionStates.online)
+                        if (context.ConnectionState == DtmContext.ConnectionStates.onlineChecked)
                         {
                             Success = true;
                             progressData.StartPerc = 0;
@@ -91,7 +91,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             progressData.AddStep((int)States.waitingStep2, 50, dictionary.Text("DevA_sId_200714_082003"));
                             progressData.AddStep((int)States.waitingActionState, 100, dictionary.Text("DevA_sId_200714_082003"));
 
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.DataStructureWriteRead);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                             // Writes 1 to the action parameter to request sending the measured
                             // value. The same packet is read back as a write/read.
                             comm.AddParameterG3(1, "NarrowBandCommunicationAction", transactionsList, 1,
@@ -113,16 +113,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == (int)VvoCommStatus.OK)
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 // After the write is accepted, the action parameter is read back
                                 // to see whether the device has finished.
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.DataStructureRead);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                 comm.AddParameterG3(1, "NarrowBandCommunicationAction", transactionsList, 1, new object[] { 1 });
                                 state = States.waitingStep2;
                             }
                             else
-                                if (commStatus == (int)VvoCommStatus.VvoError)
+                                if (commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                                 {
                                     lastError = dictionary.Text("DevB_sId_180706_152116") + ": E" + comm.GetParameterStatus(1);
                                     state = States.doneError;
@@ -139,7 +139,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == (int)VvoCommStatus.OK)
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 VvoStructElement[] outputData = comm.ReadDataStructG3(1);
                                 // A read-back of 0 means the device has cleared the action, so the
@@ -162,7 +162,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // This only builds the status request. Polling starts on the next call in
                     // waitingActionState.
                     case States.initActionState:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.DataStructureRead);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         comm.AddParameterG3(1, "NarrowBandCommunicationStatus", transactionsList, 1, new object[] { });
                         state = States.waitingActionState;
                         break;
@@ -171,7 +171,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == (int)VvoCommStatus.OK)
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 // Only the first element of the returned structure is used as the
                                 // join state.
@@ -180,7 +180,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 state = States.doneOK;
                             }
                             else
-                                if (commStatus == (int)VvoCommStatus.VvoError)
+                                if (commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                                 {
                                     lastError = dictionary.Text("DevB_sId_180706_152116") + ": E" + comm.GetParameterStatus(1);
                                     state = States.doneError;
@@ -220,7 +220,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             // commStatus is the status of the last completed transfer, so a job that failed at any
             // stage reports that stage's status with lastError.
-            if (commStatus == (int)VvoCommStatus.OK)
+            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
             {
                 res.SpecificData = this.joinProcessState.ToString();
             }
@@ -320,7 +320,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         progressData.EndPerc = 100;
                         progressData.AddStep((int)States.waitingStep1, 10, dictionary.Text("DevA_sId_181108_151454"));
 
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.DataStructureWriteRead);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         // Element order matters: the enable flag first, then the simulated value.
                         comm.AddParameterG3(1, simuParName, transactionsList, 1,
                             new object[] { simuActivate, simuValue });
@@ -331,7 +331,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == (int)VvoCommStatus.OK)
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 state = States.doneOK;
                             }
@@ -363,7 +363,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// </summary>
         public override void GetSpecificData(ref CommServiceResult res)
         {
-            if (commStatus == (int)VvoCommStatus.OK)
+            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
             {
                 // Simu status
                 res.SpecificData = "";
@@ -443,7 +443,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                         // A plain DataRead with one string parameter is used here, not the
                         // structure commands the other jobs use.
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.DataRead);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         // The index text is converted by IndexBytes from the base class. It must
                         // match the device's GPS parameter address.
                         comm.AddParameter(1, NetCommWrapper.DataType.String, true, IndexBytes("36,0,1,0"));
@@ -454,7 +454,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == (int)VvoCommStatus.OK)
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
 
                                 // Only read when the transfer is OK, so gpsPosition stays null
@@ -490,7 +490,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         public override void GetSpecificData(ref CommServiceResult res)
         {
-            if (commStatus == (int)VvoCommStatus.OK)
+            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
             {
                 res.SpecificData = gpsPosition;
             }

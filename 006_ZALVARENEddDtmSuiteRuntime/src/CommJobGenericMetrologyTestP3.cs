@@ -178,7 +178,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         break;
                     case States.initState:
                         this.progress = progressData.GetProgressInfo((int)state, 0.5, this.JobType);
-                        this.comm = commServer.NewCommPacket(NetCommWrapper.Command.RequestDeviceState);
+                        this.comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameterG3(
                             1,
                             P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.CommunicationState, 
@@ -188,7 +188,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                     case States.waitingState:
                         if (comm.PollAsync()) {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == CommonTrans.COMM_NO_ERROR) {
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK) {
                                 CommPacket.VvoStructElement[] structElement = new CommPacket.VvoStructElement[3];
                                 structElement[0] = new CommPacket.VvoStructElement("NamurState", "UBYTE");
                                 structElement[1] = new CommPacket.VvoStructElement("ZalvarenState", "UWORD");
@@ -260,7 +260,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         break;
                     case States.initSilStep:
                         comm = this.commServer.NewCommPacket(
-                                    NetCommWrapper.Command.SendDeviceActions);
+                                    NetCommWrapper.Command.download);
                         comm.AddParameterG3(
                             1,
                             P3Functions.Vvo3IndexNo(
@@ -275,9 +275,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                     case States.waitingSilStep:
                         if (comm.PollAsync()) {
                             this.commStatus = this.comm.GetCommStatus();
-                            if (commStatus == CommonTrans.COMM_NO_ERROR) {
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK) {
                                 comm = commServer.NewCommPacket(
-                                    NetCommWrapper.Command.RequestDeviceData);
+                                    NetCommWrapper.Command.upload);
                                 comm.AddParameterG3(
                                     1,
                                     P3Functions.Vvo3IndexNo(
@@ -293,7 +293,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                     case States.waitingSilStep2:
                         if (comm.PollAsync()) {
                             this.commStatus = this.comm.GetCommStatus();
-                            if (commStatus == CommonTrans.COMM_NO_ERROR) {
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK) {
                                 data= new CommPacket.VvoStructElement[1];
                                 data[0] = new CommPacket.VvoStructElement(
                                     "action", "UBYTE");
@@ -303,7 +303,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                                 if (data[0].GetDataByte == 0)
                                 {
                                     comm = commServer.NewCommPacket(
-                                    NetCommWrapper.Command.RequestActionStatus);
+                                    NetCommWrapper.Command.upload);
                                     comm.AddParameterG3(
                                         1,
                                         P3Functions.Vvo3IndexNo(
@@ -314,7 +314,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                                 else
                                 {
                                     comm = commServer.NewCommPacket(
-                                    NetCommWrapper.Command.RequestDeviceData);
+                                    NetCommWrapper.Command.upload);
                                     comm.AddParameterG3(
                                         1,
                                         P3Functions.Vvo3IndexNo(
@@ -333,7 +333,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                             (int)this.state, comm.GetProgress(), this.JobType);
                         if (comm.PollAsync()) {
                             this.commStatus = this.comm.GetCommStatus();
-                            if (this.commStatus == CommonTrans.COMM_NO_ERROR) {
+                            if (this.commStatus == (int)NetCommWrapper.VVOCommState.OK) {
                                 data= new CommPacket.VvoStructElement[1];
                                 data[0] = new CommPacket.VvoStructElement(
                                     "action", "UBYTE");
@@ -355,7 +355,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         break;
                     case States.initPeak:
                         this.comm = this.commServer.NewCommPacket(
-                            NetCommWrapper.Command.RequestDeviceData);
+                            NetCommWrapper.Command.upload);
                         comm.AddParameterG3(
                             1, "ServiceMinMaxElectronicTemperature",
                             this.transactionsList, 1);
@@ -366,7 +366,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                             (int)this.state, 0.5, this.JobType);
                         if (comm.PollAsync()) {
                             this.commStatus = this.comm.GetCommStatus();
-                            if (this.commStatus == CommonTrans.COMM_NO_ERROR) {
+                            if (this.commStatus == (int)NetCommWrapper.VVOCommState.OK) {
                                 CommPacket.VvoStructElement[] structElement =
                                 new CommPacket.VvoStructElement[4];
                                 structElement[0] = new CommPacket.VvoStructElement(
@@ -410,7 +410,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         break;
                     case States.initPeakPoint:
                         this.comm = this.commServer.NewCommPacket(
-                            NetCommWrapper.Command.RequestDeviceData);
+                            NetCommWrapper.Command.upload);
                         comm.AddParameterG3(
                             1, "ServiceMinMaxValueElectronicsTemperature",
                             this.transactionsList, 1);
@@ -430,7 +430,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                             (int)this.state, 0.5, this.JobType);
                         if (comm.PollAsync()) {
                             this.commStatus = this.comm.GetCommStatus();
-                            if (this.commStatus == CommonTrans.COMM_NO_ERROR) {
+                            if (this.commStatus == (int)NetCommWrapper.VVOCommState.OK) {
                                 CommPacket.VvoStructElement[] structElement =
                                 new CommPacket.VvoStructElement[4];
                                 structElement[0] = new CommPacket.VvoStructElement(
@@ -483,7 +483,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         break;
                     case States.initClock:
                         this.comm = this.commServer.NewCommPacket(
-                            NetCommWrapper.Command.RequestDeviceData);                        
+                            NetCommWrapper.Command.upload);                        
                         // The clock check needs both a real-time clock and a quartz frequency.
                         // Otherwise it is skipped.
                         if (funcP3.RealTimeClockAvailable(arg) && funcP3.QuarzFrequencyAvailable(arg)) {
@@ -497,7 +497,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 
                         if (comm.PollAsync()) {
                             this.commStatus = this.comm.GetCommStatus();
-                            if (this.commStatus == CommonTrans.COMM_NO_ERROR) {
+                            if (this.commStatus == (int)NetCommWrapper.VVOCommState.OK) {
                                 CommPacket.VvoStructElement[] structElement = new CommPacket.VvoStructElement[7];
                                 structElement[0] = new CommPacket.VvoStructElement("yr", "UWORD");
                                 structElement[1] = new CommPacket.VvoStructElement("mo", "UBYTE");
@@ -536,7 +536,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         // so the second read is only sent once that interval is over.
                         if (waitTime.CompareTo(DateTime.Now) == -1) {
                             this.comm = this.commServer.NewCommPacket(
-                                NetCommWrapper.Command.RequestDeviceData);
+                                NetCommWrapper.Command.upload);
                             comm.AddParameterG3(1, funcP3.GetParNoSystemTime(arg));
                             state = States.waitingCheckTime;
                         }
@@ -546,7 +546,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                             (int)this.state, 0.5, this.JobType);
                         if (comm.PollAsync()) {
                             this.commStatus = this.comm.GetCommStatus();
-                            if (this.commStatus == CommonTrans.COMM_NO_ERROR) {
+                            if (this.commStatus == (int)NetCommWrapper.VVOCommState.OK) {
                                 CommPacket.VvoStructElement[] structElement = new CommPacket.VvoStructElement[7];
                                 structElement[0] = new CommPacket.VvoStructElement("yr", "UWORD");
                                 structElement[1] = new CommPacket.VvoStructElement("mo", "UBYTE");
@@ -707,7 +707,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                                         else isCorrespondingDetailState = testDetailItem.DetailedState == this.primaryDetailState.ToString();
 
                                         if (isCorrespondingDetailState) {
-                                            testDetailItem.Result = TestResult.Failed;
+                                            testDetailItem.Result = TestResult.Fail;
                                             string stateId = vvo3Functions.GetStatusId(arg, this.primaryDeviceState, (int)this.namurState);
 
                                             // DetailedState is either one number or a range
@@ -719,7 +719,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                                                 // Range is activated
                                                 if (primaryDetailStateMasked >= stateNos[0] &&
                                                     primaryDetailStateMasked <= stateNos[1]) {
-                                                    testDetailItem.Result = TestResult.Failed;
+                                                    testDetailItem.Result = TestResult.Fail;
                                                     testDetailItem.StateId = stateId;
                                                     for (int i = stateNos[0]; i <= stateNos[1]; i++) {
                                                         usedMetroStates.Add(i);
@@ -731,7 +731,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                                                     DeviceErrorCodes errorCodes = VariableHandling.LoadDeviceErrorCodes(arg.Context);
                                                     DeviceErrorCode errorCode = errorCodes.Items.GetItemByErrorCode(this.primaryDeviceState);
 
-                                                    testDetailItem.Result = TestResult.Failed;
+                                                    testDetailItem.Result = TestResult.Fail;
                                                     // The error code is looked up by the primary device
                                                     // state. Without a match, only the status id and the
                                                     // number are shown.
@@ -758,12 +758,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                                         else {
                                             // A non-matching item can only be called passed when
                                             // the full list of device states is known.
-                                            if (funcP3.IsDeviceZalvarenStatesSupported(arg)) testDetailItem.Result = TestResult.Passed;
-                                            else testDetailItem.Result = TestResult.Unknown;
+                                            if (funcP3.IsDeviceZalvarenStatesSupported(arg)) testDetailItem.Result = TestResult.Success;
+                                            else testDetailItem.Result = TestResult.NotTested;
                                         }
                                     }
                                     else {
-                                        testDetailItem.Result = TestResult.Passed;
+                                        testDetailItem.Result = TestResult.Success;
                                     }
                                     this.deviceTestResult.TestDetails[domain].Add(testDetailItem);
                                 }
@@ -782,19 +782,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 
                         MetrologyTestResult testDetailItem2 = tmpTestDetailItem;
                         // A failure with a zero detail state cannot be mapped to a cause. It reads
-                        // Unknown on P3 and Passed on other platforms.
+                        // NotTested on P3 and Success on other platforms.
                         if (primaryDeviceState != 0 && namurState == NamurStatus.Failure) {
                             if (primaryDetailState == 0) {
                                 if (context.Plattform == "P3") {
-                                    testDetailItem2.Result = TestResult.Unknown;
+                                    testDetailItem2.Result = TestResult.NotTested;
                                 } else {
-                                    testDetailItem2.Result = TestResult.Passed; // not supported by Warp
+                                    testDetailItem2.Result = TestResult.Success; // not supported by Warp
                                 }
                             } else {
-                                testDetailItem2.Result = TestResult.Failed;
+                                testDetailItem2.Result = TestResult.Fail;
                             }
                         } else {
-                            testDetailItem2.Result = TestResult.Passed;
+                            testDetailItem2.Result = TestResult.Success;
                         }
                         if (namurState == NamurStatus.Failure || namurState == NamurStatus.MaintenanceRequired) {
                             if (funcP3.IsDeviceZalvarenStatesSupported(arg))
@@ -803,7 +803,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                                 // When every reported state is already covered by a failed item,
                                 // the list is empty and the status row counts as passed.
                                 if (testDetailItem2.ErrorMessage == "") {
-                                    testDetailItem2.Result = TestResult.Passed; // not supported by Warp
+                                    testDetailItem2.Result = TestResult.Success; // not supported by Warp
                                 }
                             }
                             else testDetailItem2.ErrorMessage = primaryDetailState.ToString();
@@ -817,7 +817,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         else this.state = States.doneOK;
                         break;
                     case States.initTestResult:
-                        this.comm = commServer.NewCommPacket(NetCommWrapper.Command.SendDeviceData);
+                        this.comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         comm.AddParameterG3(1, "DeviceTestResult", this.transactionsList,
                             arg.Context.OnlineInfo.Vvo3ParameterVersion, 1);
                         this.state = States.waitingTestResult;
@@ -825,7 +825,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                     case States.waitingTestResult:
                         if (comm.PollAsync()) {
                             this.commStatus = this.comm.GetCommStatus();
-                            if (this.commStatus == CommonTrans.COMM_NO_ERROR) {
+                            if (this.commStatus == (int)NetCommWrapper.VVOCommState.OK) {
                                 this.state = States.doneOK;
                             }
                             else this.state = States.doneError;
@@ -903,7 +903,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
         public override void GetSpecificData(ref CommServiceResult res) {
             // Success is judged from the last communication status, not from the Success flag. A
             // cancelled run therefore still reports the data when no transfer failed.
-            if (commStatus == CommonTrans.COMM_NO_ERROR) {
+            if (commStatus == (int)NetCommWrapper.VVOCommState.OK) {
                  res.SpecificData = this.deviceTestResult.ToString();
             } else {
                 res.ErrInfo = new CsrErrorInfo(this.commStatus.ToString(), this.lastError);

@@ -51,7 +51,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime{
             {
                 case States.notStarted:
                     progressData.EndPerc = 10;
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.cmdRead);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     // Only these two measurement types take the freeze path. All others fall
                     // through to the single-read path.
                     if (devId.MeasType == DeviceDescription.MeasurementTypes.P3Scale1mmEng || devId.MeasType == DeviceDescription.MeasurementTypes.P3Ultra1mmEng)
@@ -140,7 +140,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime{
                             // only ever holds one open packet, and Release() only frees the
                             // current one.
                             comm.Release();
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.cmdRead);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             // The same parameter is reused with the handle as the first index. For
                             // example, handle 5 gives index "5,129,1,0" for the status read.
                             comm.AddParameter(1, 172, true, IndexBytes(FreezeHandle.ToString()+",129,1,0"));
@@ -179,7 +179,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime{
                             this.Success = true;
                             lastError = string.Empty;
                             comm.Release();
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.cmdRead);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                             // Index "handle,0,0,0" with an empty data array is the release request
                             // for the freeze set earlier.
                             comm.AddParameter(1, 172, true, IndexBytes(FreezeHandle.ToString() + ",0,0,0"));

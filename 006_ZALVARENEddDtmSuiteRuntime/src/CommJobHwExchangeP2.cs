@@ -262,7 +262,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					setError("illegal reset value");
 					return;
 				}
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.Download);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 				comm.AddParameter(1, 22, true, IndexBytes(string.Format("{0},{1},{2}", resetIdx, resetBsNr, resetBsSel)));
 				comm.SetData(1, 1);
 				state++;
@@ -290,7 +290,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			{
 				if (DateTime.Now.ToOADate() > waitTime)
 				{
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.Upload);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					comm.AddParameter(1, 22, true, IndexBytes(string.Format("{0},{1},{2}", resetIdx, resetBsNr, resetBsSel)));
 					state++;
 					waitTime = 0;
@@ -357,7 +357,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 			protected override void doDnDistReq()
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.Download);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 				comm.AddParameter(1, 18, true, IndexBytes(string.Format("{0},0,45", distIdx)));
 				comm.SetData(1, distanz.ToString());
 				state ++;
@@ -378,7 +378,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			}
 			protected override void doDnActionReq()
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.Download);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 				comm.AddParameter(1, 19, true, IndexBytes(string.Format("{0}", IdxE19)));
 				comm.SetData(1, 1);
 				state++;
@@ -400,7 +400,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			}
 			protected override void doCheckReq()
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.Upload);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				comm.AddParameter(1, 19, true, IndexBytes(string.Format("{0}", IdxE19)));
 				state++;
 			}
@@ -575,13 +575,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								// is read. For protrac, parameter 29 indices 0 and 6 are read.
 								if (subDevType.MeasType == ZalvarenSubDeviceId.MeasuringTypes.son)
 								{
-									comm = commServer.NewCommPacket(NetCommWrapper.Command.Upload);
+									comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 									comm.AddParameter(1, 29, true, IndexBytes("2"));
 									state = States.baseDataResp2;
 								}
-								else if (subDevType.MeasType == ZalvarenSubDeviceId.MeasuringTypes.protrac)
+								else if (subDevType.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
 								{
-									comm = commServer.NewCommPacket(NetCommWrapper.Command.Upload);
+									comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 									comm.AddParameter(1, 29, true, IndexBytes("0"));
 									comm.AddParameter(2, 29, true, IndexBytes("6"));
 									state = States.baseDataRespProtrac;
@@ -634,11 +634,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							// local time through parameter 68, indices 4,0 to 4,5 (year through
 							// second), before any parameter is written.
 							ZalvarenSubDeviceId subDevType = new ZalvarenSubDeviceId(deviceInfo.SubDeviceType);
-							if (subDevType.MeasType == ZalvarenSubDeviceId.MeasuringTypes.protrac)
+							if (subDevType.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
 							{
 								state = States.writeDateProtrac1;
 								DateTime dt = DateTime.Now;
-								comm = commServer.NewCommPacket(NetCommWrapper.Command.Download);
+								comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 								comm.AddParameter(1, 68, true, IndexBytes("4,0"));
 								comm.SetData(1, dt.Year.ToString());
 								comm.AddParameter(2, 68, true, IndexBytes("4,1"));
@@ -673,7 +673,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						if (comm.PollAsync())
 						{
 							state = States.writeDateProtrac2;
-							comm = commServer.NewCommPacket(NetCommWrapper.Command.Download);
+							comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 							comm.AddParameter(1, 20, true, IndexBytes("14"));
 							comm.SetData(1, 1);
 						}
@@ -681,7 +681,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					case States.writeDateProtrac2: 
 						if (comm.PollAsync())
 						{
-							comm = commServer.NewCommPacket(NetCommWrapper.Command.Upload);
+							comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 							comm.AddParameter(1, 20, true, IndexBytes("14"));
 							state = States.writeDateProtrac3;
 						}
@@ -710,7 +710,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								}
 								else
 								{
-									comm = commServer.NewCommPacket(NetCommWrapper.Command.Upload);
+									comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 									comm.AddParameter(1, 20, true, IndexBytes("14"));
 								}
 							}
@@ -732,7 +732,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							UdItem ud = new UdItem(commIdx++, xe, textAttr);
 							items.Add(ud);
 						}
-						comm = commServer.NewCommPacket(NetCommWrapper.Command.Upload);
+						comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 						for (int i = 0; i < items.Count; i++)
 						{
 							UdItem ud = items[i] as UdItem;
@@ -828,7 +828,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 									{
 										bestelltextWaitTime = DateTime.Now.AddSeconds(10).ToOADate();
 									}
-									comm = commServer.NewCommPacket(NetCommWrapper.Command.Download);
+									comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 									comm.AddParameter(ud.CommIdx, ud.ParameterNo, true, IndexBytes(ud.VvoIndex));
 									comm.SetData(ud.CommIdx, ud.ParNode.GetAttribute("value"));
 									state = States.writeStandardParameterResp;
@@ -911,7 +911,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						}
 						break;
 					case States.reconnectReq:
-						comm = commServer.NewCommPacket(NetCommWrapper.Command.Upload);
+						comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 						comm.AddParameter(1, 41, true, IndexBytes("0,0"));
 						state = States.reconnectResp;
 						break;
@@ -1017,7 +1017,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				deviceInfo.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.failed;
 				if (reading.BusType == loadedDevice.BusType || reading.IsHartDevice() == loadedDevice.IsHartDevice())
 				{
-					if (reading.MeasType == loadedDevice.MeasType || loadedDevice.MeasType==ZalvarenSubDeviceId.MeasuringTypes.unknown)
+					if (reading.MeasType == loadedDevice.MeasType || loadedDevice.MeasType==ZalvarenSubDeviceId.MeasuringTypes.undefined)
 					{
 						deviceInfo.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.passed;
 					}
@@ -1116,14 +1116,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					if (sonType == 0) measTypeId = "SON_S";
 					if (sonType == 1) measTypeId = "SON_L";
 					break;
-				case ZalvarenSubDeviceId.MeasuringTypes.bar:
-				case ZalvarenSubDeviceId.MeasuringTypes.baro: measTypeId = "BAR"; break;
-				case ZalvarenSubDeviceId.MeasuringTypes.dif: measTypeId = "DIF"; break;
+				case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+				case ZalvarenSubDeviceId.MeasuringTypes.barAbs: measTypeId = "BAR"; break;
+				case ZalvarenSubDeviceId.MeasuringTypes.barDif: measTypeId = "DIF"; break;
 				case ZalvarenSubDeviceId.MeasuringTypes.flex: measTypeId = "FLEX"; break;
-				case ZalvarenSubDeviceId.MeasuringTypes.cal: measTypeId = "CAL"; break;
-				case ZalvarenSubDeviceId.MeasuringTypes.protrac: measTypeId = "PROTRAC"; break;
-				case ZalvarenSubDeviceId.MeasuringTypes.radio: measTypeId = "PLICSRADIO"; break;
-				case ZalvarenSubDeviceId.MeasuringTypes.bluetooth:
+				case ZalvarenSubDeviceId.MeasuringTypes.cap: measTypeId = "CAL"; break;
+				case ZalvarenSubDeviceId.MeasuringTypes.proTrac: measTypeId = "PROTRAC"; break;
+				case ZalvarenSubDeviceId.MeasuringTypes.Prad6x: measTypeId = "PLICSRADIO"; break;
+				case ZalvarenSubDeviceId.MeasuringTypes.Met6xx:
 					if (deviceInfo.SubDeviceType == "160761" || 
 						deviceInfo.SubDeviceType == "160762") measTypeId = "PLICSMOBILE";
 					if (deviceInfo.SubDeviceType == "160763") measTypeId = "PLICSMOBILE80";

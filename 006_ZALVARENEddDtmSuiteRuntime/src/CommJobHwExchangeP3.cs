@@ -199,19 +199,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             deviceIdent.measTypeId = hardwareExchangeMeasType();
 
                             // get electronics variants only for instances Bar, Puls, Swr
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadObjDict);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             comm.AddParameterG3(1, 1);
                             switch (deviceIdent.measTypeId)
                             {
                                 case "PULS":
                                     comm.AddParameterG3(2, 233, (byte)2);
-                                    measType = ZalvarenSubDeviceId.MeasuringTypes.PULS;
+                                    measType = ZalvarenSubDeviceId.MeasuringTypes.puls;
                                     context.FunctionNameSpace = "P3";
                                     comm.AddParameterG3(3, 195, (byte)2);
                                     break;
                                 case "FMCW":
                                     comm.AddParameterG3(2, 212, (byte)2);
-                                    measType = ZalvarenSubDeviceId.MeasuringTypes.FMCW;
+                                    measType = ZalvarenSubDeviceId.MeasuringTypes.fmcw;
                                     context.FunctionNameSpace = "P3FMCW";
                                     comm.AddParameterG3(3, 147, (byte)2);
                                     break;
@@ -220,7 +220,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     break;
                                 case "BAR":
                                     comm.AddParameterG3(2, 128, (byte)2); // UINT8
-                                    measType = ZalvarenSubDeviceId.MeasuringTypes.FLEX;
+                                    measType = ZalvarenSubDeviceId.MeasuringTypes.flex;
                                     context.FunctionNameSpace = "P3Bar";
                                     comm.AddParameterG3(3, 138, (byte)2);
                                     break;
@@ -229,7 +229,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     break;
                                 case "FLEX":
                                     comm.AddParameterG3(2, 212, (byte)2);  // FLEX differences are independent of FMCW electronic variants
-                                    measType = ZalvarenSubDeviceId.MeasuringTypes.FLEX;
+                                    measType = ZalvarenSubDeviceId.MeasuringTypes.flex;
                                     context.FunctionNameSpace = "P3";
                                     comm.AddParameterG3(3, 147, (byte)2);
                                     break;
@@ -253,7 +253,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         commStatus = comm.GetCommStatus();
                         // State is set to checkType before the data is decoded. Any doneError set
                         // below overrides it.
-                        if (commStatus == (int)STATEID.NO_COMM_ERROR)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                         {
                             VvoStructElement[] elements = new VvoStructElement[6];
                             elements[0] = new VvoStructElement("man", "ULONG");
@@ -330,7 +330,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     bool isTracingModel = false;
                     // FMCW and FLEX devices are treated as tracing models when the device node is
                     // selected.
-                    if (measType == ZalvarenSubDeviceId.MeasuringTypes.FMCW || measType == ZalvarenSubDeviceId.MeasuringTypes.FLEX)
+                    if (measType == ZalvarenSubDeviceId.MeasuringTypes.fmcw || measType == ZalvarenSubDeviceId.MeasuringTypes.flex)
                         isTracingModel = true;
                     if (!pf.SelectServiceDtm3DeviceNode(deviceIdent.measTypeId, deviceIdent.busType,
                         deviceIdent.electronicsVariant, isTracingModel, parameterDoc, deviceInfo.FirmwareVersion, context, dictionary))
@@ -391,7 +391,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         items.Add(item);
                     }
 
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadObjDict);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     for (int k = 0; k < this.items.Count; k++)
                     {
                         UdItem item = items[k] as UdItem;
@@ -411,7 +411,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if (commStatus == (int)STATEID.NO_COMM_ERROR || commStatus == (int)STATEID.PARTIAL_ERROR)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK || commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                         {
                             for (int k = 0; k < this.items.Count; k++)
                             {
@@ -476,7 +476,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                             if (!item.ReadOnly && !item.Hidden)
                             {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteObjDict);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                 item.AddParameter(comm);
                                 this.state = States.writeStandardParameterResp;
 
@@ -533,11 +533,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         UdItem item = items[itemNo] as UdItem;
                         commStatus = comm.GetCommStatus();
-                        if (commStatus == (int)STATEID.NO_COMM_ERROR)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                         {
                             this.state = States.writeStandardParameterReq;
                         }
-                        else if (commStatus == (int)STATEID.PARTIAL_ERROR)
+                        else if (commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                         {
                             this.state = States.writeStandardParameterReq;
                             // A partial error does not stop the download. The failed index is
@@ -552,7 +552,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     break;
                 case States.writeSpareElReq:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteObjDict);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     // After every item is written, the spare-electronics flag is set to 0. The
                     // reply status is not checked, and identification is reloaded either way.
                     comm.AddParameterG3(1, 3, (byte)1);
@@ -572,7 +572,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     break;
 
                 case States.reconnectReq:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadObjDict);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     // A read after reconnecting confirms the link before writing goes on. Its
                     // result is not evaluated.
                     comm.AddParameter(1, 93, false, CommJob.IndexBytes("0"));
@@ -685,7 +685,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 res.ErrInfo = new CsrErrorInfo("", dictionary.Text("AuthorA_sId_140708_081617"));
             }
-            else if (commStatus <= (int)STATEID.PARTIAL_ERROR && this.deviceInfo != null)
+            else if (commStatus <= (int)NetCommWrapper.VVOCommState.VVOErrorCode && this.deviceInfo != null)
             {
                 CsrHwExchange csr = new CsrHwExchange();
                 csr.XmlRead = parameterDoc.OuterXml;
@@ -952,28 +952,28 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             ZalvarenSubDeviceId zalvarenDevId = new ZalvarenSubDeviceId(this.deviceInfo.SubDeviceType);
             switch (zalvarenDevId.MeasType)
             {
-                case ZalvarenSubDeviceId.MeasuringTypes.PULS:
+                case ZalvarenSubDeviceId.MeasuringTypes.puls:
                     hwExMeasType = "PULS";
                     break;
-                case ZalvarenSubDeviceId.MeasuringTypes.FMCW:
+                case ZalvarenSubDeviceId.MeasuringTypes.fmcw:
                     hwExMeasType = "FMCW";
                     break;
-                case ZalvarenSubDeviceId.MeasuringTypes.Scanner:
+                case ZalvarenSubDeviceId.MeasuringTypes.son:
                     hwExMeasType = "SON";
                     break;
-                case ZalvarenSubDeviceId.MeasuringTypes.BAR:
-                case ZalvarenSubDeviceId.MeasuringTypes.CAL:
-                    // BAR and CAL measuring types both map to "BAR". Calculation maps to "CAL".
+                case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+                case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+                    // barRel and barAbs both map to "BAR"; cap maps to "CAL".
                     // Unmapped types give "", which matches no case in doJob.
                     hwExMeasType = "BAR";
                     break;
-                case ZalvarenSubDeviceId.MeasuringTypes.Pressure:
+                case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                     hwExMeasType = "DIF";
                     break;
-                case ZalvarenSubDeviceId.MeasuringTypes.FLEX:
+                case ZalvarenSubDeviceId.MeasuringTypes.flex:
                     hwExMeasType = "FLEX";
                     break;
-                case ZalvarenSubDeviceId.MeasuringTypes.Calculation:
+                case ZalvarenSubDeviceId.MeasuringTypes.cap:
                     hwExMeasType = "CAL";
                     break;
             }
@@ -1005,7 +1005,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             }
             protected override void doDnActionReq()
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteObjDict);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameterG3(1, resetIdx);
                 VvoStructElement[] xval = new VvoStructElement[1];
                 xval[0] = new VvoStructElement("reset", "UBYTE", resetType);
@@ -1016,7 +1016,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 if (comm.PollAsync())
                 {
-                    if (comm.GetCommStatus() == (int)STATEID.NO_COMM_ERROR)
+                    if (comm.GetCommStatus() == (int)NetCommWrapper.VVOCommState.OK)
                     {
                         this.state = sqStates.checkReq;
                         // give reset some time to process
@@ -1034,7 +1034,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 if (DateTime.Now.ToOADate() > waitTime)
                 {
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadObjDict);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     comm.AddParameterG3(1, resetIdx);
                     this.state++;
                     // After a check request, waitTime is 0. If the device still reports a pending
@@ -1047,9 +1047,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 if (comm.PollAsync())
                 {
-                    if (comm.GetCommStatus() == (int)STATEID.NO_COMM_ERROR)
+                    if (comm.GetCommStatus() == (int)NetCommWrapper.VVOCommState.OK)
                     {
-                        if (comm.GetParameterStatus(1) == (int)STATEID.NO_COMM_ERROR)
+                        if (comm.GetParameterStatus(1) == 0)
                         {
                             VvoStructElement[] xval = new VvoStructElement[1];
                             xval[0] = new VvoStructElement("reset", "UBYTE");
@@ -1098,7 +1098,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             }
             protected override void doDnActionReq()
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteObjDict);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameterG3(1, actionIdx);
                 VvoStructElement[] xval = new VvoStructElement[2];
                 xval[0] = new VvoStructElement("action", "UBYTE", actionType);
@@ -1110,7 +1110,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 if (comm.PollAsync())
                 {
-                    if (comm.GetCommStatus() == (int)STATEID.NO_COMM_ERROR)
+                    if (comm.GetCommStatus() == (int)NetCommWrapper.VVOCommState.OK)
                     {
                         this.state = sqStates.checkReq;
                         // give reset some time to process
@@ -1118,7 +1118,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (toRsp < 10) toRsp = 10;
                         waitTime = DateTime.Now.AddSeconds(toRsp).ToOADate();
                     }
-                    else if (comm.GetCommStatus() == (int)STATEID.PARTIAL_ERROR)
+                    else if (comm.GetCommStatus() == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                     {
                         // On a partial error, the routine finishes only for this one combination
                         // of parameter status and command.
@@ -1137,7 +1137,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 if (DateTime.Now.ToOADate() > waitTime)
                 {
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadObjDict);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     comm.AddParameterG3(1, actionIdx);
                     this.state++;
                     waitTime = 0;
@@ -1147,9 +1147,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 if (comm.PollAsync())
                 {
-                    if (comm.GetCommStatus() == (int)STATEID.NO_COMM_ERROR)
+                    if (comm.GetCommStatus() == (int)NetCommWrapper.VVOCommState.OK)
                     {
-                        if (comm.GetParameterStatus(1) == (int)STATEID.NO_COMM_ERROR)
+                        if (comm.GetParameterStatus(1) == 0)
                         {
                             VvoStructElement[] xval = new VvoStructElement[1];
                             xval[0] = new VvoStructElement("action", "UBYTE");
@@ -1197,7 +1197,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             /// </summary>
             protected override void doGetUnitReq()
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadObjDict);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameterG3(1, 156);
                 comm.AddParameterG3(2, 157);
                 comm.AddParameterG3(3, 130);
@@ -1208,7 +1208,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 if (comm.PollAsync())
                 {
-                    if (comm.GetCommStatus() == (int)STATEID.NO_COMM_ERROR)
+                    if (comm.GetCommStatus() == (int)NetCommWrapper.VVOCommState.OK)
                     {
                         VvoStructElement[] xval = new VvoStructElement[1];
                         xval[0] = new VvoStructElement("offset", "FLOAT");
@@ -1271,7 +1271,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             protected override void doDnActionReq()
             {
                 
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteObjDict);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 // calculate new offset
                 double newOffset = distanceEnteredByUser - distance + oldOffset + userOffset;
                 // check for sum offset outside validity range of tank measuring system
@@ -1284,7 +1284,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 }
 
 
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteObjDict);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameterG3(1, 156);
                 VvoStructElement[] outData = new VvoStructElement[1] {
                     new VvoStructElement("offset", "FLOAT", newOffset)};
@@ -1301,7 +1301,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 if (comm.PollAsync())
                 {
-                    if (comm.GetCommStatus() == (int)STATEID.NO_COMM_ERROR)
+                    if (comm.GetCommStatus() == (int)NetCommWrapper.VVOCommState.OK)
                     {
                         state++;
                     }
@@ -1333,7 +1333,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             }
             protected override void doGetUnitReq()
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadObjDict);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameterG3(1, 131);
                 state++;
             }
@@ -1341,7 +1341,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 if (comm.PollAsync())
                 {
-                    if (comm.GetCommStatus() == (int)STATEID.NO_COMM_ERROR)
+                    if (comm.GetCommStatus() == (int)NetCommWrapper.VVOCommState.OK)
                     {
                         // get unit from blocking distance
                         VvoStructElement[] xval = new VvoStructElement[2];
@@ -1376,7 +1376,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             protected override void doDnActionReq()
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteObjDict);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.vvo3FalseSignalSuppression,
                     deviceIdent.subDeviceTypeId));
                 VvoStructElement[] xval = new VvoStructElement[2];
@@ -1389,7 +1389,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 if (comm.PollAsync())
                 {
-                    if (comm.GetCommStatus() == (int)STATEID.NO_COMM_ERROR)
+                    if (comm.GetCommStatus() == (int)NetCommWrapper.VVOCommState.OK)
                     {
                         state++;
                     }
@@ -1405,7 +1405,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             /// </summary>
             protected override void doCheckReq()
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadObjDict);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.vvo3FalseSignalState,
                     deviceIdent.subDeviceTypeId));
                 this.state++;
@@ -1414,7 +1414,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 if (comm.PollAsync())
                 {
-                    if (comm.GetCommStatus() == (int)STATEID.NO_COMM_ERROR)
+                    if (comm.GetCommStatus() == (int)NetCommWrapper.VVOCommState.OK)
                     {
                         VvoStructElement[] xval = new VvoStructElement[3];
                         xval[0] = new VvoStructElement("state", "UBYTE");
@@ -1472,7 +1472,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             }
             protected override void doGetUnitReq()
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadObjDict);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.vvo3Blocking0,
                     deviceIdent.subDeviceTypeId));
                     
@@ -1482,7 +1482,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 if (comm.PollAsync())
                 {
-                    if (comm.GetCommStatus() == (int)STATEID.NO_COMM_ERROR)
+                    if (comm.GetCommStatus() == (int)NetCommWrapper.VVOCommState.OK)
                     {
                         // get unit from blocking distance
                         VvoStructElement[] xval = new VvoStructElement[2];
@@ -1520,7 +1520,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             protected override void doDnActionReq()
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteObjDict);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 // Unlike the false-signal routine, the target index comes straight from the
                 // table's "resetIndex" attribute and is not derived from the sub-device type.
                 comm.AddParameterG3(1, this.vvo3Index);
@@ -1534,11 +1534,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 if (comm.PollAsync())
                 {
-                    if (comm.GetCommStatus() == (int)STATEID.NO_COMM_ERROR)
+                    if (comm.GetCommStatus() == (int)NetCommWrapper.VVOCommState.OK)
                     {
                         state++;
                     }
-                    else if (comm.GetCommStatus() == (int)STATEID.PARTIAL_ERROR)
+                    else if (comm.GetCommStatus() == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                     { // status is byte because of vvo3 csi
                         // bit 0: error distance not plausible
                         arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("authorB_sId_248") + ": " +
@@ -1560,7 +1560,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 int idx = 0x2CD;        // VvoIndex for VVo3 flags
                 if (this.vvo3Index == 0x211)
                     idx = 0x85;         // VvoIndex for csi
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadObjDict);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameterG3(1, this.vvo3Index);
                 comm.AddParameterG3(2, idx);
                 this.state++;
@@ -1569,7 +1569,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 if (comm.PollAsync())
                 {
-                    if (comm.GetCommStatus() == (int)STATEID.NO_COMM_ERROR)
+                    if (comm.GetCommStatus() == (int)NetCommWrapper.VVOCommState.OK)
                     {
                         VvoStructElement[] xval = new VvoStructElement[3];
                         xval[0] = new VvoStructElement("state", "UBYTE");

@@ -148,7 +148,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
               deviceInfo = identJob.GetOnlineInfoResult();
               ZalvarenSubDeviceId subDevId = new ZalvarenSubDeviceId(deviceInfo.SubDeviceType);
               deviceIdent.measTypeId = hardwareExchangeMeasType();
-              comm = commServer.NewCommPacket(NetCommWrapper.Command.readDataG3);
+              comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
               comm.AddParameterG3(1, 1);
               // SON and CAL set doneError here, but state is overwritten just after the switch,
               // and comm has then only the first parameter.
@@ -321,7 +321,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             items.Add(udItem);
           }
 
-          comm = commServer.NewCommPacket(NetCommWrapper.Command.readDataG3);
+          comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
           for (int g = 0; g < items.Count; g++) 
           {
@@ -392,7 +392,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
               // writeStandardParameterReq, so the next call moves on to the next item.
               if (!udItem.ReadOnly && !udItem.Hidden)
               {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.writeDataG3);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 udItem.AddParameter(comm);
                 state = States.writeStandardParameterResp;
 
@@ -474,7 +474,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
           break;
 
         case States.writeSpareElReq:
-          comm = commServer.NewCommPacket(NetCommWrapper.Command.writeDataG3);
+          comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
           // Clears the spare flag once all items are done. The response status is not checked
           // before identification runs again.
           comm.AddParameterG3(1, 3, 1);
@@ -495,7 +495,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
           break;
 
         case States.reconnectReq:
-          comm = commServer.NewCommPacket(NetCommWrapper.Command.readDataG3);
+          comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
           // A read after the reconnect; whatever it answers, the write loop then goes on.
           comm.AddParameter(1, 93, false, CommJob.IndexBytes("0"));
           state = States.reconnectResp;
@@ -618,9 +618,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         ZalvarenSubDeviceId subDevType = new ZalvarenSubDeviceId ( deviceInfo.SubDeviceType);
         ZalvarenSubDeviceId expDevType = new ZalvarenSubDeviceId(context.DeviceTypeId);
 
-        // Starts as otherType. It becomes typeOk only if the bus family matches and the measuring
-        // type matches or the expected type is unspecific.
-        deviceInfo.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.otherType;
+        // Starts as checkedWrong. It becomes checkedOk only if the bus family matches and the measuring
+        // type matches or the expected type is undefined.
+        deviceInfo.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.checkedWrong;
 
         // Check bus type
         if (subDevType.BusType == expDevType.BusType ||
@@ -628,9 +628,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
            )
         {
           // Check measuring type, ILHR also possible
-          if (( subDevType.MeasType == expDevType.MeasType) || (expDevType.MeasType == ZalvarenSubDeviceId.MeasuringTypes.unspecific))
+          if (( subDevType.MeasType == expDevType.MeasType) || (expDevType.MeasType == ZalvarenSubDeviceId.MeasuringTypes.undefined))
           {
-            deviceInfo.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.typeOk;
+            deviceInfo.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.checkedOk;
           }
         }
         specificData.TypeInfo = deviceInfo;
@@ -699,26 +699,26 @@ namespace ZALVAREN.EddDtmSuite.Runtime
       ZalvarenSubDeviceId subDevId = new ZalvarenSubDeviceId(deviceInfo.SubDeviceType);
       switch (subDevId.MeasType)
       {
-        case ZalvarenSubDeviceId.MeasuringTypes.radar:
+        case ZalvarenSubDeviceId.MeasuringTypes.puls:
           measType = "PULS";
           break;
-        case ZalvarenSubDeviceId.MeasuringTypes.radarFmcw:
+        case ZalvarenSubDeviceId.MeasuringTypes.fmcw:
           measType = "FMCW";
           break;
-        case ZalvarenSubDeviceId.MeasuringTypes.ultrasonic:
+        case ZalvarenSubDeviceId.MeasuringTypes.son:
           measType = "SON";
           break;
-        case ZalvarenSubDeviceId.MeasuringTypes.pressure:
-        case ZalvarenSubDeviceId.MeasuringTypes.hydrostatic:
+        case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+        case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
           measType = "BAR";
           break;
-        case ZalvarenSubDeviceId.MeasuringTypes.differentialPressure:
+        case ZalvarenSubDeviceId.MeasuringTypes.barDif:
           measType = "DIF";
           break;
-        case ZalvarenSubDeviceId.MeasuringTypes.guidedWaveRadar:
+        case ZalvarenSubDeviceId.MeasuringTypes.flex:
           measType = "FLEX";
           break;
-        case ZalvarenSubDeviceId.MeasuringTypes.capacitive:
+        case ZalvarenSubDeviceId.MeasuringTypes.cap:
           measType = "CAL";
           break;
       }
@@ -1100,7 +1100,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
       protected override void doDnActionReq()
       {
-        comm = commServer.NewCommPacket(NetCommWrapper.Command.writeDataG3);
+        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
         comm.AddParameterG3(1, resetIdx);
         var resetParas = new CommPacket.VvoStructElement[1];
         resetParas[0] = new CommPacket.VvoStructElement("reset", "UBYTE", resetType);
@@ -1138,7 +1138,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
       {
         if (DateTime.Now.ToOADate() > waitTime )
         {
-          comm = commServer.NewCommPacket(NetCommWrapper.Command.readDataG3);
+          comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
           comm.AddParameterG3(1, resetIdx);
           state++;
           waitTime = 0.0;
@@ -1211,7 +1211,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
       {
         if (actionType == 8)
         {
-          comm = commServer.NewCommPacket(NetCommWrapper.Command.readDataG3);
+          comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
           int idx = 0;
           switch (messprinzip)
           {
@@ -1281,7 +1281,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
       {
         if (!skipDownload)
         {
-            comm = commServer.NewCommPacket(NetCommWrapper.Command.writeDataG3);
+            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
             comm.AddParameterG3(1, actionIdx);
             var resetParas = new CommPacket.VvoStructElement[2];
             resetParas[0] = new CommPacket.VvoStructElement("action", "UBYTE", actionType);
@@ -1335,7 +1335,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
       {
         if (DateTime.Now.ToOADate() > waitTime)
         {
-          comm = commServer.NewCommPacket(NetCommWrapper.Command.readDataG3);
+          comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
           comm.AddParameterG3(1, actionIdx);
           state++;
           waitTime = 0.0;
@@ -1393,7 +1393,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
       protected override void doGetUnitReq()
       {
-        comm = commServer.NewCommPacket(NetCommWrapper.Command.readDataG3);
+        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
         comm.AddParameterG3(1, 156);
         comm.AddParameterG3(2, 157);
         comm.AddParameterG3(3, 130);
@@ -1461,7 +1461,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
       protected override void doDnActionReq()
       {
-        comm = commServer.NewCommPacket(NetCommWrapper.Command.writeDataG3);
+        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
         // New offset = (entered − measured distance) + current offset + user offset; e.g. entered
         // 5.0, measured 5.2, old 0.1, user 0.05 gives −0.05.
         double nAofs = (distanceEnteredByUser - distance) + oldOffset + userOffset;
@@ -1472,7 +1472,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
           nAofs = -electronicOffset;
         }
 
-        comm = commServer.NewCommPacket(NetCommWrapper.Command.writeDataG3);
+        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
         comm.AddParameterG3(1, 156);
         var offPars = new CommPacket.VvoStructElement[1];
         offPars[0] = new CommPacket.VvoStructElement("offset", "FLOAT", nAofs);
@@ -1525,7 +1525,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
       protected override void doGetUnitReq()
       {
-        comm = commServer.NewCommPacket(NetCommWrapper.Command.readDataG3);
+        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
         comm.AddParameterG3(1, 131);
         state++;
       }
@@ -1563,7 +1563,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
       protected override void doDnActionReq()
       {
-        comm = commServer.NewCommPacket(NetCommWrapper.Command.writeDataG3);
+        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
         comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.falseSignalSetFixed, deviceIdent.subDeviceTypeId));                
         
         var resetParas = new CommPacket.VvoStructElement[2];
@@ -1591,7 +1591,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
       protected override void doCheckReq()
       {
-        comm = commServer.NewCommPacket(NetCommWrapper.Command.readDataG3);
+        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
         comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.FalseSignalCmdCreateExtend, deviceIdent.subDeviceTypeId));
         state++;
       }
@@ -1657,7 +1657,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         protected override void doGetUnitReq()
         {
-            comm = commServer.NewCommPacket(NetCommWrapper.Command.readDataG3);
+            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
             comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.DeviceUnits, deviceIdent.subDeviceTypeId));
             state++;
         }
@@ -1703,7 +1703,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         protected override void doDnActionReq()
         {
-            comm = commServer.NewCommPacket(NetCommWrapper.Command.writeDataG3);
+            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
             comm.AddParameterG3(1, vvo3Index);
 
             var resetParas = new CommPacket.VvoStructElement[2];
@@ -1741,7 +1741,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             // Index 529 reads its command status from 133; any other index reads it from 717.
             int analysisIdx = vvo3Index == 529 ? 133 : 717; //no of Parameter class cmdStatus
-            comm = commServer.NewCommPacket(NetCommWrapper.Command.readDataG3);
+            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
             comm.AddParameterG3(1, vvo3Index);
             comm.AddParameterG3(2, analysisIdx);
             state++;

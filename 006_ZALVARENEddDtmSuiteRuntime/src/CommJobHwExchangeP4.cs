@@ -180,7 +180,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                             deviceInfo = identJob.GetOnlineInfoResult();
                             // give a new result for hw exchange with wrong type
                             deviceIdent.measTypeId = hardwareExchangeMeasType();
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.GetAndSetVariable);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             // This packet holds three reads at CommIdx 1 to 3: identity struct,
                             // electronics variant and sensor mode. The response is decoded by
                             // those same indices.
@@ -294,7 +294,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         items.Add(udItem);
                     }
 
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.GetAndSetVariable);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                     for (int index = 0; index < items.Count; index++) {
                         UdItem udItem = items[index] as UdItem;
@@ -346,7 +346,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         if (udItem.ItemType == ItemTypes.parameter || udItem.ItemType == ItemTypes.orderText) {
                             text = udItem.Text;
                             if (!udItem.ReadOnly && !udItem.Hidden) {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteVariable);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                 udItem.AddParameter(comm);
                                 state = States.writeStandardParameterResp;
                                 // On Profibus, a write to the bus address parameter goes through
@@ -421,7 +421,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                     }
                     break;
                 case States.reconnectReq:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.GetAndSetVariable);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     // After every reconnect, variable 93 is written with 0. The response is only
                     // polled and never checked.
                     comm.AddParameter(1, 93, false, IndexBytes("0")); //pv ausschalten
@@ -888,7 +888,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         // its answer. It is set back to true before any step that needs a fresh
                         // request.
                         if (commInit) {
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.GetAndSetVariable);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             comm.AddParameterG3(1, 147, 1); // npn sil mode
                             commInit = false;
                         } else {
@@ -986,7 +986,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         break;
                     case states.checkSil:
                         if (commInit) {
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.GetAndSetVariable);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             comm.AddParameterG3(1, 147, 1); // npn sil mode
                             commInit = false;
                         } else {
@@ -1084,7 +1084,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         break;
                     case states.checkAccessProtection:
                         if (commInit) {
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.GetAndSetVariable);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             comm.AddParameterG3(1, 798);
                             commInit = false;
                         } else {
@@ -1185,7 +1185,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         break;
                     case states.checkAccessProtection:
                         if (commInit) {
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.GetAndSetVariable);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             comm.AddParameterG3(1, 798);
                             // The serial number is read in the same packet so that, after success,
                             // the PIN can be stored under it.
@@ -1664,7 +1664,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
             }
 
             protected override void doDnActionReq() {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteVariable);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameterG3(1, resetIdx);
 
                 CommPacket.VvoStructElement[] elements = new CommPacket.VvoStructElement[1];
@@ -1693,7 +1693,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                 // Time is compared as OLE Automation day numbers. The state stays in checkReq, and
                 // keeps returning here, until the deadline passes.
                 if (DateTime.Now.ToOADate() > waitTime) {
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.GetAndSetVariable);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     comm.AddParameterG3(1, resetIdx);
                     state++;
                     waitTime = 0;
@@ -1756,7 +1756,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
             }
 
             protected override void doGetUnitReq() {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.GetAndSetVariable);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 // Variable 146 returns the distance unit and the temperature unit. Only the
                 // distance unit is used.
                 comm.AddParameterG3(1, 146); // dri_sens unittable index
@@ -1794,7 +1794,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
             }
 
             protected override void doDnActionReq() {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteVariable);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameterG3(1, vvo3Index);
 
                 CommPacket.VvoStructElement[] elements = new CommPacket.VvoStructElement[2];
@@ -1816,7 +1816,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
             }
 
             protected override void doCheckReq() {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.GetAndSetVariable);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameterG3(1, vvo3Index);
                 state++;
             }

@@ -119,7 +119,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             progressData.AddStep(2, 50, dictionary.Text("4214") + "..");
 
                             // Scan VVO Servicce interface first with VVO Command ReadIdentity
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadIdentity);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             comm.AddParameter(1, 93, false, CommJob.IndexBytes("0"));
                             state = States.waitingStepPlics1;
                             break;
@@ -131,7 +131,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             {
                                 bool goContinue = true;
                                 commStatus = comm.GetCommStatus();
-                                if (commStatus == VEGACOMM_COMM_STATUS_OK)
+                                if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                                 {
                                     // The first reply decides the protocol path. "65535" switches
                                     // to the P3 request set, while "20" or "0" continues with the
@@ -142,7 +142,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     if (comm.GetDataString(1) == "65535")
                                     {
                                         //P3 
-                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadIdentity);
+                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                         // This is the P3 request. Struct 1 carries the identity, 3
                                         // the tag, 4 the spare electronics flag and 5 the device
                                         // name, as read in waitingStep1_P3.
@@ -156,7 +156,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     if ((comm.GetDataString(1) == "20") || // serialnumber 
                                         (comm.GetDataString(1) == "0")) 		// serialnumber 
                                     {
-                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadIdentity);
+                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                         comm.AddParameter(1, 41, true, CommJob.IndexBytes("0,0"));
                                         comm.AddParameter(2, 06, true, CommJob.IndexBytes("0,0"));
                                         comm.AddParameter(3, 29, true, CommJob.IndexBytes("0"));
@@ -209,7 +209,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             if (comm.PollAsync())
                             {
                                 commStatus = comm.GetCommStatus();
-                                if (commStatus == VEGACOMM_COMM_STATUS_OK)
+                                if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                                 {
                                     deviceTypeNo = comm.GetDataString(3);
                                     measType = comm.GetDataString(4);
@@ -252,18 +252,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     }
 
                                     //P2 - read address, manId via VVO an d HART, P3 Device use simple way since only hart available 
-                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadIdentity);
+                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                     if (zalvarenSubId.IsHartDevice() == true)
                                     {
                                         // hart address
                                         comm.AddParameter(1, 44, true, CommJob.IndexBytes("1,1"));
                                     }
-                                    if (zalvarenSubId.BusType == ZalvarenSubDeviceId.BusTypes.Profibus)
+                                    if (zalvarenSubId.BusType == ZalvarenSubDeviceId.BusTypes.pb)
                                     {
                                         // profibus address
                                         comm.AddParameter(1, 44, true, CommJob.IndexBytes("2,1"));
                                     }
-                                    if (zalvarenSubId.BusType == ZalvarenSubDeviceId.BusTypes.FoundationFieldbus)
+                                    if (zalvarenSubId.BusType == ZalvarenSubDeviceId.BusTypes.ff)
                                     {
                                         // ff address
                                         comm.AddParameter(1, 44, true, CommJob.IndexBytes("5,1"));
@@ -303,7 +303,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 // A parameter error is still accepted when parameter 3 or 4
                                 // reported 132. Those two are optional, and a fallback exists for
                                 // each below. Parameter 1, the address, has no fallback.
-                                if ((commStatus == VEGACOMM_COMM_STATUS_OK) ||
+                                if ((commStatus == (int)NetCommWrapper.VVOCommState.OK) ||
                                     ((commStatus == VEGACOMM_COMM_STATUS_PARAM_ERROR) &&
                                     ((comm.GetParameterStatus(3) == 132) ||
                                      (comm.GetParameterStatus(4) == 132))))
@@ -314,7 +314,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     ZalvarenSubDeviceId zalvarenSubId = new ZalvarenSubDeviceId(deviceTypeNo, busType, measType);
                                     // When the device type cannot be read from the device, it is
                                     // looked up from the sub device id in the table below.
-                                    if (comm.GetParameterStatus(3) == VEGACOMM_COMM_STATUS_OK)
+                                    if (comm.GetParameterStatus(3) == 0)
                                     {
                                         vvoIdent.DeviceTypeID = comm.GetDataString(3);
                                         // This formats the same device type as hexadecimal for the
@@ -497,7 +497,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                         }
                                     }
 
-                                    if (comm.GetParameterStatus(4) == VEGACOMM_COMM_STATUS_OK)
+                                    if (comm.GetParameterStatus(4) == 0)
                                     {
                                         fieldBusManufacturerId = comm.GetDataInt(4);
                                     }
@@ -511,11 +511,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                         {
                                             fieldBusManufacturerId = 98;
                                         }
-                                        if (zalvarenSubId.BusType == ZalvarenSubDeviceId.BusTypes.Profibus)
+                                        if (zalvarenSubId.BusType == ZalvarenSubDeviceId.BusTypes.pb)
                                         {
                                             fieldBusManufacturerId = 98;
                                         }
-                                        if (zalvarenSubId.BusType == ZalvarenSubDeviceId.BusTypes.FoundationFieldbus)
+                                        if (zalvarenSubId.BusType == ZalvarenSubDeviceId.BusTypes.ff)
                                         {
                                             fieldBusManufacturerId = 5654347;		// FF
                                         }
@@ -561,7 +561,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             if (comm.PollAsync())
                             {
                                 commStatus = comm.GetCommStatus();
-                                if (commStatus == VEGACOMM_COMM_STATUS_OK)
+                                if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                                 {
                                     // The element order and types must match the struct layout of
                                     // parameter 1 in the P3 reply. Each element is filled in the
@@ -637,7 +637,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                         hartIdent.SerialNumber = serialnumber;
                                         hartIdent.ShortTag = tag;
                                         hartIdent.SpareElectronics = vvoIdent.SpareElectronics;
-                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadIdentity);
+                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                         // This reads the HART short address and current mode from
                                         // the P3 device before HART command 0 is sent.
                                         comm.AddParameterG3(1, 60007);
@@ -653,7 +653,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                         pbIdent.Device_man_id = fieldBusManufacturerId.ToString();
                                         pbIdent.Tag = tag;
                                         pbIdent.SpareElectronics = vvoIdent.SpareElectronics;
-                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadIdentity);
+                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                         // These six P3 parameters are read in waitingStepPb_P3 in
                                         // the same order: 1 the physical block header, 2 the
                                         // address, 3 the device id, 4 the profile-specific type, 5
@@ -701,7 +701,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             if (comm.PollAsync())
                             {
                                 commStatus = comm.GetCommStatus();
-                                if (commStatus == VEGACOMM_COMM_STATUS_OK)
+                                if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                                 {
                                     CommPacket.VvoStructElement[] structElems = new CommPacket.VvoStructElement[2];
                                     structElems[0] = new CommPacket.VvoStructElement("address", "UBYTE");
@@ -741,7 +741,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             if (comm.PollAsync())
                             {
                                 commStatus = comm.GetCommStatus();
-                                if (commStatus == VEGACOMM_COMM_STATUS_OK)
+                                if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                                 {
                                     CommPacket.VvoStructElement[] structElems = new CommPacket.VvoStructElement[9];
                                     structElems[0] = new CommPacket.VvoStructElement("Reserved", "UBYTE");

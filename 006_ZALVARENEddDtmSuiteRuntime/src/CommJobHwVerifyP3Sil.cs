@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Collections;
 
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.P3Functions;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.P3Functions;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.VvoTransaction;
+using static ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.VvoTransaction;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
@@ -147,7 +147,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     state = States.loadStringConstant;
                     break;
                 case States.loadStringConstant:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.VeriECommReadG3);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(Vvo3Struct.VerifyStructDescriptionDiagnosisIndexVvoV2, subDeviceTypeId));
                     state = States.waitLoadStringConstant;
                     break;
@@ -155,7 +155,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if (commStatus == (int)Communication.ResponseCode.OK)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                         {
                             CommPacket.VvoStructElement[] structData = new CommPacket.VvoStructElement[] {
                                 new CommPacket.VvoStructElement("VerifyString", "ASCII", "", 20)
@@ -178,7 +178,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // reflects the finished previous read before comm is replaced.
                     progress = progressData.GetProgressInfo((int)state, comm.GetProgress(), jobType);
 
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.VeriECommReadG3);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(Vvo3Struct.VerifyStructDescriptionSerialAndFirmwareVersionVvoV2, subDeviceTypeId));
                     // The second parameter adds a second slot to the same packet. Serial number
                     // and firmware version therefore come back in one round trip as elements 1 and
@@ -190,7 +190,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if (commStatus == (int)Communication.ResponseCode.OK)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                         {
                             CommPacket.VvoStructElement[] structData = new CommPacket.VvoStructElement[] {
                                 new CommPacket.VvoStructElement("SerialNumber", "ASCII", "", 12)
@@ -219,14 +219,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     break;
                 case States.request:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.VeriECommEvalG3);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                     comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(Vvo3Struct.VerifyComEvVvoV2, subDeviceTypeId));
 
                     CommPacket.VvoStructElement[] structElements = new CommPacket.VvoStructElement[2];
                     // The request always asks for the electronic swap parameter set, regardless of
                     // the other selections the enum defines.
-                    structElements[0] = new CommPacket.VvoStructElement("Selection", VvoTransaction.VVODataTypes.String.ToString(), (int)EnumVerificationSelection.ElectronicSwapParameters);
+                    structElements[0] = new CommPacket.VvoStructElement("Selection", VvoTransaction.VVODataTypes.ASCII.ToString(), (int)EnumVerificationSelection.ElectronicSwapParameters);
 
                     // 1031 is the Windows locale id for German (Germany). Any other UI language
                     // keeps the value set in the constructor, so the device answers in English
@@ -234,7 +234,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (dictionary.CurrentLanguage.LocaleId == 1031)
                         this.lan = 49;
 
-                    structElements[1] = new CommPacket.VvoStructElement("VerificationLanguage", VvoTransaction.VVODataTypes.String.ToString(), this.lan);
+                    structElements[1] = new CommPacket.VvoStructElement("VerificationLanguage", VvoTransaction.VVODataTypes.ASCII.ToString(), this.lan);
 
                     comm.SetDataStructG3(1, ref structElements);
 
@@ -244,12 +244,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if (commStatus == (int)Communication.ResponseCode.OK)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                         {
                             // A successful evaluation only means the request was accepted. The
                             // results structure is read next to learn when the device has
                             // finished.
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.VeriECommReadG3);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(Vvo3Struct.VerifyResultsVvoV2, subDeviceTypeId));
 
                             state = States.waitRequestState;
@@ -268,7 +268,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if (commStatus == (int)Communication.ResponseCode.OK)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                         {
                             CommPacket.VvoStructElement[] structData = new CommPacket.VvoStructElement[] {
                                 new CommPacket.VvoStructElement("State", "UBYTE")
@@ -290,7 +290,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             }
                             else
                             {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.VeriECommReadG3);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                                 comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(Vvo3Struct.VerifyResultsVvoV2, subDeviceTypeId));
 
@@ -305,7 +305,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     break;
                 case States.loadTextNo:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.VeriECommReadG3);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(Vvo3Struct.VerifyResultCountsVvoV2, subDeviceTypeId));
 
                     state = States.waitLoadTextNo;
@@ -314,7 +314,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if (commStatus == (int)Communication.ResponseCode.OK)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                         {
                             CommPacket.VvoStructElement[] structData = new CommPacket.VvoStructElement[] {
                                 new CommPacket.VvoStructElement("Count", "UWORD")
@@ -356,18 +356,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     progress = progressData.GetProgressInfo((int)state, pos1, jobType);
 
                     int index = 1;
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.VeriECommReadG3);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     // Each parameter takes three consecutive packet indices in the order id, name,
                     // value, so parameter i uses indices 3i-2, 3i-1 and 3i. For example, a count
                     // of 2 fills indices 1 to 6. The read loop in waitLoadText must walk the same
                     // order and step, or the fields land in the wrong lists.
                     for (long i = 1; i <= verificationTextCount; i++)
                     {
-                        comm.AddParameterG3(index, "VerificationParameterID", transactionsList);
+                        comm.AddParameterG3(index, "VerificationParameterID", transactionsList, 1);
                         index++;
-                        comm.AddParameterG3(index, "VerificationName", transactionsList);
+                        comm.AddParameterG3(index, "VerificationName", transactionsList, 1);
                         index++;
-                        comm.AddParameterG3(index, "VerificationValue", transactionsList);
+                        comm.AddParameterG3(index, "VerificationValue", transactionsList, 1);
                         index++;
                     }
                     state = States.waitLoadText;
@@ -376,7 +376,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if (commStatus == (int)Communication.ResponseCode.OK)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                         {
                             index = 1;
                             // This must mirror the request loop exactly, starting at index 1 and
@@ -462,7 +462,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public override void GetSpecificData(ref CommServiceResult res)
         {
             CsrHwExchangeSil csr = new CsrHwExchangeSil();
-            if (commStatus == (int)Communication.ResponseCode.OK)
+            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
             {
                 csr.Success = true;
                

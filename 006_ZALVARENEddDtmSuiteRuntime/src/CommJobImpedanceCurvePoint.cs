@@ -170,7 +170,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 					case States.requestCurve:
 
-						comm = commServer.NewCommPacket(NetCommWrapper.Command.VVO_COMM_STRUCT_WRITE);
+						comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 						// The request always asks for curve selection 1. The device is told it has
 						// 60 s (the last byte argument) to prepare the curve.
 						ushort curveSelection = 1;
@@ -186,7 +186,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						{
 							progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
 							commStatus = comm.GetCommStatus();
-							if (commStatus == ((int)NetCommWrapper.Status.VVO_OK)) 
+							if (commStatus == ((int)NetCommWrapper.VVOCommState.OK)) 
 							{
 								state = States.checkReady;
 							} else if (waitForSensor(comm, 1) && !timeout.TimeOver) 
@@ -201,7 +201,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						break;
 
 					case States.checkReady:
-						comm = commServer.NewCommPacket(NetCommWrapper.Command.VVO_COMM_STRUCT_READ);
+						comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
 						curveStatus = new ImpedanceCurveStatus(context);
 
@@ -217,7 +217,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						{
 							progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
 							commStatus = comm.GetCommStatus();
-							if (commStatus == ((int)NetCommWrapper.Status.VVO_OK)) 
+							if (commStatus == ((int)NetCommWrapper.VVOCommState.OK)) 
 							{
 								comm.GetDataStructG3(curveStatus.CommIndex, ref curveStatus.RequestData, false);
 								curveStatus.ReadData();
@@ -258,7 +258,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						break;
 
 					case States.packetCount:
-						comm = commServer.NewCommPacket( NetCommWrapper.Command.VVO_COMM_STRUCT_READ );
+						comm = commServer.NewCommPacket( NetCommWrapper.Command.upload );
 
 						curvePacketCount = new ImpedanceCurvePacketCount(context);
 						comm.AddParameterG3(curvePacketCount.CommIndex, curvePacketCount.StructIndex);
@@ -270,7 +270,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						if (comm.PollAsync()) 
 						{
 							commStatus = comm.GetCommStatus();
-							if (commStatus == ((int)NetCommWrapper.Status.VVO_OK)) 
+							if (commStatus == ((int)NetCommWrapper.VVOCommState.OK)) 
 							{
 								comm.GetDataStructG3(curvePacketCount.CommIndex, ref curvePacketCount.RequestData, false);
 								curvePacketCount.ReadData();
@@ -290,7 +290,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// and packetNo to the device's next-packet pointer, so the following read
 					// returns the expected packet.
 					case States.setPacketPointer:
-						comm = commServer.NewCommPacket(NetCommWrapper.Command.VVO_COMM_STRUCT_WRITE);
+						comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 						
 						comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.ImpedanceCurvePacketPointer, context.DeviceTypeId)); 
 						CommPacket.VvoStructElement[] requestDataNo = new CommPacket.VvoStructElement[2];
@@ -305,7 +305,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						if (comm.PollAsync()) 
 						{
 							commStatus = comm.GetCommStatus();
-							if (commStatus == ((int)NetCommWrapper.Status.VVO_OK)) 
+							if (commStatus == ((int)NetCommWrapper.VVOCommState.OK)) 
 							{
 								state = States.uploadPacketData;
 							} else 
@@ -317,7 +317,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						break;
 
 					case States.uploadPacketData:
-						comm = commServer.NewCommPacket(NetCommWrapper.Command.VVO_COMM_STRUCT_READ);
+						comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
 						curveRead = new ImpedanceCurvePacketRead(context);
 						comm.AddParameterG3(curveRead.CommIndex, curveRead.StructIndex);
@@ -332,7 +332,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							// For example, packet 4 of 10 gives 5/11.
 							progress = progressData.GetProgressInfo((int)state, (packetNo + 1)/((double)curvePacketCount.Count + 1), jobType);
 							commStatus = comm.GetCommStatus();
-							if (commStatus == ((int)NetCommWrapper.Status.VVO_OK)) 
+							if (commStatus == ((int)NetCommWrapper.VVOCommState.OK)) 
 							{
 								comm.GetDataStructG3(curveRead.CommIndex, ref curveRead.RequestData, false);
 								curveRead.ReadData();
@@ -374,7 +374,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						break;
 
 					case States.terminate:
-						comm = commServer.NewCommPacket(NetCommWrapper.Command.VVO_COMM_STRUCT_WRITE);
+						comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 						ImpedanceCurveTransmissionFinished finished = new ImpedanceCurveTransmissionFinished(guiId, context);
 						comm.AddParameterG3(finished.CommIndex, finished.StructIndex);
 						comm.SetDataStructG3(finished.CommIndex, ref finished.RequestData );
@@ -396,7 +396,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								return;
 							}
 							commStatus = comm.GetCommStatus();
-							if (commStatus == ((int)NetCommWrapper.Status.VVO_OK)) 
+							if (commStatus == ((int)NetCommWrapper.VVOCommState.OK)) 
 							{
 								state = States.evalResultData;
 							} else 
@@ -435,7 +435,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		/// </summary>
 		public override void GetSpecificData(ref CommServiceResult  res)
 		{
-			if (commStatus == ((int)NetCommWrapper.Status.VVO_OK) || commStatus == ((int)NetCommWrapper.Status.VVO_SIMULATED)) 
+			if (commStatus == ((int)NetCommWrapper.VVOCommState.OK) || commStatus == ((int)NetCommWrapper.VVOCommState.VVOErrorCode)) 
 			{
 				res.SpecificData = rs.SerializeXml();
 				if (Canceled) 
@@ -520,8 +520,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			int x = 0;
 			// High resolution gives 201 points with X in steps of 0.5 (0 to 100). Otherwise there
 			// are 101 points in steps of 1. Reading stops earlier if the data runs out.
-			int len =(initDataImpedanceCurvePoint.XResolution == EnumImpedanceCurveXResolution.HighResolution) ? 201 : 101;
-			float resolution =(initDataImpedanceCurvePoint.XResolution == EnumImpedanceCurveXResolution.HighResolution) ? 2 : 1;
+			int len =(initDataImpedanceCurvePoint.XResolution == EnumImpedanceCurveXResolution.fine) ? 201 : 101;
+			float resolution =(initDataImpedanceCurvePoint.XResolution == EnumImpedanceCurveXResolution.fine) ? 2 : 1;
 			while ( idx < data.Length && rs.GetPointCount() < len)
 			{
 				rs.AddCurvePoint(x++ / resolution, readInteger(data, ref idx, 2) / 100f);

@@ -66,9 +66,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 switch (state)
                 {
                     case States.notStarted:
-                        // When not connected, the job ends as doneOK without talking to the
+                        // Only an online device is written to; otherwise the job ends as doneOK without talking to the
                         // device.
-                        if (context.ConnectionState == DtmContext.ConnectionStates.connected)
+                        if (context.ConnectionState == DtmContext.ConnectionStates.onlineChecked)
                         {
                             Success = true;
                             progressData.StartPerc = 0;
@@ -81,7 +81,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 
 
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteVvoCommChannelG3);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                             comm.AddParameterG3(1, "LoRa_ApplicationEUI", transactionsList, 1, new Object[] { xmlDoc.DocumentElement.GetAttribute("LoRa_ApplicationEUI") });
                             comm.AddParameterG3(2, "LoRa_ApplicationKey", transactionsList, 1, new Object[] { xmlDoc.DocumentElement.GetAttribute("LoRa_ApplicationKey") });
 
@@ -104,7 +104,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             commStatus = comm.GetCommStatus();
                             if (commStatus == (int)NetCommWrapper.CommSrvReturnVal.OK)
                             {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteVvoCommChannelG3);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                 comm.AddParameterG3(1, "LoRa_Action", transactionsList, 1, new Object[] { 1 });
 
 
@@ -136,7 +136,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             commStatus = comm.GetCommStatus();
                             if (commStatus == (int)NetCommWrapper.CommSrvReturnVal.OK)
                             {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.InvokeVvoCommChannelG3);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                 // Reads LoRa_Action back; a value other than 0 means the action is
                                 // still running.
                                 comm.AddParameterG3(1, "LoRa_Action", transactionsList, 1, new Object[] { 1 });
@@ -192,7 +192,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     case States.initActionState:
                         // Only builds the packet; the next tick polls it.
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.InvokeVvoCommChannelG3);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameterG3(1, "LoRa_ActionStatus", transactionsList, 1);
                         state = States.waitingActionState;
                         break;

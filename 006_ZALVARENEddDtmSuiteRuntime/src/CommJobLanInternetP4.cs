@@ -116,7 +116,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     progressData.EndPerc = 100;
                     progressData.AddStep(1, 10, arg.Dictionary.Text("axel_vdsID_184"));
 
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.UP4Set);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     // The five values go out in the same order as the read-back structure below.
                     comm.AddParameterG3(1, "APL_Net", transactionsList, arg.Context.OnlineInfo.Vvo3ParameterVersion, hostName, dhcp, ipAdress, subnetMask, gateway);
 
@@ -155,7 +155,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.initReadAplInfo:
                     // The write packet is replaced here without Release; Release only handles the
                     // packet currently held in comm.
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.UP4Get);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     comm.AddParameterG3(1, "APL_Net", transactionsList, arg.Context.OnlineInfo.Vvo3ParameterVersion);
 
                     state = States.waitingReadAplInfo;

@@ -74,7 +74,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							progressData.StartPerc = 0;
 							progressData.EndPerc = 100;	
 
-							comm = commServer.NewCommPacket(NetCommWrapper.Command.VVO_COMM_STRUCT_WRITE);
+							comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 							// The fixed 0, 100 and trailing 0 fill the remaining members of
 							// Level_AdjustmentData, along with the min and max physical values
 							// from the request.
@@ -84,12 +84,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								0, 100, 
 								0});
 							ZalvarenSubDeviceId zalvarenSubDeviceId = new ZalvarenSubDeviceId(context.DeviceTypeId);
-							// The bus type decides which scaling struct is written. IO-Link uses
-							// the PA_FB1 out-scale and PROFIBUS PA writes none. All other bus
+							// The bus type decides which scaling struct is written. Profinet uses
+							// the PA_FB1 out-scale and fieldbus (ff) writes none. All other bus
 							// types use Level_Scaling.
 							switch (zalvarenSubDeviceId.BusType)
 							{
-								case ZalvarenSubDeviceId.BusTypes.IO_LINK:
+								case ZalvarenSubDeviceId.BusTypes.profinet:
 									comm.AddParameterG3(2, "PA_FB1_OutScale", transactionsList, 1, 
 										new object [4] {synchronizeData.GetVariable("PA_FB1_OutScale_HiScale").ValueStr, 
 											synchronizeData.GetVariable("PA_FB1_OutScale_LoScale").ValueStr, 
@@ -97,10 +97,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 											synchronizeData.GetVariable("PA_FB1_OutScale_DecPoint").ValueStr});
 									break;
 
-								case ZalvarenSubDeviceId.BusTypes.BT_PROFIBUS_PA:
+								case ZalvarenSubDeviceId.BusTypes.ff:
 									break;
 
-								case ZalvarenSubDeviceId.BusTypes.PROCESS_IP:
+								case ZalvarenSubDeviceId.BusTypes.ethernet:
 								default:
 									comm.AddParameterG3(2, "Level_Scaling", transactionsList, 1, 
 										new object [4] {synchronizeData.GetVariable("Level_Scaling_MinScaledValue").ValueStr, 
@@ -137,7 +137,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							if (comm.PollAsync()) 
 							{
 								commStatus = comm.GetCommStatus();
-								if (commStatus == ((int)NetCommWrapper.Status.VVO_OK)) 
+								if (commStatus == ((int)NetCommWrapper.VVOCommState.OK)) 
 									state = States.linTable;
 								else 
 								{
@@ -212,7 +212,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		/// </summary>
 		public override void GetSpecificData(ref CommServiceResult  res) 
 		{
-			if (commStatus == ((int)NetCommWrapper.Status.VVO_OK)) 
+			if (commStatus == ((int)NetCommWrapper.VVOCommState.OK)) 
 			{
 				LinearizationAssiDownloadData data = new LinearizationAssiDownloadData();
 				res.SpecificData = data.Serialize();

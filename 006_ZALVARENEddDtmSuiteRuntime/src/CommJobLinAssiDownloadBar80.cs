@@ -72,7 +72,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							progressData.EndPerc = 100;
 
 							//------ job execution
-							comm = commServer.NewCommPacket(NetCommWrapper.Command.CO_WRITE_PAC_PV);
+							comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 							comm.AddParameterG3(1, "AdjustmentData", this.transactionsList, 1, this.synchronizeData.GetVariable("AdjustmentData_MinPhysicalValue").ValueStr, this.synchronizeData.GetVariable("AdjustmentData_MaxPhysicalValue").ValueStr, 0, 100, 0);
 
 							ZalvarenSubDeviceId subType = new ZalvarenSubDeviceId(context.DeviceTypeId);
@@ -83,7 +83,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								case ZalvarenSubDeviceId.BusTypes.profinet:
 									comm.AddParameterG3(2, "PA_FB1_OutScale", this.transactionsList, 1, this.synchronizeData.GetVariable("PA_FB1_OutScale_HiScale").ValueStr, this.synchronizeData.GetVariable("PA_FB1_OutScale_LoScale").ValueStr, this.synchronizeData.GetVariable("PA_FB1_OutScale_UnitCode").ValueStr, this.synchronizeData.GetVariable("PA_FB1_OutScale_DecPoint").ValueStr);
 									break;
-								case ZalvarenSubDeviceId.BusTypes.fieldbus:
+								case ZalvarenSubDeviceId.BusTypes.ff:
 									// fieldbus has no separate Scaling, for adjustment it uses AI.Outscale
 									break;
 								default:

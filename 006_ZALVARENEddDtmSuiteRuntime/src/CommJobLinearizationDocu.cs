@@ -258,7 +258,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 }
                                 else
                                 {
-                                    this.devData.GetVariable("LinearizationDocu").Status = InstanceVariables.InstanceDataStatusTypes.ValidNew;
+                                    this.devData.GetVariable("LinearizationDocu").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                     this.devData.GetVariable("LinearizationDocu").Modified = 0;
                                     state = States.doneOK;
                                 }
@@ -292,7 +292,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 if (this.devData.GetVariable("LinarizationCurve_CurveType").ValueInt == (int)ZalvarenLinCurvetype.Table)
                 {
                     string name = "ChangeCounterLinTable";
-                    b = (this.devData.GetVariable("LinearizationDocu").Status != InstanceVariables.InstanceDataStatusTypes.ValidNew);
+                    b = (this.devData.GetVariable("LinearizationDocu").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded);
 
                     int index = changeCounters.IndexOf(new ChangeCounter(name));
                     if (index >= 0)
@@ -316,7 +316,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 if (this.devData.GetVariable("LinarizationCurve_CurveType").ValueInt == (int)ZalvarenLinCurvetype.Table)
                 {
-                    b = (this.devData.GetVariable("LinearizationDocu").Status != InstanceVariables.InstanceDataStatusTypes.ValidNew);
+                    b = (this.devData.GetVariable("LinearizationDocu").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded);
                 }
             }
             return b;
@@ -333,7 +333,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 linDocu = ByteArray.BytesToHex(linData2);
             }
             this.devData.GetVariable("LinearizationDocu").ValueStr = linDocu;
-            this.devData.GetVariable("LinearizationDocu").Status = InstanceVariables.InstanceDataStatusTypes.ValidNew;
+            this.devData.GetVariable("LinearizationDocu").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             this.devData.GetVariable("LinearizationDocu").Modified = 0;
             Debug.WriteLine("LinearizationDocu Upload: " + this.devData.GetVariable("LinearizationDocu").ValueStr);
 
@@ -346,7 +346,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (!StateInitialized)
             {
                 byte timeout = 60;
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.CO_WRITE_PAC_PV);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                 if (actionSel == ActionSelection.loadLinearizationDocu)
                 {
@@ -404,7 +404,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.CO_READ_PAC_PV);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.S_LIN_STATUS_REQUEST, context.DeviceTypeId));
                 StateInitialized = true;
                 loop = true;
@@ -434,7 +434,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                             case (byte)ZalvarenLinRequestIndication.ErrorOccured:
                                 setErrorStat();
-                                this.devData.GetVariable("LinearizationDocu").Status = InstanceVariables.InstanceDataStatusTypes.NotValid;
+                                this.devData.GetVariable("LinearizationDocu").Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
                                 return false;
                         }
                         loop = true;
@@ -457,7 +457,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.CO_READ_PAC_PV);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.S_LIN_PACKET_COUNT, context.DeviceTypeId));
                 StateInitialized = true;
                 loop = true;
@@ -497,7 +497,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 if (packetCount != 0)
                 {
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.CO_READ_PAC_PV);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.S_LIN_PACKET_DATA_REQUEST, context.DeviceTypeId));
                     StateInitialized = true;
                     loop = true;
@@ -591,7 +591,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 if (packetCount != 0)
                 {
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.CO_WRITE_PAC_PV);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.S_LIN_PACKET_DATA_REQUEST, context.DeviceTypeId));
                     CommPacket.VvoStructElement[] data = new CommPacket.VvoStructElement[2];
                     data[0] = new CommPacket.VvoStructElement("PacketNumber", "UWORD", packetNo);
@@ -656,7 +656,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.CO_WRITE_PAC_PV);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.S_LIN_ADDR_PTR, context.DeviceTypeId));
                 CommPacket.VvoStructElement[] data = new CommPacket.VvoStructElement[2];
                 data[0] = new CommPacket.VvoStructElement("Gui_Id", "UWORD", gui_Id);
@@ -692,7 +692,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.CO_WRITE_PAC_PV);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.S_LIN_TRANSMISSION_FINISHED, context.DeviceTypeId));
                 CommPacket.VvoStructElement[] data = new CommPacket.VvoStructElement[1];
                 data[0] = new CommPacket.VvoStructElement("Gui_Id", "UWORD", gui_Id);

@@ -86,7 +86,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         {
                             // Writes a one-byte Action struct of value 1 to the adjust parameter
                             // to start the adjustment.
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.WRITE_STRUCT);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                             if (jobMode == "Min")
                             {
                                 comm.AddParameterG3(1, 0x109);      //Coll 1: 265 = 0x109 = Start Adjust Min
@@ -128,7 +128,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // new packet replaces the finished one.
                     case States.initAdjustActionState:
                         {
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_DATA);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             if (jobMode == "Min")
                             {
                                 comm.AddParameterG3(1, 0x109);      //Coll 1: 265 = 0x109 = Start Adjust Min
@@ -177,7 +177,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                     case States.reloadAdjust:
                         {
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_DATA);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             // The adjust info is only read after the action byte clears, so the
                             // limits returned reflect the completed adjustment.
                             comm.AddParameterG3(1, 0x104);      //Coll 1: 260 = 0x104 = InfoAdjustSensor

@@ -106,20 +106,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                     case States.checkPin:
                         {
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.WRITE_STRUCT);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                             // If the lock state is neither locked nor notLocked, no parameter is
                             // added and the empty write packet is still sent.
                             switch (context.OnlineInfo.LockState)
                             {
-                                case DtmContext.DeviceLockStates.locked:        // unlock
+                                case DtmContext.DeviceLockStates.lockedNotSIL:        // unlock
                                     // The same parameter and PIN are used for both directions;
                                     // only the index selects unlock (0,3) or lock (0,1).
                                     comm.AddParameter(1, 0x8a, true, IndexBytes("0,3"));  // unlock device
                                     comm.SetData(1, pin);
                                     break;
 
-                                case DtmContext.DeviceLockStates.notLocked:     // locked
+                                case DtmContext.DeviceLockStates.parameterizationNotSIL:     // locked
                                     comm.AddParameter(1, 0x8a, true, IndexBytes("0,1"));  // lock device
                                     comm.SetData(1, pin);
                                     break;
@@ -145,7 +145,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     // commStatus cleared to 0. The result then reports a completed
                                     // job whose action failed, carrying the PIN message, instead
                                     // of a communication error.
-                                    if (context.OnlineInfo.LockState == DtmContext.DeviceLockStates.locked)
+                                    if (context.OnlineInfo.LockState == DtmContext.DeviceLockStates.lockedNotSIL)
                                     {
                                         commStatus = 0;
                                         lastError = dictionary.Text("author_sId_270");		// Write/Read attempt was denied by device !! Check PIN and SIL level !!
@@ -163,7 +163,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                     case States.initAction:
                         {
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_DATA);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             comm.AddParameter(1, 0x89, true, IndexBytes("0,0"));                   // device lock state
 
                             // The timeout restarts on every entry here, including retries after a
@@ -185,10 +185,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     // starting state: 0 means unlocked and 1 means locked.
                                     switch (context.OnlineInfo.LockState)
                                     {
-                                        case DtmContext.DeviceLockStates.locked:
+                                        case DtmContext.DeviceLockStates.lockedNotSIL:
                                             if (comm.GetDataInt(1) == 0)    // unlock -> success!!!
                                             {
-                                                silState = DtmContext.DeviceLockStates.notLocked;
+                                                silState = DtmContext.DeviceLockStates.parameterizationNotSIL;
                                                 actionSuccessful = true;
                                                 state = States.doneOK;
                                             }
@@ -200,10 +200,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                                             break;
 
-                                        case DtmContext.DeviceLockStates.notLocked:
+                                        case DtmContext.DeviceLockStates.parameterizationNotSIL:
                                             if (comm.GetDataInt(1) == 1)    // lock -> success!!!
                                             {
-                                                silState = DtmContext.DeviceLockStates.locked;
+                                                silState = DtmContext.DeviceLockStates.lockedNotSIL;
                                                 actionSuccessful = true;
                                                 state = States.doneOK;
                                             }

@@ -131,32 +131,32 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // Locked ones put most of the weight on the write.
                         switch (context.OnlineInfo.LockState)
                         {
-                            case DtmContext.DeviceLockStates.up:
-                            case DtmContext.DeviceLockStates.configLocked:
-                            case DtmContext.DeviceLockStates.silLocked:
+                            case DtmContext.DeviceLockStates.parameterizationNotSIL:
+                            case DtmContext.DeviceLockStates.lockedNotSIL:
+                            case DtmContext.DeviceLockStates.safeOperatingModeSIL:
 
                                 progressData.AddStep((int)States.waitLockUnlock, 50, dictionary.Text("delia_sId_585"));
                                 break;
-                            case DtmContext.DeviceLockStates.silUnlocked:
+                            case DtmContext.DeviceLockStates.parameterizationSIL:
                                 progressData.AddStep((int)States.waitLockUnlock, 5, dictionary.Text("delia_sId_585"));
                                 progressData.AddStep((int)States.checkAction, 40, dictionary.Text("delia_sId_586"));
                                 break;
-                            case DtmContext.DeviceLockStates.silUnlockedSimOn:
-                                if (action == SilFunctions.Actions.VerifyFail)
+                            case DtmContext.DeviceLockStates.verifySIL:
+                                if (action == SilFunctions.Actions.verificationFailed)
                                     progressData.AddStep((int)States.waitingVerifyFail, 40, dictionary.Text("delia_sId_588"));
                                 else
                                     progressData.AddStep((int)States.checkAction, 40, dictionary.Text("delia_sId_587"));
                                 break;
                         }
 
-                        // VerifyFail skips the PIN write and goes straight to its own write.
-                        if (action == SilFunctions.Actions.VerifyFail)
+                        // verificationFailed skips the PIN write and goes straight to its own write.
+                        if (action == SilFunctions.Actions.verificationFailed)
                             state = States.verifyFail;
                         else
                         {
                             // Simulations are switched off first only on an unlocked SIL device.
                             // Every other case goes straight to the PIN write.
-                            if (context.OnlineInfo.LockState == DtmContext.DeviceLockStates.silUnlocked && context.OnlineInfo.SilDevice == 1)
+                            if (context.OnlineInfo.LockState == DtmContext.DeviceLockStates.parameterizationSIL && context.OnlineInfo.SilDevice == 1)
                                 state = States.setSimulation;
                             else
                                 state = States.checkPin;
@@ -189,23 +189,23 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case States.checkPin:
                         comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         // Which sub-index gets the PIN depends on the current lock state. In the
-                        // simulation-on state, "1" is written instead of the PIN.
+                        // verifySIL state, "1" is written instead of the PIN.
                         switch (context.OnlineInfo.LockState)
                         {
-                            case DtmContext.DeviceLockStates.silLocked:
+                            case DtmContext.DeviceLockStates.safeOperatingModeSIL:
                                 comm.AddParameter(++commandCounter, 4308, true, IndexBytes("2"));
                                 comm.SetData(commandCounter, pin);
                                 break;
-                            case DtmContext.DeviceLockStates.configLocked:
+                            case DtmContext.DeviceLockStates.lockedNotSIL:
                                 comm.AddParameter(++commandCounter, 4308, true, IndexBytes("2"));
                                 comm.SetData(commandCounter, pin);
                                 break;
-                            case DtmContext.DeviceLockStates.up:
-                            case DtmContext.DeviceLockStates.silUnlocked:
+                            case DtmContext.DeviceLockStates.parameterizationNotSIL:
+                            case DtmContext.DeviceLockStates.parameterizationSIL:
                                 comm.AddParameter(++commandCounter, 4308, true, IndexBytes("0"));
                                 comm.SetData(commandCounter, pin);
                                 break;
-                            case DtmContext.DeviceLockStates.silUnlockedSimOn:
+                            case DtmContext.DeviceLockStates.verifySIL:
                                 comm.AddParameter(++commandCounter, 4308, true, IndexBytes("1"));
                                 comm.SetData(commandCounter, "1");
                                 break;
@@ -255,17 +255,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 {
                                     switch (mappedState)
                                     {
-                                        case DtmContext.DeviceLockStates.up:
-                                        case DtmContext.DeviceLockStates.configLocked:
-                                        case DtmContext.DeviceLockStates.silUnlocked:
-                                        case DtmContext.DeviceLockStates.silLocked:
+                                        case DtmContext.DeviceLockStates.parameterizationNotSIL:
+                                        case DtmContext.DeviceLockStates.lockedNotSIL:
+                                        case DtmContext.DeviceLockStates.parameterizationSIL:
+                                        case DtmContext.DeviceLockStates.safeOperatingModeSIL:
                                             actionSuccessful = true;
                                             state = States.reloadState;
                                             break;
-                                        // Only the simulation-on outcome goes on to load the
+                                        // Only the verifySIL outcome goes on to load the
                                         // verification texts. Every other outcome reads the final
                                         // state directly.
-                                        case DtmContext.DeviceLockStates.silUnlockedSimOn:
+                                        case DtmContext.DeviceLockStates.verifySIL:
                                             actionSuccessful = true;
                                             state = States.loadStringConstant;
                                             break;
@@ -454,14 +454,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 silState = dtm.MappingDeviceLockStatesToP3(comm.GetDataInt(2), devData.GetVariable("ApprovalSil").ValueInt);
                                 switch (silState)
                                 {
-                                    case DtmContext.DeviceLockStates.up:
+                                    case DtmContext.DeviceLockStates.parameterizationNotSIL:
                                         break;
-                                    case DtmContext.DeviceLockStates.configLocked:
+                                    case DtmContext.DeviceLockStates.lockedNotSIL:
                                         break; 
 
-                                    // The XML is built only in the simulation-on state, with one
+                                    // The XML is built only in the verifySIL state, with one
                                     // child per loaded line named Id000, Id001 and so on.
-                                    case DtmContext.DeviceLockStates.silUnlockedSimOn:
+                                    case DtmContext.DeviceLockStates.verifySIL:
                                         XmlDocument doc = new XmlDocument();
                                         doc.LoadXml("<Verification/>");
                                         doc.DocumentElement.SetAttribute("Snr", verificationSnr);                                        
@@ -485,10 +485,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                         }
                                         break;
 
-                                    case DtmContext.DeviceLockStates.silUnlocked:
+                                    case DtmContext.DeviceLockStates.parameterizationSIL:
                                         break;
 
-                                    case DtmContext.DeviceLockStates.silLocked:
+                                    case DtmContext.DeviceLockStates.safeOperatingModeSIL:
                                         break;
                                 }
                                 // Reaching here is success whatever state was read. The action's
@@ -748,9 +748,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 res.Success = 1;
                                                             
-                // Names and values are copied only for the Verify action. The arrays are sized to
+                // Names and values are copied only for the verification action. The arrays are sized to
                 // the loaded counts, so they can be empty.
-                if (action == SilFunctions.Actions.Verify)
+                if (action == SilFunctions.Actions.verification)
                 {
                     dataResult.VerifyName = new string[verificationName.Count];                    
                     dataResult.VerifyValue = new string[verificationValue.Count];

@@ -170,7 +170,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // toggles blindly.
                         if ((SilFunctions.Actions)action == SilFunctions.Actions.AutoLockUnlock)
                         {
-                            if (context.OnlineInfo.LockState == DtmContext.DeviceLockStates.Locked)
+                            if (context.OnlineInfo.LockState == DtmContext.DeviceLockStates.lockedNotSIL)
                                 action = SilFunctions.Actions.UnlockSil;
                             else
                                 action = SilFunctions.Actions.LockSil;
@@ -188,7 +188,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         {
                             state = States.waitWritePin ;
 
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.ProtectedWriteRequest);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                             comm.AddParameterG3(1, "Pin", transactionsList, 1, pin);
 
@@ -224,7 +224,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
 
                     case States.lockUnlock:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ProtectedWriteRequest);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                         // The action byte and the PIN are written together into the LockUnlock
                         // structure as a request. The separate execute packet sent afterwards
@@ -255,7 +255,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 // state, and it reports actionSuccessful as false.
                                 if (comm.GetParameterStatus(1) == 0)
                                 {
-                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.ProtectedWriteExecute);
+                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                     comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.Pin, subDeviceTypeId));
                                     state = States.checkAction;
                                 }
@@ -289,7 +289,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 								if (vse[0].GetDataByte !=0)
 								{
-									comm = commServer.NewCommPacket(NetCommWrapper.Command.ProtectedWriteExecute);
+									comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 									comm.AddParameterG3(1 , P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.Pin , subDeviceTypeId));
                                     state = States.checkAction;
 								}
@@ -317,7 +317,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
                     case States.loadStringConstant:
                         progress = progressData.GetProgressInfo((int)state, comm.GetProgress(), jobType);
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ProtectedWriteExecute);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                         comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerifyString, subDeviceTypeId));
 
@@ -348,7 +348,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
                     case States.loadInfo:
                         progress = progressData.GetProgressInfo((int)state, comm.GetProgress(), jobType);
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ProtectedWriteExecute);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                         // The serial number and the function-check flag are read in one packet, as
                         // parameters 1 and 2. The read-out below must use the same parameter
@@ -390,7 +390,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						}
                         break;
 					case States.request:
-						comm = commServer.NewCommPacket(NetCommWrapper.Command.ProtectedWriteRequest);
+						comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 						comm.AddParameterG3(1 , P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationRequest , subDeviceTypeId));
 
 						CommPacket.VvoStructElement[] se11 = new CommPacket.VvoStructElement[2];
@@ -419,7 +419,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							commStatus = comm.GetCommStatus();
 							if (commStatus == 0)
 							{  
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.ProtectedWriteExecute);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                                 comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationRequestState, subDeviceTypeId));
 								
@@ -457,7 +457,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								}
 								else
 								{
-                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.ProtectedWriteExecute);
+                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                                     comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationRequestState, subDeviceTypeId));
 								
@@ -472,7 +472,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						}
 						break;
 					case States.loadTextNo:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ProtectedWriteExecute);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                         comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationTextCount, subDeviceTypeId));
 
@@ -534,18 +534,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         progress = progressData.GetProgressInfo((int)state, prog, jobType);
 
                         int ind = 1;
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ProtectedWriteExecute);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                         // All entries are fetched in one packet as triples of id, name and value,
                         // at parameter numbers 1, 2, 3, then 4, 5, 6 and so on. That is 3 × count
                         // parameters in total.
                         for (int i = 1; i <= verificationTextCount; i++)
                         {
-                            comm.AddParameterG3(ind, "VerificationParameterID", transactionsList);
+                            comm.AddParameterG3(ind, "VerificationParameterID", transactionsList, 1);
                             ind++;
-                            comm.AddParameterG3(ind, "VerificationName", transactionsList);
+                            comm.AddParameterG3(ind, "VerificationName", transactionsList, 1);
                             ind++;
-                            comm.AddParameterG3(ind, "VerificationValue", transactionsList);
+                            comm.AddParameterG3(ind, "VerificationValue", transactionsList, 1);
                             ind++;
                         }
 
@@ -607,7 +607,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
 						break;
                     case States.loadCountString:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ProtectedWriteExecute);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                         comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationTextCountString, subDeviceTypeId));
 
@@ -647,7 +647,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
                     case States.reloadState:
                         progress = progressData.GetProgressInfo((int)state, comm.GetProgress(), jobType);
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ProtectedWriteExecute);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                         // The Msc structure supplies both the SIL-active flag and the lock state
                         // that are reported to the caller.

@@ -119,8 +119,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                // The progress steps are registered once, keyed by the state value, so
                // GetProgressInfo looks them up by the state passed in.
-               comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_G3);
-               comm.AddParameterG3(1, "AccessProtection_WaitTime", transactionsList);
+               comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+               comm.AddParameterG3(1, "AccessProtection_WaitTime", transactionsList, 1);
                state = States.waitingWaitTime;
                break;
 
@@ -146,7 +146,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                            // Changing the PIN on a device that is LockedNotVerified skips
                            // re-locking and goes straight to reading the verification data. Any
                            // other lock state re-locks first.
-                           if (context.OnlineInfo.LockState == DtmContext.DeviceLockStates.LockedNotVerified)
+                           if (context.OnlineInfo.LockState == DtmContext.DeviceLockStates.verifySIL)
                               state = States.loadStringConstant;
                            else
                               state = States.initStartLock;
@@ -188,7 +188,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                break;
 
             case States.initStartUnlock:
-               comm = commServer.NewCommPacket(NetCommWrapper.Command.WRITE_G3);
+               comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                comm.AddParameterG3(1, "AccessProtection_StartUnlock", transactionsList, 1, 0);
                state = States.waitingStartUnlock;
                break;
@@ -200,8 +200,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                   commStatus = comm.GetCommStatus();
                   if (commStatus == 0)
                   {
-                     comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_G3);
-                     comm.AddParameterG3(1, "AccessProtection_Salt", transactionsList);
+                     comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+                     comm.AddParameterG3(1, "AccessProtection_Salt", transactionsList, 1);
                      state = States.waitingUploadSalt;
                   }
                   else
@@ -239,8 +239,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                break;
 
             case States.initRandomData:
-               comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_G3);
-               comm.AddParameterG3(1, "AccessProtection_RandomBytes", transactionsList);
+               comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+               comm.AddParameterG3(1, "AccessProtection_RandomBytes", transactionsList, 1);
                state = States.waitingRandomData;
                break;
 
@@ -270,7 +270,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                break;
 
             case States.initUnlock:
-               comm = commServer.NewCommPacket(NetCommWrapper.Command.WRITE_G3);
+               comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                // Any mode other than exactly "Pin" selects the emergency unlock parameters. The
                // mode defaults to "Pin" when the attribute is empty.
                if (newPinMode == "Pin")
@@ -303,8 +303,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                break;
 
             case States.initUnlockResult:
-               comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_G3);
-               comm.AddParameterG3(1, "AccessProtection_UnlockResult", transactionsList);
+               comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+               comm.AddParameterG3(1, "AccessProtection_UnlockResult", transactionsList, 1);
                state = States.waitingUnlockResult;
                break;
 
@@ -358,7 +358,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                break;
 
             case States.initStartLock:
-               comm = commServer.NewCommPacket(NetCommWrapper.Command.WRITE_G3);
+               comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                // lockDevice sends action value 4 and only waits for the write before reloading the
                // state. All other lock paths send 3, then read the salt and write the hashed PIN.
                if (action == SilFunctions.Actions.lockDevice)
@@ -399,8 +399,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                   commStatus = comm.GetCommStatus();
                   if (commStatus == 0)
                   {
-                     comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_G3);
-                     comm.AddParameterG3(1, "AccessProtection_Salt", transactionsList);
+                     comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+                     comm.AddParameterG3(1, "AccessProtection_Salt", transactionsList, 1);
                      state = States.waitingUploadSalt;
                   }
                   else
@@ -414,7 +414,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             case States.initSetHashTemp:
                if (calculateHashTemps())
                {
-                  comm = commServer.NewCommPacket(NetCommWrapper.Command.WRITE_G3);
+                  comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                   comm.AddParameterG3(1, "AccessProtection_SetHashTempAndLock1", transactionsList, 1, hashedTempPart1);
                   comm.AddParameterG3(2, "AccessProtection_SetHashTempAndLock2", transactionsList, 1, hashedTempPart2);
                   state = States.waitingSetHashTemp;
@@ -455,7 +455,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                // comm still holds the previous packet here, so its progress is shown before it is
                // replaced.
                progress = progressData.GetProgressInfo((int)state, comm.GetProgress(), jobType);
-               comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_G3);
+               comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                comm.AddParameterG3(1,
                   P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerifyString, subDeviceTypeId));
                state = States.waitLoadStringConstant;
@@ -485,7 +485,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             case States.loadInfo:
             {
                progress = progressData.GetProgressInfo((int)state, comm.GetProgress(), jobType);
-               comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_G3);
+               comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.SerialNumberString, subDeviceTypeId));
                state = States.waitLoadInfo;
                break;
@@ -515,21 +515,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                break;
 
             case States.request:
-               comm = commServer.NewCommPacket(NetCommWrapper.Command.WRITE_G3);
+               comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                comm.AddParameterG3(1,
                   P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationRequest, subDeviceTypeId));
                CommPacket.VvoStructElement[] resParam = new CommPacket.VvoStructElement[2];
                if (uploadParamType == "SIL")
-                  resParam[0] = new CommPacket.VvoStructElement("Selection", VvoTransaction.VVODataTypes.UInt8.ToString(),
+                  resParam[0] = new CommPacket.VvoStructElement("Selection", VvoTransaction.VVODataTypes.UBYTE.ToString(),
                      (int)EnumVerificationSelection.ChangedSilParameter);
                else
-                  resParam[0] = new CommPacket.VvoStructElement("Selection", VvoTransaction.VVODataTypes.UInt8.ToString(),
+                  resParam[0] = new CommPacket.VvoStructElement("Selection", VvoTransaction.VVODataTypes.UBYTE.ToString(),
                      (int)EnumVerificationSelection.ChangedNonSilParameter);
                // The language code stays at its initial value unless the dictionary locale matches
                // this one id. Once changed, it keeps the new value for the NONSIL round as well.
                if (dictionary.CurrentLanguage.LocaleId == 1031)
                   lan = 0x31;
-               resParam[1] = new CommPacket.VvoStructElement("VerificationLanguage", VvoTransaction.VVODataTypes.UInt8.ToString(), lan);
+               resParam[1] = new CommPacket.VvoStructElement("VerificationLanguage", VvoTransaction.VVODataTypes.UBYTE.ToString(), lan);
                comm.SetDataStructG3(1, ref resParam);
                state = States.waitRequest;
                break;
@@ -540,7 +540,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                   commStatus = comm.GetCommStatus();
                   if (commStatus == 0)
                   {
-                     comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_G3);
+                     comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                      comm.AddParameterG3(1,
                         P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationRequestState, subDeviceTypeId));
                      state = States.waitRequestState;
@@ -577,7 +577,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                      }
                      else
                      {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_G3);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameterG3(1,
                            P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationRequestState, subDeviceTypeId));
                         state = States.waitRequestState;
@@ -592,7 +592,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                break;
 
             case States.loadTextNo:
-               comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_G3);
+               comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationTextCount, subDeviceTypeId));
                state = States.waitLoadTextNo;
                break;
@@ -649,16 +649,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                   pro = 0.5 + 0.5 * verificationTextNo / verificationTextCount;
                progress = progressData.GetProgressInfo((int)state, pro, jobType);
                int paramNo = 1;
-               comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_G3);
+               comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                // All texts are requested in a single packet, using three consecutive parameter
                // numbers per text: id, name, value. Text i therefore uses 3i-2, 3i-1 and 3i.
                for (int i = 1; i <= verificationTextCount; i++)
                {
-                  comm.AddParameterG3(paramNo, "VerificationParameterID", transactionsList);
+                  comm.AddParameterG3(paramNo, "VerificationParameterID", transactionsList, 1);
                   paramNo++;
-                  comm.AddParameterG3(paramNo, "VerificationName", transactionsList);
+                  comm.AddParameterG3(paramNo, "VerificationName", transactionsList, 1);
                   paramNo++;
-                  comm.AddParameterG3(paramNo, "VerificationValue", transactionsList);
+                  comm.AddParameterG3(paramNo, "VerificationValue", transactionsList, 1);
                   paramNo++;
                }
                state = States.waitLoadText;
@@ -726,7 +726,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             case States.loadCountString:
             {
-               comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_G3);
+               comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                comm.AddParameterG3(1,
                   P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationTextCountString, subDeviceTypeId));
                state = States.waitLoadCountString;
@@ -769,7 +769,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             case States.reloadState:
                progress = progressData.GetProgressInfo((int)state, comm.GetProgress(), jobType);
-               comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_G3);
+               comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                // This DTM family reads the connection state by a fixed index instead of the
                // subdevice-specific transaction. The reply layout below is the same either way.
                if (context.DtmFamily == "Met-v2G1")
@@ -801,9 +801,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                      // InOperation variants. Other lock states are reported unchanged.
                      if (connectionState == 1)
                      {
-                        if (silState == DtmContext.DeviceLockStates.Unlocked)
+                        if (silState == DtmContext.DeviceLockStates.parameterizationNotSIL)
                            silState = DtmContext.DeviceLockStates.UnlockedInOperation;
-                        if (silState == DtmContext.DeviceLockStates.Locked)
+                        if (silState == DtmContext.DeviceLockStates.lockedNotSIL)
                            silState = DtmContext.DeviceLockStates.LockedInOperation;
                      }
                      // The action is marked successful once the state is read back, even when the
@@ -821,8 +821,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             case States.initWaitTimeLoop:
                progress = progressData.GetProgressInfo((int)state, 1.0, jobType);
-               comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_G3);
-               comm.AddParameterG3(1, "AccessProtection_WaitTime", transactionsList);
+               comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+               comm.AddParameterG3(1, "AccessProtection_WaitTime", transactionsList, 1);
                state = States.waitingWaitTimeLoop;
                break;
 

@@ -253,7 +253,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 
                         // Every action starts by reading the remaining lockout time. Unlock, lock
                         // and PIN changes are only attempted when the device reports zero.
-                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.cmdWriteRead);
+                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         this.comm.AddParameterG3(1, "AccessProtection_WaitTime", this.transactionsList, 1);
                         state = States.waitingWaitTime;
                         break;
@@ -282,10 +282,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                                 } else {
                                     switch (action) {
                                         case DtmLibrary.SilFunctions.Actions.ChangePinUser:
-                                            // A PIN change with an unknown lock state goes
+                                            // A PIN change on a device in verifySIL goes
                                             // straight to reading the verification data, without
                                             // writing any new PIN.
-                                            if (context.OnlineInfo.LockState == DtmContext.DeviceLockStates.NotKnown) state = States.loadStringConstant;
+                                            if (context.OnlineInfo.LockState == DtmContext.DeviceLockStates.verifySIL) state = States.loadStringConstant;
                                             else state = States.initStartLock;
                                             break;
                                         case DtmLibrary.SilFunctions.Actions.LockByUser:
@@ -308,7 +308,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         }
                         break;
                     case States.initStartUnlock:
-                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.cmdWriteG3);
+                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.download);
                         // The unlock handshake must start first. The device presumably only issues
                         // a valid salt and random bytes after StartUnlock.
                         this.comm.AddParameterG3(1, "AccessProtection_StartUnlock", this.transactionsList, 1, 0);
@@ -320,7 +320,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         if (this.comm.PollAsync()) {
                             this.commStatus = this.comm.GetCommStatus();
                             if (this.commStatus == 0) {
-                                this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.cmdWriteRead);
+                                this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 this.comm.AddParameterG3(1, "AccessProtection_Salt", this.transactionsList, 1);
                                 state = States.waitingUploadSalt;
                             } else {
@@ -349,7 +349,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         }
                         break;
                     case States.initRandomData:
-                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.cmdWriteRead);
+                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         this.comm.AddParameterG3(1, "AccessProtection_RandomBytes", this.transactionsList, 1);
                         state = States.waitingRandomData;
                         break;
@@ -372,7 +372,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         }
                         break;
                     case States.initUnlock:
-                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.cmdWriteG3);
+                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.download);
                         // Any mode other than exactly "Pin" selects the emergency unlock
                         // registers. The same two-stage hash is used either way.
                         if (newPinMode == "Pin")
@@ -401,7 +401,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         }
                         break;
                     case States.initUnlockResult:
-                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.cmdWriteRead);
+                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         this.comm.AddParameterG3(1, "AccessProtection_UnlockResult", this.transactionsList, 1);
                         state = States.waitingUnlockResult;
                         break;
@@ -445,7 +445,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         break;
 
                     case States.initStartLock:
-                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.cmdWriteG3);
+                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                         // The action code written to the device decides the path. Code 4 (lock
                         // with verification) skips the salt and hash steps. Code 3 continues with
@@ -477,7 +477,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         if (this.comm.PollAsync()) {
                             this.commStatus = this.comm.GetCommStatus();
                             if (this.commStatus == 0) {
-                                this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.cmdWriteRead);
+                                this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 this.comm.AddParameterG3(1, "AccessProtection_Salt", this.transactionsList, 1);
                                 state = States.waitingUploadSalt;
                             } else {
@@ -490,7 +490,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         // Both calculate methods always return true, so the else branch only
                         // guards against a future change.
                         if (this.calculateHashTemps()) {
-                            this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.cmdWriteG3);
+                            this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.download);
                             this.comm.AddParameterG3(1, "AccessProtection_SetHashTempAndLock1", this.transactionsList, 1, hashedTempPart1);
                             this.comm.AddParameterG3(2, "AccessProtection_SetHashTempAndLock2", this.transactionsList, 1, hashedTempPart2);
                             state = States.waitingSetHashTemp;
@@ -530,7 +530,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         // the wait-time packet, which has already finished.
                         this.progress = this.progressData.GetProgressInfo((int)this.state, this.comm.GetProgress(), this.jobType);
 
-                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.cmdWriteRead);
+                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         this.comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerifyString, subDeviceTypeId));
                         state = States.waitLoadStringConstant;
                         break;
@@ -554,7 +554,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                     case States.loadInfo:
                         this.progress = this.progressData.GetProgressInfo((int)this.state, this.comm.GetProgress(), this.jobType);
 
-                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.cmdWriteRead);
+                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         this.comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.PhysicalRepresentation, subDeviceTypeId));
                         // Only Puls4x devices have the false-signal parameter. On other devices
                         // falseSignalComplex stays null.
@@ -591,7 +591,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         }
                         break;
                     case States.request:
-                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.cmdWriteG3);
+                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.download);
                         this.comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationRequest, subDeviceTypeId));
 
                         CommPacket.VvoStructElement[] verRequest = new CommPacket.VvoStructElement[2];
@@ -600,15 +600,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                             // The selection codes follow EnumVerificationSelection. Swing asks for
                             // all SIL parameters (2), other devices ask for the changed SIL ones
                             // (0), and the NONSIL pass asks for the changed non-SIL ones (1).
-                            if (P3Functions.IsSwing(context.DeviceTypeId)) verRequest[0] = new CommPacket.VvoStructElement("Selection", VvoTransaction.VVODataTypes.ARG_t_uint8.ToString(), 2);
-                            else verRequest[0] = new CommPacket.VvoStructElement("Selection", VvoTransaction.VVODataTypes.ARG_t_uint8.ToString(), 0);
+                            if (P3Functions.IsSwing(context.DeviceTypeId)) verRequest[0] = new CommPacket.VvoStructElement("Selection", VvoTransaction.VVODataTypes.UBYTE.ToString(), 2);
+                            else verRequest[0] = new CommPacket.VvoStructElement("Selection", VvoTransaction.VVODataTypes.UBYTE.ToString(), 0);
                         }
-                        else verRequest[0] = new CommPacket.VvoStructElement("Selection", VvoTransaction.VVODataTypes.ARG_t_uint8.ToString(), 1);
+                        else verRequest[0] = new CommPacket.VvoStructElement("Selection", VvoTransaction.VVODataTypes.UBYTE.ToString(), 1);
                         
                         // Locale 1031 selects language code 49. Any other locale keeps the default
                         // 44. The value is kept in lan across passes.
                         if (dictionary.CurrentLanguage.LocaleId == 1031) lan = 49;
-                        verRequest[1] = new CommPacket.VvoStructElement("VerificationLanguage", VvoTransaction.VVODataTypes.ARG_t_uint8.ToString(), lan);
+                        verRequest[1] = new CommPacket.VvoStructElement("VerificationLanguage", VvoTransaction.VVODataTypes.UBYTE.ToString(), lan);
 
                         this.comm.SetDataStructG3(1, ref verRequest);
                         state = States.waitRequest;
@@ -617,7 +617,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         if (this.comm.PollAsync()) {
                             this.commStatus = this.comm.GetCommStatus();
                             if (this.commStatus == 0) {
-                                this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.cmdWriteRead);
+                                this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 this.comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationRequestState, subDeviceTypeId));
                                 state = States.waitRequestState;
                             }  else {
@@ -643,7 +643,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                                     this.lastError = this.dictionary.Text("104");
                                     state = States.doneError;
                                 } else {                                // in work
-                                    this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.cmdWriteRead);
+                                    this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                     this.comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationRequestState, subDeviceTypeId));
                                     state = States.waitRequestState;
                                 }
@@ -655,7 +655,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         break;
 
                     case States.loadTextNo:
-                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.cmdWriteRead);
+                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         this.comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationTextCount, subDeviceTypeId));
                         state = States.waitLoadTextNo;
                         break;
@@ -704,7 +704,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         this.progress = this.progressData.GetProgressInfo((int)this.state, dPerc, this.jobType);
 
                         int paraNo = 1;
-                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.cmdWriteRead);
+                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         // All texts are requested in one packet, three parameters per text. Text i
                         // therefore takes parameter numbers 3i-2, 3i-1 and 3i, and waitLoadText
                         // reads them back in the same order.
@@ -766,7 +766,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                             }
                         } break;
                     case States.loadCountString:
-                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.cmdWriteRead);
+                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         this.comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationTextCountString, subDeviceTypeId));
                         state = States.waitLoadCountString;
                         break;
@@ -803,8 +803,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 
                         // Both branches create the same packet type. Only the parameter read
                         // differs: index 223 for this family, and DeviceStatus for the others.
-                        if (context.DtmFamily == "Met-v2G1") this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.cmdWriteRead);
-                        else this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.cmdWriteRead);
+                        if (context.DtmFamily == "Met-v2G1") this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
+                        else this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         if (context.DtmFamily == "Met-v2G1") this.comm.AddParameterG3(1, 223);
                         else this.comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.DeviceStatus, subDeviceTypeId));
                         state = States.waitReloadState;
@@ -832,8 +832,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                                 // matching waiting state. Other states are passed through
                                 // unchanged.
                                 if (connectionState == 1) {
-                                    if (silState == DtmContext.DeviceLockStates.Unlock) silState = DtmContext.DeviceLockStates.WaitUntilConnectionlock;
-                                    if (silState == DtmContext.DeviceLockStates.Lock) silState = DtmContext.DeviceLockStates.WaitUntilConnectionUnlock;
+                                    if (silState == DtmContext.DeviceLockStates.parameterizationNotSIL) silState = DtmContext.DeviceLockStates.WaitUntilConnectionlock;
+                                    if (silState == DtmContext.DeviceLockStates.lockedNotSIL) silState = DtmContext.DeviceLockStates.WaitUntilConnectionUnlock;
                                 }
 
                                 // This state is also the success point for unlocks and locks that
@@ -848,7 +848,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         break;
                     case States.initWaitTimeLoop:
                         this.progress = this.progressData.GetProgressInfo((int)this.state, 1, this.jobType);
-                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.cmdWriteRead);
+                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         this.comm.AddParameterG3(1, "AccessProtection_WaitTime", this.transactionsList, 1);
                         state = States.waitingWaitTimeLoop;
                         break;

@@ -89,7 +89,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				switch(state)
 				{
 					case States.initLock:				progressData.AddStep((int)state, 50, dictionary.Text("jonas_sId_236") + "...");
-														comm = commServer.NewCommPacket(NetCommWrapper.Command.WRITE_PARS);
+														comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 														progress = progressData.GetProgressInfo((int)state, comm.GetProgress(), jobType);
 														// Parameter 161 carries the lock command: "1"
 														// requests lock here and "0" requests unlock in
@@ -111,7 +111,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 
 					case States.initUnlock:				progressData.AddStep((int)state, 50, dictionary.Text("jonas_sId_4") + "...");
-														comm = commServer.NewCommPacket(NetCommWrapper.Command.WRITE_PARS);
+														comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 														progress = progressData.GetProgressInfo((int)state, comm.GetProgress(), jobType);
 														comm.AddParameter(1, 161, false, IndexBytes("0"));
 														comm.SetData(1, newPinPw);
@@ -126,7 +126,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 														}
 														break;
 
-					case States.initCheckLockState:		comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_PARS);
+					case States.initCheckLockState:		comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 														// Reads back the same parameter that was written, so
 														// the check reports what the device actually holds
 														// and not what was sent.
@@ -151,8 +151,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                                                 // acknowledged but did not apply still ends in done,
                                                                 // only with actionSuccessful false.
                                                                 actionSuccessful = false;
-                                                                if (action == DtmLibrary.SilFunctions.Actions.PIN_enabling_Lock && silState == DtmContext.DeviceLockStates.locked) actionSuccessful = true;
-                                                                if (action == DtmLibrary.SilFunctions.Actions.PIN_enabling_Unlock && silState == DtmContext.DeviceLockStates.unlocked) actionSuccessful = true;
+                                                                if (action == DtmLibrary.SilFunctions.Actions.PIN_enabling_Lock && silState == DtmContext.DeviceLockStates.lockedNotSIL) actionSuccessful = true;
+                                                                if (action == DtmLibrary.SilFunctions.Actions.PIN_enabling_Unlock && silState == DtmContext.DeviceLockStates.parameterizationNotSIL) actionSuccessful = true;
 																state = States.reload;
 															}
 															else
@@ -179,11 +179,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 																{
 																	DtmLibrary.ChangeCounter counter = (DtmLibrary.ChangeCounter)changeCounters[i];
 																	// Copies each device counter into the cached
-																	// variables and marks them offlineValueChanged, so
+																	// variables and marks them allDataLoaded, so
 																	// the cache matches the device after the lock
 																	// change.
 																	devData.GetVariable(counter.Name).ValueLong = counter.CounterDevice;
-																	devData.GetVariable(counter.Name).Status = InstanceVariables.InstanceDataStatusTypes.offlineValueChanged;
+																	devData.GetVariable(counter.Name).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 																}
 
 																state = States.done;

@@ -118,26 +118,26 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // for that state.
                         switch (context.OnlineInfo.LockState)
                         {
-                            case DtmContext.DeviceLockStates.LockedLocal:
-                            case DtmContext.DeviceLockStates.LockedOther:
-                            case DtmContext.DeviceLockStates.Download:
+                            case DtmContext.DeviceLockStates.parameterizationNotSIL:
+                            case DtmContext.DeviceLockStates.lockedNotSIL:
+                            case DtmContext.DeviceLockStates.safeOperatingModeSIL:
                                 progressData.AddStep((int)States.waitLockUnlock, 50, dictionary.Text("jdoe_sId_585"));
                                 break;
-                            case DtmContext.DeviceLockStates.Unlocked:
+                            case DtmContext.DeviceLockStates.parameterizationSIL:
                                 progressData.AddStep((int)States.waitLockUnlock, 5, dictionary.Text("jdoe_sId_585"));
                                 progressData.AddStep((int)States.checkAction, 40, dictionary.Text("jdoe_sId_586"));
                                 break;
-                            case DtmContext.DeviceLockStates.Verify:
-                                if (action == SilFunctions.Actions.VerifyDevice)
+                            case DtmContext.DeviceLockStates.verifySIL:
+                                if (action == SilFunctions.Actions.verificationFailed)
                                     progressData.AddStep((int)States.waitingVerifyFail, 40, dictionary.Text("jdoe_sId_588"));
                                 else
                                     progressData.AddStep((int)States.checkAction, 40, dictionary.Text("jdoe_sId_587"));
                                 break;
                         }
 
-                        // VerifyDevice skips the PIN entirely and goes straight to the failure
+                        // verificationFailed skips the PIN entirely and goes straight to the failure
                         // write. All other actions first pass through checkPin.
-                        if (action == SilFunctions.Actions.VerifyDevice)
+                        if (action == SilFunctions.Actions.verificationFailed)
                             state = States.verifyFail;
                         else
                             state = States.checkPin;
@@ -145,26 +145,26 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
                     case States.checkPin:
                         state = States.waitLockUnlock;
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.Set);
-                        // The PIN path depends on the current lock state. A device locked by
-                        // another party or in download receives the PIN with index "2" directly. A
-                        // locally locked or unlocked device first runs the separate PIN job. A
-                        // device in Verify skips the PIN and checks the verify state.
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
+                        // The PIN path depends on the current lock state. A device in
+                        // lockedNotSIL or safeOperatingModeSIL receives the PIN with index "2" directly. A
+                        // device in parameterizationNotSIL or parameterizationSIL first runs the separate PIN job. A
+                        // device in verifySIL skips the PIN and checks the verify state.
                         switch (context.OnlineInfo.LockState)
                         {
-                            case DtmContext.DeviceLockStates.LockedOther:
-                            case DtmContext.DeviceLockStates.Download:
+                            case DtmContext.DeviceLockStates.lockedNotSIL:
+                            case DtmContext.DeviceLockStates.safeOperatingModeSIL:
                                 comm.AddParameter(1, 0xD4, true, IndexBytes("2"));
                                 comm.SetData(1, pin);
                                 break;
-                            case DtmContext.DeviceLockStates.LockedLocal:
-                            case DtmContext.DeviceLockStates.Unlocked:
+                            case DtmContext.DeviceLockStates.parameterizationNotSIL:
+                            case DtmContext.DeviceLockStates.parameterizationSIL:
                                 // The PIN is written through its own communication function, which
                                 // is driven step by step in waitWritePin until it reports Done.
                                 changePin = new SpecialCommFunctionPinProTrac(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, devData, parList, transactionsList, pin);
                                 state = States.waitWritePin;
                                 break;
-                            case DtmContext.DeviceLockStates.Verify:
+                            case DtmContext.DeviceLockStates.verifySIL:
                                 state = States.checkVerifyState;
                                 break;
                         }
@@ -213,7 +213,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                         break;
                     case States.initAction:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.Get);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameter(1, 0xD3, true, IndexBytes("0"));
                         // Each re-read restarts the 60 second timeout.
                         timeout = new TimeoutCheck(60);
@@ -249,14 +249,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     else
                                         switch (locking)
                                         {
-                                            case DtmContext.DeviceLockStates.LockedLocal:
-                                            case DtmContext.DeviceLockStates.LockedOther:
-                                            case DtmContext.DeviceLockStates.Unlocked:
-                                            case DtmContext.DeviceLockStates.Download:
+                                            case DtmContext.DeviceLockStates.parameterizationNotSIL:
+                                            case DtmContext.DeviceLockStates.lockedNotSIL:
+                                            case DtmContext.DeviceLockStates.parameterizationSIL:
+                                            case DtmContext.DeviceLockStates.safeOperatingModeSIL:
                                                 actionSuccessful = true;
                                                 state = States.reloadState;
                                                 break;
-                                            case DtmContext.DeviceLockStates.Verify:
+                                            case DtmContext.DeviceLockStates.verifySIL:
                                                 actionSuccessful = true;
                                                 state = States.loadStringConstant;
                                                 break;
@@ -281,7 +281,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                         break;
                     case States.loadStringConstant:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.Get);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameter(1, 0xC9, true, IndexBytes("0"));
                         state = States.waitLoadStringConstant;
                         break;
@@ -305,7 +305,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                         break;
                     case States.setLanguage:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.Set);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         comm.AddParameter(1, 0xE3, true, IndexBytes("0"));
 
                         // The text language on the device is chosen from the current UI locale.
@@ -327,7 +327,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             {
                                 // The text count (index "3") and the serial number (object 0xC9,
                                 // index "1") are read together in one packet, in slots 1 and 2.
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.Get);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 comm.AddParameter(1, 0xC8, true, IndexBytes("3"));
                                 comm.AddParameter(2, 0xC9, true, IndexBytes("1"));
                                 state = States.waitLoadInfo;
@@ -376,7 +376,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
                     case States.loadText:
                         int i = 0;
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.Get);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         for (int x = 1; x <= verificationTextCount; x++)
                         {
                             for (int y = 0; y <= 2; y++)
@@ -439,7 +439,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                         break;
                     case States.loadInfoNonSil:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.Get);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameter(1, 0xC8, true, IndexBytes("5"));
                         state = States.waitLoadInfoNonSil;
                         break;
@@ -481,7 +481,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         lowByte = 1;
                         highByte = 0;
                         i = 0;
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.Get);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         for (int x = 1; x <= nonSilTextCount; x++)
                         {
                             for (int y = 0; y <= 2; y++)
@@ -537,7 +537,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                         break;
                     case States.reloadState:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.Get);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         // Slot 2 is used here, and the read-back below takes slot 2 as well. The
                         // two must stay in step.
                         comm.AddParameter(2, 0xD3, true, IndexBytes("0"));
@@ -555,10 +555,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 silState = func.MappingDeviceLockStatesToP3(comm.GetDataInt(2), devData.GetVariable("ApprovalSil").ValueInt);
                                 switch (silState)
                                 {
-                                    case DtmContext.DeviceLockStates.Download:
+                                    case DtmContext.DeviceLockStates.safeOperatingModeSIL:
                                         break;
 
-                                    case DtmContext.DeviceLockStates.Verify:
+                                    case DtmContext.DeviceLockStates.verifySIL:
                                         // The XML summary is built only when the final state is
                                         // Verify. Element names run Id000, Id001 and so on, from
                                         // the zero-based index formatted to three digits.
@@ -614,7 +614,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                         break;
                     case States.checkVerifyState:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.Get);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameter(1, 0xD3, true, IndexBytes("0"));
                         timeout = new TimeoutCheck(60);
                         state = States.waitCheckVerifyState;
@@ -637,7 +637,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     // Only a device that has really reached Verify proceeds to
                                     // confirm the verification. Any other settled state ends the
                                     // job with an error.
-                                    if (locking == DtmContext.DeviceLockStates.Verify)
+                                    if (locking == DtmContext.DeviceLockStates.verifySIL)
                                     {
                                         state = States.setVerifyAndLock;
                                     }
@@ -666,7 +666,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                         break;
                     case States.setVerifyAndLock:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.Set);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         // Index "1" of the lock command, with data "1", confirms the verification.
                         // The result is then awaited in waitLockUnlock.
                         comm.AddParameter(1, 0xD4, true, IndexBytes("1"));
@@ -674,7 +674,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         state = States.waitLockUnlock;
                         break;
                     case States.verifyFail:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.Set);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         // Verification failure is signalled by writing to the state object
                         // directly, not to the lock command used by lock and unlock.
                         comm.AddParameter(1, 0xD3, true, IndexBytes("1"));
@@ -752,8 +752,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 res.SpecificData = loc;
                 res.Success = 1;
 
-                // Name and value arrays are handed out only for the VerifyOut action.
-                if (action == SilFunctions.Actions.VerifyOut)
+                // Name and value arrays are handed out only for the verification action.
+                if (action == SilFunctions.Actions.verification)
                 {
                     if (verificationName != null && verificationValue != null)
                     {

@@ -132,7 +132,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     case States.initState:
                         progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.readDataBlock);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameterG3(
                             1,
                             Runtime.DtmLibrary.P3Functions.Vvo3IndexNo(
@@ -263,7 +263,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case States.initSilStep:
                         // Writing action = 1 to the sil block starts the SIL check on the device;
                         // the result is read from sil_status only after action has returned to 0.
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.writeDataBlock);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         comm.AddParameterG3(
                             1,
                             Runtime.DtmLibrary.P3Functions.Vvo3IndexNo(
@@ -282,7 +282,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             {
                                 // A new packet reads the block back instead of reusing the write
                                 // packet.
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.readDataBlock);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 comm.AddParameterG3(
                                     1,
                                     Runtime.DtmLibrary.P3Functions.Vvo3IndexNo(
@@ -313,7 +313,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 // completion, a comm error or a release request.
                                 if (data[0].GetDataByte == 0)
                                 {
-                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.readDataBlock);
+                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                     comm.AddParameterG3(
                                         1,
                                         Runtime.DtmLibrary.P3Functions.Vvo3IndexNo(
@@ -323,7 +323,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 }
                                 else
                                 {
-                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.readDataBlock);
+                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                     comm.AddParameterG3(
                                         1,
                                         Runtime.DtmLibrary.P3Functions.Vvo3IndexNo(
@@ -379,8 +379,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
 
                     case States.initPeak:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.readDataBlock);
-                        comm.AddParameterG3(1, "ServiceMinMaxElectronicTemperature", transactionsList);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+                        comm.AddParameterG3(1, "ServiceMinMaxElectronicTemperature", transactionsList, 1);
                         state = States.waitingPeak;
                         break;
 
@@ -469,13 +469,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
 
                     case States.initPeakPoint:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.readDataBlock);
-                        comm.AddParameterG3(1, "ServiceMinMaxValueElectronicsTemperature", transactionsList);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+                        comm.AddParameterG3(1, "ServiceMinMaxValueElectronicsTemperature", transactionsList, 1);
                         // The front-end block is requested as parameter 2 only for other device
                         // types; the read in waitingPeakPoint must use the same condition, or
                         // GetDataStructG3(2) would find no parameter.
                         if (arg.Context.DeviceTypeId != "1000024")
-                            comm.AddParameterG3(2, "ServiceMinMaxValueFrontEndTemperature", transactionsList);
+                            comm.AddParameterG3(2, "ServiceMinMaxValueFrontEndTemperature", transactionsList, 1);
                         state = States.waitingPeakPoint;
                         break;
 
@@ -557,7 +557,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
 
                     case States.initClock:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.readDataBlock);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         // Without a real-time clock there is no time to compare, so the job
                         // finishes here and clockControl keeps its default result.
                         if (((DtmLibrary.DtmMethodsBase)funcP3).RealTimeClockAvailable(arg))
@@ -622,7 +622,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // read starts only after the 5 s set in waitingClock have passed.
                         if (waitTime.CompareTo(DateTime.Now) == -1)
                         {
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.readDataBlock);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             comm.AddParameterG3(1, funcP3.GetParNoSystemTime(arg));
                             state = States.waitingCheckTime;
                         }

@@ -97,7 +97,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				break;
 			case States.initState:
 				progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.CMD_PAS_READ_PROCESS_DATA);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				comm.AddParameter(1, 72, true, IndexBytes("0,0"));
 				comm.AddParameter(2, 225, true, IndexBytes("0,0,0,0"));
 				state = States.waitingState;
@@ -130,7 +130,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				break;
 			case States.initServiceError:
 				progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.CMD_PAS_READ_PROCESS_DATA);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				// The third index byte selects the error log entry, starting at 0.
 				comm.AddParameter(1, 196, true, IndexBytes("1," + ErrorLogNr + ",0"));
 				state = States.waitingServiceError;
@@ -211,7 +211,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				// The same TempCompUnit value selects the unit in the request and the unit label
 				// written in waitingPeak. Both follow the current variable value.
 				value = devData.GetVariable("TempCompUnit").ValueInt;
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.CMD_PAS_READ_PROCESS_DATA);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				comm.AddParameter(1, 177, true, IndexBytes("147,0," + value));
 				comm.AddParameter(2, 177, true, IndexBytes("148,0," + value));
 				comm.AddParameter(3, 203, true, IndexBytes("100,0"));
@@ -261,7 +261,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				}
 				break;
 			case States.initVoltage:
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.CMD_PAS_READ_PROCESS_DATA);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				comm.AddParameter(1, 176, true, IndexBytes("191,16,58"));
 				comm.AddParameter(2, 176, true, IndexBytes("192,16,58"));
 				comm.AddParameter(3, 176, true, IndexBytes("193,16,58"));
@@ -297,7 +297,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				}
 				break;
 			case States.initClock:
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.CMD_PAS_READ_PROCESS_DATA);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				comm.AddParameter(1, 68, true, IndexBytes("0,0"));
 				comm.AddParameter(2, 68, true, IndexBytes("0,1"));
 				comm.AddParameter(3, 68, true, IndexBytes("0,2"));
@@ -339,7 +339,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				// only polls the clock on each doJob call.
 				if (waitTime.CompareTo(DateTime.Now) == -1)
 				{
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.CMD_PAS_READ_PROCESS_DATA);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					comm.AddParameter(1, 68, true, IndexBytes("0,0"));
 					comm.AddParameter(2, 68, true, IndexBytes("0,1"));
 					comm.AddParameter(3, 68, true, IndexBytes("0,2"));

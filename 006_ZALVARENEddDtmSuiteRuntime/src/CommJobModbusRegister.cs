@@ -164,7 +164,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // 11 of pool 1.
                         if (subDevice.Plattform == "P3")
                         {
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.MessageService);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                             comm.AddParameterG3(1, 2);
 
@@ -172,7 +172,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         else
                         {
                             // cmd: read index 11 of pool 1, empty ia code
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.MessageService);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             comm.AddParameter(/*pool*/1, /*index*/11, /*del*/false, CommJob.IndexBytes("" /*iaCode*/));
 
                         }
@@ -192,7 +192,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             progress = progressData.GetProgressInfo((int)state, 1, jobType);
 
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == (int)ZALVAREN.EddDtmSuite.CommunicationComponentInterface.CommStatus.NoError)
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 state = States.selectNextRegisterType;
                             }
@@ -352,9 +352,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             progress = progressData.GetProgressInfo((int)state, 1.0d * numRegisterAreasAlreadyDone / numRegisterAreasTotal, jobType);
 
                             commStatus = modbusComm.GetCommStatus();
-                            switch ((ZALVAREN.EddDtmSuite.CommunicationComponentInterface.CommStatus)commStatus)
+                            switch ((NetCommWrapper.VVOCommState)commStatus)
                             {
-                                case ZALVAREN.EddDtmSuite.CommunicationComponentInterface.CommStatus.NoError:
+                                case NetCommWrapper.VVOCommState.OK:
                                     {
                                         XmlNode curRegisterAreaNode = xmlDoc.SelectSingleNode("/ModbusRegister/RegisterTypes/RegisterType[@id=\"" + curRegisterTypeId.ToString() + "\"]/RegisterAreas/RegisterArea[@id=\"" + curRegisterAreaId.ToString() + "\"]");
                                         foreach (XmlNode registerNode in curRegisterAreaNode.ChildNodes)
@@ -503,9 +503,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                         break;
                                     }
 
-                                case ZALVAREN.EddDtmSuite.CommunicationComponentInterface.CommStatus.ProtocolError:
+                                case NetCommWrapper.VVOCommState.VVOErrorCode:
                                     {
-                                        // ProtocolError means the device replied with a Modbus
+                                        // VVOErrorCode means the device replied with a Modbus
                                         // exception. Its code is translated to a readable message.
                                         int exceptionCode = modbusComm.GetRespExceptionCode();
                                         lastError = formatModbusExceptionCodeErrText(exceptionCode);
@@ -626,16 +626,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             progress = progressData.GetProgressInfo((int)state, 1.0d * numRegisterAreasAlreadyDone / numRegisterAreasTotal, jobType);
 
                             commStatus = modbusComm.GetCommStatus();
-                            switch ((ZALVAREN.EddDtmSuite.CommunicationComponentInterface.CommStatus)commStatus)
+                            switch ((NetCommWrapper.VVOCommState)commStatus)
                             {
-                                case ZALVAREN.EddDtmSuite.CommunicationComponentInterface.CommStatus.NoError:
+                                case NetCommWrapper.VVOCommState.OK:
                                     {
                                         // move on to next register area
                                         state = States.selectNextRegisterArea;
                                         break;
                                     }
 
-                                case ZALVAREN.EddDtmSuite.CommunicationComponentInterface.CommStatus.ProtocolError:
+                                case NetCommWrapper.VVOCommState.VVOErrorCode:
                                     {
                                         int exceptionCode = modbusComm.GetRespExceptionCode();
                                         lastError = formatModbusExceptionCodeErrText(exceptionCode);

@@ -83,7 +83,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         progressData.AddStep(1, 40, dictionary.Text("author_vdsID_452")); //Reading user configured modbus registers
 
                         //send request for device's process data
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.GenericFast);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         // Modbus Comm Setting:
                         comm.AddParameterG3(1, 0x4001); // 16385 - response with 6 words
                         // Min Turnaround Delay

@@ -214,7 +214,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // One read collects everything later decisions depend on: device type,
                         // probe, saved application type and the ranges needed to restore the
                         // device afterwards.
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ACYCLIC_READ);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameter((1), 29, true, IndexBytes("0"));//meas data -> deviceNumber
                         comm.AddParameter((2), 29, true, IndexBytes("1")); //meas data -> deviceType
                         // The saved application type is written back at the end, so it must be
@@ -262,7 +262,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
 
                     case States.DownlParaResetAtStartReq:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ACYCLIC_WRITE);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         // Writing 1 to the reset parameter starts a parameter reset on the device.
                         comm.AddParameter((1), 22, true, IndexBytes("7, 0, 0"));//Write Parameter reset
                         comm.SetData(1, 1);
@@ -285,7 +285,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
 
                     case States.UplParaResetAtStartReq:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ACYCLIC_READ);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameter((1), 22, true, IndexBytes("7, 0, 0"));//Write Parameter reset
                         state = States.UplParaResetAtStartResp;
                         break;
@@ -351,7 +351,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case States.DownlParaMaxMeasRangeAtStartReq:
 
 
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ACYCLIC_WRITE);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         comm.AddParameter((1), 17, true, IndexBytes("1, 1, 45, 1, 2"));
                         // The maximum measuring range is written into the operating range index;
                         // the value read at start is restored at the end.
@@ -377,7 +377,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case States.UplStandpipeLoopCntStartReq:
 
 
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ACYCLIC_READ);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameter((1), 151, true, IndexBytes("0, 4"));
                         state = States.UplStandpipeLoopCntStartResp;
                         break;
@@ -405,7 +405,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
 
                     case States.UplStandpipeEndLoopCntEndReq:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ACYCLIC_READ);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameter((1), 151, true, IndexBytes("0, 4"));
                         state = States.UplStandpipeLoopCntEndResp;
                         break;
@@ -443,7 +443,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
 
                     case States.DownlAppTypeReq:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ACYCLIC_WRITE);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                         // Index 0 selects solids (0) or liquids (1) and index 1 is set to 1; the
                         // default type writes only index 1.
@@ -490,7 +490,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
 
                     case States.UplAverageFactReq:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ACYCLIC_READ);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                         // Both values read here set how many cycles the device needs before a
                         // reading is valid.
@@ -559,7 +559,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case States.UplStartLoopCntReq:
 
 
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ACYCLIC_READ);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameter((1), 151, true, IndexBytes("0, 4"));
                         state = States.UplStartLoopCntResp;
                         break;
@@ -584,7 +584,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
 
                     case States.UplEndLoopCntReq:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ACYCLIC_READ);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameter((1), 151, true, IndexBytes("0, 4"));
                         state = States.UplEndLoopCntResp;
                         break;
@@ -618,7 +618,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
 
                     case States.UplMeasValueReq:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ACYCLIC_READ);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameter((1), 27, true, IndexBytes("0, 45, 1, 2"));
                         state = States.UplMeasValueResp;
                         break;
@@ -649,7 +649,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 
                     case States.DownlMeasOffsetReq:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ACYCLIC_WRITE);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         switch (curApplicationType)
                         {
 
@@ -710,7 +710,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
 
                     case States.DownlAppTypeOldReq:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ACYCLIC_WRITE);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         comm.AddParameter((1), 126, true, IndexBytes("0"));
                         // Restores the application type read at the start of the job.
                         comm.SetData(1, savedAppType);
@@ -733,7 +733,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
 
                     case States.DownlParaResetAtEndReq:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ACYCLIC_READ);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         // A parameter reset after the offsets are written, polled until the device
                         // reports it finished.
                         comm.AddParameter((1), 22, true, IndexBytes("7"));//Write Parameter reset
@@ -757,7 +757,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
 
                     case States.UplParaResetAtEndReq:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ACYCLIC_READ);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameter((1), 22, true, IndexBytes("7"));//Write Parameter reset
                         state = States.UplParaResetAtEndResp;
                         break;
@@ -790,7 +790,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
 
                     case States.UplStartLoopCntVerifyReq:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ACYCLIC_READ);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameter((1), 151, true, IndexBytes("0,4"));
                         state = States.UplStartLoopCntVerifyResp;
                         break;
@@ -813,7 +813,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
 
                     case States.UplEndLoopCntVerifyReq:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ACYCLIC_READ);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameter((1), 151, true, IndexBytes("0,4"));
                         state = States.UplEndLoopCntVerifyResp;
                         break;
@@ -859,7 +859,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case States.DownlStandpipeOldRangeAtStartReq:
 
 
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ACYCLIC_WRITE);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         comm.AddParameter((1), 17, true, IndexBytes("1, 1, 45, 1, 2"));
                         // Writes back the operating range read at the start of the job.
                         comm.SetData(1, opRange);

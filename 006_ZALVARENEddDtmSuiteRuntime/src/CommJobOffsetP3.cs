@@ -149,7 +149,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         progressData.AddStep((int)States.CancelOffsetResp, 40, dictionary.Text("userA_sId_620"));  //Writing offset to device, please wait...
 
                         loopCnt = 0;
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.VvoRead3);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                         // The slot numbers 1 to 4 must match the slot numbers passed to
                         // GetDataStructG3 in BaseDataResp. Slot 4 is the only slot read with the
@@ -236,7 +236,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 // The new device offset and a zeroed user offset go in one write
                                 // packet. The old user offset is already folded into the new
                                 // device offset, so keeping it would count it twice.
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.VvoWrite3);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                 comm.AddParameterG3(1, (int)vvo3Index.DeviceDistanceOffset);
                                 this.data = new CommPacket.VvoStructElement[1];
                                 this.data[0] = new CommPacket.VvoStructElement("offset", "FLOAT", offset);
@@ -283,7 +283,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
 						// Both offsets are restored in one write packet, in the same slot order as
 						// the normal write.
-						comm = commServer.NewCommPacket(NetCommWrapper.Command.VvoWrite3);
+						comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         comm.AddParameterG3(1, (int)vvo3Index.DeviceDistanceOffset);
                         this.data = new CommPacket.VvoStructElement[1];
                         this.data[0] = new CommPacket.VvoStructElement("offset", "FLOAT", oldOffset);

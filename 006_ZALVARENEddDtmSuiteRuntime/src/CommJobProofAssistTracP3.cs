@@ -2,7 +2,7 @@ using System;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.P3Functions;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.P3Functions;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
@@ -348,7 +348,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
 
 
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.VvoWriteParameter);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     comm.AddParameterG3(1, ((Vvo3Struct)ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.P3Functions.P3Functions.IndexOfPulsFaVvoStructure.HW_RESTART).Vvo3IndexNo(context.DeviceTypeId)); //VVO (index, Subindex)
                     data = new CommPacket.VvoStructElement[1];
                     data[0] = new CommPacket.VvoStructElement("cmd", "UBYTE", (object)1);
@@ -371,7 +371,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             if (waitTime.CompareTo(DateTime.Now) == -1)//Restart Time is over, device is restarted
                                 if(context.OnlineInfo.IsDeviceConnected  && context.CommunicationPossible)
                                 {
-                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.VvoReadParameter);
+                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                     comm.AddParameterG3(1, ((Vvo3Struct)P3Functions.IndexOfPulsFaVvoStructure.HW_RESTART).Vvo3IndexNo(context.DeviceTypeId)); //VVO (index, Subindex)
                                     state = States.waitingRestartStep2;
                                 }
@@ -437,7 +437,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 case States.initSimulationValue:
                     this.progress = this.progressData.GetProgressInfo((int)this.state, 10.0, this.jobType);
-                    this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.VvoWriteParameter);
+                    this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.download);
                     this.comm.AddParameterG3(1, simuParameter);
                     this.data = new CommPacket.VvoStructElement[2];
                     this.data[0] = new CommPacket.VvoStructElement("Enable", "UBYTE", (object)simuEnabled);
@@ -503,7 +503,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             ProofAssistType = 4;
                             break;
                     }
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.VvoWriteParameter);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     comm.AddParameterG3(1, "ProofTestResult1", transactionsList, 1, ((object)ProofAssistType));
                     state = States.waitingSaveEventStorageEntry;
                     break;

@@ -83,7 +83,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 			if( !waiting)
 			{
-				comm = commServer.NewCommPacket( NetCommWrapper.Command.Peek );
+				comm = commServer.NewCommPacket( NetCommWrapper.Command.upload );
 				comm.AddParameter( 1, parameterNr, escape, index);
 				waiting = true;
 			}

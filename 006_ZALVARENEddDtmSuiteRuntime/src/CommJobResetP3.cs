@@ -132,7 +132,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         // Step 1
                         //      Query HART Config change counter
-                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.VVODataRead);
+                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         // Timeout for the read, presumably 60000 ms, which is 60 s.
                         int TimeoutForHartRead = 60000;
                         comm.AddParameterG3(1, TimeoutForHartRead);
@@ -158,7 +158,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                         // Step 1
                         //      Invoke function
-                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.VVODataWrite);
+                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.download);
                         comm.AddParameterG3(1, this.vvo3Index);
 
                         CommPacket.VvoStructElement[] info = new CommPacket.VvoStructElement[1];
@@ -172,7 +172,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         // Step 1
                         //      Invoke function
-                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.VVODataWrite);
+                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.download);
                         comm.AddParameterG3(1, this.vvo3Index);
 
                         CommPacket.VvoStructElement[] info = new CommPacket.VvoStructElement[1];
@@ -205,7 +205,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             {
                                 // Step 2
                                 //      Query event status until busy is false
-                                comm = this.commServer.NewCommPacket(NetCommWrapper.Command.VVODataRead);
+                                comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 comm.AddParameterG3(1, DtmLibrary.P3Functions.Vvo3IndexNo(DtmLibrary.P3Functions.Vvo3Struct.EventStatus, this.context.DeviceTypeId));
                                 this.state = States.waitingFalseSignal;
                             }
@@ -213,7 +213,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             {
                                 // Step 2 (Only if step 1 is successful)
                                 //      Wait for Busy false
-                                comm = this.commServer.NewCommPacket(NetCommWrapper.Command.VVODataRead);
+                                comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 comm.AddParameterG3(1, vvo3Index);
                                 this.state = States.waitingStep2;
                             }
@@ -276,7 +276,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             else
                             {
                                 // We are not yet done, so query again
-                                comm = this.commServer.NewCommPacket(NetCommWrapper.Command.VVODataRead);
+                                comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 comm.AddParameterG3(1, vvo3Index);
                             }
                         }
@@ -285,7 +285,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // No response is also ok
 
                             // We are not yet done, so query again
-                            comm = this.commServer.NewCommPacket(NetCommWrapper.Command.VVODataRead);
+                            comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             comm.AddParameterG3(1, vvo3Index);
                         }
                         else
@@ -318,7 +318,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             }
                             else // we have got a response, not done yet, but re-trigger
                             {
-                                this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.VVODataRead);
+                                this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 comm.AddParameterG3(1, DtmLibrary.P3Functions.Vvo3IndexNo(DtmLibrary.P3Functions.Vvo3Struct.EventStatus, this.context.DeviceTypeId));
                             }
                         }
@@ -470,7 +470,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 //  ResetHartFlag
                 //
                 case States.ResetHartFlag:
-                    comm = this.commServer.NewCommPacket(NetCommWrapper.Command.VVODataWrite);
+                    comm = this.commServer.NewCommPacket(NetCommWrapper.Command.download);
                     comm.AddParameterG3(1, vvo3Index);
 
                     CommPacket.VvoStructElement[] hartArg = new CommPacket.VvoStructElement[1];

@@ -257,7 +257,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     // Protrac devices get a 3 second pause before the first reset
                                     // readback; other types read it back at once.
                                     if (new ZalvarenSubDeviceId(context.DeviceTypeId).MeasType ==
-                                        ZalvarenSubDeviceId.MeasuringTypes.measTypeProtrac)
+                                        ZalvarenSubDeviceId.MeasuringTypes.proTrac)
                                     {
                                         waitTime = System.DateTime.Now.AddSeconds(3);
                                         state = States.waitingTime;
@@ -535,7 +535,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 state = States.waitingReload;
                                 break;
 
-                            case ZalvarenSubDeviceId.MeasuringTypes.measTypeProtrac:
+                            case ZalvarenSubDeviceId.MeasuringTypes.proTrac:
                                 reloadJob = new CommJobUploadProTrac(initData, commServer, devData, parList,
                                     transactionsList,
                                     context, dictionary, null);

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.P3Functions;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.P3Functions;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 
 namespace ZALVAREN.EddDtmSuite.Runtime

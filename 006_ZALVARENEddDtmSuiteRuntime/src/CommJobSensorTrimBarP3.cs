@@ -86,7 +86,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     progressData.EndPerc = 100;
 
                     // step 1
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.writeParams);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                     switch (action)
                     {
@@ -113,9 +113,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if (commStatus == (int)commErrors.OK)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                         {
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.readParams);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                             switch (action)
                             {
                                 case "0":
@@ -131,7 +131,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                             state = States.waitingStep2;
                         }
-                        else if (commStatus == (int)commErrors.CommErr)
+                        else if (commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                         {
                             string correctionMin = "";
                             switch (action)
@@ -165,7 +165,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if (commStatus == (int)commErrors.OK)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                         {
                             int val = comm.GetDataInt(1);
 
@@ -175,7 +175,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             }
                             else
                             {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.readParams);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                 switch (action)
                                 {
                                     case "0":
@@ -192,7 +192,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             }
 
                         }
-                        else if (commStatus == (int)commErrors.CommErr)
+                        else if (commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                         {
 
                             lastError = dictionary.Text("CPAB39BF8_0056") + ": E" + comm.GetParameterStatus(1).ToString();
@@ -239,7 +239,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         public override void GetSpecificData(ref CommServiceResult res)
         {
-            if (commStatus == (int)commErrors.OK)
+            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
             {
                 res.SpecificData = offsetCorrection.ToString();
             }

@@ -129,7 +129,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // so the time is 1 h 2 min 5 s ahead of the PC clock.
                     DateTime dt = DateTime.Now.AddSeconds((int)rt.ActualTimeDifference);
                     
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.UP4Set);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                     DtmMethodsBase f = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
                     // These device types address the date and time parts as four-part indexes and
@@ -137,22 +137,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // two-part indexes and always write the time format.
                     if (f.IsMet8xx(arg) || f.IsMET(arg))
                     {
-                        comm.AddParameter(1, CommPacket.VvoIf3Dictionary.INTEGER08, true, IndexBytes("0,0,1,0"));
+                        comm.AddParameter(1, 68, true, IndexBytes("0,0,1,0"));
                         comm.SetData(1, dt.Year.ToString());
 
-                        comm.AddParameter(2, CommPacket.VvoIf3Dictionary.INTEGER08, true, IndexBytes("0,1,1,0"));
+                        comm.AddParameter(2, 68, true, IndexBytes("0,1,1,0"));
                         comm.SetData(2, dt.Month.ToString());
 
-                        comm.AddParameter(3, CommPacket.VvoIf3Dictionary.INTEGER08, true, IndexBytes("0,2,1,0"));
+                        comm.AddParameter(3, 68, true, IndexBytes("0,2,1,0"));
                         comm.SetData(3, dt.Day.ToString());
 
-                        comm.AddParameter(4, CommPacket.VvoIf3Dictionary.INTEGER08, true, IndexBytes("0,3,1,0"));
+                        comm.AddParameter(4, 68, true, IndexBytes("0,3,1,0"));
                         comm.SetData(4, dt.Hour.ToString());
 
-                        comm.AddParameter(5, CommPacket.VvoIf3Dictionary.INTEGER08, true, IndexBytes("0,4,1,0"));
+                        comm.AddParameter(5, 68, true, IndexBytes("0,4,1,0"));
                         comm.SetData(5, dt.Minute.ToString());
 
-                        comm.AddParameter(6, CommPacket.VvoIf3Dictionary.INTEGER08, true, IndexBytes("0,5,1,0"));
+                        comm.AddParameter(6, 68, true, IndexBytes("0,5,1,0"));
                         comm.SetData(6, dt.Second.ToString());
 
                         if (arg.Variables.GetVariable("TimeFormat") != null)
@@ -163,22 +163,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     else
                     {
-                        comm.AddParameter(1, CommPacket.VvoIf3Dictionary.INTEGER08, true, IndexBytes("4,0"));
+                        comm.AddParameter(1, 68, true, IndexBytes("4,0"));
                         comm.SetData(1, dt.Year.ToString());
 
-                        comm.AddParameter(2, CommPacket.VvoIf3Dictionary.INTEGER08, true, IndexBytes("4,1"));
+                        comm.AddParameter(2, 68, true, IndexBytes("4,1"));
                         comm.SetData(2, dt.Month.ToString());
 
-                        comm.AddParameter(3, CommPacket.VvoIf3Dictionary.INTEGER08, true, IndexBytes("4,2"));
+                        comm.AddParameter(3, 68, true, IndexBytes("4,2"));
                         comm.SetData(3, dt.Day.ToString());
 
-                        comm.AddParameter(4, CommPacket.VvoIf3Dictionary.INTEGER08, true, IndexBytes("4,3"));
+                        comm.AddParameter(4, 68, true, IndexBytes("4,3"));
                         comm.SetData(4, dt.Hour.ToString());
 
-                        comm.AddParameter(5, CommPacket.VvoIf3Dictionary.INTEGER08, true, IndexBytes("4,4"));
+                        comm.AddParameter(5, 68, true, IndexBytes("4,4"));
                         comm.SetData(5, dt.Minute.ToString());
 
-                        comm.AddParameter(6, CommPacket.VvoIf3Dictionary.INTEGER08, true, IndexBytes("4,5"));
+                        comm.AddParameter(6, 68, true, IndexBytes("4,5"));
                         comm.SetData(6, dt.Second.ToString());
 
                         comm.AddParameter(7, CommPacket.VvoIf3Dictionary.UBYTE, true, IndexBytes("3"));
@@ -201,10 +201,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         commStatus = comm.GetCommStatus();
                         if (commStatus == 0)
                         {       
-                            // Marking the variables updated means the stored values are stale
-                            // until the read-back sets them again.
-                            arg.Variables.GetVariable("RealTimeClockDate").Status = InstanceVariables.InstanceDataStatusTypes.updated;
-                            arg.Variables.GetVariable("RealTimeClockTime").Status = InstanceVariables.InstanceDataStatusTypes.updated;
+                            // The written date and time count as read from the device (allDataLoaded)
+                            // until the read-back sets their values.
+                            arg.Variables.GetVariable("RealTimeClockDate").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                            arg.Variables.GetVariable("RealTimeClockTime").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                      
                             if (arg.Variables.GetVariable("TimeFormat") != null)
                                 arg.Variables.GetVariable("TimeFormat").SetOnlineValue(rt.TimeFormat); 
@@ -223,7 +223,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 #region Execute action
 
                 case States.initDeviceTimeAction:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.UP4Get);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     comm.AddParameter(1, CommPacket.VvoIf3Dictionary.UINT16, true, IndexBytes("14"));
 
                     state = States.waitingDeviceTimeAction;
@@ -271,17 +271,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         {
                             if (comm.GetDataInt(1) == 0)
                             {                                
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.UP4Get);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                                 // Parameter numbers 101 to 106 return year, month, day, hour,
                                 // minute and second, read back in waitingUploadDeviceTime in that
                                 // order.
-                                comm.AddParameter(101, CommPacket.VvoIf3Dictionary.INTEGER08, true, IndexBytes("0,0"));
-                                comm.AddParameter(102, CommPacket.VvoIf3Dictionary.INTEGER08, true, IndexBytes("0,1"));
-                                comm.AddParameter(103, CommPacket.VvoIf3Dictionary.INTEGER08, true, IndexBytes("0,2"));
-                                comm.AddParameter(104, CommPacket.VvoIf3Dictionary.INTEGER08, true, IndexBytes("0,3"));
-                                comm.AddParameter(105, CommPacket.VvoIf3Dictionary.INTEGER08, true, IndexBytes("0,4"));
-                                comm.AddParameter(106, CommPacket.VvoIf3Dictionary.INTEGER08, true, IndexBytes("0,5"));
+                                comm.AddParameter(101, 68, true, IndexBytes("0,0"));
+                                comm.AddParameter(102, 68, true, IndexBytes("0,1"));
+                                comm.AddParameter(103, 68, true, IndexBytes("0,2"));
+                                comm.AddParameter(104, 68, true, IndexBytes("0,3"));
+                                comm.AddParameter(105, 68, true, IndexBytes("0,4"));
+                                comm.AddParameter(106, 68, true, IndexBytes("0,5"));
                                 if (arg.Variables.GetVariable("TimeFormat") != null)
                                     comm.AddParameter(107, CommPacket.VvoIf3Dictionary.UBYTE, true, IndexBytes("3"));
 

@@ -97,7 +97,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // 3 with the meridiem flag 1. Noon stays 12 and midnight stays 0.
                     if (rt.TimeFormat == 1) { if (hour > 12) hour -= 12; }
 
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.P3_WRITE_PARAMETER_G3);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     // Only these device types take the weekday as an extra element of the time
                     // structure. The element count must match the read-back layout below.
                     if (P3Functions.IsAura(arg.Context.DeviceTypeId) || P3Functions.IsAirG2(arg.Context.DeviceTypeId))
@@ -121,10 +121,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         commStatus = comm.GetCommStatus();
                         if (commStatus == (int)NetCommStatus.OK)
                         {
-                            // Date and time are marked online without a value. The actual clock
+                            // Date and time are marked allDataLoaded without a value. The actual clock
                             // value is read in the following upload step.
-                            arg.Variables.GetVariable("RealTimeClockDate").Status = InstanceVariables.InstanceDataStatusTypes.online;
-                            arg.Variables.GetVariable("RealTimeClockTime").Status = InstanceVariables.InstanceDataStatusTypes.online;
+                            arg.Variables.GetVariable("RealTimeClockDate").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                            arg.Variables.GetVariable("RealTimeClockTime").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             arg.Variables.GetVariable("TimeFormat").SetOnlineValue(rt.TimeFormat);
 
                             // A failed write skips the read-back, so the stored difference keeps
@@ -136,7 +136,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     break;
 
                 case States.initUploadDeviceTime:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.P3_READ_PARAMETER_G3);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     comm.AddParameterG3(1, "Time", transactionsList, arg.Context.OnlineInfo.Vvo3ParameterVersion);
                     P3Functions funcP3 = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
                     // The time format is read from the device in the same packet under index 0x66

@@ -111,7 +111,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 case States.setLanguage:
 
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.writeParams);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     comm.AddParameter(1, 4323, true, IndexBytes("0"));
 
                     if (dictionary.CurrentLanguage.LocaleId == 1031)
@@ -134,11 +134,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if (commStatus == (int)commErrors.OK)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                         {
 
                             // load verification info
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.readParams);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             comm.AddParameter(1, 4296, true, IndexBytes("2")); // Count of safety related parameters
                             comm.AddParameter(2, 4297, true, IndexBytes("1")); // CRC of safety related settings
                             state = States.waitLoadInfo;
@@ -155,7 +155,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if (commStatus == (int)commErrors.OK)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                         {
 
                             verificationTextCount = comm.GetDataInt(1);
@@ -176,7 +176,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     break;
                 case States.loadText:
                     int paramIndex = 0;
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.readParams);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                     if (verificationTextCount > 6)
                         verificationTextCount = 6; //In new FW Text is not used anymore!
@@ -206,7 +206,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if (commStatus == (int)commErrors.OK)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                         {
                             // load safety related Parameters from Container and set it!
                             paramIndex = 0;
@@ -267,7 +267,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                         safeParamsNode.AppendChild(safeParam);
                                     }
                                     devData.GetVariable("SafeParameterization").ValueStr = xmlVerification.InnerXml;
-                                    devData.GetVariable("SafeParameterization").Status = InstanceVariables.InstanceDataStatusTypes.devData;
+                                    devData.GetVariable("SafeParameterization").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                     state = States.doneOk;
 
 
@@ -309,7 +309,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// <param name="res"></param>
         public override void GetSpecificData(ref CommServiceResult res)
         {
-            if (commStatus == (int)commErrors.OK)
+            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
             {
                 res.SpecificData = devData.GetVariable("SafeParameterization").ValueStr; ;
                 res.Success = 1;

@@ -1,7 +1,7 @@
 using System;
 using System.Xml;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Text;
+using static ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Text;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
@@ -89,10 +89,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			dom = new XmlDocument();
 
 			// A German locale gives German texts; every other locale falls back to English.
-			if (dictionary.CurrentLanguage.LocaleId == (int)ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Text.enLanguageCountry.German)
-				lan = ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Text.enLanguage.LANGUAGE_GER;
+			if (dictionary.CurrentLanguage.LocaleId == 1031)
+				lan = ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Text.enLanguage.DE;
 			else
-				lan = ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Text.enLanguage.LANGUAGE_ENG;
+				lan = ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Text.enLanguage.EN;
 		}
 
 		/// <summary>
@@ -135,7 +135,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						if (uploadParamType == "SIL")
 							progress = progressData.GetProgressInfo((int)state, 1.0, jobType);
 
-						comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_VVO_METHOD); //execute function for verification
+						comm = commServer.NewCommPacket(NetCommWrapper.Command.download); //execute function for verification
 						comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationControl, subDeviceTypeId));
 
 						data = new CommPacket.VvoStructElement[2];
@@ -147,7 +147,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						// The device gets the verification language as a number chosen from the
 						// current UI locale, which matches the language picked for the texts in
 						// the constructor.
-						if (dictionary.CurrentLanguage.LocaleId == (int)ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Text.enLanguageCountry.German)
+						if (dictionary.CurrentLanguage.LocaleId == 1031)
 							data[1] = new CommPacket.VvoStructElement("VerificationLanguage", VvoTransaction.VVODataTypes.UBYTE.ToString(), 49);
 						else
 							data[1] = new CommPacket.VvoStructElement("VerificationLanguage", VvoTransaction.VVODataTypes.UBYTE.ToString(), 44);
@@ -162,9 +162,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						if (comm.PollAsync())
 						{
 							commStatus = comm.GetCommStatus();
-							if (commStatus == (int)NetCommWrapper.Status.OK)
+							if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
 							{
-								comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_VARIABLES); //read state
+								comm = commServer.NewCommPacket(NetCommWrapper.Command.upload); //read state
 								comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationRequestState, subDeviceTypeId));
 								state = States.waitRequestState;
 							}
@@ -180,7 +180,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						if (comm.PollAsync())
 						{
 							commStatus = comm.GetCommStatus();
-							if (commStatus == (int)NetCommWrapper.Status.OK)
+							if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
 							{
 								var result = new CommPacket.VvoStructElement[1];
 								result[0] = new CommPacket.VvoStructElement("State", "UBYTE");
@@ -199,7 +199,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								}
 								else
 								{
-									comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_VARIABLES); //read state
+									comm = commServer.NewCommPacket(NetCommWrapper.Command.upload); //read state
 									comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationRequestState, subDeviceTypeId));
 									this.state = States.waitRequestState;
 								}
@@ -213,7 +213,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						break;
 
 					case States.loadTextNo:
-						comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_VARIABLES);
+						comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 						comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationTextCount, subDeviceTypeId));
 						state = States.waitLoadTextNo;
 						break;
@@ -222,7 +222,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						if (comm.PollAsync())
 						{
 							commStatus = comm.GetCommStatus();
-							if (commStatus == (int)NetCommWrapper.Status.OK)
+							if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
 							{
 								var result = new CommPacket.VvoStructElement[1];
 								result[0] = new CommPacket.VvoStructElement("Count", "UWORD");
@@ -264,7 +264,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							percentValue = 0.5 + (0.5 * verificationTextNo / verificationTextCount);
 						progress = progressData.GetProgressInfo((int)state, percentValue, jobType);
 						int i = 1;
-						comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_VARIABLES); //read par texts
+						comm = commServer.NewCommPacket(NetCommWrapper.Command.upload); //read par texts
 						for (int ii = 1; ii <= verificationTextCount; ii++)
 						{
 							// Three parameters are queued per text, so the packet holds 3 * count
@@ -284,7 +284,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						if (comm.PollAsync())
 						{
 							commStatus = comm.GetCommStatus();
-							if (commStatus == (int)NetCommWrapper.Status.OK)
+							if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
 							{
 								// Reads back in the same ID, name, value order and index stepping
 								// used when the request was built; any change on one side must be
@@ -438,7 +438,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						else
 						{
 							devData.GetVariable("SafeParameterization").ValueStr = dom.InnerXml;
-							devData.GetVariable("SafeParameterization").Status = InstanceVariables.InstanceDataStatusTypes.USER_DEFINED;
+							devData.GetVariable("SafeParameterization").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 							state = States.doneOK;
 						}
 						break;
@@ -475,7 +475,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		/// </summary>
 		public override void GetSpecificData(ref CommServiceResult res)
 		{
-			if (commStatus == (int)NetCommWrapper.Status.OK)
+			if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
 			{
 				res.SpecificData = devData.GetVariable("SafeParameterization").ValueStr;
 				res.Success = 1;

@@ -103,7 +103,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 
 
 				case States.setLanguage:
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.csSetVariables);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 					comm.AddParameter(1, 227, true, IndexBytes("0"));
 
 					// Only locale 1031 selects the German texts; every other locale falls back to
@@ -129,8 +129,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 
 					if(comm.PollAsync()) {
 						commStatus = comm.GetCommStatus();
-						if(commStatus == CommStatusCodes.csOk) {	
-							comm = commServer.NewCommPacket(NetCommWrapper.Command.csGetVariables);
+						if(commStatus == (int)NetCommWrapper.VVOCommState.OK) {	
+							comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 							comm.AddParameter(1, 200, true, IndexBytes("2"));
 							comm.AddParameter(2, 201, true, IndexBytes("1"));
 
@@ -149,7 +149,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 				case States.waitLoadInfo:
 					if(comm.PollAsync()) {
 						commStatus = comm.GetCommStatus();
-						if(commStatus == CommStatusCodes.csOk) {
+						if(commStatus == (int)NetCommWrapper.VVOCommState.OK) {
 							// Item 1 holds the number of SIL text entries and item 2 the serial
 							// number. The count sets the size of the next request, and a count of
 							// 0 gives an empty SafeParams group.
@@ -172,7 +172,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 
 				case States.loadText:
 					int parameterCounter = 0;
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.csGetVariables);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
 					// Each text entry takes three sub-items (j = 0 name, 1 value, 2 parameter id),
 					// all with the last index byte 2. For example, 3 entries starting at lowByte 1
@@ -199,7 +199,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 
 					if(comm.PollAsync()) {
 						commStatus = comm.GetCommStatus();
-						if(commStatus == CommStatusCodes.csOk) {
+						if(commStatus == (int)NetCommWrapper.VVOCommState.OK) {
 							parameterCounter = 0;
 
 							// The function set is picked by the context namespace. The cast to
@@ -210,8 +210,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 							DtmLibrary.SelectionList silParameterList = VerificationDictionaryDevices.SilParameterList(TmpMethodArgument);
 							DeviceDescription.VerifyTexte Texte = (VerificationDictionaryDevices as DtmLibrary.ProTracFunctions).GetSilText(TmpMethodArgument);
 
-							DeviceDescription.Text.enLanguage language = DeviceDescription.Text.enLanguage.English;
-							if(context.LanguageId == "1031") { language = DeviceDescription.Text.enLanguage.Deutsch; } //"1031" = German
+							DeviceDescription.Text.enLanguage language = DeviceDescription.Text.enLanguage.EN;
+							if(context.LanguageId == "1031") { language = DeviceDescription.Text.enLanguage.DE; } //"1031" = German
 
 							// The read order must match the order the request was built in (name,
 							// value, id per entry), because the three lists are filled by
@@ -353,7 +353,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 					break;
 
 				case States.loadInfoNonSil:
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.csGetVariables);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					comm.AddParameter(1, 200, true, IndexBytes("4"));
 
 					state = States.waitLoadInfoNonSil;
@@ -362,7 +362,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 				case States.waitLoadInfoNonSil:
 					if(comm.PollAsync()) {
 						commStatus = comm.GetCommStatus();
-						if(commStatus == CommStatusCodes.csOk) {
+						if(commStatus == (int)NetCommWrapper.VVOCommState.OK) {
 							nonSilTextCount = comm.GetDataInt(1);
 
 							nonSilName = new ArrayList();
@@ -381,7 +381,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 
 				case States.loadNonSilText:
 					parameterCounter = 0;
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.csGetVariables);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
 					for(int i = 1; i <= nonSilTextCount; i++) {
 						for(int j = 0; j <= 2; j++) {
@@ -406,7 +406,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 
 					if(comm.PollAsync()) {
 						commStatus = comm.GetCommStatus();
-						if(commStatus == CommStatusCodes.csOk) {
+						if(commStatus == (int)NetCommWrapper.VVOCommState.OK) {
 							parameterCounter = 0;
 
 							DtmLibrary.DtmMethodsBase VerificationDictionaryDevices = DtmLibrary.DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
@@ -414,8 +414,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 							DtmLibrary.SelectionList silParameterList = VerificationDictionaryDevices.SilParameterList(TmpMethodArgument);
 							DeviceDescription.VerifyTexte Texte = (VerificationDictionaryDevices as DtmLibrary.ProTracFunctions).GetSilText(TmpMethodArgument);
 
-							DeviceDescription.Text.enLanguage language = DeviceDescription.Text.enLanguage.English;
-							if(context.LanguageId == "1031") { language = DeviceDescription.Text.enLanguage.Deutsch; } //"1031" = German
+							DeviceDescription.Text.enLanguage language = DeviceDescription.Text.enLanguage.EN;
+							if(context.LanguageId == "1031") { language = DeviceDescription.Text.enLanguage.DE; } //"1031" = German
 
 							for(int i = 1; i <= nonSilTextCount; i++) {
 								nonSilStringParam = comm.GetDataString(parameterCounter);
@@ -488,7 +488,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 							// The record is saved only after both tables have been read. On an
 							// earlier error the variable keeps its previous content.
 							devData.GetVariable("SafeParameterization").ValueStr = dom.InnerXml;
-							devData.GetVariable("SafeParameterization").Status = Variables.InstanceVariables.InstanceDataStatusTypes.reloadSucceeded;
+							devData.GetVariable("SafeParameterization").Status = Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 							state = States.doneOk;
 						}
 						else {
@@ -521,7 +521,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 
 			// The result follows the last communication status, not Success, and the stored XML is
 			// returned in both cases.
-			if(commStatus == CommStatusCodes.csOk) {
+			if(commStatus == (int)NetCommWrapper.VVOCommState.OK) {
 				res.SpecificData = devData.GetVariable("SafeParameterization").ValueStr;
 				res.Success = 1;
 			}

@@ -63,7 +63,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 						// value of waitingStep1, the first state that reports progress.
 						progressData.AddStep(1, 100, dictionary.Text("Robin_sId_121217_085702")); 
 
-						comm = commServer.NewCommPacket(NetCommWrapper.Command.csSetVariables);
+						comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 						comm.AddParameterG3( 1, DtmLibrary.P3Functions.Vvo3IndexNo( DtmLibrary.P3Functions.Vvo3Struct.ProofTest, context.DeviceTypeId ) ) ; // Struct = 149
 
 						CommPacket.VvoStructElement[] silProofTestElemA = new CommPacket.VvoStructElement[1];
@@ -81,13 +81,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 						if(comm.PollAsync()) {
 							commStatus = comm.GetCommStatus();
 
-							if(commStatus == CommStatusCodes.csOk) {
-								comm = commServer.NewCommPacket(NetCommWrapper.Command.csGetVariables);
+							if(commStatus == (int)NetCommWrapper.VVOCommState.OK) {
+								comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 								comm.AddParameterG3( 1, DtmLibrary.P3Functions.Vvo3IndexNo( DtmLibrary.P3Functions.Vvo3Struct.ProofTest, context.DeviceTypeId ) ) ;
 
 								state = States.waitingStep2;
 							}
-							else if(commStatus == CommStatusCodes.csCommandFailure) {
+							else if(commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode) {
 								// Parameter status 144 is reported as a manual stop; any other
 								// status is shown as "E" followed by the number.
 								if(comm.GetParameterStatus( 1 ) == 144) {
@@ -113,7 +113,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 						if(comm.PollAsync()) {
 							commStatus = comm.GetCommStatus();
 
-							if(commStatus == CommStatusCodes.csOk) {
+							if(commStatus == (int)NetCommWrapper.VVOCommState.OK) {
 								CommPacket.VvoStructElement[] readValueA = new CommPacket.VvoStructElement[1];
 								readValueA[0] = new CommPacket.VvoStructElement( "action" , "UBYTE" ) ;
 								comm.GetDataStructG3( 1 , ref readValueA , false ) ;
@@ -122,19 +122,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 								// packet is created and the job stays in this state, so it polls
 								// with no limit on retries.
 								if(readValueA[0].GetDataByte == 0) {
-									comm = commServer.NewCommPacket(NetCommWrapper.Command.csGetVariables);
+									comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 									comm.AddParameterG3( 1, DtmLibrary.P3Functions.Vvo3IndexNo( DtmLibrary.P3Functions.Vvo3Struct.ProofTestResult, context.DeviceTypeId ) ) ;
 
 									state = States.waitingStep3;
 								}
 								else {
-									comm = commServer.NewCommPacket(NetCommWrapper.Command.csGetVariables);
+									comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 									comm.AddParameterG3( 1, DtmLibrary.P3Functions.Vvo3IndexNo( DtmLibrary.P3Functions.Vvo3Struct.ProofTest, context.DeviceTypeId ) ) ;
 
 									state = States.waitingStep2;
 								}
 							}
-							else if(commStatus == CommStatusCodes.csCommandFailure) {
+							else if(commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode) {
 								if(comm.GetParameterStatus( 1 ) == 144) {
 									lastError = dictionary.Text( "robin_sId_248" ) + ": " + dictionary.Text( "Robin_sId_130417_161620" ) ; // Proof test stopped manually 
 								}
@@ -158,7 +158,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 						if(comm.PollAsync()) {
 							commStatus = comm.GetCommStatus();
 
-							if(commStatus == CommStatusCodes.csOk) {
+							if(commStatus == (int)NetCommWrapper.VVOCommState.OK) {
 								CommPacket.VvoStructElement[] readValueA = new CommPacket.VvoStructElement[1];
 								readValueA[0] = new CommPacket.VvoStructElement( "action" , "UBYTE" ) ;
 								comm.GetDataStructG3( 1 , ref readValueA , false ) ;
@@ -168,7 +168,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 								testResult = readValueA[0].GetDataByte;
 								state = States.doneOK;
 							}
-							else if(commStatus == CommStatusCodes.csCommandFailure) {
+							else if(commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode) {
 								if(comm.GetParameterStatus( 1 ) == 144) {
 									lastError = dictionary.Text( "robin_sId_248" ) + ": " + dictionary.Text( "Robin_sId_130417_161620" ) ; // Proof test stopped manually 
 								}
@@ -212,7 +212,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 		public override void GetSpecificData(ref CommServiceResult res) {
 			// The result is only reported when the last status was OK. Otherwise the status number
 			// and lastError are returned.
-			if(commStatus == CommStatusCodes.csOk) {
+			if(commStatus == (int)NetCommWrapper.VVOCommState.OK) {
 				res.SpecificData = testResult.ToString();
 			}
 			else {

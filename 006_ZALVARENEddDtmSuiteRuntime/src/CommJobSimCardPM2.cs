@@ -65,7 +65,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         {
                         // The read packets (Sr90Write_) carry no data, while the write packets
                         // (Sr90Write) send the PIN, PUK and a "1" trigger value.
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.Sr90Write_);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameter(1, 137, true, IndexBytes("3, 3"));
 
                         comm.AddParameter(2, 42, true, IndexBytes("12, 0, 10"));
@@ -73,7 +73,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                     if (jobData.Mode == CsrSimCard.Modes.readTryPuk)
                         {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.Sr90Write_);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameter(1, 137, true, IndexBytes("3, 5"));
 
                         comm.AddParameter(2, 42, true, IndexBytes("12, 0, 10"));
@@ -82,7 +82,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     if (jobData.Mode == CsrSimCard.Modes.loginPin)
                         {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.Sr90Write);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                         comm.AddParameter(1, 138, true, IndexBytes("3, 0"));
                         comm.SetData(1, jobData.Pin.ToString());
@@ -93,7 +93,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                     if (jobData.Mode == CsrSimCard.Modes.loginPuk)
                         {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.Sr90Write);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                         comm.AddParameter(1, 138, true, IndexBytes("3, 2"));
                         comm.SetData(1, jobData.Puk.ToString());
@@ -107,7 +107,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                     if (jobData.Mode == CsrSimCard.Modes.writePin)
                         {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.Sr90Write);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                         comm.AddParameter(1, 138, true, IndexBytes("3, 0"));
                         comm.SetData(1, jobData.Pin.ToString());
@@ -204,7 +204,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.checkWritePin:
                     // A new packet is built for every poll round, and the one it replaces is not
                     // released here.
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.Sr90Write_);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     if (jobData.Mode == CsrSimCard.Modes.loginPin)
                         {
                         // The register read back here must be the one written as the trigger in
@@ -259,7 +259,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 // After a rejection the remaining attempts are fetched with a
                                 // further read: PIN modes use 3,3 and asking for PUK uses 3,5, the
                                 // same registers read by the test modes.
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.Sr90Write_);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                                 if (jobData.Mode == CsrSimCard.Modes.loginPin ||
                                     jobData.Mode == CsrSimCard.Modes.writePin)

@@ -59,7 +59,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // job in notStarted forever.
                     if (jobData.Mode == CsrSimCard.Modes.readTryPin)
                         {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.Sr90Write_);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameter(1, 137, true, IndexBytes("3, 3"));
 
                         comm.AddParameter(2, 42, true, IndexBytes("12, 0, 10"));
@@ -67,7 +67,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                     if (jobData.Mode == CsrSimCard.Modes.loginPin)
                         {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.Sr90Write);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                         comm.AddParameter(1, 138, true, IndexBytes("3, 0"));
                         comm.SetData(1, jobData.Pin.ToString());
@@ -78,7 +78,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                     if (jobData.Mode == CsrSimCard.Modes.writePin)
                         {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.Sr90Write);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                         comm.AddParameter(1, 138, true, IndexBytes("3, 0"));
                         comm.SetData(1, jobData.Pin.ToString());
@@ -164,7 +164,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     break;
 
                 case States.checkWritePin:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.Sr90Write_);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     if (jobData.Mode == CsrSimCard.Modes.loginPin)
                         comm.AddParameter(1, 137, true, IndexBytes("3, 0"));
                     if (jobData.Mode == CsrSimCard.Modes.writePin)

@@ -169,7 +169,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     break;
                 case States.getSimulationValue:
 
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.P3_READ_PARAMETER_G3);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     comm.AddParameterG3(1, simuParName, transactionsList, arg.Context.OnlineInfo.Vvo3ParameterVersion);
 
                     state = States.waitingGetSimulationValue;
@@ -232,7 +232,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     break;
 
                 case States.setSimulationValue:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.P3_WRITE_PARAMETER_G3);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     switch (simuParName)
                     {
                         case "PA_FB1_Simulate":
@@ -289,7 +289,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.initSimulationState:
 
                     paramIndex = 1;
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.P3_READ_PARAMETER_G3); // New CommPacket
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload); // New CommPacket
 
                     // The name list is fetched again in the waiting step, so it must return the
                     // same names in the same order for the indexes to line up.

@@ -141,7 +141,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         //Aktuelle Einheiten benötigt man zur richtigen Darstellung der Messwerte
                         VvoTransaction tra = transactionsList.Items.GetItemByName("DeviceUnit") as VvoTransaction;
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.VvoUpload);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameter(1, tra.Number, tra.Escape == 1, getVvoIndex(tra, itemList));
                         state = States.waitingUploadUnits;
                     }
@@ -225,7 +225,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (usedTransactions[transactionIdx] is VvoTransaction)
                         {
                             VvoTransaction tra = usedTransactions[transactionIdx] as VvoTransaction;
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.VvoUpload);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             comm.AddParameter(1, tra.Number, tra.Escape == 1, getVvoIndex(tra, itemList));
                             state = States.waitingUpload;
                         }
@@ -250,9 +250,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (hartComm.PollAsync())
                         {
                             commStatus = hartComm.GetResponseCode();
-                            // Any status up to okWithDevWarning counts as success, so data is
+                            // Any status up to VVOErrorCode counts as success, so data is
                             // taken over even when the device reports a warning.
-                            if (commStatus <= NetCommWrapper.CommErrors.okWithDevWarning)
+                            if (commStatus <= (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                             {
                                     //Die Daten werden immer in itemList[0] abgelegt
                                     CommPacket.VvoStructElement[] vvoElements = hartComm.GetDataStructForHartTransaction(usedTransactions[transactionIdx] as HartTransaction);
@@ -288,7 +288,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus <= NetCommWrapper.CommErrors.okWithDevWarning)
+                            if (commStatus <= (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                             {
                                 setVvoVariable(1, itemList, usedTransactions[transactionIdx] as VvoTransaction,true);
                                 state = States.nextParameterUpload;
@@ -311,7 +311,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         {
                             // commStatus here is whatever value the special function left in it,
                             // or the status of the last transfer if the function did not set it.
-                            if (commStatus <= NetCommWrapper.CommErrors.okWithDevWarning)
+                            if (commStatus <= (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                             {
                                 state = States.nextParameterUpload;
                             }
@@ -338,7 +338,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (usedTransactions[transactionIdx] is VvoTransaction)
                         {
                             VvoTransaction tra = usedTransactions[transactionIdx] as VvoTransaction;
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.VvoDownload);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                             comm.AddParameter(1, tra.Number, tra.Escape == 1, getVvoIndex(tra, itemList));
                             writeVvoVariable(1, itemList, tra);
                         }
@@ -351,7 +351,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            if(commStatus <= NetCommWrapper.CommErrors.okWithDevWarning)
+                            if(commStatus <= (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                             {
                                 setVvoVariable(1, itemList, usedTransactions[transactionIdx] as VvoTransaction,false);
                                 state = States.nextParameterDownload;
@@ -569,7 +569,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         // If a download is rejected, the value is put back to the one read in the
                         // upload, so the result reflects the device contents.
-                        if (it.ParameterStatus != (int)CommPacket.VvoErrors.success)
+                        if (it.ParameterStatus != 0)
                         {
                             it.Value = it.OriginalValue;
                         }
@@ -593,7 +593,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                         else
                         {
-                            if (it.ParameterStatus != (int)CommPacket.VvoErrors.success)
+                            if (it.ParameterStatus != 0)
                             {
                                 it.Value = it.OriginalValue;
                             }

@@ -40,7 +40,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             switch (specialFunctionId)
             {
                 case "$DeviceState":
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.NC_VvoStructReadG3);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                     // One structure read fetches everything the state calculation needs, at packet
                     // positions 0 to 10. doSpecialFunction reads the values back by these same
@@ -92,17 +92,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 this.devData.GetVariable("HartTvState").ValueInt = comm.GetDataInt(3);
                                 this.devData.GetVariable("HartQvState").ValueInt = comm.GetDataInt(4);
 
-                                this.devData.GetVariable("HartPvState").Status = comm.GetParameterStatus(1) == 0 ? InstanceVariables.InstanceDataStatusTypes.FMT_VALID : InstanceVariables.InstanceDataStatusTypes.FMT_INVALID;
-                                this.devData.GetVariable("HartSvState").Status = comm.GetParameterStatus(2) == 0 ? InstanceVariables.InstanceDataStatusTypes.FMT_VALID : InstanceVariables.InstanceDataStatusTypes.FMT_INVALID;
-                                this.devData.GetVariable("HartTvState").Status = comm.GetParameterStatus(3) == 0 ? InstanceVariables.InstanceDataStatusTypes.FMT_VALID : InstanceVariables.InstanceDataStatusTypes.FMT_INVALID;
-                                this.devData.GetVariable("HartQvState").Status = comm.GetParameterStatus(4) == 0 ? InstanceVariables.InstanceDataStatusTypes.FMT_VALID : InstanceVariables.InstanceDataStatusTypes.FMT_INVALID;
+                                this.devData.GetVariable("HartPvState").Status = comm.GetParameterStatus(1) == 0 ? InstanceVariables.InstanceDataStatusTypes.allDataLoaded : InstanceVariables.InstanceDataStatusTypes.invalidModified;
+                                this.devData.GetVariable("HartSvState").Status = comm.GetParameterStatus(2) == 0 ? InstanceVariables.InstanceDataStatusTypes.allDataLoaded : InstanceVariables.InstanceDataStatusTypes.invalidModified;
+                                this.devData.GetVariable("HartTvState").Status = comm.GetParameterStatus(3) == 0 ? InstanceVariables.InstanceDataStatusTypes.allDataLoaded : InstanceVariables.InstanceDataStatusTypes.invalidModified;
+                                this.devData.GetVariable("HartQvState").Status = comm.GetParameterStatus(4) == 0 ? InstanceVariables.InstanceDataStatusTypes.allDataLoaded : InstanceVariables.InstanceDataStatusTypes.invalidModified;
                             }
                             else
                             {
-                                this.devData.GetVariable("HartPvState").Status = InstanceVariables.InstanceDataStatusTypes.FMT_INVALID;
-                                this.devData.GetVariable("HartSvState").Status = InstanceVariables.InstanceDataStatusTypes.FMT_INVALID;
-                                this.devData.GetVariable("HartTvState").Status = InstanceVariables.InstanceDataStatusTypes.FMT_INVALID;
-                                this.devData.GetVariable("HartQvState").Status = InstanceVariables.InstanceDataStatusTypes.FMT_INVALID;
+                                this.devData.GetVariable("HartPvState").Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
+                                this.devData.GetVariable("HartSvState").Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
+                                this.devData.GetVariable("HartTvState").Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
+                                this.devData.GetVariable("HartQvState").Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
                             }
 
                             this.devData.GetVariable("PlicscomPageIdSel").ValueInt = comm.GetDataInt(6);
@@ -111,10 +111,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             this.devData.GetVariable("DisplayedValue3Sel").ValueInt = comm.GetDataInt(9);
                             this.devData.GetVariable("DisplayedValue4Sel").ValueInt = comm.GetDataInt(10);
 
-                            this.devData.GetVariable("DisplayedValue1Sel").Status = comm.GetParameterStatus(7) == 0 ? InstanceVariables.InstanceDataStatusTypes.FMT_VALID : InstanceVariables.InstanceDataStatusTypes.FMT_INVALID;
-                            this.devData.GetVariable("DisplayedValue2Sel").Status = comm.GetParameterStatus(8) == 0 ? InstanceVariables.InstanceDataStatusTypes.FMT_VALID : InstanceVariables.InstanceDataStatusTypes.FMT_INVALID;
-                            this.devData.GetVariable("DisplayedValue3Sel").Status = comm.GetParameterStatus(9) == 0 ? InstanceVariables.InstanceDataStatusTypes.FMT_VALID : InstanceVariables.InstanceDataStatusTypes.FMT_INVALID;
-                            this.devData.GetVariable("DisplayedValue4Sel").Status = comm.GetParameterStatus(10) == 0 ? InstanceVariables.InstanceDataStatusTypes.FMT_VALID : InstanceVariables.InstanceDataStatusTypes.FMT_INVALID;
+                            this.devData.GetVariable("DisplayedValue1Sel").Status = comm.GetParameterStatus(7) == 0 ? InstanceVariables.InstanceDataStatusTypes.allDataLoaded : InstanceVariables.InstanceDataStatusTypes.invalidModified;
+                            this.devData.GetVariable("DisplayedValue2Sel").Status = comm.GetParameterStatus(8) == 0 ? InstanceVariables.InstanceDataStatusTypes.allDataLoaded : InstanceVariables.InstanceDataStatusTypes.invalidModified;
+                            this.devData.GetVariable("DisplayedValue3Sel").Status = comm.GetParameterStatus(9) == 0 ? InstanceVariables.InstanceDataStatusTypes.allDataLoaded : InstanceVariables.InstanceDataStatusTypes.invalidModified;
+                            this.devData.GetVariable("DisplayedValue4Sel").Status = comm.GetParameterStatus(10) == 0 ? InstanceVariables.InstanceDataStatusTypes.allDataLoaded : InstanceVariables.InstanceDataStatusTypes.invalidModified;
 
                             DisFunctions dintf = new DisFunctions();
                             DtmMethodArgument args = new DtmMethodArgument(this.devData, this.context, this.dictionary);

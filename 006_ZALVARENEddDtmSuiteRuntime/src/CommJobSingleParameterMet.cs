@@ -37,7 +37,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             switch (specialFunctionId)
             {
                 case "$DeviceState":
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.NC_VvoStructReadG3);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     // First stage: reads a state value and a bit mask. The mask selects which
                     // further entries are read in upload2.
                     comm.AddParameter(0, 72, true, CommJob.IndexBytes("1,0"));
@@ -85,7 +85,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     break;
                             }
 
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.NC_VvoStructReadG3);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                             // Assumes StringValue holds 2 hex characters per byte, so the count is
                             // 4 bits per character. Each set bit i adds parameter i + 1.

@@ -219,7 +219,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 VvoG3Transaction vvoG3Transaction =
                                     (usedTransactions[transactionIdx] as VvoG3Transaction);
 
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.NC_VvoStructReadG3);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 comm.AddParameterG3(1, vvoG3Transaction.Index);
 
                                 state = States.waitingUpload;
@@ -280,7 +280,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             {
                                 VvoG3Transaction t =
                                     (usedTransactions[transactionIdx] as VvoG3Transaction);
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.NC_VvoStructWriteG3);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                 comm.AddParameterG3(1, t.Index);
 
                                 // Fills the structure only after the packet has been created and

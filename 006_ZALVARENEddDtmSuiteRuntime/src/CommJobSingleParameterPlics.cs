@@ -55,7 +55,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			{
 				case "$DeviceState":
 				{
-					comm = commServer.NewCommPacket( NetCommWrapper.Command.Peek );
+					comm = commServer.NewCommPacket( NetCommWrapper.Command.upload );
 					// Peeks parameter 72 at index 0,0 as packet item 1; doSpecialFunction reads
 					// item 1 back as a string.
 					comm.AddParameter( 1, 72, true, CommJob.IndexBytes("0,0"));

@@ -106,7 +106,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						else
 							progressData.AddStep(1, 100.0, dictionary.Text("sId_130830_075438"));
 
-						comm = commServer.NewCommPacket( NetCommWrapper.Command.Poke );
+						comm = commServer.NewCommPacket( NetCommWrapper.Command.download );
 						comm.AddParameterG3( 1, "SensorSystemConfig", transactionsList, 1, 1, activationState);
 						state = States.waitingStep1;
                     }
@@ -124,7 +124,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						commStatus = comm.GetCommStatus();
 						if ( commStatus == 0)
 						{ 
-							comm = commServer.NewCommPacket( NetCommWrapper.Command.Peek );
+							comm = commServer.NewCommPacket( NetCommWrapper.Command.upload );
 							comm.AddParameterG3( 1, "SensorSystemConfig", transactionsList, 1 );
 							state = States.waitingStep2;
 						}
@@ -168,7 +168,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							{
 								// Until that byte reads 0 the same peek is issued again, with no
 								// limit on the number of retries.
-								comm = commServer.NewCommPacket( NetCommWrapper.Command.Peek );
+								comm = commServer.NewCommPacket( NetCommWrapper.Command.upload );
 								comm.AddParameterG3( 1, "SensorSystemConfig", transactionsList, 1 );
 								state = States.waitingStep2;
 							}

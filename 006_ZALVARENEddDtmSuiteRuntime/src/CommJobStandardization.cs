@@ -131,7 +131,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // IndexBytes.
                     string iAdjUnit = adjFunctions.GetAdjustmentUnit(arg).ToString(); //This variable is single dtm, so no subaddress used
 
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.CmdSetAsync);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                     // The reference value is written together with the adjustment unit as the last
                     // index byte.
@@ -162,7 +162,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         commStatus = comm.GetCommStatus();
                         if (commStatus == 0)
                         {
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.CmdSetAsync);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                             comm.AddParameter(1, 180, true, IndexBytes("61,32"));
                             functions = (ProTracFunctions)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
                             if (functions.IsCompatibleVersion("B", devData))
@@ -203,7 +203,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.waitingStandardizationAction:
                     // A new packet is created on every pass so that each check reads the current
                     // value of the action parameter.
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.CmdPollAsync);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     comm.AddParameter(1, 180, true, IndexBytes("61,32"));
                     state = States.waitingStandardizationActionFinish;
                     break;
@@ -234,7 +234,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     break;
 
                 case States.initTimeLoop:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.CmdPollAsync);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                     // Cycles left are only read in manual mode; automatic mode reports progress
                     // through accuracy instead.
@@ -551,7 +551,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     int parStat;
                     parStat = comm.GetParameterStatus(commIndex);
                     // Status values from 128 upward are treated as communication errors; the
-                    // variable is then marked InviolableMem instead of Locked.
+                    // variable is then marked invalidModified instead of allDataLoaded.
                     if (parStat < 128) // no communication error
                     {
                         if (ta.Content[0].DataType == VvoTransaction.VVODataTypes.HexString)
@@ -573,11 +573,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             functions.ChangeVariable(var.ID, blockType, blockNo, comm.GetDataString(commIndex), arg, paramList);
                             valueStr = var.ValueStr;
                         }
-                        var.Status = InstanceVariables.InstanceDataStatusTypes.Locked;
+                        var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                     }
                     else
                     {
-                        var.Status = InstanceVariables.InstanceDataStatusTypes.InviolableMem;
+                        var.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
                     }
 
                     var.ParameterStatus = parStat;
@@ -595,13 +595,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // status is exactly 0.
                         if (parStat == 0)
                         {
-                            var.Status = InstanceVariables.InstanceDataStatusTypes.Locked;
+                            var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             functions.ChangeVariable(var.ID, blockType, blockNo, comm.GetStructDataString(commIndex, i), arg, paramList);
                             valueStr = var.ValueStr;
                         }
                         else
                         {
-                            var.Status = InstanceVariables.InstanceDataStatusTypes.InviolableMem;
+                            var.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
                         }
 
                         var.ParameterStatus = parStat;
@@ -627,13 +627,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 {
                     if (parStat == 0)
                     {
-                        var.Status = InstanceVariables.InstanceDataStatusTypes.Locked;
+                        var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                         functions.ChangeVariable(var.ID, blockType, blockNo, el.Data.ToString(), arg, paramList);
                         valueStr = var.ValueStr;
                     }
                     else
                     {
-                        var.Status = InstanceVariables.InstanceDataStatusTypes.InviolableMem;
+                        var.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
                     }
 
                     var.ParameterStatus = parStat;

@@ -59,7 +59,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			// ProfiTrac devices only upload the event list; other types also upload min/max
 			// values.
 			ZalvarenSubDeviceId vSubDeviceId = new ZalvarenSubDeviceId( context.DeviceTypeId);
-			if( ZalvarenSubDeviceId.MeasuringTypes.etmProfiTrac == vSubDeviceId.MeasType)
+			if( ZalvarenSubDeviceId.MeasuringTypes.proTrac == vSubDeviceId.MeasType)
 				evlProTrac = true;
 		}
 
@@ -153,10 +153,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						{
 							ServRes = new CommServiceResult();
 							eventListJob.GetSpecificData( ref ServRes);
-                            // The uploaded history is stored as a string and marked statusNew so
+                            // The uploaded history is stored as a string and marked allDataLoaded so
                             // callers treat it as fresh data.
                             devData.GetVariable("EventHistory").ValueStr = ServRes.SpecificData.ToString();
-                            devData.GetVariable("EventHistory").Status = InstanceVariables.InstanceDataStatusTypes.statusNew;
+                            devData.GetVariable("EventHistory").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
 							if( evlProTrac)
 								state = States.doneOK;

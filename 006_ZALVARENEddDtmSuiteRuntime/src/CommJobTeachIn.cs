@@ -138,7 +138,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 						progressData.AddStep(1, 100, dictionary.Text("UserA_sId_170127_092301"));
 
-						comm = commServer.NewCommPacket(NetCommWrapper.Command.SetValue);
+						comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         comm.AddParameterG3(1, parNameTeachInAction, transactionsList, 1, teachIn);
 
 						if (isPoint24)
@@ -170,7 +170,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						// back to see when the device has finished.
 						if (commStatus == 0)
 						{
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.GetValue);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             comm.AddParameterG3(1, parNameTeachInAction, transactionsList, 1);
 							state = States.waitingStep2;
 						}
@@ -211,7 +211,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							}
 							else
 							{
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.GetValue);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 comm.AddParameterG3(1, parNameTeachInAction, transactionsList, 1);
 								state = States.waitingStep2;
 							}
@@ -233,7 +233,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				case States.loadTeachInState:
 				{
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.GetValue);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     comm.AddParameterG3(1, parNameTeachInState, transactionsList, 1);
 					state = States.waitingLoadTeachInState;
 					break;

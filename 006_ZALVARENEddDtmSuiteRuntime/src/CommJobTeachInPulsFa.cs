@@ -157,7 +157,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
 
                     case States.initStep1:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteVvoCommChannelG3);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         if (parNameTeachInChannel != "")
                             comm.AddParameterG3(1, parNameTeachInChannel, transactionsList, 1, new Object[] { teachInChannel });
                         comm.AddParameterG3(2, parNameTeachInAction, transactionsList, 1, new Object[] { 1 });
@@ -170,7 +170,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             commStatus = comm.GetCommStatus();
                             if (commStatus == (int)NetCommWrapper.CommSrvReturnVal.OK)
                             {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.InvokeVvoCommChannelG3);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 comm.AddParameterG3(1, parNameTeachInAction, transactionsList, 1);
                                 state = States.waitingStep2;
                             }
@@ -205,7 +205,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 }
                                 else
                                 {
-                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.InvokeVvoCommChannelG3);
+                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                     comm.AddParameterG3(1, parNameTeachInAction, transactionsList, 1);
                                     state = States.waitingStep2;
                                 }
@@ -226,7 +226,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 
                     case States.loadTeachInState:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.InvokeVvoCommChannelG3);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameterG3(1, parNameTeachInState, transactionsList, 1);
                         state = States.waitingLoadTeachInState;
                         break;

@@ -178,17 +178,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     ChangeCounter ccCustomerParameter;
                     ccCustomerParameter = changeCounters.GetItem("ChangeCounterCustomerParameter") as ChangeCounter;
                     // The unit read is skipped only when the customer parameter counter matches
-                    // and both unit variables already have status geloadetWertEinpflegen. Any
+                    // and both unit variables already have status allDataLoaded. Any
                     // other case reads the units from the device.
                     if (ccCustomerParameter.IsEqual() && 
-                        devData.GetVariable("DeviceUnits_PhysicalValueUnit").Status == InstanceVariables.InstanceDataStatusTypes.geloadetWertEinpflegen &&
-                        devData.GetVariable("DeviceUnits_TemperatureUnit").Status == InstanceVariables.InstanceDataStatusTypes.geloadetWertEinpflegen)
+                        devData.GetVariable("DeviceUnits_PhysicalValueUnit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded &&
+                        devData.GetVariable("DeviceUnits_TemperatureUnit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                     {
                         state = States.standardParameter;
                     }
                     else
                     {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.DataExchange);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.DeviceUnits,
                             context.DeviceTypeId));
 
@@ -238,7 +238,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     break;
                 case States.standardParameter:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.DataExchange);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     // The item list also fills postReadActions, which the doneOK state uses.
                     items = getUploadItemList();
 
@@ -377,10 +377,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             commServer, devData, context,
                             parList, transactionsList, dictionary);
                         // The false signal is also uploaded when its variable has status
-                        // valueDownloaded, even if the counters match. When the device data has no
+                        // validModified, even if the counters match. When the device data has no
                         // FalseSignal variable, this part is skipped.
                         if (loadFalseSignalP3.UploadRequired(changeCounters) ||
-                            (devData.GetVariable("FalseSignal").Status == InstanceVariables.InstanceDataStatusTypes.valueDownloaded))
+                            (devData.GetVariable("FalseSignal").Status == InstanceVariables.InstanceDataStatusTypes.validModified))
                         {
                             state = States.waitingFalseSignal;
                         }
@@ -554,13 +554,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         serialNumberOld, argFunctions);
 
                     // The counters read from the device are saved as the stored values with status
-                    // geloadetWertEinpflegen. The next upload compares against them, so unchanged
+                    // allDataLoaded. The next upload compares against them, so unchanged
                     // groups are skipped.
                     for(int i = 0; i < changeCounters.Count; i++)
                     {
                         ChangeCounter changeCounter = (ChangeCounter)changeCounters[i];
                         devData.GetVariable(changeCounter.Name).ValueLong = changeCounter.CounterDevice;
-                        devData.GetVariable(changeCounter.Name).Status = InstanceVariables.InstanceDataStatusTypes.geloadetWertEinpflegen;
+                        devData.GetVariable(changeCounter.Name).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                     }
                     KeyStorage keyStorage = new KeyStorage(context.ToolsMyZalvarenClientPath);
                     keyStorage.WriteProtectionState(
@@ -694,8 +694,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             else
                             {
                                 // A parameter without a group is uploaded only when its stored
-                                // value does not have status geloadetWertEinpflegen.
-                                if (instVar.Status != InstanceVariables.InstanceDataStatusTypes.geloadetWertEinpflegen)
+                                // value does not have status allDataLoaded.
+                                if (instVar.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                                 {
                                     trace = "Upload required for parameter " + param.Name +
                                         " -->CC==null";
@@ -704,8 +704,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             }
 
                             // Whatever the counters say, a value that does not have status
-                            // geloadetWertEinpflegen is always uploaded.
-                            if (instVar.Status != InstanceVariables.InstanceDataStatusTypes.geloadetWertEinpflegen)
+                            // allDataLoaded is always uploaded.
+                            if (instVar.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                             {
                                 trace = trace + "Upload required for parameter " + param.Name +
                                     " -->state";

@@ -176,11 +176,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (nonSyncMode)
                         {
                             // load nonsync data only if device units not allready known
-                            if ((devData.GetVariable("DeviceUnits_PhysicalValueUnit").Status == InstanceVariables.InstanceDataStatusTypes.IsValid) &&
-                                (devData.GetVariable("DeviceUnits_FlowUnit").Status == InstanceVariables.InstanceDataStatusTypes.IsValid) &&
-                                (devData.GetVariable("DeviceUnits_DensityUnit").Status == InstanceVariables.InstanceDataStatusTypes.IsValid) && 
-                                (devData.GetVariable("DeviceUnits_PressureUnit").Status == InstanceVariables.InstanceDataStatusTypes.IsValid) && 
-                                (devData.GetVariable("DeviceUnits_TemperatureUnit").Status == InstanceVariables.InstanceDataStatusTypes.IsValid))
+                            if ((devData.GetVariable("DeviceUnits_PhysicalValueUnit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded) &&
+                                (devData.GetVariable("DeviceUnits_FlowUnit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded) &&
+                                (devData.GetVariable("DeviceUnits_DensityUnit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded) && 
+                                (devData.GetVariable("DeviceUnits_PressureUnit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded) && 
+                                (devData.GetVariable("DeviceUnits_TemperatureUnit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded))
                             {
                             }
                             else
@@ -197,11 +197,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // matches and all five device unit variables are valid. Any other
                             // combination forces a full upload.
                             if (cc.IsEqual() &&
-                                (devData.GetVariable("DeviceUnits_PhysicalValueUnit").Status == InstanceVariables.InstanceDataStatusTypes.IsValid) &&
-                                (devData.GetVariable("DeviceUnits_FlowUnit").Status == InstanceVariables.InstanceDataStatusTypes.IsValid) &&
-                                (devData.GetVariable("DeviceUnits_DensityUnit").Status == InstanceVariables.InstanceDataStatusTypes.IsValid) && 
-                                (devData.GetVariable("DeviceUnits_PressureUnit").Status == InstanceVariables.InstanceDataStatusTypes.IsValid) && 
-                                (devData.GetVariable("DeviceUnits_TemperatureUnit").Status == InstanceVariables.InstanceDataStatusTypes.IsValid))
+                                (devData.GetVariable("DeviceUnits_PhysicalValueUnit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded) &&
+                                (devData.GetVariable("DeviceUnits_FlowUnit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded) &&
+                                (devData.GetVariable("DeviceUnits_DensityUnit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded) && 
+                                (devData.GetVariable("DeviceUnits_PressureUnit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded) && 
+                                (devData.GetVariable("DeviceUnits_TemperatureUnit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded))
                             {
                                 state = States.standardParameter;
                             }
@@ -222,7 +222,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case States.standardParameter:
                         // A new packet is built on every entry, so a retry starts from a fresh
                         // item list rather than a half-used packet.
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.UploadHart);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         items = this.getUploadItemList();
 
                         for (int i = 0; i < items.Count; i++)
@@ -250,10 +250,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             this.commStatus = comm.GetCommStatus();
                             switch (commStatus)
                             {
-                                // Idle is handled the same way as Okay, and the received values
+                                // VVOErrorCode is handled the same way as OK, and the received values
                                 // are written into devData.
-                                case NetCommWrapper.CommStatus.Idle:			
-                                case NetCommWrapper.CommStatus.Okay:			
+                                case (int)NetCommWrapper.VVOCommState.VVOErrorCode:			
+                                case (int)NetCommWrapper.VVOCommState.OK:			
                                     for (int i = 0; i < items.Count; i++)
                                     {
                                         upDownloadItemP3 temp = items[i] as upDownloadItemP3;
@@ -333,7 +333,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         {
                             ChangeCounter cc = (ChangeCounter)changeCounters[i];
                             devData.GetVariable(cc.Name).ValueLong = cc.CounterDevice;
-                            devData.GetVariable(cc.Name).Status = InstanceVariables.InstanceDataStatusTypes.IsValid;
+                            devData.GetVariable(cc.Name).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                         }
 
                         // The protection state is written through the V2 query.
@@ -383,8 +383,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public override void GetSpecificData(ref CommServiceResult res)
         {
             // The result depends only on the status of the last standard-parameter packet. Any
-            // status other than Okay, Idle included, is reported as an error with lastError.
-            if (commStatus == NetCommWrapper.CommStatus.Okay)
+            // status other than OK, VVOErrorCode included, is reported as an error with lastError.
+            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
             {
                 if (nonSyncMode)
                 {

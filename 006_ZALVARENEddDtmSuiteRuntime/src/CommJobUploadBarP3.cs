@@ -173,12 +173,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (nonSyncMode)
                         {
                             // load nonsync data only if device units not allready known
-                            if ((devData.GetVariable("DeviceUnits_PhysicalValueUnit").Status == InstanceVariables.InstanceDataStatusTypes.IsValid) &&
-                                (devData.GetVariable("DeviceUnits_FlowUnit").Status == InstanceVariables.InstanceDataStatusTypes.IsValid) &&
-                                (devData.GetVariable("DeviceUnits_DensityUnit").Status == InstanceVariables.InstanceDataStatusTypes.IsValid) && 
-                                (devData.GetVariable("ConfigTotalizer1_Unit").Status == InstanceVariables.InstanceDataStatusTypes.IsValid) && 
-                                (devData.GetVariable("ConfigTotalizer2_Unit").Status == InstanceVariables.InstanceDataStatusTypes.IsValid) &&
-                                (devData.GetVariable("DeviceUnits_TemperatureUnit").Status == InstanceVariables.InstanceDataStatusTypes.IsValid))
+                            if ((devData.GetVariable("DeviceUnits_PhysicalValueUnit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded) &&
+                                (devData.GetVariable("DeviceUnits_FlowUnit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded) &&
+                                (devData.GetVariable("DeviceUnits_DensityUnit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded) && 
+                                (devData.GetVariable("ConfigTotalizer1_Unit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded) && 
+                                (devData.GetVariable("ConfigTotalizer2_Unit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded) &&
+                                (devData.GetVariable("DeviceUnits_TemperatureUnit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded))
                             {
                             }
                             else
@@ -195,12 +195,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // matches and all six unit variables are valid. In every other case, a
                             // full upload is forced.
                             if (cc.IsEqual() &&
-                                (devData.GetVariable("DeviceUnits_PhysicalValueUnit").Status == InstanceVariables.InstanceDataStatusTypes.IsValid) &&
-                                (devData.GetVariable("DeviceUnits_FlowUnit").Status == InstanceVariables.InstanceDataStatusTypes.IsValid) &&
-                                (devData.GetVariable("DeviceUnits_DensityUnit").Status == InstanceVariables.InstanceDataStatusTypes.IsValid) && 
-                                (devData.GetVariable("ConfigTotalizer1_Unit").Status == InstanceVariables.InstanceDataStatusTypes.IsValid) && 
-                                (devData.GetVariable("ConfigTotalizer2_Unit").Status == InstanceVariables.InstanceDataStatusTypes.IsValid) && 
-                                (devData.GetVariable("DeviceUnits_TemperatureUnit").Status == InstanceVariables.InstanceDataStatusTypes.IsValid))
+                                (devData.GetVariable("DeviceUnits_PhysicalValueUnit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded) &&
+                                (devData.GetVariable("DeviceUnits_FlowUnit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded) &&
+                                (devData.GetVariable("DeviceUnits_DensityUnit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded) && 
+                                (devData.GetVariable("ConfigTotalizer1_Unit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded) && 
+                                (devData.GetVariable("ConfigTotalizer2_Unit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded) && 
+                                (devData.GetVariable("DeviceUnits_TemperatureUnit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded))
                             {
                                 state = States.standardParameter;
                             }
@@ -221,7 +221,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case States.standardParameter:
                         // A new packet is built on every entry, so a retry starts from a fresh
                         // item list.
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.UploadHart);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         items = this.getUploadItemList();
 
                         for (int i = 0; i < items.Count; i++)
@@ -249,10 +249,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             this.commStatus = comm.GetCommStatus();
                             switch (commStatus)
                             {
-                                // Idle is handled the same way as Okay. Values are copied into
+                                // VVOErrorCode is handled the same way as OK. Values are copied into
                                 // devData only after the whole packet has completed.
-                                case NetCommWrapper.CommStatus.Idle:			
-                                case NetCommWrapper.CommStatus.Okay:			
+                                case (int)NetCommWrapper.VVOCommState.VVOErrorCode:			
+                                case (int)NetCommWrapper.VVOCommState.OK:			
                                     for (int i = 0; i < items.Count; i++)
                                     {
                                         upDownloadItemP3 temp = items[i] as upDownloadItemP3;
@@ -431,7 +431,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         {
                             ChangeCounter cc = (ChangeCounter)changeCounters[i];
                             devData.GetVariable(cc.Name).ValueLong = cc.CounterDevice;
-                            devData.GetVariable(cc.Name).Status = InstanceVariables.InstanceDataStatusTypes.IsValid;
+                            devData.GetVariable(cc.Name).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                         }
 
                         KeyStorage ks = new KeyStorage(context.ToolsMyZalvarenClientPath);

@@ -171,8 +171,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         // Non-sync mode reads the units only while the physical unit has not been
                         // read yet.
                         if (nonSyncMode) {
-                            if (((InstanceVariable)devData.GetVariable("DeviceUnits_PhysicalValueUnit")).Status != InstanceVariables.InstanceDataStatusTypes.eRead) {
-                                comm = commServer.NewCommPacket(ZALVAREN.EddDtmSuite.Runtime.NetCommWrapper.Command.eRead);
+                            if (((InstanceVariable)devData.GetVariable("DeviceUnits_PhysicalValueUnit")).Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded) {
+                                comm = commServer.NewCommPacket(ZALVAREN.EddDtmSuite.Runtime.NetCommWrapper.Command.upload);
                                 comm.AddParameterG3(
                                     1,
                                     P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.DeviceMode, context.DeviceTypeId)
@@ -189,13 +189,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                             // the units are fetched to detect a change made on the device.
                             ChangeCounter cc = changeCounters.GetItem("ChangeCounterCustomerParameter");
                             if (cc.IsEqual()
-                                && ((InstanceVariable)devData.GetVariable("DeviceUnits_PhysicalValueUnit")).Status == InstanceVariables.InstanceDataStatusTypes.eRead
-                                && ((InstanceVariable)devData.GetVariable("DeviceUnits_TemperatureUnit")).Status == InstanceVariables.InstanceDataStatusTypes.eRead
+                                && ((InstanceVariable)devData.GetVariable("DeviceUnits_PhysicalValueUnit")).Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded
+                                && ((InstanceVariable)devData.GetVariable("DeviceUnits_TemperatureUnit")).Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded
                                 ) {
                                 state = States.standardParameter;
                             }
                             else {
-                                comm = commServer.NewCommPacket(ZALVAREN.EddDtmSuite.Runtime.NetCommWrapper.Command.eRead);
+                                comm = commServer.NewCommPacket(ZALVAREN.EddDtmSuite.Runtime.NetCommWrapper.Command.upload);
                                 comm.AddParameterG3(
                                     1,
                                     P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.DeviceMode, context.DeviceTypeId)
@@ -209,7 +209,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         progress = progressData.GetProgressInfo((int)state, comm.GetProgress(), jobType);
                         if (comm.PollAsync()) {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == CommPacket.VvoCommStatusOK) {
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK) {
                                 // The element order and types must match the DeviceMode structure
                                 // requested at comm index 1. The first UWORD is compared with the
                                 // physical unit and the second with the temperature unit.
@@ -242,7 +242,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         break;
 
                     case States.standardParameter:
-                        comm = commServer.NewCommPacket(ZALVAREN.EddDtmSuite.Runtime.NetCommWrapper.Command.eRead);
+                        comm = commServer.NewCommPacket(ZALVAREN.EddDtmSuite.Runtime.NetCommWrapper.Command.upload);
                         // The item list and packet are rebuilt on every entry. A retry from
                         // waitingStandardParameter therefore sends a fresh request instead of
                         // reusing the failed packet.
@@ -265,7 +265,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         progress = progressData.GetProgressInfo((int)state, comm.GetProgress(), jobType);
                         if (comm.PollAsync()) {
                             commStatus = comm.GetCommStatus();
-                            if ((commStatus == CommPacket.VvoCommStatusOK) || (commStatus == 1)) {
+                            if ((commStatus == (int)NetCommWrapper.VVOCommState.OK) || (commStatus == 1)) {
                                 for( int i= 0; i< items.Count; i++){
                                     upDownloadItemP3 item = items[i] as upDownloadItemP3;
                                     item.SetVariables(comm,devData, context, dictionary, parList, false);
@@ -380,7 +380,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                             // A locally written FalseSignal forces a re-read even when the
                             // counters match. Either condition is ignored when a page list is
                             // given that does not contain FalseSignal.
-                            if ((loadFalseSignalP3.UploadRequired(changeCounters) || (((InstanceVariable)devData.GetVariable("FalseSignal")).Status == InstanceVariables.InstanceDataStatusTypes.eWritten)) && ((null == pageParameterList) || pageParameterList.Contains("FalseSignal"))) {
+                            if ((loadFalseSignalP3.UploadRequired(changeCounters) || (((InstanceVariable)devData.GetVariable("FalseSignal")).Status == InstanceVariables.InstanceDataStatusTypes.validModified)) && ((null == pageParameterList) || pageParameterList.Contains("FalseSignal"))) {
                                 state = States.waitingFalseSignal;
                             }
                             else {
@@ -518,7 +518,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         // later upload compares its counters against these values.
                         foreach (ChangeCounter cc in changeCounters) {
                             devData.GetVariable(cc.Name).ValueLong = cc.CounterDevice;
-                            devData.GetVariable(cc.Name).Status = InstanceVariables.InstanceDataStatusTypes.eRead;
+                            devData.GetVariable(cc.Name).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                         }
                         // The key storage protection state is written from the function's current
                         // view of devData, so it comes after all uploaded values are in place.
@@ -562,7 +562,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
         public override void GetSpecificData(ref CommServiceResult res) {
             // commStatus holds the status of the last packet handled by this job. Sync mode
             // returns only the device name; non-sync mode returns all of devData serialised.
-            if (commStatus == NetCommWrapper.VvoCommStatusOK) {
+            if (commStatus == (int)NetCommWrapper.VVOCommState.OK) {
                 if (!this.nonSyncMode) {
                     CsrUpDownload dl = new CsrUpDownload();
 

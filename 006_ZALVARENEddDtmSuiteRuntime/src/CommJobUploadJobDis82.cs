@@ -169,7 +169,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.standardParameter:
                     // Only the items from getUploadItemList are added here; the same items are
                     // read back after the poll in the next state.
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteParameterList);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     items = getUploadItemList(false);
                     for (int i = 0; i < items.Count; i++)
                     {

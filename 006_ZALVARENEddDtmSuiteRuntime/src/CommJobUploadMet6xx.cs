@@ -187,9 +187,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         DtmLibrary.DtmMethodsBase.PrepareForChangedSerialnumber(this.devData, this.context.OnlineInfo.SerialNumber, this.context);
 
                         this.devData.GetVariable("FirmwareVersion").ValueStr = this.context.OnlineInfo.FirmwareVersion.ToString();
-                        this.devData.GetVariable("FirmwareVersion").Status = InstanceVariables.InstanceDataStatusTypes.validated;
+                        this.devData.GetVariable("FirmwareVersion").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
-                        this.devData.GetVariable("SubDeviceType").Status = InstanceVariables.InstanceDataStatusTypes.validated;
+                        this.devData.GetVariable("SubDeviceType").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                         this.serialNumberOld = this.devData.GetVariable("Serialnumber").ValueStr;
 
@@ -202,7 +202,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             if (context.OnlineInfo.SilDevice == 1)
                             {
                                 this.devData.GetVariable("ApprovalSil").ValueInt = 1;
-                                this.devData.GetVariable("ApprovalSil").Status = InstanceVariables.InstanceDataStatusTypes.validated;
+                                this.devData.GetVariable("ApprovalSil").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                 this.devData.GetVariable("MaxPbCount").ValueInt = 0;
                                 this.devData.GetVariable("MaxRelaisCount").ValueInt = 4;
                                 this.devData.GetVariable("MaxDigitalInputCount").ValueInt = 2;
@@ -211,7 +211,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             else
                             {
                                 this.devData.GetVariable("ApprovalSil").ValueInt = 0;
-                                this.devData.GetVariable("ApprovalSil").Status = InstanceVariables.InstanceDataStatusTypes.validated;
+                                this.devData.GetVariable("ApprovalSil").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                 this.devData.GetVariable("MaxPbCount").ValueInt = 4;
                                 this.devData.GetVariable("MaxRelaisCount").ValueInt = 6;
                                 this.devData.GetVariable("MaxDigitalInputCount").ValueInt = 4;
@@ -256,7 +256,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 this.cbUploadRequired    = blockUploadRequired("CB");
 
                                 // Must run before standardParameter builds its item list. It marks
-                                // dependent variables as modified, and non-validated variables are
+                                // dependent variables as defaultData, and non-validated variables are
                                 // always uploaded.
                                 if (this.changedParameterList != null)
                                     this.checkChangeCounterAfterDownload();
@@ -275,7 +275,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     case States.standardParameter:
                     {
-	                    this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.CMD_GET_MULTI);
+	                    this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                         this.items = getUploadItemList(false);
                         for (int i = 0; i < items.Count; i++)
@@ -299,8 +299,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             this.commStatus = this.comm.GetCommStatus();
                             // The save-data warning is treated as success, both here and in the
                             // block states.
-                            if (this.commStatus == (int)FdtErrorStatus.FDT_OK ||
-                                this.commStatus == (int)FdtWarningStatus.FDT_WARNING_SAVE_DATA)
+                            if (this.commStatus == (int)NetCommWrapper.VVOCommState.OK ||
+                                this.commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                             {
                                 for (int i = 0; i < this.items.Count; i++)
                                 {
@@ -335,7 +335,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         this.items.Clear();
 
                         // Create all Block_base data in one job
-                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.CMD_GET_MULTI);
+                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         String blockType = "EB";
                         if (this.ebUploadRequired)
                         {
@@ -467,8 +467,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             int itemNr = 0;
 
                             this.commStatus = this.comm.GetCommStatus();
-                            if (this.commStatus == (int)FdtErrorStatus.FDT_OK ||
-                                this.commStatus == (int)FdtWarningStatus.FDT_WARNING_SAVE_DATA)
+                            if (this.commStatus == (int)NetCommWrapper.VVOCommState.OK ||
+                                this.commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                             {
                                 String blockType = "EB";
                                 if (this.ebUploadRequired)
@@ -499,9 +499,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                             if (var != null)
                                             {
                                                 var.ValueInt = 0;
-                                                var.Status = InstanceVariables.InstanceDataStatusTypes.modified;
+                                                var.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
                                                 this.devData.GetVariable("EbChangeCounter", blockType, blockNo).ValueInt = -1;
-                                                this.devData.GetVariable("EbChangeCounter", blockType, blockNo).Status = InstanceVariables.InstanceDataStatusTypes.modified;
+                                                this.devData.GetVariable("EbChangeCounter", blockType, blockNo).Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
                                             }
                                         }
                                     }
@@ -532,11 +532,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                             if (var != null)
                                             {
                                                 var.ValueInt = 0;
-                                                var.Status = InstanceVariables.InstanceDataStatusTypes.modified;
+                                                var.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
                                                 this.devData.GetVariable("FbChangeCounter", blockType, blockNo).ValueInt = -1;
-                                                this.devData.GetVariable("FbChangeCounter", blockType, blockNo).Status = InstanceVariables.InstanceDataStatusTypes.modified;
+                                                this.devData.GetVariable("FbChangeCounter", blockType, blockNo).Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
                                                 this.devData.GetVariable("FbTag", blockType, blockNo).ValueStr = "Tag-No." + blockNo.ToString();
-                                                this.devData.GetVariable("FbTag", blockType, blockNo).Status = InstanceVariables.InstanceDataStatusTypes.modified;
+                                                this.devData.GetVariable("FbTag", blockType, blockNo).Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
                                             }
                                         }
                                     }
@@ -676,7 +676,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         int itemNr = 0;
                         this.items.Clear();
                         String blockType = "EB";
-                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.CMD_GET_MULTI);
+                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                         MetScanPrMethods dtmFunctions = DtmLibrary.DtmMethodsBase.GetFunctionsByNamespace(this.context.FunctionNameSpace) as MetScanPrMethods;
 
@@ -730,7 +730,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         this.items.Clear();
                         String blockType = "FB";
                         String changeCounterItem = "FbChangeCounter";
-                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.CMD_GET_MULTI);
+                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                         MetScanPrMethods dtmFunctions = DtmLibrary.DtmMethodsBase.GetFunctionsByNamespace(this.context.FunctionNameSpace) as MetScanPrMethods;
 
@@ -785,7 +785,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         int itemNr = 0;
                         this.items.Clear();
                         String blockType = "AB";
-                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.CMD_GET_MULTI);
+                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         String changeCounterItem = "AbChangeCounter";
 
                         for (int blockNo = 1; blockNo <= this.devData.GetVariable("MaxAbCount").ValueInt; blockNo++)
@@ -829,7 +829,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                         if (this.devData.GetVariable("MaxPbCount").ValueInt > 0)
                         {
-                            this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.CMD_GET_MULTI);
+                            this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             // PB has no per-block counter here. The group counter ChangeCounterPb,
                             // or any non-validated parameter in a block, decides the read. With
                             // MaxPbCount 0, as set for SIL devices, no request is built and PB is
@@ -871,7 +871,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             int itemNr = 0;
                             this.items.Clear();
                             String blockType = "MB";
-                            this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.CMD_GET_MULTI);
+                            this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             String changeCounterItem = "MbChangeCounter";
 
                             for (int blockNo = 1; blockNo <= this.devData.GetVariable("MaxMbCount").ValueInt; blockNo++)
@@ -916,7 +916,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (dtmFunctions.IsCompatibleVersion("R", devData))
                         {
                             this.items.Clear();
-                            this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.CMD_GET_MULTI);
+                            this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             int itemNr = 0;
                             String blockType = "CB";
                             String changeCounterItem = "CbChangeCounter";
@@ -965,7 +965,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             int itemNr = 0;
                             this.items.Clear();
                             String blockType = "TB";
-                            this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.CMD_GET_MULTI);
+                            this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             String changeCounterItem = "TbChangeCounter";
 
                             for (int blockNo = 0; blockNo < this.devData.GetVariable("MaxTbCount").ValueInt; blockNo++)
@@ -1019,8 +1019,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (this.comm.PollAsync())
                         {
                             this.commStatus = this.comm.GetCommStatus();
-                            if (this.commStatus == (int)FdtErrorStatus.FDT_OK ||
-                                this.commStatus == (int)FdtWarningStatus.FDT_WARNING_SAVE_DATA)
+                            if (this.commStatus == (int)NetCommWrapper.VVOCommState.OK ||
+                                this.commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                             {
                                 for (int i = 0; i < this.items.Count; i++)
                                 {
@@ -1161,7 +1161,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         String blockType = "file1";
                         int file = 1;
-                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.CMD_GET_MULTI);
+                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         String changeCounterItem = "ChangeCounterFile1";
 
                         this.fileLoader =
@@ -1202,7 +1202,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         String blockType = "file2";
                         int file = 2;
-                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.CMD_GET_MULTI);
+                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         String changeCounterItem = "ChangeCounterFile2";
 
                         this.fileLoader =
@@ -1240,7 +1240,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         String blockType = "file3";
                         int file = 3;
-                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.CMD_GET_MULTI);
+                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         String changeCounterItem = "ChangeCounterFile3";
 
                         this.fileLoader =
@@ -1309,7 +1309,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // blocks 10 and 11, then one more. waitSilParameter reads the replies back
                         // with the same counter, so both sides must keep this exact order.
                         int idx = 0;
-                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.CMD_GET_MULTI);
+                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameter(++idx, 4134, true, new int[] { blockNo });
                         comm.AddParameter(++idx, 4145, true, new int[] { 0, 39, blockNo, 3 });
                         comm.AddParameter(++idx, 4145, true, new int[] { 1, 39, blockNo, 3 });
@@ -1330,7 +1330,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             this.commStatus = this.comm.GetCommStatus();
                             // Only FDT_OK is accepted here; the save-data warning that other
                             // states tolerate counts as a failure, and no lastError is set.
-                            if (this.commStatus == (int)FdtErrorStatus.FDT_OK)
+                            if (this.commStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 String blockType = "AB";
                                 int idx = 0;
@@ -1346,7 +1346,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     = this.devData.GetVariable("AbRelaisModeSel", blockType, blockNo).ValueStr;
                                 this.devData.GetVariable("AbType", blockType, blockNo).ValueInt = 1;
                                 this.devData.Groups[blockType].Blocks[blockNo.ToString()].SetStatus(
-                                    InstanceVariables.InstanceDataStatusTypes.validated, false);
+                                    InstanceVariables.InstanceDataStatusTypes.allDataLoaded, false);
 
                                 blockNo = 11;
                                 this.devData.GetVariable("AbRelaisModeSel", blockType, blockNo).ValueStr = comm.GetDataString(++idx);
@@ -1357,11 +1357,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     = this.devData.GetVariable("AbRelaisModeSel", blockType, blockNo).ValueStr;
                                 this.devData.GetVariable("AbType", blockType, blockNo).ValueInt = 1;
                                 this.devData.Groups[blockType].Blocks[blockNo.ToString()].SetStatus(
-                                    InstanceVariables.InstanceDataStatusTypes.validated, false);
+                                    InstanceVariables.InstanceDataStatusTypes.allDataLoaded, false);
 
 
 
-                                this.devData.GetVariable("Pin").Status = InstanceVariables.InstanceDataStatusTypes.validated;
+                                this.devData.GetVariable("Pin").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                 // The seventh reply item, read after the two blocks, holds the Pin
                                 // value.
                                 this.devData.GetVariable("Pin").ValueStr = comm.GetDataString(++idx);
@@ -1474,7 +1474,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     if (this.devData.GetVariable("IpOptions") != null)
                                     {
                                         this.devData.GetVariable("IpOptions").ValueInt = 0;
-                                        this.devData.GetVariable("IpOptions").Status = InstanceVariables.InstanceDataStatusTypes.validated;
+                                        this.devData.GetVariable("IpOptions").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                     }
                                 }
 
@@ -1521,7 +1521,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             dtmFunctions = DtmLibrary.DtmMethodsBase.GetFunctionsByNamespace(this.context.FunctionNameSpace) as MetScanPrMethods;
                             this.devData.GetVariable("CbValueUnit", "CB", blockNo).ValueInt =
                               dtmFunctions.CbValueSelUnit(arg, blockNo, this.devData.GetVariable("CbValueSel", "CB", blockNo).ValueInt);
-                            this.devData.GetVariable("CbValueUnit", "CB", blockNo).Status = InstanceVariables.InstanceDataStatusTypes.validated;
+                            this.devData.GetVariable("CbValueUnit", "CB", blockNo).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                         }
 
                         dtmFunctions = DtmLibrary.DtmMethodsBase.GetFunctionsByNamespace(this.context.FunctionNameSpace) as MetScanPrMethods;
@@ -1536,7 +1536,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             if (ic != null)
                             {
                                 ic.ValueLong = cc.CounterDevice;
-                                ic.Status = InstanceVariables.InstanceDataStatusTypes.validated;
+                                ic.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             }
                         }
 
@@ -1551,19 +1551,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             this.devData.GetVariable("AbValueSel", "AB", blockNo).ValueStr = "10";
                             this.devData.GetVariable("AbCurrentLimitSel", "AB", blockNo).ValueStr = "0";
 
-                            this.devData.GetVariable("AbType", "AB", blockNo).Status = InstanceVariables.InstanceDataStatusTypes.validated;
-                            this.devData.GetVariable("AbCurrentModeSel", "AB", blockNo).Status = InstanceVariables.InstanceDataStatusTypes.validated;
-                            this.devData.GetVariable("AbFalseSignalFunctionSel", "AB", blockNo).Status = InstanceVariables.InstanceDataStatusTypes.validated;
-                            this.devData.GetVariable("AbValueSel", "AB", blockNo).Status = InstanceVariables.InstanceDataStatusTypes.validated;
-                            this.devData.GetVariable("AbCurrentLimitSel", "AB", blockNo).Status = InstanceVariables.InstanceDataStatusTypes.validated;
+                            this.devData.GetVariable("AbType", "AB", blockNo).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                            this.devData.GetVariable("AbCurrentModeSel", "AB", blockNo).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                            this.devData.GetVariable("AbFalseSignalFunctionSel", "AB", blockNo).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                            this.devData.GetVariable("AbValueSel", "AB", blockNo).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                            this.devData.GetVariable("AbCurrentLimitSel", "AB", blockNo).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                             for (blockNo = 10; blockNo <= 13; blockNo++)
                             {
                                 this.devData.GetVariable("AbUnitSel", "AB", blockNo).ValueStr = "39";
-                                this.devData.GetVariable("AbUnitSel", "AB", blockNo).Status = InstanceVariables.InstanceDataStatusTypes.validated;
+                                this.devData.GetVariable("AbUnitSel", "AB", blockNo).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                                 this.devData.GetVariable("AbType", "AB", blockNo).ValueInt = 1;
-                                this.devData.GetVariable("AbType", "AB", blockNo).Status = InstanceVariables.InstanceDataStatusTypes.validated;
+                                this.devData.GetVariable("AbType", "AB", blockNo).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             }
                         }
 
@@ -1616,7 +1616,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// </summary>
         public override void GetSpecificData(ref CommServiceResult res)
         {
-            if (this.commStatus == (int)FdtErrorStatus.FDT_OK)
+            if (this.commStatus == (int)NetCommWrapper.VVOCommState.OK)
             {
                 CsrUpDownload sdUpDownload = new CsrUpDownload();
                 sdUpDownload.DeviceName = this.deviceName;
@@ -1840,7 +1840,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             }
                     
                             // ... or variable value is obsolet
-                            if (!(var.Status == InstanceVariables.InstanceDataStatusTypes.validated))
+                            if (!(var.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded))
                             {
                                 upload = true;
                             }
@@ -1981,7 +1981,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 }
 
                 list.Add(par.Name);
-                if (!(var.Status == InstanceVariables.InstanceDataStatusTypes.validated))
+                if (!(var.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded))
                     allOnline = false;
             }
 
@@ -2025,7 +2025,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 InstanceVariable var = this.devData.GetVariable(sa[j]);
                                 if (var != null)
                                 {
-                                    var.Status = InstanceVariables.InstanceDataStatusTypes.modified;
+                                    var.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
                                 }
                             }
 

@@ -62,7 +62,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						progressData.EndPerc = 100;
 						progressData.AddStep(1, 5, dictionary.Text("103"));
 						progressData.AddStep(3, 95, dictionary.Text("103"));
-						comm = commServer.NewCommPacket(NetCommWrapper.Command.SetValue);
+						comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 						comm.AddParameter(1, 20, true, IndexBytes("100"));
 						comm.SetData(1, fileNumber);
 						state = States.waitInit;
@@ -94,7 +94,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				case States.loadNext:
 					{
-						comm = commServer.NewCommPacket(NetCommWrapper.Command.GetValue);
+						comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 						comm.AddParameter(1, 48, true, IndexBytes("100,0,1,1"));
 
 						// The real file length is unknown, so progress creeps up by 0.1 per chunk

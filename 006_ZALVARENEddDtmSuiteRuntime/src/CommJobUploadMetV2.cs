@@ -108,8 +108,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         #region Firmwareversion  (jetzt immer zur Grundinformation)
                         DtmMethodsBase.PrepareForChangedSerialnumber(devData, context.OnlineInfo.SerialNumber, context);
                         devData.GetVariable("FirmwareVersion").ValueStr = context.OnlineInfo.FirmwareVersion.ToString();
-                        devData.GetVariable("FirmwareVersion").Status = InstanceVariables.InstanceDataStatusTypes.datasetOnline;    // nicht korrigieren
-                        devData.GetVariable("SubDeviceType").Status = InstanceVariables.InstanceDataStatusTypes.datasetOnline;    // nicht korrigieren
+                        devData.GetVariable("FirmwareVersion").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;    // nicht korrigieren
+                        devData.GetVariable("SubDeviceType").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;    // nicht korrigieren
                         serialNumberOld = devData.GetVariable("Serialnumber").ValueStr;
                         #endregion
                         changeCounterLoader = new SpecialCommFunctionChangeCounterMetV2(commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList);
@@ -151,7 +151,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     case CommJobUploadMetV2.States.standardParameter:
                         #region Standardparameter
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.vvoG3Query);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         // The standard list includes only parameters whose change counter group
                         // differs, that have no group, or that are not online. Parameters with an
                         // upload exception are excluded.
@@ -192,7 +192,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     case CommJobUploadMetV2.States.standardP3Parameter:
                         #region P3 Parameter
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.vvoG3Query);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             // A single G3 structure is requested here. Its only element read back
                             // is the access protection mode, as one unsigned byte.
                             comm.AddParameterG3(1, 201);
@@ -234,7 +234,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         met = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace) as MetV2Functions;
 
                         items.Clear();
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.vvoG3Query);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         blockType = "EB";
                         if (ebUploadRequired)
                         {
@@ -398,9 +398,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                             if (instVar != null)
                                             {
                                                 instVar.ValueInt = 0;
-                                                instVar.Status = InstanceVariables.InstanceDataStatusTypes.datasetCorrected;
+                                                instVar.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
                                                 devData.GetVariable("EbChangeCounter", blockType, i).ValueInt = -1;
-                                                devData.GetVariable("EbChangeCounter", blockType, i).Status = InstanceVariables.InstanceDataStatusTypes.datasetCorrected;
+                                                devData.GetVariable("EbChangeCounter", blockType, i).Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
                                             }
                                         }
                                     }
@@ -528,7 +528,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                         items.Clear();
                         blockType = "EB";
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.vvoG3Query);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         met = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace) as MetV2Functions;
                         blockChangeCounter = "EbChangeCounter";
                         for (int i = 1; i <= devData.GetVariable("MaxEbCount").ValueInt; i++)
@@ -580,7 +580,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         items.Clear();
                         blockType = "FB";
                         blockChangeCounter = "FbChangeCounter";
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.vvoG3Query);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         met = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace) as MetV2Functions;
                         // FB block 1 is always considered. Higher FB blocks are considered only
                         // for a two-channel device.
@@ -624,7 +624,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         cmdIndex = 0;
                         items.Clear();
                         blockType = "AB";
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.vvoG3Query);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         blockChangeCounter = "AbChangeCounter";
                         for (int i = 1; i <= devData.GetVariable("MaxAbCount").ValueInt; i++)
                         {
@@ -662,7 +662,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             cmdIndex = 0;
                             items.Clear();
                             blockType = "MB";
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.vvoG3Query);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             blockChangeCounter = "MbChangeCounter";
                             for (int i = 1; i <= devData.GetVariable("MaxMbCount").ValueInt; i++)
                             {
@@ -695,7 +695,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         cmdIndex = 0;
                         items.Clear();
                         blockType = "TB";
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.vvoG3Query);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         blockChangeCounter = "TbChangeCounter";
                         for (int i = 0; i < devData.GetVariable("MaxTbCount").ValueInt; i++)
                         {
@@ -859,7 +859,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // available. Otherwise the upload finishes without it.
                         if (met.SdCardVisible(dma) && met.SdCardAvailable(dma))
                         {
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.vvoG3Query);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             comm.AddParameter(1, 48, true, CommJob.IndexBytes("92,0,0,0"));
                             state = States.waitingSdCard;
                         }
@@ -904,7 +904,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             if (iv != null)
                             {
                                 iv.ValueLong = cc.CounterDevice;
-                                iv.Status = InstanceVariables.InstanceDataStatusTypes.datasetOnline;
+                                iv.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             }
                         }
 
@@ -1175,7 +1175,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							{
 								doBusRequest = true;
 							}
-							if (iv.Status != InstanceVariables.InstanceDataStatusTypes.datasetOnline)
+							if (iv.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
 							{
 								doBusRequest = true;
 							}
@@ -1316,7 +1316,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				}
                
                 varNames.Add(par.Name);
-				if (iv.Status != InstanceVariables.InstanceDataStatusTypes.datasetOnline)
+				if (iv.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
 					allOnline = false;
 			}
 			return varNames;
@@ -1362,7 +1362,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 InstanceVariable iv = devData.GetVariable(depParNames[j]);
                                 if (iv != null)
                                 {
-                                    iv.Status = InstanceVariables.InstanceDataStatusTypes.datasetCorrected;
+                                    iv.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
                                 }
                             }
                         }

@@ -80,7 +80,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         case States.referencedParameters:     // Referenced
           {
-            comm = commServer.NewCommPacket(NetCommWrapper.Command.communicateAcyclic);
+            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
             // Upload units first, then the min/max parameters.
             items = getUploadItemList(ParamTypes.unit);
 
@@ -108,7 +108,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
               commStatus = comm.GetCommStatus();
               // errorIgnored is treated like ok, so the values that did arrive are still written
               // into the variable set.
-              if (commStatus == NetCommStatus.ok || commStatus == NetCommStatus.errorIgnored)
+              if (commStatus == (int)NetCommWrapper.VVOCommState.OK || commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
               {
                 for (int i = 0; i < items.Count; i++)
                 {
@@ -136,7 +136,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         case States.standardParameter:          // Standard Parameters
           {
-            comm = commServer.NewCommPacket(NetCommWrapper.Command.communicateAcyclic);
+            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
             items = getUploadItemList(ParamTypes.parameter);
             for (int i = 0; i < items.Count; i++)
             {
@@ -157,7 +157,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (comm.PollAsync())
             {
               commStatus = comm.GetCommStatus();
-              if (commStatus == NetCommStatus.ok || commStatus == NetCommStatus.errorIgnored)
+              if (commStatus == (int)NetCommWrapper.VVOCommState.OK || commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
               {
                 for (int i = 0; i < items.Count; i++)
                 {

@@ -134,7 +134,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             this.changeCounters = this.changeCounterLoader.ChangeCounterList;
                             state = CommJobUploadModbus.States.standardParameter;
                             // This runs only after a download. It can mark dependent parameters as
-                            // Checked and copy the device's "ChangeCounterSb" counter into the
+                            // defaultData and copy the device's "ChangeCounterSb" counter into the
                             // stored one, before getUploadItemList decides what to read.
                             if (this.changedParameterList != null)
                                 this.checkChangeCounterAfterDownload();
@@ -151,7 +151,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     break;
 
                 case CommJobUploadModbus.States.standardParameter:
-                    comm = this.commServer.NewCommPacket(NetCommWrapper.Command.readData);
+                    comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                     // Passing false returns every parameter that needs reading, not only those
                     // referenced by index parameters.
@@ -225,7 +225,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     break;
 
                 case CommJobUploadModbus.States.subDeviceSnr:
-                    comm = this.commServer.NewCommPacket(NetCommWrapper.Command.readData);
+                    comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     // Sub-address "0" sends this read to the sub-device, not to the main
                     // instrument.
                     comm.SetSubAddr("0");
@@ -651,7 +651,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 }
                 Parameter par = this.parList.Items.GetItemByName(name);
                 // A parameter with DependendParameters "*" has the same effect. Otherwise each
-                // listed dependent is marked Checked, which is not online, so it is read again.
+                // listed dependent is marked defaultData, which is not online, so it is read again.
                 ElementPropertyConst prop = par.PropertyList.GetItemByName("DependendParameters") as ElementPropertyConst;
                 if (prop != null)
                 {
@@ -666,7 +666,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         InstanceVariable instVar = this.devData.GetVariable(dependedPar[j]);
                         if (instVar != null)
                         {
-                            instVar.Status = InstanceVariables.InstanceDataStatusTypes.Checked;
+                            instVar.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
                         }
                     }
                 }

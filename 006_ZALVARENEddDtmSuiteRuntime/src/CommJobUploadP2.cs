@@ -118,12 +118,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             
             //Version setzen
             devData.GetVariable("FirmwareVersion").ValueStr = context.OnlineInfo.FirmwareVersion.ToString();
-            devData.GetVariable("FirmwareVersion").Status = InstanceVariables.InstanceDataStatusTypes.ok;
+            devData.GetVariable("FirmwareVersion").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             devData.GetVariable("FirmwareVersionBoot").ValueStr = context.OnlineInfo.FirmwareVersionBoot.ToString();
-            devData.GetVariable("FirmwareVersionBoot").Status = InstanceVariables.InstanceDataStatusTypes.ok;
+            devData.GetVariable("FirmwareVersionBoot").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             // Serialnumber not handled via ChangeCounter
             
-            devData.GetVariable("SubDeviceType").Status = InstanceVariables.InstanceDataStatusTypes.ok;
+            devData.GetVariable("SubDeviceType").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
 						changeCounterLoader=SpecialCommFunctionChangeCounter.NewCounterLoader(commServer,context,SpecialCommFunctions.CommFunctionOperations.upload,devData,parList,transactionsList);
 
@@ -158,7 +158,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						break;
 					case States.referencedParameters:
 						// VVO-Kommando zum Erzeugen der Pakete erzeugen und senden:
-						comm = commServer.NewCommPacket(ZALVAREN.EddDtmSuite.Runtime.NetCommWrapper.Command.General);
+						comm = commServer.NewCommPacket(ZALVAREN.EddDtmSuite.Runtime.NetCommWrapper.Command.upload);
             items = getUploadItemList(true, "vvo");
 						if(items.Count > 0)
 						{
@@ -264,7 +264,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						break;
 					case States.standardParameter:
 						// VVO-Kommando zum Erzeugen der Pakete erzeugen und senden:
-						comm = commServer.NewCommPacket(ZALVAREN.EddDtmSuite.Runtime.NetCommWrapper.Command.General);
+						comm = commServer.NewCommPacket(ZALVAREN.EddDtmSuite.Runtime.NetCommWrapper.Command.upload);
             items = getUploadItemList(false, "vvo");
 						for(int i=0;i<items.Count;i++)
 						{
@@ -389,9 +389,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 
 
-              // A status of inprocess forces the load even when the counters match, so an echo
-              // left unfinished is not taken as valid.
-              if (LoadFalseSignalP2.UploadRequired(changeCounters) || devData.GetVariable("FalseSignal").Status == InstanceVariables.InstanceDataStatusTypes.inprocess)
+              // A status of validModified forces the load even when the counters match, so a false signal
+              // changed offline is read again.
+              if (LoadFalseSignalP2.UploadRequired(changeCounters) || devData.GetVariable("FalseSignal").Status == InstanceVariables.InstanceDataStatusTypes.validModified)
               {
                 state = States.waitingFalseSignal;
               }
@@ -427,7 +427,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 state = States.waitingFalseSignalChangeCounter;
 
-                comm = commServer.NewCommPacket(ZALVAREN.EddDtmSuite.Runtime.NetCommWrapper.Command.General);
+                comm = commServer.NewCommPacket(ZALVAREN.EddDtmSuite.Runtime.NetCommWrapper.Command.upload);
                 // After a new echo is loaded, the device counter of ChangeCounterLabParameter is
                 // read again, because loading the echo may change it.
                 comm.AddParameter(1, 8, true, CommJob.IndexBytes("3"));  //Index 3 für FalseSignalLabPar
@@ -564,7 +564,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						{
 							ChangeCounter cnt = (ChangeCounter)changeCounters[i];
 							devData.GetVariable(cnt.Name).ValueLong = cnt.CounterDevice;
-              devData.GetVariable(cnt.Name).Status = InstanceVariables.InstanceDataStatusTypes.ok;
+              devData.GetVariable(cnt.Name).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 						}
 
 						// Writeoptionen auslesen und setzen:
@@ -667,7 +667,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             }
 
             //Einzelparameter die fehlen oder ungültig sind
-            if (var.Status != EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.ok)
+            if (var.Status != EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
             {
               addVariable = true;
             }
@@ -800,7 +800,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
           //Parameterabhängigkeiten checken:
           Parameter param = this.parList.Items.GetItemByName(curParam);
-          // Listed dependent variables are set to undefined, which forces getUploadItemList to
+          // Listed dependent variables are set to defaultData, which forces getUploadItemList to
           // reload them whatever their counter group says.
           ElementPropertyConst dep = param.PropertyList.GetItemByName("DependendParameters") as ElementPropertyConst;
           if (dep != null)
@@ -820,7 +820,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 InstanceVariable depVar = this.devData.GetVariable(deps[j]);
                 if (depVar != null)
                 {
-                  depVar.Status = InstanceVariables.InstanceDataStatusTypes.undefined;
+                  depVar.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
                 }
               }
             }

@@ -255,9 +255,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             //Read the referenced states
                             //die ReferencedParameters werden nur im tolleranten Modus benötigt, sollten
                             //aber auch gelesen werden, wenn der Status == 0 ist. Dann die Tranaskation auf 2 setzen
-                            if (devData.GetVariable("DeviceUnit").Status != InstanceVariables.InstanceDataStatusTypes.Absent)
+                            if (devData.GetVariable("DeviceUnit").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                             {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadDataAsync);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 // Reads only the unit parameters so they can be compared with the
                                 // stored units.
                                 comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.ReferencedParameters, context.DeviceTypeId));
@@ -270,19 +270,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         {
                             ChangeCounter cc = changeCounters.GetItem("ChangeCounterCustomerParameter");
                             // The unit read is skipped only when the customer counter is unchanged
-                            // and both unit variables are Absent, meaning they already match the
+                            // and both unit variables are allDataLoaded, meaning they already match the
                             // device.
                             if (cc.IsEqual()
-                                && devData.GetVariable("DeviceUnit").Status == InstanceVariables.InstanceDataStatusTypes.Absent
-                                && devData.GetVariable("TemperatureUnit").Status == InstanceVariables.InstanceDataStatusTypes.Absent)
+                                && devData.GetVariable("DeviceUnit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded
+                                && devData.GetVariable("TemperatureUnit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                             {
                                 //Dont't need to upload ReferencedParameters, but make sure that the the transaction operation is set to read,
-                                //in case devData.GetVariable("DeviceUnit").Status == Absent
+                                //in case devData.GetVariable("DeviceUnit").Status == allDataLoaded
                                 state = States.standardParameter;
                             }
                             else
                             {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadDataAsync);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.ReferencedParameters, context.DeviceTypeId));
                                 state = States.waitingReferencedParameters;
                             }
@@ -341,7 +341,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.standardParameter:
                     {
                         //Read all P3 communication parameters
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadDataAsync);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                         //create the list of all transactions object
                         items = getUploadItemList();
@@ -473,7 +473,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             bool upload = loadFalseSignalP3.UploadRequired(changeCounters);
                             // The false signal is read if its change counters differ or it is
                             // locally modified, and only if the page list is absent or names it.
-                            if ((upload || devData.GetVariable("FalseSignal").Status == InstanceVariables.InstanceDataStatusTypes.Modified)  // change counters have been checked in CommJobEchoP3
+                            if ((upload || devData.GetVariable("FalseSignal").Status == InstanceVariables.InstanceDataStatusTypes.validModified)  // change counters have been checked in CommJobEchoP3
                                 && ((pageParameterList == null) || pageParameterList.Contains("FalseSignal")))
                             {
                                 state = States.waitingFalseSignal;
@@ -646,10 +646,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         for (int l = 0; l < changeCounters.Count; l++)
                         {
                             ChangeCounter cc = (ChangeCounter)changeCounters[l];
-                            // Storing the device counter and marking it Absent makes the next
+                            // Storing the device counter and marking it allDataLoaded makes the next
                             // upload see these groups as unchanged.
                             devData.GetVariable(cc.Name).ValueLong = cc.CounterDevice;
-                            devData.GetVariable(cc.Name).Status = InstanceVariables.InstanceDataStatusTypes.Absent;
+                            devData.GetVariable(cc.Name).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                         }
 
                         //Einträge im KeyStorage.ini auf WriteProtected = 1 setzen
@@ -841,7 +841,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 bool upload = false;
                                 // Parameters in a counter group are read when that group's counter
                                 // differs. Parameters without a group are read unless they are
-                                // Absent.
+                                // allDataLoaded.
                                 string changeCounterName = (string)parData.GetPropertyValue("ChangeCounterGroup", "");
                                 if (changeCounterName != "")
                                 {
@@ -858,7 +858,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 else
                                 {
                                     //no ChangeCounter declared --> upload necessary
-                                    if (v.Status != InstanceVariables.InstanceDataStatusTypes.Absent)
+                                    if (v.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                                     {
                                         debugData = "Upload required for parameter " + parData.Name + " -->CC==null";
                                         upload = true;
@@ -866,7 +866,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 }
 
                                 //Check upload necessary due device requirement
-                                if (v.Status != InstanceVariables.InstanceDataStatusTypes.Absent)
+                                if (v.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                                 {
                                     debugData += "Upload required for parameter " + parData.Name + " -->state";
                                     upload = true;
@@ -953,7 +953,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 Parameter parData = parList.Items.GetItemByName(v.ID);
                 if (parData != null)
                 {
-                    if (v.Status == InstanceVariables.InstanceDataStatusTypes.Absent)
+                    if (v.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                     {
                         string changeCounterName = (string)parData.GetPropertyValue("ChangeCounterGroup", "");
                         if (changeCounterName != "")
@@ -963,7 +963,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             {
                                 if (!(changeCounters[idxCC] as ChangeCounter).IsEqual())
                                 {
-                                    v.Status = InstanceVariables.InstanceDataStatusTypes.New;
+                                    v.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
                                 }
                             }
                         }
@@ -986,7 +986,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     ChangeCounter cc = (ChangeCounter)changeCounters[idx];
                     if (cc.CounterInstance != cc.CounterDevice)
                     {
-                        if (devData.GetVariable(cc.Name).Status == InstanceVariables.InstanceDataStatusTypes.Modified)
+                        if (devData.GetVariable(cc.Name).Status == InstanceVariables.InstanceDataStatusTypes.validModified)
                         {
                             ccInformation += "\n CC: " + cc.Name + " expected: " + cc.CounterInstance.ToString() + " actual: " + cc.CounterDevice.ToString();
                             CCresult = false;
@@ -1006,10 +1006,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             //Setting of the current value marks the variables with status 2, set them back to 1 in because there was no upload performed
             if (variables.GetVariable("DeviceSoftwareVersionAscii_VersionInfoAscii") != null)
-                variables.GetVariable("DeviceSoftwareVersionAscii_VersionInfoAscii").Status = InstanceVariables.InstanceDataStatusTypes.New;                               //just in case that the device is not downloaded a second time
+                variables.GetVariable("DeviceSoftwareVersionAscii_VersionInfoAscii").Status = InstanceVariables.InstanceDataStatusTypes.defaultData;                               //just in case that the device is not downloaded a second time
             if (variables.GetVariable("SerialNumberAscii_SerialNumberAscii") != null)
-                variables.GetVariable("SerialNumberAscii_SerialNumberAscii").Status = InstanceVariables.InstanceDataStatusTypes.New;
-            variables.GetVariable("SubDeviceType").Status = InstanceVariables.InstanceDataStatusTypes.Absent;                                                               //just in case that the device is not downloaded a second time
+                variables.GetVariable("SerialNumberAscii_SerialNumberAscii").Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
+            variables.GetVariable("SubDeviceType").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;                                                               //just in case that the device is not downloaded a second time
 
             variables.GetVariable("ApprovalSil")?.SetOnlineValue(context.OnlineInfo.SilDevice);
 
@@ -1053,7 +1053,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     var varPar = devData.GetVariable(varName);
                     if (varPar != null)
                     {
-                        if (varPar.Status == InstanceVariables.InstanceDataStatusTypes.Absent)
+                        if (varPar.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                         {
                             lst.Add(varPar);
                         }

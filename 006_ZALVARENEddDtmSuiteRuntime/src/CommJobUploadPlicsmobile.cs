@@ -143,9 +143,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     progressData.AddStep((int)States.waitFile3, 5, dictionary.Text("4359"));
 
                     devData.GetVariable("FirmwareVersion").ValueStr = context.OnlineInfo.FirmwareVersion.ToString();
-                    devData.GetVariable("FirmwareVersion").Status = Variables.InstanceVariables.InstanceDataStatusTypes.Adopted;
+                    devData.GetVariable("FirmwareVersion").Status = Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
-                    devData.GetVariable("SubDeviceType").Status = Variables.InstanceVariables.InstanceDataStatusTypes.Adopted;
+                    devData.GetVariable("SubDeviceType").Status = Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                     // The serial number is captured before any read overwrites it, so
                     // PostReadCheckSerialNumber can compare the old value with the new one in
@@ -173,7 +173,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             fbUploadRequired = blockUploadRequired("FB");
                             mbUploadRequired = blockUploadRequired("MB");
                             cbUploadRequired = blockUploadRequired("CB");
-                            // After a download, dependent parameters are marked Offline, so the
+                            // After a download, dependent parameters are marked defaultData, so the
                             // standard read that follows fetches them again.
                             if (changedParameterList != null)
                                 checkChangeCounterAfterDownload();
@@ -354,16 +354,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     {
                                         // EB blocks that are not read are reset so they show up as
                                         // unused: type 0, change counter -1, and both marked
-                                        // Offline. blockUploadRequired treats a negative stored
+                                        // defaultData. blockUploadRequired treats a negative stored
                                         // counter as needing a fresh read on the next job.
                                         Variables.InstanceVariable v = devData.GetVariable("EbType", blockType, i);
                                         if (v != null)
                                         {
                                             v.ValueInt = 0;
-                                            v.Status = Variables.InstanceVariables.InstanceDataStatusTypes.Offline;
+                                            v.Status = Variables.InstanceVariables.InstanceDataStatusTypes.defaultData;
 
                                             devData.GetVariable("EbChangeCounter", blockType, i).ValueInt = -1;
-                                            devData.GetVariable("EbChangeCounter", blockType, i).Status = Variables.InstanceVariables.InstanceDataStatusTypes.Offline;
+                                            devData.GetVariable("EbChangeCounter", blockType, i).Status = Variables.InstanceVariables.InstanceDataStatusTypes.defaultData;
                                         }
                                     }
                                 }
@@ -395,14 +395,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                         if (v != null)
                                         {
                                             v.ValueInt = 0;
-                                            v.Status = Variables.InstanceVariables.InstanceDataStatusTypes.Offline;
+                                            v.Status = Variables.InstanceVariables.InstanceDataStatusTypes.defaultData;
 
                                             devData.GetVariable("FbChangeCounter", blockType, i).ValueInt = -1;
-                                            devData.GetVariable("FbChangeCounter", blockType, i).Status = Variables.InstanceVariables.InstanceDataStatusTypes.Offline;
+                                            devData.GetVariable("FbChangeCounter", blockType, i).Status = Variables.InstanceVariables.InstanceDataStatusTypes.defaultData;
 
                                             // Tag hat keinen Defaultwert
                                             devData.GetVariable("FbTag", blockType, i).ValueStr = "Tag-No." + i.ToString();
-                                            devData.GetVariable("FbTag", blockType, i).Status = Variables.InstanceVariables.InstanceDataStatusTypes.Offline;
+                                            devData.GetVariable("FbTag", blockType, i).Status = Variables.InstanceVariables.InstanceDataStatusTypes.defaultData;
                                         }
                                     }
 
@@ -783,7 +783,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 if (devData.GetVariable("IpOptions") != null)
                                 {
                                     devData.GetVariable("IpOptions").ValueInt = 0;
-                                    devData.GetVariable("IpOptions").Status = Variables.InstanceVariables.InstanceDataStatusTypes.Adopted;
+                                    devData.GetVariable("IpOptions").Status = Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                 }
                             }
                             f.CheckFbDZP255(devData);
@@ -815,7 +815,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         devData.GetVariable("CbValueUnit", "CB", i).ValueInt = f11.CbValueSelUnit(new DtmLibrary.DtmMethodArgument(devData, context, dictionary, 0, parList), i,
                             f11.CBValueSelC62andPLICSMOBILE(i, devData.GetVariable("CbSourceBlock", "CB", i).ValueInt));
-                        devData.GetVariable("CbValueUnit", "CB", i).Status = Variables.InstanceVariables.InstanceDataStatusTypes.Adopted;
+                        devData.GetVariable("CbValueUnit", "CB", i).Status = Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                     }
 
                     // ChangeCounter setzen
@@ -826,7 +826,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if ((v != null))
                         {
                             v.ValueLong = c.CounterDevice;
-                            v.Status = Variables.InstanceVariables.InstanceDataStatusTypes.Adopted;
+                            v.Status = Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                         }
                     }
 
@@ -1054,7 +1054,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             }
                             //Damit Config vom Gerät neu geladen wird;
                             // muss außerhalb von ParameterChanged liegen
-                            if (v.Status != Variables.InstanceVariables.InstanceDataStatusTypes.Adopted)
+                            if (v.Status != Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                             {
                                 // A variable whose value was never taken from the device is always
                                 // read, even when its change-counter group is unchanged. This
@@ -1196,7 +1196,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 items.Add(p.Name);
 
                 // Wenn einer der Parameter nicht Online ist, dann Abbruch
-                if (v.Status != Variables.InstanceVariables.InstanceDataStatusTypes.Adopted) allOnline = false;
+                if (v.Status != Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded) allOnline = false;
             }
             return items;
         }
@@ -1232,7 +1232,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         else
                         {
                             // DependendParameters is a comma-separated list of variable IDs. Each
-                            // one found is set to Offline, so it is no longer Adopted and gets
+                            // one found is set to defaultData, so it is no longer allDataLoaded and gets
                             // read again.
                             string[] s1 = ep2.ConstValue.Split(new char[] { ',' });
                             for (int p = 0; p < s1.Length; p++)
@@ -1240,7 +1240,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 Variables.InstanceVariable v = devData.GetVariable(s1[p]);
                                 if (v != null)
                                 {
-                                    v.Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Offline;
+                                    v.Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.defaultData;
                                 }
                             }
                         }

@@ -160,8 +160,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     progressData.AddStep((int)States.waitFile3, 5, dictionary.Text("4359"));
 
                     devData.GetVariable("FirmwareVersion").ValueStr = context.OnlineInfo.FirmwareVersion.ToString();
-                    devData.GetVariable("FirmwareVersion").Status = InstanceVariables.InstanceDataStatusTypes.Ok;
-                    devData.GetVariable("SubDeviceType").Status = InstanceVariables.InstanceDataStatusTypes.Ok;
+                    devData.GetVariable("FirmwareVersion").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                    devData.GetVariable("SubDeviceType").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                     // Kept so the post-read check in doneOK can compare the old serial number with
                     // the one just read.
                     serialNumberOld = devData.GetVariable("Serialnumber").ValueStr;
@@ -194,7 +194,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					}
 					break;
 				case States.standardParameter:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.Multi);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     // Only variables whose change counter group differs, which have no group, or
                     // whose status is not Ok are requested; see getUploadItemList.
                     items = getUploadItemList(false); // alle Variablen addieren
@@ -211,8 +211,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if (commStatus == (int)ZALVAREN.EddDtmSuite.Runtime.NetCommWrapper.CommStatus.NoError ||
-							commStatus == (int)ZALVAREN.EddDtmSuite.Runtime.NetCommWrapper.CommStatus.NoDataResponse)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK ||
+							commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                         {
                             for (int i = 0; i < items.Count; i++)
                             {
@@ -234,7 +234,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					MetScanPrMethods f = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace) as MetScanPrMethods;
 
 					items.Clear();
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.Multi);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					if (mbUploadRequired)
 					{
 						string blockType = "MB";
@@ -264,8 +264,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						
 						counter = 0;
 						commStatus = comm.GetCommStatus();
-                        if (commStatus == (int)ZALVAREN.EddDtmSuite.Runtime.NetCommWrapper.CommStatus.NoError ||
-							commStatus == (int)ZALVAREN.EddDtmSuite.Runtime.NetCommWrapper.CommStatus.NoDataResponse)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK ||
+							commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                         {
 							if (mbUploadRequired)
 							{
@@ -308,7 +308,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					counter = 0;
 					items.Clear();
 					string bt = "EB";
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.Multi);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					f = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace) as MetScanPrMethods;
 					for (int no = 1; no <= devData.GetVariable("MaxEbCount").ValueInt; no++)
 					{
@@ -341,7 +341,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								// every EB parameter name is expected to be at least that long.
 								if (names[i].ToString().Substring(0,11) == "EbValueSel_")
 									devData.GetVariable(names[i].ToString(), bt, no).ValueInt = 255;
-								devData.GetVariable(names[i].ToString(), bt, no).Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.notReadState;
+								devData.GetVariable(names[i].ToString(), bt, no).Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.defaultData;
 							}
 
 							// The eight unit selections 0 to 7 of an inactive block are reset to 0
@@ -349,7 +349,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							for (int ee = 0; ee <= 7; ee++)
 							{
 								devData.GetVariable("EbUnitSel_" + ee.ToString(), "EB", no).ValueInt = 0;
-								devData.GetVariable("EbUnitSel_" + ee.ToString(), "EB", no).Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.notReadState;
+								devData.GetVariable("EbUnitSel_" + ee.ToString(), "EB", no).Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.defaultData;
 							}
 						}
 					}
@@ -365,7 +365,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					counter = 0;
 					items.Clear();
 					bt = "FB";
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.Multi);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
 					f = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace) as MetScanPrMethods;
 
@@ -395,7 +395,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							{
 								for (int i = 0; i < names.Count; i++)
 								{
-									devData.GetVariable(names[i].ToString(), bt, no).Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.notReadState;
+									devData.GetVariable(names[i].ToString(), bt, no).Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.defaultData;
 								}
 							}
 						}
@@ -412,7 +412,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					counter = 0;
 					items.Clear();
 					bt = "MB";
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.Multi);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                     string transName = "MbChangeCounter";
 					for (int no = 1; no <= devData.GetVariable("MaxMbCount").ValueInt + 1; no++)
@@ -444,7 +444,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					counter = 0;
 					items.Clear();
 					bt = "CB";
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.Multi);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					transName = "CbChangeCounter";
 					for (int no = 1; no <= devData.GetVariable("MaxCbCount").ValueInt; no++)
 					{
@@ -475,7 +475,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// The PB block is always block 16; paramChanged2 stays false, so only unread
 					// variables cause a read.
 					int no2 = 16; 
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.Multi);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					bool paramChanged2 = false;
 					DtmMethodArgument arg2 = new DtmMethodArgument(devData, context, dictionary, no2, parList);
 					bool valid2 = true;
@@ -501,8 +501,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					if (comm.PollAsync())
 					{
 						commStatus = comm.GetCommStatus();
-                        if (commStatus == (int)ZALVAREN.EddDtmSuite.Runtime.NetCommWrapper.CommStatus.NoError ||
-							commStatus == (int)ZALVAREN.EddDtmSuite.Runtime.NetCommWrapper.CommStatus.NoDataResponse)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK ||
+							commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                         {
 							for (int i = 0; i < items.Count; i++)
 							{
@@ -541,7 +541,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.initFile1:
                     bt = "file1";
                     int fileNo = 1;
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.Multi);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					string cct = "ChangeCounterFile1";
 					fileLoader = new SpecialCommFunctionFileLoader(commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList, fileNo);
                     ChangeCounter cc1 = changeCounters.GetItem(cct);
@@ -573,7 +573,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     bt = "file2";
                     fileNo = 2;
 					cct = "ChangeCounterFile2";
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.Multi);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     fileLoader = new SpecialCommFunctionFileLoader(commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList, fileNo);
                     ChangeCounter cc2 = changeCounters.GetItem(cct);
                     if (cc2 != null)
@@ -602,7 +602,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     bt = "file3";
                     fileNo = 3;
 					cct = "ChangeCounterFile3";
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.Multi);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     fileLoader = new SpecialCommFunctionFileLoader(commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList, fileNo);
                     ChangeCounter cc3 = changeCounters.GetItem(cct);
                     if (cc3 != null)
@@ -685,7 +685,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						if (vs != null)
 						{
 							vs.ValueLong = cc.CounterDevice;
-							vs.Status = InstanceVariables.InstanceDataStatusTypes.Ok;
+							vs.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 						}
                     }
 
@@ -905,7 +905,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								readFromDevice = true;
 							}
 
-							if (v.Status != InstanceVariables.InstanceDataStatusTypes.Ok)
+							if (v.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
 							{
 								readFromDevice = true;
 							}
@@ -1038,7 +1038,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				parList.Add(par.Name);
 
 				// allOnline is only ever set to false here, so callers must start it as true.
-				if (iv.Status != InstanceVariables.InstanceDataStatusTypes.Ok) allOnline = false;
+				if (iv.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded) allOnline = false;
 			}
 
 			return parList;
@@ -1073,7 +1073,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 InstanceVariable iv = devData.GetVariable(p);
                                 if (iv != null)
                                 {
-                                    iv.Status = InstanceVariables.InstanceDataStatusTypes.notReadState; // upload Daten
+                                    iv.Status = InstanceVariables.InstanceDataStatusTypes.defaultData; // upload Daten
                                 }
                             }
                         }

@@ -183,7 +183,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // marker for an earlier complete upload.
                         if (nonSyncMode)
                         {
-                            if (devData.GetVariable("DeviceUnits_TemperatureUnit").Status != InstanceVariables.InstanceDataStatusTypes.upload)
+                            if (devData.GetVariable("DeviceUnits_TemperatureUnit").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                             {
                                 devData.ResetStateOfAllParameters();
                             }
@@ -196,7 +196,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // -1 so they count as changed.
                             ChangeCounter cc = changeCounters.GetItem("ChangeCounterCustomerParameter");
 
-                            if ((cc.IsEqual() == true) && (devData.GetVariable("DeviceUnits_TemperatureUnit").Status == InstanceVariables.InstanceDataStatusTypes.upload))
+                            if ((cc.IsEqual() == true) && (devData.GetVariable("DeviceUnits_TemperatureUnit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded))
                             {
                                 state = States.standardParameter;
                             }
@@ -217,7 +217,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.standardParameter:
                     // A new packet is built on every pass through this state, so a retry resends
                     // the whole item list rather than only the failed items.
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.PACK_REQ);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                     items = getUploadItemList();
                     for (int i = 0; i < items.Count; i++)
@@ -331,7 +331,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         DtmLibrary.ChangeCounter cc = (DtmLibrary.ChangeCounter)changeCounters[i];
                         devData.GetVariable(cc.Name).ValueLong = cc.CounterDevice;
-                        devData.GetVariable(cc.Name).Status = InstanceVariables.InstanceDataStatusTypes.upload;
+                        devData.GetVariable(cc.Name).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                     }
 
                     KeyStorage ks = new KeyStorage(context.ToolsMyZalvarenClientPath);

@@ -119,12 +119,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     DtmMethodsBase.PrepareForChangedSerialnumber(this.devData, context.OnlineInfo.SerialNumber, context);
 
                     devData.GetVariable("FirmwareVersion").ValueStr = context.OnlineInfo.FirmwareVersion.ToString();
-                    devData.GetVariable("FirmwareVersion").Status = InstanceVariables.InstanceDataStatusTypes.updated;
+                    devData.GetVariable("FirmwareVersion").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                     devData.GetVariable("FirmwareVersionBoot").ValueStr = context.OnlineInfo.FirmwareVersionBoot.ToString();
-                    devData.GetVariable("FirmwareVersionBoot").Status = InstanceVariables.InstanceDataStatusTypes.updated;
+                    devData.GetVariable("FirmwareVersionBoot").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
-                    devData.GetVariable("SubDeviceType").Status = InstanceVariables.InstanceDataStatusTypes.updated;
+                    devData.GetVariable("SubDeviceType").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                     // Kept so that doneOK can compare it with the serial number read from the
                     // device.
@@ -181,7 +181,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // Index-providing variables are read before the standard parameters, because
                     // getUploadItemList resolves VvoIndexRef values from devData when it builds
                     // the list.
-                    this.comm = commServer.NewCommPacket(NetCommWrapper.Command.ddVvo);
+                    this.comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     this.items = this.getUploadItemList(true, "vvo");
 
                     if (this.items.Count > 0)
@@ -226,7 +226,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     break;
                 case States.standardParameter:
-                    this.comm = commServer.NewCommPacket(NetCommWrapper.Command.ddVvo);
+                    this.comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     this.items = this.getUploadItemList(false, "vvo");
                     for (int i = 0; i < this.items.Count; i++)
                     {
@@ -550,20 +550,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         ChangeCounter cc = (ChangeCounter)this.changeCounters[i];
                         this.devData.GetVariable(cc.Name).ValueLong = cc.CounterDevice;
-                        this.devData.GetVariable(cc.Name).Status = InstanceVariables.InstanceDataStatusTypes.updated;
+                        this.devData.GetVariable(cc.Name).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                     }
 
 
-                    this.devData.GetVariable("FalseSignalFunctionSel").Status = InstanceVariables.InstanceDataStatusTypes.updated;
+                    this.devData.GetVariable("FalseSignalFunctionSel").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                     
-                    this.devData.GetVariable("InpMoist").Status = InstanceVariables.InstanceDataStatusTypes.updated;
+                    this.devData.GetVariable("InpMoist").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                         
                     // A value of 255 is stored as 0 and marked uploaded, not updated.
                     if (this.devData.GetVariable("XRaySlaveOutput").ValueInt == 255)
                     {
                         this.devData.GetVariable("XRaySlaveOutput").ValueInt = 0;
-                        this.devData.GetVariable("XRaySlaveOutput").Status = InstanceVariables.InstanceDataStatusTypes.uploaded;
+                        this.devData.GetVariable("XRaySlaveOutput").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                     }
 
                     
@@ -573,7 +573,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         this.devData.GetVariable("ChildDeviceList").ValueStr = childList;
                     }
 
-                    this.devData.GetVariable("StandardizationValue").Status = InstanceVariables.InstanceDataStatusTypes.updated;
+                    this.devData.GetVariable("StandardizationValue").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                     // The protection state is written only when the read succeeds.
                     KeyStorage keyStorage = new KeyStorage(context.ToolsMyZalvarenClientPath);
@@ -708,7 +708,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                         // A variable whose status is not "updated" is always read, even when its
                         // change counter group is unchanged.
-                        if (iv.Status != InstanceVariables.InstanceDataStatusTypes.updated)
+                        if (iv.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                         {
                             upload = true;
                         }
@@ -870,7 +870,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     else
                     {
-                        // A DependendParameters example: "A,B" marks A and B as uploading. Names
+                        // A DependendParameters example: "A,B" marks A and B as defaultData. Names
                         // without an instance variable are skipped.
                         string[] depNames = e.ConstValue.Split(',');
                         for (int j = 0; j < depNames.Length; j++)
@@ -878,7 +878,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             InstanceVariable iv = devData.GetVariable(depNames[j]);
                             if (iv != null)
                             {
-                                iv.Status = InstanceVariables.InstanceDataStatusTypes.uploading;
+                                iv.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
                             }
                         }
                     }

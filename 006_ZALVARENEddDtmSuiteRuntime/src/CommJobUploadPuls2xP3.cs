@@ -178,9 +178,9 @@ public class CommJobUploadPuls2xP3 : CommJobUploadP3
                 // temperature unit is not checked in this branch.
                 if (nonSyncMode)
                 {
-                    if (devData.GetVariable("DeviceUnits_PhysicalValueUnit").Status != Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.DataValid)
+                    if (devData.GetVariable("DeviceUnits_PhysicalValueUnit").Status != Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                     {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.RCG3);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameterG3(1, Runtime.DtmLibrary.P3Functions.Vvo3IndexNo(Runtime.DtmLibrary.P3Functions.Vvo3Struct.Commmand_72_150_2182, context.DeviceTypeId));
                         state = States.waitingReferencedParameters;
                     }
@@ -194,13 +194,13 @@ public class CommJobUploadPuls2xP3 : CommJobUploadP3
                     // Units are skipped only when the customer counter matches and both unit
                     // variables are already valid.
                     if (    (counter.IsEqual())
-                         && (devData.GetVariable("DeviceUnits_PhysicalValueUnit"  ).Status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.DataValid)
-                         && (devData.GetVariable("DeviceUnits_TemperatureUnit").Status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.DataValid)
+                         && (devData.GetVariable("DeviceUnits_PhysicalValueUnit"  ).Status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
+                         && (devData.GetVariable("DeviceUnits_TemperatureUnit").Status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                        )
                          state = States.standardParameter;
                     else
                     {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.RCG3);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameterG3(1, Runtime.DtmLibrary.P3Functions.Vvo3IndexNo(Runtime.DtmLibrary.P3Functions.Vvo3Struct.Commmand_72_150_2182, context.DeviceTypeId));
                         state = States.waitingReferencedParameters;
                     }
@@ -249,7 +249,7 @@ public class CommJobUploadPuls2xP3 : CommJobUploadP3
                 return;
             /*******************************************************************/
             case States.standardParameter:
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.RCG3);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 items = getUploadItemList();
                 for (int i = 0; i < items.Count; i++)
                 {
@@ -380,9 +380,9 @@ public class CommJobUploadPuls2xP3 : CommJobUploadP3
                 if (devData.GetVariable("FalseSignal")!= null)
                 {
                     loadFalseSignalP3 = new CommJobEchoP3(newjobdata, commServer, devData, context, parList, transactionsList, dictionary);
-                    // Runs when the counter changed or the value is still pending, but only if no
+                    // Runs when the counter changed or the value was changed offline, but only if no
                     // page filter is set or it contains FalseSignal.
-                    if ((loadFalseSignalP3.UploadRequired(changeCounters) || (devData.GetVariable("FalseSignal").Status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.DataPending)) && ((pageParameterList == null)||(pageParameterList.Contains("FalseSignal"))))
+                    if ((loadFalseSignalP3.UploadRequired(changeCounters) || (devData.GetVariable("FalseSignal").Status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified)) && ((pageParameterList == null)||(pageParameterList.Contains("FalseSignal"))))
                     {
                        
                         state = States.waitingFalseSignal;
@@ -534,7 +534,7 @@ public class CommJobUploadPuls2xP3 : CommJobUploadP3
 				{
 					Runtime.DtmLibrary.ChangeCounter cc = (Runtime.DtmLibrary.ChangeCounter)changeCounters[i];
 					devData.GetVariable(cc.Name).ValueLong  = cc.CounterDevice;
-					devData.GetVariable(cc.Name).Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.DataValid;
+					devData.GetVariable(cc.Name).Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 				}
 				// write info for MyZalvaren
 				KeyStorage keyStorage = new KeyStorage(context.ToolsMyZalvarenClientPath);

@@ -128,7 +128,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                     // yet valid; the temperature unit is not checked on this path.
                     if (nonSyncMode) {
                         if (devData.GetVariable("DeviceUnits_PhysicalValueUnit").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded) {
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.CommandVvoG3);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             comm.AddParameterG3(1, DtmLibrary.P3Functions.Vvo3IndexNo(DtmLibrary.P3Functions.Vvo3Struct.eeMemory, context.DeviceTypeId));
                             state = States.waitingReferencedParameters;
                         }
@@ -145,7 +145,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         state = States.standardParameter;
                     }
                     else {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.CommandVvoG3);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameterG3(1, DtmLibrary.P3Functions.Vvo3IndexNo(DtmLibrary.P3Functions.Vvo3Struct.eeMemory, context.DeviceTypeId));
                         state = States.waitingReferencedParameters;
                     }
@@ -154,7 +154,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                     progress = progressData.GetProgressInfo((int)state, comm.GetProgress(), jobType);
                     if (comm.PollAsync()) {
                         commStatus = comm.GetCommStatus();
-                        if (commStatus == NetCommWrapper.Status.StatusNoError) {
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK) {
                             // The two UWORD elements must stay in this order, because the reply is
                             // decoded by position into physical unit and temperature unit.
                             CommPacket.VvoStructElement[] ds = new CommPacket.VvoStructElement[2];
@@ -185,7 +185,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                     }
                     break;
                 case States.standardParameter:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.CommandVvoG3);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     // The list is kept in items, because waitingStandardParameter decodes the
                     // reply through the same items in the same order.
                     items = getUploadItemList();
@@ -207,7 +207,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         commStatus = comm.GetCommStatus();
                         // An incomplete fragmentation is accepted as success, so the values that
                         // did arrive are still stored.
-                        if (commStatus == NetCommWrapper.Status.StatusNoError || commStatus == NetCommWrapper.Status.StatusFragmentationIncomplete) {
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK || commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode) {
                             for (int i = 0; i < items.Count; i++) {
                                 upDownloadItemP3 item = items[i] as upDownloadItemP3;
                                 item.SetVariables(comm, devData, context, dictionary, parList, false);
@@ -267,9 +267,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                     // entirely.
                     if (devData.GetVariable("FalseSignal") != null) {
                         loadFalseSignalP3 = new CommJobEchoP3(jobinit, commServer, devData, context, parList, transactionsList, dictionary);
-                        // Upload if the counters changed or the upload was scheduled, and only if
+                        // Upload if the counters changed or it was changed offline, and only if
                         // there is no page filter or the page lists FalseSignal.
-                        if ((loadFalseSignalP3.UploadRequired(changeCounters) || devData.GetVariable("FalseSignal").Status == InstanceVariables.InstanceDataStatusTypes.uploadScheduled) && (pageParameterList == null || pageParameterList.Contains("FalseSignal")))
+                        if ((loadFalseSignalP3.UploadRequired(changeCounters) || devData.GetVariable("FalseSignal").Status == InstanceVariables.InstanceDataStatusTypes.validModified) && (pageParameterList == null || pageParameterList.Contains("FalseSignal")))
                             state = States.waitingFalseSignal;
                         else
                             state = States.falseSignalCurveBlob;                        

@@ -202,7 +202,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         if (devData.GetVariable("DeviceUnits_PhysicalValueUnit").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                         {
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.GetParameterG3);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.DeviceUnits, context.DeviceTypeId));
                             state = States.waitingReferencedParameters;
                         }
@@ -221,7 +221,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                         else
                         {
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.GetParameterG3);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.DeviceUnits, context.DeviceTypeId));
                             state = States.waitingReferencedParameters;
                         }
@@ -269,7 +269,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     break;
 
                 case States.standardParameter:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.GetParameterG3);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     // The item list is rebuilt on every entry, including retries. Each item keeps
                     // its CommIndex so SetVariables can find its answer in the same packet.
                     items = getUploadItemList();
@@ -423,10 +423,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 commServer, devData, context,
                                 parList, transactionsList,
                                 dictionary);
-                        // The read runs when the counters require it or the stored value was never
-                        // known, and only if the page list allows FalseSignal. A null page list
+                        // The read runs when the counters require it or the stored value was changed
+                        // offline, and only if the page list allows FalseSignal. A null page list
                         // means all pages.
-                        if ((loadFalseSignalP3.UploadRequired(changeCounters) || devData.GetVariable("FalseSignal").Status == InstanceVariables.InstanceDataStatusTypes.Unknown) &&
+                        if ((loadFalseSignalP3.UploadRequired(changeCounters) || devData.GetVariable("FalseSignal").Status == InstanceVariables.InstanceDataStatusTypes.validModified) &&
                             (pageParameterList == null || pageParameterList.Contains("FalseSignal")))
                         {
                             state = States.waitingFalseSignal;

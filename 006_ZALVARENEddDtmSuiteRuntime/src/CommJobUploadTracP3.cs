@@ -3,7 +3,7 @@ using System.Collections;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.P3Functions;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.P3Functions;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 
 
@@ -129,7 +129,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             {
                             if (devData.GetVariable("DeviceUnits_PhysicalValueUnit").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                                 {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.readData);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.pSensor, context.DeviceTypeId));
                                 state = States.waitingReferencedParameters;
                                 }
@@ -147,7 +147,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 }
                             else
                                 {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.readData);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.pSensor, context.DeviceTypeId));
                                 state = States.waitingReferencedParameters;
                                 }
@@ -194,7 +194,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
 
                     case States.standardParameter:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.readData);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         
                         // The same item list is used later to take the values back out of the
                         // answer. It must not change between sending and receiving.

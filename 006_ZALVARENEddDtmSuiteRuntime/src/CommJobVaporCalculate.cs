@@ -121,7 +121,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.initInpRefCounts:
                 {
 					//246,0,240,49=int
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.SetValue);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 					comm.AddParameter(1, 177, true, IndexBytes("246,0,240"));
 					comm.SetData(1, inputRefCounts);
 					state = States.initInpLevel;
@@ -135,7 +135,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 						if (commStatus == 0)
 						{
-							comm = commServer.NewCommPacket(NetCommWrapper.Command.SetValue);
+							comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 							// The unit from the request is part of the index of the level
 							// parameter.
 							comm.AddParameter(1, 176, true, IndexBytes("160,16," + inputUnit));
@@ -160,7 +160,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						if (commStatus == 0)
 						{
 							//Start Value aquisition
-							comm = commServer.NewCommPacket(NetCommWrapper.Command.SetValue);
+							comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 							comm.AddParameter(1, 180, true, IndexBytes("85,32"));
 							comm.SetData(1, "1");
 							state = States.waitingInitInpLevelDn;
@@ -196,7 +196,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				case States.initTimeToCollect:
 				{
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.GetValue);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
 					if( subAdr != "" )
 						comm.SetSubAddr(subAdr);
@@ -244,7 +244,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				case States.initTimeLoop:
 				{
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.GetValue);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
 					if (subAdr != "")
 						comm.SetSubAddr(subAdr);
@@ -329,7 +329,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.CancelAction:
                     {
 						//248,0,1,8=bool
-						comm = commServer.NewCommPacket(NetCommWrapper.Command.SetValue);
+						comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 						comm.AddParameter(1, 180, true, IndexBytes("4,32"));
 						comm.SetData(1, "1");
 						state = States.waitingCancelAction;

@@ -105,7 +105,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 case States.initUpload:
 
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadParameters);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                     comm.AddParameter(1, 9, true, CommJob.IndexBytes(""));
                     comm.AddParameter(2, 29, true, CommJob.IndexBytes("0"));
@@ -119,7 +119,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if (commStatus == CommStatus.OK)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                         {
                             byte[] b = comm.GetDataArray(3);
                             DeviceVersionInfo converting = new DeviceVersionInfo(b[0], b[1], b[2]);
@@ -169,7 +169,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // done.
                             if (state == States.waitingUpload2)
                             {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadParameters);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                                 comm.AddParameter(1, 161, false, CommJob.IndexBytes("1"));
                                 comm.AddParameter(2, 161, false, CommJob.IndexBytes("2"));
@@ -191,7 +191,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if (commStatus == CommStatus.OK)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                         {
                             // Both stored password values are XORed with the same constant;
                             // initDownload gets its value from VvoPasswordValue instead, and that
@@ -217,7 +217,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 
                 case States.initUploadPsk:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadParameters);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                     comm.AddParameter(1, 98, true, CommJob.IndexBytes("0,9,1,0"));
 
@@ -229,7 +229,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if (commStatus == CommStatus.OK)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                         {
                             byte[] dataArr = comm.GetDataArray(1);
                             if (dataArr != null)
@@ -265,7 +265,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 case States.initDownload:
 
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteParameters);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                     int pw = 0;
 
@@ -286,7 +286,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if (commStatus == CommStatus.OK)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                         {
                             state = States.waitingSendCommServer;
                         }
@@ -315,7 +315,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 case States.initDownloadPsk:
 
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteParameters);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                     //Check PSK Password Lenght
                     if (newPskPw.Length == 24)
@@ -339,7 +339,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if (commStatus == CommStatus.OK)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                         {
                             state = States.initEnablePsk;
                         }
@@ -356,7 +356,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.initEnablePsk:
 
                     // After the key is written, the enable code goes to index 4 of parameter 161.
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteParameters);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                     //Password Mngt Code enable
                     comm.AddParameter(1, 161, false, CommJob.IndexBytes("4"));
@@ -374,7 +374,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (timeout.TimeOver)
                         {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == CommStatus.OK)
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 Success = true;
                                 jobDone = true;
@@ -412,7 +412,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// </summary>
         public override void GetSpecificData(ref CommServiceResult res)
         {
-            if (commStatus == CommStatus.OK && Success == true)
+            if (commStatus == (int)NetCommWrapper.VVOCommState.OK && Success == true)
             {
                 res.SpecificData = sr;
             }

@@ -86,7 +86,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 			if( !waiting)
 			{
-				comm = commServer.NewCommPacket( NetCommWrapper.Command.Poke );
+				comm = commServer.NewCommPacket( NetCommWrapper.Command.download );
 				comm.AddParameter( 1, parameterNr, escape, index);
 				if( arrayLen == 0)
 				{

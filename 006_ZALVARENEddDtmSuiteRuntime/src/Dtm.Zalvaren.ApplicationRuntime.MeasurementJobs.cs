@@ -80,7 +80,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         case States.loadNextDetail:
           {
-            comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadValueOfIcmIndex);
+            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
             comm.AddParameter(1, (int)DeviceDataTypes.ICM_STRING, true, CommJob.IndexBytes(txtNr.ToString() + "," + txtTyp.ToString() + "," + blockNr.ToString()));
             state = States.waitingDetail;
           }

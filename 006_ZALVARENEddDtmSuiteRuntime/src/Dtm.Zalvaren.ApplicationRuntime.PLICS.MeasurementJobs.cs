@@ -78,7 +78,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
           progressData.EndPerc = 100;
           progressData.AddStep((int)States.waitingStep1, 20, "Berechnen");
           progressData.AddStep((int)States.waitingReloadDcValue, 80, "Upload");
-          comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteValueToIcmIndex);
+          comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
           // Parameter 1 writes LevelValue to the index built from 11, DcI2 and the device unit.
           // Parameter 2 writes 1 to index 11, which starts the calculation.
           comm.AddParameter(1, (int)DeviceDataTypes.ICM_INTEGER8, true, CommJob.IndexBytes("11," + idx2 + "," + devData.GetVariable("DeviceUnit").ValueStr));
@@ -95,7 +95,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             commStatus = comm.GetCommStatus();
             if (commStatus == 0)
             {
-              comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadValueOfIcmIndex);
+              comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
               comm.AddParameter(1, (int)DeviceDataTypes.ICM_UNSIGNED8, true, CommJob.IndexBytes("11"));
               state = States.waitingStep2;
 
@@ -126,7 +126,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // no retry limit, so only a device status change, a comm error or a cancel ends
                 // the loop.
                 case "1": // berechnen...
-                  comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadValueOfIcmIndex);
+                  comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                   comm.AddParameter(1, (int)DeviceDataTypes.ICM_UNSIGNED8, true, CommJob.IndexBytes("11"));
                   state = States.waitingStep2;
                   break;
@@ -154,7 +154,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         // This state has no progress step and only queues the read of the calculated value.
         case States.reloadDcValue:
-          comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadValueOfIcmIndex);
+          comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
           comm.AddParameter(1, (int)DeviceDataTypes.ICM_FLOAT, true, CommJob.IndexBytes("0,0"));
           state = States.waitingReloadDcValue;
           break;

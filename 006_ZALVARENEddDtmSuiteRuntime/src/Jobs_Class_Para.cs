@@ -101,7 +101,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         progressData.AddStep(1, 100, dictionary.Text("userA_sId_130529_090630"));
                         // Writing OffsetCorrectionDirect starts the correction. Its completion is
                         // then read back from the same parameter in waitingStep2.
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.SET_PRIMLOC_PARAMETER_DIRECTLY); 
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download); 
                         comm.AddParameterG3(1, "OffsetCorrectionDirect", transactionsList, 1, 1);
                         state = States.waitingStep1;
                     }
@@ -120,7 +120,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // communication error text.
                         if (commStatus == 0)
                         {
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.GET_PRIMLOC_PARAMETER);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             comm.AddParameterG3(1, "OffsetCorrectionDirect", transactionsList, 1);
                             state = States.waitingStep2;
                         }
@@ -150,7 +150,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // zero, a communication error occurs or the job is released.
                             if (nodePar[0].GetDataByte == 0) // Successfully completed
                             {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.GET_PRIMLOC_PARAMETER);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 P3BarFunctions bp = (P3BarFunctions)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
                                 DtmMethodArgument arg = new DtmMethodArgument(devData, context, dictionary);
                                 // The customer offset is read either as parameter 1 with argument
@@ -174,7 +174,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             }
                             else  // not comleted yet, ask again
                             {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.GET_PRIMLOC_PARAMETER);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 comm.AddParameterG3(1, "OffsetCorrectionDirect", transactionsList, 1);
                                 state = States.waitingStep2;
                             }
@@ -347,7 +347,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         else
                             progressData.AddStep(1, 100, dictionary.Text("userC_sId_190312_160924"));
 
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.SET_PRIMLOC_PARAMETER_DIRECTLY);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         // Unlike the P3 job, the write passes 2 and the pressure string instead of
                         // the fixed value 1.
                         comm.AddParameterG3(1, "OffsetCorrectionDirect", transactionsList, 2, 1, pressureValue);
@@ -367,7 +367,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         commStatus = comm.GetCommStatus();
                         if (commStatus == 0)
                         {
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.GET_PRIMLOC_PARAMETER);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             comm.AddParameterG3(1, "OffsetCorrectionDirect", transactionsList, 1);
                             state = States.waitingStep2;
                         }
@@ -396,13 +396,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // nonzero byte repeats the read with no retry limit.
                             if (nodePar[0].GetDataByte == 0) // Successfully completed
                             {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.GET_PRIMLOC_PARAMETER);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 comm.AddParameterG3(1, "OffsetCustomer", transactionsList, 1);
                                 state = States.waitingLoadCorrection;
                             }
                             else  // not comleted yet, ask again
                             {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.GET_PRIMLOC_PARAMETER);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 comm.AddParameterG3(1, "OffsetCorrectionDirect", transactionsList, 1);
                                 state = States.waitingStep2;
                             }
@@ -550,7 +550,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     progressData.AddStep(2, 80, dictionary.Text("userA_sId_120104_112416"));
 
                     // Step 1: start the action
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.SET_PRIMLOC_PARAMETER_DIRECTLY);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     // Parameter 165 holds the action byte. Writing 1 starts the calculation, and
                     // the same parameter is read back to see when it returns to 0.
                     comm.AddParameterG3(1, 165);
@@ -576,7 +576,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // waitingActionFinished has no limit other than release or a communication error.
                 case States.initActionFinished:
                     // Make a GET, until the measurement is done
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.GET_PRIMLOC_PARAMETER);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     comm.AddParameterG3(1, 165);
                     state = States.waitingActionFinished;
                     break;
@@ -594,7 +594,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             if (nodePar[0].GetDataByte == 0)
                             {
                                 // Action finished, get result
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.GET_PRIMLOC_PARAMETER);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 // Parameter 167 holds the result struct: a Valid byte followed by
                                 // the ProbeLength float.
                                 comm.AddParameterG3(1, 167);
@@ -761,7 +761,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             switch (state)
             {
                 case States.initUpload:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.GET_PRIMLOC_PARAMETER);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     // The index bytes for parameter 138 depend on the family: "2,5" for PROTRACG2
                     // and "0,0" for DISG1. No other family adds a parameter.
                     if (subid.FamilyName == "PROTRACG2")
@@ -792,7 +792,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     break;
                 case States.initUploadP3:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.GET_PRIMLOC_PARAMETER);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     // The PIN struct index is looked up by device type, so it can differ between
                     // P3 device types.
                     comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.Pin, context.DeviceTypeId));

@@ -358,7 +358,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			// device answers.
 			if (!StateInitialized)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteSimulationValues);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
 				foreach (XmlNode status in dynVarList.DocumentElement.SelectNodes("*"))
 				{

@@ -249,7 +249,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 InstanceVariable var = devData.GetVariable(dt.Name);
                 if (var != null)
                 {
-                    if (parStat == (int)VvoErrorCodes.VvoErrorCode_Message_ok)
+                    if (parStat == 0)
                     {
                         if (dt.Data is Byte[])
                             valueStr = ByteArray.BytesToHex((Byte[])dt.Data);

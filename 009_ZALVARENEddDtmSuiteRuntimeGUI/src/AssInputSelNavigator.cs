@@ -45,22 +45,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             switch (CurrentStep.Name) 
             {
                 case "StartProtracInputAssistentSumm":
-                    SlaveInputApplication = ProTracFunctions.Applications.ExtSummatorInput;
+                    SlaveInputApplication = ProTracFunctions.Applications.summationSlave;
                     return new AssSensorSelectionControl();
                 case "StartProtracInputAssistentWeighSumm":
-                    SlaveInputApplication = ProTracFunctions.Applications.IntSummatorWeighInput;
+                    SlaveInputApplication = ProTracFunctions.Applications.weighScaleSumSlave;
                     return new AssSensorSelectionControl();
                 case "StartProtracInputAssistentNorm":
-                    SlaveInputApplication = ProTracFunctions.Applications.NormCompRef;
+                    SlaveInputApplication = ProTracFunctions.Applications.normCompensation;
                     return new AssSensorSelectionControl();
                 case "StartProtracInputAssistentXRay":
-                    SlaveInputApplication = ProTracFunctions.Applications.XrayInput;
+                    SlaveInputApplication = ProTracFunctions.Applications.xRayAlarm;
                     return new AssSensorSelectionControl();
                 case "StartProtracInputAssistentStd":
-                    SlaveInputApplication = ProTracFunctions.Applications.StdInput;
+                    SlaveInputApplication = ProTracFunctions.Applications.stdSlave;
                     return new AssSensorSelectionControl();
                 case "StartProtracInputAssistentVapor":
-                     SlaveInputApplication = ProTracFunctions.Applications.VaporInput;
+                     SlaveInputApplication = ProTracFunctions.Applications.vaporCompensation;
                      return new AssSensorSelectionControl();
                 // The communication member page sets no SlaveInputApplication.
                 case "StartProtracInputAssistentCommunicationMember":

@@ -258,14 +258,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 // summations count
                 switch (slaveApplication)
                 {
-                    case ProTracFunctions.Applications.ExtSummatorInput:
-                    case ProTracFunctions.Applications.IntSummatorWeighInput:
+                    case ProTracFunctions.Applications.summationSlave:
+                    case ProTracFunctions.Applications.weighScaleSumSlave:
                         {
                             arg.Variables.GetVariable("OptSummation").ValueInt = aInputNo;
                             arg.Variables.GetVariable("OptSummation").SetOfflineChanged();
                             break;
                         }
-                    case ProTracFunctions.Applications.NormCompRef:
+                    case ProTracFunctions.Applications.normCompensation:
                         {
                             arg.Variables.GetVariable("OptNormCompensation").ValueInt = aInputNo;
                             arg.Variables.GetVariable("OptNormCompensation").SetOfflineChanged();
@@ -357,12 +357,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             {
                 int curMode = 0;
                 bool isValid = false;
-                if (slaveApplication == ProTracFunctions.Applications.ExtSummatorInput)
+                if (slaveApplication == ProTracFunctions.Applications.summationSlave)
                 {
                     curMode = arg.Variables.GetVariable("SummationCountMode").ValueInt;
                     isValid = true;
                 }
-                else if (slaveApplication == ProTracFunctions.Applications.NormCompRef)
+                else if (slaveApplication == ProTracFunctions.Applications.normCompensation)
                 {
                     curMode = arg.Variables.GetVariable("NormCompCountMode").ValueInt;
                     isValid = true;
@@ -386,27 +386,27 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             string heading = "";
 			switch (slaveApplication)
 			{
-				case ProTracFunctions.Applications.XrayInput:
+				case ProTracFunctions.Applications.xRayAlarm:
                     labelInfo.Text = arg.Dictionary.Text("txt_sId_167");
 					heading = arg.Dictionary.Text("7665");
 					break;
-				case ProTracFunctions.Applications.VaporInput:
+				case ProTracFunctions.Applications.vaporCompensation:
                     labelInfo.Text = arg.Dictionary.Text("txt_sId_166");
                     heading = arg.Dictionary.Text("6192");
 					break;
-				case ProTracFunctions.Applications.StdInput:
+				case ProTracFunctions.Applications.stdSlave:
 					labelInfo.Text = arg.Dictionary.Text("txt_sId_456");
 					heading = arg.Dictionary.Text("txt_sId_455");
                     break;
-                case ProTracFunctions.Applications.ExtSummatorInput:
+                case ProTracFunctions.Applications.summationSlave:
                     labelInfo.Text = arg.Dictionary.Text("txt_sId_164");
                     heading = arg.Dictionary.Text("7664");
                     break;
-                case ProTracFunctions.Applications.IntSummatorWeighInput:
+                case ProTracFunctions.Applications.weighScaleSumSlave:
                     labelInfo.Text = arg.Dictionary.Text("txt_sId_164");
                     heading = arg.Dictionary.Text("7664");
                     break;
-                case ProTracFunctions.Applications.NormCompRef:
+                case ProTracFunctions.Applications.normCompensation:
                     labelInfo.Text = arg.Dictionary.Text("Txt_sId_151126_104147");
                     heading = arg.Dictionary.Text("Txt_sId_151126_104223");
                     break;
@@ -416,9 +416,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
             // Both summation kinds and norm compensation use multi-select; all others bind to the
             // channel of the current block.
-            if(slaveApplication == ProTracFunctions.Applications.ExtSummatorInput || 
-				slaveApplication == ProTracFunctions.Applications.IntSummatorWeighInput || 
-				slaveApplication == ProTracFunctions.Applications.NormCompRef)
+            if(slaveApplication == ProTracFunctions.Applications.summationSlave || 
+				slaveApplication == ProTracFunctions.Applications.weighScaleSumSlave || 
+				slaveApplication == ProTracFunctions.Applications.normCompensation)
 			{ multiSelect = true; }
 			else
 			{ inputNo = arg.BlockNo; }
@@ -546,20 +546,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             bool retVal = false;
             int neededSlaveInputs = 0;
             ProTracFunctions nt = new ProTracFunctions();
-            bool isZalvarenService = arg.Context.CheckUserLevel(DtmUsers.ZalvarenService.ToString());
+            bool isZalvarenService = arg.Context.CheckUserLevel(DtmUsers.ServiceEbene2.ToString());
             switch(nt.GetDeviceClass(xeChild.GetAttribute("subDeviceType")))
             {
-                case ProTracFunctions.ProtracDeviceClass.Electronic:
+                case ProTracFunctions.ProtracDeviceClass.soliAndFiber:
                     {
                         neededSlaveInputs = 1;
                         break;
                     }
-                case ProTracFunctions.ProtracDeviceClass.Level:
+                case ProTracFunctions.ProtracDeviceClass.mini:
                     {
                         neededSlaveInputs = 2;
                         break;
                     }
-                case ProTracFunctions.ProtracDeviceClass.Weigher:
+                case ProTracFunctions.ProtracDeviceClass.weigh:
                     {
                         neededSlaveInputs = 3;
                         break;
@@ -568,32 +568,32 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             ZalvarenSubDeviceId di = new ZalvarenSubDeviceId(xeChild.GetAttribute("subDeviceType"));
             switch (slaveApplication)
             {
-                case ProTracFunctions.Applications.XrayInput:
+                case ProTracFunctions.Applications.xRayAlarm:
                     {
                         if (neededSlaveInputs == 1 || isZalvarenService) retVal = true;
                         break;
                     }
-                case ProTracFunctions.Applications.VaporInput:
+                case ProTracFunctions.Applications.vaporCompensation:
                     {
                         if (di.DeviceTypeNo != "197") if (neededSlaveInputs == 1 || isZalvarenService) retVal = true;
                         break;
                     }
-                case ProTracFunctions.Applications.StdInput:
+                case ProTracFunctions.Applications.stdSlave:
                     {
                         if (neededSlaveInputs == 1 || isZalvarenService) retVal = true;
                         break;
                     }
-                case ProTracFunctions.Applications.ExtSummatorInput:
+                case ProTracFunctions.Applications.summationSlave:
                     {
                         if (di.DeviceTypeNo != "197") if (neededSlaveInputs == 1 || neededSlaveInputs == 2 || isZalvarenService) retVal = true;
                         break;
                     }
-                case ProTracFunctions.Applications.IntSummatorWeighInput:
+                case ProTracFunctions.Applications.weighScaleSumSlave:
                     {
                         if (neededSlaveInputs == 3) retVal = true;
                         break;
                     }
-                case ProTracFunctions.Applications.NormCompRef:
+                case ProTracFunctions.Applications.normCompensation:
                     {
                         // Norm compensation accepts no device here.
                         break;
@@ -696,12 +696,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         /// </summary>
         private void sgListSumm_ValueChanged(object sender, EventArgs e)
         {
-            if (slaveApplication == ProTracFunctions.Applications.ExtSummatorInput)
+            if (slaveApplication == ProTracFunctions.Applications.summationSlave)
             {
                 arg.Variables.GetVariable("SummationCountMode").ValueInt = sgListSumm.CurrentValueId;
                 arg.Variables.GetVariable("SummationCountMode").SetOfflineChanged();
             }
-            else if (slaveApplication == ProTracFunctions.Applications.NormCompRef)
+            else if (slaveApplication == ProTracFunctions.Applications.normCompensation)
             {
                 arg.Variables.GetVariable("NormCompCountMode").ValueInt = sgListSumm.CurrentValueId;
                 arg.Variables.GetVariable("NormCompCountMode").SetOfflineChanged();

@@ -1,5 +1,4 @@
 using System;
-using ZALVAREN.EddDtmSuite.Runtime.Dictionary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using System.ComponentModel;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;

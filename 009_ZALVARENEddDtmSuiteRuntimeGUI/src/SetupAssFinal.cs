@@ -2,12 +2,10 @@
 
 using System.ComponentModel;
 using System.Drawing;
-using ZALVAREN.EddDtmSuite.Runtime.Base;
 using ZALVAREN.EddDtmSuite.Runtime.Controls;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using C1.Win.C1FlexGrid;
-using sg.Dew;
 
 #endregion
 

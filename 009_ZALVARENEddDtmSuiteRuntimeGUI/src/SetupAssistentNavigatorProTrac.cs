@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using Applications = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.ProTracFunctions.Applications;
 using ProtracDeviceClass = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.ProTracFunctions.ProtracDeviceClass;
@@ -196,7 +195,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                                     nextStepInfo = new AssiStep("Adj1Point", CurrentStep.No + 1, pg);
                                     break;
 
-                                case (int)Applications.XRay:
+                                case (int)Applications.xRayAlarm:
                                     pg = pgs.getPageByName("AdjPointXRay");
                                     nextStepInfo = new AssiStep("AdjPointXRay", CurrentStep.No + 1, pg);
                                     break;
@@ -255,9 +254,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         // DPT devices check for weighing inputs, all other device classes check
                         // for summation inputs. Either way this point adds at most one sub-wizard
                         // step, whatever the input count.
-                        if (pcf.GetDeviceClass(arg.Context.DeviceTypeId) == ProtracDeviceClass.DPT)
+                        if (pcf.GetDeviceClass(arg.Context.DeviceTypeId) == ProtracDeviceClass.weigh)
                         {
-                            if (pcf.GetInputCount(Applications.Weighing, arg.Variables) > 0)
+                            if (pcf.GetInputCount(Applications.weighScaleSumSlave, arg.Variables) > 0)
                             {
                                 nextStepInfo = new AssiStep("StartProtracInputAssistentWeighSumm", CurrentStep.No + 1, "AssApplicationSel");
                             }
@@ -269,7 +268,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         }
                         else
                         {
-                            if (pcf.GetInputCount(Applications.Summation, arg.Variables) > 0)
+                            if (pcf.GetInputCount(Applications.summationSlave, arg.Variables) > 0)
                             {
                                 nextStepInfo = new AssiStep("StartProtracInputAssistentSumm", CurrentStep.No + 1, "AssApplicationSel");
                             }
@@ -294,7 +293,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         #region Start Assistent für input sensors
 
                         // Normal density and vapor each add at most one sub-wizard step as well.
-                        if (pcf.GetInputCount(Applications.NormalDensity, arg.Variables) > 0)
+                        if (pcf.GetInputCount(Applications.normCompensation, arg.Variables) > 0)
                         {
                             nextStepInfo = new AssiStep("StartProtracInputAssistentNorm", CurrentStep.No + 1, "AssApplicationSel");
                         }
@@ -322,7 +321,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         // final step comes at once.
                         j += 1;
                         // j = StepCounter
-                        if (j < pcf.GetInputCount(Applications.Standardize, arg.Variables))
+                        if (j < pcf.GetInputCount(Applications.stdSlave, arg.Variables))
                         {
                             InputNo = j;
                             pg = pgs.getPageByName("InputStandardize");
@@ -370,7 +369,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     case "CheckVapor":
                         #region Start Assistent für input sensors
 
-                        if (pcf.GetInputCount(Applications.Efco, arg.Variables) > 0)
+                        if (pcf.GetInputCount(Applications.vaporCompensation, arg.Variables) > 0)
                         {
                             // The vapor sub-wizard always works on input index 0.
                             InputNo = 0;
@@ -399,7 +398,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         // temperature input instead of finishing.
                         j += 1;
                         // j = StepCounter
-                        if (j < pcf.GetInputCount(Applications.XRay, arg.Variables))
+                        if (j < pcf.GetInputCount(Applications.xRayAlarm, arg.Variables))
                         {
                             InputNo = j;
                             pg = pgs.getPageByName("InputXRayAlarm");
@@ -628,7 +627,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                             // Profibus and Foundation devices get no current output page and go
                             // straight to the relay page. Relay and totalizer are only reached
                             // when OutputVisible is true.
-                            if (subDevID.BusType == ZalvarenSubDeviceId.BusTypes.Profibus || subDevID.BusType == ZalvarenSubDeviceId.BusTypes.Foundation)
+                            if (subDevID.BusType == ZalvarenSubDeviceId.BusTypes.pb || subDevID.BusType == ZalvarenSubDeviceId.BusTypes.ff)
                             {
                                 if (pcf.RelayVisible(arg))
                                 {
@@ -716,37 +715,37 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             {
                 case "StartProtracInputAssistentSumm":
                     #region Input_Sensor Assistent Application Summation Preasure
-                    SlaveInputApplication = Applications.Summation;
+                    SlaveInputApplication = Applications.summationSlave;
                     return new AssSensorSelectionControl();
                 #endregion
 
                 case "StartProtracInputAssistentWeighSumm":
                         #region Input_Sensor Assistent Application Weigh Preasure
-                        SlaveInputApplication = Applications.Weighing;
+                        SlaveInputApplication = Applications.weighScaleSumSlave;
                         return new AssSensorSelectionControl();
                 #endregion
 
                 case "StartProtracInputAssistentXRay":
                     #region Input_Sensor Assistent Application XRay
-                    SlaveInputApplication = Applications.XRay;
+                    SlaveInputApplication = Applications.xRayAlarm;
                     return new AssSensorSelectionControl();
                 #endregion
 
                 case "StartProtracInputAssistentStd":
                     #region Input_Sensor Assistent Application Std
-                    SlaveInputApplication = Applications.Standardize;
+                    SlaveInputApplication = Applications.stdSlave;
                     return new AssSensorSelectionControl();
                 #endregion
 
                 case "StartProtracInputAssistentVapor":
                     #region Input_Sensor Assistent Application Vapor
-                    SlaveInputApplication = Applications.Efco;
+                    SlaveInputApplication = Applications.vaporCompensation;
                     return new AssSensorSelectionControl();
                 #endregion
 
                 case "StartProtracInputAssistentNorm":
                     #region Input_Sensor Assistent Application Norm
-                    SlaveInputApplication = Applications.NormalDensity;
+                    SlaveInputApplication = Applications.normCompensation;
                     return new AssSensorSelectionControl();
                 #endregion
 

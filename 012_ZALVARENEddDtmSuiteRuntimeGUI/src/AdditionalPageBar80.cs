@@ -10,11 +10,9 @@ using GuiBase;
 using ZALVAREN.EddDtmSuite.sgControls;
 using ZALVAREN.EddDtmSuite.Runtime;
 using static ZALVAREN.EddDtmSuite.Runtime.CommJob;
-using ZALVAREN.EddDtmSuite.Runtime.CommService;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.GuiElements;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {
@@ -511,12 +509,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 this.arg.Variables.GetVariable("BackupSource").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
               }
 
-              BackupCreator.CreateBackupFile(exportFilePathWithoutExtension,
-                                      utcTimestamp,
-                                      arg.Variables,
-                                        arg.ParameterList,
-                                      arg.Context,
-                                      arg.Dictionary);
+              ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation.DocumentationGenerator.ExportFileForBackup(arg, utcTimestamp);
             }
             else if (addFunction == "docu")
             {
@@ -762,7 +755,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
       keyPin = pin;
 
-      SilFunctions.Actions lockAction = SilFunctions.Actions.LockParameters;
+      SilFunctions.Actions lockAction = SilFunctions.Actions.lockNotSil;
       // A returned validity of "1" counts as accepted. The lock itself is confirmed later by the
       // CmdLockInstrument result in CallbackMessage.
       this.onAction("LockUnlock", SilFunctions.GetLockActionXml(lockAction, pin), ref validity);

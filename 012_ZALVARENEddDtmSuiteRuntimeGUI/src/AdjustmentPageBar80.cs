@@ -549,9 +549,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             P3BarFunctions.Application appl = (P3BarFunctions.Application)arg.Variables.GetVariable("ApplicationConfigPressure_ActiveApplication").ValueInt;
             // For these three applications, both physical-value rows use the fixed text "6098".
             // Other applications get their label ids from the function library.
-            if (appl == P3BarFunctions.Application.waermezaehler ||
-                appl == P3BarFunctions.Application.pumpenSteuerung ||
-                appl == P3BarFunctions.Application.stromMessungFest)
+            if (appl == P3BarFunctions.Application.Pressure ||
+                appl == P3BarFunctions.Application.DiffPressure ||
+                appl == P3BarFunctions.Application.Flow)
             {
                 sgTextBoxLevelCorMax.Label = arg.Dictionary.Text("6098");
                 sgTextBoxLevelCorMin.Label = arg.Dictionary.Text("6098");
@@ -863,6 +863,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         {
             sgTextBoxLevelCorMin.OnValueChanged();
             downloadRequired = true;
+        }
+
+        private void showInfo()
+        {
+            pictGen = PictureGenerator.GetPictureGenerator("PictureGeneratorAdjBar80Assistant");
+            pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", viewSettings, arg.Variables, 0, arg.Dictionary, arg.Context);
+            pictureBoxAdjLevel.Image = pictGen.GetPicture("");
         }
 
         private void AdjustmentPageBar80_Resize(object sender, System.EventArgs e)

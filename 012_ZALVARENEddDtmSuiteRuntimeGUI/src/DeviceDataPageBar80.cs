@@ -24,7 +24,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         #region VARIABLES
         internal static int marginLeft = 30;
         private bool downloadRequired = false;
-        private DeviceLockStates LockState = DeviceLockStates.Unlocked;
+        private DeviceLockStates LockState = DeviceLockStates.parameterizationNotSIL;
         #endregion
 
         #region CONSTRUCTOR / DESTRUCTOR
@@ -368,7 +368,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
             // The address fields apply only to PROFIBUS PA devices. All other bus types hide both
             // fields.
-            if (busType == ZalvarenSubDeviceId.BusTypes.ProfibusPA)
+            if (busType == ZalvarenSubDeviceId.BusTypes.pb)
             {
                 this.sgTextBoxDevAddress.Label = this.arg.Dictionary.Text("2236");
                 this.sgTextBoxDevAddress.Initialize("PA_PB_DeviceAddress_Data", this.arg);
@@ -402,7 +402,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 // SensorSystemConfig_IsSlaveActive is needed by buttonSlave_Click, and the address
                 // variables are added only for PA.
                 string ValiableList = "DeviceUnit,DeviceName,Serialnumber,DeviceTag,SensorSystemConfig_IsSlaveActive,Pin,DeviceConfig_AdditionalElectronicsType";
-                if (busType == ZalvarenSubDeviceId.BusTypes.ProfibusPA)
+                if (busType == ZalvarenSubDeviceId.BusTypes.pb)
                     ValiableList += ",PA_PB_DeviceAddress_Data,PA_PB_DeviceAddressWritability_Data";
                                 // While the background upload runs the wizard cannot step forward,
                                 // because the page needs device values and cannot be saved
@@ -438,7 +438,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         this.updateControls();
                         // A locked device shows an info box and keeps forward navigation blocked,
                         // even though the read or write itself succeeded.
-                        if (LockState == DeviceLockStates.Locked)
+                        if (LockState == DeviceLockStates.lockedNotSIL)
                         {
                             arg.Context.SpecificFunctionContext.FdtInfoBox(arg.Dictionary.Text("roland_sId_120531_153454"));
                             navigator.BlockStepForward = true;
@@ -543,7 +543,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
             ZalvarenSubDeviceId.BusTypes busType = zalvarenSubDevice.BusType;
 
-            if (busType == ZalvarenSubDeviceId.BusTypes.ProfibusPA)
+            if (busType == ZalvarenSubDeviceId.BusTypes.pb)
             {
                 this.sgTextBoxDevAddress.UpdateValue();
                 this.sgAddressConfig.UpdateValue();

@@ -4,8 +4,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.sgControls;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.Util.DragdropItems;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceAccess;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
@@ -519,7 +517,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     // After a successful upload the controls and the picture are rebuilt from the
                     // newly read values. A failed upload only shows a message box and leaves the
                     // old values in place.
-                    if (resData.Success == CommServiceResult.Succeded.OK)
+                    if (resData.Success == 1)
                     {
                         // Alle Controls Initialisieren
                         updateControls();
@@ -533,7 +531,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 // download
                 if (resData.JobType == CommJob.JobTypes.downloadGui.ToString())
                 {
-                    if (resData.Success == CommServiceResult.Succeded.OK)
+                    if (resData.Success == 1)
                     {
                         // Only a successful StoreReboot job reports the asynchronous action as
                         // finished. On failure onAsyncActionFinished is not called.

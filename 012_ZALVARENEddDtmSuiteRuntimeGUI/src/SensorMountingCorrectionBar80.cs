@@ -25,7 +25,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         internal static int marginLeft = 30;
         private sgLabel sgLabelHeader;
         private sgTextBoxAssistent sgTextBoxOffset;
-        private DeviceLockStates LockState = DeviceLockStates.Unlock;
+        private DeviceLockStates LockState = DeviceLockStates.parameterizationNotSIL;
         private ImageList imageList1;
         private System.ComponentModel.IContainer components;
         private PictureGenerator pictGen;
@@ -426,7 +426,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 sgTextBoxInterfaceOffset.Initialize("OffsetCustomerInPressureUnit_Value", arg);
                 // For gas pressure the pressure-unit offset takes the row of the metre offset, so
                 // both sit at the same spot.
-                if (application == DtmLibrary.P3BarFunctions.Application.GasPressure)
+                if (application == DtmLibrary.P3BarFunctions.Application.Pressure)
                     this.sgTextBoxInterfaceOffset.Top =this.sgTextBoxOffset.Top; 
             }
             else
@@ -520,7 +520,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 // A failed measuring range write shows a message and leaves navigation blocked.
                 if (csr.JobType == CommJob.JobTypes.uploadGuiNonSync.ToString())
                 {
-                    if (csr.Success == (int)CommJob.ServiceSuccess.Ok)
+                    if (csr.Success == 1)
                     {
                         this.updateControls();
                         navigator.BlockStepForward = false;
@@ -536,7 +536,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 // the live values one second later.
                 if (csr.JobType == CommJob.JobTypes.offsetCorrectionBarP3.ToString())
                 {
-                    if (csr.Success == (int)CommJob.ServiceSuccess.Ok)
+                    if (csr.Success == 1)
                     {
                         this.updateControls();
                         timer1.Interval = 1000;
@@ -548,7 +548,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 }
                 if (csr.JobType == CommJob.JobTypes.downloadGui.ToString())
                 {
-                    if (csr.Success == (int)CommJob.ServiceSuccess.Ok)
+                    if (csr.Success == 1)
                     {
                         base.onAsyncActionFinished(true);
                     }
@@ -562,7 +562,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 // "0.12;0.03" sets both, while "0.12" sets only the offset.
                 if (csr.JobType == CommJob.JobTypes.offsetCorrectionBarP3.ToString())
                 {
-                    if (csr.Success == (int)CommJob.ServiceSuccess.Ok)
+                    if (csr.Success == 1)
                     {
                         DtmLibrary.P3BarFunctions functions = DtmLibrary.DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace) as DtmLibrary.P3BarFunctions;
                         DtmLibrary.P3BarFunctions.Application application = (DtmLibrary.P3BarFunctions.Application)arg.Variables.GetVariable("ApplicationConfigPressure_ActiveApplication").ValueInt;

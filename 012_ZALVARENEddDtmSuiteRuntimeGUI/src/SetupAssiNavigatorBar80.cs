@@ -1,12 +1,8 @@
 using System.Collections.Generic;
-using CommFunctionLibrary = ZALVAREN.MFC.Runtime.CommFunctionLibrary;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.MFC.Runtime;
 using System.IO;
-using ZALVAREN.MFC.Runtime.GuiBase;
 using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 
@@ -44,7 +40,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
       context = methodArgument.Context;
       DtmSubDevTypeId = methodArgument.Context.DeviceTypeId;
       DeviceSubDevTypeId = "";
-      downloadRequest = AssiNavigator.DownloadRequestMode.noMode;
+      downloadRequest = AssiNavigator.DownloadRequestMode.no;
 
       // get complete backup, if complete data is available. It is needed in case the user deleted data
       if (methodArgument.Variables.GetVariable("DeviceName").Status==
@@ -60,7 +56,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
       // data page has been left.
       maxStep = 6;// the max step vary according to the connected device.
       if (p3bar.IsHart(methodArgument) == true) maxStep = maxStep - 1;
-      if (busType == ZalvarenSubDeviceId.BusTypes.bus_Simulator) maxStep=maxStep-1; // Only used for Simulator
+      if (busType == ZalvarenSubDeviceId.BusTypes.vbus) maxStep=maxStep-1; // Only used for Simulator
     }
 
     protected override ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.AssiStep getFirstStep(object assiData)
@@ -116,9 +112,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
           // other bus type leaves nextStep null after adjustment.
           switch (busType)
           {
-            case ZalvarenSubDeviceId.BusTypes.bus_Current:
-            case ZalvarenSubDeviceId.BusTypes.bus_ISP:
-            case ZalvarenSubDeviceId.BusTypes.bus_Hart:
+            case ZalvarenSubDeviceId.BusTypes.hart2L1:
+            case ZalvarenSubDeviceId.BusTypes.hart2L2:
+            case ZalvarenSubDeviceId.BusTypes.hart4L:
               // The second output page comes in only when the device shows a second current
               // output; otherwise "additional" follows straight away and is the last step.
               if (p3bar.CurrentOutput2Visible(methodArgument) == true)
@@ -131,10 +127,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                   nextStep.LastStep = true;
                 }
               break;
-            case ZalvarenSubDeviceId.BusTypes.bus_PA:
+            case ZalvarenSubDeviceId.BusTypes.pb:
               nextStep = new ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.AssiStep("outputPA", base.CurrentStep.No + 1, "");
               break;
-            case ZalvarenSubDeviceId.BusTypes.bus_Simulator:
+            case ZalvarenSubDeviceId.BusTypes.vbus:
               nextStep = new ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.AssiStep("additional", base.CurrentStep.No + 1, "");
               nextStep.LastStep = true;
               break;

@@ -4,12 +4,10 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Xml;
-using CommFunctionLibrary;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.sgControls;
 
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.PageBaseUc;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Modbus
 {

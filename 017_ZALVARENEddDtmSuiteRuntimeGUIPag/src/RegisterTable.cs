@@ -87,7 +87,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Modbus
       {
         bInitialized = true;
 
-        if ( context.ConnectionState == DtmContext.ConnectionStates.Connected)
+        if ( context.ConnectionState == DtmContext.ConnectionStates.onlineChecked)
         {
           sgButtonRefresh.Enabled = true;
           // Reading is postponed by the timer's 500 ms so the page can finish showing before the

@@ -9,7 +9,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 #else
     using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
     using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
-    using ZALVAREN.EddDtmSuite.Runtime.Util;
     using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 #endif
     using System.Windows.Forms;

@@ -1,16 +1,11 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using ZALVAREN.EddDtmSuite.Runtime.DeviceFunctions;
-using ZALVAREN.EddDtmSuite.Runtime.EnvironmentSpecificFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.Dictionary;
 using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.Parameter;
 using ZALVAREN.EddDtmSuite.Runtime.Communication;
-using ZALVAREN.EddDtmSuite.Runtime.DataSources;
 
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
@@ -83,7 +78,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             this.DtmSubDevTypeId = assiDataX.Context.DeviceTypeId;
             this.DeviceSubDevTypeId = "";
 
-            this.downloadRequest = DownloadRequestMode.noRequest;
+            this.downloadRequest = DownloadRequestMode.no;
 
             // if the upper data area has already been edited, these data can be used with the result that the user need not edit step 1
             if (assiDataX.Variables.GetVariable("DeviceName").Status == InstanceDataStatusTypes.allDataLoaded &&
@@ -102,7 +97,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // Fieldbus inserts outputPA, giving 5. This count must match the branches in
             // getNextStep or the "step n of m" text goes wrong.
             maxStep = 4;
-            if (busArt == ZalvarenSubDeviceId.BusTypes.FOUNDATION_Fieldbus) maxStep++;
+            if (busArt == ZalvarenSubDeviceId.BusTypes.ff) maxStep++;
         }
         #endregion
 
@@ -150,20 +145,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
                     switch (busArt)
                     {
-                        case ZalvarenSubDeviceId.BusTypes.AnalogCurrent:
-                        case ZalvarenSubDeviceId.BusTypes.HART:
-                        case ZalvarenSubDeviceId.BusTypes.HART_AC:
+                        case ZalvarenSubDeviceId.BusTypes.hart2L1:
+                        case ZalvarenSubDeviceId.BusTypes.hart4L:
+                        case ZalvarenSubDeviceId.BusTypes.hart2L2:
                             newAssiStep = new AssiStep("additional", base.CurrentStep.No + 1, "");
                             // Marks "additional" as the last page the user edits; the "final" step
                             // that follows has no page control.
                             newAssiStep.LastStep = true;
                             break;
-                        case ZalvarenSubDeviceId.BusTypes.FOUNDATION_Fieldbus:
+                        case ZalvarenSubDeviceId.BusTypes.ff:
                             // Only FOUNDATION Fieldbus passes through outputPA, which is why
                             // maxStep is raised by one in the constructor for this bus type.
                             newAssiStep = new AssiStep("outputPA", base.CurrentStep.No + 1, "");
                             break;
-                        case ZalvarenSubDeviceId.BusTypes.Profibus_PA:
+                        case ZalvarenSubDeviceId.BusTypes.pb:
                             newAssiStep = new AssiStep("additional", base.CurrentStep.No + 1, "");
                             newAssiStep.LastStep = true;
                             break;

@@ -8,7 +8,6 @@ using ZALVAREN.EddDtmSuite.Runtime.Text;    // Dictionary
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl;
 using ZALVAREN.EddDtmSuite.sgControls;
-using ZALVAREN.EddDtmSuite.Runtime.CommFunctionLibrary;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc {
 	/// <summary>

@@ -9,7 +9,6 @@ using ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Page;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Text;    // Dictionary
-using ZALVAREN.EddDtmSuite.Runtime.CommFunctionLibrary;
 
 using ZALVAREN.EddDtmSuite.sgControls;
 

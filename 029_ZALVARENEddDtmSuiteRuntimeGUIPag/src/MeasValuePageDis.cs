@@ -11,7 +11,6 @@ using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Text;    // Dictionary
 using ZALVAREN.EddDtmSuite.Runtime.Controls.BarGraphH;
 using ZALVAREN.EddDtmSuite.sgControls;
-using ZALVAREN.EddDtmSuite.Runtime.CommFunctionLibrary;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc {
 	/// <summary>
@@ -180,7 +179,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc {
 				measSensorlistItem.Unit = "";
 				measSensorlistItem.CurrentValue = "";
 				measSensorlistItem.Width = 10;
-                measSensorlistItem.Symbol = MeasValueStatusSymbol.MeasStatusNone;
+                measSensorlistItem.Symbol = (int)MeasValueStatusSymbol.MeasStatusNone;
 
                 messPageTableMeasSensor = new MesswertPageTableSg2();
                 exList1.AddPage(messPageTableMeasSensor, block.Name);

@@ -12,13 +12,9 @@ using C1.Win.C1FlexGrid.Util;
 
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc;
-using ZALVAREN.EddDtmSuite.Runtime.Dictionary;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.Interfaces;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Trac;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.CommunicationHandler.Const;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.TextStorage.ContentItemClasses;
 using ZALVAREN.EddDtmSuite.sgControls;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Trac
@@ -519,7 +515,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Trac
 
             setHelpId(Controls);
             buttonGetCounts.Enabled = true;
-            if (context.ConnectionState == DtmContext.ConnectionStates.Disconnected)
+            if (context.ConnectionState == DtmContext.ConnectionStates.noCommSet)
             {
                 buttonGetCounts.Enabled = false;
                 this.buttonCalibration.Enabled = false;
@@ -540,12 +536,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Trac
 
             switch (m_ApplicationType)
             {
-                case P3TracFunctions.Applications.Level:
+                case P3TracFunctions.Applications.level:
                     // The pending-change icon is shown when the point array already carries an
                     // offline modification.
                     if (this.devData.GetVariable("LevelCalibrationPointX").Modified > 0) pictureBox1.Visible = true;
                     break;
-                case P3TracFunctions.Applications.Weigh:
+                case P3TracFunctions.Applications.weighScale:
                     if (this.devData.GetVariable("WeighCalibrationPointCountRate").Modified > 0) pictureBox1.Visible = true;
                     break;
                 default:
@@ -585,12 +581,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Trac
             pictureBox1.Top = 54;
             switch (m_ApplicationType)
             {
-                case P3TracFunctions.Applications.Density:
-                case P3TracFunctions.Applications.Switch:
+                case P3TracFunctions.Applications.density:
+                case P3TracFunctions.Applications.pointLevel:
                     buttonGetCounts.Visible = true;
                     sgTextBoxInnerDiameter.Visible = true;
                     break;
-                case P3TracFunctions.Applications.Weigh:
+                case P3TracFunctions.Applications.weighScale:
                     buttonCalibration.Visible = true ;
                     buttonNullrate.Visible = true;
                     this.sgTextBoxNullrate.Visible = true ;
@@ -644,7 +640,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Trac
             {
                 this.m_dtDataTable.Columns.Add("Temp", typeof(string));
             }
-            if (m_ApplicationType == P3TracFunctions.Applications.Weigh)
+            if (m_ApplicationType == P3TracFunctions.Applications.weighScale)
             {
                 if (ptFunc.ProcessSpeedColVisible(arg)) this.m_dtDataTable.Columns.Add("Speed", typeof(string));
                 if (ptFunc.WeightColVisible(arg) || ptFunc.MassColVisible(arg)) this.m_dtDataTable.Columns.Add("Weight", typeof(string));
@@ -672,10 +668,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Trac
 
             switch (m_ApplicationType)
             {
-                case (P3TracFunctions.Applications.Level):
+                case (P3TracFunctions.Applications.level):
                     this.m_dtDataTable.Columns["Y"].Caption = dictionary.Text("4331") + " [" + stUnit + "]"; //Abgelesene Füllhöhe 
                     break;
-                case (P3TracFunctions.Applications.Weigh):
+                case (P3TracFunctions.Applications.weighScale):
                     string tst1 = ul.Unit(arg.Variables.GetVariable("Units_MassFlowUnit_Unit").ValueInt);
                     if (ptFunc.WeighAdjustUnitMassFlow(arg))
                         this.m_dtDataTable.Columns["Y"].Caption = dictionary.Text("dev1_sId_715") + " [" + tst1 + "]";
@@ -838,7 +834,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Trac
             menuItemDeleteList.Text = dictionary.Text("dev2_sId_7");
             menuItemSave.Text = dictionary.Text("5332");
             menuItemLoad.Text = dictionary.Text("5331");
-            if (m_ApplicationType == P3TracFunctions.Applications.Weigh)
+            if (m_ApplicationType == P3TracFunctions.Applications.weighScale)
             {
                 menuItemSave.Visible = false;
                 menuItemLoad.Visible = false;
@@ -882,7 +878,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Trac
             {
                 switch (m_ApplicationType)
                 {
-                    case P3TracFunctions.Applications.Level:
+                    case P3TracFunctions.Applications.level:
                         ivCount = this.devData.GetVariable("LevelCalibrationPoints"); //Anzahl der Kalibrierwerte
                         //Holen der Variablen
                         ivX = this.devData.GetVariable("LevelCalibrationPointX") as InstanceVariableArray;
@@ -891,7 +887,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Trac
                         ivActive = this.devData.GetVariable("LevelCalibrationPointActive") as InstanceVariableArray;
                         ivDate = this.devData.GetVariable("LevelCalibrationDate") as InstanceVariableArray;
                         break;
-                    case P3TracFunctions.Applications.Weigh:
+                    case P3TracFunctions.Applications.weighScale:
                         ivCount = this.devData.GetVariable("WeighCalibrationPoints"); //Anzahl der Kalibrierwerte
                         //Holen der Variablen
                         ivX = this.devData.GetVariable("WeighCalibrationPointCountRate") as InstanceVariableArray;
@@ -946,7 +942,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Trac
                     {
                         dr["Temp"] = ((List<InstanceVariable>)ivTemp.Variables)[i].ValueDbl.ToString(this.m_sFormatDouble);
                     }
-                    if (m_ApplicationType == P3TracFunctions.Applications.Weigh)
+                    if (m_ApplicationType == P3TracFunctions.Applications.weighScale)
                     {
                         if (ptFunc.ProcessSpeedColVisible(arg))
                         {

@@ -235,7 +235,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				// LevelRadarVVO and Analog devices import only tag, measurement-point tag and
 				// hostname. All other types take false echo, tag and special parameters, but never
 				// lab parameters.
-				if (new Runtime.DtmLibrary.ZalvarenSubDeviceId(arg.Context.DeviceTypeId).MeasType == Runtime.DtmLibrary.ZalvarenSubDeviceId.MeasuringTypes.LevelRadarVVO || new Runtime.DtmLibrary.ZalvarenSubDeviceId(arg.Context.DeviceTypeId).MeasType == Runtime.DtmLibrary.ZalvarenSubDeviceId.MeasuringTypes.Analog)
+				if (new Runtime.DtmLibrary.ZalvarenSubDeviceId(arg.Context.DeviceTypeId).MeasType == Runtime.DtmLibrary.ZalvarenSubDeviceId.MeasuringTypes.fmcw || new Runtime.DtmLibrary.ZalvarenSubDeviceId(arg.Context.DeviceTypeId).MeasType == Runtime.DtmLibrary.ZalvarenSubDeviceId.MeasuringTypes.cap)
 				{
 					importOptions.ImportTag = true;
 					importOptions.ImportMstTag = true;
@@ -262,7 +262,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				
 				funcs = Runtime.DtmLibrary.DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace);
 				// The check ran in SameType mode, while the actual import uses Standard mode.
-				importOptions.ImportModeSelection = Runtime.DtmLibrary.DtmMethodsBase.ImportMode.Standard;
+				importOptions.ImportModeSelection = Runtime.DtmLibrary.DtmMethodsBase.ImportMode.restoreBackup;
 				funcs.ImportData(importData, arg, importOptions);
 				return true;
 			}
@@ -314,7 +314,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				// warning and never finishes the async action.
 				if (result.JobType == Runtime.CommJob.JobTypes.downloadGui.ToString() || result.JobType == Runtime.CommJob.JobTypes.downloadGui.ToString())
 				{
-					if (result.Success == (int)ZALVAREN.EddDtmSuite.Runtime.CommServiceResult.SuccessValues.OK)
+					if (result.Success == 1)
 					{
 						base.onAsyncActionFinished(true);
 					}
@@ -427,7 +427,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			Runtime.DtmLibrary.DtmMethodsBase funcs_ = Runtime.DtmLibrary.DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace);
 			Runtime.DtmLibrary.DtmMethodsBase.ImportCheckItem[] info = new Runtime.DtmLibrary.DtmMethodsBase.ImportCheckItem[0];
 			// On failure isOk stays false, and ValidatePage then refuses the import.
-			isOk = funcs_.CheckImportData(arg, Runtime.DtmLibrary.DtmMethodsBase.ImportMode.SameType, importData, ref info);
+			isOk = funcs_.CheckImportData(arg, Runtime.DtmLibrary.DtmMethodsBase.ImportMode.cloneDevice, importData, ref info);
 			string missingParameter = "";
 			lv.Items.Clear();
 
@@ -441,14 +441,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				// Other items are only listed.
 				if (item.IsRelevant)
 				{
-					if (item.Compatibility == Runtime.DtmLibrary.DtmMethodsBase.ImportCheckItem.CompatibilityState.Missing)
+					if (item.Compatibility == Runtime.DtmLibrary.DtmMethodsBase.ImportCheckItem.CompatibilityState.error)
 					{
 						missingParameter = missingParameter + "\n - " + item.Label;
 						listItem.SubItems.Add(arg.Dictionary.Text("editorB_sId_121113_103058"));
 						listItem.ForeColor = Color.Red;
 					}
 
-					if (item.Compatibility == Runtime.DtmLibrary.DtmMethodsBase.ImportCheckItem.CompatibilityState.MessageToUser)
+					if (item.Compatibility == Runtime.DtmLibrary.DtmMethodsBase.ImportCheckItem.CompatibilityState.warning)
 					{
 						arg.Context.SpecificFunctionContext.FdtExclamationBox( item.Message); 
 					}
@@ -471,7 +471,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			Runtime.DtmLibrary.ZalvarenSubDeviceId id = new Runtime.DtmLibrary.ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
 
 			// Force message for missing probe data
-			if (id.MeasType == Runtime.DtmLibrary.ZalvarenSubDeviceId.MeasuringTypes.LevelRadar)
+			if (id.MeasType == Runtime.DtmLibrary.ZalvarenSubDeviceId.MeasuringTypes.puls)
 			{
 				// Both flags must exist, and a nonzero value in either one raises the service-data
 				// warning.
@@ -486,7 +486,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				}
 			}
 
-			if (id.MeasType == Runtime.DtmLibrary.ZalvarenSubDeviceId.MeasuringTypes.LevelRadarVVO)
+			if (id.MeasType == Runtime.DtmLibrary.ZalvarenSubDeviceId.MeasuringTypes.fmcw)
 			{
 				if (importData.GetVariable("ServiceFlag") != null)
 				{
@@ -498,7 +498,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			}
 
 			// Ask for download of calibrations sensor type
-			if (id.MeasType == Runtime.DtmLibrary.ZalvarenSubDeviceId.MeasuringTypes.Radiometric)
+			if (id.MeasType == Runtime.DtmLibrary.ZalvarenSubDeviceId.MeasuringTypes.proTrac)
 			{				
 				InstanceVariable var = importData.GetVariable("CalSensorTypeSel");
 				if (var != null)

@@ -512,12 +512,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				// shows file value and device value in column order.
 				lv.Items.Add(lvi);
 				lvi.SubItems.Add(item.DeviceData);
-				if (item.State == hwExFileInfo.useState.isError) // fehler-zeile
+				if (item.State == -1) // fehler-zeile
 				{
 					lvi.ForeColor = Color.Red;
 					lvi.ImageIndex = 2;
 				}
-				if (item.State == hwExFileInfo.useState.isSimilar) // similar-zeile
+				if (item.State == 0) // similar-zeile
 				{
 					lvi.ImageIndex = 1;
 					if ((this.navigator as HwExNavigator).IsDeviceLabelVisible()) text = arg.Dictionary.Text("dev2_sId_140428_102053");

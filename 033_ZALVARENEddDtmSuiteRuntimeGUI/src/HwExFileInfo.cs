@@ -90,41 +90,41 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             switch (MeasType)
                 {
                 case "PULS":
-                    MeasTypeOk = (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Puls);
+                    MeasTypeOk = (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls);
                     break;
                 case "FLEX":
-                    MeasTypeOk = (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Guide);
+                    MeasTypeOk = (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex);
                     break;
                 case "BAR":
-                    MeasTypeOk = (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Contact);
-                    MeasTypeOk |= (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Initiator);
+                    MeasTypeOk = (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barAbs);
+                    MeasTypeOk |= (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barRel);
                     break;
                 case "CAL":
-                    MeasTypeOk = (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Capcitive);
+                    MeasTypeOk = (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.cap);
                     break;
                 case "PLICSRADIO":
-                    MeasTypeOk = (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.PlicsRadio);
+                    MeasTypeOk = (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Prad6x);
                     break;
                 case "SON_L":
-                    MeasTypeOk = (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Sonic);
+                    MeasTypeOk = (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.son);
                     break;
                 case "SON_S":
-                    MeasTypeOk = (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Sonic);
+                    MeasTypeOk = (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.son);
                     break;
                 case "DIF":
-                    MeasTypeOk = (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.DifferentialPressure);
+                    MeasTypeOk = (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif);
                     break;
                 case "PLICSMOBILE":
-                    MeasTypeOk = (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.PlicsMobile);
+                    MeasTypeOk = (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.iotTerminal);
                     break;
                 case "PLICSMOBILE80":
                     // The file's bus number is forced to 8 so that the bus switch below compares
                     // against the wireless bus type.
                     BusTypeNo = 8; //PRT_BUS_WIRELESS_SIXXX
-                    MeasTypeOk = (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.PlicsMobile);
+                    MeasTypeOk = (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.iotTerminal);
                     break;
                 case "DIS80":   //Displays
-                    MeasTypeOk = (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.PlicsMobile);
+                    MeasTypeOk = (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.iotTerminal);
                     break;
                 case "PROTRAC_HART":
                 case "PROTRAC_HART_SIL":
@@ -160,7 +160,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         case 1: BusOk = false; break;  //HART
                         case 2:
                         case 3:
-                            BusOk = (id.BusType == ZalvarenSubDeviceId.BusTypes.PROFIBUS || id.BusType == ZalvarenSubDeviceId.BusTypes.FF);
+                            BusOk = (id.BusType == ZalvarenSubDeviceId.BusTypes.pb || id.BusType == ZalvarenSubDeviceId.BusTypes.ff);
                             break;
                         default: break;
                         }
@@ -171,9 +171,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     switch (BusTypeNo)
                         {
                         case 1: BusOk = (id.IsHartDevice());                                        break; //HART(Protrac) == HART_COM5, HART_WIRELESS_COMT HART_ENHANCED_4
-                        case 2: BusOk = (id.BusType == ZalvarenSubDeviceId.BusTypes.PROFIBUS);          break; //Profibus
-                        case 3: BusOk = (id.BusType == ZalvarenSubDeviceId.BusTypes.FF);                break; //FF
-                        case 8: BusOk = (id.BusType == ZalvarenSubDeviceId.BusTypes.WIRELESS_SIXXXs);   break; //Wireless
+                        case 2: BusOk = (id.BusType == ZalvarenSubDeviceId.BusTypes.pb);          break; //Profibus
+                        case 3: BusOk = (id.BusType == ZalvarenSubDeviceId.BusTypes.ff);                break; //FF
+                        case 8: BusOk = (id.BusType == ZalvarenSubDeviceId.BusTypes.bluetooth);   break; //Wireless
                         }
                     break;
                 }
@@ -338,29 +338,29 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             string name = "";
             switch (id.MeasType)
             {
-                case ZalvarenSubDeviceId.MeasuringTypes.Puls:                       //Pulse, Micropilot M
+                case ZalvarenSubDeviceId.MeasuringTypes.puls:                       //Pulse, Micropilot M
                     name = "PULS";
                     break;
-                case ZalvarenSubDeviceId.MeasuringTypes.FMCW:                       //PLICSRADIO   Micropilot S
+                case ZalvarenSubDeviceId.MeasuringTypes.fmcw:                       //PLICSRADIO   Micropilot S
                     name = "FMCW";
                     break;
-                case ZalvarenSubDeviceId.MeasuringTypes.Sonic:                      //Sonic S,L       Sonic
+                case ZalvarenSubDeviceId.MeasuringTypes.son:                      //Sonic S,L       Sonic
                     name = "SON";
                     break;
-                case ZalvarenSubDeviceId.MeasuringTypes.Initiator:                  //Initiator
-                case ZalvarenSubDeviceId.MeasuringTypes.Contact:                    //BinarySwitch
+                case ZalvarenSubDeviceId.MeasuringTypes.barRel:                  //Initiator
+                case ZalvarenSubDeviceId.MeasuringTypes.barAbs:                    //BinarySwitch
                     name = "BAR";
                     break;
-                case ZalvarenSubDeviceId.MeasuringTypes.DifferentialPressure:       //DiffPressure  DiffpressureHART 
+                case ZalvarenSubDeviceId.MeasuringTypes.barDif:       //DiffPressure  DiffpressureHART 
                     name = "DIF";
                     break;
-                case ZalvarenSubDeviceId.MeasuringTypes.Guide:                      //PROTRAC Flex
+                case ZalvarenSubDeviceId.MeasuringTypes.flex:                      //PROTRAC Flex
                     name = "FLEX";
                     break;
-                case ZalvarenSubDeviceId.MeasuringTypes.Capcitive:                  //Capacitive
+                case ZalvarenSubDeviceId.MeasuringTypes.cap:                  //Capacitive
                     name = "CAL";
                     break;
-                case ZalvarenSubDeviceId.MeasuringTypes.RadarRodProbe:          //PROTRAC Fieldbus
+                case ZalvarenSubDeviceId.MeasuringTypes.proTrac:          //PROTRAC Fieldbus
                     // HART, SIL and PA/FF variants share one measuring type, so they are told
                     // apart by the exact sub id string. Unlisted ids fall back on the HART check.
                     switch (id.SubId)
@@ -395,10 +395,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                             break;
                         }
                     break;
-                case ZalvarenSubDeviceId.MeasuringTypes.PlicsRadio:                 //PLICS80
+                case ZalvarenSubDeviceId.MeasuringTypes.Prad6x:                 //PLICS80
                     name = "PLICSRADIO";
                     break;
-                case ZalvarenSubDeviceId.MeasuringTypes.PlicsMobile:                //VEGAPUSH, VEGACAL, DISPLAY
+                case ZalvarenSubDeviceId.MeasuringTypes.iotTerminal:                //VEGAPUSH, VEGACAL, DISPLAY
                     switch (id.SubId)
                         {
                         case ("160820"): name = "DIS80"; break;             // VEGADIS81, VEGADIS82, VEGADIS16
@@ -408,11 +408,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         default: break;
                         }
                     break;
-                case ZalvarenSubDeviceId.MeasuringTypes.Other:                      //Gateways/Configurator
+                case ZalvarenSubDeviceId.MeasuringTypes.USB:                      //Gateways/Configurator
                     break;
-                case ZalvarenSubDeviceId.MeasuringTypes.Level:                      //ServiceDTM2, ServiceDTM3
+                case ZalvarenSubDeviceId.MeasuringTypes.Ble:                      //ServiceDTM2, ServiceDTM3
                     break;
-                case ZalvarenSubDeviceId.MeasuringTypes.undefinedOrService:         //TYPE_UNKNOWN
+                case ZalvarenSubDeviceId.MeasuringTypes.undefined:         //TYPE_UNKNOWN
                     break;
                 default:
                     break;

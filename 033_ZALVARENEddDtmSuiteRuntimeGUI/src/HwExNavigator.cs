@@ -5,13 +5,10 @@ using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using DtmLibrary = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.ApplicationComponent;
 using static ZALVAREN.EddDtmSuite.Runtime.CsrHwExchange;
-using ZALVAREN.EddDtmSuite.Runtime.Settings;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML;
 using System.Xml;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
-using ZALVAREN.EddDtmSuite.Runtime.ParamFunctions;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {
@@ -59,10 +56,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
       this.context = args.Context;
       this.DtmSubDevTypeId = args.Context.DeviceTypeId;
       this.DeviceSubDevTypeId = "";
-      this.downloadRequest = DownloadRequestMode.import_export;
+      this.downloadRequest = DownloadRequestMode.yes;
 
       // Verify
-      this.action = DtmLibrary.SilFunctions.Actions.verify;
+      this.action = DtmLibrary.SilFunctions.Actions.verification;
       this.verifyData = null;
       this.silDevice = false;
 
@@ -214,11 +211,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         case "string":
           // After an error page the action is reset to verify, so a later verification run does
           // not start in the failed state.
-          if (this.action == DtmLibrary.SilFunctions.Actions.notVerified)
+          if (this.action == DtmLibrary.SilFunctions.Actions.verificationFailed)
           {
             nextStep = new AssiStep("stepStringError", CurrentStep.No + 1, "");
             nextStep.LastStep = true;
-            this.action = DtmLibrary.SilFunctions.Actions.verify;
+            this.action = DtmLibrary.SilFunctions.Actions.verification;
           }
           else
             nextStep = new AssiStep("snr", CurrentStep.No + 1, "");
@@ -227,11 +224,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
           break;
 
         case "snr":
-          if (this.action == DtmLibrary.SilFunctions.Actions.notVerified)
+          if (this.action == DtmLibrary.SilFunctions.Actions.verificationFailed)
           {
             nextStep = new AssiStep("stepSnrError", CurrentStep.No + 1, "");
             nextStep.LastStep = true;
-            this.action = DtmLibrary.SilFunctions.Actions.verify;
+            this.action = DtmLibrary.SilFunctions.Actions.verification;
           }
           else
           {
@@ -242,11 +239,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
           break;
 
         case "verifyParams":
-          if (this.action == DtmLibrary.SilFunctions.Actions.notVerified)
+          if (this.action == DtmLibrary.SilFunctions.Actions.verificationFailed)
           {
             nextStep = new AssiStep("stepParamsError", CurrentStep.No + 1, "");
             nextStep.LastStep = true;
-            this.action = DtmLibrary.SilFunctions.Actions.verify;
+            this.action = DtmLibrary.SilFunctions.Actions.verification;
           }
           else
           {
@@ -432,7 +429,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
       else
       {
         ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.ZalvarenSubDeviceId id = new ZalvarenSubDeviceId(DeviceSubDevTypeId);
-        if (id.Plattform == "P3" && id.MeasType == ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.ZalvarenSubDeviceId.MeasuringTypes.Calibrationdevice)
+        if (id.Plattform == "P3" && id.MeasType == ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.ZalvarenSubDeviceId.MeasuringTypes.USB)
           return true;
         else
           return false;

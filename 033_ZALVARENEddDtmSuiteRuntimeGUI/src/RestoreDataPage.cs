@@ -239,7 +239,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
       ZalvarenSubDeviceId subDevTypeDev =  new ZalvarenSubDeviceId((navigator as HwExNavigator).DeviceSubDevTypeId);
       // For a limit switch with a sub-type mismatch, restoring from a file stays possible; for
       // other device types every restore choice except none is disabled.
-      if (devType.MeasType == ZalvarenSubDeviceId.MeasuringTypes.limitswitch)
+      if (devType.MeasType == ZalvarenSubDeviceId.MeasuringTypes.point)
       {
         if (subDevTypeDev.SubId != subDevType.SubId)
         {

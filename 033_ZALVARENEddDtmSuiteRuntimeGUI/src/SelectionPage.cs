@@ -281,7 +281,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
       // hide manual entries for puls
       ZalvarenSubDeviceId subDevType = new ZalvarenSubDeviceId((navigator as HwExNavigator).DeviceSubDevTypeId);
       // Limit switches and Puls4x sub-types get only the internet and file options.
-      if (subDevType.MeasType == ZalvarenSubDeviceId.MeasuringTypes.limitswitch || P3Functions.IsPuls4x(subDevType.SubId))
+      if (subDevType.MeasType == ZalvarenSubDeviceId.MeasuringTypes.point || P3Functions.IsPuls4x(subDevType.SubId))
       {
         rbManual.Visible = false;
         rbExpert.Visible = false;

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.Windows.Forms;
-using TextStorage;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;

@@ -283,7 +283,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         public override bool StartAsynchronousAction()
         {
             //Abort and show last page
-            if (this.radioNo.Checked) (navigator as HwExNavigator).SilAction = SilFunctions.Actions.WriteFail;
+            if (this.radioNo.Checked) (navigator as HwExNavigator).SilAction = SilFunctions.Actions.verificationFailed;
 
             // Returning false means no asynchronous work was started, so the wizard goes straight
             // to the next page.

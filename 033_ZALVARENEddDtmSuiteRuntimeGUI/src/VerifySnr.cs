@@ -204,7 +204,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         public override bool StartAsynchronousAction()
         {
             //Abort and show last page
-            if (this.radioNo.Checked) (navigator as HwExNavigator).SilAction = SilFunctions.Actions.WriteFail;
+            if (this.radioNo.Checked) (navigator as HwExNavigator).SilAction = SilFunctions.Actions.verificationFailed;
             // False means nothing asynchronous runs and the next page is shown at once.
             return false;         //show next page
         }

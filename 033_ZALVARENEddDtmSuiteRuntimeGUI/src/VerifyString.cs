@@ -246,7 +246,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // No is checked by default, so the verification exit is chosen unless the user
             // actively picks Yes.
             if(radioNo.Checked)
-                (navigator as HwExNavigator).SilAction = SilFunctions.Actions.verificationExit;
+                (navigator as HwExNavigator).SilAction = SilFunctions.Actions.verificationFailed;
             return false;
         }
         public override bool StartAsynchronousAction(string info)

@@ -267,8 +267,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // A temporarily or permanently locked device may already impose a wait, so it is
             // queried with an empty code on opening; getWaitTime marks the reply as that query
             // rather than a code check.
-            if (arg.Context.OnlineInfo.LockState == ZALVAREN.EddDtmSuite.Runtime.DtmContext.DeviceLockStates.Temporary ||
-               arg.Context.OnlineInfo.LockState == ZALVAREN.EddDtmSuite.Runtime.DtmContext.DeviceLockStates.Permanent)
+            if (arg.Context.OnlineInfo.LockState == ZALVAREN.EddDtmSuite.Runtime.DtmContext.DeviceLockStates.verifySIL ||
+               arg.Context.OnlineInfo.LockState == ZALVAREN.EddDtmSuite.Runtime.DtmContext.DeviceLockStates.safeOperatingModeSIL)
             {
                 getWaitTime = true;
                 string errortext = "";
@@ -288,10 +288,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         public override bool StartAsynchronousAction()
         {
             string errortext = "";
-            // For Permanent and Locked states the code and mode are only handed to the navigator
+            // For safeOperatingModeSIL and lockedNotSIL states the code and mode are only handed to the navigator
             // and false is returned, so this page sends no command itself.
-            if (arg.Context.OnlineInfo.LockState == ZALVAREN.EddDtmSuite.Runtime.DtmContext.DeviceLockStates.Permanent ||
-                arg.Context.OnlineInfo.LockState == ZALVAREN.EddDtmSuite.Runtime.DtmContext.DeviceLockStates.Locked)
+            if (arg.Context.OnlineInfo.LockState == ZALVAREN.EddDtmSuite.Runtime.DtmContext.DeviceLockStates.safeOperatingModeSIL ||
+                arg.Context.OnlineInfo.LockState == ZALVAREN.EddDtmSuite.Runtime.DtmContext.DeviceLockStates.lockedNotSIL)
             {
                 (this.navigator as LockUnlockP3Navigator).InputPin = this.sgTextBoxPin.CurrentValue;
                 (this.navigator as LockUnlockP3Navigator).Mode = mode.ToString();
@@ -410,7 +410,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                             // families this happens only with access protection V2.
                             if (functions.IsMet8xx(arg))
                             {
-                                if (arg.Context.OnlineInfo.LockState == ZALVAREN.EddDtmSuite.Runtime.DtmContext.DeviceLockStates.Temporary)
+                                if (arg.Context.OnlineInfo.LockState == ZALVAREN.EddDtmSuite.Runtime.DtmContext.DeviceLockStates.verifySIL)
                                 {
                                     getWaitTime = true;
                                     string errortext = "";
@@ -424,7 +424,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                                 P3Functions functionsP3 = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace);
                                 if (functionsP3.IsAccesProtectionV2())
                                 {
-                                    if (arg.Context.OnlineInfo.LockState == ZALVAREN.EddDtmSuite.Runtime.DtmContext.DeviceLockStates.Temporary)
+                                    if (arg.Context.OnlineInfo.LockState == ZALVAREN.EddDtmSuite.Runtime.DtmContext.DeviceLockStates.verifySIL)
                                     {
                                         getWaitTime = true;
                                         string errortext = "";
@@ -467,14 +467,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
                     switch (arg.Context.OnlineInfo.LockState)
                     {
-                        case DeviceLockStates.Locked:
-                        case DeviceLockStates.Temporary:
-                        case DeviceLockStates.Permanent:
+                        case DeviceLockStates.lockedNotSIL:
+                        case DeviceLockStates.verifySIL:
+                        case DeviceLockStates.safeOperatingModeSIL:
                             sgLabelPin.Label = arg.Dictionary.Text("Editor1_sId_170315_160926");
                             sgTextBoxPin.Format = Format.PIN;
                             linkPuk.Visible = true;
                             break;
-                        case DeviceLockStates.Unlocked:
+                        case DeviceLockStates.parameterizationNotSIL:
                             sgLabelPin.Label = arg.Dictionary.Text("Editor2_sId_181022_155527");
                             sgTextBoxPin.Label = arg.Dictionary.Text("Editor2_sId_181022_155555");
                             // An unlocked device takes a new code to set, so upper-case

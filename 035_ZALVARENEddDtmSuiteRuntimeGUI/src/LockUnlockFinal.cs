@@ -345,7 +345,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     case "stepUnlockInfo":
                         return false;
                     default:
-                        onAction("LockUnlock", SilFunctions.GetLockActionXml(SilFunctions.Actions.Unlock, "0" ) , ref recStr);
+                        onAction("LockUnlock", SilFunctions.GetLockActionXml(SilFunctions.Actions.unlock, "0" ) , ref recStr);
                         return false;
                 }
             }

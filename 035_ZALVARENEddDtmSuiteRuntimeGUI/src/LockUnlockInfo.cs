@@ -213,7 +213,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // Leaving any error page unlocks the device again with the entered PIN; the
             // deferred-check page leaves the device as it is.
             if (step.Name != "stepVerifyFunctionLater")
-			    onAction("LockUnlock", SilFunctions.GetLockActionXml(SilFunctions.Actions.Unlock, ((LockUnlockP3Navigator)navigator).InputPin) ,ref recStr);
+			    onAction("LockUnlock", SilFunctions.GetLockActionXml(SilFunctions.Actions.unlock, ((LockUnlockP3Navigator)navigator).InputPin) ,ref recStr);
 			// Always returns false, so the wizard does not wait for the unlock result.
 			return false;
 		}
@@ -235,7 +235,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
             if (info == "cancel")
             {
-                onAction("LockUnlock", SilFunctions.GetLockActionXml(SilFunctions.Actions.Unlock, ((LockUnlockP3Navigator)navigator).InputPin ) , ref recStr);
+                onAction("LockUnlock", SilFunctions.GetLockActionXml(SilFunctions.Actions.unlock, ((LockUnlockP3Navigator)navigator).InputPin ) , ref recStr);
                 return false;
             }
 
@@ -243,7 +243,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // an unlock instead of branching straight to error pages.
             if (info == "back")
             {
-                ((LockUnlockP3Navigator)navigator).SilAction = SilFunctions.Actions.SilUnlock;
+                ((LockUnlockP3Navigator)navigator).SilAction = SilFunctions.Actions.unlockSil;
                 return false;
             }
 

@@ -19,7 +19,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         private string mode;
 
         /// <summary>
-        /// Set only for a device in FVU state started by an assistant other than
+        /// Set only for a device in verifySIL state started by an assistant other than
         /// "StartUnlockP3Assistent"; makes a function check end on the deferred page.
         /// </summary>
         private bool lockedForVerify;
@@ -40,23 +40,23 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             mode = "";
             downloadRequest = DownloadRequestMode.no;
             // Initial action from the device lock state: an open device is to be locked, a locked
-            // one unlocked, and unknown or T_LOCKED devices get UnknownSil. A state not listed
+            // one unlocked, and safeOperatingModeSIL or parameterizationSIL devices get UnknownSil. A state not listed
             // keeps the enum default.
             switch(arg.Context.OnlineInfo.LockState)
             {
-                case DeviceLockStates.UNKNOWN:                    
+                case DeviceLockStates.safeOperatingModeSIL:                    
                     action = SilFunctions.Actions.UnknownSil;
                     break;                    
-                case DeviceLockStates.OPEN:
+                case DeviceLockStates.parameterizationNotSIL:
                     action = SilFunctions.Actions.SilLock;
                     break;
-                case DeviceLockStates.LOCKED:
-                    action = SilFunctions.Actions.SilUnlock;
+                case DeviceLockStates.lockedNotSIL:
+                    action = SilFunctions.Actions.unlockSil;
                     break;
-                case DeviceLockStates.T_LOCKED:
+                case DeviceLockStates.parameterizationSIL:
                     action = SilFunctions.Actions.UnknownSil;
                     break;                    
-                case DeviceLockStates.FVU:
+                case DeviceLockStates.verifySIL:
                     if(this.assistentType == "StartUnlockP3Assistent")
                     {
                         action = SilFunctions.Actions.UnknownSil;
@@ -102,8 +102,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     // verification steps follow it.
                     switch(arg.Context.OnlineInfo.LockState)
                     {
-                        case DeviceLockStates.UNKNOWN:
-                        case DeviceLockStates.OPEN:
+                        case DeviceLockStates.safeOperatingModeSIL:
+                        case DeviceLockStates.parameterizationNotSIL:
                             retVal.LastStep = true;
                             break;
                     }
@@ -126,23 +126,23 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             switch(this.CurrentStep.Name)
             {
                 case "stepPin":
-                    // Unknown and T_LOCKED devices, and FVU devices in the unlock assistant, go
+                    // safeOperatingModeSIL and parameterizationSIL devices, and verifySIL devices in the unlock assistant, go
                     // straight to the final unlock page; every other state continues with the
                     // verification string.
                     switch (arg.Context.OnlineInfo.LockState)
                     {
-                        case DeviceLockStates.UNKNOWN:
-                        case DeviceLockStates.T_LOCKED:
+                        case DeviceLockStates.safeOperatingModeSIL:
+                        case DeviceLockStates.parameterizationSIL:
                             retVal = new AssiStep("stepUnlockInfo",  this.CurrentStep.No + 1, "");
                             retVal.LastStep = true;
                             break;
-                        case DeviceLockStates.FVU:
+                        case DeviceLockStates.verifySIL:
                             if(this.assistentType == "StartUnlockP3Assistent")
                             {
                                 retVal = new AssiStep("stepUnlockInfo",  this.CurrentStep.No + 1, "");
-                                // The final page sends the navigator's action, so an FVU device
+                                // The final page sends the navigator's action, so a verifySIL device
                                 // must be switched to Unlock here before that page starts.
-                                this.action = SilFunctions.Actions.Unlock;
+                                this.action = SilFunctions.Actions.unlock;
                                 retVal.LastStep = true;
                             }
                             else
@@ -156,7 +156,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     }
                     break;
                 case "stepVerifyString":
-                    if (action == SilFunctions.Actions.Unlock)
+                    if (action == SilFunctions.Actions.unlock)
                     {
                         retVal = new AssiStep("stepVerifyStringError",  this.CurrentStep.No + 1, "");
                         retVal.LastStep = true;
@@ -177,7 +177,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 case "stepVerifyStringError":
                     break;
                 case "stepVerifySnr":
-                    if (action == SilFunctions.Actions.Unlock)
+                    if (action == SilFunctions.Actions.unlock)
                     {
                         retVal = new AssiStep("stepVerifySnrError",  this.CurrentStep.No + 1, "");
                         retVal.LastStep = true;
@@ -207,7 +207,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         retVal = new AssiStep("stepVerifyFunctionLater",  this.CurrentStep.No + 1, "");
                         retVal.LastStep = true;
                     }else
-                    if (action == SilFunctions.Actions.Unlock)
+                    if (action == SilFunctions.Actions.unlock)
                     {
                         retVal = new AssiStep("stepVerifyFunctionError",  this.CurrentStep.No + 1, "");
                         retVal.LastStep = true;
@@ -217,7 +217,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     }
                     break;
                 case "stepVerify":
-                    if (action == SilFunctions.Actions.Unlock)
+                    if (action == SilFunctions.Actions.unlock)
                     {
                         retVal = new AssiStep("stepVerifyError",  this.CurrentStep.No + 1, "");
                         retVal.LastStep = true;

@@ -286,23 +286,23 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // not listed keep the designer format.
             switch (arg.Context.OnlineInfo.LockState)
             {
-                case DeviceLockStates.hardLocked:
+                case DeviceLockStates.safeOperatingModeSIL:
                     sgLabelPin.Label = arg.Dictionary.Text("peter_sId_621");
                     sgTextBoxPin.Format = sgControls.Format.PASSWORD;
                     break;
 
-                case DeviceLockStates.softLocked:
+                case DeviceLockStates.lockedNotSIL:
                     sgLabelPin.Label = arg.Dictionary.Text("peter_sId_140211_144819");
                     sgTextBoxPin.Label = arg.Dictionary.Text("peter_sId_367");
                     sgTextBoxPin.Format = sgControls.Format.NONE_CHARS_WITHOUT_CONTROL;
                     break;
 
-                case DeviceLockStates.hardVeriLocked:
+                case DeviceLockStates.verifySIL:
                     sgLabelPin.Label = arg.Dictionary.Text("peter_sId_621");
                     sgTextBoxPin.Format = sgControls.Format.PASSWORD;
                     break;
 
-                case DeviceLockStates.softWriteProtected:
+                case DeviceLockStates.parameterizationNotSIL:
                     sgLabelPin.Label = arg.Dictionary.Text("peter_sId_140410_075736");
                     sgNotePin.Visible = true;
                     sgNotePin.Label = arg.Dictionary.Text("peter_sId_580");
@@ -310,7 +310,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     sgTextBoxPin.Format = sgControls.Format.NONE_CHARS_WITHOUT_CONTROL;
                     break;
 
-                case DeviceLockStates.hardWriteProtected:
+                case DeviceLockStates.parameterizationSIL:
                     sgNotePin.Visible = true;
                     if (action == SilFunctions.Actions.actionSoftUnlock)
                     {
@@ -353,7 +353,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 P3Functions fsP3 = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace);
                 if (fsP3.IsAccesProtectionV2())
 			    {
-                    if (arg.Context.OnlineInfo.LockState == DeviceLockStates.hardLocked)
+                    if (arg.Context.OnlineInfo.LockState == DeviceLockStates.safeOperatingModeSIL)
 				    {
 				        string dtmResult="";
                         // On access-protection V2 devices that are hard-locked, the lock action is
@@ -375,8 +375,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
             // These two states need no device communication. The PIN goes to the navigator, and
             // false means there is no callback to wait for.
-            if (arg.Context.OnlineInfo.LockState == DeviceLockStates.hardWriteProtected ||
-                arg.Context.OnlineInfo.LockState == DeviceLockStates.hardVeriLocked ) 
+            if (arg.Context.OnlineInfo.LockState == DeviceLockStates.parameterizationSIL ||
+                arg.Context.OnlineInfo.LockState == DeviceLockStates.verifySIL ) 
             {
                 // braucht keine Kommunikation
                 (navigator as LockUnlockP3Navigator).InputPin = sgTextBoxPin.CurrentValue;
@@ -512,7 +512,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                                 P3Functions fsP3 = (P3Functions)m;
                                 if (fsP3.IsAccesProtectionV2())
                                 {
-                                    if (arg.Context.OnlineInfo.LockState == DeviceLockStates.hardLocked)
+                                    if (arg.Context.OnlineInfo.LockState == DeviceLockStates.safeOperatingModeSIL)
                                     {
                                         // falsche Pin eingegeben : Sicherung aufheben
                                         string dtmResult = "";
@@ -602,8 +602,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // states.
             if (sgTextBoxPin.FormatInfo == 4)
             {
-                if (arg.Context.OnlineInfo.LockState == DeviceLockStates.hardWriteProtected ||  // nicht bei Sonderverriegelungen
-                    arg.Context.OnlineInfo.LockState == DeviceLockStates.hardVeriLocked)
+                if (arg.Context.OnlineInfo.LockState == DeviceLockStates.parameterizationSIL ||  // nicht bei Sonderverriegelungen
+                    arg.Context.OnlineInfo.LockState == DeviceLockStates.verifySIL)
                 {
                     visible = false;
                 }

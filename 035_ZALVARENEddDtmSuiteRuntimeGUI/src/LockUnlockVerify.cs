@@ -493,10 +493,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
                     ZalvarenSubDeviceId subDeviceId = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
 
-                    // Non-SIL rows are filled only for the PNP25Zoll measuring type or the P3
+                    // Non-SIL rows are filled only for the fmcw measuring type or the P3
                     // platform. For other devices the second list stays empty even when it is
                     // visible.
-                    if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.PNP25Zoll || arg.Context.Plattform == "P3")
+                    if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.fmcw || arg.Context.Plattform == "P3")
                     {
                         // The same length rule applies to NoneSilValue against NoneSilName.
                         for (int i = 0; i < verifyData.NoneSilName.Length; i++)

@@ -253,7 +253,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				Runtime.CommServiceResult result = messageData as Runtime.CommServiceResult;
 				if (result.JobType == Runtime.CommJob.JobTypes.lockingP3.ToString())
 				{
-					if (result.Success == (int)Runtime.CommServiceResult.Result.Success)
+					if (result.Success == 1)
 					{
 						onAsyncActionFinished(true);
 					}

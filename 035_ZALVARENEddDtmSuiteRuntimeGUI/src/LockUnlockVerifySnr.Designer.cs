@@ -204,7 +204,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				Runtime.CommServiceResult result = messageData as Runtime.CommServiceResult;
 				if (result.JobType == Runtime.CommJob.JobTypes.lockingP3.ToString() || result.JobType == Runtime.CommJob.JobTypes.lockingP3.ToString()  || result.JobType == Runtime.CommJob.JobTypes.lockingP3V2.ToString() || result.JobType == Runtime.CommJob.JobTypes.lockingP3V2.ToString())
 				{
-					if (result.Success == (int)Runtime.CommServiceResult.Result.Success)
+					if (result.Success == 1)
 					{
 						Runtime.CsrLocking returnValue = result.SpecificData as Runtime.CsrLocking;
 						if(returnValue.Success)

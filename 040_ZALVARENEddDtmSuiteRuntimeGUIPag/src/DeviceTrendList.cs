@@ -7,7 +7,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.BrowseTreeObjects;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
 #endregion
@@ -235,7 +234,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
 				{
 					if (devData.GetVariable("TrendActive","TB",i).ValueInt != 0)
 					{					
-						if (context.ConnectionState == DtmContext.ConnectionStates.Online)
+						if (context.ConnectionState == DtmContext.ConnectionStates.onlineChecked)
 						{
 							lvi.SubItems.Add(dictionary.Text("6421"));	//eingerichtet
 							lvi.Tag = 1;
@@ -328,7 +327,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
 					{
 						if (devData.GetVariable("TrendActive","TB",i).ValueInt == 1)
 						{					
-							if (context.ConnectionState == DtmContext.ConnectionStates.Online)
+							if (context.ConnectionState == DtmContext.ConnectionStates.onlineChecked)
 							{
 								if (dynInfo != null)
 								{
@@ -365,7 +364,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
 			// When online, starting is allowed only if the first active trend's TrendAction is
 			// enabled in the dynamic values; no active trend or no dynamic values yet disables the
 			// button.
-			if (context.ConnectionState == DtmContext.ConnectionStates.Online)
+			if (context.ConnectionState == DtmContext.ConnectionStates.onlineChecked)
 			{
 				StartClickOK = true;
 				bool bActiveTrend = false;

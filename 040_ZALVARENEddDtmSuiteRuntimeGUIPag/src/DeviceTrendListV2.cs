@@ -9,7 +9,6 @@ using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.Communication;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.EsfCommFunctionLibrary.EddCommService;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
 {
@@ -237,7 +236,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
                     {
                         // Both branches show "active". The live running state is only set later,
                         // by ServiceCallback, from the dynamic values.
-                        if (context.ConnectionState == DtmContext.ConnectionStates.Online)
+                        if (context.ConnectionState == DtmContext.ConnectionStates.onlineChecked)
                         {
                             lst.SubItems.Add(dictionary.Text("6421"));     //active
                             lst.Tag = 1;
@@ -333,7 +332,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
                     {
                         if (devData.GetVariable("TrendActive", "TB", i).ValueInt == 1)
                         {
-                            if (context.ConnectionState == DtmContext.ConnectionStates.Online)
+                            if (context.ConnectionState == DtmContext.ConnectionStates.onlineChecked)
                             {
                                 if (dynInfo != null)
                                 {
@@ -367,7 +366,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
             // The start/stop button is enabled only while online, and only if the first set-up
             // recording reports its TrendAction as enabled. Later recordings are not checked,
             // because the loop breaks after the first one.
-            if (context.ConnectionState == DtmContext.ConnectionStates.Online)
+            if (context.ConnectionState == DtmContext.ConnectionStates.onlineChecked)
             {
                 enable = true;      //Zuerst ermoeglichen, ist sie dann nicht da, dann wieder disablen
                 bool firsttrend = false;

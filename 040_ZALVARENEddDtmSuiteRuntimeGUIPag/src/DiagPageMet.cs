@@ -5,7 +5,6 @@ using System.Xml.XPath;
 using System.Windows.Forms;
 using System.ComponentModel;
 using System.Drawing;
-using sgControls;
 
 using ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl;
 using ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Page;
@@ -16,7 +15,6 @@ using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.FunctionLibrary;
 #endregion
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr {
@@ -150,7 +148,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr {
 
             // A ProductUser sees only the first text. Other users also see the second text,
             // separated by " / ".
-            if (this.context.DtmUser == DtmUsers.ProductUser) {
+            if (this.context.DtmUser == DtmUsers.Kunde) {
                 buttonFiles.Text = dictionary.Text("anton_sId_73");
             } else {
                 buttonFiles.Text = dictionary.Text("anton_sId_73") + " / " + dictionary.Text("sId_67");

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.sgControls;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Base;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
 {

@@ -2,10 +2,8 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using ZALVAREN.EddDtmSuite.Runtime.BaseUC;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.CommonController;
 using ZALVAREN.EddDtmSuite.sgControls;
 
 
@@ -431,7 +429,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
                     // shown as Error with a "min...max" tooltip built from the parameter's range.
                     switch (devData.GetVariable("Backlight").Status)
                     {
-                        case Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified:
+                        case Variables.InstanceVariables.InstanceDataStatusTypes.validModified:
                             this.sgBacklight.State = ZALVAREN.EddDtmSuite.sgControls.State.Modified;
                             sgBacklight.ToolTipStatus = dictionary.Text("mira_sId_30");
                             break;

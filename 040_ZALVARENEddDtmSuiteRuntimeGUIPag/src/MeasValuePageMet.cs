@@ -9,12 +9,8 @@ using ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl;
 using ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.List;
 using ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Page;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.IO;
-using ZALVAREN.EddDtmSuite.Runtime.Structures;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Xml;
-using ZALVAREN.EddDtmSuite.Runtime.Picture;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
 {

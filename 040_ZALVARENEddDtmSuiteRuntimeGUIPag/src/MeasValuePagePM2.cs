@@ -9,7 +9,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
     using ZALVAREN.EddDtmSuite.Runtime.Text;
     using ZALVAREN.EddDtmSuite.Runtime.Variables;
     using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-    using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.GUI;
     using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
     using ZALVAREN.EddDtmSuite.Runtime.Controls;
     using ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl;

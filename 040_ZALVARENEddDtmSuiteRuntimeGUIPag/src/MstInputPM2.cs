@@ -7,7 +7,6 @@ using System.Xml;
 
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.MeasShr;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
 {
@@ -144,7 +143,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
             this.sgAddress.EditSize = sgControls.EditSize.x1;
             this.sgAddress.Enabled = false;
             this.sgAddress.Format = sgControls.Format.Char;
-            this.sgAddress.FormatInfo = ((uint)(0u));
+            this.sgAddress.FormatInfo = 0;
             this.sgAddress.HelpLink = null;
             this.sgAddress.Indent = sgControls.Indent.Medium;
             this.sgAddress.Label = "Adresse";
@@ -165,7 +164,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
             this.sgTag.EditSize = sgControls.EditSize.x1;
             this.sgTag.Enabled = false;
             this.sgTag.Format = sgControls.Format.Ascii;
-            this.sgTag.FormatInfo = ((uint)(0u));
+            this.sgTag.FormatInfo = 0;
             this.sgTag.HelpLink = null;
             this.sgTag.Indent = sgControls.Indent.Medium;
             this.sgTag.Label = "TAG";
@@ -186,7 +185,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
             this.sgType.EditSize = sgControls.EditSize.x1;
             this.sgType.Enabled = false;
             this.sgType.Format = sgControls.Format.Ascii;
-            this.sgType.FormatInfo = ((uint)(0u));
+            this.sgType.FormatInfo = 0;
             this.sgType.HelpLink = null;
             this.sgType.Indent = sgControls.Indent.Medium;
             this.sgType.Label = "Sensortyp";
@@ -207,7 +206,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
             this.sgSnr.EditSize = sgControls.EditSize.x1;
             this.sgSnr.Enabled = false;
             this.sgSnr.Format = sgControls.Format.Ascii;
-            this.sgSnr.FormatInfo = ((uint)(0u));
+            this.sgSnr.FormatInfo = 0;
             this.sgSnr.HelpLink = null;
             this.sgSnr.Indent = sgControls.Indent.Medium;
             this.sgSnr.Label = "Seriennummer";

@@ -1,6 +1,5 @@
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.Manager;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,4 @@
-using ZALVAREN.EddDtmSuite.Runtime.Common;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.Manager;
 using System;
 using System.Windows.Forms;
 

@@ -564,7 +564,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
 			InstanceVariables deviceData = this.host.GetOnlineDeviceData();
 			DtmMethodArgument ma = new DtmMethodArgument(deviceData, this.context, this.dictionary);
 			ByteArray mbList = new ByteArray(ma.Variables.GetVariable("MbList").ValueStr);
-			int[] mbIndices = MetScanPrMethods.ConfiguredMbList(ma, MetScanPrMethods.MbSearchFilter.WebVV);
+			int[] mbIndices = MetScanPrMethods.ConfiguredMbList(ma, MetScanPrMethods.MbSearchFilter.webVV);
 			for (int i = 0; i < mbIndices.Length; i++)
 			{
 				// mbIndices are treated as 1-based, while the bits of MbList are addressed from 0.
@@ -581,7 +581,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
 			InstanceVariables deviceData = this.host.GetOnlineDeviceData();
 			DtmMethodArgument ma = new DtmMethodArgument(deviceData, this.context, this.dictionary);
 			ByteArray mbList = new ByteArray(ma.Variables.GetVariable("MbList").ValueStr);
-			int[] mbIndices = MetScanPrMethods.ConfiguredMbList(ma, MetScanPrMethods.MbSearchFilter.WebVIS);
+			int[] mbIndices = MetScanPrMethods.ConfiguredMbList(ma, MetScanPrMethods.MbSearchFilter.vis);
 			for (int i = 0; i < mbIndices.Length; i++)
 			{
 				if (mbList.GetBit(mbIndices[i] - 1))

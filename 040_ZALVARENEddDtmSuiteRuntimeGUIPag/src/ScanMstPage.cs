@@ -6,9 +6,6 @@ using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.Library;
-using ZALVAREN.EddDtmSuite.Runtime.Language.Dictionary;
-using ZALVAREN.EddDtmSuite.Runtime.DataStorage.DeviceContext;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
 {

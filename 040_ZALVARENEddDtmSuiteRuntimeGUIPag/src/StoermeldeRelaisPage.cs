@@ -5,9 +5,7 @@ using ZALVAREN.EddDtmSuite.sgControls;
 using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using static ZALVAREN.EddDtmSuite.Runtime.CommJob;
-using ZALVAREN.EddDtmSuite.Runtime.DD.AboutBox;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.ProgressIndicator;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
 {

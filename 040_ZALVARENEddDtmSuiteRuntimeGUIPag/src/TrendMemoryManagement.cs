@@ -6,10 +6,7 @@ using ZALVAREN.EddDtmSuite.sgControls;
 using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using static ZALVAREN.EddDtmSuite.Runtime.CommJob;
-using ZALVAREN.EddDtmSuite.Runtime.DD.AboutBox;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.ProgressIndicator;
-using ZALVAREN.EddDtmSuite.Graphics.PictureGenerator;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
 {
@@ -164,7 +161,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
 			// Offline, all blocks start locked; online, all start editable.
 			tbEnabled = new bool[tbCnt];
 			bool state = true;
-			if (context.ConnectionState == ConnectionStates.OffLine)
+			if (context.ConnectionState == ConnectionStates.noCommSet)
 				state = false;
 			for (int ix = 0; ix < tbEnabled.Length; ix++)
 			{
@@ -315,7 +312,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
 		/// </summary>
 		public override string ServiceCallback(string messageType, CommServiceResult messageData)
 		{
-				if (messageData.JobType != JobTypes.Write.ToString())
+				if (messageData.JobType != JobTypes.downloadGui.ToString())
                     return "1";
 			
             XmlElement varsList = (messageData.SpecificData as CsrDynValues).GetDynValues();

@@ -1,5 +1,3 @@
-using ZALVAREN.EddDtmSuite.Common.HostInterfaces;
-using ZALVAREN.EddDtmSuite.Common.PluginInterfaces;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr;
 using ZALVAREN.EddDtmSuite.sgControls;

@@ -2,8 +2,6 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
-using ZALVAREN.EddDtmSuite.Common.HostInterfaces;
-using ZALVAREN.EddDtmSuite.Common.PluginInterfaces;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
 // ReSharper disable CheckNamespace

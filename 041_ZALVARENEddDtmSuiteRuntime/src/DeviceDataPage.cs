@@ -8,8 +8,6 @@ using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
-using ZALVAREN.EddDtmSuite.Runtime.DtmFunctions;
-using ZALVAREN.EddDtmSuite.Runtime.Documentation;
 using ZALVAREN.EddDtmSuite.sgControls;
 namespace ZALVAREN.EddDtmSuite.Runtime
 {
@@ -39,7 +37,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             private ZALVAREN.EddDtmSuite.Runtime.GUI.Util.PictureGenerator pictGen;
             private ZALVAREN.EddDtmSuite.Runtime.GUI.Util.sgTextBoxAssistent sgTextBoxDevAddress;
             private ZALVAREN.EddDtmSuite.Runtime.GUI.Util.sgTextBoxAssistent sgAddressConfig;
-            private DeviceLockStates LockState = DeviceLockStates.DlEdit;
+            private DeviceLockStates LockState = DeviceLockStates.parameterizationNotSIL;
             private double probeLength = 0d;
             private int oldAdr = 0;
 			#endregion
@@ -489,7 +487,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // Device Address Config and Device Address
                 ZalvarenSubDeviceId subDev = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
                 ZalvarenSubDeviceId.BusTypes busType = subDev.BusType;
-                if (busType == ZalvarenSubDeviceId.BusTypes.BtProfibusPa)   // only for Profibus
+                if (busType == ZalvarenSubDeviceId.BusTypes.pb)   // only for Profibus
                 {
                     sgTextBoxDevAddress.Label = arg.Dictionary.Text("2236");
                     sgTextBoxDevAddress.Initialize("PA_PB_DeviceAddress_Data", arg);
@@ -545,7 +543,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// variables are added for Profibus PA only, because only that bus type shows
 					// the address controls.
 					string varNames = "DeviceUnit,DeviceName,Serialnumber,DeviceTag,ProbeFlex_Length,Pin,ApplicationLocked";
-                    if (busType == ZalvarenSubDeviceId.BusTypes.BtProfibusPa)   // only for Profibus
+                    if (busType == ZalvarenSubDeviceId.BusTypes.pb)   // only for Profibus
                         varNames += ",PA_PB_DeviceAddress_Data,PA_PB_DeviceAddressWritability_Data";
 
                     // Forward navigation stays blocked while the non-synchronized upload runs.
@@ -580,7 +578,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (csr.JobType == CommJob.JobTypes.probeLenCalculate.ToString() ||
                         csr.JobType == CommJob.JobTypes.probeLenCalculate.ToString())
                     {
-                        if (csr.Success == (int)CommServiceResult.CsrWriteSuccessState.Succeeded)
+                        if (csr.Success == 1)
                         {
                             // After a successful automatic calculation the new device length
                             // becomes the value that updateVisibleControls restores.
@@ -589,7 +587,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                             // If the device is locked by another party, the result is shown but
                             // the probe choice is disabled and the wizard cannot move forward.
-                            if (LockState == DeviceLockStates.DlOther)
+                            if (LockState == DeviceLockStates.lockedNotSIL)
                             {
                                 sgDropdownListSL.Enabled = false;
                                 arg.Context.SpecificFunctionContext.FdtInfoBox(arg.Dictionary.Text("editorA_sId_120531_153454"));
@@ -609,7 +607,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // result of a download
                     if (csr.JobType == CommJob.JobTypes.downloadGui.ToString())
                     {
-                        if (csr.Success == (int)CommServiceResult.CsrWriteSuccessState.Succeeded)
+                        if (csr.Success == 1)
                         {
                             onAsyncActionFinished(true);
                         }
@@ -621,7 +619,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     if (csr.JobType == CommJob.JobTypes.probeLenCalculate.ToString())
                     {
-                        if ((int)csr.Success == (int)CommServiceResult.CsrWriteSuccessState.Succeeded)
+                        if ((int)csr.Success == 1)
                         {
                             // The vendor-specific result is a string that holds the new length. It
                             // is marked as changed on the device, and downloadRequired makes the
@@ -640,7 +638,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     if (csr.JobType == CommJob.JobTypes.changeDeviceAddress.ToString())
                     {
-                        if ((int)csr.Success == (int)CommServiceResult.CsrWriteSuccessState.Succeeded)
+                        if ((int)csr.Success == 1)
                         {
                             onAsyncActionFinished(true);
                         }
@@ -712,7 +710,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // refreshed only for Profibus PA.
                 ZalvarenSubDeviceId subDev = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
                 ZalvarenSubDeviceId.BusTypes busType = subDev.BusType;
-                if (busType == ZalvarenSubDeviceId.BusTypes.BtProfibusPa)   // only for Profibus
+                if (busType == ZalvarenSubDeviceId.BusTypes.pb)   // only for Profibus
                 {
                     sgTextBoxDevAddress.UpdateValue();
                     sgAddressConfig.UpdateValue();

@@ -25,7 +25,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
     {
       DtmMethodArgument arg = new DtmMethodArgument(devData, context, dictionary, blockNo, paramList);
 
-      if (messageData.JobType == CommJob.JobTypes.MethodInvoking.ToString())
+      if (messageData.JobType == CommJob.JobTypes.dynamicValues.ToString())
       {
         // The dynamic values are read only for method invocation results; every other job type
         // falls through to the return unchanged.

@@ -199,7 +199,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             panelHeader.Visible = false;
             panelPicture.Visible = false;
 
-            SilFunctions.Actions action = SilFunctions.Actions.authorizationUnlock;
+            SilFunctions.Actions action = SilFunctions.Actions.unlock;
 
             labelHeader.Text = arg.Dictionary.Text(func.LockHeaderTextIdAction(arg, action));
 

@@ -14,7 +14,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
       :	base(assiData, assistentType)
     {
       // This wizard only shows diagnostic files, so no download to the device is ever requested.
-      this.downloadRequest = AssiNavigator.DownloadRequestMode.Never;
+      this.downloadRequest = AssiNavigator.DownloadRequestMode.no;
     }
     #region >>> BaseDialog functions ------------------------------------------------------
     protected override AssiStep getFirstStep(object assiData)
@@ -26,7 +26,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
       if (this.assistentType == "StartMetDiagFilesAssistent") 
       {
         string s = arg.Dictionary.Text("6454");
-        if (  (PropertyOwnerGroupId.Level)arg.Context.DtmUser != PropertyOwnerGroupId.Level.Service )
+        if (  arg.Context.DtmUser != DtmContext.DtmUsers.ServiceEbene1 )
           s = arg.Dictionary.Text("6454") + " / " + arg.Dictionary.Text("sId_67");
         // The single step is also the last; getNextStep returns null after it.
         result = new AssiStep("diagFilesFinal", 1, "");

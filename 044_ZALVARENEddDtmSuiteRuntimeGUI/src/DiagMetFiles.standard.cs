@@ -290,7 +290,7 @@ public class DiagMetFiles : AssistentPageBase
     sgFileNo.CurrentValue  = "100";
     sgFileNo.Enabled = false;
     // Input-Filter
-    if(arg.Context.DtmUser==DtmContext.DtmUsers.anonymous)
+    if(arg.Context.DtmUser==DtmContext.DtmUsers.Kunde)
     {
       this.sgFileSel.Enabled = false;
       this.sgFileNo.Visible = false;
@@ -302,7 +302,7 @@ public class DiagMetFiles : AssistentPageBase
     }
 
     //---- Files laden-button
-    sgButtonLoad.Enabled = (arg.Context.ConnectionState==DtmContext.ConnectionStates.OnlineIdle) ;
+    sgButtonLoad.Enabled = (arg.Context.ConnectionState==DtmContext.ConnectionStates.onlineChecked) ;
     
     return true;
   }
@@ -315,7 +315,7 @@ public class DiagMetFiles : AssistentPageBase
   /// <param name="e"></param>
   private void sgButtonLoad_Click(object sender, EventArgs e)
   {
-    if(arg.Context.DtmUser==DtmContext.DtmUsers.anonymous)
+    if(arg.Context.DtmUser==DtmContext.DtmUsers.Kunde)
     {
       // Anonymous users always read file 100 whatever the selector or text box holds.
       selectedFile = 100; // Gäste dürfen immer nur Eventlog
@@ -336,7 +336,7 @@ public class DiagMetFiles : AssistentPageBase
     request.BlockingGui=true;
     request.SendFdtOnProgress=false;
     request.SpecificData=selectedFile.ToString();
-    request.JobType = CommJob.JobTypes.ReadTextFile;
+    request.JobType = CommJob.JobTypes.fileUpload;
     request.GuiId = "unknown";
     string dtmJobId = ""; 
     base.onStartCommJob(request, ref dtmJobId);
@@ -385,7 +385,7 @@ public class DiagMetFiles : AssistentPageBase
     if(!(messageData is CommServiceResult))      return "1";
 
     // Only results of text file reads are shown; every message is answered with "1".
-    if(((CommServiceResult)messageData).JobType == CommJob.JobTypes.ReadTextFile.ToString())
+    if(((CommServiceResult)messageData).JobType == CommJob.JobTypes.fileUpload.ToString())
     {
       showFileData((CommServiceResult)messageData);
     }

@@ -736,7 +736,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             {
                 // Fills the tank, manager, scaling and adjustment fields in one call. This
                 // overwrites a unit or format the user just picked with the values it returns.
-                bool v = DtmMethodsBase.InitTankCalcDataV2(this.arg, out this.tank, out this.emptyDistOrHeight, out this.lengthUnit, out this.ltm, out this.scaleMax, out this.adjustMax, out this.adjustMin, out this.scalingUnit, out this.scalingFormat, out this.adjustUnit);
+                bool v = DtmMethodsBase.InitTankCalcDataV2(this.arg, ref this.tank, ref this.emptyDistOrHeight, ref this.lengthUnit, ref this.ltm, ref this.scaleMax, ref this.adjustMax, ref this.adjustMin, ref this.scalingUnit, ref this.scalingFormat, ref this.adjustUnit);
                 Debug.WriteLine("Validate: " + v.ToString());
                 if (v)
                 {

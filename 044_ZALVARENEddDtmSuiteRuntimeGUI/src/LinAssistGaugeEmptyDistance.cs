@@ -25,7 +25,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
     {
       DtmMethodArgument arg = new DtmMethodArgument(devData, context, dictionary, blockNo, paramList);
 
-      if (messageData.JobType == CommJob.JobTypes.MethodInvoking.ToString())
+      if (messageData.JobType == CommJob.JobTypes.dynamicValues.ToString())
       {
         XmlElement xeDynValues = (messageData.SpecificData as CsrDynValues).GetDynValues();
         DtmMethodsBase dtmMethods = DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace);

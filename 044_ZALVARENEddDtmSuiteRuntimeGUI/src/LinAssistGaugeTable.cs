@@ -448,7 +448,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			func = DtmMethodsBase.GetFunctionsByNamespace (arg.Context.FunctionNameSpace);
 			if (func.IsMet8xx (arg))
 			{
-				DtmMethodsBase.InitLinTabManagerV2Met (arg, out emptyDistOrHeight, out ltm, out scaleMax, out adjustMax, out adjustMin, out scalingUnit, out scalingFormat, out adjustUnit);
+				DtmMethodsBase.InitLinTabManagerV2Met (arg, ref emptyDistOrHeight, ref ltm, ref scaleMax, ref adjustMax, ref adjustMin, ref scalingUnit, ref scalingFormat, ref adjustUnit);
 
 				// Unit and format
 				UnitList ul = new UnitList (arg.Context.TypeData.UnitTableSelection);
@@ -458,7 +458,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			}
 			else
 			{
-				DtmMethodsBase.InitLinTabManagerV2 (arg, out emptyDistOrHeight, out ltm, out scaleMax, out adjustMax, out adjustMin, out scalingUnit, out scalingFormat, out adjustUnit);
+				DtmMethodsBase.InitLinTabManagerV2 (arg, ref emptyDistOrHeight, ref ltm, ref scaleMax, ref adjustMax, ref adjustMin, ref scalingUnit, ref scalingFormat, ref adjustUnit);
 
 				UnitList ul = new UnitList (arg.Context.TypeData.UnitTableSelection);
 				lengthUnit = ul.Unit (adjustUnit);
@@ -742,7 +742,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			{
 				CommServiceResult csr = messageData as CommServiceResult;
 
-				if (csr.JobType == CommJob.JobTypes.ReadMeasValueStatus.ToString ())
+				if (csr.JobType == CommJob.JobTypes.dynamicValues.ToString ())
 				{
 			// While the height box is editable the measured value is not shown; returning "0"
 			// leaves the typed entry alone.
@@ -842,7 +842,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 				// This check is on any CommServiceResult, not only on a successful measured-value
 				// read.
-				if (csr.JobType == CommJob.JobTypes.StopSimulation.ToString ())
+				if (csr.JobType == CommJob.JobTypes.simulation.ToString ())
 				{
 					base.hideCommunication();
 				}

@@ -418,7 +418,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             dataGrid1.Refresh();
             dataGrid1.CurrentRowIndex = 0;
 
-            CurrentControl = dataGrid1;
+            ActiveControl = dataGrid1;
 
             #endregion old [FDT0200 lintabselector] stuff...
 

@@ -74,7 +74,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             InstanceVariable mbFileType = arg.Variables.GetVariable("MbFileType", "MB", arg.BlockNo);
             // The null check covers only this call. The next two lines read mbFileType again and
             // throw if the variable is missing.
-            if (mbFileType != null) MetScanPrMethods.MailFileType(mbFileType.ValueInt, out isEmail, out isSMS, out isWebVV);
+            if (mbFileType != null) MetScanPrMethods.MailFileType(mbFileType.ValueInt, ref isEmail, ref isSMS, ref isWebVV);
             // bisR31 is set here to file type 9, but the "address", "mailValue" and "mailTime"
             // cases set it again to 13 before using it. Only "mailContent" sees the value from
             // this line.

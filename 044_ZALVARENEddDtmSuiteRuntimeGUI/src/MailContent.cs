@@ -185,7 +185,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // The block number comes from the step's BlockNo string. A non-numeric value throws
             // here.
             mbNo = int.Parse(step.BlockNo);
-            MetScanPrMethods.MailFileType(arg.Variables.GetVariable("MbFileType", "MB", mbNo).ValueInt, out isEmail, out isSMS, out isWebVV);
+            MetScanPrMethods.MailFileType(arg.Variables.GetVariable("MbFileType", "MB", mbNo).ValueInt, ref isEmail, ref isSMS, ref isWebVV);
             initStepContent();
             initControlFlag = false;
             return true;

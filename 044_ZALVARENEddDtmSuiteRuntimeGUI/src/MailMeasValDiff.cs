@@ -724,7 +724,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
     public override string CallbackMessage(string messageType, object messageData) {
       if (messageData is CommServiceResult) {
         CommServiceResult result = (CommServiceResult)messageData;
-        if (result.JobType == CommJob.JobTypes.CommJobTypeDynValueList.ToString()) {
+        if (result.JobType == CommJob.JobTypes.dynamicValues.ToString()) {
           dynInfo = ((CsrDynValues)result.SpecificData).GetDynValues();
         }
       }

@@ -836,7 +836,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             if (messageData is CommServiceResult)
             {
                 CommServiceResult csr = messageData as CommServiceResult;
-                if (csr.JobType == CommJob.JobTypes.ReadDynValues.ToString())
+                if (csr.JobType == CommJob.JobTypes.dynamicValues.ToString())
                 {
                     dynInfo = (csr.SpecificData as CsrDynValues).GetDynValues();
                 }

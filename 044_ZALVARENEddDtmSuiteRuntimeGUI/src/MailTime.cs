@@ -1068,7 +1068,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			int hour = 0;
 			int minute = 0;
 
-			VariableTyp vt = null;
+			InstanceVariable vt = null;
 
 			if(GetTime(lstTimeVon, ref hour, ref minute ))
 			{

@@ -159,8 +159,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			eb = arg.Variables.GetVariable("FbSourceBlock","FB", instanceId).ValueInt;
 
 			sgSensorValue.Clear();
-			sgSensorValue.Add((int)BlockDefFB.SensorTypes.Pressure, arg.Dictionary.Text("4331"));
-			sgSensorValue.Add((int)BlockDefFB.SensorTypes.PressureDifference, arg.Dictionary.Text("3517"));
+			sgSensorValue.Add((int)BlockDefFB.SensorTypes.Bar, arg.Dictionary.Text("4331"));
+			sgSensorValue.Add((int)BlockDefFB.SensorTypes.Dif, arg.Dictionary.Text("3517"));
 	
 
 			// With eb equal to 16 the dropdown keeps no stored selection.

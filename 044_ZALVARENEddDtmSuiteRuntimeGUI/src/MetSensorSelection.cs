@@ -326,7 +326,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				{
 					// Overrides the scanned sensor type, so both blocks are typed as pressure
 					// difference.
-					stype = (int)BlockDefFB.SensorTypes.PressureDifference;
+					stype = (int)BlockDefFB.SensorTypes.Dif;
 					int fbNo = 1;
 					int ebNo = 1;
 					BlockBuilder.SetEbSensorType(ebNo, fbNo, address, stype, iSnr, devType, arg.Variables);
@@ -344,18 +344,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 						arg.Variables.GetVariable("EbValueSel", "EB", ebNo).ValueInt = (int)BlockDefFB.TemperatureIndex.Electronics;
 						arg.Variables.GetVariable("EbValueSel", "EB", ebNo).SetOfflineChanged();
 					}
-					if (arg.Variables.GetVariable("FbType", "FB", fbNo).ValueInt != (int)BlockDefFB.Types.Pressure)
+					if (arg.Variables.GetVariable("FbType", "FB", fbNo).ValueInt != (int)BlockDefFB.FbApplications.Pressure)
 					{
-						arg.Variables.GetVariable("FbType", "FB", fbNo).ValueInt = (int)BlockDefFB.Types.Pressure;
+						arg.Variables.GetVariable("FbType", "FB", fbNo).ValueInt = (int)BlockDefFB.FbApplications.Pressure;
 						arg.Variables.GetVariable("FbType", "FB", fbNo).SetOfflineChanged();
 					}
 				}
 				else
 					if (arg.Variables.GetVariable("ApplicationSel").ValueInt == 2)
 				{
-					if (arg.Variables.GetVariable("FbType", "FB", mstNo).ValueInt != (int)BlockDefFB.Types.Temperature)
+					if (arg.Variables.GetVariable("FbType", "FB", mstNo).ValueInt != (int)BlockDefFB.FbApplications.Temperature)
 					{
-						arg.Variables.GetVariable("FbType", "FB", mstNo).ValueInt = (int)BlockDefFB.Types.Temperature;
+						arg.Variables.GetVariable("FbType", "FB", mstNo).ValueInt = (int)BlockDefFB.FbApplications.Temperature;
 						arg.Variables.GetVariable("FbType", "FB", mstNo).SetOfflineChanged();
 					}
 					BlockBuilder.SetEbSensorType(mstNo, mstNo, address, stype, iSnr, devType, arg.Variables);
@@ -571,7 +571,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         {
           case 1:
        
-            isValid = (node.GetAttribute("sensortyp") == ((int)BlockDefFB.SensorTypes.PressureDifference).ToString());
+            isValid = (node.GetAttribute("sensortyp") == ((int)BlockDefFB.SensorTypes.Dif).ToString());
 
             // Throws if a listed child has no numeric deviceTypeId.
             int connType = int.Parse(node.GetAttribute("deviceTypeId"));
@@ -580,10 +580,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
             break;
           case 2:
-            isValid = (node.GetAttribute("sensortyp") == ((int)BlockDefFB.SensorTypes.TemperatureChannels).ToString());
+            isValid = (node.GetAttribute("sensortyp") == ((int)BlockDefFB.SensorTypes.Temp).ToString());
             break;
           case 3:
-            isValid = (node.GetAttribute("sensortyp") == ((int)BlockDefFB.SensorTypes.TemperatureChannels).ToString());
+            isValid = (node.GetAttribute("sensortyp") == ((int)BlockDefFB.SensorTypes.Temp).ToString());
             break;
           default:
             isValid = true;

@@ -57,7 +57,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             if (assistentType == "StartNewPlicsMobile2MstAssistent")
             {
                 ((MetScanPrMethods)mf).ActivateMst(assiDta);
-                ((MetScanPrMethods)mf).SetMstToDefaultValues(assiDta, InstanceDataStatusTypes.newInstance);
+                ((MetScanPrMethods)mf).SetMstToDefaultValues(assiDta, InstanceDataStatusTypes.validModified);
             }
         }
 

@@ -19,7 +19,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             labelId = "editor_sId_289";
             // maxSteps stays at 1 even though the wizard walks through two steps.
             maxSteps = 1;
-            this.downloadRequest = DownloadRequestMode.NoDownload;
+            this.downloadRequest = DownloadRequestMode.no;
         }
         #endregion		
         

@@ -242,10 +242,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// seen by lists that were already built.
 			MetScanPrMethods method = (MetScanPrMethods)MetScanPrMethods.GetFunctionsByNamespace(arg.Context.FunctionNameSpace);
 
-            int[] webvvMbList = MetScanPrMethods.ConfiguredMbList(arg, MetScanPrMethods.MbSearchFilter.GET_VV_MB);
-            int[] mailMbList = MetScanPrMethods.ConfiguredMbList(arg, MetScanPrMethods.MbSearchFilter.GET_MAIL_MB);
-            int[] freeMbList = MetScanPrMethods.ConfiguredMbList(arg, MetScanPrMethods.MbSearchFilter.GET_UNUSED_MB);
-            int[] smsMbList = MetScanPrMethods.ConfiguredMbList(arg, MetScanPrMethods.MbSearchFilter.GET_SMS_MB);
+            int[] webvvMbList = MetScanPrMethods.ConfiguredMbList(arg, MetScanPrMethods.MbSearchFilter.webVV);
+            int[] mailMbList = MetScanPrMethods.ConfiguredMbList(arg, MetScanPrMethods.MbSearchFilter.mail);
+            int[] freeMbList = MetScanPrMethods.ConfiguredMbList(arg, MetScanPrMethods.MbSearchFilter.notConfigured);
+            int[] smsMbList = MetScanPrMethods.ConfiguredMbList(arg, MetScanPrMethods.MbSearchFilter.sms);
             
             int newNumMb = 0;
 
@@ -475,7 +475,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			this.labelHeader.Text = arg.Dictionary.Text("jdoe_sId_109");
 			pictureHd.Image = PictureGenerator.LoadPictureFile(arg.Context.DtmPath, @"Bitmaps\Pages\PgMET391_Datenversand.png");
 
-            int[] webvvMbList = MetScanPrMethods.ConfiguredMbList(arg, MetScanPrMethods.MbSearchFilter.GET_VV_MB);
+            int[] webvvMbList = MetScanPrMethods.ConfiguredMbList(arg, MetScanPrMethods.MbSearchFilter.webVV);
 			
             // Setzt Texte
             checkBoxMail.Text = arg.Dictionary.Text("jdoe_sId_113");
@@ -517,7 +517,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             {
                 // When the web box is unchecked and no segment is free, it is disabled and labelVV
                 // explains why, because ValidatePage would have no segment to use.
-                int[] free = MetScanPrMethods.ConfiguredMbList(arg, MetScanPrMethods.MbSearchFilter.GET_UNUSED_MB);
+                int[] free = MetScanPrMethods.ConfiguredMbList(arg, MetScanPrMethods.MbSearchFilter.notConfigured);
                 if (free.Length == 0)
                 {
                     checkBoxVV.Enabled = false;
@@ -551,9 +551,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 			MetScanPrMethods method = (MetScanPrMethods)MetScanPrMethods.GetFunctionsByNamespace(arg.Context.FunctionNameSpace);
 
-            int[] webvvMbList = MetScanPrMethods.ConfiguredMbList(arg, MetScanPrMethods.MbSearchFilter.GET_VV_MB);
-            int[] mailMbList = MetScanPrMethods.ConfiguredMbList(arg, MetScanPrMethods.MbSearchFilter.GET_MAIL_MB);
-            int[] smsMbList = MetScanPrMethods.ConfiguredMbList(arg, MetScanPrMethods.MbSearchFilter.GET_SMS_MB);
+            int[] webvvMbList = MetScanPrMethods.ConfiguredMbList(arg, MetScanPrMethods.MbSearchFilter.webVV);
+            int[] mailMbList = MetScanPrMethods.ConfiguredMbList(arg, MetScanPrMethods.MbSearchFilter.mail);
+            int[] smsMbList = MetScanPrMethods.ConfiguredMbList(arg, MetScanPrMethods.MbSearchFilter.sms);
 
             this.sgNote1.Visible = false;
             this.labelAchtungMail.Visible = false;

@@ -478,20 +478,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			if (arg.Context.DeviceTypeId == "160391" || 
 				arg.Context.DeviceTypeId == "161391")
 			{		
-				modeSel.Items.Add( new DtmLibrary.SelctionListItem((int)BlockDefAB.RelaisOutputModes.PumpSt1, arg.Dictionary.Text("authorB_sId_510", "1")));
-				modeSel.Items.Add( new DtmLibrary.SelctionListItem((int)BlockDefAB.RelaisOutputModes.PumpSt2, arg.Dictionary.Text("authorB_sId_510", "2")));
+				modeSel.Items.Add( new DtmLibrary.SelctionListItem((int)DtmLibrary.BlockDefAB.RelaisOutputModes.PumpSt1, arg.Dictionary.Text("authorB_sId_510", "1")));
+				modeSel.Items.Add( new DtmLibrary.SelctionListItem((int)DtmLibrary.BlockDefAB.RelaisOutputModes.PumpSt2, arg.Dictionary.Text("authorB_sId_510", "2")));
 
 				DtmLibrary.MetScanPrMethods metScanPrMethods = new DtmLibrary.MetScanPrMethods();
 				if (metScanPrMethods.IsCompatibleVersion("O", arg.Variables))
 				{
-					modeSel.Items.Add( new DtmLibrary.SelctionListItem((int)BlockDefAB.RelaisOutputModes.PumpSt3, arg.Dictionary.Text("authorB_sId_511", "3"))); 
-					modeSel.Items.Add( new DtmLibrary.SelctionListItem((int)BlockDefAB.RelaisOutputModes.PumpSt4, arg.Dictionary.Text("authorB_sId_511", "4")));
+					modeSel.Items.Add( new DtmLibrary.SelctionListItem((int)DtmLibrary.BlockDefAB.RelaisOutputModes.PumpSt3, arg.Dictionary.Text("authorB_sId_511", "3"))); 
+					modeSel.Items.Add( new DtmLibrary.SelctionListItem((int)DtmLibrary.BlockDefAB.RelaisOutputModes.PumpSt4, arg.Dictionary.Text("authorB_sId_511", "4")));
 				}
 			}
 			else
 			{
-				modeSel.Items.Add( new DtmLibrary.SelctionListItem((int)BlockDefAB.RelaisOutputModes.PumpSt1, arg.Dictionary.Text("6406") + " 1" ));
-				modeSel.Items.Add( new DtmLibrary.SelctionListItem((int)BlockDefAB.RelaisOutputModes.PumpSt2, arg.Dictionary.Text("6406") + " 2" ));
+				modeSel.Items.Add( new DtmLibrary.SelctionListItem((int)DtmLibrary.BlockDefAB.RelaisOutputModes.PumpSt1, arg.Dictionary.Text("6406") + " 1" ));
+				modeSel.Items.Add( new DtmLibrary.SelctionListItem((int)DtmLibrary.BlockDefAB.RelaisOutputModes.PumpSt2, arg.Dictionary.Text("6406") + " 2" ));
 			}
 			return modeSel;
 		}

@@ -145,7 +145,7 @@ public class Setup391StmRelais : AssistentPageBase
                 // Checked rebuilds the block as a failure-signal block every time, even if it
                 // already is one.
                 DtmLibrary.BlockBuilder bb = new DtmLibrary.BlockBuilder(this.arg.Variables, this.arg.ParameterList);
-                bb.CreateBlock(ABNo, new DtmLibrary.BlockDefFailureSignalAB(), Variables.InstanceVariables.InstanceDataStatusTypes.UNKNOWN);
+                bb.CreateBlock(ABNo, new DtmLibrary.BlockDefFailureSignalAB(), Variables.InstanceVariables.InstanceDataStatusTypes.validModified);
             }
             else
             {
@@ -158,7 +158,7 @@ public class Setup391StmRelais : AssistentPageBase
                     DtmLibrary.BlockBuilder bb = new DtmLibrary.BlockBuilder(this.arg.Variables, this.arg.ParameterList);
                     // The block is rebuilt first, so the mode variables below are set on the new
                     // block and are not overwritten by it.
-                    bb.CreateBlock(ABNo, new DtmLibrary.BlockDefAbStandardRelais("1"), Variables.InstanceVariables.InstanceDataStatusTypes.UNKNOWN);
+                    bb.CreateBlock(ABNo, new DtmLibrary.BlockDefAbStandardRelais("1"), Variables.InstanceVariables.InstanceDataStatusTypes.validModified);
                     // Both the mode and the local mode are set to 1 and flagged as offline
                     // changes.
                     this.arg.Variables.GetVariable("AbRelaisModeSel", "AB", ABNo).ValueInt = val;

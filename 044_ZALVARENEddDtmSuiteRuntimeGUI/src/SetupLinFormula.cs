@@ -300,32 +300,32 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					resultS = "";
 					break;
 				}
-				case ZALVAREN.EddDtmSuite.Runtime.Tank.FlowCalculator.CalculationResult.Param3:
+				case ZALVAREN.EddDtmSuite.Runtime.Tank.FlowCalculator.CalculationResult.ExpTooSmall:
 				{
 					limit = ">0";
 					resultS = arg.Dictionary.Text("jonas_sId_796", sgExponentExp.Label, limit);
 					break;
 				}
 				// This case passes an empty label, so the message names no input field.
-				case ZALVAREN.EddDtmSuite.Runtime.Tank.FlowCalculator.CalculationResult.IntegrateParam2:
+				case ZALVAREN.EddDtmSuite.Runtime.Tank.FlowCalculator.CalculationResult.H100TooSmall:
 				{
 					limit = ">0";
 					resultS = arg.Dictionary.Text("jonas_sId_796", "", limit);
 					break;
 				}
-				case ZALVAREN.EddDtmSuite.Runtime.Tank.FlowCalculator.CalculationResult.Param1:
+				case ZALVAREN.EddDtmSuite.Runtime.Tank.FlowCalculator.CalculationResult.KTooSmall:
 				{
 					limit = ">0";
 					resultS = arg.Dictionary.Text("jonas_sId_796", sgFactorK.Label, limit);
 					break;
 				}
-				case ZALVAREN.EddDtmSuite.Runtime.Tank.FlowCalculator.CalculationResult.SpanToSmall:
+				case ZALVAREN.EddDtmSuite.Runtime.Tank.FlowCalculator.CalculationResult.SpanTooSmall:
 				{
 					resultS = arg.Dictionary.Text("jonas_sId_794");
 					break;
 				}
-				case ZALVAREN.EddDtmSuite.Runtime.Tank.FlowCalculator.CalculationResult.MinToHigh:
-				case ZALVAREN.EddDtmSuite.Runtime.Tank.FlowCalculator.CalculationResult.MinToLow:
+				case ZALVAREN.EddDtmSuite.Runtime.Tank.FlowCalculator.CalculationResult.SupresionHeightTooHigh:
+				case ZALVAREN.EddDtmSuite.Runtime.Tank.FlowCalculator.CalculationResult.SupresionHeightTooLow:
 				{
 					// The limit text shows the allowed range of the minimum flow height, from 0 up
 					// to the sensor span, in its unit.
@@ -425,6 +425,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			
 			showInfo();
 			return (true);
+		}
+
+		/// <summary>
+		/// Shows the application picture (open channel flow) of the measuring point.
+		/// </summary>
+		private void showInfo()
+		{
+			pictGen = PictureFunctions.GetPictureGenerator("PictureGeneratorMetApplication");
+			pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", viewSettings, arg.Variables, int.Parse(step.BlockNo), arg.Dictionary, arg.Context);
+			pictureAppl.Image = (System.Drawing.Image)pictGen.GetPicture("");
 		}
 
 		private void setNewCalculatorValues()

@@ -322,11 +322,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             Tank.HeightUnit source;
             switch (this.physAdjustUnit)
             {
-                // Unit id 45 selects percent heights. Every other unit is treated as meters when
-                // the flow units are listed.
-                case 45:  source = Tank.HeightUnit.percent;
+                // Unit id 45 (m) lists the metric flow units; the only other unit offered for Isco
+                // flumes is 44 (ft), which lists the imperial ones.
+                case 45:  source = Tank.HeightUnit.m;
                     break;
-                default:  source = Tank.HeightUnit.meter;
+                default:  source = Tank.HeightUnit.ft;
                     break;
             }
             DtmLibrary.SelectionList sx = this.ta.FlowUnitList(source);
@@ -377,6 +377,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
             this.showInfo();
             return true;
+        }
+
+        /// <summary>
+        /// Shows the application picture (open channel flow) of the measuring point.
+        /// </summary>
+        private void showInfo()
+        {
+            this.pictGen = ZALVAREN.EddDtmSuite.Runtime.GUI.Util.PictureGenerator.GetPictureGenerator("PictureGeneratorMetApplication");
+            this.pictGen.Initialize(this.arg.Context.DtmPath + "\\Bitmaps\\", this.viewSettings, this.arg.Variables, int.Parse(this.step.BlockNo), this.arg.Dictionary, this.arg.Context);
+            this.pictureAppl.Image = (Image)this.pictGen.GetPicture("");
         }
 
         private void setFlumeDetails()

@@ -347,7 +347,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     }
                     // The FB block "1" is flagged as offline edited so the changed variables are
                     // picked up; the same is done for the well branch below.
-                    arg.Variables.Groups["FB"].Blocks.GetItemByName("1").SetStatus(ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.wasOfflineEdited, true);
+                    arg.Variables.Groups["FB"].Blocks.GetItemByName("1").SetStatus(ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified, true);
                     break;
                 case 2:
                     arg.Variables.GetVariable("FbLinearisationTypeSel", "FB", 1).ValueInt = 0;
@@ -417,7 +417,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                             arg.Variables.GetVariable("FbAdjustMinPhysical", "FB", arg.BlockNo).ValueDbl = 4.0;
                         }
                     }
-                    arg.Variables.Groups["FB"].Blocks.GetItemByName("1").SetStatus(ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.wasOfflineEdited, true);
+                    arg.Variables.Groups["FB"].Blocks.GetItemByName("1").SetStatus(ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified, true);
                     break;
                 default:
                     break;

@@ -273,7 +273,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                                         // and the well-relevant settings differ from the values
                                         // read at start. Offline, the download page is always
                                         // skipped.
-                                        if (arg.Context.ConnectionState == DtmContext.ConnectionStates.CommunicationOnline)
+                                        if (arg.Context.ConnectionState == DtmContext.ConnectionStates.onlineChecked)
                                         {
                                             onlineSensorConfig = WellAppDownloadRequired(1);
                                         }
@@ -638,7 +638,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     case "checkRealtimeClock":
                         // The clock can only be set while online. Offline, the assistant finishes
                         // right after the messaging pages.
-                        if (arg.Context.ConnectionState == DtmContext.ConnectionStates.CommunicationOnline)
+                        if (arg.Context.ConnectionState == DtmContext.ConnectionStates.onlineChecked)
                         {
                             pg = pgs.getPageByName("RealtimeClockMet");
                             righteousStep = new AssiStep("RealtimeClock", i, pg, "");

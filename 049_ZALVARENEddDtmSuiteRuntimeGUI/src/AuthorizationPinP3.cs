@@ -238,8 +238,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			
             // The ids 0 and 1 must match the values of AccessProtection_ActiveMode_Mode, because
             // CurrentValueId is set straight from that variable.
-            this.sgListPinMode.Add((UInt32)0, this.arg.Dictionary.Text("30041"));
-            this.sgListPinMode.Add((UInt32)1, this.arg.Dictionary.Text("Author1_sId_170127_110509"));
+            this.sgListPinMode.Add(0, this.arg.Dictionary.Text("30041"));
+            this.sgListPinMode.Add(1, this.arg.Dictionary.Text("Author1_sId_170127_110509"));
             this.sgListPinMode.CurrentValueId = this.arg.Variables.GetVariable("AccessProtection_ActiveMode_Mode").ValueInt;
 
 			// When ApprovalSil is 1, the mode cannot be changed, and a note tells the user why.

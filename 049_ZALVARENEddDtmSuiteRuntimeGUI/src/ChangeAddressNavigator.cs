@@ -23,7 +23,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             {
                 labelId = "jdoe_sId_239";
             }
-            downloadRequest = AssiNavigator.DownloadRequestMode.noDownload;
+            downloadRequest = AssiNavigator.DownloadRequestMode.no;
         }
 
         protected override DevDaten.AssiStep getFirstStep(object assiData)

@@ -21,7 +21,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             labelId = "asmith_sId_349";
             // Starts at "0"; the property below lets other code read and change it.
             userInputDistance = "0";
-            downloadRequest = AssiNavigator.DownloadRequestMode.noDownload;
+            downloadRequest = AssiNavigator.DownloadRequestMode.no;
         }
 
         protected override DevDaten.AssiStep getFirstStep(object assiData)

@@ -29,7 +29,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 labelId = "2146";
             }
             ZalvarenSubDeviceId deviceId = new ZalvarenSubDeviceId(args.Context.DeviceTypeId);
-            if (deviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.ProTrac)
+            if (deviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
                 isProTrac = true;
             else
                 isProTrac = false;

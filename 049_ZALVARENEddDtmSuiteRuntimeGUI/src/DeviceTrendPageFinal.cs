@@ -517,7 +517,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 								// Stores the device's modification date as online-only data and
 								// clears the Persistent flag on the variable set.
 								this.arg.Variables.GetVariable("LastModificationDate").ValueStr = recXml.DocumentElement.GetAttribute("modificationDate");
-								this.arg.Variables.GetVariable("LastModificationDate").Status = InstanceVariables.InstanceDataStatusTypes.OnlineOnly;
+								this.arg.Variables.GetVariable("LastModificationDate").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                 this.arg.Variables.Persistent = 0;
 							}
 						}
@@ -544,7 +544,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                             if (recXml.DocumentElement.GetAttribute("modificationDate") != null)
                             {
                                 this.arg.Variables.GetVariable("LastModificationDate").ValueStr = recXml.DocumentElement.GetAttribute("modificationDate");
-                                this.arg.Variables.GetVariable("LastModificationDate").Status = InstanceVariables.InstanceDataStatusTypes.OnlineOnly;
+                                this.arg.Variables.GetVariable("LastModificationDate").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                 this.arg.Variables.Persistent = 0;
                             }
                         }
@@ -781,7 +781,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			{
 				case 0: // time based recording
 					value = DocumentationUtil.FormattedVariableValue(arg.Variables.GetVariable(parNameTrendSampleTimeMs), arg.Context, arg.Variables,
-						arg.ParameterList.Items.GetItemByName(parNameTrendSampleTimeMs), arg.Dictionary);
+						arg.ParameterList.Items.GetItemByName(parNameTrendSampleTimeMs), arg.Dictionary, 0, "");
 					// Empty formatted text falls back to a computed value. The echo storage sample
 					// time is already in seconds. The trend one is in milliseconds, e.g. 2500 →
 					// "2.5 s".
@@ -800,7 +800,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					break;
 				case 2: // time and triggered recording
 					value = DocumentationUtil.FormattedVariableValue(arg.Variables.GetVariable(parNameTrendSampleTimeMs), arg.Context, arg.Variables,
-						arg.ParameterList.Items.GetItemByName(parNameTrendSampleTimeMs), arg.Dictionary);
+						arg.ParameterList.Items.GetItemByName(parNameTrendSampleTimeMs), arg.Dictionary, 0, "");
 					// Same fallback as mode 0, with the same seconds vs. milliseconds rule.
 					if(value == "")
 					{

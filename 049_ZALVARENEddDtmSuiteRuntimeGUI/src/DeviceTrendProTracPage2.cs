@@ -459,9 +459,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
             // Both trigger values are marked user-changed with Modified reset on every pass, even
             // for a trigger that is unchecked and was not written above.
-            arg.Variables.GetVariable(_startTriggerValue).Status = InstanceVariables.InstanceDataStatusTypes.UserChanged;
+            arg.Variables.GetVariable(_startTriggerValue).Status = InstanceVariables.InstanceDataStatusTypes.validModified;
             arg.Variables.GetVariable(_startTriggerValue).Modified = 0;
-            arg.Variables.GetVariable(_stopTriggerValue).Status = InstanceVariables.InstanceDataStatusTypes.UserChanged;
+            arg.Variables.GetVariable(_stopTriggerValue).Status = InstanceVariables.InstanceDataStatusTypes.validModified;
             arg.Variables.GetVariable(_stopTriggerValue).Modified = 0;
 
             // Warnings are shown only when no recording basis is active. With the trigger section

@@ -106,7 +106,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             this.sgTextBoxErValue.CurrentValue = null;
             this.sgTextBoxErValue.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.General;
             this.sgTextBoxErValue.Format = ZALVAREN.EddDtmSuite.sgControls.Format.FixPoint;
-            this.sgTextBoxErValue.FormatInfo = ((uint)(1u));
+            this.sgTextBoxErValue.FormatInfo = 1;
             this.sgTextBoxErValue.HelpLink = null;
             this.sgTextBoxErValue.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Indent1;
             this.sgTextBoxErValue.Label = "Distanz zur Trennschicht";

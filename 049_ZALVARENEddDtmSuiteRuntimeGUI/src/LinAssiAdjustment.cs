@@ -342,8 +342,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         private void sgTextBoxDistanzA_ValueChanged(object sender, System.EventArgs e)
         {
             Parameter p = arg.ParameterList.Items.GetItemByName("Level_AdjustmentData_MaxPhysicalValue");
-            double min = DtmMethodsBase.DoubleParse(p.GetPropertyValue("RangeMin", arg.Context, arg.Variables, arg.Dictionary, "", 0, "0.0"));
-            double max = DtmMethodsBase.DoubleParse(p.GetPropertyValue("RangeMax", arg.Context, arg.Variables, arg.Dictionary, "", 0, "75.0"));
+            double min = DtmMethodsBase.DoubleParse(p.GetPropertyValue("RangeMin", arg.Context, arg.Variables, arg.Dictionary, "", 0, "0.0").ToString());
+            double max = DtmMethodsBase.DoubleParse(p.GetPropertyValue("RangeMax", arg.Context, arg.Variables, arg.Dictionary, "", 0, "75.0").ToString());
             UnitList unitList = new UnitList(arg.Context.TypeData.UnitTableSelection);
             P3Functions func = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace);
             int unitConstant = arg.Variables.GetVariable(func.GetParNameDeviceUnit()).ValueInt;
@@ -394,8 +394,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		private void sgTextBoxDistanzB_ValueChanged(object sender, System.EventArgs e)
         {
             Parameter p = arg.ParameterList.Items.GetItemByName("Level_AdjustmentData_MinPhysicalValue");
-            double min = DtmMethodsBase.DoubleParse(p.GetPropertyValue("RangeMin", arg.Context, arg.Variables, arg.Dictionary, "", 0, "0.0"));
-            double max = DtmMethodsBase.DoubleParse(p.GetPropertyValue("RangeMax", arg.Context, arg.Variables, arg.Dictionary, "", 0, "75.0"));
+            double min = DtmMethodsBase.DoubleParse(p.GetPropertyValue("RangeMin", arg.Context, arg.Variables, arg.Dictionary, "", 0, "0.0").ToString());
+            double max = DtmMethodsBase.DoubleParse(p.GetPropertyValue("RangeMax", arg.Context, arg.Variables, arg.Dictionary, "", 0, "75.0").ToString());
             UnitList unitList = new UnitList(arg.Context.TypeData.UnitTableSelection);
             P3Functions func = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace);
             int unitConstant = arg.Variables.GetVariable(func.GetParNameDeviceUnit()).ValueInt;

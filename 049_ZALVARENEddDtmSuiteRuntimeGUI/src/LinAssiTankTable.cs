@@ -339,23 +339,23 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				// The adjustment is normalized to 0..100 % before it is handed to the manager as
 				// the two adjustment distances.
 				linearizationMode = arg.Variables.GetVariable("LinAssistentMode").ValueInt;
-				DtmMethodsBase.NormalizePhysAdjTo100Percent ( arg.Variables.GetVariable(func.GetParNameLevel_Adjustment_MinPhyicalValue()).ValueDbl, 
-															arg.Variables.GetVariable(func.GetParNameLevel_Adjustment_MaxPhyicalValue()).ValueDbl, 
-															arg.Variables.GetVariable(func.GetParNameLevel_Adjustment_MinPercentValue()).ValueDbl, 
-															arg.Variables.GetVariable(func.GetParNameLevel_Adjustment_MaxPercentValue()).ValueDbl, 
+				DtmMethodsBase.NormalizePhysAdjTo100Percent ( arg.Variables.GetVariable(func.GetParNameMinPhysicalValue(arg)).ValueDbl, 
+															arg.Variables.GetVariable(func.GetParNameMaxPhysicalValue(arg)).ValueDbl, 
+															arg.Variables.GetVariable(func.GetParNameMinPercentValue()).ValueDbl, 
+															arg.Variables.GetVariable(func.GetParNameMaxPercentValue()).ValueDbl, 
 															ref minAdjValue, 
 															ref maxAdjValue);
 				ltm.AdjDist0 = (float)minAdjValue;
 				ltm.AdjDist100 = (float) maxAdjValue;
 				ltm.Scale0 = (float)arg.Variables.GetVariable(func.GetParNameMinScale(arg)).ValueDbl;
 				ltm.Scale100 = (float)arg.Variables.GetVariable(func.GetParNameMaxScale(arg)).ValueDbl;
-				ltm.SocketH = (float)arg.Variables.GetVariable(func.GetParNameLinearizationCurve_SensorZeroToVesselTopDistance(arg)).ValueDbl;
-				ltm.VesselH = (float)arg.Variables.GetVariable(func.GetParNameLinearizationCurve_VesselHeight(arg)).ValueDbl;
+				ltm.SocketH = (float)arg.Variables.GetVariable("LinarizationCurve_SensorZeroToVesselTopDistance").ValueDbl;
+				ltm.VesselH = (float)arg.Variables.GetVariable("LinarizationCurve_VesselHeight").ValueDbl;
 				ltm.ScalingUnit = arg.Variables.GetVariable(func.GetParNameScalingUnit(arg)).ValueInt;
 				ltm.ScalingFormat = arg.Variables.GetVariable(func.GetParNameScalingFormat(arg)).ValueInt;
 
-				InstanceVariableArray iwX = (InstanceVariableArray)arg.Variables.GetVariable(func.GetParNameLinTabX(arg));
-				InstanceVariableArray iwY = (InstanceVariableArray)arg.Variables.GetVariable(func.GetParNameLinTabY(arg));
+				InstanceVariableArray iwX = (InstanceVariableArray)arg.Variables.GetVariable("LinTabX");
+				InstanceVariableArray iwY = (InstanceVariableArray)arg.Variables.GetVariable("LinTabY");
 
 				// Copies percent points until the first one that reaches 100 %. Later array
 				// entries are treated as unused.
@@ -718,7 +718,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
                 pictureBoxLtb.Image = LintabGraphFlex80.GetBitmap(x, y, pictureBoxLtb.Width, pictureBoxLtb.Height,
                                       Color.White, false, (double)adjLowerPct,
-                                      (double)adjUpperPct, ueberschriptH: ueberschriftH, ueberschriptV: ueberschriftV);
+                                      (double)adjUpperPct, nameX: ueberschriftH, nameY: ueberschriftV);
             }
             catch( Exception ){ pictureBoxLtb.Image = null; }
 		}

@@ -684,7 +684,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             if (messageData is CommServiceResult)
             {
                 CommServiceResult rslt = messageData as CommServiceResult;
-                if (rslt.JobType == CommJob.JobTypes.Service05Request.ToString())
+                if (rslt.JobType == CommJob.JobTypes.dynamicValues.ToString())
                 {
                     // An editable actual-height box means the height is typed in by hand, so
                     // incoming measured values must not overwrite it; "0" is returned in that
@@ -721,7 +721,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
                 // After a download finishes, the communication indicator opened by StartDownload
                 // is hidden here.
-                if (rslt.JobType == CommJob.JobTypes.Download.ToString())
+                if (rslt.JobType == CommJob.JobTypes.linearizationAssiDownload.ToString())
                 {
                     this.hideCommunication();
                 }
@@ -762,12 +762,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 // slot 0 = 0, slots 1 and 2 from the table, slots 3 to 31 = 100.
                 if (i < ltm.PercentTable.Pts.Count - 1) axi.ValueDbl = (i == 0) ? 0.0 : ltm.PercentTable.Pts[i].X;
                 else axi.ValueDbl = 100.0;
-                axi.Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Modified;
+                axi.Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified;
 
                 ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariable ayi = ay.Variables.GetItemByID(DtmLibrary.DtmMethodsBase.GetLinTableItemName(ay.ID, i));
                 if (i < ltm.PercentTable.Pts.Count - 1) ayi.ValueDbl = (i == 0) ? 0.0 : ltm.PercentTable.Pts[i].Y;
                 else ayi.ValueDbl = 100.0;
-                ayi.Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Modified;
+                ayi.Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified;
             }
 
             // The arrays are cloned only after their items are updated and marked Modified, so the

@@ -802,13 +802,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 else
                     vx.ValueDbl = 100.0;   // 100.0
                 // Each entry is flagged Write so it is included in the download.
-                vx.Status = InstanceVariables.InstanceDataStatusTypes.Write;
+                vx.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                 InstanceVariable vy = linTabYiv.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(((InstanceVariable)linTabYiv).ID, i));
                 if (i < this.ltm.PercentTable.Pts.Count - 1)
                     vy.ValueDbl = (i == 0 ? 0 : (double)this.ltm.PercentTable.Pts[i].Y); // 0.0
                 else
                     vy.ValueDbl = 100.0;   // 100.0
-                vy.Status = InstanceVariables.InstanceDataStatusTypes.Write;
+                vy.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
             }
             ivSource.Variables.Add((InstanceVariable)linTabXiv.Clone());
             ivSource.Variables.Add((InstanceVariable)linTabYiv.Clone());

@@ -383,7 +383,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // left margin. The radio buttons sit 50 px apart: with num2 = 200, Yes is at 250 and
             // No at 300.
             int embeddedControlWidth = SpecialPage.EmbeddedControlWidth(base.Width);
-            int[] tabPositions = sgBaseControl.GetTabPositions(embeddedControlWidth, 24);
+            int[] tabPositions = ZALVAREN.EddDtmSuite.sgControls.sgBaseControl.GetTabPositions(embeddedControlWidth, 24);
             int num1 = tabPositions[1];
             int num2 = num1 + SpecialPage.FieldsMarginLeft;
 

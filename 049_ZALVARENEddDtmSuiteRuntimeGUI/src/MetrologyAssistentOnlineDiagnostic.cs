@@ -15,10 +15,9 @@ using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
-using static ZALVAREN.EddDtmSuite.Runtime.PictureGeneration.SensorDocumentation;
+using ZALVAREN.EddDtmSuite.Runtime.PictureGeneration;
 using System.IO;
 
-using Documentation = ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation.Documentation;
 
 using ZALVAREN.Documentation.Contracts.Enums;
 
@@ -29,6 +28,7 @@ using System.Xml.Serialization;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {
+    using Documentation = ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation.Documentation;
     public class MetrologyAssistentOnlineDiagnostic : AssistentPageBase
     {
         private System.Windows.Forms.Panel panel1;
@@ -713,18 +713,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			string serialnumber = arg.Variables.GetVariable("Serialnumber").ValueStr;
 
 			string docTitle = "Devicetest";
-			Documentation.DocumentType docType = Documentation.DocumentType.SCTemp;
+			Documentation.DocumentType docType = Documentation.DocumentType.DeviceTest;
 			// The title and document type follow the same precedence: SIL first, then Point2x,
 			// then the plain device test.
 			if (silTest)
 			{
 				docTitle = "SIL-Prooftest";
-				docType = Documentation.DocumentType.SilDoc;
+				docType = Documentation.DocumentType.SilProofTest;
 			}
 			else if(P3Functions.IsPoint2x(this.arg.Context.DeviceTypeId))
 			{
 				docTitle = "WHG-Prooftest";
-				docType = Documentation.DocumentType.WhgReport;
+				docType = Documentation.DocumentType.WhgProofTest;
 			}
 
 			string nowString = string.Format("{0:yyyy-MM-dd_HH-mm-ss}", DateTime.Now);

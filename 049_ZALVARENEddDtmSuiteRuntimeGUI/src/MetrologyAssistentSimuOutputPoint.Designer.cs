@@ -287,7 +287,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             if (messageData is CommServiceResult)
             {
                 CommServiceResult csr = messageData as CommServiceResult;
-                if (csr.JobType == CommJob.JobTypes.DynValRead.ToString())
+                if (csr.JobType == CommJob.JobTypes.dynamicValues.ToString())
                 {                    
                     if (csr.Success == 1)
                     {

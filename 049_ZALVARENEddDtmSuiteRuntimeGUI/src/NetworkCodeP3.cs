@@ -244,7 +244,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					{
 						// A failed write switches the state to error. The switch below then skips
 						// saving, so the code is stored locally only after the device accepted it.
-						if (csRetVal.Success == (int)ZALVAREN.EddDtmSuite.Runtime.CommServiceResult.commResult.NOK)
+						if (csRetVal.Success == 0)
 						{
 							if (csRetVal.ErrInfo != null) arg.Context.OnError(csRetVal.ErrInfo.Message);
 							state = States.error;

@@ -273,12 +273,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 						// the bus type; any bus other than Profibus or Foundation uses "Distance".
 						switch (bus)
 						{
-							case ZalvarenSubDeviceId.BusTypes.Profibus:
+							case ZalvarenSubDeviceId.BusTypes.pb:
 							{
 								primaryValNode = (System.Xml.XmlElement) dynVal.SelectSingleNode("DynVal[@name=\"PaSecVal2\"]");
 								break;
 							}
-							case ZalvarenSubDeviceId.BusTypes.Foundation:
+							case ZalvarenSubDeviceId.BusTypes.ff:
 							{
 								primaryValNode = (System.Xml.XmlElement) dynVal.SelectSingleNode("DynVal[@name=\"FfSecVal2\"]");
 								break;

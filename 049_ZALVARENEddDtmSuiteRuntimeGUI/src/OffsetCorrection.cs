@@ -20,7 +20,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             this.picturePanelHeight = 200;
             labelId = "userB_sId_415";
             userInputDistance = "0";
-            this.downloadRequest = DownloadRequestMode.None;
+            this.downloadRequest = DownloadRequestMode.no;
         }
 
         protected override DeviceDescription.AssiStep getFirstStep(object assiData)

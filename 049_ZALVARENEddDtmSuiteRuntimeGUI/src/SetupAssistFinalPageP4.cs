@@ -137,7 +137,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     xmlDoc.LoadXml(csr.SpecificData as string);
 
                     // Updating of values depends on read result
-                    if (csr.Success != (int)CommServiceResult.SuccessTypes.OK)
+                    if (csr.Success != 1)
                     {
                         arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("FentaTia_sId_180926_102907"));
                     }
@@ -243,7 +243,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 }
                 if (csr.JobType == CommJob.JobTypes.ReadOfflineProcessValues.ToString())
                 {
-                    if (csr.Success == (int)CommServiceResult.SuccessTypes.OK)
+                    if (csr.Success == 1)
                     {
                         XmlElement xeDynValues = (csr.SpecificData as CsrDynValues).GetDynValues();
 
@@ -534,7 +534,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
             string deviceTag = arg.Variables.GetVariable("Serialnumber").ValueStr;
             string docTest = "Devicetest";
-            DeviceDocumentation.Documentation.DocumentType docType = DeviceDocumentation.Documentation.DocumentType.ProofTest;
+            DeviceDocumentation.Documentation.DocumentType docType = DeviceDocumentation.Documentation.DocumentType.SilProofTest;
 
             // With silTest the file name reads Prooftest but the document type is
             // MetrologicalTest, and the other way round otherwise; the two are crossed on purpose
@@ -542,7 +542,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             if (silTest)
             {
                 docTest = "Prooftest";
-                docType = DeviceDocumentation.Documentation.DocumentType.MetrologicalTest;
+                docType = DeviceDocumentation.Documentation.DocumentType.DeviceTest;
             }
 
 
@@ -577,7 +577,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                                                 selectionLists,
                                                 false,
                                                 SensorDocumentation.PictureGenerator,
-                                                PrintSelection.Empty,
+                                                PrintSelection.Default,
                                                 null,
                                                 null
                                                 );

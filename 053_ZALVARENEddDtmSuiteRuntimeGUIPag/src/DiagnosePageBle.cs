@@ -11,9 +11,7 @@ using System.Xml;
 
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.ServiceHandling;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.ST;
 using ZALVAREN.EddDtmSuite.sgControls;
 
 #endregion

@@ -482,7 +482,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                                 arg.Variables.GetVariable("BackupSource").ValueStr = "DTM";
                                 arg.Variables.GetVariable("BackupSource").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             }
-                            BackupCreator.CreateBackupFile(filePathForBackupFile, backupDateTime, arg.Variables, arg.ParameterList, arg.Context, arg.Dictionary);
+                            ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation.DocumentationGenerator.ExportFileForBackup(arg, backupDateTime);
                         }
                         else if (addFunction == "docu")
                         {
@@ -725,7 +725,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
           // keyPin is kept until the WriteDefaultUserPin result arrives, then written to key
           // storage.
           keyPin = pin;
-          SilFunctions.Actions action = SilFunctions.Actions.WriteDefaultPassword;
+          SilFunctions.Actions action = SilFunctions.Actions.writePinAndlockNotSil;
           onAction("LockUnlock", SilFunctions.GetLockActionXml(action, pin), ref result);
 
           // onAction returns "1" when the lock request was accepted. The PIN button is disabled

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.VariableTypes;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using ZALVAREN.EddDtmSuite.sgControls;
 
@@ -13,7 +12,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
 	public class DeviceDataPageDis82 : AssistentPageBase {
 
 		private bool downloadRequired = false;
-		private DtmContext.DeviceLockStates LockState = DtmContext.DeviceLockStates.deviceUnLocked;
+		private DtmContext.DeviceLockStates LockState = DtmContext.DeviceLockStates.parameterizationNotSIL;
 		
 		#region controls / components
 
@@ -416,7 +415,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
 						// The lock state comes from the latest deviceIdent result, or from the
 						// online info read in initPage if none has arrived yet. A locked device
 						// keeps "Weiter" blocked after every successful read or write.
-						if (LockState == DtmContext.DeviceLockStates.deviceLocked)
+						if (LockState == DtmContext.DeviceLockStates.lockedNotSIL)
 						{
 							arg.Context.SpecificFunctionContext.FdtInfoBox(arg.Dictionary.Text("anton_sId_120531_153454"));
 							navigator.BlockStepForward = true;
@@ -500,7 +499,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
 
 			// Disabling only happens here, so once the device has been seen locked, address and
 			// master mode stay disabled for the life of the page.
-			if (LockState == DtmContext.DeviceLockStates.deviceLocked) {
+			if (LockState == DtmContext.DeviceLockStates.lockedNotSIL) {
 				sgDevAddress.Enabled = false;
 				sgDropdownListAddressMode.Enabled = false;
 			}

@@ -36,7 +36,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             context = MArg.Context;
             DtmSubDevTypeId = MArg.Context.DeviceTypeId;
             DeviceSubDevTypeId = "";
-            downloadRequest = DownloadRequestMode.noDownload;
+            downloadRequest = DownloadRequestMode.no;
 
             // A backup is kept only when both DeviceName and Serialnumber report LimitsInvalid;
             // otherwise DevDataBackup stays empty.

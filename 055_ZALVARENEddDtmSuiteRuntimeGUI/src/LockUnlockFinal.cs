@@ -315,7 +315,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         return false;
                     default:
                         // At the end of the wizard the wiz-ui is closed with pin 0
-                        onAction("LockUnlock", SilFunctions.GetLockActionXml(SilFunctions.Actions.Unlock, "0"), ref error);
+                        onAction("LockUnlock", SilFunctions.GetLockActionXml(SilFunctions.Actions.unlock, "0"), ref error);
                         return false;
                 }
             }

@@ -197,7 +197,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // finishing; the verify-later step skips it because the lock command was already
             // written.
             if (step.Name != "stepVerifyFunctionLater")
-                onAction("LockUnlock", SilFunctions.GetLockActionXml(SilFunctions.Actions.Unlock, "0"), ref error);
+                onAction("LockUnlock", SilFunctions.GetLockActionXml(SilFunctions.Actions.unlock, "0"), ref error);
             return false;
         }
 
@@ -221,7 +221,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
             if (info == "cancel")
             {
-                onAction("LockUnlock", SilFunctions.GetLockActionXml(SilFunctions.Actions.Unlock, "0"), ref error);
+                onAction("LockUnlock", SilFunctions.GetLockActionXml(SilFunctions.Actions.unlock, "0"), ref error);
                 return false;
             }
             else if (info == "back")

@@ -21,7 +21,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         // This string contains the user input
         string inputPin;
         /// <summary>
-        /// Set only for BlockedForVerification; it routes "stepVerifyFunction" to the verify-later
+        /// Set only for verifySIL; it routes "stepVerifyFunction" to the verify-later
         /// page.
         /// </summary>
         bool lockedForVerify;
@@ -47,22 +47,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             switch (arg.Context.OnlineInfo.LockState)
             {
 
-                case DeviceLockStates.DeviceLockUnknown:
+                case DeviceLockStates.safeOperatingModeSIL:
                     action = SilFunctions.Actions.LockUnknown;
                   break;
-                  case DeviceLockStates.DeviceUnlocked:
+                  case DeviceLockStates.parameterizationNotSIL:
                   action = SilFunctions.Actions.Lock;
                   break;
-                case DeviceLockStates.DeviceLocked:
+                case DeviceLockStates.lockedNotSIL:
                   action = SilFunctions.Actions.CheckOption;
                   break;
-                case DeviceLockStates.DeviceUnlockedForVerification:
+                case DeviceLockStates.parameterizationSIL:
                   // Cancel verification or do exit / unlock directly
                   action = SilFunctions.Actions.LockUnknown;
                   break;
                 // A blocked device goes straight to the unlock path for the unlock assistant and
                 // to the check path otherwise.
-                case DeviceLockStates.BlockedForVerification:
+                case DeviceLockStates.verifySIL:
                     // Cancel verification or do exit / unlock directly
                   if(this.assistentType == "StartUnlockAssistent")
                      action = SilFunctions.Actions.LockUnknown;
@@ -106,10 +106,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     // For unlocked or unknown states the PIN page is marked as the only step.
                     switch (arg.Context.OnlineInfo.LockState)
                     {
-                        case DeviceLockStates.DeviceUnlocked:
+                        case DeviceLockStates.parameterizationNotSIL:
                             firstStep.LastStep = true;
                             break;
-                        case DeviceLockStates.DeviceLockUnknown:
+                        case DeviceLockStates.safeOperatingModeSIL:
                             firstStep.LastStep = true;
                             break;
                     }
@@ -132,18 +132,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     // assistant.
                     switch (arg.Context.OnlineInfo.LockState)
                     {
-                        case DeviceLockStates.DeviceLockUnknown:
-                        case DeviceLockStates.DeviceUnlockedForVerification:
+                        case DeviceLockStates.safeOperatingModeSIL:
+                        case DeviceLockStates.parameterizationSIL:
                             // Jump to final page
                             nextStep = new AssiStep("stepUnlockInfo", CurrentStep.No + 1, "");
                             nextStep.LastStep = true;
                             break;
-                        case DeviceLockStates.BlockedForVerification:
+                        case DeviceLockStates.verifySIL:
                             if (this.assistentType == "StartUnlockAssistent")
                             {
                                 nextStep = new AssiStep("stepUnlockInfo", CurrentStep.No + 1, "");
                                 // Set here so the final page sends Unlock with the entered PIN.
-                                action = SilFunctions.Actions.Unlock;
+                                action = SilFunctions.Actions.unlock;
                                 nextStep.LastStep = true;
                             }
                             else
@@ -157,7 +157,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                case "stepVerifyString":
                     // On each verify step an Unlock action diverts to the matching error page,
                     // which ends the wizard.
-                    if (action == SilFunctions.Actions.Unlock)
+                    if (action == SilFunctions.Actions.unlock)
                     {
                         nextStep = new AssiStep("stepVerifyStringError", CurrentStep.No + 1, "");
                         nextStep.LastStep = true;
@@ -177,7 +177,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
                 case "stepVerifySnr":
                     //  No SIL-Unlock command before if device is not verfied
-                    if (action == SilFunctions.Actions.Unlock)
+                    if (action == SilFunctions.Actions.unlock)
                     {
                         nextStep = new AssiStep("stepVerifySnrError", CurrentStep.No + 1, "");
                         nextStep.LastStep = true;
@@ -204,7 +204,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         nextStep = new AssiStep("stepVerifyFunctionLater", CurrentStep.No + 1, "");
                         nextStep.LastStep = true;
                     }
-                    else if (action == SilFunctions.Actions.Unlock)
+                    else if (action == SilFunctions.Actions.unlock)
                     {
                         nextStep = new AssiStep("stepVerifyFunctionError", CurrentStep.No + 1, "");
                         nextStep.LastStep = true;
@@ -216,7 +216,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     break;
                 case "stepVerify":
                     // Final wizard page if device verify is wrong
-                    if (action == SilFunctions.Actions.Unlock)
+                    if (action == SilFunctions.Actions.unlock)
                     {
                         nextStep = new AssiStep("stepVerifyError", CurrentStep.No + 1, "");
                         nextStep.LastStep = true;

@@ -232,23 +232,23 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// Any lock state not listed keeps the note label and PIN format set in the designer.
 			switch(arg.Context.OnlineInfo.LockState)
 			{
-				case DeviceLockStates.DefaultUnlocked:
+				case DeviceLockStates.parameterizationNotSIL:
 					sgNote1.Label = arg.Dictionary.Text("roland_sId_579");
                     sgPin.Format = Format.PIN_Entry_4_Digits;
 					break;
-				case DeviceLockStates.ParameterlockInfo:
+				case DeviceLockStates.safeOperatingModeSIL:
 					sgNote1.Label = arg.Dictionary.Text("stefan_sId_267");
                     sgPin.Format = Format.PIN_Entry_4_Digits_With_Bluetooth;
 					break;
-				case DeviceLockStates.PinOkParameterlock:
+				case DeviceLockStates.parameterizationSIL:
 					sgNote1.Label = arg.Dictionary.Text("roland_sId_582");
                     sgPin.Format = Format.PIN_Entry_4_Digits;
 					break;
-				case DeviceLockStates.Parameterlock:
+				case DeviceLockStates.lockedNotSIL:
 					sgNote1.Label = arg.Dictionary.Text("roland_sId_580");
                     sgPin.Format = Format.PIN_Entry_4_Digits_With_Bluetooth;
 					break;
-				case DeviceLockStates.Everythinglock:
+				case DeviceLockStates.verifySIL:
 					// In the fully locked state the note depends on the action: reading verify
 					// data uses the same text as a parameter lock.
 					if (action == SilFunctions.Actions.VerifyDataRead )
@@ -284,8 +284,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// Locked states where a PIN was already accepted or everything is locked send nothing
 			// here; the PIN is handed to the navigator and false ends the step without starting a
 			// device job.
-			if (arg.Context.OnlineInfo.LockState == ZALVAREN.EddDtmSuite.Runtime.DtmContext.DeviceLockStates.Everythinglock ||
-				arg.Context.OnlineInfo.LockState == ZALVAREN.EddDtmSuite.Runtime.DtmContext.DeviceLockStates.PinOkParameterlock)
+			if (arg.Context.OnlineInfo.LockState == ZALVAREN.EddDtmSuite.Runtime.DtmContext.DeviceLockStates.verifySIL ||
+				arg.Context.OnlineInfo.LockState == ZALVAREN.EddDtmSuite.Runtime.DtmContext.DeviceLockStates.parameterizationSIL)
 			{
 				(navigator as LockUnlockNavigator).InputPin = sgPin.CurrentValue;
 				return false;
@@ -433,8 +433,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			bool visible = false;
 			// After a PIN was accepted, or when everything is locked, the warning stays hidden
 			// whatever is typed.
-			if (arg.Context.OnlineInfo.LockState ==  DeviceLockStates.PinOkParameterlock ||
-				arg.Context.OnlineInfo.LockState == DeviceLockStates.Everythinglock
+			if (arg.Context.OnlineInfo.LockState ==  DeviceLockStates.parameterizationSIL ||
+				arg.Context.OnlineInfo.LockState == DeviceLockStates.verifySIL
 				)
 			{
 				visible = false;

@@ -219,27 +219,27 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// integer input, matching the designer format.
 			switch (this.arg.Context.OnlineInfo.LockState)
 			{
-				case DtmContext.DeviceLockStates.LockedLocal:
+				case DtmContext.DeviceLockStates.safeOperatingModeSIL:
 					this.sgLabelPin.Label = this.arg.Dictionary.Text("dev1_sId_140211_140430");
 					this.sgPin.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Integer;
 					break;
-				case DtmContext.DeviceLockStates.LockedRemote:
+				case DtmContext.DeviceLockStates.lockedNotSIL:
 					this.sgLabelPin.Label = this.arg.Dictionary.Text("dev1_sId_140211_144819");
 					this.sgPin.Label      = this.arg.Dictionary.Text("dev1_sId_367");
 					this.sgPin.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Text;
 					break;
-				case DtmContext.DeviceLockStates.LockedClientParameterUpload:
+				case DtmContext.DeviceLockStates.verifySIL:
 					this.sgLabelPin.Label = this.arg.Dictionary.Text("dev1_sId_621");
 					this.sgPin.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Integer;
 					break;
-				case DtmContext.DeviceLockStates.LockAlready:
+				case DtmContext.DeviceLockStates.parameterizationNotSIL:
 					this.sgLabelPin.Label = this.arg.Dictionary.Text("dev1_sId_140410_075736");
 					this.sgNotePin.Visible = true;
 					this.sgNotePin.Label = this.arg.Dictionary.Text("dev1_sId_580");
 					this.sgPin.Label      = this.arg.Dictionary.Text("dev1_sId_367");
 					this.sgPin.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Text;
 					break;
-				case DtmContext.DeviceLockStates.UnlockAlready:
+				case DtmContext.DeviceLockStates.parameterizationSIL:
 					this.sgLabelPin.Label = this.arg.Dictionary.Text("dev1_sId_140410_075736");
 					this.sgNotePin.Visible = true;
 					this.sgNotePin.Label = this.arg.Dictionary.Text("dev1_sId_580");
@@ -272,8 +272,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 			// In these two states the page runs no device job: the PIN is handed to the navigator
 			// and false tells the wizard no asynchronous action was started.
-			if ( (this.arg.Context.OnlineInfo.LockState == DtmContext.DeviceLockStates.LockedClientParameterUpload) ||
-				 (this.arg.Context.OnlineInfo.LockState == DtmContext.DeviceLockStates.UnlockAlready     ) )
+			if ( (this.arg.Context.OnlineInfo.LockState == DtmContext.DeviceLockStates.verifySIL) ||
+				 (this.arg.Context.OnlineInfo.LockState == DtmContext.DeviceLockStates.parameterizationSIL     ) )
 			{
 				((LockUnlockNavigator)this.navigator).InputPin = this.sgPin.CurrentValue;
 				return false;
@@ -409,8 +409,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		{
 			bool visible = false;
 
-			if ( (this.arg.Context.OnlineInfo.LockState == DtmContext.DeviceLockStates.LockedClientParameterUpload) ||
-				 (this.arg.Context.OnlineInfo.LockState == DtmContext.DeviceLockStates.UnlockAlready     ) )
+			if ( (this.arg.Context.OnlineInfo.LockState == DtmContext.DeviceLockStates.verifySIL) ||
+				 (this.arg.Context.OnlineInfo.LockState == DtmContext.DeviceLockStates.parameterizationSIL     ) )
 			{
 				visible = false;
 			}

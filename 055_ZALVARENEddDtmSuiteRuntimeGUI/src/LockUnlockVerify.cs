@@ -488,9 +488,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     }
 
                     ZalvarenSubDeviceId zalvarenSubDevice = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
-                    // The non-SIL table is only filled for Radar80 devices or the P3 platform; for
+                    // The non-SIL table is only filled for fmcw devices or the P3 platform; for
                     // other devices it stays empty even when initPage made it visible.
-                    if (zalvarenSubDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Radar80 || arg.Context.Plattform == "P3")
+                    if (zalvarenSubDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.fmcw || arg.Context.Plattform == "P3")
                     {
                         // NoneSilValue must be at least as long as NoneSilName, for the same index
                         // reason as the SIL table.

@@ -83,7 +83,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
             {
                 // do selection
                 case States.init:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.vvoDownloadFalseEchoObject);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.vstFalseEchoObject, context.DeviceTypeId));
                     // Reset sets the device back to the first false echo before any element is
                     // read.
@@ -98,7 +98,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
                     if (comm.PollAsync())
                     {
                         CommStatus = comm.GetCommStatus();
-                        if (CommStatus == NetCommWrapper.Status.Ok)
+                        if (CommStatus == (int)NetCommWrapper.VVOCommState.OK)
                         {
                             state = States.checkStatus;
                         }
@@ -117,7 +117,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
 
                 // do Next
                 case States.checkStatus:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.vvoUploadFalseEchoObject);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     // A new upload object is made on every pass, so each echo added to the list is
                     // a separate instance.
                     echo = new FalseEchoUpload(context);
@@ -128,7 +128,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
                     if (comm.PollAsync())
                     {
                         CommStatus = comm.GetCommStatus();
-                        if (CommStatus == NetCommWrapper.Status.Ok)
+                        if (CommStatus == (int)NetCommWrapper.VVOCommState.OK)
                         {
                         CommPacket.VvoStructElement[] response = new CommPacket.VvoStructElement[] {new CommPacket.VvoStructElement("action", "UBYTE")};
                         comm.GetDataStructG3(1, ref response, false);
@@ -152,7 +152,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
 
                 // element upload
                 case States.uploadEcho:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.vvoUploadFalseEchoObject);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     comm.AddParameterG3(echo.CommIndex, echo.StructIndex);
                     state = States.waitUploadEcho;
                     break;
@@ -161,7 +161,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
                     if (comm.PollAsync())
                     {
                         CommStatus = comm.GetCommStatus();
-                        if (CommStatus == NetCommWrapper.Status.Ok)
+                        if (CommStatus == (int)NetCommWrapper.VVOCommState.OK)
                         {
                             comm.GetDataStructG3(echo.CommIndex, ref echo.RequestData, false);
                             echo.ReadData();
@@ -187,7 +187,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
 
                 // do Next
                 case States.uploadEchoNext:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.vvoDownloadFalseEchoObject);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.vstFalseEchoObject, context.DeviceTypeId));
                     // Next moves the device on to the following echo; the job then polls the
                     // status again before reading it.
@@ -200,7 +200,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
                     if (comm.PollAsync())
                     {
                         CommStatus = comm.GetCommStatus();
-                        if (CommStatus == NetCommWrapper.Status.Ok)
+                        if (CommStatus == (int)NetCommWrapper.VVOCommState.OK)
                         {
                             state = States.checkStatus;
                         }
@@ -223,6 +223,32 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
             }
 
             return result;
+        }
+
+        /// <summary>
+        /// Releases the packet still pending with the device.
+        /// </summary>
+        public override void Release()
+        {
+            if (comm != null)
+                comm.Release();
+        }
+
+        /// <summary>
+        /// Reports the status of the last packet as CommJobFalseSignalP3 does; the results
+        /// themselves are read by the calling job.
+        /// </summary>
+        public override void GetSpecificData(ref CommServiceResult res)
+        {
+            if (CommStatus == (int)NetCommWrapper.VVOCommState.OK)
+            {
+                if (Canceled)
+                    res.Canceled = 1;
+            }
+            else
+            {
+                res.ErrInfo = new CsrErrorInfo(CommStatus.ToString(), lastError);
+            }
         }
     }
 }

@@ -67,7 +67,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
 				case States.init :
 					// Writes command 13 to the false echo function block before any records are
 					// read. Only the first of the two data elements is filled.
-					comm = (CommPacket)commServer.NewCommPacket(NetCommWrapper.Command.CmdRealWriteG3);
+					comm = (CommPacket)commServer.NewCommPacket(NetCommWrapper.Command.download);
 
 					comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.vvoStructIdFalseEchoFunctions,this.context.DeviceTypeId));
 
@@ -107,7 +107,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
 
 				case States.checkStatus :
 
-					comm = (CommPacket)commServer.NewCommPacket(NetCommWrapper.Command.CmdRealReadG3);
+					comm = (CommPacket)commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
 					echo = new FalseEchoUpload(context);
 
@@ -161,7 +161,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
 					break;
 
 				case States.uploadEcho :
-					comm = (CommPacket)commServer.NewCommPacket(NetCommWrapper.Command.CmdRealReadG3);
+					comm = (CommPacket)commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
 					// A new object is created for every record, so each entry added to the list is
 					// distinct.

@@ -76,7 +76,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
 			switch (state)
 			{
 				case States.unit :
-					comm = (CommPacket)commServer.NewCommPacket(NetCommWrapper.Command.CmdRealReadG3);
+					comm = (CommPacket)commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
 					comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.vvoStructIdDisplayUnit, this.context.DeviceTypeId));
 					
@@ -112,7 +112,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
 
 				case States.command :
 
-					comm = (CommPacket)commServer.NewCommPacket(NetCommWrapper.Command.CmdRealWriteG3);
+					comm = (CommPacket)commServer.NewCommPacket(NetCommWrapper.Command.download);
 
 					// The cmd byte equals the enum value, for example CreateFalseSignalCovered
 					// sends 10. An action outside the enum leaves data null.
@@ -179,7 +179,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
 
 				case States.checkCommand :
 
-					comm = (CommPacket)commServer.NewCommPacket(NetCommWrapper.Command.CmdRealReadG3);
+					comm = (CommPacket)commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.vvoStructIdPrimaryFalseEchoFunctions, this.context.DeviceTypeId));
 					
 					state = States.waitCheckCommand;
@@ -216,7 +216,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
 
 				case States.checkStatus :
 
-					comm = (CommPacket)commServer.NewCommPacket(NetCommWrapper.Command.CmdRealReadG3);
+					comm = (CommPacket)commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
 					// The result of the command comes from the secondary block, which is separate
 					// from the block the command was written to.

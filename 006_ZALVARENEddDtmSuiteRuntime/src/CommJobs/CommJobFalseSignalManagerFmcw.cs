@@ -1,11 +1,9 @@
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.CommServer;
 using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Communication;
-using ZALVAREN.EddDtmSuite.Runtime.UserControls;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
 {
@@ -124,7 +122,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
             switch (state)
             {
                 case States.unit:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.GetTypeValues);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     comm.AddParameterG3(1, DtmLibrary.P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.FdtTypeManagement, context.DeviceTypeId));
                     state = States.waitUnit;
                     break;
@@ -149,7 +147,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
                     break;
 
                 case States.command:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.SetTypeValues);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                     switch (action)
                     {
@@ -279,7 +277,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
                         {
                             if (!EditEchoDnList[n])
                             {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.SetTypeValues);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                 comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(DtmLibrary.P3Functions.Vvo3Struct.FalseEchoFunctionsP2, context.DeviceTypeId));
                                 par = new CommPacket.VvoStructElement[5];
                                 par[0] = new CommPacket.VvoStructElement("cmd", "UBYTE", (byte)6);
@@ -332,7 +330,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
                         {
                             if (!UsedFalseEchoList[n])
                             {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.SetTypeValues);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                 comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(DtmLibrary.P3Functions.Vvo3Struct.FalseEchoFunctionsP2, context.DeviceTypeId));
                                 par = new CommPacket.VvoStructElement[5];
                                 par[0] = new CommPacket.VvoStructElement("cmd", "UBYTE", (byte)7);
@@ -379,7 +377,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
                         {
                             if (!UsedFalseEchoDnList[n])
                             {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.SetTypeValues);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                 comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(DtmLibrary.P3Functions.Vvo3Struct.FalseEchoFunctionsP2, context.DeviceTypeId));
                                 par = new CommPacket.VvoStructElement[5];
                                 par[0] = new CommPacket.VvoStructElement("cmd", "UBYTE", (byte)5);
@@ -435,7 +433,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
                     break;
                     
                 case States.checkStatusManual:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.GetTypeValues);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(DtmLibrary.P3Functions.Vvo3Struct.FalseEchoFunctionsP2, context.DeviceTypeId));
                     state = States.waitCheckStatusManual;
                     break;
@@ -531,7 +529,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
                     break;
 
                 case States.checkStatus:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.GetTypeValues);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     // The status is read from the same structure the command was written to;
                     // region deletion used the second false-echo structure.
                     if(action == falseSignalCmdsFmcw.DeleteRegion)
@@ -575,7 +573,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
                     // ends right away without sending anything.
                     if (echoNo < downloadEchos.FalseSignalsCount)
                     {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.SetTypeValues);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(DtmLibrary.P3Functions.Vvo3Struct.RangeEchoAttr, context.DeviceTypeId));
                         par = new CommPacket.VvoStructElement[4];
                         par[0] = new CommPacket.VvoStructElement("cmd", "UBYTE", (byte)5);
@@ -612,6 +610,32 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
                     break;
             }
             return done;
+        }
+
+        /// <summary>
+        /// Releases the packet still pending with the device.
+        /// </summary>
+        public override void Release()
+        {
+            if (comm != null)
+                comm.Release();
+        }
+
+        /// <summary>
+        /// Reports the status of the last packet as CommJobFalseSignalP3 does; the results
+        /// themselves are read by the calling job.
+        /// </summary>
+        public override void GetSpecificData(ref CommServiceResult res)
+        {
+            if (CommStatus == (int)NetCommWrapper.VVOCommState.OK)
+            {
+                if (Canceled)
+                    res.Canceled = 1;
+            }
+            else
+            {
+                res.ErrInfo = new CsrErrorInfo(CommStatus.ToString(), lastError);
+            }
         }
     }
 }

@@ -2,13 +2,9 @@ using System;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.CommunicationServices;
-using Fdt100Interop;
 using System.Threading;
-using ZALVAREN.EddDtmSuite.Runtime.GlobalConstants;
 using System.Security;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.GuiInputStructures;
 using System.ComponentModel.Design;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
@@ -81,7 +77,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
         private bool[] UsedFalseEchoDnList;
         falseSignalCmdsPuls checkCmd;
         private CommJobFalseEchoLoaderP3 falseEchoUpload;
-        private RequestResponsePuls.FalseEchoUpload[] falseEchoList;
+        private FalseEchoUpload[] falseEchoList;
         CommJob.TimeoutCheck timeout;
         Parameters parList;
         Transactions transactionsList;
@@ -138,7 +134,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
                 {
                 case States.unit:
                     // Command 75 for unit
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.HartRequest);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.Predefined, context.DeviceTypeId)); // page no
                     state = States.waitUnit;
                     break;
@@ -162,7 +158,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
                     break;
 
                 case States.command:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.HartCommand);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     // The command kinds write to different device structures (FalseEchoControl,
                     // Application or FalseEchos). Only the struct page and field layout differ.
                     switch (action)
@@ -320,7 +316,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
                             {
                             if (EditEchoDnList[echoIndex] == false)
                                 {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.HartCommand);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                 comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.FalseEchoDetails, context.DeviceTypeId));
                                 input = new CommPacket.VvoStructElement[5];
                                 input[0] = new CommPacket.VvoStructElement("cmd", "UBYTE", (byte)CommJobFalseSignalManagerPuls.falseSignalCmdsPuls.EditManualFalseEcho);
@@ -368,7 +364,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
                             {
                             if (UsedFalseEchoList[uploadIndex] == false)
                                 {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.HartCommand);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                 comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.ManualFalseEchoList, context.DeviceTypeId)); // page no
                                 input = new CommPacket.VvoStructElement[5];
                                 input[0] = new CommPacket.VvoStructElement("cmd", "UBYTE", (byte)CommJobFalseSignalManagerPuls.falseSignalCmdsPuls.DeleteManualFalseEcho);
@@ -413,7 +409,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
                             {
                             if (UsedFalseEchoDnList[echoIndex] == false)
                                 {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.HartCommand);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                 // New entries go to the ClosedManualFalseEchoList structure and
                                 // carry no id field. The device assigns it.
                                 comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.ClosedManualFalseEchoList, context.DeviceTypeId));
@@ -463,7 +459,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
                     break;
 
                 case States.checkStatusManual:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.HartRequest);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.ManualFalseEchoControl, context.DeviceTypeId)); // page no
                     state = States.waitCheckStatusManual;
                     break;
@@ -482,13 +478,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
                             // A Busy device is polled again until the shared timeout expires.
                             // After that, the error byte is evaluated even if the device is still
                             // busy.
-                            if (input[0].GetDataByte == (byte)Constants.ExecutionState.Busy && !timeout.TimeOver)
+                            if (input[0].GetDataByte == 1 && !timeout.TimeOver)
                                 {
                                 state = States.checkStatusManual;
                                 }
                             else
                                 {
-                                if (input[2].GetDataByte == (byte)Constants.ErrorCode.ErrorNone)
+                                if (input[2].GetDataByte == 0)
                                     {
                                     // stateStr records which phase sent the last packet, so the
                                     // status check can return to that phase.
@@ -557,7 +553,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
                     break;
 
                 case States.checkStatus:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.HartRequest);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.ManualFalseEchoControl, context.DeviceTypeId)); // page no
                     state = States.waitCheckStatus;
                     break;
@@ -573,13 +569,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
                             input[1] = new CommPacket.VvoStructElement("cmd", "UBYTE");
                             input[2] = new CommPacket.VvoStructElement("error", "UBYTE");
                             comm.GetDataStructG3(1, ref input, false);
-                            if (input[0].GetDataByte == (byte)Constants.ExecutionState.Busy && !timeout.TimeOver)
+                            if (input[0].GetDataByte == 1 && !timeout.TimeOver)
                                 {
                                 state = States.checkStatus;
                                 }
                             else
                                 {
-                                if (input[2].GetDataByte == (byte)Constants.ErrorCode.ErrorNone)
+                                if (input[2].GetDataByte == 0)
                                     {
                                     // checkCmd decides what follows a successful status. A
                                     // delete-all may continue into re-adding the list, an add
@@ -623,7 +619,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
                     // It starts at 0 and is never reset.
                     if (echoNo < downloadEchos.FalseSignalsCount)
                         {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.HartCommand);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.ClosedManualFalseEchoList, context.DeviceTypeId));
                         input = new CommPacket.VvoStructElement[4];
                         input[0] = new CommPacket.VvoStructElement("cmd", "UBYTE", (byte)CommJobFalseSignalManagerPuls.falseSignalCmdsPuls.AddManualFalseEcho);
@@ -661,6 +657,32 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
                 }
             return retval;
             }
+
+        /// <summary>
+        /// Releases the packet still pending with the device.
+        /// </summary>
+        public override void Release()
+        {
+            if (comm != null)
+                comm.Release();
+        }
+
+        /// <summary>
+        /// Reports the status of the last packet as CommJobFalseSignalP3 does; the results
+        /// themselves are read by the calling job.
+        /// </summary>
+        public override void GetSpecificData(ref CommServiceResult res)
+        {
+            if (CommStatus == (int)NetCommWrapper.VVOCommState.OK)
+            {
+                if (Canceled)
+                    res.Canceled = 1;
+            }
+            else
+            {
+                res.ErrInfo = new CsrErrorInfo(CommStatus.ToString(), lastError);
+            }
+        }
         }
 
 

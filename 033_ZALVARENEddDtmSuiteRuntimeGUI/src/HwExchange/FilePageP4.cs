@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Xml;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.HelperClasses;
-using ZALVAREN.Core;
 using System.Diagnostics;
 using System.IO;
 using ZALVAREN.EddDtmSuite.Runtime;

@@ -469,7 +469,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             ZalvarenSubDeviceId zalvarenSubDeviceId = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
             switch (zalvarenSubDeviceId.BusType)
             {
-                case ZalvarenSubDeviceId.BusTypes.PA_V0:
+                case ZalvarenSubDeviceId.BusTypes.pb:
                     // The Retentive status on all three variables means the application and medium
                     // type were not changed since they were read. If any of them was changed, the
                     // mappings are fully rewritten. If none was, only values that clash with the
@@ -563,9 +563,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     }
                     break;
                 // No mapping changes are made for this bus type.
-                case ZalvarenSubDeviceId.BusTypes.FF_V0:
+                case ZalvarenSubDeviceId.BusTypes.ff:
                     break;
-                case ZalvarenSubDeviceId.BusTypes.MODBUS_V0:
+                case ZalvarenSubDeviceId.BusTypes.modbus:
                     // This follows the same rule as the PA case, but for the Modbus PV/SV codes.
                     // There are no scale ranges to reset here.
                     if (arg.Variables.GetVariable("ApplicationTypeLiquids").Status != InstanceDataStatusTypes.allDataLoaded || arg.Variables.GetVariable("ApplicationTypeSolids").Status != InstanceDataStatusTypes.allDataLoaded

@@ -6,7 +6,6 @@ using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
-using GuiEnvironmentSpecificFunctions;
 using ZALVAREN.EddDtmSuite.sgControls;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac

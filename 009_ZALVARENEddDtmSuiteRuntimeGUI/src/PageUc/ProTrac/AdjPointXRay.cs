@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.CommFunctionLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 
@@ -393,7 +392,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 
       // Only the Special user may edit the two sigma coefficients; everyone else sees them
       // read-only.
-      if (context.DtmUser == DtmContext.DtmUsers.Special)
+      if (context.DtmUser == DtmContext.DtmUsers.ServiceEbene2)
       {
         sgXRayCoeffMin.Enabled = true;
         sgXRayCoeffMax.Enabled = true;

@@ -6,7 +6,6 @@ using System.Diagnostics;
 using System.Xml;
 
 using ZALVAREN.EddDtmSuite.sgControls;
-using ZALVAREN.EddDtmSuite.Storage;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;

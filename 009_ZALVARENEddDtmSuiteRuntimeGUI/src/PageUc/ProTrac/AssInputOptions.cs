@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.Variables;
 using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
@@ -268,12 +267,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 						arg.Variables.GetVariable("OptSummation").SetOfflineChanged();
 						break;
 						
-					case ProTracFunctions.InputTypes.normCompensation:
+					case ProTracFunctions.InputTypes.norm:
 						arg.Variables.GetVariable("OptNormCompensation").ValueInt = sgInput[i].CurrentCount;
 						arg.Variables.GetVariable("OptNormCompensation").SetOfflineChanged();
 						break;
 				
-					case ProTracFunctions.InputTypes.autostandardize:
+					case ProTracFunctions.InputTypes.autoStandardize:
 						// When InpAutostandardizeDig is nonzero the control's count is one higher
 						// than the stored value: count 3 stores 2, and count 0 also clears
 						// InpAutostandardizeDig.
@@ -308,7 +307,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 						}
 						break;
 						
-					case ProTracFunctions.InputTypes.XRaycorrection:
+					case ProTracFunctions.InputTypes.xRay:
 						// Same offset rule as auto-standardize: with InpXRayDig set, count 2
 						// stores OptXRay = 1 and count 0 resets both to 0; both variables are
 						// always marked changed here.
@@ -330,19 +329,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 						arg.Variables.GetVariable("InpXRayDig").SetOfflineChanged();
 						break;
 						
-					case ProTracFunctions.InputTypes.vaporThickness:
+					case ProTracFunctions.InputTypes.vapor:
 						arg.Variables.GetVariable("OptVaporcomp").ValueInt = sgInput[i].CurrentCount;
 						arg.Variables.GetVariable("OptVaporcomp").SetOfflineChanged();
 						break;
 						
 					// Flow rate and flow speed are shown with fixed counts and write nothing here.
-					case ProTracFunctions.InputTypes.flowRate:
+					case ProTracFunctions.InputTypes.flow:
 						break;
 						
-					case ProTracFunctions.InputTypes.flowSpeed:
+					case ProTracFunctions.InputTypes.processSpeed:
 						break;
 						
-					case ProTracFunctions.InputTypes.moistureCompensation:
+					case ProTracFunctions.InputTypes.moist:
 						arg.Variables.GetVariable("OptMoistcomp").ValueInt = sgInput[i].CurrentCount;
 						arg.Variables.GetVariable("OptMoistcomp").SetOfflineChanged();
                         // A nonzero moisture compensation count sets InpMoist to 1, and reducing
@@ -350,7 +349,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
                         if (sgInput[i].CurrentCount > 0) arg.Variables.GetVariable("InpMoist").ValueInt = 1;
 						break;
 				
-					case ProTracFunctions.InputTypes.tempCompensation:
+					case ProTracFunctions.InputTypes.temperature:
 						arg.Variables.GetVariable("OptTempcomp").ValueInt = sgInput[i].CurrentCount;
 						arg.Variables.GetVariable("OptTempcomp").SetOfflineChanged();
 						
@@ -359,7 +358,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 						// 2.
 						if (tempProTracFunctions.IsCompatibleVersion("B", arg.Variables))
 						{
-							if (tempProTracFunctions.IsPossibleInputForApplication( arg, ProTracFunctions.InputTypes.flowRate) == true && sgInput[i].CurrentCount > 0)
+							if (tempProTracFunctions.IsPossibleInputForApplication( arg, ProTracFunctions.InputTypes.flow) == true && sgInput[i].CurrentCount > 0)
 							{
 								arg.Variables.GetVariable("InpFlow").ValueInt = 2;
 								arg.Variables.GetVariable("InpFlow").SetOfflineChanged();
@@ -372,7 +371,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 						arg.Variables.GetVariable("OptAutoNullrate").SetOfflineChanged();
 						break;
 						
-					case ProTracFunctions.InputTypes.xRaySuppressionAutomatic:
+					case ProTracFunctions.InputTypes.xRaySuppression:
 						arg.Variables.GetVariable("OptXRaySuppression").ValueInt = sgInput[i].CurrentCount;
 						arg.Variables.GetVariable("OptXRaySuppression").SetOfflineChanged();
                         break;
@@ -391,7 +390,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 		{
 			// Minimum size used by the wizard frame for this page.
 			minimumSize = new Size (700, 500);
-			bool userCanChoose = arg.Context.CheckUserLevel( DtmUsers.OEM.ToString());
+			bool userCanChoose = arg.Context.CheckUserLevel( DtmUsers.ServiceEbene1.ToString());
 	
 			ProTracFunctions tempProTracFunctions = (ProTracFunctions)Runtime.DtmLibrary.DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace);
 			
@@ -402,7 +401,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 			int index = 0;
 			
 			sgInput[index].Used = tempProTracFunctions.IsPossibleInputForApplication(arg, ProTracFunctions.InputTypes.summation);
-			ProTracFunctions.Applications ApplicationType = ProTracFunctions.Applications.summation;
+			ProTracFunctions.Applications ApplicationType = ProTracFunctions.Applications.summationSlave;
 			// Summation counts come from the summation application's list, not from the device's
 			// selected application.
 			sgInput[index++].Init(ProTracFunctions.InputTypes.summation,
@@ -412,47 +411,47 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 				                                   arg.Dictionary.Text("alex_sId_445"),
 				                                   false);
 			
-			sgInput[index].Used = tempProTracFunctions.IsPossibleInputForApplication(arg, ProTracFunctions.InputTypes.autostandardize);
-			ApplicationType = ProTracFunctions.Applications.summationDensityMassFlow;
+			sgInput[index].Used = tempProTracFunctions.IsPossibleInputForApplication(arg, ProTracFunctions.InputTypes.autoStandardize);
+			ApplicationType = ProTracFunctions.Applications.stdSlave;
 			// Auto-standardize is user-selectable only for OEM users, on "J"-compatible devices
 			// whose application is not summation-density-mass-flow; in every other case the choice
 			// is not offered to the user.
 			if (tempProTracFunctions.IsCompatibleVersion("J", arg.Variables))
 				if(tempProTracFunctions.IsApplicationSummationDensityMassFlow( arg ))			
-					sgInput[index++].Init(ProTracFunctions.InputTypes.autostandardize,
+					sgInput[index++].Init(ProTracFunctions.InputTypes.autoStandardize,
 				                                   tempProTracFunctions.GetInputListMaxCount(ApplicationType, arg.Variables),
 				                                   tempProTracFunctions.GetInputCount(ApplicationType, arg.Variables),
 				                                   arg.Dictionary.Text("alex_sId_463"),
 				                                   arg.Dictionary.Text("alex_sId_445"),
 				                                   false);
 				else 
-					sgInput[index++].Init(ProTracFunctions.InputTypes.autostandardize,
+					sgInput[index++].Init(ProTracFunctions.InputTypes.autoStandardize,
 				                                   tempProTracFunctions.GetInputListMaxCount(ApplicationType, arg.Variables),
 				                                   tempProTracFunctions.GetInputCount(ApplicationType, arg.Variables),
 				                                   arg.Dictionary.Text("alex_sId_463"),
 				                                   arg.Dictionary.Text("alex_sId_445"),
 				                                   userCanChoose);
 			else
-				sgInput[index++].Init(ProTracFunctions.InputTypes.autostandardize,
+				sgInput[index++].Init(ProTracFunctions.InputTypes.autoStandardize,
 				                                   tempProTracFunctions.GetInputListMaxCount(ApplicationType, arg.Variables),
 				                                   tempProTracFunctions.GetInputCount(ApplicationType, arg.Variables),
 				                                   arg.Dictionary.Text("alex_sId_463"),
 				                                   arg.Dictionary.Text("alex_sId_445"),
 				                                   false);
 			
-			sgInput[index].Used = tempProTracFunctions.IsPossibleInputForApplication(arg, ProTracFunctions.InputTypes.vaporThickness);
-			sgInput[index++].Init(ProTracFunctions.InputTypes.vaporThickness,
+			sgInput[index].Used = tempProTracFunctions.IsPossibleInputForApplication(arg, ProTracFunctions.InputTypes.vapor);
+			sgInput[index++].Init(ProTracFunctions.InputTypes.vapor,
 				                                   1,
 				                                   arg.Variables.GetVariable("OptVaporcomp").ValueInt,
 				                                   arg.Dictionary.Text("7606"),
 				                                   arg.Dictionary.Text("alex_sId_445"),
 				                                   false);
 			
-			sgInput[index].Used = tempProTracFunctions.IsPossibleInputForApplication(arg, ProTracFunctions.InputTypes.XRaycorrection);
+			sgInput[index].Used = tempProTracFunctions.IsPossibleInputForApplication(arg, ProTracFunctions.InputTypes.xRay);
 			// X-ray correction takes its maximum and current count from the flowRate application
 			// entry, and is user-selectable for OEM users.
-			ApplicationType = ProTracFunctions.Applications.flowRate;
-			sgInput[index++].Init(ProTracFunctions.InputTypes.XRaycorrection,
+			ApplicationType = ProTracFunctions.Applications.xRayAlarm;
+			sgInput[index++].Init(ProTracFunctions.InputTypes.xRay,
 				                                   tempProTracFunctions.GetInputListMaxCount(ApplicationType, arg.Variables),
 				                                   tempProTracFunctions.GetInputCount(ApplicationType, arg.Variables),
 				                                   arg.Dictionary.Text("7603"),
@@ -460,31 +459,31 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 				                                   userCanChoose);
 
 			
-			sgInput[index].Used = tempProTracFunctions.IsPossibleInputForApplication(arg, ProTracFunctions.InputTypes.normCompensation);
-			ApplicationType = ProTracFunctions.Applications.totalMassFlow;
-			sgInput[index++].Init(ProTracFunctions.InputTypes.normCompensation,
+			sgInput[index].Used = tempProTracFunctions.IsPossibleInputForApplication(arg, ProTracFunctions.InputTypes.norm);
+			ApplicationType = ProTracFunctions.Applications.normCompensation;
+			sgInput[index++].Init(ProTracFunctions.InputTypes.norm,
 				                                   tempProTracFunctions.GetInputListMaxCount(ApplicationType, arg.Variables),
 				                                   tempProTracFunctions.GetInputCount(ApplicationType, arg.Variables),
 				                                   arg.Dictionary.Text("Alex_sId_151126_111440"),
 				                                   arg.Dictionary.Text("alex_sId_445"),
 				                                   false);
 	
-			sgInput[index].Used = tempProTracFunctions.IsPossibleInputForApplication(arg, ProTracFunctions.InputTypes.tempCompensation);
-			sgInput[index++].Init(ProTracFunctions.InputTypes.tempCompensation,
+			sgInput[index].Used = tempProTracFunctions.IsPossibleInputForApplication(arg, ProTracFunctions.InputTypes.temperature);
+			sgInput[index++].Init(ProTracFunctions.InputTypes.temperature,
 				                                   1,
 				                                   arg.Variables.GetVariable("OptTempcomp").ValueInt,
 				                                   arg.Dictionary.Text("7610"),
 				                                   arg.Dictionary.Text("alex_sId_445"),
 				                                   false);
 	
-			sgInput[index].Used = tempProTracFunctions.IsPossibleInputForApplication(arg, ProTracFunctions.InputTypes.flowRate);
+			sgInput[index].Used = tempProTracFunctions.IsPossibleInputForApplication(arg, ProTracFunctions.InputTypes.flow);
 			// A flow rate input that the application requires is shown but cannot be switched off,
 			// with its count fixed at 1.
-			if(tempProTracFunctions.IsMandatoryInputForApplication(arg, ProTracFunctions.InputTypes.flowRate))
+			if(tempProTracFunctions.IsMandatoryInputForApplication(arg, ProTracFunctions.InputTypes.flow))
 			{
 				sgInput[index].Enabled = false;
 			}
-			sgInput[index++].Init(ProTracFunctions.InputTypes.flowRate,
+			sgInput[index++].Init(ProTracFunctions.InputTypes.flow,
 				                                   1,
 				                                   1,
 				                                   arg.Dictionary.Text("57"),
@@ -496,9 +495,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 			// used, stays hidden.
 			if(tempProTracFunctions.IsCompatibleVersion("H", arg.Variables) && tempProTracFunctions.IsNotSIL(arg))
 			{
-				sgInput[index].Used = tempProTracFunctions.IsPossibleInputForApplication(arg, ProTracFunctions.InputTypes.moistureCompensation);
+				sgInput[index].Used = tempProTracFunctions.IsPossibleInputForApplication(arg, ProTracFunctions.InputTypes.moist);
 				
-				sgInput[index++].Init(ProTracFunctions.InputTypes.moistureCompensation,
+				sgInput[index++].Init(ProTracFunctions.InputTypes.moist,
 				                                   1,
 				                                   arg.Variables.GetVariable("OptMoistcomp").ValueInt,
 				                                   arg.Dictionary.Text("alex_sId_140131_153325"),
@@ -506,13 +505,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 				                                   false);
 			}
 			
-			sgInput[index].Used = tempProTracFunctions.IsPossibleInputForApplication(arg, ProTracFunctions.InputTypes.flowSpeed);
-			if(tempProTracFunctions.IsMandatoryInputForApplication(arg, ProTracFunctions.InputTypes.flowSpeed))
+			sgInput[index].Used = tempProTracFunctions.IsPossibleInputForApplication(arg, ProTracFunctions.InputTypes.processSpeed);
+			if(tempProTracFunctions.IsMandatoryInputForApplication(arg, ProTracFunctions.InputTypes.processSpeed))
 			{
 				sgInput[index].Enabled = false;
 			}
 			
-			sgInput[index++].Init(ProTracFunctions.InputTypes.flowSpeed,
+			sgInput[index++].Init(ProTracFunctions.InputTypes.processSpeed,
 				                                   1,
 				                                   1,
 				                                   arg.Dictionary.Text("7612"),
@@ -526,8 +525,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 				                                   arg.Dictionary.Text("alex_sId_445"),
 				                                   false);
 
-			sgInput[index].Used = tempProTracFunctions.IsPossibleInputForApplication(arg, ProTracFunctions.InputTypes.xRaySuppressionAutomatic);
-			sgInput[index++].Init(ProTracFunctions.InputTypes.xRaySuppressionAutomatic,
+			sgInput[index].Used = tempProTracFunctions.IsPossibleInputForApplication(arg, ProTracFunctions.InputTypes.xRaySuppression);
+			sgInput[index++].Init(ProTracFunctions.InputTypes.xRaySuppression,
 				                                   1,
 				                                   arg.Variables.GetVariable("OptXRaySuppression").ValueInt,
 				                                   arg.Dictionary.Text("SmithJ_sId_180723_162338"),
@@ -571,13 +570,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 			{
 				switch(sgInput[i].Usage)
 				{
-					case ProTracFunctions.InputTypes.XRaycorrection:
+					case ProTracFunctions.InputTypes.xRay:
 						// Finds the row of the automatic X-ray suppression input; if none is
 						// present, index keeps its previous value, which starts at 0, so the first
 						// row is the one locked or unlocked.
 						for(int j = 0; j < sgInput.Length; j++)
 						{
-							if(sgInput[j].Usage == ProTracFunctions.InputTypes.xRaySuppressionAutomatic)
+							if(sgInput[j].Usage == ProTracFunctions.InputTypes.xRaySuppression)
 								index = j;
 						}
 						if(sgInput[i].CurrentCount == 0)
@@ -593,10 +592,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 						}
 						break;
 
-					case ProTracFunctions.InputTypes.xRaySuppressionAutomatic:
+					case ProTracFunctions.InputTypes.xRaySuppression:
 						for(int j = 0; j < sgInput.Length; j++)
 						{
-							if(sgInput[j].Usage == ProTracFunctions.InputTypes.XRaycorrection)
+							if(sgInput[j].Usage == ProTracFunctions.InputTypes.xRay)
 								index = j;
 						}
 						// The suppression note is shown only while automatic suppression is

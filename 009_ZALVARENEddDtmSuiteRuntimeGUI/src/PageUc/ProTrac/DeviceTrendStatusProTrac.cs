@@ -8,7 +8,6 @@ using System.Xml;
 using System.Xml.XPath;
 using System.Resources;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.CommServices;
 using ZALVAREN.EddDtmSuite.Runtime.Controls;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.sgControls;
@@ -31,6 +30,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
         ProgressBar progressBar;
         sgTextBox sgDate;
 
+        // Values of TrendStatus_ActivationStatus: ready to start, recording.
+        private enum TrendStatus { ACTIVABLE = 0, RUNNING = 1 }
         private int trendAction = 0;
         private string DynAddStr = "";
         private int trendConditionMaxCount = 0;
@@ -392,7 +393,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
                         this.sgBtnAction.ButtonText = dictionary.Text("author1_sId_45");
                         break;
                 }
-                if (context.ConnectionState == DtmContext.ConnectionStates.Online)
+                if (context.ConnectionState == DtmContext.ConnectionStates.onlineChecked)
                 {
                     // changeWaitFlag is cleared by a button click. It is set again by StartupDone,
                     // or here when a cyclic update arrives while the page is visible. The controls

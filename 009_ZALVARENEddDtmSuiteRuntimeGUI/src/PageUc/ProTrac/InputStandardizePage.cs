@@ -2,11 +2,8 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
-using ZALVAREN.EddDtmSuite.DtmLibrary;
 using ZALVAREN.EddDtmSuite.sgControls;
-using ZALVAREN.EddDtmSuite.Runtime.UC;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.DtmInterface;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
@@ -240,7 +237,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
                 this.inputNo = this.blockNo;
             }
 
-            this.childInfo.Init(this.inputNo, ProTracFunctions.Applications.InputStandardize, this.context, this.host, this.devData, this.dictionary);
+            this.childInfo.Init(this.inputNo, ProTracFunctions.Applications.stdSlave, this.context, this.host, this.devData, this.dictionary);
             
             this.sgStdValue.Label = this.dictionary.Text("jdoe_sId_454");
             UnitList units = new UnitList(2);
@@ -292,7 +289,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
             {
                 // Entry 1 is offered only on block 0 and only while the digital input is free;
                 // when OptAutostandardize is above 1 it is hidden even then.
-                if (this.func.IsDigitalInputFree(ProTracFunctions.enDigInput.AutoStandardization
+                if (this.func.IsDigitalInputFree(ProTracFunctions.enDigInput.inpDigAS
                     , methodArg))
                 {
                     if (this.devData.GetVariable("OptAutostandardize").ValueInt <= 1)

@@ -136,7 +136,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 			setHelpId(Controls);
 			
 			inputNo = blockNo;
-			childInfo.Init(inputNo, ProTracFunctions.Applications.Level2Vap, context, host, devData, dictionary);
+			childInfo.Init(inputNo, ProTracFunctions.Applications.vaporCompensation, context, host, devData, dictionary);
 
 			string units = DtmMethodsBase.UnitString("240", "VVO2");
 

@@ -156,7 +156,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 				inputNo = blockNo - 1;
 			else
 				inputNo = blockNo;
-			childInfo.Init(inputNo, ProTracFunctions.Applications.Level2XRay, context, host, devData, dictionary);
+			childInfo.Init(inputNo, ProTracFunctions.Applications.xRayAlarm, context, host, devData, dictionary);
 
 			sgInputSel.Label = dictionary.Text("7644");
 			sgInputSel.Add(0, dictionary.Text("staff_sId_444"));
@@ -166,7 +166,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 			// digital input is still free.
 			if (blockNo == 0)
 			{
-				if (new ProTracFunctions().IsDigitalInputFree(ProTracFunctions.enDigInput.Standard, dtmMetArg))
+				if (new ProTracFunctions().IsDigitalInputFree(ProTracFunctions.enDigInput.inpDigBS, dtmMetArg))
 				{
 					sgInputSel.Add(1, dictionary.Text("7662"));
 					if (devData.GetVariable("InpXRayDig").ValueInt == 1)

@@ -370,7 +370,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 				if (ptf.RelayValueUsed(dma)) parList.Add ("RelayOut");
                 if (ptf.SwitchingStateValueUsed(dma)) parList.Add ("SwitchingState");
                 if (ptf.CurrentValueUsed(dma)) parList.Add("Current");
-				if(id.BusType == ZalvarenSubDeviceId.BusTypes.V_PA_Fieldbus)
+				if(id.BusType == ZalvarenSubDeviceId.BusTypes.pb)
 				{
 					parList.Add ("PaFb1ChannelVal");
 					parList.Add ("PaFb2ChannelVal");
@@ -378,7 +378,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 				}
 				// With Foundation Fieldbus and a nonzero FfSimulationLock, the activate button
 				// stays disabled and the per-value simulation flags are not read at all.
-				if (id.BusType == ZalvarenSubDeviceId.BusTypes.V_FF && devData.Variables["FfSimulationLock"].ValueInt != 0)
+				if (id.BusType == ZalvarenSubDeviceId.BusTypes.ff && devData.Variables["FfSimulationLock"].ValueInt != 0)
 				{
 					sgCmdActivate.Enabled = false;
 				}
@@ -434,7 +434,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 					de.SetAttribute ("name", mwList[i].ToString());
 					// This branch needs an entry named "Flow", but the initialisation never adds
 					// one to mwList, so only the else branch is taken here.
-					if (mpType == ZalvarenSubDeviceId.MeasuringTypes.Flow && 
+					if (mpType == ZalvarenSubDeviceId.MeasuringTypes.proTrac && 
 						devData.Variables["ApplicationType"].ValueInt == 2 &&
 						mwList[i].ToString() == "Flow")
 						de.SetAttribute ("value", ChangeFlowSimuValue (sgSimuInput1.CurrentValue.ToString()));
@@ -609,9 +609,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 			{
 				switch(id.BusType)
 				{
-					case ZalvarenSubDeviceId.BusTypes.VA_VB_420mA_HART:
-					case ZalvarenSubDeviceId.BusTypes.V_PA_Probus:
-					case ZalvarenSubDeviceId.BusTypes.BluetoothHART:
+					case ZalvarenSubDeviceId.BusTypes.hart4L:
+					case ZalvarenSubDeviceId.BusTypes.hart2L1:
+					case ZalvarenSubDeviceId.BusTypes.bluetooth:
                         switch (mwList[sgMsgSimuList.CurrentValueId].ToString())
                         {
 							case "Current":
@@ -662,7 +662,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 								break;
 						}
 						break;
-					case ZalvarenSubDeviceId.BusTypes.V_PA_Fieldbus:
+					case ZalvarenSubDeviceId.BusTypes.pb:
                         switch (mwList[sgMsgSimuList.CurrentValueId].ToString())
                         {
 							case "CountRate":
@@ -708,7 +708,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 
 						break;
 
-					case ZalvarenSubDeviceId.BusTypes.V_FF:
+					case ZalvarenSubDeviceId.BusTypes.ff:
                         switch (mwList[sgMsgSimuList.CurrentValueId].ToString())
                         {
 							case "CountRate":

@@ -1,4 +1,3 @@
-using ZALVAREN.EddDtmSuite.Runtime.DtmDevices;
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -6,9 +5,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.DtmGui;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
-using ZALVAREN.EddDtmSuite.Runtime.Parameters;
 using ZALVAREN.EddDtmSuite.sgControls;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 
-using ZALVAREN.EddDtmSuite.Runtime.GUI.DtmGui;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
@@ -198,13 +197,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 			{
 				// The InputNormCompensation page always works on the normalisation inputs,
 				// whatever the device class.
-				slaveApplication = ProTracFunctions.Applications.Application4027;
+				slaveApplication = ProTracFunctions.Applications.normCompensation;
 			}
 			else 
 			{
 				// Other pages decide between weight and density summation by the device class.
-				if(funcs.GetDeviceClass(context.DeviceTypeId) == ProTracFunctions.ProtracDeviceClass.WEIGH) slaveApplication = ProTracFunctions.Applications.ApplicationRadiometricWeight;
-				else slaveApplication = ProTracFunctions.Applications.ApplicationRadiometricDensity;
+				if(funcs.GetDeviceClass(context.DeviceTypeId) == ProTracFunctions.ProtracDeviceClass.weigh) slaveApplication = ProTracFunctions.Applications.weighScaleSumSlave;
+				else slaveApplication = ProTracFunctions.Applications.summationSlave;
 			}
 
 			//ab version J kann die Rechenmethode z.B Totalisierung vom Servicetechniker für Gamma und Dichte eingestellt werden
@@ -216,14 +215,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 			{
 				int counter = 0;
 				bool itemFound = false;
-				if(slaveApplication == ProTracFunctions.Applications.ApplicationRadiometricDensity)
+				if(slaveApplication == ProTracFunctions.Applications.summationSlave)
 				{
 					// Weight summation has no count-mode variable, so for it the list stays hidden
 					// even when the other conditions are met.
 					counter = devData.GetVariable("SummationCountMode").ValueInt;
 					itemFound = true;
 				}
-				else if(slaveApplication == ProTracFunctions.Applications.Application4027)
+				else if(slaveApplication == ProTracFunctions.Applications.normCompensation)
 				{
 					counter = devData.GetVariable("NormCompCountMode").ValueInt;
 					itemFound = true;
@@ -337,13 +336,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 			// Each application opens its own assistant. Any other value does nothing.
 			switch(slaveApplication)
 			{
-				case ProTracFunctions.Applications.ApplicationRadiometricDensity:
+				case ProTracFunctions.Applications.summationSlave:
 					DoActions("StartAssistent", "StartProtracInputAssistentSumm");
 					break;
-				case ProTracFunctions.Applications.ApplicationRadiometricWeight:
+				case ProTracFunctions.Applications.weighScaleSumSlave:
 					DoActions("StartAssistent", "StartProtracInputAssistentWeighSumm");
 					break;
-				case ProTracFunctions.Applications.Application4027:
+				case ProTracFunctions.Applications.normCompensation:
 					DoActions("StartAssistent", "StartProtracInputAssistentNorm");
 					break;
 			}
@@ -370,10 +369,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 				State index = State.Empty;
 				switch(slaveApplication)
 				{
-					case ProTracFunctions.Applications.ApplicationRadiometricDensity:
+					case ProTracFunctions.Applications.summationSlave:
 						if (devData.GetVariable("SummationCountMode").Modified == 1) index = State.Modify;
 						break;
-					case ProTracFunctions.Applications.Application4027:
+					case ProTracFunctions.Applications.normCompensation:
 						if (devData.GetVariable("NormCompCountMode").Modified == 1) index = State.Modify;
 						break;
 				}
@@ -387,11 +386,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 			// AddInitialisation. Other applications only refresh the status.
 			switch(slaveApplication)
 			{
-				case ProTracFunctions.Applications.ApplicationRadiometricDensity:
+				case ProTracFunctions.Applications.summationSlave:
 					devData.GetVariable("SummationCountMode").ValueInt = sgListSumm.CurrentValueId;
 					devData.GetVariable("SummationCountMode").SetOfflineChanged();
 					break;
-				case ProTracFunctions.Applications.Application4027:
+				case ProTracFunctions.Applications.normCompensation:
 					devData.GetVariable("NormCompCountMode").ValueInt = sgListSumm.CurrentValueId;
 					devData.GetVariable("NormCompCountMode").SetOfflineChanged();
 					break;

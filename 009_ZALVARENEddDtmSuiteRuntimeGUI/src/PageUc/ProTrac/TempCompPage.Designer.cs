@@ -5,11 +5,9 @@ using System.Data;
 using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceObjects;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.sgControls;
-using EnvironmentSpecificFunctions;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 {

@@ -5,9 +5,6 @@ using System.Xml;
 using ZALVAREN.EddDtmSuite.sgControls;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.CsrDevices;
-using ZALVAREN.EddDtmSuite.Runtime.DesignCapabilities;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.DeviceVariables;
 using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac

@@ -1,17 +1,9 @@
 using System;
 using static ZALVAREN.EddDtmSuite.Runtime.CommJob;
-using ZALVAREN.EddDtmSuite.Runtime.PageBase;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.EddLanguage;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.EddLanguage.Implementation;
-using ZALVAREN.EddDtmSuite.Runtime.Library;
-using ZALVAREN.EddDtmSuite.Runtime.Message;
-using ZALVAREN.ZalvarenComLibrary.ZalvarenDD;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.Languages;
 using ZALVAREN.EddDtmSuite.sgControls;
 using System.Windows.Forms;
 using System.Xml;
-using ZALVAREN.EddDtmSuite.Runtime.CommService;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 {
@@ -408,7 +400,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 
                 if (referenceResult != null)
                 {
-                    if (referenceResult.Success == (int)CommService.SuccessStatus.Success)
+                    if (referenceResult.Success == 1)
                     {
                         XmlDocument data = new XmlDocument();
                         data.LoadXml(referenceResult.SpecificData as string);
@@ -453,7 +445,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 
                 if (referenceResult != null)
                 {
-                    if (referenceResult.Success == (int)CommService.SuccessStatus.Success)
+                    if (referenceResult.Success == 1)
                     {
                         context.SpecificFunctionContext.FdtInfoBox(dictionary.Text("welsalio_sId_110826_110241"));
 

@@ -10,8 +10,6 @@ using ZALVAREN.EddDtmSuite.sgControls;
 
 using System.Xml;
 
-using ZALVAREN.EddDtmSuite.Tools.Text;
-using ZALVAREN.EddDtmSuite.Tools;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 {
@@ -108,7 +106,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 
                default:
                   // Read-Action with success
-                  if (messageData.Success == (int)statusOk.ok_)
+                  if (messageData.Success == 1)
                   {
                      XmlDocument xmldoc = new XmlDocument();
                      // Null resolver stops LoadXml from fetching any external DTD or entity named

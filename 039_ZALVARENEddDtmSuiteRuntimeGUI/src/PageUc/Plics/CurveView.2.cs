@@ -6,7 +6,6 @@ using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
-using FileDialog = ZALVAREN.EddDtmSuite.Runtime.GUI.PublicUserControls.FileDialog;
 using UserControl = System.Windows.Forms.UserControl;
 
 #endregion

@@ -101,27 +101,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             if (ecv == null || ecv.SensorInfo == null || panelBitmap.Width <= 0 || panelBitmap.Height <= 0)
                 return;
             Size size = backBitmapSize();
-            int curveTypesToShow = 0;
-            if (context.Plattform == "P3")
-            {
-                if (bEchoCurveActive) curveTypesToShow += 16384;
-                if (bDetectionCurveActive) curveTypesToShow += 8192;
-                if (bErrorCurveActive) curveTypesToShow += 32768;
-                if (bRawCurveActive) curveTypesToShow += 4096;
-                if (bEchoCurveComparisonActive) curveTypesToShow += 65536;
-                if (bOverfillActive) curveTypesToShow += 131072;
-                if (bRawCurveVoltActive) curveTypesToShow += 1048576;
-                if (bBaselineCurveActive) curveTypesToShow += 2097152;
-                if (bDifferenceBaselineCurveActive) curveTypesToShow += 4194304;
-                if (bDetectionCurveVoltActive) curveTypesToShow += 8388608 + 16777216;
-            }
-            else
-            {
-                if (bEchoCurveActive) curveTypesToShow += 1024;
-                if (bDetectionCurveActive) curveTypesToShow += 256;
-                if (bErrorCurveActive) curveTypesToShow += 512;
-                if (bEchoCurveLogActive) curveTypesToShow += 2048;
-            }
+            int curveTypesToShow = ActiveCurveTypes();
             if (bEchoDataActive) curveTypesToShow += 33554432;
 
             ecv.Zoom(fStartXBack, fEndXBack, fStartYBack, fEndYBack);

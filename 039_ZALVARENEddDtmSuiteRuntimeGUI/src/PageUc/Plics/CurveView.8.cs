@@ -171,8 +171,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                 bNewFile = false;
             }
             lblDatum.Text = DateTime.FromOADate(es.DateValue).ToString();
-            if (GetCurrentIndex != null && GetNumberOfShots != null)
-                tbShotNr.Text = (GetCurrentIndex() + 1).ToString() + " / " + GetNumberOfShots().ToString();
+            ShowShotPosition();
+            ShowContextMenuWithData(true);
             RefreshPicture();
         }
 

@@ -456,8 +456,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                                 string sicherheitabstand = "";
                                 if (esiePlus3 != null)
                                 {
-                                    posVessel = esiePlus3.VesselHeight;
-                                    posAddRange = esiePlus3.VesselHeight + esiePlus3.AddRange;
+                                    posVessel = (float)esiePlus3.VesselHeight;
+                                    posAddRange = (float)(esiePlus3.VesselHeight + esiePlus3.AddRange);
 
                                     if (ecv.SensorInfo.IsPuls2x())
                                         anzeigename = dictionary.Text(DtmIds.YmlDammwandabstand);
@@ -468,15 +468,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                                 }
                                 if (esiePlusMFlex != null)
                                 {
-                                    posVessel = esiePlusMFlex.SondenLaenge;
-                                    posAddRange = esiePlusMFlex.SicherheitAmSondenende + esiePlusMFlex.SondenLaenge;
+                                    posVessel = (float)esiePlusMFlex.SondenLaenge;
+                                    posAddRange = (float)(esiePlusMFlex.SicherheitAmSondenende + esiePlusMFlex.SondenLaenge);
                                     // Flex records use the probe length as the vessel marker and
                                     // probe length plus end safety as the safety line. They also
                                     // supply the suppression end.
                                     anzeigename = dictionary.Text(DtmIds.YmlLaengeMesssonde);
                                     sicherheitabstand = dictionary.Text(DtmIds.YmlSicherheitsabstandSondenende);
 
-                                    isolation = esiePlusMFlex.EndeWirksameStoersignalausblendung;
+                                    isolation = (float)esiePlusMFlex.EndeWirksameStoersignalausblendung;
                                 }
 
                                 // The safety position is limited to the measuring distance of the
@@ -1051,7 +1051,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                                     {
                                         // An item counts as curve data if any of the low six type
                                         // bits (0x3f) is set. One such item is enough.
-                                        if ((esi.ItemType & 0x3f) != 0)
+                                        if (((int)esi.ItemType & 0x3f) != 0)
                                         {
                                             bProcessable = true;
                                             break;

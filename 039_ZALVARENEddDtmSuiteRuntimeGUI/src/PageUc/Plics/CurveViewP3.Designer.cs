@@ -2,7 +2,6 @@ using ZALVAREN;
 using ZALVAREN.EddDtmSuite;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls;
-using PScaleType = ZALVAREN.EddDtmSuite.Runtime.Delegate.CommFunctionType.PlotScaleType;
 using System;
 using System.IO.Ports;
 using System.Collections.Generic;
@@ -10,7 +9,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Threading;
-using TrendData = ZALVAREN.EddDtmSuite.Runtime.GUI.TrendData;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics

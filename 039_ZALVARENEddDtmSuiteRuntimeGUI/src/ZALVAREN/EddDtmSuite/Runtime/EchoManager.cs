@@ -13,7 +13,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
     /// </summary>
     public class EchoManager
     {
-        public enum States { Disabled, Idle }
+        public enum States { Disabled, Idle, Recording }
         public enum ServiceRecordStates { None, Recording }
         public enum Modes { Default }
 

@@ -3,7 +3,6 @@ using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.GenericCodingDevice;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.Text;

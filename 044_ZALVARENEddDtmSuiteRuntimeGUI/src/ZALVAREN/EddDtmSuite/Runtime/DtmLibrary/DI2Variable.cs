@@ -53,4 +53,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     {
         no = 0
     }
+
+    /// <summary>
+    /// FbSourceBlock values that are not an input block number: 16 is the analogue (current)
+    /// input, as the current input selection page writes it.
+    /// </summary>
+    public enum FbSourceBlockBase
+    {
+        AI = 16
+    }
 }
