@@ -233,10 +233,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // lock states into their busy forms, so the device is shown as in use.
                             if (connectionState == 1)
                             {
-                                if (silState == DtmContext.DeviceLockStates.Unlocked)
-                                    silState = DtmContext.DeviceLockStates.LockedBusy;
-                                if (silState == DtmContext.DeviceLockStates.LockedAttachingActuator)
-                                    silState = DtmContext.DeviceLockStates.LockedBusyAttachingActuator;
+                                if (silState == DtmContext.DeviceLockStates.parameterizationNotSIL)
+                                    silState = DtmContext.DeviceLockStates.temporaryLockedUnlocked;
+                                if (silState == DtmContext.DeviceLockStates.parameterizationSIL)
+                                    silState = DtmContext.DeviceLockStates.silJumperLockedUnlocked;
                             }
 
                             // Only Activate and Deactivate go on to reload the parameters; any

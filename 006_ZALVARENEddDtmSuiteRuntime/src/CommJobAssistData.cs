@@ -418,17 +418,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// Action codes: 4 loads setup data, 6 loads proof-test data, 3 and 5 store
 					// them.
 					if (actionSel == ActionSelection.loadSetupAssistData)
-						parameter[0] = new CommPacket.VvoStructElement(name: "Action", type: "UBYTE", data: 4);
+						parameter[0] = new CommPacket.VvoStructElement(name: "Action", typ: "UBYTE", data: 4);
 					else
-						parameter[0] = new CommPacket.VvoStructElement(name: "Action", type: "UBYTE", data: 6);
-					parameter[1] = new CommPacket.VvoStructElement(name: "PacketSize", type: "UBYTE", data: packetSize);
-					parameter[2] = new CommPacket.VvoStructElement(name: "Gui_Id", type: "UWORD", data: gui_Id);
-					parameter[3] = new CommPacket.VvoStructElement(name: "Timeout", type: "UBYTE", data: timeSpanInSeconds);
-					parameter[4] = new CommPacket.VvoStructElement(name: "StartAddress", type: "ULONG", data: startAdr);
+						parameter[0] = new CommPacket.VvoStructElement(name: "Action", typ: "UBYTE", data: 6);
+					parameter[1] = new CommPacket.VvoStructElement(name: "PacketSize", typ: "UBYTE", data: packetSize);
+					parameter[2] = new CommPacket.VvoStructElement(name: "Gui_Id", typ: "UWORD", data: gui_Id);
+					parameter[3] = new CommPacket.VvoStructElement(name: "Timeout", typ: "UBYTE", data: timeSpanInSeconds);
+					parameter[4] = new CommPacket.VvoStructElement(name: "StartAddress", typ: "ULONG", data: startAdr);
 					// A load sends Length 0 because the size is not known yet; the packet count is
 					// read afterwards.
 					dataLength = 0;
-					parameter[5] = new CommPacket.VvoStructElement(name: "Length", type: "ULONG", data: dataLength);
+					parameter[5] = new CommPacket.VvoStructElement(name: "Length", typ: "ULONG", data: dataLength);
 				}
 				else
 				{
@@ -436,14 +436,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					comm.AddParameterG3(paraNo: 1, idx: P3Functions.Vvo3IndexNo(vvoStructure: P3Functions.Vvo3Struct.VVO_STRUCT_AssistData_DataRequest, devType: context.DeviceTypeId));
 					parameter = new CommPacket.VvoStructElement[6];
 					if (actionSel == ActionSelection.storeSetupAssistData)
-						parameter[0] =  new CommPacket.VvoStructElement(name: "Action", type: "UBYTE", data: 3);
+						parameter[0] =  new CommPacket.VvoStructElement(name: "Action", typ: "UBYTE", data: 3);
 					else
-						parameter[0] = new CommPacket.VvoStructElement(name: "Action", type: "UBYTE", data: 5);
-					parameter[1] = new CommPacket.VvoStructElement(name: "PacketSize", type: "UBYTE", data: packetSize);
-					parameter[2] = new CommPacket.VvoStructElement(name: "Gui_Id", type: "UWORD", data: gui_Id);
-					parameter[3] = new CommPacket.VvoStructElement(name: "Timeout", type: "UBYTE", data: timeSpanInSeconds);
-					parameter[4] = new CommPacket.VvoStructElement(name: "StartAddress", type: "ULONG", data: startAdr);
-					parameter[5] = new CommPacket.VvoStructElement(name: "Length", type: "ULONG", data: dataLength);
+						parameter[0] = new CommPacket.VvoStructElement(name: "Action", typ: "UBYTE", data: 5);
+					parameter[1] = new CommPacket.VvoStructElement(name: "PacketSize", typ: "UBYTE", data: packetSize);
+					parameter[2] = new CommPacket.VvoStructElement(name: "Gui_Id", typ: "UWORD", data: gui_Id);
+					parameter[3] = new CommPacket.VvoStructElement(name: "Timeout", typ: "UBYTE", data: timeSpanInSeconds);
+					parameter[4] = new CommPacket.VvoStructElement(name: "StartAddress", typ: "ULONG", data: startAdr);
+					parameter[5] = new CommPacket.VvoStructElement(name: "Length", typ: "ULONG", data: dataLength);
 				}
 				comm.SetDataStructG3(paraNo: 1, dataStruct: ref parameter);
 				StateInitialized = true;
@@ -486,8 +486,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				{
 					CommPacket.VvoStructElement[] parameter = new CommPacket.VvoStructElement[2]
 						{
-							new CommPacket.VvoStructElement(name: "GUI_Id", type:  "UWORD"),
-							new CommPacket.VvoStructElement(name: "Status", type: "UBYTE")
+							new CommPacket.VvoStructElement(name: "GUI_Id", typ:  "UWORD"),
+							new CommPacket.VvoStructElement(name: "Status", typ: "UBYTE")
 						};
 					comm.GetDataStructG3(paraNo: 1, dataStruct: ref parameter, acknow: false);
 					// Status 0 means not ready yet, so the read is repeated; 1 and 2 go on; 3 is a
@@ -534,7 +534,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				{
 					CommPacket.VvoStructElement[] parameter = new CommPacket.VvoStructElement[1]
 						{
-							new CommPacket.VvoStructElement(name: "PacketCount", type: "UWORD")
+							new CommPacket.VvoStructElement(name: "PacketCount", typ: "UWORD")
 						};
 					comm.GetDataStructG3(paraNo: 1, dataStruct: ref parameter, acknow: false);
 					// The count comes from the device, replacing any local value; packet numbering
@@ -584,8 +584,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				{
 					CommPacket.VvoStructElement[] parameter = new CommPacket.VvoStructElement[2]
 						{
-							new CommPacket.VvoStructElement(name: "PacketNumber", type: "UWORD"),
-							new CommPacket.VvoStructElement(name: "Data", type: "BYTEARRAY")
+							new CommPacket.VvoStructElement(name: "PacketNumber", typ: "UWORD"),
+							new CommPacket.VvoStructElement(name: "Data", typ: "BYTEARRAY")
 						};
 					comm.GetDataStructG3(paraNo: 1, dataStruct: ref parameter, acknow: false);
 					uint rxPack = (uint)parameter[0].GetDataUInt16;
@@ -654,10 +654,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// from the write command.
 					comm.AddParameterG3(paraNo: 1, idx: P3Functions.Vvo3IndexNo(vvoStructure: P3Functions.Vvo3Struct.VVO_STRUCT_AssistData_ReadData, devType: context.DeviceTypeId));
 					CommPacket.VvoStructElement[] parameter = new CommPacket.VvoStructElement[2];
-					parameter[0] = new CommPacket.VvoStructElement(name: "PacketNumber", type: "UWORD", data: packetNo);
+					parameter[0] = new CommPacket.VvoStructElement(name: "PacketNumber", typ: "UWORD", data: packetNo);
 					// Each stored entry is a padded packetSize array, so every packet sent has the
 					// full length.
-					parameter[1] = new CommPacket.VvoStructElement(name: "Data", type: "BYTEARRAY", data: assistData[(int)packetNo], maxLength: (int)packetSize);
+					parameter[1] = new CommPacket.VvoStructElement(name: "Data", typ: "BYTEARRAY", data: assistData[(int)packetNo], maxLength: (int)packetSize);
 					comm.SetDataStructG3(paraNo: 1, dataStruct: ref parameter);
 					StateInitialized = true;
 					loop = true;
@@ -718,9 +718,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 				comm.AddParameterG3(paraNo: 1, idx: P3Functions.Vvo3IndexNo(vvoStructure: P3Functions.Vvo3Struct.VVO_STRUCT_AssistData_PacketPointer, devType: context.DeviceTypeId));
 				CommPacket.VvoStructElement[] parameter = new CommPacket.VvoStructElement[2];
-				parameter[0] = new CommPacket.VvoStructElement(name: "Gui_Id", type: "UWORD", data: gui_Id);
+				parameter[0] = new CommPacket.VvoStructElement(name: "Gui_Id", typ: "UWORD", data: gui_Id);
 				// packetNo is cut to UWORD; more than 65535 packets would wrap.
-				parameter[1] = new CommPacket.VvoStructElement(name: "packetNo", type: "UWORD", data: (ushort)packetNo);
+				parameter[1] = new CommPacket.VvoStructElement(name: "packetNo", typ: "UWORD", data: (ushort)packetNo);
 				comm.SetDataStructG3(paraNo: 1, dataStruct: ref parameter);
 				StateInitialized = true;
 				loop = true;
@@ -753,7 +753,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 				comm.AddParameterG3(paraNo: 1, idx: P3Functions.Vvo3IndexNo(vvoStructure: P3Functions.Vvo3Struct.VVO_STRUCT_AssistData_TransmissionFinished, devType: context.DeviceTypeId));
 				CommPacket.VvoStructElement[] parameter = new CommPacket.VvoStructElement[1];
-				parameter[0] = new CommPacket.VvoStructElement(name: "Gui_Id", type: "UWORD", data: gui_Id);
+				parameter[0] = new CommPacket.VvoStructElement(name: "Gui_Id", typ: "UWORD", data: gui_Id);
 				comm.SetDataStructG3(paraNo: 1, dataStruct: ref parameter);
 				StateInitialized = true;
 				loop = true;

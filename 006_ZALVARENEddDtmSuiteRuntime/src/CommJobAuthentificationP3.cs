@@ -155,7 +155,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         commStatus = comm.GetCommStatus();
 
-                        if (commStatus == (int)CommPacket.VvoErrorCodes.CommOk)
+                        if (commStatus == (int)NetCommWrapper.CommSrvReturnVal.OK)
                         {
                             CommPacket.VvoStructElement[] varsBle = new CommPacket.VvoStructElement[1];
                             varsBle[0] = new CommPacket.VvoStructElement("BluetoothAccessCode_AccessCode", "ASCII");
@@ -190,7 +190,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         commStatus = comm.GetCommStatus();
 
-                        if (commStatus == (int)CommPacket.VvoErrorCodes.CommOk)
+                        if (commStatus == (int)NetCommWrapper.CommSrvReturnVal.OK)
                         {
                             CommPacket.VvoStructElement[] varsProt = new CommPacket.VvoStructElement[1];
                             varsProt[0] = new CommPacket.VvoStructElement("AccessProtection_ActiveMode", "UBYTE");                           
@@ -234,7 +234,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         commStatus = comm.GetCommStatus();
 
-                        if (commStatus == (int)CommPacket.VvoErrorCodes.CommOk)
+                        if (commStatus == (int)NetCommWrapper.CommSrvReturnVal.OK)
                         {
                             CommPacket.VvoStructElement[] varsPsk = new CommPacket.VvoStructElement[1];
                             varsPsk[0] = new CommPacket.VvoStructElement("DtlsPsk_Key", "ASCII");
@@ -282,7 +282,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         commStatus = comm.GetCommStatus();
 
-                        if (commStatus == (int)CommPacket.VvoErrorCodes.CommOk)
+                        if (commStatus == (int)NetCommWrapper.CommSrvReturnVal.OK)
                         {
                             state = States.done;
                         }
@@ -320,7 +320,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         commStatus = comm.GetCommStatus();
 
-                        if (commStatus == (int)CommPacket.VvoErrorCodes.CommOk)
+                        if (commStatus == (int)NetCommWrapper.CommSrvReturnVal.OK)
                         {
                             state = States.done;
                         }
@@ -367,7 +367,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// </summary>
         public override void GetSpecificData(ref CommServiceResult res)
         {
-            if (commStatus == (int)CommPacket.VvoErrorCodes.CommOk &&
+            if (commStatus == (int)NetCommWrapper.CommSrvReturnVal.OK &&
                 Success)
             {
                 // No error

@@ -147,7 +147,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         commStatus = comm.GetCommStatus();
 
-                        if (commStatus == (int)CommPacket.VvoErrorCodes.CommOk)
+                        if (commStatus == (int)NetCommWrapper.CommSrvReturnVal.OK)
                         {
                             int BAC = comm.GetDataInt(1);
                             // The code is read as an integer and padded to six digits, for example
@@ -184,7 +184,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         commStatus = comm.GetCommStatus();
 
-                        if (commStatus == (int)CommPacket.VvoErrorCodes.CommOk)
+                        if (commStatus == (int)NetCommWrapper.CommSrvReturnVal.OK)
                         {
                             // A missing array or one of any length other than 20 leaves PwPsk
                             // unset, and the job still succeeds.
@@ -241,7 +241,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         commStatus = comm.GetCommStatus();
 
-                        if (commStatus == (int)CommPacket.VvoErrorCodes.CommOk)
+                        if (commStatus == (int)NetCommWrapper.CommSrvReturnVal.OK)
                         {
                             // Job is complete, go and reload everything
                             state = States.reload;
@@ -285,7 +285,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         commStatus = comm.GetCommStatus();
 
-                        if (commStatus == (int)CommPacket.VvoErrorCodes.CommOk)
+                        if (commStatus == (int)NetCommWrapper.CommSrvReturnVal.OK)
                         {
                             //Job is complete, go and reload everything
                             state = States.reload;
@@ -328,7 +328,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             {
                                 ChangeCounter cntr = (ChangeCounter)changeCounters[i];
                                 devData.GetVariable(cntr.Name).ValueLong = cntr.CounterDevice;
-                                devData.GetVariable(cntr.Name).Status = InstanceVariables.InstanceDataStatusTypes.ValidAndNotModified;
+                                devData.GetVariable(cntr.Name).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             }
                             // The ChangeCounterSb value is passed to the caller through sr.
                             sr.ChangeCounterSb = devData.GetVariable("ChangeCounterSb").ValueStr;
@@ -371,7 +371,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// </summary>
         public override void GetSpecificData(ref CommServiceResult res)
         {
-            if (commStatus == (int)CommPacket.VvoErrorCodes.CommOk &&
+            if (commStatus == (int)NetCommWrapper.CommSrvReturnVal.OK &&
                 Success)
             {
                 // No error

@@ -127,7 +127,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         commStatus = comm.GetCommStatus();
 
-                        if (commStatus == (int)CommPacket.VvoErrorCodes.CommOk)
+                        if (commStatus == (int)NetCommWrapper.CommSrvReturnVal.OK)
                         {
                             // The device now holds mode 0 from the first write, so this records
                             // the requested mode without a second write.
@@ -149,7 +149,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         commStatus = comm.GetCommStatus();
 
-                        if (commStatus == (int)CommPacket.VvoErrorCodes.CommOk)
+                        if (commStatus == (int)NetCommWrapper.CommSrvReturnVal.OK)
                         {
                             // A new packet replaces the finished one, and the PIN goes out in its
                             // own transaction before the mode is raised again.
@@ -174,7 +174,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         commStatus = comm.GetCommStatus();
 
-                        if (commStatus == (int)CommPacket.VvoErrorCodes.CommOk)
+                        if (commStatus == (int)NetCommWrapper.CommSrvReturnVal.OK)
                         {
                             // PwPin is recorded only after the device has accepted it.
                             sr.PwPin = newPinPw;
@@ -201,7 +201,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         commStatus = comm.GetCommStatus();
 
-                        if (commStatus == (int)CommPacket.VvoErrorCodes.CommOk)
+                        if (commStatus == (int)NetCommWrapper.CommSrvReturnVal.OK)
                         {
                             sr.PwPinMode = newPinMode;
                             state = States.synchronizeData;
@@ -251,7 +251,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 // change.
                                 ChangeCounter cntr = (ChangeCounter)changeCounters[i];
                                 devData.GetVariable(cntr.Name).ValueLong = cntr.CounterDevice;
-                                devData.GetVariable(cntr.Name).Status = InstanceVariables.InstanceDataStatusTypes.ValidAndNotModified;
+                                devData.GetVariable(cntr.Name).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             }
                             sr.ChangeCounterSb = devData.GetVariable("ChangeCounterSb").ValueStr;
                             state = States.done;
@@ -295,7 +295,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// </summary>
         public override void GetSpecificData(ref CommServiceResult res)
         {
-            if (commStatus == (int)CommPacket.VvoErrorCodes.CommOk &&
+            if (commStatus == (int)NetCommWrapper.CommSrvReturnVal.OK &&
                 Success)
             {
                 // No error

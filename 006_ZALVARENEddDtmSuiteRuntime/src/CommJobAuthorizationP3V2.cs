@@ -190,7 +190,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == SIError.OK)
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 // After mode "0" is written, no PIN exchange is needed, so the job
                                 // goes straight to reading back the active mode.
@@ -219,7 +219,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == SIError.OK)
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 // The salt is stored for calculateHashTemps and
                                 // calculateHashGuiParts. It must be read before either of them
@@ -257,7 +257,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == SIError.OK)
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 accessProtectionRandom = comm.GetDataArray(1);
 
@@ -297,7 +297,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == SIError.OK)
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 state = States.initActiveMode;
                             }
@@ -333,7 +333,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == SIError.OK)
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 state = States.initActiveMode;
                             }
@@ -355,7 +355,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == SIError.OK)
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 // The mode is read back from the device and stored, so the local
                                 // value shows what the device accepted, not what was requested.
@@ -428,7 +428,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == SIError.OK)
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 comm.AddParameterG3(1, 520);
@@ -447,7 +447,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == SIError.OK)
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                 comm.AddParameter(1, 161, false, IndexBytes("1"));
@@ -467,7 +467,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == SIError.OK)
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 sr.PwPin = newPinPw;
                                 comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
@@ -488,7 +488,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == SIError.OK)
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 sr.PwPinMode = newPinMode;
 
@@ -588,7 +588,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             // sr is returned in both branches, so partial results (for example a PIN already
             // written) still reach the caller on failure, together with the error information.
-            if (commStatus == SIError.OK && Success)
+            if (commStatus == (int)NetCommWrapper.VVOCommState.OK && Success)
             {
                 res.SpecificData = sr;
             }

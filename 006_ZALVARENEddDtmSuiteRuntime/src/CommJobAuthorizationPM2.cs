@@ -135,7 +135,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == SIError.OK)
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 sr.PwPinMode = newPinMode;
                                 state = States.synchronizeData;
@@ -153,7 +153,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == SIError.OK)
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                 // The new PIN is written to parameter 161 only after the mode has
@@ -175,7 +175,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == SIError.OK)
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 sr.PwPin = newPinPw;
                                 comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
@@ -198,7 +198,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == SIError.OK)
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 sr.PwPinMode = newPinMode;
 
@@ -292,7 +292,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             // sr is returned even on failure, so a PIN that was already written is still reported
             // along with the error.
-            if (commStatus == SIError.OK && Success)
+            if (commStatus == (int)NetCommWrapper.VVOCommState.OK && Success)
             {
                 res.SpecificData = sr;
             }

@@ -827,8 +827,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case "HART":        // Hart
                     if (devData.GetVariable("HartAddress") != null && devData.GetVariable("LoopCurrentMode") != null)
                     {
-                        if (devData.GetVariable("HartAddress").Status == InstanceVariables.InstanceDataStatusTypes.NonSaved
-                            || devData.GetVariable("LoopCurrentMode").Status == InstanceVariables.InstanceDataStatusTypes.NonSaved)
+                        if (devData.GetVariable("HartAddress").Status == InstanceVariables.InstanceDataStatusTypes.validModified
+                            || devData.GetVariable("LoopCurrentMode").Status == InstanceVariables.InstanceDataStatusTypes.validModified)
                         {
                             returnValue = true;
                         }
@@ -838,7 +838,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     InstanceVariable var = devData.GetVariable("PA_PB_DeviceAddress_Data");
                     if (var != null)
                     {
-                        if (devData.GetVariable("PA_PB_DeviceAddress_Data").Status == InstanceVariables.InstanceDataStatusTypes.NonSaved)
+                        if (devData.GetVariable("PA_PB_DeviceAddress_Data").Status == InstanceVariables.InstanceDataStatusTypes.validModified)
                             returnValue = true;
                     }
                     break;

@@ -193,7 +193,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         commStatus = comm.GetCommStatus();
                         // Warnings still count as a working connection; only statuses above WaWrn
                         // fail.
-                        if(commStatus <= (int)CommWrapper.WrapCommReturn.WaWrn)
+                        if(commStatus <= (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                         {
                             jobState = States.ccDoneOk;
                         }
@@ -235,7 +235,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         parameters.PlattformType = "";
                         parameters.BusTypeSensor = "";
                         commStatus = comm.GetCommStatus();
-                        if(commStatus <= (int)CommWrapper.WrapCommReturn.WaWrn)
+                        if(commStatus <= (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                         {
                             // get plattform type of device
                             bool abort = false;
@@ -493,7 +493,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         commStatus = comm.GetCommStatus();
                         // Reading the address needs full OK; a warning fails here, unlike the
                         // identify step.
-                        if(commStatus == (int)CommWrapper.WrapCommReturn.WaOk)
+                        if(commStatus == (int)NetCommWrapper.VVOCommState.OK)
                         {
                             CommPacket.VvoStructElement[] elements;
                             switch(parameters.PlattformType)
@@ -661,7 +661,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if(hart.PollAsync())
                     {
                         commStatus = hart.GetCommStatus();
-                        if(commStatus <= (int)CommWrapper.WrapCommReturn.WaWrn)
+                        if(commStatus <= (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                         {
                             byte[] data = hart.GetDataArray();
                             // At least twelve bytes are needed because bytes 0 to 11 are read
@@ -739,7 +739,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if(hart.PollAsync())
                     {
                         commStatus = hart.GetCommStatus();
-                        if(commStatus <= (int)CommWrapper.WrapCommReturn.WaWrn)
+                        if(commStatus <= (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                         {
                             byte[] data = hart.GetDataArray();
                             if(data.Length < 2)
@@ -789,7 +789,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         commStatus = hart.GetCommStatus();
                         // Here a reply means another device already uses the address, so the check
                         // fails; silence is the good result.
-                        if(commStatus <= (int)CommWrapper.WrapCommReturn.WaWrn)  // device found: address in use
+                        if(commStatus <= (int)NetCommWrapper.VVOCommState.VVOErrorCode)  // device found: address in use
                         {
                             lastError = dictionary.Text("6003");
                             jobState = States.doneError;
@@ -917,7 +917,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         commStatus = comm.GetCommStatus();
                         // Only full OK counts as written; any warning fails the write.
-                        if(commStatus == (int)CommWrapper.WrapCommReturn.WaOk)
+                        if(commStatus == (int)NetCommWrapper.VVOCommState.OK)
                         {
                             jobState = States.acChangeChildDTMAddress;
                         }
@@ -949,7 +949,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // The test is inverted on purpose: any status worse than a warning, which
                         // includes no answer, means the address is free, while any answer means it
                         // is taken.
-                        if(commStatus > (int)CommWrapper.WrapCommReturn.WaWrn)  // no device found: ok
+                        if(commStatus > (int)NetCommWrapper.VVOCommState.VVOErrorCode)  // no device found: ok
                         {
                             jobState = States.acHARTSendCmd6Req;
                         }
@@ -987,7 +987,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if(hart.PollAsync())
                     {
                         commStatus = hart.GetCommStatus();
-                        if(commStatus == (int)CommWrapper.WrapCommReturn.WaOk)
+                        if(commStatus == (int)NetCommWrapper.VVOCommState.OK)
                         {
                             byte[] data = hart.GetDataArray();
                             if(data.Length < 1)
@@ -1029,7 +1029,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if(hart.PollAsync())
                     {
                         commStatus = hart.GetCommStatus();
-                        if(commStatus == (int)CommWrapper.WrapCommReturn.WaOk)
+                        if(commStatus == (int)NetCommWrapper.VVOCommState.OK)
                         {
                             jobState = States.acChangeChildDTMAddress;
                         }

@@ -246,7 +246,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == CommStatus.OK)
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 switch(state)
                                 {
@@ -358,7 +358,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             // Only the status of the last exchange counts. A job canceled after a successful
             // exchange still returns empty data with no error info.
-            if (commStatus == CommStatus.OK)
+            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
             {
                 res.SpecificData = "";
             }

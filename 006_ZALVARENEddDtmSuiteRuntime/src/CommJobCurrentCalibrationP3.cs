@@ -143,7 +143,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
             case States.initStep1Resp:
                if (comm.PollAsync()) {
                   commStatus = comm.GetCommStatus();
-                  if (commStatus == (int)Errors.ErrorTable.Okay) {
+                  if (commStatus == (int)NetCommWrapper.VVOCommState.OK) {
                      progressInfo(States.initStep1Resp.ToString());
                      // After the point is set, the job waits for the user to enter the measured
                      // current.
@@ -156,7 +156,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
             case States.initStep2Resp:
                if (comm.PollAsync()) {
                   commStatus = comm.GetCommStatus();
-                  if (commStatus == (int)Errors.ErrorTable.Okay) {
+                  if (commStatus == (int)NetCommWrapper.VVOCommState.OK) {
                      progressInfo(States.initStep2Resp.ToString());
                      state = States.waitForUserInput;
                   } else {
@@ -167,7 +167,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
             case States.initStep3Resp:
                if (comm.PollAsync()) {
                   commStatus = comm.GetCommStatus();
-                  if (commStatus == (int)Errors.ErrorTable.Okay) {
+                  if (commStatus == (int)NetCommWrapper.VVOCommState.OK) {
                      progressInfo(States.initStep3Resp.ToString());
                      state = States.currentReq;
                   } else {
@@ -178,7 +178,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
             case States.setStep2Resp:
                if (comm.PollAsync()) {
                   commStatus = comm.GetCommStatus();
-                  if (commStatus == (int)Errors.ErrorTable.Okay) {
+                  if (commStatus == (int)NetCommWrapper.VVOCommState.OK) {
                      // The progress key reported here is initStep3Resp, not setStep2Resp.
                      progressInfo(States.initStep3Resp.ToString());
                      state = States.initStep3Req;
@@ -198,7 +198,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                   commStatus = comm.GetCommStatus();
                   // Unlike the other responses, a warning status is also accepted here, so a value
                   // is still shown when the device reports only a warning.
-                  if (commStatus <= (int)Errors.ErrorTable.warning) {
+                  if (commStatus <= (int)NetCommWrapper.VVOCommState.VVOErrorCode) {
                      CommPacket.VvoStructElement[] recData = new CommPacket.VvoStructElement[1];
                      recData[0] = new CommPacket.VvoStructElement("scaled", "FLOAT");
                      comm.GetDataStructG3(1, ref recData, false);
@@ -219,7 +219,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
             case States.cancelResp:
                if (comm.PollAsync()) {
                   commStatus = comm.GetCommStatus();
-                  if (commStatus == (int)Errors.ErrorTable.Okay) {
+                  if (commStatus == (int)NetCommWrapper.VVOCommState.OK) {
                      // A confirmed abort counts as success for the job, not as an error.
                      progressInfo("cancel");
                      state = States.doneOk;
@@ -265,7 +265,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
       public override void GetSpecificData(ref CommServiceResult res) {
          // Only an Okay status returns empty specific data; any other status, including a warning,
          // is reported as an error with lastError.
-         if (commStatus == (int)Errors.ErrorTable.Okay) {
+         if (commStatus == (int)NetCommWrapper.VVOCommState.OK) {
             res.SpecificData = "";
          } else {
             res.ErrInfo = new CsrErrorInfo(commStatus.ToString(), lastError);

@@ -682,7 +682,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                             = ccItem.CounterDevice;
 
                                     devData.GetVariable(ccItem.Name).Status
-                                        = InstanceVariables.InstanceDataStatusTypes.TempChanged;
+                                        = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                 }
 
                                 XmlElement el = ((XmlElement)xmlDoc.SelectSingleNode("DataCollect"));

@@ -64,7 +64,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             this.fieldBusAddress = 0;
             this.context = context;
             this.hartOn = "";
-            this.silState = DtmContext.DeviceLockStates.Unknown;
+            this.silState = DtmContext.DeviceLockStates.LockStateUnknown;
             this.silDevice = 0;
             this.retryCnt = 0;
             this.spareElectronics = 0;
@@ -319,11 +319,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                         {
                                             comm.AddParameter(1, 44, true, CommJob.IndexBytes(@"1,1"));      // HART-Configuration
                                         }
-                                        if (subDevId.BusType == ZalvarenSubDeviceId.BusTypes.Profibus)
+                                        if (subDevId.BusType == ZalvarenSubDeviceId.BusTypes.pb)
                                         {
                                             comm.AddParameter(1, 44, true, CommJob.IndexBytes(@"2,1"));      // Profibus, Reset-Status
                                         }
-                                        if (subDevId.BusType == ZalvarenSubDeviceId.BusTypes.Foundation)
+                                        if (subDevId.BusType == ZalvarenSubDeviceId.BusTypes.ff)
                                         {
                                             comm.AddParameter(1, 44, true, CommJob.IndexBytes(@"5,1"));      // Foundation , Reset-Status
                                         }
@@ -425,11 +425,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                         {
                                             fieldBusManufacturerId = 0x62;    // HART 
                                         }
-                                        if (subDevId.BusType == ZalvarenSubDeviceId.BusTypes.Profibus)
+                                        if (subDevId.BusType == ZalvarenSubDeviceId.BusTypes.pb)
                                         {
                                             fieldBusManufacturerId = 0x62;    // Profibus
                                         }
-                                        if (subDevId.BusType == ZalvarenSubDeviceId.BusTypes.Foundation)
+                                        if (subDevId.BusType == ZalvarenSubDeviceId.BusTypes.ff)
                                         {
                                             fieldBusManufacturerId = 5654347;    // Foundation Fieldbus
                                         }
@@ -505,7 +505,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 									// Pending with fewer than three retries triggers a write of 1
 									// to the SIL state. Any other state, or the fourth Pending,
 									// ends the job successfully with that state.
-									if (silState == DtmContext.DeviceLockStates.Pending && retryCnt < 3)
+									if (silState == DtmContext.DeviceLockStates.verifySIL && retryCnt < 3)
 									{
 										comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 										comm.AddParameter(1, 211, true, CommJob.IndexBytes(@"1"));      // SIL state
@@ -784,10 +784,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     // other states pass unchanged.
                                     if (connectionState == (int)DeviceConnectionState.SwitchedToConfigurartion)
                                     {
-                                        if (silState == DtmContext.DeviceLockStates.Unlocked)
-                                            silState = DtmContext.DeviceLockStates.SilConnectedActive;
-                                        if (silState == DtmContext.DeviceLockStates.Locked)
-                                            silState = DtmContext.DeviceLockStates.SilConnectedBlocked;
+                                        if (silState == DtmContext.DeviceLockStates.parameterizationNotSIL)
+                                            silState = DtmContext.DeviceLockStates.temporaryLockedUnlocked;
+                                        if (silState == DtmContext.DeviceLockStates.parameterizationSIL)
+                                            silState = DtmContext.DeviceLockStates.silJumperLockedUnlocked;
 									}
 									
 									str1 = new CommPacket.VvoStructElement[1];
@@ -841,7 +841,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							// All others finish here. comm was already released in waitingStepG3,
 							// so this Release call hits that packet a second time.
 							ZalvarenSubDeviceId subDevId1 = new ZalvarenSubDeviceId(subDeviceTypeId);
-							if(subDevId1.BusType == ZalvarenSubDeviceId.BusTypes.Foundation)
+							if(subDevId1.BusType == ZalvarenSubDeviceId.BusTypes.ff)
                             {
                                 comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 								comm.AddParameterG3(1, 16390);	// 16390 = Method: GetResourceBlockInformation
@@ -865,7 +865,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								{
 									//SimulationLocked
 									ZalvarenSubDeviceId subDevId2 = new ZalvarenSubDeviceId(subDeviceTypeId);
-									if(subDevId2.BusType == ZalvarenSubDeviceId.BusTypes.Foundation)
+									if(subDevId2.BusType == ZalvarenSubDeviceId.BusTypes.ff)
 									{
 										CommPacket.VvoStructElement[] str1 = new CommPacket.VvoStructElement[1];
 										str1[0] = new CommPacket.VvoStructElement(@"RB_BlockErr", @"UWORD");
@@ -1102,7 +1102,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							progress = progressData.GetProgressInfo(18, comm.GetProgress(), jobType);
 							if (comm.PollAsync())
 							{
-								silState = DtmContext.DeviceLockStates.Unknown;
+								silState = DtmContext.DeviceLockStates.LockStateUnknown;
 								commStatus = comm.GetCommStatus();
 								if (commStatus == CommOk)
 								{
@@ -1110,7 +1110,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 									// value or a failed read leaves Unknown, yet the job still
 									// succeeds.
 									if (comm.GetDataInt(1) == 1)
-										silState = DtmContext.DeviceLockStates.Unlocked;
+										silState = DtmContext.DeviceLockStates.parameterizationNotSIL;
 								}
 								comm.Release();
 								Success = true;
@@ -1124,14 +1124,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							progress = progressData.GetProgressInfo(19, comm.GetProgress(), jobType);
 							if (comm.PollAsync())
 							{
-								silState = DtmContext.DeviceLockStates.Unknown;
+								silState = DtmContext.DeviceLockStates.LockStateUnknown;
 								commStatus = comm.GetCommStatus();
 								if (commStatus == CommOk)
 								{
 									// For PM2 adapters the meaning is inverted compared to
 									// waitingDisPin: 0 means unlocked.
 									if (comm.GetDataInt(1) == 0)
-										silState = DtmContext.DeviceLockStates.Unlocked;
+										silState = DtmContext.DeviceLockStates.parameterizationNotSIL;
 								}
 								comm.Release();
 								Success = true;
@@ -1148,7 +1148,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							{
 								// A failed read is not handled in this state: state stays
 								// waitingMet8xx and the job is not finished.
-								silState = DtmContext.DeviceLockStates.Unknown;
+								silState = DtmContext.DeviceLockStates.LockStateUnknown;
 								commStatus = comm.GetCommStatus();
 								if (commStatus == CommOk)
 								{
@@ -1164,10 +1164,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     connectionBusId = str1[3].GetDataByte;
                                     if (connectionState == (int)DeviceConnectionState.SwitchedToConfigurartion)
                                     {
-                                        if (silState == DtmContext.DeviceLockStates.Unlocked)
-                                            silState = DtmContext.DeviceLockStates.SilConnectedActive;
-                                        if (silState == DtmContext.DeviceLockStates.Locked)
-                                            silState = DtmContext.DeviceLockStates.SilConnectedBlocked;
+                                        if (silState == DtmContext.DeviceLockStates.parameterizationNotSIL)
+                                            silState = DtmContext.DeviceLockStates.temporaryLockedUnlocked;
+                                        if (silState == DtmContext.DeviceLockStates.parameterizationSIL)
+                                            silState = DtmContext.DeviceLockStates.silJumperLockedUnlocked;
 									}
 									comm.Release();
 									Success = true;
@@ -1219,7 +1219,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 									silState =  mString.MappingDeviceLockStatesToP3( comm.GetDataInt(1), silDevice);
 									// Mirrors the P2 Pending handling but uses parameter 4307 and
 									// the MET mapping.
-									if(silState == DtmContext.DeviceLockStates.Pending  && retryCnt < 3)
+									if(silState == DtmContext.DeviceLockStates.verifySIL  && retryCnt < 3)
 									{
 										comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 										comm.AddParameter(1, 4307, true, CommJob.IndexBytes(@"1"));      // SIL state

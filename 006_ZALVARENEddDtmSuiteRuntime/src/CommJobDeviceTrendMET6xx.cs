@@ -389,7 +389,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				commStatus = comm.GetCommStatus();
 				switch (commStatus)
 				{
-					case NetCommWrapper.COMM_STATUS_SUCCESS:
+					case (int)NetCommWrapper.VVOCommState.OK:
 						trendAction = comm.GetDataInt(1);
 						return true;
 
@@ -417,7 +417,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				commStatus = comm.GetCommStatus();
 				switch (commStatus)
 				{
-					case NetCommWrapper.COMM_STATUS_SUCCESS:
+					case (int)NetCommWrapper.VVOCommState.OK:
 						trendCount = comm.GetDataInt(1);
 						return true;
 
@@ -467,7 +467,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				commStatus = comm.GetCommStatus();
 				switch (commStatus)
 				{
-					case NetCommWrapper.COMM_STATUS_SUCCESS:
+					case (int)NetCommWrapper.VVOCommState.OK:
 						return true;
 
 					default:
@@ -512,7 +512,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				commStatus = comm.GetCommStatus();
 				switch (commStatus)
 				{
-					case NetCommWrapper.COMM_STATUS_SUCCESS:
+					case (int)NetCommWrapper.VVOCommState.OK:
 						deviceTrendInfo.TrendMerkmalStart = comm.GetDataInt(1);
 						deviceTrendInfo.TrendMerkmalStop = comm.GetDataInt(2);
 						deviceTrendInfo.TrendMerkmalMeh = comm.GetDataInt(3);
@@ -583,7 +583,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				commStatus = comm.GetCommStatus();
 				switch (commStatus)
 				{
-					case NetCommWrapper.COMM_STATUS_SUCCESS:
+					case (int)NetCommWrapper.VVOCommState.OK:
 						// Parameters 1 to 6 are read as year, month, day, hour, minute and second.
 						// Values outside DateTime ranges throw.
 						DateTime oemTime = new DateTime(comm.GetDataInt(1), comm.GetDataInt(2), comm.GetDataInt(3), comm.GetDataInt(4), comm.GetDataInt(5), comm.GetDataInt(6));
@@ -637,7 +637,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				commStatus = comm.GetCommStatus();
 				switch (commStatus)
 				{
-					case NetCommWrapper.COMM_STATUS_SUCCESS:
+					case (int)NetCommWrapper.VVOCommState.OK:
 						return true;
 
 					default:
@@ -665,7 +665,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				commStatus = comm.GetCommStatus();
 				switch (commStatus)
 				{
-					case NetCommWrapper.COMM_STATUS_SUCCESS:
+					case (int)NetCommWrapper.VVOCommState.OK:
 						return true;
 
 					default:
@@ -692,7 +692,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				commStatus = comm.GetCommStatus();
 				switch (commStatus)
 				{
-					case NetCommWrapper.COMM_STATUS_SUCCESS:
+					case (int)NetCommWrapper.VVOCommState.OK:
 						// A device reply of 0 means the range is ready. A reply of 1 means it is
 						// still being prepared, so the read is issued again. Any other value ends
 						// the job with an error.
@@ -742,7 +742,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				commStatus = comm.GetCommStatus();
 				switch (commStatus)
 				{
-					case NetCommWrapper.COMM_STATUS_SUCCESS:
+					case (int)NetCommWrapper.VVOCommState.OK:
 						anzahlPack = comm.GetDataInt(1);
 						anzahlDatenGesamt = comm.GetDataInt(2);
 						anzahlDatenBereit = comm.GetDataInt(3);
@@ -813,7 +813,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				commStatus = comm.GetCommStatus();
 				switch (commStatus)
 				{
-					case NetCommWrapper.COMM_STATUS_SUCCESS:
+					case (int)NetCommWrapper.VVOCommState.OK:
 						for (int Pack = firstPack; Pack <= lastPack; Pack++)
 						{
 							byte[] comData = new byte[16];
@@ -1109,7 +1109,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		/// </param>
 		public override void GetSpecificData(ref CommServiceResult res)
 		{
-			if (commStatus == NetCommWrapper.COMM_STATUS_SUCCESS)
+			if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
 			{
 				string devName = lastError;
 

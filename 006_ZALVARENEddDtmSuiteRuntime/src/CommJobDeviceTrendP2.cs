@@ -455,7 +455,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (iv != null)
                         {
                             iv.ValueStr = xa.Value;
-                            iv.Status = InstanceVariables.InstanceDataStatusTypes.validChanged;
+                            iv.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                         }
                     }
                     variablesChanged = true;
@@ -528,7 +528,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (iv != null)
                     {
                         iv.ValueStr = comm.GetDataString(1);
-                        iv.Status = InstanceVariables.InstanceDataStatusTypes.validChanged;
+                        iv.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                     }
                     return true;
                 }

@@ -472,7 +472,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (iv != null)
                         {
                             iv.ValueStr = item.Value;
-                            iv.Status = InstanceVariables.InstanceDataStatusTypes.Modified;
+                            iv.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                         }
                     }
                     variablesChanged = true;

@@ -477,7 +477,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             if (variable != null)
                             {
                                 variable.ValueStr = attribute.Value;
-                                variable.Status = InstanceVariables.InstanceDataStatusTypes.set;
+                                variable.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                             }
                         }
                         variablesChanged = true;

@@ -316,7 +316,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
       {
         ret = false;
       }
-      else if (colA.Variables.Count > 0 && colA.Variables[0].Status != InstanceVariables.InstanceDataStatusTypes.IDS_EMPTY)
+      else if (colA.Variables.Count > 0 && colA.Variables[0].Status != InstanceVariables.InstanceDataStatusTypes.defaultData)
       {
         ret = false;
       }

@@ -395,15 +395,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							// linearization table, but the parameters the instrument rejected are
 							// listed in errorLogger. Items whose DownloadException is "2" are
 							// never listed.
-							if ((commStatus == NetCommWrapper.CommStatus.OK || commStatus == NetCommWrapper.CommStatus.ERR_CHECK_DATA))
+							if ((commStatus == (int)NetCommWrapper.VVOCommState.OK || commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode))
 							{
 								// fuer alle Parameter auf erfolgreich setzen
-								if (commStatus == NetCommWrapper.CommStatus.ERR_CHECK_DATA)
+								if (commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
 								{
 									for (int ix = 0; ix < items.Count; ix++)
 									{
 										upDownloadItemP3 ui = items[ix] as upDownloadItemP3;
-										if (comm.GetParameterStatus(ui.CommIndex) != NetCommWrapper.ParameterStatus.OK)
+										if (comm.GetParameterStatus(ui.CommIndex) != (int)NetCommWrapper.VVOCommState.OK)
 										{
 											if (ui.DownloadException != "2")
 											{
@@ -427,7 +427,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 											ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariable dataEntry =
 												devData.GetVariable(ui.ParameterContentInfo[iy].ParameterName);
 											if (dataEntry != null)
-												dataEntry.Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Ok;
+												dataEntry.Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 										}
 									}
 								}
@@ -487,7 +487,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						//-------------------------------------------------------------------------
 					case States.falseSignalSuppression:
 						// Falschechosignal Download nur wenn Biaspar = fss
-						if (devData.Variables["FalseSignal"].Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Modified)
+						if (devData.Variables["FalseSignal"].Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified)
 						{
 							this.requestfSCurve = new DtmLibrary.RequestEchoCurvesP3();
 							this.requestfSCurve.FalseEchosDownload = true;
@@ -667,7 +667,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							if (change.PredictionForDownloadApplicable)
 							{
 								this.devData.GetVariable(change.Name).ValueLong = change.ExpectedAfterDownload;
-								this.devData.GetVariable(change.Name).Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Modified;
+								this.devData.GetVariable(change.Name).Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified;
 							}
 						}
 
@@ -759,7 +759,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			// The device name is passed on only when the last packet status is OK. In every other
 			// case the status code and lastError are passed on as error info.
-			if (commStatus == NetCommWrapper.CommStatus.OK)
+			if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
 			{
 				CsrUpDownload csrUpDown = new CsrUpDownload();
 				csrUpDown.DeviceName = deviceName;
@@ -853,7 +853,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 									}
 								}
 
-								if ((var.Modified == 1) || (var.Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Modified))
+								if ((var.Modified == 1) || (var.Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified))
 								{
 									download = true;
 								}

@@ -165,9 +165,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						commStatus = comm.GetCommStatus();
 						// ErrorInParameters counts as a finished write: the failing parameters are
 						// logged, but the job still moves on to the reload and Success is set.
-						if (commStatus == (int)NetCommWrapper.ReturnCode.OK || commStatus == (int)NetCommWrapper.ReturnCode.ErrorInParameters) {
+						if (commStatus == (int)NetCommWrapper.VVOCommState.OK || commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode) {
 							// parse response (Status from slave)
-							if (commStatus == (int)NetCommWrapper.ReturnCode.ErrorInParameters) {
+							if (commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode) {
 								// Parameter hat Fehler gemeldet
 								for (int i = 0; i < items.Count; i++) {
 									upDownloadItemP3 di = items[i] as upDownloadItemP3;
@@ -187,7 +187,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 									for (int j = 0; j < di.ParameterContentInfo.Length; j++) {
 										InstanceVariable var = devData.GetVariable(di.ParameterContentInfo[j].ParameterName);
 										if (var != null)
-											var.Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.SentToInstance;
+											var.Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 									}
 								}
 							}
@@ -209,7 +209,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							// counter allows a prediction; other counters keep their old local
 							// value until the reload brings the device value.
 							devData.GetVariable(c.Name).ValueLong = c.ExpectedAfterDownload;
-							devData.GetVariable(c.Name).Status = InstanceVariables.InstanceDataStatusTypes.FromDialog;
+							devData.GetVariable(c.Name).Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 						}
 					}
 

@@ -274,18 +274,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					if (comm.PollAsync())
 					{
 						commStatus = comm.GetCommStatus();
-						if (commStatus == NetCommWrapper.COMM_StatusOk || commStatus == NetCommWrapper.COMM_StatusNok)
+						if (commStatus == (int)NetCommWrapper.VVOCommState.OK || commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
 						{
 							// A Nok status still goes on to the lin table with Success set to
 							// true. The failed parameters are only logged, and those with
 							// DownloadException "2" are left out of the log.
-							if (NetCommWrapper.COMM_StatusNok == commStatus)
+							if ((int)NetCommWrapper.VVOCommState.VVOErrorCode == commStatus)
 							{
 								// write part
 								for (int idx = 0; idx < items.Count; idx++)
 								{
 									upDownloadItemP3 item = items[idx] as upDownloadItemP3;
-									if (comm.GetParameterStatus(item.CommIndex) != NetCommWrapper.Comm_OK)
+									if (comm.GetParameterStatus(item.CommIndex) != (int)NetCommWrapper.VVOCommState.OK)
 									{
 										if (item.DownloadException != "2")
 										{
@@ -305,7 +305,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 									{
 										InstanceVariable orig = devData.GetVariable(item.ParameterContentInfo[ii].ParameterName);
 										if (orig != null)
-											orig.Status = InstanceVariables.InstanceDataStatusTypes.setButNotReloaded;
+											orig.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 									}
 								}
 							}
@@ -393,7 +393,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// The address is only changed on PROFIBUS DPV1 devices, or on HART devices
 					// whose HART settings are visible. Any other device goes straight to the
 					// reload.
-					if (zalvarenSubDevice.BusType == ZalvarenSubDeviceId.BusTypes.PbDpv1
+					if (zalvarenSubDevice.BusType == ZalvarenSubDeviceId.BusTypes.pb
 						|| zalvarenSubDevice.IsHartDevice() && pF.HartVisible(new DtmMethodArgument(devData, context, dictionary, 0)))
 					{
 						JobRequestData jobRequestData = new JobRequestData();
@@ -404,7 +404,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 						XmlDocument changeAddressSpecificData = new XmlDocument();
 						changeAddressSpecificData.LoadXml("<ChangeDeviceAddress subJob=\"changeAddress\" />");
-						if (zalvarenSubDevice.BusType == ZalvarenSubDeviceId.BusTypes.PbDpv1)
+						if (zalvarenSubDevice.BusType == ZalvarenSubDeviceId.BusTypes.pb)
 						{
 							changeAddressSpecificData.DocumentElement.SetAttribute("bustype", "PB_DPV1");
 							changeAddressSpecificData.DocumentElement.SetAttribute("address", devData.GetVariable("PA_PB_DeviceAddress_Data").ValueStr);
@@ -462,7 +462,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						if (cc.PredictionForDownloadApplicable)
 						{
 							devData.GetVariable(cc.Name).ValueLong = cc.ExpectedAfterDownload;
-							devData.GetVariable(cc.Name).Status = InstanceVariables.InstanceDataStatusTypes.setAndReloaded;
+							devData.GetVariable(cc.Name).Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 						}
 					}
 

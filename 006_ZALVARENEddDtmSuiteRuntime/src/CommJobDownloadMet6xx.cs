@@ -750,7 +750,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.initPin:
                     // The PIN is written only if it has a value (status not inputNull). Otherwise
                     // post-download actions follow.
-                    if (this.devData.GetVariable("Pin").Status != InstanceVariables.InstanceDataStatusTypes.inputNull)
+                    if (this.devData.GetVariable("Pin").Status != InstanceVariables.InstanceDataStatusTypes.defaultData)
                     {
                         // Parameter 138 at packet index 1 with index bytes {0, 0}. It is added to
                         // the send packet created in initFile3.
@@ -947,8 +947,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         // A changed RadioChannel or RadioPin (status changedAdd) needs an extra
                         // command: parameter 20 with index 10, set to "1".
-                        if (arg2.Variables.GetVariable("RadioChannel").Status == InstanceVariables.InstanceDataStatusTypes.changedAdd ||
-                            arg2.Variables.GetVariable("RadioPin").Status == InstanceVariables.InstanceDataStatusTypes.changedAdd)
+                        if (arg2.Variables.GetVariable("RadioChannel").Status == InstanceVariables.InstanceDataStatusTypes.validModified ||
+                            arg2.Variables.GetVariable("RadioPin").Status == InstanceVariables.InstanceDataStatusTypes.validModified)
                         {
                             this.comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                             comm.AddParameter(1, 20, true, new int[] { 10 });
@@ -1171,7 +1171,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                         downloadParameter = false;
                                 }
                                 //Tagging to download
-                                if (var.Modified == 1 || var.Status == InstanceVariables.InstanceDataStatusTypes.changedAdd)
+                                if (var.Modified == 1 || var.Status == InstanceVariables.InstanceDataStatusTypes.validModified)
                                 {
                                     downloadParameter = true;
                                 }

@@ -227,9 +227,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             commStatus = comm.GetCommStatus();
                             // A Warning still counts as success. Only the parameters with a
                             // non-zero status are turned into log entries.
-                            if (commStatus == (int)CommStatus.Ok || commStatus == (int)CommStatus.Warning)
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK || commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                             {
-                                if (commStatus == (int)CommStatus.Warning)
+                                if (commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                                 {
                                     for (int i = 0; i < items.Count; i++)
                                     {
@@ -288,7 +288,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync() == true)
                         {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == (int)CommStatus.Ok || commStatus == (int)CommStatus.Warning)
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK || commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                             {
                                 for (int blNo = 0; blNo < devData.GetVariable("MaxTbCount").ValueInt; blNo++)
                                 {
@@ -719,7 +719,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             // Only an Ok status returns the device name. A Warning status goes to the error branch
             // together with lastError.
-            if (commStatus == (int)CommStatus.Ok)
+            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
             {
                 CsrUpDownload sd = new CsrUpDownload();
                 sd.DeviceName = deviceName;
@@ -870,7 +870,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 // version mismatch, or a block parameter in a top-level call all
                                 // cancel it.
                                 if (instancePar.Modified == 1) changed = true;
-                                if (instancePar.Status == InstanceVariables.InstanceDataStatusTypes.Modified)
+                                if (instancePar.Status == InstanceVariables.InstanceDataStatusTypes.validModified)
                                 {
                                     changed = true;
                                 }
@@ -986,7 +986,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 {
                     StateInitialized = false;
                     commStatus = comm.GetCommStatus();
-                    if (commStatus < (int)CommStatus.Error)
+                    if (commStatus <= (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                     {
                         return true;
                     }
@@ -1032,7 +1032,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 {
                     StateInitialized = false;
                     commStatus = comm.GetCommStatus();
-                    if (commStatus < (int)CommStatus.Error)
+                    if (commStatus <= (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                     {
                         return true;
                     }
@@ -1070,7 +1070,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 {
                     StateInitialized = false;
                     commStatus = comm.GetCommStatus();
-                    if (commStatus < (int)CommStatus.Error)
+                    if (commStatus <= (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                     {
                         return true;
                     }
@@ -1100,7 +1100,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 for (int i = 0; i < devData.GetVariable("MaxTbCount").ValueInt; i++)
                 {
                     if (devData.GetVariable("TrendStopConditionEnabled", "TB", i).Status != 
-                        InstanceVariables.InstanceDataStatusTypes.Uninitialized)
+                        InstanceVariables.InstanceDataStatusTypes.defaultData)
                     {
                         comm.AddParameter(i, 132, true, CommJob.IndexBytes("0," + i.ToString() + ",6"));
                         string v = devData.GetVariable("TrendStopConditionEnabled", "TB", i).ValueStr;
@@ -1116,7 +1116,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 {
                     StateInitialized = false;
                     commStatus = comm.GetCommStatus();
-                    if (commStatus < (int)CommStatus.Error)
+                    if (commStatus <= (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                     {
                         return true;
                     }

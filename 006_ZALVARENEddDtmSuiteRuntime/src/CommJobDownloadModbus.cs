@@ -99,8 +99,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
             // VVOErrorCode still counts as success: the device rejected only some
             // parameters, and those are collected into errorLogger rather than failing the whole
             // job.
-            if ((commStatus == NetCommWrapper.Status.Ok) || (commStatus == NetCommWrapper.Status.InterruptedByDevice)) {
-              if (commStatus == NetCommWrapper.Status.InterruptedByDevice) {
+            if ((commStatus == (int)NetCommWrapper.VVOCommState.OK) || (commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)) {
+              if (commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode) {
                 for (int i = 0; i < items.Count; i++) {
                   upDownloadItem item = items[i] as upDownloadItem;
                   if (comm.GetParameterStatus(item.CommIndex) != 0) {
@@ -176,7 +176,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
     public override void GetSpecificData(ref CommServiceResult res) {
       // Only an Ok status returns device data. VVOErrorCode, although it lets the job
       // succeed, takes the error branch here.
-      if (commStatus == NetCommWrapper.Status.Ok) {
+      if (commStatus == (int)NetCommWrapper.VVOCommState.OK) {
         CsrUpDownload specData = new CsrUpDownload();
         specData.DeviceName = deviceName;
         res.SpecificData = specData;

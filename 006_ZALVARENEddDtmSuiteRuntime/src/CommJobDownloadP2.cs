@@ -377,7 +377,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						case ZalvarenSubDeviceId.MeasuringTypes.Endress_50:
 						case ZalvarenSubDeviceId.MeasuringTypes.Finestra_Levelflex_80:
 						case ZalvarenSubDeviceId.MeasuringTypes.Kobold_200:
-							if (devData.Variables["FalseSignalSuppression"].Status == InstanceVariables.InstanceDataStatusTypes.OfflineChanged)
+							if (devData.Variables["FalseSignalSuppression"].Status == InstanceVariables.InstanceDataStatusTypes.validModified)
 							{
 								state = States.waitFalseSignalSuppression;
 								changedParameterList.Add("FalseSignalSuppression");
@@ -398,7 +398,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				case States.waitFalseSignalSuppression:
 					// Reached only after FalseSignalSuppression was flagged; the echo download
 					// runs only if FalseSignal is also marked as changed.
-					if (devData.Variables["FalseSignal"].Status == InstanceVariables.InstanceDataStatusTypes.OfflineChanged)
+					if (devData.Variables["FalseSignal"].Status == InstanceVariables.InstanceDataStatusTypes.validModified)
 						state = States.falseSignal;
 					else
 						state = States.hartParameter;
@@ -406,7 +406,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				case States.falseSignal:
 
-					if (devData.Variables["FalseSignal"].Status == InstanceVariables.InstanceDataStatusTypes.OfflineChanged)
+					if (devData.Variables["FalseSignal"].Status == InstanceVariables.InstanceDataStatusTypes.validModified)
 					{
 						progress = progressData.GetProgressInfo((int)States.waitFalseSignal, 0.5, jobType);
 						RequestfSCurve = new RequestEchoCurves();
@@ -658,7 +658,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								}
 							}
 
-							if ((iv.Modified == 1) || (iv.Status == InstanceVariables.InstanceDataStatusTypes.OfflineChanged))
+							if ((iv.Modified == 1) || (iv.Status == InstanceVariables.InstanceDataStatusTypes.validModified))
 							{
 								changed = true;
 							}

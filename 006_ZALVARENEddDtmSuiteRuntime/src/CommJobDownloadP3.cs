@@ -358,7 +358,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                         {
                                             InstanceVariable var = devData.GetVariable(item.ParameterContentInfo[jj].ParameterName);
                                             if (var != null)
-                                                var.Status = InstanceVariables.InstanceDataStatusTypes.tempStored;
+                                                var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                         }
                                     }
 
@@ -442,7 +442,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             break;
                         }
 
-                        if (devData.Variables["FalseSignal"].Status == InstanceVariables.InstanceDataStatusTypes.changed)
+                        if (devData.Variables["FalseSignal"].Status == InstanceVariables.InstanceDataStatusTypes.validModified)
                         {
                             requestfSCurve = new RequestEchoCurvesP3();
                             requestfSCurve.FalseEchosDownload = true;
@@ -618,7 +618,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // address.
                         ZalvarenSubDeviceId subId = new ZalvarenSubDeviceId(context.DeviceTypeId);
                         f = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
-                        if (subId.BusType == ZalvarenSubDeviceId.BusTypes.PA_PROFIBUS ||
+                        if (subId.BusType == ZalvarenSubDeviceId.BusTypes.pb ||
                             (subId.IsHartDevice() && f.HartVisible(new DtmMethodArgument(devData, context, dictionary))))
                         {
                             f = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
@@ -631,7 +631,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // The sub-job is described in XML. Bus type, address and, for HART,
                             // loop current mode are copied from the current device data.
                             document.LoadXml("<ChangeDeviceAddress subJob=\"changeAddress\" />");
-                            if (subId.BusType == ZalvarenSubDeviceId.BusTypes.PA_PROFIBUS)
+                            if (subId.BusType == ZalvarenSubDeviceId.BusTypes.pb)
                             {
                                 document.DocumentElement.SetAttribute("bustype", "PB_DPV1");
                                 document.DocumentElement.SetAttribute("address", devData.GetVariable("PA_PB_DeviceAddress_Data").ValueStr);
@@ -685,11 +685,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // values.
                         if (devData.GetVariable("ParameterModificationCurrentChecksum_Crc32Value") != null)
                             devData.GetVariable("ParameterModificationCurrentChecksum_Crc32Value").Status
-                                        = InstanceVariables.InstanceDataStatusTypes.loaded;
+                                        = InstanceVariables.InstanceDataStatusTypes.defaultData;
 
                         if (devData.GetVariable("ParameterModificationChecksumLastLock_Crc32Value") != null)
                             devData.GetVariable("ParameterModificationChecksumLastLock_Crc32Value").Status
-                                        = InstanceVariables.InstanceDataStatusTypes.loaded;
+                                        = InstanceVariables.InstanceDataStatusTypes.defaultData;
 
 
                         P3Functions fH = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
@@ -702,7 +702,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             {
                                 if (devData.GetVariable(string.Format("HartBurstModeControl_Msg{0}_UpdateTime_ms", ii)) != null)
                                     devData.GetVariable(string.Format("HartBurstModeControl_Msg{0}_UpdateTime_ms", ii)).Status
-                                                = InstanceVariables.InstanceDataStatusTypes.loaded;
+                                                = InstanceVariables.InstanceDataStatusTypes.defaultData;
                             }
                         }
 
@@ -715,7 +715,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             if (cntr.PredictionForDownloadApplicable)
                             {
                                 devData.GetVariable(cntr.Name).ValueLong = cntr.ExpectedAfterDownload;
-                                devData.GetVariable(cntr.Name).Status = InstanceVariables.InstanceDataStatusTypes.changed;
+                                devData.GetVariable(cntr.Name).Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                             }
                         }
 
@@ -888,7 +888,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 }
                             }
 
-                            if (var.Modified == 1 || var.Status == InstanceVariables.InstanceDataStatusTypes.changed)
+                            if (var.Modified == 1 || var.Status == InstanceVariables.InstanceDataStatusTypes.validModified)
                             {
                                 download = true;
                             }
@@ -915,7 +915,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // Only class "K" parameters are written while still in the loaded
                             // state; all others must have been edited.
                             if ((string)param.GetPropertyValue("ParameterClass", "") != "K"  &&
-                                 var.Status == InstanceVariables.InstanceDataStatusTypes.loaded)
+                                 var.Status == InstanceVariables.InstanceDataStatusTypes.defaultData)
                             {
                                 download = false;
                             }
@@ -923,7 +923,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             if ((bool)param.GetPropertyValue("NoDownloadOfDefaultData", false))
                             {
                                 Debug.WriteLine("NoDownloadOfDefaultData=TRUE " + var.Status.ToString());
-                                if (var.Status == InstanceVariables.InstanceDataStatusTypes.loaded)
+                                if (var.Status == InstanceVariables.InstanceDataStatusTypes.defaultData)
                                     download = false;
                             }
 

@@ -134,14 +134,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							// eMessagesReceived still counts as a completed write. Parameters the
 							// device rejected are only logged in errorLogger and do not fail the
 							// job.
-							if (commStatus == (int)NetCommWrapper.CommRetVal.eNoError || commStatus == (int)NetCommWrapper.CommRetVal.eMessagesReceived)
+							if (commStatus == (int)NetCommWrapper.VVOCommState.OK || commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
 							{
-								if (commStatus == (int)NetCommWrapper.CommRetVal.eMessagesReceived)
+								if (commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
 								{
 									for (int i = 0; i < items.Count; i++)
 									{
 										upDownloadItem item = items[i] as upDownloadItem;
-										if (comm.GetParameterStatus(item.CommIndex) != (int)NetCommWrapper.ParameterStatus.ePsOk)
+										if (comm.GetParameterStatus(item.CommIndex) != (int)NetCommWrapper.VVOCommState.OK)
 										{
 											string error = item.GetErrorInfo(comm, parList, context, devData, dictionary, transactionsList);
 											if (error != "")
@@ -383,7 +383,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			// Only eNoError returns the device name. Any other status, including
 			// eMessagesReceived, is returned as error info together with lastError.
-			if (commStatus == (int)NetCommWrapper.CommRetVal.eNoError)
+			if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
 			{
 				CsrUpDownload d = new CsrUpDownload();
 				d.DeviceName = deviceName;

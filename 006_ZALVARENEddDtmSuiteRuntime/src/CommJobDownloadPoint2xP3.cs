@@ -194,16 +194,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							commStatus = comm.GetCommStatus();
 							// OKButError still counts as success; only the failing parameters are
 							// logged and the job goes on.
-							if ((commStatus == CommStatus.OK) || (commStatus == CommStatus.OKButError))
+							if ((commStatus == (int)NetCommWrapper.VVOCommState.OK) || (commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode))
 							{
-								if (commStatus == CommStatus.OKButError)
+								if (commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
 								{
 									for (int i = 0; i < items.Count; i++)
 									{ // prüfen ob der Fehler einen parameter betrifft
 										upDownloadItemP3 uI = items[i] as upDownloadItemP3;
 										// Items whose DownloadException is "2" are left out of the
 										// error log even when their write failed.
-										if ((comm.GetParameterStatus(uI.CommIndex) != CommStatus.OK) && (uI.DownloadException != "2"))
+										if ((comm.GetParameterStatus(uI.CommIndex) != (int)NetCommWrapper.VVOCommState.OK) && (uI.DownloadException != "2"))
 										{
 											string errorInfo = uI.GetErrorInfo(comm, parList, context, devData, dictionary, transactionsList);
 											if (errorInfo != "")
@@ -273,7 +273,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								// GetVariable must return a variable for every such counter name,
 								// or this line throws.
 								devData.GetVariable(counter.Name).ValueLong = counter.ExpectedAfterDownload;
-								devData.GetVariable(counter.Name).Status = InstanceVariables.InstanceDataStatusTypes.Expected;
+								devData.GetVariable(counter.Name).Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 							}
 						}
 						DtmMethodsBase dtm = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);

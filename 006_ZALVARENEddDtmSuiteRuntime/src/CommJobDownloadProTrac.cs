@@ -591,7 +591,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
             }            
             // A locally modified variable, or one marked for download, is always written, whatever
             // the counters say.
-            if (instVar.Modified == 1 || instVar.Status == InstanceVariables.InstanceDataStatusTypes.download) {              
+            if (instVar.Modified == 1 || instVar.Status == InstanceVariables.InstanceDataStatusTypes.validModified) {              
               download = true;
             }
             ElementPropertyConst propDownlException = (ElementPropertyConst)par.PropertyList.GetItemByName("DownloadException");

@@ -269,9 +269,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					{
 						// A status of 1 is also accepted here, so a device error still continues
 						// with the rest of the download after logging the failed parameters.
-						if ((commStatus = comm.GetCommStatus()) == (int)NetCommWrapper.CommStatus.ok || commStatus == 1)
+						if ((commStatus = comm.GetCommStatus()) == (int)NetCommWrapper.VVOCommState.OK || commStatus == 1)
 						{
-							if (commStatus == (int)NetCommWrapper.CommStatus.devError)
+							if (commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
 							{
 								for (int i = 0; i < items.Count; i++)
 								{
@@ -300,7 +300,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 									{
 										var insVar = devData.GetVariable(item.ParameterContentInfo[x].ParameterName);
 										if (insVar != null)
-											insVar.Status = InstanceVariables.InstanceDataStatusTypes.onlineData;
+											insVar.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 									}
 								}
 							}
@@ -351,7 +351,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				case States.falseSignalSuppression:
 					// False signal data is only written when the user changed it; otherwise that
 					// step is skipped.
-					if (devData.Variables["FalseSignal"].Status == InstanceVariables.InstanceDataStatusTypes.userData)
+					if (devData.Variables["FalseSignal"].Status == InstanceVariables.InstanceDataStatusTypes.validModified)
 					{
 						requestfSCurve = new RequestEchoCurvesP3();
 						requestfSCurve.FalseEchosDownload = true; //p3
@@ -503,7 +503,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						pfm = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
 						// Address change applies to Profibus devices and to HART devices where
 						// HART is visible; all others go straight to reload.
-						if (zalvarenId.BusType == BusTypes.profibus ||
+						if (zalvarenId.BusType == BusTypes.pb ||
 							(zalvarenId.IsHartDevice() && pfm.HartVisible(new DtmMethodArgument(devData, context, dictionary, 0))))
 						{
 							pfm = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
@@ -515,7 +515,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 							XmlDocument spData = new XmlDocument();
 							spData.LoadXml("<ChangeDeviceAddress subJob=\"changeAddress\" />");
-							if (zalvarenId.BusType == BusTypes.profibus)
+							if (zalvarenId.BusType == BusTypes.pb)
 							{
 								spData.DocumentElement.SetAttribute("bustype", "PB_DPV1");
 								spData.DocumentElement.SetAttribute("address", devData.GetVariable("PA_PB_DeviceAddress_Data").ValueStr);
@@ -573,7 +573,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						if (ch.PredictionForDownloadApplicable)
 						{
 							devData.GetVariable(ch.Name).ValueLong = ch.ExpectedAfterDownload;
-							devData.GetVariable(ch.Name).Status = InstanceVariables.InstanceDataStatusTypes.userData;
+							devData.GetVariable(ch.Name).Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 						}
 					}
 
@@ -740,7 +740,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 										}
 									}
 								}
-								if (insVar.Modified == 1 || insVar.Status == InstanceVariables.InstanceDataStatusTypes.userData)
+								if (insVar.Modified == 1 || insVar.Status == InstanceVariables.InstanceDataStatusTypes.validModified)
 								{
 									addDownload = true;
 								}
@@ -766,14 +766,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 								// Default values are written only for parameters of class "K";
 								// NoDownloadOfDefaultData also blocks those.
-								if ((string)par.GetPropertyValue("ParameterClass", "") != "K" && insVar.Status == InstanceVariables.InstanceDataStatusTypes.defaults)
+								if ((string)par.GetPropertyValue("ParameterClass", "") != "K" && insVar.Status == InstanceVariables.InstanceDataStatusTypes.defaultData)
 								{
 									addDownload = false;
 								}
 								if ((bool)par.GetPropertyValue("NoDownloadOfDefaultData", false))
 								{
 									Debug.WriteLine("NoDownloadOfDefaultData=TRUE " + insVar.Status.ToString());
-									if (insVar.Status == InstanceVariables.InstanceDataStatusTypes.defaults)
+									if (insVar.Status == InstanceVariables.InstanceDataStatusTypes.defaultData)
 										addDownload = false;
 								}
 

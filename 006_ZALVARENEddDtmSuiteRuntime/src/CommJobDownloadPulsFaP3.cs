@@ -247,7 +247,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 									{
 										InstanceVariable iv = devData.GetVariable(ui.ParameterContentInfo[j].ParameterName);
 										if (iv != null)
-											iv.Status = InstanceVariables.InstanceDataStatusTypes.NowUpToDate;
+											iv.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 									}
 								}
 							}
@@ -300,7 +300,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				case States.falseSignalSuppression:
 					// The false-signal suppression is only sent when the user changed it and
 					// marked it for download.
-					if (devData.Variables["FalseSignal"].Status == InstanceVariables.InstanceDataStatusTypes.ToBeDownloaded)
+					if (devData.Variables["FalseSignal"].Status == InstanceVariables.InstanceDataStatusTypes.validModified)
 					{
 						requestfSCurve = new RequestEchoCurvesP3();
 						requestfSCurve.FalseEchosDownload = true;
@@ -434,7 +434,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						if (cc.PredictionForDownloadApplicable)
 						{
 							devData.GetVariable(cc.Name).ValueLong = cc.ExpectedAfterDownload;
-							devData.GetVariable(cc.Name).Status = InstanceVariables.InstanceDataStatusTypes.ToBeDownloaded;
+							devData.GetVariable(cc.Name).Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 						}
 					}
 					DtmMethodsBase mb = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
@@ -597,7 +597,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 										}
 									}
 								}
-								if ((iv.Modified == 1) || (iv.Status == InstanceVariables.InstanceDataStatusTypes.ToBeDownloaded))
+								if ((iv.Modified == 1) || (iv.Status == InstanceVariables.InstanceDataStatusTypes.validModified))
 								{
 									download = true;
 								}
@@ -622,7 +622,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								
 								if (((string) pa.GetPropertyValue("ParameterClass", "")) != "K")
 								{
-									if (iv.Status == InstanceVariables.InstanceDataStatusTypes.ToBeUploaded)
+									if (iv.Status == InstanceVariables.InstanceDataStatusTypes.defaultData)
 									{
 										download = false;
 									}
@@ -634,7 +634,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 									// the download of specialized, more intuitivve values is not possible (ProductCode, SerialNumber)
 									
 									System.Diagnostics.Debug.WriteLine("NoDownloadOfDefaultData=TRUE " + iv.Status.ToString());
-									if (iv.Status == InstanceVariables.InstanceDataStatusTypes.ToBeUploaded)
+									if (iv.Status == InstanceVariables.InstanceDataStatusTypes.defaultData)
 										download = false;
 								}
 								VvoG3Transaction vvoTrans = trans as VvoG3Transaction;

@@ -182,9 +182,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            if ((commStatus == NetCommWrapper.Status.Ok) || (commStatus == NetCommWrapper.Status.InterruptedByDevice))
+                            if ((commStatus == (int)NetCommWrapper.VVOCommState.OK) || (commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode))
                             {
-                                if (commStatus ==NetCommWrapper.Status.InterruptedByDevice)
+                                if (commStatus ==(int)NetCommWrapper.VVOCommState.VVOErrorCode)
                                 {
                                     for (int i = 0; i < items.Count; i++)
                                     {
@@ -214,7 +214,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                         {
                                             InstanceVariable vari = devData.GetVariable(item.ParameterContentInfo[j].ParameterName);
                                             if (vari != null)
-                                                vari.Status = InstanceVariables.InstanceDataStatusTypes.DataChanged;
+                                                vari.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                         }
                                     }
                                 }
@@ -240,7 +240,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             if (cc.PredictionForDownloadApplicable)
                             {
                                 devData.GetVariable(cc.Name).ValueLong = cc.ExpectedAfterDownload;
-                                devData.GetVariable(cc.Name).Status = InstanceVariables.InstanceDataStatusTypes.DataValid;
+                                devData.GetVariable(cc.Name).Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                             }
                         }
 

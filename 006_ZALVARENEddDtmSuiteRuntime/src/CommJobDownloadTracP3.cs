@@ -230,10 +230,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // VVOErrorCode means the transfer finished but some parameters were
                         // rejected. It is treated like success for the job flow: the rejected
                         // parameters are logged and the job continues.
-                        if (commStatus == (int)NetCommWrapper.Status.eSuccess ||
-                            commStatus == (int)NetCommWrapper.Status.eZalvarenError)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK ||
+                            commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                         {
-                            if (commStatus == (int)NetCommWrapper.Status.eZalvarenError)
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                             {
                                 for (int i = 0; i < items.Count; i++)
                                 {
@@ -262,7 +262,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     {
                                         InstanceVariable variable = devData.GetVariable(currUiItem.ParameterContentInfo[pci].ParameterName);
                                         if (variable != null)
-                                            variable.Status = InstanceVariables.InstanceDataStatusTypes.Uploaded;
+                                            variable.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                     }
                                 }
                             }
@@ -447,7 +447,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // The address change applies only to PROFIBUS DPV1 devices, and to HART
                     // devices for which HartVisible returns true. All other devices go directly to
                     // the readback.
-                    if ((id.BusType == ZalvarenSubDeviceId.BusTypes.Pb_Dpv1) ||
+                    if ((id.BusType == ZalvarenSubDeviceId.BusTypes.pb) ||
                         ( id.IsHartDevice() && p3func.HartVisible(new DtmMethodArgument(devData, context, dictionary, 0)) ))
                     {
                         p3func = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
@@ -463,7 +463,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // values being downloaded.
                         xd.LoadXml("<ChangeDeviceAddress subJob=\"changeAddress\" />");
 
-                        if ( id.BusType == ZalvarenSubDeviceId.BusTypes.Pb_Dpv1)
+                        if ( id.BusType == ZalvarenSubDeviceId.BusTypes.pb)
                         {
                             xd.DocumentElement.SetAttribute("bustype", "PB_DPV1");
                             xd.DocumentElement.SetAttribute("address", devData.GetVariable("PA_PB_DeviceAddress_Data").ValueStr);
@@ -535,7 +535,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (cCounter.PredictionForDownloadApplicable)
                         {
                             devData.GetVariable(cCounter.Name).ValueLong = cCounter.ExpectedAfterDownload;
-                            devData.GetVariable(cCounter.Name).Status = InstanceVariables.InstanceDataStatusTypes.Edited;
+                            devData.GetVariable(cCounter.Name).Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                         }
                     }
 
@@ -622,7 +622,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             // Specific data is returned only when commStatus equals eSuccess. Otherwise an error
             // info carrying commStatus and lastError is returned.
-            if (commStatus == (int)NetCommWrapper.Status.eSuccess) // Success
+            if (commStatus == (int)NetCommWrapper.VVOCommState.OK) // Success
             {
                 CsrUpDownload data = new CsrUpDownload();
                 data.DeviceName = deviceName;
@@ -711,7 +711,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                                 // Download is required, if
                                 // element Modified is 1 (Parameter was changed in Online data), or variable Status is 2 (edited)
-                                if ((variable.Modified == 1) || (variable.Status == InstanceVariables.InstanceDataStatusTypes.Edited))
+                                if ((variable.Modified == 1) || (variable.Status == InstanceVariables.InstanceDataStatusTypes.validModified))
                                 {
                                     download = true;
                                 }

@@ -306,10 +306,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (devVar != null)
                         {
                             devVar.ValueStr = valueStr;
-                            devVar.Status = InstanceVariables.InstanceDataStatusTypes.defaultValue;
+                            devVar.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
                         }
 
-                        variable.SetAttribute("status", ((int)InstanceVariables.InstanceDataStatusTypes.defaultValue).ToString());
+                        variable.SetAttribute("status", ((int)InstanceVariables.InstanceDataStatusTypes.defaultData).ToString());
                     }
                     else
                     {
@@ -320,7 +320,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (devVar != null)
                         {
                             devVar.ValueStr = "0";
-                            devVar.Status = InstanceVariables.InstanceDataStatusTypes.data_invalid;
+                            devVar.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
                         }
 
                         variable.SetAttribute("status", "4");
@@ -329,9 +329,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 else
                 {
                     if (devVar != null)
-                        devVar.Status = InstanceVariables.InstanceDataStatusTypes.data_invalid;
+                        devVar.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
 
-                    variable.SetAttribute("status", ((int)InstanceVariables.InstanceDataStatusTypes.data_invalid).ToString());
+                    variable.SetAttribute("status", ((int)InstanceVariables.InstanceDataStatusTypes.invalidModified).ToString());
 
                 }    
                
@@ -344,7 +344,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             XmlElement deviceState = (XmlElement)dynVarList.DocumentElement.SelectSingleNode("DynVal[@name=\"DeviceState\"]");
             deviceState.SetAttribute("valueStrFm", GetDeviceStateText(arg));
             deviceState.SetAttribute("valueStr", disFn.CalculateDeviceState(arg).ToString());
-            deviceState.SetAttribute("status", ((int)InstanceVariables.InstanceDataStatusTypes.defaultValue).ToString());
+            deviceState.SetAttribute("status", ((int)InstanceVariables.InstanceDataStatusTypes.defaultData).ToString());
 
             UnitList unitList = ((DtmMethodsBase)disFn).GetUnitList(arg);
             // Runs after all values are read, because a dynamic unit comes from the current value

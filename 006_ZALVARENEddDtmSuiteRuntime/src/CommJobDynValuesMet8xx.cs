@@ -1349,7 +1349,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // The parameter status applies to the whole response, so a failed read marks
                     // every block whose bit is set as not available. A successful read decodes
                     // them all.
-                    if (comm.GetParameterStatus(commNr) == (int)CommWrapper.coRet.OK)
+                    if (comm.GetParameterStatus(commNr) == (int)NetCommWrapper.VVOCommState.OK)
                     {
                         switch (attrib)
                         {
@@ -1372,7 +1372,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                             namElement.SetAttribute("valueStr", bytesIn[statusbytes + 1].ToString());
                                             namText = function.GetNamurStateAscii(bytesIn[statusbytes + 1].ToString("000"));
                                             namElement.SetAttribute("valueStrFm", namText);
-                                            namElement.SetAttribute("status", InstanceVariables.InstanceDataStatusTypes.isOk.ToString());
+                                            namElement.SetAttribute("status", "0");
                                         }
                                         element = (XmlElement)dynVarList.SelectSingleNode("DynValues/" + elementNamePrefix + "/" + "STATUS");
                                         if (element != null)
@@ -1380,7 +1380,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                             element.SetAttribute("enabled", "1");
                                             element.SetAttribute("valueStr", bytesIn[statusbytes].ToString());
                                             element.SetAttribute("valueStrFm", namText + bytesIn[statusbytes].ToString("000"));
-                                            element.SetAttribute("status", InstanceVariables.InstanceDataStatusTypes.isOk.ToString());
+                                            element.SetAttribute("status", "0");
                                             element.SetAttribute("name", "");
                                             element.SetAttribute("unitCode", "");
                                             element.SetAttribute("unitStr", "");
@@ -1420,7 +1420,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                             int faultState = (int)function.GetNamurStatusFromState(argMethod, bytesIn[statusbytes + dataBytePos].ToString("000"));
                                             string faultStr = function.GetNamurStateAscii(faultState.ToString());
                                             element.SetAttribute("valueStrFm", faultStr + bytesIn[statusbytes + dataBytePos].ToString("000"));
-                                            element.SetAttribute("status", InstanceVariables.InstanceDataStatusTypes.isOk.ToString());
+                                            element.SetAttribute("status", "0");
                                             element.SetAttribute("name", "");
                                             element.SetAttribute("unitCode", "");
                                             element.SetAttribute("unitStr", "");
@@ -1473,7 +1473,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                                 equOut = ByteArray.BytesToFloatVVO2(bytesIn, statusbytes + dataBytePos * 4);
                                                 element.SetAttribute("valueStr", equOut.ToString());
                                                 element.SetAttribute("valueStrFm", DocumentationUtil.FormattedValue(equOut, Int32.Parse(element.GetAttribute("formatInfo"))));
-                                                element.SetAttribute("status", InstanceVariables.InstanceDataStatusTypes.isOk.ToString());
+                                                element.SetAttribute("status", "0");
                                                 element.SetAttribute("unitCode", devData.GetVariable("FbUnitSel", blockType, (i + startNr)).ValueStr);
                                                 element.SetAttribute("unitStr", unitlist.Unit(devData.GetVariable("FbUnitSel", blockType, (i + startNr)).ValueInt));
                                                 element.SetAttribute("name", dictionary.Text("3804"));
@@ -1490,7 +1490,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                                 equOut = ByteArray.BytesToFloatVVO2(bytesIn, statusbytes + dataBytePos * 4);
                                                 element.SetAttribute("valueStr", equOut.ToString());
                                                 element.SetAttribute("valueStrFm", DocumentationUtil.FormattedValue(equOut, Int32.Parse(element.GetAttribute("formatInfo"))));
-                                                element.SetAttribute("status", InstanceVariables.InstanceDataStatusTypes.isOk.ToString());
+                                                element.SetAttribute("status", "0");
                                                 element.SetAttribute("unitCode", "57"); //% unitnr hardcoded here since it is not transmitted by the device
                                                 element.SetAttribute("unitStr", unitlist.Unit(57));
                                                 element.SetAttribute("name", dictionary.Text("9"));
@@ -1506,7 +1506,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                                 equOut = ByteArray.BytesToFloatVVO2(bytesIn, statusbytes + dataBytePos * 4);
                                                 element.SetAttribute("valueStr", equOut.ToString());
                                                 element.SetAttribute("valueStrFm", DocumentationUtil.FormattedValue(equOut, Int32.Parse(element.GetAttribute("formatInfo"))));
-                                                element.SetAttribute("status", InstanceVariables.InstanceDataStatusTypes.isOk.ToString());
+                                                element.SetAttribute("status", "0");
                                                 element.SetAttribute("unitCode", "57"); //% unitnr hardcoded here since it is not transmitted by the device
                                                 element.SetAttribute("unitStr", unitlist.Unit(57));
                                                 element.SetAttribute("name", dictionary.Text("11"));
@@ -1522,7 +1522,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                                 equOut = ByteArray.BytesToFloatVVO2(bytesIn, statusbytes + dataBytePos * 4);
                                                 element.SetAttribute("valueStr", equOut.ToString());
                                                 element.SetAttribute("valueStrFm", DocumentationUtil.FormattedValue(equOut, Int32.Parse(element.GetAttribute("formatInfo"))));
-                                                element.SetAttribute("status", InstanceVariables.InstanceDataStatusTypes.isOk.ToString());
+                                                element.SetAttribute("status", "0");
                                                 element.SetAttribute("unitCode", devData.GetVariable("FbScalingUnitSel", blockType, (i + startNr)).ValueStr);
                                                 element.SetAttribute("unitStr", function.FbScalingUnit(argMethod));
                                                 element.SetAttribute("name", dictionary.Text("10"));
@@ -1569,7 +1569,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                                                 element.SetAttribute("valueStr", "0");
                                                                 element.SetAttribute("valueStrFm", "---");
                                                             }
-                                                            element.SetAttribute("status", InstanceVariables.InstanceDataStatusTypes.isOk.ToString());
+                                                            element.SetAttribute("status", "0");
                                                             element.SetAttribute("name", dictionary.Text("2003"));
                                                         }
                                                     }
@@ -1608,7 +1608,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                                                 element.SetAttribute("valueStr", "0");
                                                                 element.SetAttribute("valueStrFm", "---");
                                                             }
-                                                            element.SetAttribute("status", InstanceVariables.InstanceDataStatusTypes.isOk.ToString());
+                                                            element.SetAttribute("status", "0");
                                                             element.SetAttribute("name", function.FbTotalizer1Label(argMethod));
                                                         }
                                                     }
@@ -1639,7 +1639,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                                                 element.SetAttribute("valueStr", "0");
                                                                 element.SetAttribute("valueStrFm", "---");
                                                             }
-                                                            element.SetAttribute("status", InstanceVariables.InstanceDataStatusTypes.isOk.ToString());
+                                                            element.SetAttribute("status", "0");
                                                             element.SetAttribute("name", function.FbTotalizer2Label(argMethod));
                                                         }
                                                     }
@@ -1661,7 +1661,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                                 element.SetAttribute("valueStr", equOut.ToString());
                                                 if (equOut > 0) element.SetAttribute("valueStrFm", this.dictionary.Text("devA_sId_182"));
                                                 else element.SetAttribute("valueStrFm", this.dictionary.Text("devA_sId_183"));
-                                                element.SetAttribute("status", InstanceVariables.InstanceDataStatusTypes.isOk.ToString());
+                                                element.SetAttribute("status", "0");
                                             }
                                         }
                                         dataBytePos++;
@@ -1686,7 +1686,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                                             element.SetAttribute("valueStrFm", dictionary.Text("5"));
                                                         else
                                                             element.SetAttribute("valueStrFm", dictionary.Text("2150"));
-                                                        element.SetAttribute("status", InstanceVariables.InstanceDataStatusTypes.isOk.ToString());
+                                                        element.SetAttribute("status", "0");
                                                     }
                                                     break;
                                                 case 1:
@@ -1701,7 +1701,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                                             element.SetAttribute("valueStrFm", dictionary.Text("31310"));
                                                         else
                                                             element.SetAttribute("valueStrFm", dictionary.Text("31164"));
-                                                        element.SetAttribute("status", InstanceVariables.InstanceDataStatusTypes.isOk.ToString());
+                                                        element.SetAttribute("status", "0");
                                                         int effAB = i + startNr;          //iff Eventer is not the first block, effective number is required
                                                         // On device type 161391, output blocks 11 and 12
                                                         // share the AB_011 display node. Block 11 clears it
@@ -1735,7 +1735,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                                     {
                                                         element.SetAttribute("valueStr", equOut.ToString());
                                                         element.SetAttribute("valueStrFm", DocumentationUtil.FormattedValue(equOut, Int32.Parse(element.GetAttribute("formatInfo"))));
-                                                        element.SetAttribute("status", InstanceVariables.InstanceDataStatusTypes.isOk.ToString());
+                                                        element.SetAttribute("status", "0");
                                                         // Other output types show a physical value with the
                                                         // fixed unit code 39.
                                                         element.SetAttribute("unitCode", "39");
@@ -1755,7 +1755,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                                 equOut = ByteArray.BytesToFloatVVO2(bytesIn, statusbytes + dataBytePos * 4);
                                                 element.SetAttribute("valueStr", equOut.ToString());
                                                 element.SetAttribute("valueStrFm", DocumentationUtil.FormattedValue(equOut, Int32.Parse(element.GetAttribute("formatInfo"))));
-                                                element.SetAttribute("status", InstanceVariables.InstanceDataStatusTypes.isOk.ToString());
+                                                element.SetAttribute("status", "0");
                                             }
                                         }
                                         dataBytePos++;
@@ -1774,7 +1774,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         {
                             element.SetAttribute("valueStr", "0");
                             element.SetAttribute("valueStrFm", "---");
-                            element.SetAttribute("status", InstanceVariables.InstanceDataStatusTypes.isNotAvailable.ToString());
+                            element.SetAttribute("status", stat.ToString());
                         }
                         switch (attrib)
                         {

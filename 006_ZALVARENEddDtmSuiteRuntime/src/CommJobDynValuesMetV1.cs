@@ -335,7 +335,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 {
                                     double value = comm.GetDataFloat(idx);
                                     propElement.SetAttribute("valueStr", value.ToString());
-                                    propElement.SetAttribute("status", ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.ok.ToString());
+                                    propElement.SetAttribute("status", "0");
 
                                     switch (propElement.Name)
                                     {

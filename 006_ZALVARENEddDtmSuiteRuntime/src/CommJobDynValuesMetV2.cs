@@ -1775,7 +1775,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 										node.SetAttribute("enabled", "1");
 										node.SetAttribute("valueStr", dataArrBytes[maskLen+Cnt].ToString());
 										node.SetAttribute("valueStrFm", "E" + dataArrBytes[maskLen+Cnt].ToString("000"));
-										node.SetAttribute("status", ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.DataOk.ToString());
+										node.SetAttribute("status", "0");
 										node.SetAttribute("name", "");
 										node.SetAttribute("unitCode", "");
 										node.SetAttribute("unitStr", "");
@@ -1830,7 +1830,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 												val = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.ByteArray.BytesToFloatVVO2(dataArrBytes, maskLen+Cnt*4);
                                                 node.SetAttribute("valueStr", val.ToString());
                                                 node.SetAttribute("valueStrFm", DocumentationUtil.FormattedValue((double)val, int.Parse(node.GetAttribute("formatInfo"))));
-												node.SetAttribute("status", ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.DataOk.ToString());
+												node.SetAttribute("status", "0");
 												node.SetAttribute("unitCode", devData.GetVariable("FbUnitSel", blockType, i+startNr).ValueStr);
 												node.SetAttribute("unitStr", unitList.Unit(devData.GetVariable("FbUnitSel", blockType, i+startNr).ValueInt));
 												node.SetAttribute("name", dictionary.Text("3804"));
@@ -1846,7 +1846,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 												val = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.ByteArray.BytesToFloatVVO2(dataArrBytes, maskLen+Cnt*4);
                                                 node.SetAttribute("valueStr", val.ToString());
                                                 node.SetAttribute("valueStrFm", DocumentationUtil.FormattedValue((double)val, int.Parse(node.GetAttribute("formatInfo"))));
-                                                node.SetAttribute("status", ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.DataOk.ToString());
+                                                node.SetAttribute("status", "0");
 												node.SetAttribute("unitCode", "57");
 												node.SetAttribute("unitStr", unitList.Unit(57));
 												node.SetAttribute("name", dictionary.Text("9"));
@@ -1862,7 +1862,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 												val = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.ByteArray.BytesToFloatVVO2(dataArrBytes, maskLen+Cnt*4);
                                                 node.SetAttribute("valueStr", val.ToString());
                                                 node.SetAttribute("valueStrFm", DocumentationUtil.FormattedValue((double)val, int.Parse(node.GetAttribute("formatInfo"))));
-                                                node.SetAttribute("status", ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.DataOk.ToString());
+                                                node.SetAttribute("status", "0");
 												node.SetAttribute("unitCode", "57");
 												node.SetAttribute("unitStr", unitList.Unit(57));
 												node.SetAttribute("name", dictionary.Text("11"));
@@ -1878,7 +1878,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 												val = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.ByteArray.BytesToFloatVVO2(dataArrBytes, maskLen+Cnt*4);
                                                 node.SetAttribute("valueStr", val.ToString());
                                                 node.SetAttribute("valueStrFm", DocumentationUtil.FormattedValue((double)val, int.Parse(node.GetAttribute("formatInfo"))));
-                                                node.SetAttribute("status", ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.DataOk.ToString());
+                                                node.SetAttribute("status", "0");
 												node.SetAttribute("unitCode", devData.GetVariable("FbScalingUnitSel", blockType, i+startNr).ValueStr);
 												node.SetAttribute("unitStr", unitList.Unit((int)devData.GetVariable("FbScalingUnitSel", blockType, i+startNr).ValueInt));
 												node.SetAttribute("name", dictionary.Text("10"));
@@ -1898,7 +1898,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 													node.SetAttribute("valueStrFm", dictionary.Text("jdoe_sId_182"));//On
 												else
 													node.SetAttribute("valueStrFm", dictionary.Text("jdoe_sId_183"));//Off
-												node.SetAttribute("status", ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.DataOk.ToString());
+												node.SetAttribute("status", "0");
 											}
 										}
 										Cnt++;
@@ -1921,7 +1921,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 															node.SetAttribute("valueStrFm", dictionary.Text("5"));//On
 														else
 															node.SetAttribute("valueStrFm", dictionary.Text("2150"));//Off
-														node.SetAttribute("status", ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.DataOk.ToString());
+														node.SetAttribute("status", "0");
 													}
 													break;
 												case 1://DigitalOutput
@@ -1936,7 +1936,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 															node.SetAttribute("valueStrFm", dictionary.Text("31310"));//High
 														else
 															node.SetAttribute("valueStrFm", dictionary.Text("31164"));//Low
-														node.SetAttribute("status", ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.DataOk.ToString());
+														node.SetAttribute("status", "0");
 													
 														//special 391 handling. On 391 block AB_011 and AB_012 is used for Fork-Min and Fork-Max
 														int i_newStartNr = i+startNr;
@@ -1971,7 +1971,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 													{
 														node.SetAttribute("valueStr", val.ToString());
                                                         node.SetAttribute("valueStrFm", DocumentationUtil.FormattedValue((double)val, int.Parse(node.GetAttribute("formatInfo"))));
-                                                        node.SetAttribute("status", ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.DataOk.ToString());
+                                                        node.SetAttribute("status", "0");
 														node.SetAttribute("unitCode", "39");
 														node.SetAttribute("unitStr", unitList.Unit(39));
 													}
@@ -1989,7 +1989,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                                 val = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.ByteArray.BytesToFloatVVO2(dataArrBytes, maskLen + Cnt * 4);
                                                 node.SetAttribute("valueStr", val.ToString());
                                                 node.SetAttribute("valueStrFm", DocumentationUtil.FormattedValue((double)val, int.Parse(node.GetAttribute("formatInfo"))));
-                                                node.SetAttribute("status", ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.DataOk.ToString());
+                                                node.SetAttribute("status", "0");
 											}
 										}
 										Cnt++;
@@ -2009,7 +2009,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						{
 							node.SetAttribute("valueStr", "0");
 							node.SetAttribute("valueStrFm", "---");
-							node.SetAttribute("status", ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.CommunicationFailure.ToString());
+							node.SetAttribute("status", comm.GetParameterStatus(commNr).ToString());
 						}
 
 						switch(attrib)

@@ -208,7 +208,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             commStatus = comm.GetCommStatus();
             // Status values above NO_AN_ERR count as errors. The method still returns true, so the
             // caller stops waiting, and the state is already done.
-            if (commStatus > (int)CommunicationStatus.NO_AN_ERR)
+            if (commStatus > (int)NetCommWrapper.VVOCommState.OK)
             {
                 SetErrorStat();
                 return true;
@@ -260,7 +260,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // Any status above NO_AN_ERR skips all parsing, so the list keeps the values from the
             // last good cycle. GetSpecificData then masks them.
             commStatus = comm.GetCommStatus();
-            if (commStatus > (int)CommunicationStatus.NO_AN_ERR)
+            if (commStatus > (int)NetCommWrapper.VVOCommState.OK)
             {
                 SetErrorStat();
                 return true;
@@ -345,7 +345,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             sres.Status = "0"; // ok
             // Errors are detected by comparing against the last communication status, using the
             // same threshold as in GetDynParam.
-            if (commStatus <= (int)CommunicationStatus.NO_AN_ERR)
+            if (commStatus <= (int)NetCommWrapper.VVOCommState.OK)
             {
                 sres.XmlData = dynVarList.InnerXml;
                 res.SpecificData = sres;

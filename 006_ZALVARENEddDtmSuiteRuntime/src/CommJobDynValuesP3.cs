@@ -1230,7 +1230,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 comm.AddParameterG3(1, vvo3Index.TimeFormat);
                 CommPacket.VvoStructElement[] vvoData = new CommPacket.VvoStructElement[]
                     {
-                        new CommPacket.VvoStructElement("TimeFormat", CommPacket.uByte, newTimeFormat)
+                        new CommPacket.VvoStructElement("TimeFormat", "UBYTE", newTimeFormat)
                     };
 
                 comm.SetDataStructG3(1, ref vvoData);
@@ -1249,13 +1249,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 comm.AddParameterG3(2, vvo3Index.Time);
                 vvoData = new CommPacket.VvoStructElement[]
                     {
-                        new CommPacket.VvoStructElement("yr", CommPacket.uWord, newDateTime.Year),
-                        new CommPacket.VvoStructElement("mo", CommPacket.uByte, newDateTime.Month),
-                        new CommPacket.VvoStructElement("dy", CommPacket.uByte, newDateTime.Day),
-                        new CommPacket.VvoStructElement("hr", CommPacket.uByte, hours),
-                        new CommPacket.VvoStructElement("mi", CommPacket.uByte, newDateTime.Minute),
-                        new CommPacket.VvoStructElement("se", CommPacket.uByte, newDateTime.Second),
-                        new CommPacket.VvoStructElement("meridiem", CommPacket.uByte, meridiem)
+                        new CommPacket.VvoStructElement("yr", "UWORD", newDateTime.Year),
+                        new CommPacket.VvoStructElement("mo", "UBYTE", newDateTime.Month),
+                        new CommPacket.VvoStructElement("dy", "UBYTE", newDateTime.Day),
+                        new CommPacket.VvoStructElement("hr", "UBYTE", hours),
+                        new CommPacket.VvoStructElement("mi", "UBYTE", newDateTime.Minute),
+                        new CommPacket.VvoStructElement("se", "UBYTE", newDateTime.Second),
+                        new CommPacket.VvoStructElement("meridiem", "UBYTE", meridiem)
                     };
                 comm.SetDataStructG3(2, ref vvoData);
 
@@ -1264,7 +1264,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 comm.AddParameterG3(3, vvo3Index.TimeSet);
                 vvoData = new CommPacket.VvoStructElement[]
                     {
-                        new CommPacket.VvoStructElement("SetTime", CommPacket.uByte, 1)
+                        new CommPacket.VvoStructElement("SetTime", "UBYTE", 1)
                     };
                 comm.SetDataStructG3(3, ref vvoData);
 
@@ -1321,20 +1321,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         DateTime newTime;
                         CommPacket.VvoStructElement[] vvoData = new CommPacket.VvoStructElement[]
-                        { new CommPacket.VvoStructElement("mo", CommPacket.uByte) };
+                        { new CommPacket.VvoStructElement("mo", "UBYTE") };
 
                         comm.GetDataStructG3(1, ref vvoData, false);
 
                         currentTimeFormat = vvoData[0].GetDataByte;
 
                         vvoData = new CommPacket.VvoStructElement[]
-                        { new CommPacket.VvoStructElement("yr", CommPacket.uWord),
-                          new CommPacket.VvoStructElement("mo", CommPacket.uByte),
-                          new CommPacket.VvoStructElement("dy", CommPacket.uByte),
-                          new CommPacket.VvoStructElement("hr", CommPacket.uByte),
-                          new CommPacket.VvoStructElement("mi", CommPacket.uByte),
-                          new CommPacket.VvoStructElement("se", CommPacket.uByte),
-                          new CommPacket.VvoStructElement("meridiem", CommPacket.uByte)
+                        { new CommPacket.VvoStructElement("yr", "UWORD"),
+                          new CommPacket.VvoStructElement("mo", "UBYTE"),
+                          new CommPacket.VvoStructElement("dy", "UBYTE"),
+                          new CommPacket.VvoStructElement("hr", "UBYTE"),
+                          new CommPacket.VvoStructElement("mi", "UBYTE"),
+                          new CommPacket.VvoStructElement("se", "UBYTE"),
+                          new CommPacket.VvoStructElement("meridiem", "UBYTE")
                         };
 
                         comm.GetDataStructG3(2, ref vvoData, false);
@@ -1418,7 +1418,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 comm.AddParameterG3(1, vvo3Index.TimeFormat);
                 CommPacket.VvoStructElement[] vvoData = new CommPacket.VvoStructElement[]
                     {
-                        new CommPacket.VvoStructElement("TimeFormat", CommPacket.uByte, newTimeFormat)
+                        new CommPacket.VvoStructElement("TimeFormat", "UBYTE", newTimeFormat)
                     };
 
                 comm.SetDataStructG3(1, ref vvoData);
@@ -1436,21 +1436,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 comm.AddParameterG3(2, vvo3Index.Time);
                 vvoData = new CommPacket.VvoStructElement[]
                     {
-                        new CommPacket.VvoStructElement("yr", CommPacket.uWord, newDateTime.Year),
-                        new CommPacket.VvoStructElement("mo", CommPacket.uByte, newDateTime.Month),
-                        new CommPacket.VvoStructElement("dy", CommPacket.uByte, newDateTime.Day),
-                        new CommPacket.VvoStructElement("hr", CommPacket.uByte, hours),
-                        new CommPacket.VvoStructElement("mi", CommPacket.uByte, newDateTime.Minute),
-                        new CommPacket.VvoStructElement("se", CommPacket.uByte, newDateTime.Second),
-                        new CommPacket.VvoStructElement("meridiem", CommPacket.uByte, meridiem),
-                        new CommPacket.VvoStructElement("weekday", CommPacket.uByte, newWeekDay),
+                        new CommPacket.VvoStructElement("yr", "UWORD", newDateTime.Year),
+                        new CommPacket.VvoStructElement("mo", "UBYTE", newDateTime.Month),
+                        new CommPacket.VvoStructElement("dy", "UBYTE", newDateTime.Day),
+                        new CommPacket.VvoStructElement("hr", "UBYTE", hours),
+                        new CommPacket.VvoStructElement("mi", "UBYTE", newDateTime.Minute),
+                        new CommPacket.VvoStructElement("se", "UBYTE", newDateTime.Second),
+                        new CommPacket.VvoStructElement("meridiem", "UBYTE", meridiem),
+                        new CommPacket.VvoStructElement("weekday", "UBYTE", newWeekDay),
                     };
                 comm.SetDataStructG3(2, ref vvoData);
 
                 comm.AddParameterG3(3, vvo3Index.TimeSet);
                 vvoData = new CommPacket.VvoStructElement[]
                     {
-                        new CommPacket.VvoStructElement("SetTime", CommPacket.uByte, 1)
+                        new CommPacket.VvoStructElement("SetTime", "UBYTE", 1)
                     };
                 comm.SetDataStructG3(3, ref vvoData);
 
@@ -1499,21 +1499,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                         DateTime newTime;
                         CommPacket.VvoStructElement[] vvoData = new CommPacket.VvoStructElement[]
-                        { new CommPacket.VvoStructElement("mo", CommPacket.uByte) };
+                        { new CommPacket.VvoStructElement("mo", "UBYTE") };
 
                         comm.GetDataStructG3(1, ref vvoData, false);
 
                         currentTimeFormat = vvoData[0].GetDataByte;
 
                         vvoData = new CommPacket.VvoStructElement[]
-                        { new CommPacket.VvoStructElement("yr", CommPacket.uWord),
-                          new CommPacket.VvoStructElement("mo", CommPacket.uByte),
-                          new CommPacket.VvoStructElement("dy", CommPacket.uByte),
-                          new CommPacket.VvoStructElement("hr", CommPacket.uByte),
-                          new CommPacket.VvoStructElement("mi", CommPacket.uByte),
-                          new CommPacket.VvoStructElement("se", CommPacket.uByte),
-                          new CommPacket.VvoStructElement("meridiem", CommPacket.uByte),
-                          new CommPacket.VvoStructElement("weekday", CommPacket.uByte)
+                        { new CommPacket.VvoStructElement("yr", "UWORD"),
+                          new CommPacket.VvoStructElement("mo", "UBYTE"),
+                          new CommPacket.VvoStructElement("dy", "UBYTE"),
+                          new CommPacket.VvoStructElement("hr", "UBYTE"),
+                          new CommPacket.VvoStructElement("mi", "UBYTE"),
+                          new CommPacket.VvoStructElement("se", "UBYTE"),
+                          new CommPacket.VvoStructElement("meridiem", "UBYTE"),
+                          new CommPacket.VvoStructElement("weekday", "UBYTE")
                         };
 
                         comm.GetDataStructG3(2, ref vvoData, false);
@@ -1607,9 +1607,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 case "PA_FB2_Out_Value":
                                 case "PA_FB3_Out_Value":
                                     CommPacket.VvoStructElement[] parameterPa3 = new CommPacket.VvoStructElement[]
-                                    {new CommPacket.VvoStructElement("status", CommPacket.uByte, "75"),
-                                     new CommPacket.VvoStructElement("value", CommPacket.Float, simItem.GetAttribute("simulationValue")),
-                                     new CommPacket.VvoStructElement("active", CommPacket.uByte, "0")
+                                    {new CommPacket.VvoStructElement("status", "UBYTE", "75"),
+                                     new CommPacket.VvoStructElement("value", "FLOAT", simItem.GetAttribute("simulationValue")),
+                                     new CommPacket.VvoStructElement("active", "UBYTE", "0")
                                     };
                                     comm.SetDataStructG3(count, ref parameterPa3);
                                     break;
@@ -1617,26 +1617,26 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 case "FF_FB2_Out_Value":
                                 case "FF_FB3_Out_Value":
                                     CommPacket.VvoStructElement[] parameterFf3 = new CommPacket.VvoStructElement[]
-                                    {new CommPacket.VvoStructElement("status", CommPacket.uByte, "75"),
-                                     new CommPacket.VvoStructElement("value", CommPacket.Float, simItem.GetAttribute("simulationValue")),
-                                     new CommPacket.VvoStructElement("status", CommPacket.uByte, "128"),
-                                     new CommPacket.VvoStructElement("value", CommPacket.Float, "0"),
-                                     new CommPacket.VvoStructElement("active", CommPacket.uByte, "0")
+                                    {new CommPacket.VvoStructElement("status", "UBYTE", "75"),
+                                     new CommPacket.VvoStructElement("value", "FLOAT", simItem.GetAttribute("simulationValue")),
+                                     new CommPacket.VvoStructElement("status", "UBYTE", "128"),
+                                     new CommPacket.VvoStructElement("value", "FLOAT", "0"),
+                                     new CommPacket.VvoStructElement("active", "UBYTE", "0")
                                     };
                                     comm.SetDataStructG3(count, ref parameterFf3);
                                     break;
                                 case "SwitchingState1_Value":
                                 case "SwitchingState2_Value":
                                     CommPacket.VvoStructElement[] parameterSs3 = new CommPacket.VvoStructElement[]
-                                    {new CommPacket.VvoStructElement("Enable", CommPacket.uByte, "0"), 
-                                     new CommPacket.VvoStructElement("OutputState", CommPacket.uByte, simItem.GetAttribute("simulationValue")),
+                                    {new CommPacket.VvoStructElement("Enable", "UBYTE", "0"), 
+                                     new CommPacket.VvoStructElement("OutputState", "UBYTE", simItem.GetAttribute("simulationValue")),
                                     };
                                     comm.SetDataStructG3(count, ref parameterSs3);
                                     break;
                                 default:
                                     CommPacket.VvoStructElement[] parameter3 = new CommPacket.VvoStructElement[]
-                                    {new CommPacket.VvoStructElement("active", CommPacket.uByte, "0"),
-                                     new CommPacket.VvoStructElement("value", CommPacket.Float, simItem.GetAttribute("simulationValue"))
+                                    {new CommPacket.VvoStructElement("active", "UBYTE", "0"),
+                                     new CommPacket.VvoStructElement("value", "FLOAT", simItem.GetAttribute("simulationValue"))
                                     };
                                     comm.SetDataStructG3(count, ref parameter3);
                                     break;
@@ -1678,9 +1678,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 case "PA_FB2_Out_Value":
                                 case "PA_FB3_Out_Value":
                                     CommPacket.VvoStructElement[] parameterPa3 = new CommPacket.VvoStructElement[]
-                                    {new CommPacket.VvoStructElement("status", CommPacket.uByte, "75"),
-                                     new CommPacket.VvoStructElement("value", CommPacket.Float, simItem.GetAttribute("simulationValue")),
-                                     new CommPacket.VvoStructElement("active", CommPacket.uByte, simItem.GetAttribute("simulationActive"))
+                                    {new CommPacket.VvoStructElement("status", "UBYTE", "75"),
+                                     new CommPacket.VvoStructElement("value", "FLOAT", simItem.GetAttribute("simulationValue")),
+                                     new CommPacket.VvoStructElement("active", "UBYTE", simItem.GetAttribute("simulationActive"))
                                     };
                                     comm.SetDataStructG3(count, ref parameterPa3);
                                     break;
@@ -1688,32 +1688,32 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 case "FF_FB2_Out_Value":
                                 case "FF_FB3_Out_Value":
                                     CommPacket.VvoStructElement[] parameterFf3 = new CommPacket.VvoStructElement[5];
-                                    parameterFf3[0] = new CommPacket.VvoStructElement("status", CommPacket.uByte, "75");
-                                    parameterFf3[1] = new CommPacket.VvoStructElement("value", CommPacket.Float, simItem.GetAttribute("simulationValue"));
-                                    parameterFf3[2] = new CommPacket.VvoStructElement("status", CommPacket.uByte, "128");
-                                    parameterFf3[3] = new CommPacket.VvoStructElement("value", CommPacket.Float, "0");
+                                    parameterFf3[0] = new CommPacket.VvoStructElement("status", "UBYTE", "75");
+                                    parameterFf3[1] = new CommPacket.VvoStructElement("value", "FLOAT", simItem.GetAttribute("simulationValue"));
+                                    parameterFf3[2] = new CommPacket.VvoStructElement("status", "UBYTE", "128");
+                                    parameterFf3[3] = new CommPacket.VvoStructElement("value", "FLOAT", "0");
 
                                     // The FF block encodes "active" as 2 for on and 1 for off,
                                     // unlike the other items.
                                     if (simItem.GetAttribute("simulationActive") == "1") // true = "2"; false = "1"
-                                        parameterFf3[4] = new CommPacket.VvoStructElement("active", CommPacket.uByte, "2");
+                                        parameterFf3[4] = new CommPacket.VvoStructElement("active", "UBYTE", "2");
                                     else
-                                        parameterFf3[4] = new CommPacket.VvoStructElement("active", CommPacket.uByte, "1");
+                                        parameterFf3[4] = new CommPacket.VvoStructElement("active", "UBYTE", "1");
 
                                     comm.SetDataStructG3(count, ref parameterFf3);
                                     break;
                                 case "SwitchingState1_Value":
                                 case "SwitchingState2_Value":
                                     CommPacket.VvoStructElement[] parameterSs3 = new CommPacket.VvoStructElement[]
-                                    {new CommPacket.VvoStructElement("Enable", CommPacket.uByte, simItem.GetAttribute("simulationActive")), 
-                                     new CommPacket.VvoStructElement("OutputState", CommPacket.uByte, simItem.GetAttribute("simulationValue")),
+                                    {new CommPacket.VvoStructElement("Enable", "UBYTE", simItem.GetAttribute("simulationActive")), 
+                                     new CommPacket.VvoStructElement("OutputState", "UBYTE", simItem.GetAttribute("simulationValue")),
                                     };
                                     comm.SetDataStructG3(count, ref parameterSs3);
                                     break;
                                 default:
                                     CommPacket.VvoStructElement[] parameter3 = new CommPacket.VvoStructElement[]
-                                    {new CommPacket.VvoStructElement("active", CommPacket.uByte, simItem.GetAttribute("simulationActive")),
-                                     new CommPacket.VvoStructElement("value", CommPacket.Float, simItem.GetAttribute("simulationValue"))
+                                    {new CommPacket.VvoStructElement("active", "UBYTE", simItem.GetAttribute("simulationActive")),
+                                     new CommPacket.VvoStructElement("value", "FLOAT", simItem.GetAttribute("simulationValue"))
                                     };
                                     comm.SetDataStructG3(count, ref parameter3);
                                     break;
@@ -1809,8 +1809,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 else
                                 {
                                     CommPacket.VvoStructElement[] parameter = new CommPacket.VvoStructElement[]
-                                   {new CommPacket.VvoStructElement("min", CommPacket.Float),
-                                     new CommPacket.VvoStructElement("max", CommPacket.Float)
+                                   {new CommPacket.VvoStructElement("min", "FLOAT"),
+                                     new CommPacket.VvoStructElement("max", "FLOAT")
                                    };
                                     comm.GetDataStructG3(rangeCount, ref parameter, false);
                                     simItem.SetAttribute("simulationMin", parameter[0].GetDataFloat.ToString());
@@ -1842,8 +1842,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     comm.AddParameterG3(count, int.Parse(simItem.GetAttribute("simulationIndex")));
 
                     CommPacket.VvoStructElement[] parameter = new CommPacket.VvoStructElement[]
-                    {new CommPacket.VvoStructElement("active", CommPacket.uByte),
-                     new CommPacket.VvoStructElement("value", CommPacket.Float)
+                    {new CommPacket.VvoStructElement("active", "UBYTE"),
+                     new CommPacket.VvoStructElement("value", "FLOAT")
                     };
 
                     comm.SetDataStructG3(count, ref parameter);
@@ -1869,8 +1869,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         foreach (XmlElement simItem in this.dynVarList.SelectNodes("DynValues/DynVal[@simulationEnabled=\"1\"]"))
                         {
                             CommPacket.VvoStructElement[] parameter = new CommPacket.VvoStructElement[]
-                            {new CommPacket.VvoStructElement("active", CommPacket.uByte),
-                             new CommPacket.VvoStructElement("value", CommPacket.Float)
+                            {new CommPacket.VvoStructElement("active", "UBYTE"),
+                             new CommPacket.VvoStructElement("value", "FLOAT")
                             };
 
                             comm.GetDataStructG3(count1, ref parameter, false);

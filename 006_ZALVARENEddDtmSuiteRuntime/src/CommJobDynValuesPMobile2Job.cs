@@ -1312,7 +1312,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         {
                             block.SetAttribute("valueStr", "0");
                             block.SetAttribute("valueStrFm", "---");
-                            block.SetAttribute("status", Variables.InstanceVariables.InstanceDataStatusTypes.Alarm.ToString());
+                            block.SetAttribute("status", addStat.ToString());
                         }
                         switch (attrib)
                         {

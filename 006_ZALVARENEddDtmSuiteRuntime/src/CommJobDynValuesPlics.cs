@@ -333,7 +333,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 dynVars.Variables.Add(new InstanceVariable("HartDeviceState", InstanceVariables.InstanceDataTypes.Integer));
                                 InstanceVariable ivar = dynVars.GetVariable("HartDeviceState");
                                 ivar.ValueStr = commHart.GetDeviceStatus().ToString();
-                                ivar.Status = InstanceVariables.InstanceDataStatusTypes.OK;
+                                ivar.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                 state = States.done;
                             }
                             else
@@ -736,9 +736,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 switch (bus)
                 {
-                    case ZalvarenSubDeviceId.BusTypes.Hart4_20mA:
-                    case ZalvarenSubDeviceId.BusTypes.Hart485:
-                    case ZalvarenSubDeviceId.BusTypes.BlueTooth:
+                    case ZalvarenSubDeviceId.BusTypes.hart4L:
+                    case ZalvarenSubDeviceId.BusTypes.hart2L1:
+                    case ZalvarenSubDeviceId.BusTypes.hart2L2:
                         {
                             comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             // firstValueFlag
@@ -753,16 +753,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 // currentValueFlag
                                 comm.AddParameter(4, 75, true, IndexBytes("0,2,3"));
                             // SensorLevelUnitSIFlag    nicht auf SV2 wirksam 
-                            if (measType == ZalvarenSubDeviceId.MeasuringTypes.Interface && subDevice.DeviceTypeNo == "67")
+                            if (measType == ZalvarenSubDeviceId.MeasuringTypes.flex && subDevice.DeviceTypeNo == "67")
                                 comm.AddParameter(5, 75, true, IndexBytes("0,3,2"));
                             // LinPercentMwFlag
-                            if (measType == ZalvarenSubDeviceId.MeasuringTypes.Flow &&
+                            if (measType == ZalvarenSubDeviceId.MeasuringTypes.barDif &&
                                 devData.Variables["ApplicationType"].ValueInt == 2)
                                 comm.AddParameter(6, 75, true, IndexBytes("2,1,2"));            
                             
                             break;
                         }
-                    case ZalvarenSubDeviceId.BusTypes.Pa:
+                    case ZalvarenSubDeviceId.BusTypes.pb:
                         {
                             comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             // fbChannelValueFlag
@@ -776,33 +776,33 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             comm.AddParameter(3, 113, true, IndexBytes("1"));      // fbchannel
                             switch (measType)
                             {
-                                case ZalvarenSubDeviceId.MeasuringTypes.LevelHydrostatic:
-                                case ZalvarenSubDeviceId.MeasuringTypes.LevelHydrostaticTargetDistance:
-                                case ZalvarenSubDeviceId.MeasuringTypes.Flow:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                                     if (PlicsMethods.TempValueVisible(devData))
                                         comm.AddParameter(4, 113, true, IndexBytes("2"));  // out2
                                     break;
-                                case ZalvarenSubDeviceId.MeasuringTypes.GeneralHydrostatic:
+                                case ZalvarenSubDeviceId.MeasuringTypes.son:
                                     comm.AddParameter(4, 113, true, IndexBytes("2")); 
                                     break;
                             }
-                            if (measType == ZalvarenSubDeviceId.MeasuringTypes.Interface && subDevice.DeviceTypeNo == "67")
+                            if (measType == ZalvarenSubDeviceId.MeasuringTypes.flex && subDevice.DeviceTypeNo == "67")
                                 comm.AddParameter(5, 75, true, IndexBytes("0,3,2"));
-                            if (measType == ZalvarenSubDeviceId.MeasuringTypes.Flow &&
+                            if (measType == ZalvarenSubDeviceId.MeasuringTypes.barDif &&
                         devData.Variables["ApplicationType"].ValueInt == 2)
                                 comm.AddParameter(6, 75, true, IndexBytes("2,1,2"));
                             break;
                         }
 
-                    case ZalvarenSubDeviceId.BusTypes.Ff:
+                    case ZalvarenSubDeviceId.BusTypes.ff:
                         {
                             comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             comm.AddParameter(1, 75, true, IndexBytes("0,1,2"));
                             comm.AddParameter(2, 75, true, IndexBytes("1,1,2"));
                             comm.AddParameter(3, 75, true, IndexBytes("2,1,2"));
-                            if (measType == ZalvarenSubDeviceId.MeasuringTypes.Interface && subDevice.DeviceTypeNo == "67")
+                            if (measType == ZalvarenSubDeviceId.MeasuringTypes.flex && subDevice.DeviceTypeNo == "67")
                                 comm.AddParameter(4, 75, true, IndexBytes("0,3,2"));
-                            if (measType == ZalvarenSubDeviceId.MeasuringTypes.Flow &&
+                            if (measType == ZalvarenSubDeviceId.MeasuringTypes.barDif &&
                         devData.Variables["ApplicationType"].ValueInt == 2)
                                 comm.AddParameter(5, 75, true, IndexBytes("2,1,2"));
                             break;
@@ -824,15 +824,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         XmlElement nd = null;
                         switch (bus)
                         {
-                            case ZalvarenSubDeviceId.BusTypes.Hart4_20mA:
-                            case ZalvarenSubDeviceId.BusTypes.Hart485:
-                            case ZalvarenSubDeviceId.BusTypes.BlueTooth:
+                            case ZalvarenSubDeviceId.BusTypes.hart4L:
+                            case ZalvarenSubDeviceId.BusTypes.hart2L1:
+                            case ZalvarenSubDeviceId.BusTypes.hart2L2:
                                 switch (measType)
                                 {
-                                    case ZalvarenSubDeviceId.MeasuringTypes.LevelHydrostatic:
-                                    case ZalvarenSubDeviceId.MeasuringTypes.LevelHydrostaticTargetDistance:
-                                    case ZalvarenSubDeviceId.MeasuringTypes.LevelTemperatureCompensation:
-                                    case ZalvarenSubDeviceId.MeasuringTypes.Flow:
+                                    case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+                                    case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+                                    case ZalvarenSubDeviceId.MeasuringTypes.cap:
+                                    case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                                         nd = (XmlElement)dynVarSimuList.SelectSingleNode("DynValuesSimu//DynVar[@name=\"SensorValue\"]");
                                         break;
                                     default:
@@ -854,12 +854,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     nd = (XmlElement)dynVarSimuList.SelectSingleNode("DynValuesSimu//DynVar[@name=\"Current\"]");
                                     nd.SetAttribute("simulation", comm.GetDataString(4));
                                 }
-                                if (measType == ZalvarenSubDeviceId.MeasuringTypes.Interface && subDevice.DeviceTypeNo == "67")
+                                if (measType == ZalvarenSubDeviceId.MeasuringTypes.flex && subDevice.DeviceTypeNo == "67")
                                 {
                                     nd = (XmlElement)dynVarSimuList.SelectSingleNode("DynValuesSimu//DynVar[@name=\"LevelInterface\"]");
                                     nd.SetAttribute("simulation", comm.GetDataString(5));
                                 }
-                                if (measType == ZalvarenSubDeviceId.MeasuringTypes.Flow && 
+                                if (measType == ZalvarenSubDeviceId.MeasuringTypes.barDif && 
                                     devData.Variables["ApplicationType"].ValueInt == 2)
                                 {
                                     nd = (XmlElement)dynVarSimuList.SelectSingleNode("DynValuesSimu//DynVar[@name=\"Flow\"]");
@@ -868,23 +868,23 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 }
                                 break;
 
-                            case ZalvarenSubDeviceId.BusTypes.Pa:
+                            case ZalvarenSubDeviceId.BusTypes.pb:
                                 switch (measType)
                                 {
                                     // The mapping of slots to nodes must mirror the order in which
                                     // CommSimulation added the parameters for this measuring type.
-                                    case ZalvarenSubDeviceId.MeasuringTypes.LevelHydrostatic:
-                                    case ZalvarenSubDeviceId.MeasuringTypes.LevelHydrostaticTargetDistance:
-                                    case ZalvarenSubDeviceId.MeasuringTypes.Flow:
+                                    case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+                                    case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+                                    case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                                         nd = (XmlElement)dynVarSimuList.SelectSingleNode("DynValuesSimu//DynVar[@name=\"PaSecVal1\"]");
                                         nd.SetAttribute("simulation", comm.GetDataString(1));
                                         nd = (XmlElement)dynVarSimuList.SelectSingleNode("DynValuesSimu//DynVar[@name=\"PaSecVal2\"]");
                                         nd.SetAttribute("simulation", comm.GetDataString(2));
                                         break;
-                                    case ZalvarenSubDeviceId.MeasuringTypes.LevelTemperatureCompensation:
-                                    case ZalvarenSubDeviceId.MeasuringTypes.Interface:
-                                    case ZalvarenSubDeviceId.MeasuringTypes.LevelHydrostaticInterface:
-                                    case ZalvarenSubDeviceId.MeasuringTypes.GeneralHydrostatic:
+                                    case ZalvarenSubDeviceId.MeasuringTypes.cap:
+                                    case ZalvarenSubDeviceId.MeasuringTypes.flex:
+                                    case ZalvarenSubDeviceId.MeasuringTypes.puls:
+                                    case ZalvarenSubDeviceId.MeasuringTypes.son:
                                         nd = (XmlElement)dynVarSimuList.SelectSingleNode("DynValuesSimu//DynVar[@name=\"PaSecVal2\"]");
                                         nd.SetAttribute("simulation", comm.GetDataString(1));
                                         nd = (XmlElement)dynVarSimuList.SelectSingleNode("DynValuesSimu//DynVar[@name=\"PaSecVal1\"]");
@@ -895,26 +895,26 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 nd.SetAttribute("simulation", comm.GetStructDataString(3, 2));
                                 switch (measType)
                                 {
-                                    case ZalvarenSubDeviceId.MeasuringTypes.LevelHydrostatic:
-                                    case ZalvarenSubDeviceId.MeasuringTypes.LevelHydrostaticTargetDistance:
-                                    case ZalvarenSubDeviceId.MeasuringTypes.Flow:
+                                    case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+                                    case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+                                    case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                                         if (PlicsMethods.TempValueVisible(devData))
                                         {
                                             nd = (XmlElement)dynVarSimuList.SelectSingleNode("DynValuesSimu//DynVar[@name=\"PaOut2\"]");
                                             nd.SetAttribute("simulation", comm.GetStructDataString(4, 2));
                                         }
                                         break;
-                                    case ZalvarenSubDeviceId.MeasuringTypes.GeneralHydrostatic:
+                                    case ZalvarenSubDeviceId.MeasuringTypes.son:
                                         nd = (XmlElement)dynVarSimuList.SelectSingleNode("DynValuesSimu//DynVar[@name=\"PaOut2\"]");
                                         nd.SetAttribute("simulation", comm.GetStructDataString(4, 2));
                                         break;
                                 }
-                                if (measType == ZalvarenSubDeviceId.MeasuringTypes.Interface && subDevice.DeviceTypeNo == "67")
+                                if (measType == ZalvarenSubDeviceId.MeasuringTypes.flex && subDevice.DeviceTypeNo == "67")
                                 {
                                     nd = (XmlElement)dynVarSimuList.SelectSingleNode("DynValuesSimu//DynVar[@name=\"LevelInterface\"]");
                                     nd.SetAttribute("simulation", comm.GetDataString(5));
                                 }
-                                if (measType == ZalvarenSubDeviceId.MeasuringTypes.Flow && 
+                                if (measType == ZalvarenSubDeviceId.MeasuringTypes.barDif && 
                                     devData.Variables["ApplicationType"].ValueInt == 2)
                                 {
                                     nd = (XmlElement)dynVarSimuList.SelectSingleNode("DynValuesSimu//DynVar[@name=\"Flow\"]");
@@ -923,21 +923,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 }
                                 break;
 
-                            case ZalvarenSubDeviceId.BusTypes.Ff:
+                            case ZalvarenSubDeviceId.BusTypes.ff:
                                 switch (measType)
                                 {
-                                    case ZalvarenSubDeviceId.MeasuringTypes.LevelHydrostatic:
-                                    case ZalvarenSubDeviceId.MeasuringTypes.LevelHydrostaticTargetDistance:
-                                    case ZalvarenSubDeviceId.MeasuringTypes.Flow:
+                                    case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+                                    case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+                                    case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                                         nd = (XmlElement)dynVarSimuList.SelectSingleNode("DynValuesSimu//DynVar[@name=\"FfSecVal1\"]");
                                         nd.SetAttribute("simulation", comm.GetDataString(1));
                                         nd = (XmlElement)dynVarSimuList.SelectSingleNode("DynValuesSimu//DynVar[@name=\"FfSecVal2\"]");
                                         nd.SetAttribute("simulation", comm.GetDataString(2));
                                         break;
-                                    case ZalvarenSubDeviceId.MeasuringTypes.LevelTemperatureCompensation:
-                                    case ZalvarenSubDeviceId.MeasuringTypes.Interface:
-                                    case ZalvarenSubDeviceId.MeasuringTypes.LevelHydrostaticInterface:
-                                    case ZalvarenSubDeviceId.MeasuringTypes.GeneralHydrostatic:
+                                    case ZalvarenSubDeviceId.MeasuringTypes.cap:
+                                    case ZalvarenSubDeviceId.MeasuringTypes.flex:
+                                    case ZalvarenSubDeviceId.MeasuringTypes.puls:
+                                    case ZalvarenSubDeviceId.MeasuringTypes.son:
                                         nd = (XmlElement)dynVarSimuList.SelectSingleNode("DynValuesSimu//DynVar[@name=\"FfSecVal2\"]");
                                         nd.SetAttribute("simulation", comm.GetDataString(1));
                                         nd = (XmlElement)dynVarSimuList.SelectSingleNode("DynValuesSimu//DynVar[@name=\"FfSecVal1\"]");
@@ -949,12 +949,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 nd = (XmlElement)dynVarSimuList.SelectSingleNode("DynValuesSimu//DynVar[@name=\"FfPrimVal\"]");
                                 if (linProzentSimuFlag == false) nd.SetAttribute("simulation", "0");
                                 else nd.SetAttribute("simulation", comm.GetDataString(3));
-                                if (measType == ZalvarenSubDeviceId.MeasuringTypes.Interface && subDevice.DeviceTypeNo == "67")
+                                if (measType == ZalvarenSubDeviceId.MeasuringTypes.flex && subDevice.DeviceTypeNo == "67")
                                 {
                                     nd = (XmlElement)dynVarSimuList.SelectSingleNode("DynValuesSimu//DynVar[@name=\"LevelInterface\"]");
                                     nd.SetAttribute("simulation", comm.GetDataString(4));
                                 }
-                                if (measType == ZalvarenSubDeviceId.MeasuringTypes.Flow && 
+                                if (measType == ZalvarenSubDeviceId.MeasuringTypes.barDif && 
                                     devData.Variables["ApplicationType"].ValueInt == 2)
                                 {
                                     nd = (XmlElement)dynVarSimuList.SelectSingleNode("DynValuesSimu//DynVar[@name=\"Flow\"]");
@@ -1075,9 +1075,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 int cnt = 0;
                 switch (bus)
                 {
-                    case ZalvarenSubDeviceId.BusTypes.Hart4_20mA:
-                    case ZalvarenSubDeviceId.BusTypes.Hart485:
-                    case ZalvarenSubDeviceId.BusTypes.BlueTooth:
+                    case ZalvarenSubDeviceId.BusTypes.hart4L:
+                    case ZalvarenSubDeviceId.BusTypes.hart2L1:
+                    case ZalvarenSubDeviceId.BusTypes.hart2L2:
                         {
                             comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                             comm.AddParameter(1, 75, true, IndexBytes("0,1,2"));  // Primary 
@@ -1095,7 +1095,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 comm.AddParameter(4, 75, true, IndexBytes("0,2,3"));
                                 comm.SetData(4, enabled[cnt]);
                             }
-                            if (measType == ZalvarenSubDeviceId.MeasuringTypes.Interface && subDevice.DeviceTypeNo == "67")
+                            if (measType == ZalvarenSubDeviceId.MeasuringTypes.flex && subDevice.DeviceTypeNo == "67")
                             {
                                 cnt++;
                                 comm.AddParameter(5, 75, true, IndexBytes("0,3,2"));
@@ -1103,7 +1103,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             }
                             // Skipped when LinPercent is being simulated, because both entries
                             // write the same device index "2,1,2".
-                            if (measType == ZalvarenSubDeviceId.MeasuringTypes.Flow && 
+                            if (measType == ZalvarenSubDeviceId.MeasuringTypes.barDif && 
                                 devData.Variables["ApplicationType"].ValueInt == 2 && linProzentSimuFlag == false)
                             {
                                 cnt++;
@@ -1113,21 +1113,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             break;
                         }
 
-                    case ZalvarenSubDeviceId.BusTypes.Pa:
+                    case ZalvarenSubDeviceId.BusTypes.pb:
                         {
                             comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                             switch (measType)
                             {
-                                case ZalvarenSubDeviceId.MeasuringTypes.LevelHydrostatic:
-                                case ZalvarenSubDeviceId.MeasuringTypes.LevelHydrostaticTargetDistance:
-                                case ZalvarenSubDeviceId.MeasuringTypes.Flow:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                                     comm.AddParameter(1, 75, true, IndexBytes("1,1,2"));  // Secondary 
                                     comm.AddParameter(2, 75, true, IndexBytes("0,1,2"));
                                     break;
-                                case ZalvarenSubDeviceId.MeasuringTypes.LevelTemperatureCompensation:
-                                case ZalvarenSubDeviceId.MeasuringTypes.Interface:
-                                case ZalvarenSubDeviceId.MeasuringTypes.LevelHydrostaticInterface:
-                                case ZalvarenSubDeviceId.MeasuringTypes.GeneralHydrostatic:
+                                case ZalvarenSubDeviceId.MeasuringTypes.cap:
+                                case ZalvarenSubDeviceId.MeasuringTypes.flex:
+                                case ZalvarenSubDeviceId.MeasuringTypes.puls:
+                                case ZalvarenSubDeviceId.MeasuringTypes.son:
 
                                     if (devData.GetVariable("PaSecondaryValue2Unit").ValueInt == 0x99)
                                         comm.AddParameter(1, 75, true, IndexBytes("0,1,2"));
@@ -1157,9 +1157,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             cnt = 2;
                             switch (measType)
                             {
-                                case ZalvarenSubDeviceId.MeasuringTypes.LevelHydrostatic:
-                                case ZalvarenSubDeviceId.MeasuringTypes.LevelHydrostaticTargetDistance:
-                                case ZalvarenSubDeviceId.MeasuringTypes.Flow:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                                     // With the temperature value visible, Out2 takes id 3.
                                     // Otherwise it reuses id 2, the FB channel entry.
                                     if (PlicsMethods.TempValueVisible(devData))
@@ -1169,7 +1169,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     comm.SetStructData(4, 1, val[cnt]);
                                     comm.SetStructData(4, 2, enabled[cnt]);
                                     break;
-                                case ZalvarenSubDeviceId.MeasuringTypes.GeneralHydrostatic:
+                                case ZalvarenSubDeviceId.MeasuringTypes.son:
                                     cnt++;     // Out2
                                     comm.AddParameter(4, 113, true, IndexBytes("2"));
                                     comm.SetStructData(4, 0, paSimuStatus);
@@ -1177,13 +1177,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     comm.SetStructData(4, 2, enabled[cnt]);
                                     break;
                             }
-                            if (measType == ZalvarenSubDeviceId.MeasuringTypes.Interface && subDevice.DeviceTypeNo == "67")
+                            if (measType == ZalvarenSubDeviceId.MeasuringTypes.flex && subDevice.DeviceTypeNo == "67")
                             {
                                 cnt++;
                                 comm.AddParameter(5, 75, true, IndexBytes("0,3,2"));
                                 comm.SetData(5, enabled[cnt]);
                             }
-                            if (measType == ZalvarenSubDeviceId.MeasuringTypes.Flow && 
+                            if (measType == ZalvarenSubDeviceId.MeasuringTypes.barDif && 
                                 devData.Variables["ApplicationType"].ValueInt == 2)
                             {
                                 cnt++;
@@ -1193,21 +1193,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             break;
                         }
 
-                    case ZalvarenSubDeviceId.BusTypes.Ff:
+                    case ZalvarenSubDeviceId.BusTypes.ff:
                         {
                             comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                             switch (measType)
                             {
-                                case ZalvarenSubDeviceId.MeasuringTypes.LevelHydrostatic:
-                                case ZalvarenSubDeviceId.MeasuringTypes.LevelHydrostaticTargetDistance:
-                                case ZalvarenSubDeviceId.MeasuringTypes.Flow:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                                     comm.AddParameter(1, 75, true, IndexBytes("1,1,2"));  // Secondary 
                                     comm.AddParameter(2, 75, true, IndexBytes("0,1,2"));
                                     break;
-                                case ZalvarenSubDeviceId.MeasuringTypes.LevelTemperatureCompensation:
-                                case ZalvarenSubDeviceId.MeasuringTypes.Interface:
-                                case ZalvarenSubDeviceId.MeasuringTypes.LevelHydrostaticInterface:
-                                case ZalvarenSubDeviceId.MeasuringTypes.GeneralHydrostatic:
+                                case ZalvarenSubDeviceId.MeasuringTypes.cap:
+                                case ZalvarenSubDeviceId.MeasuringTypes.flex:
+                                case ZalvarenSubDeviceId.MeasuringTypes.puls:
+                                case ZalvarenSubDeviceId.MeasuringTypes.son:
 
                                     if (devData.GetVariable("FfSecondaryValue2Unit").ValueInt == 0x99)
                                         comm.AddParameter(1, 75, true, IndexBytes("0,1,2"));
@@ -1226,13 +1226,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             comm.AddParameter(3, 75, true, IndexBytes("2,1,2"));
                             comm.SetData(3, enabled[cnt]);
                             if (enabled[cnt] == "1") linProzentSimuFlag = true;
-                            if (measType == ZalvarenSubDeviceId.MeasuringTypes.Interface && subDevice.DeviceTypeNo == "67")
+                            if (measType == ZalvarenSubDeviceId.MeasuringTypes.flex && subDevice.DeviceTypeNo == "67")
                             {
                                 cnt++;
                                 comm.AddParameter(4, 75, true, IndexBytes("0,3,2"));
                                 comm.SetData(4, enabled[cnt]);
                             }
-                            if (measType == ZalvarenSubDeviceId.MeasuringTypes.Flow && 
+                            if (measType == ZalvarenSubDeviceId.MeasuringTypes.barDif && 
                                 devData.Variables["ApplicationType"].ValueInt == 2 && linProzentSimuFlag == false)
                             {
                                 cnt++;
@@ -1290,9 +1290,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         double value = double.Parse(sim.GetAttribute("value"));
                         switch (bus)
                         {
-                            case ZalvarenSubDeviceId.BusTypes.Hart4_20mA:
-                            case ZalvarenSubDeviceId.BusTypes.Hart485:
-                            case ZalvarenSubDeviceId.BusTypes.BlueTooth:
+                            case ZalvarenSubDeviceId.BusTypes.hart4L:
+                            case ZalvarenSubDeviceId.BusTypes.hart2L1:
+                            case ZalvarenSubDeviceId.BusTypes.hart2L2:
                                 switch (sim.GetAttribute("name"))
                                 {
                                     case "Distance":
@@ -1331,19 +1331,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 }
                                 break;
 
-                            case ZalvarenSubDeviceId.BusTypes.Pa:
+                            case ZalvarenSubDeviceId.BusTypes.pb:
                                 switch (sim.GetAttribute("name"))
                                 {
                                     case "PaSecVal2":
                                         switch (measType)
                                         {
-                                            case ZalvarenSubDeviceId.MeasuringTypes.LevelHydrostatic:
-                                            case ZalvarenSubDeviceId.MeasuringTypes.LevelHydrostaticTargetDistance:
-                                            case ZalvarenSubDeviceId.MeasuringTypes.Flow:
+                                            case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+                                            case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+                                            case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                                                 comm.AddParameter(1, 27, true, IndexBytes("1,57,1,2"));  // %
                                                 comm.SetData(1, value.ToString());
                                                 break;
-                                            case ZalvarenSubDeviceId.MeasuringTypes.LevelTemperatureCompensation:
+                                            case ZalvarenSubDeviceId.MeasuringTypes.cap:
                                                 if (devData.GetVariable("PaSecondaryValue2Unit").ValueInt == 0x99)
                                                 {
                                                     comm.AddParameter(1, 27, true, IndexBytes("0,153,1,2"));
@@ -1364,9 +1364,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     case "PaSecVal1":
                                         switch (measType)
                                         {
-                                            case ZalvarenSubDeviceId.MeasuringTypes.LevelHydrostatic:
-                                            case ZalvarenSubDeviceId.MeasuringTypes.LevelHydrostaticTargetDistance:
-                                            case ZalvarenSubDeviceId.MeasuringTypes.Flow:
+                                            case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+                                            case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+                                            case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                                                 if (PlicsMethods.LevelValueVisible(devData))
                                                     comm.AddParameter(1, 27, true, IndexBytes("4," + devData.Variables["PaSecondaryValue1Unit"].ValueStr + ",1,2"));
                                                 else
@@ -1404,19 +1404,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 }
                                 break;
 
-                            case ZalvarenSubDeviceId.BusTypes.Ff:
+                            case ZalvarenSubDeviceId.BusTypes.ff:
                                 switch (sim.GetAttribute("name"))
                                 {
                                     case "FfSecVal2":
                                         switch (measType)
                                         {
-                                            case ZalvarenSubDeviceId.MeasuringTypes.LevelHydrostatic:
-                                            case ZalvarenSubDeviceId.MeasuringTypes.LevelHydrostaticTargetDistance:
-                                            case ZalvarenSubDeviceId.MeasuringTypes.Flow:
+                                            case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+                                            case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+                                            case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                                                 comm.AddParameter(1, 27, true, IndexBytes("1,57,1,2"));  // %
                                                 comm.SetData(1, value.ToString());
                                                 break;
-                                            case ZalvarenSubDeviceId.MeasuringTypes.LevelTemperatureCompensation:
+                                            case ZalvarenSubDeviceId.MeasuringTypes.cap:
                                                 if (devData.GetVariable("FfSecondaryValue2Unit").ValueInt == 0x99)
                                                 {
                                                     comm.AddParameter(1, 27, true, IndexBytes("0,153,1,2"));
@@ -1437,9 +1437,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     case "FfSecVal1":
                                         switch (measType)
                                         {
-                                            case ZalvarenSubDeviceId.MeasuringTypes.LevelHydrostatic:
-                                            case ZalvarenSubDeviceId.MeasuringTypes.LevelHydrostaticTargetDistance:
-                                            case ZalvarenSubDeviceId.MeasuringTypes.Flow:
+                                            case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+                                            case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+                                            case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                                                 if (PlicsMethods.LevelValueVisible(devData))
                                                     comm.AddParameter(1, 27, true, IndexBytes("4," + devData.Variables["FfSecondaryValue1Unit"].ValueStr + ",1,2"));
                                                 else

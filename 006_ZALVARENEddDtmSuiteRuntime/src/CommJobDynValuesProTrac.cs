@@ -297,7 +297,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             dynVars.Variables.Add(new InstanceVariable("HartDeviceState", InstanceVariables.InstanceDataTypes.idtChar));
                             InstanceVariable var = dynVars.GetVariable("HartDeviceState");
                             var.ValueStr = commHart.GetDeviceStatus().ToString();
-                            var.Status = InstanceVariables.InstanceDataStatusTypes.idvtManual;
+                            var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             state = States.done;
                         }
                         else
@@ -947,13 +947,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 }
                 switch (powerSuppliy)
                 {
-                    case ZalvarenSubDeviceId.BusTypes.Hart:
-                    case ZalvarenSubDeviceId.BusTypes.HartChFb:
-                    case ZalvarenSubDeviceId.BusTypes.HartIfVoltage:
+                    case ZalvarenSubDeviceId.BusTypes.hart4L:
+                    case ZalvarenSubDeviceId.BusTypes.hart2L1:
+                    case ZalvarenSubDeviceId.BusTypes.hart2L2:
                         parIdx++;
                         comm.AddParameter(parIdx, 180, true, CommJob.IndexBytes("31,32"));
                         break;
-                    case ZalvarenSubDeviceId.BusTypes.ProfiBus:
+                    case ZalvarenSubDeviceId.BusTypes.pb:
                         parIdx++;
                         comm.AddParameter(parIdx, 113, true, CommJob.IndexBytes("1")); // PA-Ausgang: Ausgangsst‰rke
                         parIdx++;
@@ -962,7 +962,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         comm.AddParameter(parIdx, 113, true, CommJob.IndexBytes("3")); // PA-Ausgang: Ausgangsst‰rke
                         break;
 
-                    case ZalvarenSubDeviceId.BusTypes.FfBus:
+                    case ZalvarenSubDeviceId.BusTypes.ff:
                         break;
                 }
                 StateInitialized = true;
@@ -1010,14 +1010,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                         switch (powerSuppliy)
                         {
-                            case ZalvarenSubDeviceId.BusTypes.Hart:
-                            case ZalvarenSubDeviceId.BusTypes.HartChFb:
-                            case ZalvarenSubDeviceId.BusTypes.HartIfVoltage:
+                            case ZalvarenSubDeviceId.BusTypes.hart4L:
+                            case ZalvarenSubDeviceId.BusTypes.hart2L1:
+                            case ZalvarenSubDeviceId.BusTypes.hart2L2:
                                 _simuList = (XmlElement)dynVarSimuList.SelectSingleNode("DynValuesSimu//DynVar[@name=\"Current\"]");
                                 _simuList.SetAttribute("simulation", comm.GetDataString(parIdx));
                                 break;
 
-                            case ZalvarenSubDeviceId.BusTypes.ProfiBus:
+                            case ZalvarenSubDeviceId.BusTypes.pb:
                                 _simuList = (XmlElement)dynVarSimuList.SelectSingleNode("DynValuesSimu//DynVar[@name=\"PaFb1ChannelVal\"]");
                                 // For PROFIBUS outputs the simulation flag is field 2 of the
                                 // structure. CommSimulation writes the same layout: type, value,
@@ -1031,7 +1031,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 _simuList.SetAttribute("simulation", comm.GetStructDataString(parIdx, 2));
                                 break;
 
-                            case ZalvarenSubDeviceId.BusTypes.FfBus:
+                            case ZalvarenSubDeviceId.BusTypes.ff:
                                 break;
                         }
                     }
@@ -1181,9 +1181,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     switch (powerSuppliy)
                     {
-                        case ZalvarenSubDeviceId.BusTypes.Hart:
-                        case ZalvarenSubDeviceId.BusTypes.HartChFb:
-                        case ZalvarenSubDeviceId.BusTypes.HartIfVoltage:
+                        case ZalvarenSubDeviceId.BusTypes.hart4L:
+                        case ZalvarenSubDeviceId.BusTypes.hart2L1:
+                        case ZalvarenSubDeviceId.BusTypes.hart2L2:
                             switch (dynVarsXmlElement.GetAttribute("name"))
                             {
                                 case "Current":
@@ -1194,7 +1194,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             }
                             break;
 
-                        case ZalvarenSubDeviceId.BusTypes.ProfiBus:
+                        case ZalvarenSubDeviceId.BusTypes.pb:
                             string boolType = "72";
                             switch (dynVarsXmlElement.GetAttribute("name"))
                             {
@@ -1224,7 +1224,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             }
                             break;
 
-                        case ZalvarenSubDeviceId.BusTypes.FfBus:
+                        case ZalvarenSubDeviceId.BusTypes.ff:
                             break;
                     }
                 }
@@ -1326,9 +1326,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                         switch (powerSuppliy)
                         {
-                            case ZalvarenSubDeviceId.BusTypes.Hart:
-                            case ZalvarenSubDeviceId.BusTypes.HartChFb:
-                            case ZalvarenSubDeviceId.BusTypes.HartIfVoltage:
+                            case ZalvarenSubDeviceId.BusTypes.hart4L:
+                            case ZalvarenSubDeviceId.BusTypes.hart2L1:
+                            case ZalvarenSubDeviceId.BusTypes.hart2L2:
                                 switch (dynVarsXmlElement.GetAttribute("name"))
                                 {
                                     case "Current":
@@ -1339,7 +1339,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 }
                                 break;
 
-                            case ZalvarenSubDeviceId.BusTypes.ProfiBus:
+                            case ZalvarenSubDeviceId.BusTypes.pb:
                                 string boolType = "72";
                                 switch (dynVarsXmlElement.GetAttribute("name"))
                                 {
@@ -1369,7 +1369,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 }
                                 break;
 
-                            case ZalvarenSubDeviceId.BusTypes.FfBus:
+                            case ZalvarenSubDeviceId.BusTypes.ff:
                                 break;
                         }
                     }

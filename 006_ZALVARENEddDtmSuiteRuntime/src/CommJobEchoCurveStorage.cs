@@ -649,12 +649,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     curve.Status = CurveDataP3.CurveStates.ChecksumOk;
                     curve.BereichseingrenzungStart = -curve.XOffset;
                     curve.BereichseingrenzungEnd = bereichseingrenzungEnd;
-                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoCurve] = new EchoShotItem(
-                                EchoShot.EchoShotItems.EchoCurve, curve.Serialize());
+                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoCurveP3] = new EchoShotItem(
+                                EchoShot.EchoShotItems.EchoCurveP3, curve.Serialize());
 
                     // EchoCurve BlockDistance_m
-                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.BlockDistanceM] = new EchoShotItem(
-                        EchoShot.EchoShotItems.BlockDistanceM, bereichseingrenzungEnd.ToString());
+                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.MB_Ende] = new EchoShotItem(
+                        EchoShot.EchoShotItems.MB_Ende, bereichseingrenzungEnd.ToString());
                 }
                 if (readData.EchoList != null)                    // Liste vorhanden 
                 {
@@ -683,8 +683,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         echoData[i] = item;
                     }
                     echoList.EchoDatenP3 = echoData;
-                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoData] = new EchoShotItem(
-                        EchoShot.EchoShotItems.EchoData, echoList.Serialize());
+                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchosP3] = new EchoShotItem(
+                        EchoShot.EchoShotItems.EchosP3, echoList.Serialize());
                 }
                 if (readData.AddCurveData != null)                 // Zusatzdaten vorhanden 
                 {
@@ -710,31 +710,31 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     addCurveData.VesselHeight = tempVal;
                     tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(((AdditionalInformationEchoCurvePuls)(readData.AddCurveData)).AddRange, tempU, (int)UnitTableEnumEaddl2_0.Meter));
                     addCurveData.AddRange = tempVal;
-                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoCurveAddData] = new EchoShotItem(
-                        EchoShot.EchoShotItems.EchoCurveAddData, addCurveData.Serialize());
+                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.AdditionalInformationEchoCurve] = new EchoShotItem(
+                        EchoShot.EchoShotItems.AdditionalInformationEchoCurve, addCurveData.Serialize());
                     // EchoLevelDistance_m
-                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoLevelDistanceM] = new EchoShotItem(
-                        EchoShot.EchoShotItems.EchoLevelDistanceM, addCurveData.Distance.ToString());
+                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.Distanz] = new EchoShotItem(
+                        EchoShot.EchoShotItems.Distanz, addCurveData.Distance.ToString());
                     // EchoLevelDistanceStatus
                     if (addCurveData.DistanceStatus == 0 || addCurveData.DistanceStatus == 1)    // 0 success
-                        es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoLevelDistanceStatus] = new EchoShotItem(
-                        EchoShot.EchoShotItems.EchoLevelDistanceStatus, "0");
+                        es[blockCnt].Items[(int)EchoShot.EchoShotItems.Dist_Status] = new EchoShotItem(
+                        EchoShot.EchoShotItems.Dist_Status, "0");
                     else
-                        es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoLevelDistanceStatus] = new EchoShotItem(
-                        EchoShot.EchoShotItems.EchoLevelDistanceStatus, addCurveData.DistanceStatus.ToString());
+                        es[blockCnt].Items[(int)EchoShot.EchoShotItems.Dist_Status] = new EchoShotItem(
+                        EchoShot.EchoShotItems.Dist_Status, addCurveData.DistanceStatus.ToString());
                     // EchoLevelStatus
                     if (addCurveData.LevelEchoStatus == 0)            // 0 = success
-                         es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoLevelStatus] = new EchoShotItem(
-                            EchoShot.EchoShotItems.EchoLevelStatus, "1");
+                         es[blockCnt].Items[(int)EchoShot.EchoShotItems.Echo_vermessen] = new EchoShotItem(
+                            EchoShot.EchoShotItems.Echo_vermessen, "1");
                     else
-                        es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoLevelStatus] = new EchoShotItem(
-                           EchoShot.EchoShotItems.EchoLevelStatus, "0");
+                        es[blockCnt].Items[(int)EchoShot.EchoShotItems.Echo_vermessen] = new EchoShotItem(
+                           EchoShot.EchoShotItems.Echo_vermessen, "0");
                     // EchoLevelID
-                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoLevelId] = new EchoShotItem(
-                        EchoShot.EchoShotItems.EchoLevelId, addCurveData.LevelEchoId.ToString());
+                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.Echos_vermessen_id] = new EchoShotItem(
+                        EchoShot.EchoShotItems.Echos_vermessen_id, addCurveData.LevelEchoId.ToString());
                     // Vessel Height
-                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.VesselHeightM] = new EchoShotItem(
-                            EchoShot.EchoShotItems.VesselHeightM, addCurveData.VesselHeight.ToString());
+                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.VesselHeight_MeasureEnd] = new EchoShotItem(
+                            EchoShot.EchoShotItems.VesselHeight_MeasureEnd, addCurveData.VesselHeight.ToString());
                 } // if (readData.AddCurveData != null)
                 // Only comparison reads write instance variables. Stored-curve reads leave devData
                 // unchanged and return their data through es.
@@ -746,45 +746,45 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // then three more "#" separators. The curve field stays empty when the set
                         // had no curve. Readers expect these fixed field positions.
                         string comparisonData = es[blockCnt].DateValue.ToString() + "#";
-                        CurveDataP3 curveData = ((CurveDataP3)es[blockCnt].GetItemData((int)EchoShot.EchoShotItems.EchoCurve));
+                        CurveDataP3 curveData = ((CurveDataP3)es[blockCnt].GetItemData((int)EchoShot.EchoShotItems.EchoCurveP3));
                         if (curveData != null)
                             comparisonData += curveData.Serialize();
                         comparisonData += "#";                        // "Underlying_Curvedata" - obsolete
                         comparisonData += "#";                        // "AddCurveData" - obsolete 
                         comparisonData += "#"; 
                         devData.Variables["ComparisonEchoCurve"].ValueStr = comparisonData;
-                        devData.Variables["ComparisonEchoCurve"].Status = InstanceVariables.InstanceDataStatusTypes.Success;
+                        devData.Variables["ComparisonEchoCurve"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                     }
                     if (devData.Variables["ComparisonEchoData"] != null)
                     {
                         // Echo data layout: date, then "#", then the serialized list, then two
                         // more "#" separators. The fields are fixed by position.
                         string comparisonEchoData = es[blockCnt].DateValue.ToString() + "#";
-                        EchosDataP3 echo = ((EchosDataP3)es[blockCnt].GetItemData((int)EchoShot.EchoShotItems.EchoData));
+                        EchosDataP3 echo = ((EchosDataP3)es[blockCnt].GetItemData((int)EchoShot.EchoShotItems.EchosP3));
                         if (echo != null)
                             comparisonEchoData += echo.Serialize();
                         comparisonEchoData += "#";                // "Underlying_Echodata" - obsolete 
                         comparisonEchoData += "#";                // "AddEchoData" - obsolete 
                         devData.Variables["ComparisonEchoData"].ValueStr = comparisonEchoData;
-                        devData.Variables["ComparisonEchoData"].Status = InstanceVariables.InstanceDataStatusTypes.Success;
+                        devData.Variables["ComparisonEchoData"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                     }
                     if (devData.Variables["ComparisonEchoCurveAddData"] != null)
                     {
                         // The add-data variable is written only when this set carried add data.
                         // Otherwise it keeps its earlier value.
-                        if (es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoCurveAddData] != null)
+                        if (es[blockCnt].Items[(int)EchoShot.EchoShotItems.AdditionalInformationEchoCurve] != null)
                         {
                             devData.Variables["ComparisonEchoCurveAddData"].ValueStr = 
-                                es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoCurveAddData].SerializedData;
-                            devData.Variables["ComparisonEchoCurveAddData"].Status = InstanceVariables.InstanceDataStatusTypes.Success;
+                                es[blockCnt].Items[(int)EchoShot.EchoShotItems.AdditionalInformationEchoCurve].SerializedData;
+                            devData.Variables["ComparisonEchoCurveAddData"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                         }
                     }
                     // GetVariable is dereferenced without a null check, so both time variables
                     // must exist for comparison reads.
                     devData.GetVariable(this._echoStorageComparisonCurveTime).ValueStr = this.currentComparisonCurveDate.ToString();
-                    devData.GetVariable(this._echoStorageComparisonCurveTime).Status = InstanceVariables.InstanceDataStatusTypes.Success;
+                    devData.GetVariable(this._echoStorageComparisonCurveTime).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                     devData.GetVariable("ComparisonEchoCurve_Time").ValueStr = this.currentComparisonCurveDate.ToString();
-                    devData.GetVariable("ComparisonEchoCurve_Time").Status = InstanceVariables.InstanceDataStatusTypes.Success;
+                    devData.GetVariable("ComparisonEchoCurve_Time").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 }
             } // for (int blockCnt = 0; blockCnt < setCnt; blockCnt++)
 
@@ -878,12 +878,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         curve.Status = CurveDataP3.CurveStates.ChecksumOk;
                         curve.BereichseingrenzungStart = -curve.XOffset;
                         curve.BereichseingrenzungEnd = bereichseingrenzungEnd;
-                        es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoCurveFlex] = new EchoShotItem(
-                                    EchoShot.EchoShotItems.EchoCurveFlex, curve.Serialize());
+                        es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoCurveP3] = new EchoShotItem(
+                                    EchoShot.EchoShotItems.EchoCurveP3, curve.Serialize());
 
                         // EchoCurve BlockDistance_m 
-                        es[blockCnt].Items[(int)EchoShot.EchoShotItems.BlockDistanceM] = new EchoShotItem(
-                            EchoShot.EchoShotItems.BlockDistanceM, bereichseingrenzungEnd.ToString());
+                        es[blockCnt].Items[(int)EchoShot.EchoShotItems.MB_Ende] = new EchoShotItem(
+                            EchoShot.EchoShotItems.MB_Ende, bereichseingrenzungEnd.ToString());
                     }
                 } // if (readData.RawEchoCurve != null)
                 if (readData.EchoList != null)                       // Liste vorhanden 
@@ -915,8 +915,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         echoData[i] = item;
                     }
                     echoList.EchoDatenP3 = echoData;
-                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoData] = new EchoShotItem(
-                        EchoShot.EchoShotItems.EchoData, echoList.Serialize());
+                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchosP3] = new EchoShotItem(
+                        EchoShot.EchoShotItems.EchosP3, echoList.Serialize());
                 }
                 if (readData.AddCurveData != null)             // Zusatzdaten vorhanden
                 {
@@ -989,56 +989,56 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // variables.
                     addCurveData.AbgleichMaxGesamtfuellstand = (maxPhysValue - minPhysValue) / (maxPercValue - minPercValue) * (100.0 - minPercValue) + minPhysValue;
                     
-                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoCurveAddDataFlex] = new EchoShotItem(
-                        EchoShot.EchoShotItems.EchoCurveAddDataFlex, addCurveData.Serialize());
+                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.AdditionalInformationEchoCurveFlexP3] = new EchoShotItem(
+                        EchoShot.EchoShotItems.AdditionalInformationEchoCurveFlexP3, addCurveData.Serialize());
 
                     // Level Distance_m 
-                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoLevelDistanceM] = new EchoShotItem(
-                        EchoShot.EchoShotItems.EchoLevelDistanceM, addCurveData.MesswertGesamtfuellstand.ToString());
+                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.Distanz] = new EchoShotItem(
+                        EchoShot.EchoShotItems.Distanz, addCurveData.MesswertGesamtfuellstand.ToString());
 
                     // Level Distance Status
                     if (addCurveData.MesswertstatusGesamtfuellstand == 0 || addCurveData.MesswertstatusGesamtfuellstand == 1)   // 0 Valid, 1 superseded
-                        es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoLevelDistanceStatus] = new EchoShotItem(
-                            EchoShot.EchoShotItems.EchoLevelDistanceStatus, "0");
+                        es[blockCnt].Items[(int)EchoShot.EchoShotItems.Dist_Status] = new EchoShotItem(
+                            EchoShot.EchoShotItems.Dist_Status, "0");
                     else
-                        es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoLevelDistanceStatus] = new EchoShotItem(
-                            EchoShot.EchoShotItems.EchoLevelDistanceStatus, addCurveData.MesswertstatusGesamtfuellstand.ToString());
+                        es[blockCnt].Items[(int)EchoShot.EchoShotItems.Dist_Status] = new EchoShotItem(
+                            EchoShot.EchoShotItems.Dist_Status, addCurveData.MesswertstatusGesamtfuellstand.ToString());
 
                     // Level Status
                     if (addCurveData.EchoStatusGesamtfuellstand == 0 || addCurveData.EchoStatusGesamtfuellstand == 3) // 0 Ordinary or 3 Confirmed
-                        es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoLevelStatus] = new EchoShotItem(
-                            EchoShot.EchoShotItems.EchoLevelStatus, "1");
+                        es[blockCnt].Items[(int)EchoShot.EchoShotItems.Echo_vermessen] = new EchoShotItem(
+                            EchoShot.EchoShotItems.Echo_vermessen, "1");
                     else
-                        es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoLevelStatus] = new EchoShotItem(
-                            EchoShot.EchoShotItems.EchoLevelStatus, "0");
+                        es[blockCnt].Items[(int)EchoShot.EchoShotItems.Echo_vermessen] = new EchoShotItem(
+                            EchoShot.EchoShotItems.Echo_vermessen, "0");
 
                     // Level Level ID
-                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoLevelId] = new EchoShotItem(
-                        EchoShot.EchoShotItems.EchoLevelId, addCurveData.EchoIDGesamtfuellstand.ToString());
+                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.Echos_vermessen_id] = new EchoShotItem(
+                        EchoShot.EchoShotItems.Echos_vermessen_id, addCurveData.EchoIDGesamtfuellstand.ToString());
 
                     // Interface Distance Status
                     if (addCurveData.MesswertstatusTrennschicht == 0 || addCurveData.MesswertstatusTrennschicht == 1)   // 0 Valid, 1 superseded
-                        es[blockCnt].Items[(int)EchoShot.EchoShotItems.InterfaceDistanceStatus] = new EchoShotItem(
-                            EchoShot.EchoShotItems.InterfaceDistanceStatus, "0");
+                        es[blockCnt].Items[(int)EchoShot.EchoShotItems.Dist_Status_2] = new EchoShotItem(
+                            EchoShot.EchoShotItems.Dist_Status_2, "0");
                     else
-                        es[blockCnt].Items[(int)EchoShot.EchoShotItems.InterfaceDistanceStatus] = new EchoShotItem(
-                            EchoShot.EchoShotItems.InterfaceDistanceStatus, addCurveData.MesswertstatusTrennschicht.ToString());
+                        es[blockCnt].Items[(int)EchoShot.EchoShotItems.Dist_Status_2] = new EchoShotItem(
+                            EchoShot.EchoShotItems.Dist_Status_2, addCurveData.MesswertstatusTrennschicht.ToString());
 
                     // Interface Status
                     if (addCurveData.EchoStatusTrennschicht == 0 || addCurveData.EchoStatusTrennschicht == 3) // 0 Ordinary or 3 Confirmed
-                        es[blockCnt].Items[(int)EchoShot.EchoShotItems.InterfaceStatus] = new EchoShotItem(
-                            EchoShot.EchoShotItems.InterfaceStatus, "1");
+                        es[blockCnt].Items[(int)EchoShot.EchoShotItems.Echo_vermessen_2] = new EchoShotItem(
+                            EchoShot.EchoShotItems.Echo_vermessen_2, "1");
                     else
-                        es[blockCnt].Items[(int)EchoShot.EchoShotItems.InterfaceStatus] = new EchoShotItem(
-                            EchoShot.EchoShotItems.InterfaceStatus, "0");
+                        es[blockCnt].Items[(int)EchoShot.EchoShotItems.Echo_vermessen_2] = new EchoShotItem(
+                            EchoShot.EchoShotItems.Echo_vermessen_2, "0");
 
                     // Interface EchoID
-                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.InterfaceEchoId] = new EchoShotItem(
-                        EchoShot.EchoShotItems.InterfaceEchoId, addCurveData.EchoIDTrennschicht.ToString());
+                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.Echos_vermessen_2_id] = new EchoShotItem(
+                        EchoShot.EchoShotItems.Echos_vermessen_2_id, addCurveData.EchoIDTrennschicht.ToString());
 
                     // VesselHeight
-                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.VesselHeightM] = new EchoShotItem(
-                        EchoShot.EchoShotItems.VesselHeightM, (addCurveData.SondenLaenge + addCurveData.SicherheitAmSondenende).ToString());
+                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.VesselHeight_MeasureEnd] = new EchoShotItem(
+                        EchoShot.EchoShotItems.VesselHeight_MeasureEnd, (addCurveData.SondenLaenge + addCurveData.SicherheitAmSondenende).ToString());
                 } // if (readData.AddCurveData != null)
 
                 if (storageSel == StorageSelection.comparisonCurve)
@@ -1048,41 +1048,41 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         string comparisonData = es[blockCnt].DateValue.ToString() + "#";
                         // The comparison curve is read from the Flex curve item, matching where
                         // the Flex path stores it.
-                        CurveDataP3 curveData = ((CurveDataP3)es[blockCnt].GetItemData((int)EchoShot.EchoShotItems.EchoCurveFlex));
+                        CurveDataP3 curveData = ((CurveDataP3)es[blockCnt].GetItemData((int)EchoShot.EchoShotItems.EchoCurveP3));
                         if (curveData != null)
                             comparisonData += curveData.Serialize();
                         comparisonData += "#";                        // "Underlying_Curvedata" - obsolete
                         comparisonData += "#";                        // "AddCurveData" - obsolete 
                         comparisonData += "#";
                         devData.Variables["ComparisonEchoCurve"].ValueStr = comparisonData;
-                        devData.Variables["ComparisonEchoCurve"].Status = InstanceVariables.InstanceDataStatusTypes.Success;
+                        devData.Variables["ComparisonEchoCurve"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                     }
                     if (devData.Variables["ComparisonEchoData"] != null)
                     {
                         string comparisonEchoData = es[blockCnt].DateValue.ToString() + "#";
-                        EchosDataP3 echo = ((EchosDataP3)es[blockCnt].GetItemData((int)EchoShot.EchoShotItems.EchoData));
+                        EchosDataP3 echo = ((EchosDataP3)es[blockCnt].GetItemData((int)EchoShot.EchoShotItems.EchosP3));
                         if (echo != null)
                             comparisonEchoData += echo.Serialize();
                         comparisonEchoData += "#";                // "Underlying_Echodata" - obsolete 
                         comparisonEchoData += "#";                // "AddEchoData" - obsolete 
                         devData.Variables["ComparisonEchoData"].ValueStr = comparisonEchoData;
-                        devData.Variables["ComparisonEchoData"].Status = InstanceVariables.InstanceDataStatusTypes.Success;
+                        devData.Variables["ComparisonEchoData"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                     }
                     if (devData.Variables["ComparisonEchoCurveAddData"] != null)
                     {
                         // The add-data variable is written from the Flex add-data item and only
                         // when this set carried add data.
-                        if (es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoCurveAddDataFlex] != null)
+                        if (es[blockCnt].Items[(int)EchoShot.EchoShotItems.AdditionalInformationEchoCurveFlexP3] != null)
                         {
                             devData.Variables["ComparisonEchoCurveAddData"].ValueStr =
-                                es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoCurveAddDataFlex].SerializedData;
-                            devData.Variables["ComparisonEchoCurveAddData"].Status = InstanceVariables.InstanceDataStatusTypes.Success;
+                                es[blockCnt].Items[(int)EchoShot.EchoShotItems.AdditionalInformationEchoCurveFlexP3].SerializedData;
+                            devData.Variables["ComparisonEchoCurveAddData"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                         }
                     }
                     devData.GetVariable(this._echoStorageComparisonCurveTime).ValueStr = this.currentComparisonCurveDate.ToString();
-                    devData.GetVariable(this._echoStorageComparisonCurveTime).Status = InstanceVariables.InstanceDataStatusTypes.Success;
+                    devData.GetVariable(this._echoStorageComparisonCurveTime).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                     devData.GetVariable("ComparisonEchoCurve_Time").ValueStr = this.currentComparisonCurveDate.ToString();
-                    devData.GetVariable("ComparisonEchoCurve_Time").Status = InstanceVariables.InstanceDataStatusTypes.Success;
+                    devData.GetVariable("ComparisonEchoCurve_Time").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 }
             } // for (int blockCnt = 0; blockCnt < setCnt; blockCnt++)
 
@@ -1164,12 +1164,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     curve.Status = CurveDataP3.CurveStates.ChecksumOk;
                     curve.BereichseingrenzungStart = -curve.XOffset;
                     curve.BereichseingrenzungEnd = bereichseingrenzungEnd;
-                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoCurve] = new EchoShotItem(
-                                EchoShot.EchoShotItems.EchoCurve, curve.Serialize());
+                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoCurveP3] = new EchoShotItem(
+                                EchoShot.EchoShotItems.EchoCurveP3, curve.Serialize());
 
                     // EchoCurve BlockDistance_m
-                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.BlockDistanceM] = new EchoShotItem(
-                        EchoShot.EchoShotItems.BlockDistanceM, bereichseingrenzungEnd.ToString());
+                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.MB_Ende] = new EchoShotItem(
+                        EchoShot.EchoShotItems.MB_Ende, bereichseingrenzungEnd.ToString());
                 }
                 if (readData.EchoList != null)                    // Liste vorhanden 
                 {
@@ -1196,8 +1196,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         echoData[i] = item;
                     }
                     echoList.EchoDatenP3 = echoData;
-                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoData] = new EchoShotItem(
-                        EchoShot.EchoShotItems.EchoData, echoList.Serialize());
+                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchosP3] = new EchoShotItem(
+                        EchoShot.EchoShotItems.EchosP3, echoList.Serialize());
                 }
                 if (readData.AddCurveData != null)                 // Zusatzdaten vorhanden 
                 {
@@ -1223,31 +1223,31 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     addCurveData.VesselHeight = tempVal;
                     tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(((AdditionalInformationEchoCurvePuls)(readData.AddCurveData)).AddRange, tempU, (int)UnitTableEnumEaddl2_0.Meter));
                     addCurveData.AddRange = tempVal;
-                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoCurveAddData] = new EchoShotItem(
-                        EchoShot.EchoShotItems.EchoCurveAddData, addCurveData.Serialize());
+                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.AdditionalInformationEchoCurve] = new EchoShotItem(
+                        EchoShot.EchoShotItems.AdditionalInformationEchoCurve, addCurveData.Serialize());
                     // EchoLevelDistance_m
-                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoLevelDistanceM] = new EchoShotItem(
-                        EchoShot.EchoShotItems.EchoLevelDistanceM, addCurveData.Distance.ToString());
+                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.Distanz] = new EchoShotItem(
+                        EchoShot.EchoShotItems.Distanz, addCurveData.Distance.ToString());
                     // EchoLevelDistanceStatus
                     if (addCurveData.DistanceStatus == 0 || addCurveData.DistanceStatus == 1)    // 0 success
-                        es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoLevelDistanceStatus] = new EchoShotItem(
-                        EchoShot.EchoShotItems.EchoLevelDistanceStatus, "0");
+                        es[blockCnt].Items[(int)EchoShot.EchoShotItems.Dist_Status] = new EchoShotItem(
+                        EchoShot.EchoShotItems.Dist_Status, "0");
                     else
-                        es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoLevelDistanceStatus] = new EchoShotItem(
-                        EchoShot.EchoShotItems.EchoLevelDistanceStatus, addCurveData.DistanceStatus.ToString());
+                        es[blockCnt].Items[(int)EchoShot.EchoShotItems.Dist_Status] = new EchoShotItem(
+                        EchoShot.EchoShotItems.Dist_Status, addCurveData.DistanceStatus.ToString());
                     // EchoLevelStatus
                     if (addCurveData.LevelEchoStatus == 0)            // 0 = success
-                        es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoLevelStatus] = new EchoShotItem(
-                           EchoShot.EchoShotItems.EchoLevelStatus, "1");
+                        es[blockCnt].Items[(int)EchoShot.EchoShotItems.Echo_vermessen] = new EchoShotItem(
+                           EchoShot.EchoShotItems.Echo_vermessen, "1");
                     else
-                        es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoLevelStatus] = new EchoShotItem(
-                           EchoShot.EchoShotItems.EchoLevelStatus, "0");
+                        es[blockCnt].Items[(int)EchoShot.EchoShotItems.Echo_vermessen] = new EchoShotItem(
+                           EchoShot.EchoShotItems.Echo_vermessen, "0");
                     // EchoLevelID
-                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoLevelId] = new EchoShotItem(
-                        EchoShot.EchoShotItems.EchoLevelId, addCurveData.LevelEchoId.ToString());
+                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.Echos_vermessen_id] = new EchoShotItem(
+                        EchoShot.EchoShotItems.Echos_vermessen_id, addCurveData.LevelEchoId.ToString());
                     // Vessel Height
-                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.VesselHeightM] = new EchoShotItem(
-                            EchoShot.EchoShotItems.VesselHeightM, addCurveData.VesselHeight.ToString());
+                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.VesselHeight_MeasureEnd] = new EchoShotItem(
+                            EchoShot.EchoShotItems.VesselHeight_MeasureEnd, addCurveData.VesselHeight.ToString());
                 } // if (readData.AddCurveData != null)
                 // Only comparison reads write the comparison instance variables.
                 if (storageSel == StorageSelection.comparisonCurve)
@@ -1255,39 +1255,39 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (devData.Variables["ComparisonEchoCurve"] != null)
                     {
                         string comparisonData = es[blockCnt].DateValue.ToString() + "#";
-                        CurveDataP3 curveData = ((CurveDataP3)es[blockCnt].GetItemData((int)EchoShot.EchoShotItems.EchoCurve));
+                        CurveDataP3 curveData = ((CurveDataP3)es[blockCnt].GetItemData((int)EchoShot.EchoShotItems.EchoCurveP3));
                         if (curveData != null)
                             comparisonData += curveData.Serialize();
                         comparisonData += "#";                        // "Underlying_Curvedata" - obsolete
                         comparisonData += "#";                        // "AddCurveData" - obsolete 
                         comparisonData += "#";
                         devData.Variables["ComparisonEchoCurve"].ValueStr = comparisonData;
-                        devData.Variables["ComparisonEchoCurve"].Status = InstanceVariables.InstanceDataStatusTypes.Success;
+                        devData.Variables["ComparisonEchoCurve"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                     }
                     if (devData.Variables["ComparisonEchoData"] != null)
                     {
                         string comparisonEchoData = es[blockCnt].DateValue.ToString() + "#";
-                        EchosDataP3 echo = ((EchosDataP3)es[blockCnt].GetItemData((int)EchoShot.EchoShotItems.EchoData));
+                        EchosDataP3 echo = ((EchosDataP3)es[blockCnt].GetItemData((int)EchoShot.EchoShotItems.EchosP3));
                         if (echo != null)
                             comparisonEchoData += echo.Serialize();
                         comparisonEchoData += "#";                // "Underlying_Echodata" - obsolete 
                         comparisonEchoData += "#";                // "AddEchoData" - obsolete 
                         devData.Variables["ComparisonEchoData"].ValueStr = comparisonEchoData;
-                        devData.Variables["ComparisonEchoData"].Status = InstanceVariables.InstanceDataStatusTypes.Success;
+                        devData.Variables["ComparisonEchoData"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                     }
                     if (devData.Variables["ComparisonEchoCurveAddData"] != null)
                     {
-                        if (es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoCurveAddData] != null)
+                        if (es[blockCnt].Items[(int)EchoShot.EchoShotItems.AdditionalInformationEchoCurve] != null)
                         {
                             devData.Variables["ComparisonEchoCurveAddData"].ValueStr =
-                                es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoCurveAddData].SerializedData;
-                            devData.Variables["ComparisonEchoCurveAddData"].Status = InstanceVariables.InstanceDataStatusTypes.Success;
+                                es[blockCnt].Items[(int)EchoShot.EchoShotItems.AdditionalInformationEchoCurve].SerializedData;
+                            devData.Variables["ComparisonEchoCurveAddData"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                         }
                     }
                     devData.GetVariable(this._echoStorageComparisonCurveTime).ValueStr = this.currentComparisonCurveDate.ToString();
-                    devData.GetVariable(this._echoStorageComparisonCurveTime).Status = InstanceVariables.InstanceDataStatusTypes.Success;
+                    devData.GetVariable(this._echoStorageComparisonCurveTime).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                     devData.GetVariable("ComparisonEchoCurve_Time").ValueStr = this.currentComparisonCurveDate.ToString();
-                    devData.GetVariable("ComparisonEchoCurve_Time").Status = InstanceVariables.InstanceDataStatusTypes.Success;
+                    devData.GetVariable("ComparisonEchoCurve_Time").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 }
             } // for (int blockCnt = 0; blockCnt < setCnt; blockCnt++)
 
@@ -1383,12 +1383,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     curve.Status = CurveDataP3.CurveStates.ChecksumOk;
                     curve.BereichseingrenzungStart = -curve.XOffset;
                     curve.BereichseingrenzungEnd = bereichseingrenzungEnd;
-                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoCurve] = new EchoShotItem(
-                                EchoShot.EchoShotItems.EchoCurve, curve.Serialize());
+                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoCurveP3] = new EchoShotItem(
+                                EchoShot.EchoShotItems.EchoCurveP3, curve.Serialize());
 
                     // EchoCurve BlockDistance_m
-                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.BlockDistanceM] = new EchoShotItem(
-                        EchoShot.EchoShotItems.BlockDistanceM, bereichseingrenzungEnd.ToString());
+                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.MB_Ende] = new EchoShotItem(
+                        EchoShot.EchoShotItems.MB_Ende, bereichseingrenzungEnd.ToString());
                 }
                 if (readData.EchoList != null)                    // Liste vorhanden 
                 {
@@ -1415,8 +1415,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         echoData[i] = item;
                     }
                     echoList.EchoDatenP3 = echoData;
-                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoData] = new EchoShotItem(
-                        EchoShot.EchoShotItems.EchoData, echoList.Serialize());
+                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchosP3] = new EchoShotItem(
+                        EchoShot.EchoShotItems.EchosP3, echoList.Serialize());
                 }
                 if (readData.AddCurveData != null)                 // Zusatzdaten vorhanden 
                 {
@@ -1442,74 +1442,74 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     addCurveData.VesselHeight = tempVal;
                     tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(((AdditionalInformationEchoCurvePuls)(readData.AddCurveData)).AddRange, tempU, (int)UnitTableEnumEaddl2_0.Meter));
                     addCurveData.AddRange = tempVal;
-                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoCurveAddData] = new EchoShotItem(
-                        EchoShot.EchoShotItems.EchoCurveAddData, addCurveData.Serialize());
+                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.AdditionalInformationEchoCurve] = new EchoShotItem(
+                        EchoShot.EchoShotItems.AdditionalInformationEchoCurve, addCurveData.Serialize());
                     // EchoLevelDistance_m
-                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoLevelDistanceM] = new EchoShotItem(
-                        EchoShot.EchoShotItems.EchoLevelDistanceM, addCurveData.Distance.ToString());
+                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.Distanz] = new EchoShotItem(
+                        EchoShot.EchoShotItems.Distanz, addCurveData.Distance.ToString());
                     // EchoLevelDistanceStatus
                     if (addCurveData.DistanceStatus == 0 || addCurveData.DistanceStatus == 1)    // 0 success,1superseded
-                        es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoLevelDistanceStatus] = new EchoShotItem(
-                        EchoShot.EchoShotItems.EchoLevelDistanceStatus, "0");
+                        es[blockCnt].Items[(int)EchoShot.EchoShotItems.Dist_Status] = new EchoShotItem(
+                        EchoShot.EchoShotItems.Dist_Status, "0");
                     else
-                        es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoLevelDistanceStatus] = new EchoShotItem(
-                        EchoShot.EchoShotItems.EchoLevelDistanceStatus, addCurveData.DistanceStatus.ToString());
+                        es[blockCnt].Items[(int)EchoShot.EchoShotItems.Dist_Status] = new EchoShotItem(
+                        EchoShot.EchoShotItems.Dist_Status, addCurveData.DistanceStatus.ToString());
                     // EchoLevelStatus
                     if (addCurveData.LevelEchoStatus == 0)            // 0 = Ordinary 
-                        es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoLevelStatus] = new EchoShotItem(
-                           EchoShot.EchoShotItems.EchoLevelStatus, "1");
+                        es[blockCnt].Items[(int)EchoShot.EchoShotItems.Echo_vermessen] = new EchoShotItem(
+                           EchoShot.EchoShotItems.Echo_vermessen, "1");
                     else
-                        es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoLevelStatus] = new EchoShotItem(
-                           EchoShot.EchoShotItems.EchoLevelStatus, "0");
+                        es[blockCnt].Items[(int)EchoShot.EchoShotItems.Echo_vermessen] = new EchoShotItem(
+                           EchoShot.EchoShotItems.Echo_vermessen, "0");
                     // EchoLevelID
-                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoLevelId] = new EchoShotItem(
-                        EchoShot.EchoShotItems.EchoLevelId, addCurveData.LevelEchoId.ToString());
+                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.Echos_vermessen_id] = new EchoShotItem(
+                        EchoShot.EchoShotItems.Echos_vermessen_id, addCurveData.LevelEchoId.ToString());
                     // Vessel Height
-                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.VesselHeightM] = new EchoShotItem(
-                            EchoShot.EchoShotItems.VesselHeightM, addCurveData.VesselHeight.ToString());
+                    es[blockCnt].Items[(int)EchoShot.EchoShotItems.VesselHeight_MeasureEnd] = new EchoShotItem(
+                            EchoShot.EchoShotItems.VesselHeight_MeasureEnd, addCurveData.VesselHeight.ToString());
                 } // if (readData.AddCurveData != null)
                 if (storageSel == StorageSelection.comparisonCurve)
                 {
                     if (devData.Variables[parNameCurve] != null)
                     {
                         string comparisonData = es[blockCnt].DateValue.ToString() + "#";
-                        CurveDataP3 curveData = ((CurveDataP3)es[blockCnt].GetItemData((int)EchoShot.EchoShotItems.EchoCurve));
+                        CurveDataP3 curveData = ((CurveDataP3)es[blockCnt].GetItemData((int)EchoShot.EchoShotItems.EchoCurveP3));
                         if (curveData != null)
                             comparisonData += curveData.Serialize();
                         comparisonData += "#";                        // "Underlying_Curvedata" - obsolete
                         comparisonData += "#";                        // "AddCurveData" - obsolete 
                         comparisonData += "#";
                         devData.Variables[parNameCurve].ValueStr = comparisonData;
-                        devData.Variables[parNameCurve].Status = InstanceVariables.InstanceDataStatusTypes.Success;
+                        devData.Variables[parNameCurve].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                     }
                     if (devData.Variables[parNameData] != null)
                     {
                         string comparisonEchoData = es[blockCnt].DateValue.ToString() + "#";
-                        EchosDataP3 echo = ((EchosDataP3)es[blockCnt].GetItemData((int)EchoShot.EchoShotItems.EchoData));
+                        EchosDataP3 echo = ((EchosDataP3)es[blockCnt].GetItemData((int)EchoShot.EchoShotItems.EchosP3));
                         if (echo != null)
                             comparisonEchoData += echo.Serialize();
                         comparisonEchoData += "#";                // "Underlying_Echodata" - obsolete 
                         comparisonEchoData += "#";                // "AddEchoData" - obsolete 
                         devData.Variables[parNameData].ValueStr = comparisonEchoData;
-                        devData.Variables[parNameData].Status = InstanceVariables.InstanceDataStatusTypes.Success;
+                        devData.Variables[parNameData].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                     }
                     if (devData.Variables[parNameAddData] != null)
                     {
-                        if (es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoCurveAddData] != null)
+                        if (es[blockCnt].Items[(int)EchoShot.EchoShotItems.AdditionalInformationEchoCurve] != null)
                         {
                             devData.Variables[parNameAddData].ValueStr =
-                                es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoCurveAddData].SerializedData;
-                            devData.Variables[parNameAddData].Status = InstanceVariables.InstanceDataStatusTypes.Success;
+                                es[blockCnt].Items[(int)EchoShot.EchoShotItems.AdditionalInformationEchoCurve].SerializedData;
+                            devData.Variables[parNameAddData].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                         }
                     }
                     // The generic comparison-time variable is always updated, even when a setup
                     // curve is the target.
                     devData.GetVariable(this._echoStorageComparisonCurveTime).ValueStr = this.currentComparisonCurveDate.ToString();
-                    devData.GetVariable(this._echoStorageComparisonCurveTime).Status = InstanceVariables.InstanceDataStatusTypes.Success;
+                    devData.GetVariable(this._echoStorageComparisonCurveTime).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                     // The time variable that matches the chosen target: the plain one or the
                     // setup-assistant one.
                     devData.GetVariable(parNameCurveTime).ValueStr = this.currentComparisonCurveDate.ToString();
-                    devData.GetVariable(parNameCurveTime).Status = InstanceVariables.InstanceDataStatusTypes.Success;
+                    devData.GetVariable(parNameCurveTime).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 }
             } // for (int blockCnt = 0; blockCnt < setCnt; blockCnt++)
 
@@ -1592,15 +1592,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // GetVariable is dereferenced without a null check here, unlike the eval methods,
             // which test each variable first.
             devData.GetVariable("ComparisonEchoCurve").ValueStr = "";
-            devData.GetVariable("ComparisonEchoCurve").Status = InstanceVariables.InstanceDataStatusTypes.Success;
+            devData.GetVariable("ComparisonEchoCurve").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             devData.GetVariable("ComparisonEchoData").ValueStr = "";
-            devData.GetVariable("ComparisonEchoData").Status = InstanceVariables.InstanceDataStatusTypes.Success;
+            devData.GetVariable("ComparisonEchoData").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             devData.GetVariable("ComparisonEchoCurveAddData").ValueStr = "";
-            devData.GetVariable("ComparisonEchoCurveAddData").Status = InstanceVariables.InstanceDataStatusTypes.Success;
+            devData.GetVariable("ComparisonEchoCurveAddData").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             devData.GetVariable(this._echoStorageComparisonCurveTime).ValueStr = "0";
-            devData.GetVariable(this._echoStorageComparisonCurveTime).Status = InstanceVariables.InstanceDataStatusTypes.Success;
+            devData.GetVariable(this._echoStorageComparisonCurveTime).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             devData.GetVariable("ComparisonEchoCurve_Time").ValueLong = 0;
-            devData.GetVariable("ComparisonEchoCurve_Time").Status= InstanceVariables.InstanceDataStatusTypes.Success;
+            devData.GetVariable("ComparisonEchoCurve_Time").Status= InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
         }
 
         /// <summary>

@@ -180,19 +180,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 						//set echo shot
 						es.DateValue = actualTime;
-						es.Items[(int) EchoShot.EchoShotItems.TimeStampRealtime] =
-							new EchoShotItem(EchoShot.EchoShotItems.TimeStampRealtime, initDataEchoCurveP2.ScanRate.ToString());
+						es.Items[(int) EchoShot.EchoShotItems.AufzeichnungsRaster] =
+							new EchoShotItem(EchoShot.EchoShotItems.AufzeichnungsRaster, initDataEchoCurveP2.ScanRate.ToString());
 
-						es.Items[(int) EchoShot.EchoShotItems.ShiftFrontResidual] =
-							new EchoShotItem(EchoShot.EchoShotItems.ShiftFrontResidual,
+						es.Items[(int) EchoShot.EchoShotItems.St_Steigung_a] =
+							new EchoShotItem(EchoShot.EchoShotItems.St_Steigung_a,
 								devData.Variables["GradientFSTFront"].ValueStr);
 
-						es.Items[(int) EchoShot.EchoShotItems.ShiftBackResidual] =
-							new EchoShotItem(EchoShot.EchoShotItems.ShiftBackResidual,
+						es.Items[(int) EchoShot.EchoShotItems.St_Steigung_e] =
+							new EchoShotItem(EchoShot.EchoShotItems.St_Steigung_e,
 								devData.Variables["GradientFSTback"].ValueStr);
 
-						es.Items[(int) EchoShot.EchoShotItems.FlangeRequestEnd] =
-							new EchoShotItem(EchoShot.EchoShotItems.FlangeRequestEnd,
+						es.Items[(int) EchoShot.EchoShotItems.ST_Ende] =
+							new EchoShotItem(EchoShot.EchoShotItems.ST_Ende,
 								devData.Variables["FalseSignalMemoryEnd"].ValueStr);
 
 						// All flags are cleared on every pass through here. With the step-wise
@@ -420,7 +420,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								// device memory is reset first. Otherwise the job only asks the
 								// device to provide its current list.
 								if (devData.Variables["FalseSignalSuppression"].Status ==
-								    InstanceVariables.InstanceDataStatusTypes.via_Offline)
+								    InstanceVariables.InstanceDataStatusTypes.validModified)
 									state = States.setInitDn;
 								else state = States.setBereitstellenDn;
 							}
@@ -624,7 +624,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						// data. Otherwise the device already holds it, and only the change date is
 						// saved.
 						if (devData.Variables["FalseSignalSuppression"].Status ==
-						    InstanceVariables.InstanceDataStatusTypes.via_Offline)
+						    InstanceVariables.InstanceDataStatusTypes.validModified)
 						{
 							if (SetFalseSignalCurveDn())
 							{
@@ -924,18 +924,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							    subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FM)
 							{
 								//false signal object
-								es.Items[(int) EchoShot.EchoShotItems.FalseSignalSuppression] =
-									new EchoShotItem(EchoShot.EchoShotItems.FalseSignalSuppression,
+								es.Items[(int) EchoShot.EchoShotItems.Stoerechokurve] =
+									new EchoShotItem(EchoShot.EchoShotItems.Stoerechokurve,
 										devData.Variables["FalseSignalSuppression"].ValueStr);
 
-								es.Items[(int) EchoShot.EchoShotItems.FalseSignalList] =
-									new EchoShotItem(EchoShot.EchoShotItems.FalseSignalList,
+								es.Items[(int) EchoShot.EchoShotItems.Stoerechos] =
+									new EchoShotItem(EchoShot.EchoShotItems.Stoerechos,
 										devData.Variables["FalseSignal"].ValueStr);
 							}
 							else
 							{
-								es.Items[(int) EchoShot.EchoShotItems.BlpCurve] =
-									new EchoShotItem(EchoShot.EchoShotItems.BlpCurve,
+								es.Items[(int) EchoShot.EchoShotItems.B_Leerprofil] =
+									new EchoShotItem(EchoShot.EchoShotItems.B_Leerprofil,
 										devData.Variables["FalseSignalSuppression"].ValueStr);
 							}
 
@@ -1119,14 +1119,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						// range end. The same value goes to EchoCurveRangeLimitEnd.
 						if (comm.GetDataFloat(5) > rw.BereichseingrenzungEnd)
 						{
-							es.Items[(int) EchoShot.EchoShotItems.FlangeReferenceDistance] =
-								new EchoShotItem(EchoShot.EchoShotItems.FlangeReferenceDistance, rw.BereichseingrenzungEnd.ToString());
+							es.Items[(int) EchoShot.EchoShotItems.MB_Ende] =
+								new EchoShotItem(EchoShot.EchoShotItems.MB_Ende, rw.BereichseingrenzungEnd.ToString());
 								devData.Variables["EchoCurveRangeLimitEnd"].ValueDbl = rw.BereichseingrenzungEnd;
 						}
 						else
 						{
-							es.Items[(int) EchoShot.EchoShotItems.FlangeReferenceDistance] =
-								new EchoShotItem(EchoShot.EchoShotItems.FlangeReferenceDistance,
+							es.Items[(int) EchoShot.EchoShotItems.MB_Ende] =
+								new EchoShotItem(EchoShot.EchoShotItems.MB_Ende,
 									comm.GetDataFloat(5).ToString());
 								devData.Variables["EchoCurveRangeLimitEnd"].ValueDbl = comm.GetDataFloat(5);
 						}
@@ -1135,36 +1135,36 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						// status, not as an error.
 						if (comm.GetParameterStatus(10) == 0)
 						{
-							es.Items[(int) EchoShot.EchoShotItems.MeasuredValueVolume] =
-								new EchoShotItem(EchoShot.EchoShotItems.MeasuredValueVolume, comm.GetDataFloat(10).ToString());
+							es.Items[(int) EchoShot.EchoShotItems.Distanz] =
+								new EchoShotItem(EchoShot.EchoShotItems.Distanz, comm.GetDataFloat(10).ToString());
 								devData.Variables["EchoCurveDistance"].ValueDbl =
-									DtmMethodsBase.DoubleParse(es.GetItemData((int) EchoShot.EchoShotItems.MeasuredValueVolume).ToString());
+									DtmMethodsBase.DoubleParse(es.GetItemData((int) EchoShot.EchoShotItems.Distanz).ToString());
 
-							es.Items[(int) EchoShot.EchoShotItems.StatusMeasurementValueVolume] =
-								new EchoShotItem(EchoShot.EchoShotItems.StatusMeasurementValueVolume,
+							es.Items[(int) EchoShot.EchoShotItems.Dist_Status] =
+								new EchoShotItem(EchoShot.EchoShotItems.Dist_Status,
 									comm.GetParameterStatus(10).ToString());
 						}
 						else
 						{
-							es.Items[(int) EchoShot.EchoShotItems.MeasuredValueVolume] =
-								new EchoShotItem(EchoShot.EchoShotItems.MeasuredValueVolume, "0");
+							es.Items[(int) EchoShot.EchoShotItems.Distanz] =
+								new EchoShotItem(EchoShot.EchoShotItems.Distanz, "0");
 								devData.Variables["EchoCurveDistance"].ValueDbl = 0;
 
-							es.Items[(int) EchoShot.EchoShotItems.StatusMeasurementValueVolume] =
-								new EchoShotItem(EchoShot.EchoShotItems.StatusMeasurementValueVolume,
-									InstanceVariables.InstanceDataStatusTypes.via_Measured.ToString());
+							es.Items[(int) EchoShot.EchoShotItems.Dist_Status] =
+								new EchoShotItem(EchoShot.EchoShotItems.Dist_Status,
+									"1");
 						}
 
 						if (comm.GetParameterStatus(12) == 0)
 						{
-							es.Items[(int) EchoShot.EchoShotItems.MaximumPeak] =
-								new EchoShotItem(EchoShot.EchoShotItems.MaximumPeak, comm.GetDataFloat(12).ToString());
+							es.Items[(int) EchoShot.EchoShotItems.Percent] =
+								new EchoShotItem(EchoShot.EchoShotItems.Percent, comm.GetDataFloat(12).ToString());
 								devData.Variables["EchoCurvePercent"].ValueDbl =
-									DtmMethodsBase.DoubleParse(es.GetItemData((int) EchoShot.EchoShotItems.MaximumPeak).ToString());
+									DtmMethodsBase.DoubleParse(es.GetItemData((int) EchoShot.EchoShotItems.Percent).ToString());
 						}
 						else
 						{
-							es.Items[(int) EchoShot.EchoShotItems.MaximumPeak] = new EchoShotItem(EchoShot.EchoShotItems.MaximumPeak, "0");
+							es.Items[(int) EchoShot.EchoShotItems.Percent] = new EchoShotItem(EchoShot.EchoShotItems.Percent, "0");
 								devData.Variables["EchoCurvePercent"].ValueDbl = 0;
 						}
 
@@ -1173,24 +1173,24 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						{
 							if (comm.GetParameterStatus(11) == 0)
 							{
-								es.Items[(int) EchoShot.EchoShotItems.MeasuredValueVolume2] =
-									new EchoShotItem(EchoShot.EchoShotItems.MeasuredValueVolume2, comm.GetDataFloat(11).ToString());
+								es.Items[(int) EchoShot.EchoShotItems.Distanz_2] =
+									new EchoShotItem(EchoShot.EchoShotItems.Distanz_2, comm.GetDataFloat(11).ToString());
 									devData.Variables["EchoCurveDistance2"].ValueDbl =
-										DtmMethodsBase.DoubleParse(es.GetItemData((int) EchoShot.EchoShotItems.MeasuredValueVolume2).ToString());
+										DtmMethodsBase.DoubleParse(es.GetItemData((int) EchoShot.EchoShotItems.Distanz_2).ToString());
 
-								es.Items[(int) EchoShot.EchoShotItems.StatusMeasuredValueVolume2] =
-									new EchoShotItem(EchoShot.EchoShotItems.StatusMeasuredValueVolume2,
+								es.Items[(int) EchoShot.EchoShotItems.Dist_Status_2] =
+									new EchoShotItem(EchoShot.EchoShotItems.Dist_Status_2,
 										comm.GetParameterStatus(11).ToString());
 							}
 							else
 							{
-								es.Items[(int) EchoShot.EchoShotItems.MeasuredValueVolume2] =
-									new EchoShotItem(EchoShot.EchoShotItems.MeasuredValueVolume2, "0");
+								es.Items[(int) EchoShot.EchoShotItems.Distanz_2] =
+									new EchoShotItem(EchoShot.EchoShotItems.Distanz_2, "0");
 									devData.Variables["EchoCurveDistance2"].ValueDbl = 0;
 
-								es.Items[(int) EchoShot.EchoShotItems.StatusMeasuredValueVolume2] =
-									new EchoShotItem(EchoShot.EchoShotItems.StatusMeasuredValueVolume2,
-										InstanceVariables.InstanceDataStatusTypes.via_Measured.ToString());
+								es.Items[(int) EchoShot.EchoShotItems.Dist_Status_2] =
+									new EchoShotItem(EchoShot.EchoShotItems.Dist_Status_2,
+										"1");
 							}
 						}
 						return true;
@@ -1651,10 +1651,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 						if ((rwCurveUpload) || (echoCurveUpload) || (rwLinCurveUpload) || (swCurveUpload))
 						{
-							es.Items[(int) EchoShot.EchoShotItems.EchoCurveApproval] =
-								new EchoShotItem(EchoShot.EchoShotItems.EchoCurveApproval, comm.GetDataInt(70).ToString());
-							es.Items[(int) EchoShot.EchoShotItems.EchoCurveApprovalId] =
-								new EchoShotItem(EchoShot.EchoShotItems.EchoCurveApprovalId, comm.GetDataInt(71).ToString());
+							es.Items[(int) EchoShot.EchoShotItems.Echo_vermessen] =
+								new EchoShotItem(EchoShot.EchoShotItems.Echo_vermessen, comm.GetDataInt(70).ToString());
+							es.Items[(int) EchoShot.EchoShotItems.Echos_vermessen_id] =
+								new EchoShotItem(EchoShot.EchoShotItems.Echos_vermessen_id, comm.GetDataInt(71).ToString());
 
 								devData.Variables["EchoCurveApproval"].ValueInt = comm.GetDataInt(70);
 								devData.Variables["EchoCurveApprovalId"].ValueInt = comm.GetDataInt(71);
@@ -1662,11 +1662,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							PlicsMethods plics = new PlicsMethods();
 							if (plics.IsInterfaceFlex(new DtmMethodArgument(devData, context, this.dictionary)))
 							{
-								es.Items[(int) EchoShot.EchoShotItems.EchoCurveApprovalInterface] =
-									new EchoShotItem(EchoShot.EchoShotItems.EchoCurveApprovalInterface,
+								es.Items[(int) EchoShot.EchoShotItems.Echo_vermessen_2] =
+									new EchoShotItem(EchoShot.EchoShotItems.Echo_vermessen_2,
 										comm.GetDataInt(72).ToString());
-								es.Items[(int) EchoShot.EchoShotItems.EchoCurveApprovalInterfaceId] =
-									new EchoShotItem(EchoShot.EchoShotItems.EchoCurveApprovalInterfaceId,
+								es.Items[(int) EchoShot.EchoShotItems.Echos_vermessen_2_id] =
+									new EchoShotItem(EchoShot.EchoShotItems.Echos_vermessen_2_id,
 										comm.GetDataInt(73).ToString());
 
 									devData.Variables["EchoCurveApprovalInterface"].ValueInt = comm.GetDataInt(72);
@@ -1799,11 +1799,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 							devData.Variables["FalseSignalSuppression"].ValueStr = sk.Serialize();
 							devData.Variables["FalseSignalSuppression"].Status =
-								InstanceVariables.InstanceDataStatusTypes.via_Online;
+								InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 							devData.Variables["FalseSignalSuppression"].ResetModified();
 
-							es.Items[(int) EchoShot.EchoShotItems.FalseSignalSuppression] =
-								new EchoShotItem(EchoShot.EchoShotItems.FalseSignalSuppression, sk.Serialize());
+							es.Items[(int) EchoShot.EchoShotItems.Stoerechokurve] =
+								new EchoShotItem(EchoShot.EchoShotItems.Stoerechokurve, sk.Serialize());
 						}
 
 						if (rwCurveUpload)
@@ -1848,10 +1848,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 							if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.EMPTY ||
 							    subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FM)
-								es.Items[(int) EchoShot.EchoShotItems.EchoCurveRwk] =
-									new EchoShotItem(EchoShot.EchoShotItems.EchoCurveRwk, rw.Serialize());
-							else es.Items[(int) EchoShot.EchoShotItems.EchoCurveRw] =
-								new EchoShotItem(EchoShot.EchoShotItems.EchoCurveRw, rw.Serialize());
+								es.Items[(int) EchoShot.EchoShotItems.Rohwertkurve] =
+									new EchoShotItem(EchoShot.EchoShotItems.Rohwertkurve, rw.Serialize());
+							else es.Items[(int) EchoShot.EchoShotItems.log_Echokurve] =
+								new EchoShotItem(EchoShot.EchoShotItems.log_Echokurve, rw.Serialize());
 						}
 
 						if (echoCurveUpload)
@@ -1894,8 +1894,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 							devData.Variables["EchoCurve"].ValueStr = ek.Serialize();
 
-							es.Items[(int) EchoShot.EchoShotItems.EchoCurve] =
-								new EchoShotItem(EchoShot.EchoShotItems.EchoCurve, ek.Serialize());
+							es.Items[(int) EchoShot.EchoShotItems.Echokurve] =
+								new EchoShotItem(EchoShot.EchoShotItems.Echokurve, ek.Serialize());
 						}
 
 						if (blpCurveUpload)
@@ -1940,11 +1940,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 							devData.Variables["FalseSignalSuppression"].ValueStr = sk.Serialize();
 							devData.Variables["FalseSignalSuppression"].Status =
-								InstanceVariables.InstanceDataStatusTypes.via_Online;
+								InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 							devData.Variables["FalseSignalSuppression"].ResetModified();
 
-							es.Items[(int) EchoShot.EchoShotItems.FalseSignalSuppression] =
-								new EchoShotItem(EchoShot.EchoShotItems.FalseSignalSuppression, sk.Serialize());
+							es.Items[(int) EchoShot.EchoShotItems.Stoerechokurve] =
+								new EchoShotItem(EchoShot.EchoShotItems.Stoerechokurve, sk.Serialize());
 						}
 
 						if (rwLinCurveUpload)
@@ -1988,8 +1988,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 							// The linear raw curve is published under the same item as the log raw
 							// curve for level types.
-							es.Items[(int) EchoShot.EchoShotItems.EchoCurveRwk] =
-								new EchoShotItem(EchoShot.EchoShotItems.EchoCurveRwk, rwLin.Serialize());
+							es.Items[(int) EchoShot.EchoShotItems.Rohwertkurve] =
+								new EchoShotItem(EchoShot.EchoShotItems.Rohwertkurve, rwLin.Serialize());
 						}
 
 						if (swCurveUpload)
@@ -2032,8 +2032,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 							devData.Variables["EchoCurve"].ValueStr = ek.Serialize();
 
-							es.Items[(int) EchoShot.EchoShotItems.EchoCurve] =
-								new EchoShotItem(EchoShot.EchoShotItems.EchoCurve, ek.Serialize());
+							es.Items[(int) EchoShot.EchoShotItems.Echokurve] =
+								new EchoShotItem(EchoShot.EchoShotItems.Echokurve, ek.Serialize());
 						}
 						return true;
 					}
@@ -2140,12 +2140,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							se.AnzahlEchos = cntCr;
 							se.Status = EchodatenType.CurveStates.ecCompleted;
 
-							es.Items[(int) EchoShot.EchoShotItems.FalseSignalList] =
-								new EchoShotItem(EchoShot.EchoShotItems.FalseSignalList, se.Serialize());
+							es.Items[(int) EchoShot.EchoShotItems.Stoerechos] =
+								new EchoShotItem(EchoShot.EchoShotItems.Stoerechos, se.Serialize());
 
 							devData.Variables["FalseSignal"].ValueStr = se.Serialize();
 							devData.Variables["FalseSignal"].Status =
-								InstanceVariables.InstanceDataStatusTypes.via_Online;
+								InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 							devData.Variables["FalseSignal"].ResetModified();
 						}
 
@@ -2218,8 +2218,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							ed.EchoDatenEK[i - 1].Stoer = Int32.Parse(comm.GetStructDataString(i, 2));
 						}
 
-						es.Items[(int) EchoShot.EchoShotItems.EchoData] =
-							new EchoShotItem(EchoShot.EchoShotItems.EchoData, ed.Serialize());
+						es.Items[(int) EchoShot.EchoShotItems.Echos] =
+							new EchoShotItem(EchoShot.EchoShotItems.Echos, ed.Serialize());
 
 						devData.Variables["EchoData"].ValueStr = ed.Serialize();
 
@@ -2610,13 +2610,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				// This local EchoShot hides the field, so the result object is left unchanged.
 				EchoShot es = new EchoShot();
-				es.Items[(int) EchoShot.EchoShotItems.FalseSignalSuppression] =
-					new EchoShotItem(EchoShot.EchoShotItems.FalseSignalSuppression,
+				es.Items[(int) EchoShot.EchoShotItems.Stoerechokurve] =
+					new EchoShotItem(EchoShot.EchoShotItems.Stoerechokurve,
 						devData.Variables["FalseSignalSuppression"].ValueStr);
 
 				//pass data by reference from class EchoShot
 				EchoKurveData espEKD = null;
-				object data = es.GetItemData((int) EchoShot.EchoShotItems.FalseSignalSuppression);
+				object data = es.GetItemData((int) EchoShot.EchoShotItems.Stoerechokurve);
 				if (data != null)
 				{
 					espEKD = (EchoKurveData) data;

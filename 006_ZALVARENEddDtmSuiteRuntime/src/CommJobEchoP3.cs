@@ -341,7 +341,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						commStatus = comm.GetCommStatus();
 						// A wrong change-counter count is accepted here as well, so the base-data
 						// values are still stored.
-						if (commStatus == NetCommWrapper.CsrNoError || commStatus == NetCommWrapper.CsrErrorWrongCcCount)
+						if (commStatus == (int)NetCommWrapper.VVOCommState.OK || commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
 						{
 							for (int i = 0; i < this.items.Count; i++)
 							{
@@ -433,7 +433,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							// The SIL test curve is requested only when no stored copy exists yet
 							// or the stored one is flagged as device dependent.
 							if(devData.GetVariable("SilFunctionTestCurve").ValueStr == ""
-							   || devData.GetVariable("SilFunctionTestCurve").Status == InstanceVariables.InstanceDataStatusTypes.ValidDeviceDependency)
+							   || devData.GetVariable("SilFunctionTestCurve").Status == InstanceVariables.InstanceDataStatusTypes.validModified)
 							{
 								requestMask |= idSilFunctionTestCurve;
 							}
@@ -460,7 +460,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					{
 						progress = progressData.GetProgressInfo((int)state, .5, jobType);
 						commStatus = comm.GetCommStatus();
-						if (commStatus == NetCommWrapper.CsrNoError)
+						if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
 						{
 							state = States.checkReady;
 						}
@@ -495,7 +495,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					{
 						progress = progressData.GetProgressInfo((int)state, .5, jobType);
 						commStatus = comm.GetCommStatus();
-						if (commStatus == NetCommWrapper.CsrNoError)
+						if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
 						{
 							comm.GetDataStructG3(curveStatus.CommIndex, ref curveStatus.RequestData, false);
 							
@@ -556,7 +556,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					if (comm.PollAsync())
 					{
 						commStatus = comm.GetCommStatus();
-						if (commStatus == NetCommWrapper.CsrNoError)
+						if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
 						{
 							CommPacket.VvoStructElement[] elements;
 							elements = new CommPacket.VvoStructElement[3];
@@ -609,7 +609,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					if (comm.PollAsync())
 					{
 						commStatus = comm.GetCommStatus();
-						if (commStatus == NetCommWrapper.CsrNoError)
+						if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
 						{
 							comm.GetDataStructG3(curvePacketCount.CommIndex, ref curvePacketCount.RequestData, false);
 							
@@ -646,7 +646,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					if (comm.PollAsync())
 					{
 						commStatus = comm.GetCommStatus();
-						if (commStatus == NetCommWrapper.CsrNoError)
+						if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
 						{
 							state = States.uploadPacketData;
 						}
@@ -674,7 +674,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						// reaches 1.0 inside this step; with 4 packets the last one reports 4/5.
 						progress = progressData.GetProgressInfo((int)state, (double)(packetNo+1)/(double)(curvePacketCount.Count+1), jobType);
 						commStatus = comm.GetCommStatus();
-						if (commStatus == NetCommWrapper.CsrNoError)
+						if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
 						{
 							comm.GetDataStructG3(curveRead.CommIndex, ref curveRead.RequestData, false);
 							
@@ -746,7 +746,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							return;
 						}
 						commStatus = comm.GetCommStatus();
-						if (commStatus == NetCommWrapper.CsrNoError)
+						if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
 						{
 							// The false-echo loaders start only after the curve transfer has been
 							// closed; Flex has no loader and goes straight to evaluation.
@@ -818,7 +818,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			// Result data is returned only when the last communication status was no error;
 			// otherwise only the error code and text go back.
-			if (commStatus == NetCommWrapper.CsrNoError)
+			if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
 			{
 				if (initDataEchoCurveP3.ReturnBytesInsteadOfEchoShot)
 				{
@@ -889,11 +889,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			es.DateValue = DateTime.Now.ToUniversalTime().ToOADate();
 			
 			double conversionValue = distance;
-			es.Items[(int)EchoShot.EchoShotItems.Fuellstand] = new EchoShotItem(EchoShot.EchoShotItems.Fuellstand, conversionValue.ToString());
-			es.Items[(int)EchoShot.EchoShotItems.Fuellstandstatus] = new EchoShotItem(EchoShot.EchoShotItems.Fuellstandstatus, distanceStatus.ToString());
-			es.Items[(int)EchoShot.EchoShotItems.GesamtFuellstandsSicherheit] = new EchoShotItem(EchoShot.EchoShotItems.GesamtFuellstandsSicherheit, ((double)percent).ToString());
-			es.Items[(int)EchoShot.EchoShotItems.EchoVorhanden] = new EchoShotItem(EchoShot.EchoShotItems.EchoVorhanden, echoVisible.ToString());
-			es.Items[(int)EchoShot.EchoShotItems.EchoID] = new EchoShotItem(EchoShot.EchoShotItems.EchoID, echoVisibleId.ToString());
+			es.Items[(int)EchoShot.EchoShotItems.Distanz] = new EchoShotItem(EchoShot.EchoShotItems.Distanz, conversionValue.ToString());
+			es.Items[(int)EchoShot.EchoShotItems.Dist_Status] = new EchoShotItem(EchoShot.EchoShotItems.Dist_Status, distanceStatus.ToString());
+			es.Items[(int)EchoShot.EchoShotItems.Percent] = new EchoShotItem(EchoShot.EchoShotItems.Percent, ((double)percent).ToString());
+			es.Items[(int)EchoShot.EchoShotItems.Echo_vermessen] = new EchoShotItem(EchoShot.EchoShotItems.Echo_vermessen, echoVisible.ToString());
+			es.Items[(int)EchoShot.EchoShotItems.Echos_vermessen_id] = new EchoShotItem(EchoShot.EchoShotItems.Echos_vermessen_id, echoVisibleId.ToString());
 			
 			#endregion
 			
@@ -938,7 +938,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				rawCurveNew.Status = CurveDataP3.CurveStates.Valid;
 				rawCurveNew.BereichseingrenzungStart = -rawCurveNew.XOffset;
 				rawCurveNew.BereichseingrenzungEnd = x_umsch_1;
-				es.Items[(int)EchoShot.EchoShotItems.EchoKurveRaw] = new EchoShotItem(EchoShot.EchoShotItems.EchoKurveRaw, rawCurveNew.Serialize());
+				es.Items[(int)EchoShot.EchoShotItems.RawCurveP3Volt] = new EchoShotItem(EchoShot.EchoShotItems.RawCurveP3Volt, rawCurveNew.Serialize());
 				
 				if (yAbsolutMax < x_umsch_1) yAbsolutMax = x_umsch_1;
 			}
@@ -961,7 +961,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				baselineCurveNew.Status = CurveDataP3.CurveStates.Valid;
 				baselineCurveNew.BereichseingrenzungStart = -baselineCurveNew.XOffset;
 				baselineCurveNew.BereichseingrenzungEnd = x_umsch_1;
-				es.Items[(int)EchoShot.EchoShotItems.Basiskurve1] = new EchoShotItem(EchoShot.EchoShotItems.Basiskurve1, baselineCurveNew.Serialize());
+				es.Items[(int)EchoShot.EchoShotItems.BaselineCurveP3Volt] = new EchoShotItem(EchoShot.EchoShotItems.BaselineCurveP3Volt, baselineCurveNew.Serialize());
 				
 				if (yAbsolutMax < x_umsch_1) yAbsolutMax = x_umsch_1;
 			}
@@ -984,7 +984,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				baselineDiffCurveNew.Status = CurveDataP3.CurveStates.Valid;
 				baselineDiffCurveNew.BereichseingrenzungStart = -baselineDiffCurveNew.XOffset;
 				baselineDiffCurveNew.BereichseingrenzungEnd = x_umsch_1;
-				es.Items[(int)EchoShot.EchoShotItems.Basiskurve2] = new EchoShotItem(EchoShot.EchoShotItems.Basiskurve2, baselineDiffCurveNew.Serialize());
+				es.Items[(int)EchoShot.EchoShotItems.DifferenceBaselineCurveP3Volt] = new EchoShotItem(EchoShot.EchoShotItems.DifferenceBaselineCurveP3Volt, baselineDiffCurveNew.Serialize());
 				
 				if (yAbsolutMax < x_umsch_1) yAbsolutMax = x_umsch_1;
 			}
@@ -1006,7 +1006,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					detectionCurveNew.SchwellwertY_positiv[i] = detectionCurveNew.SchwellwertY_positiv[i]/1000000.0f;
 					detectionCurveNew.SchwellwertY_negativ[i] = detectionCurveNew.SchwellwertY_negativ[i]/1000000.0f;
 				}
-				es.Items[(int)EchoShot.EchoShotItems.DetectionCurveFlex] = new EchoShotItem(EchoShot.EchoShotItems.DetectionCurveFlex, detectionCurveNew.Serialize());
+				es.Items[(int)EchoShot.EchoShotItems.DetectionCurveDataFlexP3] = new EchoShotItem(EchoShot.EchoShotItems.DetectionCurveDataFlexP3, detectionCurveNew.Serialize());
 			}
 			
 			if (reader.AddCurveData != null)
@@ -1051,49 +1051,49 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				addcurveNew.AbgleichMinGesamtfuellstand = ((probeSuppressionUpperPhysValue - probeSuppressionLowerPhysValue) / (probeSuppressionUpperPercValue - probeSuppressionLowerPercValue)) * (0.0 - probeSuppressionLowerPercValue) + probeSuppressionLowerPhysValue;
 				addcurveNew.AbgleichMaxGesamtfuellstand = ((probeSuppressionUpperPhysValue - probeSuppressionLowerPhysValue) / (probeSuppressionUpperPercValue - probeSuppressionLowerPercValue)) * (100.0 - probeSuppressionLowerPercValue) + probeSuppressionLowerPhysValue;
 					
-				es.Items[(int)EchoShot.EchoShotItems.AdditionalInformationCurveP3Flex] = new EchoShotItem(EchoShot.EchoShotItems.AdditionalInformationCurveP3Flex, addcurveNew.Serialize());
+				es.Items[(int)EchoShot.EchoShotItems.AdditionalInformationEchoCurveFlexP3] = new EchoShotItem(EchoShot.EchoShotItems.AdditionalInformationEchoCurveFlexP3, addcurveNew.Serialize());
 									
-				es.Items[(int)EchoShot.EchoShotItems.Fuellstand] = new EchoShotItem(EchoShot.EchoShotItems.Fuellstand, addcurveNew.MesswertGesamtfuellstand.ToString());
+				es.Items[(int)EchoShot.EchoShotItems.Distanz] = new EchoShotItem(EchoShot.EchoShotItems.Distanz, addcurveNew.MesswertGesamtfuellstand.ToString());
 				// Measurement status 0 and 1 are both shown as 0; other codes pass through
 				// unchanged.
 				if ((addcurveNew.MesswertstatusGesamtfuellstand == 0) || (addcurveNew.MesswertstatusGesamtfuellstand == 1))
-					es.Items[(int)EchoShot.EchoShotItems.Fuellstandstatus] = new EchoShotItem(EchoShot.EchoShotItems.Fuellstandstatus, 0.ToString());
+					es.Items[(int)EchoShot.EchoShotItems.Dist_Status] = new EchoShotItem(EchoShot.EchoShotItems.Dist_Status, 0.ToString());
 				else
-					es.Items[(int)EchoShot.EchoShotItems.Fuellstandstatus] = new EchoShotItem(EchoShot.EchoShotItems.Fuellstandstatus, addcurveNew.MesswertstatusGesamtfuellstand.ToString());
+					es.Items[(int)EchoShot.EchoShotItems.Dist_Status] = new EchoShotItem(EchoShot.EchoShotItems.Dist_Status, addcurveNew.MesswertstatusGesamtfuellstand.ToString());
 				
 				// Echo status 0 or 3 counts as an echo being present.
 				if ((addcurveNew.EchoStatusGesamtfuellstand == 0) || (addcurveNew.EchoStatusGesamtfuellstand == 3))
-					es.Items[(int)EchoShot.EchoShotItems.EchoVorhanden] = new EchoShotItem(EchoShot.EchoShotItems.EchoVorhanden, 1.ToString());
+					es.Items[(int)EchoShot.EchoShotItems.Echo_vermessen] = new EchoShotItem(EchoShot.EchoShotItems.Echo_vermessen, 1.ToString());
 				else
-					es.Items[(int)EchoShot.EchoShotItems.EchoVorhanden] = new EchoShotItem(EchoShot.EchoShotItems.EchoVorhanden, 0.ToString());
-				es.Items[(int)EchoShot.EchoShotItems.EchoID] = new EchoShotItem(EchoShot.EchoShotItems.EchoID, addcurveNew.EchoIDGesamtfuellstand.ToString());
+					es.Items[(int)EchoShot.EchoShotItems.Echo_vermessen] = new EchoShotItem(EchoShot.EchoShotItems.Echo_vermessen, 0.ToString());
+				es.Items[(int)EchoShot.EchoShotItems.Echos_vermessen_id] = new EchoShotItem(EchoShot.EchoShotItems.Echos_vermessen_id, addcurveNew.EchoIDGesamtfuellstand.ToString());
 
 				
 				if ((addcurveNew.MesswertstatusTrennschicht == 0) || (addcurveNew.MesswertstatusTrennschicht == 1))
-					es.Items[(int)EchoShot.EchoShotItems.UebergangsMesswertstatus] = new EchoShotItem(EchoShot.EchoShotItems.UebergangsMesswertstatus, 0.ToString());
+					es.Items[(int)EchoShot.EchoShotItems.Dist_Status_2] = new EchoShotItem(EchoShot.EchoShotItems.Dist_Status_2, 0.ToString());
 				else
-					es.Items[(int)EchoShot.EchoShotItems.UebergangsMesswertstatus] = new EchoShotItem(EchoShot.EchoShotItems.UebergangsMesswertstatus, addcurveNew.MesswertstatusTrennschicht.ToString());
+					es.Items[(int)EchoShot.EchoShotItems.Dist_Status_2] = new EchoShotItem(EchoShot.EchoShotItems.Dist_Status_2, addcurveNew.MesswertstatusTrennschicht.ToString());
 				
 				if ((addcurveNew.EchoStatusTrennschicht == 0) || (addcurveNew.EchoStatusTrennschicht == 3))
-					es.Items[(int)EchoShot.EchoShotItems.UebergangsEchovorhanden] = new EchoShotItem(EchoShot.EchoShotItems.UebergangsEchovorhanden, 1.ToString());
+					es.Items[(int)EchoShot.EchoShotItems.Echo_vermessen_2] = new EchoShotItem(EchoShot.EchoShotItems.Echo_vermessen_2, 1.ToString());
 				else
-					es.Items[(int)EchoShot.EchoShotItems.UebergangsEchovorhanden] = new EchoShotItem(EchoShot.EchoShotItems.UebergangsEchovorhanden, 0.ToString());
-				es.Items[(int)EchoShot.EchoShotItems.UebergangsEchoID] = new EchoShotItem(EchoShot.EchoShotItems.UebergangsEchoID, addcurveNew.EchoIDTrennschicht.ToString());									
+					es.Items[(int)EchoShot.EchoShotItems.Echo_vermessen_2] = new EchoShotItem(EchoShot.EchoShotItems.Echo_vermessen_2, 0.ToString());
+				es.Items[(int)EchoShot.EchoShotItems.Echos_vermessen_2_id] = new EchoShotItem(EchoShot.EchoShotItems.Echos_vermessen_2_id, addcurveNew.EchoIDTrennschicht.ToString());									
 
 
 				// The maximum measuring range is the probe length plus the safety distance at the
 				// probe end.
-				es.Items[(int)EchoShot.EchoShotItems.MaximalMessbereich] = new EchoShotItem(EchoShot.EchoShotItems.MaximalMessbereich, (addcurveNew.SondenLaenge + addcurveNew.SicherheitAmSondenende).ToString());
+				es.Items[(int)EchoShot.EchoShotItems.VesselHeight_MeasureEnd] = new EchoShotItem(EchoShot.EchoShotItems.VesselHeight_MeasureEnd, (addcurveNew.SondenLaenge + addcurveNew.SicherheitAmSondenende).ToString());
 				
 				string str = addcurveNew.Serialize();
 				devData.Variables["EchoCurveAddData"].ValueStr = str;
-				devData.Variables["EchoCurveAddData"].Status = InstanceVariables.InstanceDataStatusTypes.Edited;
+				devData.Variables["EchoCurveAddData"].Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 			}
 				
 				
 			// HoechsterMesspunkt takes the X scale of the last curve that was present, not of the
 			// longest one.
-			es.Items[(int)EchoShot.EchoShotItems.HoechsterMesspunkt] = new EchoShotItem(EchoShot.EchoShotItems.HoechsterMesspunkt, x_umsch_2.ToString());
+			es.Items[(int)EchoShot.EchoShotItems.MB_Ende] = new EchoShotItem(EchoShot.EchoShotItems.MB_Ende, x_umsch_2.ToString());
 
 			// A positive range below 1 is raised to 1; a range of 0 (no curves) is left as it is.
 			if (yAbsolutMax < 1.0 && yAbsolutMax > 0)
@@ -1130,29 +1130,29 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					echoElement[i] = echoElementSingle;
 				}
 				echoList.EchoDatenP3 = echoElement;
-				es.Items[(int)EchoShot.EchoShotItems.Echodaten] = new EchoShotItem(EchoShot.EchoShotItems.Echodaten, echoList.Serialize());
+				es.Items[(int)EchoShot.EchoShotItems.EchosP3] = new EchoShotItem(EchoShot.EchoShotItems.EchosP3, echoList.Serialize());
 			}
 			
 			
 			
 			//Echókurven sichern
 			string echCur = es.DateValue.ToString() + "#"; // TimeStamp
-			CurveDataP3 curve = (CurveDataP3)es.GetItemData((int)EchoShot.EchoShotItems.EchoKurveRaw);
+			CurveDataP3 curve = (CurveDataP3)es.GetItemData((int)EchoShot.EchoShotItems.RawCurveP3Volt);
 			if (curve != null)
 				echCur += curve.Serialize("3");
 			echCur +="#"; // 2.Kurve
-			curve = (CurveDataP3)es.GetItemData((int)EchoShot.EchoShotItems.Basiskurve1);
+			curve = (CurveDataP3)es.GetItemData((int)EchoShot.EchoShotItems.BaselineCurveP3Volt);
 			if (curve != null)
 				echCur += curve.Serialize("3");
 			echCur +="#";
 
 			devData.Variables["EchoCurve"].ValueStr = echCur;
-			devData.Variables["EchoCurve"].Status = InstanceVariables.InstanceDataStatusTypes.Edited;
+			devData.Variables["EchoCurve"].Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 
 			
 			// Same layout for the echo data: timestamp#echo list#false signals#.
 			string echData = es.DateValue.ToString() + "#"; // TimeStamp
-			EchosDataP3 dat = (EchosDataP3)es.GetItemData((int)EchoShot.EchoShotItems.Echodaten);
+			EchosDataP3 dat = (EchosDataP3)es.GetItemData((int)EchoShot.EchoShotItems.EchosP3);
 
 			if (dat != null)
 			{
@@ -1160,7 +1160,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				echData += dat.Serialize();
 			}
 			echData +="#";
-			FalseSignalsDataP3 dat2 = (FalseSignalsDataP3)es.GetItemData((int)EchoShot.EchoShotItems.Fehlechos);
+			FalseSignalsDataP3 dat2 = (FalseSignalsDataP3)es.GetItemData((int)EchoShot.EchoShotItems.FalseSignalsP3);
 			if (dat2 != null)
 				echData += dat2.Serialize();
 			echData +="#";
@@ -1168,7 +1168,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			devData.Variables["EchoData"].ValueStr = echData;
 
 
-			devData.Variables["EchoData"].Status = InstanceVariables.InstanceDataStatusTypes.Edited;
+			devData.Variables["EchoData"].Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 
 			
 			#endregion			

@@ -463,7 +463,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             // The history is returned only when the last communication finished successfully.
             // Otherwise the status and last error are reported.
-            if (this.commStatus == NetCommWrapper.CommStatus.Done && evh != null)
+            if (this.commStatus == (int)NetCommWrapper.VVOCommState.OK && evh != null)
             {
                 res.SpecificData = evh.Serialize();
             }
@@ -507,7 +507,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 if (comm.PollAsync())
                 {
                     commStatus = comm.GetCommStatus();
-                    if (commStatus == NetCommWrapper.CommStatus.Done)
+                    if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                     {
                         // read out time values
                         try
@@ -574,7 +574,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 if (comm.PollAsync())
                 {
                     commStatus = comm.GetCommStatus();
-                    if (commStatus == NetCommWrapper.CommStatus.Done)
+                    if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                     {
                         loop = true;
                         return true;
@@ -606,7 +606,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 if (comm.PollAsync())
                 {
                     commStatus = comm.GetCommStatus();
-                    if (commStatus == NetCommWrapper.CommStatus.Done)
+                    if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                     {
                         // 0 if in progress
                         // 1 if the request was successful
@@ -656,7 +656,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 if (comm.PollAsync())
                 {
                     commStatus = comm.GetCommStatus();
-                    if (commStatus == NetCommWrapper.CommStatus.Done)
+                    if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                     {
                         this.packetCount = comm.GetDataInt(1);
                         // Packets are numbered from 0, and the device must return them in order.
@@ -703,7 +703,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     this.progress = progressData.GetProgressInfo((int)this.state + this.progressStepOffset, this.packetNo
                         / ((double)this.packetCount + 1), this.jobType);                    
                     commStatus = comm.GetCommStatus();
-                    if (commStatus == NetCommWrapper.CommStatus.Done)
+                    if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                     {                        
                         int testNo = Int32.Parse(comm.GetStructDataString(1, 0));                       
                         // get data                     

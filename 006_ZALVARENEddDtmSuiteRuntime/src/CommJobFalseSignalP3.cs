@@ -741,7 +741,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.FalseEchoPanelCmds, context.DeviceTypeId));
                         cmd = new CommPacket.VvoStructElement[1];
-                        cmd[0] = new CommPacket.VvoStructElement("cmd", "UBYTE", (byte)P3Functions.FalseEcho.InitPreview);
+                        cmd[0] = new CommPacket.VvoStructElement("cmd", "UBYTE", (byte)CommJobFalseSignalP3.falseEchoesAction.Reset);
                         comm.SetDataStructG3(1, ref cmd);
                         timeout = new TimeoutCheck(60);
                         state = States.waitInit;
@@ -847,7 +847,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                          cmd = new CommPacket.VvoStructElement[1];
                          // This accepts the echo just read and asks for the next preview. Skipping
                          // it would read the same echo again.
-                         cmd[0] = new CommPacket.VvoStructElement("cmd", "UBYTE", (byte)P3Functions.FalseEcho.AcceptCurrentAndPreviewNext);
+                         cmd[0] = new CommPacket.VvoStructElement("cmd", "UBYTE", (byte)CommJobFalseSignalP3.falseEchoesAction.Next);
                          comm.SetDataStructG3(1, ref cmd);
                          timeout = new TimeoutCheck(60);
                          state = States.waitUploadEchoNext;

@@ -141,7 +141,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             commStatus = comm.GetCommStatus();
                             if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
-                                VvoStructElement[] outputData = comm.ReadDataStructG3(1);
+                                CommPacket.VvoStructElement[] outputData = comm.ReadDataStructG3(1);
                                 // A read-back of 0 means the device has cleared the action, so the
                                 // status can be fetched. Any other value starts another write in
                                 // waitingStep1, unless the timeout is over. After a timeout the
@@ -175,7 +175,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             {
                                 // Only the first element of the returned structure is used as the
                                 // join state.
-                                VvoStructElement[] outputData = comm.ReadDataStructG3(1);
+                                CommPacket.VvoStructElement[] outputData = comm.ReadDataStructG3(1);
                                 joinProcessState = outputData[0].GetDataUInt16;
                                 state = States.doneOK;
                             }

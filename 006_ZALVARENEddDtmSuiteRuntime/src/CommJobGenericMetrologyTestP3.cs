@@ -6,7 +6,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
     using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
     using ZALVAREN.EddDtmSuite.Runtime.Text;
     using ZALVAREN.EddDtmSuite.Runtime.Variables;
-    using ZALVAREN.EddDtmSuite.Runtime.Documentation.Common;
     using System.Linq;
 
     /// <summary>

@@ -5,8 +5,6 @@ using System.Linq;
 using System.Xml;
 using System.IO;
 using System.Windows.Forms;
-using Zalvaren.FdtInterface.Fdt100;
-using ZALVAREN.CommWrapper;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
@@ -1014,12 +1012,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				r.Download = (mode == Modes.downloadTable);
 				ZalvarenSubDeviceId reading = new ZalvarenSubDeviceId(deviceInfo.SubDeviceType);
 				ZalvarenSubDeviceId loadedDevice = new ZalvarenSubDeviceId(context.DeviceTypeId);
-				deviceInfo.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.failed;
+				deviceInfo.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.checkedWrong;
 				if (reading.BusType == loadedDevice.BusType || reading.IsHartDevice() == loadedDevice.IsHartDevice())
 				{
 					if (reading.MeasType == loadedDevice.MeasType || loadedDevice.MeasType==ZalvarenSubDeviceId.MeasuringTypes.undefined)
 					{
-						deviceInfo.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.passed;
+						deviceInfo.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.checkedOk;
 					}
 				}
 				r.TypeInfo = deviceInfo;

@@ -6,7 +6,6 @@ using System.Xml;
 using System.Reflection;
 using System.Windows.Forms;
 
-using CommWrapper;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.HwExchange;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
@@ -694,12 +693,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 ZalvarenSubDeviceId contextDevId = new ZalvarenSubDeviceId(context.DeviceTypeId);
 
                 // mechanism to force update of device with different type
-                deviceInfo.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.Undefined;
+                deviceInfo.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.checkedWrong;
                 if (zalvarenDevId.BusType == contextDevId.BusType || zalvarenDevId.IsHartDevice() == contextDevId.IsHartDevice())
                 {
                     if (zalvarenDevId.MeasType == contextDevId.MeasType || (int)contextDevId.MeasType == -1)
                     {
-                        deviceInfo.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.UserConfirmed;
+                        deviceInfo.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.checkedOk;
                     }
                 }
 

@@ -488,8 +488,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
           if (comm.PollAsync())
           {
             // Reload device ident data
-            JobRequestData initData = new JobRequestData();
-            identJob = new CommJobDeviceIdent(initData, commServer, context, dictionary, context.DeviceTypeId);           
+            JobRequestData identInitData = new JobRequestData();
+            identJob = new CommJobDeviceIdent(identInitData, commServer, context, dictionary, context.DeviceTypeId);           
             state = States.reloadIdent;
           }
           break;

@@ -520,14 +520,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                 sd.Download = (mode == Modes.downloadTable);
                 ZalvarenSubDeviceId devSubType = new ZalvarenSubDeviceId(deviceInfo.SubDeviceType);
                 ZalvarenSubDeviceId curSubType = new ZalvarenSubDeviceId(context.DeviceTypeId);
-                deviceInfo.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.DeviceTypeMatchesPulsDtm;
+                deviceInfo.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.checkedWrong;
                 // Bus types count as compatible when they are equal, or when both or neither are
                 // HART. A MeasType of -1 on the current type matches any device measuring type.
                 if (devSubType.BusType == curSubType.BusType || devSubType.IsHartDevice() == curSubType.IsHartDevice()) {
                     // compatible: Hart und PB !
                     if (devSubType.MeasType == curSubType.MeasType || (int)curSubType.MeasType == -1) {
                         // and TimeOfFlight
-                        deviceInfo.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.DeviceTypeMatchesPulsP4;
+                        deviceInfo.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.checkedOk;
                     }
                 }
                 sd.TypeInfo = deviceInfo;

@@ -304,7 +304,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 // reported 132. Those two are optional, and a fallback exists for
                                 // each below. Parameter 1, the address, has no fallback.
                                 if ((commStatus == (int)NetCommWrapper.VVOCommState.OK) ||
-                                    ((commStatus == VEGACOMM_COMM_STATUS_PARAM_ERROR) &&
+                                    ((commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode) &&
                                     ((comm.GetParameterStatus(3) == 132) ||
                                      (comm.GetParameterStatus(4) == 132))))
                                 {

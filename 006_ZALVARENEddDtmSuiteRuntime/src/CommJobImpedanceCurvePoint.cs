@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using System.Net. Sockets;
-using Landezo.DtmContext;
-using Interop.Fdt100;
 using ZALVAREN.EddDtmSuite.Runtime.Communication;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.CommJobs;
@@ -86,7 +84,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		/// </summary>
 		ArrayList responseData;
 
-		public CommJobImpedanceCurvePoint(JobRequestData initData, ZALVAREN.EddDtmSuite.Runtime.Communication.NetCommWrapper commServer, InstanceVariables devData, DtmContext context,
+		public CommJobImpedanceCurvePoint(JobRequestData initData, NetCommWrapper commServer, InstanceVariables devData, DtmContext context,
 			Parameters parList, Transactions transactionsList, TextProvider dictionary) : base(initData, commServer, dictionary)
 		{
 			initDataImpedanceCurvePoint = RequestImpedanceCurvesPoint.DeSerializeXml(initData.SpecificData);

@@ -1,13 +1,9 @@
 using System;
 using System.Net. Sockets;
-using Landezo.DtmContext;
-using Interop.Fdt100;
 using ZALVAREN.EddDtmSuite.Runtime.Communication;
-using ZALVAREN.EddDtmSuite.Runtime.Menu;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.CommJobs;
-using ZALVAREN.EddDtmSuite.Runtime.Services;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 

@@ -8,6 +8,7 @@ using System.Diagnostics;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
+using ZALVAREN.EddDtmSuite.Runtime.Text;
 
 
 namespace ZALVAREN.EddDtmSuite.Runtime

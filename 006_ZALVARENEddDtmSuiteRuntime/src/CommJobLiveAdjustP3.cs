@@ -3,12 +3,6 @@ using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.Tools;
-using ZALVAREN.EddDtmSuite.Runtime.Tools.Documentation;
-using DtmContext_V100;                                  //DtmContext
-using NetCommDTM;
-using CommWrapper;
-using ZALVAREN.EddDtmSuite.Runtime.CommInterfaces;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {

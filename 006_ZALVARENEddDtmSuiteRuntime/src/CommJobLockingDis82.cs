@@ -2,12 +2,7 @@ using System;
 using System.Xml;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.Interaction;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.Tools;
-using ZALVAREN.EddDtmSuite.Runtime.Tools.Documentation;
-using CommWrapper;
-using NetCommDTM;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
 namespace ZALVAREN.EddDtmSuite.Runtime

@@ -5,7 +5,6 @@ using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using System.Collections;
-using NetCommWrapper = EddCommService.MainPart.CommWrapper;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {

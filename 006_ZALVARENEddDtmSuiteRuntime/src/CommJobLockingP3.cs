@@ -166,12 +166,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         progressData.AddStep((int)States.reloadState, 5, dictionary.Text("5400") + "...");
 
                         // An automatic request is resolved from the lock state cached in the
-                        // context. The job then sends an explicit LockSil or UnlockSil and never
+                        // context. The job then sends an explicit LockSil or unlockSil and never
                         // toggles blindly.
                         if ((SilFunctions.Actions)action == SilFunctions.Actions.AutoLockUnlock)
                         {
                             if (context.OnlineInfo.LockState == DtmContext.DeviceLockStates.lockedNotSIL)
-                                action = SilFunctions.Actions.UnlockSil;
+                                action = SilFunctions.Actions.unlockSil;
                             else
                                 action = SilFunctions.Actions.LockSil;
                         }
@@ -669,10 +669,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 silDevice = vse[0].GetDataByte;
                                 silState = (DtmContext.DeviceLockStates)vse[1].GetDataByte;
 
-                                // Only a plain Lock or Unlock triggers a full upload, because
+                                // Only a plain Lock or unlock triggers a full upload, because
                                 // these are the actions that change device variables. This matches
                                 // VariablesChanged.
-                                if (action == SilFunctions.Actions.Lock || action == SilFunctions.Actions.Unlock)
+                                if (action == SilFunctions.Actions.Lock || action == SilFunctions.Actions.unlock)
                                 {
                                     state = States.reload;
                                 }
@@ -869,7 +869,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public override bool VariablesChanged
         {
             // This is true only for the actions that went through the reload upload.
-            get { return (action == SilFunctions.Actions.Lock || action == SilFunctions.Actions.Unlock); }
+            get { return (action == SilFunctions.Actions.Lock || action == SilFunctions.Actions.unlock); }
         }
 
         #endregion

@@ -797,14 +797,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                      connectionBusId = resParamRead[3].GetDataByte;
 
                      devData.GetVariable("ApprovalSil").ValueInt = silDevice;
-                     // Connection state 1 turns the plain Unlocked and Locked states into their
-                     // InOperation variants. Other lock states are reported unchanged.
+                     // Connection state 1 turns the two parameterization (unlocked) states into their
+                     // busy variants. Other lock states are reported unchanged.
                      if (connectionState == 1)
                      {
                         if (silState == DtmContext.DeviceLockStates.parameterizationNotSIL)
-                           silState = DtmContext.DeviceLockStates.UnlockedInOperation;
-                        if (silState == DtmContext.DeviceLockStates.lockedNotSIL)
-                           silState = DtmContext.DeviceLockStates.LockedInOperation;
+                           silState = DtmContext.DeviceLockStates.temporaryLockedUnlocked;
+                        if (silState == DtmContext.DeviceLockStates.parameterizationSIL)
+                           silState = DtmContext.DeviceLockStates.silJumperLockedUnlocked;
                      }
                      // The action is marked successful once the state is read back, even when the
                      // reported state does not match the requested action.

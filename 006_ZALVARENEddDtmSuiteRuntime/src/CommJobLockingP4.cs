@@ -3,10 +3,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
     using System;
     using System.Collections;
     using System.Xml;
-    using COMMWRAPPERLib;
 
     using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-    using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.Communication;
     using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
     using ZALVAREN.EddDtmSuite.Runtime.Variables;
     using ZALVAREN.EddDtmSuite.Runtime.Text;
@@ -828,12 +826,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 
                                 devData.GetVariable("ApprovalSil").ValueInt = silDevice;
 
-                                // A connection state of 1 replaces a plain Lock or Unlock with the
-                                // matching waiting state. Other states are passed through
+                                // A connection state of 1 replaces the two parameterization (unlocked) states with the
+                                // matching busy state. Other states are passed through
                                 // unchanged.
                                 if (connectionState == 1) {
-                                    if (silState == DtmContext.DeviceLockStates.parameterizationNotSIL) silState = DtmContext.DeviceLockStates.WaitUntilConnectionlock;
-                                    if (silState == DtmContext.DeviceLockStates.lockedNotSIL) silState = DtmContext.DeviceLockStates.WaitUntilConnectionUnlock;
+                                    if (silState == DtmContext.DeviceLockStates.parameterizationNotSIL) silState = DtmContext.DeviceLockStates.temporaryLockedUnlocked;
+                                    if (silState == DtmContext.DeviceLockStates.parameterizationSIL) silState = DtmContext.DeviceLockStates.silJumperLockedUnlocked;
                                 }
 
                                 // This state is also the success point for unlocks and locks that

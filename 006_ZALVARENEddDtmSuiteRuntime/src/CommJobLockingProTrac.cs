@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.DdVariables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using Jigfdt;
 using System.Xml;
@@ -807,9 +806,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             get
             {
-                // Only Lock and Unlock report changed variables. Verify actions leave the variable
+                // Only Lock and unlock report changed variables. Verify actions leave the variable
                 // table as it is.
-                return action == SilFunctions.Actions.Lock || action == SilFunctions.Actions.Unlock;
+                return action == SilFunctions.Actions.Lock || action == SilFunctions.Actions.unlock;
             }
         }
         #endregion

@@ -5,18 +5,10 @@ using System.Globalization;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
-using ZALVAREN.EddDtmSuite.Runtime.Database;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.VariableDatabaseInterface;
-using ZALVAREN.EddDtmSuite.Runtime.ExecutionContext;
-using ZALVAREN.EddDtmSuite.Runtime.Workspace;
-using ZALVAREN.EddDtmSuite.Runtime.ESFClasses;
-using ZALVAREN.EddDtmSuite.Runtime.FileAccessInterface;
 using System.Windows.Forms.Design;
 using System.ComponentModel.Design;
-using ZALVAREN.EddDtmSuite.Runtime.CommServices;
 using ZALVAREN.EddDtmSuite.Runtime.Communication;
-using ZALVAREN.EDD;
 
 
 namespace ZALVAREN.EddDtmSuite.Runtime
@@ -57,7 +49,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         private DateTime dtTimeOut = DateTime.Now;
 
-        private ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmContext context;
+        private DtmContext context;
 
         private int curRegisterAreaId;
         private int curRegisterTypeId;
@@ -73,12 +65,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         private DtmLibrary.ProTracFunctions funcPT = new DtmLibrary.ProTracFunctions();
 
 
-        public CommJobModbusRegister(ZALVAREN.EddDtmSuite.Runtime.Database.JobRequestData initData,
+        public CommJobModbusRegister(JobRequestData initData,
                                      NetCommWrapper commServer,
                                      InstanceVariables devData,
             TextProvider dictionary,
             string subAdr,
-                                     ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmContext context)
+                                     DtmContext context)
             : base(initData, commServer, dictionary)
         {
             this.devData = devData;
@@ -743,7 +735,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             }
             else
             {
-                res.ErrInfo = new ZALVAREN.EddDtmSuite.Runtime.CommServices.CsrErrorInfo(commStatus.ToString(), lastError);
+                res.ErrInfo = new CsrErrorInfo(commStatus.ToString(), lastError);
             }
         }
 

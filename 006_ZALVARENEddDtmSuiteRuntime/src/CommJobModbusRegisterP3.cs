@@ -1,6 +1,5 @@
 using System;
 using System.Xml;
-using CommWrapper.Netcom2;
 
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.Text;

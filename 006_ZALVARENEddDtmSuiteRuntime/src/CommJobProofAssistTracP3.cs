@@ -132,7 +132,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     commJob.simuValue = _value;
                     // The parameter index is resolved per device type, so the same structure
                     // number can map to different indices.
-                    commJob.simuParameter = _structure.Vvo3IndexNo(commJob.context.DeviceTypeId);
+                    commJob.simuParameter = P3Functions.Vvo3IndexNo(_structure, commJob.context.DeviceTypeId);
                     commJob.state = States.initSimulationValue;
 
                     if (_withProgress)
@@ -250,7 +250,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             InstanceVariables devData, Parameters paramList, Transactions transactionsList, TextProvider dictionary)
             : base(initData, commServer, dictionary)
         {
-            jobType = JobTypesDtm.PulsFaProofAssist;
+            jobType = JobTypes.proofAssistTracP3;
             this.context = context;
             this.devData = devData;
             this.paramList = paramList;
@@ -464,7 +464,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 case States.initSaveWorkInProgress:
                     JobRequestData jrd = new JobRequestData();
-                    jrd.JobType = JobTypesDtm.PulsFaProofAssistDownloadResult;
+                    jrd.JobType = JobTypes.proofAssistData;
                     jrd.SpecificData = "downloadProofAssist";
                     assistData = new CommJobAssistData(jrd, commServer, devData, paramList, transactionsList, context, dictionary);
                     state = States.waitingSaveWorkInProgress;

@@ -3,7 +3,6 @@ using System.Xml;
 
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.OutputWindow;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {

@@ -1,7 +1,5 @@
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.TimeDelayMeter.BarP3;
-using Zalvaren.ContainerHollow.BarP3;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
@@ -75,7 +73,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.notStarted:
 
                     // nothing to do when not connected
-                    if (context.ConnectionState != DtmContext.ConnectionStates.online_working)
+                    if (context.ConnectionState != DtmContext.ConnectionStates.onlineChecked)
                     {
                         state = States.doneOK;
                         return;

@@ -1,10 +1,8 @@
-using ApplicationInterface;
 using System;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.DataTypes;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {

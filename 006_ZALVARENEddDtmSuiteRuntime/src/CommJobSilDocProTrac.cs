@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Windows.Forms;
 using System.Xml;
-using ZALVAREN.EddDtmSuite.Communication;
-using ZALVAREN.EddDtmSuite.Communication.Vvo;
 
 namespace ZALVAREN.EddDtmSuite.Runtime {
 	/// <summary>

@@ -1,6 +1,4 @@
 using System.Windows.Forms;
-using ZALVAREN.EddDtmSuite.Communication;
-using ZALVAREN.EddDtmSuite.Communication.Vvo;
 
 
 namespace ZALVAREN.EddDtmSuite.Runtime {

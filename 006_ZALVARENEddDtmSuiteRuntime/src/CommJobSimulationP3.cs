@@ -1,4 +1,3 @@
-using ApplicationInterface;
 using System;
 using System.Collections.Generic;
 using System.Xml;
@@ -6,7 +5,6 @@ using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.DataTypes;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {

@@ -4,7 +4,6 @@ using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using Jigfdt.FDT100;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {
@@ -52,7 +51,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             usedTransactions = new ArrayList();
             state = States.notStarted;
             simulationActive = false;
-            itemListFromRequest = singleDeviceParameterHandler.GetItemsFromRequest(initData.SpecificData, out requestType);
+            itemListFromRequest = singleDeviceParameterHandler.GetItemsFromRequest(initData.SpecificData, ref requestType);
             itemList = singleDeviceParameterHandler.GetItemsFromInfoList();
 
             // Requested ids missing from the device item list are flagged here. All later steps
@@ -444,7 +443,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 //Das ReadOnly-Flag aus den Parameter-Attributen
                 string readOnly = "";
 
-                if (!singleDeviceParameterHandler.GetItemProperties(it.Id, out typeAttr, out attributes, out readOnly))
+                if (!singleDeviceParameterHandler.GetItemProperties(it.Id, ref typeAttr, ref attributes, ref readOnly))
                     continue;
 
                 // An attribute value of "0" means read-only, so the value is rejected without any

@@ -80,7 +80,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // them with UnknownItem. They are still returned by GetResultData, carrying their
             // error text.
             itemListFromRequest = singleDeviceParameterHandler.GetItemsFromRequest(initData.SpecificData,
-                out requestType);
+                ref requestType);
             itemList = singleDeviceParameterHandler.GetItemsFromInfoList();
 
             foreach (DtmItemListItem it in itemListFromRequest)
@@ -421,8 +421,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 string dataType = "";
                 string writable = "";
                 string transaction = "";
-                if (singleDeviceParameterHandler.GetItemProperties(it.Id, out dataType, out writable,
-                    out transaction) == false)
+                if (singleDeviceParameterHandler.GetItemProperties(it.Id, ref dataType, ref writable,
+                    ref transaction) == false)
                 {
                     continue;
                 }

@@ -5,7 +5,6 @@ using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.OutputWindow;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {
@@ -86,7 +85,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						{ 
 							DtmMethodsBase functions = DtmMethodsBase.GetFunctionsByNamespace( context.FunctionNameSpace); 
 							DtmMethodArgument funcArg = new DtmMethodArgument(null, context, dictionary);
-							int iconIndex = functions.GetNamurStatusIconIndex(funcArg, comm.GetDataString(1) );
+							DtmMethodsBase.StatusIconId iconIndex = functions.GetNamurStatusIconIndex(funcArg, comm.GetDataString(1) );
 							item.Value = functions.GetDiagnoseStatusForPactware(iconIndex);
 						}
 						else

@@ -3,7 +3,6 @@ using System.Xml;
 
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.OutputWindow;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
@@ -92,9 +91,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			{
 				case States.notStarted:
 				{
-                    // Without a consistent connection the job ends at once as successful and
+                    // Unless the device is online (onlineChecked) the job ends at once as successful and
                     // writes nothing.
-                    if( context.ConnectionState == DtmContext.ConnectionStates.connectedConsistentOk)
+                    if( context.ConnectionState == DtmContext.ConnectionStates.onlineChecked)
                     {
                         // Job started
                         Success = true;

@@ -554,11 +554,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // variable is then marked invalidModified instead of allDataLoaded.
                     if (parStat < 128) // no communication error
                     {
-                        if (ta.Content[0].DataType == VvoTransaction.VVODataTypes.HexString)
+                        if (ta.Content[0].DataType == VvoTransaction.VVODataTypes.BYTEARRAY)
                         {
                             ByteArray tmpByte = new ByteArray(comm.GetDataArray(commIndex));
                             Parameter par = paramList.Items.GetItemByName(ta.Content[0].ParameterName);
-                            if (par.DtmDataType == InstanceVariables.InstanceDataTypes.IP)
+                            if (par.DtmDataType == InstanceVariables.InstanceDataTypes.IpAddress)
                             {
                                 functions.ChangeVariable(var.ID, blockType, blockNo, tmpByte.IpAddressString, arg, paramList);
                             }
@@ -648,10 +648,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 InstanceVariable var = getVariable(ta.Content[0].ParameterName, devData);
                 if (var != null)
                 {
-                    if (ta.Content[0].DataType == VvoTransaction.VVODataTypes.HexString)
+                    if (ta.Content[0].DataType == VvoTransaction.VVODataTypes.BYTEARRAY)
                     {
                         Parameter par = paramList.Items.GetItemByName(ta.Content[0].ParameterName);
-                        if (par.DtmDataType == InstanceVariables.InstanceDataTypes.IP)
+                        if (par.DtmDataType == InstanceVariables.InstanceDataTypes.IpAddress)
                         {
                             comm.SetDataArray(commIndex, ByteArray.HexToBytes(ByteArray.IpStringToHex(var.ValueStr)));
                             valueStr = var.ValueStr;

@@ -1,8 +1,6 @@
 using System;
-using ZALVAREN.EddDtmSuite.Runtime.GuiWindows;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.StringFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
@@ -123,9 +121,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			{				
 				case States.notStarted:
 				{
-					// Outside online parameterization nothing is sent and the job ends as
+					// Unless the device is online (onlineChecked) nothing is sent and the job ends as
 					// successful.
-					if (context.ConnectionState == DtmContext.ConnectionStates.onlineParameterization)
+					if (context.ConnectionState == DtmContext.ConnectionStates.onlineChecked)
 					{
 						Success = true;
 						progressData.StartPerc = 0;

@@ -100,7 +100,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 switch (state)
                 {
                     case States.notStarted:
-                        if (context.ConnectionState == DtmContext.ConnectionStates.connected)
+                        if (context.ConnectionState == DtmContext.ConnectionStates.onlineChecked)
                         {
                             Success = true;
                             progressData.StartPerc = 0;

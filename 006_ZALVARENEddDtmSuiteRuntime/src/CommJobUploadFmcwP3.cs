@@ -5,20 +5,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
     using System.Diagnostics;
     using System.Security.Cryptography;
     using System.Windows.Forms;
-    using ZALVAREN.EddDtmSuite.Runtime.CentralCache.Contracts;
     using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-    using ZALVAREN.EddDtmSuite.Runtime.DeviceFunctions;
     using ZALVAREN.EddDtmSuite.Runtime.Text;
     using ZALVAREN.EddDtmSuite.Runtime.Variables;
-    using ZALVAREN.DtmServices.Contracts;
     using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-    using ZALVAREN.EddDtmSuite.Runtime.Constants.DeviceProcessingLibrary;
-    using ZALVAREN.EddDtmSuite.Runtime.EnvironmentSpecificFunctions;
-    using ZALVAREN.EddDtmSuite.Runtime.Constants.HardwareProcessingLibrary;
-    using ZALVAREN.EddDtmSuite.Runtime.Constants.ApplicationProcessingLibrary;
-    using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.MajorVersion1;
-    using ZALVAREN.EddDtmSuite.Runtime.Utilities;
-    using ZALVAREN.EddDtmSuite.Runtime.DeviceFunctions.Generic;
 
     /// <summary>
     /// Upload job for P3 devices. doJob is called repeatedly and does one step of the state machine

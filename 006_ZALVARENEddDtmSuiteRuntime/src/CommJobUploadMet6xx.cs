@@ -1,10 +1,8 @@
 using System;
-using Vfe;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZalvarenFdtFunctions;
 using System.Collections;
 using System.Collections.Generic;
 

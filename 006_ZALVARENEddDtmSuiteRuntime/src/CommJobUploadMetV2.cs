@@ -306,7 +306,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             }
                         }
 
-                        if (met.IsCompatibleVersion(MetV2ShowParameter.Version.D.ToString(), devData))
+                        if (met.IsCompatibleVersion("D", devData))
                         {
                             if (mbUploadRequired)
                             {
@@ -470,7 +470,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     }
                                 }
 
-                                if (met.IsCompatibleVersion(MetV2ShowParameter.Version.D.ToString(), devData))
+                                if (met.IsCompatibleVersion("D", devData))
                                 {
                                     if (mbUploadRequired)
                                     {
@@ -657,7 +657,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         met = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace) as MetV2Functions;
                         // MB blocks exist only from version D on. For older devices this whole
                         // section goes straight to TB.
-                        if (met.IsCompatibleVersion(MetV2ShowParameter.Version.D.ToString(), devData))
+                        if (met.IsCompatibleVersion("D", devData))
                         {
                             cmdIndex = 0;
                             items.Clear();

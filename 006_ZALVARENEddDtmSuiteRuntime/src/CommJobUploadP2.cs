@@ -168,7 +168,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							Transaction tr = null;
 							int[] indices = new int[3];
 							// Jetzt noch falls nötig (LXG, TPS) für Nichthart-Devices noch die SecondaryValue Units:
-							if(subDevId.BusType == ZalvarenSubDeviceId.BusTypes.Profibus)
+							if(subDevId.BusType == ZalvarenSubDeviceId.BusTypes.ff)
 							{
 								// SecondaryValue1Unit
 								Parameter par = (Parameter) parList.Items.GetItemByName("FfSecondaryValue1Unit");
@@ -191,7 +191,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								item = new upDownloadItem(itemIndex,tr,indices);
 								items.Add(item);
 							}
-							if(subDevId.BusType == ZalvarenSubDeviceId.BusTypes.Pa)
+							if(subDevId.BusType == ZalvarenSubDeviceId.BusTypes.pb)
 							{
 								// SecondaryValue1Unit
 								Parameter par = (Parameter) parList.Items.GetItemByName("PaSecondaryValue1Unit");

@@ -504,7 +504,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (!reloadAfterDownload)
                     {
                         this.modificationDate = new SpecialCommFunctionModificationDate(this.commServer, this.context,
-                            SpecialCommFunctionArrayList.CommFunctionOperations.download,
+                            SpecialCommFunctions.CommFunctionOperations.download,
                             this.devData, this.parList, this.transactionsList);
                         state = States.waitingModificationDate;
                     }

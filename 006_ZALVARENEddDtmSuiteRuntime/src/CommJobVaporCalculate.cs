@@ -1,7 +1,5 @@
 using System;
-using ZALVAREN.EddDtmSuite.Runtime.GuiWindows;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.StringFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using System.Xml;

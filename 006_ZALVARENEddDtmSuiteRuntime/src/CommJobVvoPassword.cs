@@ -3,7 +3,6 @@ using System.Xml;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Datatypes;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {

@@ -4,7 +4,6 @@ using System.Xml;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.OutputWindow;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {

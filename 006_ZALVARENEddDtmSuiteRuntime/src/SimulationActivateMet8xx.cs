@@ -377,7 +377,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							// because SetData addresses the parameter just added through
 							// packetParCnt.
 							comm.AddParameter(++packetParCnt,
-								(uint)DtmConstants.commandNamesInt.MW_SIMULATION,
+								75,
 								 true,
 								CommJob.IndexBytes("0," + mstNr + ",2"));
 
@@ -392,7 +392,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 
 								comm.AddParameter(++packetParCnt,
-									(uint)DtmConstants.commandNamesInt.MW_VALUE,
+									27,
 									true,
 									CommJob.IndexBytes("0," + simuUnit + "," + mstNr + ",2"));
 
@@ -405,7 +405,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						if (simuValue != null)
 						{
 							comm.AddParameter(++packetParCnt,
-								(uint)DtmConstants.commandNamesInt.MW_SIMULATION,
+								75,
 								true,
 								CommJob.IndexBytes("1," + mstNr + ",2"));
 
@@ -423,7 +423,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 									simuVar = simuValue.GetAttribute("simulationValue");
 
 								comm.AddParameter(++packetParCnt,
-									(uint)DtmConstants.commandNamesInt.MW_VALUE,
+									27,
 									true,
 									CommJob.IndexBytes("1," + simuUnit + "," + mstNr + ",2"));
 
@@ -436,7 +436,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						if (simuValue != null)
 						{
 							comm.AddParameter(++packetParCnt,
-								(uint)DtmConstants.commandNamesInt.MW_SIMULATION,
+								75,
 								true,
 								CommJob.IndexBytes("2," + mstNr + ",2"));
 
@@ -447,7 +447,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								simuUnit = "106";// Liter/s
 								simuVar = GetSimulationValue(simuValue.GetAttribute("simulationValue"));
 								comm.AddParameter(++packetParCnt,
-									(uint)DtmConstants.commandNamesInt.MW_VALUE,
+									27,
 									true,
 									CommJob.IndexBytes("2," + simuUnit + "," + mstNr + ",2"));
 
@@ -464,7 +464,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						if (simuValue != null)
 						{
 							comm.AddParameter(++packetParCnt,
-								(uint)DtmConstants.commandNamesInt.MW_SIMULATION,
+								75,
 								true,
 								CommJob.IndexBytes("3," + mstNr + ",2"));
 
@@ -478,7 +478,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								// Scaled values are written with fixed unit code 250 in the index,
 								// while the reported unit comes from the element's unitCode.
 								comm.AddParameter(++packetParCnt,
-									(uint)DtmConstants.commandNamesInt.MW_VALUE,
+									27,
 									true,
 									CommJob.IndexBytes("3,250," + mstNr + ",2"));
 
@@ -504,7 +504,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							if (simuValue.GetAttribute("simulationEnabled") == "1")
 							{
 								comm.AddParameter(++packetParCnt,
-									(uint)DtmConstants.commandNamesInt.MW_SIMULATION,
+									75,
 									 true,
 									CommJob.IndexBytes("0," + slotNr + ",3"));
 
@@ -517,7 +517,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 
 									comm.AddParameter(++packetParCnt,
-										(uint)DtmConstants.commandNamesInt.MW_VALUE,
+										27,
 										true,
 										CommJob.IndexBytes("0," + simuUnit + "," + slotNr + ",3"));
 
@@ -533,7 +533,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							if (simuValue.GetAttribute("simulationEnabled") == "1")
 							{
 								comm.AddParameter(++packetParCnt,
-									(uint)DtmConstants.commandNamesInt.MW_SIMULATION,
+									75,
 									 true,
 									CommJob.IndexBytes("0," + slotNr + ",3"));
 
@@ -546,7 +546,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 
 									comm.AddParameter(++packetParCnt,
-										(uint)DtmConstants.commandNamesInt.MW_VALUE,
+										27,
 										true,
 										CommJob.IndexBytes("0," + simuUnit + "," + slotNr + ",3"));
 
@@ -567,7 +567,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							if (simuValue.GetAttribute("simulationEnabled") == "1")
 							{
 								comm.AddParameter(++packetParCnt,
-									(uint)DtmConstants.commandNamesInt.MW_SIMULATION,
+									75,
 									 true,
 									CommJob.IndexBytes("0," + subsetNr + ",1"));
 
@@ -580,7 +580,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 
 									comm.AddParameter(++packetParCnt,
-										(uint)DtmConstants.commandNamesInt.MW_VALUE,
+										27,
 										true,
 										CommJob.IndexBytes("0," + simuUnit + "," + subsetNr + ",1"));
 

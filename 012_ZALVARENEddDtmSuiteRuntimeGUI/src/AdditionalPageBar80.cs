@@ -499,7 +499,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
               if (this.arg.Variables.GetVariable("ExportTime") != null)
               {
                 // ExportTime is stored as an OLE Automation date converted to UTC, and marked
-                // ReadOnly so the backup carries it as a fixed value.
+                // allDataLoaded so the backup carries it as a fixed value.
                 this.arg.Variables.GetVariable("ExportTime").ValueDbl = utcTimestamp.ToUniversalTime().ToOADate();
                 this.arg.Variables.GetVariable("ExportTime").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
               }
@@ -705,9 +705,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
       }
       else if (colA.Variables.Count > 0)
       {
-        // Status None on the first entry means the details were never loaded. An empty colA leaves
+        // Status defaultData on the first entry means the details were never loaded. An empty colA leaves
         // loadDeviceDetails true.
-        if (colA.Variables[0].Status != InstanceVariables.InstanceDataStatusTypes.defaultData) // None = noch nicht geladen
+        if (colA.Variables[0].Status != InstanceVariables.InstanceDataStatusTypes.defaultData) // defaultData = noch nicht geladen
         {
           loadDeviceDetails = false;
         }

@@ -458,12 +458,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         this.arg.Context.SpecificFunctionContext.FdtExclamationBox(this.arg.Dictionary.Text("stefan_sId_248"));
                     }
                 }
-                if (csr.JobType == CommJob.JobTypes.slaveActivation.ToString())
+                if (csr.JobType == CommJob.JobTypes.downloadGui.ToString())
                 {
                     if (csr.Success == 1)
                     {
-                        // Only a successful slave activation write ends the asynchronous action. A
-                        // failure shows a message and does not call onAsyncActionFinished.
+                        // Only a successful download (tag, address or slave activation) ends the
+                        // asynchronous action. A failure shows a message and does not call
+                        // onAsyncActionFinished.
                         this.onAsyncActionFinished(true);
                     }
                     else

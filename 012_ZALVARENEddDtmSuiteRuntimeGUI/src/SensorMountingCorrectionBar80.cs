@@ -575,7 +575,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                             if (functions.OffsetCustomerValueVisible(arg))
                             {
                                 arg.Variables.GetVariable("OffsetCustomer_Value").ValueStr = values[0];
-                                // Marking the variables with DtmStatus flags them as changed by
+                                // Marking the variables validModified flags them as changed by
                                 // the DTM; downloadRequired then makes the page send them on
                                 // leaving.
                                 arg.Variables.GetVariable("OffsetCustomer_Value").Status = InstanceVariables.InstanceDataStatusTypes.validModified;

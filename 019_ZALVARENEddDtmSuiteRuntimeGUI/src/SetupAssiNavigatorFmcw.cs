@@ -80,7 +80,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
             this.downloadRequest = DownloadRequestMode.no;
 
-            // if the upper data area has already been edited, these data can be used with the result that the user need not edit step 1
+            // if the device data are already loaded, they are kept as backup so the user need not edit step 1
             if (assiDataX.Variables.GetVariable("DeviceName").Status == InstanceDataStatusTypes.allDataLoaded &&
                 assiDataX.Variables.GetVariable("Serialnumber").Status == InstanceDataStatusTypes.allDataLoaded)
             {

@@ -172,13 +172,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc {
 					case MvItemInfoList.ViewTypeSelection.PageInfo:
 						// Every entry starts with a green square; the real symbol only arrives
 						// with the first MethodCall result.
-						diagListItem.Symbol = (int)DiagnosisItemStatusSymbol.GreenSquare;
+						diagListItem.Symbol = (int)ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.Good;
 
 						diagPageInfo = new DiagPageInfo();
                         exList1.AddPage(diagPageInfo, blockSensor.Name);
 						break;
 					case MvItemInfoList.ViewTypeSelection.PageTable:
-						diagListItem.Symbol = (int)DiagnosisItemStatusSymbol.GreenSquare;
+						diagListItem.Symbol = (int)ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.Good;
 
 						// A table block with no items gets no page, so a lookup by its Name later
 						// returns null.
@@ -189,7 +189,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc {
 						}
 						break;
 					case MvItemInfoList.ViewTypeSelection.PageGrid:
-						diagListItem.Symbol = (int)DiagnosisItemStatusSymbol.GreenSquare;
+						diagListItem.Symbol = (int)ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.Good;
 						
 						MvTableItemInfo blockSensorWithTable = blockSensor as MvTableItemInfo;
 

@@ -504,7 +504,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				if (var != null)
 				{
 					// The probe type is imported only when the file marks the calibration sensor
-					// type with status UserIdle.
+					// type with status defaultData.
 					if (var.Status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.defaultData)
 					{
 						importOptions.ImportProbeType = true;

@@ -32,10 +32,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         {
             // A dataset reply is merged into devData and marked up to date, then documentation is
             // built from the merged data.
-            if (messageData.JobType == CommJob.JobTypes.GetRemoteDataSet.ToString())
+            if (messageData.JobType == CommJob.JobTypes.docuAssist.ToString())
             {
                 devData.Merge(ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.DeSerialize(messageData.SpecificData.ToString()));
-                devData.ProvDataSetState = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.DataUpToDate;
+                devData.ProvDataSetState = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                 DtmMethodArgument arg = new DtmMethodArgument(devData, context, dictionary, 0, paramList);
 

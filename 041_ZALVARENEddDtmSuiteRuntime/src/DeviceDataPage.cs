@@ -575,13 +575,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         LockState = (DeviceLockStates)csd.LockState;
                     }
 
-                    if (csr.JobType == CommJob.JobTypes.probeLenCalculate.ToString() ||
-                        csr.JobType == CommJob.JobTypes.probeLenCalculate.ToString())
+                    if (csr.JobType == CommJob.JobTypes.uploadGuiNonSync.ToString())
                     {
                         if (csr.Success == 1)
                         {
-                            // After a successful automatic calculation the new device length
-                            // becomes the value that updateVisibleControls restores.
+                            // After the upload the device length becomes the value that
+                            // updateVisibleControls restores.
                             probeLength = arg.Variables.GetVariable("ProbeFlex_Length").ValueDbl;
                             updateControls();
 

@@ -15,7 +15,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public enum ServiceRecordStates    { offline=0, online=1, goingOnline=2, goingOffline=3}
 	public enum ConnectionStates	{ noCommSet =0, commSet=1, onlineCommError=2, onlineNotChecked = 3, onlineChecked = 4}
 		public enum FieldbusProtocols { unknown = 0, HART = 1, PB=2, FF=3, MODBUS=4}
-		public enum DeviceLockStates { parameterizationNotSIL = 0, lockedNotSIL = 1, parameterizationSIL = 2, verifySIL = 3, safeOperatingModeSIL = 4 };
+		public enum DeviceLockStates { parameterizationNotSIL = 0, lockedNotSIL = 1, parameterizationSIL = 2, verifySIL = 3, safeOperatingModeSIL = 4,
+			// While another connection (connection state 1) is active, the two unlocked states show as these busy variants.
+			temporaryLockedUnlocked = 5, silJumperLockedUnlocked = 6, LockStateUnknown = 7 };
 
 		private string languageId ;
 		private FdtTypes.FdtUsers  fdtUser;

@@ -433,9 +433,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             {
                 CommServiceResult result = messageData as CommServiceResult;
 
-                // A successful LockFlash/UnlockFlash result runs the pending saveParam or docu
+                // A successful upload result runs the pending saveParam or docu
                 // work and then releases all navigation blocks, even when addFunction is empty.
-                if (result.JobType == CommJob.JobTypes.lockingDis82.ToString() || result.JobType == CommJob.JobTypes.lockingDis82.ToString())
+                if (result.JobType == CommJob.JobTypes.uploadGui.ToString())
                 {
                     // A Success value of 1 means the job succeeded; any other value takes the
                     // failure branch.
@@ -562,7 +562,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                             arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("devC_sId_248"));
                     }
                 }
-                if (result.JobType == CommJob.JobTypes.pin.ToString())
+                if (result.JobType == CommJob.JobTypes.lockingDis82.ToString())
                 {
                     if (result.Success == 1)
                     {
@@ -597,7 +597,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         arg.Context.SpecificFunctionContext.FdtInfoBox(arg.Dictionary.Text("devA_sId_120522_135008"));
                     }
                 }
-                if (result.JobType == CommJob.JobTypes.uploadGui.ToString())
+                if (result.JobType == CommJob.JobTypes.deviceDetails.ToString())
                 {
                     if (result.Success == 1)
                     {

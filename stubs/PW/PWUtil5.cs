@@ -9,11 +9,12 @@ namespace PWUtil5
 {
 	public static class clsRegistry
 	{
-		/// <summary>Writes value under root\path\subKey, creating the keys that are missing.</summary>
-		public static void SetRegValue(RegistryKey root, string path, string subKey, string name, string value)
+		/// <summary>Writes value under root\path\subKey, creating the keys that are missing; true once written.</summary>
+		public static bool SetRegValue(RegistryKey root, string path, string subKey, string name, string value)
 		{
 			using (RegistryKey key = root.CreateSubKey(Path.Combine(path, subKey).Replace('/', '\\')))
 				key.SetValue(name, value);
+			return true;
 		}
 	}
 

@@ -490,7 +490,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
             // isClosing makes sure only one close timer is ever started, even if the callback
             // repeats while the record stays closed.
-            if (context.ServiceRecordState != ServiceRecordStates.Open
+            if (context.ServiceRecordState != ServiceRecordStates.online
                 && isClosing == false)
             {
                 isClosing = true;

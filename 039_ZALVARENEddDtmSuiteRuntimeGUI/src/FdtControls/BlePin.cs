@@ -378,7 +378,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 				CommServiceResult commServiceResult = CommServiceResult.DeSerialize(messageData);
 				if (commServiceResult != null)
 				{
-					if (commServiceResult.JobType == CommJob.JobTypes.BlePin.ToString())
+					if (commServiceResult.JobType == CommJob.JobTypes.blePin.ToString())
 					{
                         System.Diagnostics.Debug.WriteLine("PIN serviceCallback " + messageData);
 						if (commServiceResult.SpecificData is String)

@@ -45,10 +45,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 base.initStatusBar();
 
                 statusBar1.SetDtmState(this.context, this.dictionary, FdtControlBase.ConnectionStates.Edit);
-                statusBar1.SetNamurIcon(DtmMethodsBase.StatusIconId.Ok, dictionary);
+                statusBar1.SetNamurIcon(DtmMethodsBase.StatusIconId.ok, dictionary);
                 statusBar1.SetUserIcon(this.context, this.dictionary);
                 statusBar1.SetDatasetStateIcon(this.devData, this.dictionary);
-                statusBar1.SetDataSource(this.context, this.dictionary, StatusBarDb.DataSource.Local, false, false);
+                statusBar1.SetDataSource(this.context, this.dictionary, StatusBarDb.DataSource.database, false, false);
 
                 // Close and update stay disabled until a FirmwareUpdateApl ServiceCallback enables
                 // them again.
@@ -80,14 +80,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 parameters = new FirmwareUpdateAplParameters();
                 // This marks the first job as a device-info read, so serviceCallback treats its
                 // result as device data.
-                parameters.FirmwareUpdateState = FirmwareUpdateState_Apl.DeviceInfoRead;
+                parameters.FirmwareUpdateState = FirmwareUpdateState_Apl.preCheck;
 
                 setTexts();
                 displayValues();
 
 
                 JobRequestData rd = new JobRequestData();
-                rd.JobType = CommJob.JobTypes.FirmwareUpdateApl;
+                rd.JobType = CommJob.JobTypes.firmwareUpdateApl;
                 // The GUI stays blocked until serviceCallback calls hideCommunication for this job
                 // type.
                 rd.BlockingGui = true;
@@ -101,7 +101,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                     context.SpecificFunctionContext.FdtInfoBox(dictionary.Text("8031"));
                     // The Error state makes any late result for this job fall into the branch that
                     // does nothing.
-                    parameters.FirmwareUpdateState = FirmwareUpdateState_Apl.Error;
+                    parameters.FirmwareUpdateState = FirmwareUpdateState_Apl.done;
                 }
             }
             catch (Exception e)
@@ -256,7 +256,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                     // The percentage is added to the progress text only in the Ready state.
                     switch (parameters.FirmwareUpdateState)
                     {
-                        case FirmwareUpdateState_Apl.Ready:
+                        case FirmwareUpdateState_Apl.update:
                             stateText = progress.Percent.ToString() + "%";
                             break;
 
@@ -302,7 +302,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 }
 
                 //==============  CommJob = FirmwareUpdate ==============
-                if (commServiceResult.JobType == CommJob.JobTypes.FirmwareUpdateApl.ToString())
+                if (commServiceResult.JobType == CommJob.JobTypes.firmwareUpdateApl.ToString())
                 {
                     //--- lock release
                     this.hideCommunication();
@@ -318,7 +318,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                     // box.
                     switch (parameters.FirmwareUpdateState)
                     {
-                        case FirmwareUpdateState_Apl.DeviceInfoRead:
+                        case FirmwareUpdateState_Apl.preCheck:
                             // This replaces the whole parameters object with the device's answer.
                             // From here on, setTexts, displayValues and the update button all read
                             // these values.
@@ -336,11 +336,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
                             break;
 
-                        case FirmwareUpdateState_Apl.Start:
+                        case FirmwareUpdateState_Apl.initWebServer:
                             StartWebView();
                             break;
 
-                        case FirmwareUpdateState_Apl.Error:
+                        case FirmwareUpdateState_Apl.done:
                             break;
 
                         default:
@@ -363,12 +363,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 // which switches its web server on. When the job's ServiceCallback arrives, the
                 // Start branch opens the page.
                 this.parameters = new FirmwareUpdateAplParameters();
-                this.parameters.FirmwareUpdateState = FirmwareUpdateState_Apl.Start;
+                this.parameters.FirmwareUpdateState = FirmwareUpdateState_Apl.initWebServer;
                 this.parameters.AplProtocolsHttp.Value = 1;
                 this.parameters.AplProtocolsHttp.bValid = true;
 
                 JobRequestData rd = new JobRequestData();
-                rd.JobType = CommJob.JobTypes.FirmwareUpdateApl;
+                rd.JobType = CommJob.JobTypes.firmwareUpdateApl;
                 rd.BlockingGui = true;
                 rd.HideProgress = false;
                 rd.SendFdtOnProgress = false;
@@ -378,7 +378,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 if (!startCommJob(rd))
                 {
                     context.SpecificFunctionContext.FdtInfoBox(dictionary.Text("8031"));
-                    parameters.FirmwareUpdateState = FirmwareUpdateState_Apl.Error;
+                    parameters.FirmwareUpdateState = FirmwareUpdateState_Apl.done;
                 }
             }
             else

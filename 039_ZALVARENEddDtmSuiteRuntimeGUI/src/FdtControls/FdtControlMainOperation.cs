@@ -51,10 +51,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             this.MinimalSize = new System.Drawing.Size(808, 670 - 200);
 
             statusBar1.SetDtmState(this.context, this.dictionary, FdtControlBase.ConnectionStates.None);
-            statusBar1.SetNamurIcon(DtmMethodsBase.StatusIconId.NeutralState, this.dictionary);
+            statusBar1.SetNamurIcon(DtmMethodsBase.StatusIconId.unvisible, this.dictionary);
             statusBar1.SetUserIcon(this.context, this.dictionary);
             statusBar1.SetDatasetStateIcon(this.devData, this.dictionary);
-            statusBar1.SetDataSource(this.context, this.dictionary, ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls.StatusBarDb.DataSource.Device, false, false);
+            statusBar1.SetDataSource(this.context, this.dictionary, ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls.StatusBarDb.DataSource.device, false, false);
 
             buttonClose.Text = dictionary.Text("13");
             sgLabelHeader.Label = dictionary.Text("txt_sId_120217_150458");
@@ -156,7 +156,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
             ZalvarenSubDeviceId zalvarenSubDeviceId = new ZalvarenSubDeviceId(context.DeviceTypeId);
             // A suspended bus type hides the address change button.
-            if (zalvarenSubDeviceId.BusType == ZalvarenSubDeviceId.BusTypes.Suspended) buttonAddress.Visible = false;
+            if (zalvarenSubDeviceId.BusType == ZalvarenSubDeviceId.BusTypes.undefined) buttonAddress.Visible = false;
 
             if (this.context.Plattform  == "P3")
             {
@@ -193,8 +193,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             // possible. For other roles the earlier values stay as they were.
             switch (context.FdtUser)
             {
-                case FdtTypes.FdtUsers.Operator_1:
-                case FdtTypes.FdtUsers.Operator_2:
+                case FdtTypes.FdtUsers.Operator:
                     buttonQuickSetup.Enabled = false;
                     buttonMaintenance.Enabled = false;
                     break;
@@ -228,7 +227,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 CommServiceResult progressResult = CommServiceResult.DeSerialize(messageData);
 
                 if (progressResult == null) return;
-                if (progressResult.JobType == CommJob.JobTypes.ACCEPT.ToString()) return;
+                if (progressResult.JobType == CommJob.JobTypes.undefined.ToString()) return;
             }
         }
 
@@ -256,24 +255,24 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
         private void menuItem1_Click(object sender, System.EventArgs e)
         {
-            FdtUiFunctions.ShowFdtUi(DtmFunctions.FunctionID.HardwareChange, context);
+            FdtUiFunctions.ShowFdtUi(DtmFunctions.FunctionID.zalvarenHwExchange, context);
         }
 
         private void menuItem2_Click(object sender, System.EventArgs e)
         {
-            FdtUiFunctions.ShowFdtUi(DtmFunctions.FunctionID.Update, context);
+            FdtUiFunctions.ShowFdtUi(DtmFunctions.FunctionID.zalvarenDeviceUpdate, context);
         }
 
         private void menuItem3_Click(object sender, System.EventArgs e)
         {
-            FdtUiFunctions.ShowFdtUi(DtmFunctions.FunctionID.SlaveAddress, context);
+            FdtUiFunctions.ShowFdtUi(DtmFunctions.FunctionID.zalvarenChangeSlaveAddress, context);
         }
 
         private void menuItem4_Click(object sender, System.EventArgs e)
         {
             System.Xml.XmlDocument xmlEntry = new System.Xml.XmlDocument();
             xmlEntry.LoadXml("<SequentialOpenUiRequest/>");
-            xmlEntry.DocumentElement.SetAttribute("functionId", ((int)DtmFunctions.FunctionID.ServiceRecording).ToString());
+            xmlEntry.DocumentElement.SetAttribute("functionId", ((int)DtmFunctions.FunctionID.fdtOnlineParameterize).ToString());
             xmlEntry.DocumentElement.SetAttribute("requestInfo", "StartServiceRecording");
 
             // The request is sent and the UI closed only when communication is possible. Otherwise
@@ -296,12 +295,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             // requestInfo is empty and the UI is closed afterwards.
             if (context.CommunicationPossible)
             {
-                xmlEntry.DocumentElement.SetAttribute("functionId", ((int)DtmFunctions.FunctionID.ServiceRecording).ToString());
+                xmlEntry.DocumentElement.SetAttribute("functionId", ((int)DtmFunctions.FunctionID.fdtOnlineParameterize).ToString());
                 sendMessageToBoString("SequentialOpenUiRequest", xmlEntry.OuterXml);
             }
             else
             {
-                xmlEntry.DocumentElement.SetAttribute("functionId", ((int)DtmFunctions.FunctionID.ManualOperation).ToString());
+                xmlEntry.DocumentElement.SetAttribute("functionId", ((int)DtmFunctions.FunctionID.fdtOfflineParameterize).ToString());
                 sendMessageToBoString("SequentialOpenUiRequest", xmlEntry.OuterXml);
             }
 
@@ -310,7 +309,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
         private void button1_Click(object sender, System.EventArgs e)
         {
-            FdtUiFunctions.ShowFdtUi(DtmFunctions.FunctionID.QuickSetup, context);
+            FdtUiFunctions.ShowFdtUi(DtmFunctions.FunctionID.zalvarenCommissioningAssistant, context);
         }
 
         /// <summary>
@@ -348,7 +347,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
         private void menuItem5_Click(object sender, System.EventArgs e)
         {
-            FdtUiFunctions.ShowFdtUi(DtmFunctions.FunctionID.Diagnosis, context);
+            FdtUiFunctions.ShowFdtUi(DtmFunctions.FunctionID.fdtDiagnosis, context);
         }
 
         #endregion private

@@ -140,7 +140,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 selectionLists,
                 false,
                 SensorDocumentation.PictureGenerator,
-                PrintSelection.AllChanged,
+                PrintSelection.Default,
                 null,
                 null);
 

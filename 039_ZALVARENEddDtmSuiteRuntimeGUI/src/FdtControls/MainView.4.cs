@@ -45,7 +45,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
             if (fdtAppId == 6 || fdtAppId == 9 || fdtAppId == 12)
             {
-                if (startCommJob(CommJob.JobTypes.DeviceIdentification))
+                if (startCommJob(CommJob.JobTypes.ident))
                     state = GuiStates.identification;
                 else
                     context.SpecificFunctionContext.OnError(dictionary.Text("tom_sId_3"));

@@ -62,11 +62,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
         {
             JobRequestData rd = new JobRequestData();
             rd.BlockingGui = true;
-            rd.JobType = CommJob.JobTypes.ParameterUpload;
+            rd.JobType = CommJob.JobTypes.uploadGui;
             if (pageName != "")
             {
                 DtmMethodsBase functions = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
-                rd.JobType = CommJob.JobTypes.PageUpload;
                 if (functions is P3Functions)
                     rd.SpecificData = ((P3Functions)functions).ParameterListForPage(pageName, pgs, devData, paramList, false);
             }
@@ -86,15 +85,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             {
                 case "UploadPage":
                     rd = new JobRequestData();
-                    rd.JobType = CommJob.JobTypes.PageUpload;
+                    rd.JobType = CommJob.JobTypes.uploadGui;
                     rd.SpecificData = actionData;
                     rd.BlockingGui = true;
                     return StartCommJob(rd) ? "1" : "0";
 
                 case "Download":
                     rd = new JobRequestData();
-                    rd.JobType = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace) is P3Functions
-                        ? CommJob.JobTypes.ParameterDownload3 : CommJob.JobTypes.ParameterDownload;
+                    rd.JobType = CommJob.JobTypes.downloadGui;
                     rd.SpecificData = actionData;
                     rd.BlockingGui = true;
                     return StartCommJob(rd) ? "1" : "0";

@@ -41,7 +41,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 {
                     bool mySet = false;
 
-                    if (pinfo.JobType == CommJob.JobTypes.Impedance)
+                    if (pinfo.JobType == CommJob.JobTypes.deviceCurves)
                     {
                         mySet = true;
                         if (echoPageControl is PageUc.Plics.echoPage) (echoPageControl as PageUc.Plics.echoPage).Progress = pinfo.Percent;
@@ -49,7 +49,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                         if (pageControl is PageUc.Plics.EchoDataPage) (pageControl as PageUc.Plics.EchoDataPage).Progress = pinfo.Percent;
                         if (pageControl is PageUc.Plics.ImpedanceCurve) (pageControl as PageUc.Plics.ImpedanceCurve).Progress = pinfo.Percent;
                     }
-                    else if (pinfo.JobType == CommJob.JobTypes.DtmCmdNotification)
+                    else if (pinfo.JobType == CommJob.JobTypes.deviceTrend)
                     {
                         if (pageControl is PageUc.All.TrendPage)
                         {
@@ -66,7 +66,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                         // whether or not a trend page is open.
                         if (devTrendManager != null) devTrendManager.Progress = pinfo.Percent;
                     }
-                    else if (pinfo.JobType == CommJob.JobTypes.BackupCreatorPeakIndicator)
+                    else if (pinfo.JobType == CommJob.JobTypes.echoCurveStorage)
                     {
                         // The storage page receives the progress but does not set mySet, so the
                         // status bar also shows this progress. Only the comparison curve page
@@ -161,7 +161,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                     centerCreateDocumentationPanel();
                     // The assistant only sees progress for device file import and export jobs.
                     // Result messages reach it further below.
-                    if (assistent != null && pinfo.JobType == CommJob.JobTypes.DeviceFileImportExport) assistent.CallbackMessage(messageType, pinfo);
+                    if (assistent != null && pinfo.JobType == CommJob.JobTypes.fileUpload) assistent.CallbackMessage(messageType, pinfo);
                 }
                 else
                 {
@@ -196,15 +196,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 // state as it was. Any success, from any job, sets Online.
                 if (data2.Success == 0)
                 {
-                    if ((data2.JobType == CommJob.JobTypes.ParameterDownload3.ToString()) ||
-                        (data2.JobType == CommJob.JobTypes.ParameterUpload.ToString()) ||
-                        (data2.JobType == CommJob.JobTypes.ResetSensor.ToString()) ||
-                        (data2.JobType == CommJob.JobTypes.DynamicValue.ToString()) ||
-                        (data2.JobType == CommJob.JobTypes.DeviceIdentification.ToString()) ||
-                        (data2.JobType == CommJob.JobTypes.CheckSynchronizedModeS303.ToString()) ||
-                        (data2.JobType == CommJob.JobTypes.PageUpload.ToString()) ||
-                        (data2.JobType == CommJob.JobTypes.DeviceFilePageUp.ToString()) ||
-                        (data2.JobType == CommJob.JobTypes.ParameterDownload.ToString())
+                    if ((data2.JobType == CommJob.JobTypes.downloadGui.ToString()) ||
+                        (data2.JobType == CommJob.JobTypes.uploadGui.ToString()) ||
+                        (data2.JobType == CommJob.JobTypes.reset.ToString()) ||
+                        (data2.JobType == CommJob.JobTypes.dynamicValues.ToString()) ||
+                        (data2.JobType == CommJob.JobTypes.ident.ToString()) ||
+                        (data2.JobType == CommJob.JobTypes.equalCheck.ToString()) ||
+                        (data2.JobType == CommJob.JobTypes.uploadGui.ToString()) ||
+                        (data2.JobType == CommJob.JobTypes.uploadGuiNonSync.ToString()) ||
+                        (data2.JobType == CommJob.JobTypes.downloadGui.ToString())
                         )
                     {
                         connectionState = ConnectionStates.Offline;
@@ -228,7 +228,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                             // Device identification
                             // =====================================================================
                             case GuiStates.identification:
-                                if (data2.JobType == CommJob.JobTypes.DeviceIdentification.ToString())
+                                if (data2.JobType == CommJob.JobTypes.ident.ToString())
                                 {
                                     // identification failed
                                     if (data2.Success == 0)
@@ -263,7 +263,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                     {
                                         // #########################################################
                                         if (context.OnlineInfo.TypeCheckState ==
-                                            OnlineDeviceTypeInfo.TypeCheckInfo.DeviceNotFoundDowngrade ||
+                                            OnlineDeviceTypeInfo.TypeCheckInfo.checkedWrong ||
                                             context.OnlineInfo.IsSpareElectronics)
                                         {
                                             // Spare electronics are forced into the downgrade
@@ -272,7 +272,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                             if (context.OnlineInfo.IsSpareElectronics)
                                             {
                                                 context.OnlineInfo.TypeCheckState =
-                                                    OnlineDeviceTypeInfo.TypeCheckInfo.DeviceNotFoundDowngrade;
+                                                    OnlineDeviceTypeInfo.TypeCheckInfo.checkedWrong;
                                                 context.SpecificFunctionContext.OnError(
                                                     dictionary.Text("tom_sId_354"));
                                             }
@@ -297,7 +297,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                                     // are compared first. The result arrives later as a
                                                     // CheckSynchronizedModeS303 callback and is handled
                                                     // below, outside the state switch.
-                                                    if (!startCommJob(CommJob.JobTypes.CheckSynchronizedModeS303))
+                                                    if (!startCommJob(CommJob.JobTypes.equalCheck))
                                                     {
                                                         context.SpecificFunctionContext.OnError(
                                                             dictionary.Text("tom_sId_3"));
@@ -349,7 +349,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
                         // This is handled regardless of the GUI state, because the equalCheck
                         // state set above is not a case of the state switch.
-                        if (data2.JobType == CommJob.JobTypes.CheckSynchronizedModeS303.ToString())
+                        if (data2.JobType == CommJob.JobTypes.equalCheck.ToString())
                         {
                             // identification failed
                             if (data2.Success == 0)
@@ -377,7 +377,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                 // #########################################################
                                 if (DoUploadDat && ((data2.SpecificData as CsrEqualCheck).EqualData == "0" ||
                                         devData.ProvDataSetState ==
-                                        InstanceDataStatusTypes.empty))
+                                        InstanceDataStatusTypes.defaultData))
                                 {
                                     // Yes is the starting value, so when no question is asked the
                                     // upload from the device runs without prompting.
@@ -408,11 +408,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
                                     if (!askUser)
                                     {
-                                        // Only users other than Operator and Experienced, and only
+                                        // Only users other than Operator and Observer, and only
                                         // on an unlocked device, are offered the choice. For
                                         // everyone else the result stays Yes.
                                         if (context.FdtUser != FdtInterface.FdtTypes.FdtUsers.Operator &&
-                                            context.FdtUser != FdtInterface.FdtTypes.FdtUsers.Experienced &&
+                                            context.FdtUser != FdtInterface.FdtTypes.FdtUsers.Observer &&
                                             context.DeviceUnLocked)
                                         {
                                             ZalvarenSubDeviceId sdevId = new ZalvarenSubDeviceId(context.DeviceTypeId);
@@ -423,7 +423,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                             // the question text depends on that match.
                                             if (devData.GetVariable("Serialnumber").ValueStr == "0" &&
                                                 devData.GetVariable("Serialnumber").Status ==
-                                                InstanceDataStatusTypes.userSet)
+                                                InstanceDataStatusTypes.validModified)
                                                 isSerialnumberValid = true;
                                             else
                                                 isSerialnumberValid = context.OnlineInfo.SerialNumber == devData
@@ -464,9 +464,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
                                                         break;
                                                     default:
-                                                        if (context.OnlineInfo.LockState == DeviceLockStates.SelfLocking ||
+                                                        if (context.OnlineInfo.LockState == DeviceLockStates.safeOperatingModeSIL ||
                                                             context.OnlineInfo.LockState ==
-                                                            DeviceLockStates.Locked)
+                                                            DeviceLockStates.lockedNotSIL)
                                                         {
                                                             if (isSerialnumberValid)
                                                                 _dialogResult = context.SpecificFunctionContext
@@ -546,11 +546,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
                                     if (_dialogResult == DialogResult.No)
                                     {
-                                        // P3 functions need the P3 download job; all other
-                                        // function sets use the plain download.
-                                        if (!startCommJob(functions is P3Functions
-                                                ? CommJob.JobTypes.ParameterDownload3
-                                                : CommJob.JobTypes.ParameterDownload))
+                                        // The business object picks the download of the function set.
+                                        if (!startCommJob(CommJob.JobTypes.downloadGui))
                                         {
                                             context.SpecificFunctionContext.OnError(
                                                 dictionary.Text("tom_sId_3"));
@@ -615,48 +612,48 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                         // =====================================================================
                         CommJob.JobTypes[] lockModeJobs = new CommJob.JobTypes[]
                         {
-                            CommJob.JobTypes.ResetFalseSignal, CommJob.JobTypes.ResetSensor,
-                            CommJob.JobTypes.ResetPeakValues, CommJob.JobTypes.WriteDeviceTag,
-                            CommJob.JobTypes.HartBurstOff, CommJob.JobTypes.HartBurstOn,
-                            CommJob.JobTypes.ExecuteFs, CommJob.JobTypes.DeviceLock,
-                            CommJob.JobTypes.DeviceUnlock, CommJob.JobTypes.GetXmlRequestData,
-                            CommJob.JobTypes.SafeParametrizatonSettings, CommJob.JobTypes.SafeParametrization,
-                            CommJob.JobTypes.DtmCmdNotification, CommJob.JobTypes.DeviceFilePageDown,
-                            CommJob.JobTypes.SetXmlRequestData, CommJob.JobTypes.BleAccessUpload,
-                            CommJob.JobTypes.MetScanStart, CommJob.JobTypes.MetScanStop,
-                            CommJob.JobTypes.MetScanUpload, CommJob.JobTypes.DisConfigUpload,
-                            CommJob.JobTypes.DisConfigDownload, CommJob.JobTypes.TracConfigDownload,
-                            CommJob.JobTypes.EventMemoryUpload, CommJob.JobTypes.EventMemoryReset,
-                            CommJob.JobTypes.MeasurementMemoryReset, CommJob.JobTypes.FunctionTestStart,
-                            CommJob.JobTypes.FunctionTestStop, CommJob.JobTypes.FunctionTestResult,
-                            CommJob.JobTypes.SetXmlData, CommJob.JobTypes.DeviceFileImportExport,
-                            CommJob.JobTypes.VerifyParameter, CommJob.JobTypes.BleAccessDownload,
-                            CommJob.JobTypes.FalseSignalCreate, CommJob.JobTypes.BackupCreatorPeakIndicator,
-                            CommJob.JobTypes.EchoStorageProfileList, CommJob.JobTypes.EchoStorageProfileDelete,
-                            CommJob.JobTypes.HwExchangeFinish, CommJob.JobTypes.HwExchangeStart,
-                            CommJob.JobTypes.EchoStorageUpload, CommJob.JobTypes.ServiceRecordClose,
-                            CommJob.JobTypes.SimulationStart, CommJob.JobTypes.SimulationStop,
-                            CommJob.JobTypes.SetSensorStatus, CommJob.JobTypes.PeakValuesUpload,
-                            CommJob.JobTypes.PeakValuesReset, CommJob.JobTypes.ChangeMemoryUpload,
-                            CommJob.JobTypes.ChangeMemoryReset, CommJob.JobTypes.ModbusConfigDownload,
-                            CommJob.JobTypes.ModbusConfigUpload, CommJob.JobTypes.ActivateSlaveConnection,
-                            CommJob.JobTypes.DeactivateSlaveConnection, CommJob.JobTypes.DeviceReset,
-                            CommJob.JobTypes.FactoryReset, CommJob.JobTypes.LinearizationDownload,
-                            CommJob.JobTypes.LinearizationUpload, CommJob.JobTypes.SetDisplayLanguage,
-                            CommJob.JobTypes.SetDateTime, CommJob.JobTypes.SetHartAddress,
-                            CommJob.JobTypes.ChangePin, CommJob.JobTypes.ServiceRecordList,
-                            CommJob.JobTypes.ServiceRecordDelete, CommJob.JobTypes.ServiceRecordDownload,
-                            CommJob.JobTypes.GetXmlData, CommJob.JobTypes.SetupAssistStart,
-                            CommJob.JobTypes.SetupAssistFinish, CommJob.JobTypes.SetupAssistCancel,
-                            CommJob.JobTypes.SetupAssistVerify, CommJob.JobTypes.WriteCsrExecuteFs,
-                            CommJob.JobTypes.SetDeviceUnit, CommJob.JobTypes.VvoDeviceRestart,
-                            CommJob.JobTypes.VvoDeviceIdentification, CommJob.JobTypes.VvoSetDeviceIdentification,
-                            CommJob.JobTypes.VvoRefreshDeviceIdentification, CommJob.JobTypes.VvoReadDeviceData,
-                            CommJob.JobTypes.VvoStatusRead, CommJob.JobTypes.VvoWriteDeviceData,
-                            CommJob.JobTypes.TrendMemoryReset, CommJob.JobTypes.Impedance,
-                            CommJob.JobTypes.VvoFirmwareInfo, CommJob.JobTypes.GetCommunicationMode,
-                            CommJob.JobTypes.SetCommunicationMode, CommJob.JobTypes.DeviceDateTimeSync,
-                            CommJob.JobTypes.BluetoothAccessCode
+                            CommJob.JobTypes.reset, CommJob.JobTypes.reset,
+                            CommJob.JobTypes.reset, CommJob.JobTypes.singleVvoParameterDownload,
+                            CommJob.JobTypes.hartBurstMode, CommJob.JobTypes.hartBurstMode,
+                            CommJob.JobTypes.lockingP4, CommJob.JobTypes.lockingP3,
+                            CommJob.JobTypes.lockingP3, CommJob.JobTypes.singleVvo3Parameter,
+                            CommJob.JobTypes.lockingP4, CommJob.JobTypes.lockingP4,
+                            CommJob.JobTypes.deviceTrend, CommJob.JobTypes.falseSignal,
+                            CommJob.JobTypes.singleVvo3Parameter, CommJob.JobTypes.blePin,
+                            CommJob.JobTypes.hwScan, CommJob.JobTypes.hwScan,
+                            CommJob.JobTypes.hwScan, CommJob.JobTypes.uploadGui,
+                            CommJob.JobTypes.downloadGui, CommJob.JobTypes.downloadGui,
+                            CommJob.JobTypes.eventList, CommJob.JobTypes.reset,
+                            CommJob.JobTypes.reset, CommJob.JobTypes.silProofTest,
+                            CommJob.JobTypes.silProofTest, CommJob.JobTypes.silProofTest,
+                            CommJob.JobTypes.singleVvo3Parameter, CommJob.JobTypes.fileUpload,
+                            CommJob.JobTypes.equalCheck, CommJob.JobTypes.blePin,
+                            CommJob.JobTypes.falseSignal, CommJob.JobTypes.echoCurveStorage,
+                            CommJob.JobTypes.falseSignalCurveBlob, CommJob.JobTypes.falseSignalCurveBlob,
+                            CommJob.JobTypes.hardwareExchangeP3, CommJob.JobTypes.hardwareExchangeP3,
+                            CommJob.JobTypes.echoCurveStorage, CommJob.JobTypes.stopServiceRecord,
+                            CommJob.JobTypes.simulation, CommJob.JobTypes.simulation,
+                            CommJob.JobTypes.setStage, CommJob.JobTypes.uploadMinMaxP3,
+                            CommJob.JobTypes.reset, CommJob.JobTypes.eventList,
+                            CommJob.JobTypes.reset, CommJob.JobTypes.modbusRegister,
+                            CommJob.JobTypes.modbusRegister, CommJob.JobTypes.slaveActivation,
+                            CommJob.JobTypes.slaveActivation, CommJob.JobTypes.reset,
+                            CommJob.JobTypes.reset, CommJob.JobTypes.linearizationAssiDownload,
+                            CommJob.JobTypes.uploadGui, CommJob.JobTypes.singleVvoParameterDownload,
+                            CommJob.JobTypes.setDeviceTime, CommJob.JobTypes.changeDeviceAddress,
+                            CommJob.JobTypes.pin, CommJob.JobTypes.stopServiceRecord,
+                            CommJob.JobTypes.stopServiceRecord, CommJob.JobTypes.stopServiceRecord,
+                            CommJob.JobTypes.singleVvo3Parameter, CommJob.JobTypes.setupAssist,
+                            CommJob.JobTypes.setupAssist, CommJob.JobTypes.setupAssist,
+                            CommJob.JobTypes.setupAssist, CommJob.JobTypes.setupAssist,
+                            CommJob.JobTypes.singleVvoParameterDownload, CommJob.JobTypes.reset,
+                            CommJob.JobTypes.ident, CommJob.JobTypes.ident,
+                            CommJob.JobTypes.ident, CommJob.JobTypes.uploadGui,
+                            CommJob.JobTypes.dynamicValues, CommJob.JobTypes.downloadGui,
+                            CommJob.JobTypes.reset, CommJob.JobTypes.deviceCurves,
+                            CommJob.JobTypes.ident, CommJob.JobTypes.equalCheck,
+                            CommJob.JobTypes.equalCheck, CommJob.JobTypes.setDeviceTime,
+                            CommJob.JobTypes.blePin
                         };
 
                         // For any of these jobs, the pending job is released only if it is the
@@ -673,18 +670,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                         }
 
                         // =====================================================================
-                        if ((data2.JobType == CommJob.JobTypes.PageUpload.ToString()) ||
-                            (data2.JobType == CommJob.JobTypes.ParameterUpload.ToString()) ||
-                            (data2.JobType == CommJob.JobTypes.DeviceFilePageUp.ToString()) ||
-                            (data2.JobType == CommJob.JobTypes.ParameterDownload3.ToString()) ||
-                            (data2.JobType == CommJob.JobTypes.ParameterDownload.ToString()) ||
-                            (data2.JobType == CommJob.JobTypes.Impedance.ToString()))
+                        if ((data2.JobType == CommJob.JobTypes.uploadGui.ToString()) ||
+                            (data2.JobType == CommJob.JobTypes.uploadGui.ToString()) ||
+                            (data2.JobType == CommJob.JobTypes.uploadGuiNonSync.ToString()) ||
+                            (data2.JobType == CommJob.JobTypes.downloadGui.ToString()) ||
+                            (data2.JobType == CommJob.JobTypes.downloadGui.ToString()) ||
+                            (data2.JobType == CommJob.JobTypes.deviceCurves.ToString()))
                         {
                             // Impedance results that arrive while running or while downloading
                             // before release are curve updates. They must not clear the pending
                             // job or rebuild the toolbar, otherwise a running upload or download
                             // would lose its pending job.
-                            if (!(data2.JobType == CommJob.JobTypes.Impedance.ToString() &&
+                            if (!(data2.JobType == CommJob.JobTypes.deviceCurves.ToString() &&
                                   (state == GuiStates.preparingForRelease_downloading || state == GuiStates.running)))
                             {
                                 if (pendingCommJob == null ||
@@ -772,8 +769,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                 case GuiStates.preparingForRelease_downloading:
                                     // Before release, only a download result moves things on.
                                     // Other jobs finishing in this state are ignored.
-                                    if ((data2.JobType == CommJob.JobTypes.ParameterDownload.ToString()) ||
-                                        (data2.JobType == CommJob.JobTypes.ParameterDownload3.ToString()))
+                                    if ((data2.JobType == CommJob.JobTypes.downloadGui.ToString()) ||
+                                        (data2.JobType == CommJob.JobTypes.downloadGui.ToString()))
                                     {
                                         // Closing with synchronisation uploads the device data
                                         // after the download, unless synchronised mode already
@@ -798,12 +795,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                             // P3, or on radar devices with a compatible version
                                             // "H", and only when stopping switched the recording
                                             // to Downloading. Otherwise it closes at once.
-                                            if (context.ServiceRecordState == ServiceRecordStates.Writing)
+                                            if (context.ServiceRecordState == ServiceRecordStates.online)
                                             {
                                                 StopServiceRecord();
                                                 bool stopOk = false;
                                                 ZalvarenSubDeviceId downloadDevId = new ZalvarenSubDeviceId(context.DeviceTypeId);
-                                                if (downloadDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Radar)
+                                                if (downloadDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
                                                 {
                                                     ProTracFunctions mFunctions1 = new ProTracFunctions();
                                                     if (mFunctions1.IsCompatibleVersion("H", devData))
@@ -811,7 +808,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                                 }
 
                                                 if ((context.Plattform == "P3" || stopOk) &&
-                                                    context.ServiceRecordState == ServiceRecordStates.Downloading)
+                                                    context.ServiceRecordState == ServiceRecordStates.goingOffline)
                                                 {
                                                     state = GuiStates.preparingForRelease_stopServiceRecord;
                                                 }
@@ -829,15 +826,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                 case GuiStates.preparingForRelease_uploading:
                                     // Same stop-recording rule as after the download, applied once
                                     // the closing upload has finished.
-                                    if ((data2.JobType == CommJob.JobTypes.ParameterUpload.ToString()) ||
-                                        (data2.JobType == CommJob.JobTypes.PageUpload.ToString()))
+                                    if ((data2.JobType == CommJob.JobTypes.uploadGui.ToString()) ||
+                                        (data2.JobType == CommJob.JobTypes.uploadGui.ToString()))
                                     {
-                                        if (context.ServiceRecordState == ServiceRecordStates.Writing)
+                                        if (context.ServiceRecordState == ServiceRecordStates.online)
                                         {
                                             StopServiceRecord();
                                             bool stopOk = false;
                                             ZalvarenSubDeviceId uploadDevId = new ZalvarenSubDeviceId(context.DeviceTypeId);
-                                            if (uploadDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Radar)
+                                            if (uploadDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
                                             {
                                                 ProTracFunctions mFunctions2 = new ProTracFunctions();
                                                 if (mFunctions2.IsCompatibleVersion("H", devData))
@@ -845,7 +842,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                             }
 
                                             if ((context.Plattform == "P3" || stopOk) &&
-                                                context.ServiceRecordState == ServiceRecordStates.Downloading)
+                                                context.ServiceRecordState == ServiceRecordStates.goingOffline)
                                             {
                                                 state = GuiStates.preparingForRelease_stopServiceRecord;
                                             }
@@ -871,7 +868,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                         // =====================================================================
                         if (state == GuiStates.preparingForRelease_stopServiceRecord)
                         {
-                            if (data2.JobType == CommJob.JobTypes.ServiceRecordClose.ToString())
+                            if (data2.JobType == CommJob.JobTypes.stopServiceRecord.ToString())
                             {
                                 ServiceRecordClosed(data2);
                                 prepareReadyToClose();
@@ -899,7 +896,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                             if (assistent != null) assistent.CallbackMessage(messageType, data2);
 
                             // =================================================================
-                            if (data2.JobType == CommJob.JobTypes.DynamicValue.ToString())
+                            if (data2.JobType == CommJob.JobTypes.dynamicValues.ToString())
                             {
                                 dynValues.LastDynamicValues = data2;
 
@@ -911,7 +908,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                 // While recording, the previous measured values are kept for the
                                 // peak indicators before mvList is replaced. Outside recording
                                 // they are dropped.
-                                if (context.ServiceRecordState == ServiceRecordStates.Writing)
+                                if (context.ServiceRecordState == ServiceRecordStates.online)
                                 {
                                     mvListForPeakIndicators = mvList;
                                 }
@@ -961,7 +958,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                 {
                                     // Simulation values are copied from the device only while the
                                     // simulation flag has the userSet status.
-                                    if (devData.GetVariable("MwSimulationActive").Status == InstanceDataStatusTypes.userSet)
+                                    if (devData.GetVariable("MwSimulationActive").Status == InstanceDataStatusTypes.validModified)
                                     {
                                         devData.GetVariable("SimulationGroup").SetOnlineValue(mvList.GetAttribute("simulationGroup"));
                                         devData.GetVariable("SimulationVariable").SetOnlineValue(mvList.GetAttribute("simulationVariable"));
@@ -1006,7 +1003,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                 }
                             }
 
-                            if (data2.JobType == CommJob.JobTypes.ResetSensor.ToString())
+                            if (data2.JobType == CommJob.JobTypes.reset.ToString())
                             {
                                 // After a sensor reset, the cached dynamic values are patched
                                 // locally. data2 is then replaced by those cached values, so the
@@ -1027,7 +1024,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                 }
                             }
 
-                            if (data2.JobType == CommJob.JobTypes.ActivateSlaveConnection.ToString())
+                            if (data2.JobType == CommJob.JobTypes.slaveActivation.ToString())
                             {
                                 P3BarFunctions functions1 = new P3BarFunctions();
 
@@ -1047,7 +1044,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
                             if (echoManager != null)
                             {
-                                if (data2.JobType == CommJob.JobTypes.Impedance.ToString())
+                                if (data2.JobType == CommJob.JobTypes.deviceCurves.ToString())
                                 {
                                     echoManager.ServiceCallback(messageType, data2);
                                 }
@@ -1056,36 +1053,36 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                 // matching action variables are set back to defaults. The variable
                                 // names differ between P3 guided devices, P3 Marlin devices and
                                 // all others.
-                                if (data2.JobType == CommJob.JobTypes.DeviceFilePageDown.ToString())
+                                if (data2.JobType == CommJob.JobTypes.falseSignal.ToString())
                                 {
                                     echoManager.ServiceCallback(messageType, data2);
 
                                     ZalvarenSubDeviceId subDevId = new ZalvarenSubDeviceId(context.DeviceTypeId);
                                     if (context.Plattform == "P3" &&
-                                        subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Guided)
+                                        subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
                                     {
                                         devData.Variables["ProfileManualAction_Action"].Status =
-                                            InstanceDataStatusTypes.defaultValue;
+                                            InstanceDataStatusTypes.defaultData;
                                         devData.Variables["ProfileManualAction_Distance"].Status =
-                                            InstanceDataStatusTypes.defaultValue;
+                                            InstanceDataStatusTypes.defaultData;
                                     }
                                     else if (context.Plattform == "P3" &&
-                                             (subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Marlin1 ||
-                                              subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Marlin2))
+                                             (subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.fmcw ||
+                                              subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.fmcwV2))
                                     {
                                         devData.Variables["FalseSignalFunctionSel"].ValueStr =
                                             (string) ((NamedItemList<Parameter>) paramList.Items)
                                             .GetItemByName("FalseSignalFunctionSel").GetPropertyValue("Default", "1");
                                         devData.Variables["FalseSignalFunctionSel"].Status =
-                                            InstanceDataStatusTypes.defaultValue;
+                                            InstanceDataStatusTypes.defaultData;
 
                                         devData.Variables["FalseSignalManualEntriesAction_Ending"].Status =
-                                            InstanceDataStatusTypes.defaultValue;
+                                            InstanceDataStatusTypes.defaultData;
                                         devData.Variables["FalseSignalManualAction_Distance"].Status =
-                                            InstanceDataStatusTypes.defaultValue;
+                                            InstanceDataStatusTypes.defaultData;
                                         devData.Variables["FalseSignalManualAction_Distance"].ValueStr = "0";
                                         devData.Variables["FalseSignalManualEntriesAction_Beginning"].Status =
-                                            InstanceDataStatusTypes.defaultValue;
+                                            InstanceDataStatusTypes.defaultData;
                                     }
                                     else
                                     {
@@ -1093,21 +1090,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                             (string) ((NamedItemList<Parameter>) paramList.Items)
                                             .GetItemByName("FalseSignalFunctionSel").GetPropertyValue("Default", "1");
                                         devData.Variables["FalseSignalFunctionSel"].Status =
-                                            InstanceDataStatusTypes.defaultValue;
+                                            InstanceDataStatusTypes.defaultData;
 
                                         devData.Variables["FalseSignalFunctionRangeTo"].Status =
-                                            InstanceDataStatusTypes.defaultValue;
+                                            InstanceDataStatusTypes.defaultData;
                                         devData.Variables["FalseSignalFunctionDistance"].Status =
-                                            InstanceDataStatusTypes.defaultValue;
+                                            InstanceDataStatusTypes.defaultData;
                                         devData.Variables["FalseSignalFunctionDistance"].ValueStr = "0";
                                         devData.Variables["FalseSignalFunctionRangeFrom"].Status =
-                                            InstanceDataStatusTypes.defaultValue;
+                                            InstanceDataStatusTypes.defaultData;
                                     }
 
                                     OnParameterChanged(true);
                                 }
 
-                                if (data2.JobType == CommJob.JobTypes.ParameterDownload.ToString())
+                                if (data2.JobType == CommJob.JobTypes.downloadGui.ToString())
                                 {
                                     if (functions.FalseSignalCurveAvailable(context.DeviceTypeId))
                                         echoManager.ServiceCallback(messageType, data2);
@@ -1125,8 +1122,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                             {
                                 // The trend manager receives the raw message string, not the
                                 // parsed result.
-                                if (data2.JobType == CommJob.JobTypes.DtmCmdNotification.ToString() ||
-                                    data2.JobType == CommJob.JobTypes.DynamicValue.ToString())
+                                if (data2.JobType == CommJob.JobTypes.deviceTrend.ToString() ||
+                                    data2.JobType == CommJob.JobTypes.dynamicValues.ToString())
                                     devTrendManager.ServiceCallback(messageType, data);
                             }
 
@@ -1134,7 +1131,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                             {
                                 if (functions.DtmTrendAvailable(context.DeviceTypeId))
                                 {
-                                    if (data2.JobType == CommJob.JobTypes.DynamicValue.ToString())
+                                    if (data2.JobType == CommJob.JobTypes.dynamicValues.ToString())
                                     {
                                         dtmTrendManager.ServiceCallback(messageType, data);
                                     }
@@ -1143,7 +1140,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
                             if (echoManagerStorage != null)
                             {
-                                if (data2.JobType == CommJob.JobTypes.BackupCreatorPeakIndicator.ToString())
+                                if (data2.JobType == CommJob.JobTypes.echoCurveStorage.ToString())
                                 {
                                     echoManagerStorage.ServiceCallback(messageType, data2);
 
@@ -1162,7 +1159,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
                             if (impedanceCurveManager != null)
                             {
-                                if (data2.JobType == CommJob.JobTypes.Impedance.ToString())
+                                if (data2.JobType == CommJob.JobTypes.deviceCurves.ToString())
                                 {
                                     impedanceCurveManager.ServiceCallback(messageType, data2);
                                 }
@@ -1189,7 +1186,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                 }
                             }
 
-                            if ((data2.JobType == CommJob.JobTypes.DeviceFilePageUp.ToString())
+                            if ((data2.JobType == CommJob.JobTypes.uploadGuiNonSync.ToString())
                                 && (fdtAppId == 12))
                             {
                                 CsrPageUpload data3 = data2.SpecificData as CsrPageUpload;
@@ -1237,8 +1234,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                 setLockMode();
                             }
 
-                            if (data2.JobType == CommJob.JobTypes.ParameterDownload3.ToString() ||
-                                data2.JobType == CommJob.JobTypes.ParameterDownload.ToString())
+                            if (data2.JobType == CommJob.JobTypes.downloadGui.ToString() ||
+                                data2.JobType == CommJob.JobTypes.downloadGui.ToString())
                             {
                                 // For application id 12 the current page is re-read after each
                                 // download, unless synchronised mode or a missing connection
@@ -1252,7 +1249,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                 }
                             }
 
-                            if (data2.JobType == CommJob.JobTypes.SetSensorStatus.ToString())
+                            if (data2.JobType == CommJob.JobTypes.setStage.ToString())
                             {
                                 if (data2.ErrInfo != null)
                                 {
@@ -1277,7 +1274,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                         }
 
                         // =================================================================
-                        if (data2.JobType == CommJob.JobTypes.SafeParametrizatonSettings.ToString())
+                        if (data2.JobType == CommJob.JobTypes.lockingP4.ToString())
                         {
                             //---------------
                             if (data2 == null) return;
@@ -1287,13 +1284,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                 devData.GetVariable("SafeParameterization").ValueStr =
                                     data2.SpecificData.ToString();
                                 devData.GetVariable("SafeParameterization").Status =
-                                    InstanceDataStatusTypes.defaultValue;
+                                    InstanceDataStatusTypes.defaultData;
                             }
                             else
                             {
                                 devData.GetVariable("SafeParameterization").ValueStr = "";
                                 devData.GetVariable("SafeParameterization").Status =
-                                    InstanceDataStatusTypes.defaultValue;
+                                    InstanceDataStatusTypes.defaultData;
                                 context.SpecificFunctionContext.FdtInfoBox(
                                     dictionary.Text("ben_sId_111114_115257"));
                                 // This break leaves the whole fdtAppId switch, so none of the
@@ -1303,7 +1300,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
                             // The document is still produced when the device is not locked; the
                             // user only gets a notice.
-                            if (!(context.OnlineInfo.LockState == DeviceLockStates.Locked))
+                            if (!(context.OnlineInfo.LockState == DeviceLockStates.safeOperatingModeSIL))
                                 context.SpecificFunctionContext.FdtInfoBox(
                                     dictionary.Text("ben_sId_596"));
 
@@ -1334,7 +1331,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
                                 VvoDeviceTypeInfo vvoDevData = new VvoDeviceTypeInfo();
                                 vvoDevData.SubDeviceType = context.DeviceTypeId;
-                                Documentation diasec = new Documentation();
+                                DeviceDocumentation.Documentation diasec = new DeviceDocumentation.Documentation();
                                 diasec.SetEnv(devData, paramList, context, dictionary, null, null);
                                 diasec.GenerateSilVerificationDocumentation(XMLDoc, vvoDevData);
 
@@ -1369,25 +1366,25 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                         }
 
                         // =================================================================
-                        if (data2.JobType == CommJob.JobTypes.GetXmlRequestData.ToString())
+                        if (data2.JobType == CommJob.JobTypes.singleVvo3Parameter.ToString())
                         {
                             if (data2.SpecificData.ToString() != "")
                                 context.SpecificFunctionContext.FdtInfoBox(data2.SpecificData.ToString());
                         }
 
                         // =================================================================
-                        if (data2.JobType == CommJob.JobTypes.ServiceRecordClose.ToString())
+                        if (data2.JobType == CommJob.JobTypes.stopServiceRecord.ToString())
                         {
                             // A ServiceRecordClose result is handled here only while the recording
                             // is Downloading. The closing path above handles it separately.
-                            if (context.ServiceRecordState == ServiceRecordStates.Downloading)
+                            if (context.ServiceRecordState == ServiceRecordStates.goingOffline)
                             {
                                 ServiceRecordClosed(data2);
                             }
                         }
 
                         // =================================================================
-                        if (data2.JobType == CommJob.JobTypes.Impedance.ToString())
+                        if (data2.JobType == CommJob.JobTypes.deviceCurves.ToString())
                         {
                             if (echoManager != null)
                             {
@@ -1437,20 +1434,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                         }
 
                         // =================================================================
-                        if (data2.JobType == CommJob.JobTypes.ActivateSlaveConnection.ToString())
+                        if (data2.JobType == CommJob.JobTypes.slaveActivation.ToString())
                         {
                             setInfo();
                             populateMvList();
                         }
 
                         // =================================================================
-                        if (data2.JobType == CommJob.JobTypes.GetCommunicationMode.ToString())
+                        if (data2.JobType == CommJob.JobTypes.equalCheck.ToString())
                         {
                             setToolbar();
                         }
 
                         // =================================================================
-                        if (data2.JobType == CommJob.JobTypes.EchoStorageProfileList.ToString())
+                        if (data2.JobType == CommJob.JobTypes.falseSignalCurveBlob.ToString())
                         {
                             //---------------
                             if (data2 == null) return;
@@ -1462,26 +1459,26 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                 devData.GetVariable("FalseEchoCurveBlob").ValueStr =
                                     ((XmlDocument) XMLDoc).InnerText;
                                 devData.GetVariable("FalseEchoCurveBlob").Status =
-                                    InstanceDataStatusTypes.defaultValue;
+                                    InstanceDataStatusTypes.defaultData;
                                 devData.GetVariable("ChangeCounterFalseSignalAdministrator").ValueStr =
                                     (XMLDoc).DocumentElement.GetAttribute("ChangeCounterFalseSignalAdministrator");
                                 devData.GetVariable("FalseEchoBlob_ChangeCounter").ValueStr =
                                     (XMLDoc).DocumentElement.GetAttribute("FalseEchoBlob_ChangeCounter");
                                 devData.GetVariable("ChangeCounterFalseSignalAdministrator").Status =
-                                    InstanceDataStatusTypes.defaultValue;
+                                    InstanceDataStatusTypes.defaultData;
                                 devData.GetVariable("FalseEchoBlob_ChangeCounter").Status =
-                                    InstanceDataStatusTypes.defaultValue;
+                                    InstanceDataStatusTypes.defaultData;
                             }
                             else
                             {
                                 devData.GetVariable("FalseEchoCurveBlob").ValueStr = "";
                                 devData.GetVariable("FalseEchoCurveBlob").Status =
-                                    InstanceDataStatusTypes.defaultValue;
+                                    InstanceDataStatusTypes.defaultData;
                             }
                         }
 
                         // =================================================================
-                        if (data2.JobType == CommJob.JobTypes.ExecuteFs.ToString())
+                        if (data2.JobType == CommJob.JobTypes.lockingP4.ToString())
                         {
                             // The locking result is stored in the setup assistant variables. The
                             // false-signal flag is written only when that variable exists in the
@@ -1498,7 +1495,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                         }
 
                         // =================================================================
-                        if (data2.JobType == CommJob.JobTypes.WriteCsrExecuteFs.ToString())
+                        if (data2.JobType == CommJob.JobTypes.setupAssist.ToString())
                         {
                             if (data2.SpecificData.ToString() != "")
                             {
@@ -1527,7 +1524,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                             }
                         }
 
-                        if (data2.JobType == CommJob.JobTypes.GetXmlData.ToString())
+                        if (data2.JobType == CommJob.JobTypes.singleVvo3Parameter.ToString())
                         {
                             if (data2.SpecificData.ToString() != "")
                             {
@@ -1536,8 +1533,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                         }
 
                         // =================================================================
-                        if (data2.JobType == CommJob.JobTypes.VvoSetDeviceIdentification.ToString() ||
-                            data2.JobType == CommJob.JobTypes.VvoRefreshDeviceIdentification.ToString())
+                        if (data2.JobType == CommJob.JobTypes.ident.ToString() ||
+                            data2.JobType == CommJob.JobTypes.ident.ToString())
                         {
                             if (data2.Success == 0)
                             {
@@ -1558,11 +1555,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                         }
 
                         // ---------------------------------------------------------------
-                        if ((data2.JobType == CommJob.JobTypes.PageUpload.ToString()) ||
-                            (data2.JobType == CommJob.JobTypes.ParameterDownload.ToString()) ||
-                            (data2.JobType == CommJob.JobTypes.HartBurstOff.ToString()) ||
-                            (data2.JobType == CommJob.JobTypes.HartBurstOn.ToString()) ||
-                            data2.JobType == CommJob.JobTypes.ExecuteFs.ToString())
+                        if ((data2.JobType == CommJob.JobTypes.uploadGui.ToString()) ||
+                            (data2.JobType == CommJob.JobTypes.downloadGui.ToString()) ||
+                            (data2.JobType == CommJob.JobTypes.hartBurstMode.ToString()) ||
+                            (data2.JobType == CommJob.JobTypes.hartBurstMode.ToString()) ||
+                            data2.JobType == CommJob.JobTypes.lockingP4.ToString())
                         {
                             // For id 1 only these jobs release the pending job and return the view
                             // to running.

@@ -259,7 +259,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls {
       // created here.
       mvDisplay = new compactMsValDisplaySensor();
       hp = new HelpProvider();
-      namurStatusId = DtmMethodsBase.StatusIconId.iconNone;
+      namurStatusId = DtmMethodsBase.StatusIconId.unvisible;
       mvDisplayVisible = false;
       showNavigationArea = true;
       // Tree node events stay off until the tree is filled, so building the navigation tree does

@@ -295,7 +295,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 CommServiceResult csr = CommServiceResult.DeSerialize(messageData);
                 if (csr != null)
                 {
-                    if (csr.JobType == CommJob.JobTypes.NFC_VKS_VERIFY.ToString())
+                    if (csr.JobType == CommJob.JobTypes.passwordPsk.ToString())
                     {
                         Debug.WriteLine("PIN serviceCallback " + csr.JobType);
                         if (csr.SpecificData is string)

@@ -330,7 +330,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 		protected override int addFdtAxPrepareToRelease()
 		{
 			// close anyway
-			return (int)FDT.FDTStatus.FDT_ALRIGHT;
+			return 0x00000001;
 		}
 
 		//--------------------------------------------

@@ -431,7 +431,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		/// <summary>
 		/// Before leaving the page, the Level adjustment is copied into the Interface adjustment,
 		/// because the interface values have not been read at this point. The copy is skipped only
-		/// when all four Level values are still NotChecked. The method always returns true and
+		/// when all four Level values are still defaultData. The method always returns true and
 		/// always clears BlockStepForward, so validation never stops navigation.
 		/// </summary>
 		public override bool ValidatePage()

@@ -470,7 +470,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             switch (zalvarenSubDeviceId.BusType)
             {
                 case ZalvarenSubDeviceId.BusTypes.pb:
-                    // The Retentive status on all three variables means the application and medium
+                    // The allDataLoaded status on all three variables means the application and medium
                     // type were not changed since they were read. If any of them was changed, the
                     // mappings are fully rewritten. If none was, only values that clash with the
                     // current application are corrected.
@@ -490,7 +490,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                             arg.Variables.GetVariable("PA_FB1_Channel_Data").ValueInt = 264;
                             arg.Variables.GetVariable("PA_FB2_Channel_Data").ValueInt = 314;
                         }
-                        // Setting the status to Manually marks these values as user-changed, so
+                        // Setting the status to validModified marks these values as user-changed, so
                         // the later selective download includes them.
                         arg.Variables.GetVariable("PA_FB1_Channel_Data").Status = InstanceDataStatusTypes.validModified;
                         arg.Variables.GetVariable("PA_FB2_Channel_Data").Status = InstanceDataStatusTypes.validModified;
@@ -1042,7 +1042,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 DownloadRequestInfo info = new DownloadRequestInfo();
                 info.InstanceDataXml = arg.Variables.Serialize();
                 // DownloadAll false limits the download to the changed variables, which is why the
-                // edits above set their status to Manually.
+                // edits above set their status to validModified.
                 info.DownloadAll = false;
                 info.SynchronizedMode = false;
                 onAction("Download", info.Serialize(), ref result);

@@ -472,7 +472,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
                 // After a full upload, the dynamic values are read again only if the device is
                 // still reachable.
-                if (csr.JobType == CommJob.JobTypes.uploadGuiNonSync.ToString()) // upload all 
+                if (csr.JobType == CommJob.JobTypes.uploadGui.ToString()) // upload all 
                 {
                     if (csr.Success == 1)
                     {                        

@@ -36,7 +36,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Variables
         /// highest status, then validModified, then allDataLoaded, with defaultData lowest. It does
         /// not compare the raw numbers.
         /// </summary>
-        public enum InstanceDataStatusTypes { defaultData = 1, validModified = 2, allDataLoaded = 3, invalidModified = 4 }
+        public enum InstanceDataStatusTypes { defaultData = 1, validModified = 2, allDataLoaded = 3, invalidModified = 4, SimulationValue = 5, PartImportValue = 6, General = 7, Import = 8 }
         public enum InstanceDataTypes { Int, Real, Ascii, Bool, DateTime, IpAddress, Version, BinHex, Special }
         public enum StorageState { transient, persistent }
 

@@ -507,8 +507,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 
     #region Helper
     /// <summary>
-    /// This maps each variable's status onto its control: Initial and Normal show as normal, Error
-    /// as error, Changed as changed. Any other status leaves the control's state as it was.
+    /// This maps each variable's status onto its control: defaultData and allDataLoaded show as normal, invalidModified
+    /// as error, validModified as changed. Any other status leaves the control's state as it was.
     /// </summary>
     private void updateStatus()
     {

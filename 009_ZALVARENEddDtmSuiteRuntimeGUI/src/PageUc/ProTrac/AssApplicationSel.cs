@@ -190,7 +190,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
                 // true.
                 if (parentType != "")
                 {
-                    if (fnc.GetDeviceClass(parentType) != ZALVAREN.EddDtmSuite.Runtime.GUI.Util.TorDevice.Mase)
+                    if (fnc.GetDeviceClass(parentType) != ProTracFunctions.ProtracDeviceClass.undefined)
                     {
                         master = false;
                     }

@@ -166,9 +166,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 			if (messageData is CommServiceResult)
 			{
 				CommServiceResult commResult = messageData as CommServiceResult;
-				// Only the address-write result ends the action; other job results are ignored
+				// Only the download result (which writes the address) ends the action; other job results are ignored
 				// here.
-				if (commResult.JobType == CommJob.JobTypes.changeDeviceAddress.ToString())
+				if (commResult.JobType == CommJob.JobTypes.downloadGui.ToString())
 				{
 					if(commResult.Success == 1)
 					{	

@@ -348,8 +348,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 		}
 
         /// <summary>
-        /// Maps each variable's instance status onto its control's display state: Edited and
-        /// NotDownloadable show Nothing, Fix shows Fixed, and Changed shows Modified. Any other
+        /// Maps each variable's instance status onto its control's display state: defaultData and
+        /// allDataLoaded show Nothing, invalidModified shows Fixed, and validModified shows Modified. Any other
         /// status leaves the control's state unchanged.
         /// </summary>
         private void updateStatus()

@@ -179,7 +179,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 			// Otherwise the normal input entry (id 0) is selected.
 			sgInputSel.CurrentValueId = otherInput;
 			InstanceVariables.InstanceDataStatusTypes statusText = devData.GetVariable("InpXRayDig").Status;
-			// Status values other than these four leave the designer's state unchanged.
+			// Each of the four status values sets its own state.
 			if (statusText == InstanceVariables.InstanceDataStatusTypes.defaultData
 				||statusText == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
 				sgInputSel.State = sgControls.State.NORMAL;

@@ -270,7 +270,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
             setHelpId(Controls);
 
             // Unit Definitionen
-            UnitList ul = new UnitList(Convert.ToInt16(DColor.Length));
+            UnitList ul = new UnitList(2);
             string curUnit_temp = ul.Unit(devData.GetVariable("TempCompUnit").ValueInt);
             string curUnit_dens = ul.Unit(f1.GetAdjustmentUnit(dtmAttr));
 

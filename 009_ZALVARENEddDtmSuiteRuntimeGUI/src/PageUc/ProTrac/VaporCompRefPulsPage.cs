@@ -80,7 +80,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 
          // Wert vorhanden?
          InstanceVariables.InstanceDataStatusTypes state = devData.GetVariable("InpVaporRefCounts").Status;
-         // Local or DD-preset values are shown as Normal; any other status keeps the state set in
+         // User-set (validModified) or default values are shown as Normal; any other status keeps the state set in
          // the designer.
          if ((state == InstanceVariables.InstanceDataStatusTypes.validModified) ||
              (state == InstanceVariables.InstanceDataStatusTypes.defaultData))

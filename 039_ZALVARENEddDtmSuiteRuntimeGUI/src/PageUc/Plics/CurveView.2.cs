@@ -259,8 +259,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
           // Raw curve, overfill history and focus area are offered only to field service, tech
           // support or in MultiViewer mode. For other users they are hidden and turned off, and
           // listeners are told the raw curve is deselected.
-          if ((context.DtmUser == DtmContext.DtmUsers.DTM_USER_FIELD_SERVICE ||
-               context.DtmUser == DtmContext.DtmUsers.DTM_USER_TECHSUPPORT) ||
+          if ((context.DtmUser == DtmContext.DtmUsers.ServiceEbene1 ||
+               context.DtmUser == DtmContext.DtmUsers.ServiceEbene2) ||
               eCurveViewMode == CurveViewEvents.CurveViewMode.MultiViewer)
           {
             miRawCurveAct.Visible = true;

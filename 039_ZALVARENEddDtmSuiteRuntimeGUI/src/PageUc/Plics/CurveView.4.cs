@@ -390,7 +390,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 								// The end-of-suppression line is shown only for these two user
 								// roles or for a Flex P3 sensor. It is drawn only when its column
 								// lies strictly inside the plot.
-								if (es != null && (context.DtmUser == DtmContext.DtmUsers.Bediener || context.DtmUser == DtmContext.DtmUsers.Assistent || ecv.SensorInfo.IsFlexP3()))
+								if (es != null && (context.DtmUser == DtmContext.DtmUsers.ServiceEbene1 || context.DtmUser == DtmContext.DtmUsers.ServiceEbene2 || ecv.SensorInfo.IsFlexP3()))
 								{
 									int iEndeUW = 0;
 									if (dEndeUW > 0)
@@ -426,7 +426,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
 								// The vessel height and end lines are shown only to the two named
 								// user roles.
-								if (es != null && (context.DtmUser == DtmContext.DtmUsers.Bediener || context.DtmUser == DtmContext.DtmUsers.Assistent))
+								if (es != null && (context.DtmUser == DtmContext.DtmUsers.ServiceEbene1 || context.DtmUser == DtmContext.DtmUsers.ServiceEbene2))
 								{
 									int iBehaelterhoehe = 0;
 									if (dBehaelterhoehe > 0)

@@ -468,7 +468,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                         // The end-of-suppression mark is shown to the two service users and for
                         // Flex P3 sensors. The pipe-end marks below are shown to the service users
                         // only.
-                        if ((context.DtmUser == DtmContext.DtmUsers.MINUS_PF_SERVICE || context.DtmUser == DtmContext.DtmUsers.PLUS_PF_SERVICE) || ecv.SensorInfo.IsFlexP3())
+                        if ((context.DtmUser == DtmContext.DtmUsers.ServiceEbene1 || context.DtmUser == DtmContext.DtmUsers.ServiceEbene2) || ecv.SensorInfo.IsFlexP3())
                         {
                             // Ende wirksame Störsignaleausblendung
                             int Hicon = 0;
@@ -506,7 +506,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                             }
                         }
 
-                        if (context.DtmUser == DtmContext.DtmUsers.MINUS_PF_SERVICE || context.DtmUser == DtmContext.DtmUsers.PLUS_PF_SERVICE)
+                        if (context.DtmUser == DtmContext.DtmUsers.ServiceEbene1 || context.DtmUser == DtmContext.DtmUsers.ServiceEbene2)
                         {
                             // Länge Rohr: ENDE_ROHR, SensorLaenge
                             int Hicon = 0;

@@ -211,7 +211,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
                 // context is dereferenced here without a null check, so this path requires a
                 // context. Tester users keep their current raw, overfill and focus flags.
-                if (context.DtmUser == DtmContext.DtmUsers.User_Tester || context.DtmUser == DtmContext.DtmUsers.User_TesterMobility)
+                if (context.DtmUser == DtmContext.DtmUsers.ServiceEbene1 || context.DtmUser == DtmContext.DtmUsers.ServiceEbene2)
                 {
                     // keine Änderung der Flags
                 }

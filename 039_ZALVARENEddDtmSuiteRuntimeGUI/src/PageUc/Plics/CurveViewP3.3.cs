@@ -511,7 +511,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
                                 // Suppression and vessel markers are shown only to these user
                                 // roles or for Flex P3 sensors.
-                                if (context.DtmUser == DtmContext.DtmUsers.Customer || context.DtmUser == DtmContext.DtmUsers.VVOExpert || ecv.SensorInfo.IsFlexP3())
+                                if (context.DtmUser == DtmContext.DtmUsers.ServiceEbene1 || context.DtmUser == DtmContext.DtmUsers.ServiceEbene2 || ecv.SensorInfo.IsFlexP3())
                                 {
                                     int posIsolation = 0;
                                     if (isolation > 0)
@@ -547,7 +547,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
 
 
-                                if (context.DtmUser == DtmContext.DtmUsers.Customer || context.DtmUser == DtmContext.DtmUsers.VVOExpert || ecv.SensorInfo.IsFlexP3())
+                                if (context.DtmUser == DtmContext.DtmUsers.ServiceEbene1 || context.DtmUser == DtmContext.DtmUsers.ServiceEbene2 || ecv.SensorInfo.IsFlexP3())
                                 {
                                     int posEib = 0;
                                     if (posVessel > 0)

@@ -512,7 +512,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                         }
 
                         // Einfuegen der STOERECHOAUSBLENDUNG
-                        if (context.DtmUser == DtmContext.DtmUsers.Roland || context.DtmUser == DtmContext.DtmUsers.Axel || ecv.SensorInfo.IsFlexP3())
+                        if (context.DtmUser == DtmContext.DtmUsers.ServiceEbene1 || context.DtmUser == DtmContext.DtmUsers.ServiceEbene2 || ecv.SensorInfo.IsFlexP3())
                         {
                             int adjWirksameStoer = 0;
                             if (fTemporary > 0)
@@ -555,7 +555,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
                         }
 
-                        if (context.DtmUser == DtmContext.DtmUsers.Roland || context.DtmUser == DtmContext.DtmUsers.Axel || ecv.SensorInfo.IsFlexP3())
+                        if (context.DtmUser == DtmContext.DtmUsers.ServiceEbene1 || context.DtmUser == DtmContext.DtmUsers.ServiceEbene2 || ecv.SensorInfo.IsFlexP3())
                         {
                             int adjMinAdjustment = 0;
                             if (fMinAdjustment > 0)

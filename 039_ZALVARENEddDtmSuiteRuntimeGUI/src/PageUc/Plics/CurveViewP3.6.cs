@@ -163,7 +163,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                 return;
             ecv.SetSensorInfo(esiNew);
             SetDataFromSensorInfo(esiNew, bNewEchodata);
-            setVisibleControls();
             RefreshPicture();
         }
 

@@ -1,6 +1,10 @@
 using System;
 using System.IO;
 using System.Windows.Forms;
+using System.Xml;
+using ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation;
+using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
+using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
@@ -10,12 +14,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime
     /// Holds the echo curves a view shows: an echo file (old P1 format or the P2/P3 format) and the
     /// current shot in it. The view moves through the shots with First/Previous/Next/LastShot or
     /// CurrentIndex; every new current shot is announced by NewEchoData.
+    /// Online (InitNew) the shots come from the device: each curve request is a job started
+    /// through the Host (deviceCurves; echoCurveStorage for the stored and comparison curves),
+    /// each result is added to a temporary echo file.
     /// </summary>
     public class EchoManager
     {
         public enum States { Disabled, Idle, Recording }
         public enum ServiceRecordStates { None, Recording }
-        public enum Modes { Default }
+        public enum Modes { Default, Storage, Comparison }
 
         public delegate void NewEchoDataEvent(object sender, EchoShot newShot);
         public delegate void StateChangedEvent(object sender, States state);
@@ -30,6 +37,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         private States state = States.Disabled;
         private string lastError = "";
         private ViewerSettings settingsOfViewer;
+        private IHostInterface host;
+        private bool bWaitingForTrigger;
+        private bool bOnlineFile;
+        private Modes mode = Modes.Default;
 
         public void SetEnv(InstanceVariables devData, DtmContext context, TextProvider dictionary)
         {
@@ -52,6 +63,195 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             get { return settingsOfViewer; }
             set { settingsOfViewer = value; }
+        }
+
+        /// <summary>The view that starts the curve jobs.</summary>
+        public IHostInterface Host
+        {
+            set { host = value; }
+        }
+
+        /// <summary>
+        /// Default: live curves of the device; Storage: the curves stored in the device;
+        /// Comparison: its comparison curve.
+        /// </summary>
+        public Modes Mode
+        {
+            get { return mode; }
+            set { mode = value; }
+        }
+
+        /// <summary>The shown shot comes from an opened file, not from the device.</summary>
+        public bool ShotLoadedFromFile
+        {
+            get { return echoFile != null && !bOnlineFile; }
+        }
+
+        /// <summary>A curve request could not start (another job runs); TriggerCurveStart retries it.</summary>
+        public bool WaitingForTriger
+        {
+            get { return bWaitingForTrigger; }
+        }
+
+        /// <summary>
+        /// Starts an online echo file for the connected device: a new temporary file, named by
+        /// its serial number (and the mode, so the managers of one device keep apart files),
+        /// with the device's sensor info.
+        /// </summary>
+        public void InitNew(DtmContext context)
+        {
+            this.context = context;
+            Close();
+            bWaitingForTrigger = false;
+            EchoFileV2 file = new EchoFileV2();
+            file.Dictionary = dictionary;
+            file.Filepath = Path.GetTempPath();
+            file.Filename = variableText("Serialnumber") + "_Echo" + (mode == Modes.Default ? "" : "_" + mode);
+            file.Fileext = context.Plattform == "P3" ? EchoFileBase.EchoCurveP3Ext : EchoFileBase.EchoCurveP2Ext;
+            setSensorInfo(file.SensorInfo);
+            if (!file.Create())
+            {
+                lastError = file.LastError;
+                return;
+            }
+            echoFile = file;
+            bOnlineFile = true;
+            setState(States.Idle);
+        }
+
+        /// <summary>
+        /// A finished job: a curve result (success) becomes the newest shot, and while recording
+        /// the next curve is requested; any other result asks for a new curve, so the curve
+        /// shows the device after an upload or a (false signal) download. True when a curve
+        /// job was started.
+        /// </summary>
+        public bool ServiceCallback(string messageType, CommServiceResult data)
+        {
+            bool bStorageResult = data.JobType == CommJob.JobTypes.echoCurveStorage.ToString();
+            if (bStorageResult || data.JobType == CommJob.JobTypes.deviceCurves.ToString() || data.JobType == CommJob.JobTypes.falseSignal.ToString())
+            {
+                string xml = data.SpecificData as string;
+                if (data.Success == 1 && data.Canceled == 0 && !string.IsNullOrEmpty(xml) && echoFile != null)
+                {
+                    if (bStorageResult)
+                    {
+                        // The stored curves come as attributes es0, es1, ... and replace the
+                        // curves loaded before; a store or start/stop answer holds none.
+                        XmlDocument dom = new XmlDocument();
+                        dom.LoadXml(xml);
+                        if (dom.DocumentElement.HasAttribute("es0"))
+                            InitNew(context);
+                        for (int i = 0; echoFile != null && dom.DocumentElement.HasAttribute("es" + i); i++)
+                            addShot(EchoShot.DeSerializeXml(dom.DocumentElement.GetAttribute("es" + i)));
+                    }
+                    else
+                        addShot(EchoShot.DeSerializeXml(xml));
+                }
+                else
+                {
+                    if (data.ErrInfo != null)
+                        lastError = data.ErrInfo.Message;
+                    if (state == States.Recording)
+                        setState(States.Idle);
+                }
+                return state == States.Recording && requestCurve();
+            }
+            return requestCurve();
+        }
+
+        private void addShot(EchoShot shot)
+        {
+            if (echoFile.AddShot(shot))
+            {
+                lastError = "";
+                if (NewEchoData != null)
+                    NewEchoData(this, shot);
+            }
+            else
+                lastError = echoFile.LastError;
+        }
+
+        /// <summary>Starts the curve request that waited for the running job to end.</summary>
+        public void TriggerCurveStart()
+        {
+            requestCurve();
+        }
+
+        /// <summary>Device parameters changed: the sensor info of the online file follows.</summary>
+        public void OnParameterChanged()
+        {
+            if (bOnlineFile && devData != null)
+                setSensorInfo(echoFile.SensorInfo);
+        }
+
+        /// <summary>Takes comment and date of the file; they are written with the next save.</summary>
+        public void SetFileInfo(EchoFileInfo efi)
+        {
+            if (echoFile == null || efi == null)
+                return;
+            echoFile.FileInfo.Comment = efi.Comment;
+            echoFile.FileInfo.Date = efi.Date;
+        }
+
+        /// <summary>Records curve after curve until StopRecord.</summary>
+        public void StartRecord()
+        {
+            if (echoFile == null)
+                return;
+            setState(States.Recording);
+            requestCurve();
+        }
+
+        public void StopRecord()
+        {
+            bWaitingForTrigger = false;
+            if (state == States.Recording)
+                setState(States.Idle);
+        }
+
+        /// <summary>
+        /// Asks the host for a curve upload of the platform's curves; when the host is busy the
+        /// request waits for TriggerCurveStart.
+        /// </summary>
+        private bool requestCurve()
+        {
+            if (host == null || context == null || echoFile == null)
+                return false;
+            DtmMethodArgument arg = new DtmMethodArgument(devData, context, dictionary);
+            JobRequestData rd = new JobRequestData();
+            rd.BlockingGui = false;
+            if (mode == Modes.Default)
+            {
+                rd.JobType = CommJob.JobTypes.deviceCurves;
+                rd.SpecificData = context.Plattform == "P3"
+                    ? BackupGenerator.InitRequestEchoCurvesP3(arg).SerializeXml()
+                    : BackupGenerator.InitRequestEchoCurvesP2(arg).SerializeXml();
+            }
+            else
+            {
+                rd.JobType = CommJob.JobTypes.echoCurveStorage;
+                rd.SpecificData = mode == Modes.Storage
+                    ? "<EchoCurveStorage selection=\"LoadStoredCurve\"/>"
+                    : "<EchoCurveStorage selection=\"LoadComparisonCurve\"/>";
+            }
+            bool started = host.StartCommJob(rd);
+            bWaitingForTrigger = !started;
+            return started;
+        }
+
+        private void setSensorInfo(EchoSensorInfo esi)
+        {
+            esi.Tag = variableText("DeviceTag");
+            esi.SerialNumber = variableText("Serialnumber");
+            esi.DeviceName = variableText("DeviceName");
+            esi.DeviceTypeNo = variableText("SubDeviceType");
+            if (context != null)
+                esi.DtmVersion = GetFormatedDtmVersion(context.DtmVersion);
+        }
+
+        private string variableText(string name)
+        {
+            return devData == null ? "" : devData.GetVariableOrDefault(name, "").ValueStr;
         }
 
         public static string GetFormatedDtmVersion(string dtmVersion)
@@ -133,6 +333,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (echoFile != null && echoFile.IsOpened())
                 echoFile.Close();
             echoFile = null;
+            bOnlineFile = false;
             setState(States.Disabled);
         }
 
