@@ -388,6 +388,7 @@ namespace ZALVAREN.Documentation.Generator
                     settings.ContentsTitle = new PdfFlowTextContent(contentText);
                     settings.ParentStructureElementForTableOfContents = pdfStructureElement;
                     _nextPageIsToc = true;
+                    _currentPage = 1;
                     _pdfDocument.GenerateTableOfContents(settings);
                 }
             }
@@ -1378,8 +1379,8 @@ namespace ZALVAREN.Documentation.Generator
         }
         /// <summary>
         /// Counts pages for the footer's page cell. With a table of contents, the page after the
-        /// first is numbered 3, which leaves a number for the contents page. Once the contents
-        /// pages are being created, the count starts again from 1.
+        /// first is numbered 3, which leaves a number for the contents page. The count is set back to
+        /// 1 before the contents pages are created, so the first of them is numbered 2.
         /// </summary>
         private void pdfDocument_PageCreated(object sender, PdfFlowPageCreatedEventArgs e)
         {
@@ -1392,11 +1393,6 @@ namespace ZALVAREN.Documentation.Generator
             }
 
             ((((sender as PdfFlowDocument).HeadersFooters.MainFooter.Content[0] as PdfFlowTableContent).Rows[0].Cells[2] as PdfFlowTableStringCell).Content) = GetValue("Page") + " " + _currentPage;
-
-            if (_withToc && _nextPageIsToc)
-            {
-                _currentPage = 1;
-            }
         }
         #endregion
     }

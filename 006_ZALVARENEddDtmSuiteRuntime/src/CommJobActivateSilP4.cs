@@ -100,13 +100,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.notStarted:
                     // Steps are registered only for Activate and Deactivate; any other action
                     // reaches later progress lookups with no steps added.
-                    if (action == SilFunctions.Actions.Activate)
+                    if (action == SilFunctions.Actions.activateSIL)
                     {
                         progressData.AddStep(1, 30.0, dictionary.Text("text_sId_201") + "...");
                         progressData.AddStep(2, 30.0, dictionary.Text("text_sId_201") + "...");
                         progressData.AddStep(8, 40.0, dictionary.Text("text_sId_201") + "...");
                     }
-                    if (action == SilFunctions.Actions.Deactivate)
+                    if (action == SilFunctions.Actions.deactivateSIL)
                     {
                         progressData.AddStep(1, 30.0, dictionary.Text("text_sId_202") + "...");
                         progressData.AddStep(2, 30.0, dictionary.Text("text_sId_202") + "...");
@@ -134,7 +134,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     // The written SilAction value is 1 for Activate and 2 for any other action.
                     comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
-                    if (action == SilFunctions.Actions.Activate)
+                    if (action == SilFunctions.Actions.activateSIL)
                         comm.AddParameterG3(1, "SilAction", transactionsList, 1, 1);
                     else
                         comm.AddParameterG3(1, "SilAction", transactionsList, 1, 2);
@@ -241,7 +241,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                             // Only Activate and Deactivate go on to reload the parameters; any
                             // other action counts as successful after the state read.
-                            if (action == SilFunctions.Actions.Activate || action == SilFunctions.Actions.Deactivate)
+                            if (action == SilFunctions.Actions.activateSIL || action == SilFunctions.Actions.deactivateSIL)
                                 state = States.reload;
                             else
                             {
@@ -384,7 +384,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 // Only Activate and Deactivate reload data, so only they tell the caller that
                 // variables changed.
-                return (action == SilFunctions.Actions.Activate || action == SilFunctions.Actions.Deactivate);
+                return (action == SilFunctions.Actions.activateSIL || action == SilFunctions.Actions.deactivateSIL);
             }
         }
 

@@ -141,32 +141,32 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							case ActionSelection.loadProofAssistData:
 								// Progress step weights add up to 100, and each step is keyed by
 								// the state whose progress it reports.
-								progressData.AddStep((int)States.dataRequest, 10, dictionary.Text(textId: "5400")); 
-								progressData.AddStep((int)States.waitDataRequest, 10, dictionary.Text(textId: "5400"));
-								progressData.AddStep((int)States.packetCount, 10, dictionary.Text(textId: "5400"));
-								progressData.AddStep((int)States.readData, 60, dictionary.Text(textId: "5400"));
-								progressData.AddStep((int)States.transmissionFinished, 10, dictionary.Text(textId: "5400")); 
+								progressData.AddStep((int)States.dataRequest, 10, dictionary.Text(id: "5400")); 
+								progressData.AddStep((int)States.waitDataRequest, 10, dictionary.Text(id: "5400"));
+								progressData.AddStep((int)States.packetCount, 10, dictionary.Text(id: "5400"));
+								progressData.AddStep((int)States.readData, 60, dictionary.Text(id: "5400"));
+								progressData.AddStep((int)States.transmissionFinished, 10, dictionary.Text(id: "5400")); 
 								state = States.dataRequest;
 								break;
 							case ActionSelection.storeSetupAssistData:
 							case ActionSelection.storeProofAssistData:
-								progressData.AddStep((int)States.dataRequest, 10, dictionary.Text(textId: "userA_sId_153"));
-								progressData.AddStep((int)States.waitDataRequest, 10, dictionary.Text(textId: "userA_sId_153")); 
-								progressData.AddStep((int)States.packetCount, 10, dictionary.Text(textId: "userA_sId_153"));
-								progressData.AddStep((int)States.writeData, 60, dictionary.Text(textId: "userA_sId_153"));
-								progressData.AddStep((int)States.transmissionFinished, 10, dictionary.Text(textId: "userA_sId_153")); 
+								progressData.AddStep((int)States.dataRequest, 10, dictionary.Text(id: "userA_sId_153"));
+								progressData.AddStep((int)States.waitDataRequest, 10, dictionary.Text(id: "userA_sId_153")); 
+								progressData.AddStep((int)States.packetCount, 10, dictionary.Text(id: "userA_sId_153"));
+								progressData.AddStep((int)States.writeData, 60, dictionary.Text(id: "userA_sId_153"));
+								progressData.AddStep((int)States.transmissionFinished, 10, dictionary.Text(id: "userA_sId_153")); 
 								state = States.dataRequest;
 
 								// read work in progress data from device type handler
-								DtmMethodArgument parX = new DtmMethodArgument(devData: devData, context: context, dictionary: dictionary, 0, parList);
+								DtmMethodArgument parX = new DtmMethodArgument(variables: devData, context: context, dictionary: dictionary, 0, parList);
 								PulsP4Functions actionsP4 = new PulsP4Functions();
 								// Write data comes from the device type handler; if it is empty,
 								// nothing is sent and the job ends as successful.
 								byte[] sendData = new byte[0];
 								if (actionSel == ActionSelection.storeSetupAssistData)
-									sendData = actionsP4.SetupAssistWriteWorkInProgressData(MArg: parX);
+									sendData = actionsP4.SetupAssistWriteWorkInProgressData(arg: parX);
 								else
-									sendData = ((P3Functions)actionsP4).ProofAssistWriteWorkInProgressData(MArg: parX);
+									sendData = ((P3Functions)actionsP4).ProofAssistWriteWorkInProgressData(arg: parX);
 								if (sendData.Length == 0)
 								{
 									state = States.doneOK;
@@ -413,7 +413,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				if (actionSel == ActionSelection.loadSetupAssistData || actionSel == ActionSelection.loadProofAssistData)
 				{
 					// Reading Data
-					comm.AddParameterG3(paraNo: 1, idx: P3Functions.Vvo3IndexNo(vvoStructure: P3Functions.Vvo3Struct.VVO_STRUCT_AssistData_DataRequest, devType: context.DeviceTypeId));
+					comm.AddParameterG3(key: 1, indexNr: P3Functions.Vvo3IndexNo(structure: P3Functions.Vvo3Struct.VVO_STRUCT_AssistData_DataRequest, deviceTypeId: context.DeviceTypeId));
 					parameter = new CommPacket.VvoStructElement[6];
 					// Action codes: 4 loads setup data, 6 loads proof-test data, 3 and 5 store
 					// them.
@@ -433,7 +433,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				else
 				{
 					// Writing data
-					comm.AddParameterG3(paraNo: 1, idx: P3Functions.Vvo3IndexNo(vvoStructure: P3Functions.Vvo3Struct.VVO_STRUCT_AssistData_DataRequest, devType: context.DeviceTypeId));
+					comm.AddParameterG3(key: 1, indexNr: P3Functions.Vvo3IndexNo(structure: P3Functions.Vvo3Struct.VVO_STRUCT_AssistData_DataRequest, deviceTypeId: context.DeviceTypeId));
 					parameter = new CommPacket.VvoStructElement[6];
 					if (actionSel == ActionSelection.storeSetupAssistData)
 						parameter[0] =  new CommPacket.VvoStructElement(name: "Action", typ: "UBYTE", data: 3);
@@ -445,7 +445,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					parameter[4] = new CommPacket.VvoStructElement(name: "StartAddress", typ: "ULONG", data: startAdr);
 					parameter[5] = new CommPacket.VvoStructElement(name: "Length", typ: "ULONG", data: dataLength);
 				}
-				comm.SetDataStructG3(paraNo: 1, dataStruct: ref parameter);
+				comm.SetDataStructG3(idx: 1, data: ref parameter);
 				StateInitialized = true;
 				loop = true;
 				return false;
@@ -473,7 +473,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			if (!StateInitialized)
 			{
 				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
-				comm.AddParameterG3(paraNo: 1, idx: P3Functions.Vvo3IndexNo(vvoStructure: P3Functions.Vvo3Struct.VVO_STRUCT_AssistData_DataResponse, devType: context.DeviceTypeId));
+				comm.AddParameterG3(key: 1, indexNr: P3Functions.Vvo3IndexNo(structure: P3Functions.Vvo3Struct.VVO_STRUCT_AssistData_DataResponse, deviceTypeId: context.DeviceTypeId));
 				StateInitialized = true;
 				loop = true;
 				return false;
@@ -489,7 +489,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							new CommPacket.VvoStructElement(name: "GUI_Id", typ:  "UWORD"),
 							new CommPacket.VvoStructElement(name: "Status", typ: "UBYTE")
 						};
-					comm.GetDataStructG3(paraNo: 1, dataStruct: ref parameter, acknow: false);
+					comm.GetDataStructG3(idx: 1, data: ref parameter, crPossible: false);
 					// Status 0 means not ready yet, so the read is repeated; 1 and 2 go on; 3 is a
 					// failure. Any other value is also taken as success.
 					switch (parameter[1].GetDataByte)
@@ -521,7 +521,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			if (!StateInitialized)
 			{
 				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
-				comm.AddParameterG3(paraNo: 1, idx: P3Functions.Vvo3IndexNo(vvoStructure: P3Functions.Vvo3Struct.VVO_STRUCT_AssistData_PacketCount, devType: context.DeviceTypeId));
+				comm.AddParameterG3(key: 1, indexNr: P3Functions.Vvo3IndexNo(structure: P3Functions.Vvo3Struct.VVO_STRUCT_AssistData_PacketCount, deviceTypeId: context.DeviceTypeId));
 				StateInitialized = true;
 				loop = true;
 				return false;
@@ -536,7 +536,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						{
 							new CommPacket.VvoStructElement(name: "PacketCount", typ: "UWORD")
 						};
-					comm.GetDataStructG3(paraNo: 1, dataStruct: ref parameter, acknow: false);
+					comm.GetDataStructG3(idx: 1, data: ref parameter, crPossible: false);
 					// The count comes from the device, replacing any local value; packet numbering
 					// starts again at 0.
 					packetCount = (uint)parameter[0].GetDataUInt16;
@@ -560,7 +560,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				if (packetCount != 0)
 				{
 					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
-					comm.AddParameterG3(paraNo: 1, idx: P3Functions.Vvo3IndexNo(vvoStructure: P3Functions.Vvo3Struct.VVO_STRUCT_AssistData_ReadData, devType: context.DeviceTypeId));
+					comm.AddParameterG3(key: 1, indexNr: P3Functions.Vvo3IndexNo(structure: P3Functions.Vvo3Struct.VVO_STRUCT_AssistData_ReadData, deviceTypeId: context.DeviceTypeId));
 					StateInitialized = true;
 					loop = true;
 				}
@@ -587,7 +587,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							new CommPacket.VvoStructElement(name: "PacketNumber", typ: "UWORD"),
 							new CommPacket.VvoStructElement(name: "Data", typ: "BYTEARRAY")
 						};
-					comm.GetDataStructG3(paraNo: 1, dataStruct: ref parameter, acknow: false);
+					comm.GetDataStructG3(idx: 1, data: ref parameter, crPossible: false);
 					uint rxPack = (uint)parameter[0].GetDataUInt16;
 					Byte[] rxData = parameter[1].Data as Byte[];
 					// A packet arriving out of order is not stored. After more than three
@@ -652,13 +652,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 					// Writes use the same ReadData structure index as reads; the direction comes
 					// from the write command.
-					comm.AddParameterG3(paraNo: 1, idx: P3Functions.Vvo3IndexNo(vvoStructure: P3Functions.Vvo3Struct.VVO_STRUCT_AssistData_ReadData, devType: context.DeviceTypeId));
+					comm.AddParameterG3(key: 1, indexNr: P3Functions.Vvo3IndexNo(structure: P3Functions.Vvo3Struct.VVO_STRUCT_AssistData_ReadData, deviceTypeId: context.DeviceTypeId));
 					CommPacket.VvoStructElement[] parameter = new CommPacket.VvoStructElement[2];
 					parameter[0] = new CommPacket.VvoStructElement(name: "PacketNumber", typ: "UWORD", data: packetNo);
 					// Each stored entry is a padded packetSize array, so every packet sent has the
 					// full length.
-					parameter[1] = new CommPacket.VvoStructElement(name: "Data", typ: "BYTEARRAY", data: assistData[(int)packetNo], maxLength: (int)packetSize);
-					comm.SetDataStructG3(paraNo: 1, dataStruct: ref parameter);
+					parameter[1] = new CommPacket.VvoStructElement(name: "Data", typ: "BYTEARRAY", data: assistData[(int)packetNo], len: (int)packetSize);
+					comm.SetDataStructG3(idx: 1, data: ref parameter);
 					StateInitialized = true;
 					loop = true;
 				}
@@ -716,12 +716,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			if (!StateInitialized)
 			{
 				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
-				comm.AddParameterG3(paraNo: 1, idx: P3Functions.Vvo3IndexNo(vvoStructure: P3Functions.Vvo3Struct.VVO_STRUCT_AssistData_PacketPointer, devType: context.DeviceTypeId));
+				comm.AddParameterG3(key: 1, indexNr: P3Functions.Vvo3IndexNo(structure: P3Functions.Vvo3Struct.VVO_STRUCT_AssistData_PacketPointer, deviceTypeId: context.DeviceTypeId));
 				CommPacket.VvoStructElement[] parameter = new CommPacket.VvoStructElement[2];
 				parameter[0] = new CommPacket.VvoStructElement(name: "Gui_Id", typ: "UWORD", data: gui_Id);
 				// packetNo is cut to UWORD; more than 65535 packets would wrap.
 				parameter[1] = new CommPacket.VvoStructElement(name: "packetNo", typ: "UWORD", data: (ushort)packetNo);
-				comm.SetDataStructG3(paraNo: 1, dataStruct: ref parameter);
+				comm.SetDataStructG3(idx: 1, data: ref parameter);
 				StateInitialized = true;
 				loop = true;
 				return false;
@@ -751,10 +751,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			if (!StateInitialized)
 			{
 				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
-				comm.AddParameterG3(paraNo: 1, idx: P3Functions.Vvo3IndexNo(vvoStructure: P3Functions.Vvo3Struct.VVO_STRUCT_AssistData_TransmissionFinished, devType: context.DeviceTypeId));
+				comm.AddParameterG3(key: 1, indexNr: P3Functions.Vvo3IndexNo(structure: P3Functions.Vvo3Struct.VVO_STRUCT_AssistData_TransmissionFinished, deviceTypeId: context.DeviceTypeId));
 				CommPacket.VvoStructElement[] parameter = new CommPacket.VvoStructElement[1];
 				parameter[0] = new CommPacket.VvoStructElement(name: "Gui_Id", typ: "UWORD", data: gui_Id);
-				comm.SetDataStructG3(paraNo: 1, dataStruct: ref parameter);
+				comm.SetDataStructG3(idx: 1, data: ref parameter);
 				StateInitialized = true;
 				loop = true;
 				return false;

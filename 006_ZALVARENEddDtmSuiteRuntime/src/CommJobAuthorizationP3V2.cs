@@ -402,7 +402,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                         // The lock action carries the new PIN, so the device is locked with the
                         // PIN that was just set.
-                        lockingData.SpecificData = SilFunctions.GetLockActionXmlV2(SilFunctions.Actions.setLock, newPinPw, "0");
+                        lockingData.SpecificData = SilFunctions.GetLockActionXmlV2(SilFunctions.Actions.lockNotSil, newPinPw, "0");
                         lockingData.HideProgress = false;
                         lockingData.SendFdtOnProgress = false;
                         lockingData.BlockingGui = true;

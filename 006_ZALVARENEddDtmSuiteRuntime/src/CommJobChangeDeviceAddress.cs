@@ -3,6 +3,7 @@ using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using System.Diagnostics;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
+using ZALVAREN.EddDtmSuite.Runtime.Text;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {

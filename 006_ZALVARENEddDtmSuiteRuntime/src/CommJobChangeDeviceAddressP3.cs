@@ -13,6 +13,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime
     public class CommJobChangeDeviceAddressP3 : CommJob
     {
 
+        /// <summary>Vvo3 indices of the device objects the address change reads and writes.</summary>
+        static class DoParOffset
+        {
+            public const int ModbusAddresseswLocked = 0x7;
+            public const int DtmLockStateStandard = 0x8A;
+            public const int ParameterizationState = 0x93;
+            public const int LockingState = 0xC3;
+            public const int ModbusDeviceAddresses = 0x2A9;
+        }
+
         /// <summary>
         /// Declaration order matters: the integer values of the waiting states serve as progress
         /// step ids in startAddrChange.

@@ -1,8 +1,6 @@
 using System.Xml;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.Datatypes;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.HexFiles;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
@@ -298,7 +296,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // report a value.
                             if (commStatus <= 1)  // if NOT_FOUND(1) or OK(0)
                             {
-                                float cfInVal = comm.GetDataFloat(1);
+                                float cfInVal = (float)comm.GetDataFloat(1);
                      
                                 // The float is scaled by 1000 and shown with no decimals. For
                                 // example, 0.0123 becomes "12". The "$" prefix marks the text

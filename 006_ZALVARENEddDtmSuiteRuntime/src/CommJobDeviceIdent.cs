@@ -1,4 +1,3 @@
-using ZALVAREN.EddDtmSuite.Runtime.DataFormat;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 
@@ -129,7 +128,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             {
                                 switch (subDeviceId.MeasType)
                                 {
-                                    case ZalvarenSubDeviceId.MeasuringTypes.Profibus:
+                                    case ZalvarenSubDeviceId.MeasuringTypes.Met6xx:
                                     case ZalvarenSubDeviceId.MeasuringTypes.Foundation:
                                         switch (expectedDtmTypeId)
                                         {
@@ -195,7 +194,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 										// types read three firmware bytes at 7..9 and three boot
 										// bytes at 11..13, with slot 10 left free.
 										ZalvarenSubDeviceId subDeviceId = new ZalvarenSubDeviceId(expectedDtmTypeId);
-										if(subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.LevelRadar)
+										if(subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Prad6x)
 										{
 											comm.AddParameter(7, 10, true, CommJob.IndexBytes(@"2,0"));      // HW-Version
 											comm.AddParameter(8, 10, true, CommJob.IndexBytes(@"2,1"));      // SW-Version
@@ -282,7 +281,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 											spareElectronics = 0;
 
 										ZalvarenSubDeviceId subDeviceId = new ZalvarenSubDeviceId(expectedDtmTypeId);
-										if(subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.LevelRadar)
+										if(subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Prad6x)
                                         {
                                             DeviceVersionInfo eer;
                                             // When both the first and second version bytes are 1,
@@ -331,7 +330,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                         // subDevId built from the device answer. The radar branch
                                         // is chosen by what the DTM expects, as in
                                         // waitingStepPlics1.
-                                        if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.LevelRadar)
+                                        if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Prad6x)
                                         {
                                             comm.AddParameter(2, 33, true, CommJob.IndexBytes(@"4,0,0"));      // SIL
                                             comm.AddParameter(3, 211, true, CommJob.IndexBytes(@"0"));         // SIL state
@@ -392,7 +391,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 									// subDevId is rebuilt from the stored answer fields. The
 									// packet now in comm no longer contains them.
 									ZalvarenSubDeviceId subDevId = new ZalvarenSubDeviceId(deviceTypeNo, busType, measType);
-									if (subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.LevelRadar)
+									if (subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Prad6x)
 									{
 										silDevice = comm.GetDataInt(2);		// Sil 1/2
 										ProTracFunctions pmethod = new ProTracFunctions();
@@ -434,7 +433,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                             fieldBusManufacturerId = 5654347;    // Foundation Fieldbus
                                         }
                                     }
-                                    if (subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.LevelRadar)
+                                    if (subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Prad6x)
                                     {
                                         comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                         comm.AddParameter(1, 33, true, CommJob.IndexBytes(@"4"));        // SIL
@@ -1402,7 +1401,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 onlineDeviceTypeInfo.SubDeviceType = subDeviceTypeId;
                 // On success the online info always reports a type match. This method does not
                 // compare against the expected type itself.
-                onlineDeviceTypeInfo.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.TypeMatch;
+                onlineDeviceTypeInfo.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.checkedOk;
                 onlineDeviceTypeInfo.FirmwareVersion = firmwareVersion;
                 onlineDeviceTypeInfo.FirmwareVersionBoot = firmwareVersionBoot;
                 onlineDeviceTypeInfo.Vvo3ParameterVersion = vvo3ParameterVersion;
@@ -1427,7 +1426,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             }
             else
             {
-                onlineDeviceTypeInfo.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.NoResult;
+                onlineDeviceTypeInfo.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.typeUnknown;
             }
             return onlineDeviceTypeInfo;
         } //GetOnlineInfoResult
@@ -1454,6 +1453,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         #region IDs/constant
         private const int CommOk = 0;
         private const int CommError = 1;
+
+        /// <summary>Connection state byte of the SIL state structure: 1 while another (configuration) connection holds the device.</summary>
+        private enum DeviceConnectionState { SwitchedToConfigurartion = 1 }
 
         /// <summary>
         /// Step states of the identification chain. The numeric values double as progress step ids

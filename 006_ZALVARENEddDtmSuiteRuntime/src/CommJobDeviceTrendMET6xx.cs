@@ -86,7 +86,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		private string hexData = "";
 		private long lastPt = 0;
 
-		private DeviceTrendMetV1 devTrendV1;
+		private DeviceTrendV1 devTrendV1;
 		private DeviceTrendInfoMet deviceTrendInfo;
 		private ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.ZalvarenSubDeviceId subDeviceId;
 
@@ -1020,7 +1020,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			if ((startTimeExist == endTimeExist || endTimeLoadedDevice >= endTimeExist)
 			 || anzahlDatenBereit >= anzahlDatenGesamt)
 			{
-				devTrendV1 = new DeviceTrendMetV1();
+				devTrendV1 = new DeviceTrendV1();
 				// The file name is the serial number plus "_trend" in the temp folder.
 				// GetSpecificData returns the same path.
 				devTrendV1.Filename = devData.GetVariable("Serialnumber").ValueStr + "_trend";

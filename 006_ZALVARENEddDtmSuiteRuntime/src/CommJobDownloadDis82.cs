@@ -3,7 +3,6 @@ using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.VvoPrivateInterfaces;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {
@@ -112,7 +111,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     int i = 0;
                     foreach (upDownloadItem item in items)
                     {
-                        Transaction transaction = (item.LinkedTransaction as VvoTransaction);
+                        VvoTransaction transaction = (item.LinkedTransaction as VvoTransaction);
                         // CommIndex is the item's position in this packet. The status check after
                         // the write uses it to look up each parameter's result.
                         item.CommIndex = i;

@@ -166,7 +166,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     progressData.AddStep((int)States.waitBaseData, 5.0, dictionary.Text("mmuster_sId_69"));
                     progressData.AddStep((int)States.waitStandardParameter, 30.0, dictionary.Text("mmuster_sId_69"));
                     DtmLibrary.ZalvarenSubDeviceId subId = new ZalvarenSubDeviceId(context.DeviceTypeId);
-                    if (subId.MeasType == ZalvarenSubDeviceId.ZalvarenSubMeasType.Ultrasonic)
+                    if (subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.son)
                     {
                         progressData.AddStep((int)States.waitFile3, 10.0, dictionary.Text("7326"));
                     }

@@ -19,6 +19,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         protected ArrayList items;
 
         private int[] tbList;
+        private DtmMethodArgument argA;
+        private MetScanPrMethods met5Methods;
         private int lintabNr;
         private double waitTime;
 
@@ -241,9 +243,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                         }
                                     }
                                 }
-                                DtmMethodArgument argA = new DtmMethodArgument(devData, context, dictionary);
+                                argA = new DtmMethodArgument(devData, context, dictionary);
 
-                                MetScanPrMethods met5Methods = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace) as MetScanPrMethods;
+                                met5Methods = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace) as MetScanPrMethods;
 
 
                                 state = States.actionTB;

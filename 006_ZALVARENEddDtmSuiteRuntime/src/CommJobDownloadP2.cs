@@ -3,12 +3,8 @@ using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.vvoCommunication;
-using DtmContext;
 using System.Collections;
-using Documentation;
 
-using ZALVAREN.EddDtmSuite.Runtime.EddService;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {
@@ -61,7 +57,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		private InstanceVariables devData;
 		private Parameters parList;
 		private Transactions transactionsList;
-		private DtmContext.DtmContext context;
+		private DtmContext context;
 		private SpecialCommFunctionLintable lintab = null;
 		private SpecialCommFunctions preDownloadPlics;
 		private CommJobUploadP2 reloadJob;
@@ -77,7 +73,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		#endregion
 
 		#region public methods
-		public CommJobDownloadP2(JobRequestData initData, NetCommWrapper commServer, InstanceVariables devData, Parameters parList, Transactions transactionsList, DtmContext.DtmContext context, TextProvider dictionary)
+		public CommJobDownloadP2(JobRequestData initData, NetCommWrapper commServer, InstanceVariables devData, Parameters parList, Transactions transactionsList, DtmContext context, TextProvider dictionary)
 			: base(initData, commServer, dictionary)
 		{
 			jobType = CommJob.JobTypes.downloadGui;

@@ -177,7 +177,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         changeCounterLoader.DoJob();
                         if (changeCounterLoader.CommFunctionState == JobStates.done)
                         {
-                            P3Functions functions = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
+                            P3Functions p3Functions = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
                             if (changeCounterLoader.Success)
                             {
                                 changeCounters = (ChangeCounterArrayList)changeCounterLoader.ChangeCounterList;
@@ -193,7 +193,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 // When the SIL download check fails, the user is asked; answering
                                 // yes skips every write and only reloads, and answering no ends
                                 // the job as an error.
-                                if (functions.CheckSilDownload(new DtmMethodArgument(devData, context, dictionary)))
+                                if (p3Functions.CheckSilDownload(new DtmMethodArgument(devData, context, dictionary)))
                                 {
                                     // Only these device families get the pre-download step; all
                                     // others go straight to the standard parameters.

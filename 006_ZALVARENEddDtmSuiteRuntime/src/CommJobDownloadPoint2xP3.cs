@@ -1,13 +1,10 @@
 using System;
 using System.Collections;
 using System.Diagnostics;
-using ZALVAREN.Tools;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.GuiBase;
-using ApplicationInterface;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {

@@ -6,7 +6,6 @@ using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using System.Xml;
-using VvoPrivateInterfaces;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {

@@ -6,7 +6,6 @@ using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using System;
 using System.Xml;
 using System.Collections;
-using Documentation;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {
@@ -330,7 +329,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             if ((commStatus == 0) || (commStatus == 1))
                             {
 
-                                dynVars.Variables.Add(new InstanceVariable("HartDeviceState", InstanceVariables.InstanceDataTypes.Integer));
+                                dynVars.Variables.Add(new InstanceVariable("HartDeviceState", InstanceVariables.InstanceDataTypes.Int));
                                 InstanceVariable ivar = dynVars.GetVariable("HartDeviceState");
                                 ivar.ValueStr = commHart.GetDeviceStatus().ToString();
                                 ivar.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;

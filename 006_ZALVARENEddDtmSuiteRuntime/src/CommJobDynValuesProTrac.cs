@@ -1,7 +1,6 @@
 using System;
 using System.Xml;
 using System.Collections;
-using CommFunctionLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
@@ -294,7 +293,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         {
                             // A new variable is added on every successful cycle. Lookup by name is
                             // expected to return the first match, so only that one gets the value.
-                            dynVars.Variables.Add(new InstanceVariable("HartDeviceState", InstanceVariables.InstanceDataTypes.idtChar));
+                            dynVars.Variables.Add(new InstanceVariable("HartDeviceState", InstanceVariables.InstanceDataTypes.Int));
                             InstanceVariable var = dynVars.GetVariable("HartDeviceState");
                             var.ValueStr = commHart.GetDeviceStatus().ToString();
                             var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;

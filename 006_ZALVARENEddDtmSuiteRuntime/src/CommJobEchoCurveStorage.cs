@@ -622,7 +622,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 if (readData.PullUpFilteredCurve != null)     // Daten vorhanden 
                 {
-                    CurveDataP3 curve = new CurveDataP3(CurveDataP3.CurveTypesP3.EchoCurveEnvelope);
+                    CurveDataP3 curve = new CurveDataP3(CurveDataP3.CurveTypesP3.echo);
 
                     curve.Version = "3";
                     // Axis scale and offset are converted to metres. The curve samples themselves
@@ -646,7 +646,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // end and the BlockDistanceM item.
                     double bereichseingrenzungEnd = (-curve.XOffset) + curve.XScale * (((CurveDataPuls)(readData.PullUpFilteredCurve)).Uncompressed.Length + 1);
                     curve.CurveData = ((CurveDataPuls)(readData.PullUpFilteredCurve)).Uncompressed;
-                    curve.Status = CurveDataP3.CurveStates.ChecksumOk;
+                    curve.Status = CurveDataP3.CurveStates.valid;
                     curve.BereichseingrenzungStart = -curve.XOffset;
                     curve.BereichseingrenzungEnd = bereichseingrenzungEnd;
                     es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoCurveP3] = new EchoShotItem(
@@ -664,7 +664,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     EchoDataElementP3[] echoData = new EchoDataElementP3[readData.EchoList.EchoCount];
 
                     echoList.AnzahlEchos = readData.EchoList.EchoCount;
-                    echoList.Status = EchosDataP3.CurveStates.ChecksumOk;
+                    echoList.Status = EchosDataP3.CurveStates.valid;
                     for (int i = 0; i < readData.EchoList.EchoCount; i++)
                     {
                         EchoDataElementP3 item = new EchoDataElementP3();
@@ -854,7 +854,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // no BlockDistanceM item are set for that set.
                     if (readData.RawEchoCurve.Uncompressed != null)
                     {
-                        CurveDataP3 curve = new CurveDataP3(CurveDataP3.CurveTypesP3.EchoCurveEnvelope);
+                        CurveDataP3 curve = new CurveDataP3(CurveDataP3.CurveTypesP3.echo);
 
                         curve.Version = "3";
                         tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(
@@ -875,7 +875,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // gives 0.005 * 2000 = 10.0 m.
                         double bereichseingrenzungEnd = (-curve.XOffset) + curve.XScale * (readData.RawEchoCurve.Uncompressed.Length + 1);
                         curve.CurveData = readData.RawEchoCurve.Uncompressed;
-                        curve.Status = CurveDataP3.CurveStates.ChecksumOk;
+                        curve.Status = CurveDataP3.CurveStates.valid;
                         curve.BereichseingrenzungStart = -curve.XOffset;
                         curve.BereichseingrenzungEnd = bereichseingrenzungEnd;
                         es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoCurveP3] = new EchoShotItem(
@@ -892,7 +892,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     EchoDataElementP3[] echoData = new EchoDataElementP3[readData.EchoList.EchoCount];
 
                     echoList.AnzahlEchos = readData.EchoList.EchoCount;
-                    echoList.Status = EchosDataP3.CurveStates.ChecksumOk;
+                    echoList.Status = EchosDataP3.CurveStates.valid;
                     for (int i = 0; i < readData.EchoList.EchoCount; i++)
                     {
                         EchoDataElementP3 item = new EchoDataElementP3();
@@ -1143,7 +1143,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 if (readData.PullUpFilteredCurve != null)     // Daten vorhanden 
                 {
-                    CurveDataP3 curve = new CurveDataP3(CurveDataP3.CurveTypesP3.EchoCurveEnvelope);
+                    CurveDataP3 curve = new CurveDataP3(CurveDataP3.CurveTypesP3.echo);
                     curve.Version = "3";
                     tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(
                         ((CurveDataPuls)(readData.PullUpFilteredCurve)).XScale, tempU, (int)UnitTableEnumEaddl2_0.Meter));
@@ -1161,7 +1161,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // (sample count + 1).
                     double bereichseingrenzungEnd = (-curve.XOffset) + curve.XScale * (((CurveDataPuls)(readData.PullUpFilteredCurve)).Uncompressed.Length + 1);
                     curve.CurveData = ((CurveDataPuls)(readData.PullUpFilteredCurve)).Uncompressed;
-                    curve.Status = CurveDataP3.CurveStates.ChecksumOk;
+                    curve.Status = CurveDataP3.CurveStates.valid;
                     curve.BereichseingrenzungStart = -curve.XOffset;
                     curve.BereichseingrenzungEnd = bereichseingrenzungEnd;
                     es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoCurveP3] = new EchoShotItem(
@@ -1177,7 +1177,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     EchoDataElementP3[] echoData = new EchoDataElementP3[readData.EchoList.EchoCount];
 
                     echoList.AnzahlEchos = readData.EchoList.EchoCount;
-                    echoList.Status = EchosDataP3.CurveStates.ChecksumOk;
+                    echoList.Status = EchosDataP3.CurveStates.valid;
                     for (int i = 0; i < readData.EchoList.EchoCount; i++)
                     {
                         EchoDataElementP3 item = new EchoDataElementP3();
@@ -1361,7 +1361,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 if (readData.PullUpFilteredCurve != null)     // Daten vorhanden 
                 {
-                    CurveDataP3 curve = new CurveDataP3(CurveDataP3.CurveTypesP3.EchoCurveEnvelope);
+                    CurveDataP3 curve = new CurveDataP3(CurveDataP3.CurveTypesP3.echo);
                     curve.Version = "3";
 
                     tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(((CurveDataPuls)(readData.PullUpFilteredCurve)).XScale, tempU, (int)UnitTableEnumEaddl2_0.Meter));
@@ -1380,7 +1380,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // (sample count + 1).
                     double bereichseingrenzungEnd = (-curve.XOffset) + curve.XScale * (((CurveDataPuls)(readData.PullUpFilteredCurve)).Uncompressed.Length + 1);
                     curve.CurveData = ((CurveDataPuls)(readData.PullUpFilteredCurve)).Uncompressed;
-                    curve.Status = CurveDataP3.CurveStates.ChecksumOk;
+                    curve.Status = CurveDataP3.CurveStates.valid;
                     curve.BereichseingrenzungStart = -curve.XOffset;
                     curve.BereichseingrenzungEnd = bereichseingrenzungEnd;
                     es[blockCnt].Items[(int)EchoShot.EchoShotItems.EchoCurveP3] = new EchoShotItem(
@@ -1396,7 +1396,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     EchoDataElementP3[] echoData = new EchoDataElementP3[readData.EchoList.EchoCount];
 
                     echoList.AnzahlEchos = readData.EchoList.EchoCount;
-                    echoList.Status = EchosDataP3.CurveStates.ChecksumOk;
+                    echoList.Status = EchosDataP3.CurveStates.valid;
                     for (int i = 0; i < readData.EchoList.EchoCount; i++)
                     {
                         EchoDataElementP3 item = new EchoDataElementP3();

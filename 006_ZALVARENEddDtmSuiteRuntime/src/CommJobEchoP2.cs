@@ -1,6 +1,5 @@
 using System;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.Services.Rtf.XSD.SchemaProductSupport;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
@@ -323,49 +322,49 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							progressData.EndPerc = 100;
 							progressData.AddStep((int) States.curveDataSP, 40, dictionary.Text("jdoe_sId_110"));
 							progressData.AddStep((int) States.curveDataLoadSP, 40, dictionary.Text("jdoe_sId_110")); //Schritte um Loader zu praezisieren	
-							sk.CurveType = EchoKurveData.CurveTypes.ecFalsesignalSuppressionCurve;
-							se.EdTyp = EchodatenType.EchodatenTypen.Stoerechomemory;
+							sk.CurveType = EchoKurveData.CurveTypes.stoerecho;
+							se.EdTyp = EchodatenType.EchodatenTypen.EtStoerechos;
 							state = States.getRangeLimitSP;
 						}
 
 						if (echoCurveUpload)
 						{
-							ek.CurveType = EchoKurveData.CurveTypes.ecEchoCurve;
+							ek.CurveType = EchoKurveData.CurveTypes.echokurve;
 							state = States.getRangeLimitSP;
 						}
 
 						if (rwCurveUpload)
 						{
-							if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.TransitTime)
-								rw.CurveType = EchoKurveData.CurveTypes.ecEchoCurveReceiver;
+							if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
+								rw.CurveType = EchoKurveData.CurveTypes.rohwerte;
 							else
-								rw.CurveType = EchoKurveData.CurveTypes.ecEchoCurveRaw;
+								rw.CurveType = EchoKurveData.CurveTypes.rohwerte;
 							state = States.getRangeLimitSP;
 						}
 
 						if (rwLinCurveUpload)
 						{
-							rwLin.CurveType = EchoKurveData.CurveTypes.ecEchoCurveRaw;
+							rwLin.CurveType = EchoKurveData.CurveTypes.rohwerte;
 							state = States.getRangeLimitSP;
 						}
 
 
 						if (swCurveUpload)
 						{
-							ek.CurveType = EchoKurveData.CurveTypes.ecEchoCurve;
+							ek.CurveType = EchoKurveData.CurveTypes.echokurve;
 							state = States.getRangeLimitSP;
 						}
 
 						if (echosUpload)
 						{
-							ed.EdTyp = EchodatenType.EchodatenTypen.Echodatenmem;
+							ed.EdTyp = EchodatenType.EchodatenTypen.EtEchos;
 							state = States.getRangeLimitSP;
 						}
 
 						if (blpCurveUpload)
 						{
-							sk.CurveType = EchoKurveData.CurveTypes.ecFalsesignalSuppressionCurve;
-							se.EdTyp = EchodatenType.EchodatenTypen.Stoerechomemory;
+							sk.CurveType = EchoKurveData.CurveTypes.stoerecho;
+							se.EdTyp = EchodatenType.EchodatenTypen.EtStoerechos;
 							state = States.getRangeLimitSP;
 						}
 
@@ -562,11 +561,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							// After the zones change, the suppression data is read back. Level
 							// types re-read the false-signal curve and list, other types read the
 							// blp curve.
-							sk.CurveType = EchoKurveData.CurveTypes.ecFalsesignalSuppressionCurve;
-							se.EdTyp = EchodatenType.EchodatenTypen.Stoerechomemory;
+							sk.CurveType = EchoKurveData.CurveTypes.stoerecho;
+							se.EdTyp = EchodatenType.EchodatenTypen.EtStoerechos;
 
-							if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.EMPTY ||
-							    subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FM)
+							if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls ||
+							    subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.son)
 								falseSignalUpload = true;
 							else blpCurveUpload = true;
 
@@ -920,8 +919,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						// results and ends the job.
 						if (allCurvesLoaded)
 						{
-							if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.EMPTY ||
-							    subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FM)
+							if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls ||
+							    subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.son)
 							{
 								//false signal object
 								es.Items[(int) EchoShot.EchoShotItems.Stoerechokurve] =
@@ -964,8 +963,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			{
 				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				subDeviceId = new ZalvarenSubDeviceId(devData.Variables["SubDeviceType"].ValueStr);
-				if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.EMPTY ||
-				    subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FM) //fuellstand
+				if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls ||
+				    subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.son) //fuellstand
 				{
 					comm.AddParameter(1, 35, false,
 						CommJob.IndexBytes("254,52,0," + idRwkLog + ",0,45"));
@@ -988,7 +987,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						CommJob.IndexBytes("1,57,1,2")); //Schleppzeiger
 
 				}
-				else if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.TransitTime) //interface
+				else if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex) //interface
 				{
 					comm.AddParameter(1, 35, false,
 						CommJob.IndexBytes("254,52,0," + idRwkLin + ",0,45"));
@@ -1033,7 +1032,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					if (commStatus <= 1)
 					{
 						subDeviceId = new ZalvarenSubDeviceId(devData.Variables["SubDeviceType"].ValueStr);
-						if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.EMPTY) //fuellstand
+						if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls) //fuellstand
 						{
 							// For the EMPTY type each of parameters 1 to 7 must report status 0,
 							// otherwise the job fails. FM checks only 1 to 4, and TransitTime
@@ -1070,7 +1069,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							sk.BereichseingrenzungStart = DtmMethodsBase.DoubleParse(comm.GetStructDataString(3, 0));
 							sk.BereichseingrenzungEnd = DtmMethodsBase.DoubleParse(comm.GetStructDataString(4, 1));
 						}
-						else if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FM) //fitec
+						else if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.son) //fitec
 						{
 							for (int i = 1; i <= 4; i++)
 							{
@@ -1090,7 +1089,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							sk.BereichseingrenzungStart = float.Parse(comm.GetStructDataString(3, 0));
 							sk.BereichseingrenzungEnd = float.Parse(comm.GetStructDataString(4, 1));
 						}
-						else if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.TransitTime) //interface
+						else if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex) //interface
 						{
 							rw.BereichseingrenzungStart = float.Parse(comm.GetStructDataString(1, 0));
 							float pixMaxRange = float.Parse(comm.GetStructDataString(1, 1));
@@ -1788,13 +1787,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 									sk.CurveDataWide = dataSk;
 								else
 									sk.CurveData = dataSk;
-								sk.Status = EchoKurveData.CurveStates.ecCompleted;
+								sk.Status = EchoKurveData.CurveStates.valid;
 							}
 							else
 							{
 								sk.CurveData = dataSk;
 								sk.CurveDataWide = dataSk;
-								sk.Status = EchoKurveData.CurveStates.ecFailed;
+								sk.Status = EchoKurveData.CurveStates.error;
 							}
 
 							devData.Variables["FalseSignalSuppression"].ValueStr = sk.Serialize();
@@ -1829,25 +1828,25 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 										dataRw[i] = dataRwComp[i];
 									}
 									rw.CurveData = dataRw;
-									rw.Status = EchoKurveData.CurveStates.ecCompleted;
+									rw.Status = EchoKurveData.CurveStates.valid;
 								}
 								else
 								{
 									EchoP2Compression comp = new EchoP2Compression();
 									rw.CurveData = comp.Decompress(dataRwComp);
-									rw.Status = EchoKurveData.CurveStates.ecCompleted;
+									rw.Status = EchoKurveData.CurveStates.valid;
 								}
 							}
 							else
 							{
 								rw.CurveData = new short[0];
-								rw.Status = EchoKurveData.CurveStates.ecFailed;
+								rw.Status = EchoKurveData.CurveStates.error;
 							}
 
 							devData.Variables["EchoCurveRw"].ValueStr = rw.Serialize();
 
-							if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.EMPTY ||
-							    subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FM)
+							if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls ||
+							    subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.son)
 								es.Items[(int) EchoShot.EchoShotItems.Rohwertkurve] =
 									new EchoShotItem(EchoShot.EchoShotItems.Rohwertkurve, rw.Serialize());
 							else es.Items[(int) EchoShot.EchoShotItems.log_Echokurve] =
@@ -1877,19 +1876,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 										dataEk[i] = dataEkComp[i];
 									}
 									ek.CurveData = dataEk;
-									ek.Status = EchoKurveData.CurveStates.ecCompleted;
+									ek.Status = EchoKurveData.CurveStates.valid;
 								}
 								else
 								{
 									EchoP2Compression comp = new EchoP2Compression();
 									ek.CurveData = comp.Decompress(dataEkComp);
-									ek.Status = EchoKurveData.CurveStates.ecCompleted;
+									ek.Status = EchoKurveData.CurveStates.valid;
 								}
 							}
 							else
 							{
 								ek.CurveData = new short[0];
-								ek.Status = EchoKurveData.CurveStates.ecFailed;
+								ek.Status = EchoKurveData.CurveStates.error;
 							}
 
 							devData.Variables["EchoCurve"].ValueStr = ek.Serialize();
@@ -1921,13 +1920,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 										dataBlp[i] = dataBlpComp[i];
 									}
 									sk.CurveData = dataBlp;
-									sk.Status = EchoKurveData.CurveStates.ecCompleted;
+									sk.Status = EchoKurveData.CurveStates.valid;
 								}
 								else
 								{
 									EchoP2Compression comp = new EchoP2Compression();
 									sk.CurveData = comp.Decompress(dataBlpComp);
-									sk.Status = EchoKurveData.CurveStates.ecCompleted;
+									sk.Status = EchoKurveData.CurveStates.valid;
 								}
 							}
 							else
@@ -1935,7 +1934,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								sk.CurveData = new short[0];
 								// An empty blp curve is marked completed, unlike the other kinds,
 								// which are marked failed.
-								sk.Status = EchoKurveData.CurveStates.ecCompleted;
+								sk.Status = EchoKurveData.CurveStates.valid;
 							}
 
 							devData.Variables["FalseSignalSuppression"].ValueStr = sk.Serialize();
@@ -1969,19 +1968,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 										dataRwLin[i] = dataRwLinComp[i];
 									}
 									rwLin.CurveData = dataRwLin;
-									rwLin.Status = EchoKurveData.CurveStates.ecCompleted;
+									rwLin.Status = EchoKurveData.CurveStates.valid;
 								}
 								else
 								{
 									EchoP2Compression comp = new EchoP2Compression();
 									rwLin.CurveData = comp.Decompress(dataRwLinComp);
-									rwLin.Status = EchoKurveData.CurveStates.ecCompleted;
+									rwLin.Status = EchoKurveData.CurveStates.valid;
 								}
 							}
 							else
 							{
 								rwLin.CurveData = new short[0];
-								rwLin.Status = EchoKurveData.CurveStates.ecFailed;
+								rwLin.Status = EchoKurveData.CurveStates.error;
 							}
 
 							devData.Variables["EchoCurveRwLin"].ValueStr = rwLin.Serialize();
@@ -2015,19 +2014,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 										dataEk[i] = dataEkComp[i];
 									}
 									ek.CurveData = dataEk;
-									ek.Status = EchoKurveData.CurveStates.ecCompleted;
+									ek.Status = EchoKurveData.CurveStates.valid;
 								}
 								else
 								{
 									EchoP2Compression comp = new EchoP2Compression();
 									ek.CurveData = comp.Decompress(dataEkComp);
-									ek.Status = EchoKurveData.CurveStates.ecCompleted;
+									ek.Status = EchoKurveData.CurveStates.valid;
 								}
 							}
 							else
 							{
 								ek.CurveData = new short[0];
-								ek.Status = EchoKurveData.CurveStates.ecFailed;
+								ek.Status = EchoKurveData.CurveStates.error;
 							}
 
 							devData.Variables["EchoCurve"].ValueStr = ek.Serialize();
@@ -2138,7 +2137,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								}
 							}
 							se.AnzahlEchos = cntCr;
-							se.Status = EchodatenType.CurveStates.ecCompleted;
+							se.Status = EchodatenType.CurveStates.valid;
 
 							es.Items[(int) EchoShot.EchoShotItems.Stoerechos] =
 								new EchoShotItem(EchoShot.EchoShotItems.Stoerechos, se.Serialize());
@@ -2173,7 +2172,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								}
 							}
 							ed.AnzahlEchos = cntCr;
-							ed.Status = EchodatenType.CurveStates.ecCompleted;
+							ed.Status = EchodatenType.CurveStates.valid;
 						}
 
 						return true;
@@ -2242,8 +2241,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			{
 				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
-				if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.EMPTY ||
-				    subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FM) //fuellstand
+				if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls ||
+				    subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.son) //fuellstand
 				{
 					// Modes are 0 new, 1 add, 2 delete one zone and 3 delete all. Each writes its
 					// end (and for mode 2 its start) before setting the trigger to 1. The
@@ -2352,8 +2351,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if (StateInitialized == false)
 			{
-				if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.EMPTY ||
-				    subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FM) //fuellstand
+				if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls ||
+				    subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.son) //fuellstand
 				{
 					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					switch (initDataEchoCurveP2.FalseSignalMode)
@@ -2811,7 +2810,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							}
 						}
 						se.AnzahlEchos = cntCr;
-						se.Status = EchodatenType.CurveStates.ecCompleted;
+						se.Status = EchodatenType.CurveStates.valid;
 						return true;
 					}
 					else
@@ -2839,13 +2838,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		/// </summary>
 		private void SetErrorStat()
 		{
-			if (falseSignalUpload) sk.Status = EchoKurveData.CurveStates.ecFailed;
-			if (echosUpload) ed.Status = EchodatenType.CurveStates.ecFailed;
-			if (echoCurveUpload) ek.Status = EchoKurveData.CurveStates.ecFailed;
-			if (rwCurveUpload) rw.Status = EchoKurveData.CurveStates.ecFailed;
-			if (blpCurveUpload) sk.Status = EchoKurveData.CurveStates.ecFailed;
-			if (rwLinCurveUpload) rwLin.Status = EchoKurveData.CurveStates.ecFailed;
-			if (swCurveUpload) ek.Status = EchoKurveData.CurveStates.ecFailed;
+			if (falseSignalUpload) sk.Status = EchoKurveData.CurveStates.error;
+			if (echosUpload) ed.Status = EchodatenType.CurveStates.error;
+			if (echoCurveUpload) ek.Status = EchoKurveData.CurveStates.error;
+			if (rwCurveUpload) rw.Status = EchoKurveData.CurveStates.error;
+			if (blpCurveUpload) sk.Status = EchoKurveData.CurveStates.error;
+			if (rwLinCurveUpload) rwLin.Status = EchoKurveData.CurveStates.error;
+			if (swCurveUpload) ek.Status = EchoKurveData.CurveStates.error;
 			Success = false;
 			jobDone = true;
 		}
@@ -2876,8 +2875,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		private bool EchoLoaderNew()
 		{
 			bool retVal = true;
-			if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.EMPTY ||
-			    subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FM)
+			if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls ||
+			    subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.son)
 			{
 				DtmLibrary.DeviceVersionInfo fWVInfo =
 					new DtmLibrary.DeviceVersionInfo(devData.Variables["FirmwareVersion"].ValueStr);

@@ -918,7 +918,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				
 			if (reader.RawEchoCurve != null)
 			{
-				rawCurveNew = new CurveDataP3(CurveDataP3.CurveTypesP3.EchoCurveRaw);
+				rawCurveNew = new CurveDataP3(CurveDataP3.CurveTypesP3.rohwert);
 				rawCurveNew.Version = "3";
 				conversionValue = reader.RawEchoCurve.XScale;
 				rawCurveNew.XScale = conversionValue;
@@ -935,7 +935,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				x_umsch_1 = (-rawCurveNew.XOffset + (rawCurveNew.XScale * (reader.RawEchoCurve.Uncompressed.Length + 1)));
 				
 				rawCurveNew.CurveData = reader.RawEchoCurve.Uncompressed;
-				rawCurveNew.Status = CurveDataP3.CurveStates.Valid;
+				rawCurveNew.Status = CurveDataP3.CurveStates.valid;
 				rawCurveNew.BereichseingrenzungStart = -rawCurveNew.XOffset;
 				rawCurveNew.BereichseingrenzungEnd = x_umsch_1;
 				es.Items[(int)EchoShot.EchoShotItems.RawCurveP3Volt] = new EchoShotItem(EchoShot.EchoShotItems.RawCurveP3Volt, rawCurveNew.Serialize());
@@ -945,7 +945,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			
 			if (reader.BaselineCurve != null)
 			{
-				baselineCurveNew = new CurveDataP3(CurveDataP3.CurveTypesP3.Basiskurve1);
+				baselineCurveNew = new CurveDataP3(CurveDataP3.CurveTypesP3.baseline);
 				baselineCurveNew.Version = "3";
 				conversionValue = reader.BaselineCurve.XScale;
 				baselineCurveNew.XScale = conversionValue;
@@ -958,7 +958,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				x_umsch_1 = (-baselineCurveNew.XOffset + (baselineCurveNew.XScale * (reader.BaselineCurve.Uncompressed.Length + 1)));
 					
 				baselineCurveNew.CurveData = reader.BaselineCurve.Uncompressed;
-				baselineCurveNew.Status = CurveDataP3.CurveStates.Valid;
+				baselineCurveNew.Status = CurveDataP3.CurveStates.valid;
 				baselineCurveNew.BereichseingrenzungStart = -baselineCurveNew.XOffset;
 				baselineCurveNew.BereichseingrenzungEnd = x_umsch_1;
 				es.Items[(int)EchoShot.EchoShotItems.BaselineCurveP3Volt] = new EchoShotItem(EchoShot.EchoShotItems.BaselineCurveP3Volt, baselineCurveNew.Serialize());
@@ -968,7 +968,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			
 			if (reader.DifferenceBaselineCurve != null)
 			{
-				baselineDiffCurveNew = new CurveDataP3(CurveDataP3.CurveTypesP3.Basiskurve2);
+				baselineDiffCurveNew = new CurveDataP3(CurveDataP3.CurveTypesP3.differenceBaseline);
 				baselineDiffCurveNew.Version = "3";
 				conversionValue = reader.DifferenceBaselineCurve.XScale;
 				baselineDiffCurveNew.XScale = conversionValue;
@@ -981,7 +981,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				x_umsch_1 = (-baselineDiffCurveNew.XOffset + (baselineDiffCurveNew.XScale * (reader.DifferenceBaselineCurve.Uncompressed.Length + 1)));
 					
 				baselineDiffCurveNew.CurveData = reader.DifferenceBaselineCurve.Uncompressed;
-				baselineDiffCurveNew.Status = CurveDataP3.CurveStates.Valid;
+				baselineDiffCurveNew.Status = CurveDataP3.CurveStates.valid;
 				baselineDiffCurveNew.BereichseingrenzungStart = -baselineDiffCurveNew.XOffset;
 				baselineDiffCurveNew.BereichseingrenzungEnd = x_umsch_1;
 				es.Items[(int)EchoShot.EchoShotItems.DifferenceBaselineCurveP3Volt] = new EchoShotItem(EchoShot.EchoShotItems.DifferenceBaselineCurveP3Volt, baselineDiffCurveNew.Serialize());
@@ -1106,7 +1106,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				EchosDataP3 echoList = new EchosDataP3();
 				EchoDataElementP3[] echoElement = new EchoDataElementP3[reader.EchoList.EchoCount];
 				echoList.AnzahlEchos = reader.EchoList.EchoCount;
-				echoList.Status = EchosDataP3.CurveStates.Valid;
+				echoList.Status = EchosDataP3.CurveStates.valid;
 
 				EchoDataElementP3 echoElementSingle;
 				for (int i = 0; i < reader.EchoList.EchoCount; i++)

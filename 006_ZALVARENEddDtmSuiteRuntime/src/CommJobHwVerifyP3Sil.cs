@@ -148,7 +148,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     break;
                 case States.loadStringConstant:
                     comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
-                    comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(Vvo3Struct.VerifyStructDescriptionDiagnosisIndexVvoV2, subDeviceTypeId));
+                    comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(Vvo3Struct.VerifyString, subDeviceTypeId));
                     state = States.waitLoadStringConstant;
                     break;
                 case States.waitLoadStringConstant:
@@ -179,7 +179,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     progress = progressData.GetProgressInfo((int)state, comm.GetProgress(), jobType);
 
                     comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
-                    comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(Vvo3Struct.VerifyStructDescriptionSerialAndFirmwareVersionVvoV2, subDeviceTypeId));
+                    comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(Vvo3Struct.SerialNumberString, subDeviceTypeId));
                     // The second parameter adds a second slot to the same packet. Serial number
                     // and firmware version therefore come back in one round trip as elements 1 and
                     // 2.
@@ -221,7 +221,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.request:
                     comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
-                    comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(Vvo3Struct.VerifyComEvVvoV2, subDeviceTypeId));
+                    comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(Vvo3Struct.VerificationRequest, subDeviceTypeId));
 
                     CommPacket.VvoStructElement[] structElements = new CommPacket.VvoStructElement[2];
                     // The request always asks for the electronic swap parameter set, regardless of
@@ -250,7 +250,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // results structure is read next to learn when the device has
                             // finished.
                             comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
-                            comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(Vvo3Struct.VerifyResultsVvoV2, subDeviceTypeId));
+                            comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(Vvo3Struct.VerificationRequestState, subDeviceTypeId));
 
                             state = States.waitRequestState;
                         }
@@ -292,7 +292,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             {
                                 comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
-                                comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(Vvo3Struct.VerifyResultsVvoV2, subDeviceTypeId));
+                                comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(Vvo3Struct.VerificationRequestState, subDeviceTypeId));
 
                                 state = States.waitRequestState;
                             }
@@ -306,7 +306,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     break;
                 case States.loadTextNo:
                     comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
-                    comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(Vvo3Struct.VerifyResultCountsVvoV2, subDeviceTypeId));
+                    comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(Vvo3Struct.VerificationTextCount, subDeviceTypeId));
 
                     state = States.waitLoadTextNo;
                     break;

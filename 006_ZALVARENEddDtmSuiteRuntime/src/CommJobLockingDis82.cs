@@ -286,7 +286,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             get
             {
                 // Callers are told the variables changed only for write or clear actions.
-                return (action == SilFunctions.Actions.write || action == SilFunctions.Actions.clear);
+                return (action == SilFunctions.Actions.writePinAndlockNotSil || action == SilFunctions.Actions.unlock);
             }
         }
     }

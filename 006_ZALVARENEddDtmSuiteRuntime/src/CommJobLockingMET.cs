@@ -783,7 +783,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             get
             {
-                if (action == SilFunctions.Actions.LockConfiguration || action == SilFunctions.Actions.LockSil)
+                if (action == SilFunctions.Actions.lockNotSil || action == SilFunctions.Actions.lockAndVerify)
                     return true;
                 else
                     return false;

@@ -173,7 +173,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             if (context.OnlineInfo.LockState == DtmContext.DeviceLockStates.lockedNotSIL)
                                 action = SilFunctions.Actions.unlockSil;
                             else
-                                action = SilFunctions.Actions.LockSil;
+                                action = SilFunctions.Actions.lockAndVerify;
                         }
 
                         //Get Type--> is required for P3
@@ -184,7 +184,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                         // The verification actions first send the PIN as its own protected write.
                         // Only a status of 0 moves on to the lock/unlock write.
-                        if (action == SilFunctions.Actions.StartLockVerification || action == SilFunctions.Actions.StartVerificationForWriteProtected)
+                        if (action == SilFunctions.Actions.writePinAndLockAndVerify || action == SilFunctions.Actions.StartVerificationForWriteProtected)
                         {
                             state = States.waitWritePin ;
 
@@ -196,10 +196,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // later written as the "action" byte is the follow-up action and not
                             // the start action. Later branches test only the remapped values.
                             if (action == SilFunctions.Actions.StartVerificationForWriteProtected)
-                                action = SilFunctions.Actions.StartVerification;
+                                action = SilFunctions.Actions.verification;
 
-                            if (action == SilFunctions.Actions.StartLockVerification)
-                                action = SilFunctions.Actions.LockVerified;
+                            if (action == SilFunctions.Actions.writePinAndLockAndVerify)
+                                action = SilFunctions.Actions.lockAndVerify;
                         }
                         else
                         {
@@ -299,7 +299,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     // Only a verification goes on to read the verification text.
                                     // Lock, unlock and the other actions go straight to reading
                                     // back the lock state.
-                                    if (action == SilFunctions.Actions.StartVerification || action == SilFunctions.Actions.StartVerificationForWriteProtected)
+                                    if (action == SilFunctions.Actions.verification || action == SilFunctions.Actions.StartVerificationForWriteProtected)
                                     {
                                         state = States.loadStringConstant;
                                     }
@@ -672,7 +672,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 // Only a plain Lock or unlock triggers a full upload, because
                                 // these are the actions that change device variables. This matches
                                 // VariablesChanged.
-                                if (action == SilFunctions.Actions.Lock || action == SilFunctions.Actions.unlock)
+                                if (action == SilFunctions.Actions.lockNotSil || action == SilFunctions.Actions.unlock)
                                 {
                                     state = States.reload;
                                 }
@@ -817,7 +817,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 // The verification lists are attached only for the verification actions. A list
                 // stays null if its pass never started.
-                if (action == SilFunctions.Actions.StartVerification || action == SilFunctions.Actions.StartVerificationForWriteProtected)
+                if (action == SilFunctions.Actions.verification || action == SilFunctions.Actions.StartVerificationForWriteProtected)
                 {
                     if (verificationName != null)
                     {
@@ -869,7 +869,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public override bool VariablesChanged
         {
             // This is true only for the actions that went through the reload upload.
-            get { return (action == SilFunctions.Actions.Lock || action == SilFunctions.Actions.unlock); }
+            get { return (action == SilFunctions.Actions.lockNotSil || action == SilFunctions.Actions.unlock); }
         }
 
         #endregion

@@ -151,7 +151,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                            else
                               state = States.initStartLock;
                         }
-                        else if (action == SilFunctions.Actions.doVerify || action == SilFunctions.Actions.lockDevice  ||action == SilFunctions.Actions.lockAndStore)
+                        else if (action == SilFunctions.Actions.writePinAndLockAndVerify || action == SilFunctions.Actions.lockAndVerify  ||action == SilFunctions.Actions.writePinAndlockNotSil)
                         {
                            state = States.initStartLock;
                         }
@@ -225,7 +225,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                      // The lock and PIN-change actions only need the salt, because the device
                      // stores the salted hash. Unlock actions also need fresh random bytes so the
                      // value sent differs on every attempt.
-                     if (action == SilFunctions.Actions.lockAndStore || action == SilFunctions.Actions.lockDevice || action == SilFunctions.Actions.doVerify || action == SilFunctions.Actions.changeSilPin)
+                     if (action == SilFunctions.Actions.writePinAndlockNotSil || action == SilFunctions.Actions.lockAndVerify || action == SilFunctions.Actions.writePinAndLockAndVerify || action == SilFunctions.Actions.changeSilPin)
                         state = States.initSetHashTemp;
                      else
                         state = States.initRandomData;
@@ -361,7 +361,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                // lockDevice sends action value 4 and only waits for the write before reloading the
                // state. All other lock paths send 3, then read the salt and write the hashed PIN.
-               if (action == SilFunctions.Actions.lockDevice)
+               if (action == SilFunctions.Actions.lockAndVerify)
                {
                   comm.AddParameterG3(1, "AccessProtection_Action", transactionsList, 1, 4);
                   state = States.waitVerify;
@@ -435,7 +435,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                      actionSuccessful = true;
                      // Only changeSilPin and doVerify go on to fetch the verification lists. The
                      // other lock actions go straight to reloading the lock state.
-                     if (action == SilFunctions.Actions.changeSilPin || action == SilFunctions.Actions.doVerify)
+                     if (action == SilFunctions.Actions.changeSilPin || action == SilFunctions.Actions.writePinAndLockAndVerify)
                      {
                         state = States.loadStringConstant;
                      }
@@ -902,7 +902,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
              // The verification arrays are filled only for the two actions that fetch them. A list
              // that was never created leaves the matching fields unset.
-             if (action == SilFunctions.Actions.doVerify || action == SilFunctions.Actions.changeSilPin)
+             if (action == SilFunctions.Actions.writePinAndLockAndVerify || action == SilFunctions.Actions.changeSilPin)
              {
                 if (verificationName != null)
                 {
@@ -955,7 +955,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
          get
          {
             // changes of "pin*" are not transfered to the variables!
-            if (action == SilFunctions.Actions.lockDeviceByPin || action == SilFunctions.Actions.unlockDeviceByPin)
+            if (action == SilFunctions.Actions.lockNotSil || action == SilFunctions.Actions.unlock)
                return true;
             return false;
          }

@@ -279,16 +279,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                                     }
                                 } else {
                                     switch (action) {
-                                        case DtmLibrary.SilFunctions.Actions.ChangePinUser:
+                                        case DtmLibrary.SilFunctions.Actions.changeSilPin:
                                             // A PIN change on a device in verifySIL goes
                                             // straight to reading the verification data, without
                                             // writing any new PIN.
                                             if (context.OnlineInfo.LockState == DtmContext.DeviceLockStates.verifySIL) state = States.loadStringConstant;
                                             else state = States.initStartLock;
                                             break;
-                                        case DtmLibrary.SilFunctions.Actions.LockByUser:
-                                        case DtmLibrary.SilFunctions.Actions.LockByUserVerify:
-                                        case DtmLibrary.SilFunctions.Actions.SetPinUser:
+                                        case DtmLibrary.SilFunctions.Actions.writePinAndlockNotSil:
+                                        case DtmLibrary.SilFunctions.Actions.lockAndVerify:
+                                        case DtmLibrary.SilFunctions.Actions.writePinAndLockAndVerify:
 
                                             state = States.initStartLock;
                                             break;
@@ -335,10 +335,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                             if (this.commStatus == 0) {
                                 this.accessProtectionSalt = this.comm.GetDataArray(1);
                                 
-                                if (     action == DtmLibrary.SilFunctions.Actions.ChangePinUser
-                                      || action == DtmLibrary.SilFunctions.Actions.LockByUser
-                                      || action == DtmLibrary.SilFunctions.Actions.LockByUserVerify
-                                      || action == DtmLibrary.SilFunctions.Actions.SetPinUser) state = States.initSetHashTemp;
+                                if (     action == DtmLibrary.SilFunctions.Actions.changeSilPin
+                                      || action == DtmLibrary.SilFunctions.Actions.writePinAndlockNotSil
+                                      || action == DtmLibrary.SilFunctions.Actions.lockAndVerify
+                                      || action == DtmLibrary.SilFunctions.Actions.writePinAndLockAndVerify) state = States.initSetHashTemp;
                                 else state = States.initRandomData;
                             }  else {
                                 this.lastError = this.dictionary.Text("104");
@@ -448,7 +448,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         // The action code written to the device decides the path. Code 4 (lock
                         // with verification) skips the salt and hash steps. Code 3 continues with
                         // the salt upload and the hash write.
-                        if (action == DtmLibrary.SilFunctions.Actions.LockByUserVerify) {
+                        if (action == DtmLibrary.SilFunctions.Actions.lockAndVerify) {
                             this.comm.AddParameterG3(1, "AccessProtection_Action", this.transactionsList, 1, 4);
                             state = States.waitVerify;
                         } else {
@@ -505,7 +505,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 
                                 // The new PIN is stored locally against the device serial number,
                                 // and only after the device has accepted the hash.
-                                if (action == DtmLibrary.SilFunctions.Actions.SetPinUser || action == DtmLibrary.SilFunctions.Actions.ChangePinUser)
+                                if (action == DtmLibrary.SilFunctions.Actions.writePinAndLockAndVerify || action == DtmLibrary.SilFunctions.Actions.changeSilPin)
                                 {
                                     DtmMethodArgument arg = new DtmMethodArgument(devData, context, dictionary, 0, parList);
                                     KeyStorage ks = new KeyStorage(arg.Context.ToolsMyZalvarenClientPath);
@@ -922,8 +922,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 
                 // The verification lists are only returned for PIN set and change. Lists from a
                 // pass that never ran stay null and are left out.
-                if (action == DtmLibrary.SilFunctions.Actions.ChangePinUser
-                    || action == DtmLibrary.SilFunctions.Actions.SetPinUser)
+                if (action == DtmLibrary.SilFunctions.Actions.changeSilPin
+                    || action == DtmLibrary.SilFunctions.Actions.writePinAndLockAndVerify)
                 {
                     if (this.verificationName != null) {
                         gsdRes.VerifyName = new String[this.verificationName.Count];

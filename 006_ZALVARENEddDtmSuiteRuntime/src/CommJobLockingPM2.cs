@@ -58,13 +58,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			switch(jobMode)
 			{
 				case "authorizationLock":		if(specData.DocumentElement.HasAttribute("newPinPw")) newPinPw = specData.DocumentElement.GetAttribute("newPinPw");
-												action = DtmLibrary.SilFunctions.Actions.PIN_enabling_Lock;
+												action = DtmLibrary.SilFunctions.Actions.lockNotSil;
 												state = States.initLock;
 												break;
 				case "authorizationUnlock":
 				case "authorizationAutomaticUnlock":
                     if (specData.DocumentElement.HasAttribute("newPinPw")) newPinPw = specData.DocumentElement.GetAttribute("newPinPw");
-                    action = DtmLibrary.SilFunctions.Actions.PIN_enabling_Unlock;
+                    action = DtmLibrary.SilFunctions.Actions.unlock;
                     // Automatic unlock runs the same steps as a manual unlock. It only changes the
                     // Automatic flag in the result.
                     automatic = (jobMode == "authorizationAutomaticUnlock");
@@ -151,8 +151,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                                                 // acknowledged but did not apply still ends in done,
                                                                 // only with actionSuccessful false.
                                                                 actionSuccessful = false;
-                                                                if (action == DtmLibrary.SilFunctions.Actions.PIN_enabling_Lock && silState == DtmContext.DeviceLockStates.lockedNotSIL) actionSuccessful = true;
-                                                                if (action == DtmLibrary.SilFunctions.Actions.PIN_enabling_Unlock && silState == DtmContext.DeviceLockStates.parameterizationNotSIL) actionSuccessful = true;
+                                                                if (action == DtmLibrary.SilFunctions.Actions.lockNotSil && silState == DtmContext.DeviceLockStates.lockedNotSIL) actionSuccessful = true;
+                                                                if (action == DtmLibrary.SilFunctions.Actions.unlock && silState == DtmContext.DeviceLockStates.parameterizationNotSIL) actionSuccessful = true;
 																state = States.reload;
 															}
 															else

@@ -808,7 +808,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 // Only Lock and unlock report changed variables. Verify actions leave the variable
                 // table as it is.
-                return action == SilFunctions.Actions.Lock || action == SilFunctions.Actions.unlock;
+                return action == SilFunctions.Actions.lockNotSil || action == SilFunctions.Actions.unlock;
             }
         }
         #endregion

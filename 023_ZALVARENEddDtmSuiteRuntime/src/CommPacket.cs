@@ -17,6 +17,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         private int parameterCnt;
         private ArrayList vvo3StructList = null;
 
+        /// <summary>VVO parameter numbers of the date/time record (index "0,n,1,0"), its status and the frozen measured-value record.</summary>
+        public const int StructDataYear = 68;
+        public const int StructDataStatus = 69;
+        public const int StructDataNewMstStatus = 172;
+
+        /// <summary>VVO parameter numbers read in the cyclic values of the mobile devices.</summary>
+        public static class vvo
+        {
+            public const int StatusInformation = 8;
+            public const int SystemTimeFormat = 34;
+            public const int ParameterStatus = 42;
+            public const int MeasuredValue = 48;
+            public const int PMobile2EvaModifierStatus = 72;
+            public const int SimCardIccid = 151;
+        }
+
 		public CommPacket(VvoCommWrapper.CommObjWrapper comm)
 		{
 			this.comm = comm;

@@ -374,7 +374,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                                 // For Lock and UnLockPermanent the reply is kept on the navigator
                                 // and the simulation is stopped before the page reports
                                 // completion.
-                                if (data.Action == SilFunctions.Actions.Lock || data.Action == SilFunctions.Actions.UnLockPermanent)
+                                if (data.Action == SilFunctions.Actions.lockNotSil || data.Action == SilFunctions.Actions.verification)
                                 {
                                     (this.navigator as LockUnlockP3Navigator).verifyData = data;
 

@@ -221,7 +221,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                             int ParamProtect = 0;
                             // Protection state written offline: 1 after a lock, 3 for any other
                             // action.
-                            if( lockResult.Action == SilFunctions.Actions.Lock) ParamProtect = 1;
+                            if( lockResult.Action == SilFunctions.Actions.lockNotSil) ParamProtect = 1;
                                 else ParamProtect = 3;
 
 
@@ -303,7 +303,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     }
                     break;
                 default:
-                    onAction("LockUnlock", SilFunctions.GetLockActionXml(SilFunctions.Actions.Lock, "0") , ref recStr);
+                    onAction("LockUnlock", SilFunctions.GetLockActionXml(SilFunctions.Actions.lockNotSil, "0") , ref recStr);
                     if ( recStr != "1")
                     {
                         arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("4218"));

@@ -45,24 +45,24 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             switch(arg.Context.OnlineInfo.LockState)
             {
                 case DeviceLockStates.safeOperatingModeSIL:                    
-                    action = SilFunctions.Actions.UnknownSil;
+                    action = SilFunctions.Actions.unknownSil;
                     break;                    
                 case DeviceLockStates.parameterizationNotSIL:
-                    action = SilFunctions.Actions.SilLock;
+                    action = SilFunctions.Actions.lockAndVerify;
                     break;
                 case DeviceLockStates.lockedNotSIL:
                     action = SilFunctions.Actions.unlockSil;
                     break;
                 case DeviceLockStates.parameterizationSIL:
-                    action = SilFunctions.Actions.UnknownSil;
+                    action = SilFunctions.Actions.unknownSil;
                     break;                    
                 case DeviceLockStates.verifySIL:
                     if(this.assistentType == "StartUnlockP3Assistent")
                     {
-                        action = SilFunctions.Actions.UnknownSil;
+                        action = SilFunctions.Actions.unknownSil;
                     }else
                     {
-                        action = SilFunctions.Actions.VerifyAccessProt;
+                        action = SilFunctions.Actions.lockAndVerify;
                         lockedForVerify = true;
                     }
                     break;

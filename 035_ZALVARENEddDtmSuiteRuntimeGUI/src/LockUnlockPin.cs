@@ -312,7 +312,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
                 case DeviceLockStates.parameterizationSIL:
                     sgNotePin.Visible = true;
-                    if (action == SilFunctions.Actions.actionSoftUnlock)
+                    if (action == SilFunctions.Actions.verification)
                     {
                         sgLabelPin.Label = arg.Dictionary.Text("peter_sId_580");
                         sgNotePin.Label = arg.Dictionary.Text("peter_sId_580");
@@ -457,7 +457,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                             {
                                 // For soft unlock and port protection off, the result goes to the
                                 // navigator and simulation is stopped.
-                                if (csr.Action == SilFunctions.Actions.actionSoftUnlock || csr.Action == SilFunctions.Actions.port_protection_off)
+                                if (csr.Action == SilFunctions.Actions.verification || csr.Action == SilFunctions.Actions.verification)
                                 {
                                     (navigator as LockUnlockP3Navigator).verifyData = csr;
                                     string dtmResult = "";
@@ -481,9 +481,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                                     // 0 means no state is written. A later matching check
                                     // overrides an earlier one, so 1 is the lock state and 3 the
                                     // unlock state.
-                                    if (csr.Action == SilFunctions.Actions.actionSoftlock || csr.Action == SilFunctions.Actions.port_protection_on)
+                                    if (csr.Action == SilFunctions.Actions.lockNotSil || csr.Action == SilFunctions.Actions.lockNotSil)
                                         protState = 1;
-                                    if (csr.Action == SilFunctions.Actions.actionHardUnlock || (int)csr.Action == 1000)
+                                    if (csr.Action == SilFunctions.Actions.unlockSil || (int)csr.Action == 1000)
                                         protState = 3;
                                     if (protState != 0)
                                     {

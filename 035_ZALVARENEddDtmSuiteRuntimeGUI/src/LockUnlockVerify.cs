@@ -566,7 +566,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         {
             // Declining is only recorded on the navigator as an Undo action. Nothing is sent to
             // the device here, and returning false means the page starts no asynchronous action.
-            if (radioNo.Checked) ((LockUnlockP3Navigator)this.navigator).SilAction = SilFunctions.Actions.Undo;
+            if (radioNo.Checked) ((LockUnlockP3Navigator)this.navigator).SilAction = SilFunctions.Actions.verificationFailed;
             return false;
         }
         #endregion
@@ -613,7 +613,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("editorA_sId_590"));
                 // Cancelling always undoes the lock action on the device, using the stored input
                 // PIN, after the user has been told.
-                base.onAction("LockUnlock", SilFunctions.GetLockActionXml(SilFunctions.Actions.Undo, ((LockUnlockP3Navigator)this.navigator).InputPin), ref res);
+                base.onAction("LockUnlock", SilFunctions.GetLockActionXml(SilFunctions.Actions.verificationFailed, ((LockUnlockP3Navigator)this.navigator).InputPin), ref res);
                 return false;
             }
             else

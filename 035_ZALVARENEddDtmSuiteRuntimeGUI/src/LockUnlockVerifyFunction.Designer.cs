@@ -203,7 +203,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		{
 			if(radioNo.Checked)
 			{
-				((LockUnlockP3Navigator)this.navigator).SilAction = Runtime.DtmLibrary.SilFunctions.Actions.NoOperation; 
+				((LockUnlockP3Navigator)this.navigator).SilAction = Runtime.DtmLibrary.SilFunctions.Actions.verificationFailed; 
 				((LockUnlockP3Navigator)this.navigator).LockedForVerify = false; 
 			}
 			else if(radioLater.Checked)
@@ -240,7 +240,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				if(!((LockUnlockP3Navigator)this.navigator).LockedForVerify)
 				{
 					arg.Context.SpecificFunctionContext.FdtExclamationBox(this.arg.Dictionary.Text("userA_sId_590"));
-					this.onAction("LockUnlock", DtmLibrary.SilFunctions.GetLockActionXml(Runtime.DtmLibrary.SilFunctions.Actions.NoOperation,"0"), ref answer);
+					this.onAction("LockUnlock", DtmLibrary.SilFunctions.GetLockActionXml(Runtime.DtmLibrary.SilFunctions.Actions.verificationFailed,"0"), ref answer);
 				}
 			}
 			return false;	

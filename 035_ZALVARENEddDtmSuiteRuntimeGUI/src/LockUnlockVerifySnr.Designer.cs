@@ -229,7 +229,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		public override bool StartAsynchronousAction()
 		{
 			if(radioNo.Checked)
-				((LockUnlockP3Navigator)this.navigator).SilAction = Runtime.DtmLibrary.SilFunctions.Actions.NoOperation;
+				((LockUnlockP3Navigator)this.navigator).SilAction = Runtime.DtmLibrary.SilFunctions.Actions.verificationFailed;
 			
 			return false;
 		}
@@ -254,7 +254,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				if(!((LockUnlockP3Navigator)this.navigator).LockedForVerify)
 				{
 					arg.Context.SpecificFunctionContext.FdtExclamationBox(this.arg.Dictionary.Text("userA_sId_590"));
-					this.onAction("LockUnlock", DtmLibrary.SilFunctions.GetLockActionXml(Runtime.DtmLibrary.SilFunctions.Actions.NoOperation,((LockUnlockP3Navigator)this.navigator).InputPin), ref answer);
+					this.onAction("LockUnlock", DtmLibrary.SilFunctions.GetLockActionXml(Runtime.DtmLibrary.SilFunctions.Actions.verificationFailed,((LockUnlockP3Navigator)this.navigator).InputPin), ref answer);
 				}
 			}
 			return false;	

@@ -314,7 +314,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		public override bool StartAsynchronousAction()
 		{
 			if(radioNo.Checked)
-				((LockUnlockP3Navigator)this.navigator).SilAction = Runtime.DtmLibrary.SilFunctions.Actions.NoOperation;
+				((LockUnlockP3Navigator)this.navigator).SilAction = Runtime.DtmLibrary.SilFunctions.Actions.verificationFailed;
 			
 			return false;
 		}
@@ -354,13 +354,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				if(!((LockUnlockP3Navigator)this.navigator).LockedForVerify)
 				{
 					arg.Context.SpecificFunctionContext.FdtExclamationBox(this.arg.Dictionary.Text("userA_sId_590"));
-					this.onAction("LockUnlock", DtmLibrary.SilFunctions.GetLockActionXml(Runtime.DtmLibrary.SilFunctions.Actions.NoOperation, ((LockUnlockP3Navigator)this.navigator).InputPin), ref answer);
+					this.onAction("LockUnlock", DtmLibrary.SilFunctions.GetLockActionXml(Runtime.DtmLibrary.SilFunctions.Actions.verificationFailed, ((LockUnlockP3Navigator)this.navigator).InputPin), ref answer);
 				}
 				return false;	
 			}
 			else if (info == "back")
 			{
-				this.onAction("LockUnlock", DtmLibrary.SilFunctions.GetLockActionXml(Runtime.DtmLibrary.SilFunctions.Actions.NoOperation, "0"), ref answer);
+				this.onAction("LockUnlock", DtmLibrary.SilFunctions.GetLockActionXml(Runtime.DtmLibrary.SilFunctions.Actions.verificationFailed, "0"), ref answer);
 			}
 			if (answer != "1")
 			{

@@ -34,7 +34,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
             // Forward stays disabled until backupCreator_Finished enables it again, which keeps
             // the page from being left while the upload is running.
-            SetEnableForwardButton?.Invoke(false);
+            setEnableForwardButton?.Invoke(false);
 
 
             string Message = string.Format("<ShowProgress Visible=\"{0}\" commLabel=\"{1}\"/>", "true", "");
@@ -119,7 +119,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             string Message = string.Format("<ShowProgress Visible=\"{0}\" commLabel=\"{1}\"/>", "false", "");
             base.DoActions("ShowProgress", Message);
 
-            SetEnableForwardButton?.Invoke(true);
+            setEnableForwardButton?.Invoke(true);
 
         }
     }

@@ -183,21 +183,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
     public override bool ValidatePage()
     {
 
-      DtmMethodsBase.ImportMode ImportSel =  DtmMethodsBase.ImportMode.Complete;
+      DtmMethodsBase.ImportMode ImportSel =  DtmMethodsBase.ImportMode.restoreBackup;
 
-      // No branch applies when no button is checked, so the page then stores ImportMode.Complete,
+      // No branch applies when no button is checked, so the page then stores ImportMode.restoreBackup,
       // the same as the first button.
       if (radioButtonSel1.Checked == true)
-        ImportSel = DtmMethodsBase.ImportMode.Complete;
+        ImportSel = DtmMethodsBase.ImportMode.restoreBackup;
 
       if (radioButtonSel2.Checked == true)
-        ImportSel = DtmMethodsBase.ImportMode.CompleteOtherDevicetype;
+        ImportSel = DtmMethodsBase.ImportMode.cloneDevice;
 
       if (radioButtonSel3.Checked == true)
-        ImportSel = DtmMethodsBase.ImportMode.Selected;
+        ImportSel = DtmMethodsBase.ImportMode.userDefined;
 
       if (radioButtonSel4.Checked == true)
-        ImportSel = DtmMethodsBase.ImportMode.ChangedParameter;
+        ImportSel = DtmMethodsBase.ImportMode.changedData;
 
       ((ImportAssiNavigator)navigator).ImportSelection = ImportSel;
 
@@ -213,7 +213,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
       // devices get their own image, all others the shared one.
       ZalvarenSubDeviceId typeId= new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
 
-      if (typeId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Bluetooth)
+      if (typeId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Ble)
         pictureArea.Image = Util.PictureGenerator.LoadPictureFile(arg.Context.DtmPath, @"Bitmaps\Pages\PgPRO_Softwareupdate.png");
       else
         pictureArea.Image = Util.PictureGenerator.LoadPictureFile(arg.Context.DtmPath, @"Bitmaps\Pages\PgXX_Softwareupdate.png");
@@ -232,21 +232,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
       // the earlier selection instead of resetting it.
       DtmMethodsBase.ImportMode ImportSel = ((ImportAssiNavigator)navigator).ImportSelection;
 
-      // An Unknown selection in the navigator means no mode is stored yet; the page then checks
-      // the first button, so ValidatePage writes Complete back unless the user changes it.
-      if (ImportSel == DtmMethodsBase.ImportMode.Unknown)
-        ImportSel = DtmMethodsBase.ImportMode.Complete;
+      // An oldStyle selection in the navigator means no mode is stored yet; the page then checks
+      // the first button, so ValidatePage writes restoreBackup back unless the user changes it.
+      if (ImportSel == DtmMethodsBase.ImportMode.oldStyle)
+        ImportSel = DtmMethodsBase.ImportMode.restoreBackup;
 
-      if (ImportSel == DtmMethodsBase.ImportMode.Complete)
+      if (ImportSel == DtmMethodsBase.ImportMode.restoreBackup)
         radioButtonSel1.Checked = true;
 
-      if (ImportSel== DtmMethodsBase.ImportMode.CompleteOtherDevicetype)
+      if (ImportSel== DtmMethodsBase.ImportMode.cloneDevice)
         radioButtonSel2.Checked = true;
 
-      if (ImportSel == DtmMethodsBase.ImportMode.Selected)
+      if (ImportSel == DtmMethodsBase.ImportMode.userDefined)
         radioButtonSel3.Checked = true;
 
-      if (ImportSel == DtmMethodsBase.ImportMode.ChangedParameter)
+      if (ImportSel == DtmMethodsBase.ImportMode.changedData)
         radioButtonSel4.Checked = true;
       
       return true;

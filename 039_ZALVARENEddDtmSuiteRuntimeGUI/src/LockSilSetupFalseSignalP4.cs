@@ -200,11 +200,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
     /// <param name="messageType"></param>
     /// <param name="messageData"></param>
     public override string CallbackMessage(string messageType, object messageData) {
-      // Only results for the three lock jobs (read, lock, unlock) are handled. Every other message
+      // Only results of the P4 locking job (read, lock, unlock) are handled. Every other message
       // is ignored, and the method returns "1" in all cases.
       if (messageData is CommServiceResult) {
         CommServiceResult csr = messageData as CommServiceResult;
-        if (csr.JobType == CommJob.JobTypes.PS_LOCK_READ_GUI.ToString() || csr.JobType == CommJob.JobTypes.PS_LOCK_LOCK_GUI.ToString() || csr.JobType == CommJob.JobTypes.PS_LOCK_UNLOCK_GUI.ToString()) {
+        if (csr.JobType == CommJob.JobTypes.lockingP4.ToString()) {
           if (csr.Success == 1) {
             CsrLocking csrLocking = csr.SpecificData as CsrLocking;
             // The job itself succeeded, so the outcome now depends on the locking result it

@@ -44,17 +44,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             {
                 // Die einzelnen Auswahlmöglichkeiten: 1= Standardimport, 2= Datenabgleich, 3= Kalibrierabgleich
                 // bzw. neu: 1= Standardimport, 2= Datenwiederherstellung, 3= Kalibrierwiederherstellung
-                case DtmMethodsBase.ImportMode.StandardImport:
-                case DtmMethodsBase.ImportMode.DataImport:
+                case DtmMethodsBase.ImportMode.restoreBackup:
+                case DtmMethodsBase.ImportMode.cloneDevice:
 
                     // Variablen Liste aufbauen 				
 					foreach ( DeviceDescription.Parameter par in arg.ParameterList.Items )
                     {
-                        // Parameters with ImportState.None are never imported, in either mode.
-                        if (par.ImportOption != DtmContext.ImportState.None)   // da wollen wir alles rein
+                        // Parameters with ImportableStates.NotImportable are never imported, in either mode.
+                        if (par.ImportOption != DeviceDescription.Parameter.ImportableStates.NotImportable)   // da wollen wir alles rein
                         {
                             // wenn DataEdit = Datenabgleich, dann die hier nicht laden 
-                            if (((RestoreBackupAssiNavigator)navigator).ImportSelection == DtmMethodsBase.ImportMode.DataImport)
+                            if (((RestoreBackupAssiNavigator)navigator).ImportSelection == DtmMethodsBase.ImportMode.cloneDevice)
                             {
                                 // Bei der Funktion Datenabgleich dürfen einige Parameter nicht überschrieben werden 
                                 // Datenliste für den Abgleich von Variablenimport ausschließen
@@ -136,12 +136,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             {
                 // Die einzelnen Auswahlmöglichkeiten: 1= Standardimport, 2= Datenabgleich, 3= Kalibrierabgleich
                 // bzw. neu: 1= Standardimport, 2= Datenwiederherstellung, 3= Kalibrierwiederherstellung
-                case DtmMethodsBase.ImportMode.StandardImport:
+                case DtmMethodsBase.ImportMode.restoreBackup:
                     labelPicHdr.Text = arg.Dictionary.Text("dev1_sId_812");   //Standard Parameter wiederherstellen
                     labelPicInfo1.Text = arg.Dictionary.Text("dev3_sId_200818_150732");
                     break;
 
-                case DtmMethodsBase.ImportMode.DataImport:
+                case DtmMethodsBase.ImportMode.cloneDevice:
                     labelPicHdr.Text = arg.Dictionary.Text("dev1_sId_813");       //Datenabgleich Parameter wiederherstellen
                     if (sd.MeasType == ZalvarenSubDeviceId.MeasuringTypes.PressureMercury && sd.Plattform == "P3")
                         labelPicInfo1.Text = arg.Dictionary.Text("dev4_sId_180822_103152");   // P3 nutzt einen anderen Text
@@ -201,7 +201,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 if (Prop[i].IsRelevant)  // nur Infos mit wichtig 
                 {
                     // Es ist ein Fehler 
-                    if (Prop[i].Compatibility == DtmMethodsBase.ImportCheckItem.CompatibilityState.incompatible) // nicht kompatibel 
+                    if (Prop[i].Compatibility == DtmMethodsBase.ImportCheckItem.CompatibilityState.error) // nicht kompatibel 
                     {
                         iconIndex = 2;           // Symbol Highlight rot 
 
@@ -220,7 +220,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
                     }
                     // den einen Hinweisen  
-                    if (Prop[i].Compatibility == DtmMethodsBase.ImportCheckItem.CompatibilityState.migrated) // migriert
+                    if (Prop[i].Compatibility == DtmMethodsBase.ImportCheckItem.CompatibilityState.warning) // migriert
                     {
                         Item.ImageIndex = 1;   // Symbol Highlight bzw Hint 
                         // A migration message is collected only while no incompatibility or

@@ -67,7 +67,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				// requests the digital filter download.
 				if (assiData.Context.DeviceTypeId=="160693")
 
-                    downloadRequest=AssiNavigator.DownloadRequestMode.normal;
+                    downloadRequest=AssiNavigator.DownloadRequestMode.yes;
 				else
 					downloadRequest=AssiNavigator.DownloadRequestMode.digFilter;
 

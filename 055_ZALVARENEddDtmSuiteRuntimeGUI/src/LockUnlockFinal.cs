@@ -209,7 +209,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                             // A Locked action is recorded as Inactive protection and every other
                             // action as Temporary; only these two values are ever written here.
                             int protectionState = 0;
-                            if (rData.Action == DtmLibrary.SilFunctions.Actions.Locked)
+                            if (rData.Action == DtmLibrary.SilFunctions.Actions.lockNotSil)
                                 protectionState = (int)RolBase.ParameterProtectionState.Inactive;
                             else
                                 protectionState = (int)RolBase.ParameterProtectionState.Temporary;
@@ -277,7 +277,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             }
             else
             {
-                onAction("LockUnlock", SilFunctions.GetLockActionXml(SilFunctions.Actions.Locked, "0"), ref error);
+                onAction("LockUnlock", SilFunctions.GetLockActionXml(SilFunctions.Actions.lockNotSil, "0"), ref error);
                 if (error != "1")
                 {
                     arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("4218"));

@@ -226,7 +226,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             }
             else if (info == "back")
             {
-                 ((LockUnlockNavigator)this.navigator).SilAction = SilFunctions.Actions.CheckOption;
+                 ((LockUnlockNavigator)this.navigator).SilAction = SilFunctions.Actions.unlockSil;
                  return false;
             }
             return false;

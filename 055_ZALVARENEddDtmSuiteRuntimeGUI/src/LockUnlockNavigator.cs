@@ -48,26 +48,26 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             {
 
                 case DeviceLockStates.safeOperatingModeSIL:
-                    action = SilFunctions.Actions.LockUnknown;
+                    action = SilFunctions.Actions.unknownSil;
                   break;
                   case DeviceLockStates.parameterizationNotSIL:
-                  action = SilFunctions.Actions.Lock;
+                  action = SilFunctions.Actions.lockNotSil;
                   break;
                 case DeviceLockStates.lockedNotSIL:
-                  action = SilFunctions.Actions.CheckOption;
+                  action = SilFunctions.Actions.unlockSil;
                   break;
                 case DeviceLockStates.parameterizationSIL:
                   // Cancel verification or do exit / unlock directly
-                  action = SilFunctions.Actions.LockUnknown;
+                  action = SilFunctions.Actions.unknownSil;
                   break;
                 // A blocked device goes straight to the unlock path for the unlock assistant and
                 // to the check path otherwise.
                 case DeviceLockStates.verifySIL:
                     // Cancel verification or do exit / unlock directly
                   if(this.assistentType == "StartUnlockAssistent")
-                     action = SilFunctions.Actions.LockUnknown;
+                     action = SilFunctions.Actions.unknownSil;
                   else
-                     action = SilFunctions.Actions.CheckOption;
+                     action = SilFunctions.Actions.unlockSil;
                    lockedForVerify = true;
                   break;
             }

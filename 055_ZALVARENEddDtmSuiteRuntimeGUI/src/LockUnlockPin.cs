@@ -251,7 +251,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				case DeviceLockStates.verifySIL:
 					// In the fully locked state the note depends on the action: reading verify
 					// data uses the same text as a parameter lock.
-					if (action == SilFunctions.Actions.VerifyDataRead )
+					if (action == SilFunctions.Actions.verification )
 						sgNote1.Label = arg.Dictionary.Text("roland_sId_580");
 					else
 						sgNote1.Label = arg.Dictionary.Text("roland_sId_582");							
@@ -339,7 +339,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 						if (csrLock.Success)
 						{
 							// Verify Data besonders behandeln
-							if (csrLock.Action == SilFunctions.Actions.VerifyDataRead)
+							if (csrLock.Action == SilFunctions.Actions.verification)
 							{
 								(navigator as LockUnlockNavigator).verifyData = csrLock;
 								string ret = "";
@@ -358,13 +358,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 							int state = 0;
 							// State 2 is never produced; if both checks match, the later one wins
 							// and the state is 3.
-							if (csrLock.Action == SilFunctions.Actions.EditDownloadOn ||
-								csrLock.Action == SilFunctions.Actions.CompDataDownloadOn )
+							if (csrLock.Action == SilFunctions.Actions.lockNotSil ||
+								csrLock.Action == SilFunctions.Actions.lockNotSil )
 								state = 1;
 
 							// Action value 1000 has no named member in this check but is treated
 							// like EditDownloadOff and records state 3.
-							if (csrLock.Action == SilFunctions.Actions.EditDownloadOff ||
+							if (csrLock.Action == SilFunctions.Actions.unlockSil ||
 							(int) csrLock.Action == 1000
 								)
 								state = 3;

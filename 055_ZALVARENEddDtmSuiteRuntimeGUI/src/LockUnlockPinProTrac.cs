@@ -324,7 +324,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 						if (csr.Success == true)
 						{
 							// save pin
-							if (csr.Action == SilFunctions.Actions.LockRemote)
+							if (csr.Action == SilFunctions.Actions.verification)
 							{
 								((LockUnlockNavigator)this.navigator).verifyData = csr;
 								string result2 = "";
@@ -340,8 +340,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 							// Prozess-Schutz
 							int psstate = 0;
-							if (csr.Action == SilFunctions.Actions.UnlockRemote) psstate = 1;
-							if (csr.Action == SilFunctions.Actions.CommitConfiguration) psstate = 3;
+							if (csr.Action == SilFunctions.Actions.lockNotSil) psstate = 1;
+							if (csr.Action == SilFunctions.Actions.unlockSil) psstate = 3;
 							if (psstate != 0)
 							{
 								// write to addinfo

@@ -565,7 +565,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// A "No" answer only resets the navigator's action to LockVerify; "Yes" leaves the
 			// action unchanged. Always returning false means no wait dialog is shown from this
 			// page.
-			if(this.radioNo.Checked) (this.navigator as LockUnlockNavigator).SilAction = SilFunctions.Actions.LockVerify;
+			if(this.radioNo.Checked) (this.navigator as LockUnlockNavigator).SilAction = SilFunctions.Actions.verificationFailed;
 
 			return false;
 		}
@@ -610,7 +610,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 // Cancelling sends LockVerify with "0" to the device after the warning box, so the
                 // device stays unlocked; the page still returns false so no asynchronous wait is
                 // started.
-                this.onAction("LockUnlock", SilFunctions.GetLockActionXml(SilFunctions.Actions.LockVerify, "0"), ref actionResult);
+                this.onAction("LockUnlock", SilFunctions.GetLockActionXml(SilFunctions.Actions.verificationFailed, "0"), ref actionResult);
                 return false;
             }
             else

@@ -208,7 +208,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // verification, and that flag also stops the cancel path from resetting it.
             if (radioNo.Checked)
             {
-                ((LockUnlockNavigator)navigator).SilAction = SilFunctions.Actions.SetToNormEEPROM;
+                ((LockUnlockNavigator)navigator).SilAction = SilFunctions.Actions.verificationFailed;
                 ((LockUnlockNavigator)navigator).LockedForVerify = false;
             }
             else if (radioLater.Checked)
@@ -261,7 +261,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("welsalio_sId_590"));
                     // The reply in ret is not checked here, so a failed reset on cancel is not
                     // reported by this page.
-                    base.onAction("LockUnlock", SilFunctions.GetLockActionXml(SilFunctions.Actions.SetToNormEEPROM, "0"), ref ret);
+                    base.onAction("LockUnlock", SilFunctions.GetLockActionXml(SilFunctions.Actions.verificationFailed, "0"), ref ret);
                 }
             }
             return false;

@@ -260,7 +260,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // Only No changes the action, to a reset to normal. Yes keeps the action already
             // chosen, and LockedForVerify is left untouched.
             if (radioNo.Checked)
-                ((LockUnlockNavigator)navigator).SilAction = SilFunctions.Actions.SetToNormEEPROM;
+                ((LockUnlockNavigator)navigator).SilAction = SilFunctions.Actions.verificationFailed;
 
             return false;
         }
@@ -299,7 +299,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 if (!((LockUnlockNavigator)navigator).LockedForVerify)
                 {
                     arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("welsalio_sId_590"));
-                    base.onAction("LockUnlock", SilFunctions.GetLockActionXml(SilFunctions.Actions.SetToNormEEPROM, "0"), ref ret);
+                    base.onAction("LockUnlock", SilFunctions.GetLockActionXml(SilFunctions.Actions.verificationFailed, "0"), ref ret);
                 }
             }
             return false;

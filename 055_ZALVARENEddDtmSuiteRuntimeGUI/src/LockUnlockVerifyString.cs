@@ -331,7 +331,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         {
             // Only No switches the action to a reset to normal; Yes keeps the chosen lock action.
             if (radioNo.Checked)
-                ((LockUnlockNavigator)navigator).SilAction = SilFunctions.Actions.SetToNormEEPROM;
+                ((LockUnlockNavigator)navigator).SilAction = SilFunctions.Actions.verificationFailed;
             
             return false;
         }
@@ -373,7 +373,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 if (!((LockUnlockNavigator)navigator).LockedForVerify)
                 {
                     arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("welsalio_sId_590"));
-                    base.onAction("LockUnlock", SilFunctions.GetLockActionXml(SilFunctions.Actions.SetToNormEEPROM, "0"), ref ret);
+                    base.onAction("LockUnlock", SilFunctions.GetLockActionXml(SilFunctions.Actions.verificationFailed, "0"), ref ret);
                 }
                 // Cancel always returns false here, whether or not the reset succeeded, so the
                 // check below is skipped for it.
@@ -384,7 +384,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             {
                 // Going back from this page always resets the device to normal with PIN "0", even
                 // when it is locked for verification.
-                base.onAction("LockUnlock", SilFunctions.GetLockActionXml(SilFunctions.Actions.SetToNormEEPROM, "0"), ref ret);
+                base.onAction("LockUnlock", SilFunctions.GetLockActionXml(SilFunctions.Actions.verificationFailed, "0"), ref ret);
             }
 
             // For any info other than "back", ret is still empty here, so the error path runs and

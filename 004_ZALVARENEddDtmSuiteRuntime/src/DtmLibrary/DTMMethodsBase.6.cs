@@ -420,9 +420,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // states.
             Boolean b = true;
 
-            if (arg.Context.OnlineInfo.LockState == DtmContext.DeviceLockStates.DevStatLocked_Bluetooth ||//Bluetooth-Klicksperre
-                arg.Context.OnlineInfo.LockState == DtmContext.DeviceLockStates.DevStatLocked_Device ||//Benutzersperre übers Gerätemenü
-                arg.Context.OnlineInfo.LockState == DtmContext.DeviceLockStates.DevStatLocked_TPC)//Pin-Funktion
+            if (arg.Context.OnlineInfo.LockState == DtmContext.DeviceLockStates.lockedNotSIL ||//Bluetooth-Klicksperre
+                arg.Context.OnlineInfo.LockState == DtmContext.DeviceLockStates.lockedNotSIL ||//Benutzersperre übers Gerätemenü
+                arg.Context.OnlineInfo.LockState == DtmContext.DeviceLockStates.lockedNotSIL)//Pin-Funktion
                 b = false;
 
 

@@ -580,6 +580,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
         public enum NamurStatus { good, functionCheck, maintenance, outOfSpecification, failure};
 
+        /// <summary>
+        /// Value of LinAssist_VesselType, as TankDefinitionBase.GetTankFromVariables reads it.
+        /// </summary>
+        public enum VesselType { Upright = 1, Horizontal = 2, Sphere = 3, UserDefined = 4 };
+
         public delegate DateTime UtcToLocalTimeEvent(DateTime timestamp);
         #endregion //Functions
     }

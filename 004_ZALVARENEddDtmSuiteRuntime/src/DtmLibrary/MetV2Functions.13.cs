@@ -744,7 +744,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                 returnValue = AdjustmentUnitPageVisible(arg);
                             else
                                 if ("WriteToDevicePage" == arg.ValueToCheck)
-                                    returnValue = (IsWell(arg) && arg.Context.DtmState == FdtTypes.FdtStates.DownloadDataFinish);
+                                    returnValue = (IsWell(arg) && arg.Context.DtmState == FdtTypes.FdtStates.online);
                                 else
                                     if ("AdjustmentAssiWell" == arg.ValueToCheck)
                                         returnValue = IsWell(arg);
@@ -775,7 +775,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // device or the well adjustment assistant. The wizard's order of checking
                     // decides which is taken.
                     if ("WriteToDevicePage" == arg.ValueToCheck)
-                        returnValue = (IsWell(arg) && arg.Context.DtmState == FdtTypes.FdtStates.DownloadDataFinish);
+                        returnValue = (IsWell(arg) && arg.Context.DtmState == FdtTypes.FdtStates.online);
                     else
                         //Anwenungsassistent für Abgleich Brunnenanwendung
                         if ("AdjustmentAssiWell" == arg.ValueToCheck)

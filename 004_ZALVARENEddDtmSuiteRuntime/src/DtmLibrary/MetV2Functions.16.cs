@@ -114,13 +114,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // node was absent. The lock state therefore also reflects a value stored on an
                 // earlier refresh, not only one set in this call.
                 deviceLockState = (DeviceLockStates)arg.Variables.GetVariable("ParameterizationState_State").ValueInt;
-                // A connection state of 1 escalates the lock state: Idle is reported as Locked and
-                // LockedRemote as Blocked. Any other connection state leaves the device value
+                // A connection state of 1 escalates the lock state: parameterizationNotSIL is reported as
+                // temporaryLockedUnlocked and parameterizationSIL as silJumperLockedUnlocked. Any other connection state leaves the device value
                 // unchanged.
                 if (connectionState == 1)
                 {
-                    if (deviceLockState == DeviceLockStates.Idle) deviceLockState = DeviceLockStates.Locked;
-                    if (deviceLockState == DeviceLockStates.LockedRemote) deviceLockState = DeviceLockStates.Blocked;
+                    if (deviceLockState == DeviceLockStates.parameterizationNotSIL) deviceLockState = DeviceLockStates.temporaryLockedUnlocked;
+                    if (deviceLockState == DeviceLockStates.parameterizationSIL) deviceLockState = DeviceLockStates.silJumperLockedUnlocked;
                 }
             }
             // The lock state is published on every call. If none of the parameterization variables

@@ -100,9 +100,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // Every other lock state leaves it enabled. The first part of the condition is the
             // negated "neither AtSavety nor SafetyTrans" test, and Failure is added as a separate
             // case.
-            if (!((arg.Context.OnlineInfo.LockState != EddDtmSuite.Runtime.DtmContext.DeviceLockStates.AtSavety) &&
-                (arg.Context.OnlineInfo.LockState != EddDtmSuite.Runtime.DtmContext.DeviceLockStates.SafetyTrans)) ||
-                (arg.Context.OnlineInfo.LockState == EddDtmSuite.Runtime.DtmContext.DeviceLockStates.Failure))
+            if (!((arg.Context.OnlineInfo.LockState != EddDtmSuite.Runtime.DtmContext.DeviceLockStates.safeOperatingModeSIL) &&
+                (arg.Context.OnlineInfo.LockState != EddDtmSuite.Runtime.DtmContext.DeviceLockStates.verifySIL)) ||
+                (arg.Context.OnlineInfo.LockState == EddDtmSuite.Runtime.DtmContext.DeviceLockStates.LockStateUnknown))
                 enabled = false;
             return enabled;
         }

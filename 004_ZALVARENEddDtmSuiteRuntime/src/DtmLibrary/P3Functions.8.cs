@@ -146,8 +146,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // "temporarily unlocked" variant. Other states pass through unchanged.
                 if (connectionState == 1)
                 {
-                    if (lockState == DeviceLockStates.unlocked) lockState = DeviceLockStates.temporaryLockedUnlocked;
-                    if (lockState == DeviceLockStates.silLocked) lockState = DeviceLockStates.silJumperLockedUnlocked;
+                    if (lockState == DeviceLockStates.parameterizationNotSIL) lockState = DeviceLockStates.temporaryLockedUnlocked;
+                    if (lockState == DeviceLockStates.parameterizationSIL) lockState = DeviceLockStates.silJumperLockedUnlocked;
 
                     arg.Context.OnlineInfo.LockState = lockState;
                 }
@@ -855,12 +855,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if (arg.Context.SynchronizedModeActive)
             {
                 return arg.Context.CommunicationPossible && !arg.Context.DeviceUnLocked
-                    || arg.Context.CommunicationPossible && arg.Context.OnlineInfo.LockState == DeviceLockStates.silJumperLocked;
+                    || arg.Context.CommunicationPossible && arg.Context.OnlineInfo.LockState == DeviceLockStates.parameterizationSIL;
             }
             else
             {
                 return arg.Context.CommunicationPossible && !arg.Context.DeviceUnLocked && arg.Context.OnlineInfo.IsDeviceConnected
-                    || arg.Context.CommunicationPossible && arg.Context.OnlineInfo.LockState == DeviceLockStates.silJumperLocked && arg.Context.OnlineInfo.IsDeviceConnected;
+                    || arg.Context.CommunicationPossible && arg.Context.OnlineInfo.LockState == DeviceLockStates.parameterizationSIL && arg.Context.OnlineInfo.IsDeviceConnected;
             }
         }
                 
@@ -871,7 +871,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             // Both the jumper-locked state and its temporarily unlocked variant count as
             // SIL-locked.
-            bool result = (arg.Context.OnlineInfo.LockState == DeviceLockStates.silJumperLocked || arg.Context.OnlineInfo.LockState == DeviceLockStates.silJumperLockedUnlocked);
+            bool result = (arg.Context.OnlineInfo.LockState == DeviceLockStates.parameterizationSIL || arg.Context.OnlineInfo.LockState == DeviceLockStates.silJumperLockedUnlocked);
 
             if (arg.Context.SynchronizedModeActive)
                 return result && arg.Context.CommunicationPossible;

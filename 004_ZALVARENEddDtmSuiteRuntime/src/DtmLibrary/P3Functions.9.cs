@@ -23,12 +23,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // && binds tighter than ||, so this reads as (communication and unlocked) or
                     // (communication and waiting for verification). In synchronized mode a live
                     // device connection is not required, unlike the online branch below.
-                    return ((arg.Context.CommunicationPossible) && (arg.Context.DeviceUnLocked) || ((arg.Context.CommunicationPossible) && (arg.Context.OnlineInfo.LockState == DeviceLockStates.WaitingForVerification)));
+                    return ((arg.Context.CommunicationPossible) && (arg.Context.DeviceUnLocked) || ((arg.Context.CommunicationPossible) && (arg.Context.OnlineInfo.LockState == DeviceLockStates.verifySIL)));
                 }
                 else
                 {
                     // online
-                    return ((arg.Context.CommunicationPossible) && (arg.Context.DeviceUnLocked) && (arg.Context.OnlineInfo.IsDeviceConnected)) || ((arg.Context.CommunicationPossible) && (arg.Context.OnlineInfo.LockState == DeviceLockStates.WaitingForVerification) && (arg.Context.OnlineInfo.IsDeviceConnected));
+                    return ((arg.Context.CommunicationPossible) && (arg.Context.DeviceUnLocked) && (arg.Context.OnlineInfo.IsDeviceConnected)) || ((arg.Context.CommunicationPossible) && (arg.Context.OnlineInfo.LockState == DeviceLockStates.verifySIL) && (arg.Context.OnlineInfo.IsDeviceConnected));
                 }
             }
             else
@@ -56,7 +56,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public bool DeviceLockedForVerify(DtmMethodArgument arg)
         {
             // Unlike SilDeviceNotVerified, this does not check IsDeviceConnected or the SIL flag.
-            return (arg.Context.CommunicationPossible) && (arg.Context.OnlineInfo.LockState == DeviceLockStates.WaitingForVerification);
+            return (arg.Context.CommunicationPossible) && (arg.Context.OnlineInfo.LockState == DeviceLockStates.verifySIL);
         }
 
         [DtmFunction("String für KeyStorage Status Zugriffschutz vorbereiten")]

@@ -102,9 +102,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             ZalvarenSubDeviceId.MeasuringTypes measType = subDevice.MeasType;
 
             switch (busType) {
-                case ZalvarenSubDeviceId.BusTypes.DaultonPORT:
-                case ZalvarenSubDeviceId.BusTypes.FmcwHart:
-                case ZalvarenSubDeviceId.BusTypes.Hart: {
+                case ZalvarenSubDeviceId.BusTypes.hart4L:
+                case ZalvarenSubDeviceId.BusTypes.hart2L1:
+                case ZalvarenSubDeviceId.BusTypes.hart2L2: {
                         selectionList.Items.AddExt(new SelctionListItem("1", arg.Dictionary.Text("9")), null, null);
                         selectionList.Items.AddExt(new SelctionListItem("2", arg.Dictionary.Text("11")), null, null);
                         selectionList.Items.AddExt(new SelctionListItem("6", arg.Dictionary.Text("2003")), null, null);

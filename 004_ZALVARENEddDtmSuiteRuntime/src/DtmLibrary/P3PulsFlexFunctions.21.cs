@@ -335,10 +335,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         public override bool FalseSignalCurveAvailable(string subDeviceTypeId)
         {
-            // Only the loe and son measuring types report a false signal curve. Every other
+            // Only the puls and son measuring types report a false signal curve. Every other
             // measuring type parsed from the sub-device id returns false.
             ZalvarenSubDeviceId id = new ZalvarenSubDeviceId(subDeviceTypeId);
-            return ((id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.loe) || (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.son));
+            return ((id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls) || (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.son));
 
         }
 

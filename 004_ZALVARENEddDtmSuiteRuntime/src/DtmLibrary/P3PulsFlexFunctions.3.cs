@@ -311,8 +311,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			// Both measuring types share one layout. Their measured value block is an
 			// MvItemInfoList with ContentType "Status", unlike the flex branch, which uses a plain
 			// MvItemInfo for this block.
-			case ZalvarenSubDeviceId.MeasuringTypes.levelOnly:
-			case ZalvarenSubDeviceId.MeasuringTypes.levelNoEmb:
+			case ZalvarenSubDeviceId.MeasuringTypes.puls:
+			case ZalvarenSubDeviceId.MeasuringTypes.fmcw:
 			{
 				//Attributes used in the Parameter menu WLBIN and WL6x (flumeLight) sensors
 				MvItemInfoList newMeasValues = new MvItemInfoList();

@@ -33,9 +33,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         // state goes to the string comparison. The two targets are exact
                         // complements.
                         if ("SetupAssist_Pin" == arg.ValueToCheck)
-                            result = (arg.Context.OnlineInfo.LockState == DeviceLockStates.Sil);
+                            result = (arg.Context.OnlineInfo.LockState == DeviceLockStates.parameterizationSIL);
                         if ("SetupAssist_StringIdentical" == arg.ValueToCheck)
-                            result = (arg.Context.OnlineInfo.LockState != DeviceLockStates.Sil);
+                            result = (arg.Context.OnlineInfo.LockState != DeviceLockStates.parameterizationSIL);
                         break;
 
                     case "SetupAssist_StringIdentical":

@@ -171,6 +171,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary { //  if you want to use your 
         /// </summary>
         public enum Actions {
             /// <summary>
+            /// no action chosen yet (the pages set it while the lock state leaves the choice open); the enum default
+            /// </summary>
+            unknownSil = 0,
+            /// <summary>
             /// activate sil mode
             /// </summary>
             activateSIL = 1,
@@ -210,6 +214,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary { //  if you want to use your 
             /// lock device, verify and set pin
             /// </summary>
             writePinAndLockAndVerify = 10,
+            /// <summary>
+            /// change the pin of a locked device and verify settings
+            /// </summary>
+            changeSilPin = 11,
 
             /// <summary>
             /// unlock without verify pin
@@ -220,6 +228,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary { //  if you want to use your 
             /// wait only set by command creator for start echo curve after sil
             /// </summary>
             waitTime = 2000,
+            /// <summary>
+            /// only set by command creator: the job locks or unlocks by the lock state it finds
+            /// </summary>
+            AutoLockUnlock = 2001,
+            /// <summary>
+            /// only set by command creator: write pin, then verify parameter
+            /// </summary>
+            StartVerificationForWriteProtected = 2002,
         }
         /// <summary>
         /// possible states

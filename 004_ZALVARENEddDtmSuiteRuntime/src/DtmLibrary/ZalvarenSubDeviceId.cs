@@ -8,7 +8,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// </summary>
     public class ZalvarenSubDeviceId
     {
-        public enum BusTypes { undefined = -1, hart4L = 0, hart2L1 = 2, hart2L2 = 3, vbus = 4, pb = 5, ff = 6, modbus = 7, bluetooth = 8, sdi = 9, profinet = 10, ethernet = 11 };
+        public enum BusTypes { undefined = -1, hart4L = 0, hart2L1 = 2, hart2L2 = 3, vbus = 4, pb = 5, ff = 6, modbus = 7, bluetooth = 8, sdi = 9, profinet = 10, ethernet = 11, pnApl = 12, mtp = 13, mtpApl = 14, pb2 = 15, ff2 = 16 };
         /// <summary>
         /// The numeric values are the codes parsed by the string-based constructors, so renumbering
         /// a member changes how stored ids are read.

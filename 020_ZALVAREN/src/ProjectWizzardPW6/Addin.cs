@@ -2,7 +2,7 @@ using PWID.Interfaces;
 using PWID.Classes;
 using PWBaseAddin.BaseClasses;
 using PWID.Enumerations;
-using ZALVAREN.EddDtmSuite.Runtime.Licence;
+using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.DtmLib;
 using PWDC.Controls;
 using PWUtil5;
@@ -75,7 +75,7 @@ namespace ZALVAREN.ProjectWizzardPW6
 
             // The unlock only happens with a valid licence. Without one the registry value is left
             // as it is.
-            LicenceCheckResult result = LicenceUtility.CheckLicence("ZALVAREN");
+            LicenceCheckResult result = Licence.CheckLicence("ZALVAREN");
 
             //Activate profibuspaths and plugins
             if (result.IsValid)

@@ -4,9 +4,7 @@ using System.Windows;
 using System.Xml;
 using ZALVAREN.DtmLib;
 using PWID.Interfaces;
-using ZALVAREN.DtmLib.Ident;
 using System.Windows.Media;
-using ZALVAREN.DtmLib.Xml;
 
 namespace ZALVAREN.ProjectWizzardPW6
 {
@@ -731,6 +729,13 @@ namespace ZALVAREN.ProjectWizzardPW6
             }
 
         }
+    }
+
+    /// <summary>
+    /// The FoundDevice entries of a VEGAidentify document, one XML element each.
+    /// </summary>
+    public class FoundDeviceCollection : System.Collections.ObjectModel.Collection<XmlElement>
+    {
     }
 
     public class FoundAndIdentifiedDevices

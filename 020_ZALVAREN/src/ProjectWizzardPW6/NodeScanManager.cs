@@ -7,11 +7,9 @@ namespace ZALVAREN.ProjectWizzardPW6
 
     using Microsoft.Extensions.Logging;
 
-    using PactRoot;
 
     using PWID.Interfaces;
 
-    using ZALVAREN.DeviceTypeManager;
     using ZALVAREN.DtmLib;
 
     /// <summary>

@@ -256,6 +256,24 @@ namespace ZALVAREN.ProjectWizzardPW6
 
 
         /// <summary>
+        /// The communication of the node's DTM channel with the given path (the caption of the
+        /// channel's project node), or null when the DTM has no such channel.
+        /// </summary>
+        public static Jigfdt.Fdt100.IFdtCommunication GetFdtCommunication(IPACTwareProjectNode node, string channelPath)
+        {
+            Jigfdt.Fdt100.IDtmChannel dtm = node.EndGetObjectPointer(node.BeginGetObjectPointer(node.Id, null, null)) as Jigfdt.Fdt100.IDtmChannel;
+            if (dtm != null && dtm.GetChannels() != null)
+            {
+                foreach (Jigfdt.Fdt100.IFdtChannel channel in dtm.GetChannels())
+                {
+                    if (channel is Jigfdt.Fdt100.IFdtCommunication && channel.GetChannelPath() == channelPath)
+                        return (Jigfdt.Fdt100.IFdtCommunication)channel;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
         /// Finds the vvo channel of this DTM.
         /// </summary>
         /// <param name="dtmObjectPointer"></param>

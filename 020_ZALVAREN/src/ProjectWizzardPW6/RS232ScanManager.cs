@@ -5,8 +5,6 @@ using System.Threading.Tasks;
 using PWID.Enumerations;
 using PWID.Interfaces;
 using ZALVAREN.DtmLib;
-using ZALVAREN.Enums;
-using Zalvaren.Vvom.Dtm.CommonDtmLib;
 
 namespace ZALVAREN.ProjectWizzardPW6
 {

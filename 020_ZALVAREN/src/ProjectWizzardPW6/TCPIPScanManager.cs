@@ -7,8 +7,7 @@ using System.Xml;
 using PWID.Enumerations;
 using PWID.Interfaces;
 using ZALVAREN.DtmLib;
-using ZALVAREN.Enums;
-using Zalvaren.Vvom.Dtm.CommonDtmLib;
+using static ZALVAREN.ProjectWizzardPW6.clsScanner;
 
 namespace ZALVAREN.ProjectWizzardPW6
 {

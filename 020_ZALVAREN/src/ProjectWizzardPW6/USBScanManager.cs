@@ -12,11 +12,10 @@ namespace ZALVAREN.ProjectWizzardPW6
 
     using VvoUsbComm;
 
-    using PactRoot;
+    using PactRoot = ZALVAREN.ProjectWizzardPW6.clsScanner;
 
     using PWID.Interfaces;
 
-    using ZALVAREN.DeviceTypeManager;
     using ZALVAREN.DtmLib;
 
     /// <summary>

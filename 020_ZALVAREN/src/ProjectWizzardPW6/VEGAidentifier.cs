@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using System.IO;
-using ZALVAREN.DtmLib.Xml;
 using System.Runtime.InteropServices;
 
 namespace ZALVAREN.ProjectWizzardPW6

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using ZALVAREN.EddDtmSuite.Runtime.Licence;
 
 namespace ZALVAREN.ProjectWizzardPW6
 {

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
-using ZALVAREN.PWUtilV3.WPF.Controller;
 
 namespace ZALVAREN.ProjectWizzardPW6
 {

@@ -1,4 +1,3 @@
-using ZALVAREN.DeviceTypeManager;
 
 namespace ZALVAREN.ProjectWizzardPW6
 {
@@ -56,5 +55,13 @@ namespace ZALVAREN.ProjectWizzardPW6
             this.m_ConnectionType = scanType.USB;
             this.m_Connection = "COM 1";
         }
+    }
+
+    public enum scanType
+    {
+        RS232,
+        TCPIP,
+        USB,
+        Bluetooth
     }
 }

@@ -14,8 +14,8 @@ namespace ZALVAREN.ProjectWizzardPW6
     public delegate void ScanMessageDelegate(String szMessage);
     public delegate void ScanFoundDeviceDelegate();
     public delegate void SetOnlineDelegate(String szTag);
-    public delegate void SelectNextScanStepDelegate(object memberStrategy);
-    public delegate void ChannelScanFoundDeviceDelegate(Object[] device, object memberStrategy, object memberScanner);
+    public delegate void SelectNextScanStepDelegate(clsStrategyZALVAREN memberStrategy);
+    public delegate void ChannelScanFoundDeviceDelegate(Object[] device, clsStrategyZALVAREN memberStrategy, clsScanner memberScanner);
     public delegate void ShowBluetoothDeviceSelectionDelegate(clsScanner memberClsScanner);
     public delegate void ChannelScanHasFinishedDelegate();
     public delegate void BluetoothDtmAddedToProjektDelegate(string newNodeId);

@@ -7,6 +7,8 @@ using PWID.Interfaces;
 using PWID.Classes;
 using System.Collections.ObjectModel;
 using System.Linq;
+using ZALVAREN.ProjectWizzardPW5;
+using ZALVAREN.EddDtmSuite;
 
 namespace ZALVAREN.ProjectWizzardPW6
 {

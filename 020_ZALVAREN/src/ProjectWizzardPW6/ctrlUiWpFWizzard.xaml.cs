@@ -1,5 +1,4 @@
 using BleCentralCheck;
-using EnvironmentSpecificFunctions;
 using Microsoft.Extensions.Logging;
 using PWBaseAddin;
 using PWID;

@@ -1,5 +1,4 @@
 using PWID.Interfaces;
-using PWUtil.WPF.Zalvaren.V6._0._R1;
 using System;
 using System.Windows;
 using System.Collections.ObjectModel;
@@ -771,7 +770,7 @@ namespace ZALVAREN.ProjectWizzardPW6
                             // Gateway and device UIs are opened when the link is point to point or
                             // only one device is checked, and in that path the node stays
                             // connected. Otherwise the node is selected, scanned and disconnected.
-                            if (PactwareActions.IsPoint2PointConnection(m_AddedNode , out gatewayDTM) || onlyOneDeviceIsChecked)
+                            if (PactwareActions.IsPoint2PointConnection(m_AddedNode , ref gatewayDTM) || onlyOneDeviceIsChecked)
                             {
                                 IPACTwareUIKernelAction uikernel = (IPACTwareUIKernelAction)addinBase.UIKernel;
                                 if (gatewayDTM != null)
@@ -1109,7 +1108,7 @@ namespace ZALVAREN.ProjectWizzardPW6
                             if (onlyOneDeviceIsChecked)
                                 addinBase.PWBO.Project.EndConnectNode(addinBase.PWBO.Project.BeginConnectNode(m_AddedNode.Id, m_AddedNode.Id, false, false, null, null));
                             IPACTwareProjectNode gatewayDTM = null;
-                            if (PactwareActions.IsPoint2PointConnection(m_AddedNode, out gatewayDTM))
+                            if (PactwareActions.IsPoint2PointConnection(m_AddedNode, ref gatewayDTM))
                             {
                                 IPACTwareUIKernelAction uikernel = (IPACTwareUIKernelAction)addinBase.UIKernel;
                                 if (gatewayDTM != null)

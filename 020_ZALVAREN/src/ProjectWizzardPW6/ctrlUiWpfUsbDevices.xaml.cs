@@ -1,4 +1,3 @@
-using PWUtil.WPF.Save;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
@@ -7,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using ZALVAREN.DtmLib;
-using ZALVAREN.EnvironmentSpecificFunctions.Base;
 
 namespace ZALVAREN.ProjectWizzardPW6
 {

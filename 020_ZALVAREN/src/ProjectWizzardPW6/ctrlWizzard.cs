@@ -6,8 +6,6 @@ using System.Windows.Controls;
 using PWID.Enumerations;
 using PWID.Interfaces;
 using ZALVAREN.DtmLib;
-using ZALVAREN.Enums;
-using Zalvaren.Vvom.Dtm.CommonDtmLib;
 
 namespace ZALVAREN.ProjectWizzardPW6
 {

@@ -30,6 +30,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             pgs = VariableHandling.LoadNavigationPages(context.DeviceTypeId, context);
             tree = VariableHandling.LoadNavigationNodesTree(context.DeviceTypeId, context);
             dynValues = new DynamicValueManager(fdtInvokeId);
+            // The request this view was opened with (e.g. StartServiceRecording), read once.
+            guiStartInfo = sendMessageToBoString("OpenUiRequestInfo", "") ?? "";
 
             statusBar1.Initialize(context);
             panelHeader.Initialize(dictionary, context, devData);

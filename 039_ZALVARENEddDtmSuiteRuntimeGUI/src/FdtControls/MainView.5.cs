@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.Xml;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
+using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 {
@@ -114,10 +115,83 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 case "GetChildAndSelfList":
                 case "SetCommJobData":
                 case "GetRunningGuiList":
+                case "GetBleConnections":
+                case "ChangePoint24":
+                case "ChangeMet391Sil":
+                case "StartComtestP3":
                     return sendMessageToBoString(actionType, actionData);
+
+                case "ChangeParamPage":
+                    return showPage(actionData, blockNo) ? "1" : "0";
+
+                case "CreateSilLockP3Document":
+                case "CreateSilSetupDocument":
+                    CreateDocumentation(new DtmMethodArgument(InstanceVariables.DeSerialize(actionData), context, dictionary, blockNo, paramList), actionType);
+                    return "1";
+
+                case "StartServiceRecordSupport":
+                    serviceRecordSupportFlag = true;
+                    StartServiceRecord();
+                    return serviceRecordSupportFlag ? "1" : "0";
+
+                case "CancelServiceRecordSupport":
+                    serviceRecordSupportFlag = false;
+                    StopServiceRecord();
+                    return "1";
+
+                case "metrologyTestGeneric":
+                    rd = new JobRequestData();
+                    rd.JobType = context.FunctionNameSpace == "protrac" ? CommJob.JobTypes.metrologyTestProTrac : CommJob.JobTypes.metrologyTestP3;
+                    rd.SpecificData = actionData;
+                    rd.BlockingGui = true;
+                    return StartCommJob(rd) ? "1" : "0";
+            }
+
+            // The other actions each start the comm job of their name with the action data.
+            CommJob.JobTypes jobType;
+            if (actionJobs.TryGetValue(actionType, out jobType))
+            {
+                rd = new JobRequestData();
+                rd.JobType = jobType;
+                rd.SpecificData = actionData;
+                rd.BlockingGui = true;
+                return StartCommJob(rd) ? "1" : "0";
             }
             return "";
         }
+        #endregion
+
+        #region page actions
+        /// <summary>
+        /// The page actions that each start one comm job (action name, job type).
+        /// </summary>
+        private static readonly System.Collections.Generic.Dictionary<string, CommJob.JobTypes> actionJobs =
+            new System.Collections.Generic.Dictionary<string, CommJob.JobTypes>
+        {
+            { "ProofAssist", CommJob.JobTypes.proofAssist }, { "ProofAssistSwing", CommJob.JobTypes.proofAssistSwingP4 },
+            { "ProofAssistData", CommJob.JobTypes.proofAssistData }, { "SetupAssist", CommJob.JobTypes.setupAssist },
+            { "SetupAssistData", CommJob.JobTypes.setupAssistData }, { "Reset", CommJob.JobTypes.reset },
+            { "GetCounts", CommJob.JobTypes.dataCollect }, { "GetCountRateP3", CommJob.JobTypes.dataCollectP3 },
+            { "DeviceTrend", CommJob.JobTypes.deviceTrend }, { "FalseSignal", CommJob.JobTypes.falseSignal },
+            { "EchoCurveStorage", CommJob.JobTypes.echoCurveStorage }, { "EventList", CommJob.JobTypes.eventList },
+            { "LockUnlock", CommJob.JobTypes.lockingP3 }, { "LockUnlockP4", CommJob.JobTypes.lockingP4 },
+            { "ActivateSilP4", CommJob.JobTypes.activateSilP4 }, { "ActivateHart", CommJob.JobTypes.activateHart },
+            { "authentificationPM2", CommJob.JobTypes.authentificationPM2 }, { "authentificationP3", CommJob.JobTypes.authentificationP3 },
+            { "vvoPassword", CommJob.JobTypes.vvoPassword }, { "networkCodeP3", CommJob.JobTypes.networkCodeP3 },
+            { "VaporCalculate", CommJob.JobTypes.vaporCalculate }, { "ModbusRegister", CommJob.JobTypes.modbusRegister },
+            { "ModbusRegisterP3", CommJob.JobTypes.modbusRegisterP3 }, { "SimulationP3", CommJob.JobTypes.simulationP3 },
+            { "SimulationPuls42", CommJob.JobTypes.simulationP42 }, { "SimulationStart", CommJob.JobTypes.simulation },
+            { "SimulationStop", CommJob.JobTypes.simulation }, { "SimulationValueChange", CommJob.JobTypes.simulation },
+            { "GetDeviceTime", CommJob.JobTypes.getDeviceTime }, { "GetDeviceTimeP2", CommJob.JobTypes.getDeviceTimeP2 },
+            { "SetDeviceTime", CommJob.JobTypes.setDeviceTime }, { "SetDeviceTimeP2", CommJob.JobTypes.setDeviceTimeP2 },
+            { "SetDeviceTimeApl", CommJob.JobTypes.setDeviceTimeApl }, { "OffsetCorrectionBar1xP3", CommJob.JobTypes.offsetCorrectionBar1xP3 },
+            { "LiveAdjustP3", CommJob.JobTypes.liveAdjustP3 }, { "LiveAdjustSwing", CommJob.JobTypes.liveAdjustSwing },
+            { "EventTestMet", CommJob.JobTypes.eventTestMet }, { "EventTestMetDelayed", CommJob.JobTypes.eventTestMet },
+            { "Standardization", CommJob.JobTypes.standardization }, { "StandardizationP3", CommJob.JobTypes.standardizationP3 },
+            { "SensorTrim", CommJob.JobTypes.sensorTrimBarP3 }, { "SdCard", CommJob.JobTypes.sdCardMetV2 },
+            { "SetStage", CommJob.JobTypes.setStage }, { "DailyRestart", CommJob.JobTypes.dailyRestartPM2 },
+            { "AutomaticSetup", CommJob.JobTypes.automaticSetupPM2 }, { "DocumentationAssist", CommJob.JobTypes.docuAssist }
+        };
         #endregion
 
         #region communication panel
@@ -272,6 +346,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 startUpload(currentPage != null ? currentPage.Name : "");
                 return;
             }
+            if (e.Button == toolBarButtonSvrStart)
+                StartServiceRecord();
+            else if (e.Button == toolBarButtonSvrEnd)
+                StopServiceRecord();
+            else if (e.Button == toolBarButtonSvrPause)
+                panelServiceRecording.Pause = toolBarButtonSvrPause.Pushed;
+            else if (e.Button == toolBarButtonSvrOpenFolder)
+                System.Diagnostics.Process.Start(context.SpecificFunctionContext.StartOptions.ServiceRecordPath);
+            else if (e.Button == toolBarButtonSvrNewNote)
+                FdtInterface.FdtUiFunctions.ShowFdtUi(FdtInterface.DtmFunctions.FunctionID.zalvarenAddNote, context);
             if (e.Button.Style == ToolBarButtonStyle.DropDownButton && e.Button.DropDownMenu is ContextMenu)
                 ((ContextMenu)e.Button.DropDownMenu).Show(toolBar1, new System.Drawing.Point(e.Button.Rectangle.Left, e.Button.Rectangle.Bottom));
         }

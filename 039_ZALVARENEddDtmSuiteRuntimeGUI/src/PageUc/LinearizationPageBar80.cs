@@ -278,7 +278,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
         public override string ServiceCallback(string messageType, CommServiceResult messageData)
         {
             // Only dynamic-value replies update the display. Every message type returns "1".
-            if (messageData.JobType == CommJob.JobTypes.JobRequestDynamicValues.ToString())
+            if (messageData.JobType == CommJob.JobTypes.dynamicValues.ToString())
             {
                 //anfragen aller Dyn.Values
                 XmlElement dynValuesDoc = (messageData.SpecificData as CsrDynValues).GetDynValues();

@@ -296,7 +296,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
             string retval = "";
 
             string percentStr;
-            if (messageData.JobType == JobTypes.AsynchronousDynValues.ToString())
+            if (messageData.JobType == JobTypes.dynamicValues.ToString())
             {
                 System.Xml.XmlElement dynData = (messageData.SpecificData as CsrDynValues).GetDynValues();
                 percentStr = "---";

@@ -386,7 +386,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 		public override String ServiceCallback( String messageType, CommServiceResult messageData ) {
 			// Only cyclic readings are used; all other messages are acknowledged with "1" and
 			// leave the display as it is.
-			if( messageData.JobType == JobTypes.CyclicReading.ToString() ) {
+			if( messageData.JobType == JobTypes.dynamicValues.ToString() ) {
 				XmlElement xmlDynVals = ( (CsrDynValues)messageData.SpecificData ).GetDynValues();
 				// "---" is shown when no value arrives or no matching node is found for this bus
 				// and measuring type.

@@ -722,7 +722,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 			{
 				// The labels are only updated when no mouse button is held and the first curve has
 				// a value or a symbol at this position.
-				if (holdButton == HoldButton.eRELEASE && (strValY != "" || strSymbolY != ""))
+				if (holdButton == MouseButtons.None && (strValY != "" || strSymbolY != ""))
 				{
 					dDateOfShowPoint = dTime.ToOADate();
 					// The unit is taken from the last bracket pair in the axis label; empty

@@ -201,7 +201,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.FdtInterface
                 wxsTag.SetAttribute("tag", devData.GetVariable("DeviceTag").ValueStr);
                 // The manufacturer id depends only on the bus type decoded from this DTM's own
                 // device type id.
-                wxsTag.SetAttribute("manufacturerId", (subDevice.BusType==ZalvarenSubDeviceId.BusTypes.FiM? "5654347" : "98"));
+                wxsTag.SetAttribute("manufacturerId", (subDevice.BusType==ZalvarenSubDeviceId.BusTypes.ff? "5654347" : "98"));
                 wxsTag.SetAttribute("deviceTypeId", "0");
                 wxsTag.SetAttribute("subDeviceType", context.DeviceTypeId);
                 wxsTag.SetAttribute("name", devData.GetVariable("DeviceName").ValueStr);

@@ -443,7 +443,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		{
 			no,
 			yes,
-			withQuestion
+			withQuestion,
+			/// <summary>download of the digital filter settings</summary>
+			digFilter,
+			/// <summary>download of a new measuring point</summary>
+			newMst
 		}
 		#endregion
 	}

@@ -1,7 +1,7 @@
 using System.IO;
 using System.Reflection;
 using System.Text;
-using ZALVAREN.EddDtmSuite.Runtime.Licence;
+using ZALVAREN.EddDtmSuite;
 using ZALVAREN.ProjectWizzardPW6;
 
 

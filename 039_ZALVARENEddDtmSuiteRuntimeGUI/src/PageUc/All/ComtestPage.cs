@@ -259,8 +259,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
 				}
 				// Results of other job types belong to other pages and are left for them to
 				// handle.
-				if(result.JobType != CommJob.JobTypes.SingleParameterUpload.ToString() && 
-					result.JobType != CommJob.JobTypes.SingleParameterDownload.ToString()  )
+				if(result.JobType != CommJob.JobTypes.singleVvoParameterUpload.ToString() && 
+					result.JobType != CommJob.JobTypes.singleVvoParameterDownload.ToString()  )
 				{
 					return(""); // nicht zuständig
 				}
@@ -352,7 +352,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
 			doc.DocumentElement.SetAttribute("ParameterData", vvoRequestData(ref el));
 			doc.DocumentElement.SetAttribute("ArrayLen", el);
 			JobRequestData jReq = new JobRequestData();
-			jReq.JobType = CommJob.JobTypes.SingleParameterUpload;
+			jReq.JobType = CommJob.JobTypes.singleVvoParameterUpload;
 			jReq.SpecificData = doc.InnerXml;
 			// The job does not block the GUI, so commRunning is all that keeps the user from
 			// starting a second job.
@@ -383,7 +383,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
 			doc.DocumentElement.SetAttribute("Content", txtData.Text);
 			doc.DocumentElement.SetAttribute("ArrayLen", el);
 			JobRequestData jReq = new JobRequestData();
-			jReq.JobType = CommJob.JobTypes.SingleParameterDownload;
+			jReq.JobType = CommJob.JobTypes.singleVvoParameterDownload;
 			jReq.SpecificData = doc.InnerXml;
 			jReq.BlockingGui = false;
 			jReq.HideProgress = true;

@@ -232,7 +232,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                 {
                     // Only authentication-panel results are handled here; every other job type
                     // falls through and is still answered with "1".
-                    if (jobInfo.JobType == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.AuthentificationPanel.ToString())
+                    if (jobInfo.JobType == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.authentificationP3.ToString())
                     {
                         // The cast yields null if the specific data is not a CsrAuthentification,
                         // and the access code is then read from null.

@@ -310,14 +310,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
         public override string ServiceCallback(string messageType, CommServiceResult messageData)
         {
             // A DTMChange message re-arms the flag so the next update enables the controls again.
-            if (messageData.JobType == CommJob.JobTypes.DTMChange.ToString())
+            if (messageData.JobType == CommJob.JobTypes.deviceTrend.ToString())
             {
                 changeWaitFlag = true;
             }
 
             // Only DTMUpdate messages carry CsrDynValues. Other job types return success before
             // the cast below.
-            if (messageData.JobType != CommJob.JobTypes.DTMUpdate.ToString())
+            if (messageData.JobType != CommJob.JobTypes.dynamicValues.ToString())
             {
                 return "1"; //success
             }

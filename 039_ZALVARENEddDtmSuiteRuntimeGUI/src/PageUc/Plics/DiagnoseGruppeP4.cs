@@ -814,10 +814,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 		{
 			// Only dynamic-values results update this page. Other job types are acknowledged
 			// without any effect.
-			if(messageData.JobType != CommJob.JobTypes.ZALVAREN_DynValues.ToString())
+			if(messageData.JobType != CommJob.JobTypes.dynamicValues.ToString())
 				return "1";
 
-			if (messageData.JobType == CommJob.JobTypes.ZALVAREN_DynValues.ToString())
+			if (messageData.JobType == CommJob.JobTypes.dynamicValues.ToString())
 			{
 				this.updateValues(messageType, messageData);
                 // Additional diagnosis information is switched on again after each update, so the

@@ -949,7 +949,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			System.Diagnostics.Debug.WriteLine("ServiceCallback " + (string)messageData);
 			CommServiceResult csr = CommServiceResult.DeSerialize((string)messageData);
-			if (csr.JobType == CommJob.JobTypes.csrTrendTableInfo.ToString())
+			if (csr.JobType == CommJob.JobTypes.dynamicValues.ToString())
 			{
 				// Data is also processed while recording is off on the first upload or when units
 				// must be loaded, so the layout and units are ready before the first row.

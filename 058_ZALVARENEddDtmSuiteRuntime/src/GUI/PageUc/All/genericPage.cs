@@ -633,7 +633,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                         break;
                     case "LockSilP4":
                         this.Enabled = false;
-                        String retVal = DoActions("LockUnlockP4", SilFunctions.GetLockActionXmlV2(SilFunctions.Actions.SilLockSetPin, devData.GetVariable("SetupAssist_Pin").ValueStr, "0"));
+                        String retVal = DoActions("LockUnlockP4", SilFunctions.GetLockActionXmlV2(SilFunctions.Actions.writePinAndLockAndVerify, devData.GetVariable("SetupAssist_Pin").ValueStr, "0"));
                         // Only a return of "1" means the lock command was accepted. Anything else
                         // shows a message and stops initialisation before any field is created.
                         if (retVal != "1")
@@ -2638,7 +2638,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                     }
                     else if (asyncActionProp.Function == "SetupAssistUnlockSil")
                     {
-                        string retVal = DoActions("LockUnlockP4", SilFunctions.GetLockActionXmlV3(SilFunctions.Actions.SilLockUnlockPermanent, myArg.Variables.GetVariable("SetupAssist_Pin").ValueStr, "", "1"));
+                        string retVal = DoActions("LockUnlockP4", SilFunctions.GetLockActionXmlV3(SilFunctions.Actions.unlockSil, myArg.Variables.GetVariable("SetupAssist_Pin").ValueStr, "", "1"));
                         return true;
                     }
                     else if (asyncActionProp.Function == "VerificationSil")
@@ -2649,7 +2649,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                     }
                     else if (asyncActionProp.Function == "ProofAssistUnlockSil")
                     {
-                        string retVal = DoActions("LockUnlockP4", SilFunctions.GetLockActionXmlV3(SilFunctions.Actions.SilLockUnlockPermanent, myArg.Variables.GetVariable("ProofAssist_Pin").ValueStr, "", "1"));
+                        string retVal = DoActions("LockUnlockP4", SilFunctions.GetLockActionXmlV3(SilFunctions.Actions.unlockSil, myArg.Variables.GetVariable("ProofAssist_Pin").ValueStr, "", "1"));
                         return true;
                     }
                     else if (asyncActionProp.Function == "StopProofAssistCurrentSimulation")
@@ -3007,7 +3007,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                             // number, so the same wrong PIN is not used again.
                             myKeyStorage.DeleteDefaultUserPin(context.OnlineInfo.SerialNumber); //delete pin from user.ini because wrong pin was used 
 
-                            if (lockData.Automatic && lockData.Action == SilFunctions.Actions.SilLockUnlock)
+                            if (lockData.Automatic && lockData.Action == SilFunctions.Actions.unlock)
                                 startDownloadAssist = true;
                         }
                     }
@@ -3218,7 +3218,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                             int silState = 0;
                             // Protection state 1 is written after an activation, and 3 after any
                             // other action.
-                            if (silLockResult.Action == SilFunctions.Actions.SilLockActivate)
+                            if (silLockResult.Action == SilFunctions.Actions.writePinAndLockAndVerify)
                                 silState = 1;
                             else
                                 silState = 3;
