@@ -212,7 +212,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
           case States.waitTextPointer:
             if (comm.PollAsync()) {
               CommStatus = comm.GetCommStatus();
-              if ( CommStatus == (int)CommErrors.Good) {
+              if ( CommStatus == (int)NetCommWrapper.VVOCommState.OK) {
                 state = States.loadText;
               } else {
                 // A failed pointer write ends the load with the failing CommStatus.
@@ -230,7 +230,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
           case States.waitingText:
             if (comm.PollAsync()) {
               CommStatus = comm.GetCommStatus();
-              if ( CommStatus == (int)CommErrors.Good) {
+              if ( CommStatus == (int)NetCommWrapper.VVOCommState.OK) {
                 packageCount++;
                 // The timer restarts after every good reply, so empty-buffer or timeout retries
                 // are allowed only within 10 ticks of the last good reply.

@@ -129,7 +129,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 switch (subDeviceId.MeasType)
                                 {
                                     case ZalvarenSubDeviceId.MeasuringTypes.Met6xx:
-                                    case ZalvarenSubDeviceId.MeasuringTypes.Foundation:
+                                    case ZalvarenSubDeviceId.MeasuringTypes.Prad6x:
                                         switch (expectedDtmTypeId)
                                         {
                                             case @"160765" : // PLICSCOM BLUETOOTH

@@ -296,7 +296,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						progress = progressData.GetProgressInfo((int)state, 1, jobType);
 						// Only MetScan devices read their clock before setRange. For other types,
 						// metTime stays 0 and times are sent as they are.
-						if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.MetScan)
+						if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Met6xx)
 							state = States.deviceTime;
 						else
 							state = States.setRange;
@@ -1047,15 +1047,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				case 4:
 					switch (subDeviceId.MeasType)
 					{
-						case ZalvarenSubDeviceId.MeasuringTypes.Pressure:
-						case ZalvarenSubDeviceId.MeasuringTypes.DifferentialPressure:
-						case ZalvarenSubDeviceId.MeasuringTypes.Hydrostatic:
-						case ZalvarenSubDeviceId.MeasuringTypes.DifferentialFlowRate:
+						case ZalvarenSubDeviceId.MeasuringTypes.puls:
+						case ZalvarenSubDeviceId.MeasuringTypes.son:
+						case ZalvarenSubDeviceId.MeasuringTypes.flex:
+						case ZalvarenSubDeviceId.MeasuringTypes.cap:
 							if (uEinheit == 44)
 								fakt = UnitConversionTable.ConvertUnit(1, 45, uEinheit);
 							break;
-						case ZalvarenSubDeviceId.MeasuringTypes.Radar:
-						case ZalvarenSubDeviceId.MeasuringTypes.Ultrasonic:
+						case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+						case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
 							switch (uEinheit)
 							{
 								case 44:

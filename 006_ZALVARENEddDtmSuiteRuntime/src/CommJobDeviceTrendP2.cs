@@ -568,8 +568,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 comm.AddParameter(16, 134, true, IndexBytes("1," + knr.ToString() + ",3")); //CurAmountTrends
                 // Parameter 17 is added only for conductive and capacitive devices. The read side
                 // checks the same condition before it touches slot 17.
-                if( subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Conductive 
-                          || subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Capacitive)
+                if( subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barRel 
+                          || subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barAbs)
                     comm.AddParameter(17, 90, true, IndexBytes("1,96,1")); //Medium Consistency
                 
                 
@@ -623,8 +623,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // The subdevice ID is parsed again before the density check, so the check uses
                     // the current SubDeviceType variable.
                     subDeviceId = new ZalvarenSubDeviceId(devData.Variables["SubDeviceType"].ValueStr);
-                    if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Conductive
-                              || subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Capacitive)
+                    if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barRel
+                              || subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barAbs)
                         deviceTrendInfo.Density = (double)comm.GetDataInt(17);
                     
                     return true;
@@ -1123,19 +1123,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case 4 :
                         switch (vsdID.MeasType)
                         {
-                            case ZalvarenSubDeviceId.MeasuringTypes.Radar: 
-                            case ZalvarenSubDeviceId.MeasuringTypes.Ultrasonic:
-                            case ZalvarenSubDeviceId.MeasuringTypes.Time_Coded:
-                            case ZalvarenSubDeviceId.MeasuringTypes.Pressure:
+                            case ZalvarenSubDeviceId.MeasuringTypes.puls: 
+                            case ZalvarenSubDeviceId.MeasuringTypes.son:
+                            case ZalvarenSubDeviceId.MeasuringTypes.flex:
+                            case ZalvarenSubDeviceId.MeasuringTypes.cap:
                                 // For these measuring types, only unit 44 is converted, and it is
                                 // converted from unit 45.
                                 if (tMeh == 44)
                                     fakt = UnitConversionTable.ConvertUnit((double)1.0, 45, tMeh);
                                 break;
 
-                            case ZalvarenSubDeviceId.MeasuringTypes.Capacitive:
-                            case ZalvarenSubDeviceId.MeasuringTypes.Conductive:
-							case ZalvarenSubDeviceId.MeasuringTypes.Sensor:
+                            case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+                            case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+							case ZalvarenSubDeviceId.MeasuringTypes.barDif:
 
                                 if (UnitConversionTable.IsSameClass(tMeh, 45))
                                         fakt = UnitConversionTable.ConvertUnit((double)1.0, 45, tMeh);
@@ -1151,7 +1151,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case 17:
                         switch(vsdID.MeasType)
                         {
-                            case ZalvarenSubDeviceId.MeasuringTypes.Bms90: 
+                            case ZalvarenSubDeviceId.MeasuringTypes.proTrac: 
 
                                 if (UnitConversionTable.IsSameClass(tMeh, 73))
                                     fakt = UnitConversionTable.ConvertUnit((double)1.0, 73, tMeh);

@@ -65,8 +65,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     progressData.AddStep((int)States.notStarted, 5, dictionary.Text("editor_sId_69"));
                     progressData.AddStep((int)States.waitBaseData, 5, dictionary.Text("editor_sId_69"));
                     progressData.AddStep((int)States.standardParameter, 30, dictionary.Text("editor_sId_69"));
-                    progressData.AddStep((int)States.waitTransactions, 20, dictionary.Text("editor_sId_69"));
-                    progressData.AddStep((int)States.localError, 30, dictionary.Text("103"));
+                    progressData.AddStep((int)States.waitStandardParameter, 20, dictionary.Text("editor_sId_69"));
+                    progressData.AddStep((int)States.waitReload, 30, dictionary.Text("103"));
 
                     progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
                     changeCounterLoader = new SpecialCommFunctionChangeCounterMet(commServer, context,  SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList);
@@ -78,7 +78,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // Each call advances the change counter loader by one step, so this state
                     // repeats on later doJob calls until the loader reports Done.
                     changeCounterLoader.DoJob();
-                    if (changeCounterLoader.CommFunctionState == VvoPrivateInterfaces.CommJob.JobStates.Done)
+                    if (changeCounterLoader.CommFunctionState == JobStates.done)
                     {
                         if (changeCounterLoader.Success)
                         {
@@ -344,7 +344,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     modificationDate.DoJob();
                     // As with the change counter loader, this state repeats until the date
                     // function reports Done.
-                    if (modificationDate.CommFunctionState == VvoPrivateInterfaces.CommJob.JobStates.Done)
+                    if (modificationDate.CommFunctionState == JobStates.done)
                     {
                         // Progress is updated only once the date function is Done, and it is shown
                         // at half of this step.

@@ -184,15 +184,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					id = new ZalvarenSubDeviceId(context.DeviceTypeId);
 					switch (id.MeasType)
 					{
-						case ZalvarenSubDeviceId.MeasuringTypes.Endress_50:
-						case ZalvarenSubDeviceId.MeasuringTypes.Finestra_Levelflex_80:
-						case ZalvarenSubDeviceId.MeasuringTypes.Kobold_200:
+						case ZalvarenSubDeviceId.MeasuringTypes.puls:
+						case ZalvarenSubDeviceId.MeasuringTypes.flex:
+						case ZalvarenSubDeviceId.MeasuringTypes.son:
 							preDownloadPlics = new SpecialCommFunctionPreDownloadSPF(commServer, context, SpecialCommFunctions.CommFunctionOperations.download,
 								devData, parList, transactionsList, deviceUnit, ref changedParameterList);
 							state = CommJobDownloadP2.States.waitingPreDownloadActions;
 							break;
 
-						case ZalvarenSubDeviceId.MeasuringTypes.VEGACAL:
+						case ZalvarenSubDeviceId.MeasuringTypes.cap:
 							preDownloadPlics = new SpecialCommFunctionPreDownloadCal(commServer, context, SpecialCommFunctions.CommFunctionOperations.download,
 								devData, parList, transactionsList, deviceUnit, ref changedParameterList);
 							state = CommJobDownloadP2.States.waitingPreDownloadActions;
@@ -317,9 +317,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				case States.linTableDif:
 
-					// Only VEGACAL_SWR has the second sensor table (index 129); every other type
+					// Only barDif has the second sensor table (index 129); every other type
 					// goes straight on to false-signal handling.
-					if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.VEGACAL_SWR)
+					if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif)
 					{
 						lintab = new SpecialCommFunctionLintable(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, 129,
 							(InstanceVariableArray)devData.Variables["SensLinTabX"],
@@ -370,9 +370,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// every other type skips to HART.
 					switch (id.MeasType)
 					{
-						case ZalvarenSubDeviceId.MeasuringTypes.Endress_50:
-						case ZalvarenSubDeviceId.MeasuringTypes.Finestra_Levelflex_80:
-						case ZalvarenSubDeviceId.MeasuringTypes.Kobold_200:
+						case ZalvarenSubDeviceId.MeasuringTypes.puls:
+						case ZalvarenSubDeviceId.MeasuringTypes.flex:
+						case ZalvarenSubDeviceId.MeasuringTypes.son:
 							if (devData.Variables["FalseSignalSuppression"].Status == InstanceVariables.InstanceDataStatusTypes.validModified)
 							{
 								state = States.waitFalseSignalSuppression;
@@ -380,9 +380,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							}
 							else state = States.falseSignal;
 							break;
-						case ZalvarenSubDeviceId.MeasuringTypes.VEGAPULS_64:
-						case ZalvarenSubDeviceId.MeasuringTypes.VEGAPULS_67:
-						case ZalvarenSubDeviceId.MeasuringTypes.VEGACAL_SWR:
+						case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+						case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+						case ZalvarenSubDeviceId.MeasuringTypes.barDif:
 							state = States.hartParameter;
 							break;
 						default:

@@ -386,7 +386,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (commStatus <= 1)
             {
                 dynValues.XmlData = dynVarList.InnerXml;
-                res.SpecificData = (CsrSpecificData)dynValues;
+                res.SpecificData = dynValues;
             }
             else
             {
@@ -396,7 +396,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 dynValues.XmlData = specData.InnerXml;
                 dynValues.Status = commStatus.ToString();
-                res.SpecificData = (CsrSpecificData)dynValues;
+                res.SpecificData = dynValues;
             }
         }
 

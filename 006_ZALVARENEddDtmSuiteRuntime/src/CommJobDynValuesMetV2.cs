@@ -522,7 +522,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						// the same conditions in the same order, since curMvOffset walks the
 						// parameter numbers the same way.
 						commAnzParArr = 11;
-						if(devData.GetVariable("FbType", "FB", 1).ValueInt == (int)ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.MetScanPrMethods.ModeEnumRaw.Pulse)
+						if(devData.GetVariable("FbType", "FB", 1).ValueInt == (int)ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.BlockDefFB.FbApplications.Flow)
 						{
 							if(devData.GetVariable("FbTotalizerEnabled", "FB", 1).ValueInt == 1)
 							{
@@ -574,7 +574,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						comm.AddParameter( 8, 172, true, CommJob.IndexBytes(FreezeHandle.ToString() + ",13,1,3"));
 						comm.AddParameter( 9, 172, true, CommJob.IndexBytes(FreezeHandle.ToString() + ",4,1,5"));
 						commAnzParArr = 11;
-						if(devData.GetVariable("FbType", "FB", 1).ValueInt == (int)ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.MetScanPrMethods.ModeEnumRaw.Pulse)
+						if(devData.GetVariable("FbType", "FB", 1).ValueInt == (int)ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.BlockDefFB.FbApplications.Flow)
 						{
 							if(devData.GetVariable("FbTotalizerEnabled", "FB", 1).ValueInt == 1)
 							{
@@ -668,7 +668,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								SaveNewMv(8, "AB", "MW", 13, 0);
 								SaveNewMv(9, "PB", "MW", 6, 0);
 								curMvOffset = 11;
-								if(devData.GetVariable("FbType", "FB", 1).ValueInt == (int)ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.MetScanPrMethods.ModeEnumRaw.Pulse)
+								if(devData.GetVariable("FbType", "FB", 1).ValueInt == (int)ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.BlockDefFB.FbApplications.Flow)
 								{
 									if(devData.GetVariable("FbTotalizerEnabled", "FB", 1).ValueInt == 1)
 									{
@@ -767,7 +767,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								SaveNewMv(8, "AB", "MW", 13, 0);
 								SaveNewMv(9, "PB", "MW", 4, 0);
 								curMvOffset = 11;
-								if(devData.GetVariable("FbType", "FB", 1).ValueInt == (int)ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.MetScanPrMethods.ModeEnumRaw.Pulse)
+								if(devData.GetVariable("FbType", "FB", 1).ValueInt == (int)ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.BlockDefFB.FbApplications.Flow)
 								{
 									if(devData.GetVariable("FbTotalizerEnabled", "FB", 1).ValueInt == 1)
 									{

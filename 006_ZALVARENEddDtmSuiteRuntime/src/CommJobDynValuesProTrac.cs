@@ -383,7 +383,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// <param name="res">CommServiceResult</param>
         public override void GetSpecificData(ref CommServiceResult res)
         {
-            DtmMethodsBase methods = new ProTracFunctions();
+            ProTracFunctions methods = new ProTracFunctions();
             DtmMethodArgument args = new DtmMethodArgument(devData, context, dictionary);
 
             XmlDocument resultXml = new XmlDocument();

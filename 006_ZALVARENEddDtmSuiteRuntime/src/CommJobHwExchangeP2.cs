@@ -1128,10 +1128,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					if (deviceInfo.SubDeviceType == "160770") measTypeId = "MODBUS";
 					if (deviceInfo.SubDeviceType == "160820") measTypeId = "DIS80";
 					break;
-				case ZalvarenSubDeviceId.MeasuringTypes.dv260:
-				case ZalvarenSubDeviceId.MeasuringTypes.axpert:
-				case ZalvarenSubDeviceId.MeasuringTypes.plics:
-				case ZalvarenSubDeviceId.MeasuringTypes.btUni:
+				case ZalvarenSubDeviceId.MeasuringTypes.undefined:
+				case ZalvarenSubDeviceId.MeasuringTypes.USB:
+				case ZalvarenSubDeviceId.MeasuringTypes.iotTerminal:
+				case ZalvarenSubDeviceId.MeasuringTypes.Ble:
 					break;
 			}
 			return measTypeId;

@@ -333,7 +333,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						break;
 					case States.linTableDif:
 						// Laden der SensLintabelle falls benötigt:
-						if(subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.MpsK5)
+						if(subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif)
 						{
 							// Table id 129 is the sensor linearisation table and is read only for
 							// MpsK5 devices, with end value 10000.
@@ -376,8 +376,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             RequestfSCurve = new RequestEchoCurves();
             // Microwave and fibre devices load the stored interference echo; all other types load
             // the BLP curve instead.
-            if (subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.MwFiber
-              || subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Mw) RequestfSCurve.FalseSignalUpload = true;  
+            if (subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex
+              || subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls) RequestfSCurve.FalseSignalUpload = true;  
             else RequestfSCurve.BlpCurveUpload = true; 
 
             if (devData.GetVariable("FalseSignal") != null)

@@ -1332,8 +1332,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
             ZalvarenSubDeviceId zalvarenId = new ZalvarenSubDeviceId(context.DeviceTypeId);
             bool isProTrac = false;
-            // Gamma measuring types use the ProTrac overview layout.
-            if (zalvarenId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Gamma)
+            // The ProTrac (gamma) measuring type uses the ProTrac overview layout.
+            if (zalvarenId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
                 isProTrac = true;
 
             pDetails.DocumentType = "Events";

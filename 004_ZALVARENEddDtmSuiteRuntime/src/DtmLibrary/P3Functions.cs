@@ -1087,6 +1087,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			return 150;
 		}
 
+		[DtmFunction("gibt den Parameter für die aktuelle Systemzeit in UTC an (APL-Geräte)")]
+		[UsedVariables("")]
+		[UsedFunctions("")]
+		public virtual int GetParNoSystemTimeUtc(DtmMethodArgument arg)
+		{
+			// APL devices hold the UTC time (and its trigger) at 1121, as CommJobDynValuesP4 reads it.
+			return 1121;
+		}
+
 		[DtmFunction("Channel-Messwert für PA_FB1_Channel - PA_FB3_Channel")]
 		[UsedVariables("")]
 		[UsedFunctions("")]

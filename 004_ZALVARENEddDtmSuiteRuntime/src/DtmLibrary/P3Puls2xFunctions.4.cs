@@ -916,6 +916,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             return false;
         }
 
+        [DtmFunction("SDI-12")]
+        [UsedVariables()]
+        [UsedFunctions()]
+        public bool IsPulsSdi12(DtmMethodArgument arg)
+        {
+            return new ZalvarenSubDeviceId(arg.Context.DeviceTypeId).BusType == ZalvarenSubDeviceId.BusTypes.sdi;
+        }
+
         /// <summary>
         /// NewSdi12DesignVisible
         /// </summary>

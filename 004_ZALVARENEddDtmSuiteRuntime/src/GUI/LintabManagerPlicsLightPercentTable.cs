@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {
@@ -131,8 +131,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 }
             }
             // The arrays are marked valid even when some items were not found and so not written.
-            xvar.Status = InstanceDataStatusTypes.Valid;
-            yvar.Status = InstanceDataStatusTypes.Valid;
+            xvar.Status = InstanceDataStatusTypes.allDataLoaded;
+            yvar.Status = InstanceDataStatusTypes.allDataLoaded;
             
             if (setModified)
             {

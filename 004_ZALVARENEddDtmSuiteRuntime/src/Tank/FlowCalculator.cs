@@ -1,5 +1,4 @@
 using System;
-using ZALVAREN.EddDtmSuite.Resources;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.Tank

@@ -6,16 +6,10 @@ using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.UiResources;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation;
-using ZALVAREN.EddDtmSuite.Runtime.UserControls;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceTransactions;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.VendorSpecifics;
-using ZALVAREN.EddDtmSuite.Runtime.EchoFile;
-using ZALVAREN.EddDtmSuite.Runtime.TrendFile;
 using System.Diagnostics;
 using System.IO;
 
@@ -542,7 +536,7 @@ namespace MultiView
 
                     if (zalvarenSubTypeID.Plattform == "P3")
                     {
-                        if (zalvarenSubTypeID.BusType == ZalvarenSubDeviceId.BusTypes.PROFIBUS_PA || zalvarenSubTypeID.BusType == ZalvarenSubDeviceId.BusTypes.PROFIBUS_PA_PDM)
+                        if (zalvarenSubTypeID.BusType == ZalvarenSubDeviceId.BusTypes.pb || zalvarenSubTypeID.BusType == ZalvarenSubDeviceId.BusTypes.ff)
                         {
                             context.TypeData.UnitTableSelection = "PB";
                         }
@@ -616,7 +610,7 @@ namespace MultiView
 
                         if (zalvarenSubTypeID.Plattform == "P3")
                         {
-                            if (zalvarenSubTypeID.BusType == ZalvarenSubDeviceId.BusTypes.PROFIBUS_PA || zalvarenSubTypeID.BusType == ZalvarenSubDeviceId.BusTypes.PROFIBUS_PA_PDM)
+                            if (zalvarenSubTypeID.BusType == ZalvarenSubDeviceId.BusTypes.pb || zalvarenSubTypeID.BusType == ZalvarenSubDeviceId.BusTypes.ff)
                             {
                                 context.TypeData.UnitTableSelection = "PB";
                             }
@@ -684,7 +678,8 @@ namespace MultiView
                 // message and yields "".
                 sSerialNumber = inHostVariables.GetVariable("Serialnumber").ValueStr;
 
-                Documentation doc = new Documentation(vvoType,inHostVariables, paramParameters, transTransactions, context, dictionary);
+                Documentation doc = new Documentation();
+                doc.SetEnvironmentDeviceDocumentation(inHostVariables, paramParameters, transTransactions, context, dictionary, null, null, null, null, thisDeviceInfo: vvoType);
                 string sDocuFormat = "<?xml version=\"1.0\"?>\n" +
                     "<FDT xmlns=\"x-schema:DTMFunctionCallSchema.xml\" xmlns:func=\"x-schema:DTMFunctionsSchema.xml\" xmlns:appId=\"x-schema:FDTApplicationIdSchema.xml\" xmlns:ops=\"x-schema:FDTOperationPhaseSchema.xml\" >\n" +
                     "<FDTFunctionCall func:functionId=\"1\"/>\n" +
@@ -1038,7 +1033,7 @@ namespace MultiView
             {
 
                 Documentation doc = new Documentation();
-                doc.SetEnv(null, null, context, dictionary);
+                doc.SetEnv(null, null, context, dictionary, null, null);
 
 
                 XmlDocument xmlDocCompare;
@@ -1130,7 +1125,7 @@ namespace MultiView
                 doc.ExportDataCompare(xmlDocCompare, printDetails);
                 using (Stream xmlOut = doc.WriteDocumenationToStream())
                 {
-                    RunViewAndPrint.StartViewer(xmlOut, context.ViewerPath);
+                    RunViewAndPrint.StartViewerAndSaveDocument(xmlOut, context.ViewerPath, "");
                 }
                 Application.DoEvents();
             }

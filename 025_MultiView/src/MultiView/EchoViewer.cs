@@ -10,10 +10,8 @@ using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Utils;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceFunctions;
 
 namespace MultiView
 {
@@ -944,13 +942,13 @@ namespace MultiView
 			int iPlausisoceCheckResult = -1;
 
 			EchoShot es = echoManager.GetShot();
-			if ((int)es.GetItemData(EchoShot.EchoShotItems.EchoPCSStorageJokerFlag) == 1)
+			if ((int)es.GetItemData((int)EchoShot.EchoShotItems.Echo_vermessen) == 1)
 			{
-				iMoxedZone = (int)es.GetItemData(EchoShot.EchoShotItems.EchoPCSStorageMoxed);
+				iMoxedZone = (int)es.GetItemData((int)EchoShot.EchoShotItems.Echos_vermessen_id);
 			}
-			if ((int)es.GetItemData(EchoShot.EchoShotItems.EchoPlausisoceCheckJokerFlag) == 1)
+			if ((int)es.GetItemData((int)EchoShot.EchoShotItems.Echo_vermessen_2) == 1)
 			{
-				iPlausisoceCheckResult = (int)es.GetItemData(EchoShot.EchoShotItems.EchoPlausisoceCheckResult);
+				iPlausisoceCheckResult = (int)es.GetItemData((int)EchoShot.EchoShotItems.Echos_vermessen_2_id);
 			}
 
             echoTable.ShowEchos(edt, iMoxedZone, iPlausisoceCheckResult);
@@ -963,13 +961,13 @@ namespace MultiView
 			int iPlausisoceCheckResult = -1;
 
 			EchoShot es = echoManager.GetShot();
-			if ((int)es.GetItemData(EchoShot.EchoShotItems.EchoPCSStorageJokerFlag) == 1)
+			if ((int)es.GetItemData((int)EchoShot.EchoShotItems.Echo_vermessen) == 1)
 			{
-				iMoxedZone = (int)es.GetItemData(EchoShot.EchoShotItems.EchoPCSStorageMoxed);
+				iMoxedZone = (int)es.GetItemData((int)EchoShot.EchoShotItems.Echos_vermessen_id);
 			}
-			if ((int)es.GetItemData(EchoShot.EchoShotItems.EchoPlausisoceCheckJokerFlag) == 1)
+			if ((int)es.GetItemData((int)EchoShot.EchoShotItems.Echo_vermessen_2) == 1)
 			{
-				iPlausisoceCheckResult = (int)es.GetItemData(EchoShot.EchoShotItems.EchoPlausisoceCheckResult);
+				iPlausisoceCheckResult = (int)es.GetItemData((int)EchoShot.EchoShotItems.Echos_vermessen_2_id);
 			}
 
 			echoTable.ShowEchos(edtP3, iMoxedZone, iPlausisoceCheckResult);
@@ -1186,34 +1184,34 @@ namespace MultiView
 			SimpleDeviceData.GenerateDeviceData (out deviceParameters, out deviceInstanceVariables);
 			deviceInstanceVariables.Variables["DeviceUnit"].ValueInt = curve.UnitId;
 			deviceInstanceVariables.Variables["DeviceTag"].ValueStr = esi.Tag;
-            deviceInstanceVariables.Variables["DeviceTag"].Status = InstanceVariables.InstanceDataStatusTypes.LoadedFromFile;
+            deviceInstanceVariables.Variables["DeviceTag"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 			deviceInstanceVariables.Variables["Serialnumber"].ValueStr = esi.SerialNumber;
-            deviceInstanceVariables.Variables["Serialnumber"].Status = InstanceVariables.InstanceDataStatusTypes.LoadedFromFile;
+            deviceInstanceVariables.Variables["Serialnumber"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 			deviceInstanceVariables.Variables["DeviceName"].ValueStr = esi.DeviceName;
-            deviceInstanceVariables.Variables["DeviceName"].Status = InstanceVariables.InstanceDataStatusTypes.LoadedFromFile;
+            deviceInstanceVariables.Variables["DeviceName"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 			deviceInstanceVariables.Variables["SubDeviceType"].ValueStr = esi.DeviceTypeNo;
-            deviceInstanceVariables.Variables["SubDeviceType"].Status = InstanceVariables.InstanceDataStatusTypes.LoadedFromFile;
+            deviceInstanceVariables.Variables["SubDeviceType"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 			deviceInstanceVariables.Variables["PowerSupply"].ValueStr = "";
-            deviceInstanceVariables.Variables["PowerSupply"].Status = InstanceVariables.InstanceDataStatusTypes.LoadedFromFile;
+            deviceInstanceVariables.Variables["PowerSupply"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 			deviceInstanceVariables.Variables["HartAddress"].ValueStr = "";
-            deviceInstanceVariables.Variables["HartAddress"].Status = InstanceVariables.InstanceDataStatusTypes.LoadedFromFile;
+            deviceInstanceVariables.Variables["HartAddress"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 			deviceInstanceVariables.Variables["FirmwareVersion"].ValueStr = "";
-            deviceInstanceVariables.Variables["FirmwareVersion"].Status = InstanceVariables.InstanceDataStatusTypes.LoadedFromFile;
+            deviceInstanceVariables.Variables["FirmwareVersion"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 			deviceInstanceVariables.Variables["DtmVersionCreation"].ValueStr = "";
-            deviceInstanceVariables.Variables["DtmVersionCreation"].Status = InstanceVariables.InstanceDataStatusTypes.LoadedFromFile;
+            deviceInstanceVariables.Variables["DtmVersionCreation"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 			deviceInstanceVariables.Variables["DTMVersionLastSave"].ValueStr = "";
-            deviceInstanceVariables.Variables["DTMVersionLastSave"].Status = InstanceVariables.InstanceDataStatusTypes.LoadedFromFile;
+            deviceInstanceVariables.Variables["DTMVersionLastSave"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
 			bool bret = false;
 		
 			ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation.Documentation doc = new ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation.Documentation();
-			doc.SetEnv (deviceInstanceVariables, deviceParameters, context, dictionary);
+			doc.SetEnv (deviceInstanceVariables, deviceParameters, context, dictionary, null, null);
 			doc.Echocurve(img, date, filename, shotNr, Echodata, StoerEchodata, Note, details);
 
 			// The stream is disposed as soon as StartViewer returns.
 			using (Stream str = doc.WriteDocumenationToStream())
 			{
-				bret = ZALVAREN.EddDtmSuite.Runtime.RunViewAndPrint.StartViewer (str, context.ViewerPath);
+				bret = ZALVAREN.EddDtmSuite.Runtime.RunViewAndPrint.StartViewerAndSaveDocument(str, context.ViewerPath, "");
 			
 			}
 			Application.DoEvents();
@@ -1279,37 +1277,37 @@ namespace MultiView
 			InstanceVariables deviceInstanceVariables = new InstanceVariables();
 			SimpleDeviceData.GenerateDeviceData (out deviceParameters, out deviceInstanceVariables);
 			deviceInstanceVariables.Variables["DeviceTag"].ValueStr = esi.Tag;
-            deviceInstanceVariables.Variables["DeviceTag"].Status = InstanceVariables.InstanceDataStatusTypes.LoadedFromFile;
+            deviceInstanceVariables.Variables["DeviceTag"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 			deviceInstanceVariables.Variables["Serialnumber"].ValueStr = esi.SerialNumber;
-            deviceInstanceVariables.Variables["Serialnumber"].Status = InstanceVariables.InstanceDataStatusTypes.LoadedFromFile; ;
+            deviceInstanceVariables.Variables["Serialnumber"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded; ;
 			deviceInstanceVariables.Variables["DeviceName"].ValueStr = esi.DeviceName;
-            deviceInstanceVariables.Variables["DeviceName"].Status = InstanceVariables.InstanceDataStatusTypes.LoadedFromFile;
+            deviceInstanceVariables.Variables["DeviceName"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 			deviceInstanceVariables.Variables["SubDeviceType"].ValueStr = esi.DeviceTypeNo;
-            deviceInstanceVariables.Variables["SubDeviceType"].Status = InstanceVariables.InstanceDataStatusTypes.LoadedFromFile;
+            deviceInstanceVariables.Variables["SubDeviceType"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             if (deviceInstanceVariables.Variables["PowerSupply"] != null)
             {
                 deviceInstanceVariables.Variables["PowerSupply"].ValueStr = "";
-                deviceInstanceVariables.Variables["PowerSupply"].Status = InstanceVariables.InstanceDataStatusTypes.LoadedFromFile;
+                deviceInstanceVariables.Variables["PowerSupply"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             }
             if (deviceInstanceVariables.Variables["HartAddress"] != null)
             {
                 deviceInstanceVariables.Variables["HartAddress"].ValueStr = "";
-                deviceInstanceVariables.Variables["HartAddress"].Status = InstanceVariables.InstanceDataStatusTypes.LoadedFromFile;
+                deviceInstanceVariables.Variables["HartAddress"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             }
             if (deviceInstanceVariables.Variables["FirmwareVersion"] != null)
             {
                 deviceInstanceVariables.Variables["FirmwareVersion"].ValueStr = "";
-                deviceInstanceVariables.Variables["FirmwareVersion"].Status = InstanceVariables.InstanceDataStatusTypes.LoadedFromFile;
+                deviceInstanceVariables.Variables["FirmwareVersion"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             }
             if (deviceInstanceVariables.Variables["DtmVersionCreation"] != null)
             {
                 deviceInstanceVariables.Variables["DtmVersionCreation"].ValueStr = "";
-                deviceInstanceVariables.Variables["DtmVersionCreation"].Status = InstanceVariables.InstanceDataStatusTypes.LoadedFromFile;
+                deviceInstanceVariables.Variables["DtmVersionCreation"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             }
             if (deviceInstanceVariables.Variables["DTMVersionLastSave"] != null)
             {
                 deviceInstanceVariables.Variables["DTMVersionLastSave"].ValueStr = "";
-                deviceInstanceVariables.Variables["DTMVersionLastSave"].Status = InstanceVariables.InstanceDataStatusTypes.LoadedFromFile;
+                deviceInstanceVariables.Variables["DTMVersionLastSave"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             }
 			DtmTrendFromEchoManager trend = new DtmTrendFromEchoManager();
 			trend.SetEnv (deviceInstanceVariables, deviceParameters, context, dictionary);
@@ -1326,7 +1324,7 @@ namespace MultiView
 			int iShotCount = echoManager.GetNumberOfShots();
 			for (int idx = 0; idx < iShotCount; idx++)
 			{
-				EchoShot shot = echoManager.GetShotFromIndex(idx, EchoShot.EchoShotItems.EchoLevel, EchoShot.EchoShotItems.EchoProbeStatus, EchoShot.EchoShotItems.EchoFlexLevel, EchoShot.EchoShotItems.EchoFlexStatus);
+				EchoShot shot = echoManager.GetShotFromIndex(idx, EchoShot.EchoShotItems.Distanz, EchoShot.EchoShotItems.Dist_Status, EchoShot.EchoShotItems.Distanz_2, EchoShot.EchoShotItems.Dist_Status_2);
 				DateTime dt = DateTime.FromOADate (shot.DateValue);
 				int iProbeStatus = 0;
 				double dEchoSubj = 0.0d;
@@ -1339,10 +1337,10 @@ namespace MultiView
 				try
 				{
 					// Sensordaten holen und inr Variable schreiben
-					if (shot.Items [EchoShot.EchoShotItems.EchoProbeStatus] != null) iProbeStatus = (int)shot.GetItemData (EchoShot.EchoShotItems.EchoProbeStatus);
-                    if (shot.Items[EchoShot.EchoShotItems.EchoLevel] != null) dEchoSubj = (double)shot.GetItemData (EchoShot.EchoShotItems.EchoLevel);
-					if (shot.Items [EchoShot.EchoShotItems.EchoFlexStatus] != null) iFlexStatus = (int)shot.GetItemData(EchoShot.EchoShotItems.EchoFlexStatus);
-                    if (shot.Items[EchoShot.EchoShotItems.EchoFlexLevel] != null) dFlexSubject = (double)shot.GetItemData(EchoShot.EchoShotItems.EchoFlexLevel);
+					if (shot.Items[(int)EchoShot.EchoShotItems.Dist_Status] != null) iProbeStatus = (int)shot.GetItemData((int)EchoShot.EchoShotItems.Dist_Status);
+                    if (shot.Items[(int)EchoShot.EchoShotItems.Distanz] != null) dEchoSubj = (double)shot.GetItemData((int)EchoShot.EchoShotItems.Distanz);
+					if (shot.Items[(int)EchoShot.EchoShotItems.Dist_Status_2] != null) iFlexStatus = (int)shot.GetItemData((int)EchoShot.EchoShotItems.Dist_Status_2);
+                    if (shot.Items[(int)EchoShot.EchoShotItems.Distanz_2] != null) dFlexSubject = (double)shot.GetItemData((int)EchoShot.EchoShotItems.Distanz_2);
 				}
 				catch (Exception)
 				{
@@ -1473,12 +1471,12 @@ namespace MultiView
 
 			iSteps=0;
 			int iShotCount = echoManager.GetNumberOfShots();
-			double dTimeFirst = echoManager.GetShotFromIndex(0, EchoShot.EchoShotItems.EchoLevel).DateValue;
-			double dTimeLast = echoManager.GetShotFromIndex(iShotCount-1, EchoShot.EchoShotItems.EchoLevel).DateValue;
+			double dTimeFirst = echoManager.GetShotFromIndex(0, EchoShot.EchoShotItems.Distanz).DateValue;
+			double dTimeLast = echoManager.GetShotFromIndex(iShotCount-1, EchoShot.EchoShotItems.Distanz).DateValue;
 			// Linear guess that assumes shots are evenly spaced in time. With first = 0.0, last =
 			// 10.0 days and 100 shots, dTime = 5.0 gives index 50.
 			int iIdx = (int)(((dTime - dTimeFirst) / (dTimeLast - dTimeFirst)) * iShotCount);
-			double dAct = echoManager.GetShotFromIndex (iIdx, EchoShot.EchoShotItems.EchoLevel).DateValue;
+			double dAct = echoManager.GetShotFromIndex (iIdx, EchoShot.EchoShotItems.Distanz).DateValue;
 
 			// One second expressed in OLE days (1/86400), which is the unit of DateValue.
 			double dMinDiff = TimeSpan.FromSeconds (1).TotalDays;
@@ -1507,7 +1505,7 @@ namespace MultiView
 					
 					try
 					{
-						dAct = echoManager.GetShotFromIndex (iIdx, EchoShot.EchoShotItems.EchoLevel).DateValue;
+						dAct = echoManager.GetShotFromIndex (iIdx, EchoShot.EchoShotItems.Distanz).DateValue;
 					}
 					catch (Exception exc)
 					{
@@ -1526,7 +1524,7 @@ namespace MultiView
 					// Keeps the probe inside the shot list when stepping back.
 					if (iIdx<0) iIdx = 0;
 
-					dAct = echoManager.GetShotFromIndex (iIdx, EchoShot.EchoShotItems.EchoLevel).DateValue;
+					dAct = echoManager.GetShotFromIndex (iIdx, EchoShot.EchoShotItems.Distanz).DateValue;
 
 					// This is the backward counterpart of the forward case: full-size steps repeat
 					// until the probe is at or before the target.

@@ -262,7 +262,7 @@ namespace MultiView
 			transactionsList = new Transactions();
 			labelsList = new EventListLabels();
 			enumList = new SelectionLists();
-			ul = new UnitList(ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.ZalvarenSubDeviceId.BusTypes.Pact);
+			ul = new UnitList(UnitList.Table.HART);
 
             // Setting the index fires cbView_SelectedIndexChanged and so FillList, so m_evh, the
             // sorter and the column widths must already exist here. With the empty history, no row
@@ -346,7 +346,7 @@ namespace MultiView
 					{
 						EventHistoryStatusItem evi = item as EventHistoryStatusItem;
 
-						string s = func.GetStatusId(arg, evi.EventZalvarenCode.ToString(), evi.EventNamur.ToString());
+						string s = func.GetStatusId(arg, evi.EventZalvarenCode, evi.EventNamur);
 						string sText = func.NamurStatusText(arg, evi.EventNamur.ToString());
 						if (sText != "")
 							s = s + " (" + sText + ")";
@@ -359,7 +359,7 @@ namespace MultiView
 						lvi.SubItems.Add(new ListViewItem.ListViewSubItem(lvi, evi.EventDateTimeString));
 						lvi.SubItems.Add(new ListViewItem.ListViewSubItem(lvi, evi.EventTypeString(arg)));
 						lvi.SubItems.Add(new ListViewItem.ListViewSubItem(lvi, s));
-						lvi.SubItems.Add(new ListViewItem.ListViewSubItem(lvi, func.GetStatusText(arg, evi.EventZalvarenCode.ToString())));
+						lvi.SubItems.Add(new ListViewItem.ListViewSubItem(lvi, func.GetStatusText(arg, evi.EventZalvarenCode)));
 						lvi.SubItems.Add(new ListViewItem.ListViewSubItem(lvi, evi.EventZalvarenService.ToString()));
 						lvEvents.Items.Add(lvi);
 					}
@@ -379,7 +379,7 @@ namespace MultiView
 		private void miPrint_Click(object sender, System.EventArgs e)
 		{
 			ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation.Documentation doc = new ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation.Documentation();
-			doc.SetEnv(null, null, context, dictionary);
+			doc.SetEnv(null, null, context, dictionary, labelsList, enumList);
 
 			EventHistory eh;
 
@@ -456,7 +456,7 @@ namespace MultiView
 
 			// The stream is disposed once StartViewer returns.
 			using(System.IO.Stream stm = doc.WriteDocumenationToStream())
-				RunViewAndPrint.StartViewer(stm, context.ViewerPath);
+				RunViewAndPrint.StartViewerAndSaveDocument(stm, context.ViewerPath, "");
 		}
 
 		public string OpenFile()
@@ -521,10 +521,10 @@ namespace MultiView
 						labelsList = VariableHandling.LoadEventListLabels(context);
 						enumList = VariableHandling.LoadEventListEnums(context);
 						// The unit list depends on the bus type encoded in the device type id.
-						if (sd.BusType == ZalvarenSubDeviceId.BusTypes.Profibus || sd.BusType == ZalvarenSubDeviceId.BusTypes.ProfibusModb)
+						if (sd.BusType == ZalvarenSubDeviceId.BusTypes.pb || sd.BusType == ZalvarenSubDeviceId.BusTypes.ff)
 							ul = new UnitList("PB");
 						else
-							ul = new UnitList(ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.ZalvarenSubDeviceId.BusTypes.PactModb);
+							ul = new UnitList(UnitList.Table.HART);
 					}
 
 					this.FillList();

@@ -450,15 +450,15 @@ namespace MultiView
           {
             switch (subdevid.MeasType)
             {
-              case ZalvarenSubDeviceId.MeasuringTypes.MetScanPr:
+              case ZalvarenSubDeviceId.MeasuringTypes.Met6xx:
                 context.FunctionNameSpace = "MetScanPr";
                 break;
 
-              case ZalvarenSubDeviceId.MeasuringTypes.PlicsRadioRT:
+              case ZalvarenSubDeviceId.MeasuringTypes.Prad6x:
                 context.FunctionNameSpace = "PlicsRadioRTFunctions";
                 break;
 
-              case ZalvarenSubDeviceId.MeasuringTypes.ProTrac:
+              case ZalvarenSubDeviceId.MeasuringTypes.proTrac:
                 context.FunctionNameSpace = "protrac";
                 break;
 
@@ -473,7 +473,7 @@ namespace MultiView
 
           // The HART unit table is the default. Only the two listed bus types switch it to PB.
           context.TypeData.UnitTableSelection = "HART";
-          if (subdevid.BusType == ZalvarenSubDeviceId.BusTypes.PB_PA || subdevid.BusType == ZalvarenSubDeviceId.BusTypes.PB_FF)
+          if (subdevid.BusType == ZalvarenSubDeviceId.BusTypes.pb || subdevid.BusType == ZalvarenSubDeviceId.BusTypes.ff)
             context.TypeData.UnitTableSelection = "PB";
 
           InstanceVariables idd;
@@ -507,7 +507,7 @@ namespace MultiView
 
       bool bRet = false;
       Documentation doc = new Documentation();
-      doc.SetEnv(idd, parlist, context, dictionary);
+      doc.SetEnv(idd, parlist, context, dictionary, null, null);
       // Only the page for the matching manager type is added. With neither type, the document is
       // written without a trend page.
       if (trendManager is ZALVAREN.EddDtmSuite.Runtime.DtmTrendManager)
@@ -515,7 +515,7 @@ namespace MultiView
       if (trendManager is ZALVAREN.EddDtmSuite.Runtime.DeviceTrendManager)
         doc.DeviceTrend(bmp, date, filename, sRecMode, sStartStop, details);
       using(System.IO.Stream stream = doc.WriteDocumenationToStream())
-        bRet = ZALVAREN.EddDtmSuite.Runtime.RunViewAndPrint.StartViewer(stream, context.ViewerPath);
+        bRet = ZALVAREN.EddDtmSuite.Runtime.RunViewAndPrint.StartViewerAndSaveDocument(stream, context.ViewerPath, "");
       Application.DoEvents();
       return bRet;
     }
@@ -807,41 +807,41 @@ namespace MultiView
         // exception leaves the variables filled so far.
         SimpleDeviceData.GenerateDeviceData(out parList, out devData);
         devData.Variables["DeviceTag"].ValueStr = td.trendSensorInfo.Tag.Trim();
-        devData.Variables["DeviceTag"].Status = InstanceVariables.InstanceDataStatusTypes.Valide;
+        devData.Variables["DeviceTag"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
         devData.Variables["Serialnumber"].ValueStr = td.trendSensorInfo.SerialNumber.Trim();
-        devData.Variables["Serialnumber"].Status = InstanceVariables.InstanceDataStatusTypes.Valide;
+        devData.Variables["Serialnumber"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
         devData.Variables["DeviceName"].ValueStr = td.trendSensorInfo.DeviceName.Trim();
-        devData.Variables["DeviceName"].Status = InstanceVariables.InstanceDataStatusTypes.Valide;
+        devData.Variables["DeviceName"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
         devData.Variables["SubDeviceType"].ValueStr = td.trendSensorInfo.DeviceTypeNo.Trim();
-        devData.Variables["SubDeviceType"].Status = InstanceVariables.InstanceDataStatusTypes.Valide;
+        devData.Variables["SubDeviceType"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
         devData.Variables["MeasRangeMax"].ValueStr = td.maxScaleVal;
-        devData.Variables["MeasRangeMax"].Status = InstanceVariables.InstanceDataStatusTypes.Valide;
+        devData.Variables["MeasRangeMax"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
         // These variables are optional. They are cleared only where the generated data contains
         // them.
         if (devData.Variables["PowerSupply"] != null)
         {
           devData.Variables["PowerSupply"].ValueStr = "";
-          devData.Variables["PowerSupply"].Status = InstanceVariables.InstanceDataStatusTypes.Valide;
+          devData.Variables["PowerSupply"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
         }
         if (devData.Variables["HartAddress"] != null)
         {
           devData.Variables["HartAddress"].ValueStr = "";
-          devData.Variables["HartAddress"].Status = InstanceVariables.InstanceDataStatusTypes.Valide;
+          devData.Variables["HartAddress"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
         }
         if (devData.Variables["FirmwareVersion"] != null)
         {
           devData.Variables["FirmwareVersion"].ValueStr = "";
-          devData.Variables["FirmwareVersion"].Status = InstanceVariables.InstanceDataStatusTypes.Valide;
+          devData.Variables["FirmwareVersion"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
         }
         if (devData.Variables["DtmVersionCreation"] != null)
         {
           devData.Variables["DtmVersionCreation"].ValueStr = "";
-          devData.Variables["DtmVersionCreation"].Status = InstanceVariables.InstanceDataStatusTypes.Valide;
+          devData.Variables["DtmVersionCreation"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
         }
         if (devData.Variables["DTMVersionLastSave"] != null)
         {
           devData.Variables["DTMVersionLastSave"].ValueStr = "";
-          devData.Variables["DTMVersionLastSave"].Status = InstanceVariables.InstanceDataStatusTypes.Valide;
+          devData.Variables["DTMVersionLastSave"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
         }
       }
       catch (System.Exception)

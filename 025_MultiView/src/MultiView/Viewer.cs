@@ -17,12 +17,10 @@ using System.Runtime.InteropServices;
 using VendorSpecifics;
 using ZALVAREN.EddDtmSuite;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.AsynchronousContext;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.Text.Parser;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 namespace MultiView
@@ -465,11 +463,11 @@ namespace MultiView
 
                 context.SpecificFunctionContext.StartOptions.Read(context.DtmPath, context.DtmVendor.ShortName);
 
-                TextProvider.LanguageID langID = TextProvider.LanguageID.Default;
+                TextProvider.LanguageID langID = TextProvider.LanguageID.undefined;
                 string sLanguage = EnvironmentSpecificContext.ReadLastLanguageId(DtmVendor.Id);
                 try
                 {
-                    // An empty or non-numeric stored id keeps Default.
+                    // An empty or non-numeric stored id keeps undefined.
                     langID = (TextProvider.LanguageID)int.Parse(sLanguage);
                 }
                 catch
@@ -612,10 +610,10 @@ namespace MultiView
                 }
                 issuer.Checked = true;
 
-                TextProvider.LanguageID lanId = TextProvider.LanguageID.Default;
+                TextProvider.LanguageID lanId = TextProvider.LanguageID.undefined;
                 if (issuer.Tag is int)
                     lanId = (TextProvider.LanguageID)(int)issuer.Tag;
-                if (dictionary.CurrentLanguage.LocaleId != (int)lanId && lanId != TextProvider.LanguageID.Default)
+                if (dictionary.CurrentLanguage.LocaleId != (int)lanId && lanId != TextProvider.LanguageID.undefined)
                 {
                     dictionary.ChangeLanguage((int)lanId);
                     ChangeMenuLang();
@@ -895,8 +893,8 @@ namespace MultiView
                     // take the PB table.
                     if (zalvarenDeviceType.Plattform == "P3")
                     {
-                        if (zalvarenDeviceType.BusType == ZalvarenSubDeviceId.BusTypes.FF ||
-                            zalvarenDeviceType.BusType == ZalvarenSubDeviceId.BusTypes.PB)
+                        if (zalvarenDeviceType.BusType == ZalvarenSubDeviceId.BusTypes.ff ||
+                            zalvarenDeviceType.BusType == ZalvarenSubDeviceId.BusTypes.pb)
                         {
                             localContext.TypeData.UnitTableSelection = "PB";
                         }
@@ -1005,13 +1003,14 @@ namespace MultiView
                 }
                 else
                 {
-                    Documentation doc = new Documentation(instanceVariables, parameters, transactions, localContext, dictionary);
+                    Documentation doc = new Documentation();
+                    doc.SetEnvironmentDeviceDocumentation(instanceVariables, parameters, transactions, localContext, dictionary, null, null, null, null);
 
                     // The stream is disposed as soon as StartViewer returns, so StartViewer must
                     // have consumed it by then.
                     using (Stream stream = doc.WriteDocumenationToStream())
                     {
-                        RunViewAndPrint.StartViewer(stream, context.ViewerPath);
+                        RunViewAndPrint.StartViewerAndSaveDocument(stream, context.ViewerPath, "");
                     } // end using
                 }
             }
@@ -1034,7 +1033,7 @@ namespace MultiView
         {
             try
             {
-                RegistryKey regKeyZalvarenMechanic = (new DtmRegistry(DtmVendor.Id)).OpenRegKeyLm(DtmRegistry.RegPath.DtmPath, false);
+                RegistryKey regKeyZalvarenMechanic = (new DtmRegistry(DtmVendor.Id)).OpenRegKeyLm(DtmRegistry.RegPath.VEGADTM, false);
                 if (regKeyZalvarenMechanic != null)
                 {
                     // If the value is missing, GetValue returns null and ToString throws into the

@@ -1127,7 +1127,7 @@ namespace Configurator
             // the designer's German text.
             try
             {
-                TextProvider.LanguageID InitLanguage = TextProvider.LanguageID.German;
+                TextProvider.LanguageID InitLanguage = TextProvider.LanguageID.DE;
                 InitLanguage = (TextProvider.LanguageID)LanguageID;
 
                 dictionary = new TextProvider(sDtmPath + "\\language");
@@ -1687,7 +1687,7 @@ namespace Configurator
                 {
                     sCmdLine.Append(" ");
                     sCmdLine.Append(sgDropdownListProfibusChannelPuls.CurrentValueId == 1 ? "/PBCHPV_PULS" : "/PBCHAI_PULS");
-                    PbChannel |= (sgDropdownListProfibusChannelPuls.CurrentValueId == 1 ? ChangeChannelName.PbChannelName.PbChannelPulsPV : ChangeChannelName.PbChannelName.PbChannelPulsAI);
+                    PbChannel |= (sgDropdownListProfibusChannelPuls.CurrentValueId == 1 ? ChangeChannelName.PbChannelName.PV_PULS : ChangeChannelName.PbChannelName.AI_PULS);
                     bRunSelector = true;
                 }
 
@@ -1697,7 +1697,7 @@ namespace Configurator
                 {
                     sCmdLine.Append(" ");
                     sCmdLine.Append(sgDropdownListProfibusChannelBar.CurrentValueId == 1 ? "/PBCHPV_BAR" : "/PBCHAI_BAR");
-                    PbChannel |= (sgDropdownListProfibusChannelBar.CurrentValueId == 1 ? ChangeChannelName.PbChannelName.PbChannelBarPV : ChangeChannelName.PbChannelName.PbChannelBarAI);
+                    PbChannel |= (sgDropdownListProfibusChannelBar.CurrentValueId == 1 ? ChangeChannelName.PbChannelName.PV_BAR : ChangeChannelName.PbChannelName.AI_BAR);
                     bRunSelector = true;
                 }
 
@@ -1707,7 +1707,7 @@ namespace Configurator
                 {
                     sCmdLine.Append(" ");
                     sCmdLine.Append(sgDropdownListProfibusChannelSon.CurrentValueId == 1 ? "/PBCHPV_SON" : "/PBCHAI_SON");
-                    PbChannel |= (sgDropdownListProfibusChannelSon.CurrentValueId == 1 ? ChangeChannelName.PbChannelName.PbChannelSonPV : ChangeChannelName.PbChannelName.PbChannelSonAI);
+                    PbChannel |= (sgDropdownListProfibusChannelSon.CurrentValueId == 1 ? ChangeChannelName.PbChannelName.PV_SON : ChangeChannelName.PbChannelName.AI_SON);
                     bRunSelector = true;
                 }
 
@@ -1717,7 +1717,7 @@ namespace Configurator
                 {
                     sCmdLine.Append(" ");
                     sCmdLine.Append(sgDropdownListProfibusChannelFlex.CurrentValueId == 1 ? "/PBCHPV_FLEX" : "/PBCHAI_FLEX");
-                    PbChannel |= (sgDropdownListProfibusChannelFlex.CurrentValueId == 1 ? ChangeChannelName.PbChannelName.PbChannelFlexPV : ChangeChannelName.PbChannelName.PbChannelFlexAI);
+                    PbChannel |= (sgDropdownListProfibusChannelFlex.CurrentValueId == 1 ? ChangeChannelName.PbChannelName.PV_FLEX : ChangeChannelName.PbChannelName.AI_FLEX);
                     bRunSelector = true;
                 }
 
@@ -1727,7 +1727,7 @@ namespace Configurator
                 {
                     sCmdLine.Append(" ");
                     sCmdLine.Append(sgDropdownListProfibusChannelCal.CurrentValueId == 1 ? "/PBCHPV_CAL" : "/PBCHAI_CAL");
-                    PbChannel |= (sgDropdownListProfibusChannelCal.CurrentValueId == 1 ? ChangeChannelName.PbChannelName.PbChannelCalPV : ChangeChannelName.PbChannelName.PbChannelCalAI);
+                    PbChannel |= (sgDropdownListProfibusChannelCal.CurrentValueId == 1 ? ChangeChannelName.PbChannelName.PV_CAL : ChangeChannelName.PbChannelName.AI_CAL);
                     bRunSelector = true;
                 }
 
@@ -1752,7 +1752,7 @@ namespace Configurator
                     {
                         sCmdLine.Append(" ");
                         sCmdLine.Append(sgDropdownListProjects.CurrentValueId == 1 ? "/VBDTM" : "/DNDTM");
-                        DtmProgIdCompatibility = sgDropdownListProjects.CurrentValueId == 1 ? ChangeProgId.ProgIdCompatibility.VBDTMCompatible : ChangeProgId.ProgIdCompatibility.DotNetCompatible;
+                        DtmProgIdCompatibility = sgDropdownListProjects.CurrentValueId == 1 ? ChangeProgId.ProgIdCompatibility.VB : ChangeProgId.ProgIdCompatibility.dotNET;
                         bRunSelector = true;
                     }
                 }
@@ -1767,11 +1767,11 @@ namespace Configurator
                         {
                             DtmDevicesAdditional.DevicesXml.AddRemoveV4Extention(DtmVendor.Id, UseV4Extention == 1 ? true : false, sDtmPath);
                         }
-                        if (DtmProgIdCompatibility != ChangeProgId.ProgIdCompatibility.None)
+                        if (DtmProgIdCompatibility != ChangeProgId.ProgIdCompatibility.NONE)
                         {
                             ChangeProgId.ChangeDtmProgId(DtmProgIdCompatibility);
                         }
-                        if (PbChannel != ChangeChannelName.PbChannelName.None)
+                        if (PbChannel != ChangeChannelName.PbChannelName.NONE)
                         {
                             ChangeChannelName.ChangeProfibusChannelName(PbChannel, DtmVendor.Id, sDtmPath);
                         }

@@ -62,7 +62,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                 (pageControl as PageUc.All.TrendPage).Progress = pinfo.Percent;
                             }
                         }
-                        // The device trend manager always gets DtmCmdNotification progress,
+                        // The device trend manager always gets deviceTrend progress,
                         // whether or not a trend page is open.
                         if (devTrendManager != null) devTrendManager.Progress = pinfo.Percent;
                     }
@@ -295,7 +295,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                                 {
                                                     // In synchronised mode the device and the dataset
                                                     // are compared first. The result arrives later as a
-                                                    // CheckSynchronizedModeS303 callback and is handled
+                                                    // equalCheck callback and is handled
                                                     // below, outside the state switch.
                                                     if (!startCommJob(CommJob.JobTypes.equalCheck))
                                                     {
@@ -677,7 +677,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                             (data2.JobType == CommJob.JobTypes.downloadGui.ToString()) ||
                             (data2.JobType == CommJob.JobTypes.deviceCurves.ToString()))
                         {
-                            // Impedance results that arrive while running or while downloading
+                            // Curve (deviceCurves) results that arrive while running or while downloading
                             // before release are curve updates. They must not clear the pending
                             // job or rebuild the toolbar, otherwise a running upload or download
                             // would lose its pending job.
@@ -791,7 +791,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                         else
                                         {
                                             // An active service recording is stopped first. The
-                                            // view waits for the ServiceRecordClose result only on
+                                            // view waits for the stopServiceRecord result only on
                                             // P3, or on radar devices with a compatible version
                                             // "H", and only when stopping switched the recording
                                             // to Downloading. Otherwise it closes at once.
@@ -1375,7 +1375,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                         // =================================================================
                         if (data2.JobType == CommJob.JobTypes.stopServiceRecord.ToString())
                         {
-                            // A ServiceRecordClose result is handled here only while the recording
+                            // A stopServiceRecord result is handled here only while the recording
                             // is Downloading. The closing path above handles it separately.
                             if (context.ServiceRecordState == ServiceRecordStates.goingOffline)
                             {

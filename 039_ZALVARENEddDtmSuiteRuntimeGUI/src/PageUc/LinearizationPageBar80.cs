@@ -295,17 +295,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                     // for some buses also on the measuring type.
                     switch (subDeviceId.BusType)
                     {
-                        case ZalvarenSubDeviceId.BusTypes.Analog420mA:
-                        case ZalvarenSubDeviceId.BusTypes.Hart:
-                        case ZalvarenSubDeviceId.BusTypes.ProfibusPA:
+                        case ZalvarenSubDeviceId.BusTypes.hart4L:
+                        case ZalvarenSubDeviceId.BusTypes.hart2L1:
+                        case ZalvarenSubDeviceId.BusTypes.hart2L2:
                             valueElement = (XmlElement)dynValuesDoc.SelectSingleNode("DynVal[@name=\"Percent\"]");
                             break;
-                        case ZalvarenSubDeviceId.BusTypes.Foundation:
+                        case ZalvarenSubDeviceId.BusTypes.ff:
                             switch (subDeviceId.MeasType)
                             {
-                                case ZalvarenSubDeviceId.MeasuringTypes.Radar:
-                                case ZalvarenSubDeviceId.MeasuringTypes.Ultrason:
-                                case ZalvarenSubDeviceId.MeasuringTypes.RadarFmcw:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                                     valueElement = (XmlElement)dynValuesDoc.SelectSingleNode("DynVal[@name=\"FfSecVal2\"]");
                                     break;
                                 default:
@@ -313,12 +313,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                                     break;
                             }
                             break;
-                        case ZalvarenSubDeviceId.BusTypes.Modbus:
+                        case ZalvarenSubDeviceId.BusTypes.pb:
                             switch (subDeviceId.MeasType)
                             {
-                                case ZalvarenSubDeviceId.MeasuringTypes.Radar:
-                                case ZalvarenSubDeviceId.MeasuringTypes.Ultrason:
-                                case ZalvarenSubDeviceId.MeasuringTypes.RadarFmcw:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                                     valueElement = (XmlElement)dynValuesDoc.SelectSingleNode("DynVal[@name=\"PbSecVal2\"]");
                                     break;
                                 default:
@@ -329,7 +329,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                         default:
                             switch (subDeviceId.MeasType)
                             {
-                                case ZalvarenSubDeviceId.MeasuringTypes.WhcFmcwSubDevice:
+                                case ZalvarenSubDeviceId.MeasuringTypes.Met6xx:
                                 {
                                     // This sub-device's values sit under a per-block element named
                                     // with a three-digit block number. For example, block 7 gives

@@ -311,17 +311,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                     // name is padded to three digits, for example MST_002.
                     switch (zalvarenSubDeviceId.BusType)
                     {
-                        case ZalvarenSubDeviceId.BusTypes.SdiSensor:
-                        case ZalvarenSubDeviceId.BusTypes.IO_Profibus_Slave:
-                        case ZalvarenSubDeviceId.BusTypes.HandheldConfigTool:
+                        case ZalvarenSubDeviceId.BusTypes.hart4L:
+                        case ZalvarenSubDeviceId.BusTypes.hart2L1:
+                        case ZalvarenSubDeviceId.BusTypes.hart2L2:
                             p = (System.Xml.XmlElement)(dynData.SelectSingleNode("DynVal[@name=\"Percent\"]"));
                             break;
-                        case ZalvarenSubDeviceId.BusTypes.FieldBus:
+                        case ZalvarenSubDeviceId.BusTypes.ff:
                             switch (zalvarenSubDeviceId.MeasType)
                             {
-                                case ZalvarenSubDeviceId.MeasuringTypes.Flow:
-                                case ZalvarenSubDeviceId.MeasuringTypes.FluidAlt:
-                                case ZalvarenSubDeviceId.MeasuringTypes.FlowAlt:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                                     p = (System.Xml.XmlElement)(dynData.SelectSingleNode("DynVal[@name=\"FfSecVal2\"]"));
                                     break;
                                 default:
@@ -329,12 +329,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                                     break;
                             }
                             break;
-                        case ZalvarenSubDeviceId.BusTypes.ProfibusDp:
+                        case ZalvarenSubDeviceId.BusTypes.pb:
                             switch (zalvarenSubDeviceId.MeasType)
                             {
-                                case ZalvarenSubDeviceId.MeasuringTypes.Flow:
-                                case ZalvarenSubDeviceId.MeasuringTypes.FluidAlt:
-                                case ZalvarenSubDeviceId.MeasuringTypes.FlowAlt:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                                     p = (System.Xml.XmlElement)(dynData.SelectSingleNode("DynVal[@name=\"PbSecVal2\"]"));
                                     break;
                                 default:
@@ -345,7 +345,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                         default:
                             switch (zalvarenSubDeviceId.MeasType)
                             {
-                                case ZalvarenSubDeviceId.MeasuringTypes.Level:
+                                case ZalvarenSubDeviceId.MeasuringTypes.Met6xx:
                                     System.Xml.XmlElement m = (System.Xml.XmlElement)dynData.SelectSingleNode(string.Format("MST_{0}", blockNo.ToString("000"))); ;
                                     if (m != null)
                                     {

@@ -397,17 +397,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 					XmlElement data = null;
 					switch (subDev.BusType) 
 					{
-						case ZalvarenSubDeviceId.BusTypes.FF:
-						case ZalvarenSubDeviceId.BusTypes.HANDHELD:
-						case ZalvarenSubDeviceId.BusTypes.PROFIBUS_PA:
+						case ZalvarenSubDeviceId.BusTypes.hart4L:
+						case ZalvarenSubDeviceId.BusTypes.hart2L1:
+						case ZalvarenSubDeviceId.BusTypes.hart2L2:
 							data = (XmlElement)xmlDynVals.SelectSingleNode( "DynVal[@name=\"Percent\"]" );
 							break;
-						case ZalvarenSubDeviceId.BusTypes.FF_2S:
+						case ZalvarenSubDeviceId.BusTypes.ff:
 							switch( subDev.MeasType )
 							{
-								case ZalvarenSubDeviceId.MeasuringTypes.Lin:
-								case ZalvarenSubDeviceId.MeasuringTypes.Mult:
-								case ZalvarenSubDeviceId.MeasuringTypes.Vol:
+								case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+								case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+								case ZalvarenSubDeviceId.MeasuringTypes.barDif:
 									data = (XmlElement)xmlDynVals.SelectSingleNode( "DynVal[@name=\"FfSecVal2\"]" );
 									break;
 								default:
@@ -415,12 +415,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 									break;
 							}
 							break;
-						case ZalvarenSubDeviceId.BusTypes.PA_2S:
+						case ZalvarenSubDeviceId.BusTypes.pb:
 							switch( subDev.MeasType )
 							{
-								case ZalvarenSubDeviceId.MeasuringTypes.Lin:
-								case ZalvarenSubDeviceId.MeasuringTypes.Mult:
-								case ZalvarenSubDeviceId.MeasuringTypes.Vol:
+								case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+								case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+								case ZalvarenSubDeviceId.MeasuringTypes.barDif:
 									data = (XmlElement)xmlDynVals.SelectSingleNode( "DynVal[@name=\"PbSecVal2\"]" );
 									break;
 								default:
@@ -434,7 +434,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 							// value, read from the block's node, e.g. MST_007 for block 7.
 							switch( subDev.MeasType )
 							{
-								case ZalvarenSubDeviceId.MeasuringTypes.Automation:
+								case ZalvarenSubDeviceId.MeasuringTypes.Met6xx:
 									XmlElement mesWert = (XmlElement)xmlDynVals.SelectSingleNode( string.Format( "MST_{0}" , blockNo.ToString( "000" ) ) );
 									if( mesWert != null ) {
 										data = (XmlElement)mesWert.SelectSingleNode( "MW_proz" );

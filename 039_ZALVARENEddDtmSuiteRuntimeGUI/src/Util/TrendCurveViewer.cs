@@ -859,8 +859,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             if (trendData.trendSensorInfo.UnitTableSelection != "")
                EddUnitEintrag = new UnitList(trendData.trendSensorInfo.UnitTableSelection);
             else if ((DevTypeNo != null) &&
-                (DevTypeNo.BusType == ZalvarenSubDeviceId.BusTypes.HART ||
-                DevTypeNo.BusType == ZalvarenSubDeviceId.BusTypes.HARTIP) &&
+                (DevTypeNo.BusType == ZalvarenSubDeviceId.BusTypes.hart2L2 ||
+                DevTypeNo.BusType == ZalvarenSubDeviceId.BusTypes.hart2L1) &&
                 (DevTypeNo.Plattform == "P3"))
                 EddUnitEintrag = new UnitList("PB");
             else
@@ -989,7 +989,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             Boolean RelaisAxie = false;
 
             // gt1-Trendfiles
-            if (DevTypeNo.BusType != ZalvarenSubDeviceId.BusTypes.HART && DevTypeNo.BusType != ZalvarenSubDeviceId.BusTypes.HARTIP)
+            if (DevTypeNo.BusType != ZalvarenSubDeviceId.BusTypes.hart2L2 && DevTypeNo.BusType != ZalvarenSubDeviceId.BusTypes.hart2L1)
             {
                 if (trendData.alValueUnits[iCurveNr].ToString() == "1100")
                 {

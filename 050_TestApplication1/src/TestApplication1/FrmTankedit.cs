@@ -307,7 +307,7 @@ namespace TestApplication1
                     null,                                           // 9) Selection lists
                     false,                                          // 10) Europe
                     ZALVAREN.EddDtmSuite.Runtime.PictureGeneration.SensorDocumentation.PictureGenerator,    // 11) PictureHandler
-                    PrintSelection.summaryPage,                     // 12) Print selection
+                    PrintSelection.Default,                         // 12) Print selection
                     null,                                           // 13) Vvo  
                     null                                            // 14) LocalTimeHandler
                     );
