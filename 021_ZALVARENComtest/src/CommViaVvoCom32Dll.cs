@@ -1,4 +1,5 @@
 using System;
+using ZALVAREN.EddDtmSuite.Runtime;
 using System.Reflection;
 using System.Text;
 using System.Xml;
@@ -161,8 +162,8 @@ namespace ZALVAREN.Comtest
                 }
             }
 
-            [System.Runtime.InteropServices.DllImport("vvocom32.dll", EntryPoint = "vvoCom32", CharSet = System.Runtime.InteropServices.CharSet.Ansi)]
-            private static extern int dllFunctionVvoCom(System.Text.StringBuilder command);
+            // vvocom32.dll is answered by its managed stand-in VvoCom.VvocomDll (stubs)
+            private static int dllFunctionVvoCom(System.Text.StringBuilder command) { return VvoCom.VvocomDll.Vvocom32.vvoCom32(command); }
 
             public string LastError;
             private enum cmdState_e
@@ -183,11 +184,9 @@ namespace ZALVAREN.Comtest
             private const uint debugInfoMaxLen = 10000;
             private System.Text.StringBuilder debugInfoBuffer = new System.Text.StringBuilder((int)(debugInfoMaxLen + 1));
 
-            [System.Runtime.InteropServices.DllImport("vvocom32.dll", EntryPoint = "vvocomGetDebugInfo", CharSet = System.Runtime.InteropServices.CharSet.Ansi)]
-            private static extern int dllFunctionGetDebugInfo(System.Text.StringBuilder debugInfo, ref uint debugInfoLen);
+            private static int dllFunctionGetDebugInfo(System.Text.StringBuilder debugInfo, ref uint debugInfoLen) { return VvoCom.VvocomDll.Vvocom32.vvocomGetDebugInfo(debugInfo, ref debugInfoLen); }
 
-            [System.Runtime.InteropServices.DllImport("vvocom32.dll", EntryPoint = "vvocomGetLastTelegram")]
-            private static extern int dllFunctionGetLastTelegram(byte[] txBuffer, ref int txLen, byte[] rxBuffer, ref int rxLen);
+            private static int dllFunctionGetLastTelegram(byte[] txBuffer, ref int txLen, byte[] rxBuffer, ref int rxLen) { return VvoCom.VvocomDll.Vvocom32.vvocomGetLastTelegram(txBuffer, ref txLen, rxBuffer, ref rxLen); }
 
             public VvoCom32DllAccess(notifyCommDebugEvent_delegate notifyCommDebugEvent_handler)
             {
@@ -768,8 +767,8 @@ namespace ZALVAREN.Comtest
                                             if (communicationSettings.Connect2021)
                                             {
                                                 IniFile iniFile = new IniFile(FormMain.IniFilePath);
-                                                int baudrate = iniFile.Read("Connect2021Baudrate", 115200, "ComTest");
-                                                string parity = iniFile.Read("Connect2021Parity", "e", "ComTest");
+                                                int baudrate = iniFile.GetIniValue("ComTest", "Connect2021Baudrate", 115200);
+                                                string parity = iniFile.GetIniValue("ComTest", "Connect2021Parity", "e");
                                                 // Appending the default and taking the first
                                                 // character yields one character even for an empty
                                                 // ini value. "" gives "e" and "odd" gives "o".
@@ -792,8 +791,8 @@ namespace ZALVAREN.Comtest
                                             if (communicationSettings.Connect2021)
                                             {
                                                 IniFile iniFile = new IniFile(FormMain.IniFilePath);
-                                                int baudrate = iniFile.Read("Connect2021Baudrate", 115200, "ComTest");
-                                                string parity = iniFile.Read("Connect2021Parity", "e", "ComTest");
+                                                int baudrate = iniFile.GetIniValue("ComTest", "Connect2021Baudrate", 115200);
+                                                string parity = iniFile.GetIniValue("ComTest", "Connect2021Parity", "e");
                                                 parity = (parity + "e").Substring(0, 1);
                                                 sMode = string.Format("{0},{1},8,1,{2}", communicationSettings.ComPort, parity, baudrate);
                                             }
@@ -810,7 +809,7 @@ namespace ZALVAREN.Comtest
                                     case "VBUS":
                                     case "VBUS_COMPACT":
                                         IniFile iniFile2 = new IniFile(FormMain.IniFilePath);
-                                        string parity2 = iniFile2.Read("ConnectParity", "n", "ComTest");
+                                        string parity2 = iniFile2.GetIniValue("ComTest", "ConnectParity", "n");
                                         // Same one-character rule as above, with "n" as the
                                         // fallback.
                                         parity2 = (parity2 + "n").Substring(0, 1);
@@ -877,9 +876,9 @@ namespace ZALVAREN.Comtest
                                 string sIniFile = FormMain.IniFilePath;
 
                                 IniFile iniFile3 = new IniFile(sIniFile);
-                                if (iniFile3.Read("AsyncCallMode", 0, "Global") != (ushort)1)
+                                if (iniFile3.GetIniValue("Global", "AsyncCallMode", 0) != (ushort)1)
                                 {
-                                    iniFile3.Write("AsyncCallMode", "1", "Global");
+                                    iniFile3.WriteIniValue("Global", "AsyncCallMode", "1");
                                 }
 
                                 bool bSetSioDTR_ON;
@@ -897,7 +896,7 @@ namespace ZALVAREN.Comtest
                                 }
                                 // SioDTR is written on every initialization. It is "0" only for
                                 // I2C or HART through the USB Connect2021 path, and "1" otherwise.
-                                iniFile3.Write("SioDTR", bSetSioDTR_ON ? "1" : "0", "Global");
+                                iniFile3.WriteIniValue("Global", "SioDTR", bSetSioDTR_ON ? "1" : "0");
 
                                 // The five file paths are formatted in with single quotes, so a
                                 // path containing a quote would break the command syntax.

@@ -586,4 +586,23 @@ namespace ZALVAREN.Comtest
             }
         }
     }
+
+    /// <summary>
+    /// serialize class MaxPacketSizeSettings: VVO frame sizes given by the user instead of those the
+    /// device reports (UserDefined).
+    /// </summary>
+    [Serializable]
+    public class MaxPacketSizeSettings
+    {
+        [System.Xml.Serialization.XmlAttribute]
+        public bool UserDefined = false;
+        [System.Xml.Serialization.XmlAttribute]
+        public uint ShortFrameRequest = 255;
+        [System.Xml.Serialization.XmlAttribute]
+        public uint ShortFrameResponse = 255;
+        [System.Xml.Serialization.XmlAttribute]
+        public uint LongFrameRequest = 2028;
+        [System.Xml.Serialization.XmlAttribute]
+        public uint LongFrameResponse = 2028;
+    }
 }

@@ -75,6 +75,37 @@ namespace ZALVAREN.Comtest
             get { return connected; }
         }
 
+        /// <summary>
+        /// Links to the DTM's connection point registered under remoteDtmId; its info XML gives
+        /// Label, DeviceId, SubDeviceTypeId, Fieldbus and VvoRevision. An unknown id leaves no
+        /// connection point and lastError set.
+        /// </summary>
+        public DtmCommunication(string remoteDtmId, FormMain parent)
+        {
+            this.remoteDtmId = remoteDtmId;
+            this.parent = parent;
+            remoteDtm = new DalroNix.ClientConnectionPointClass();
+            remoteDtm.OnTransactionResponse += remoteDtm_OnTransactionResponse;
+            remoteDtm.OnConnectionStateChanged += remoteDtm_OnConnectionStateChanged;
+            remoteDtm.CloseAppllicationRequest += remoteDtm_CloseAppllicationRequest;
+            remoteDtm.ActivateApplicationRequest += remoteDtm_ActivateApplicationRequest;
+            string info = remoteDtmId;
+            if (!remoteDtm.Init(ref info))
+            {
+                remoteDtm = null;
+                lastError = "DTM " + remoteDtmId + " not found";
+                return;
+            }
+            XmlDocument doc = new XmlDocument();
+            doc.XmlResolver = null;
+            doc.LoadXml(info);
+            label = doc.DocumentElement.GetAttribute("Label");
+            int.TryParse(doc.DocumentElement.GetAttribute("DeviceId"), out deviceId);
+            int.TryParse(doc.DocumentElement.GetAttribute("SubDeviceTypeId"), out subDeviceTypeId);
+            fieldbus = doc.DocumentElement.GetAttribute("Fieldbus");
+            int.TryParse(doc.DocumentElement.GetAttribute("VvoRevision"), out vvoRevision);
+        }
+
         private void remoteDtm_ActivateApplicationRequest() { activateApplication = true; }
         private void remoteDtm_OnConnectionStateChanged(ref bool connected)
         {
@@ -153,13 +184,13 @@ namespace ZALVAREN.Comtest
                         doc.LoadXml("<transaction/>");
 
                         TransactionItem ti = trManager.Items[trManager.CurrentTransactionIndex];
-                        doc.DocumentElement.SetAttribute("Direction", ti.Operation == TransactionItem.Direction.Upload ? "up" : "dn");
+                        doc.DocumentElement.SetAttribute("Direction", ti.Operation == TransactionItem.Operations.upload ? "up" : "dn");
                         if(ti.TransactionDefinition is Vvo3Transaction)
                         {
                             doc.DocumentElement.SetAttribute("VVOType", "3"); // "" if parameter not supported
                             doc.DocumentElement.SetAttribute("ParameterIndex", ti.TransactionDefinitionVVO3.Index.ToString());
                             doc.DocumentElement.SetAttribute("ParameterSubIndex", ti.TransactionDefinitionVVO3.SubIndex.ToString());
-                            if (ti.Operation == TransactionItem.Direction.Upload)
+                            if (ti.Operation == TransactionItem.Operations.upload)
                                 lastRequest = ti.GetUploadRequestData();
                             else
                                 lastRequest = ti.GetRequestData();
@@ -182,7 +213,7 @@ namespace ZALVAREN.Comtest
                             // create request data for DTM
                             VvoParameter vp = new VvoParameterG12(ti.TransactionDefinitionVVO1.bEscPara, ti.TransactionDefinitionVVO1.paraNo, ti.TransactionDefinitionVVO1.ContentVVO1.idxUsed, ti.TransactionDefinitionVVO1.ContentVVO1.dataPart, ti.TransactionDefinitionVVO1.dataType);
                             byte[] tlg;
-                            if (ti.Operation == TransactionItem.Direction.Upload)
+                            if (ti.Operation == TransactionItem.Operations.upload)
                                 tlg = vp.GetUploadBytes();
                             else
                                 tlg = vp.GetDownloadBytes();
@@ -286,7 +317,7 @@ namespace ZALVAREN.Comtest
                                             // Only uploads decode the response into the item. A
                                             // decode failure marks this item invalid but the batch
                                             // still continues.
-                                            if (ti.Operation == TransactionItem.Direction.Upload)
+                                            if (ti.Operation == TransactionItem.Operations.upload)
                                             {
                                                 if (ti.SetResponseData(lastResponse))
                                                 {

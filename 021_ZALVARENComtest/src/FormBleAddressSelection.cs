@@ -1,4 +1,5 @@
 using System;
+using ZALVAREN.EddDtmSuite.Runtime;
 using System.Collections;
 using System.ComponentModel;
 using System.Drawing;
@@ -114,11 +115,11 @@ namespace ZALVAREN.Comtest
 			InitializeComponent();
 
 			IniFile iniFile = new IniFile(FormMain.IniFilePath);
-			int connectTimeout = iniFile.Read("ConnectTimeout", connectTimeoutDefault, "BluetoothLE");
+			int connectTimeout = iniFile.GetIniValue("BluetoothLE", "ConnectTimeout", connectTimeoutDefault);
 			// The time limit for disappearance is twice the connect timeout. For example, the
 			// default 11000 ms gives 22000 ms.
 			noLiveSignDurationUntilDisappearance = 2 * connectTimeout;
-			noLiveSignScanCyclesUntilDisappearance = iniFile.Read("NumScanCyclesBeforeDisappearance", noLiveSignScanCyclesUntilDisappearanceDefault, "BluetoothLE");
+			noLiveSignScanCyclesUntilDisappearance = iniFile.GetIniValue("BluetoothLE", "NumScanCyclesBeforeDisappearance", noLiveSignScanCyclesUntilDisappearanceDefault);
 		}
 
 

@@ -1,4 +1,5 @@
 using System;
+using ZALVAREN.EddDtmSuite.Runtime;
 using System.Management;
 using System.Timers;
 using System.Windows.Forms;
@@ -185,7 +186,7 @@ namespace ZALVAREN.Comtest
             bool bAny = (communicationSettings.SerialNumber == 0);
             // The second argument, chosen from SerialNumber == 0, is the default for the Selector
             // key: "Any" for 0.
-            string sSelectedSerialNumber = iniComtest.Read( "Selector", (bAny?"Any":"Serialnumber"), "USBConnect" );
+            string sSelectedSerialNumber = iniComtest.GetIniValue( "USBConnect", "Selector", (bAny?"Any":"Serialnumber") );
             if( sSelectedSerialNumber.ToLowerInvariant() == "any" )
             {
                 radioButtonSerialNumber0.Checked = true;
@@ -196,7 +197,7 @@ namespace ZALVAREN.Comtest
             }
             // The stored number is shown even when "Any" is selected, so switching to "Selected by
             // serial number" starts from it.
-            textBoxSerialNumber.Text = iniComtest.Read( "Serialnumber", communicationSettings.SerialNumber, "USBConnect" ).ToString();
+            textBoxSerialNumber.Text = iniComtest.GetIniValue( "USBConnect", "Serialnumber", communicationSettings.SerialNumber ).ToString();
 
             if( communicationSettings.ConnectType == "USB" )
             {
@@ -276,7 +277,7 @@ namespace ZALVAREN.Comtest
             // use SIEMENS Link
             IniFile iniZalvaren = new IniFile( System.IO.Path.Combine( System.Environment.CurrentDirectory, "dpv1.ini" ) );
             // A nonzero use_siemens_link means the gateway is used.
-            if( iniZalvaren.Read( "use_siemens_link", 0, "slave" ) != 0  )
+            if( iniZalvaren.GetIniValue( "slave", "use_siemens_link", 0 ) != 0  )
             {
                 radioButtonUseSiemensLink.Checked = true;
             }
@@ -284,7 +285,7 @@ namespace ZALVAREN.Comtest
             {
                 radioButtonNoSiemensLink.Checked = true;
             }
-            int siemensLinkAdr = iniZalvaren.Read( "siemens_link_address", 2, "slave" );
+            int siemensLinkAdr = iniZalvaren.GetIniValue( "slave", "siemens_link_address", 2 );
             // NumericUpDown.Value throws outside Minimum..Maximum (0..126 here). An out-of-range
             // address is therefore ignored and the designer value 2 stays.
             if( (siemensLinkAdr >= 0) && (siemensLinkAdr <= 126) )
@@ -297,10 +298,10 @@ namespace ZALVAREN.Comtest
             // Only the first token before a space, tab or semicolon counts, so text after it in
             // the INI value is ignored: "IP ; note" reads as "IP". Split always yields at least
             // one element, so [0] exists. With any selector other than IP the box is left empty.
-            string sFfLinkingDeviceSelector = iniFfDevice.Read( "Selector", "IP", "LinkingDevice_HSE" ).Split( new[] { ' ', '\t', ';' } )[0];
+            string sFfLinkingDeviceSelector = iniFfDevice.GetIniValue( "LinkingDevice_HSE", "Selector", "IP" ).Split( new[] { ' ', '\t', ';' } )[0];
             if( sFfLinkingDeviceSelector.ToUpperInvariant() == "IP" )
             {
-                string sIpAddr = iniFfDevice.Read( "IP", "", "LinkingDevice_HSE" );
+                string sIpAddr = iniFfDevice.GetIniValue( "LinkingDevice_HSE", "IP", "" );
                 sIpAddr = sIpAddr.Split( new[] { ' ', '\t', ';' } )[0];
                 textBoxIPAddrLD.Text = sIpAddr;
             }
@@ -456,16 +457,16 @@ namespace ZALVAREN.Comtest
             {
                 communicationSettings.ConnectType = "SIO";
             }
-            iniComtest.Write( "ConnectType", communicationSettings.ConnectType, "ComTest" );
+            iniComtest.WriteIniValue( "ComTest", "ConnectType", communicationSettings.ConnectType );
 
             communicationSettings.Connect2021 = checkBoxConnect2021.Checked;
             // Booleans are stored as "1" or "0".
-            iniComtest.Write( "Connect2021", (communicationSettings.Connect2021?"1":"0"), "ComTest" );
+            iniComtest.WriteIniValue( "ComTest", "Connect2021", (communicationSettings.Connect2021?"1":"0") );
 
             // Inverse of the Load mapping: index 4 is COM5.
             communicationSettings.ComPort = comboBoxConnectCOMPort.SelectedIndex + 1;
-            iniComtest.Write( "ConnectComPort", communicationSettings.ComPort, "ComTest" );
-            iniComtest.Write( "Selector", (radioButtonSerialNumber0.Checked?"Any":"Serialnumber"), "USBConnect" );
+            iniComtest.WriteIniValue( "ComTest", "ConnectComPort", communicationSettings.ComPort.ToString() );
+            iniComtest.WriteIniValue( "USBConnect", "Selector", (radioButtonSerialNumber0.Checked?"Any":"Serialnumber") );
             if( radioButtonSerialNumber0.Checked )
             {
                 communicationSettings.SerialNumber = 0;
@@ -481,7 +482,7 @@ namespace ZALVAREN.Comtest
             // can show it again. Invalid text leaves the stored key as it was.
             if( uint.TryParse( textBoxSerialNumber.Text, out serialNumber ) && (serialNumber >= 1) && (serialNumber <= 2147483647) )
             {
-                iniComtest.Write( "Serialnumber", serialNumber.ToString(), "USBConnect" );
+                iniComtest.WriteIniValue( "USBConnect", "Serialnumber", serialNumber.ToString() );
             }
 
             if( radioButtonHartPrimaryMaster.Checked )
@@ -493,14 +494,14 @@ namespace ZALVAREN.Comtest
                 // Primary is stored as 1, secondary as 0. Load maps anything but 1 to secondary.
                 communicationSettings.HartMasterAddress = 0;
             }
-            iniComtest.Write( "MasterAddress", communicationSettings.HartMasterAddress, "HART" );
+            iniComtest.WriteIniValue( "HART", "MasterAddress", communicationSettings.HartMasterAddress.ToString() );
 
             // Hart via FSK-Modem
             communicationSettings.HARTViaFSKModem = radioButtonUseHartFskModem.Checked;
             // The FSK port is saved even when the modem is not selected.
             communicationSettings.FSKModemComPort = comboBoxHartFskCOMPort.SelectedIndex + 1;
-            iniComtest.Write( "HARTViaFSKModem", (communicationSettings.HARTViaFSKModem?"1":"0"), "ComTest" );
-            iniComtest.Write( "FSKModemComPort", communicationSettings.FSKModemComPort, "ComTest" );
+            iniComtest.WriteIniValue( "ComTest", "HARTViaFSKModem", (communicationSettings.HARTViaFSKModem?"1":"0") );
+            iniComtest.WriteIniValue( "ComTest", "FSKModemComPort", communicationSettings.FSKModemComPort.ToString() );
 
             if( radioButtonI2CNormal.Checked )
             {
@@ -510,24 +511,24 @@ namespace ZALVAREN.Comtest
             {
                 communicationSettings.I2CMode = "async";
             }
-            iniComtest.Write( "I2CMode", communicationSettings.I2CMode, "ComTest" );
+            iniComtest.WriteIniValue( "ComTest", "I2CMode", communicationSettings.I2CMode );
 
             communicationSettings.ForceVVOTunnel = radioButtonForceVVOTunnel.Checked;
-            iniComtest.Write( "ForceVVOTunnel", (communicationSettings.ForceVVOTunnel ? 1 : 0), "ComTest" );
+            iniComtest.WriteIniValue( "ComTest", "ForceVVOTunnel", (communicationSettings.ForceVVOTunnel ? 1 : 0).ToString() );
 
             // Relies on the combo items being in the same order as respPollIntervals.
             communicationSettings.RespPollInterval = respPollIntervals[comboBoxRespPollInterval.SelectedIndex];
-            iniComtest.Write( "RespPollInterval", communicationSettings.RespPollInterval, "ComTest" );
+            iniComtest.WriteIniValue( "ComTest", "RespPollInterval", communicationSettings.RespPollInterval.ToString() );
 
             // use SIEMENS Link
             IniFile iniZalvaren = new IniFile( System.IO.Path.Combine( System.Environment.CurrentDirectory, "dpv1.ini" ) );
-            iniZalvaren.Write( "use_siemens_link", (radioButtonUseSiemensLink.Checked ? 1 : 0), "slave" );
+            iniZalvaren.WriteIniValue( "slave", "use_siemens_link", (radioButtonUseSiemensLink.Checked ? 1 : 0).ToString() );
             decimal siemensLinkAdr = numericUpDownSiemensLinkAddress.Value;
             // The address is written only within 0..126, the NumericUpDown range, and also when
             // "No gateway" is chosen.
             if( (siemensLinkAdr >= 0) && (siemensLinkAdr <= 126) )
             {
-                iniZalvaren.Write( "siemens_link_address", ( int )siemensLinkAdr, "slave" );
+                iniZalvaren.WriteIniValue( "slave", "siemens_link_address", (( int )siemensLinkAdr).ToString() );
             }
 
             // FF Linking Device IP Address
@@ -537,21 +538,21 @@ namespace ZALVAREN.Comtest
             if( sHseIpAddr != "" )
             {
                 string sTemp = sHseIpAddr;
-                string sTemp2 = iniFfDevice.Read( "IP", "", "LinkingDevice_HSE" ).Split( new[] { ' ', '\t', ';' } )[0];
+                string sTemp2 = iniFfDevice.GetIniValue( "LinkingDevice_HSE", "IP", "" ).Split( new[] { ' ', '\t', ';' } )[0];
                 // Each key is compared by its first token and written only when it differs, so an
                 // unchanged entry keeps whatever follows that token in the file.
                 if( sTemp != sTemp2 )
                 {
-                    iniFfDevice.Write( "IP", sTemp, "LinkingDevice_HSE" );
+                    iniFfDevice.WriteIniValue( "LinkingDevice_HSE", "IP", sTemp );
                 }
 
                 // Entering an address also sets Selector to IP, which Load requires before it
                 // shows the address.
                 sTemp = "IP";
-                sTemp2 = iniFfDevice.Read( "Selector", "IP", "LinkingDevice_HSE" ).Split( new[] { ' ', '\t', ';' } )[0];
+                sTemp2 = iniFfDevice.GetIniValue( "LinkingDevice_HSE", "Selector", "IP" ).Split( new[] { ' ', '\t', ';' } )[0];
                 if( sTemp != sTemp2 )
                 {
-                    iniFfDevice.Write( "Selector", sTemp, "LinkingDevice_HSE" );
+                    iniFfDevice.WriteIniValue( "LinkingDevice_HSE", "Selector", sTemp );
                 }
             }
 
@@ -563,25 +564,25 @@ namespace ZALVAREN.Comtest
             // distinct for Load to map them back.
             communicationSettings.ModbusSettings.Parity = comboBoxModbusParity.Text.Substring( 0, 1 );
             communicationSettings.ModbusSettings.NumStopbits = int.Parse( comboBoxModbusNumStopBits.Text );
-            iniComtest.Write( "ModbusComPort", communicationSettings.ModbusSettings.ComPort, "ComTest" );
-            iniComtest.Write( "ModbusBaudrate", communicationSettings.ModbusSettings.Baudrate, "ComTest" );
-            iniComtest.Write( "ModbusParity", communicationSettings.ModbusSettings.Parity, "ComTest" );
-            iniComtest.Write( "ModbusNumStopbits", communicationSettings.ModbusSettings.NumStopbits, "ComTest" );
+            iniComtest.WriteIniValue( "ComTest", "ModbusComPort", communicationSettings.ModbusSettings.ComPort.ToString() );
+            iniComtest.WriteIniValue( "ComTest", "ModbusBaudrate", communicationSettings.ModbusSettings.Baudrate.ToString() );
+            iniComtest.WriteIniValue( "ComTest", "ModbusParity", communicationSettings.ModbusSettings.Parity );
+            iniComtest.WriteIniValue( "ComTest", "ModbusNumStopbits", communicationSettings.ModbusSettings.NumStopbits.ToString() );
 
             // rs232
             rs232Settings.ComPort = comboBoxRS232COMPort.SelectedIndex + 1;
             rs232Settings.Baudrate = int.Parse( comboBoxRS232Baudrate.Text );
             rs232Settings.Parity = comboBoxRS232Parity.Text.Substring( 0, 1 );
             rs232Settings.SerialNumber = uint.Parse( textBoxRS232SerialNumber.Text );
-            iniComtest.Write( "Rs232ComPort", rs232Settings.ComPort, "ComTest" );
-            iniComtest.Write( "Rs232Baudrate", rs232Settings.Baudrate, "ComTest" );
-            iniComtest.Write( "Rs232Parity", rs232Settings.Parity, "ComTest" );
-            iniComtest.Write( "Rs232Serialnumber", rs232Settings.SerialNumber.ToString(), "ComTest" );
+            iniComtest.WriteIniValue( "ComTest", "Rs232ComPort", rs232Settings.ComPort.ToString() );
+            iniComtest.WriteIniValue( "ComTest", "Rs232Baudrate", rs232Settings.Baudrate.ToString() );
+            iniComtest.WriteIniValue( "ComTest", "Rs232Parity", rs232Settings.Parity );
+            iniComtest.WriteIniValue( "ComTest", "Rs232Serialnumber", rs232Settings.SerialNumber.ToString() );
 
             communicationSettings.IPAddr = textBoxIPAddr.Text;
-            iniComtest.Write( "IPAddr", communicationSettings.IPAddr, "ComTest" );
+            iniComtest.WriteIniValue( "ComTest", "IPAddr", communicationSettings.IPAddr );
             communicationSettings.IOLinkViaEthernet = radioButtonIOLinkViaEthernet.Checked;
-            iniComtest.Write( "IOLinkViaEthernet", (communicationSettings.IOLinkViaEthernet?"1":"0"), "ComTest" );
+            iniComtest.WriteIniValue( "ComTest", "IOLinkViaEthernet", (communicationSettings.IOLinkViaEthernet?"1":"0") );
 
             // Checked again here because setButtonOKEnabledState checks this address only in
             // Ethernet mode. An invalid address leaves the previous value in the settings and the
@@ -607,7 +608,7 @@ namespace ZALVAREN.Comtest
             if( bIOLinkIPAddrValid )
             {
                 communicationSettings.IOLinkIPAddr = textBoxIOLinkIPAddr.Text;
-                iniComtest.Write( "IOLinkIPAddr", communicationSettings.IOLinkIPAddr, "ComTest" );
+                iniComtest.WriteIniValue( "ComTest", "IOLinkIPAddr", communicationSettings.IOLinkIPAddr );
             }
 
             maxPacketSizeSettings.UserDefined = radioButtonPacketSizeUserDefined.Checked;
@@ -617,11 +618,11 @@ namespace ZALVAREN.Comtest
             maxPacketSizeSettings.ShortFrameResponse = uint.Parse( textBoxShortVVOFrameResponse.Text );
             maxPacketSizeSettings.LongFrameRequest = uint.Parse( textBoxLongVVOFrameRequest.Text );
             maxPacketSizeSettings.LongFrameResponse = uint.Parse( textBoxLongVVOFrameResponse.Text );
-            iniComtest.Write( "MaxPacketSizeUserDefined", (maxPacketSizeSettings.UserDefined?1:0), "ComTest" );
-            iniComtest.Write( "MaxPacketSizeShortFrameRequest", maxPacketSizeSettings.ShortFrameRequest.ToString(), "ComTest" );
-            iniComtest.Write( "MaxPacketSizeShortFrameResponse", maxPacketSizeSettings.ShortFrameResponse.ToString(), "ComTest" );
-            iniComtest.Write( "MaxPacketSizeLongFrameRequest", maxPacketSizeSettings.LongFrameRequest.ToString(), "ComTest" );
-            iniComtest.Write( "MaxPacketSizeLongFrameResponse", maxPacketSizeSettings.LongFrameResponse.ToString(), "ComTest" );
+            iniComtest.WriteIniValue( "ComTest", "MaxPacketSizeUserDefined", (maxPacketSizeSettings.UserDefined?1:0).ToString() );
+            iniComtest.WriteIniValue( "ComTest", "MaxPacketSizeShortFrameRequest", maxPacketSizeSettings.ShortFrameRequest.ToString() );
+            iniComtest.WriteIniValue( "ComTest", "MaxPacketSizeShortFrameResponse", maxPacketSizeSettings.ShortFrameResponse.ToString() );
+            iniComtest.WriteIniValue( "ComTest", "MaxPacketSizeLongFrameRequest", maxPacketSizeSettings.LongFrameRequest.ToString() );
+            iniComtest.WriteIniValue( "ComTest", "MaxPacketSizeLongFrameResponse", maxPacketSizeSettings.LongFrameResponse.ToString() );
 
             // Cleared before Close so FormSettings_FormClosing does not ask to discard what was
             // just saved.

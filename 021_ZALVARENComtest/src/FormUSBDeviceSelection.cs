@@ -233,11 +233,10 @@ namespace ZALVAREN.Comtest
             /// </summary>
             private const int vvoComRespMaxLen = 32767;
 
-            [DllImport("vvocom_2.dll", EntryPoint = "vvoCom32")]
-            private static extern short dllFunctionVvoCom(StringBuilder command);
+            // vvocom_2.dll is answered by its managed stand-in VvoCom.VvocomDll (stubs)
+            private static short dllFunctionVvoCom(StringBuilder command) { return (short)VvoCom.VvocomDll.Vvocom2.vvoCom32(command); }
 
-            [DllImport("vvocom_2.dll", EntryPoint = "vvocomGetDebugInfo")]
-            private static extern short dllFunctionGetDebugInfo(StringBuilder debugInfo, ref uint debugInfoLen);
+            private static short dllFunctionGetDebugInfo(StringBuilder debugInfo, ref uint debugInfoLen) { return (short)VvoCom.VvocomDll.Vvocom2.vvocomGetDebugInfo(debugInfo, ref debugInfoLen); }
 
             public VvoCom32DllAccess()
             {

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using ZALVAREN.UnsafeOperations;
 
 namespace ZALVAREN.Comtest
 {

@@ -416,7 +416,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
         public string AssistantType()
         {
-            return assistent == null ? "" : assistent.GetType().Name;
+            return assistentType;
         }
 
         public void OnMinimalSizeChanged()

@@ -124,6 +124,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 case "ChangeParamPage":
                     return showPage(actionData, blockNo) ? "1" : "0";
 
+                case "StartAssistent":
+                    return startAssistent(actionData, blockNo) ? "1" : "0";
+
                 case "CreateSilLockP3Document":
                 case "CreateSilSetupDocument":
                     CreateDocumentation(new DtmMethodArgument(InstanceVariables.DeSerialize(actionData), context, dictionary, blockNo, paramList), actionType);

@@ -1,0 +1,120 @@
+using System;
+using System.Windows.Forms;
+using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
+using ZALVAREN.EddDtmSuite.Runtime.Variables;
+
+namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
+{
+    /// <summary>
+    /// MainView: assistants shown in place of the page, and the test and SIL print menu items.
+    /// </summary>
+    public partial class MainView : FdtControlBase, IHostInterface
+    {
+        #region assistants
+        /// <summary>
+        /// The hosts of the assistants; each knows its own assistant types and refuses the others
+        /// (no navigator, Initialize false).
+        /// </summary>
+        private static readonly Type[] assistentHosts =
+            { typeof(AssistentSensorControl), typeof(AssistentMetPrControl), typeof(AssistentProtracControl) };
+
+        /// <summary>type of the running assistant, "" while none runs</summary>
+        private string assistentType = "";
+
+        /// <summary>
+        /// Shows the assistant of the type in the page panel in place of the page; false when an
+        /// assistant already runs or no host knows the type.
+        /// </summary>
+        private bool startAssistent(string type, int blockNo)
+        {
+            if (assistent != null)
+                return false;
+            foreach (Type hostType in assistentHosts)
+            {
+                Assistent2BaseControl host = (Assistent2BaseControl)Activator.CreateInstance(hostType);
+                host.OnAction += assistent_OnAction;
+                host.OnStartCommJob += assistent_OnStartCommJob;
+                host.OnAssistentFinished += assistent_OnAssistentFinished;
+                if (!host.Initialize(context, paramList, devData, devData, viewSettings, blockNo, dictionary, type, pgs, fdtAppId))
+                {
+                    host.Dispose();
+                    continue;
+                }
+                assistent = host;
+                assistentType = type;
+                if (pageControl != null)
+                    pageControl.Visible = false;
+                host.Dock = DockStyle.Fill;
+                panelPage.Controls.Add(host);
+                host.BringToFront();
+                return true;
+            }
+            return false;
+        }
+
+        private void assistent_OnAction(object sender, string requestId, string requestData, ref string resultData)
+        {
+            resultData = DoActions(requestId, requestData);
+        }
+
+        private void assistent_OnStartCommJob(object sender, JobRequestData rd, ref string resultData)
+        {
+            resultData = StartCommJob(rd) ? "1" : "0";
+        }
+
+        /// <summary>
+        /// Back to the page: a finished assistant hands its data over to the dataset and, online,
+        /// downloads it when the assistant asks for it.
+        /// </summary>
+        private void assistent_OnAssistentFinished(object sender, bool success, object result, AssiNavigator.DownloadRequestMode downloadRequest)
+        {
+            Control host = sender as Control;
+            panelPage.Controls.Remove(host);
+            assistent = null;
+            assistentType = "";
+            host.Dispose();
+            if (pageControl != null)
+                pageControl.Visible = true;
+
+            if (!success)
+                return;
+            if (result is InstanceVariables)
+                devData.Merge((InstanceVariables)result);
+            OnParameterChanged(true);
+            if (downloadRequest != AssiNavigator.DownloadRequestMode.no && connectionState == ConnectionStates.Online)
+                startCommJob(CommJob.JobTypes.downloadGui);
+        }
+        #endregion
+
+        #region print and test menu
+        /// <summary>
+        /// Documents the SIL settings: the locking record on P3 devices, the SIL setup otherwise.
+        /// </summary>
+        private void menuItemPrintSil_Click(object sender, EventArgs e)
+        {
+            CreateDocumentation(CreateDtmMethodArgument(), context.Plattform == "P3" ? "StartSilLockP3Assistent" : "StartSilLockP4SetupAssistent");
+        }
+
+        private void menuItemExecuteDeviceTest_Click(object sender, EventArgs e)
+        {
+            startAssistent("StartMetrologyAssistent", 0);
+        }
+
+        private void menuItemExecuteProofTest_Click(object sender, EventArgs e)
+        {
+            startAssistent("StartSilMetrologyAssistent", 0);
+        }
+
+        /// <summary>The proof test assistant; the device's approval mode makes it a WHG or SIL/WHG test.</summary>
+        private void menuItemExecuteWhgTest_Click(object sender, EventArgs e)
+        {
+            startAssistent("StartProofAssistent", 0);
+        }
+
+        private void menuItemExecuteSilWhgTest_Click(object sender, EventArgs e)
+        {
+            startAssistent("StartProofAssistent", 0);
+        }
+        #endregion
+    }
+}
