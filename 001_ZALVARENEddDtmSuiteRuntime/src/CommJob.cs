@@ -109,7 +109,26 @@ namespace ZALVAREN.EddDtmSuite.Runtime
              setDeviceTimeApl,
              setStage,
              passwordPsk,
-             hartBurstMode
+             hartBurstMode,
+             // results the generic page handles (no job of its own for them)
+             getTrend, goToHistory, requestTableData,
+             assistantSetResult, assistantSetFinished, saveAssistantData, uploadAssistantData,
+             // FDT channel jobs (DtmBo.checkJobStart starts them before the device type check)
+             connectDevice, txDeviceVariables, rxTxDeviceVariables, rxDeviceVariables, rxAllBlockDeviceVariables,
+             txAllBlockDeviceVariables, readOnlineButtonValue, tpDeviceChangeCommunicationMode, processDeviceAlarms,
+             identifyNewDevice, executeOnlineMethod, readOnlineMethodProgress, readOnlineMethodResult,
+             txChangingDeviceVariables, rxTxChangingDeviceVariables, rxChangingDeviceVariables,
+             rxChangingAllBlockDeviceVariables, txChangingAllBlockDeviceVariables, debugDeviceCommunication,
+             txDeviceSetSimulationModeCommand,
+             // P3 jobs: a running trigger job gives way to a waiting publish/subscribe/persistant_data_write job
+             trigger, publish, subscribe, persistant_data_write
+        }
+        /// <summary>
+        /// Values of Priority: 0 normal, 1 high (not restarted), fast runs on the fast timer
+        /// </summary>
+        public enum JobPriorities
+        {
+            normal, high, fast
         }
         /// <summary>
         /// Different job modes oneShot - job is executed only ones

@@ -87,7 +87,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		private long lastPt = 0;
 
 		private DeviceTrendV1 devTrendV1;
-		private DeviceTrendInfoMet deviceTrendInfo;
+		private DeviceTrendInfo deviceTrendInfo;
 		private ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.ZalvarenSubDeviceId subDeviceId;
 
 		private DateTime baseTime;
@@ -166,7 +166,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			this.transactionsList = transactionsList;
 			this.JobType = CommJob.JobTypes.deviceTrend;
 
-			deviceTrendInfo = new DeviceTrendInfoMet();
+			deviceTrendInfo = new DeviceTrendInfo();
 			trendDeviceInfo = new TrendSensorInfo();
 			baseTime = new DateTime(1970, 1, 1);
 		}
@@ -529,7 +529,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						deviceTrendInfo.TrendOptionStopAuto = comm.GetDataInt(15);
 						deviceTrendInfo.TrendAktAnzahl = comm.GetDataInt(16);
 						deviceTrendInfo.DtmVersion = context.DtmVersion;
-						deviceTrendInfo.CurveNo = knr + 1;
+						deviceTrendInfo.TrendCurveNr = knr + 1;
 						DtmLibrary.MetScanPrMethods methods = new DtmLibrary.MetScanPrMethods();
 						// Selection 3 uses the scaling format. Every other selection formats by
 						// the unit in TrendMerkmalMeh.
@@ -548,7 +548,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								// A source block of 0 leaves the tag unset even when an FbTag
 								// variable exists.
 								if (tbnr > 0)
-									deviceTrendInfo.Tag = var.ValueStr;
+									deviceTrendInfo.TrendMesswertTag = var.ValueStr;
 							}
 						}
 
@@ -866,7 +866,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			int Modus = 0;
 			int Step = 0;
 			if (deviceTrendInfo.TrendOptionModus == 0)	Modus = 1; else Modus = 2;
-			long raster = deviceTrendInfo.TrendMerkmalRaster;
+			long raster = (long)deviceTrendInfo.TrendMerkmalRaster;
 			long time = endTimeLoaded;
 			long loadedStage = 0;
 			long timeStep = 0;

@@ -217,7 +217,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					DtmMethodsBase downloadPostWriteFunctions = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
 					for (int i = 0; i < postWriteActions.Count; i++) {
 						downloadPostWriteFunctions.InvokeFunction((string)postWriteActions[i],
-								new DtmMethodArgument(this.devData, this.context, this.dictionary, RequestOrigin.DtmCommunication), null);
+								new DtmMethodArgument(this.devData, this.context, this.dictionary, 0), null);
 					}
 					// Neuladen starten
 					JobRequestData newSlaveData = new JobRequestData();

@@ -278,7 +278,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						// so the reload reads what they change.
 						for (int i = 0; i < postWriteActions.Count; i++)
 						{
-							dtm.InvokeFunction((string)postWriteActions[i], new DtmMethodArgument(devData, context, dictionary, Runtime.Globals.MenuHandlerMode.CommFunction), null);
+							dtm.InvokeFunction((string)postWriteActions[i], new DtmMethodArgument(devData, context, dictionary, 0), null);
 						}
 
 						// start reloadJob

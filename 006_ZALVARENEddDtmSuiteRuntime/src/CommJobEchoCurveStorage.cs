@@ -1646,7 +1646,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 // Request index of the store command. Only the selection byte below differs
                 // between logbook and comparison.
-                comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(ResultNames.GetStorageCurveReq, this.context.DeviceTypeId));
+                comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.EchoCurveStorageStoreCurve, this.context.DeviceTypeId));
                 CommPacket.VvoStructElement[] data = new CommPacket.VvoStructElement[1];        // Datenstruktur 
 
                 if (this.storageSel == StorageSelection.storedCurves)
@@ -1688,7 +1688,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (!StateInitialized)
             {
                 comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
-                comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(ResultNames.GetStorageCurveResp, this.context.DeviceTypeId));
+                comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.EchoCurveStorageStoreCurveState, this.context.DeviceTypeId));
                 this.StateInitialized = true;
                 loop = true;
                 return (false);
@@ -1757,7 +1757,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 CommPacket.VvoStructElement[] data;
                 if( this.storageSel == StorageSelection.storedCurves )
                 {
-                    comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(ResultNames.GetEventCurveReq, this.context.DeviceTypeId));
+                    comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.EchoCurveStorageRingBufferTransmissionConfiguration, this.context.DeviceTypeId));
 
                     data = new CommPacket.VvoStructElement[5];       // Datenstruktur 
                     data[0] = new CommPacket.VvoStructElement("StartTime_s", "ULONG", 0);
@@ -1775,7 +1775,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 {
                     if (this.setupCurveNo == 0)
                     {
-                        comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(ResultNames.GetComparisonCurveReq, this.context.DeviceTypeId));
+                        comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.EchoCurveStorageComparisonCurveTransmissionConfiguration, this.context.DeviceTypeId));
 
                         data = new CommPacket.VvoStructElement[3];       // Datenstruktur 
                         data[0] = new CommPacket.VvoStructElement("PacketSize", "UWORD", this.packetSize);
@@ -1833,7 +1833,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 // The readiness of a comparison load is also queried through the event-curve
                 // response index.
-                comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(ResultNames.GetEventCurveResp, this.context.DeviceTypeId));
+                comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.EchoCurveStorageTransmissionStatus, this.context.DeviceTypeId));
                 this.StateInitialized = true;
                 loop = true;
                 return (false);
@@ -1894,7 +1894,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (!StateInitialized)
             {
                 comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
-                comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(ResultNames.GetPacketCount, this.context.DeviceTypeId));
+                comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.EchoCurveStorageTransmissionPacketCount, this.context.DeviceTypeId));
                 this.StateInitialized = true;
                 loop = true;
                 return (false);
@@ -1937,7 +1937,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 if( this.packetCount != 0 )
                 {
                     comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
-                    comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(ResultNames.GetDataPacketReq, this.context.DeviceTypeId));
+                    comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.EchoCurveStorageTransmissionPacket, this.context.DeviceTypeId));
                     this.StateInitialized = true;
                     loop = true;
                 }
@@ -2040,7 +2040,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (!StateInitialized)
             {
                 comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
-                comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(ResultNames.SetPacketPointer, this.context.DeviceTypeId));
+                comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.EchoCurveStorageTransmissionPacketPointer, this.context.DeviceTypeId));
                 CommPacket.VvoStructElement[] data = new CommPacket.VvoStructElement[2];        // Datenstruktur 
 
                 data[0] = new CommPacket.VvoStructElement("Gui_Id", "UWORD", gui_Id);
@@ -2073,7 +2073,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (!StateInitialized)
             {
                 comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
-                comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(ResultNames.SetDataTransmissionFinished, this.context.DeviceTypeId));
+                comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.EchoCurveStorageFinishTransmission, this.context.DeviceTypeId));
                 CommPacket.VvoStructElement[] data = new CommPacket.VvoStructElement[1];        // Datenstruktur 
 
                 data[0] = new CommPacket.VvoStructElement("Gui_Id", "UWORD", gui_Id);
@@ -2102,7 +2102,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // Stop is a single activation command with enable 0.
                 if (actionSel == ActionSelection.stopRecording)
                 {
-                    comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(ResultNames.SetEchoCurveActivationReq, this.context.DeviceTypeId));
+                    comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.EchoCurveStorageEnableRecording, this.context.DeviceTypeId));
                     // StopRecording = 0
                     CommPacket.VvoStructElement[] data = new CommPacket.VvoStructElement[1];        // Datenstruktur 
                     data[0] = new CommPacket.VvoStructElement("enable", "UBYTE", 0);
@@ -2132,7 +2132,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
  
 
                     // einstellungen
-                    comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(ResultNames.SetEchoCurveTriggerDataReq, this.context.DeviceTypeId));
+                    comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.EchoCurveStorageExtendedRecordingConfiguration, this.context.DeviceTypeId));
                     CommPacket.VvoStructElement[] data = new CommPacket.VvoStructElement[6];        // Datenstruktur 
                     data[0] = new CommPacket.VvoStructElement("StartTrigger", "UBYTE", specificData.GetAttribute(parNameStartTrigger));
                     data[1] = new CommPacket.VvoStructElement("StopTrigger", "UBYTE", specificData.GetAttribute(parNameStopTrigger));
@@ -2142,7 +2142,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     data[5] = new CommPacket.VvoStructElement("StopTriggerValue", "FLOAT", specificData.GetAttribute(parNameStopTriggerValue));
                     comm.SetDataStructG3(1, ref data); 
 
-                    comm.AddParameterG3(2, P3Functions.Vvo3IndexNo(ResultNames.SetEchoCurveSampleDataReq, this.context.DeviceTypeId));
+                    comm.AddParameterG3(2, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.EchoCurveStorageBaseRecordingConfiguration, this.context.DeviceTypeId));
                     data = new CommPacket.VvoStructElement[6];        // Datenstruktur 
                     data[0] = new CommPacket.VvoStructElement("RecordMode", "UBYTE", specificData.GetAttribute(parNameRecordmode));
                     data[1] = new CommPacket.VvoStructElement("SampleTime_s", "ULONG", specificData.GetAttribute(parNameSampleTimes));
@@ -2153,7 +2153,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     comm.SetDataStructG3(2, ref data);                       // Verpacken 
 
                     // starte
-                    comm.AddParameterG3(3, P3Functions.Vvo3IndexNo(ResultNames.SetEchoCurveActivationReq, this.context.DeviceTypeId));
+                    comm.AddParameterG3(3, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.EchoCurveStorageEnableRecording, this.context.DeviceTypeId));
                     // StartRecording = 1
                     data = new CommPacket.VvoStructElement[1];        // Datenstruktur 
                     // enable 1 starts recording with the settings sent in parameters 1 and 2.

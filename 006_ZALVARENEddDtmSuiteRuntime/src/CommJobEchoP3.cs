@@ -1173,5 +1173,154 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			
 			#endregion			
 		}
+
+		/// <summary>
+		/// Builds the EchoShot for Puls devices from the collected packet bytes, as
+		/// CommJobEchoCurveStorage reads the same layout from the curve storage.
+		/// </summary>
+		private void EvalResultDataPuls()
+		{
+			ResponseDataReaderPuls reader = new ResponseDataReaderPuls();
+			reader.Read((byte[])responseData.ToArray(typeof(byte)));
+			EvalResultDataPulsFmcw(reader.RawEchoCurve, reader.PullUpFilteredCurve, reader.DetectionCurve, reader.FalseSignalCurve, reader.EchoList, reader.AddCurveData);
+		}
+
+		/// <summary>
+		/// Fmcw devices send the Puls layout; their reader types derive from the Puls ones.
+		/// </summary>
+		private void EvalResultDataFmcw()
+		{
+			ResponseDataReaderFmcw reader = new ResponseDataReaderFmcw();
+			reader.Read((byte[])responseData.ToArray(typeof(byte)));
+			EvalResultDataPulsFmcw(reader.RawEchoCurve, reader.PullUpFilteredCurve, reader.DetectionCurve, reader.FalseSignalCurve, reader.EchoList, reader.AddCurveData);
+		}
+
+		/// <summary>
+		/// Distances come in the device's distance unit and are stored in metres. The results are
+		/// also stored in the device variables EchoCurveAddData, EchoCurve and EchoData.
+		/// </summary>
+		private void EvalResultDataPulsFmcw(CurveDataPuls rawCurve, CurveDataPuls echoCurve, CurveDataPuls detectionCurve, CurveDataPuls falseSignalCurve, EchoDataPuls echoListData, AdditionalInformationEchoCurvePuls addData)
+		{
+			int unit = new UnitList(context.TypeData.UnitTableSelection).GetHartUnit(distanceUnit);
+			Func<double, double> meter = v => UnitConversionTable.ConvertUnit(v, unit, (int)UnitTableEnumEaddl2_0.Meter);
+
+			es = new EchoShot();
+			es.DateValue = DateTime.Now.ToUniversalTime().ToOADate();
+			es.Items[(int)EchoShot.EchoShotItems.Distanz] = new EchoShotItem(EchoShot.EchoShotItems.Distanz, meter(distance).ToString());
+			es.Items[(int)EchoShot.EchoShotItems.Dist_Status] = new EchoShotItem(EchoShot.EchoShotItems.Dist_Status, distanceStatus.ToString());
+			es.Items[(int)EchoShot.EchoShotItems.Percent] = new EchoShotItem(EchoShot.EchoShotItems.Percent, ((double)percent).ToString());
+			es.Items[(int)EchoShot.EchoShotItems.Echo_vermessen] = new EchoShotItem(EchoShot.EchoShotItems.Echo_vermessen, echoVisible.ToString());
+			es.Items[(int)EchoShot.EchoShotItems.Echos_vermessen_id] = new EchoShotItem(EchoShot.EchoShotItems.Echos_vermessen_id, echoVisibleId.ToString());
+
+			CurveDataPuls[] curves = { rawCurve, echoCurve, detectionCurve, falseSignalCurve };
+			CurveDataP3.CurveTypesP3[] types = { CurveDataP3.CurveTypesP3.rohwert, CurveDataP3.CurveTypesP3.echo, CurveDataP3.CurveTypesP3.detektion, CurveDataP3.CurveTypesP3.falseSignal };
+			EchoShot.EchoShotItems[] items = { EchoShot.EchoShotItems.RawCurveP3, EchoShot.EchoShotItems.EchoCurveP3, EchoShot.EchoShotItems.DetectionCurveP3, EchoShot.EchoShotItems.FalseSignalCurveP3 };
+			double yAbsolutMax = 0;
+			for (int i = 0; i < curves.Length; i++)
+			{
+				if (curves[i] == null)
+					continue;
+				CurveDataP3 curve = new CurveDataP3(types[i]);
+				curve.Version = "3";
+				curve.XScale = meter(curves[i].XScale);
+				curve.XOffset = meter(curves[i].XOffset);
+				curve.YScale = curves[i].YScale;
+				curve.YOffset = curves[i].YOffset;
+				// The range ends one sample step past the last sample, from the negated offset.
+				double end = -curve.XOffset + curve.XScale * (curves[i].Uncompressed.Length + 1);
+				curve.CurveData = curves[i].Uncompressed;
+				curve.Status = CurveDataP3.CurveStates.valid;
+				curve.BereichseingrenzungStart = -curve.XOffset;
+				curve.BereichseingrenzungEnd = end;
+				es.Items[(int)items[i]] = new EchoShotItem(items[i], curve.Serialize());
+				if (curves[i] == echoCurve)
+					es.Items[(int)EchoShot.EchoShotItems.MB_Ende] = new EchoShotItem(EchoShot.EchoShotItems.MB_Ende, end.ToString());
+				if (yAbsolutMax < end) yAbsolutMax = end;
+			}
+			if (yAbsolutMax < 1.0 && yAbsolutMax > 0)
+				yAbsolutMax = 1;
+			es.Items[(int)EchoShot.EchoShotItems.Messbereich] = new EchoShotItem(EchoShot.EchoShotItems.Messbereich, yAbsolutMax.ToString());
+
+			if (echoListData != null)
+			{
+				EchosDataP3 echoList = new EchosDataP3();
+				EchoDataElementP3[] echoData = new EchoDataElementP3[echoListData.EchoCount];
+				echoList.AnzahlEchos = echoListData.EchoCount;
+				echoList.Status = EchosDataP3.CurveStates.valid;
+				for (int i = 0; i < echoListData.EchoCount; i++)
+				{
+					EchoDataElementP3 item = new EchoDataElementP3();
+					item.IdNr = (int)echoListData.Items[i].Id;
+					item.Anfang = meter(echoListData.Items[i].Start);
+					item.Laenge = meter(echoListData.Items[i].Length);
+					item.Ort = meter(echoListData.Items[i].Distance);
+					item.Stoerechow = echoListData.Items[i].FalseEchoProb;
+					item.Amplitude = echoListData.Items[i].Amplitude;
+					item.Messsicherheit = echoListData.Items[i].SignalReliability;
+					item.Mobilitaet = echoListData.Items[i].Mobility;
+					item.Fuellstandsw = echoListData.Items[i].LevelEchoProbability;
+					echoData[i] = item;
+				}
+				echoList.EchoDatenP3 = echoData;
+				es.Items[(int)EchoShot.EchoShotItems.EchosP3] = new EchoShotItem(EchoShot.EchoShotItems.EchosP3, echoList.Serialize());
+			}
+
+			if (addData != null)
+			{
+				AdditionalInformationEchoCurveP3 addCurveData = new AdditionalInformationEchoCurveP3();
+				if (echoCurve != null)
+				{
+					addCurveData.Referenceposition = meter(echoCurve.ReferenceEchoPosition);
+					addCurveData.ReferenceMaxPosition = meter(echoCurve.ReferenzechoPositionMax);
+				}
+				addCurveData.Distance = meter(addData.Distance);
+				addCurveData.DistanceStatus = addData.DistanceStatus;
+				addCurveData.FocusRangeEnd = meter(addData.FocusRangeEnd);
+				addCurveData.FocusRangeStart = meter(addData.FocusRangeStart);
+				addCurveData.LevelEchoId = addData.LevelEchoId;
+				addCurveData.LevelEchoStatus = addData.LevelEchoStatus;
+				addCurveData.MaxAdjustment = meter(addData.MaxAdjustment);
+				addCurveData.MinAdjustment = meter(addData.MinAdjustment);
+				addCurveData.VesselHeight = meter(addData.VesselHeight);
+				addCurveData.AddRange = meter(addData.AddRange);
+				string str = addCurveData.Serialize();
+				es.Items[(int)EchoShot.EchoShotItems.AdditionalInformationEchoCurve] = new EchoShotItem(EchoShot.EchoShotItems.AdditionalInformationEchoCurve, str);
+				es.Items[(int)EchoShot.EchoShotItems.Distanz] = new EchoShotItem(EchoShot.EchoShotItems.Distanz, addCurveData.Distance.ToString());
+				// Measurement status 0 and 1 are both shown as 0; other codes pass through.
+				es.Items[(int)EchoShot.EchoShotItems.Dist_Status] = new EchoShotItem(EchoShot.EchoShotItems.Dist_Status,
+					(addCurveData.DistanceStatus == 0 || addCurveData.DistanceStatus == 1) ? "0" : addCurveData.DistanceStatus.ToString());
+				es.Items[(int)EchoShot.EchoShotItems.Echo_vermessen] = new EchoShotItem(EchoShot.EchoShotItems.Echo_vermessen, addCurveData.LevelEchoStatus == 0 ? "1" : "0");
+				es.Items[(int)EchoShot.EchoShotItems.Echos_vermessen_id] = new EchoShotItem(EchoShot.EchoShotItems.Echos_vermessen_id, addCurveData.LevelEchoId.ToString());
+				es.Items[(int)EchoShot.EchoShotItems.VesselHeight_MeasureEnd] = new EchoShotItem(EchoShot.EchoShotItems.VesselHeight_MeasureEnd, addCurveData.VesselHeight.ToString());
+				devData.Variables["EchoCurveAddData"].ValueStr = str;
+				devData.Variables["EchoCurveAddData"].Status = InstanceVariables.InstanceDataStatusTypes.validModified;
+			}
+
+			// Same layouts as for Flex: timestamp#echo curve#false signal curve# and
+			// timestamp#echo list#false signals#.
+			string echCur = es.DateValue.ToString() + "#";
+			CurveDataP3 curveP3 = (CurveDataP3)es.GetItemData((int)EchoShot.EchoShotItems.EchoCurveP3);
+			if (curveP3 != null)
+				echCur += curveP3.Serialize("3");
+			echCur += "#";
+			curveP3 = (CurveDataP3)es.GetItemData((int)EchoShot.EchoShotItems.FalseSignalCurveP3);
+			if (curveP3 != null)
+				echCur += curveP3.Serialize("3");
+			echCur += "#";
+			devData.Variables["EchoCurve"].ValueStr = echCur;
+			devData.Variables["EchoCurve"].Status = InstanceVariables.InstanceDataStatusTypes.validModified;
+
+			string echData = es.DateValue.ToString() + "#";
+			EchosDataP3 dat = (EchosDataP3)es.GetItemData((int)EchoShot.EchoShotItems.EchosP3);
+			if (dat != null)
+				echData += dat.Serialize();
+			echData += "#";
+			FalseSignalsDataP3 dat2 = (FalseSignalsDataP3)es.GetItemData((int)EchoShot.EchoShotItems.FalseSignalsP3);
+			if (dat2 != null)
+				echData += dat2.Serialize();
+			echData += "#";
+			devData.Variables["EchoData"].ValueStr = echData;
+			devData.Variables["EchoData"].Status = InstanceVariables.InstanceDataStatusTypes.validModified;
+		}
 	}
 }

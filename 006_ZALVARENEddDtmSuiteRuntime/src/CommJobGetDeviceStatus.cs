@@ -1,5 +1,3 @@
-using ZALVAREN.EddDtmSuite.Runtime.DevFunc.P3;
-using ZALVAREN.EddDtmSuite.Runtime.Comm.CommFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 
@@ -52,9 +50,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime{
                 case States.notStarted:
                     progressData.EndPerc = 10;
                     comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
-                    // Only these two measurement types take the freeze path. All others fall
+                    // Only the MET controllers take the freeze path. All others fall
                     // through to the single-read path.
-                    if (devId.MeasType == DeviceDescription.MeasurementTypes.P3Scale1mmEng || devId.MeasType == DeviceDescription.MeasurementTypes.P3Ultra1mmEng)
+                    if (devId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Met6xx)
                     {//PLICSMP_184 Indicator Device Extended Status
                         // Step weights 25, 50 and 25 add up to 100 over the three meter steps. The
                         // step numbers 2, 3 and 4 match the numeric values of

@@ -253,7 +253,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     }
                                     else
                                     {
-                                        commStatus = NetCommWrapper.CS_ERROR;
+                                        commStatus = (int)NetCommWrapper.VVOCommState.VVOErrorCode;
                                         state = States.doneError;
                                     }
                                 }
@@ -636,7 +636,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     else
                     {
                         // Wenn noch kein Timeout und Quittung !=Error, dann repeat sonst error.
-                        if (!timeout.TimeOver && !(comm.GetParameterStatus(1) == NetCommWrapper.CS_ERROR))
+                        if (!timeout.TimeOver && !(comm.GetParameterStatus(1) == (int)NetCommWrapper.VVOCommState.VVOErrorCode))
                         {
                             StateInitialized = false;
                             state = States.setPacketPointer;

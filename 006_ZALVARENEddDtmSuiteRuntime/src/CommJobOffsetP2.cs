@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.Exceptions;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {

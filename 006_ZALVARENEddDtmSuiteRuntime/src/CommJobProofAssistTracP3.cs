@@ -349,7 +349,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 
                     comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
-                    comm.AddParameterG3(1, ((Vvo3Struct)ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.P3Functions.P3Functions.IndexOfPulsFaVvoStructure.HW_RESTART).Vvo3IndexNo(context.DeviceTypeId)); //VVO (index, Subindex)
+                    comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(Vvo3Struct.StartDevice, context.DeviceTypeId)); //VVO (index, Subindex)
                     data = new CommPacket.VvoStructElement[1];
                     data[0] = new CommPacket.VvoStructElement("cmd", "UBYTE", (object)1);
                     comm.SetDataStructG3(1, ref data);
@@ -372,7 +372,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 if(context.OnlineInfo.IsDeviceConnected  && context.CommunicationPossible)
                                 {
                                     comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
-                                    comm.AddParameterG3(1, ((Vvo3Struct)P3Functions.IndexOfPulsFaVvoStructure.HW_RESTART).Vvo3IndexNo(context.DeviceTypeId)); //VVO (index, Subindex)
+                                    comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(Vvo3Struct.StartDevice, context.DeviceTypeId)); //VVO (index, Subindex)
                                     state = States.waitingRestartStep2;
                                 }
                         }

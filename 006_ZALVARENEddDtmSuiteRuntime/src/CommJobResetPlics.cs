@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Zalvaren.ToolkitForWindows;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
@@ -309,7 +308,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     // also needs the separate SIL reset write.
                                     if (context.OnlineInfo.SilDevice == DtmConstants.SILIND_SilDeviceEfectivated &&
                                         resetType == DtmConstants.IND_Reset_1S.ToString() &&
-                                        devId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.measTypeEchopac)
+                                        devId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Met6xx)
                                     {
                                         state = States.initSilReset;
                                     }
@@ -319,7 +318,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                         // before reloading; all other types reload directly.
                                         if (devId.
                                             MeasType ==
-                                            ZalvarenSubDeviceId.MeasuringTypes.measTypeLevel)
+                                            ZalvarenSubDeviceId.MeasuringTypes.Prad6x)
                                             state = States.NewResetValues;
                                         else
                                             state = States.reload;
@@ -401,7 +400,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 if (comm.GetDataString(1) == "0")
                                 {
                                     var devId = new ZalvarenSubDeviceId(context.DeviceTypeId);
-                                    if (devId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.measTypeLevel)
+                                    if (devId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Prad6x)
                                         state = States.NewResetValues;
                                     else
                                         state = States.reload;
@@ -494,8 +493,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                         switch (new ZalvarenSubDeviceId(context.DeviceTypeId).MeasType)
                         {
-                            case ZalvarenSubDeviceId.MeasuringTypes.measTypeEchopac:
-                            case ZalvarenSubDeviceId.MeasuringTypes.measTypeDischarge:
+                            case ZalvarenSubDeviceId.MeasuringTypes.Met6xx:
                                 // Echopac and Discharge devices are told apart by their device
                                 // type id; any id not listed here falls back to the Met6xx upload.
                                 switch (context.DeviceTypeId)

@@ -157,7 +157,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                         if (arg.Variables.GetVariable("TimeFormat") != null)
                         {
-                            comm.AddParameter(7, CommPacket.VvoIf3Dictionary.UBYTE, true, IndexBytes("3"));
+                            comm.AddParameter(7, CommPacket.vvo.SystemTimeFormat, true, IndexBytes("3"));
                             comm.SetData(7, rt.TimeFormat);
                         }
                     }
@@ -181,12 +181,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         comm.AddParameter(6, 68, true, IndexBytes("4,5"));
                         comm.SetData(6, dt.Second.ToString());
 
-                        comm.AddParameter(7, CommPacket.VvoIf3Dictionary.UBYTE, true, IndexBytes("3"));
+                        comm.AddParameter(7, CommPacket.vvo.SystemTimeFormat, true, IndexBytes("3"));
                         comm.SetData(7, rt.TimeFormat);
 
                         // Writing 1 to index 14 starts the set action on the device; the job then
                         // polls the same index until the device reports 0.
-                        comm.AddParameter(8, CommPacket.VvoIf3Dictionary.UINT16, true, IndexBytes("14"));
+                        comm.AddParameter(8, 20, true, IndexBytes("14"));
                         comm.SetData(8, (int)1);
                     }
 
@@ -224,7 +224,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 case States.initDeviceTimeAction:
                     comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
-                    comm.AddParameter(1, CommPacket.VvoIf3Dictionary.UINT16, true, IndexBytes("14"));
+                    comm.AddParameter(1, 20, true, IndexBytes("14"));
 
                     state = States.waitingDeviceTimeAction;
                     break;
@@ -283,7 +283,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 comm.AddParameter(105, 68, true, IndexBytes("0,4"));
                                 comm.AddParameter(106, 68, true, IndexBytes("0,5"));
                                 if (arg.Variables.GetVariable("TimeFormat") != null)
-                                    comm.AddParameter(107, CommPacket.VvoIf3Dictionary.UBYTE, true, IndexBytes("3"));
+                                    comm.AddParameter(107, CommPacket.vvo.SystemTimeFormat, true, IndexBytes("3"));
 
                                 state = States.waitingUploadDeviceTime;
                             }

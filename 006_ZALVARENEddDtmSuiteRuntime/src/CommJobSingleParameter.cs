@@ -133,10 +133,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     ZalvarenSubDeviceId devId = new ZalvarenSubDeviceId(context.DeviceTypeId);
                     // Only these P2 measuring types read the device unit first. All other devices
                     // go straight to the parameter transfers.
-                    if (devId.Plattform == "P2" && (devId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Capacitive
-                        || devId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Guided || devId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Magnetic
-                        || devId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Sediment || devId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Switch
-                        || devId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Radiometric || devId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Weighing))
+                    if (devId.Plattform == "P2" && (devId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.cap
+                        || devId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex || devId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.son
+                        || devId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barRel || devId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barAbs
+                        || devId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac || devId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif))
                     {
                         //Aktuelle Einheiten benötigt man zur richtigen Darstellung der Messwerte
                         VvoTransaction tra = transactionsList.Items.GetItemByName("DeviceUnit") as VvoTransaction;

@@ -68,7 +68,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             progressData.StartPerc = 0;
             progressData.EndPerc = 100;
             ZalvarenSubDeviceId id = new ZalvarenSubDeviceId(context.DeviceTypeId);
-            if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Online100 || id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Online200 || id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Standard300)
+            if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barRel || id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barAbs || id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif)
             {
               progressData.AddStep((int)States.waitingDetail, 100, dictionary.Text("6109"));
             }

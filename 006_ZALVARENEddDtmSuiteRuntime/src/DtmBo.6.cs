@@ -136,7 +136,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     // priorities use the default timer.
                                     switch (jobs.CurrentJob.Priority)
                                     {
-                                        case CommJob.JobPriorities.fast:
+                                        case (int)CommJob.JobPriorities.fast:
                                             startTimer(fastTimer);
                                             break;
 

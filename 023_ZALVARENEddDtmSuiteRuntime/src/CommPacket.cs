@@ -31,6 +31,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             public const int MeasuredValue = 48;
             public const int PMobile2EvaModifierStatus = 72;
             public const int SimCardIccid = 151;
+            // numbers not in the code: next free after the highest VVO parameter used (260; 261..266 in DtmConstants)
+            public const int IpAddress = 267;
+            public const int ParamModifStorageStatus = 268;
+            public const int NetConnectionType = 269;
         }
 
 		public CommPacket(VvoCommWrapper.CommObjWrapper comm)

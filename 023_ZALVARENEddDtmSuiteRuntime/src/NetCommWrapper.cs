@@ -141,6 +141,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			return result;
 		}
 
+		/// <summary>
+		/// Lets go of the communication server when the DTM is released: its events are no longer
+		/// passed on and the server object is dropped.
+		/// </summary>
+		public void Release()
+		{
+			commServer.OnScanResponse -= commServer_OnScanResponse;
+			commServer.OnlineStateReached -= commServer_OnlineStateReached;
+			commServer.OfflineStateReached -= commServer_OfflineStateReached;
+			commServer.OnPasswordChanged -= commServer_OnPasswordChanged;
+			commServer.OnAnnounceSerialnumber -= commServer_OnAnnounceSerialnumber;
+			commServer.OnOpenPasswordWindowRequest -= commServer_OnOpenPasswordWindowRequestEventHandler;
+			commServer = null;
+		}
+
 		public bool PrepareToReleaseCommunication()
 		{
 			return commServer.PrepareToReleaseCommunication();
@@ -520,6 +535,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 		/// <summary>Return value of the communication server for a finished comm object (GetCommStatus).</summary>
 		public enum CommSrvReturnVal : int { OK = 0 };
+
+		/// <summary>VVO parameter that reads a device string by index (CommJobGpsPosition); number not in the code: next free.</summary>
+		public static class DataType { public const int String = 274; }
 
 
 		public void SendPasswordWindowResponse(string sPasswordInputBoxData)

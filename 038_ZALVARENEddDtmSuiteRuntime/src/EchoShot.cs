@@ -62,6 +62,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             AdditionalInformationEchoCurveFlexP3,
             SilFunctionTestData,
             SilFunctionTestCurve,
+            Messbereich,
             last
         }
 

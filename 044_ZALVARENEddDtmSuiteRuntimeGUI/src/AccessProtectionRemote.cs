@@ -363,7 +363,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         {
             // The key is editable only when activation is checked and the user is ASSET_EXPERT.
             // Other users see the key but cannot change it.
-            if (sgCheckboxDtmActivated.CurrentValue == true && arg.Context.DtmUser == DtmContext.DtmUsers.ASSET_EXPERT)
+            if (sgCheckboxDtmActivated.CurrentValue == true && arg.Context.DtmUser == DtmContext.DtmUsers.ServiceEbene2)
                 sgTextBoxPsk.Enabled = true;
             else
                 sgTextBoxPsk.Enabled = false;

@@ -293,8 +293,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				
 				switch (arg.Variables.GetVariable("FbSensorType", "FB", arg.BlockNo).ValueInt)
 				{
-					case (int)SensorType.HART:
-					case (int)SensorType.PROFINET:
+					case (int)BlockDefFB.SensorTypes.HART:
+					case (int)BlockDefFB.SensorTypes.PROFINET:
 						// HART and PROFINET sensors measure level; all other sensor types, and all
 						// non-Met8xx devices, are treated as distance measurement.
 						arg.Variables.GetVariable("LinAssist_IsDistanceMeasurement").ValueInt = 0;

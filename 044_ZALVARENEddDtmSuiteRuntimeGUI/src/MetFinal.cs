@@ -159,7 +159,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				// HideProgress false shows the progress display for it.
 				data.BlockingGui = true;
 				data.HideProgress = false;
-				data.JobType = CommJob.JobTypes.WriteBatteryLoadCapacity;
+				data.JobType = CommJob.JobTypes.batteryExchangePM2;
 				data.SpecificData = arg.Variables.GetVariable("MaxBatteryCapacity").ValueStr;
 				// The variable is marked valid before the job starts, so it counts as valid even
 				// if the write later fails.

@@ -331,17 +331,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					int ebNo = 1;
 					BlockBuilder.SetEbSensorType(ebNo, fbNo, address, stype, iSnr, devType, arg.Variables);
 
-					if (arg.Variables.GetVariable("EbValueSel", "EB", ebNo).ValueInt != (int)BlockDefFB.PressureIndex.Differential)
+					if (arg.Variables.GetVariable("EbValueSel", "EB", ebNo).ValueInt != (int)BlockDefEB.SensorValues.Phys)
 					{
-						arg.Variables.GetVariable("EbValueSel", "EB", ebNo).ValueInt = (int)BlockDefFB.PressureIndex.Differential;
+						arg.Variables.GetVariable("EbValueSel", "EB", ebNo).ValueInt = (int)BlockDefEB.SensorValues.Phys;
 						arg.Variables.GetVariable("EbValueSel", "EB", ebNo).SetOfflineChanged();
 					}
 					fbNo++;
 					ebNo++;
 					BlockBuilder.SetEbSensorType(ebNo, fbNo, address, stype, iSnr, devType, arg.Variables);
-					if (arg.Variables.GetVariable("EbValueSel", "EB", ebNo).ValueInt != (int)BlockDefFB.TemperatureIndex.Electronics)
+					if (arg.Variables.GetVariable("EbValueSel", "EB", ebNo).ValueInt != (int)BlockDefEB.SensorValues.Temp)
 					{
-						arg.Variables.GetVariable("EbValueSel", "EB", ebNo).ValueInt = (int)BlockDefFB.TemperatureIndex.Electronics;
+						arg.Variables.GetVariable("EbValueSel", "EB", ebNo).ValueInt = (int)BlockDefEB.SensorValues.Temp;
 						arg.Variables.GetVariable("EbValueSel", "EB", ebNo).SetOfflineChanged();
 					}
 					if (arg.Variables.GetVariable("FbType", "FB", fbNo).ValueInt != (int)BlockDefFB.FbApplications.Pressure)
@@ -647,8 +647,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         {
           if (arg.Variables.GetVariable("EbSensorAddress", "EB", 1).ValueInt == arg.Variables.GetVariable("EbSensorAddress", "EB", 2).ValueInt)
           {
-            if (arg.Variables.GetVariable("EbValueSel", "EB", 1).ValueInt == (int)BlockDefFB.PressureIndex.Differential &&
-              arg.Variables.GetVariable("EbValueSel", "EB", 2).ValueInt == (int)BlockDefFB.TemperatureIndex.Electronics)
+            if (arg.Variables.GetVariable("EbValueSel", "EB", 1).ValueInt == (int)BlockDefEB.SensorValues.Phys &&
+              arg.Variables.GetVariable("EbValueSel", "EB", 2).ValueInt == (int)BlockDefEB.SensorValues.Temp)
             {
               // Specialcase PMC51/PMP81
               if (selectedChild != null)

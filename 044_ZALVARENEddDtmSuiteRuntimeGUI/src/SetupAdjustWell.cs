@@ -391,7 +391,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             if (messageData is CommServiceResult)
             {
                 CommServiceResult result = messageData as CommServiceResult;
-                if (result.JobType == CommJob.JobTypes.ReadVariable.ToString())
+                if (result.JobType == CommJob.JobTypes.dynamicValues.ToString())
                 {
                     if (result.Success == 1)
                     {

@@ -176,7 +176,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				ZALVAREN.EddDtmSuite.Runtime.CommServiceResult dataS = messageData as ZALVAREN.EddDtmSuite.Runtime.CommServiceResult;
 				// Only results of download jobs are handled here; every other message type or job
 				// type is acknowledged with "1" and otherwise ignored.
-				if (dataS.JobType == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.Download.ToString())
+				if (dataS.JobType == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.assistantDownload.ToString())
 				{
 					// Only success finishes the asynchronous action; on failure a message box is
 					// shown and the action is not marked finished.

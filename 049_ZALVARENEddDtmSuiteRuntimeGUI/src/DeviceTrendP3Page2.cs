@@ -11,6 +11,11 @@ using ZALVAREN.EddDtmSuite.sgControls;
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {
     /// <summary>
+    /// Trigger values of the echo curve storage (TrendTriggeredValueListForEchoStorage: 0 the measured value, 2 the event trigger).
+    /// </summary>
+    public enum EchoTriggeredValue { DTMvalue_1 = 0, Temperature = 2 }
+
+    /// <summary>
     /// DTM P3 : Trending  > Page 2
     /// </summary>
     public class DeviceTrendP3Page2 : AssistentPageBase

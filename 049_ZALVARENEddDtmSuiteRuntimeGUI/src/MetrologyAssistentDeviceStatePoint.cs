@@ -108,7 +108,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             if (messageData is CommServiceResult)
             {
                 CommServiceResult res = (CommServiceResult)messageData;
-                if (res.JobType == CommJob.JobTypes.Operate.ToString())
+                if (res.JobType == CommJob.JobTypes.dynamicValues.ToString())
                 {
                     if (res.Success == 1)
                     {

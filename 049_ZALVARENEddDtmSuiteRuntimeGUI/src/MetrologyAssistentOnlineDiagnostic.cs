@@ -300,7 +300,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				CommServiceResult commServiceResult = messageData as CommServiceResult;
 				// Only the two assistance tool job types carry the test result XML. Device value
 				// requests are handled separately below.
-				if (commServiceResult.JobType == CommJob.JobTypes.AssistenceTool.ToString()  || commServiceResult.JobType == CommJob.JobTypes.AssistenceToolP3.ToString() )
+				if (commServiceResult.JobType == CommJob.JobTypes.metrologyTestProTrac.ToString()  || commServiceResult.JobType == CommJob.JobTypes.metrologyTestP3.ToString() )
 				{
 					int nLine = 10;
 					RtSection rtSect;
@@ -405,7 +405,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					}
 				
 				}
-				if (commServiceResult.JobType == CommJob.JobTypes.DeviceValuesRequestToolP3.ToString())
+				if (commServiceResult.JobType == CommJob.JobTypes.dynamicValues.ToString())
 				{
 					//take the device status reading
 					if(commServiceResult.Success == 1)

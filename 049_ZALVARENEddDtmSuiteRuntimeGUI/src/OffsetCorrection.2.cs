@@ -239,7 +239,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			if (messageData is CommServiceResult)
 			{
 				CommServiceResult res = messageData as CommServiceResult;
-				if (res.JobType == CommJob.JobTypes.ExecuteSingleTransaction.ToString()) 
+				if (res.JobType == CommJob.JobTypes.offsetCorrection.ToString()) 
 				{
 					if (res.Success == 1)
 					{
@@ -260,7 +260,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 						arg.Context.SpecificFunctionContext.FdtExclamationBox(this.arg.Dictionary.Text("author1_sId_248"));						
 					}
 				}
-				else if (res.JobType == CommJob.JobTypes.ReadOutSensorData.ToString())
+				else if (res.JobType == CommJob.JobTypes.dynamicValues.ToString())
 				{
 					if (res.Success == 1)
 					{
@@ -438,7 +438,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				CommServiceResult res = messageData as CommServiceResult;
 				// Only a successful transaction releases the back and cancel blocks; on failure
 				// both stay blocked and an error box is shown.
-				if (res.JobType == CommJob.JobTypes.ExecuteSingleTransaction.ToString()) 
+				if (res.JobType == CommJob.JobTypes.offsetCorrection.ToString()) 
 				{
 					if (res.Success == 1)
 					{
@@ -656,7 +656,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			if (messageData is CommServiceResult)
 			{
 				CommServiceResult res = messageData as CommServiceResult;
-				if (res.JobType == CommJob.JobTypes.ReadOutSensorData.ToString()) 
+				if (res.JobType == CommJob.JobTypes.dynamicValues.ToString()) 
 				{
 					if (res.Success == 1)
 					{
@@ -817,8 +817,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				CommServiceResult res = messageData as CommServiceResult;
 				// Either diagnosis job ends the upload, and it counts as success whether or not it
 				// succeeded.
-				if (res.JobType == CommJob.JobTypes.DiagnosisCommon.ToString() || 
-					res.JobType == CommJob.JobTypes.DiagnosisSpecific.ToString()) 
+				if (res.JobType == CommJob.JobTypes.getDeviceStatus.ToString() || 
+					res.JobType == CommJob.JobTypes.deviceDetails.ToString()) 
 				{
 					base.onAsyncActionFinished(true);
 				}

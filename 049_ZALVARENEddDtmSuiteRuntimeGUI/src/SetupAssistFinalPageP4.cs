@@ -130,7 +130,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 CommServiceResult csr = (messageData as CommServiceResult);
                 // Both test job types are evaluated identically; the SIL variant is only
                 // distinguished by the silTest flag set in initPage.
-                if (csr.JobType == CommJob.JobTypes.ExecMetrologyTest.ToString() || csr.JobType == CommJob.JobTypes.ExecMetrologyTestWithParameter.ToString())
+                if (csr.JobType == CommJob.JobTypes.metrologyTestP3.ToString() || csr.JobType == CommJob.JobTypes.silProofTest.ToString())
                 {
                     // Lese Einstellungen
                     XmlDocument xmlDoc = new XmlDocument();
@@ -241,7 +241,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         addTestDetails();
                     }
                 }
-                if (csr.JobType == CommJob.JobTypes.ReadOfflineProcessValues.ToString())
+                if (csr.JobType == CommJob.JobTypes.dynamicValues.ToString())
                 {
                     if (csr.Success == 1)
                     {

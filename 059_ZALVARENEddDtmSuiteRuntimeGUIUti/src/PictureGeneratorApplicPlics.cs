@@ -38,8 +38,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 			{
 			    // Which flag locks the picture depends on the measuring type and the platform.
 			    ZalvarenSubDeviceId subId = new ZalvarenSubDeviceId(context.DeviceTypeId);
-			    if ((subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.L_RadarPulse ||
-			        subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.L_Guided) &&
+			    if ((subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls ||
+			        subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex) &&
                     context.Plattform == "P2")
                 {
                     // On P2 with pulse radar or guided measuring, ServiceFlag shows the notice.
@@ -50,8 +50,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                 }
                 // On P3 with pulse radar or condensated measuring, ApplicationLocked shows the
                 // notice; every other combination never does.
-                if ((subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.L_RadarPulse ||
-			        subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.P_Condensated) &&
+                if ((subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls ||
+			        subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barRel) &&
                     context.Plattform == "P3")
                 {
                      //Wenn geplombt, dann Bild darüber legen

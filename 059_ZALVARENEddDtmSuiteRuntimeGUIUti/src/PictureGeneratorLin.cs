@@ -6,6 +6,16 @@ using System.Drawing;
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 {
     /// <summary>
+    /// ApplicationTypeSel of a differential pressure sensor, as PagePictureFiles reads it (0 level, 1 difference, 2 flow).
+    /// </summary>
+    public enum OpcApplicationMode { Hydrostatic = 0, HydrostaticDiffPressure = 1, LevelDiffPressure = 2 }
+
+    /// <summary>
+    /// FbLinearisationTypeSel/LinearisationTypeSel: 3 is the square-root ("Rad") curve.
+    /// </summary>
+    public enum LinarisationCurves { Radiziert = 3 }
+
+    /// <summary>
     /// PictureGeneratorLin
     /// </summary>
     public class PictureGeneratorLin : PictureGenerator
@@ -110,7 +120,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
                         // Only P3 neutral devices use the neutral background color; all others use
                         // the standard one.
-                        if (sdid.Plattform=="P3" && sdid.MeasType== ZalvarenSubDeviceId.MeasuringTypes.Neutral)
+                        if (sdid.Plattform=="P3" && sdid.MeasType== ZalvarenSubDeviceId.MeasuringTypes.flex)
                             col= _vs.LinearisationBackgroundColorNeutral;
 
                         // create the linearisation graph picture out of the y values of the table y
@@ -188,17 +198,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                         // universal pictures.
                         switch (this.instData.GetVariable("FbType", "FB", this.blockNo).ValueInt)
                         {
-                            case (int)ApplicationTypes.MassFlowByVelocity:
-                            case (int)ApplicationTypes.Flow:
-                            case (int)ApplicationTypes.MassFlow:
-                            case (int)ApplicationTypes.FlowVolumeCompensated:
+                            case (int)BlockDefFB.FbApplications.MassFlowByVelocity:
+                            case (int)BlockDefFB.FbApplications.Flow:
+                            case (int)BlockDefFB.FbApplications.MassFlow:
+                            case (int)BlockDefFB.FbApplications.FlowVolumeCompensated:
 
                                 // This may be null; each use below checks it and falls back to a
                                 // default picture name.
                                 ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariable ebSensorType = instData.GetVariable("EbSensorTypeId", "EB", blockNo);
                                 switch (this.instData.GetVariable("FbSensorType", "FB", this.blockNo).ValueInt)
                                 {
-                                    case (int)SensorType.Barometric:
+                                    case (int)BlockDefFB.SensorTypes.Bar:
 
                                         if (ebSensorType != null)
                                         {
@@ -234,17 +244,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                                             piPath = piPath + "PgBR_LIN_5x06x";
 
                                         break;
-                                    case (int)SensorType.Capacitive:
+                                    case (int)BlockDefFB.SensorTypes.Cap:
                                         piPath = @"PgCL_LIN_6x06x";
                                         break;
-                                    case (int)SensorType.Ultrasonic:
+                                    case (int)BlockDefFB.SensorTypes.Dif:
                                         piPath = @"PgBr_LIN_8xxxx";
                                         break;
-                                    case (int)SensorType.Vibrating:
-                                    case (int)SensorType.VibratingArray:
+                                    case (int)BlockDefFB.SensorTypes.Flex:
+                                    case (int)BlockDefFB.SensorTypes.InterfaceFlex:
                                         piPath = @"PgFX_LIN_3x06x";
                                         break;
-                                    case (int)SensorType.Pulsometer:
+                                    case (int)BlockDefFB.SensorTypes.Puls:
 
                                         if (ebSensorType != null)
                                         {
@@ -259,7 +269,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                                         }
 
                                         break;
-                                    case (int)SensorType.Electrodynamic:
+                                    case (int)BlockDefFB.SensorTypes.Son:
                                         piPath = @"PgSN_LIN_2x06x";
                                         break;
                                 }
@@ -288,9 +298,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                                 }
 
                                 break;
-                            case (int)ApplicationTypes.Level:
-                            case (int)ApplicationTypes.Pressure:
-                            case (int)ApplicationTypes.Density:
+                            case (int)BlockDefFB.FbApplications.Level:
+                            case (int)BlockDefFB.FbApplications.Pressure:
+                            case (int)BlockDefFB.FbApplications.Density:
                                 piPath = @"PgXX_LIN_Universell" + SekName;
                                 break;
                             default:
@@ -308,7 +318,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                         //selection picture based for PSR - additionals to mess
                         //picture design string = <baureihe>_<Kurve>
 
-                        if (sdid.MeasType == ZalvarenSubDeviceId.MeasuringTypes.OPC && this.instData.GetVariable("ApplicationTypeSel").ValueInt == (int)OpcApplicationMode.LevelDiffPressure)
+                        if (sdid.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif && this.instData.GetVariable("ApplicationTypeSel").ValueInt == (int)OpcApplicationMode.LevelDiffPressure)
                         {
 
                             switch (variableLinearisationTypeSel.ValueStr)
@@ -330,7 +340,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                             // "Linear", so the path becomes pages\Linear.png.
                             piPath = pictPath + "pages\\" + sPictName + ".png";
                         }
-                        else if (sdid.MeasType == ZalvarenSubDeviceId.MeasuringTypes.OPC && this.instData.GetVariable("ApplicationTypeSel").ValueInt == (int)OpcApplicationMode.HydrostaticDiffPressure)
+                        else if (sdid.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif && this.instData.GetVariable("ApplicationTypeSel").ValueInt == (int)OpcApplicationMode.HydrostaticDiffPressure)
                         {
                             // This is the default name for selections that are not listed below.
                             sPictName = "PgBr_Lin_8xxxx_DIFF";
@@ -349,7 +359,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                             }
                             piPath = pictPath + "pages\\" + sPictName + ".png";
                         }
-                        else if (sdid.MeasType == ZalvarenSubDeviceId.MeasuringTypes.OPC && this.instData.GetVariable("ApplicationTypeSel").ValueInt == (int)OpcApplicationMode.Hydrostatic)
+                        else if (sdid.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif && this.instData.GetVariable("ApplicationTypeSel").ValueInt == (int)OpcApplicationMode.Hydrostatic)
                         {
 
                             switch (variableLinearisationTypeSel.ValueStr)
@@ -407,13 +417,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
                             switch (sdid.MeasType)
                             {
-                                case ZalvarenSubDeviceId.MeasuringTypes.Hydrostatic:
+                                case ZalvarenSubDeviceId.MeasuringTypes.puls:
                                     sMessPictPart = "1x06x";
                                     break;
-                                case ZalvarenSubDeviceId.MeasuringTypes.Microwave:
+                                case ZalvarenSubDeviceId.MeasuringTypes.son:
                                     sMessPictPart = "2x06x";
                                     break;
-                                case ZalvarenSubDeviceId.MeasuringTypes.Neutral:
+                                case ZalvarenSubDeviceId.MeasuringTypes.flex:
                                     if (sdid.Plattform == "P3")
                                     {
                                         sMessPictPart = "3x08x";
@@ -424,8 +434,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                                     else
                                         sMessPictPart = "3x06x";
                                     break;
-                                case ZalvarenSubDeviceId.MeasuringTypes.Barometric:
-                                case ZalvarenSubDeviceId.MeasuringTypes.BarometricSelectable:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
                                     sMessPictPart = "5x06x";
                                     // Device type 150 has its own picture set, shown as "5x150".
                                     if (sdid.DeviceTypeNo == "150")
@@ -439,10 +449,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                                         sMessPictPart = "5x066";
                                     }
                                     break;
-                                case ZalvarenSubDeviceId.MeasuringTypes.OPC:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                                     sMessPictPart = "8xxxx";
                                     break;
-                                case ZalvarenSubDeviceId.MeasuringTypes.Puls:
+                                case ZalvarenSubDeviceId.MeasuringTypes.cap:
                                     sMessPictPart = "6x06x";
                                     break;
                             }

@@ -254,14 +254,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             diffel = hff.IsElDif(args);
             diff = hff.IsDif(args);
 
-            // In differential mode the choice depends on Application.Liquid; otherwise it compares
-            // the same variable against OpcApplicationMode.HydrostaticLevel.
+            // In differential mode the choice depends on P3BarFunctions.Application.DiffPressure; otherwise it compares
+            // the same variable against P3BarFunctions.Application.Level.
             if (diff == true)
             {
                 switch (sel)
                 {
                     case "0":
-                        if (this.instData.GetVariable("ApplicationConfigPressure_ActiveApplication").ValueInt == (int)Application.Liquid)
+                        if (this.instData.GetVariable("ApplicationConfigPressure_ActiveApplication").ValueInt == (int)P3BarFunctions.Application.DiffPressure)
                             fpictn = @"PgBr_LIN_8xxxx_Linear_Grau.png";
                         else
                             fpictn = @"PgBr_LIN_8xxxx_Level_Grau.png";
@@ -282,7 +282,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                         fpictn = @"PgBr_LIN_8xxxx_BiRad_Grau.png";
                         break;
                     default:
-                        if (this.instData.GetVariable("ApplicationConfigPressure_ActiveApplication").ValueInt == (int)Application.Liquid)
+                        if (this.instData.GetVariable("ApplicationConfigPressure_ActiveApplication").ValueInt == (int)P3BarFunctions.Application.DiffPressure)
                             fpictn = @"PgBr_LIN_8xxxx_Linear_OhneDiagramm.png";
                         else
                             fpictn = @"PgBr_LIN_Level_8xxxx_Kugeltank_OhneDiagramm.png";
@@ -294,7 +294,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                 switch (sel)
                 {
                     case "0":
-                        if (this.instData.GetVariable("ApplicationConfigPressure_ActiveApplication").ValueInt == (int)OpcApplicationMode.HydrostaticLevel)
+                        if (this.instData.GetVariable("ApplicationConfigPressure_ActiveApplication").ValueInt == (int)P3BarFunctions.Application.Level)
                             fpictn = @"PgBr_LIN_8xxxx_Linear_Grau.png";
                         else
                             fpictn = @"PgBR_LIN_5xx8x_Linear.png";
@@ -325,9 +325,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                         fpictn = @"PgBr_LIN_8xxxx_BiRad_Grau.png";
                         break;
                     default:
-                        if (diffel && this.instData.GetVariable("ApplicationConfigPressure_ActiveApplication").ValueInt == (int)OpcApplicationMode.HydrostaticLevel)
+                        if (diffel && this.instData.GetVariable("ApplicationConfigPressure_ActiveApplication").ValueInt == (int)P3BarFunctions.Application.Level)
                             fpictn = @"PgBr_LIN_8xxxx_Linear_OhneDiagramm.png";
-                        else if (this.instData.GetVariable("ApplicationConfigPressure_ActiveApplication").ValueInt == (int)OpcApplicationMode.HydrostaticLevel)
+                        else if (this.instData.GetVariable("ApplicationConfigPressure_ActiveApplication").ValueInt == (int)P3BarFunctions.Application.Level)
                             fpictn = @"PgBR_LIN_5xx8x_Venturi_Korrektur_OhneDiagramm.png";
                         else
                             fpictn = "PgBR_LIN_5xx8x_Kugeltank_OhneDiagramm.png";

@@ -235,7 +235,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
                         // P3 guided-radar devices use the neutral background colour instead of the
                         // standard one.
-                        if (subDeviceId.Plattform == "P3" && subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.MET_GUIDED_RADAR)
+                        if (subDeviceId.Plattform == "P3" && subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
                             color = viewsettings.LinearisationBackgroundColorNeutral;
 
                         if (selectedItem != "")

@@ -55,8 +55,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                 #region Max and min values
                 switch (appSel)
                 {
-                    case ProTracFunctions.Applications.Level:
-                    case ProTracFunctions.Applications.Detector:
+                    case ProTracFunctions.Applications.level:
+                    case ProTracFunctions.Applications.stdSlave:
                         refArray = instData.GetVariable("LevelCalibrationPointX") as InstanceVariableArray;
                         calArray = instData.GetVariable("LevelCalibrationPointY") as InstanceVariableArray;
                         pointStatus = instData.GetVariable("LevelCalibrationPointActive") as InstanceVariableArray;
@@ -67,7 +67,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                     default:
                         // Weigh applications fit count rate against flow or mass, using the zero
                         // count rate set below.
-                        if (appSel == ProTracFunctions.Applications.Weigh || appSel == ProTracFunctions.Applications.CompactWeigh)
+                        if (appSel == ProTracFunctions.Applications.weighScale || appSel == ProTracFunctions.Applications.weighScaleSumSlave)
                         {
                             methodRegression = ProTracLintabGraph.RegressionType.weightrac;
                             refArray = instData.GetVariable("WeighCalibrationPointCountRate") as InstanceVariableArray;
@@ -129,7 +129,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                         {
                             // A valid adjusted coefficient wins; otherwise the default for the
                             // source type is taken.
-                            if (stdDMA.Variables.GetVariable("AdjDensityAbsCoeff").Status != InstanceVariables.InstanceDataStatusTypes.Invalid)
+                            if (stdDMA.Variables.GetVariable("AdjDensityAbsCoeff").Status != InstanceVariables.InstanceDataStatusTypes.invalidModified)
                             {
                                 ProTracLintabGraph.SetAbsorbtionCoeff(stdDMA.Variables.GetVariable("AdjDensityAbsCoeff").ValueDbl);
                             }

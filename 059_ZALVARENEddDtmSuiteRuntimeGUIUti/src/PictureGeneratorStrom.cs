@@ -46,7 +46,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                 // MinitronOem12 reads mode and limit from block AB at blockNo and never treats the
                 // loop as HART. The current-limit variable is optional: if it is missing, the
                 // limit is off.
-                if (zalvarenSubDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.MinitronOem12)
+                if (zalvarenSubDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Met6xx)
                 {
                     currentMode = instData.GetVariable("AbCurrentModeSel", "AB", blockNo).ValueInt;
                     hart = false;
@@ -70,7 +70,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                 if (hart)
                 {
                     // Falls keine Strom -Schleife vorhanden
-                    if (zalvarenSubDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.MetScanPR2Rs485)
+                    if (zalvarenSubDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTracG3)
                         filename = "PgXX_Current_Grid3.png";
                     else
                         filename = "PgXX_Current_Grid.png";
@@ -89,7 +89,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                 {
                     switch (zalvarenSubDeviceId.MeasType)
                     {
-                        case ZalvarenSubDeviceId.MeasuringTypes.SmartRadarFWR60:
+                        case ZalvarenSubDeviceId.MeasuringTypes.fmcw:
                             // The SmartRadarFWR60 grid depends on the application, and for
                             // application 2 also on the linearisation type. Any linearisation
                             // value not listed leaves filename unset.
@@ -126,12 +126,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                             else
                                 points = GetCurrentLineSPF(arg, currentLimit, currentMode);
                             break;
-                        case ZalvarenSubDeviceId.MeasuringTypes.SmartRadarFwr62:
+                        case ZalvarenSubDeviceId.MeasuringTypes.fmcwV2:
                             break;
                         default:
                             // The SIL label is considered only for MinitronOem12 with one of these
                             // two type ids, and only when not in HART mode.
-                            if (zalvarenSubDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.MinitronOem12)
+                            if (zalvarenSubDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Met6xx)
                             {
                                 if (context.DeviceTypeId == "160391" || context.DeviceTypeId == "161391")
                                 {
@@ -195,7 +195,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
             // Scale labels are drawn only for MetScanPR2Rs485. Its grid (Grid3) leaves room at y =
             // 183 for them.
-            if (zalvarenSubDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.MetScanPR2Rs485)
+            if (zalvarenSubDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTracG3)
             {
                 Font font = new Font("Microsoft Sans Serif", 7f, FontStyle.Regular, GraphicsUnit.Point, ((Byte)(0)));
                 StringFormat format = new StringFormat();
@@ -210,31 +210,31 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             
                 switch ((ProTracFunctions.Applications)instData.GetVariable("ApplicationTypeSel").ValueInt)
                 {
-                    case ProTracFunctions.Applications.Level:
-                    case ProTracFunctions.Applications.ELDP:
+                    case ProTracFunctions.Applications.level:
+                    case ProTracFunctions.Applications.levelSumSlave:
                         variable1 = "LevelAdjustOutMin";
                         variable2 = "LevelAdjustOutMax";
                         unit1 = instData.GetVariable("LevelAdjustUnit").ValueInt;
                         break;
-                    case ProTracFunctions.Applications.Densityy:
-                    case ProTracFunctions.Applications.PowderConsitency:
+                    case ProTracFunctions.Applications.density:
+                    case ProTracFunctions.Applications.densityAbsCoefficient:
                         variable1 = "DensityAdjustOutMin";
                         variable2 = "DensityAdjustOutMax";
                         unit1 = instData.GetVariable("DensityAdjustUnit").ValueInt;
                         break;
-                    case ProTracFunctions.Applications.GrainHoseTest:
-                    case ProTracFunctions.Applications.ConcreteTest:
+                    case ProTracFunctions.Applications.weighScale:
+                    case ProTracFunctions.Applications.weighScaleSumMaster:
                         variable1 = "WeighAdjustOutMin";
                         variable2 = "WeighAdjustOutMax";
                         unit1 = instData.GetVariable("WeighAdjustUnit").ValueInt;
                         break;
-                    case ProTracFunctions.Applications.FlowDensity:
+                    case ProTracFunctions.Applications.massFlow:
                         variable1 = "DensityAdjustOutMin";
                         variable2 = "DensityAdjustOutMax";
                         unit1 = instData.GetVariable("PvUnit").ValueInt;
                         break;
-                    case ProTracFunctions.Applications.Switching:
-                    case ProTracFunctions.Applications.SwitchingContactMode:
+                    case ProTracFunctions.Applications.pointLevel:
+                    case ProTracFunctions.Applications.pointLevelNAMUR:
                         // For the switching applications the left label (variable1) gets the
                         // maximum count rate and the right label (variable2) gets the minimum.
                         // This is the reverse of the other applications.
@@ -252,7 +252,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                         }
                         unit1 = 240;
                         break;
-                    case ProTracFunctions.Applications.XRay:
+                    case ProTracFunctions.Applications.xRayAlarm:
                         variable1 = "XRayAdjustCountRateMin";
                         variable2 = "XRayAdjustCountRateMax";
                         unit1 = 240;
@@ -274,7 +274,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                 // default case formats them.
                 switch ((ProTracFunctions.Applications)instData.GetVariable("ApplicationTypeSel").ValueInt)
                 {
-                    case ProTracFunctions.Applications.FlowDensity:
+                    case ProTracFunctions.Applications.massFlow:
                         UnitList ul = new UnitList(UnitList.Table.PressureTemperature);
                         // Density is converted from its own adjust unit, even though unit1 for
                         // this application holds PvUnit.

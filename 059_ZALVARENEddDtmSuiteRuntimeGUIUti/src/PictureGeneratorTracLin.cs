@@ -57,8 +57,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                 #region Max and min values
                 switch (appSel)
                 {
-                    case ProTracFunctions.Applications.Level:
-                    case ProTracFunctions.Applications.Detector:
+                    case ProTracFunctions.Applications.level:
+                    case ProTracFunctions.Applications.stdSlave:
                         refArray = instData.GetVariable("LevelCalibrationPointX") as InstanceVariableArray;
                         calArray = instData.GetVariable("LevelCalibrationPointY") as InstanceVariableArray;
                         pointStatus = instData.GetVariable("LevelCalibrationPointActive") as InstanceVariableArray;
@@ -70,7 +70,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                         // Weigh applications plot count rate against flow or mass, depending on
                         // the adjustment unit, and need the zero count rate set before the
                         // regression is chosen.
-                        if (appSel == ProTracFunctions.Applications.Weigh || appSel == ProTracFunctions.Applications.CompactWeigh)
+                        if (appSel == ProTracFunctions.Applications.weighScale || appSel == ProTracFunctions.Applications.weighScaleSumSlave)
                         {
                             methodRegression = ProTracLintabGraph.RegressionType.weightrac;
                             refArray = instData.GetVariable("WeighCalibrationPointCountRate") as InstanceVariableArray;
@@ -136,7 +136,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                         {
                             // A valid calculated coefficient takes priority; otherwise the default
                             // for the configured source type is used.
-                            if (stdDMA.Variables.GetVariable("Density_CalculatedAbsorptionCoefficient_Value").Status != InstanceVariables.InstanceDataStatusTypes.Invalid)
+                            if (stdDMA.Variables.GetVariable("Density_CalculatedAbsorptionCoefficient_Value").Status != InstanceVariables.InstanceDataStatusTypes.invalidModified)
                             {
                                 ProTracLintabGraph.SetAbsorbtionCoeff(stdDMA.Variables.GetVariable("Density_CalculatedAbsorptionCoefficient_Value").ValueDbl);
                             }

@@ -37,6 +37,7 @@ namespace AddinHost
 			ZALVAREN.ProjectWizzardPW5.Addin addin = new ZALVAREN.ProjectWizzardPW5.Addin();
 			if (!addin.Initialize(frame))
 				return false;
+			addin.SetLanguage(1033); // the frame's user interface language: English, the language the DTM ships
 			foreach (PACTwareMenuItem item in addin.EndGetMenu(addin.BeginGetMenu(PACTwareEnumMenuTyp.ToolsMenu, null, null, null)))
 				Console.WriteLine("menu: " + item.Text + " -> " + item.TypInfo);
 			frame.InitialiseFinished();

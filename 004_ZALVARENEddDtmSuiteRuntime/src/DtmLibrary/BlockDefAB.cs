@@ -61,6 +61,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		#region Enum for relays
 
 		/// <summary>
+		/// Betriebsart einer Pumpengruppe (Werte von AbRelaisOperationMode: Wechselbetrieb, 1 = Staffelbetrieb)
+		/// </summary>
+		public enum OperationModesRelais
+		{
+			Alternate = 0
+		}
+
+		/// <summary>
 		/// Relais output modes
 		/// </summary>
 		public enum RelaisOutputModes

@@ -45,7 +45,23 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             /// <summary>
             /// HART Viertgröße (QV)
             /// </summary>
-            Forth = 14
+            Forth = 14,
+            /// <summary>
+            /// Mittelwert-Funktion
+            /// </summary>
+            Mitte = 15,
+            /// <summary>
+            /// FB-Wert (links)
+            /// </summary>
+            Link = 16,
+            /// <summary>
+            /// EB-Wert (rechts)
+            /// </summary>
+            Rechts = 17,
+            /// <summary>
+            /// Mittelwert Dichte
+            /// </summary>
+            MwDichte = 18
         }
 
         /// <summary>

@@ -24,12 +24,40 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             Flow        = 8,
             Sum         = 9,
             Average     = 10,
+            // function block types of the MET controllers the linearisation pictures tell apart
+            Density     = 11,
+            MassFlow    = 12,
+            MassFlowByVelocity = 13,
+            FlowVolumeCompensated = 14,
         }
 
         /// <summary>
         /// FbValueSel of a difference measuring point: 0 takes the value of the first input.
         /// </summary>
         public enum ValueSel { InputValue1 = 0 }
+
+        /// <summary>
+        /// Anwendungen der Differenzmessung (Werte von ApplicationSel, siehe FbDifferenceSelection)
+        /// </summary>
+        public enum ApplicationTypes
+        {
+            Level = 0,
+            Union = 1
+        }
+
+        /// <summary>
+        /// Messwerte der Differenzmessung (Werte von FbValueSel, wie in MetV2Functions.FbValueSelList;
+        /// Füllhöhe und HART-Wert/Prozent sind beide die Differenz der Eingänge)
+        /// </summary>
+        public enum DiffValueSettings
+        {
+            Level = 0,
+            HartValueOrPercent = 0,
+            InterfaceLevel = 1,
+            LinearizedInterfaceLevel = 2,
+            TemperatureCompensation = 3,
+            Velocity = 5
+        }
 
         public enum MetApplications
         {
@@ -82,6 +110,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             Current     = 10,   //Current
             HART        = 13,   //HartSensor
             InterfaceFlex = 14, //Grenzstanderfassung
+            Rfc         = 15,
+            PROFINET    = 16,
         }
         #endregion
 

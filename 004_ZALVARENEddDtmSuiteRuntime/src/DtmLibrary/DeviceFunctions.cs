@@ -4,6 +4,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
 	public class LinearizationDataStorageV2
 	{
+		/// <summary>
+		/// Values of LinAssist_Gauge_Mode: Level enters the table offline, Stage gauges online.
+		/// </summary>
+		public enum GaugeModes
+		{
+			Level = 0,
+			Stage = 1
+		}
+
 		private object lintabStorage;
 		private DtmMethodArgument arg;
 		public LinearizationDataStorageV2(DtmMethodArgument arg)

@@ -16,6 +16,24 @@ using System.Web;
 
     public partial class MetScanPrMethods : DtmMethodsBase
     {
+        /// <summary>
+        /// Messwerte für den PLS-Ausgang (Werte von PbValueSel, siehe PbValueSelectionList); die
+        /// P1-Werte sind die Basiswerte, zu denen PbValueSelectionC62List die FB-Nummer addiert.
+        /// </summary>
+        public enum PLSvalues
+        {
+            NotAssigned = 0,
+            SensorValue = 1,
+            Logic = 2,
+            Fixfrequency = 3,
+            Totalizer1 = 4,
+            Totalizer2 = 5,
+            P1NotAssigned = 16,
+            P1SensorValue = 32,
+            P1Logic = 48,
+            P1Fixfrequency = 64
+        }
+
 
         public SelectionList FbOpenChannelTypePreSelectionList(DtmMethodArgument arg)
         {
@@ -139,7 +157,7 @@ using System.Web;
                     list.Items.Add(new SelctionListItem(((int)BlockDefEB.SensorValues.Phys).ToString(), arg.Dictionary.Text("10144")));
                     // BigValue1 is offered only when FbApprovalWhg is "0" and the application is
                     // not Level.
-                    if (arg.Variables.GetVariable("FbApprovalWhg", "FB", arg.BlockNo).ValueStr == "0" && (arg.Variables.GetVariable("ApplicationSel").ValueInt != (int)MetScanBasics.BlockDefFB.ApplicationTypes.Level))	//Nur ohne ZG anzeigen, nicht fr Level	
+                    if (arg.Variables.GetVariable("FbApprovalWhg", "FB", arg.BlockNo).ValueStr == "0" && (arg.Variables.GetVariable("ApplicationSel").ValueInt != (int)BlockDefFB.ApplicationTypes.Level))	//Nur ohne ZG anzeigen, nicht fr Level	
                         list.Items.Add(new SelctionListItem(((int)BlockDefEB.SensorValues.Temp).ToString(), arg.Dictionary.Text("19")));
 
                     list.Items.Add(new SelctionListItem(((int)BlockDefEB.SensorValues.Primary).ToString(), arg.Dictionary.Text("6112")));
@@ -235,8 +253,8 @@ using System.Web;
 
             // Assigning measuring points is not offered for the Level and Union applications;
             // input assignment is always offered.
-            if (arg.Variables.GetVariable("ApplicationSel").ValueInt != (int)MetScanBasics.BlockDefFB.ApplicationTypes.Level
-                && arg.Variables.GetVariable("ApplicationSel").ValueInt != (int)MetScanBasics.BlockDefFB.ApplicationTypes.Union)
+            if (arg.Variables.GetVariable("ApplicationSel").ValueInt != (int)BlockDefFB.ApplicationTypes.Level
+                && arg.Variables.GetVariable("ApplicationSel").ValueInt != (int)BlockDefFB.ApplicationTypes.Union)
             {
                 list.Items.Add(new SelctionListItem("1", arg.Dictionary.Text("6073")));	// Messstellen zuordnen
             }
@@ -254,8 +272,8 @@ using System.Web;
             // Only device type 160625 gets entries; for every other device the list is returned
             // empty.
             if (arg.Context.DeviceTypeId != "160625") return list;
-            list.Items.Add(new SelctionListItem((int)MetScanBasics.BlockDefFB.DiffValueSettings.InterfaceLevel, "%"));	//  %
-            list.Items.Add(new SelctionListItem((int)MetScanBasics.BlockDefFB.DiffValueSettings.LinearizedInterfaceLevel, "lin%"));	//  lin%
+            list.Items.Add(new SelctionListItem((int)BlockDefFB.DiffValueSettings.InterfaceLevel, "%"));	//  %
+            list.Items.Add(new SelctionListItem((int)BlockDefFB.DiffValueSettings.LinearizedInterfaceLevel, "lin%"));	//  lin%
 
             // The level entry is offered only when both sensor inputs measure distance or the flex
             // output. Its text is taken from the first sensor type, and it is added only when both
@@ -277,7 +295,7 @@ using System.Web;
 
                     //PulsFlex 1188235 end
                     case (int)BlockDefFB.SensorTypes.Flex:
-                    case (int)MetScanBasics.BlockDefEB.SensorTypes.Rfc:
+                    case (int)BlockDefFB.SensorTypes.Rfc:
 
                         sensorText1 = "8";    // Distanz
                         break;
@@ -304,7 +322,7 @@ using System.Web;
                     case (int)BlockDefFB.SensorTypes.Son:
                     case (int)BlockDefFB.SensorTypes.Puls:
                     case (int)BlockDefFB.SensorTypes.Flex:
-                    case (int)MetScanBasics.BlockDefEB.SensorTypes.Rfc:
+                    case (int)BlockDefFB.SensorTypes.Rfc:
 
                         sensorText2 = "8";    // Distanz
                         break;
@@ -326,26 +344,26 @@ using System.Web;
                 // difference can be shown as one level value.
                 if (sensorText1 == sensorText2)
                 {
-                    list.Items.Add(new SelctionListItem((int)MetScanBasics.BlockDefFB.DiffValueSettings.Level, arg.Dictionary.Text(sensorText1)));	//  Füllsthöhe
+                    list.Items.Add(new SelctionListItem((int)BlockDefFB.DiffValueSettings.Level, arg.Dictionary.Text(sensorText1)));	//  Füllsthöhe
                 }
             }
             else if (arg.Variables.GetVariable("EbSensorTypeSel", "EB", 1).ValueInt == (int)BlockDefFB.SensorTypes.HART && arg.Variables.GetVariable("EbSensorTypeSel", "EB", 2).ValueInt == (int)BlockDefFB.SensorTypes.HART)
             {
-                list.Items.Add(new SelctionListItem((int)MetScanBasics.BlockDefFB.DiffValueSettings.HartValueOrPercent, arg.Dictionary.Text("3804")));	//  %
+                list.Items.Add(new SelctionListItem((int)BlockDefFB.DiffValueSettings.HartValueOrPercent, arg.Dictionary.Text("3804")));	//  %
             }
 
             // Temperature compensation is offered only when blocks 1 and 2 use the same scaling
             // unit.
             if (arg.Variables.GetVariable("FbScalingUnitSel", "FB", 1).ValueInt == arg.Variables.GetVariable("FbScalingUnitSel", "FB", 2).ValueInt)
             {
-                list.Items.Add(new SelctionListItem((int)MetScanBasics.BlockDefFB.DiffValueSettings.TemperatureCompensation, arg.Dictionary.Text("6037")));	//  Temperaturkompensation
+                list.Items.Add(new SelctionListItem((int)BlockDefFB.DiffValueSettings.TemperatureCompensation, arg.Dictionary.Text("6037")));	//  Temperaturkompensation
             }
 
             // Velocity is offered only when both inputs have selected BigValue1.
             if (arg.Variables.GetVariable("EbValueSel", "EB", 1).ValueInt == (int)BlockDefEB.SensorValues.Temp
                 && arg.Variables.GetVariable("EbValueSel", "EB", 2).ValueInt == (int)BlockDefEB.SensorValues.Temp)
             {
-                list.Items.Add(new SelctionListItem((int)MetScanBasics.BlockDefFB.DiffValueSettings.Velocity, arg.Dictionary.Text("19")));	//  Strömungsgeschw
+                list.Items.Add(new SelctionListItem((int)BlockDefFB.DiffValueSettings.Velocity, arg.Dictionary.Text("19")));	//  Strömungsgeschw
             }
 
             return list;

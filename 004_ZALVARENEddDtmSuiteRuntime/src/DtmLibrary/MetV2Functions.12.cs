@@ -12,6 +12,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// <summary>
         /// Values of the device variables these functions set or compare.
         /// </summary>
+        /// <summary>
+        /// Anzahl der Relais (Item 1 bis 4, vgl. PostEditAbRelaisOperationMode) und AB-Block des
+        /// ersten Relais (BlockNoFromItemNo: Item + 7)
+        /// </summary>
+        private const int NumRelays = 4;
+        private const int RelaisStart = 8;
+
         private static class VariableValues
         {
             public static class AbRelaisModeLocalSel
@@ -25,7 +32,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             public static class AbPumpWeatherActive { public const int Inaktiv = 0; public const int Aktiv = 1; }
             public static class AbFalseSignalFunction { public const int Aus = 0; }
             public static class MbType { public const int Automatik = 1; }
-            public static class MbMode { public const int Automatik_ruhend = 0; }
+            public static class MbMode { public const int Automatik_ruhend = 0; public const int Manuell_beginnt_aus_dem_rueckgesetzten_Zustand = 2; }
+            // FbValueSel: 0 to 3 and 5 are the difference values of FbValueSelList.
+            public const int FbValueSel_GrundEcho = 4;
+            public const int FbValueSel_Nivellgrenze = 6;
+            public const int FbValueSel_Interface = 7;
+            public static class FbUnitSel { public const int AbstandVonMessstelle = 0; }
             public static class MbWeekday { public const int AutomatikwerteWdh = 127; }
             public static class MbFileType { public const int csvohneTagesdatei = 130; }
             public static class TrendSourceType { public const int MesswertVonMst = 2; }
@@ -655,7 +667,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             }
 
             //AbType "aus" auf "angezeigt" setzen
-            for (int i = Block.RelaisStart; i <= NumRelays; i++)
+            for (int i = RelaisStart; i < RelaisStart + NumRelays; i++)
             {
                 var = arg.Variables.GetVariable("AbType", "AB", i);
                 if (var is not null)

@@ -703,6 +703,91 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             return LinAssistFlowMcertCheckValues(arg, out valueError, out calcError);
         }
+
+        /// <summary>
+        /// Prüft die Gerinnedaten wie P3Puls2xFunctions/PulsP4Functions: die Maße (in der
+        /// Abgleicheinheit FbUnitSel) gehen in Meter in die Durchflussberechnung. Tabelle und
+        /// Skalierung schreibt hier die Seite selbst (LT 128), daher wird nichts gespeichert.
+        /// valueError: Maße außerhalb der Grenzen, calcError: Berechnung nicht möglich.
+        /// </summary>
+        [DtmFunction("Prüft die Gerinnedaten und steuert Fehlermeldungen")]
+        [UsedVariables("LinAssist_Flow_OpenChannelType,FbUnitSel,LinAssist_Flow_McertApproachWidth,LinAssist_Flow_McertCrestHeight,LinAssist_Flow_McertCrestLength," +
+            "LinAssist_Flow_McertCrestWidth,LinAssist_Flow_McertHumpHeight,LinAssist_Flow_McertNotchAngle,LinAssist_Flow_McertSlope,LinAssist_Flow_McertThroatLength,LinAssist_Flow_McertThroatWidth")]
+        [UsedFunctions("GetHeightSpan")]
+        private string LinAssistFlowMcertCheckValues(DtmMethodArgument arg, out bool valueError, out bool calcError)
+        {
+            valueError = false;
+            calcError = false;
+            UnitList units = new UnitList(arg.Context.TypeData.UnitTableSelection);
+            int fbUnit = arg.Variables.GetVariable("FbUnitSel", "FB", arg.BlockNo).ValueInt;
+            double toMeter = units.ConvertUnit(1.0, fbUnit, (int)UnitConstants.meter);
+            double height = GetHeightSpan(arg) * toMeter;
+            Func<string, double> length = name => arg.Variables.GetVariable(name).ValueDbl * toMeter;
+
+            FlowLinearisation.FlowLinearisationInterface lin = null;
+            switch (arg.Variables.GetVariable("LinAssist_Flow_OpenChannelType").ValueInt)
+            {
+                case 241:   // rectangular flume
+                    lin = new FlowLinearisation.Flume.RectangularFlume(length("LinAssist_Flow_McertApproachWidth"), length("LinAssist_Flow_McertThroatWidth"),
+                        length("LinAssist_Flow_McertHumpHeight"), length("LinAssist_Flow_McertThroatLength"), 0, height);
+                    break;
+                case 242:   // trapezoidal flume
+                    lin = new FlowLinearisation.Flume.TrapezoidalFlume(arg.Variables.GetVariable("LinAssist_Flow_McertSlope").ValueDbl, length("LinAssist_Flow_McertApproachWidth"),
+                        length("LinAssist_Flow_McertThroatWidth"), length("LinAssist_Flow_McertHumpHeight"), length("LinAssist_Flow_McertThroatLength"), 0, height);
+                    break;
+                case 243:   // U-shaped flume
+                    lin = new FlowLinearisation.Flume.UShapedFlume(length("LinAssist_Flow_McertApproachWidth"), length("LinAssist_Flow_McertThroatWidth"),
+                        length("LinAssist_Flow_McertHumpHeight"), length("LinAssist_Flow_McertThroatLength"), 0, height);
+                    break;
+                case 244:   // triangular notch thin plate weir
+                    lin = new FlowLinearisation.Weir.TriangularNotchThinPlateWeir(arg.Variables.GetVariable("LinAssist_Flow_McertNotchAngle").ValueDbl, 0, height);
+                    break;
+                case 245:   // rectangular thin plate weir
+                    lin = new FlowLinearisation.Weir.RectangularThinPlateWeir(length("LinAssist_Flow_McertApproachWidth"), length("LinAssist_Flow_McertCrestWidth"),
+                        length("LinAssist_Flow_McertCrestHeight"), 0, height);
+                    break;
+                case 246:   // broad crested weir
+                    lin = new FlowLinearisation.Weir.RectangularBroadCrestedWeir(length("LinAssist_Flow_McertCrestHeight"), length("LinAssist_Flow_McertCrestLength"),
+                        length("LinAssist_Flow_McertCrestWidth"), 0, height);
+                    break;
+            }
+            // Another channel type has nothing to check.
+            if (lin == null)
+                return "---";
+
+            FlowLinearisation.DimensionErrorCode res;
+            try
+            {
+                lin.Init();
+                res = lin.CheckFlumeDimensions();
+            }
+            catch (Exception)
+            {
+                calcError = true;
+                return arg.Dictionary.Text("Anton_sId_160415_144500");
+            }
+            // A code is named by its enum name, as the siblings do for codes without a text.
+            valueError = res != FlowLinearisation.DimensionErrorCode.Ok;
+            try
+            {
+                lin.CalcLinearisationTable();
+            }
+            catch (Exception)
+            {
+                calcError = true;
+                return valueError ? res.ToString() : arg.Dictionary.Text("Anton_sId_170323_140142");
+            }
+            if (valueError)
+                return arg.Dictionary.Text("Anton_sId_170425_160447", res.ToString());
+
+            double flow = lin.GetDischargeValueForHeight(height);
+            if (double.IsNaN(flow) || double.IsInfinity(flow))
+            {
+                calcError = true;
+                return arg.Dictionary.Text("Anton_sId_170323_140142");
+            }
+            return "---";
+        }
         #endregion
     }
 }

@@ -16,6 +16,47 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     public partial class MetV2Functions : MetScanPrMethods
     {
         /// <summary>
+        /// Anwendungen der Messstellen (Werte von FbApplicationType; 1 = Universell, siehe
+        /// PagePictureFiles "AdjustmentUniversal")
+        /// </summary>
+        public enum Mst2BaseValueSel
+        {
+            Universal = 1,
+            Conversion = 11,
+            Interface = 12,
+            CriticalInterface = 13,
+            SwitchOutput = 14
+        }
+
+        /// <summary>
+        /// Relaisbetriebsart Schaltausgang (Wert von AbRelaisModeLocalSel)
+        /// </summary>
+        public enum AbValueSourceType
+        {
+            SwitchOutput = 7
+        }
+
+        /// <summary>
+        /// Relaisbetriebsarten Leitfähigkeit/Automatik (Werte von AbRelaisModeLocalSel)
+        /// </summary>
+        public enum AbConductivitySwitchOutputSel
+        {
+            ConductivityRelais = 8,
+            ConductivityAndAutomatic = 9,
+            OutputAutomatic = 10
+        }
+
+        /// <summary>
+        /// Speicherbetriebsarten des Messwertspeichers (Werte von TrendActionMw, Grundwert 0)
+        /// </summary>
+        public enum TrendActionType
+        {
+            More200Hours = 0,
+            More2500Hours = 1,
+            More400Days = 2
+        }
+
+        /// <summary>
         /// HART unit codes these functions compare unit selections with. The five length units
         /// (ft, m, in, cm, mm) are the ones for which the density of a pressure measuring point
         /// can be edited.

@@ -6,6 +6,75 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
     public partial class P3BarFunctions : ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.P3Functions
     {
+        /// <summary>
+        /// Sensortypen (Werte von SensorSystemInfoMaster_Type: die Typnummer, vgl. IsBarIdPressure 86/87)
+        /// </summary>
+        public enum BarType { Bar85_PRT_NON = 85 }
+
+        /// <summary>
+        /// Messprinzip (Werte von SensorSystemInfoMaster_MeasuringPrinciple; 1 ist "deratiert absolut")
+        /// </summary>
+        public enum SensorVariableCategory { Pressure = 0, DensityInterface = 2 }
+
+        public static class EnumTypes
+        {
+            /// <summary>
+            /// Linearisierungsarten (Werte von LinearisationTypeSel; 9 und 10 sind bidirektional)
+            /// </summary>
+            public enum LinkTable { Linearized_Integrator_1 = 11, Linearized_Integrator_2 = 12 }
+        }
+
+        public static class DeviceConfigScript
+        {
+            /// <summary>
+            /// Zusatzelektronik (Werte von DeviceConfig_AdditionalElectronicsType)
+            /// </summary>
+            public enum Dev_Config_Addition_Elec { _2_wire_HART = 1 }
+        }
+
+        public static class ZalvarenHartScript
+        {
+            /// <summary>
+            /// Gerätevariablencodes für die PV (Werte von HartDynamicVariableChannel_DeviceVariableCodeForPV)
+            /// </summary>
+            public enum HartDevVarCode { PressurePascal = 0, PressureKiloPascal = 1 }
+        }
+
+        public static class CurrentOutputScript
+        {
+            /// <summary>
+            /// Werte von LoopCurrentMode (1 = Standardbetrieb, vgl. DtmMethodsBase)
+            /// </summary>
+            public enum LoopCurrentMode { LoopCurrentMode4_20 = 1 }
+        }
+
+        /// <summary>
+        /// Werte von SensorSystemConfig_IsSlaveActive (vgl. SlaveActivation)
+        /// </summary>
+        public static class SensorSystemConfigScript
+        {
+            public const int NotActiveSlave = 0;
+            public const int IsActiveSlave = 1;
+        }
+
+        public static class SensorMeasuringModeScript
+        {
+            /// <summary>
+            /// Messzellentyp (Werte von SensorSystemInfoMaster_CellType/SensorSystemInfoSlave_CellType)
+            /// </summary>
+            public enum Meas_Cell_Type { relative = 0 }
+        }
+
+        public static class SensorSystemInfoMasterScript
+        {
+            public enum Master_Sensor_Type { Bar83_PE_14000_Hart = 83, Bar87_PR_350_Hart = 87 }
+        }
+
+        public static class SensorSystemInfoSlaveScript
+        {
+            public enum Slave_Sensor_Type { Bar83_PE_14000_Hart = 83, Bar87_PR_350_Hart = 87 }
+        }
+
         #region visible
         [DtmFunction("Schleppzeiger Statischer Druck nur im Service-Mode und bei HART-Geräten mit HART anzeigen")]
         [UsedVariables("")]

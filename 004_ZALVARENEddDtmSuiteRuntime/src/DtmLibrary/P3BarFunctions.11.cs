@@ -824,6 +824,50 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 
 
+        /// <summary>
+        /// Nach dem Ein-/Ausschalten des Slaves: ohne Slave (und ohne mechanischen Dif-Sensor) sind
+        /// die Differenzdruck-Anwendungen nicht mehr möglich, die Anwendung fällt auf Füllstand zurück.
+        /// </summary>
+        [DtmFunction("")]
+        [UsedVariables("SensorSystemConfig_IsSlaveActive,ApplicationConfigPressure_ActiveApplication")]
+        [UsedFunctions("IsDifOrEldif")]
+        public void PostEditActivateSlave(DtmMethodArgument arg)
+        {
+            InstanceVariable application = arg.Variables.GetVariable("ApplicationConfigPressure_ActiveApplication");
+            if (application == null || IsDifOrEldif(arg))
+                return;
+            switch (application.ValueInt)
+            {
+                case (int)Application.DiffPressure:
+                case (int)Application.Density:
+                case (int)Application.Interface:
+                case (int)Application.DensityCompHeight:
+                    application.ValueInt = (int)Application.Level;
+                    application.SetOfflineChanged();
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Hält die aktive Anwendung gültig: ist sie in DeviceApplicationList nicht (mehr) enthalten,
+        /// wird der erste angebotene Eintrag gesetzt.
+        /// </summary>
+        [DtmFunction("")]
+        [UsedVariables("ApplicationConfigPressure_ActiveApplication")]
+        [UsedFunctions("DeviceApplicationList")]
+        public void PostEditActiveDeviceApplication(DtmMethodArgument arg)
+        {
+            InstanceVariable application = arg.Variables.GetVariable("ApplicationConfigPressure_ActiveApplication");
+            if (application == null)
+                return;
+            SelectionList applications = DeviceApplicationList(arg);
+            if (applications.Items.Count > 0 && applications.Items.GetItemByName(application.ValueInt.ToString()) == null)
+            {
+                application.ValueInt = applications.Items[0].NumValue;
+                application.SetOfflineChanged();
+            }
+        }
+
         [DtmFunctionAttribute("Funktion: Gerätetest erstellen")]
         [UsedVariables("")]
         [UsedFunctions("")]

@@ -9,6 +9,28 @@ using InstanceDataStatusTypes = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceV
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
+    /// <summary>
+    /// Gemeinsame Festlegungen der Gerätefunktionen
+    /// </summary>
+    public static class AbstractFunctions
+    {
+        /// <summary>
+        /// Masken der Messwertspeicher-Messgrößen (Bit n von TrendBaseRecordSettings_RecordedValues
+        /// ist der Triggerwert n, siehe checkIfTriggerValueInRecordedValues)
+        /// </summary>
+        public static class RecordedSampleStateBit
+        {
+            public const uint Distance = 1u << 0;
+            public const uint ProportionalValue = 1u << 1;
+            public const uint Level1 = 1u << 2;
+            public const uint Level2 = 1u << 3;
+            public const uint FB1 = 1u << 6;
+            public const uint FB2 = 1u << 7;
+            public const uint FB3 = 1u << 8;
+            public const uint ElectronicTemperature = 1u << 29;
+        }
+    }
+
     public partial class P3FmcwFunctions : P3Functions
     {
         #region DtmMethodes

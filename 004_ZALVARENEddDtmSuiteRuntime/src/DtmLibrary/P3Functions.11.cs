@@ -7,6 +7,58 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
     public partial class P3Functions : DtmMethodsBase
     {
+        /// <summary>
+        /// Bitpositionen der Grenzwertalarme in PA_FBx_AlarmSummery_Current (siehe GetFbAlmValue)
+        /// </summary>
+        public enum ProfibusAlarmBitzuordnung
+        {
+            HiHiAlarm = 0,
+            HiAlarm = 1,
+            LoAlarm = 2,
+            LoLoAlarm = 3
+        }
+
+        /// <summary>
+        /// Bitpositionen der Grenzwertalarme in FF_FBx_AlarmSum_Current (siehe GetFbAlmValue)
+        /// </summary>
+        public enum FFAlarmBitzuordnung
+        {
+            HiHiAlarm = 0,
+            HiAlarm = 1,
+            LoAlarm = 2,
+            LoLoAlarm = 3
+        }
+
+        /// <summary>
+        /// Sub-Gerätetypen der Modelle WL61 und WLS61 (siehe IsWL61, IsWLS61)
+        /// </summary>
+        public const string WL61SubDeviceId = "WL61";
+        public const string WLS61SubDeviceId = "WLS61";
+
+        [DtmFunction("Gerätetyp WL61")]
+        [UsedVariables("")]
+        [UsedFunctions("")]
+        public bool IsWL61(string subDevTypeId)
+        {
+            return subDevTypeId == WL61SubDeviceId;
+        }
+
+        [DtmFunction("Gerätetyp WLS61")]
+        [UsedVariables("")]
+        [UsedFunctions("")]
+        public bool IsWLS61(string subDevTypeId)
+        {
+            return subDevTypeId == WLS61SubDeviceId;
+        }
+
+        [DtmFunction("Gerätetyp ist nicht WLS61")]
+        [UsedVariables("")]
+        [UsedFunctions("IsWLS61")]
+        public bool IsNotWLS61(DtmMethodArgument arg)
+        {
+            return !IsWLS61(arg.Context.DeviceTypeId);
+        }
+
 
         #region Functions for Command DefaultPageGroup
 

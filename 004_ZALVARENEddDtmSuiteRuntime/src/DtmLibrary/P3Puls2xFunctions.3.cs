@@ -38,6 +38,48 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			Gabrielli = 6
 		}
 
+		/// <summary>
+		/// Gerinnetypen und HART-Durchflusseinheiten der Durchfluss-Linearisierung
+		/// </summary>
+		public static class Lin
+		{
+			public enum OpenChannelTypes
+			{
+				FlowVenturiFlume = 1,
+				FlowRectangleFlume = 2,
+				FlowSquareNotchWeir = 3,
+				FlowVTypeNotchWeir = 4,
+				FlowCustomFlow = 5,
+				FlowPrimaryLinFormula = 6,
+				FlowIsco45 = 7,
+				FlowIsco67_68 = 8,
+				FlowParsHL = 9,
+				FlowParBF_WinterCubits = 10,
+				FlowWinterCubits = 11,
+				FlowParWinterCubits = 12,
+				FlowParBF_WinterCubitsExtended = 13,
+				FlowBassinScharfkantigesWehr = 14
+			}
+
+			// HART codes as in UnitList; the cubic yards rates have no HART code there.
+			public enum VolumeFlowUnits_HART
+			{
+				cubicFeetPerMinute = 15,
+				gallonPerMinute = 16,
+				cubicMeterPerHour = 19,
+				cubicFeetPerSecond = 26,
+				cubicFeetPerDay = 27,
+				cubicMeterPerSecond = 28,
+				cubicMeterPerDay = 29,
+				cubicFeetPerHour = 130,
+				cubicMeterPerMinute = 131,
+				cubicYardsPerSecond = 170,
+				cubicYardsPerMinute = 171,
+				cubicYardsPerHour = 172,
+				cubicYardsPerDay = 173
+			}
+		}
+
 		#region --- Import/Export ---
 
 		[DtmFunction("")]

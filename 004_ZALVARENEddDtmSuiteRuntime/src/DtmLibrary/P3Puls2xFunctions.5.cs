@@ -8,6 +8,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
     public partial class P3Puls2xFunctions : P3FmcwFunctions
     {
+        /// <summary>
+        /// Weitere Werte von LinAssist_LinSelection (nach denen von LinSelectionPara)
+        /// </summary>
+        public enum UsedLinSelections
+        {
+            TrueEmptyDistance = 5,
+            ISCO_Flume = 6
+        }
+
 		[DtmFunction("Beim Seitenaufbau die minimale Durchflusshöhe u. Durchflussformel ermitteln"), UsedVariables(""), UsedFunctions("FlowIscoSetFlumeDetails")]
 		public void PreEditLinAssistFlowIsco(DtmMethodArgument arg)
 		{

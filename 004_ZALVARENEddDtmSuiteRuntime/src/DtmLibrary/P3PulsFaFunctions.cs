@@ -42,6 +42,50 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             SSC2x = 2
         }
 
+        /// <summary>
+        /// Schaltmodi der Schaltkanäle mit zwei Schaltpunkten (Werte von V_SSP_SSCxx_Config_Mode)
+        /// </summary>
+        public enum DoubleOutputSwitchConfigIndexList
+        {
+            PNPOn = 0,
+            PNPHysteresis = 1,
+            PNPWindow = 2
+        }
+
+        /// <summary>
+        /// Schaltmodus mit einem Schaltpunkt (Werte von V_SSP_SSCxx_Config_Mode)
+        /// </summary>
+        public enum SingleOutputSwitchConfigIndexList
+        {
+            PnpHysteresisSingle = 3
+        }
+
+        /// <summary>
+        /// Betriebsart von Ausgang 2 (Werte von Output2Mode_Mode)
+        /// </summary>
+        public enum Output2Mode
+        {
+            Current = 0,
+            Switching = 1
+        }
+
+        /// <summary>
+        /// Schaltlogik eines Schaltkanals (Werte der Logic-Variablen)
+        /// </summary>
+        public enum SwitchingSignalChannel
+        {
+            NormallyOpen = 0,
+            NormallyClosed = 1
+        }
+
+        /// <summary>
+        /// Angezeigter Wert (Werte von DisplayConfig_DisplayedValue)
+        /// </summary>
+        public enum Format3RangeNumb
+        {
+            RangePress = 0
+        }
+
         #region General
 
         /// <summary>
@@ -1436,6 +1480,26 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 return arg.Dictionary.Text("DevA_sId_221213_090552");     // Betriebszustände in Füllhöhe anzeigen
             else
                 return arg.Dictionary.Text("DevA_sId_221213_085129");     // Betriebszustände in Distanz anzeigen
+        }
+
+        [DtmFunction("Formatstring für die Werte der Betriebszustände (Nachkommastellen des Abgleichwerts)")]
+        [UsedVariables("Level_AdjustmentData_MaxPhysicalValue")]
+        [UsedFunctions("")]
+        public string GetFormatString(DtmMethodArgument arg)
+        {
+            int decimals = 0;
+            var par = arg.ParameterList?.Items.GetItemByName("Level_AdjustmentData_MaxPhysicalValue");
+            if (par != null && par.GetPropertyValue("FormatInfo", -1, "", arg) is int formatInfo && formatInfo > 0)
+                decimals = formatInfo;
+            return "0." + new string('0', decimals);
+        }
+
+        /// <summary>
+        /// Number format used with GetFormatString (the user's culture, as the other documented values).
+        /// </summary>
+        public System.Globalization.NumberFormatInfo Nfi
+        {
+            get { return System.Globalization.CultureInfo.CurrentCulture.NumberFormat; }
         }
         
         #endregion

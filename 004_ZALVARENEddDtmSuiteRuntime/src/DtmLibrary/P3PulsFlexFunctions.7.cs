@@ -27,6 +27,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
     public partial class P3PulsFlexFunctions : P3Functions
     {
+        /// <summary>
+        /// Aktionen der Störsignalausblendung (Werte von ProfileManualAction_Action; beim Flex zeigen
+        /// 1 und 10 die Distanz, vgl. DistanceFalseSignalVisible)
+        /// </summary>
+        public enum FalseSignalActions
+        {
+            ActivateNew = 1,
+            ActivateDeactivateEfectiveRangeFlex = 10
+        }
+
         
         #region Für den DialogEditor
 

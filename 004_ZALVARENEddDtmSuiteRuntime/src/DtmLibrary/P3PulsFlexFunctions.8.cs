@@ -13,6 +13,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// </summary>
     public partial class P3PulsFlexFunctions : P3Functions
     {
+        /// <summary>
+        /// Sondentypen (Werte von ProbetypePulsRadar; 3 ist die Trennschichtsonde)
+        /// </summary>
+        public enum ProbeTypesPulsRadar
+        {
+            Coaxial1_5m = 4
+        }
+
         #region Import
 
         /// <summary>

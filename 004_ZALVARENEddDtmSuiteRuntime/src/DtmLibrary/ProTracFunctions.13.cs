@@ -38,7 +38,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			pointLevelNAMUR,
 			levelSumSlave,
 			volFlow,
-			normalFlow
+			normalFlow,
+			summationMaster,
+			weighScaleSumMaster
 		}
 
 		public enum CalibrationMode

@@ -5,6 +5,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
   public partial class ProTracFunctions:PlicsMethods
   {
+    /// <summary>
+    /// HART-Gerätevariablencodes der dynamischen Variablen (PV, SV, TV, QV)
+    /// </summary>
+    public enum PVCode { Level = 0 }
+    public enum SVCode { Level = 1 }
+    public enum TVCode { DensityContentration = 2 }
+    public enum QVCode { Density = 3 }
+
     #region Display
 
     [DtmFunctionAttribute("Prüft ob DisplayValueItem sichtbar")]

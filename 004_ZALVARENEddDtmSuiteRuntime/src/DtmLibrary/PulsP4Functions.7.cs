@@ -19,6 +19,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// 
     public partial class PulsP4Functions : P3FmcwFunctions
     {
+        /// <summary>
+        /// Werte der SetupAssist-Merker: 1 = geändert (siehe Wiederherstellung in PulsP4Functions.9:
+        /// gesetztes Bit 1, gelöschtes Bit 2, Grundwert 0)
+        /// </summary>
+        public static class SetupAssistantLevelParameters
+        {
+            public enum Node { NodeChange = 1 }
+            public enum EpsilonR { EpsilonRChange = 1 }
+            public enum VesselTop { VesselTopChanged = 1 }
+            public enum ApplicationTypeChanged { TypeChanged = 1 }
+            public enum SensorPosition { PositionChanged = 1 }
+            public enum AgitatorBlades { AgitatorBladesChanged = 1 }
+            public enum Surface { surfacechanged = 1 }
+            public enum Foam { foamDetectedChanged = 1 }
+        }
         
         #region DTM functions
 

@@ -7,6 +7,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     public partial class PulsP4Functions:P3FmcwFunctions
     {
         /// <summary>
+        /// Betriebszustände für Link Quality (Werte der LinkQualityList)
+        /// </summary>
+        public enum LinkQualityType
+        {
+            Null = 0,
+            Heckle = 1,
+            VersaTwin = 2
+        }
+
+        /// <summary>
         /// Filterbits der Ereignisanzeige (ErrorOverviewFilterSelection): 0x01 Status-, 0x02 Parameter-, 0x04 Sicherheitseinträge
         /// </summary>
         public enum ErrorEntryMessageType

@@ -933,6 +933,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
         }
 
         /// <summary>
+        /// Sensor types of the MET function block (FbSensorType) the tank pictures tell apart; Standard is the
+        /// pulse radar value 4 (BlockDefFB.SensorTypes.Puls), the others follow BlockDefFB.SensorTypes' last value.
+        /// </summary>
+        public enum SensorTypes { Standard = 4, Close = 20, Far = 21, VestaFMCW = 22, P80FMCW = 23, FlexOff = 24 }
+
+        /// <summary>
         /// Types of tank
         /// </summary>
         public enum TankTypes

@@ -327,6 +327,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 }
                 pageControl = newPage;
                 currentPage = page;
+                if (newPage is TrendPage)
+                    connectTrendPage((TrendPage)newPage);
             }
             finally
             {

@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
+using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
@@ -83,6 +84,34 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             OnParameterChanged(true);
             if (downloadRequest != AssiNavigator.DownloadRequestMode.no && connectionState == ConnectionStates.Online)
                 startCommJob(CommJob.JobTypes.downloadGui);
+        }
+        #endregion
+
+        #region trend pages
+        /// <summary>
+        /// The device trend pages show the trend read from the device, any other trend page the
+        /// trend the DTM records; each manager is made when its first page is shown.
+        /// </summary>
+        private void connectTrendPage(TrendPage page)
+        {
+            TrendManagerBase manager;
+            if (page.Name == "GeraeteTrend" || page.Name == "DeviceTrend")
+            {
+                if (devTrendManager == null)
+                    devTrendManager = new DeviceTrendManager(context.Plattform == "P3" || context.FunctionNameSpace == "protrac");
+                manager = devTrendManager;
+            }
+            else
+            {
+                if (dtmTrendManager == null)
+                {
+                    dtmTrendManager = new DtmTrendManager();
+                    dtmTrendManager.Host = this;
+                }
+                manager = dtmTrendManager;
+            }
+            manager.SetEnv(devData, paramList, context, dictionary);
+            page.InitializeTrendData(manager);
         }
         #endregion
 

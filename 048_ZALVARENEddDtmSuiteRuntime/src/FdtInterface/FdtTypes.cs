@@ -39,7 +39,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.FdtInterface
             Observer,
             Operator,
             Maintenance,
-            PlanningEngineer
+            PlanningEngineer,
+            Service
         };
     }
 }

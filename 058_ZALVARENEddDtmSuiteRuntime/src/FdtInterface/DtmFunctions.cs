@@ -18,6 +18,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.FdtInterface
    public class DtmFunctions
    {
 	/// <summary>
+	/// Hardware codes of a MET function block (variable FbType), as the adjustment pictures tell them apart.
+	/// </summary>
+	public enum FbHardwareCodes { HC_RSS, HC_RPT, HC_T0, HC_3CHIP, HC_SOLITEL1, HC_OCTAVA10, HC_EFLOW }
+
+	/// <summary>
+	/// Sensor ids of a MET function block (variable FbSensorType).
+	/// </summary>
+	public enum FbSensorIds { SI_AD_GAIN, SI_PIEZO, SI_CL_PLICS_DSP200, SI_UR_200, SI_VR_PHASE, SI_CL_FMCW_52X, SI_VR030U_CONNECTOR, SI_VR130_RAW_PHASE, SI_CL_FMCW_ASTERIX, SI_CP_SOLITEL }
+
+	/// <summary>
 	/// Values double as array indexes into funcs and as the functionId written to the FDT XML, so
 	/// they must stay dense and unique; none is also the array length.
 	/// </summary>
@@ -364,7 +374,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.FdtInterface
    public void SendOnFunctionsChanged()
    {
 	   // No change event is sent while the DTM is dirty.
-	   if (context.DtmState != FdtTypes.FdtStates.fdtStateDirty)   // Das Problem muss im FdtTool gelöst werden 20.11.2014
+	   if (context.DtmState != FdtTypes.FdtStates.going_offline)   // Das Problem muss im FdtTool gelöst werden 20.11.2014
 	   {
 		   try
 		   {
@@ -536,9 +546,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.FdtInterface
 
 	   // Browser users may observe but not parameterize; proPerations also covers the protanope
 	   // user for write-type functions.
-	   bool pActive = context.FdtUser == FdtTypes.FdtUsers.fdtBrowser;
-	   bool proPerations = (context.FdtUser == FdtTypes.FdtUsers.fdtProtanope) || (context.FdtUser == FdtTypes.FdtUsers.fdtBrowser);
-	   bool service = context.FdtUser == FdtTypes.FdtUsers.fdtMaintenance;
+	   bool pActive = context.FdtUser == FdtTypes.FdtUsers.Observer;
+	   bool proPerations = (context.FdtUser == FdtTypes.FdtUsers.Operator) || (context.FdtUser == FdtTypes.FdtUsers.Observer);
+	   bool service = context.FdtUser == FdtTypes.FdtUsers.Maintenance;
 	   bool uiRequested = uiClientList.Count > 0;
 
 	   bool firmwareUpdateActivated = false;
@@ -601,10 +611,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.FdtInterface
 	   FdtTypes.FdtStates state = context.DtmState;
 	   switch (state)
 	   {
-		   case FdtTypes.FdtStates.fdtStateOpen:
-		   case FdtTypes.FdtStates.fdtStateOnline:
-		   case FdtTypes.FdtStates.fdtStateOfflineClean:
-		   case FdtTypes.FdtStates.fdtStateOfflineDirty:
+		   case FdtTypes.FdtStates.configured:
+		   case FdtTypes.FdtStates.online:
+		   case FdtTypes.FdtStates.communication_set:
+		   case FdtTypes.FdtStates.going_offline:
                xmlDoc += standardFunctionXml(funcs[(int)DtmFunctions.FunctionID.fdtOnlineParameterize]);
                xmlDoc += standardFunctionXml(funcs[(int)DtmFunctions.FunctionID.fdtDiagnosis]);
 				switch (context.DeviceTypeId)
@@ -702,7 +712,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.FdtInterface
 
 	   // Devices with the cap_systeminfo measuring type always get the child address entry; other
 	   // types need the list below.
-	   if (subDev.MeasType == ZalvarenSubDeviceId.MeasuringTypes.cap_systeminfo)  // Alle Messtypen mit einer Childadresse als Ausnahme
+	   if (subDev.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Met6xx)  // Alle Messtypen mit einer Childadresse als Ausnahme
 	   {
 		   xmlDoc += functionXml(funcs[(int)DtmFunctions.FunctionID.zalvarenChildAddress]);
 	   }
@@ -759,7 +769,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.FdtInterface
 			    break;
 	    }
 
-	   if (subDev.MeasType == ZalvarenSubDeviceId.MeasuringTypes.cap_systeminfo)
+	   if (subDev.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Met6xx)
 	   {
 		   xmlDoc += functionXml(funcs[(int)DtmFunctions.FunctionID.zalvarenScanAndAdd]);
 	   }
@@ -829,8 +839,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.FdtInterface
 			   // Hardwaretausch für Sensoren nur im Onlinemode verfügbar
 			   switch (subDev.MeasType)
 			   {
-				   case ZalvarenSubDeviceId.MeasuringTypes.cap_plics_devices:
-				   case ZalvarenSubDeviceId.MeasuringTypes.cap_level:  // für '150' mist es sensor device. 
+				   case ZalvarenSubDeviceId.MeasuringTypes.point:
+				   case ZalvarenSubDeviceId.MeasuringTypes.cap:  // für '150' mist es sensor device. 
 					   // Level device "150" is excluded.
 					   if (subDev.DeviceTypeNo != "150")
 						   xmlDoc += functionXml(funcs[(int)DtmFunctions.FunctionID.zalvarenHwExchange]);
@@ -886,7 +896,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.FdtInterface
 	{
 	   string xmlDoc = "";
 
-	   bool proPerations = (context.FdtUser == FdtTypes.FdtUsers.fdtProtanope) || (context.FdtUser == FdtTypes.FdtUsers.fdtBrowser);
+	   bool proPerations = (context.FdtUser == FdtTypes.FdtUsers.Operator) || (context.FdtUser == FdtTypes.FdtUsers.Observer);
 	   bool uiRequested = uiClientList.Count > 0;
 
 
@@ -894,10 +904,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.FdtInterface
 	   // PLICSCOM lists only online parameterize in the usable states and only offline otherwise.
 	   switch (state)
 	   {
-		   case FdtTypes.FdtStates.fdtStateOpen:
-		   case FdtTypes.FdtStates.fdtStateOnline:
-		   case FdtTypes.FdtStates.fdtStateOfflineClean:
-		   case FdtTypes.FdtStates.fdtStateOfflineDirty:
+		   case FdtTypes.FdtStates.configured:
+		   case FdtTypes.FdtStates.online:
+		   case FdtTypes.FdtStates.communication_set:
+		   case FdtTypes.FdtStates.going_offline:
                xmlDoc += standardFunctionXml(funcs[(int)DtmFunctions.FunctionID.fdtOnlineParameterize]);
                break;
 		   default:
@@ -931,9 +941,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.FdtInterface
 	   DtmMethodsBase funcClass = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
 	   bool ioSync = context.OnlineInfo.IsSpareElectronics;
 
-	   bool pActive = context.FdtUser == FdtTypes.FdtUsers.fdtBrowser;
-	   bool proPerations = (context.FdtUser == FdtTypes.FdtUsers.fdtProtanope) || (context.FdtUser == FdtTypes.FdtUsers.fdtBrowser);
-	   bool service = context.FdtUser == FdtTypes.FdtUsers.fdtMaintenance;
+	   bool pActive = context.FdtUser == FdtTypes.FdtUsers.Observer;
+	   bool proPerations = (context.FdtUser == FdtTypes.FdtUsers.Operator) || (context.FdtUser == FdtTypes.FdtUsers.Observer);
+	   bool service = context.FdtUser == FdtTypes.FdtUsers.Maintenance;
 	   bool uiRequested = uiClientList.Count > 0;
 
        Debug.WriteLine("GetParentDtmDeviceTypeId " + parentDeviceTypeId.ToString());

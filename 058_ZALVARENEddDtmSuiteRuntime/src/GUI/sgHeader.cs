@@ -255,16 +255,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				ZalvarenSubDeviceId sd = new ZalvarenSubDeviceId( context.DeviceTypeId );
 				switch ( sd.MeasType )
 				{
-					case ZalvarenSubDeviceId.MeasuringTypes.Lg:
-					case ZalvarenSubDeviceId.MeasuringTypes.Io:
-					case ZalvarenSubDeviceId.MeasuringTypes.Sj:
-					case ZalvarenSubDeviceId.MeasuringTypes.Dt:
-					case ZalvarenSubDeviceId.MeasuringTypes.Nr:
-					case ZalvarenSubDeviceId.MeasuringTypes.Re:
-					case ZalvarenSubDeviceId.MeasuringTypes.Dm:
+					case ZalvarenSubDeviceId.MeasuringTypes.puls:
+					case ZalvarenSubDeviceId.MeasuringTypes.son:
+					case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+					case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+					case ZalvarenSubDeviceId.MeasuringTypes.flex:
+					case ZalvarenSubDeviceId.MeasuringTypes.cap:
+					case ZalvarenSubDeviceId.MeasuringTypes.barDif:
 						lblHdrTag.Text = dictionary.Text("2902") + ":"; //S_Tag_Nr
 						break;
-					case ZalvarenSubDeviceId.MeasuringTypes.Wg:
+					case ZalvarenSubDeviceId.MeasuringTypes.proTrac:
 						lblHdrTag.Text = dictionary.Text("alex_sId_235") + ":"; // 	Sensorseriennummer
 						break;
 					default:

@@ -291,18 +291,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
         {
             switch (devData.DataSetState)
             {
-                case (int)InstanceVariables.InstanceDataStatusTypes.eDataSetState.UpToDate:
-                case (int)InstanceVariables.InstanceDataStatusTypes.eDataSetState.Unknown:
+                case (int)InstanceVariables.InstanceDataStatusTypes.allDataLoaded:
+                case (int)InstanceVariables.InstanceDataStatusTypes.defaultData:
                     {
                         SetPanelInfo((int)PanelIndex.Changed, "", "", null);
                         break;
                     }
-                case (int)InstanceVariables.InstanceDataStatusTypes.eDataSetState.Invalid:
+                case (int)InstanceVariables.InstanceDataStatusTypes.invalidModified:
                     {
                         SetPanelInfo((int)PanelIndex.Changed, "", dictionary.Text("txt_sId_148"), icoInvalid);
                         break;
                     }
-                case (int)InstanceVariables.InstanceDataStatusTypes.eDataSetState.Changed: //"Changed but valid"
+                case (int)InstanceVariables.InstanceDataStatusTypes.validModified: //"Changed but valid"
                     {
                         SetPanelInfo((int)PanelIndex.Changed, "", dictionary.Text("txt_sId_147"), icoChanged);
                         break;
@@ -311,18 +311,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
             switch (devData.ProvDataSetState)
             {
-                case InstanceVariables.InstanceDataStatusTypes.eProvDataSetState.Init:
-                case InstanceVariables.InstanceDataStatusTypes.eProvDataSetState.Use:
+                case InstanceVariables.InstanceDataStatusTypes.allDataLoaded:
+                case InstanceVariables.InstanceDataStatusTypes.defaultData:
                     {
                         SetPanelInfo((int)PanelIndex.ChangedInDev, "", "", null);
                         break;
                     }
-                case InstanceVariables.InstanceDataStatusTypes.eProvDataSetState.Used:
+                case InstanceVariables.InstanceDataStatusTypes.invalidModified:
                     {
                         SetPanelInfo((int)PanelIndex.ChangedInDev, "", dictionary.Text("txt_sId_148"), icoInvalid);
                         break;
                     }
-                case InstanceVariables.InstanceDataStatusTypes.eProvDataSetState.Modified: //"Changed but valid"
+                case InstanceVariables.InstanceDataStatusTypes.validModified: //"Changed but valid"
                     {
                         SetPanelInfo((int)PanelIndex.ChangedInDev, "", dictionary.Text("txt_sId_30"), icoModified);
                         break;
@@ -342,7 +342,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 case FdtTypes.FdtUsers.Maintenance:
                     txt = dictionary.Text("txt_sId_6");//"Maintenance";
                     break;
-                case FdtTypes.FdtUsers.Support:
+                case FdtTypes.FdtUsers.PlanningEngineer:
                     txt = dictionary.Text("txt_sId_8");//"Key User";
                     break;
                 case FdtTypes.FdtUsers.Service:
@@ -376,22 +376,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
         {
             switch (namurStatusId)
             {
-                case DtmLibrary.DtmMethodsBase.StatusIconId.SPIN_STATUS_FAILURE:
+                case DtmLibrary.DtmMethodsBase.StatusIconId.error:
                     SetPanelInfo((int)PanelIndex.Diagn, "", dictionary.Text("txt_sId_25"), icoNamurStatus[(int)namurStatusId]);
                     break;
-                case DtmLibrary.DtmMethodsBase.StatusIconId.SPIN_STATUS_OK:
+                case DtmLibrary.DtmMethodsBase.StatusIconId.ok:
                     SetPanelInfo((int)PanelIndex.Diagn, "", dictionary.Text("txt_sId_24"), icoNamurStatus[(int)namurStatusId]);
                     break;
-                case DtmLibrary.DtmMethodsBase.StatusIconId.SPIN_STATUS_MAINTAINANCE_REQUIRED:
+                case DtmLibrary.DtmMethodsBase.StatusIconId.maintenance:
                     SetPanelInfo((int)PanelIndex.Diagn, "", dictionary.Text("txt_sId_23"), icoNamurStatus[(int)namurStatusId]);
                     break;
-                case DtmLibrary.DtmMethodsBase.StatusIconId.SPIN_STATUS_OFF_SPECIFICATION:
+                case DtmLibrary.DtmMethodsBase.StatusIconId.warning:
                     SetPanelInfo((int)PanelIndex.Diagn, "", dictionary.Text("8028"), icoNamurStatus[(int)namurStatusId]);
                     break;
-                case DtmLibrary.DtmMethodsBase.StatusIconId.SPIN_STATUS_PASSIVE:
+                case DtmLibrary.DtmMethodsBase.StatusIconId.unvisible:
                     SetPanelInfo((int)PanelIndex.Diagn, "", dictionary.Text("txt_sId_26"), icoNamurStatus[(int)namurStatusId]);
                     break;
-                case DtmLibrary.DtmMethodsBase.StatusIconId.SPIN_STATUS_UNKNOWN:
+                case DtmLibrary.DtmMethodsBase.StatusIconId.temporarilyInvalid:
                     SetPanelInfo((int)PanelIndex.Diagn, "", dictionary.Text("txt_sId_27"), icoNamurStatus[(int)namurStatusId]);
                     break;
             }
@@ -405,10 +405,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
         {
             switch (context.DtmState)
             {
-                case FdtTypes.FdtStates.DtmConnecting:
+                case FdtTypes.FdtStates.going_online:
                     SetPanelInfo((int)PanelIndex.Status, dictionary.Text("txt_sId_59"), null, icoConnecting);
                     break;
-                case FdtTypes.FdtStates.DtmConnected:
+                case FdtTypes.FdtStates.online:
                     if (connectionState == FdtControlBase.ConnectionStates.commError)
                     {
                         SetPanelInfo((int)PanelIndex.Status, dictionary.Text("3504"), null, icoDiconnectedDisturbed);
@@ -418,10 +418,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                         SetPanelInfo((int)PanelIndex.Status, dictionary.Text("8021"), null, icoConnected);
                     }
                     break;
-                case FdtTypes.FdtStates.DtmDisconnecting:
+                case FdtTypes.FdtStates.going_offline:
                     SetPanelInfo((int)PanelIndex.Status, dictionary.Text("txt_sId_59"), null, icoDisconnecting);
                     break;
-                case FdtTypes.FdtStates.DtmDisconnected:
+                case FdtTypes.FdtStates.communication_set:
                     if (connectionState == FdtControlBase.ConnectionStates.commError)
                     {
                         SetPanelInfo((int)PanelIndex.Status, dictionary.Text("3504"), null, icoDiconnectedDisturbed);

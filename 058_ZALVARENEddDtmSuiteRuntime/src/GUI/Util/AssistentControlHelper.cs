@@ -314,7 +314,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             InstanceVariable iv = devData.GetVariable(parameter, blockType.ToString(), blockNo);
             // Unmodified variables are left alone, and their State is not touched here. Callers
             // reset it first through UpdateState.
-            if (iv.Modified != InstanceVariables.ModifiedStates.VALUE_NOT_MODIFIED)
+            if (iv.Modified != 0)
             {
                 // Precedence: a format error (red) comes before a device range error (red), and
                 // both come before a plain change (orange).
@@ -338,7 +338,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                 }                                                                                    // sonst (falls Parameter flag in Range)
                 else
                 {
-                    if (devData.GetVariable(parameter, blockType.ToString(), blockNo).Status == InstanceVariables.InstanceDataStatusTypes.STATUS_ERROR) // unguültig Änderung (rot)
+                    if (devData.GetVariable(parameter, blockType.ToString(), blockNo).Status == InstanceVariables.InstanceDataStatusTypes.invalidModified) // unguültig Änderung (rot)
                     {
                         editField.State = sgControls.State.Data_Invalid;
                         RangeChecker rc = new RangeChecker(this.context, this.dictionary, this.devData, this.paramList);

@@ -1013,7 +1013,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                                 datetime.ValueChanged += new EventHandler(this.editFields_OnChanged);
                                 datetime.EditSize = (ZALVAREN.EddDtmSuite.sgControls.EditSize)editField.EditSize;
                                 datetime.Label = label;
-                                datetime.Format = sgDateTimePicker.EditFormat.DateTime;
+                                datetime.Format = sgDateTimePicker.EditFormat.LongDate;
                                 // The current time is only a placeholder until updateFields sets
                                 // the variable value.
                                 datetime.CurrentValue = DateTime.Now;
@@ -1029,7 +1029,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                                 date.ValueChanged += new EventHandler(this.editFields_OnChanged);
                                 date.EditSize = (ZALVAREN.EddDtmSuite.sgControls.EditSize)editField.EditSize;
                                 date.Label = label;
-                                date.Format = sgDateTimePicker.EditFormat.Date;
+                                date.Format = sgDateTimePicker.EditFormat.ShortDate;
                                 date.FormatInfo = 0;
                                 date.CurrentValue = DateTime.Now;
 
@@ -2124,7 +2124,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                             {
                                 // The format is valid, but the stored value is outside its range.
                                 // The tooltip then shows the allowed range.
-                                if (devData.GetVariable(editField.ID, blockTypeEnum.ToString(), nodeBlockNo).Status == InstanceVariables.InstanceDataStatusTypes.Invalid)
+                                if (devData.GetVariable(editField.ID, blockTypeEnum.ToString(), nodeBlockNo).Status == InstanceVariables.InstanceDataStatusTypes.invalidModified)
                                 {
                                     editFields[i].State = sgControls.State.Invalid;
                                     RangeChecker rangeChecker = new RangeChecker(context, dictionary, devData, paramList);
@@ -2151,7 +2151,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                             // Default values in non-synchronized mode are shown as
                             // NonSynchronized. The exception is assistant mode, or when
                             // NonSynchronizedViewOptions equals 1.
-                            if (variable.Status == InstanceVariables.InstanceDataStatusTypes.Default && !context.SynchronizedModeActive)
+                            if (variable.Status == InstanceVariables.InstanceDataStatusTypes.defaultData && !context.SynchronizedModeActive)
                             {
                                 bool showValue = assistantMode;
                                 ElementProperty nonSynchronizedViewOptionsProperty = editField.PropertyList.GetItemByName("NonSynchronizedViewOptions");
@@ -2568,7 +2568,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 {
                     // The network code is sent only when the temporary value was changed on this
                     // page.
-                    if (devData.GetVariable("NetworkCodeTemp").Status == InstanceVariables.InstanceDataStatusTypes.Changed)
+                    if (devData.GetVariable("NetworkCodeTemp").Status == InstanceVariables.InstanceDataStatusTypes.validModified)
                     {
                         JobRequestData req = new JobRequestData();
                         XmlDocument doc = new XmlDocument();
@@ -2750,7 +2750,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
         {
             DtmMethodArgument arg = new DtmMethodArgument(devData, context, dictionary, blockNo, paramList);
             // handle updated message generic values can be satisfied esc
-            if (messageData.JobType == CommJob.JobTypes.P33_DynamicValueRequest.ToString())
+            if (messageData.JobType == CommJob.JobTypes.dynamicValues.ToString())
             {
                 // dynInfo is always stored. It is applied to the controls and copied into the
                 // instance data only when the page needs online data, and the display is updated
@@ -2765,7 +2765,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 }
                 return "1";
             }
-            else if (messageData.JobType == CommJob.JobTypes.P3_DataCollect.ToString())
+            else if (messageData.JobType == CommJob.JobTypes.dataCollect.ToString())
             {
                 ProTracFunctions methodClass = new ProTracFunctions();
                 if (methodClass.checkDataCollect(arg, messageData.SpecificData as string))
@@ -2777,7 +2777,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 }
                 return "1";
             }
-            else if (messageData.JobType == CommJob.JobTypes.P3_Trac_DataCollect.ToString())
+            else if (messageData.JobType == CommJob.JobTypes.dataCollectP3.ToString())
             {
                 P3TracFunctions methodClass = new P3TracFunctions();
                 if (methodClass.checkDataCollect(arg, messageData.SpecificData as string))
@@ -2787,18 +2787,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 }
                 return "1";
             }
-            else if (messageData.JobType == CommJob.JobTypes.P3D_DownloadData.ToString())
+            else if (messageData.JobType == CommJob.JobTypes.downloadGui.ToString())
             {
                 AddInitialisation();
                 return "1";
             }
-            else if ((messageData.JobType == CommJob.JobTypes.ProofAssist_Save.ToString()) || (messageData.JobType == CommJob.JobTypes.P3_Trac_ProofAssist_Save.ToString()))
+            else if ((messageData.JobType == CommJob.JobTypes.proofAssist.ToString()) || (messageData.JobType == CommJob.JobTypes.proofAssistTracP3.ToString()))
             {
                 if (messageData.Success == 0) context.SpecificFunctionContext.FdtMessageBox(dictionary.Text("devB_sId_660"), dictionary.Text("devB_sId_460"), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk, System.Windows.Forms.MessageBoxDefaultButton.Button1);
                 OnParameterChanged(false);
                 return "1";
             }
-            else if (messageData.JobType == CommJob.JobTypes.IQSignalTrend.ToString())
+            else if (messageData.JobType == CommJob.JobTypes.probeLenCalculate.ToString())
             {
                 if (messageData.Success == 0)
                 {
@@ -2816,7 +2816,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 }
                 return "1";
             }
-            else if (messageData.JobType == CommJob.JobTypes.GpsPosition.ToString())
+            else if (messageData.JobType == CommJob.JobTypes.gpsPosition.ToString())
             {
                 if (messageData.Success == 0)
                 {
@@ -2834,7 +2834,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 }
                 return "1";
             }
-            else if ((messageData.JobType == CommJob.JobTypes.Auth.ToString()) || (messageData.JobType == CommJob.JobTypes.AuthHosted.ToString()))
+            else if ((messageData.JobType == CommJob.JobTypes.authentificationP3.ToString()) || (messageData.JobType == CommJob.JobTypes.authentificationPM2.ToString()))
             {
                 if (messageData.Success == 0)
                 {
@@ -2860,7 +2860,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 }
                 return "1";
             }
-            else if (messageData.JobType == CommJob.JobTypes.GetChangeAdjLock.ToString())
+            else if (messageData.JobType == CommJob.JobTypes.authorizationPM2.ToString())
             {
                 if (messageData.Success == 0)
                 {
@@ -2880,7 +2880,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 }
                 return "1";
             }
-            else if (messageData.JobType == CommJob.JobTypes.GetERValue.ToString())
+            else if (messageData.JobType == CommJob.JobTypes.erCalculate.ToString())
             {
                 if (messageData.Success == 0)
                 {
@@ -2898,7 +2898,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 }
                 return "1";
             }
-            else if ((messageData.JobType == CommJob.JobTypes.PointLiveAdjust.ToString()) || (messageData.JobType == CommJob.JobTypes.P3_Trac_PointLiveAdjust.ToString()))
+            else if ((messageData.JobType == CommJob.JobTypes.liveAdjustP3.ToString()) || (messageData.JobType == CommJob.JobTypes.liveAdjustSwing.ToString()))
             {
                 if (messageData.Success == 0)
                 {
@@ -2916,7 +2916,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 }
                 return "1";
             }
-            else if (messageData.JobType == CommJob.JobTypes.P3_Trac_PointLiveAdjust.ToString())
+            else if (messageData.JobType == CommJob.JobTypes.liveAdjustSwing.ToString())
             {
                 if (messageData.Success == 0)
                 {
@@ -2934,7 +2934,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 }
                 return "1";
             }
-            else if (messageData.JobType == CommJob.JobTypes.P3D_DownloadParameter.ToString())
+            else if (messageData.JobType == CommJob.JobTypes.singleVvo3Parameter.ToString())
             {
                 if (messageData.Success == 0)
                 {
@@ -2945,7 +2945,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 }
                 return "1";
             }
-            else if (messageData.JobType == CommJob.JobTypes.GoToHistory.ToString())
+            else if (messageData.JobType == CommJob.JobTypes.goToHistory.ToString())
             {
                 if (messageData.Success == 0)
                 {
@@ -2957,7 +2957,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 }
                 return "1";
             }
-            else if (messageData.JobType == CommJob.JobTypes.Start_GEPRO5_LIVEADJUST.ToString())
+            else if (messageData.JobType == CommJob.JobTypes.offsetCorrectionBarP3.ToString())
             {
                 if (messageData.Success == 0)
                 {
@@ -2974,7 +2974,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 }
                 return "1";
             }
-            else if (messageData.JobType == CommJob.JobTypes.P3_Trac_Start_GEPRO5_LIVEADJUST.ToString())
+            else if (messageData.JobType == CommJob.JobTypes.offsetCorrectionBar1xP3.ToString())
             {
                 if (messageData.Success == 0)
                 {
@@ -2991,7 +2991,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 }
                 return "1";
             }
-            else if (messageData.JobType == CommJob.JobTypes.GetActivationCode.ToString())
+            else if (messageData.JobType == CommJob.JobTypes.lockingPM2.ToString())
             {
                 bool startDownloadAssist = false;
                 if (messageData.Success != 0)
@@ -3019,7 +3019,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
 
                 return "1";
             }
-            else if (messageData.JobType == CommJob.JobTypes.POINT_LA.ToString())
+            else if (messageData.JobType == CommJob.JobTypes.teachIn.ToString())
             {
                 if (messageData.Success != 0)
                 {
@@ -3032,7 +3032,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 }
                 return "1";
             }
-            else if (messageData.JobType == CommJob.JobTypes.P3P_GetLoraEui.ToString())
+            else if (messageData.JobType == CommJob.JobTypes.joinProcessLora.ToString())
             {
                 if (messageData.Success != 0)
                 {
@@ -3045,7 +3045,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 }
                 return "1";
             }
-            else if (messageData.JobType == CommJob.JobTypes.P3P_SendDownlink.ToString())
+            else if (messageData.JobType == CommJob.JobTypes.sendMeasValueAura.ToString())
             {
                 if (messageData.Success != 0)
                 {
@@ -3058,7 +3058,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 }
                 return "1";
             }
-            else if (messageData.JobType == CommJob.JobTypes.AssistantSetResult.ToString())
+            else if (messageData.JobType == CommJob.JobTypes.assistantSetResult.ToString())
             {
                 if (messageData.Success != 0)
                 {
@@ -3067,7 +3067,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 }
                 return "1";
             }
-            else if (messageData.JobType == CommJob.JobTypes.AssistantSetFinished.ToString())
+            else if (messageData.JobType == CommJob.JobTypes.assistantSetFinished.ToString())
             {
                 if (messageData.Success != 0)
                 {
@@ -3076,7 +3076,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 }
                 return "1";
             }
-            else if (messageData.JobType == CommJob.JobTypes.SaveAssistantData.ToString())
+            else if (messageData.JobType == CommJob.JobTypes.saveAssistantData.ToString())
             {
                 if (messageData.Success != 0)
                 {
@@ -3085,7 +3085,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 }
                 return "1";
             }
-            else if (messageData.JobType == CommJob.JobTypes.UploadAssistantData.ToString())
+            else if (messageData.JobType == CommJob.JobTypes.uploadAssistantData.ToString())
             {
                 if (messageData.Success != 0)
                 {
@@ -3094,7 +3094,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 }
                 return "1";
             }
-            else if (messageData.JobType == CommJob.JobTypes.LoadProofAssist.ToString())
+            else if (messageData.JobType == CommJob.JobTypes.proofAssistData.ToString())
             {
                 base.Enabled = true;
 
@@ -3106,7 +3106,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
 
                 return "1";
             }
-            else if (messageData.JobType == CommJob.JobTypes.LoadSetupAssist.ToString())
+            else if (messageData.JobType == CommJob.JobTypes.setupAssistData.ToString())
             {
                 base.Enabled = true;
 
@@ -3118,7 +3118,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
 
                 return "1";
             }
-            else if (messageData.JobType == CommJob.JobTypes.P3D_DataCollect_Met.ToString())
+            else if (messageData.JobType == CommJob.JobTypes.sdCardMetV2.ToString())
             {
                 MetV2Functions methodClass = new MetV2Functions();
                 if (methodClass.ServiceCallbacksdCardMetV2(arg, messageData.Success, (String)messageData.SpecificData))
@@ -3128,7 +3128,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 }
                 return "1";
             }
-            else if (messageData.JobType == CommJob.JobTypes.MasterReset.ToString() || messageData.JobType == CommJob.JobTypes.GenericTableAssistent.ToString())
+            else if (messageData.JobType == CommJob.JobTypes.reset.ToString() || messageData.JobType == CommJob.JobTypes.assistantDownload.ToString())
             {
                 base.Enabled = true;
                 if (messageData.Success != 0)
@@ -3142,7 +3142,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 }
                 return "1";
             }
-            else if (messageData.JobType == CommJob.JobTypes.GetSilStates.ToString())
+            else if (messageData.JobType == CommJob.JobTypes.lockingP4.ToString())
             {
                 CommServiceResult rslt = messageData;
                 CsrLocking lockData = (CsrLocking)rslt.SpecificData;
@@ -3154,7 +3154,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
 
                 return "1";
             }
-            else if (messageData.JobType == CommJob.JobTypes.PulsAndFlexassistantActions.ToString())
+            else if (messageData.JobType == CommJob.JobTypes.setupAssist.ToString())
             {
                 if (messageData.Success != 0)
                 {
@@ -3164,7 +3164,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                     PulsP4Functions functions = new PulsP4Functions();
                     if (functions.ServiceCallbackSetupAssist(arg, result))
                     {
-                        if (arg.Context.OnlineInfo.LockState == DtmContext.DeviceLockStates.Confirmed)
+                        if (arg.Context.OnlineInfo.LockState == DtmContext.DeviceLockStates.safeOperatingModeSIL)
                         {
                             if (assistantType == "StartSilLockP4Assistent" || assistantType == "StartSilLockForVerifyP4Assistent" || assistantType == "StartSetupP4Assistent")
                                 DoActions("CreateSilLockP3Document", arg.Variables.Serialize());
@@ -3179,7 +3179,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 }
                 return "1";
             }
-            else if (messageData.JobType == CommJob.JobTypes.SetupAssistDeviceTest.ToString())
+            else if (messageData.JobType == CommJob.JobTypes.metrologyTestP3.ToString())
             {
                 if (messageData.Success != 0)
                 {
@@ -3191,17 +3191,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 }
                 return "1";
             }
-            else if (messageData.JobType == CommJob.JobTypes.GetSimulationState.ToString())
+            else if (messageData.JobType == CommJob.JobTypes.simulation.ToString())
             {
                 if (messageData.Success == 0) arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("devD_sId_210802_155027"));
                 return "1";
             }
-            else if (messageData.JobType == CommJob.JobTypes.GetTrend.ToString())
+            else if (messageData.JobType == CommJob.JobTypes.getTrend.ToString())
             {
                 if (messageData.Success == 0) arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("devD_sId_220203_071841"));
                 return "1";
             }
-            else if (messageData.JobType == CommJob.JobTypes.ActivateSimulation.ToString())
+            else if (messageData.JobType == CommJob.JobTypes.activateSilP4.ToString())
             {
                 base.Enabled = true;
 
@@ -3260,7 +3260,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 }
                 return "1";
             }
-            else if (messageData.JobType == CommJob.JobTypes.ReadSimulationState.ToString())
+            else if (messageData.JobType == CommJob.JobTypes.simulationP3.ToString())
             {
                 P3Functions functions = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace);
                 functions.GetSimulationState(arg, messageData.SpecificData as string);
@@ -3268,7 +3268,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 updateFields(null);
                 return "1";
             }
-            else if (messageData.JobType == CommJob.JobTypes.GetTrendRecordedState.ToString())
+            else if (messageData.JobType == CommJob.JobTypes.deviceTrend.ToString())
             {
                 P3Functions functions = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace);
                 functions.GetTrendRecordedState(arg, functions.GetParNameTrendActivationStatus(), messageData.SpecificData as string);
@@ -3276,7 +3276,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 updateFields(null);
                 return "1";
             }
-            else if (messageData.JobType == CommJob.JobTypes.GetEchoStorageRecordedState.ToString())
+            else if (messageData.JobType == CommJob.JobTypes.echoCurveStorage.ToString())
             {
                 P3Functions functions = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace);
                 functions.GetEchoStorageRecordedState(arg, functions.GetParNameEchoStorageActivationStatus(), messageData.SpecificData as string);
@@ -3284,28 +3284,28 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 updateFields(null);
                 return "1";
             }
-            else if (messageData.JobType == CommJob.JobTypes.RequestTableData.ToString())
+            else if (messageData.JobType == CommJob.JobTypes.requestTableData.ToString())
             {
                 OnParameterChanged(false);
                 updateFields(null);
                 onAsyncActionFinished(this, true);
                 return "1";
             }
-            else if (messageData.JobType == CommJob.JobTypes.AdvancedDiagnosticsParms.ToString())
+            else if (messageData.JobType == CommJob.JobTypes.detailZalvarenStates.ToString())
             {
                 OnParameterStatusChanged();
                 OnParameterChanged(true); //Force TreeUpdate
                 return "1";
             }
-            else if (messageData.JobType == CommJob.JobTypes.EventHistoryUpdate.ToString())
+            else if (messageData.JobType == CommJob.JobTypes.eventList.ToString())
             {
                 if (messageData.Success != 0)
                 {
                     devData.GetVariable("EventHistory").ValueStr = (string)messageData.SpecificData;
-                    devData.GetVariable("EventHistory").Status = InstanceVariables.InstanceDataStatusTypes.Online; ;
+                    devData.GetVariable("EventHistory").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded; ;
                     if (devData.Exists("ErrorOverviewFilterSelection"))
                     {
-                        devData.GetVariable("ErrorOverviewFilterSelection").Status = InstanceVariables.InstanceDataStatusTypes.Online;
+                        devData.GetVariable("ErrorOverviewFilterSelection").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                         devData.GetVariable("ErrorOverviewFilterSelection").Modified = 0;
                     }
 
@@ -3315,7 +3315,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 }
                 return "1";
             }
-            else if (messageData.JobType == CommJob.JobTypes.GetP3DateAndPulsRTC.ToString())
+            else if (messageData.JobType == CommJob.JobTypes.getDeviceTime.ToString())
             {
                 if (messageData.Success != 0)
                 {
@@ -3329,7 +3329,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 }
                 return "1";
             }
-            else if (messageData.JobType == CommJob.JobTypes.GetP3RTC.ToString())
+            else if (messageData.JobType == CommJob.JobTypes.getDeviceTimeP2.ToString())
             {
                 if (messageData.Success != 0)
                 {
@@ -3340,7 +3340,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 }
                 return "1";
             }
-            else if (messageData.JobType == CommJob.JobTypes.GenericReadModbusRegisterTable.ToString())
+            else if (messageData.JobType == CommJob.JobTypes.modbusRegister.ToString())
             {
                 if (messageData.Success != 0)
                 {

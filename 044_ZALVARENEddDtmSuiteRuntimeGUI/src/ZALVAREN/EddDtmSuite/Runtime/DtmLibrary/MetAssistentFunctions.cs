@@ -877,7 +877,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     case (int)ZalvarenFunctionTypes.AbTypes.TSS_Schreiberanschluss:
                         continue;
                     case (int)BlockDefAB.AbTypes.CurrentStd:
-                    case (int)ZalvarenFunctionTypes.AbTypes.USS:
+                    case (int)BlockDefAB.AbTypes.Voltage:
                         if (source != 0)
                         {
                             if (arg.Variables.GetVariable(DI2Variable.AbSourceBlock.ToString(), "AB", abBlockNo).ValueInt == source)
