@@ -63,6 +63,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             SilFunctionTestData,
             SilFunctionTestCurve,
             Messbereich,
+            Pon_Verz,
             last
         }
 

@@ -144,16 +144,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
       var ec = devData.GetVariable("EchoCurve").ValueStr;
       var str = ec.Split('#');
 
-      // The device's FalseSignalSuppression string is placed in the TvSicherheit slot, which is
+      // The device's FalseSignalSuppression string is placed in the FalseSignalCurveP3 slot, which is
       // the curve the viewer shows on this page.
-      es.Items[(int)EchoShot.EchoShotItems.TvSicherheit] = new EchoShotItem(EchoShot.EchoShotItems.TvSicherheit, devData.GetVariable("FalseSignalSuppression").ValueStr);
+      es.Items[(int)EchoShot.EchoShotItems.FalseSignalCurveP3] = new EchoShotItem(EchoShot.EchoShotItems.FalseSignalCurveP3, devData.GetVariable("FalseSignalSuppression").ValueStr);
       es.Items[(int)EchoShot.EchoShotItems.Pon_Verz] = new EchoShotItem(EchoShot.EchoShotItems.Pon_Verz, "0");
 
       // MB_Start can only move below 0 and mb_end can only grow above 1. Each curve that is
       // present widens the range. With no curve data, the range stays 0 to 1.
       es.MB_Start = 0.0;
       double mb_end = 1;
-      CurveDataP3 cd = (CurveDataP3)es.GetItemData((int)EchoShot.EchoShotItems.TvSicherheit);
+      CurveDataP3 cd = (CurveDataP3)es.GetItemData((int)EchoShot.EchoShotItems.FalseSignalCurveP3);
       if (cd != null) {
         // mb_end keeps the largest range end seen. For example, ends of 4.5 and 12 give 12, and
         // ends of 0.8 and 0.5 leave it at 1.
@@ -163,17 +163,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
         // start stays where it was.
         if (-cd.XOffset < es.MB_Start) es.MB_Start = -cd.XOffset;
       }
-      cd = (CurveDataP3)es.GetItemData((int)EchoShot.EchoShotItems.TsTvProfilStoer);
+      cd = (CurveDataP3)es.GetItemData((int)EchoShot.EchoShotItems.BaselineCurveP3Volt);
       if (cd != null) {
         if (cd.BereichseingrenzungEnd > mb_end) mb_end = cd.BereichseingrenzungEnd;
         if (-cd.XOffset < es.MB_Start) es.MB_Start = -cd.XOffset;
       }
-      cd = (CurveDataP3)es.GetItemData((int)EchoShot.EchoShotItems.TsTvLinearisierung);
+      cd = (CurveDataP3)es.GetItemData((int)EchoShot.EchoShotItems.EchoCurveP3);
       if (cd != null) {
         if (cd.BereichseingrenzungEnd > mb_end) mb_end = cd.BereichseingrenzungEnd;
         if (-cd.XOffset < es.MB_Start) es.MB_Start = -cd.XOffset;
       }
-      cd = (CurveDataP3)es.GetItemData((int)EchoShot.EchoShotItems.TsTvKompensation);
+      cd = (CurveDataP3)es.GetItemData((int)EchoShot.EchoShotItems.DifferenceBaselineCurveP3Volt);
       if (cd != null) {
         if (cd.BereichseingrenzungEnd > mb_end) mb_end = cd.BereichseingrenzungEnd;
         if (-cd.XOffset < es.MB_Start) es.MB_Start = -cd.XOffset;
@@ -182,7 +182,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
       esi.Max_dB = "150";
       // double.ToString() formats with the current culture, so the decimal separator in this text
       // depends on the machine's regional settings.
-      es.Items[(int)EchoShot.EchoShotItems.MessBereichEnde] = new EchoShotItem(EchoShot.EchoShotItems.MessBereichEnde, mb_end.ToString());
+      es.Items[(int)EchoShot.EchoShotItems.Messbereich] = new EchoShotItem(EchoShot.EchoShotItems.Messbereich, mb_end.ToString());
 
       // The viewer is switched to SIL-assist mode after every handler is attached. The sensor info
       // is set before the shot that is read against it.

@@ -143,7 +143,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
                 case DtmMethodsBase.ImportMode.cloneDevice:
                     labelPicHdr.Text = arg.Dictionary.Text("dev1_sId_813");       //Datenabgleich Parameter wiederherstellen
-                    if (sd.MeasType == ZalvarenSubDeviceId.MeasuringTypes.PressureMercury && sd.Plattform == "P3")
+                    if (sd.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls && sd.Plattform == "P3")
                         labelPicInfo1.Text = arg.Dictionary.Text("dev4_sId_180822_103152");   // P3 nutzt einen anderen Text
                     else
                         labelPicInfo1.Text = arg.Dictionary.Text("dev1_sId_818");
@@ -247,8 +247,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             if (iconIndex != 2)  // da ist ein fehler Ergebnis? 
             {
 
-                if (sd.MeasType == ZalvarenSubDeviceId.MeasuringTypes.PressureMercury || sd.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Printer0
-                    || sd.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Printer1 || sd.MeasType == ZalvarenSubDeviceId.MeasuringTypes.PressureMercuryUsBus)
+                if (sd.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls || sd.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex
+                    || sd.MeasType == ZalvarenSubDeviceId.MeasuringTypes.fmcw || sd.MeasType == ZalvarenSubDeviceId.MeasuringTypes.fmcwV2)
                 {
 
                     // On platform P3 a locked application blocks the restore. On other platforms

@@ -13,7 +13,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// The numeric values are the codes parsed by the string-based constructors, so renumbering
         /// a member changes how stored ids are read.
         /// </summary>
-        public enum MeasuringTypes { undefined = -1, puls = 0, son = 1, barRel = 2, barAbs = 3, flex = 4, cap = 5, proTrac = 9, barDif = 10, fmcw = 11, fmcwV2 = 12, proTracG3 = 13, Met6xx = 160, Prad6x = 170, USB = 240, Ble = 260, point = 1000, iotTerminal = 163, swing = 1010, Fidelity = 14, FidelityEco = 15, VEGAWELL52 = 16, Selfdiagnostic = 17};
+        public enum MeasuringTypes { undefined = -1, puls = 0, son = 1, barRel = 2, barAbs = 3, flex = 4, cap = 5, proTrac = 9, barDif = 10, fmcw = 11, fmcwV2 = 12, proTracG3 = 13, Met6xx = 160, Prad6x = 170, USB = 240, Ble = 260, point = 1000, iotTerminal = 163, swing = 1010, Fidelity = 14, FidelityEco = 15, VEGAWELL52 = 16, Selfdiagnostic = 17, Conductive = 18, Tse1x2GhzWithMilltronicMr82 = 19};
 
         private string deviceTypeNo;
         private BusTypes busType;

@@ -36,6 +36,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 StartCommJob(JobRequestData.CreateJobRequestDataDynValues(dynValues.GetRequestDataXml()));
         }
 
+        /// <summary>
+        /// The interface devices 160765/160766 are not uploaded at start-up: no job stays pending,
+        /// the view runs on the dataset and the measured values are requested from the device.
+        /// </summary>
+        private void InitPlicscomData()
+        {
+            pendingCommJob = null;
+            gotoRunningState(true);
+        }
+
         private void enterRunningMode()
         {
             buildTree(true);

@@ -102,7 +102,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
         {
             // The variant may be changed only while the device data is offline. Online, the list
             // is locked and the note explains why.
-            bool enabled = devData.GetVariable("DeviceName").Status != ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Offline;
+            bool enabled = devData.GetVariable("DeviceName").Status != ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
             sgType.Label = dictionary.Text("31360");
             sgType.Clear();

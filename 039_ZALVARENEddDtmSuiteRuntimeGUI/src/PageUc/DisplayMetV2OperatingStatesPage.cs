@@ -699,5 +699,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                 }
             }
         }
+
+        // Values of ColourSelectionRange*: 0 takes the picker colour, 1..6 are the palette entries
+        // of GetColourSelectionListColour, 7 blanks the range.
+        private enum ColourSelection { userdefined = 0, red = 1, orange = 2, black = 3, green = 4, blue = 5, yellow = 6, blanking = 7 }
     }
 }

@@ -79,7 +79,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
             this.linTabEditor2.CaptionCol3 = null;
             this.linTabEditor2.ChangingEnabled = true;
             this.linTabEditor2.ChangingEnabledMessage = null;
-            this.linTabEditor2.ColumnSelection = ZALVAREN.EddDtmSuite.Runtime.Tank.LinTabEditorBar80.UseTableAs.Tank;
+            this.linTabEditor2.ColumnSelection = ZALVAREN.EddDtmSuite.Runtime.Tank.LinTabEditorBar80.UseTableAs.VIEW;
             this.linTabEditor2.DynamicPercentValue = "50";
             this.linTabEditor2.LineDeletingAllowed = true;
             this.linTabEditor2.Location = new System.Drawing.Point(424, 8);
@@ -115,7 +115,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
             this.linTabEditor1.CaptionCol3 = null;
             this.linTabEditor1.ChangingEnabled = true;
             this.linTabEditor1.ChangingEnabledMessage = null;
-            this.linTabEditor1.ColumnSelection = ZALVAREN.EddDtmSuite.Runtime.Tank.LinTabEditorBar80.UseTableAs.Percent;
+            this.linTabEditor1.ColumnSelection = ZALVAREN.EddDtmSuite.Runtime.Tank.LinTabEditorBar80.UseTableAs.EDIT;
             this.linTabEditor1.DynamicPercentValue = "50";
             this.linTabEditor1.LineDeletingAllowed = true;
             this.linTabEditor1.Location = new System.Drawing.Point(32, 8);
@@ -135,7 +135,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
             this.linTabEditor1.ShowAllValues = false;
             this.linTabEditor1.Size = new System.Drawing.Size(392, 150);
             this.linTabEditor1.TabIndex = 4;
-            this.linTabEditor1.OnChanged += new ZALVAREN.EddDtmSuite.Runtime.Tank.LinTabEditorBar80.OnChangedEventHandler(this.linTabEditor1_OnChanged);
+            this.linTabEditor1.OnChanged += new ZALVAREN.EddDtmSuite.Runtime.Tank.TankEditBase.OnChangedEventHandler(this.linTabEditor1_OnChanged);
             this.linTabEditor1.OnCurrentRowChanged += new ZALVAREN.EddDtmSuite.Runtime.Tank.LinTabEditorBar80.OnCurrentRowChangedEvent(this.linTabEditor1_OnCurrentRowChanged);
            
             this.AutoScroll = true;

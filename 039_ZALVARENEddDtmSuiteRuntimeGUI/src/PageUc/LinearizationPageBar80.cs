@@ -156,7 +156,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
             }
             // This is set outside the devData check, so the first editor always shows the percent
             // column, even without device data.
-            linTabEditor1.ColumnSelection = LinTabEditorBar80.UseTableAs.Percent; //Es wird immer die Prozent-Spalte angezeigt
+            linTabEditor1.ColumnSelection = LinTabEditorBar80.UseTableAs.EDIT; //Es wird immer die Prozent-Spalte angezeigt
 
             linTabEditor2.MaximizeTable = true;
             linTabEditor2.LineDeletingAllowed = false; 
@@ -220,7 +220,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                         item.ValueDbl = val;
                         // Only entries whose value really differs get the new value and status.
                         // When nothing differs, no variable is touched and no change is raised.
-                        item.Status = InstanceVariables.InstanceDataStatusTypes.InitializeDownloaded;
+                        item.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                     }
 
                     item = (InstanceVariable)tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(((InstanceVariable)tableY).ID, i));
@@ -230,7 +230,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                     {
                         modified = true;
                         item.ValueDbl = val;
-                        item.Status = InstanceVariables.InstanceDataStatusTypes.InitializeDownloaded;
+                        item.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                     }
                 }
                 if (modified)

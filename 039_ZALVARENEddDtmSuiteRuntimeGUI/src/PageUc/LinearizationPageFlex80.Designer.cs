@@ -74,7 +74,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
             this.linTabEditor1.CaptionCol3 = null;
             this.linTabEditor1.ChangingEnabled = true;
             this.linTabEditor1.ChangingEnabledMessage = null;
-            this.linTabEditor1.ColumnSelection = ZALVAREN.EddDtmSuite.Runtime.Tank.LinTabEditorFlex80.UseTableAs.TankTable;
+            this.linTabEditor1.ColumnSelection = ZALVAREN.EddDtmSuite.Runtime.Tank.LinTabEditorFlex80.UseTableAs.EDIT;
             this.linTabEditor1.DynamicPercentValue = "50";
             this.linTabEditor1.Location = new System.Drawing.Point(32, 8);
             this.linTabEditor1.MaxInputVal = 1.7976931348623157E+308;
@@ -114,7 +114,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
             this.linTabEditor2.CaptionCol3 = null;
             this.linTabEditor2.ChangingEnabled = true;
             this.linTabEditor2.ChangingEnabledMessage = null;
-            this.linTabEditor2.ColumnSelection = ZALVAREN.EddDtmSuite.Runtime.Tank.LinTabEditorFlex80.UseTableAs.PercentTable;
+            this.linTabEditor2.ColumnSelection = ZALVAREN.EddDtmSuite.Runtime.Tank.LinTabEditorFlex80.UseTableAs.VIEW;
             this.linTabEditor2.DynamicPercentValue = "50";
             this.linTabEditor2.Location = new System.Drawing.Point(424, 8);
             this.linTabEditor2.MaxInputVal = 1.7976931348623157E+308;

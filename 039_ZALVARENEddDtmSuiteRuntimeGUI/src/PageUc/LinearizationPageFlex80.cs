@@ -150,8 +150,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 
             }
 
-            linTabEditor1.ColumnSelection = LinTabEditorFlex80.UseTableAs.TankTable;
-            linTabEditor2.ColumnSelection = LinTabEditorFlex80.UseTableAs.PercentTable;
+            linTabEditor1.ColumnSelection = LinTabEditorFlex80.UseTableAs.EDIT;
+            linTabEditor2.ColumnSelection = LinTabEditorFlex80.UseTableAs.VIEW;
             linTabEditor2.MaximizeTable = true;
             linTabEditor2.LineDeletingAllowed = false;
             // Initialize comes after the units, formats and column choice are set, so the editors
@@ -223,12 +223,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 
                     // Values are compared after rounding both sides to three decimals, so float
                     // noise from the manager's points does not mark an entry as changed. Only real
-                    // differences are written back and flagged OfflineModified.
+                    // differences are written back and flagged validModified.
                     if (Math.Abs(Math.Round(iVar.ValueDbl, 3) - Math.Round(xVal, 3)) > 0.0001)
                     {
                         modified = true;
                         iVar.ValueDbl = xVal;
-                        iVar.Status = InstanceVariables.InstanceDataStatusTypes.OfflineModified;
+                        iVar.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                     }
 
                     iVar = yTable.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(yTable.ID, i));
@@ -240,7 +240,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                     {
                         modified = true;
                         iVar.ValueDbl = xVal;
-                        iVar.Status = InstanceVariables.InstanceDataStatusTypes.OfflineModified;
+                        iVar.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                     }
                 }
                 // Both arrays are flagged as a pair, and the second editor is rebuilt only when

@@ -83,7 +83,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 			linTabEditor1.CaptionCol3 = null;
 			linTabEditor1.ChangingEnabled = true;
 			linTabEditor1.ChangingEnabledMessage = null;
-			linTabEditor1.ColumnSelection = ZALVAREN.EddDtmSuite.Runtime.Tank.LinTabEditorFlex80.UseTableAs.Percent;
+			linTabEditor1.ColumnSelection = ZALVAREN.EddDtmSuite.Runtime.Tank.LinTabEditorFlex80.UseTableAs.EDIT;
 			linTabEditor1.DynamicPercentValue = "50";
 			linTabEditor1.Location = new System.Drawing.Point(32, 8);
 			linTabEditor1.MaxInputVal = 1.7976931348623157E+308;
@@ -122,7 +122,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 			linTabEditor2.CaptionCol3 = null;
 			linTabEditor2.ChangingEnabled = true;
 			linTabEditor2.ChangingEnabledMessage = null;
-			linTabEditor2.ColumnSelection = ZALVAREN.EddDtmSuite.Runtime.Tank.LinTabEditorFlex80.UseTableAs.Setting;
+			linTabEditor2.ColumnSelection = ZALVAREN.EddDtmSuite.Runtime.Tank.LinTabEditorFlex80.UseTableAs.VIEW;
 			linTabEditor2.DynamicPercentValue = "50";
 			linTabEditor2.Location = new System.Drawing.Point(424, 8);
 			linTabEditor2.MaxInputVal = 1.7976931348623157E+308;
@@ -269,8 +269,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 				linTabEditor2.DeviceUnit = lengthUnit;
 			}
 			
-			linTabEditor1.ColumnSelection = LinTabEditorFlex80.UseTableAs.Percent;
-			linTabEditor2.ColumnSelection = LinTabEditorFlex80.UseTableAs.Setting;
+			linTabEditor1.ColumnSelection = LinTabEditorFlex80.UseTableAs.EDIT;
+			linTabEditor2.ColumnSelection = LinTabEditorFlex80.UseTableAs.VIEW;
 
 			linTabEditor2.MaximizeTable = true;
 			linTabEditor2.LineDeletingAllowed = false;
@@ -324,7 +324,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 					if( Math.Abs( Math.Round( v.ValueDbl , 3 ) - Math.Round( x , 3 ) ) > 0.0001 ) {
 						changed = true;
 						v.ValueDbl = x;
-						v.Status = InstanceDataStatusTypes.WriteStatusNotConfirmed;
+						v.Status = InstanceDataStatusTypes.validModified;
 					}
 	
 					v = (InstanceVariable) linTabY.Variables.GetItemByID( DtmMethodsBase.GetLinTableItemName( linTabY.ID , i ) );
@@ -335,7 +335,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 					if( Math.Abs( Math.Round( v.ValueDbl , 3 ) - Math.Round( x , 3 ) ) > 0.0001 ) {
 						changed = true;
 						v.ValueDbl = x;
-						v.Status = InstanceDataStatusTypes.WriteStatusNotConfirmed;
+						v.Status = InstanceDataStatusTypes.validModified;
 					}
 					
 				}

@@ -912,9 +912,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
         public bool CurveVisible(int iCurveNr)
         {
             bool bVisible = true;
-            // A curve is hidden only when the user is at ZALVARENWorkerLevel and the data marks it
+            // A curve is hidden only when the user is at the customer level (Kunde) and the data marks it
             // as not user-visible. This needs context to be set.
-            if(!trendData.GetUserVisibility(iCurveNr) && context.DtmUser == DtmContext.DtmUsers.ZALVARENWorkerLevel)
+            if(!trendData.GetUserVisibility(iCurveNr) && context.DtmUser == DtmContext.DtmUsers.Kunde)
             {
                 bVisible = false;
             }

@@ -303,9 +303,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
 		private void setEnabled()
 		{
 			// Read and write are only allowed while the device is online, which here means
-			// connected or detached.
-			if( context.DtmState == FdtInterface.FdtTypes.FdtStates.DtmConnected ||
-				context.DtmState == FdtInterface.FdtTypes.FdtStates.DtmDetached )
+			// online or going offline.
+			if( context.DtmState == FdtInterface.FdtTypes.FdtStates.online ||
+				context.DtmState == FdtInterface.FdtTypes.FdtStates.going_offline )
 			{//device ist online
 				cmdUpload.Enabled = true;
 				cmdDownload.Enabled = true; // lesen/schreiben nur online

@@ -203,8 +203,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             metMode = false;
             // Met mode is chosen from the device type id. MPS400 and MPS410 both enable it here.
             ZalvarenSubDeviceId zalvarenDev = new ZalvarenSubDeviceId(context.DeviceTypeId);
-            if (zalvarenDev.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Meteorology_MPS400 ||
-                zalvarenDev.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Meteorology_MPS410)
+            if (zalvarenDev.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Met6xx ||
+                zalvarenDev.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Prad6x)
                 metMode = true;    //new mode for mps400/410 devices
             sgTxtUsage.Label = dictionary.Text("3861");
             sgTxtPeriod.Label = dictionary.Text("3862");
@@ -253,13 +253,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
                     foreach (AssistantSummaryItem ti in summaryTrend)
                     {
-                        if (ti.ItemType == AssistantSummaryItem.SummaryType.Heading2)
+                        if (ti.ItemType == AssistantSummaryItem.SummaryType.Caption)
                         {
                             rts = rtBox1.Add(ti.Label + eol, "4000");
                             rts.FontSize = 9;
                             rts.Bold = true;
                         }
-                        else if (ti.ItemType == AssistantSummaryItem.SummaryType.Heading3)
+                        else if (ti.ItemType == AssistantSummaryItem.SummaryType.Text)
                         {
                             rts = rtBox1.Add(ti.Label + eol, "4000");
                             rts.FontSize = 9;
@@ -471,7 +471,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             ZalvarenSubDeviceId zalvarenSubDeviceId = new ZalvarenSubDeviceId(context.DeviceTypeId);
             switch (zalvarenSubDeviceId.MeasType)
             {
-                case ZalvarenSubDeviceId.MeasuringTypes.Meteorology_MPS400:
+                case ZalvarenSubDeviceId.MeasuringTypes.Met6xx:
                     metMode = true;
                     break;
                 default:

@@ -19,6 +19,7 @@ using ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Page;
 using ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.List;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Diagnose;
 using System.Drawing.Printing;
+using ErrorInfo = ZALVAREN.EddDtmSuite.sgControls.ErrorInfo;
 #endregion
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
@@ -257,7 +258,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                                     {
                                         switch (pgidElement.Type)
                                         {
-                                            case PageElement.InputFieldType.Variable:
+                                            case PageElement.InputFieldType.TextBox:
                                                 string labelId  = "";
                                                 string label    = "";
                                                 if (par != null)
@@ -290,7 +291,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
                                                 break;
 
-                                            case PageElement.InputFieldType.EnumListBox:
+                                            case PageElement.InputFieldType.ListBox:
                                                 // A selection field is added as a read-only row,
                                                 // keyed by its Function and not by its ID. Pages
                                                 // with such fields get an action handler so they can
@@ -299,7 +300,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                                                 pageHasSelectionFields = true;
                                                 break;
 
-                                            case PageElement.InputFieldType.EnumSummary:
+                                            case PageElement.InputFieldType.CheckBox:
                                                 watchItem.Items.Add(new MvItemInfo(pgidElement.ID, dictionary.Text(pgidElement.LabelId), pgidElement.Indent, MvItemInfo.ContolTypeSelection.Checkbox));
                                                 break;
                                         }
@@ -435,7 +436,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                             if (visible)
                             {
 
-                                if (pgidElement.Type == PageElement.InputFieldType.Variable)
+                                if (pgidElement.Type == PageElement.InputFieldType.TextBox)
                                 {
                                     if (pgidElement.ID == "NamurState")
                                     {
@@ -592,7 +593,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                                         wlIndex++;
                                     }
                                 }
-                                else if (pgidElement.Type == PageElement.InputFieldType.EnumListBox)
+                                else if (pgidElement.Type == PageElement.InputFieldType.ListBox)
                                 {
                                     bool enabled = (bool)resolveFunction(pgidElement.PropertyList.GetItemByName("Enabled"), devData, true);
                                     // Reset fields can be used only while the device is unlocked,
@@ -604,7 +605,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                                     // same as during initialisation.
                                     wlIndex++;
                                 }
-                                else if (pgidElement.Type == PageElement.InputFieldType.EnumSummary)
+                                else if (pgidElement.Type == PageElement.InputFieldType.CheckBox)
                                 {
                                     wlIndex++;
                                 }
@@ -676,19 +677,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                         string symbol;
                         switch (iter.Category)
                         {
-                            case DeviceErrorCode.enErrorCategories.ecFailure:
+                            case DeviceErrorCode.enErrorCategories.Failure:
                                 symbol = "F";
                                 break;
 
-                            case DeviceErrorCode.enErrorCategories.ecMaintenance:
+                            case DeviceErrorCode.enErrorCategories.Maintanance:
                                 symbol = "M";
                                 break;
 
-                            case DeviceErrorCode.enErrorCategories.ecOutOfSpecification:
+                            case DeviceErrorCode.enErrorCategories.OutOfSpecification:
                                 symbol = "S";
                                 break;
 
-                            case DeviceErrorCode.enErrorCategories.ecOutOfFunctionCheck:
+                            case DeviceErrorCode.enErrorCategories.FunctionCheck:
                                 symbol = "C";
                                 break;
 

@@ -1165,5 +1165,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
         #endregion
         #endregion
 
+        // Values of the colour selection variables: 0 takes the picker colour, 1..6 are the
+        // palette entries of GetColourSelectionListColour, 7 switches the area off.
+        private enum DisplayAreaType { Color = 0, DeviceState = 1, SwitchingState = 2, OperationState = 3, Fault = 4, Diagnostic = 5, ZeroValue = 6, Off = 7 }
+
+        // Value of the signalisation style variable (SignalisationStyleList: 2 = customer specific).
+        private enum SignalisationStyleType { CustomerSpecific = 2 }
+
     }
 }

@@ -65,7 +65,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 DtmLibrary.ZalvarenSubDeviceId subDeviceId = new DtmLibrary.ZalvarenSubDeviceId (tdd.trendSensorInfo.DeviceTypeNo);
                 // Only a bottom-measuring device with type number "67" gets a second column. Every
                 // other device records a single echo value.
-                if ((subDeviceId.MeasType == DtmLibrary.ZalvarenSubDeviceId.MeasuringTypes.Bottom) && subDeviceId.DeviceTypeNo == "67")
+                if ((subDeviceId.MeasType == DtmLibrary.ZalvarenSubDeviceId.MeasuringTypes.flex) && subDeviceId.DeviceTypeNo == "67")
                 {
                     limit = 2;
                 }
