@@ -49,7 +49,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             get { return new StorageSelection[] { StorageSelection.events, StorageSelection.parameter, StorageSelection.security }; }
         }
 
-        enum States { notStarted, request, waitRequest, packetCount, readData, transmissionFinished, evalData, doneOK, doneError }
+        enum States { notStarted, request, waitRequest, packetCount, readData, setPacketPointer, transmissionFinished, evalData, doneOK, doneError }
 
         public CommJobEventListP3(JobRequestData initData, NetCommWrapper commServer,
             InstanceVariables devData, Parameters parList, Transactions transactionsList,
@@ -183,6 +183,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             setErrorStat();
                             break;
                         }
+                        else
+                        {
+                            // point the device back at the packet still expected
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
+                            comm.AddParameterG3(1, Index(P3Functions.Vvo3Struct.EventStoragePacketPointer), transactionsList, 0, this.gui_Id, (ushort)this.packetNo);
+                            this.state = States.setPacketPointer;
+                            break;
+                        }
                         this.timeout = new TimeoutCheck(60);
                     }
                     this.progress = progressData.GetProgressInfo((int)States.readData, this.packetNo / ((double)this.packetCount + 1), this.jobType);
@@ -194,6 +202,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     else
                         ReadPacket();
+                    break;
+
+                case States.setPacketPointer:
+                    // the result is not checked: a pointer that did not move shows as another mismatch
+                    if (!comm.PollAsync()) break;
+                    this.timeout = new TimeoutCheck(60);
+                    ReadPacket();
+                    this.state = States.readData;
                     break;
 
                 case States.transmissionFinished:
