@@ -48,5 +48,34 @@ namespace EddDtmSuite.Tests
 				Assert.Equal("BLE", scanned.BusType);
 			}
 		}
+
+		[Fact]
+		public void ConnectAsksForThePinUntilTheRightOneIsGiven()
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.0.61"), 0) { Pin = "1234" })
+			{
+				device.AdvertiseOnBluetooth("00:11:22:33:44:61");
+				BluetoothAdapter adapter = NewAdapter();
+				List<int> requests = new List<int>();
+				string successfulPin = null;
+				adapter.OnAuthenticationDataRequest += (serial, method, attempts, query, defaultValue, wait) => { Assert.Equal(device.SerialNumber.ToString(), serial); requests.Add(attempts); };
+				adapter.OnAuthenticationSuccess += (serial, method, pin) => successfulPin = pin;
+				ConnectResponseData connected = null;
+				adapter.ConnectRequest(new ConnectRequestParameter("Random:00-11-22-33-44-61") { OnCompleted = r => connected = r });
+				EthernetAdapterTests.RunUntil(adapter, () => requests.Count == 1 ? requests : null);
+				Assert.NotEqual(System.Guid.Empty, adapter.TimeWindowOwnerCommunicationReference);
+
+				adapter.AuthenticationDataResponse(device.SerialNumber.ToString(), CommunicationComponentInterface.Enumerations.AuthenticationMethod.None, "0000", false, false);
+				EthernetAdapterTests.RunUntil(adapter, () => requests.Count == 2 ? requests : null);
+				Assert.Equal(new List<int> { 0, 1 }, requests);
+				Assert.Null(connected);
+
+				adapter.AuthenticationDataResponse(device.SerialNumber.ToString(), CommunicationComponentInterface.Enumerations.AuthenticationMethod.None, "1234", false, false);
+				EthernetAdapterTests.RunUntil(adapter, () => connected);
+				Assert.True(connected.Success, connected.ErrorMessage);
+				Assert.Equal("1234", successfulPin);
+				Assert.Equal(System.Guid.Empty, adapter.TimeWindowOwnerCommunicationReference);
+			}
+		}
 	}
 }

@@ -1,7 +1,8 @@
 // Stands in for the PC's Bluetooth LE radio (the USB dongle on its COM port, or a built-in central) and its driver:
 // it lists the peripherals in reach while scanning and opens links to them. A link carries the bytes written to the
 // device's VVO characteristic to the device stand-in (over a loopback TCP connection to it) and hands back what the
-// device answers. Peripherals come in reach through FieldDevice.AdvertiseOnBluetooth.
+// device answers. Peripherals come in reach through FieldDevice.AdvertiseOnBluetooth. A peripheral that wants a PIN
+// carries no bytes until the radio has paired with it using that PIN.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -31,6 +32,9 @@ namespace BluetoothLe
 
 		public BleAdvertisement Advertisement { get; }
 		internal IPEndPoint Device { get; }
+		/// <summary>The PIN the device wants for pairing; null when it wants none.</summary>
+		internal Func<string> RequiredPin { get; set; } = () => null;
+		internal bool Paired { get; set; }
 	}
 
 	public class BleCentral
@@ -93,30 +97,50 @@ namespace BluetoothLe
 		/// <summary>A link to the peripheral, or null when none with this address is in reach.</summary>
 		public BleLink Connect(string address)
 		{
-			BlePeripheral peripheral;
-			lock (InRange) peripheral = InRange.FirstOrDefault(p => string.Equals(p.Advertisement.Address, address, StringComparison.OrdinalIgnoreCase));
+			BlePeripheral peripheral = Find(address);
 			if (peripheral == null)
 				return null;
 			try
 			{
 				TcpClient carrier = new TcpClient();
 				carrier.Connect(peripheral.Device);
-				return new BleLink(carrier);
+				return new BleLink(carrier, peripheral);
 			}
 			catch (SocketException)
 			{
 				return null;
 			}
 		}
+
+		/// <summary>
+		/// Pairs with the peripheral: true when it wants no PIN or this one; peer is its advertisement (null when out of reach).
+		/// </summary>
+		public bool Pair(string address, string pin, out BleAdvertisement peer)
+		{
+			BlePeripheral peripheral = Find(address);
+			peer = peripheral?.Advertisement;
+			if (peripheral == null)
+				return false;
+			string required = peripheral.RequiredPin();
+			peripheral.Paired = (required == null) || (required == pin);
+			return peripheral.Paired;
+		}
+
+		private static BlePeripheral Find(string address)
+		{
+			lock (InRange) return InRange.FirstOrDefault(p => string.Equals(p.Advertisement.Address, address, StringComparison.OrdinalIgnoreCase));
+		}
 	}
 
 	public class BleLink
 	{
 		private TcpClient carrier;
+		private readonly BlePeripheral peripheral;
 
-		internal BleLink(TcpClient carrier)
+		internal BleLink(TcpClient carrier, BlePeripheral peripheral)
 		{
 			this.carrier = carrier;
+			this.peripheral = peripheral;
 		}
 
 		public bool IsConnected
@@ -126,6 +150,8 @@ namespace BluetoothLe
 
 		public void Write(byte[] bytes)
 		{
+			if (!peripheral.Paired && (peripheral.RequiredPin() != null))
+				throw new IOException("Bluetooth device not paired");
 			carrier.GetStream().Write(bytes, 0, bytes.Length);
 		}
 

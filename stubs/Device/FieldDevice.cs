@@ -30,6 +30,8 @@ namespace DeviceStandIn
 		public string DeviceType { get; set; } = "160600";
 		public string DtmId { get; set; } = "160600";
 		public string Tag { get; set; } = "Sensor";
+		/// <summary>The PIN a Bluetooth central must pair with; null when none is needed.</summary>
+		public string Pin { get; set; }
 		/// <summary>Number of telegrams answered so far.</summary>
 		public int Answered { get; private set; }
 
@@ -73,7 +75,7 @@ namespace DeviceStandIn
 			lock (BluetoothLe.BleCentral.InRange)
 				BluetoothLe.BleCentral.InRange.Add(new BluetoothLe.BlePeripheral(
 				new BluetoothLe.BleAdvertisement { Address = macAddress, LocalName = DeviceName, ManufacturerData = Identity, Rssi = -60 },
-				VvoEndPoint));
+				VvoEndPoint) { RequiredPin = () => Pin });
 		}
 
 		private void WhoIsLoop()

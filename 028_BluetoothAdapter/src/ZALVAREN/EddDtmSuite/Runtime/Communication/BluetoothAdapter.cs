@@ -24,7 +24,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Communication
 	/// EthernetAdapter: requests are queued, DoJobs works them off, results come back as events.
 	/// The VVO telegrams are the same as over TCP; the radio's link carries them.
 	/// </summary>
-	public class BluetoothAdapter : CommAdapterBase, ICommunicationAdapter, global::BluetoothAdapter.ICommAdapterForDebugInfo
+	public partial class BluetoothAdapter : CommAdapterBase, ICommunicationAdapter, global::BluetoothAdapter.ICommAdapterForDebugInfo
 	{
 		private const int ScanDuration = 5000;
 		private const int ResponseTimeout = 10000;
@@ -39,6 +39,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Communication
 		private bool prepareToReleaseRequested = false;
 		private global::BluetoothAdapter.DebugInfoProvider _debugInfo;
 		private ZALVAREN.EddDtmSuite.Runtime.Text.TextProvider dictionary;
+		private Queue<AuthenticationResponseData> authenticationResponseDataList = new Queue<AuthenticationResponseData>();
 
 		public string LogFileName { get; set; }
 		public string LogFilePath { get; set; }
@@ -79,6 +80,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Communication
 			}
 		}
 
+		/// <summary>The connection the radio is held for: the one whose connect waits for its PIN; Guid.Empty when none.</summary>
+		public Guid TimeWindowOwnerCommunicationReference
+		{
+			get { lock (connections) return connections.Values.FirstOrDefault(c => c.State == ConnState.authenticationResponse)?.CommunicationReference ?? Guid.Empty; }
+		}
+
+		/// <summary>True while the owner waits for the user's PIN, so the radio's time window cannot pass on.</summary>
+		public bool TimeWindowChangeBlocked
+		{
+			get { return TimeWindowOwnerCommunicationReference != Guid.Empty; }
+		}
+
 		public ScanState StateOfScan
 		{
 			get { return condScan; }
@@ -109,6 +122,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Communication
 		public event AbortEventHandler OnAbort;
 		public event DeviceScanResponseEventHandler OnDeviceScanResult;
 		public event ProgressEventHandler OnScanProgress;
+		public event AuthenticationRequestEventHandler OnAuthenticationDataRequest;
+		public event AuthenticationSuccess OnAuthenticationSuccess;
+
+		/// <summary>The host's answer to OnAuthenticationDataRequest; the waiting connect takes it in DoJobs.</summary>
+		public void AuthenticationDataResponse(string serialNumber, AuthenticationMethod selection, string data, bool canceled, bool saveOnPC)
+		{
+			lock (authenticationResponseDataList)
+			{
+				authenticationResponseDataList.Enqueue(new AuthenticationResponseData { SerialNumber = serialNumber, Selection = selection, Data = data, Canceled = canceled, SaveOnPc = saveOnPC });
+			}
+		}
 
 		/// <summary>
 		/// Opens the Bluetooth radio (the preferred dongle, if one is set); without it no request
@@ -329,16 +353,30 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Communication
 						}
 						else if (connData.CommServer.ConnectViaBluetooth(central, connData.MacAddress))
 						{
-							connData.LastError = "";
 							connData.VvmLog = OpenLogFile(connData.MacAddress);
 							connData.ConnectionState = ConnectionStateBluetooth.Connected;
-							connData.State = ConnState.connected;
-							SendConnectResponse(connData);
+							Pair(connData, null);
 						}
 						else
 						{
 							_debugInfo.NotifyDebugEvent(connData.CommServer.LastError, "");
 							connData.LastError = dictionary.Text("AuthorB_vdsID_29");
+							SendConnectResponse(connData);
+						}
+						break;
+
+					case ConnState.authenticationResponse:
+						AuthenticationResponseData answer = null;
+						lock (authenticationResponseDataList)
+						{
+							if ((authenticationResponseDataList.Count != 0) && (authenticationResponseDataList.Peek().SerialNumber == connData.WhoIsZalvarenIdentity.SerialNo))
+								answer = authenticationResponseDataList.Dequeue();
+						}
+						if ((answer != null) && !answer.Canceled)
+							Pair(connData, answer.Data);
+						else if ((answer != null) || prepareToReleaseRequested)
+						{
+							connData.LastError = dictionary.Text(answer != null ? "AuthorB_vdsID_29" : "AuthorA_sId_180226_084322");
 							SendConnectResponse(connData);
 						}
 						break;
@@ -374,6 +412,39 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Communication
 						break;
 				}
 			}
+		}
+
+		/// <summary>
+		/// The radio's pairing step: a device that wants a PIN carries nothing until paired with the right one, so the
+		/// host is asked for it (again after a wrong one) and the connect waits in authenticationResponse.
+		/// </summary>
+		private void Pair(BluetoothConnectionData connData, string pin)
+		{
+			BleAdvertisement peer;
+			connData.LastError = "";
+			if (central.Pair(connData.MacAddress, pin, out peer))
+			{
+				if (pin != null)
+					OnAuthenticationSuccess?.Invoke(connData.WhoIsZalvarenIdentity.SerialNo, AuthenticationMethod.None, pin);
+				connData.State = ConnState.connected;
+				SendConnectResponse(connData);
+				return;
+			}
+			if (pin != null)
+				connData.PskAttemptsCount++;
+			connData.PskUserEntry = pin ?? "";
+			connData.WhoIsZalvarenIdentity = new WhoIsZalvarenModel();
+			connData.WhoIsZalvarenIdentity.DecodeWhoIsZalvaren(peer?.ManufacturerData ?? "");
+			if ((peer == null) || (OnAuthenticationDataRequest == null))
+			{
+				connData.LastError = dictionary.Text("AuthorB_vdsID_29");
+				SendConnectResponse(connData);
+				return;
+			}
+			connData.State = ConnState.authenticationResponse;
+			_debugInfo.NotifyDebugEvent("", "OnAuthenticationDataRequest(serialNumber:" + connData.WhoIsZalvarenIdentity.SerialNo + ", attempts:" + connData.PskAttemptsCount + ")");
+			OnAuthenticationDataRequest(connData.WhoIsZalvarenIdentity.SerialNo, AuthenticationMethod.None, connData.PskAttemptsCount,
+				dictionary.Text("AuthorC_sId_160419_150848").Replace("{0}", connData.WhoIsZalvarenIdentity.SerialNo), connData.PskUserEntry, 0);
 		}
 
 		private void DoTransaction(BluetoothConnectionData connData)
