@@ -27,6 +27,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		private string systemGuiLabel ;
 		private string dtmPath ;
 		private string viewerPath ;
+		private int dtmLicence ;
 		private string toolsDataViewerImportPath ;
 		private string toolsMyZalvarenClientPath ;
 		private string silPrinterPath ;
@@ -338,6 +339,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 	}
 
  
+	/// <summary>1 while a valid licence was found at start, else 0.</summary>
+	[XmlAttribute]
+	public int DtmLicence 
+	{
+		get {return dtmLicence;}
+		set {dtmLicence = value;}
+	}
+
 	[XmlAttribute]
 	public string ViewerPath 
 	{

@@ -33,6 +33,52 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                 trendManager.SetEnv(devData, parList, context, dictionary);
         }
 
+        /// <summary>The texts of the menus and dialogs from the text provider given by SetEnv.</summary>
+        public void SetLocalizedText()
+        {
+            if (dictionary == null)
+                return;
+            miFile.Text = dictionary.Text("6344");
+            miPrint.Text = dictionary.Text("29010");
+            miZoomSettings.Text = lblZoomsettings.Text = dictionary.Text("29521");
+            btZoomsettingsOK.Text = btInfoOK.Text = btLoadOK.Text = btLoadOKNoData.Text = dictionary.Text("5");
+            btZoomsettingsCancel.Text = btLoadCancel.Text = btLoadCancelNoData.Text = dictionary.Text("12");
+            lblZoomsettingsDate.Text = lblLoadDatum1.Text = lblLoadDatum2.Text = dictionary.Text("29036");
+            lblZoomsettingsTime.Text = lblLoadTime1.Text = lblLoadTime2.Text = dictionary.Text("6285");
+            lblLoadCurveSelect.Text = dictionary.Text("6412");
+        }
+
+        /// <summary>The time (OLE Automation date) of the marked point; setting it moves the marker and shows its values.</summary>
+        public double SelectedTime
+        {
+            get { return dDateOfShowPoint; }
+            set
+            {
+                dDateOfShowPoint = value;
+                // Without a trend there are no values to show; the marker is drawn once one is loaded.
+                if (bTrenWithData)
+                    ShowValuesOfSavedTime();
+                getBitmap();
+            }
+        }
+
+        /// <summary>The cursor of the plot outside of zooming and shifting.</summary>
+        public new Cursor DefaultCursor
+        {
+            get { return defaultCursor; }
+            set { defaultCursor = panelBitmap.Cursor = value; }
+        }
+
+        public void PrintCurrentView()
+        {
+            miPrint_Click(this, EventArgs.Empty);
+        }
+
+        public void ZoomSettings()
+        {
+            miZoomSettings_Click(this, EventArgs.Empty);
+        }
+
         /// <summary>
         /// Shows a trend: the curves get the whole recorded span, curve 1 the first value and
         /// curve 2 the second one (if any), unless the user chose others before.

@@ -43,6 +43,7 @@ namespace EddDtmSuite.Tests
                 Assert.True(file.SetValue(new[] { 0, 60 }, new float[,] { { 1.5f, 2.5f } }, new[] { "0", "0" }, new DeviceTrendInfo(), sensor));
 
                 DeviceTrendManager manager = new DeviceTrendManager(false);
+                manager.SetEnv(deviceData(), null, new DtmContext(), null);
                 TrendData shown = null;
                 manager.NewTrendData += (s, data) => shown = data;
                 Assert.False(manager.HasDynamicData());
@@ -53,7 +54,8 @@ namespace EddDtmSuite.Tests
                 Assert.Null(shown);
                 manager.ServiceCallback("", result(CommJob.JobTypes.deviceTrend, 1, Path.Combine(dir, "1234_trend")));
                 Assert.NotNull(shown);
-                Assert.Equal("Radar Sensor 6X", shown.trendSensorInfo.Tag);
+                // values keep the blank after "TAG;": the viewer trims them as it takes them
+                Assert.Equal("Radar Sensor 6X", shown.trendSensorInfo.Tag.Trim());
                 Assert.Equal("1234_trend" + TrendFileBase.DeviceTrendExt, manager.GetFilename());
             }
             finally

@@ -1,0 +1,77 @@
+using System;
+using System.IO;
+using Jigfdt.Fdt100;
+
+namespace FdtFrame
+{
+	/// <summary>
+	/// The frame side the DTM calls: container, events, topology, dialogs and ActiveX requests.
+	/// Everything the DTM reports is written to the log.
+	/// </summary>
+	public class Frame : IFdtContainer, IDtmEvents, IFdtTopology, IFdtDialog, IFdtActiveX
+	{
+		private readonly TextWriter log;
+		private readonly string schemaPath;
+
+		public Frame(TextWriter log, string schemaPath)
+		{
+			this.log = log;
+			this.schemaPath = schemaPath;
+		}
+
+		private void Log(string text)
+		{
+			log.WriteLine("frame <- " + text);
+		}
+
+		#region IFdtContainer
+		public string GetXmlSchemaPath() { return schemaPath; }
+		public bool LockDataSet(string systemTag) { Log("LockDataSet " + systemTag); return true; }
+		public bool SaveRequest(string systemTag) { Log("SaveRequest " + systemTag); return true; }
+		public bool UnlockDataSet(string systemTag) { Log("UnlockDataSet " + systemTag); return true; }
+		#endregion
+
+		#region IDtmEvents
+		public void OnApplicationClosed(string invokeId) { Log("OnApplicationClosed " + invokeId); }
+		public void OnChannelFunctionChanged(string systemTag, string channelPath) { Log("OnChannelFunctionChanged " + channelPath); }
+		public void OnDownloadFinished(string invokeId, bool success) { Log("OnDownloadFinished " + invokeId + " " + success); }
+		public void OnErrorMessage(string systemTag, string errorMessage) { Log("OnErrorMessage " + errorMessage); }
+		public void OnFunctionChanged(string systemTag) { Log("OnFunctionChanged " + systemTag); }
+		public void OnInvokedFunctionFinished(string invokeId, bool success) { Log("OnInvokedFunctionFinished " + invokeId + " " + success); }
+		public void OnNavigation(string systemTag) { Log("OnNavigation " + systemTag); }
+		public void OnOnlineStateChanged(string systemTag, bool onlineState) { Log("OnOnlineStateChanged " + onlineState); }
+		public void OnParameterChanged(string systemTag, string parameter) { Log("OnParameterChanged " + parameter); }
+		public void OnPreparedToRelease(string systemTag) { Log("OnPreparedToRelease " + systemTag); }
+		public void OnPreparedToReleaseCommunication(string systemTag) { Log("OnPreparedToReleaseCommunication " + systemTag); }
+		public void OnPrint(string systemTag, string functionCall) { Log("OnPrint " + functionCall); }
+		public void OnProgress(string systemTag, string title, short percent, bool show) { Log("OnProgress " + title + " " + percent + "%"); }
+		public void OnScanResponse(string invokeId, string response) { Log("OnScanResponse " + response); }
+		public void OnUploadFinished(string invokeId, bool success) { Log("OnUploadFinished " + invokeId + " " + success); }
+		#endregion
+
+		#region IFdtTopology
+		// A frame holding this one DTM: it has no parents or children to hand out.
+		public string CreateChild(string deviceType, string channelPath) { Log("CreateChild " + channelPath); return ""; }
+		public bool DeleteChild(string systemTag, string channelPath) { Log("DeleteChild " + systemTag); return false; }
+		public string GetChildNodes(string systemTag, string channelPath) { return ""; }
+		public IDtm GetDtmForSystemTag(string systemTag) { return null; }
+		public string GetDtmInfoList() { return ""; }
+		public string GetParentNodes(string systemTag) { return ""; }
+		public bool MoveChild(string systemTag, string destinationchannelPath) { return false; }
+		public bool ReleaseDtmForSystemTag(string systemTag) { return true; }
+		#endregion
+
+		#region IFdtDialog
+		public string UserDialog(string systemTag, string userMessage)
+		{
+			Log("UserDialog " + userMessage);
+			return "";
+		}
+		#endregion
+
+		#region IFdtActiveX
+		public bool OpenActiveXControlRequest(string systemTag, string functionCall) { Log("OpenActiveXControlRequest " + functionCall); return false; }
+		public bool CloseActiveXControlRequest(string invokeId) { Log("CloseActiveXControlRequest " + invokeId); return false; }
+		#endregion
+	}
+}
