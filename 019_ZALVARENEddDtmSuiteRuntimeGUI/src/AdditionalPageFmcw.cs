@@ -17,7 +17,7 @@ using ZALVAREN.EddDtmSuite.Runtime.Variables;
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {
   /// <summary>
-  /// Zusatzoptionen für das Quicksetup VEGAPULS
+  /// Zusatzoptionen für das Quicksetup der FMCW-Radarsensoren
   /// </summary>
   public class AdditionalPageFmcw : AssistentPageBase
   {
@@ -399,7 +399,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
     /// <returns></returns>
     protected override bool initPage()
     {
-      labelHeader.Text = "Quick Setup VEGAPULS (Zusätzliche Einstellungen)";
+      labelHeader.Text = "Quick Setup (Zusätzliche Einstellungen)";
 
       // Der Seitenkopf wird beim Aufruf von SetuP ebenfalls angezeigt und kann dort nur in der Farbe geändert werden. Die Höhe des Seitenkopfes ist 32 Pixel.
       panelHeader.Visible = true;

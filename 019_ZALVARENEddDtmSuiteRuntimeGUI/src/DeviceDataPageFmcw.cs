@@ -305,7 +305,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         /// <returns>TRUE = OK, FALSE = Error</returns>
         protected override bool initPage()
         {
-            this.labelHeader.Text = "Quick Setup VEGAPULS (Gerätekonfiguration)";   
+            this.labelHeader.Text = "Quick Setup (Gerätekonfiguration)";   
             this.panelHeader.Visible = true;
             this.panelHeader.BackColor = System.Drawing.SystemColors.Control;
             this.panelEdit.Visible = false;

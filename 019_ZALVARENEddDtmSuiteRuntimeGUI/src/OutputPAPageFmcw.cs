@@ -10,7 +10,7 @@ using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {
     /// <summary>
-    /// Quick setup assistant for VEGAFLEX 80
+    /// Quick setup assistant for the FMCW radar sensors
     /// </summary>
     public class OutputPAPageFmcw : AssistentPageBase
     {
@@ -284,7 +284,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         /// <returns></returns>
         protected override bool initPage()
         {
-            labelHeader.Text = "Quick Setup VEGAPULS (Einstellung Ausgangssignal)";
+            labelHeader.Text = "Quick Setup (Einstellung Ausgangssignal)";
             panelHeader.Visible = true;
             panelHeader.BackColor = SystemColors.Control;
             panelEdit.Visible = false;
