@@ -4,11 +4,14 @@ using System.Drawing;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Text;
+using FdtFrame;
+using VeTestCsDtm;
 using Xunit;
 using ZALVAREN.EddDtmSuite;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
+using ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
@@ -135,6 +138,31 @@ namespace EddDtmSuite.Tests
 			Assert.Equal(true, boot.GetPropertyValue("Visible", context, devData, dictionary, "", 0, true));
 			Pages pages = VariableHandling.LoadNavigationPages(context.DeviceTypeId, context);
 			Assert.Equal(true, pages.getPageByName("RS6X_Setup").GetPropertyValue("Visible", context, devData, dictionary, "", 0, true));
+		}
+
+		/// <summary>A screen that, like the DTM's pages, evaluates a method property with the context it gets at Init.</summary>
+		class UnitScreen : FdtControlBase
+		{
+			public SelectionList Units;
+			protected override bool addFdtAxInit()
+			{
+				Parameters parameters = VariableHandling.LoadParameterData(context.DeviceTypeId, context);
+				Units = (SelectionList)parameters.Items.GetItemByName("AdjustmentUnit").PropertyList.GetItemByName("ListFunction").GetValue(context, null, dictionary, "", 0, parameters);
+				return true;
+			}
+		}
+
+		[Fact]
+		public void ScreensEvaluatePropertiesWithTheContextTheDtmHandsThem()
+		{
+			DtmMainProxy dtm = Program.Start(new Frame(new StringWriter(), Path.GetTempPath()), new StringWriter());
+			using (UnitScreen screen = new UnitScreen())
+			{
+				Assert.True(screen.Init("core_1", Program.FunctionCall, dtm));
+				Assert.Equal("m", screen.Units.Items[0].Label);
+				screen.PrepareToRelease();
+			}
+			dtm.PrepareToRelease();
 		}
 
 		[Fact]
