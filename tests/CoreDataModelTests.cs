@@ -81,11 +81,15 @@ namespace EddDtmSuite.Tests
 			// as the DTM hands its context to its screens (GetContext)
 			DtmContext context = Context();
 			context.DtmSystemTag = "Frame_1";
+			context.TypeData.UnitTableSelection = "PB";
+			context.SpecificFunctionContext.StartOptions.TrendAutostart = true;
 			DtmContext copy = DtmContext.DeSerialize(context.Serialize());
 			Assert.Equal("160600", copy.DeviceTypeId);
 			Assert.Equal("plics", copy.FunctionNameSpace);
 			Assert.Equal("Frame_1", copy.DtmSystemTag);
 			Assert.Equal(context.DtmPath, copy.DtmPath);
+			Assert.Equal("PB", copy.TypeData.UnitTableSelection);
+			Assert.True(copy.SpecificFunctionContext.StartOptions.TrendAutostart);
 		}
 
 		[Fact]
