@@ -899,9 +899,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
 
         public override bool ReadFromByteArray(byte[] b, ref int idx,bool interpreteDateAsNumber=false)
         {
-            // A record is 20 bytes, yet this check also rejects a record that ends exactly at the
-            // end of the array.
-            if (idx + 20 >= b.Length)
+            // A record is 20 bytes; it may end exactly at the end of the array.
+            if (idx + 20 > b.Length)
             {
                 System.Diagnostics.Debug.WriteLine(string.Format("Error while evaluating events: data.Length={0}, idx_now={1}, idx_after={2}!", b.Length, idx, idx + 20));
                 return false;
@@ -927,7 +926,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
 
         public override bool ReadFromByteArrayP2(byte[] b, ref int idx)
         {
-            if (idx + 20 >= b.Length)
+            if (idx + 20 > b.Length)
                 return false;
 
             this.EventId = (uint)ByteArray.BytesToLongVVO2(b, idx, 4, false); idx += 4;
@@ -947,7 +946,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
 
         public override bool ReadFromByteArrayPlicsMobile2(byte[] b, ref int idx)
         {
-            if (idx + 20 >= b.Length)
+            if (idx + 20 > b.Length)
                 return false;
 
             this.EventId = (uint)ByteArray.BytesToLongVVO2(b, idx, 4, false); idx += 4;
