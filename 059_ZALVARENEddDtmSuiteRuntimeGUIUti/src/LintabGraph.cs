@@ -270,8 +270,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
             // Raising the DPI by the same factor keeps the printed physical size constant. A 2x
             // bitmap has twice the pixels at twice the DPI.
-            float X = bmp.HorizontalResolution * resolutionMultipicator;
-            float Y = bmp.VerticalResolution * resolutionMultipicator;
+            float X = g.DpiX * resolutionMultipicator;
+            float Y = g.DpiY * resolutionMultipicator;
             bmp.SetResolution(X, Y);
 
             return bmp;

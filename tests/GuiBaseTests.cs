@@ -1,0 +1,129 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml;
+using Xunit;
+using ZALVAREN.EddDtmSuite.Runtime;
+using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
+using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
+using ZALVAREN.EddDtmSuite.Runtime.GUI;
+using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All;
+using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
+using ZALVAREN.EddDtmSuite.Runtime.Text;
+using ZALVAREN.EddDtmSuite.Runtime.Variables;
+using ZALVAREN.EddDtmSuite.sgControls;
+
+namespace EddDtmSuite.Tests
+{
+	/// <summary>Base GUI (058), picture generators (059), diagnosis lists (008) and the generic table (011).</summary>
+	public class GuiBaseTests
+	{
+		private class Host : IHostInterface
+		{
+			public readonly List<bool> Changes = new List<bool>();
+			public string DoActions(string actionType, string actionData) { return ""; }
+			public string DoActions(string actionType, string actionData, int blockNo) { return ""; }
+			public bool StartCommJob(JobRequestData rd) { return false; }
+			public InstanceVariables GetOnlineDeviceData() { return null; }
+			public void OnParameterChanged(bool treeUpdateRequired) { Changes.Add(treeUpdateRequired); }
+			public void OnMinimalSizeChanged() { }
+			public bool AssistantMode() { return false; }
+			public string AssistantType() { return ""; }
+			public void ActionFunction(string function, DtmContext context, TextProvider dictionary, Parameters paramList, XmlElement dynInfo, string pageName, InstanceVariables devData, int blockNo) { }
+			public void ShowPage(string pageId) { }
+			public int FdtAppId() { return 0; }
+		}
+
+		private static readonly string dtmPath = Path.GetDirectoryName(typeof(GuiBaseTests).Assembly.Location);
+
+		/// <summary>Context, texts, parameters and a new data set of the shipped device type, as DtmBo's InitNew makes them.</summary>
+		private static DtmMethodArgument newDevice()
+		{
+			DtmContext context = new DtmContext();
+			context.DtmPath = dtmPath;
+			context.DeviceTypeId = "160600";
+			context.FunctionNameSpace = "plics";
+			context.FunctionCall = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
+			TextProvider dictionary = new TextProvider(dtmPath + "\\language");
+			Assert.True(dictionary.LoadTextStorage(1033), dictionary.LastError);
+			Parameters parList = VariableHandling.LoadParameterData(context.DeviceTypeId, context);
+			InstanceVariables devData = null;
+			VariableHandling.LoadDevData(parList, true, context, ref devData, dictionary);
+			return new DtmMethodArgument(devData, context, dictionary, 0, parList);
+		}
+
+		private static IEnumerable<Control> all(Control parent)
+		{
+			foreach (Control c in parent.Controls)
+			{
+				yield return c;
+				foreach (Control child in all(c))
+					yield return child;
+			}
+		}
+
+		private static void type(Control control, string text)
+		{
+			control.Controls.OfType<TextBox>().Single().Text = text;
+		}
+
+		[Fact]
+		public void GenericPageBuildsThePageAndWritesCheckedEditsBack()
+		{
+			DtmMethodArgument arg = newDevice();
+			Page page = DtmMethodsBase.LoadPagesDefinition(arg.Context).getPageByName("RS6X_Setup");
+			Host host = new Host();
+			using (Form form = new Form())
+			{
+				genericPage gp = new genericPage();
+				form.Controls.Add(gp);
+				Assert.True(((IPageInterface)gp).InitPage(arg.Context, arg.ParameterList, page, host, arg.Variables, new ViewSettings(), 0, arg.Dictionary));
+
+				List<sgBaseControl> fields = all(gp).OfType<sgBaseControl>().ToList();
+				Assert.Equal(new[] { "DeviceTag", "AdjustmentUnit", "MinAdjustment", "MaxAdjustment", "Damping" }, fields.Select(f => (string)f.Tag));
+				sgTextBox damping = (sgTextBox)fields.Single(f => (string)f.Tag == "Damping");
+				Assert.Equal("0.0", damping.CurrentValue);
+
+				type(damping, "12");
+				InstanceVariable value = arg.Variables.GetVariable("Damping");
+				Assert.Equal(12, value.ValueDbl);
+				Assert.Equal(InstanceVariables.InstanceDataStatusTypes.validModified, value.Status);
+				Assert.Single(host.Changes);
+
+				type(damping, "1000");
+				Assert.Equal(InstanceVariables.InstanceDataStatusTypes.invalidModified, value.Status);
+			}
+		}
+
+		/// <summary>Rows of column x drawn in the given colour.</summary>
+		private static List<int> rowsOf(Bitmap bmp, int x, Color color)
+		{
+			List<int> rows = new List<int>();
+			for (int y = 0; y < bmp.Height; y++)
+				if (bmp.GetPixel(x, y).ToArgb() == color.ToArgb())
+					rows.Add(y);
+			return rows;
+		}
+
+		[Fact]
+		public void LinearisationPictureDrawsTheUserTable()
+		{
+			DtmMethodArgument arg = newDevice();
+			arg.Variables.GetVariable("LinearisationTypeSel").ValueInt = 128;
+			((InstanceVariableArray)arg.Variables.GetVariable("LinTabY")).Variables["LinTabY1"].ValueDbl = 20;
+
+			PictureGenerator generator = PictureGenerator.GetPictureGenerator("Linearisierung");
+			generator.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", new ViewSettings(), arg.Variables, 0, arg.Dictionary, arg.Context);
+			Bitmap bmp = generator.GetPicture();
+
+			// the plot (150 x 125 px from 50,35) gets the standard background; the curve runs from 0 % to 20 % at 100 %
+			Assert.Equal(Color.FromArgb(255, 250, 210).ToArgb(), bmp.GetPixel(60, 45).ToArgb());
+			List<int> rows = rowsOf(bmp, 125, Color.FromArgb(228, 33, 33));
+			Assert.NotEmpty(rows);
+			Assert.InRange(rows.Average(), 146, 149);
+		}
+	}
+}
