@@ -7,6 +7,9 @@ using System.Windows.Forms;
 using System.Xml;
 using Xunit;
 using ZALVAREN.EddDtmSuite.Runtime;
+using ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl;
+using ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.List;
+using ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Page;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
@@ -124,6 +127,54 @@ namespace EddDtmSuite.Tests
 			List<int> rows = rowsOf(bmp, 125, Color.FromArgb(228, 33, 33));
 			Assert.NotEmpty(rows);
 			Assert.InRange(rows.Average(), 146, 149);
+		}
+
+		[Fact]
+		public void DiagnosisListShowsTheSelectedItemsPage()
+		{
+			DtmMethodArgument arg = newDevice();
+			using (Form form = new Form { Width = 800, Height = 400 })
+			{
+				// the way the device's diagnosis page fills its list: a status item with the error list, a block with its values
+				ExList list = new ExList { Dock = DockStyle.Fill };
+				form.Controls.Add(list);
+				DiagListItemSensorStatus status = new DiagListItemSensorStatus { LabelText = "Status" };
+				list.AddItem(status, "Status");
+				ExListControl.DiagPageErrorList errorPage = new ExListControl.DiagPageErrorList();
+				errorPage.SetLabels("Detail", "Reason", "Action");
+				list.AddPage(errorPage, "Status");
+				DiagListItemSensorStatus block = new DiagListItemSensorStatus { LabelText = "Measured values" };
+				list.AddItem(block, "Values");
+				DiagPageTableSg2 valuePage = new DiagPageTableSg2(arg.Dictionary);
+				list.AddPage(valuePage, "Values");
+				MvItemInfoList values = new MvItemInfoList("Values", "Measured values");
+				values.Items.Add(new MvItemInfo("Distance", "Distance", MvItemInfo.ContolTypeSelection.text));
+				values.Items.Add(new MvItemInfo("Damping", "Integration time", MvItemInfo.ContolTypeSelection.text));
+				valuePage.InitTable(values, false);
+				list.ShowItems();
+				list.SelectItem(0);
+				form.Show();
+				Application.DoEvents();
+
+				errorPage.SetErrorList(new List<ErrorInfo>
+				{
+					new ErrorInfo { Label = "F036 (No executable software)", IconId = "F", Reason = " - Update failed", Action = " - Repeat the update" },
+					new ErrorInfo { Label = "S017 (Adjustment span too small)", IconId = "S", Reason = "", Action = "" }
+				});
+				ListView rows = all(errorPage).OfType<ListView>().Single();
+				Assert.Equal(new[] { "F036 (No executable software)", "S017 (Adjustment span too small)" }, rows.Items.Cast<ListViewItem>().Select(i => i.Text));
+				Assert.Equal(new[] { "F", "S" }, rows.Items.Cast<ListViewItem>().Select(i => i.ImageKey));
+				Assert.True(errorPage.Visible);
+				Assert.False(valuePage.Visible);
+
+				list.SelectItem(1);
+				valuePage.SetValue(0, "1.250 m");
+				Assert.Equal("Values", list.SelectedPageId);
+				Assert.True(valuePage.Visible);
+				Assert.False(errorPage.Visible);
+				Assert.Equal(2, valuePage.RowCount);
+				Assert.Equal("1.250 m", valuePage.Controls.OfType<sgTextBox>().First().CurrentValue);
+			}
 		}
 	}
 }
