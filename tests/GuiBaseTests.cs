@@ -11,8 +11,10 @@ using ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl;
 using ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.List;
 using ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Page;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
+using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Table;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
+using ZALVAREN.EddDtmSuite.Runtime.GUI.GenericControls;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
@@ -174,6 +176,46 @@ namespace EddDtmSuite.Tests
 				Assert.False(errorPage.Visible);
 				Assert.Equal(2, valuePage.RowCount);
 				Assert.Equal("1.250 m", valuePage.Controls.OfType<sgTextBox>().First().CurrentValue);
+			}
+		}
+
+		[Fact]
+		public void GenericTableShowsValuesAndReportsButtonsWithTheSelectedRow()
+		{
+			TableValues values = new TableValues(2, 3);
+			values.TableCols[0].Header = "Point";
+			values.TableCols[1].Header = "Level %";
+			for (int row = 0; row < 3; row++)
+			{
+				values.TableCols[0].TableRows[row].Text = (row + 1).ToString();
+				values.TableCols[1].TableRows[row].Text = (row * 50).ToString("0.00");
+			}
+			values.Buttons = new[] { new TableButton { Id = "Edit", Label = "Edit" }, new TableButton { Id = "Delete", Label = "Delete", Enabled = false } };
+
+			using (Form form = new Form { Width = 700, Height = 400 })
+			{
+				GenericTableControl table = new GenericTableControl { Width = 600, Height = 250 };
+				table.Init(dtmPath + "\\Bitmaps");
+				form.Controls.Add(table);
+				form.Show();
+				table.Show(values);
+				List<string> clicks = new List<string>();
+				List<int> selections = new List<int>();
+				table.ActionButtonClick += (id, index) => clicks.Add(id + ":" + index);
+				table.SelectionChanged += selections.Add;
+
+				Assert.Equal(3, table.TableItemsCount);
+				Assert.Equal("50.00", table.GetTableValue(1, 1));
+				ListView view = table.Controls.OfType<ListView>().Single();
+				Assert.Equal(new[] { "Point", "Level %" }, view.Columns.Cast<ColumnHeader>().Select(c => c.Text));
+				Button edit = table.Controls.OfType<Button>().Single(b => b.Text == "Edit");
+				Assert.False(table.Controls.OfType<Button>().Single(b => b.Text == "Delete").Enabled);
+
+				edit.PerformClick();
+				view.Items[2].Selected = true;
+				edit.PerformClick();
+				Assert.Equal(new[] { 2 }, selections);
+				Assert.Equal(new[] { "Edit:-1", "Edit:2" }, clicks);
 			}
 		}
 	}
