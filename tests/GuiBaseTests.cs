@@ -13,6 +13,7 @@ using ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Page;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Table;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
+using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.GenericControls;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All;
@@ -217,6 +218,52 @@ namespace EddDtmSuite.Tests
 				Assert.Equal(new[] { 2 }, selections);
 				Assert.Equal(new[] { "Edit:-1", "Edit:2" }, clicks);
 			}
+		}
+
+		/// <summary>Functions of the list: "name enabled" for each StandardFunction and Function, in order.</summary>
+		private static List<string> listed(string functionsXml)
+		{
+			XmlDocument doc = new XmlDocument();
+			doc.LoadXml(functionsXml);
+			XmlNamespaceManager ns = new XmlNamespaceManager(doc.NameTable);
+			ns.AddNamespace("x", "x-schema:DTMFunctionsSchema.xml");
+			ns.AddNamespace("fdt", "x-schema:FDTDataTypesSchema.xml");
+			return doc.SelectNodes("//x:StandardFunction|//x:Function", ns).Cast<XmlElement>()
+				.Select(f => f.GetAttribute("name", "x-schema:FDTDataTypesSchema.xml") + " " + ((XmlElement)f.SelectSingleNode("x:Status", ns)).GetAttribute("enabled")).ToList();
+		}
+
+		private static DtmFunctions deviceFunctions(DtmMethodArgument arg)
+		{
+			// the frame's user and the DTM state as Environment and the connection set them
+			arg.Context.FdtUser = FdtTypes.FdtUsers.PlanningEngineer;
+			arg.Context.DtmState = FdtTypes.FdtStates.running;
+			return new DtmFunctions(arg.Context, arg.Variables, "Wrapper.ProgId", "CLSID", "WrapperSmall.ProgId", "CLSID2");
+		}
+
+		[Fact]
+		public void FunctionListOfTheDeviceTypeFollowsTheDtmState()
+		{
+			DtmMethodArgument arg = newDevice();
+			DtmFunctions functions = deviceFunctions(arg);
+
+			string offline = functions.GetFunctionsXML(arg.Dictionary, new UiClients());
+			Assert.Equal(new[] { "OfflineParameterize 1", "FirmwareUpdate 0", "EditChildDTMAddress 1", "ScanAndAdd 0", "About 1", "HardwareExchange 0" }, listed(offline));
+			Assert.Contains("label=\"Version information\" fdt:name=\"About\"", offline);
+
+			arg.Context.DtmState = FdtTypes.FdtStates.online;
+			Assert.Equal(new[] { "OfflineParameterize 0", "OnlineParameterize 1", "Diagnosis 1", "Observe 1", "FirmwareUpdate 1", "EditChildDTMAddress 1", "ScanAndAdd 0", "About 1", "HardwareExchange 1" },
+				listed(functions.GetFunctionsXML(arg.Dictionary, new UiClients())));
+		}
+
+		[Fact]
+		public void OpenFirmwareUpdateDisablesTheOtherFunctions()
+		{
+			DtmMethodArgument arg = newDevice();
+			DtmFunctions functions = deviceFunctions(arg);
+			arg.Context.DtmState = FdtTypes.FdtStates.online;
+			UiClients open = new UiClients { new uiClient { ID = "1", AppId = ((int)DtmFunctions.FunctionID.zalvarenDeviceUpdate).ToString() } };
+
+			Assert.All(listed(functions.GetFunctionsXML(arg.Dictionary, open)), f => Assert.EndsWith(" 0", f));
 		}
 	}
 }
