@@ -92,9 +92,11 @@ namespace EddDtmSuite.Tests
 				Assert.Equal(new[] { "DeviceTag", "AdjustmentUnit", "MinAdjustment", "MaxAdjustment", "Damping" }, fields.Select(f => (string)f.Tag));
 				sgTextBox damping = (sgTextBox)fields.Single(f => (string)f.Tag == "Damping");
 				Assert.Equal("0.0", damping.CurrentValue);
+				InstanceVariable value = arg.Variables.GetVariable("Damping");
+				Assert.Equal(0, value.Modified);
+				Assert.Empty(host.Changes);
 
 				type(damping, "12");
-				InstanceVariable value = arg.Variables.GetVariable("Damping");
 				Assert.Equal(12, value.ValueDbl);
 				Assert.Equal(InstanceVariables.InstanceDataStatusTypes.validModified, value.Status);
 				Assert.Single(host.Changes);
@@ -264,6 +266,109 @@ namespace EddDtmSuite.Tests
 			UiClients open = new UiClients { new uiClient { ID = "1", AppId = ((int)DtmFunctions.FunctionID.zalvarenDeviceUpdate).ToString() } };
 
 			Assert.All(listed(functions.GetFunctionsXML(arg.Dictionary, open)), f => Assert.EndsWith(" 0", f));
+		}
+
+		[Fact]
+		public void GenericPageStoresTheIdOfTheChosenListItem()
+		{
+			DtmMethodArgument arg = newDevice();
+			Page page = DtmMethodsBase.LoadPagesDefinition(arg.Context).getPageByName("RS6X_Setup");
+			using (Form form = new Form())
+			{
+				genericPage gp = new genericPage();
+				form.Controls.Add(gp);
+				Assert.True(((IPageInterface)gp).InitPage(arg.Context, arg.ParameterList, page, new Host(), arg.Variables, new ViewSettings(), 0, arg.Dictionary));
+				ComboBox units = all(gp).OfType<sgDropdownList>().Single().Controls.OfType<ComboBox>().Single();
+				Assert.Equal(new object[] { "m", "ft" }, units.Items.Cast<object>());
+
+				units.SelectedIndex = 1;
+				Assert.Equal(44, arg.Variables.GetVariable("AdjustmentUnit").ValueInt); // the unit code of ft
+			}
+		}
+
+		[Fact]
+		public void GenericTableSortsByTheClickedColumnAndTurnsTheOrder()
+		{
+			TableValues values = new TableValues(2, 3) { AllowSort = true };
+			values.TableCols[1].ValueType = TableCol.ValueTypes.Num;
+			string[] levels = { "9.5", "10", "-2" };
+			for (int row = 0; row < 3; row++)
+			{
+				values.TableCols[0].TableRows[row].Text = "P" + row;
+				values.TableCols[1].TableRows[row].Text = levels[row];
+			}
+			using (Form form = new Form())
+			{
+				GenericTableControl table = new GenericTableControl();
+				form.Controls.Add(table);
+				table.Show(values);
+				ListView view = table.Controls.OfType<ListView>().Single();
+				Action<int> clickHeader = col => typeof(ListView).GetMethod("OnColumnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+					.Invoke(view, new object[] { new ColumnClickEventArgs(col) });
+				Func<string> order = () => string.Join(",", Enumerable.Range(0, 3).Select(r => table.GetTableValue(0, r)));
+
+				clickHeader(1);
+				Assert.Equal("P1,P0,P2", order());
+				clickHeader(1);
+				Assert.Equal("P2,P0,P1", order());
+			}
+		}
+
+		[Fact]
+		public void DiagnosisListShownLeftPutsThePageBelowItsRow()
+		{
+			using (Form form = new Form { Width = 600, Height = 500 })
+			{
+				ExList list = new ExList { Dock = DockStyle.Fill };
+				form.Controls.Add(list);
+				DiagListItemSensorStatus first = new DiagListItemSensorStatus();
+				DiagListItemSensorStatus second = new DiagListItemSensorStatus();
+				list.AddItem(first, "A");
+				list.AddItem(second, "B");
+				ExListPageBase page = new ExListPageBase { Height = 100 };
+				list.AddPage(page, "A");
+				List<string> clicks = new List<string>();
+				list.ItemClick += (s, id) => clicks.Add(id);
+				list.ShowPageLeft = true;
+				list.SelectItem(0);
+
+				Assert.Equal(first.Bottom, page.Top);
+				Assert.Equal(list.Width, page.Width);
+				Assert.Equal(page.Bottom, second.Top);
+
+				// a click on the open row keeps its page open
+				typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(first, new object[] { EventArgs.Empty });
+				Assert.Equal(new[] { "A" }, clicks);
+				Assert.True(first.Expanded);
+				Assert.Equal("A", list.SelectedPageId);
+			}
+		}
+
+		[Fact]
+		public void DiagnosisValuePageButtonsActOnlyOnline()
+		{
+			DtmMethodArgument arg = newDevice();
+			MvItemInfoList values = new MvItemInfoList("Block1", "Block 1");
+			values.Items.Add(new MvItemInfo("Distance", "Distance", MvItemInfo.ContolTypeSelection.text));
+			values.Items.Add(new MvItemInfo("ResetPeak", "Peak values", "Reset", MvItemInfo.ContolTypeSelection.bt));
+			using (Form form = new Form())
+			{
+				DiagPageTableSg2 offline = new DiagPageTableSg2(arg.Dictionary);
+				offline.InitTable(values, false);
+				DiagPageTableSg2 online = new DiagPageTableSg2(arg.Dictionary) { Name = "Block1" };
+				online.InitTable(values, true);
+				form.Controls.Add(offline);
+				form.Controls.Add(online);
+				form.Show();
+				List<string> actions = new List<string>();
+				online.OnAction += (table, action) => actions.Add(table + "/" + action);
+
+				Assert.False(offline.Controls.OfType<sgButton>().Single().Enabled);
+				sgButton reset = online.Controls.OfType<sgButton>().Single();
+				Assert.Equal("ResetPeak", reset.Name);
+				reset.Controls.OfType<Button>().Single().PerformClick();
+				Assert.Equal(new[] { "Block1/ResetPeak" }, actions);
+			}
 		}
 	}
 }
