@@ -108,6 +108,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 ch.channel.OnGetChannelParameters += channel_OnGetChannelParameters;
                 ch.channel.OnSetChannelParameters += channel_OnSetChannelParameters;
                 ch.channel.OnGetChannelPath += channel_OnGetChannelPath;
+                ch.channel.OnConnectRequest += channel_OnConnectRequest;
+                ch.channel.OnTransactionRequest += channel_OnTransactionRequest;
+                ch.channel.OnDisconnectRequest += channel_OnDisconnectRequest;
                 if (commServer != null) commServer.InitScan(ch.channel);
                 channels.Add(ch);
             }
@@ -126,6 +129,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 cc.OnGetChannelParameters -= channel_OnGetChannelParameters;
                 cc.OnSetChannelParameters -= channel_OnSetChannelParameters;
                 cc.OnGetChannelPath -= channel_OnGetChannelPath;
+                cc.OnConnectRequest -= channel_OnConnectRequest;
+                cc.OnTransactionRequest -= channel_OnTransactionRequest;
+                cc.OnDisconnectRequest -= channel_OnDisconnectRequest;
             }
         }
 

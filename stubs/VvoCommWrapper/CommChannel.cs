@@ -102,10 +102,53 @@ namespace VvoCommWrapper
         }
     }
 
-    /// <summary>A communication channel: the devices below it are scanned through the comm server's link.</summary>
+    /// <summary>
+    /// A communication channel: the devices below it are scanned through the comm server's link; the frame's
+    /// connect, transaction and disconnect calls (those of IFdtCommunication) are put to the channel's owner.
+    /// </summary>
     public class CommChannelClass : ProcessChannelClass
     {
         private cWrapperClass server;
+
+        public event __CommChannel_OnConnectRequestEventHandler OnConnectRequest
+        {
+            add { sink.m_OnConnectRequestDelegate += value; }
+            remove { sink.m_OnConnectRequestDelegate -= value; }
+        }
+
+        public event __CommChannel_OnDisconnectRequestEventHandler OnDisconnectRequest
+        {
+            add { sink.m_OnDisconnectRequestDelegate += value; }
+            remove { sink.m_OnDisconnectRequestDelegate -= value; }
+        }
+
+        public event __CommChannel_OnTransactionRequestEventHandler OnTransactionRequest
+        {
+            add { sink.m_OnTransactionRequestDelegate += value; }
+            remove { sink.m_OnTransactionRequestDelegate -= value; }
+        }
+
+        public bool ConnectRequest(IFdtCommunicationEvents callBack, string invokeId, string protocolId, string fieldbusFrame)
+        {
+            bool success = false;
+            sink.OnConnectRequest(Id, callBack, invokeId, protocolId, fieldbusFrame, ref success);
+            return success;
+        }
+
+        public bool DisconnectRequest(string invokeId, string fieldbusFrame)
+        {
+            bool success = false;
+            sink.OnDisconnectRequest(Id, invokeId, fieldbusFrame, ref success);
+            return success;
+        }
+
+        public bool TransactionRequest(string invokeId, string fieldbusFrame)
+        {
+            bool success = false;
+            sink.OnTransactionRequest(Id, invokeId, fieldbusFrame, ref success);
+            return success;
+        }
+
 
         /// <summary>Addresses of the devices taken over from scan responses.</summary>
         public readonly List<string> Children = new List<string>();
