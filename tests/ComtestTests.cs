@@ -9,6 +9,9 @@ using DeviceStandIn;
 using Xunit;
 using ZALVAREN.Comtest;
 using ZALVAREN.EddDtmSuite.Runtime;
+using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
+using ZALVAREN.EddDtmSuite.Runtime.Text;
+using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 namespace EddDtmSuite.Tests
 {
@@ -210,6 +213,88 @@ namespace EddDtmSuite.Tests
 					WaitWhileBusy(form);
 					Assert.Equal(new byte[] { 0x40, 0x80, 0, 0, (byte)'f', (byte)'t', 0, 0 }, device.GetParameter(Distance));
 					form.Close();
+				}
+			});
+		}
+	
+		/// <summary>Runs xdotool on the test's display; returns its output.</summary>
+		static string XDoTool(string arguments)
+		{
+			ProcessStartInfo start = new ProcessStartInfo("xdotool", arguments) { UseShellExecute = false, RedirectStandardOutput = true };
+			using (Process process = Process.Start(start))
+			{
+				string output = process.StandardOutput.ReadToEnd().Trim();
+				process.WaitForExit();
+				return output;
+			}
+		}
+
+		[Fact]
+		public void StartedByADtmItPassesItsTransactionsThroughTheDtm()
+		{
+			InTempDirectory(() =>
+			{
+				using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.0.60"), 0))
+				{
+					device.SetParameter(Distance, new byte[] { 0x40, 0x20, 0, 0, (byte)'m', 0, 0, 0 });
+					device.SetParameter(new byte[] { 40, 1, 6 }, new byte[] { 0x40, 0x01 });
+
+					// the DTM's side: its comm server on the frame's channel to the device
+					DtmContext context = new DtmContext();
+					context.AssemblyPath = AppDomain.CurrentDomain.BaseDirectory;
+					context.DtmPath = AppDomain.CurrentDomain.BaseDirectory;
+					context.SystemGuiLabel = "LT1";
+					InstanceVariables devData = new InstanceVariables();
+					devData.Variables.Add(new InstanceVariable("TargetAddress", InstanceVariables.InstanceDataTypes.Ascii) { ValueStr = "127.0.0.60:" + device.VvoEndPoint.Port });
+					TextProvider dictionary = new TextProvider();
+					NetCommWrapper commServer = new NetCommWrapper(context, "EN", devData, "", dictionary);
+					commServer.SetAddress(devData);
+					Assert.True(commServer.SetCommunication(new CommDtmStandIn.EthernetChannel(null)));
+					VvoDeviceTypeInfo deviceInfo = new VvoDeviceTypeInfo();
+					deviceInfo.DeviceTypeId = "160600";
+
+					// the DTM's Comtest function starts the program as a second process
+					ComtestApplication comtest = new ComtestApplication(context, deviceInfo);
+					comtest.StartApplication();
+					string window = XDoTool("search --sync --name \"^Comtest$\"").Split('\n')[0];
+					try
+					{
+						// its user reads all transactions
+						XDoTool("windowfocus --sync " + window);
+						XDoTool("key --window " + window + " ctrl+a alt+c r");
+
+						// the DTM's cyclic work (DtmBo.doComtestJobs): each request becomes a job, its result goes back
+						System.Collections.Generic.List<string> results = new System.Collections.Generic.List<string>();
+						Stopwatch watch = Stopwatch.StartNew();
+						while (results.Count < 2 && watch.ElapsedMilliseconds < 30000)
+						{
+							JobRequestData request = comtest.GetNextTransaction();
+							if (request == null)
+							{
+								System.Threading.Thread.Sleep(20);
+								continue;
+							}
+							CommJobVvo3Parameter job = new CommJobVvo3Parameter(request, commServer, dictionary);
+							while (job.JobState != CommJob.JobStates.done && watch.ElapsedMilliseconds < 30000)
+								job.DoJob();
+							CommServiceResult result = new CommServiceResult();
+							job.GetSpecificData(ref result);
+							results.Add((string)result.SpecificData);
+							comtest.SendTransactionResult(result);
+						}
+						Assert.Equal(2, results.Count);
+						Assert.Contains("responseData=\"402000006D000000\"", results[0]);
+						Assert.Contains("responseData=\"4001\"", results[1]);
+					}
+					finally
+					{
+						comtest.Release();
+					}
+					// closed at the DTM's request
+					Stopwatch closing = Stopwatch.StartNew();
+					while (XDoTool("search --name \"^Comtest$\"") != "" && closing.ElapsedMilliseconds < 10000)
+						System.Threading.Thread.Sleep(50);
+					Assert.Equal("", XDoTool("search --name \"^Comtest$\""));
 				}
 			});
 		}

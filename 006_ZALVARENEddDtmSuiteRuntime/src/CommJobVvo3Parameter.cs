@@ -125,7 +125,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // Any direction other than "up", including an empty one, is treated as a write.
                 if (direction == "up")
                 {
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     if (vvoType == 3)
                     {
                         comm.AddParameterG3(1, parameterIndex, (byte)this.parameterSubIndex[0]);

@@ -306,6 +306,47 @@ namespace DalroNix
     {
         private readonly DalroNix.__ClientConnectionPoint_EventProvider eventProvider;
 
+        /// <summary>
+        /// Links to a server connection point of another process: its id starts with the address the
+        /// server's process takes links on ("address/id"). Its calls come as messages to this client's
+        /// subscribers; the requests and the closing go back to it.
+        /// </summary>
+        private bool ConnectToOtherProcess(ref string connId)
+        {
+            int slash = (connId ?? "").IndexOf('/');
+            if (slash < 0)
+                return false;
+            DalroNix.ClientConnectionPointClass client = this;
+            string info;
+            DalroNix.ConnectionPointLink link = DalroNix.ConnectionPointLink.Connect(connId.Substring(0, slash), connId, (kind, text) => client.Raise(kind, text), out info);
+            if (link == null)
+                return false;
+            int cookie;
+            this.connectionPoint.Advise(new DalroNix.LinkedSink(link, false), out cookie);
+            connId = info;
+            return true;
+        }
+
+        /// <summary>
+        /// A message from the other process, raised to this client's subscribers.
+        /// </summary>
+        internal void Raise(string kind, string text)
+        {
+            bool flag = text == "1";
+            foreach (DalroNix.__ClientConnectionPoint sink in this.connectionPoint.Sinks)
+            {
+                switch (kind)
+                {
+                    case "request": sink.internalOnTransactionRequest(ref text); break;
+                    case "closed": sink.internalOnApplicationClosed(ref flag); break;
+                    case "response": sink.OnTransactionResponse(ref text); break;
+                    case "state": sink.OnConnectionStateChanged(ref flag); break;
+                    case "close": sink.CloseAppllicationRequest(); break;
+                    case "activate": sink.ActivateApplicationRequest(); break;
+                }
+            }
+        }
+
         public ClientConnectionPointClass()
             : base(typeof(DalroNix.__ClientConnectionPoint))
         {
@@ -387,6 +428,22 @@ namespace DalroNix
             get { return this.client == null ? new object[0] : this.client.connectionPoint.Sinks; }
         }
 
+        /// <summary>
+        /// A client of another process links to the server of connId: a client here stands for it,
+        /// whose sink passes this server's calls on to that process.
+        /// </summary>
+        private static string LinkOtherProcess(string connId, DalroNix.ConnectionPointLink link)
+        {
+            DalroNix.ServerConnectionPointClass server = Find(connId);
+            if (server == null)
+                return null;
+            DalroNix.ClientConnectionPointClass client = new DalroNix.ClientConnectionPointClass();
+            int cookie;
+            client.connectionPoint.Advise(new DalroNix.LinkedSink(link, true), out cookie);
+            link.Received += client.Raise;
+            return server.Connect(client);
+        }
+
         internal static DalroNix.ServerConnectionPointClass Find(string connId)
         {
             DalroNix.ServerConnectionPointClass server;
@@ -430,6 +487,53 @@ namespace DalroNix
         {
             foreach (DalroNix.__ServerConnectionPoint sink in this.connectionPoint.Sinks)
                 sink.OnApplicationClosed(ref dataChanged);
+        }
+    }
+
+    /// <summary>
+    /// Passes a client's events on to the other process: on the server's side those of the server
+    /// (response, connection state, close, activate), on the client's side those of the client
+    /// (request, closed).
+    /// </summary>
+    internal sealed class LinkedSink : DalroNix.__ClientConnectionPoint
+    {
+        private readonly DalroNix.ConnectionPointLink link;
+        private readonly bool serverSide;
+
+        internal LinkedSink(DalroNix.ConnectionPointLink link, bool serverSide)
+        {
+            this.link = link;
+            this.serverSide = serverSide;
+        }
+
+        public void internalOnApplicationClosed(ref bool dataChanged)
+        {
+            if (!this.serverSide) this.link.Send("closed", dataChanged ? "1" : "0");
+        }
+
+        public void internalOnTransactionRequest(ref string data)
+        {
+            if (!this.serverSide) this.link.Send("request", data);
+        }
+
+        public void CloseAppllicationRequest()
+        {
+            if (this.serverSide) this.link.Send("close", "");
+        }
+
+        public void ActivateApplicationRequest()
+        {
+            if (this.serverSide) this.link.Send("activate", "");
+        }
+
+        public void OnTransactionResponse(ref string data)
+        {
+            if (this.serverSide) this.link.Send("response", data);
+        }
+
+        public void OnConnectionStateChanged(ref bool connected)
+        {
+            if (this.serverSide) this.link.Send("state", connected ? "1" : "0");
         }
     }
 }

@@ -735,7 +735,7 @@ namespace DalroNix
             // connId. An unknown id links nothing.
             ServerConnectionPointClass server = ServerConnectionPointClass.Find(connId);
             if (server == null)
-                return false;
+                return this.ConnectToOtherProcess(ref connId);
             connId = server.Connect(this);
             return true;
         }
@@ -781,9 +781,10 @@ namespace DalroNix
         [System.Runtime.InteropServices.DispIdAttribute(1610809345)]
         public virtual void Init([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)] [System.Runtime.InteropServices.In(), System.Runtime.InteropServices.Out()] ref string connId, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)] [System.Runtime.InteropServices.In(), System.Runtime.InteropServices.Out()] ref string ServerInfoXml)
         {
-            // An empty id is replaced by a new one, which the caller hands on to the client.
+            // An empty id is replaced by a new one, which the caller hands on to the client, in this
+            // process or another.
             if (string.IsNullOrEmpty(connId))
-                connId = System.Guid.NewGuid().ToString();
+                connId = DalroNix.ConnectionPointLink.Listen(ServerConnectionPointClass.LinkOtherProcess) + "/" + System.Guid.NewGuid().ToString();
             this.connId = connId;
             this.serverInfoXml = ServerInfoXml;
             lock (servers)

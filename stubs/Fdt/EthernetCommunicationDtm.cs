@@ -1,7 +1,8 @@
 // Stands in for the frame's Ethernet communication DTM (the "ZALVAREN Ethernet" entry of a frame's catalogue): one VVO
 // channel that finds the devices on the network by asking "WHO IS ZALVAREN?" on UDP port 5678 and answers the
 // sub-topology scan with their VVODevice entries, and that carries the VVO telegrams of the DTMs below it over TCP
-// (FDT VVO ConnectRequest with the device address, DataExchangeRequest/Response with the telegram in byteArray hex).
+// (FDT VVO ConnectRequest with the device address, DataExchangeRequest/Response with the telegram's data in byteArray
+// hex; the channel frames it as the VVO telegram: transaction id, length, command, sub-addresses, data, CRC-8).
 // The real DTM asks the whole network by broadcast; this one asks the addresses in ScanAddresses.
 using System;
 using System.Collections;
@@ -152,7 +153,10 @@ namespace CommDtmStandIn
 			return true;
 		}
 
-		/// <summary>Writes the telegram of the request and answers with the device's response telegram.</summary>
+		/// <summary>
+		/// Sends the request's data as a VVO telegram ([transactionId][len][commandNumber][n][sub-addresses][data][CRC])
+		/// and answers with the data of the device's response telegram ([transactionId][len][data][CRC]).
+		/// </summary>
 		public bool TransactionRequest(string invokeId, string fieldbusFrame)
 		{
 			XmlElement request = Find(fieldbusFrame, "DataExchangeRequest");
@@ -160,20 +164,27 @@ namespace CommDtmStandIn
 			Connection connection = request == null || data == null ? null : Get(request.GetAttribute("communicationReference"));
 			if (connection == null)
 				return false;
-			byte[] telegram = Bytes(data.GetAttribute("byteArray"));
+			byte[] telegram = Telegram(request, Bytes(data.GetAttribute("byteArray")));
 			new Thread(() =>
 			{
 				try
 				{
-					NetworkStream stream = connection.Client.GetStream();
-					stream.Write(telegram, 0, telegram.Length);
-					byte[] head = Read(stream, 2);
-					byte[] response = new byte[1 + head[1]];
-					Array.Copy(head, response, 2);
-					Array.Copy(Read(stream, response.Length - 2), 0, response, 2, response.Length - 2);
+					byte[] response;
+					// one telegram at a time on the link, so each answer meets its request
+					lock (connection)
+					{
+						NetworkStream stream = connection.Client.GetStream();
+						stream.Write(telegram, 0, telegram.Length);
+						byte[] head = Read(stream, 2);
+						response = new byte[1 + head[1]];
+						Array.Copy(head, response, 2);
+						Array.Copy(Read(stream, response.Length - 2), 0, response, 2, response.Length - 2);
+					}
+					if (response.Length < 3 || Crc(response, response.Length - 1) != response[response.Length - 1])
+						throw new IOException("response telegram with a wrong check byte");
 					connection.CallBack.OnTransactionResponse(invokeId, Frame("<DataExchangeResponse commandNumber=\"" + SecurityElement.Escape(request.GetAttribute("commandNumber")) +
 						"\" communicationReference=\"" + SecurityElement.Escape(request.GetAttribute("communicationReference")) + "\" communicationStatus=\"0\">" +
-						"<fdt:CommunicationData byteArray=\"" + BitConverter.ToString(response).Replace("-", "") + "\"/></DataExchangeResponse>"));
+						"<fdt:CommunicationData byteArray=\"" + BitConverter.ToString(response, 2, response.Length - 3).Replace("-", "") + "\"/></DataExchangeResponse>"));
 				}
 				catch (Exception e)
 				{
@@ -181,6 +192,35 @@ namespace CommDtmStandIn
 				}
 			}) { IsBackground = true }.Start();
 			return true;
+		}
+
+		private static byte[] Telegram(XmlElement request, byte[] data)
+		{
+			byte transactionId, command;
+			byte.TryParse(request.GetAttribute("transactionId"), out transactionId);
+			byte.TryParse(request.GetAttribute("commandNumber"), out command);
+			string address = request.GetAttribute("address");
+			List<byte> telegram = new List<byte> { transactionId, 0, command, 0 };
+			foreach (string sub in address == "" ? new string[0] : address.Split(','))
+				telegram.Add(byte.Parse(sub.Trim()));
+			telegram[3] = (byte)(telegram.Count - 4);
+			telegram.AddRange(data);
+			telegram[1] = (byte)telegram.Count;
+			telegram.Add(Crc(telegram.ToArray(), telegram.Count));
+			return telegram.ToArray();
+		}
+
+		/// <summary>CRC-8, polynomial 0x07, over the first count bytes.</summary>
+		private static byte Crc(byte[] bytes, int count)
+		{
+			byte crc = 0;
+			for (int i = 0; i < count; i++)
+			{
+				crc ^= bytes[i];
+				for (int bit = 0; bit < 8; bit++)
+					crc = (byte)(((crc & 0x80) != 0) ? ((crc << 1) ^ 0x07) : (crc << 1));
+			}
+			return crc;
 		}
 
 		public bool DisconnectRequest(string invokeId, string fieldbusFrame)

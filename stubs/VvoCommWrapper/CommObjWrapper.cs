@@ -28,8 +28,14 @@ namespace VvoCommWrapper
             responseTimeout = server.ResponseTimeout;
         }
 
+        private bool sent;
+
+        /// <summary>The object's SendAsync: the native object sends its request on the first poll when it was not called.</summary>
+        internal abstract void SendRequest();
+
         internal Telegram Send(int command, byte[] data, Action<Telegram> finished)
         {
+            sent = true;
             Telegram telegram = new Telegram(command, subAddr, data, responseTimeout, retryLimit) { Finished = finished };
             telegrams.Add(telegram);
             server.Send(telegram);
@@ -38,6 +44,11 @@ namespace VvoCommWrapper
 
         public bool PollAsync()
         {
+            if (!sent)
+            {
+                sent = true;
+                SendRequest();
+            }
             bool done = true;
             foreach (Telegram t in telegrams.ToArray())
             {
@@ -146,6 +157,8 @@ namespace VvoCommWrapper
         {
             this.responseTimeout = responseTimeout;
         }
+
+        internal override void SendRequest() { SendAsync(); }
 
         /// <summary>Packs the parameters into as few telegrams as the request length (and one-parameter rule) allows.</summary>
         public void SendAsync()
@@ -323,6 +336,8 @@ namespace VvoCommWrapper
             request = CommObjWrapper.ToBytes(data);
         }
 
+        internal override void SendRequest() { SendAsync(); }
+
         public void SendAsync()
         {
             telegrams.Clear();
@@ -418,6 +433,8 @@ namespace VvoCommWrapper
         {
             get { return functionCode == 6 || functionCode == 16; }
         }
+
+        internal override void SendRequest() { SendAsync(); }
 
         public void SendAsync()
         {
