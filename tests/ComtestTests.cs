@@ -217,6 +217,48 @@ namespace EddDtmSuite.Tests
 			});
 		}
 	
+		[Fact]
+		public void AuthenticatesWithTheDevicesPinAfterAWrongOne()
+		{
+			InTempDirectory(() =>
+			{
+				using (FieldDevice device = new FieldDevice(IPAddress.Loopback, 0) { AuthenticationPin = "4711" })
+				{
+					FormMain form = StartWith(device);
+					FormAuthentication dialog = null;
+					string afterWrongPin = null;
+					WhenOpen<FormAuthentication>(shown =>
+					{
+						Button ok = Find<Button>(shown, "buttonOk");
+						if (!ok.Enabled)
+							return false;
+						dialog = shown;
+						if (afterWrongPin == null && Find<Label>(shown, "labelResult").Text == "")
+						{
+							Find<TextBox>(shown, "textBoxPin").Text = "1234";
+							ok.PerformClick();
+							afterWrongPin = "";
+							return false;
+						}
+						afterWrongPin = Find<Label>(shown, "labelResult").Text;
+						Find<TextBox>(shown, "textBoxPin").Text = "4711";
+						ok.PerformClick();
+						return true;
+					});
+					// a dialog still open after 20 s is closed, so that a failure ends the test
+					Timer guard = new Timer { Interval = 20000 };
+					guard.Tick += delegate { guard.Stop(); Application.OpenForms.OfType<FormAuthentication>().ToList().ForEach(f => f.Close()); };
+					guard.Start();
+					ToolStripMenuItem menu = (ToolStripMenuItem)form.MainMenuStrip.Items[1];
+					menu.DropDownItems.Cast<ToolStripItem>().Single(item => item.Text == "&Authentication...").PerformClick();
+					Assert.Equal("Wrong PIN", afterWrongPin);
+					Assert.Equal(DialogResult.OK, dialog.DialogResult);
+					guard.Stop();
+					form.Close();
+				}
+			});
+		}
+
 		/// <summary>Runs xdotool on the test's display; returns its output.</summary>
 		static string XDoTool(string arguments)
 		{

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
+using ZALVAREN.Cryptogrphy;
 
 namespace ZALVAREN.Comtest
 {
@@ -34,6 +35,7 @@ namespace ZALVAREN.Comtest
         private Transactions transactions;
         private Queue<Func<CommBase.ReturnCode>> pendingSteps = new Queue<Func<CommBase.ReturnCode>>();
         private bool actionRunning;
+        private Action actionFinished;
         private Timer timerCyclic = new Timer();
         private ToolStripComboBox comboBoxCommMode = new ToolStripComboBox();
         private ToolStripTextBox textBoxAddress = new ToolStripTextBox();
@@ -60,6 +62,7 @@ namespace ZALVAREN.Comtest
             menuComm.DropDownItems.Add("&Disconnect", null, delegate { Disconnect(); });
             menuComm.DropDownItems.Add("&Read selected", null, delegate { RunTransactions(TransactionItem.Operations.upload); });
             menuComm.DropDownItems.Add("&Write selected", null, delegate { RunTransactions(TransactionItem.Operations.download); });
+            menuComm.DropDownItems.Add("&Authentication...", null, delegate { Authenticate(); });
             menu.Items.AddRange(new ToolStripItem[] { menuFile, menuComm });
 
             ToolStrip toolbar = new ToolStrip();
@@ -227,6 +230,12 @@ namespace ZALVAREN.Comtest
             }
             labelStatus.Text = (result == CommBase.ReturnCode.ok) ? (comm.IsConnectionOnline() ? "Online" : "Ready") : "Error: " + comm.LastError;
             ShowTransactions();
+            Action finished = actionFinished;
+            actionFinished = null;
+            if (finished != null)
+            {
+                finished();
+            }
         }
 
         public void Connect()
@@ -298,6 +307,52 @@ namespace ZALVAREN.Comtest
                 Array.Resize(ref vvo1.ContentVVO1.dataPart, vvo1.dataType.Length);
             }
             vvo1.ContentVVO1.dataPart[part] = value;
+        }
+
+        /// <summary>
+        /// The PIN authentication at the device: the dialog takes the PIN, the authenticator runs its
+        /// transactions through the comm object.
+        /// </summary>
+        public void Authenticate()
+        {
+            FormAuthentication form = new FormAuthentication();
+            Authenticator authenticator = new Authenticator(AuthenticationTransaction);
+            authenticator.OnResult += form.OnResult;
+            form.OnPin += authenticator.SetPin;
+            form.Shown += delegate { authenticator.Start(); };
+            form.ShowDialog(this);
+        }
+
+        /// <summary>
+        /// One transaction of the authenticator: its bytes written to the VVO3 index, or read when
+        /// data is null; done gets the bytes (none for a write) or null and the error.
+        /// </summary>
+        private void AuthenticationTransaction(int index, byte[] data, Action<byte[], string> done)
+        {
+            Vvo3Transaction transaction = new Vvo3Transaction();
+            transaction.Index = index;
+            transaction.Name = "Authentication";
+            TransactionContentArray bytes = new TransactionContentArray(data == null ? 0 : data.Length);
+            bytes.ParameterName = "Data";
+            bytes.DataType = Transaction.VVODataTypes.VU8;
+            if (data != null)
+            {
+                DataArray values = new DataArray(Transaction.VVODataTypes.VU8, data.Length);
+                for (int i = 0; i < data.Length; i++)
+                {
+                    values.SetValue(i, data[i]);
+                }
+                bytes.Data = values;
+            }
+            transaction.Content = new TransactionContent[] { bytes };
+            TransactionManager trManager = new TransactionManager();
+            TransactionItem item = new TransactionItem(transaction, data == null ? TransactionItem.Operations.upload : TransactionItem.Operations.download);
+            trManager.Items.Add(item);
+            actionFinished = delegate
+            {
+                done(item.ValidResponse ? (item.ResponseData ?? new byte[0]) : null, comm.LastError);
+            };
+            RunSteps(InitIfNeeded, delegate { return comm.StartTransaction(trManager); });
         }
 
         public void ShowSettings()

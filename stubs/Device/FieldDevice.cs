@@ -3,11 +3,14 @@
 // "WHO IS ZALVAREN?" discovery on UDP port 5678 of the same address. It keeps its own copy of the telegram framing
 // and check byte that the suite's comm code uses (request [transactionId][len][cmd][n][sub-addresses][data][CRC],
 // response [transactionId][len][data][CRC], len counting every byte after the first, CRC-8 polynomial 0x07).
+// With an AuthenticationPin it also answers the PIN authentication by challenge and response of the Comtest program.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 
@@ -32,6 +35,8 @@ namespace DeviceStandIn
 		public string Tag { get; set; } = "Sensor";
 		/// <summary>The PIN a Bluetooth central must pair with; null when none is needed.</summary>
 		public string Pin { get; set; }
+		/// <summary>The numeric PIN of the device's authentication by challenge and response; null when it has none.</summary>
+		public string AuthenticationPin { get; set; }
 		/// <summary>Number of telegrams answered so far.</summary>
 		public int Answered { get; private set; }
 
@@ -193,7 +198,12 @@ namespace DeviceStandIn
 					byte[] value = new byte[recLen - 2 - address.Length];
 					Array.Copy(data, pos + 2 + address.Length, value, 0, value.Length);
 					pos += recLen;
-					if (cmd == CmdDownload)
+					byte[] authentication = Authenticate(address, value, cmd == CmdDownload);
+					if (authentication != null)
+					{
+						payload.AddRange(authentication);
+					}
+					else if (cmd == CmdDownload)
 					{
 						SetParameter(address, value);
 						payload.AddRange(new byte[] { 2, 0 });
@@ -218,6 +228,74 @@ namespace DeviceStandIn
 			response.AddRange(payload);
 			response.Add(Crc(response.ToArray()));
 			return response.ToArray();
+		}
+
+		// the authentication's VVO3 parameters (indexes 4000 to 4002): status and challenge (read), response (write),
+		// result (read); the response is a random number (28 bytes) and SHA-256(SHA-256(PIN + random) + challenge), the
+		// PIN as its 32-bit number, low byte first
+		private const string StatusAddress = "FC-0F-A0", ResponseAddress = "FC-0F-A1", ResultAddress = "FC-0F-A2";
+		private byte[] challenge;
+		private byte authenticationResult = 2;
+		private int failedAttempts;
+		private DateTime nextAttempt = DateTime.MinValue;
+
+		/// <summary>The answer record of an authentication parameter: null for any other.</summary>
+		private byte[] Authenticate(byte[] address, byte[] value, bool write)
+		{
+			string key = BitConverter.ToString(address);
+			List<byte> data = new List<byte>();
+			lock (parameters)
+			{
+				if (key == StatusAddress && !write)
+				{
+					int wait = (int)Math.Ceiling(Math.Max(0, (nextAttempt - DateTime.UtcNow).TotalSeconds));
+					data.Add((byte)(AuthenticationPin == null ? 0 : 1));
+					data.AddRange(new[] { (byte)(wait >> 24), (byte)(wait >> 16), (byte)(wait >> 8), (byte)wait });
+					if (AuthenticationPin != null)
+					{
+						challenge = new byte[28];
+						using (RandomNumberGenerator random = RandomNumberGenerator.Create())
+							random.GetBytes(challenge);
+						data.AddRange(challenge);
+					}
+				}
+				else if (key == ResponseAddress && write)
+				{
+					authenticationResult = Verify(value);
+					challenge = null;
+				}
+				else if (key == ResultAddress && !write)
+				{
+					data.Add(authenticationResult);
+				}
+				else
+				{
+					return null;
+				}
+			}
+			data.InsertRange(0, new byte[] { (byte)(2 + data.Count), 0 });
+			return data.ToArray();
+		}
+
+		/// <summary>0 right PIN, 1 wrong PIN (from the third on, the next attempt waits a minute), 2 out of sequence, 3 no PIN.</summary>
+		private byte Verify(byte[] response)
+		{
+			if (AuthenticationPin == null)
+				return 3;
+			if (challenge == null || response.Length != 60 || DateTime.UtcNow < nextAttempt)
+				return 2;
+			using (SHA256 sha = SHA256.Create())
+			{
+				byte[] inner = sha.ComputeHash(BitConverter.GetBytes(uint.Parse(AuthenticationPin)).Concat(response.Take(28)).ToArray());
+				if (sha.ComputeHash(inner.Concat(challenge).ToArray()).SequenceEqual(response.Skip(28)))
+				{
+					failedAttempts = 0;
+					return 0;
+				}
+			}
+			if (++failedAttempts >= 3)
+				nextAttempt = DateTime.UtcNow.AddMinutes(1);
+			return 1;
 		}
 
 		private static void AddUInt(List<byte> payload, uint value)
