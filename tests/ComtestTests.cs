@@ -265,9 +265,10 @@ namespace EddDtmSuite.Tests
 			ProcessStartInfo start = new ProcessStartInfo("xdotool", arguments) { UseShellExecute = false, RedirectStandardOutput = true };
 			using (Process process = Process.Start(start))
 			{
-				string output = process.StandardOutput.ReadToEnd().Trim();
-				process.WaitForExit();
-				return output;
+				// a window that never shows ends the search
+				if (!process.WaitForExit(30000))
+					process.Kill();
+				return process.StandardOutput.ReadToEnd().Trim();
 			}
 		}
 

@@ -677,8 +677,9 @@ namespace VvoCommWrapper
         {
             Response = response;
             Status = (int)VvoCommWrapperDefines.VvoCommCommStatusDefines.VvoCommstatusOk;
-            Done = true;
+            // the answer is read before the telegram counts as done, so a poll never sees it half read
             Finished?.Invoke(this);
+            Done = true;
         }
 
         public void Fail(VvoCommWrapperDefines.VvoCommCommStatusDefines status, string error, string tag)
@@ -686,8 +687,8 @@ namespace VvoCommWrapper
             Status = (int)status;
             Error = error;
             ErrorTag = tag;
-            Done = true;
             Finished?.Invoke(this);
+            Done = true;
         }
     }
 }
