@@ -22,8 +22,15 @@ namespace ZALVAREN.Documentation.Generator
             var import = Array.IndexOf(args, "/import");
             if (import >= 0 && import + 1 < args.Length)
                 Process.Start(args[import + 1], "\"" + pdf + "\"");
-            if (Array.IndexOf(args, "/dontshow") < 0)
-                Process.Start(pdf);
+            try
+            {
+                if (Array.IndexOf(args, "/dontshow") < 0)
+                    Process.Start(pdf);
+            }
+            catch (System.ComponentModel.Win32Exception ex)
+            {
+                Trace.WriteLine("No viewer for " + pdf + ": " + ex.Message);
+            }
             return 0;
         }
     }
