@@ -518,10 +518,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				retVal = new ImpedanceSensorInfo();
 
 				BinaryReader br = new BinaryReader(stm);
-				// The length is read as an Int32, while Serialize writes it as a length-prefixed
-				// five-digit string. The next line therefore seeks by whatever integer those bytes
-				// form.
-				retVal.Length = br.ReadInt32();
+				// The length, written by Serialize as a five-digit string.
+				retVal.Length = DtmLibrary.DtmMethodsBase.IntParse(br.ReadString());
 				retVal.Tag = br.ReadString();
 				retVal.SerialNumber = br.ReadString();
 

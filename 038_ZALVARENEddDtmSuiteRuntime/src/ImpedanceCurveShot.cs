@@ -525,13 +525,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// <summary>
         /// Expects the stream to be positioned at the start of a record written by Serialize.
         /// fileVersion plays the same role as the version field in the text format, because the
-        /// binary record carries no version of its own. A fileVersion below 1 reads nothing and
-        /// returns null.
+        /// binary record carries no version of its own. A fileVersion below 1, or the end of the
+        /// stream, reads nothing and returns null.
         /// </summary>
         public static ImpedanceCurveShot DeSerialize(Stream stm, Int16 fileVersion)
         {
             ImpedanceCurveShot impedanceCurveShot = null;
-            if (fileVersion >= 1)
+            if (fileVersion >= 1 && stm.Position < stm.Length)
             {
                 impedanceCurveShot = new ImpedanceCurveShot();
                 BinaryReader reader = new BinaryReader(stm);
@@ -588,8 +588,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 {
                     impedanceCurveShot.ImpedanceCurvePointType = EnumPointArrayType.XAndYValues; ;
                 }
-                // The "\r\n" terminator written by Serialize is not read here. The stream is left
-                // just before it after the last point.
                 int count = DtmMethodsBase.IntParse(reader.ReadString());
                 for (int pointIndex = 0; pointIndex < count; pointIndex++)
                 {
@@ -603,6 +601,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     float pointY = (float)(DtmMethodsBase.IntParse(reader.ReadString()) / 100f);
                     impedanceCurveShot.AddCurvePoint(pointX, pointY);
                 }
+                // the "\r\n" that ends the record
+                reader.ReadString();
             }
             return impedanceCurveShot;
         }

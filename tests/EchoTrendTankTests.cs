@@ -1,0 +1,164 @@
+using System;
+using System.IO;
+using System.Text;
+using Xunit;
+using ZALVAREN.EddDtmSuite.Runtime;
+using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
+using ZALVAREN.EddDtmSuite.Runtime.EchoP3;
+using ZALVAREN.EddDtmSuite.Runtime.Variables;
+
+namespace EddDtmSuite.Tests
+{
+	/// <summary>Echo and impedance curve files (038), trend files (051) and the tank editor (042).</summary>
+	public class EchoTrendTankTests
+	{
+		static string NewDir()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "ett" + Path.GetRandomFileName());
+			Directory.CreateDirectory(dir);
+			return dir;
+		}
+
+		static string EchoCurve(params short[] values)
+		{
+			CurveDataP3 curve = new CurveDataP3(CurveDataP3.CurveTypesP3.echo);
+			curve.XScale = 0.01;
+			curve.CurveData = values;
+			curve.Status = CurveDataP3.CurveStates.valid;
+			return curve.Serialize();
+		}
+
+		[Fact]
+		public void EchoFilesOfBothFormatsOpenInTheEchoView()
+		{
+			string dir = NewDir();
+			try
+			{
+				// V2 (P3): the file the DTM records the device's curves into.
+				EchoFileV2 written = new EchoFileV2();
+				written.Filepath = dir;
+				written.Filename = "4711_Echo";
+				written.Fileext = EchoFileBase.EchoCurveP3Ext;
+				written.Version = EchoFileBase.CurrentFileVersionP3;
+				written.SensorInfo.Tag = "Tank 7";
+				written.SensorInfo.SerialNumber = "4711";
+				written.SensorInfo.Min_abgleich = "10";
+				written.SensorInfo.Max_abgleich = "1";
+				written.SensorInfo.DtmVersion = "1.0.0";
+				Assert.True(written.Create(), written.LastError);
+				foreach (double date in new[] { 45000.25, 45000.5 })
+				{
+					EchoShot shot = new EchoShot();
+					shot.DateValue = date;
+					shot.Items[(int)EchoShot.EchoShotItems.Distanz] = new EchoShotItem(EchoShot.EchoShotItems.Distanz, "2.5");
+					shot.Items[(int)EchoShot.EchoShotItems.EchoCurveP3] = new EchoShotItem(EchoShot.EchoShotItems.EchoCurveP3, EchoCurve(100, 102, 101, 111));
+					Assert.True(written.AddShot(shot), written.LastError);
+				}
+				written.Close();
+
+				EchoManager view = new EchoManager();
+				Assert.True(view.Open(Path.Combine(dir, "4711_Echo" + EchoFileBase.EchoCurveP3Ext)), view.LastError);
+				Assert.Equal(2, view.GetNumberOfShots());
+				Assert.Equal("Tank 7", view.GetSensorInfo().Tag);
+				view.CurrentIndex = 1;
+				EchoShot read = view.GetShot();
+				Assert.Equal(45000.5, read.DateValue);
+				Assert.Equal("2.5", read.Items[(int)EchoShot.EchoShotItems.Distanz].SerializedData);
+				Assert.Equal(new short[] { 100, 102, 101, 111 }, new CurveDataP3(read.Items[(int)EchoShot.EchoShotItems.EchoCurveP3].SerializedData).CurveData);
+				view.Close();
+
+				// V1: an index (.xml) and the curve data (.crv) of older devices; each entry is its
+				// length (five digits, counted with them), one byte and the item's text.
+				string curve = "1;1;1;0;45000.75;0.01;0.5;10;0064006600650070;;0";
+				string distance = "3.25";
+				string data = string.Format("{0:00000}x{1}{2:00000}x{3}", curve.Length + 6, curve, distance.Length + 6, distance);
+				File.WriteAllText(Path.Combine(dir, "0815_Echo" + EchoFileBase.EchoCurveExt), data, Encoding.ASCII);
+				string[] offsets = new string[39];
+				for (int i = 0; i < offsets.Length; i++)
+					offsets[i] = "0";
+				offsets[(int)EchoShot.EchoShotItems.Echokurve] = "1";
+				offsets[(int)EchoShot.EchoShotItems.Distanz] = (curve.Length + 7).ToString();
+				File.WriteAllText(Path.Combine(dir, "0815_Echo.xml"),
+					"<echofile version=\"1.0\" lastindex=\"1\" snr=\"815\" sensortag=\"Silo 2\" geraetename=\"Radar Sensor 6X\" device_type_id=\"160600\" min_abgleich=\"10\" max_abgleich=\"1\">" +
+					"<curveheader datedouble=\"45000.75\" curvenindex=\"" + string.Join(";", offsets) + "\"/></echofile>");
+
+				Assert.True(view.Open(Path.Combine(dir, "0815_Echo" + EchoFileBase.EchoCurveExt)), view.LastError);
+				Assert.Equal(1, view.GetNumberOfShots());
+				Assert.Equal("Silo 2", view.GetSensorInfo().Tag);
+				read = view.GetShot();
+				Assert.Equal("3.25", read.Items[(int)EchoShot.EchoShotItems.Distanz].SerializedData);
+				EchoKurveData echo = new EchoKurveData(read.Items[(int)EchoShot.EchoShotItems.Echokurve].SerializedData, 1);
+				Assert.Equal(new short[] { 100, 102, 101, 112 }, echo.CurveData);
+				view.Close();
+			}
+			finally
+			{
+				Directory.Delete(dir, true);
+			}
+		}
+
+		[Fact]
+		public void ImpedanceCurvesOfTheDeviceAreReadBackFromTheirFile()
+		{
+			string serial = "T" + Guid.NewGuid().ToString("N");
+			InstanceVariables devData = new InstanceVariables();
+			foreach (string name in new[] { "DeviceTag", "Serialnumber" })
+				devData.Variables.Add(new InstanceVariable(name, InstanceVariables.InstanceDataTypes.Ascii));
+			devData.Variables["Serialnumber"].ValueStr = serial;
+			devData.Variables["DeviceTag"].ValueStr = "Tank 7";
+			DtmContext context = new DtmContext();
+			ImpedanceCurveManager manager = new ImpedanceCurveManager();
+			manager.SetEnv(devData, context, null);
+			manager.InitNew(context);
+			foreach (float y in new[] { 1.5f, 2.5f })
+			{
+				ImpedanceCurveShot shot = new ImpedanceCurveShot();
+				shot.AddCurvePoint(0, y);
+				shot.AddCurvePoint(1, y + 1);
+				CommServiceResult result = new CommServiceResult();
+				result.JobType = CommJob.JobTypes.deviceCurves.ToString();
+				result.Success = 1;
+				result.SpecificData = shot.SerializeXml();
+				manager.ServiceCallback("", result);
+			}
+			manager.Close();
+
+			string file = Path.Combine(Path.GetTempPath(), serial + "_Impedance" + ImpedanceCurveFile.CurveExt);
+			try
+			{
+				ImpedanceCurveFile read = new ImpedanceCurveFile();
+				read.Filepath = Path.GetTempPath();
+				read.Filename = serial + "_Impedance";
+				Assert.True(read.Open(), read.LastError);
+				Assert.Equal(2, read.NumberOfShots);
+				Assert.Equal("Tank 7", read.SensorInfo.Tag);
+				Assert.Equal(serial, read.SensorInfo.SerialNumber);
+				read.Close();
+			}
+			finally
+			{
+				File.Delete(file);
+			}
+		}
+
+		[Fact]
+		public void EchoCurveResponseOfADeviceIsUncompressed()
+		{
+			// Section "pull-up filtered curve" (0x0002): version 1, header length 25, x scale 0.01,
+			// x offset -0.5, y scale 0.1, y offset 0, 4 compressed and 8 uncompressed bytes,
+			// reference echo at 1.25; then the curve: start value 100, deltas +2, -1, +10.
+			byte[] response = {
+				0x00, 0x02, 0x01, 25,
+				0x3C, 0x23, 0xD7, 0x0A, 0xBF, 0x00, 0x00, 0x00, 0x3D, 0xCC, 0xCC, 0xCD, 0x00, 0x00, 0x00, 0x00,
+				0x00, 0x04, 0x00, 0x08, 0x3F, 0xA0, 0x00, 0x00,
+				0x00, 0x64, 0x27, 0x8C };
+			ResponseDataReaderPuls reader = new ResponseDataReaderPuls();
+			Assert.True(reader.Read(response));
+			Assert.Null(reader.RawEchoCurve);
+			Assert.Equal(new short[] { 100, 102, 101, 111 }, reader.PullUpFilteredCurve.Uncompressed);
+			Assert.Equal(0.01f, reader.PullUpFilteredCurve.XScale);
+			Assert.Equal(-0.5f, reader.PullUpFilteredCurve.XOffset);
+			Assert.Equal(1.25f, reader.PullUpFilteredCurve.ReferenceEchoPosition);
+		}
+	}
+}
