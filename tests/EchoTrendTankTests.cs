@@ -1,10 +1,14 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Text;
+using System.Windows.Forms;
 using Xunit;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.EchoP3;
+using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
+using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 namespace EddDtmSuite.Tests
@@ -12,11 +16,29 @@ namespace EddDtmSuite.Tests
 	/// <summary>Echo and impedance curve files (038), trend files (051) and the tank editor (042).</summary>
 	public class EchoTrendTankTests
 	{
+		/// <summary>The trend view with the picture of its curves at hand.</summary>
+		class ShownTrendView : TrendView
+		{
+			public Bitmap Curves { get { return bmpCurves; } }
+		}
+
 		static string NewDir()
 		{
 			string dir = Path.Combine(Path.GetTempPath(), "ett" + Path.GetRandomFileName());
 			Directory.CreateDirectory(dir);
 			return dir;
+		}
+
+		/// <summary>The topmost row of the column where the picture is red, -1 for none.</summary>
+		static int RedRow(Bitmap picture, int x)
+		{
+			for (int y = 0; y < picture.Height; y++)
+			{
+				Color c = picture.GetPixel(x, y);
+				if (c.R > 200 && c.G < 80 && c.B < 80)
+					return y;
+			}
+			return -1;
 		}
 
 		static string EchoCurve(params short[] values)
@@ -159,6 +181,60 @@ namespace EddDtmSuite.Tests
 			Assert.Equal(0.01f, reader.PullUpFilteredCurve.XScale);
 			Assert.Equal(-0.5f, reader.PullUpFilteredCurve.XOffset);
 			Assert.Equal(1.25f, reader.PullUpFilteredCurve.ReferenceEchoPosition);
+		}
+			[Fact]
+		public void TrendFileOpenedInTheTrendViewIsDrawn()
+		{
+			string dir = NewDir();
+			try
+			{
+				// A device trend as the device's trend job writes it (status bits, lowest first: a
+				// measured value): a level falling over an hour.
+				DeviceTrendV1 file = new DeviceTrendV1();
+				Assert.True(file.OpenFile(dir + Path.DirectorySeparatorChar, "4711_trend"));
+				TrendSensorInfo sensor = new TrendSensorInfo();
+				sensor.Tag = "Tank 7";
+				DeviceTrendInfo info = new DeviceTrendInfo();
+				info.TrendAktAnzahl = 4;
+				info.TrendMerkmalRaster = 1200;
+				info.TrendStartTime = new DateTime(2026, 3, 5, 12, 0, 0).ToOADate();
+				Assert.True(file.SetValue(new[] { 0, 1200, 2400, 3600 }, new float[,] { { 8f, 6f, 5f, 2f } }, new[] { "10000000", "10000000", "10000000", "10000000" }, info, sensor));
+
+				TextProvider dictionary = new TextProvider(Path.GetDirectoryName(typeof(EchoTrendTankTests).Assembly.Location) + "\\language");
+				dictionary.LoadTextStorage(1033);
+				DtmContext context = new DtmContext();
+				// As the trend viewer opens a file.
+				TrendManagerOpenFile opener = new TrendManagerOpenFile();
+				opener.SetEnv(null, null, context, dictionary);
+				opener.OpenFile(Path.Combine(dir, "4711_trend" + TrendFileBase.DeviceTrendExt));
+				TrendData data;
+				opener.NewManager.GetTrendCurve(out data);
+				Assert.Equal(4, data.GetLength());
+
+				using (Form form = new Form())
+				{
+					form.ClientSize = new Size(800, 500);
+					ShownTrendView view = new ShownTrendView();
+					view.AddInit();
+					view.CurveViewer = new TrendCurveViewer();
+					view.Dock = DockStyle.Fill;
+					form.Controls.Add(view);
+					view.SetEnv(null, null, context, dictionary);
+					form.Show();
+					view.TrendManager = opener.NewManager;
+					view.NewTrendData(data);
+					Application.DoEvents();
+					// The level curve (red) runs across the picture and falls from left to right.
+					Bitmap curves = view.Curves;
+					int left = RedRow(curves, curves.Width / 6), middle = RedRow(curves, curves.Width / 2), right = RedRow(curves, curves.Width * 5 / 6);
+					Assert.True(left >= 0 && left < middle && middle < right, left + " " + middle + " " + right);
+
+				}
+			}
+			finally
+			{
+				Directory.Delete(dir, true);
+			}
 		}
 	}
 }
