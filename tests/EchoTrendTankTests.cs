@@ -8,6 +8,7 @@ using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.EchoP3;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
+using ZALVAREN.EddDtmSuite.Runtime.Tank;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
@@ -228,7 +229,114 @@ namespace EddDtmSuite.Tests
 					Bitmap curves = view.Curves;
 					int left = RedRow(curves, curves.Width / 6), middle = RedRow(curves, curves.Width / 2), right = RedRow(curves, curves.Width * 5 / 6);
 					Assert.True(left >= 0 && left < middle && middle < right, left + " " + middle + " " + right);
+				}
+			}
+			finally
+			{
+				Directory.Delete(dir, true);
+			}
+		}
 
+		/// <summary>
+		/// Answers the next file dialog as a user does: the file name typed in (and, for a type,
+		/// the file type chosen), then Save or Open.
+		/// </summary>
+		static void AnswerFileDialog(string file, int typeIndex)
+		{
+			Timer timer = new Timer { Interval = 200 };
+			timer.Tick += (sender, e) =>
+			{
+				foreach (Form dialog in new System.Collections.ArrayList(Application.OpenForms))
+				{
+					if (!dialog.GetType().FullName.Contains("DialogForm"))
+						continue;
+					timer.Stop();
+					foreach (Control control in dialog.Controls)
+					{
+						ComboBox box = control.GetType() == typeof(ComboBox) ? (ComboBox)control : null;
+						if (box != null && box.DropDownStyle == ComboBoxStyle.DropDownList && typeIndex >= 0)
+							box.SelectedIndex = typeIndex;
+						else if (box != null && box.DropDownStyle == ComboBoxStyle.DropDown)
+							box.Text = file;
+					}
+					foreach (Control control in dialog.Controls)
+						if (control is Button && (control.Text == "Save" || control.Text == "Open"))
+							((Button)control).PerformClick();
+					timer.Dispose();
+					return;
+				}
+			};
+			timer.Start();
+		}
+
+		[Fact]
+		public void TankEditorComputesTheLinTableSavesOpensAndExportsIt()
+		{
+			string dir = NewDir();
+			string dtmPath = Path.GetDirectoryName(Path.GetDirectoryName(typeof(EchoTrendTankTests).Assembly.Location));
+			TextProvider dictionary = new TextProvider(dtmPath + "\\language");
+			dictionary.LoadTextStorage(1033);
+			DtmContext context = new DtmContext();
+			context.DtmPath = dtmPath;
+			context.PrivateDialogEnabled = true;
+			try
+			{
+				using (Form form = new Form())
+				{
+					// As the tank editor's host starts it with a standing cylinder (2 m wide, 3 m
+					// high, dished ends) and steps through it with "Next".
+					TankEditMain editor = new TankEditMain();
+					editor.Dock = DockStyle.Fill;
+					form.ClientSize = new Size(700, 420);
+					form.Controls.Add(editor);
+					editor.Initialize(context, dictionary);
+					form.Controls.Add(editor.GetToolbar());
+					form.Show();
+					TankDefinitionSt cylinder = new TankDefinitionSt();
+					cylinder.InnerDia = 2000;
+					cylinder.TotalHeight = 3000;
+					editor.SetTankData(cylinder);
+					while (!editor.CurrentStepInfo.LastStep)
+						editor.NextStep();
+					Assert.Equal("result", editor.CurrentStepInfo.Name);
+
+					// The lin table: level against volume in percent, rising from 0 to 100; with the
+					// same end at the bottom and the top the upper half mirrors the lower one.
+					LinCurveDefinition table = editor.TankData;
+					Assert.True(table.Np > 10);
+					Assert.Equal(0, table.Yp[0]);
+					Assert.Equal(100, table.Yp[table.Np - 1], 6);
+					for (int i = 1; i < table.Np; i++)
+					{
+						Assert.True(table.Yp[i] > table.Yp[i - 1]);
+						Assert.Equal(100, table.Yp[i] + table.Yp[table.Np - 1 - i], 6);
+					}
+					Assert.True(table.Yp[1] < table.Xp[1]);
+					int middle = table.Np / 2;
+
+					// File > Save as: the tank file, then the table as text.
+					ContextMenu fileMenu = null;
+					foreach (ToolBarButton button in editor.GetToolbar().Buttons)
+						if ("file".Equals(button.Tag))
+							fileMenu = (ContextMenu)button.DropDownMenu;
+					string tankFile = Path.Combine(dir, "silo.tank");
+					AnswerFileDialog(tankFile, 0);
+					fileMenu.MenuItems[2].PerformClick();
+					Assert.Contains("InnerDia=\"2000\"", File.ReadAllText(tankFile));
+
+					string textFile = Path.Combine(dir, "silo.txt");
+					AnswerFileDialog(textFile, 1);
+					fileMenu.MenuItems[2].PerformClick();
+					string[] lines = File.ReadAllLines(textFile);
+					Assert.Equal(table.Np, lines.Length);
+					Assert.Equal(table.Xp[middle].ToString("0.000", System.Globalization.CultureInfo.InvariantCulture).PadRight(13) + " " + table.Yp[middle].ToString("0.000", System.Globalization.CultureInfo.InvariantCulture), lines[middle]);
+
+					// A new tank, then File > Open of the saved one.
+					editor.SetTankData(new TankDefinitionSt());
+					AnswerFileDialog(tankFile, -1);
+					fileMenu.MenuItems[0].PerformClick();
+					Assert.Equal(2000, ((TankDefinitionSt)editor.TankData).InnerDia);
+					Assert.Equal("selection", editor.CurrentStepInfo.Name);
 				}
 			}
 			finally

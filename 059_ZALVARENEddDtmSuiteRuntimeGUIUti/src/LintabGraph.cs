@@ -272,7 +272,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             // bitmap has twice the pixels at twice the DPI.
             float X = bmp.HorizontalResolution * resolutionMultipicator;
             float Y = bmp.VerticalResolution * resolutionMultipicator;
-            bmp.SetResolution(X, Y);
+            // A bitmap without a resolution (Mono gives 0 dpi) keeps it.
+            if (X > 0 && Y > 0)
+                bmp.SetResolution(X, Y);
 
             return bmp;
 
