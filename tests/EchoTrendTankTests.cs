@@ -57,7 +57,7 @@ namespace EddDtmSuite.Tests
 			string dir = NewDir();
 			try
 			{
-				// V2 (P3): the file the DTM records the device's curves into.
+				// V2 (P3), written as the DTM writes the device's last curves beside its report.
 				EchoFileV2 written = new EchoFileV2();
 				written.Filepath = dir;
 				written.Filename = "4711_Echo";
