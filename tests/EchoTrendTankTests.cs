@@ -121,6 +121,71 @@ namespace EddDtmSuite.Tests
 		}
 
 		[Fact]
+		public void OnlineEchoRecordingIsSavedAndOpenedAgain()
+		{
+			string serial = "T" + Guid.NewGuid().ToString("N");
+			InstanceVariables devData = new InstanceVariables();
+			foreach (string name in new[] { "DeviceTag", "Serialnumber", "DeviceName", "SubDeviceType" })
+				devData.Variables.Add(new InstanceVariable(name, InstanceVariables.InstanceDataTypes.Ascii));
+			devData.Variables["Serialnumber"].ValueStr = serial;
+			devData.Variables["DeviceTag"].ValueStr = "Tank 7";
+			devData.Variables["DeviceName"].ValueStr = "Radar Sensor 6X";
+			devData.Variables["SubDeviceType"].ValueStr = "160600";
+			// The adjustment: 10 m at 0 %, 1 m at 100 %.
+			foreach (string name in new[] { "AdjustMinPhysical", "AdjustMaxPhysical", "AdjustMinPercent", "AdjustMaxPercent" })
+				devData.Variables.Add(new InstanceVariable(name, InstanceVariables.InstanceDataTypes.Real));
+			devData.Variables["AdjustMinPhysical"].ValueDbl = 10;
+			devData.Variables["AdjustMaxPhysical"].ValueDbl = 1;
+			devData.Variables["AdjustMaxPercent"].ValueDbl = 100;
+			DtmContext context = new DtmContext();
+			context.Plattform = "P3";
+			context.DtmVersion = "01.00.0000";
+			EchoManager manager = new EchoManager();
+			manager.SetEnv(devData, context, null);
+			manager.InitNew(context);
+			Assert.Equal(EchoManager.States.Idle, manager.State);
+
+			// A curve as the device's curve job hands it on: the shot as XML.
+			EchoShot shot = new EchoShot();
+			shot.DateValue = 45000.25;
+			shot.Items[(int)EchoShot.EchoShotItems.Distanz] = new EchoShotItem(EchoShot.EchoShotItems.Distanz, "2.5");
+			shot.Items[(int)EchoShot.EchoShotItems.EchoCurveP3] = new EchoShotItem(EchoShot.EchoShotItems.EchoCurveP3, EchoCurve(100, 102, 101, 111));
+			CommServiceResult result = new CommServiceResult();
+			result.JobType = CommJob.JobTypes.deviceCurves.ToString();
+			result.Success = 1;
+			result.SpecificData = shot.SerializeXml();
+			manager.ServiceCallback("", result);
+			Assert.Equal(1, manager.GetNumberOfShots());
+
+			string dir = NewDir();
+			string online = manager.GetFileName();
+			try
+			{
+				// "Save as" in the echo view.
+				string saved = Path.Combine(dir, "silo" + EchoFileBase.EchoCurveP3Ext);
+				AnswerFileDialog(saved, -1);
+				Assert.Equal(saved, manager.SaveFile());
+				manager.Close();
+
+				EchoManager view = new EchoManager();
+				Assert.True(view.Open(saved), view.LastError);
+				Assert.Equal(1, view.GetNumberOfShots());
+				Assert.Equal("Tank 7", view.GetSensorInfo().Tag);
+				Assert.Equal(serial, view.GetSensorInfo().SerialNumber);
+				Assert.Equal("1.0.0", view.GetSensorInfo().DtmVersion);
+				Assert.Equal("10", view.GetSensorInfo().Min_abgleich);
+				Assert.Equal("1", view.GetSensorInfo().Max_abgleich);
+				Assert.Equal(new short[] { 100, 102, 101, 111 }, new CurveDataP3(view.GetShot().Items[(int)EchoShot.EchoShotItems.EchoCurveP3].SerializedData).CurveData);
+				view.Close();
+			}
+			finally
+			{
+				Directory.Delete(dir, true);
+				File.Delete(online);
+			}
+		}
+
+		[Fact]
 		public void ImpedanceCurvesOfTheDeviceAreReadBackFromTheirFile()
 		{
 			string serial = "T" + Guid.NewGuid().ToString("N");

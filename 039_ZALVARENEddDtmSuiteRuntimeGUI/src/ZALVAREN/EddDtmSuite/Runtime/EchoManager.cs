@@ -108,6 +108,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             file.Filepath = Path.GetTempPath();
             file.Filename = variableText("Serialnumber") + "_Echo" + (mode == Modes.Default ? "" : "_" + mode);
             file.Fileext = context.Plattform == "P3" ? EchoFileBase.EchoCurveP3Ext : EchoFileBase.EchoCurveP2Ext;
+            file.Version = context.Plattform == "P3" ? EchoFileBase.CurrentFileVersionP3 : EchoFileBase.CurrentFileVersionP2;
             setSensorInfo(file.SensorInfo);
             if (!file.Create())
             {
@@ -245,8 +246,36 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             esi.SerialNumber = variableText("Serialnumber");
             esi.DeviceName = variableText("DeviceName");
             esi.DeviceTypeNo = variableText("SubDeviceType");
-            if (context != null)
-                esi.DtmVersion = GetFormatedDtmVersion(context.DtmVersion);
+            if (context == null || devData == null)
+                return;
+            esi.DtmVersion = GetFormatedDtmVersion(context.DtmVersion);
+            esi.DeviceVersion = new DeviceVersionInfo(devData.GetVariableOrDefault("FirmwareVersion", 0).ValueInt, context.Plattform == "P3").ToString();
+            setAdjustment(esi);
+        }
+
+        /// <summary>
+        /// The adjustment as the echo file holds it: the distances (m) at 0 % and 100 % on the
+        /// line through both adjustment points, as a backup writes them; "0" when the device has none.
+        /// </summary>
+        private void setAdjustment(EchoSensorInfo esi)
+        {
+            esi.Min_abgleich = esi.Max_abgleich = "0";
+            string[] names = devData.GetVariable("AdjustMinPhysical") != null
+                ? new[] { "AdjustMinPhysical", "AdjustMaxPhysical", "AdjustMinPercent", "AdjustMaxPercent" }
+                : new[] { "Level_AdjustmentData_MinPhysicalValue", "Level_AdjustmentData_MaxPhysicalValue", "Level_AdjustmentData_MinPercentValue", "Level_AdjustmentData_MaxPercentValue" };
+            if (devData.GetVariable(names[0]) == null)
+                return;
+            int unit = devData.GetVariableOrDefault(DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace).GetParNameDeviceUnit(), 45).ValueInt;
+            ZalvarenSubDeviceId.BusTypes bus = new ZalvarenSubDeviceId(variableText("SubDeviceType")).BusType;
+            if (context.Plattform == "P3" && (bus == ZalvarenSubDeviceId.BusTypes.hart2L1 || bus == ZalvarenSubDeviceId.BusTypes.hart4L || bus == ZalvarenSubDeviceId.BusTypes.hart2L2))
+                unit = new UnitList(UnitList.Table.P3).GetHartUnit(unit);
+            double min = UnitConversionTable.ConvertUnit(devData.GetVariable(names[0]).ValueDbl, unit, 45, null);
+            double max = UnitConversionTable.ConvertUnit(devData.GetVariable(names[1]).ValueDbl, unit, 45, null);
+            double minPercent = devData.GetVariable(names[2]).ValueDbl;
+            double slope = (min - max) / (minPercent - devData.GetVariable(names[3]).ValueDbl);
+            esi.Min_abgleich = (min - slope * minPercent).ToString("0.######");
+            esi.Max_abgleich = (min - slope * minPercent + slope * 100).ToString("0.######");
+            esi.Messgroesse = unit.ToString();
         }
 
         private string variableText(string name)
