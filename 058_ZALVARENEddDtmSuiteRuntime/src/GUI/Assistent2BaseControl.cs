@@ -40,6 +40,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		private DtmMethodArgument arg;
 		private string cancelMsgTextId;
 		private bool cancelMsgEnabled;
+		/// <summary>the button whose move waits for the page's asynchronous action, null while none waits</summary>
+		private Button pendingMove;
 		private Panel panelAction;
 		private Panel panelEdit;
 		private Button cmdBack;
@@ -120,7 +122,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			if (page == null)
 				return false;
 			page.OnDataChanged += (s, e) => updateButtons();
-			page.OnAsyncActionFinished += (s, success) => updateButtons();
+			page.OnAsyncActionFinished += page_OnAsyncActionFinished;
 			page.OnUpdateAssistantView += updateButtons;
 			page.OnAction += (object sender, string requestId, string requestData, ref string resultData) => OnAction?.Invoke(sender, requestId, requestData, ref resultData);
 			page.UpdateOnlineDataAction += (object sender, string requestId, string requestData, ref string resultData) => UpdateOnlineDataAction?.Invoke(sender, requestId, requestData, ref resultData);
@@ -141,7 +143,36 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			cmdCancel.Enabled = !navigator.BlockStepCancel;
 		}
 
+		/// <summary>The page's action has ended: on success the move it held back is made.</summary>
+		private void page_OnAsyncActionFinished(object sender, bool success)
+		{
+			Button move = pendingMove;
+			pendingMove = null;
+			if (success && move == cmdFwd)
+				moveForward();
+			else if (success && move == cmdBack)
+				moveBack();
+			else
+				updateButtons();
+		}
+
+		/// <summary>Starts the page's action for the button; true when the move waits for its end.</summary>
+		private bool startAsyncAction(Button move, string info)
+		{
+			if (!(info == null ? page.StartAsynchronousAction() : page.StartAsynchronousAction(info)))
+				return false;
+			pendingMove = move;
+			cmdFwd.Enabled = cmdBack.Enabled = false;
+			return true;
+		}
+
 		private void cmdBack_Click(object sender, EventArgs e)
+		{
+			if (!startAsyncAction(cmdBack, "back"))
+				moveBack();
+		}
+
+		private void moveBack()
 		{
 			if (navigator.PrevStep() > 0)
 				showPage();
@@ -151,6 +182,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		{
 			if (!page.ValidatePage())
 				return;
+			if (!startAsyncAction(cmdFwd, null))
+				moveForward();
+		}
+
+		private void moveForward()
+		{
 			if (navigator.CurrentStep.LastStep)
 				OnAssistentFinished?.Invoke(this, true, getResult(), getDataChanged() ? navigator.DownloadRequest : AssiNavigator.DownloadRequestMode.no);
 			else if (navigator.NextStep(arg) > 0)
@@ -161,6 +198,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		{
 			if (cancelMsgEnabled && MessageBox.Show(dictionary.Text(cancelMsgTextId), Text, MessageBoxButtons.YesNo) != DialogResult.Yes)
 				return;
+			page.StartAsynchronousAction("cancel");
 			OnAssistentFinished?.Invoke(this, false, null, AssiNavigator.DownloadRequestMode.no);
 		}
 
