@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
+using Jigfdt.Fdt100;
 using Xunit;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
@@ -35,7 +36,20 @@ namespace EddDtmSuite.Tests
 			context.FunctionNameSpace = functionNamespace;
 			context.FunctionCall = DtmMethodsBase.GetFunctionsByNamespace(functionNamespace);
 			context.TypeData.UnitTableSelection = "HART";
+			context.SpecificFunctionContext.FdtContainer = new Frame();
 			return context;
+		}
+
+		private static Frame frame(DtmContext ctx)
+		{
+			return (Frame)ctx.SpecificFunctionContext.FdtContainer;
+		}
+
+		private static ProgressInfo progress(CommJob.JobTypes type, string information)
+		{
+			ProgressInfo info = new ProgressInfo(type, "", 0, true);
+			info.AdditionalInformation = information;
+			return info;
 		}
 
 		/// <summary>The instance data of a new instance of the shipped device with the assistant's variables added (name, value).</summary>
@@ -119,6 +133,16 @@ namespace EddDtmSuite.Tests
 				Application.DoEvents();
 			}
 
+			/// <summary>A callback of the running job, handed on by MainView to the assistant.</summary>
+			public void Callback(object message)
+			{
+				Host.CallbackMessage("ServiceCallback", message);
+				Application.DoEvents();
+			}
+
+			public bool CanGoBack { get { return button("cmdBack").Enabled; } }
+			public bool CanCancel { get { return button("cmdCancel").Enabled; } }
+
 			public void Forward() { click("cmdFwd"); }
 			public void Back() { click("cmdBack"); }
 			public void Cancel() { click("cmdCancel"); }
@@ -132,6 +156,22 @@ namespace EddDtmSuite.Tests
 			public void Dispose()
 			{
 				Form.Dispose();
+			}
+		}
+
+		/// <summary>The frame's part of the messages the assistants show: each is logged and answered with the given button.</summary>
+		private class Frame : IFdtContainer, IFdtDialog
+		{
+			public readonly List<string> Messages = new List<string>();
+			public string Answer = "buttonOk";
+			public string GetXmlSchemaPath() { return ""; }
+			public bool LockDataSet(string systemTag) { return true; }
+			public bool SaveRequest(string systemTag) { return true; }
+			public bool UnlockDataSet(string systemTag) { return true; }
+			public string UserDialog(string systemTag, string userMessage)
+			{
+				Messages.Add(userMessage);
+				return userMessage.Replace(" title=", " resultMessage=\"" + Answer + "\" title=");
 			}
 		}
 
@@ -196,10 +236,146 @@ namespace EddDtmSuite.Tests
 				Assert.Contains("TrendModeSel=\"2\"", action);
 				Assert.Contains("TrendStopIfFull=\"1\"", action);
 				Assert.Contains("TrendValueSel=\"" + run.Data.GetVariable("TrendValueSel").ValueStr + "\"", action);
-				run.Host.CallbackMessage("", jobResult(CommJob.JobTypes.deviceTrend, 1, "<deviceTrend modificationDate=\"2026-12-13\"/>"));
+				run.Callback(jobResult(CommJob.JobTypes.deviceTrend, 1, "<deviceTrend modificationDate=\"2026-12-13\"/>"));
 				Assert.True(run.Success);
 				Assert.Equal("2026-12-13", ((InstanceVariables)run.Result).GetVariable("LastModificationDate").ValueStr);
 				Assert.Equal(0, devData.GetVariable("TrendModeSel").ValueInt);
+			}
+		}
+
+		[Fact]
+		public void OffsetCorrectionSendsTheMeasuredDistanceAndReadsTheDeviceBack()
+		{
+			DtmContext ctx = context("plics", sensorType);
+			TextProvider dictionary = texts();
+			Parameters parList;
+			InstanceVariables devData = deviceData(ctx, dictionary, out parList, "DeviceUnit", 45);
+			using (Run run = new Run(new AssistentSensorControl(), "StartOffsetCorrectionAssistent", ctx, dictionary, parList, devData))
+			{
+				Assert.Equal("step1", run.Step);
+				Assert.False(run.CanGoBack);
+				run.Forward();
+				Assert.Equal("step2", run.Step);
+				// a distance out of 1.4 .. 100 m is refused with a message
+				ZALVAREN.EddDtmSuite.sgControls.sgTextBox distance = run.Control<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>("sgTextBoxDist");
+				distance.CurrentValue = "0.5";
+				run.Forward();
+				Assert.Equal("step2", run.Step);
+				Assert.Contains(dictionary.Text("author1_sId_296"), Assert.Single(frame(ctx).Messages));
+				distance.CurrentValue = "5.2";
+				run.Forward();
+				Assert.Equal("step3", run.Step);
+				run.Forward();
+				// the correction runs as the offset correction job with the distance; the page waits for its end
+				Assert.Equal("OffsetCorrection:5.2", Assert.Single(run.Actions));
+				Assert.Equal("step3", run.Step);
+				run.Callback(jobResult(CommJob.JobTypes.offsetCorrection, 1, ""));
+				Assert.Equal("step4", run.Step);
+				Assert.False(run.CanCancel);
+				run.Forward();
+				Assert.Equal("step5", run.Step);
+				run.Forward();
+				// the device's parameters are read again before the assistant ends
+				Assert.Equal("Upload:", run.Actions[1]);
+				Assert.Null(run.Success);
+				run.Callback(jobResult(CommJob.JobTypes.getDeviceStatus, 1, ""));
+				Assert.True(run.Success);
+				Assert.Equal(AssiNavigator.DownloadRequestMode.no, run.Download);
+			}
+		}
+
+		[Fact]
+		public void CurrentCalibrationRunsThroughBothPointsWithTheDevice()
+		{
+			DtmContext ctx = context("plics", sensorType);
+			TextProvider dictionary = texts();
+			Parameters parList;
+			InstanceVariables devData = deviceData(ctx, dictionary, out parList);
+			using (Run run = new Run(new AssistentSensorControl(), "StartCurrentCalibrationAssistent", ctx, dictionary, parList, devData))
+			{
+				Assert.Equal("stepIntro", run.Step);
+				run.Forward();
+				JobRequestData job = Assert.Single(run.Jobs);
+				Assert.Equal(CommJob.JobTypes.currentOutputCalibration, job.JobType);
+				run.Callback(progress(CommJob.JobTypes.currentOutputCalibration, "initStep1Resp"));
+				Assert.Equal("stepPt1", run.Step);
+				run.Control<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>("sgCurrent").CurrentValue = "4012";
+				run.Forward();
+				Assert.Equal("SetCommJobData:<calibration action=\"setStep1\" current=\"4012\"/>", run.Actions[0]);
+				run.Callback(progress(CommJob.JobTypes.currentOutputCalibration, "initStep2Resp"));
+				Assert.Equal("stepPt2", run.Step);
+				// back to the first point: the device starts it again
+				run.Back();
+				Assert.Equal("SetCommJobData:<calibration action=\"initStep1\"/>", run.Actions[1]);
+				run.Callback(progress(CommJob.JobTypes.currentOutputCalibration, "initStep1Resp"));
+				Assert.Equal("stepPt1", run.Step);
+				run.Forward();
+				run.Callback(progress(CommJob.JobTypes.currentOutputCalibration, "initStep2Resp"));
+				run.Control<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>("sgCurrent").CurrentValue = "19987";
+				run.Forward();
+				Assert.Equal("SetCommJobData:<calibration action=\"setStep2\" current=\"19987\"/>", run.Actions[3]);
+				run.Callback(progress(CommJob.JobTypes.currentOutputCalibration, "initStep3Resp"));
+				Assert.Equal("final", run.Step);
+				run.Forward();
+				Assert.Equal("SetCommJobData:<calibration action=\"end\"/>", run.Actions[4]);
+				run.Callback(jobResult(CommJob.JobTypes.currentOutputCalibration, 1, ""));
+				Assert.True(run.Success);
+			}
+		}
+
+		[Fact]
+		public void DielectricAssistantMeasuresAndWritesTheDielectricConstant()
+		{
+			DtmContext ctx = context("plics", sensorType);
+			TextProvider dictionary = texts();
+			Parameters parList;
+			InstanceVariables devData = deviceData(ctx, dictionary, out parList, "DeviceUnit", 45, "DielectricConstVal", 1.0);
+			using (Run run = new Run(new AssistentSensorControl(), "StartDielectricAssistent", ctx, dictionary, parList, devData))
+			{
+				Assert.Equal("step1", run.Step);
+				ZALVAREN.EddDtmSuite.sgControls.sgTextBox distance = run.Control<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>("sgTextBox1");
+				Assert.False(distance.Enabled);
+				// the measured values fill in the distance between level and interface
+				CsrDynValues values = new CsrDynValues();
+				values.XmlData = "<DynValues><DynVal name=\"Level\" valueStr=\"1.5\"/><DynVal name=\"LevelInterface\" valueStr=\"3.2\"/></DynValues>";
+				run.Callback(jobResult(CommJob.JobTypes.dynamicValues, 1, values));
+				Assert.True(distance.Enabled);
+				Assert.Equal(1.7, DtmMethodsBase.DoubleParse(distance.CurrentValue), 3);
+				distance.CurrentValue = "1.8";
+				run.Forward();
+				JobRequestData job = Assert.Single(run.Jobs);
+				Assert.Equal(CommJob.JobTypes.dcMeasurement, job.JobType);
+				Assert.Contains("DcI2=\"0\"", job.SpecificData);
+				Assert.Null(run.Success);
+				run.Callback(jobResult(CommJob.JobTypes.dcMeasurement, 1, "<DcMeasurement DcValue=\"2.4\"/>"));
+				Assert.True(run.Success);
+				Assert.Equal(2.4, ((InstanceVariables)run.Result).GetVariable("DielectricConstVal").ValueDbl, 3);
+				Assert.Equal(1.0, devData.GetVariable("DielectricConstVal").ValueDbl, 3);
+			}
+		}
+
+		[Fact]
+		public void ChangeAddressWritesTheNewHartAddressToDeviceAndData()
+		{
+			DtmContext ctx = context("plics", sensorType);
+			TextProvider dictionary = texts();
+			Parameters parList;
+			InstanceVariables devData = deviceData(ctx, dictionary, out parList, "HartAddress", 0, "TargetAddress", "0", "ApprovalSil", 0);
+			using (Run run = new Run(new AssistentSensorControl(), "StartChangeAddressAssistent", ctx, dictionary, parList, devData))
+			{
+				Assert.Equal("step1", run.Step);
+				Assert.True(run.Navigator.CurrentStep.LastStep);
+				run.Control<RadioButton>("radioButtonMultidrop").Checked = true;
+				run.Control<ComboBox>("comboHartAddr").SelectedIndex = 5;
+				run.Forward();
+				JobRequestData job = Assert.Single(run.Jobs);
+				Assert.Equal(CommJob.JobTypes.changeDeviceAddress, job.JobType);
+				Assert.Contains("address=\"5\"", job.SpecificData);
+				run.Callback(jobResult(CommJob.JobTypes.changeDeviceAddress, 1, "<ChangeDeviceAddress address=\"5\"/>"));
+				Assert.True(run.Success);
+				InstanceVariables result = (InstanceVariables)run.Result;
+				Assert.Equal(5, result.GetVariable("HartAddress").ValueInt);
+				Assert.Equal("5", result.GetVariable("TargetAddress").ValueStr);
 			}
 		}
 

@@ -108,6 +108,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				case "StartEchoCurveStorageAssistent":
 					navigator = new EchoCurveStorageNavigator(new DtmMethodArgument(deviceData, context, dictionary, blockNo, paramList), assistentType);
 					break;
+				case "StartChangeAddressAssistent":
+					navigator = new ChangeAddressNavigator(new DtmMethodArgument(deviceData, context, dictionary, blockNo, paramList), assistentType);
+					break;
+				case "StartDielectricAssistent":
+					navigator = new DielectricCalculateNavigator(new DtmMethodArgument(deviceData, context, dictionary, blockNo, paramList), assistentType);
+					break;
             }
             // Always true, even when no case matched.
             return true;
@@ -125,6 +131,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				case "StartEchoCurveStorageAssistent":
 				case "StartCalibrationAssistent":
 				case "StartCalibrationAssistentTrac":
+				case "StartChangeAddressAssistent":
+				case "StartDielectricAssistent":
 				{
                     return deviceData;
 				}
@@ -152,6 +160,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 case "StartLockedForVerifyP3Assistent":
 				case "StartCalibrationAssistent":
 				case "StartCalibrationAssistentTrac":
+				case "StartDielectricAssistent":
                     return true;
                 default:
                     return false;

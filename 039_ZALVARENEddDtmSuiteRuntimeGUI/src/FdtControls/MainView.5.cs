@@ -101,6 +101,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                     rd.BlockingGui = true;
                     return StartCommJob(rd) ? "1" : "0";
 
+                case "Upload":
+                    return startUpload("") ? "1" : "0";
+
                 case "Download":
                     rd = new JobRequestData();
                     rd.JobType = CommJob.JobTypes.downloadGui;
@@ -203,7 +206,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             { "Standardization", CommJob.JobTypes.standardization }, { "StandardizationP3", CommJob.JobTypes.standardizationP3 },
             { "SensorTrim", CommJob.JobTypes.sensorTrimBarP3 }, { "SdCard", CommJob.JobTypes.sdCardMetV2 },
             { "SetStage", CommJob.JobTypes.setStage }, { "DailyRestart", CommJob.JobTypes.dailyRestartPM2 },
-            { "AutomaticSetup", CommJob.JobTypes.automaticSetupPM2 }, { "DocumentationAssist", CommJob.JobTypes.docuAssist }
+            { "AutomaticSetup", CommJob.JobTypes.automaticSetupPM2 }, { "DocumentationAssist", CommJob.JobTypes.docuAssist },
+            { "OffsetCorrection", CommJob.JobTypes.offsetCorrection }, { "ERCalculate", CommJob.JobTypes.erCalculate },
         };
         #endregion
 

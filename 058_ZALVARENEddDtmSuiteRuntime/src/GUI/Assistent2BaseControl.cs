@@ -143,8 +143,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			cmdCancel.Enabled = !navigator.BlockStepCancel;
 		}
 
-		/// <summary>The page's action has ended: on success the move it held back is made.</summary>
+		/// <summary>The page's action has ended: on success the move it held back is made once the page has taken in the result.</summary>
 		private void page_OnAsyncActionFinished(object sender, bool success)
+		{
+			BeginInvoke((MethodInvoker)(() => asyncActionFinished(success)));
+		}
+
+		private void asyncActionFinished(bool success)
 		{
 			Button move = pendingMove;
 			pendingMove = null;
