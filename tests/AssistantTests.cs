@@ -379,6 +379,68 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
+		[Fact]
+		public void LockAssistantLocksTheDeviceWithThePin()
+		{
+			DtmContext ctx = context("plics", sensorType);
+			ctx.OnlineInfo.LockState = DtmContext.DeviceLockStates.parameterizationNotSIL;
+			TextProvider dictionary = texts();
+			Parameters parList;
+			InstanceVariables devData = deviceData(ctx, dictionary, out parList);
+			using (Run run = new Run(new AssistentSensorControl(), "StartLockAssistent", ctx, dictionary, parList, devData))
+			{
+				Assert.Equal("stepPin", run.Step);
+				Assert.True(run.Navigator.CurrentStep.LastStep);
+				ZALVAREN.EddDtmSuite.sgControls.sgTextBox pin = run.Control<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>("sgPin");
+				// a pin of other than four digits is refused
+				pin.CurrentValue = "12a";
+				run.Forward();
+				Assert.Empty(run.Actions);
+				Assert.Contains(dictionary.Text("stefan_sId_29"), Assert.Single(frame(ctx).Messages));
+				pin.CurrentValue = "1234";
+				run.Forward();
+				// the lock runs as MainView's "LockUnlock" action (the locking job) with the action and the pin
+				Assert.Equal("LockUnlock:" + SilFunctions.GetLockActionXml(SilFunctions.Actions.lockNotSil, "1234"), Assert.Single(run.Actions));
+				CsrLocking locking = new CsrLocking();
+				locking.Success = true;
+				locking.Action = SilFunctions.Actions.lockNotSil;
+				run.Callback(jobResult(CommJob.JobTypes.lockingP3, 1, locking));
+				Assert.True(run.Success);
+			}
+		}
+
+		[Fact]
+		public void EchoCurveStorageStartsTheRecordingWithItsTrigger()
+		{
+			DtmContext ctx = context("P3FMCW", "11164");
+			ctx.Plattform = "P3";
+			TextProvider dictionary = texts();
+			Parameters parList;
+			InstanceVariables devData = deviceData(ctx, dictionary, out parList,
+				"EchoCurveStorageBaseRecordingConfiguration_EventTrigger", 0, "EchoCurveStorageBaseRecordingConfiguration_RecordMode", 0,
+				"EchoCurveStorageBaseRecordingConfiguration_SampleTime_s", -1, "EchoCurveStorageBaseRecordingConfiguration_StopMemoryFull", 0,
+				"EchoCurveStorageBaseRecordingConfiguration_TriggeredValue", -1, "EchoCurveStorageBaseRecordingConfiguration_ValueDifference", 0.0,
+				"EchoCurveStorageExtendedRecordingConfiguration_StartTrigger", 0, "EchoCurveStorageExtendedRecordingConfiguration_StopTrigger", 0,
+				"EchoCurveStorageExtendedRecordingConfiguration_StartTriggerCondition", 0, "EchoCurveStorageExtendedRecordingConfiguration_StopTriggerCondition", 0,
+				"EchoCurveStorageExtendedRecordingConfiguration_StartTriggerValue", 0.0, "EchoCurveStorageExtendedRecordingConfiguration_StopTriggerValue", 0.0,
+				"EchoStorage_TriggerUnit", 0, "DeviceUnit", 45, "LastModificationDate", "");
+			using (Run run = new Run(new AssistentSensorControl(), "StartEchoCurveStorageAssistent", ctx, dictionary, parList, devData))
+			{
+				Assert.Equal("step1", run.Step);
+				run.Forward();
+				Assert.Equal("stepFinal", run.Step);
+				run.Back();
+				Assert.Equal("step1", run.Step);
+				run.Forward();
+				run.Forward();
+				string action = Assert.Single(run.Actions);
+				Assert.StartsWith("EchoCurveStorage:<EchoCurveStorage selection=\"StartRecording\">", action);
+				run.Callback(jobResult(CommJob.JobTypes.echoCurveStorage, 1, "<EchoCurveStorage modificationDate=\"2026-12-13\"/>"));
+				Assert.True(run.Success);
+				Assert.Equal("2026-12-13", ((InstanceVariables)run.Result).GetVariable("LastModificationDate").ValueStr);
+			}
+		}
+
 		#endregion
 	}
 }
