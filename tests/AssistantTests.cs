@@ -60,9 +60,14 @@ namespace EddDtmSuite.Tests
 			VariableHandling.LoadDevData(parList, true, ctx, ref devData, dictionary);
 			for (int i = 0; i < variables.Length; i += 2)
 			{
-				InstanceVariable v = new InstanceVariable((string)variables[i], variables[i + 1] is string ? InstanceVariables.InstanceDataTypes.Ascii
-					: variables[i + 1] is double ? InstanceVariables.InstanceDataTypes.Real : InstanceVariables.InstanceDataTypes.Int);
-				v.ValueStr = Convert.ToString(variables[i + 1], System.Globalization.CultureInfo.InvariantCulture);
+				object value = variables[i + 1] is Array ? ((Array)variables[i + 1]).GetValue(0) : variables[i + 1];
+				InstanceVariables.InstanceDataTypes type = value is string ? InstanceVariables.InstanceDataTypes.Ascii
+					: value is double ? InstanceVariables.InstanceDataTypes.Real : InstanceVariables.InstanceDataTypes.Int;
+				// an array of n values stands for an array variable of n elements
+				InstanceVariable v = variables[i + 1] is Array ? new InstanceVariableArray((string)variables[i], type, ((Array)variables[i + 1]).Length)
+					: new InstanceVariable((string)variables[i], type);
+				if (!(variables[i + 1] is Array))
+					v.ValueStr = Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
 				devData.Variables.Add(v);
 				// its parameter in the plainest form, as the parameter file declares one
 				Parameter definition = new Parameter();
@@ -141,6 +146,7 @@ namespace EddDtmSuite.Tests
 			}
 
 			public bool CanGoBack { get { return button("cmdBack").Enabled; } }
+			public bool CanGoForward { get { return button("cmdFwd").Enabled; } }
 			public bool CanCancel { get { return button("cmdCancel").Enabled; } }
 
 			public void Forward() { click("cmdFwd"); }
@@ -192,6 +198,29 @@ namespace EddDtmSuite.Tests
 			"TrendStopConditionSel", 0, "TrendStartConditionThresholdShow", 0.0, "TrendStartConditionThreshold", 0.0,
 			"TrendStopConditionThresholdShow", 0.0, "TrendStopConditionThreshold", 0.0, "LastModificationDate", "",
 			"DeviceUnit", 45,
+		};
+
+		private static readonly object[] echoVariables =
+		{
+			"EchoCurveStorageBaseRecordingConfiguration_EventTrigger", 0, "EchoCurveStorageBaseRecordingConfiguration_RecordMode", 0,
+			"EchoCurveStorageBaseRecordingConfiguration_SampleTime_s", -1, "EchoCurveStorageBaseRecordingConfiguration_StopMemoryFull", 0,
+			"EchoCurveStorageBaseRecordingConfiguration_TriggeredValue", -1, "EchoCurveStorageBaseRecordingConfiguration_ValueDifference", 0.0,
+			"EchoCurveStorageExtendedRecordingConfiguration_StartTrigger", 0, "EchoCurveStorageExtendedRecordingConfiguration_StopTrigger", 0,
+			"EchoCurveStorageExtendedRecordingConfiguration_StartTriggerCondition", 0, "EchoCurveStorageExtendedRecordingConfiguration_StopTriggerCondition", 0,
+			"EchoCurveStorageExtendedRecordingConfiguration_StartTriggerValue", 0.0, "EchoCurveStorageExtendedRecordingConfiguration_StopTriggerValue", 0.0,
+			"EchoStorage_TriggerUnit", 0, "DeviceUnit", 45, "LastModificationDate", "",
+		};
+
+		private static readonly object[] calibrationVariables =
+		{
+			"WeighCalibrationMode", 0, "WeighCalibrationPoints", 0, "WeighCalibrationUnit", 61, "BeltScale_AdjustmentMode_Mode", 1,
+			"Units_SpeedUnit_Unit", 21, "Units_MassUnit_Unit", 61, "ProcessSpeedUnit", 21, "DataCollect_TimeBackground_Value", 60, "DataCollect_Time_Value", 30,
+			"BeltScale_BeltSpeedLimits_High", 2.0, "BeltScale_Configuration_InputSelect", 0, "BeltScale_ConstantBeltSpeed_Value", 1.5, "Density_AdditionalInputOutput_Function", 0,
+			"Measurement_Application_ApplicationSelect", 0, "MultiIo_TemperatureMeasurement_Mode", 0, "ApplicationTypeSel", 0, "InpProcessSpeed", 0,
+			"ProcessSpeedPvConst", 1.5, "ProcessSpeedPvMax", 2.0, "WeighAdjustUnit", 0,
+			"WeighCalibrationPointCountRate", new double[10], "WeighCalibrationPointFlow", new double[10], "WeighCalibrationPointMass", new double[10],
+			"WeighCalibrationPointSpeed", new double[10], "WeighCalibrationPointPeriod", new double[10], "WeighCalibrationPointActive", new int[10],
+			"WeighCalibrationPointDate", new double[10],
 		};
 
 		#region sensor assistants (049)
@@ -416,14 +445,7 @@ namespace EddDtmSuite.Tests
 			ctx.Plattform = "P3";
 			TextProvider dictionary = texts();
 			Parameters parList;
-			InstanceVariables devData = deviceData(ctx, dictionary, out parList,
-				"EchoCurveStorageBaseRecordingConfiguration_EventTrigger", 0, "EchoCurveStorageBaseRecordingConfiguration_RecordMode", 0,
-				"EchoCurveStorageBaseRecordingConfiguration_SampleTime_s", -1, "EchoCurveStorageBaseRecordingConfiguration_StopMemoryFull", 0,
-				"EchoCurveStorageBaseRecordingConfiguration_TriggeredValue", -1, "EchoCurveStorageBaseRecordingConfiguration_ValueDifference", 0.0,
-				"EchoCurveStorageExtendedRecordingConfiguration_StartTrigger", 0, "EchoCurveStorageExtendedRecordingConfiguration_StopTrigger", 0,
-				"EchoCurveStorageExtendedRecordingConfiguration_StartTriggerCondition", 0, "EchoCurveStorageExtendedRecordingConfiguration_StopTriggerCondition", 0,
-				"EchoCurveStorageExtendedRecordingConfiguration_StartTriggerValue", 0.0, "EchoCurveStorageExtendedRecordingConfiguration_StopTriggerValue", 0.0,
-				"EchoStorage_TriggerUnit", 0, "DeviceUnit", 45, "LastModificationDate", "");
+			InstanceVariables devData = deviceData(ctx, dictionary, out parList, echoVariables);
 			using (Run run = new Run(new AssistentSensorControl(), "StartEchoCurveStorageAssistent", ctx, dictionary, parList, devData))
 			{
 				Assert.Equal("step1", run.Step);
@@ -438,6 +460,76 @@ namespace EddDtmSuite.Tests
 				run.Callback(jobResult(CommJob.JobTypes.echoCurveStorage, 1, "<EchoCurveStorage modificationDate=\"2026-12-13\"/>"));
 				Assert.True(run.Success);
 				Assert.Equal("2026-12-13", ((InstanceVariables)run.Result).GetVariable("LastModificationDate").ValueStr);
+			}
+		}
+
+		/// <summary>Cancel, after a step forward where the assistant has one without the device: the instance data stays as it was.</summary>
+		[Fact]
+		public void CancelLeavesTheInstanceDataUnchanged()
+		{
+			var cases = new[]
+			{
+				new { Type = "StartDeviceTrendAssistent", Functions = "plics", Device = sensorType, Variables = trendVariables, Platform = "", Forward = 2 },
+				new { Type = "StartOffsetCorrectionAssistent", Functions = "plics", Device = sensorType, Variables = new object[] { "DeviceUnit", 45 }, Platform = "", Forward = 1 },
+				new { Type = "StartCurrentCalibrationAssistent", Functions = "plics", Device = sensorType, Variables = new object[0], Platform = "", Forward = 0 },
+				new { Type = "StartDielectricAssistent", Functions = "plics", Device = sensorType, Variables = new object[] { "DeviceUnit", 45, "DielectricConstVal", 1.0 }, Platform = "", Forward = 0 },
+				new { Type = "StartChangeAddressAssistent", Functions = "plics", Device = sensorType, Variables = new object[] { "HartAddress", 0, "TargetAddress", "0", "ApprovalSil", 0 }, Platform = "", Forward = 0 },
+				new { Type = "StartLockAssistent", Functions = "plics", Device = sensorType, Variables = new object[0], Platform = "", Forward = 0 },
+				new { Type = "StartEchoCurveStorageAssistent", Functions = "P3FMCW", Device = "11164", Variables = echoVariables, Platform = "P3", Forward = 1 },
+				new { Type = "StartCalibrationAssistent", Functions = "protrac", Device = "71180", Variables = calibrationVariables, Platform = "", Forward = 1 },
+			};
+			foreach (var c in cases)
+			{
+				DtmContext ctx = context(c.Functions, c.Device);
+				ctx.Plattform = c.Platform;
+				TextProvider dictionary = texts();
+				Parameters parList;
+				InstanceVariables devData = deviceData(ctx, dictionary, out parList, c.Variables);
+				string before = devData.Serialize();
+				using (Run run = new Run(new AssistentSensorControl(), c.Type, ctx, dictionary, parList, devData))
+				{
+					for (int i = 0; i < c.Forward; i++)
+						run.Forward();
+					run.Cancel();
+					Assert.False(run.Success, c.Type);
+					Assert.Null(run.Result);
+					Assert.Empty(run.Jobs);
+					Assert.Equal(before, devData.Serialize());
+				}
+			}
+		}
+
+		[Fact]
+		public void CalibrationAssistantAddsTheWeighedPointToTheCalibrationTable()
+		{
+			DtmContext ctx = context("protrac", "71180");
+			TextProvider dictionary = texts();
+			Parameters parList;
+			InstanceVariables devData = deviceData(ctx, dictionary, out parList, calibrationVariables);
+			using (Run run = new Run(new AssistentSensorControl(), "StartCalibrationAssistent", ctx, dictionary, parList, devData))
+			{
+				Assert.Equal("stepCalInfo", run.Step);
+				run.Forward();
+				Assert.Equal("stepGetCounts", run.Step);
+				// forward waits for a count rate from the device
+				Assert.False(run.CanGoForward);
+				run.Control<Button>("btnStart").PerformClick();
+				Assert.StartsWith("GetCountRateP3:", Assert.Single(run.Actions));
+				run.Callback(jobResult(CommJob.JobTypes.dataCollect, 1, "<DataCollect PageName=\"CalibrationGetCountsStatic\" CollectedCounts=\"120\"/>"));
+				Assert.True(run.CanGoForward);
+				run.Forward();
+				Assert.Equal("stepCalGetWeight", run.Step);
+				Assert.Equal("120", run.Control<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>("sgTextBoxCounts").CurrentValue);
+				run.Control<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>("sgTextBoxWeight").CurrentValue = "50";
+				run.Forward();
+				Assert.Equal("stepCalInfoFinal", run.Step);
+				run.Forward();
+				Assert.True(run.Success);
+				InstanceVariables result = (InstanceVariables)run.Result;
+				Assert.Equal(1, result.GetVariable("WeighCalibrationPoints").ValueInt);
+				Assert.Equal(120.0, ((InstanceVariableArray)result.GetVariable("WeighCalibrationPointCountRate")).Variables[0].ValueDbl);
+				Assert.Equal(1, ((InstanceVariableArray)result.GetVariable("WeighCalibrationPointActive")).Variables[0].ValueInt);
+				Assert.Equal(0, devData.GetVariable("WeighCalibrationPoints").ValueInt);
 			}
 		}
 
