@@ -159,6 +159,49 @@ namespace EddDtmSuite.Tests
 				return (T)Page.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public).GetValue(Page);
 			}
 
+			/// <summary>A control inside a control of the page, as the user reaches it.</summary>
+			public static T Inner<T>(object control, string name)
+			{
+				for (Type type = control.GetType(); type != null; type = type.BaseType)
+				{
+					FieldInfo field = type.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public);
+					if (field != null)
+						return (T)field.GetValue(control);
+				}
+				throw new MissingFieldException(control.GetType().Name, name);
+			}
+
+			/// <summary>Types the text into a text box of the page as the user does.</summary>
+			public void Type(string box, string text)
+			{
+				Inner<TextBox>(Control<object>(box), "valueTextBox").Text = text;
+				Application.DoEvents();
+			}
+
+			/// <summary>Ticks or clears a check box of the page as the user does.</summary>
+			public void Check(string box, bool value)
+			{
+				Inner<CheckBox>(Control<object>(box), "checkBox").Checked = value;
+				Application.DoEvents();
+			}
+
+			/// <summary>Chooses the entry of the given text in a list of the page as the user does.</summary>
+			public void Choose(string list, string entry)
+			{
+				Assert.True(Control<Control>(list).Enabled, list + " is disabled");
+				ComboBox combo = Inner<ComboBox>(Control<object>(list), "dropdownList");
+				combo.SelectedIndex = combo.FindStringExact(entry);
+				Application.DoEvents();
+			}
+
+			/// <summary>Clicks a button of the page.</summary>
+			public void Click(string button)
+			{
+				object control = Control<object>(button);
+				(control as Button ?? Inner<Button>(control, "button")).PerformClick();
+				Application.DoEvents();
+			}
+
 			public void Dispose()
 			{
 				Form.Dispose();
@@ -530,6 +573,111 @@ namespace EddDtmSuite.Tests
 				Assert.Equal(120.0, ((InstanceVariableArray)result.GetVariable("WeighCalibrationPointCountRate")).Variables[0].ValueDbl);
 				Assert.Equal(1, ((InstanceVariableArray)result.GetVariable("WeighCalibrationPointActive")).Variables[0].ValueInt);
 				Assert.Equal(0, devData.GetVariable("WeighCalibrationPoints").ValueInt);
+			}
+		}
+
+		#endregion
+
+		#region controller assistants (044)
+
+		/// <summary>The controller of dtm/ (its type id is one of the controller family) with the controller functions.</summary>
+		private static DtmContext controllerContext()
+		{
+			DtmContext ctx = context("MetScanPr", "160600");
+			ctx.ConnectionState = DtmContext.ConnectionStates.onlineChecked;
+			return ctx;
+		}
+
+		[Fact]
+		public void DiagnosisAssistantReadsTheChosenFileFromTheController()
+		{
+			DtmContext ctx = controllerContext();
+			TextProvider dictionary = texts();
+			Parameters parList;
+			InstanceVariables devData = deviceData(ctx, dictionary, out parList);
+			devData.GetVariable("Serialnumber").ValueStr = "98765";
+			// the service user may read any file (a customer only the event log)
+			ctx.DtmUser = DtmContext.DtmUsers.ServiceEbene1;
+			using (Run run = new Run(new AssistentMetPrControl(), "StartMetDiagFilesAssistent", ctx, dictionary, parList, devData))
+			{
+				Assert.Equal("diagFilesFinal", run.Step);
+				Assert.True(run.Navigator.CurrentStep.LastStep);
+				Assert.Equal("100", run.Control<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>("sgFileNo").CurrentValue);
+				run.Choose("sgFileSel", "Debug.log");
+				Assert.Equal("224", run.Control<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>("sgFileNo").CurrentValue);
+				run.Click("sgButtonLoad");
+				JobRequestData job = Assert.Single(run.Jobs);
+				Assert.Equal(CommJob.JobTypes.fileUpload, job.JobType);
+				Assert.Equal("224", job.SpecificData);
+				run.Callback(jobResult(CommJob.JobTypes.fileUpload, 1, "modem ready"));
+				string shown = Path.Combine(Path.GetTempPath(), "98765_224.html");
+				Assert.Contains("modem ready", File.ReadAllText(shown));
+				File.Delete(shown);
+				run.Forward();
+				Assert.True(run.Success);
+				Assert.Equal(AssiNavigator.DownloadRequestMode.no, run.Download);
+			}
+		}
+
+		[Fact]
+		public void AccessProtectionAssistantSetsThePinLock()
+		{
+			DtmContext ctx = controllerContext();
+			TextProvider dictionary = texts();
+			Parameters parList;
+			InstanceVariables devData = deviceData(ctx, dictionary, out parList, "PinEnabled", 0, "Pin", 0);
+			// block 1: the pin of the on-site operation
+			using (Run run = new Run(new AssistentMetPrControl(), "StartAccessProtectionAssistent", ctx, dictionary, parList, devData, 1))
+			{
+				Assert.Equal("pin", run.Step);
+				Assert.False(run.Control<Control>("sgTextBoxPin").Enabled);
+				run.Check("sgCheckboxPin", true);
+				Assert.True(run.Control<Control>("sgTextBoxPin").Enabled);
+				run.Type("sgTextBoxPin", "4321");
+				run.Forward();
+				Assert.True(run.Success);
+				InstanceVariables result = (InstanceVariables)run.Result;
+				Assert.Equal(1, result.GetVariable("PinEnabled").ValueInt);
+				Assert.Equal(4321, result.GetVariable("Pin").ValueInt);
+				Assert.Equal(0, devData.GetVariable("PinEnabled").ValueInt);
+			}
+		}
+
+		[Fact]
+		public void SimCardAssistantSendsThePinsToTheCard()
+		{
+			DtmContext ctx = controllerContext();
+			TextProvider dictionary = texts();
+			Parameters parList;
+			InstanceVariables devData = deviceData(ctx, dictionary, out parList);
+			using (Run run = new Run(new AssistentMetPrControl(), "StartPmSimCardAssistent", ctx, dictionary, parList, devData))
+			{
+				Assert.Equal("pinInput", run.Step);
+				// the card's remaining tries are read first
+				Assert.Equal(CsrSimCard.Modes.readTryPin, (CsrSimCard.DeSerialize(run.Jobs[0].SpecificData)).Mode);
+				CsrSimCard info = new CsrSimCard(CsrSimCard.Modes.readTryPin);
+				info.TryRemaining = 3;
+				run.Callback(jobResult(CommJob.JobTypes.simCard, 1, info));
+				run.Type("sgTextBoxPin", "1234");
+				run.Forward();
+				CsrSimCard pin = CsrSimCard.DeSerialize(run.Jobs[1].SpecificData);
+				Assert.Equal(CsrSimCard.Modes.writePin, pin.Mode);
+				Assert.Equal(1234, pin.Pin);
+				CsrSimCard written = new CsrSimCard(CsrSimCard.Modes.writePin);
+				written.WriteSuccess = true;
+				run.Callback(jobResult(CommJob.JobTypes.simCard, 1, written));
+				Assert.Equal("pinInputStep2", run.Step);
+				run.Back();
+				Assert.Equal("pinInput", run.Step);
+				run.Callback(jobResult(CommJob.JobTypes.simCard, 1, info));
+				run.Forward();
+				run.Callback(jobResult(CommJob.JobTypes.simCard, 1, written));
+				run.Check("sgCheckbox1", true);
+				run.Type("sgTextBox1", "5678");
+				run.Forward();
+				Assert.Equal(5678, (CsrSimCard.DeSerialize(run.Jobs[4].SpecificData)).Pin);
+				run.Callback(jobResult(CommJob.JobTypes.simCard, 1, written));
+				Assert.True(run.Success);
 			}
 		}
 
