@@ -58,6 +58,15 @@ namespace EddDtmSuite.Tests
 			parList = VariableHandling.LoadParameterData("160600", ctx);
 			InstanceVariables devData = null;
 			VariableHandling.LoadDevData(parList, true, ctx, ref devData, dictionary);
+			foreach (InstanceVariable v in deviceDataOf(parList, variables).Variables)
+				devData.Variables.Add(v);
+			return devData;
+		}
+
+		/// <summary>Variables (name, value) with their parameters in the plainest form, as the parameter file declares them.</summary>
+		private static InstanceVariables deviceDataOf(Parameters parList, object[] variables)
+		{
+			InstanceVariables devData = new InstanceVariables();
 			for (int i = 0; i < variables.Length; i += 2)
 			{
 				object value = variables[i + 1] is Array ? ((Array)variables[i + 1]).GetValue(0) : variables[i + 1];
@@ -69,7 +78,8 @@ namespace EddDtmSuite.Tests
 				if (!(variables[i + 1] is Array))
 					v.ValueStr = Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
 				devData.Variables.Add(v);
-				// its parameter in the plainest form, as the parameter file declares one
+				if (parList.Items.GetItemByName(v.ID) != null)
+					continue;
 				Parameter definition = new Parameter();
 				definition.Name = v.ID;
 				definition.DtmDataType = v.DataType;
@@ -90,13 +100,16 @@ namespace EddDtmSuite.Tests
 			public bool? Success;
 			public object Result;
 			public AssiNavigator.DownloadRequestMode Download;
-			public string ActionAnswer = "1";
+			/// <summary>MainView's answer to an action of the assistant (id, data): "1" for a started job.</summary>
+			public Func<string, string, string> Answer = (id, data) => "1";
 
-			public Run(Assistent2BaseControl host, string type, DtmContext ctx, TextProvider dictionary, Parameters parList, InstanceVariables devData, int blockNo = 0)
+			public Run(Assistent2BaseControl host, string type, DtmContext ctx, TextProvider dictionary, Parameters parList, InstanceVariables devData, int blockNo = 0, Func<string, string, string> answer = null)
 			{
 				Host = host;
+				if (answer != null)
+					Answer = answer;
 				DevData = devData;
-				host.OnAction += (object s, string id, string data, ref string result) => { Actions.Add(id + ":" + data); result = ActionAnswer; };
+				host.OnAction += (object s, string id, string data, ref string result) => { Actions.Add(id + ":" + data); result = Answer(id, data); };
 				host.OnStartCommJob += (object s, JobRequestData rd, ref string result) => { Jobs.Add(rd); result = "1"; };
 				host.OnAssistentFinished += (s, success, result, download) => { Success = success; Result = result; Download = download; };
 				Form.Size = new System.Drawing.Size(700, 500);
@@ -191,6 +204,14 @@ namespace EddDtmSuite.Tests
 				Assert.True(Control<Control>(list).Enabled, list + " is disabled");
 				ComboBox combo = Inner<ComboBox>(Control<object>(list), "dropdownList");
 				combo.SelectedIndex = combo.FindStringExact(entry);
+				Application.DoEvents();
+			}
+
+			/// <summary>Chooses the entry at the index in a list of the page as the user does.</summary>
+			public void ChooseAt(string list, int index)
+			{
+				Assert.True(Control<Control>(list).Enabled, list + " is disabled");
+				Inner<ComboBox>(Control<object>(list), "dropdownList").SelectedIndex = index;
 				Application.DoEvents();
 			}
 
@@ -580,12 +601,29 @@ namespace EddDtmSuite.Tests
 
 		#region controller assistants (044)
 
-		/// <summary>The controller of dtm/ (its type id is one of the controller family) with the controller functions.</summary>
+		/// <summary>A controller of the family the controller functions know (dtm/ ships a sensor only) with the controller functions.</summary>
 		private static DtmContext controllerContext()
 		{
-			DtmContext ctx = context("MetScanPr", "160600");
+			DtmContext ctx = context("MetScanPr", "160693");
 			ctx.ConnectionState = DtmContext.ConnectionStates.onlineChecked;
 			return ctx;
+		}
+
+		/// <summary>A block of the controller's data (type, number) with its variables (name, value).</summary>
+		private static void addBlock(InstanceVariables devData, Parameters parList, string type, int no, params object[] variables)
+		{
+			if (devData.Groups.GetItemByType(type) == null)
+				devData.Groups.Add(new BlockGroup(type));
+			Block block = new Block(no);
+			block.BlockType = type;
+			InstanceVariables values = deviceDataOf(parList, variables);
+			foreach (InstanceVariable v in values.Variables)
+			{
+				v.BlockType = type;
+				v.BlockNo = no;
+				block.Variables.Add(v);
+			}
+			devData.Groups.GetItemByType(type).Blocks.Add(block);
 		}
 
 		[Fact]
@@ -678,6 +716,46 @@ namespace EddDtmSuite.Tests
 				Assert.Equal(5678, (CsrSimCard.DeSerialize(run.Jobs[4].SpecificData)).Pin);
 				run.Callback(jobResult(CommJob.JobTypes.simCard, 1, written));
 				Assert.True(run.Success);
+			}
+		}
+
+		[Fact]
+		public void ApplicationAssistantAssignsTheChosenSensorToTheMeasurementLoop()
+		{
+			DtmContext ctx = controllerContext();
+			TextProvider dictionary = texts();
+			Parameters parList;
+			InstanceVariables devData = deviceData(ctx, dictionary, out parList, "ApplicationSel", 0, "ApprovalWhg", 0);
+			addBlock(devData, parList, "FB", 1, "FbSourceBlock", 1, "FbSourceType", 1, "FbType", 0, "FbTag", "Loop 1", "FbUnitSel", 0, "FbSensorType", 1,
+				"FbAdjustFormat", 0, "FbValueSel", 0, "FbApplicationType", 0, "FbApprovalWhg", 0, "FbDensity", 1.0, "FbDensityUnitSel", 0,
+				"FbAdjustMinPercent", 0.0, "FbAdjustMaxPercent", 100.0, "FbAdjustMinPhysical", 0.0, "FbAdjustMaxPhysical", 1.0);
+			foreach (int eb in new[] { 1, 16 })
+				addBlock(devData, parList, "EB", eb, "EbSensorAddress", 0, "EbSensorTypeSel", 0, "EbValueSel", 0, "EbType", 0, "EbSensorTypeId", 0,
+					"EbSensorTag", "", "EbSensorSerialnumber", 0, "EbUnitSel", 0, "EbRangeMin", 0.0, "EbRangeMax", 1.0);
+			// the display output of loop 1
+			addBlock(devData, parList, "AB", 18, "AbValueSel", 1);
+			// the sensors connected to the controller, as the frame's topology lists them for MainView
+			Func<string, string, string> children = (id, data) => id == "GetChildList"
+				? "<Sensors><offline><Sensor address=\"3\" sensortyp=\"1\" deviceTypeId=\"11061\" snr=\"12345\" tag=\"Sensor 3\"/></offline></Sensors>" : "1";
+			using (Run run = new Run(new AssistentMetPrControl(), "StartAddressAssistent", ctx, dictionary, parList, devData, 1, children))
+			{
+				Assert.Equal("input1", run.Step);
+				// the one sensor found is chosen
+				Assert.Single(run.Control<ListView>("listSensor").Items);
+				run.Forward();
+				Assert.Equal("input1sv", run.Step);
+				run.Back();
+				Assert.Equal("input1", run.Step);
+				run.Forward();
+				run.ChooseAt("sgSensorValue", 1);
+				int value = run.Control<ZALVAREN.EddDtmSuite.sgControls.sgDropdownList>("sgSensorValue").CurrentValueId;
+				run.Forward();
+				Assert.Equal("addrFinal", run.Step);
+				run.Forward();
+				Assert.True(run.Success);
+				InstanceVariables result = (InstanceVariables)run.Result;
+				Assert.Equal(value, result.GetVariable("EbValueSel", "EB", 1).ValueInt);
+				Assert.Equal(3, result.GetVariable("EbSensorAddress", "EB", 1).ValueInt);
 			}
 		}
 
