@@ -759,6 +759,60 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
+		/// <summary>A controller's data with one event (block MB 1): an e-mail sent at a time.</summary>
+		private static InstanceVariables mailData(DtmContext ctx, TextProvider dictionary, out Parameters parList)
+		{
+			List<object> globals = new List<object> { "MbList", "01000000", "PmContinous", 0, "MaxMstCount", 3, "MaxMbCount", 1, "MaxPbCount", 0, "MaxTbCount", 0,
+				"MaxRelaisCount", 0, "ApplicationSel", 0, "LucomRouterActive", 0, "LucomRouterUserName", "", "LucomRouterPassword", "", "LucomRouterPostReplace", "",
+				"LucomRouterFailure", 0, "LucomRoutePreDial", "", "IpOptions", 0, "CommunicationHardwareSel", 12, "PppDirection", 0, "Rs232ProtocollSel", 0 };
+			for (int i = 1; i <= 15; i++)
+				globals.AddRange(new object[] { "MailAddress" + i, i == 2 ? "service@example.org" : "", "MailSubject" + i, "" });
+			InstanceVariables devData = deviceData(ctx, dictionary, out parList, globals.ToArray());
+			addBlock(devData, parList, "MB", 1, "MbType", 1, "MbFileType", 0, "MbPbAssignment", "01000000", "MbSubject", 0, "MbAddress", 0,
+				"MbInterval", 0, "MbWeekday", "7F", "MbModeSel", 0, "MbStartTimeH", 8, "MbStartTimeM", 0, "MbStopTimeH", 18, "MbStopTimeM", 0,
+				"MbTriggerTimeH", 12, "MbTriggerTimeM", 0, "MbTriggerTimeS", 0, "MbSeparatorField", 0, "MbSeparatorDp", 0, "MbSourceBlock", 1,
+				"MbCbAssignment", "00000000", "MbMinTimeIntervall", 0);
+			return devData;
+		}
+
+		[Fact]
+		public void EventAssistantSetsUpATimedMail()
+		{
+			DtmContext ctx = controllerContext();
+			TextProvider dictionary = texts();
+			Parameters parList;
+			InstanceVariables devData = mailData(ctx, dictionary, out parList);
+			using (Run run = new Run(new AssistentMetPrControl(), "StartNewEventAssistent", ctx, dictionary, parList, devData, 1))
+			{
+				Assert.Equal("eventType", run.Step);
+				// the controller is on the network: it sends e-mails
+				run.Choose("sgTypeSelection", "E-Mail");
+				run.Forward();
+				Assert.Equal("address", run.Step);
+				// an address already used by another event is offered
+				ComboBox address = run.Control<ComboBox>("comboAddress");
+				address.SelectedIndex = address.FindStringExact("service@example.org");
+				run.Control<TextBox>("textSubject").Text = "Level report";
+				run.Forward();
+				Assert.Equal("mailTime", run.Step);
+				run.Back();
+				Assert.Equal("address", run.Step);
+				run.Forward();
+				run.Forward();
+				Assert.Equal("mailContent", run.Step);
+				run.Forward();
+				Assert.Equal("mailFormat", run.Step);
+				run.Forward();
+				Assert.Equal("mailFinal", run.Step);
+				run.Forward();
+				Assert.True(run.Success);
+				InstanceVariables result = (InstanceVariables)run.Result;
+				Assert.Equal("service@example.org", result.GetVariable("MailAddress1").ValueStr);
+				Assert.Equal("Level report", result.GetVariable("MailSubject1").ValueStr);
+				Assert.Equal(0, result.GetVariable("MbFileType", "MB", 1).ValueInt);
+			}
+		}
+
 		#endregion
 	}
 }
