@@ -597,6 +597,39 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
+		/// <summary>MainView offers the type to each host in turn: a host that knows no navigator for it refuses it.</summary>
+		[Fact]
+		public void AHostRefusesAnAssistantTypeItDoesNotKnow()
+		{
+			DtmContext ctx = context("plics", sensorType);
+			TextProvider dictionary = texts();
+			Parameters parList;
+			InstanceVariables devData = deviceData(ctx, dictionary, out parList, trendVariables);
+			Assert.False(new AssistentMetPrControl().Initialize(ctx, parList, devData, devData, new ViewSettings(), 0, dictionary, "StartDeviceTrendAssistent", null, 0));
+			Assert.False(new AssistentSensorControl().Initialize(ctx, parList, devData, devData, new ViewSettings(), 0, dictionary, "StartMetDiagFilesAssistent", null, 0));
+		}
+
+		/// <summary>A page whose device action fails keeps the assistant on it, with forward open again for another try.</summary>
+		[Fact]
+		public void AFailedDeviceActionKeepsTheAssistantOnItsPage()
+		{
+			DtmContext ctx = context("plics", sensorType);
+			TextProvider dictionary = texts();
+			Parameters parList;
+			InstanceVariables devData = deviceData(ctx, dictionary, out parList);
+			using (Run run = new Run(new AssistentSensorControl(), "StartCurrentCalibrationAssistent", ctx, dictionary, parList, devData))
+			{
+				run.Forward();
+				Assert.False(run.CanGoForward);
+				// the job ends before the device took up the calibration
+				run.Callback(jobResult(CommJob.JobTypes.currentOutputCalibration, 0, ""));
+				Assert.Equal("stepIntro", run.Step);
+				Assert.True(run.CanGoForward);
+				Assert.Contains(dictionary.Text("asmith_sId_248"), Assert.Single(frame(ctx).Messages));
+				Assert.Null(run.Success);
+			}
+		}
+
 		#endregion
 
 		#region controller assistants (044)
@@ -810,6 +843,36 @@ namespace EddDtmSuite.Tests
 				Assert.Equal("service@example.org", result.GetVariable("MailAddress1").ValueStr);
 				Assert.Equal("Level report", result.GetVariable("MailSubject1").ValueStr);
 				Assert.Equal(0, result.GetVariable("MbFileType", "MB", 1).ValueInt);
+			}
+		}
+
+		/// <summary>Cancel on the first page of each controller assistant: the instance data stays as it was.</summary>
+		[Fact]
+		public void CancelLeavesTheControllerDataUnchanged()
+		{
+			foreach (string type in new[] { "StartMetDiagFilesAssistent", "StartAccessProtectionAssistent", "StartPmSimCardAssistent", "StartAddressAssistent", "StartNewEventAssistent" })
+			{
+				DtmContext ctx = controllerContext();
+				TextProvider dictionary = texts();
+				Parameters parList;
+				InstanceVariables devData = mailData(ctx, dictionary, out parList);
+				foreach (InstanceVariable v in deviceDataOf(parList, new object[] { "PinEnabled", 0, "Pin", 0, "ApprovalWhg", 0 }).Variables)
+					devData.Variables.Add(v);
+				addBlock(devData, parList, "FB", 1, "FbSourceBlock", 1, "FbSensorType", 1, "FbType", 0);
+				addBlock(devData, parList, "EB", 1, "EbSensorAddress", 0, "EbSensorTypeSel", 0, "EbSensorTypeId", 0);
+				string before = devData.Serialize();
+				using (Run run = new Run(new AssistentMetPrControl(), type, ctx, dictionary, parList, devData, 1))
+				{
+					if (type == "StartNewEventAssistent")
+					{
+						run.Choose("sgTypeSelection", "E-Mail");
+						run.Forward();
+					}
+					run.Cancel();
+					Assert.False(run.Success, type);
+					Assert.Null(run.Result);
+					Assert.Equal(before, devData.Serialize());
+				}
 			}
 		}
 
