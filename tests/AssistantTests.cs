@@ -11,6 +11,7 @@ using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
+using ZALVAREN.EddDtmSuite.sgControls;
 
 namespace EddDtmSuite.Tests
 {
@@ -26,7 +27,7 @@ namespace EddDtmSuite.Tests
 			return dictionary;
 		}
 
-		/// <summary>The context of the shipped device type as DtmBo sets it at InitNew.</summary>
+		/// <summary>The context of a device type (the shipped one by default) as DtmBo sets it at InitNew, with the frame answering messages.</summary>
 		private static DtmContext context(string functionNamespace = "plics", string deviceTypeId = "160600")
 		{
 			DtmContext context = new DtmContext();
@@ -350,7 +351,7 @@ namespace EddDtmSuite.Tests
 				run.Forward();
 				Assert.Equal("step2", run.Step);
 				// a distance out of 1.4 .. 100 m is refused with a message
-				ZALVAREN.EddDtmSuite.sgControls.sgTextBox distance = run.Control<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>("sgTextBoxDist");
+				sgTextBox distance = run.Control<sgTextBox>("sgTextBoxDist");
 				distance.CurrentValue = "0.5";
 				run.Forward();
 				Assert.Equal("step2", run.Step);
@@ -392,7 +393,7 @@ namespace EddDtmSuite.Tests
 				Assert.Equal(CommJob.JobTypes.currentOutputCalibration, job.JobType);
 				run.Callback(progress(CommJob.JobTypes.currentOutputCalibration, "initStep1Resp"));
 				Assert.Equal("stepPt1", run.Step);
-				run.Control<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>("sgCurrent").CurrentValue = "4012";
+				run.Control<sgTextBox>("sgCurrent").CurrentValue = "4012";
 				run.Forward();
 				Assert.Equal("SetCommJobData:<calibration action=\"setStep1\" current=\"4012\"/>", run.Actions[0]);
 				run.Callback(progress(CommJob.JobTypes.currentOutputCalibration, "initStep2Resp"));
@@ -404,7 +405,7 @@ namespace EddDtmSuite.Tests
 				Assert.Equal("stepPt1", run.Step);
 				run.Forward();
 				run.Callback(progress(CommJob.JobTypes.currentOutputCalibration, "initStep2Resp"));
-				run.Control<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>("sgCurrent").CurrentValue = "19987";
+				run.Control<sgTextBox>("sgCurrent").CurrentValue = "19987";
 				run.Forward();
 				Assert.Equal("SetCommJobData:<calibration action=\"setStep2\" current=\"19987\"/>", run.Actions[3]);
 				run.Callback(progress(CommJob.JobTypes.currentOutputCalibration, "initStep3Resp"));
@@ -426,7 +427,7 @@ namespace EddDtmSuite.Tests
 			using (Run run = new Run(new AssistentSensorControl(), "StartDielectricAssistent", ctx, dictionary, parList, devData))
 			{
 				Assert.Equal("step1", run.Step);
-				ZALVAREN.EddDtmSuite.sgControls.sgTextBox distance = run.Control<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>("sgTextBox1");
+				sgTextBox distance = run.Control<sgTextBox>("sgTextBox1");
 				Assert.False(distance.Enabled);
 				// the measured values fill in the distance between level and interface
 				CsrDynValues values = new CsrDynValues();
@@ -484,7 +485,7 @@ namespace EddDtmSuite.Tests
 			{
 				Assert.Equal("stepPin", run.Step);
 				Assert.True(run.Navigator.CurrentStep.LastStep);
-				ZALVAREN.EddDtmSuite.sgControls.sgTextBox pin = run.Control<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>("sgPin");
+				sgTextBox pin = run.Control<sgTextBox>("sgPin");
 				// a pin of other than four digits is refused
 				pin.CurrentValue = "12a";
 				run.Forward();
@@ -583,8 +584,8 @@ namespace EddDtmSuite.Tests
 				Assert.True(run.CanGoForward);
 				run.Forward();
 				Assert.Equal("stepCalGetWeight", run.Step);
-				Assert.Equal("120", run.Control<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>("sgTextBoxCounts").CurrentValue);
-				run.Control<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>("sgTextBoxWeight").CurrentValue = "50";
+				Assert.Equal("120", run.Control<sgTextBox>("sgTextBoxCounts").CurrentValue);
+				run.Control<sgTextBox>("sgTextBoxWeight").CurrentValue = "50";
 				run.Forward();
 				Assert.Equal("stepCalInfoFinal", run.Step);
 				run.Forward();
@@ -673,9 +674,9 @@ namespace EddDtmSuite.Tests
 			{
 				Assert.Equal("diagFilesFinal", run.Step);
 				Assert.True(run.Navigator.CurrentStep.LastStep);
-				Assert.Equal("100", run.Control<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>("sgFileNo").CurrentValue);
+				Assert.Equal("100", run.Control<sgTextBox>("sgFileNo").CurrentValue);
 				run.Choose("sgFileSel", "Debug.log");
-				Assert.Equal("224", run.Control<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>("sgFileNo").CurrentValue);
+				Assert.Equal("224", run.Control<sgTextBox>("sgFileNo").CurrentValue);
 				run.Click("sgButtonLoad");
 				JobRequestData job = Assert.Single(run.Jobs);
 				Assert.Equal(CommJob.JobTypes.fileUpload, job.JobType);
@@ -781,7 +782,7 @@ namespace EddDtmSuite.Tests
 				Assert.Equal("input1", run.Step);
 				run.Forward();
 				run.ChooseAt("sgSensorValue", 1);
-				int value = run.Control<ZALVAREN.EddDtmSuite.sgControls.sgDropdownList>("sgSensorValue").CurrentValueId;
+				int value = run.Control<sgDropdownList>("sgSensorValue").CurrentValueId;
 				run.Forward();
 				Assert.Equal("addrFinal", run.Step);
 				run.Forward();
