@@ -91,7 +91,7 @@ namespace EddDtmSuite.Tests
 		}
 
 		/// <summary>An assistant shown in a form the way MainView shows it in its page panel, with MainView's part of the events.</summary>
-		private class Run : IDisposable
+		private class Run : IDisposable, IHostInterface
 		{
 			public readonly Form Form = new Form();
 			public readonly Assistent2BaseControl Host;
@@ -104,7 +104,7 @@ namespace EddDtmSuite.Tests
 			/// <summary>MainView's answer to an action of the assistant (id, data): "1" for a started job.</summary>
 			public Func<string, string, string> Answer = (id, data) => "1";
 
-			public Run(Assistent2BaseControl host, string type, DtmContext ctx, TextProvider dictionary, Parameters parList, InstanceVariables devData, int blockNo = 0, Func<string, string, string> answer = null)
+			public Run(Assistent2BaseControl host, string type, DtmContext ctx, TextProvider dictionary, Parameters parList, InstanceVariables devData, int blockNo = 0, Func<string, string, string> answer = null, Pages pages = null)
 			{
 				Host = host;
 				if (answer != null)
@@ -113,9 +113,11 @@ namespace EddDtmSuite.Tests
 				host.OnAction += (object s, string id, string data, ref string result) => { Actions.Add(id + ":" + data); result = Answer(id, data); };
 				host.OnStartCommJob += (object s, JobRequestData rd, ref string result) => { Jobs.Add(rd); result = "1"; };
 				host.OnAssistentFinished += (s, success, result, download) => { Success = success; Result = result; Download = download; };
+				host.Host = this;
 				Form.Size = new System.Drawing.Size(700, 500);
 				Form.Show();
-				Assert.True(host.Initialize(ctx, parList, devData, devData, new ViewSettings(), blockNo, dictionary, type, null, 0));
+				this.type = type;
+				Assert.True(host.Initialize(ctx, parList, devData, devData, new ViewSettings(), blockNo, dictionary, type, pages, 0));
 				host.Dock = DockStyle.Fill;
 				Form.Controls.Add(host);
 				Application.DoEvents();
@@ -131,9 +133,14 @@ namespace EddDtmSuite.Tests
 				get { return (AssiNavigator)typeof(Assistent2BaseControl).GetField("navigator", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Host); }
 			}
 
-			public AssistentPageBase Page
+			/// <summary>The page shown: an assistant page or a page of the device description.</summary>
+			public Control Page
 			{
-				get { return (AssistentPageBase)typeof(Assistent2BaseControl).GetField("page", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Host); }
+				get
+				{
+					return (Control)typeof(Assistent2BaseControl).GetField("page", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Host)
+						?? (Control)typeof(Assistent2BaseControl).GetField("devicePage", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Host);
+				}
 			}
 
 			/// <summary>The assistant's copy of the instance data, which its pages edit.</summary>
@@ -228,6 +235,21 @@ namespace EddDtmSuite.Tests
 			{
 				Form.Dispose();
 			}
+
+			#region MainView as the host of the device description's pages in the assistant
+			private string type;
+			public string DoActions(string actionType, string actionData) { return DoActions(actionType, actionData, 0); }
+			public string DoActions(string actionType, string actionData, int blockNo) { Actions.Add(actionType + ":" + actionData); return Answer(actionType, actionData); }
+			public bool StartCommJob(JobRequestData rd) { Jobs.Add(rd); return true; }
+			public InstanceVariables GetOnlineDeviceData() { return null; }
+			public void OnParameterChanged(bool treeUpdateRequired) { }
+			public void OnMinimalSizeChanged() { }
+			public bool AssistantMode() { return true; }
+			public string AssistantType() { return type; }
+			public void ActionFunction(string function, DtmContext context, TextProvider dictionary, Parameters paramList, System.Xml.XmlElement dynInfo, string pageName, InstanceVariables devData, int blockNo) { Actions.Add("ActionFunction:" + function); }
+			public void ShowPage(string pageId) { }
+			public int FdtAppId() { return 0; }
+			#endregion
 		}
 
 		/// <summary>The frame's part of the messages the assistants show: each is logged and answered with the given button.</summary>
@@ -874,6 +896,55 @@ namespace EddDtmSuite.Tests
 					Assert.Null(run.Result);
 					Assert.Equal(before, devData.Serialize());
 				}
+			}
+		}
+
+		[Fact]
+		public void MeasurementLoopAssistantOfTheMultiChannelControllerSetsTheInputAddress()
+		{
+			DtmContext ctx = controllerContext();
+			TextProvider dictionary = texts();
+			Parameters parList;
+			InstanceVariables devData = deviceData(ctx, dictionary, out parList, "ApplicationSel", 0, "MaxPbCount", 1);
+			addBlock(devData, parList, "PB", 1, "PbSourceBlock", 1);
+			addBlock(devData, parList, "FB", 1, "FbSourceBlock", 1, "FbType", 0, "FbTag", "Loop 1", "FbUnitSel", 0, "FbSensorType", 1, "FbAdjustFormat", 0);
+			for (int eb = 1; eb <= 4; eb++)
+				addBlock(devData, parList, "EB", eb, "EbSensorAddress", 1, "EbValueSel", eb, "EbSensorSerialnumber", 0, "EbSensorTypeSel", 1, "EbSensorTypeId", 0, "EbType", 4);
+			addBlock(devData, parList, "AB", 18, "AbValueSel", 1);
+			// the pages of the controller's device description the assistant shows: the input and the measurement loop's name
+			string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Path.Combine(folder, "xml"));
+			File.WriteAllText(Path.Combine(folder, "xml", "Pages_160693.xml"), "<?xml version=\"1.0\" encoding=\"utf-8\"?><Pages Version=\"1.0\"><Items>"
+				+ "<Page Name=\"C62Input\" HeaderId=\"6123\" GenericPage=\"false\" />"
+				+ "<Page Name=\"mst\" HeaderId=\"6123\" GenericPage=\"true\"><PageElements><PageElement ID=\"FbTag\" Indent=\"1\" EditSize=\"0\" LabelId=\"6055\" Type=\"TextBox\" Editable=\"true\" /></PageElements></Page>"
+				+ "</Items></Pages>");
+			ctx.DtmPath = folder;
+			try
+			{
+				using (Run run = new Run(new AssistentMetPrControl(), "StartEditC62MstAssistent", ctx, dictionary, parList, devData, 1, null, DtmMethodsBase.LoadPagesDefinition(ctx)))
+				{
+					Assert.Equal("inputSelection", run.Step);
+					run.Choose("sgAddress", "5");
+					run.Forward();
+					Assert.Equal("tag", run.Step);
+					run.Back();
+					Assert.Equal("inputSelection", run.Step);
+					Assert.Equal("5", run.Control<sgDropdownList>("sgAddress").CurrentValue);
+					run.Forward();
+					run.Forward();
+					Assert.Equal("C662Final", run.Step);
+					run.Forward();
+					Assert.True(run.Success);
+					InstanceVariables result = (InstanceVariables)run.Result;
+					// the four inputs of the loop's sensor take the address
+					for (int eb = 1; eb <= 4; eb++)
+						Assert.Equal(5, result.GetVariable("EbSensorAddress", "EB", eb).ValueInt);
+					Assert.Equal(1, devData.GetVariable("EbSensorAddress", "EB", 1).ValueInt);
+				}
+			}
+			finally
+			{
+				Directory.Delete(folder, true);
 			}
 		}
 

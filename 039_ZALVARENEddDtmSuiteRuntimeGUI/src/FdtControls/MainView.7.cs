@@ -36,13 +36,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 host.OnAction += assistent_OnAction;
                 host.OnStartCommJob += assistent_OnStartCommJob;
                 host.OnAssistentFinished += assistent_OnAssistentFinished;
+                host.Host = this;
+                // the device description's pages of the assistant see the view in assistant mode from the first one on
+                assistent = host;
+                assistentType = type;
                 if (!host.Initialize(context, paramList, devData, devData, viewSettings, blockNo, dictionary, type, pgs, fdtAppId))
                 {
+                    assistent = null;
+                    assistentType = "";
                     host.Dispose();
                     continue;
                 }
-                assistent = host;
-                assistentType = type;
                 if (pageControl != null)
                     pageControl.Visible = false;
                 host.Dock = DockStyle.Fill;

@@ -35,8 +35,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		protected int blockNo;
 		protected string assistentType;
 		protected ViewSettings viewSettings;
+		/// <summary>the pages of the device description, as the view loaded them</summary>
+		protected Pages pageList;
 
 		private AssistentPageBase page;
+		/// <summary>a page of the device description (a SpecialPage such as genericPage) in place of an assistant page</summary>
+		private IPageInterface devicePage;
 		private DtmMethodArgument arg;
 		private string cancelMsgTextId;
 		private bool cancelMsgEnabled;
@@ -65,6 +69,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		}
 
 		/// <summary>
+		/// The view that hosts the pages of the device description (MainView); steps that show
+		/// such a page show it through this host, on the assistant's data.
+		/// </summary>
+		public IHostInterface Host { get; set; }
+
+		/// <summary>
 		/// Sets up the assistant on a copy of the device data and shows its first page.
 		/// </summary>
 		public bool Initialize(DtmContext context, Parameters paramList, InstanceVariables DevData,
@@ -79,6 +89,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			this.viewSettings = viewSettings;
 			this.blockNo = blockNo;
 			this.assistentType = assistentType;
+			this.pageList = pageList;
 
 			cmdBack.Text = "< " + dictionary.Text("5349");
 			cmdCancel.Text = dictionary.Text("12");
@@ -113,12 +124,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 		private bool showPage()
 		{
-			if (page != null)
+			Control shown = page ?? devicePage as Control;
+			if (shown != null)
 			{
-				panelEdit.Controls.Remove(page);
-				page.Dispose();
+				panelEdit.Controls.Remove(shown);
+				shown.Dispose();
 			}
-			page = navigator.getPageControl() as AssistentPageBase;
+			IPageInterface next = navigator.getPageControl();
+			page = next as AssistentPageBase;
+			devicePage = page == null ? next : null;
+			if (devicePage is Control)
+				return showDevicePage();
 			if (page == null)
 				return false;
 			page.OnDataChanged += (s, e) => updateButtons();
@@ -130,6 +146,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			bool ok = page.InitPage(arg, viewSettings, navigator.CurrentStep, navigator);
 			page.Dock = DockStyle.Fill;
 			panelEdit.Controls.Add(page);
+			updateButtons();
+			return ok;
+		}
+
+		/// <summary>Shows the step's page of the device description (from the view's pages), on the block the step names.</summary>
+		private bool showDevicePage()
+		{
+			int pageBlockNo;
+			if (!int.TryParse(navigator.CurrentStep.BlockNo, out pageBlockNo))
+				pageBlockNo = blockNo;
+			bool ok = Host != null && devicePage.InitPage(context, paramList, pageList.getPageByName(navigator.CurrentStep.PageName), Host, deviceData, viewSettings, pageBlockNo, dictionary);
+			(devicePage as IAssistentButtonsManagement)?.InitializeAssistentButtonsManagement(enabled => cmdFwd.Enabled = enabled,
+				enabled => cmdCancel.Enabled = enabled, enabled => cmdBack.Enabled = enabled);
+			Control control = (Control)devicePage;
+			control.Dock = DockStyle.Fill;
+			panelEdit.Controls.Add(control);
 			updateButtons();
 			return ok;
 		}
@@ -164,7 +196,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		/// <summary>Starts the page's action for the button; true when the move waits for its end.</summary>
 		private bool startAsyncAction(Button move, string info)
 		{
-			if (!(info == null ? page.StartAsynchronousAction() : page.StartAsynchronousAction(info)))
+			if (page == null || !(info == null ? page.StartAsynchronousAction() : page.StartAsynchronousAction(info)))
 				return false;
 			pendingMove = move;
 			cmdFwd.Enabled = cmdBack.Enabled = false;
@@ -185,7 +217,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 		private void cmdFwd_Click(object sender, EventArgs e)
 		{
-			if (!page.ValidatePage())
+			if (page != null ? !page.ValidatePage() : !devicePage.OnApply())
 				return;
 			if (!startAsyncAction(cmdFwd, null))
 				moveForward();
@@ -203,13 +235,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		{
 			if (cancelMsgEnabled && MessageBox.Show(dictionary.Text(cancelMsgTextId), Text, MessageBoxButtons.YesNo) != DialogResult.Yes)
 				return;
-			page.StartAsynchronousAction("cancel");
+			page?.StartAsynchronousAction("cancel");
 			OnAssistentFinished?.Invoke(this, false, null, AssiNavigator.DownloadRequestMode.no);
 		}
 
 		/// <summary>Hands a callback of the frame on to the current page.</summary>
 		public string CallbackMessage(string messageType, object messageData)
 		{
+			if (devicePage != null)
+				return messageData is CommServiceResult ? devicePage.ServiceCallback(messageType, (CommServiceResult)messageData) : "";
 			return page != null ? page.CallbackMessage(messageType, messageData) : "";
 		}
 
@@ -234,6 +268,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			cmdBack.Text = "< " + dictionary.Text("5349");
 			cmdCancel.Text = dictionary.Text("12");
 			page?.OnLanguageChanged(dictionary);
+			devicePage?.OnLanguageChanged(dictionary);
 			updateButtons();
 		}
 
@@ -241,6 +276,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		{
 			this.context = context;
 			page?.OnOnlineStateChanged();
+			devicePage?.OnOnlineStateChanged();
 		}
 	}
 }
