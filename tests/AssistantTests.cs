@@ -899,6 +899,18 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
+		/// <summary>A folder standing for the DTM's install folder with the controller's page definitions (name, elements of block FB).</summary>
+		private static string pagesFolder(string deviceTypeId, params string[] pages)
+		{
+			string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Path.Combine(folder, "xml"));
+			string items = "";
+			for (int i = 0; i < pages.Length; i += 2)
+				items += "<Page Name=\"" + pages[i] + "\" HeaderId=\"6123\" GenericPage=\"true\"><PageElements>" + pages[i + 1] + "</PageElements></Page>";
+			File.WriteAllText(Path.Combine(folder, "xml", "Pages_" + deviceTypeId + ".xml"), "<?xml version=\"1.0\" encoding=\"utf-8\"?><Pages Version=\"1.0\"><Items>" + items + "</Items></Pages>");
+			return folder;
+		}
+
 		[Fact]
 		public void MeasurementLoopAssistantOfTheMultiChannelControllerSetsTheInputAddress()
 		{
@@ -912,13 +924,7 @@ namespace EddDtmSuite.Tests
 				addBlock(devData, parList, "EB", eb, "EbSensorAddress", 1, "EbValueSel", eb, "EbSensorSerialnumber", 0, "EbSensorTypeSel", 1, "EbSensorTypeId", 0, "EbType", 4);
 			addBlock(devData, parList, "AB", 18, "AbValueSel", 1);
 			// the pages of the controller's device description the assistant shows: the input and the measurement loop's name
-			string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(Path.Combine(folder, "xml"));
-			File.WriteAllText(Path.Combine(folder, "xml", "Pages_160693.xml"), "<?xml version=\"1.0\" encoding=\"utf-8\"?><Pages Version=\"1.0\"><Items>"
-				+ "<Page Name=\"C62Input\" HeaderId=\"6123\" GenericPage=\"false\" />"
-				+ "<Page Name=\"mst\" HeaderId=\"6123\" GenericPage=\"true\"><PageElements><PageElement ID=\"FbTag\" Indent=\"1\" EditSize=\"0\" LabelId=\"6055\" Type=\"TextBox\" Editable=\"true\" /></PageElements></Page>"
-				+ "</Items></Pages>");
-			ctx.DtmPath = folder;
+			ctx.DtmPath = pagesFolder("160693", "C62Input", "", "mst", "<PageElement ID=\"FbTag\" Indent=\"1\" EditSize=\"0\" LabelId=\"6055\" Type=\"TextBox\" Editable=\"true\" />");
 			try
 			{
 				using (Run run = new Run(new AssistentMetPrControl(), "StartEditC62MstAssistent", ctx, dictionary, parList, devData, 1, null, DtmMethodsBase.LoadPagesDefinition(ctx)))
@@ -944,7 +950,49 @@ namespace EddDtmSuite.Tests
 			}
 			finally
 			{
-				Directory.Delete(folder, true);
+				Directory.Delete(ctx.DtmPath, true);
+			}
+		}
+
+		[Fact]
+		public void MobileMeasurementLoopAssistantAssignsTheChosenSensor()
+		{
+			DtmContext ctx = context("plicsmobile2", "160763");
+			TextProvider dictionary = texts();
+			Parameters parList;
+			InstanceVariables devData = deviceData(ctx, dictionary, out parList, "ApplicationSel", 0, "MaxPbCount", 0, "MaxMstCount", 1);
+			addBlock(devData, parList, "FB", 1, "FbSourceBlock", 1, "FbType", 0, "FbTag", "Loop 1", "FbUnitSel", 0, "FbSensorType", 0, "FbSensorAddress", 0, "FbAdjustFormat", 0);
+			List<object> inputs = new List<object> { "EbSensorAddress", 0, "EbSensorTypeSel", 0, "EbSensorTypeId", 0, "EbType", 4, "EbValueSel", 0 };
+			for (int i = 0; i < 8; i++)
+				inputs.AddRange(new object[] { "EbValueSel_" + i, 255, "EbUnitSel_" + i, 0 });
+			addBlock(devData, parList, "EB", 1, inputs.ToArray());
+			addBlock(devData, parList, "AB", 18, "AbValueSel", 1);
+			Func<string, string, string> children = (id, data) => id == "GetChildList"
+				? "<Sensors><offline><Sensor name=\"Radar\" address=\"7\" sensortyp=\"1\" deviceTypeId=\"11061\" snr=\"555\" tag=\"Sensor 7\"/></offline></Sensors>" : "1";
+			ctx.DtmPath = pagesFolder("160763", "MstValueSelectionPM2", "<PageElement ID=\"FbTag\" Indent=\"1\" EditSize=\"0\" LabelId=\"6055\" Type=\"TextBox\" Editable=\"true\" />");
+			try
+			{
+				using (Run run = new Run(new AssistentMetPrControl(), "StartEditPlicsMobile2MstAssistent", ctx, dictionary, parList, devData, 1, children, DtmMethodsBase.LoadPagesDefinition(ctx)))
+				{
+					Assert.Equal("inputSelection", run.Step);
+					run.Forward();
+					Assert.Equal("MstValueSelectionPM2", run.Step);
+					run.Back();
+					Assert.Equal("inputSelection", run.Step);
+					run.Forward();
+					run.Forward();
+					Assert.Equal("inputFinal", run.Step);
+					run.Forward();
+					Assert.True(run.Success);
+					Assert.Equal(AssiNavigator.DownloadRequestMode.newMst, run.Download);
+					InstanceVariables result = (InstanceVariables)run.Result;
+					Assert.Equal(7, result.GetVariable("FbSensorAddress", "FB", 1).ValueInt);
+					Assert.Equal(1, result.GetVariable("FbSensorType", "FB", 1).ValueInt);
+				}
+			}
+			finally
+			{
+				Directory.Delete(ctx.DtmPath, true);
 			}
 		}
 
