@@ -199,6 +199,15 @@ namespace EddDtmSuite.Tests
 				Application.DoEvents();
 			}
 
+			/// <summary>The field of a page of the device description that shows the element (its parameter's name).</summary>
+			public Control Field(string element)
+			{
+				foreach (Control field in Inner<Control[]>(Page, "editFields"))
+					if (field != null && (string)field.Tag == element)
+						return field;
+				throw new ArgumentException(element);
+			}
+
 			/// <summary>Ticks or clears a check box of the page as the user does.</summary>
 			public void Check(string box, bool value)
 			{
@@ -675,6 +684,10 @@ namespace EddDtmSuite.Tests
 			InstanceVariables values = deviceDataOf(parList, variables);
 			foreach (InstanceVariable v in values.Variables)
 			{
+				// the parameter names its block type, as the pages look the variable up by it
+				Parameter definition = parList.Items.GetItemByName(v.ID);
+				if (definition.PropertyList.GetItemByName("BlockType") == null)
+					definition.PropertyList.Add(new ElementPropertyConst { Name = "BlockType", ConstValue = type });
 				v.BlockType = type;
 				v.BlockNo = no;
 				block.Variables.Add(v);
@@ -988,6 +1001,66 @@ namespace EddDtmSuite.Tests
 					InstanceVariables result = (InstanceVariables)run.Result;
 					Assert.Equal(7, result.GetVariable("FbSensorAddress", "FB", 1).ValueInt);
 					Assert.Equal(1, result.GetVariable("FbSensorType", "FB", 1).ValueInt);
+				}
+			}
+			finally
+			{
+				Directory.Delete(ctx.DtmPath, true);
+			}
+		}
+
+		[Fact]
+		public void SetupAssistantOfTheSingleChannelControllerRunsFromNameToSummary()
+		{
+			DtmContext ctx = context("MetV2", "160391");
+			TextProvider dictionary = texts();
+			Parameters parList;
+			InstanceVariables devData = deviceData(ctx, dictionary, out parList, "ApplicationSel", 0, "MaxPbCount", 0, "MaxRelaisCount", 0,
+				"CommunicationHardwareSel", 0, "IpOptions", 0, "PppDirection", 0, "Rs232ProtocollSel", 0);
+			addBlock(devData, parList, "FB", 1, "FbSourceBlock", 1, "FbType", 2, "FbTag", "Loop 1", "FbUnitSel", 45, "FbSensorType", 4, "FbAdjustFormat", 0,
+				"FbAdjustMinPercent", 0.0, "FbAdjustMaxPercent", 100.0, "FbAdjustMinPhysical", 0.0, "FbAdjustMaxPhysical", 1.0, "FbDensity", 1.0, "FbDensityUnitSel", 0,
+				"FbDkValue", 1.0, "FbLinearisationTypeSel", 0, "FbScalingUnitSel", 0, "FbScalingMin", 0.0, "FbScalingMax", 100.0);
+			addBlock(devData, parList, "EB", 1, "EbSensorAddress", 0, "EbSensorTypeSel", 1, "EbSensorTypeId", 0, "EbType", 4, "EbValueSel", 0);
+			// the four relays (blocks 8 to 11), none of them a pump relay
+			for (int ab = 8; ab <= 11; ab++)
+				addBlock(devData, parList, "AB", ab, "AbType", (int)BlockDefAB.AbTypes.RelaisStd, "AbRelaisModeSel", 0, "AbRelaisModeLocalSel", 0, "AbSourceBlock", 1);
+			// the loop's name is text of up to 19 characters, as the parameter file declares the device's name
+			parList.Items.GetItemByName("FbTag").PropertyList.AddRange(new ElementProperty[] {
+				new ElementPropertyConst { Name = "Format", ReturnType = ZALVAREN.EddDtmSuite.Editor.KnownProperty.AttributeReturnTypes.tInt, ConstValue = "4" },
+				new ElementPropertyConst { Name = "FormatInfo", ReturnType = ZALVAREN.EddDtmSuite.Editor.KnownProperty.AttributeReturnTypes.tInt, ConstValue = "19" } });
+			ctx.DtmPath = pagesFolder("160391", "Ass391Tag", "<PageElement ID=\"FbTag\" Indent=\"1\" EditSize=\"0\" LabelId=\"6055\" Type=\"TextBox\" Editable=\"true\" />",
+				"Abgleich", "", "LinearisierungAssistant", "", "Skalierung", "", "Msg", "", "Linearisierung", "", "Totalizer", "", "Totalizer2", "");
+			try
+			{
+				using (Run run = new Run(new AssistentMetPrControl(), "Start391SetupAssistent", ctx, dictionary, parList, devData, 1, null, DtmMethodsBase.LoadPagesDefinition(ctx)))
+				{
+					// the measurement loop's name on the page of the device description
+					Assert.Equal("Ass391Tag", run.Step);
+					Run.Inner<TextBox>(run.Field("FbTag"), "valueTextBox").Text = "Pump shaft";
+					run.Forward();
+					Assert.Equal("MeasFunction", run.Step);
+					run.Back();
+					Assert.Equal("Pump shaft", Run.Inner<TextBox>(run.Field("FbTag"), "valueTextBox").Text);
+					run.Forward();
+					run.Forward();
+					Assert.Equal("Abgleich", run.Step);
+					run.Forward();
+					Assert.Equal("LinearisierungAssistant", run.Step);
+					run.Forward();
+					Assert.Equal("Skalierung", run.Step);
+					run.Forward();
+					Assert.Equal("Setup391StmRelais", run.Step);
+					run.Forward();
+					Assert.Equal("Setup391PumpRelais", run.Step);
+					run.Forward();
+					Assert.Equal("Setup391StdRelaisSel", run.Step);
+					run.Forward();
+					// the controller has no communication: the summary follows the relays
+					Assert.Equal("setup391Final", run.Step);
+					run.Forward();
+					Assert.True(run.Success);
+					Assert.Equal("Pump shaft", ((InstanceVariables)run.Result).GetVariable("FbTag", "FB", 1).ValueStr);
+					Assert.Equal("Loop 1", devData.GetVariable("FbTag", "FB", 1).ValueStr);
 				}
 			}
 			finally

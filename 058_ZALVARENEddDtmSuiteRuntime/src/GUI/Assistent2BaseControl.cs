@@ -150,18 +150,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			return ok;
 		}
 
-		/// <summary>Shows the step's page of the device description (from the view's pages), on the block the step names.</summary>
+		/// <summary>
+		/// Shows the step's page of the device description (from the view's pages), on the block
+		/// the step names; the page lays itself out in its parent, so it is placed before it is set up.
+		/// </summary>
 		private bool showDevicePage()
 		{
 			int pageBlockNo;
 			if (!int.TryParse(navigator.CurrentStep.BlockNo, out pageBlockNo))
 				pageBlockNo = blockNo;
-			bool ok = Host != null && devicePage.InitPage(context, paramList, pageList.getPageByName(navigator.CurrentStep.PageName), Host, deviceData, viewSettings, pageBlockNo, dictionary);
-			(devicePage as IAssistentButtonsManagement)?.InitializeAssistentButtonsManagement(enabled => cmdFwd.Enabled = enabled,
-				enabled => cmdCancel.Enabled = enabled, enabled => cmdBack.Enabled = enabled);
 			Control control = (Control)devicePage;
 			control.Dock = DockStyle.Fill;
 			panelEdit.Controls.Add(control);
+			bool ok = Host != null && devicePage.InitPage(context, paramList, pageList.getPageByName(navigator.CurrentStep.PageName), Host, deviceData, viewSettings, pageBlockNo, dictionary);
+			(devicePage as IAssistentButtonsManagement)?.InitializeAssistentButtonsManagement(enabled => cmdFwd.Enabled = enabled,
+				enabled => cmdCancel.Enabled = enabled, enabled => cmdBack.Enabled = enabled);
 			updateButtons();
 			return ok;
 		}
