@@ -924,12 +924,9 @@ namespace EddDtmSuite.Tests
 			return folder;
 		}
 
-		[Fact]
-		public void MeasurementLoopAssistantOfTheMultiChannelControllerSetsTheInputAddress()
+		/// <summary>A multi-channel controller with loop 1 on the four inputs of a sensor at address 1, its device description pages in a folder standing for the install folder.</summary>
+		private static InstanceVariables c62Data(DtmContext ctx, TextProvider dictionary, out Parameters parList)
 		{
-			DtmContext ctx = controllerContext();
-			TextProvider dictionary = texts();
-			Parameters parList;
 			InstanceVariables devData = deviceData(ctx, dictionary, out parList, "ApplicationSel", 0, "MaxPbCount", 1);
 			addBlock(devData, parList, "PB", 1, "PbSourceBlock", 1);
 			addBlock(devData, parList, "FB", 1, "FbSourceBlock", 1, "FbType", 0, "FbTag", "Loop 1", "FbUnitSel", 0, "FbSensorType", 1, "FbAdjustFormat", 0);
@@ -938,6 +935,16 @@ namespace EddDtmSuite.Tests
 			addBlock(devData, parList, "AB", 18, "AbValueSel", 1);
 			// the pages of the controller's device description the assistant shows: the input and the measurement loop's name
 			ctx.DtmPath = pagesFolder("160693", "C62Input", "", "mst", "<PageElement ID=\"FbTag\" Indent=\"1\" EditSize=\"0\" LabelId=\"6055\" Type=\"TextBox\" Editable=\"true\" />");
+			return devData;
+		}
+
+		[Fact]
+		public void MeasurementLoopAssistantOfTheMultiChannelControllerSetsTheInputAddress()
+		{
+			DtmContext ctx = controllerContext();
+			TextProvider dictionary = texts();
+			Parameters parList;
+			InstanceVariables devData = c62Data(ctx, dictionary, out parList);
 			try
 			{
 				using (Run run = new Run(new AssistentMetPrControl(), "StartEditC62MstAssistent", ctx, dictionary, parList, devData, 1, null, DtmMethodsBase.LoadPagesDefinition(ctx)))
@@ -967,12 +974,9 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
-		[Fact]
-		public void MobileMeasurementLoopAssistantAssignsTheChosenSensor()
+		/// <summary>A mobile controller with loop 1, its device description pages in a folder standing for the install folder.</summary>
+		private static InstanceVariables pm2Data(DtmContext ctx, TextProvider dictionary, out Parameters parList)
 		{
-			DtmContext ctx = context("plicsmobile2", "160763");
-			TextProvider dictionary = texts();
-			Parameters parList;
 			InstanceVariables devData = deviceData(ctx, dictionary, out parList, "ApplicationSel", 0, "MaxPbCount", 0, "MaxMstCount", 1);
 			addBlock(devData, parList, "FB", 1, "FbSourceBlock", 1, "FbType", 0, "FbTag", "Loop 1", "FbUnitSel", 0, "FbSensorType", 0, "FbSensorAddress", 0, "FbAdjustFormat", 0);
 			List<object> inputs = new List<object> { "EbSensorAddress", 0, "EbSensorTypeSel", 0, "EbSensorTypeId", 0, "EbType", 4, "EbValueSel", 0 };
@@ -980,9 +984,20 @@ namespace EddDtmSuite.Tests
 				inputs.AddRange(new object[] { "EbValueSel_" + i, 255, "EbUnitSel_" + i, 0 });
 			addBlock(devData, parList, "EB", 1, inputs.ToArray());
 			addBlock(devData, parList, "AB", 18, "AbValueSel", 1);
+			ctx.DtmPath = pagesFolder("160763", "MstValueSelectionPM2", "<PageElement ID=\"FbTag\" Indent=\"1\" EditSize=\"0\" LabelId=\"6055\" Type=\"TextBox\" Editable=\"true\" />");
+			return devData;
+		}
+
+		[Fact]
+		public void MobileMeasurementLoopAssistantAssignsTheChosenSensor()
+		{
+			DtmContext ctx = context("plicsmobile2", "160763");
+			TextProvider dictionary = texts();
+			Parameters parList;
+			InstanceVariables devData = pm2Data(ctx, dictionary, out parList);
+			// the sensor connected to the controller, as the frame's topology lists it for MainView
 			Func<string, string, string> children = (id, data) => id == "GetChildList"
 				? "<Sensors><offline><Sensor name=\"Radar\" address=\"7\" sensortyp=\"1\" deviceTypeId=\"11061\" snr=\"555\" tag=\"Sensor 7\"/></offline></Sensors>" : "1";
-			ctx.DtmPath = pagesFolder("160763", "MstValueSelectionPM2", "<PageElement ID=\"FbTag\" Indent=\"1\" EditSize=\"0\" LabelId=\"6055\" Type=\"TextBox\" Editable=\"true\" />");
 			try
 			{
 				using (Run run = new Run(new AssistentMetPrControl(), "StartEditPlicsMobile2MstAssistent", ctx, dictionary, parList, devData, 1, children, DtmMethodsBase.LoadPagesDefinition(ctx)))
@@ -1009,12 +1024,9 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
-		[Fact]
-		public void SetupAssistantOfTheSingleChannelControllerRunsFromNameToSummary()
+		/// <summary>A single-channel controller with one loop of a radar sensor and four standard relays, its device description pages in a folder standing for the install folder.</summary>
+		private static InstanceVariables setupData(DtmContext ctx, TextProvider dictionary, out Parameters parList)
 		{
-			DtmContext ctx = context("MetV2", "160391");
-			TextProvider dictionary = texts();
-			Parameters parList;
 			InstanceVariables devData = deviceData(ctx, dictionary, out parList, "ApplicationSel", 0, "MaxPbCount", 0, "MaxRelaisCount", 0,
 				"CommunicationHardwareSel", 0, "IpOptions", 0, "PppDirection", 0, "Rs232ProtocollSel", 0);
 			addBlock(devData, parList, "FB", 1, "FbSourceBlock", 1, "FbType", 2, "FbTag", "Loop 1", "FbUnitSel", 45, "FbSensorType", 4, "FbAdjustFormat", 0,
@@ -1030,6 +1042,16 @@ namespace EddDtmSuite.Tests
 				new ElementPropertyConst { Name = "FormatInfo", ReturnType = ZALVAREN.EddDtmSuite.Editor.KnownProperty.AttributeReturnTypes.tInt, ConstValue = "19" } });
 			ctx.DtmPath = pagesFolder("160391", "Ass391Tag", "<PageElement ID=\"FbTag\" Indent=\"1\" EditSize=\"0\" LabelId=\"6055\" Type=\"TextBox\" Editable=\"true\" />",
 				"Abgleich", "", "LinearisierungAssistant", "", "Skalierung", "", "Msg", "", "Linearisierung", "", "Totalizer", "", "Totalizer2", "");
+			return devData;
+		}
+
+		[Fact]
+		public void SetupAssistantOfTheSingleChannelControllerRunsFromNameToSummary()
+		{
+			DtmContext ctx = context("MetV2", "160391");
+			TextProvider dictionary = texts();
+			Parameters parList;
+			InstanceVariables devData = setupData(ctx, dictionary, out parList);
 			try
 			{
 				using (Run run = new Run(new AssistentMetPrControl(), "Start391SetupAssistent", ctx, dictionary, parList, devData, 1, null, DtmMethodsBase.LoadPagesDefinition(ctx)))
@@ -1066,6 +1088,42 @@ namespace EddDtmSuite.Tests
 			finally
 			{
 				Directory.Delete(ctx.DtmPath, true);
+			}
+		}
+
+		/// <summary>Cancel after an edit on a page of the device description: the instance data stays as it was.</summary>
+		[Fact]
+		public void CancelAfterAnEditOnADeviceDescriptionPageLeavesTheDataUnchanged()
+		{
+			var cases = new[]
+			{
+				new { Type = "Start391SetupAssistent", Functions = "MetV2", Device = "160391", Data = (Func<DtmContext, TextProvider, Parameters[], InstanceVariables>)((c, d, p) => setupData(c, d, out p[0])), Forward = 0 },
+				new { Type = "StartEditC62MstAssistent", Functions = "MetScanPr", Device = "160693", Data = (Func<DtmContext, TextProvider, Parameters[], InstanceVariables>)((c, d, p) => c62Data(c, d, out p[0])), Forward = 1 },
+			};
+			foreach (var c in cases)
+			{
+				DtmContext ctx = context(c.Functions, c.Device);
+				TextProvider dictionary = texts();
+				Parameters[] parList = new Parameters[1];
+				InstanceVariables devData = c.Data(ctx, dictionary, parList);
+				string before = devData.Serialize();
+				try
+				{
+					using (Run run = new Run(new AssistentMetPrControl(), c.Type, ctx, dictionary, parList[0], devData, 1, null, DtmMethodsBase.LoadPagesDefinition(ctx)))
+					{
+						for (int i = 0; i < c.Forward; i++)
+							run.Forward();
+						Run.Inner<TextBox>(run.Field("FbTag"), "valueTextBox").Text = "Pump shaft";
+						Assert.Equal("Pump shaft", run.Data.GetVariable("FbTag", "FB", 1).ValueStr);
+						run.Cancel();
+						Assert.False(run.Success, c.Type);
+						Assert.Equal(before, devData.Serialize());
+					}
+				}
+				finally
+				{
+					Directory.Delete(ctx.DtmPath, true);
+				}
 			}
 		}
 
