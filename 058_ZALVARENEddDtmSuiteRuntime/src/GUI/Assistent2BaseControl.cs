@@ -127,6 +127,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			Control shown = page ?? devicePage as Control;
 			if (shown != null)
 			{
+				devicePage?.Release();
 				panelEdit.Controls.Remove(shown);
 				shown.Dispose();
 			}
