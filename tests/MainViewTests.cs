@@ -1,0 +1,115 @@
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using DnControl;
+using FdtFrame;
+using VeTestCsDtm;
+using Xunit;
+using ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls;
+using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All;
+using ZALVAREN.EddDtmSuite.Runtime.Variables;
+
+namespace EddDtmSuite.Tests
+{
+    /// <summary>MainView of 039 as the frame example opens it for function 1 (offline parameterization).</summary>
+    public class MainViewTests
+    {
+        private static T find<T>(Control parent) where T : Control
+        {
+            foreach (Control c in parent.Controls)
+            {
+                if (c is T) return (T)c;
+                T found = find<T>(c);
+                if (found != null) return found;
+            }
+            return null;
+        }
+
+        private static Control findTag(Control parent, string tag)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                if (tag.Equals(c.Tag)) return c;
+                Control found = findTag(c, tag);
+                if (found != null) return found;
+            }
+            return null;
+        }
+
+        /// <summary>The frame's start and its ActiveX for the function call, in a form.</summary>
+        private static MainView open(StringWriter log, out DtmMainProxy dtm, out Form form)
+        {
+            dtm = Program.Start(new Frame(log, Path.GetTempPath()), log);
+            GenericControl control = new GenericControl();
+            form = new Form();
+            form.ClientSize = control.Size;
+            control.Dock = DockStyle.Fill;
+            form.Controls.Add(control);
+            form.Show();
+            Assert.True(control.Init("FdtFrame_invoke_1", Program.FunctionCall, dtm));
+            return (MainView)control.Controls["child"];
+        }
+
+        [Fact]
+        public void MainViewOpensOfflineWithTheNavigationTreeAndShowsTheChosenPage()
+        {
+            StringWriter log = new StringWriter();
+            DtmMainProxy dtm;
+            Form form;
+            MainView view = open(log, out dtm, out form);
+            try
+            {
+                TreeView tree = find<TreeView>(view);
+                Assert.Equal(new[] { "Device information", "Basic setup", "Measured value" },
+                    tree.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray());
+
+                tree.SelectedNode = tree.Nodes[1];
+                Application.DoEvents();
+                genericPage page = find<genericPage>(view);
+                Assert.NotNull(page);
+                Assert.Equal("Basic setup", page.Controls.Find("lblHd", true)[0].Text);
+                Assert.NotNull(findTag(page, "Damping"));
+            }
+            finally
+            {
+                form.Close();
+                dtm.PrepareToRelease();
+            }
+        }
+
+        [Fact]
+        public void ChangedValueIsCheckedStoredAndMarkedChanged()
+        {
+            StringWriter log = new StringWriter();
+            DtmMainProxy dtm;
+            Form form;
+            MainView view = open(log, out dtm, out form);
+            try
+            {
+                TreeView tree = find<TreeView>(view);
+                tree.SelectedNode = tree.Nodes[1];
+                genericPage page = find<genericPage>(view);
+                TextBox damping = find<TextBox>(findTag(page, "Damping"));
+
+                // Above the range the device functions give: kept but invalid, the node red.
+                damping.Text = "1500";
+                Assert.Equal(System.Drawing.Color.Red, tree.Nodes[1].ForeColor);
+                damping.Text = "12.5";
+                Assert.NotEqual(System.Drawing.Color.Red, tree.Nodes[1].ForeColor);
+                Assert.True(tree.Nodes[1].NodeFont.Bold);
+                Assert.Null(tree.Nodes[0].NodeFont);
+
+                ((Button)view.Controls.Find("cmdApply", true)[0]).PerformClick();
+                InstanceVariable stored = InstanceVariables.DeSerialize(dtm.CallbackMessageString("GetOfflineData", "")).GetVariable("Damping");
+                Assert.Equal(12.5f, stored.ValueFloat);
+                Assert.Equal(InstanceVariables.InstanceDataStatusTypes.validModified, stored.Status);
+                Assert.Contains("frame <- SaveRequest " + Program.SystemTag, log.ToString());
+            }
+            finally
+            {
+                form.Close();
+                dtm.PrepareToRelease();
+            }
+        }
+    }
+}
