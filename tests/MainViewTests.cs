@@ -111,5 +111,42 @@ namespace EddDtmSuite.Tests
                 dtm.PrepareToRelease();
             }
         }
+
+        [Fact]
+        public void EachFdtControlOpensForItsFunctionId()
+        {
+            StringWriter log = new StringWriter();
+            DtmMainProxy dtm = Program.Start(new Frame(log, Path.GetTempPath()), log);
+            var screens = new System.Collections.Generic.Dictionary<int, System.Type>
+            {
+                { 1, typeof(MainView) }, { 12, typeof(MainView) }, { 15, typeof(FdtControlMainOperation) },
+                { 18, typeof(VvoPassword) }, { 20, typeof(ServiceLogin) }, { 31, typeof(BlePin) },
+                { 32, typeof(AddNote) }, { 33, typeof(PasswordLogin) }, { 35, typeof(PasswordPsk) },
+                { 34, typeof(FdtControlFirmwareUpdateApl) }
+            };
+            // The password login opens on the comm server's request, which leaves its data with the DTM.
+            dtm.CallbackMessageString("SetPasswordInputboxData", "<PasswordInputBox state=\"openWindow\" headline=\"Login\" value=\"\" />");
+            try
+            {
+                foreach (var screen in screens)
+                {
+                    GenericControl control = new GenericControl();
+                    using (Form form = new Form())
+                    {
+                        form.ClientSize = control.Size;
+                        form.Controls.Add(control);
+                        form.Show();
+                        string call = Program.FunctionCall.Replace("functionId=\"1\"", "functionId=\"" + screen.Key + "\"");
+                        Assert.True(control.Init("FdtFrame_invoke_" + screen.Key, call, dtm), "function " + screen.Key);
+                        Assert.IsType(screen.Value, control.Controls["child"]);
+                        Assert.True(control.PrepareToRelease(), "release " + screen.Key);
+                    }
+                }
+            }
+            finally
+            {
+                dtm.PrepareToRelease();
+            }
+        }
     }
 }
