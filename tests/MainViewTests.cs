@@ -5,6 +5,7 @@ using DnControl;
 using FdtFrame;
 using VeTestCsDtm;
 using Xunit;
+using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
@@ -145,6 +146,46 @@ namespace EddDtmSuite.Tests
             }
             finally
             {
+                dtm.PrepareToRelease();
+            }
+        }
+
+        [Fact]
+        public void DocumentationCommandWritesTheDeviceReportPdf()
+        {
+            DtmStartOptions options = new DtmStartOptions();
+            options.Read("", "ZALVAREN");
+            System.DateTime start = System.DateTime.Now.AddSeconds(-1);
+            StringWriter log = new StringWriter();
+            DtmMainProxy dtm;
+            Form form;
+            MainView view = open(log, out dtm, out form);
+            try
+            {
+                MenuItem command = (MenuItem)typeof(MainView).GetField("menuItemPrintParam", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(view);
+                // Where no PDF viewer can show the report, a message says so; it is answered.
+                Timer answer = new Timer { Interval = 200 };
+                answer.Tick += delegate
+                {
+                    foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToArray())
+                        box.Close();
+                };
+                answer.Start();
+                command.PerformClick();
+                answer.Stop();
+
+                FileInfo pdf = new DirectoryInfo(options.ServiceRecordPath).GetFiles("0_Documentation_*.pdf")
+                    .Where(f => f.LastWriteTime >= start).OrderBy(f => f.LastWriteTime).LastOrDefault();
+                Assert.NotNull(pdf);
+                Assert.Equal("%PDF", File.ReadAllText(pdf.FullName).Substring(0, 4));
+                var text = new System.Diagnostics.ProcessStartInfo("pdftotext", "\"" + pdf.FullName + "\" -") { UseShellExecute = false, RedirectStandardOutput = true };
+                using (var process = System.Diagnostics.Process.Start(text))
+                    Assert.Contains("Basic setup", process.StandardOutput.ReadToEnd());
+                pdf.Delete();
+            }
+            finally
+            {
+                form.Close();
                 dtm.PrepareToRelease();
             }
         }

@@ -159,9 +159,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             FdtUiFunctions.ShowFdtUi(DtmFunctions.FunctionID.zalvarenVvoPassword, context);
         }
 
+        /// <summary>
+        /// The device documentation of the view's dataset: the device's functions prepare the
+        /// print, 030 writes the report PDF into the service record folder.
+        /// </summary>
         private void menuItemPrintParam_Click(object sender, EventArgs e)
         {
-            CreateDocumentation(CreateDtmMethodArgument(), "");
+            DtmMethodArgument arg = CreateDtmMethodArgument();
+            DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace).PrintPreparation(arg, DoActions("GetChildList", ""));
+            DeviceDocumentation.DocumentationGenerator.CreateDocumentation(arg, DateTime.Now);
         }
 
         private void menuItemServiceLogin_Click(object sender, EventArgs e)
