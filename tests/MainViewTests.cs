@@ -48,7 +48,15 @@ namespace EddDtmSuite.Tests
             form.Controls.Add(control);
             form.Show();
             Assert.True(control.Init("FdtFrame_invoke_1", Program.FunctionCall, dtm));
-            return (MainView)control.Controls["child"];
+            MainView view = (MainView)control.Controls["child"];
+            // The page opens for editing once the DTM holds the frame's lock of the data set.
+            Button apply = (Button)view.Controls.Find("cmdApply", true)[0];
+            for (int i = 0; i < 250 && !apply.Enabled; i++)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(20);
+            }
+            return view;
         }
 
         [Fact]
@@ -91,6 +99,7 @@ namespace EddDtmSuite.Tests
                 tree.SelectedNode = tree.Nodes[1];
                 genericPage page = find<genericPage>(view);
                 TextBox damping = find<TextBox>(findTag(page, "Damping"));
+                Assert.True(damping.Enabled);
 
                 // Above the range the device functions give: kept but invalid, the node red.
                 damping.Text = "1500";

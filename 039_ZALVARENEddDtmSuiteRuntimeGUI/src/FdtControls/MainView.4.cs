@@ -383,17 +383,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             statusBar1.SetNamurIcon(namurStatusId, dictionary);
             statusBar1.SetUserIcon(context, dictionary);
             statusBar1.SetDatasetStateIcon(devData, dictionary);
-            statusBar1.SetDataSource(context, dictionary, source, context.FdtLock, !context.DeviceUnLocked);
+            statusBar1.SetDataSource(context, dictionary, source, !context.FdtLock, !context.DeviceUnLocked);
         }
 
         /// <summary>
-        /// Locks the page while the view is not running, a job is pending, the frame locked the
-        /// DTM, another window shows the same device or the connected device is locked.
+        /// Locks the page while the view is not running, a job is pending, the DTM does not hold
+        /// the frame's lock of the data set (FdtLock), another window shows the same device or the
+        /// connected device is locked.
         /// </summary>
         private void setLockMode()
         {
             bool deviceLocked = connectionState == ConnectionStates.Online && !context.DeviceUnLocked;
-            bool locked = state != GuiStates.running || pendingCommJob != null || context.FdtLock
+            bool locked = state != GuiStates.running || pendingCommJob != null || !context.FdtLock
                           || lockedByDuplicateGui || deviceLocked;
 
             if (pageControl != null)
@@ -402,6 +403,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             cmdOK.Enabled = !locked;
             cmdUnlock.Visible = deviceLocked;
             panelSilLock.Visible = deviceLocked;
+        }
+        /// <summary>
+        /// The business object's context changed (e.g. it got or lost the data set lock).
+        /// </summary>
+        protected override void executionContextChanged(DtmContext oldContext)
+        {
+            setLockMode();
+            updateStatusBar();
         }
         #endregion
 
