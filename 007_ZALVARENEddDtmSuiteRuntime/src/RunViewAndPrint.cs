@@ -101,11 +101,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             }
             pdfGenerator.StartInfo.Arguments = dialogArguments;
             pdfGenerator.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
-            // The executable is checked in viewerPath, but the relative file name relies on the
-            // working directory set below to find it.
+            // The executable is started from viewerPath, where it was found.
             if (File.Exists(Path.Combine(pdfGeneratorPath, "PdfGenerator.exe")))
             {
-                pdfGenerator.StartInfo.FileName = "PdfGenerator.exe";
+                pdfGenerator.StartInfo.FileName = Path.Combine(pdfGeneratorPath, "PdfGenerator.exe");
             }
             else
             {
