@@ -123,6 +123,31 @@ namespace EddDtmSuite.Tests
         }
 
         [Fact]
+        public void ValueOutOfRangeIsNotStored()
+        {
+            StringWriter log = new StringWriter();
+            DtmMainProxy dtm;
+            Form form;
+            MainView view = open(log, out dtm, out form);
+            try
+            {
+                TreeView tree = find<TreeView>(view);
+                tree.SelectedNode = tree.Nodes[1];
+                find<TextBox>(findTag(find<genericPage>(view), "Damping")).Text = "1500";
+
+                ((Button)view.Controls.Find("cmdApply", true)[0]).PerformClick();
+                InstanceVariable stored = InstanceVariables.DeSerialize(dtm.CallbackMessageString("GetOfflineData", "")).GetVariable("Damping");
+                Assert.Equal(0f, stored.ValueFloat);
+                Assert.DoesNotContain("frame <- SaveRequest", log.ToString());
+            }
+            finally
+            {
+                form.Close();
+                dtm.PrepareToRelease();
+            }
+        }
+
+        [Fact]
         public void EachFdtControlOpensForItsFunctionId()
         {
             StringWriter log = new StringWriter();
