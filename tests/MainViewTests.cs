@@ -1,0 +1,227 @@
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using DnControl;
+using FdtFrame;
+using VeTestCsDtm;
+using Xunit;
+using ZALVAREN.EddDtmSuite.Runtime;
+using ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls;
+using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All;
+using ZALVAREN.EddDtmSuite.Runtime.Variables;
+
+namespace EddDtmSuite.Tests
+{
+    /// <summary>MainView of 039 as the frame example opens it for function 1 (offline parameterization).</summary>
+    public class MainViewTests
+    {
+        private static T find<T>(Control parent) where T : Control
+        {
+            foreach (Control c in parent.Controls)
+            {
+                if (c is T) return (T)c;
+                T found = find<T>(c);
+                if (found != null) return found;
+            }
+            return null;
+        }
+
+        private static Control findTag(Control parent, string tag)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                if (tag.Equals(c.Tag)) return c;
+                Control found = findTag(c, tag);
+                if (found != null) return found;
+            }
+            return null;
+        }
+
+        /// <summary>The frame's start and its ActiveX for the function call, in a form.</summary>
+        private static MainView open(StringWriter log, out DtmMainProxy dtm, out Form form)
+        {
+            dtm = Program.Start(new Frame(log, Path.GetTempPath()), log);
+            GenericControl control = new GenericControl();
+            form = new Form();
+            form.ClientSize = control.Size;
+            control.Dock = DockStyle.Fill;
+            form.Controls.Add(control);
+            form.Show();
+            Assert.True(control.Init("FdtFrame_invoke_1", Program.FunctionCall, dtm));
+            MainView view = (MainView)control.Controls["child"];
+            // The page opens for editing once the DTM holds the frame's lock of the data set.
+            Button apply = (Button)view.Controls.Find("cmdApply", true)[0];
+            for (int i = 0; i < 250 && !apply.Enabled; i++)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(20);
+            }
+            return view;
+        }
+
+        [Fact]
+        public void MainViewOpensOfflineWithTheNavigationTreeAndShowsTheChosenPage()
+        {
+            StringWriter log = new StringWriter();
+            DtmMainProxy dtm;
+            Form form;
+            MainView view = open(log, out dtm, out form);
+            try
+            {
+                TreeView tree = find<TreeView>(view);
+                Assert.Equal(new[] { "Device information", "Basic setup", "Measured value" },
+                    tree.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray());
+
+                tree.SelectedNode = tree.Nodes[1];
+                Application.DoEvents();
+                genericPage page = find<genericPage>(view);
+                Assert.NotNull(page);
+                Assert.Equal("Basic setup", page.Controls.Find("lblHd", true)[0].Text);
+                Assert.NotNull(findTag(page, "Damping"));
+            }
+            finally
+            {
+                form.Close();
+                dtm.PrepareToRelease();
+            }
+        }
+
+        [Fact]
+        public void ChangedValueIsCheckedStoredAndMarkedChanged()
+        {
+            StringWriter log = new StringWriter();
+            DtmMainProxy dtm;
+            Form form;
+            MainView view = open(log, out dtm, out form);
+            try
+            {
+                TreeView tree = find<TreeView>(view);
+                tree.SelectedNode = tree.Nodes[1];
+                genericPage page = find<genericPage>(view);
+                TextBox damping = find<TextBox>(findTag(page, "Damping"));
+                Assert.True(damping.Enabled);
+
+                // Above the range the device functions give: kept but invalid, the node red.
+                damping.Text = "1500";
+                Assert.Equal(System.Drawing.Color.Red, tree.Nodes[1].ForeColor);
+                damping.Text = "12.5";
+                Assert.NotEqual(System.Drawing.Color.Red, tree.Nodes[1].ForeColor);
+                Assert.True(tree.Nodes[1].NodeFont.Bold);
+                Assert.Null(tree.Nodes[0].NodeFont);
+
+                ((Button)view.Controls.Find("cmdApply", true)[0]).PerformClick();
+                InstanceVariable stored = InstanceVariables.DeSerialize(dtm.CallbackMessageString("GetOfflineData", "")).GetVariable("Damping");
+                Assert.Equal(12.5f, stored.ValueFloat);
+                Assert.Equal(InstanceVariables.InstanceDataStatusTypes.validModified, stored.Status);
+                Assert.Contains("frame <- SaveRequest " + Program.SystemTag, log.ToString());
+            }
+            finally
+            {
+                form.Close();
+                dtm.PrepareToRelease();
+            }
+        }
+
+        [Fact]
+        public void ValueOutOfRangeIsNotStored()
+        {
+            StringWriter log = new StringWriter();
+            DtmMainProxy dtm;
+            Form form;
+            MainView view = open(log, out dtm, out form);
+            try
+            {
+                TreeView tree = find<TreeView>(view);
+                tree.SelectedNode = tree.Nodes[1];
+                find<TextBox>(findTag(find<genericPage>(view), "Damping")).Text = "1500";
+
+                ((Button)view.Controls.Find("cmdApply", true)[0]).PerformClick();
+                InstanceVariable stored = InstanceVariables.DeSerialize(dtm.CallbackMessageString("GetOfflineData", "")).GetVariable("Damping");
+                Assert.Equal(0f, stored.ValueFloat);
+                Assert.DoesNotContain("frame <- SaveRequest", log.ToString());
+            }
+            finally
+            {
+                form.Close();
+                dtm.PrepareToRelease();
+            }
+        }
+
+        [Fact]
+        public void EachFdtControlOpensForItsFunctionId()
+        {
+            StringWriter log = new StringWriter();
+            DtmMainProxy dtm = Program.Start(new Frame(log, Path.GetTempPath()), log);
+            var screens = new System.Collections.Generic.Dictionary<int, System.Type>
+            {
+                { 1, typeof(MainView) }, { 12, typeof(MainView) }, { 15, typeof(FdtControlMainOperation) },
+                { 18, typeof(VvoPassword) }, { 20, typeof(ServiceLogin) }, { 31, typeof(BlePin) },
+                { 32, typeof(AddNote) }, { 33, typeof(PasswordLogin) }, { 35, typeof(PasswordPsk) },
+                { 34, typeof(FdtControlFirmwareUpdateApl) }
+            };
+            // The password login opens on the comm server's request, which leaves its data with the DTM.
+            dtm.CallbackMessageString("SetPasswordInputboxData", "<PasswordInputBox state=\"openWindow\" headline=\"Login\" value=\"\" />");
+            try
+            {
+                foreach (var screen in screens)
+                {
+                    GenericControl control = new GenericControl();
+                    using (Form form = new Form())
+                    {
+                        form.ClientSize = control.Size;
+                        form.Controls.Add(control);
+                        form.Show();
+                        string call = Program.FunctionCall.Replace("functionId=\"1\"", "functionId=\"" + screen.Key + "\"");
+                        Assert.True(control.Init("FdtFrame_invoke_" + screen.Key, call, dtm), "function " + screen.Key);
+                        Assert.IsType(screen.Value, control.Controls["child"]);
+                        Assert.True(control.PrepareToRelease(), "release " + screen.Key);
+                    }
+                }
+            }
+            finally
+            {
+                dtm.PrepareToRelease();
+            }
+        }
+
+        [Fact]
+        public void DocumentationCommandWritesTheDeviceReportPdf()
+        {
+            DtmStartOptions options = new DtmStartOptions();
+            options.Read("", "ZALVAREN");
+            System.DateTime start = System.DateTime.Now.AddSeconds(-1);
+            StringWriter log = new StringWriter();
+            DtmMainProxy dtm;
+            Form form;
+            MainView view = open(log, out dtm, out form);
+            try
+            {
+                MenuItem command = (MenuItem)typeof(MainView).GetField("menuItemPrintParam", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(view);
+                // Where no PDF viewer can show the report, a message says so; it is answered.
+                Timer answer = new Timer { Interval = 200 };
+                answer.Tick += delegate
+                {
+                    foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToArray())
+                        box.Close();
+                };
+                answer.Start();
+                command.PerformClick();
+                answer.Stop();
+
+                FileInfo pdf = new DirectoryInfo(options.ServiceRecordPath).GetFiles("0_Documentation_*.pdf")
+                    .Where(f => f.LastWriteTime >= start).OrderBy(f => f.LastWriteTime).LastOrDefault();
+                Assert.NotNull(pdf);
+                Assert.Equal("%PDF", File.ReadAllText(pdf.FullName).Substring(0, 4));
+                var text = new System.Diagnostics.ProcessStartInfo("pdftotext", "\"" + pdf.FullName + "\" -") { UseShellExecute = false, RedirectStandardOutput = true };
+                using (var process = System.Diagnostics.Process.Start(text))
+                    Assert.Contains("Basic setup", process.StandardOutput.ReadToEnd());
+                pdf.Delete();
+            }
+            finally
+            {
+                form.Close();
+                dtm.PrepareToRelease();
+            }
+        }
+    }
+}
