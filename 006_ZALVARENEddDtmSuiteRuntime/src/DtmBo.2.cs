@@ -1015,6 +1015,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             JobRequestData jobRequestData = new JobRequestData();
             jobRequestData.FdtInvokeId = invokeId;
             jobRequestData.JobType = CommJob.JobTypes.downloadFdt;
+            // The frame's download writes the whole data set; the download jobs read this request.
+            jobRequestData.SpecificData = new DtmLibrary.DownloadRequestInfo { DownloadAll = true }.Serialize();
             // The job finishes asynchronously; true only means it was queued. The request data
             // carries the FDT invoke id that is used for the finish events and CancelAction.
             if (newCommJob(jobRequestData))

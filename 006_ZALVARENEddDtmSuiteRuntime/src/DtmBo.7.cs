@@ -39,6 +39,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // may start while the check is still pending or failed.
             switch (job.JobType)
             {
+                case JOBTYPES.ident:
                 case JOBTYPES.connectDevice:
                 case JOBTYPES.txDeviceVariables:
                 case JOBTYPES.rxTxDeviceVariables:

@@ -30,6 +30,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// </summary>
         private bool newCommJob(JobRequestData jrd)
         {
+            // A job waiting for the device type check (checkJobStart) is preceded by the device
+            // identification, which connects to the device and makes that check.
+            if (jrd.JobType != JT.ident && context.OnlineInfo.TypeCheckState != OnlineDeviceTypeInfo.TypeCheckInfo.checkedOk
+                && !System.Linq.Enumerable.Any(System.Linq.Enumerable.OfType<CommJob>(jobs.Items), j => j.JobType == JT.ident))
+                newCommJob(new JobRequestData { JobType = JT.ident, FdtInvokeId = jrd.FdtInvokeId, SendFdtOnProgress = jrd.SendFdtOnProgress });
             CommJob job = createCommJob(jrd);
             if (job == null)
             {

@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Threading;
+using System.Windows.Forms;
 using Jigfdt.Fdt100;
 
 namespace FdtFrame
@@ -8,10 +11,11 @@ namespace FdtFrame
 	/// The frame side the DTM calls: container, events, topology, dialogs and ActiveX requests.
 	/// Everything the DTM reports is written to the log.
 	/// </summary>
-	public class Frame : IFdtContainer, IDtmEvents, IFdtTopology, IFdtDialog, IFdtActiveX
+	public class Frame : IFdtContainer, IDtmEvents, IFdtTopology, IFdtDialog, IFdtActiveX, IDtmScanEvents
 	{
 		private readonly TextWriter log;
 		private readonly string schemaPath;
+		private readonly List<string> received = new List<string>();
 
 		public Frame(TextWriter log, string schemaPath)
 		{
@@ -21,7 +25,32 @@ namespace FdtFrame
 
 		private void Log(string text)
 		{
+			lock (received) received.Add(text);
 			log.WriteLine("frame <- " + text);
+		}
+
+		/// <summary>
+		/// Waits for the DTM to report an event starting with the text, serving the frame's message loop
+		/// meanwhile (the DTM works its jobs on a window timer); the event, or null when the time ran out.
+		/// </summary>
+		public string WaitFor(string text, int milliseconds)
+		{
+			DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
+			do
+			{
+				lock (received)
+				{
+					string found = received.Find(e => e.StartsWith(text));
+					if (found != null)
+					{
+						received.Remove(found);
+						return found;
+					}
+				}
+				Application.DoEvents();
+				Thread.Sleep(10);
+			} while (DateTime.Now < end);
+			return null;
 		}
 
 		#region IFdtContainer
@@ -46,6 +75,7 @@ namespace FdtFrame
 		public void OnPrint(string systemTag, string functionCall) { Log("OnPrint " + functionCall); }
 		public void OnProgress(string systemTag, string title, short percent, bool show) { Log("OnProgress " + title + " " + percent + "%"); }
 		public void OnScanResponse(string invokeId, string response) { Log("OnScanResponse " + response); }
+		public void OnScanHardwareResponse(string invokeId, string response) { Log("OnScanHardwareResponse " + response); }
 		public void OnUploadFinished(string invokeId, bool success) { Log("OnUploadFinished " + invokeId + " " + success); }
 		#endregion
 

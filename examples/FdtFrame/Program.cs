@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Windows.Forms;
+using System.Xml;
 using Jigfdt.Fdt100;
 using VVO.EddDtmSuite.Runtime;
 using VeTestCsDtm;
@@ -28,6 +29,11 @@ namespace FdtFrame
 			"<FDTFunctionCall func:functionId=\"1\" />" +
 			"</FDT>";
 
+		public const string UserInfo = "<FDT xmlns=\"x-schema:FDTUserInformationSchema.xml\"><FDTUserInformation userLevel=\"maintenance\" userName=\"frame\" /></FDT>";
+
+		/// <summary>The bus category of the DTM's VVO channel.</summary>
+		public const string VvoBusCategory = "41AC4930-B617-11D4-9393-004033A0F806";
+
 		/// <summary>Creates the DTM and runs it from Init to its information; returns the proxy.</summary>
 		public static DtmMainProxy Start(Frame frame, TextWriter log)
 		{
@@ -36,18 +42,115 @@ namespace FdtFrame
 			dtm.InitNew();
 			log.WriteLine("Environment: " + dtm.Environment(SystemTag, frame));
 			log.WriteLine("InitNew: " + dtm.InitNew(DeviceType));
-			log.WriteLine("Config: " + dtm.Config("<FDT xmlns=\"x-schema:FDTUserInformationSchema.xml\"><FDTUserInformation userLevel=\"maintenance\" userName=\"frame\" /></FDT>"));
+			log.WriteLine("Config: " + dtm.Config(UserInfo));
 			log.WriteLine("SetLanguage: " + dtm.SetLanguage(1033));
 			log.WriteLine("GetFunctions: " + dtm.GetFunctions("<FDT xmlns=\"x-schema:FDTOperationPhaseSchema.xml\" operationPhase=\"engineering\" />"));
 			log.WriteLine("GetInformation: " + dtm.GetInformation());
 			return dtm;
 		}
 
+		/// <summary>
+		/// Saves the DTM's instance into a stream of the frame (IPersistStreamInit) and, as a frame opening its
+		/// project, creates a new DTM that loads it and starts as an existing instance; returns that DTM.
+		/// </summary>
+		public static DtmMainProxy SaveAndLoad(DtmMainProxy dtm, Frame frame, TextWriter log)
+		{
+			FrameStream stream = new FrameStream();
+			dtm.Save(stream, true);
+			log.WriteLine("Save: " + stream.Length + " bytes");
+			stream.Seek(0, 0, IntPtr.Zero);
+
+			DtmMainProxy loaded = new DtmMainProxy();
+			((IDtmBo)loaded).Init(ProgId);
+			loaded.Load(stream);
+			log.WriteLine("Load Environment: " + loaded.Environment(SystemTag, frame));
+			log.WriteLine("Load Config: " + loaded.Config(UserInfo));
+			return loaded;
+		}
+
+		/// <summary>Sets the device's address in the DTM's VVO channel parameters (ExportedVariable TargetAddress).</summary>
+		public static void SetDeviceAddress(DtmMainProxy dtm, string deviceAddress, TextWriter log)
+		{
+			foreach (IFdtChannel channel in (System.Collections.IEnumerable)dtm.GetChannels())
+			{
+				XmlDocument parameters = new XmlDocument();
+				parameters.LoadXml(channel.GetChannelParameters("FDT", VvoBusCategory));
+				XmlNode information = parameters.GetElementsByTagName("VvoInformationChannel")[0];
+				if (information == null)
+					continue;
+				XmlDocument variables = new XmlDocument();
+				variables.LoadXml(information.InnerText);
+				XmlElement address = (XmlElement)variables.SelectSingleNode("//ExportedVariable[@newName='TargetAddress']");
+				address.SetAttribute("value", deviceAddress);
+				information.InnerText = variables.OuterXml;
+				log.WriteLine("SetChannelParameters: " + channel.SetChannelParameters("FDT", VvoBusCategory, parameters.OuterXml));
+			}
+		}
+
+		/// <summary>The device address the DTM's VVO channel parameters hold.</summary>
+		public static string GetDeviceAddress(DtmMainProxy dtm)
+		{
+			foreach (IFdtChannel channel in (System.Collections.IEnumerable)dtm.GetChannels())
+			{
+				XmlDocument parameters = new XmlDocument();
+				parameters.LoadXml(channel.GetChannelParameters("FDT", VvoBusCategory));
+				XmlNode information = parameters.GetElementsByTagName("VvoInformationChannel")[0];
+				if (information == null)
+					continue;
+				XmlDocument variables = new XmlDocument();
+				variables.LoadXml(information.InnerText);
+				return ((XmlElement)variables.SelectSingleNode("//ExportedVariable[@newName='TargetAddress']")).GetAttribute("value");
+			}
+			return null;
+		}
+
+		/// <summary>Sets the device's address and hands the DTM the frame's communication channel to it.</summary>
+		public static bool SetCommunication(DtmMainProxy dtm, IFdtCommunication communication, string deviceAddress, TextWriter log)
+		{
+			SetDeviceAddress(dtm, deviceAddress, log);
+			bool set = dtm.SetCommunication(communication);
+			log.WriteLine("SetCommunication: " + set);
+			return set;
+		}
+
+		/// <summary>Asks the DTM to upload (or download) its parameters and waits for it to report the end.</summary>
+		public static bool Transfer(DtmMainProxy dtm, Frame frame, bool upload, string invokeId, TextWriter log)
+		{
+			bool started = upload ? dtm.UploadRequest(invokeId, "") : dtm.DownloadRequest(invokeId, "");
+			log.WriteLine((upload ? "UploadRequest: " : "DownloadRequest: ") + started);
+			string finished = started ? frame.WaitFor((upload ? "OnUploadFinished " : "OnDownloadFinished ") + invokeId, 60000) : null;
+			return finished != null && finished.EndsWith("True");
+		}
+
+		/// <summary>The online jobs: connect, download, upload, compare and device status, each reported to the log.</summary>
+		public static void Online(DtmMainProxy dtm, Frame frame, IFdtCommunication communication, string deviceAddress, TextWriter log)
+		{
+			SetCommunication(dtm, communication, deviceAddress, log);
+			log.WriteLine("Download: " + Transfer(dtm, frame, false, "FdtFrame_download", log));
+			log.WriteLine("Upload: " + Transfer(dtm, frame, true, "FdtFrame_upload", log));
+			log.WriteLine("Compare: " + ((IDtmOnlineDiagnosis)dtm).Compare());
+			log.WriteLine("GetDeviceStatus: " + dtm.GetDeviceStatus());
+		}
+
+		/// <summary>
+		/// FdtFrame.exe [device=ip]: starts the DTM, saves and loads its instance; with device= it starts a field device
+		/// stand-in at that loopback address and runs the online jobs through the frame's Ethernet channel to it.
+		/// </summary>
 		[STAThread]
 		public static int Main(string[] args)
 		{
 			Frame frame = new Frame(Console.Out, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Schemas"));
-			DtmMainProxy dtm = Start(frame, Console.Out);
+			DtmMainProxy created = Start(frame, Console.Out);
+			DtmMainProxy dtm = SaveAndLoad(created, frame, Console.Out);
+			Console.WriteLine("PrepareToRelease (saved instance): " + created.PrepareToRelease());
+
+			string device = Array.Find(args, a => a.StartsWith("device="));
+			DeviceStandIn.FieldDevice fieldDevice = null;
+			if (device != null)
+			{
+				fieldDevice = new DeviceStandIn.FieldDevice(System.Net.IPAddress.Parse(device.Substring(7)), 0);
+				Online(dtm, frame, new CommDtmStandIn.EthernetChannel(frame), fieldDevice.VvoEndPoint.ToString(), Console.Out);
+			}
 
 			// The frame creates the ActiveX the DTM names for the function and shows it in a window.
 			Console.WriteLine("GetActiveXGuid: " + dtm.GetActiveXGuid(FunctionCall));
@@ -71,6 +174,7 @@ namespace FdtFrame
 			{
 				Console.WriteLine("ActiveX PrepareToRelease: " + activeX.PrepareToRelease());
 				Console.WriteLine("PrepareToRelease: " + dtm.PrepareToRelease());
+				if (fieldDevice != null) fieldDevice.Dispose();
 			};
 			Application.Run(form);
 			return 0;

@@ -1,13 +1,15 @@
 // Stands in for the frame's Ethernet communication DTM (the "ZALVAREN Ethernet" entry of a frame's catalogue): one VVO
 // channel that finds the devices on the network by asking "WHO IS ZALVAREN?" on UDP port 5678 and answers the
 // sub-topology scan with their VVODevice entries, and that carries the VVO telegrams of the DTMs below it over TCP
-// (FDT VVO ConnectRequest with the device address, DataExchangeRequest/Response with the telegram in byteArray hex).
+// (FDT VVO ConnectRequest with the device address, DataExchangeRequest/Response with commandNumber, transactionId and
+// address as attributes and the telegram's data in byteArray hex: this channel frames it as the device expects).
 // The real DTM asks the whole network by broadcast; this one asks the addresses in ScanAddresses.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Security;
@@ -160,7 +162,7 @@ namespace CommDtmStandIn
 			Connection connection = request == null || data == null ? null : Get(request.GetAttribute("communicationReference"));
 			if (connection == null)
 				return false;
-			byte[] telegram = Bytes(data.GetAttribute("byteArray"));
+			byte[] telegram = Telegram(request, Bytes(data.GetAttribute("byteArray")));
 			new Thread(() =>
 			{
 				try
@@ -171,6 +173,7 @@ namespace CommDtmStandIn
 					byte[] response = new byte[1 + head[1]];
 					Array.Copy(head, response, 2);
 					Array.Copy(Read(stream, response.Length - 2), 0, response, 2, response.Length - 2);
+					response = response.Skip(2).Take(response.Length - 3).ToArray();
 					connection.CallBack.OnTransactionResponse(invokeId, Frame("<DataExchangeResponse commandNumber=\"" + SecurityElement.Escape(request.GetAttribute("commandNumber")) +
 						"\" communicationReference=\"" + SecurityElement.Escape(request.GetAttribute("communicationReference")) + "\" communicationStatus=\"0\">" +
 						"<fdt:CommunicationData byteArray=\"" + BitConverter.ToString(response).Replace("-", "") + "\"/></DataExchangeResponse>"));
@@ -233,6 +236,30 @@ namespace CommDtmStandIn
 				if ((n = stream.Read(buffer, got, count - got)) <= 0)
 					throw new IOException("connection closed by the device");
 			return buffer;
+		}
+
+		/// <summary>
+		/// The VVO telegram of a DataExchangeRequest: [transactionId][len][commandNumber][n][address bytes][data][CRC-8, polynomial 0x07],
+		/// len counting every byte after the first; the device's answer [transactionId][len][data][CRC] gives back its data.
+		/// </summary>
+		private static byte[] Telegram(XmlElement request, byte[] data)
+		{
+			byte[] address = request.GetAttribute("address").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(byte.Parse).ToArray();
+			byte transactionId;
+			byte.TryParse(request.GetAttribute("transactionId"), out transactionId);
+			List<byte> telegram = new List<byte> { transactionId, 0, byte.Parse(request.GetAttribute("commandNumber")), (byte)address.Length };
+			telegram.AddRange(address);
+			telegram.AddRange(data);
+			telegram[1] = (byte)telegram.Count;
+			byte crc = 0;
+			foreach (byte b in telegram)
+			{
+				crc ^= b;
+				for (int bit = 0; bit < 8; bit++)
+					crc = (byte)(((crc & 0x80) != 0) ? ((crc << 1) ^ 0x07) : (crc << 1));
+			}
+			telegram.Add(crc);
+			return telegram.ToArray();
 		}
 
 		private static byte[] Bytes(string hex)

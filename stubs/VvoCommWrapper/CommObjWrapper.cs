@@ -147,6 +147,14 @@ namespace VvoCommWrapper
             this.responseTimeout = responseTimeout;
         }
 
+        /// <summary>Like the comm server, the first poll after parameters were added sends them (the jobs only poll).</summary>
+        public new bool PollAsync()
+        {
+            if (parameters.Exists(p => p.Telegram == null))
+                SendAsync();
+            return base.PollAsync();
+        }
+
         /// <summary>Packs the parameters into as few telegrams as the request length (and one-parameter rule) allows.</summary>
         public void SendAsync()
         {
