@@ -248,6 +248,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             res.Canceled = job.Canceled ? 1 : 0;
             job.GetSpecificData(ref res);
 
+            // The identified device becomes the online device; its type is checked against this
+            // instance's type (checkJobStart starts the other jobs only on a match).
+            CommJobDeviceIdent ident = job as CommJobDeviceIdent;
+            if (ident != null)
+            {
+                OnlineDeviceTypeInfo info = ident.GetOnlineInfoResult();
+                if (info.TypeCheckState == OnlineDeviceTypeInfo.TypeCheckInfo.checkedOk && info.SubDeviceType != context.DeviceTypeId)
+                    info.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.checkedWrong;
+                context.OnlineInfo = info;
+            }
+
             JT requested;
             if (!requestedJobTypes.TryGetValue(job, out requested))
                 requested = job.JobType;

@@ -122,14 +122,14 @@ namespace FdtFrame
 			return finished != null && finished.EndsWith("True");
 		}
 
-		/// <summary>The online jobs: connect, download, upload, compare and device status, each reported to the log.</summary>
+		/// <summary>The online jobs: connect, device status, download, upload and compare, each reported to the log.</summary>
 		public static void Online(DtmMainProxy dtm, Frame frame, IFdtCommunication communication, string deviceAddress, TextWriter log)
 		{
 			SetCommunication(dtm, communication, deviceAddress, log);
+			log.WriteLine("GetDeviceStatus: " + dtm.GetDeviceStatus());
 			log.WriteLine("Download: " + Transfer(dtm, frame, false, "FdtFrame_download", log));
 			log.WriteLine("Upload: " + Transfer(dtm, frame, true, "FdtFrame_upload", log));
 			log.WriteLine("Compare: " + ((IDtmOnlineDiagnosis)dtm).Compare());
-			log.WriteLine("GetDeviceStatus: " + dtm.GetDeviceStatus());
 		}
 
 		/// <summary>
@@ -149,6 +149,7 @@ namespace FdtFrame
 			if (device != null)
 			{
 				fieldDevice = new DeviceStandIn.FieldDevice(System.Net.IPAddress.Parse(device.Substring(7)), 0);
+				fieldDevice.SetVvoIdentification();
 				Online(dtm, frame, new CommDtmStandIn.EthernetChannel(frame), fieldDevice.VvoEndPoint.ToString(), Console.Out);
 			}
 

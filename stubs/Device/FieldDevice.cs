@@ -60,6 +60,32 @@ namespace DeviceStandIn
 			lock (parameters) parameters[BitConverter.ToString(address)] = value;
 		}
 
+		/// <summary>The NAMUR status the device reports (0 ok); SetVvoIdentification puts it into the table.</summary>
+		public byte NamurStatus { get; set; }
+
+		/// <summary>
+		/// Puts the device's identification into its table as a MET-family device answers it (values as text): 11 the
+		/// identification request, escaped 72[0,0] serial number, 41[0,0] device version, 9 device name, 29[0] the device
+		/// type number (DtmId without its family prefix "160"), 10[2,0..2] the software version, 33[0,1,0] no WHG approval;
+		/// and its extended status (raw bytes): 172[0,0,0,0] gives the freeze handle 1, 172[1,129,1,0] the status record
+		/// [0][NamurStatus], a write to 172[1,0,0,0] releases the handle.
+		/// </summary>
+		public void SetVvoIdentification()
+		{
+			Func<string, byte[]> text = v => Encoding.GetEncoding("ISO-8859-1").GetBytes(v);
+			SetParameter(new byte[] { 11 }, text(DeviceName));
+			SetParameter(new byte[] { 0x10, 0x02, 72, 0, 0 }, text(SerialNumber.ToString()));
+			SetParameter(new byte[] { 0x10, 0x02, 41, 0, 0 }, text("1"));
+			SetParameter(new byte[] { 0x10, 0x02, 9 }, text(DeviceName));
+			SetParameter(new byte[] { 0x10, 0x02, 29, 0 }, text(DtmId.Substring(3)));
+			SetParameter(new byte[] { 0x10, 0x02, 10, 2, 0 }, text("1"));
+			SetParameter(new byte[] { 0x10, 0x02, 10, 2, 1 }, text("0"));
+			SetParameter(new byte[] { 0x10, 0x02, 10, 2, 2 }, text("0"));
+			SetParameter(new byte[] { 0x10, 0x02, 33, 0, 1, 0 }, text("0"));
+			SetParameter(new byte[] { 0x10, 0x02, 172, 0, 0, 0, 0 }, new byte[] { 1 });
+			SetParameter(new byte[] { 0x10, 0x02, 172, 1, 129, 1, 0 }, new byte[] { 0, NamurStatus });
+		}
+
 		public byte[] GetParameter(byte[] address)
 		{
 			lock (parameters)
