@@ -30,6 +30,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// </summary>
         private bool newCommJob(JobRequestData jrd)
         {
+            // A job waiting for the device type check (checkJobStart) is preceded by the device
+            // identification, which connects to the device and makes that check.
+            if (jrd.JobType != JT.ident && context.OnlineInfo.TypeCheckState != OnlineDeviceTypeInfo.TypeCheckInfo.checkedOk
+                && !System.Linq.Enumerable.Any(System.Linq.Enumerable.OfType<CommJob>(jobs.Items), j => j.JobType == JT.ident))
+                newCommJob(new JobRequestData { JobType = JT.ident, FdtInvokeId = jrd.FdtInvokeId, SendFdtOnProgress = jrd.SendFdtOnProgress });
             CommJob job = createCommJob(jrd);
             if (job == null)
             {
@@ -242,6 +247,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             res.Success = job.Success ? 1 : 0;
             res.Canceled = job.Canceled ? 1 : 0;
             job.GetSpecificData(ref res);
+
+            // The identified device becomes the online device; its type is checked against this
+            // instance's type (checkJobStart starts the other jobs only on a match).
+            CommJobDeviceIdent ident = job as CommJobDeviceIdent;
+            if (ident != null)
+            {
+                OnlineDeviceTypeInfo info = ident.GetOnlineInfoResult();
+                if (info.TypeCheckState == OnlineDeviceTypeInfo.TypeCheckInfo.checkedOk && info.SubDeviceType != context.DeviceTypeId)
+                    info.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.checkedWrong;
+                context.OnlineInfo = info;
+            }
 
             JT requested;
             if (!requestedJobTypes.TryGetValue(job, out requested))
