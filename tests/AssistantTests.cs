@@ -28,7 +28,7 @@ namespace EddDtmSuite.Tests
 		}
 
 		/// <summary>The context of a device type (the shipped one by default) as DtmBo sets it at InitNew, with the frame answering messages.</summary>
-		private static DtmContext context(string functionNamespace = "plics", string deviceTypeId = "160600")
+		private static DtmContext context(string functionNamespace = "plics", string deviceTypeId = "11061")
 		{
 			DtmContext context = new DtmContext();
 			context.DtmPath = dtmPath;
@@ -56,7 +56,7 @@ namespace EddDtmSuite.Tests
 		/// <summary>The instance data of a new instance of the shipped device with the assistant's variables added (name, value).</summary>
 		private static InstanceVariables deviceData(DtmContext ctx, TextProvider dictionary, out Parameters parList, params object[] variables)
 		{
-			parList = VariableHandling.LoadParameterData("160600", ctx);
+			parList = VariableHandling.LoadParameterData("11061", ctx);
 			InstanceVariables devData = null;
 			VariableHandling.LoadDevData(parList, true, ctx, ref devData, dictionary);
 			foreach (InstanceVariable v in deviceDataOf(parList, variables).Variables)

@@ -294,7 +294,7 @@ namespace EddDtmSuite.Tests
 					commServer.SetAddress(devData);
 					Assert.True(commServer.SetCommunication(new CommDtmStandIn.EthernetChannel(null)));
 					VvoDeviceTypeInfo deviceInfo = new VvoDeviceTypeInfo();
-					deviceInfo.DeviceTypeId = "160600";
+					deviceInfo.DeviceTypeId = "11061";
 
 					// the DTM's Comtest function starts the program as a second process
 					ComtestApplication comtest = new ComtestApplication(context, deviceInfo);

@@ -31,7 +31,7 @@ namespace EddDtmSuite.Tests
 			DtmContext context = new DtmContext();
 			context.DtmPath = DtmPath();
 			context.DtmFamily = "Type.Puls";
-			context.DeviceTypeId = "160600";
+			context.DeviceTypeId = "11061";
 			context.FunctionNameSpace = "plics";
 			context.FunctionCall = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
 			return context;
@@ -84,7 +84,7 @@ namespace EddDtmSuite.Tests
 			context.TypeData.UnitTableSelection = "PB";
 			context.SpecificFunctionContext.StartOptions.TrendAutostart = true;
 			DtmContext copy = DtmContext.DeSerialize(context.Serialize());
-			Assert.Equal("160600", copy.DeviceTypeId);
+			Assert.Equal("11061", copy.DeviceTypeId);
 			Assert.Equal("plics", copy.FunctionNameSpace);
 			Assert.Equal("Frame_1", copy.DtmSystemTag);
 			Assert.Equal(context.DtmPath, copy.DtmPath);
@@ -97,9 +97,9 @@ namespace EddDtmSuite.Tests
 		{
 			DtmContext context = Context();
 			VvoDeviceTypeInfos types = (VvoDeviceTypeInfos)GenericSerialization.ReadObjectFromXml(context.DtmPath + "\\xml\\TypeInfo_" + context.DtmFamily + ".xml", Encoding.UTF8, typeof(VvoDeviceTypeInfos));
-			VvoDeviceTypeInfo type = types.GetDeviceType("160600");
+			VvoDeviceTypeInfo type = types.GetDeviceType("11061");
 			Assert.Equal("plics", type.FunctionNamespace);
-			Assert.Equal("160600", type.DeviceDescriptionPostfix);
+			Assert.Equal("11061", type.DeviceDescriptionPostfix);
 
 			Parameters parameters = VariableHandling.LoadParameterData(context.DeviceTypeId, context);
 			Assert.Equal(InstanceVariables.InstanceDataTypes.Real, parameters.Items.GetItemByName("Damping").DtmDataType);

@@ -102,7 +102,7 @@ namespace EddDtmSuite.Tests
 				offsets[(int)EchoShot.EchoShotItems.Echokurve] = "1";
 				offsets[(int)EchoShot.EchoShotItems.Distanz] = (curve.Length + 7).ToString();
 				File.WriteAllText(Path.Combine(dir, "0815_Echo.xml"),
-					"<echofile version=\"1.0\" lastindex=\"1\" snr=\"815\" sensortag=\"Silo 2\" geraetename=\"Radar Sensor 6X\" device_type_id=\"160600\" min_abgleich=\"10\" max_abgleich=\"1\">" +
+					"<echofile version=\"1.0\" lastindex=\"1\" snr=\"815\" sensortag=\"Silo 2\" geraetename=\"Radar Sensor 6X\" device_type_id=\"11061\" min_abgleich=\"10\" max_abgleich=\"1\">" +
 					"<curveheader datedouble=\"45000.75\" curvenindex=\"" + string.Join(";", offsets) + "\"/></echofile>");
 
 				Assert.True(view.Open(Path.Combine(dir, "0815_Echo" + EchoFileBase.EchoCurveExt)), view.LastError);
@@ -130,7 +130,7 @@ namespace EddDtmSuite.Tests
 			devData.Variables["Serialnumber"].ValueStr = serial;
 			devData.Variables["DeviceTag"].ValueStr = "Tank 7";
 			devData.Variables["DeviceName"].ValueStr = "Radar Sensor 6X";
-			devData.Variables["SubDeviceType"].ValueStr = "160600";
+			devData.Variables["SubDeviceType"].ValueStr = "11061";
 			// The adjustment: 10 m at 0 %, 1 m at 100 %.
 			foreach (string name in new[] { "AdjustMinPhysical", "AdjustMaxPhysical", "AdjustMinPercent", "AdjustMaxPercent" })
 				devData.Variables.Add(new InstanceVariable(name, InstanceVariables.InstanceDataTypes.Real));

@@ -22,7 +22,7 @@ namespace EddDtmSuite.Tests
 			ns.AddNamespace("fdt", "x-schema:FDTDataTypesSchema.xml");
 			XmlElement type = (XmlElement)info.SelectSingleNode("x:FDT/x:DtmInfo/x:DtmDeviceTypes/fdt:DtmDeviceType", ns);
 			Assert.Equal("98", type.GetAttribute("manufacturerId"));
-			Assert.Equal("160600", type.GetAttribute("deviceTypeId"));
+			Assert.Equal("11061", type.GetAttribute("deviceTypeId"));
 			Assert.Contains("InitNew: True", log.ToString());
 			Assert.Contains("Config: True", log.ToString());
 			Assert.Contains("fdt:name=\"OfflineParameterize\"", dtm.GetFunctions("<FDT xmlns=\"x-schema:FDTOperationPhaseSchema.xml\" operationPhase=\"engineering\" />"));

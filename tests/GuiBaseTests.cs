@@ -50,7 +50,7 @@ namespace EddDtmSuite.Tests
 		{
 			DtmContext context = new DtmContext();
 			context.DtmPath = dtmPath;
-			context.DeviceTypeId = "160600";
+			context.DeviceTypeId = "11061";
 			context.FunctionNameSpace = "plics";
 			context.FunctionCall = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
 			TextProvider dictionary = new TextProvider(dtmPath + "\\language");
@@ -249,11 +249,11 @@ namespace EddDtmSuite.Tests
 			DtmFunctions functions = deviceFunctions(arg);
 
 			string offline = functions.GetFunctionsXML(arg.Dictionary, new UiClients());
-			Assert.Equal(new[] { "OfflineParameterize 1", "FirmwareUpdate 0", "EditChildDTMAddress 1", "ScanAndAdd 0", "About 1", "HardwareExchange 0" }, listed(offline));
+			Assert.Equal(new[] { "OfflineParameterize 1", "FirmwareUpdate 0", "About 1", "HardwareExchange 0" }, listed(offline));
 			Assert.Contains("label=\"Version information\" fdt:name=\"About\"", offline);
 
 			arg.Context.DtmState = FdtTypes.FdtStates.online;
-			Assert.Equal(new[] { "OfflineParameterize 0", "OnlineParameterize 1", "Diagnosis 1", "Observe 1", "FirmwareUpdate 1", "EditChildDTMAddress 1", "ScanAndAdd 0", "About 1", "HardwareExchange 1" },
+			Assert.Equal(new[] { "OfflineParameterize 0", "OnlineParameterize 1", "Diagnosis 1", "Observe 1", "FirmwareUpdate 1", "About 1", "HardwareExchange 1" },
 				listed(functions.GetFunctionsXML(arg.Dictionary, new UiClients())));
 		}
 

@@ -39,7 +39,7 @@ namespace AddinHost
 					dtm.ScanAddresses.AddRange(scanAddresses);
 					return dtm;
 				}),
-				new CatalogueEntry("Radar Sensor 6X", "<fdt:DtmDeviceTypes xmlns:fdt=\"x-schema:FDTDataTypesSchema.xml\"><fdt:DtmDeviceType manufacturerId=\"98\" deviceTypeId=\"160600\" subDeviceType=\"160600\"/></fdt:DtmDeviceTypes>",
+				new CatalogueEntry("Radar Sensor 6X", "<fdt:DtmDeviceTypes xmlns:fdt=\"x-schema:FDTDataTypesSchema.xml\"><fdt:DtmDeviceType manufacturerId=\"98\" deviceTypeId=\"11061\" subDeviceType=\"11061\"/></fdt:DtmDeviceTypes>",
 					new string[0], new[] { EthernetChannel.VvoBusCategory }, null),
 			};
 		}

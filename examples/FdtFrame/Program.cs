@@ -17,10 +17,10 @@ namespace FdtFrame
 		public const string ProgId = "ZALVAREN.EddDtmSuite.Puls";
 		public const string SystemTag = "FdtFrame_1";
 
-		/// <summary>The FDT init document naming the device type of dtm/ (manufacturer 98, type 160600).</summary>
+		/// <summary>The FDT init document naming the device type of dtm/ (manufacturer 98, type 11061).</summary>
 		public const string DeviceType =
 			"<FDT xmlns=\"x-schema:DTMInitSchema.xml\" xmlns:fdt=\"x-schema:FDTDataTypesSchema.xml\">" +
-			"<fdt:DtmDeviceType manufacturerId=\"98\" deviceTypeId=\"160600\" subDeviceType=\"160600\" />" +
+			"<fdt:DtmDeviceType manufacturerId=\"98\" deviceTypeId=\"11061\" subDeviceType=\"11061\" />" +
 			"</FDT>";
 
 		/// <summary>The FDT function call for function 1 (offline parameterization).</summary>

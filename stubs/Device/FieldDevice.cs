@@ -30,8 +30,8 @@ namespace DeviceStandIn
 		public string DeviceName { get; set; } = "Radar Sensor 6X";
 		public uint SerialNumber { get; set; } = 43215678;
 		public string Manufacturer { get; set; } = "98";
-		public string DeviceType { get; set; } = "160600";
-		public string DtmId { get; set; } = "160600";
+		public string DeviceType { get; set; } = "11061";
+		public string DtmId { get; set; } = "11061";
 		public string Tag { get; set; } = "Sensor";
 		/// <summary>The PIN a Bluetooth central must pair with; null when none is needed.</summary>
 		public string Pin { get; set; }
