@@ -1,0 +1,176 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml;
+using Xunit;
+using ZALVAREN.EddDtmSuite.Runtime;
+using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
+using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
+using ZALVAREN.EddDtmSuite.Runtime.GUI;
+using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Trac;
+using ZALVAREN.EddDtmSuite.Runtime.Text;
+using ZALVAREN.EddDtmSuite.Runtime.Variables;
+
+namespace EddDtmSuite.Tests
+{
+	/// <summary>Special pages and wizards of the device families (009 … 055), on instance data under Xvfb.</summary>
+	public class PagesWizardsTests
+	{
+		private static string dtmPath = Path.GetDirectoryName(typeof(PagesWizardsTests).Assembly.Location);
+
+		private static TextProvider texts()
+		{
+			TextProvider dictionary = new TextProvider(dtmPath + "\\language");
+			dictionary.LoadTextStorage(1033);
+			return dictionary;
+		}
+
+		private static DtmContext context(string functionNamespace, string deviceTypeId = "160600")
+		{
+			DtmContext context = new DtmContext();
+			context.DtmPath = dtmPath;
+			context.DtmFamily = "Type.Puls";
+			context.DeviceTypeId = deviceTypeId;
+			context.FunctionNameSpace = functionNamespace;
+			context.FunctionCall = DtmMethodsBase.GetFunctionsByNamespace(functionNamespace);
+			return context;
+		}
+
+		/// <summary>Instance data of the named variables (real numbers; "Name[n]" an array of n).</summary>
+		private static InstanceVariables variables(params string[] names)
+		{
+			InstanceVariables data = new InstanceVariables();
+			foreach (string name in names)
+			{
+				int open = name.IndexOf('[');
+				if (open > 0)
+					data.Variables.Add(new InstanceVariableArray(name.Substring(0, open), InstanceVariables.InstanceDataTypes.Real, int.Parse(name.Substring(open + 1, name.Length - open - 2))));
+				else
+					data.Variables.Add(new InstanceVariable(name, InstanceVariables.InstanceDataTypes.Real));
+			}
+			return data;
+		}
+
+		private static double item(InstanceVariables data, string array, int index)
+		{
+			return ((InstanceVariableArray)data.GetVariable(array)).Variables[array + index].ValueDbl;
+		}
+
+		/// <summary>A host of special pages that records what they hand it.</summary>
+		private class Host : IHostInterface
+		{
+			public readonly List<JobRequestData> Jobs = new List<JobRequestData>();
+			public int Changes;
+			public string DoActions(string actionType, string actionData) { return ""; }
+			public string DoActions(string actionType, string actionData, int blockNo) { return ""; }
+			public bool StartCommJob(JobRequestData rd) { Jobs.Add(rd); return true; }
+			public InstanceVariables GetOnlineDeviceData() { return null; }
+			public void OnParameterChanged(bool treeUpdateRequired) { Changes++; }
+			public void OnMinimalSizeChanged() { }
+			public bool AssistantMode() { return false; }
+			public string AssistantType() { return ""; }
+			public void ActionFunction(string function, DtmContext context, TextProvider dictionary, Parameters paramList, XmlElement dynInfo, string pageName, InstanceVariables devData, int blockNo) { }
+			public void ShowPage(string pageId) { }
+			public int FdtAppId() { return 0; }
+		}
+
+		private static Control find(Control parent, Func<Control, bool> match)
+		{
+			foreach (Control c in parent.Controls)
+			{
+				Control found = match(c) ? c : find(c, match);
+				if (found != null)
+					return found;
+			}
+			return null;
+		}
+
+		/// <summary>Runs the action on a UI thread; a file dialog it opens gets the file name typed in and confirmed.</summary>
+		private static void withFileDialog(string file, Action action)
+		{
+			Exception failure = null;
+			Thread ui = new Thread(() =>
+			{
+				System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 200 };
+				timer.Tick += (s, e) =>
+				{
+					Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.AcceptButton != null);
+					Control name = dialog == null ? null : find(dialog, c => c is ComboBox && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown);
+					if (name == null)
+						return;
+					timer.Stop();
+					name.Text = file;
+					dialog.AcceptButton.PerformClick();
+				};
+				timer.Start();
+				try { action(); }
+				catch (Exception e) { failure = e; }
+				timer.Dispose();
+			});
+			ui.SetApartmentState(ApartmentState.STA);
+			ui.Start();
+			Assert.True(ui.Join(60000));
+			if (failure != null)
+				throw new Exception("on the UI thread", failure);
+		}
+
+		static PagesWizardsTests() { System.Diagnostics.Trace.Listeners.Add(new System.Diagnostics.TextWriterTraceListener("/tmp/pw_trace.log")); System.Diagnostics.Trace.AutoFlush = true; }
+
+		#region jobs
+
+		/// <summary>031: the level calibration table of a radiation sensor is loaded from a text file and saved again.</summary>
+		[Fact]
+		public void LinearizationTableIsImportedAndExportedAsText()
+		{
+			InstanceVariables data = variables("Measurement_Application_ApplicationSelect", "Units_LevelUnit_Unit", "Units_DistanceUnit_Unit",
+				"Units_DensityUnit_Unit", "Units_MassFlowUnit_Unit", "MultiIo_TemperatureMeasurement_Mode", "Density_AdditionalInputOutput_Function",
+				"Density_ThicknessOfProcessMaterial_Value", "TemperatureUnit_Unit", "BeltScale_ZeroAdjustmentCountrate_Value",
+				"BeltScale_ZeroAdjustmentTimestamp_SecondsSince_1_1_1970", "Density_TemperatureLaboratory_Value", "BeltScale_AdjustmentMode_Mode", "BeltScale_Configuration_InputSelect",
+				"LevelCalibrationPoints", "LevelCalibrationPointX[32]", "LevelCalibrationPointY[32]", "LevelCalibrationProcessTemp[32]",
+				"LevelCalibrationPointActive[32]", "LevelCalibrationDate[32]");
+			data.GetVariable("Measurement_Application_ApplicationSelect").ValueInt = (int)P3TracFunctions.Applications.level;
+			data.GetVariable("Units_LevelUnit_Unit").ValueInt = 45; // m
+			DtmContext ctx = context("P3Trac");
+			string import = Path.GetTempFileName(), export = Path.GetTempFileName() + ".txt";
+			// X (count rate); Y (level); active; date; date as text; temperature; unit
+			File.WriteAllLines(import, new[] { "1200; 0.5; 1; 0; ; 0; 45;", "800; 2.25; 1; 0; ; 0; 0;" });
+			Host host = new Host();
+			Page page = new Page { Name = "AdjLinearizationPage" };
+
+			withFileDialog(import, () =>
+			{
+				using (AdjLinearizationPageTrac table = new AdjLinearizationPageTrac())
+				{
+					Assert.True(table.InitPage(ctx, new Parameters(), page, host, data, new ViewSettings(), 0, texts()));
+					ContextMenu menu = find(table, c => c.ContextMenu != null).ContextMenu;
+					menu.MenuItems[4].PerformClick(); // load table
+				}
+			});
+			Assert.Equal(2, data.GetVariable("LevelCalibrationPoints").ValueInt);
+			Assert.Equal(800.0, item(data, "LevelCalibrationPointX", 1), 3);
+			Assert.Equal(2.25, item(data, "LevelCalibrationPointY", 1), 3);
+			Assert.True(host.Changes > 0);
+
+			withFileDialog(export, () =>
+			{
+				using (AdjLinearizationPageTrac table = new AdjLinearizationPageTrac())
+				{
+					ctx.PrivateDialogEnabled = true;
+					Assert.True(table.InitPage(ctx, new Parameters(), page, host, data, new ViewSettings(), 0, texts()));
+					ContextMenu menu = find(table, c => c.ContextMenu != null).ContextMenu;
+					menu.MenuItems[3].PerformClick(); // save table
+				}
+			});
+			string[] lines = File.ReadAllLines(export);
+			Assert.Equal(2, lines.Length);
+			Assert.StartsWith("800.00; 2.250; 1; ", lines[1]);
+			File.Delete(import);
+			File.Delete(export);
+		}
+
+		#endregion
+	}
+}
