@@ -69,6 +69,13 @@ namespace EddDtmSuite.Tests
 			return variable;
 		}
 
+		/// <summary>Types a value into the named field of a page, as the user does.</summary>
+		private static void setText(Control page, string field, string value)
+		{
+			ZALVAREN.EddDtmSuite.sgControls.sgTextBox box = (ZALVAREN.EddDtmSuite.sgControls.sgTextBox)find(page, c => c.Name == field);
+			box.CurrentValue = value;
+		}
+
 		private static double item(InstanceVariables data, string array, int index)
 		{
 			return ((InstanceVariableArray)data.GetVariable(array)).Variables[array + index].ValueDbl;
@@ -130,6 +137,52 @@ namespace EddDtmSuite.Tests
 			Assert.True(ui.Join(60000));
 			if (failure != null)
 				throw new Exception("on the UI thread", failure);
+		}
+
+		/// <summary>Shows a navigator's pages in the assistant host, as a setup assistant screen does.</summary>
+		private class NavigatorHost : Assistent2BaseControl
+		{
+			private readonly Func<DtmMethodArgument, string, AssiNavigator> create;
+			public NavigatorHost(Func<DtmMethodArgument, string, AssiNavigator> create) { this.create = create; }
+			protected override bool addInitialization(int blockNo)
+			{
+				navigator = create(new DtmMethodArgument(deviceData, context, dictionary, blockNo, paramList), assistentType);
+				return true;
+			}
+		}
+
+		/// <summary>
+		/// Runs an assistant in its host on a form: each page shown gets the user's input (page, step name), then the
+		/// forward button is pressed until the assistant finishes. The host's answers to the pages' actions come from onAction.
+		/// Gives the data the assistant hands back (null when it ended without success or result).
+		/// </summary>
+		private static InstanceVariables runAssistant(Assistent2BaseControl host, DtmContext ctx, Parameters parList, InstanceVariables data, string assistantType,
+			Action<AssistentPageBase, string> onPage, Func<string, string, string> onAction = null, List<string> steps = null)
+		{
+			TextProvider dictionary = texts();
+			InstanceVariables result = null;
+			bool finished = false;
+			host.OnAssistentFinished += (sender, success, res, download) => { finished = true; result = success ? res as InstanceVariables : null; };
+			host.OnAction += (object sender, string requestId, string requestData, ref string resultData) => { if (onAction != null) resultData = onAction(requestId, requestData); };
+			using (Form form = new Form { Size = new System.Drawing.Size(700, 500) })
+			{
+				form.Controls.Add(host);
+				form.Show();
+				Assert.True(host.Initialize(ctx, parList, data, data, new ViewSettings(), 0, dictionary, assistantType, null, 0));
+				for (int i = 0; i < 20 && !finished; i++)
+				{
+					AssistentPageBase page = (AssistentPageBase)find(host, c => c is AssistentPageBase);
+					string step = page.GetType().Name;
+					steps?.Add(step);
+					onPage(page, step);
+					Application.DoEvents();
+					Button forward = (Button)find(host, c => c is Button && (c.Text == dictionary.Text("6186") || c.Text.EndsWith(" >")));
+					Assert.True(forward.Enabled, "forward on " + step);
+					forward.PerformClick();
+				}
+			}
+			Assert.True(finished);
+			return result;
 		}
 
 		static PagesWizardsTests() { System.Diagnostics.Trace.Listeners.Add(new System.Diagnostics.TextWriterTraceListener("/tmp/pw_trace.log")); System.Diagnostics.Trace.AutoFlush = true; }
@@ -222,6 +275,50 @@ namespace EddDtmSuite.Tests
 				Assert.Equal(new[] { dictionary.Text("7142", "1") + " (Tank 1)", dictionary.Text("7142", "2") + " (Tank 2)", "-" },
 					((List<string>)((DataGridViewComboBoxColumn)grid.Columns[2]).DataSource).ToArray());
 			}
+		}
+
+		/// <summary>015: the static belt scale calibration of a radiation sensor stores a calibration point from the counts and the weight.</summary>
+		[Fact]
+		public void TracCalibrationStoresACalibrationPoint()
+		{
+			InstanceVariables data = variables("BeltScale_AdjustmentMode_Mode", "WeighCalibrationPoints", "Units_SpeedUnit_Unit", "Units_MassUnit_Unit",
+				"Units_MassFlowUnit_Unit", "Measurement_Application_ApplicationSelect", "BeltScale_Configuration_InputSelect", "DataCollect_TimeBackground_Value", "DataCollect_Time_Value", "BeltScale_ConstantBeltSpeed_Value", "WeighCalibrationPointCountRate[10]",
+				"WeighCalibrationPointFlow[10]", "WeighCalibrationPointMass[10]", "WeighCalibrationPointSpeed[10]", "WeighCalibrationPointPeriod[10]",
+				"WeighCalibrationPointActive[10]", "WeighCalibrationPointDate[10]");
+			data.GetVariable("Measurement_Application_ApplicationSelect").ValueInt = (int)P3TracFunctions.Applications.weighScale;
+			data.GetVariable("BeltScale_AdjustmentMode_Mode").ValueInt = 1; // static
+			data.GetVariable("Units_MassUnit_Unit").ValueInt = 61; // kg
+			DtmContext ctx = context("P3Trac");
+			AssistentSensorControl screen = new AssistentSensorControl();
+			List<string> steps = new List<string>();
+
+			InstanceVariables result = runAssistant(screen, ctx, new Parameters(), data, "StartCalibrationAssistentTrac", (page, step) =>
+			{
+				if (step == "CalibrationGetCounts")
+					((Button)find(page, c => c is Button && c.Visible)).PerformClick(); // one reading of the count rate
+				if (step == "CalibrationWeightStatic")
+				{
+					setText(page, "sgTextBoxWeight", "25");
+					setText(page, "sgTextBoxLength", "2");
+				}
+			}, (request, requestData) =>
+			{
+				// the DTM answers the reading with the counts the device collected
+				if (request == "GetCountRateP3")
+				{
+					CommServiceResult collected = new CommServiceResult { JobType = CommJob.JobTypes.dataCollect.ToString(), Success = 1,
+						SpecificData = "<DataCollect PageName=\"CalibrationGetCountsStatic\" CollectedCounts=\"1234\"/>" };
+					screen.BeginInvoke((Action)(() => screen.CallbackMessage("", collected)));
+				}
+				return "1";
+			}, steps);
+
+			Assert.Equal(new[] { "CalibrationInfoTrac", "CalibrationGetCounts", "CalibrationWeightStatic", "CalibrationFinalTrac" }, steps);
+			Assert.Equal(1, result.GetVariable("WeighCalibrationPoints").ValueInt);
+			Assert.Equal(1234.0, item(result, "WeighCalibrationPointCountRate", 0), 3);
+			// the mass column holds the load of the belt: 25 kg on 2 m
+			Assert.Equal(12.5, item(result, "WeighCalibrationPointMass", 0), 3);
+			Assert.Equal(1, ((InstanceVariableArray)result.GetVariable("WeighCalibrationPointActive")).Variables[0].ValueInt);
 		}
 
 		#endregion
