@@ -277,22 +277,27 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
-		/// <summary>015: the static belt scale calibration of a radiation sensor stores a calibration point from the counts and the weight.</summary>
-		[Fact]
-		public void TracCalibrationStoresACalibrationPoint()
+		/// <summary>015 and 045: the static belt scale calibration of a radiation sensor (P3 Trac, ProTrac) stores a calibration point from the counts and the weight.</summary>
+		[Theory]
+		[InlineData("P3Trac", "StartCalibrationAssistentTrac", "BeltScale_AdjustmentMode_Mode", "CalibrationInfoTrac", "CalibrationFinalTrac")]
+		[InlineData("protrac", "StartCalibrationAssistent", "WeighCalibrationMode", "CalibrationInfo", "CalibrationFinal")]
+		public void CalibrationAssistantStoresACalibrationPoint(string functions, string assistantType, string modeVariable, string infoPage, string finalPage)
 		{
-			InstanceVariables data = variables("BeltScale_AdjustmentMode_Mode", "WeighCalibrationPoints", "Units_SpeedUnit_Unit", "Units_MassUnit_Unit",
-				"Units_MassFlowUnit_Unit", "Measurement_Application_ApplicationSelect", "BeltScale_Configuration_InputSelect", "DataCollect_TimeBackground_Value", "DataCollect_Time_Value", "BeltScale_ConstantBeltSpeed_Value", "WeighCalibrationPointCountRate[10]",
+			InstanceVariables data = variables(modeVariable, "WeighCalibrationPoints", "Units_SpeedUnit_Unit", "Units_MassUnit_Unit", "WeighCalibrationUnit", "ProcessSpeedUnit",
+				"Units_MassFlowUnit_Unit", "Measurement_Application_ApplicationSelect", "BeltScale_Configuration_InputSelect", "DataCollect_TimeBackground_Value",
+				"DataCollect_Time_Value", "BeltScale_ConstantBeltSpeed_Value", "InpProcessSpeed", "ProcessSpeedPvConst", "ProcessSpeedPvMax", "WeighAdjustUnit", "ApplicationTypeSel", "WeighCalibrationPointCountRate[10]",
 				"WeighCalibrationPointFlow[10]", "WeighCalibrationPointMass[10]", "WeighCalibrationPointSpeed[10]", "WeighCalibrationPointPeriod[10]",
 				"WeighCalibrationPointActive[10]", "WeighCalibrationPointDate[10]");
 			data.GetVariable("Measurement_Application_ApplicationSelect").ValueInt = (int)P3TracFunctions.Applications.weighScale;
-			data.GetVariable("BeltScale_AdjustmentMode_Mode").ValueInt = 1; // static
+			data.GetVariable("ApplicationTypeSel").ValueInt = 5; // ProTrac's belt scale
+			data.GetVariable(modeVariable).ValueInt = 1; // static
 			data.GetVariable("Units_MassUnit_Unit").ValueInt = 61; // kg
-			DtmContext ctx = context("P3Trac");
+			data.GetVariable("WeighCalibrationUnit").ValueInt = 61;
+			DtmContext ctx = context(functions);
 			AssistentSensorControl screen = new AssistentSensorControl();
 			List<string> steps = new List<string>();
 
-			InstanceVariables result = runAssistant(screen, ctx, new Parameters(), data, "StartCalibrationAssistentTrac", (page, step) =>
+			InstanceVariables result = runAssistant(screen, ctx, new Parameters(), data, assistantType, (page, step) =>
 			{
 				if (step == "CalibrationGetCounts")
 					((Button)find(page, c => c is Button && c.Visible)).PerformClick(); // one reading of the count rate
@@ -313,7 +318,7 @@ namespace EddDtmSuite.Tests
 				return "1";
 			}, steps);
 
-			Assert.Equal(new[] { "CalibrationInfoTrac", "CalibrationGetCounts", "CalibrationWeightStatic", "CalibrationFinalTrac" }, steps);
+			Assert.Equal(new[] { infoPage, "CalibrationGetCounts", "CalibrationWeightStatic", finalPage }, steps);
 			Assert.Equal(1, result.GetVariable("WeighCalibrationPoints").ValueInt);
 			Assert.Equal(1234.0, item(result, "WeighCalibrationPointCountRate", 0), 3);
 			// the mass column holds the load of the belt: 25 kg on 2 m

@@ -252,11 +252,29 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		}
 		#endregion
 
+		/// <summary>The functions of a ProTrac (045's navigator), null for a P3 Trac.</summary>
+		private ProTracFunctions proTrac
+		{
+			get { return DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace) as ProTracFunctions; }
+		}
+
+		/// <summary>Calibration mode, 1 static: a P3 Trac keeps it in BeltScale_AdjustmentMode_Mode, a ProTrac in WeighCalibrationMode.</summary>
+		private int calibrationMode
+		{
+			get { return arg.Variables.GetVariable(proTrac != null ? "WeighCalibrationMode" : "BeltScale_AdjustmentMode_Mode").ValueInt; }
+		}
+
+		/// <summary>The data collect request of the count measurement, built by the device family's functions.</summary>
+		private string dataCollect(string pageName, string startMeas)
+		{
+			return proTrac != null ? proTrac.DataCollect(pageName, pageName) : new P3TracFunctions().DataCollect(pageName, pageName, startMeas, arg);
+		}
+
 		public override bool ValidatePage()
 		{
 			// Mode 1 is static calibration. Mode 0 is the dynamic case, whose results are already
 			// set on the navigator when the reply arrives.
-			if( arg.Variables.GetVariable("BeltScale_AdjustmentMode_Mode").ValueInt == 1 )
+			if( calibrationMode == 1 )
 			{
 				double counts = 0.0;
 				for(int k=0; k < listCont.Items.Count; k++)
@@ -272,8 +290,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 				// In static mode the belt speed handed on is the maximum process speed, not a
 				// measured value.
-				P3TracFunctions pf = new P3TracFunctions();
-				(navigator as ICalibrationNavigator).CalibrationSpeed = pf.ProcessSpeedMax(arg).ToString();
+				(navigator as ICalibrationNavigator).CalibrationSpeed = (proTrac != null ? proTrac.ProcessSpeedMax(arg) : new P3TracFunctions().ProcessSpeedMax(arg)).ToString();
 			}
 
 			return (true); 
@@ -291,7 +308,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			labelHeader.Text = "Kalibrierung";
 			labelRun.Text = arg.Dictionary.Text("jdoe_sId_839");
 
-			if( arg.Variables.GetVariable("BeltScale_AdjustmentMode_Mode").ValueInt == 1 )
+			if( calibrationMode == 1 )
 			{
 				sgNote1.Label = arg.Dictionary.Text("jdoe_sId_767");
 				btnStart.Text = arg.Dictionary.Text("jdoe_sId_297");
@@ -336,14 +353,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			navigator.BlockStepForward = true;
 
 			// Dynamische Kalibrierung
-			if( arg.Variables.GetVariable("BeltScale_AdjustmentMode_Mode").ValueInt == 0 )
+			if( calibrationMode == 0 )
 			{
 				// Start der dynamischen Messgrößen
 				string msgKey = "CalibrationGetCountsDynamic";
 				string device = "";
 
-				P3TracFunctions pf = new P3TracFunctions();
-				string resp = pf.DataCollect(msgKey, msgKey, "0", arg);
+				string resp = dataCollect(msgKey, "0");
 
 				onAction("GetCountsDynamicP3", resp, ref device);
 			}
@@ -480,7 +496,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// The button layout depends on the mode. In static mode the button is centred
 			// vertically beside the list. In dynamic mode only its left edge follows the fifth tab
 			// column.
-			if( arg.Variables.GetVariable("BeltScale_AdjustmentMode_Mode").ValueInt == 1 )
+			if( calibrationMode == 1 )
 			{
 				btnStart.Left = listCont.Left + listCont.Width + 40;
 				btnStart.Top = listCont.Top + listCont.Height/2 - btnStart.Height/2;
@@ -506,7 +522,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			xmlDoc.LoadXml("<DataCollect/>");				
 			XmlElement xmlData = (XmlElement)xmlDoc.SelectSingleNode("DataCollect");				
 
-			if( arg.Variables.GetVariable("BeltScale_AdjustmentMode_Mode").ValueInt == 1 )
+			if( calibrationMode == 1 )
 			{		// statische Kalibrierung
 
 				btnStart.Enabled = false;
@@ -516,8 +532,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				xmlData.SetAttribute("PageName", msgKey);
 				xmlData.SetAttribute("StartAction", measStart);
 				string resp = xmlDoc.InnerXml.ToString();
-				P3TracFunctions pf = new P3TracFunctions();
-				resp = pf.DataCollect("CalibrationGetCountsStatic", msgKey, "1", arg);
+				resp = dataCollect(msgKey, "1");
 
 				onAction("GetCountRateP3", resp, ref device);
 			}
@@ -538,8 +553,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					xmlData.SetAttribute("StartMeasurenment", "1");
 					string resp = xmlDoc.InnerXml.ToString();
 
-					P3TracFunctions pf = new P3TracFunctions();
-					resp = pf.DataCollect("CalibrationGetCountsDynamic", msgKey, "1", arg);
+					resp = dataCollect(msgKey, "1");
 
 					onAction("SetCommJobData", resp, ref device);
 
