@@ -37,6 +37,7 @@ namespace EddDtmSuite.Tests
 			context.DeviceTypeId = deviceTypeId;
 			context.FunctionNameSpace = functionNamespace;
 			context.FunctionCall = DtmMethodsBase.GetFunctionsByNamespace(functionNamespace);
+			context.TypeData.UnitTableSelection = "HART";
 			return context;
 		}
 
@@ -53,6 +54,30 @@ namespace EddDtmSuite.Tests
 					data.Variables.Add(new InstanceVariable(name, InstanceVariables.InstanceDataTypes.Real));
 			}
 			return data;
+		}
+
+		/// <summary>
+		/// Definitions of the named parameters as a device's parameter file holds them ("Name" a number, "Name:Ascii" a text,
+		/// "Name=List" a number chosen from the list the device functions' List function gives), and a new instance of them.
+		/// </summary>
+		private static Parameters definitions(DtmContext ctx, out InstanceVariables data, params string[] specs)
+		{
+			System.Text.StringBuilder xml = new System.Text.StringBuilder("<Parameters><Items>");
+			foreach (string spec in specs)
+			{
+				string[] parts = spec.Split('=');
+				string[] nameType = parts[0].Split(':');
+				xml.AppendFormat("<Parameter Name=\"{0}\" Valid=\"true\" DtmDataType=\"{1}\"><PropertyList>", nameType[0], nameType.Length > 1 ? nameType[1] : "Real");
+				xml.AppendFormat("<ElementPropertyConst Name=\"Default\" ReturnType=\"tString\" ConstValue=\"{0}\" />", nameType.Length > 1 ? "" : "0");
+				if (parts.Length > 1)
+					xml.AppendFormat("<ElementPropertyMethod Name=\"ListFunction\" ReturnType=\"tUndefined\" Function=\"{0}\" />", parts[1]);
+				xml.Append("</PropertyList></Parameter>");
+			}
+			xml.Append("</Items></Parameters>");
+			Parameters parList = (Parameters)new System.Xml.Serialization.XmlSerializer(typeof(Parameters)).Deserialize(new StringReader(xml.ToString()));
+			data = null;
+			VariableHandling.LoadDevData(parList, true, ctx, ref data, texts());
+			return parList;
 		}
 
 		/// <summary>Adds a variable of block blockNo of the block type to the instance data.</summary>
@@ -72,8 +97,8 @@ namespace EddDtmSuite.Tests
 		/// <summary>Types a value into the named field of a page, as the user does.</summary>
 		private static void setText(Control page, string field, string value)
 		{
-			ZALVAREN.EddDtmSuite.sgControls.sgTextBox box = (ZALVAREN.EddDtmSuite.sgControls.sgTextBox)find(page, c => c.Name == field);
-			box.CurrentValue = value;
+			Control box = find(page, c => c.Name == field);
+			find(box, c => c is TextBox).Text = value;
 		}
 
 		private static double item(InstanceVariables data, string array, int index)
@@ -169,11 +194,12 @@ namespace EddDtmSuite.Tests
 				form.Controls.Add(host);
 				form.Show();
 				Assert.True(host.Initialize(ctx, parList, data, data, new ViewSettings(), 0, dictionary, assistantType, null, 0));
+				steps = steps ?? new List<string>();
 				for (int i = 0; i < 20 && !finished; i++)
 				{
 					AssistentPageBase page = (AssistentPageBase)find(host, c => c is AssistentPageBase);
 					string step = page.GetType().Name;
-					steps?.Add(step);
+					steps.Add(step);
 					onPage(page, step);
 					Application.DoEvents();
 					Button forward = (Button)find(host, c => c is Button && (c.Text == dictionary.Text("6186") || c.Text.EndsWith(" >")));
@@ -181,7 +207,7 @@ namespace EddDtmSuite.Tests
 					forward.PerformClick();
 				}
 			}
-			Assert.True(finished);
+			Assert.True(finished, "pages: " + string.Join(", ", steps));
 			return result;
 		}
 
@@ -324,6 +350,50 @@ namespace EddDtmSuite.Tests
 			// the mass column holds the load of the belt: 25 kg on 2 m
 			Assert.Equal(12.5, item(result, "WeighCalibrationPointMass", 0), 3);
 			Assert.Equal(1, ((InstanceVariableArray)result.GetVariable("WeighCalibrationPointActive")).Variables[0].ValueInt);
+		}
+
+		/// <summary>012, 019, 054, 041: the quick setup assistants step through their pages and hand back the values entered.</summary>
+		[Fact]
+		public void Bar80SetupWritesItsValues()
+		{
+			DtmContext ctx = context("P3Bar", "40081");
+			InstanceVariables data;
+			Parameters parList = definitions(ctx, out data, "AdjustmentDataZeroSpan_SpanPhysicalValue", "AdjustmentDataZeroSpan_ZeroPhysicalValue",
+				"AdjustmentData_MaxPercentValue", "AdjustmentData_MaxPhysicalValue", "AdjustmentData_MinPercentValue", "AdjustmentData_MinPhysicalValue",
+				"AnalogChannel1_AdjustmentConfig_MaxRange", "AnalogChannel1_AdjustmentConfig_MinRange", "AnalogChannel2_AdjustmentConfig_MaxRange",
+				"AnalogChannel2_AdjustmentConfig_MinRange", "AnalogChannel2_CurrentOutputData_ErrorCurrentType", "AnalogChannel2_CurrentOutputData_MaxCurrent",
+				"AnalogChannel2_CurrentOutputData_MinCurrent", "ApplicationConfigPressure_ActiveApplication=DeviceApplicationList", "BackupSource:Ascii",
+				"ConfigDensityMeasuring_DistanceBetweenSensors", "ConfigInterfaceMeasuring_DensityLowerMedium", "ConfigInterfaceMeasuring_DensityUpperMedium",
+				"ConfigInterfaceMeasuring_DistanceBetweenSensors", "ConfigLevelMeasuring_DensityConfigValue", "DeviceConfig_AdditionalElectronicsType",
+				"DeviceDetailsColA:Ascii", "DeviceDetailsColB:Ascii", "DeviceName:Ascii", "DeviceTag:Ascii", "DeviceUnits_DensityUnit=DensityUnitList",
+				"DeviceUnits_PhysicalValueUnit=PhysicalUnitList", "DeviceUnits_PressureUnit=PhysicalUnitList", "ExportTime:Ascii", "FirmwareVersion",
+				"HartDynamicVariableChannel_DeviceVariableCodeForPV", "HartDynamicVariableChannel_DeviceVariableCodeForQV",
+				"HartDynamicVariableChannel_DeviceVariableCodeForSV=DeviceVariableCodeListSV", "HartDynamicVariableChannel_DeviceVariableCodeForTV", "LoopCurrentMode",
+				"MainCurrentOutput_Configuration_ErrorCurrentType=ErrorCurrentTypeList", "MainCurrentOutput_Configuration_GradientType", "MainCurrentOutput_Configuration_MaxCurrent",
+				"MainCurrentOutput_Configuration_MinCurrent", "OffsetCustomerInPressureUnit_Value", "OffsetCustomer_Value", "OffsetStaticPressure_Value",
+				"PA_FB1_Channel_Channel", "PA_FB1_OutScale_HiScale", "PA_FB1_OutScale_LoScale", "PA_FB1_OutScale_UnitCode", "PA_FB1_PVScale_HiScale",
+				"PA_FB1_PVScale_LoScale", "PA_PB_DeviceAddressWritability_Data", "PA_PB_DeviceAddress_Data", "SensorSystemConfig_IsSlaveActive",
+				"SensorSystemElectronicDifEnabled_Enable", "SensorSystemInfoMaster_MeasuringPrinciple", "SensorSystemTopology_IsBarometerConnected",
+				"Serialnumber:Ascii", "UserDefinedUnitPressure_BaseFactor", "UserDefinedUnitPressure_BaseUnit=PhysicalUnitList", "UserDefinedUnitPressure_UnitName:Ascii",
+				"SubDeviceType:Ascii", "UserDefinedUnitFlow_UnitName:Ascii", "DeviceUnit", "Pin", "SensorSystemInfoMaster_Type", "SensorSystemInfoSlave_Type");
+			data.GetVariable("SubDeviceType").ValueStr = ctx.DeviceTypeId;
+			List<string> steps = new List<string>();
+
+			InstanceVariables result = runAssistant(new NavigatorHost((arg, type) => new SetupAssiNavigatorBar80(arg, type)), ctx, parList, data, "StartSetupAssistent", (page, step) =>
+			{
+				if (step == "DeviceDataPageBar80")
+					setText(page, "sgTextBoxTAG", "Tank 7");
+				if (step == "AdjustmentPageBar80")
+				{
+					setText(page, "sgTextBoxLevelCorMin", "0.5");
+					setText(page, "sgTextBoxLevelCorMax", "4.5");
+				}
+			}, null, steps);
+
+			Assert.Equal(new[] { "DeviceDataPageBar80", "ApplicationPageBar80", "SensorMountingCorrectionBar80", "AdjustmentPageBar80", "AdditionalPageBar80" }, steps);
+			Assert.Equal("Tank 7", result.GetVariable("DeviceTag").ValueStr);
+			Assert.Equal(0.5, result.GetVariable("AdjustmentData_MinPhysicalValue").ValueDbl, 3);
+			Assert.Equal(4.5, result.GetVariable("AdjustmentData_MaxPhysicalValue").ValueDbl, 3);
 		}
 
 		#endregion
