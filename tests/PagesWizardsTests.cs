@@ -352,13 +352,23 @@ namespace EddDtmSuite.Tests
 			Assert.Equal(1, ((InstanceVariableArray)result.GetVariable("WeighCalibrationPointActive")).Variables[0].ValueInt);
 		}
 
-		/// <summary>012, 019, 054, 041: the quick setup assistants step through their pages and hand back the values entered.</summary>
-		[Fact]
-		public void Bar80SetupWritesItsValues()
+		/// <summary>A quick setup assistant: its functions, device type, navigator, parameters, the user's input (page, field, value) and the values it must hand back.</summary>
+		private class SetupCase
 		{
-			DtmContext ctx = context("P3Bar", "40081");
-			InstanceVariables data;
-			Parameters parList = definitions(ctx, out data, "AdjustmentDataZeroSpan_SpanPhysicalValue", "AdjustmentDataZeroSpan_ZeroPhysicalValue",
+			public string Functions, DeviceTypeId;
+			public Func<DtmMethodArgument, string, AssiNavigator> Navigator;
+			public string[] Parameters, Pages;
+			public string[][] Input;
+			public Dictionary<string, string> Expected;
+		}
+
+		private static SetupCase setupCase(string name)
+		{
+			switch (name)
+			{
+				case "Bar80":
+					return new SetupCase { Functions = "P3Bar", DeviceTypeId = "40081", Navigator = (arg, type) => new SetupAssiNavigatorBar80(arg, type),
+						Parameters = new[] { "AdjustmentDataZeroSpan_SpanPhysicalValue", "AdjustmentDataZeroSpan_ZeroPhysicalValue",
 				"AdjustmentData_MaxPercentValue", "AdjustmentData_MaxPhysicalValue", "AdjustmentData_MinPercentValue", "AdjustmentData_MinPhysicalValue",
 				"AnalogChannel1_AdjustmentConfig_MaxRange", "AnalogChannel1_AdjustmentConfig_MinRange", "AnalogChannel2_AdjustmentConfig_MaxRange",
 				"AnalogChannel2_AdjustmentConfig_MinRange", "AnalogChannel2_CurrentOutputData_ErrorCurrentType", "AnalogChannel2_CurrentOutputData_MaxCurrent",
@@ -375,25 +385,55 @@ namespace EddDtmSuite.Tests
 				"PA_FB1_PVScale_LoScale", "PA_PB_DeviceAddressWritability_Data", "PA_PB_DeviceAddress_Data", "SensorSystemConfig_IsSlaveActive",
 				"SensorSystemElectronicDifEnabled_Enable", "SensorSystemInfoMaster_MeasuringPrinciple", "SensorSystemTopology_IsBarometerConnected",
 				"Serialnumber:Ascii", "UserDefinedUnitPressure_BaseFactor", "UserDefinedUnitPressure_BaseUnit=PhysicalUnitList", "UserDefinedUnitPressure_UnitName:Ascii",
-				"SubDeviceType:Ascii", "UserDefinedUnitFlow_UnitName:Ascii", "DeviceUnit", "Pin", "SensorSystemInfoMaster_Type", "SensorSystemInfoSlave_Type");
+				"SubDeviceType:Ascii", "UserDefinedUnitFlow_UnitName:Ascii", "DeviceUnit", "Pin", "SensorSystemInfoMaster_Type", "SensorSystemInfoSlave_Type" },
+						Pages = new[] { "DeviceDataPageBar80", "ApplicationPageBar80", "SensorMountingCorrectionBar80", "AdjustmentPageBar80", "AdditionalPageBar80" },
+						Input = new[] { new[] { "DeviceDataPageBar80", "sgTextBoxTAG", "Tank 7" }, new[] { "AdjustmentPageBar80", "sgTextBoxLevelCorMin", "0.5" },
+							new[] { "AdjustmentPageBar80", "sgTextBoxLevelCorMax", "4.5" } },
+						Expected = new Dictionary<string, string> { { "DeviceTag", "Tank 7" }, { "AdjustmentData_MinPhysicalValue", "0.5" }, { "AdjustmentData_MaxPhysicalValue", "4.5" } } };
+				case "Fmcw":
+					return new SetupCase { Functions = "P3FMCW", DeviceTypeId = "10169", Navigator = (arg, type) => new SetupAssiNavigatorFmcw(arg, type),
+						Parameters = new[] {
+					"AnalogChannel1_AdjustmentConfig_MaxRange", "AnalogChannel1_AdjustmentConfig_MinRange", "ApplicationLocked",
+					"Application_ApplicationTypeLiquids=ApplicationTypeLiquids", "Application_ApplicationTypeSolids=ApplicationTypeSolids",
+					"Application_MediumLiquids=MediumLiquids", "Application_MediumSolids=MediumSolids", "Application_VesselBottomLiquids=VesselBottomLiquids",
+					"Application_VesselBottomSolids=VesselBottomSolids", "Application_VesselHeight_MeasureEnd", "Application_VesselTopLiquids=VesselTopLiquids",
+					"BackupSource:Ascii", "DeviceDetailsColA:Ascii", "DeviceDetailsColB:Ascii", "DeviceName:Ascii", "DeviceTag:Ascii", "DeviceVariableCodeForPV",
+					"ExportTime:Ascii", "HartDynamicVariableChannel_DeviceVariableCodeForPV", "Level_AdjustmentData_MaxPercentValue",
+					"Level_AdjustmentData_MaxPhysicalValue", "Level_AdjustmentData_MinPercentValue", "Level_AdjustmentData_MinPhysicalValue",
+					"MainCurrentOutput_Configuration_ErrorCurrentType=ErrorCurrentTypeList", "MainCurrentOutput_Configuration_GradientType",
+					"PA_FB1_Channel_Channel=ChannelList", "PA_FB1_OutScale_HiScale", "PA_FB1_OutScale_LoScale", "PA_FB1_OutScale_UnitCode=PaOutscaleUnitList",
+					"PA_FB1_PVScale_HiScale", "PA_FB1_PVScale_LoScale", "PA_PB_DeviceAddressWritability_Data", "PA_PB_DeviceAddress_Data", "Serialnumber:Ascii",
+					"SubDeviceType:Ascii", "FirmwareVersion", "DeviceUnit", "Pin", "Application_MediumType" },
+						Pages = new[] { "DeviceDataPageFmcw", "ApplicationPageFmcw", "AdjustmentPageFmcw", "AdditionalPageFmcw" },
+						Input = new[] { new[] { "DeviceDataPageFmcw", "sgTextBoxTAG", "Silo 3" } },
+						Expected = new Dictionary<string, string> { { "DeviceTag", "Silo 3" } } };
+			}
+			return null;
+		}
+
+		/// <summary>012, 019, 054, 041: the quick setup assistants step through their pages and hand back the values entered.</summary>
+		[Theory]
+		[InlineData("Bar80")]
+		[InlineData("Fmcw")]
+		public void SetupAssistantWritesItsValues(string assistant)
+		{
+			SetupCase setup = setupCase(assistant);
+			DtmContext ctx = context(setup.Functions, setup.DeviceTypeId);
+			InstanceVariables data;
+			Parameters parList = definitions(ctx, out data, setup.Parameters);
 			data.GetVariable("SubDeviceType").ValueStr = ctx.DeviceTypeId;
 			List<string> steps = new List<string>();
 
-			InstanceVariables result = runAssistant(new NavigatorHost((arg, type) => new SetupAssiNavigatorBar80(arg, type)), ctx, parList, data, "StartSetupAssistent", (page, step) =>
+			InstanceVariables result = runAssistant(new NavigatorHost(setup.Navigator), ctx, parList, data, "StartSetupAssistent", (page, step) =>
 			{
-				if (step == "DeviceDataPageBar80")
-					setText(page, "sgTextBoxTAG", "Tank 7");
-				if (step == "AdjustmentPageBar80")
-				{
-					setText(page, "sgTextBoxLevelCorMin", "0.5");
-					setText(page, "sgTextBoxLevelCorMax", "4.5");
-				}
+				foreach (string[] input in setup.Input)
+					if (input[0] == step)
+						setText(page, input[1], input[2]);
 			}, null, steps);
 
-			Assert.Equal(new[] { "DeviceDataPageBar80", "ApplicationPageBar80", "SensorMountingCorrectionBar80", "AdjustmentPageBar80", "AdditionalPageBar80" }, steps);
-			Assert.Equal("Tank 7", result.GetVariable("DeviceTag").ValueStr);
-			Assert.Equal(0.5, result.GetVariable("AdjustmentData_MinPhysicalValue").ValueDbl, 3);
-			Assert.Equal(4.5, result.GetVariable("AdjustmentData_MaxPhysicalValue").ValueDbl, 3);
+			Assert.Equal(setup.Pages, steps);
+			foreach (KeyValuePair<string, string> expected in setup.Expected)
+				Assert.Equal(expected.Value, result.GetVariable(expected.Key).ValueStr);
 		}
 
 		#endregion
