@@ -69,6 +69,8 @@ namespace EddDtmSuite.Tests
 				string[] nameType = parts[0].Split(':');
 				xml.AppendFormat("<Parameter Name=\"{0}\" Valid=\"true\" DtmDataType=\"{1}\"><PropertyList>", nameType[0], nameType.Length > 1 ? nameType[1] : "Real");
 				xml.AppendFormat("<ElementPropertyConst Name=\"Default\" ReturnType=\"tString\" ConstValue=\"{0}\" />", nameType.Length > 1 ? "" : "0");
+				if (nameType.Length > 1)
+					xml.Append("<ElementPropertyConst Name=\"Format\" ReturnType=\"tInt\" ConstValue=\"4\" /><ElementPropertyConst Name=\"FormatInfo\" ReturnType=\"tInt\" ConstValue=\"32\" />");
 				if (parts.Length > 1)
 					xml.AppendFormat("<ElementPropertyMethod Name=\"ListFunction\" ReturnType=\"tUndefined\" Function=\"{0}\" />", parts[1]);
 				xml.Append("</PropertyList></Parameter>");
@@ -189,6 +191,19 @@ namespace EddDtmSuite.Tests
 			bool finished = false;
 			host.OnAssistentFinished += (sender, success, res, download) => { finished = true; result = success ? res as InstanceVariables : null; };
 			host.OnAction += (object sender, string requestId, string requestData, ref string resultData) => { if (onAction != null) resultData = onAction(requestId, requestData); };
+			// a message box the assistant shows is recorded and closed, so that the test ends with it
+			List<string> messages = new List<string>();
+			System.Windows.Forms.Timer boxes = new System.Windows.Forms.Timer { Interval = 300 };
+			boxes.Tick += (s, e) =>
+			{
+				foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+				{
+					messages.Add(string.Join(" ", box.Controls.Cast<Control>().Select(c => c.Text)) + box.Text);
+					box.Close();
+				}
+			};
+			boxes.Start();
+			using (boxes)
 			using (Form form = new Form { Size = new System.Drawing.Size(700, 500) })
 			{
 				form.Controls.Add(host);
@@ -207,7 +222,7 @@ namespace EddDtmSuite.Tests
 					forward.PerformClick();
 				}
 			}
-			Assert.True(finished, "pages: " + string.Join(", ", steps));
+			Assert.True(finished, "pages: " + string.Join(", ", steps) + "; messages: " + string.Join(" | ", messages));
 			return result;
 		}
 
@@ -405,8 +420,19 @@ namespace EddDtmSuite.Tests
 					"PA_FB1_PVScale_HiScale", "PA_FB1_PVScale_LoScale", "PA_PB_DeviceAddressWritability_Data", "PA_PB_DeviceAddress_Data", "Serialnumber:Ascii",
 					"SubDeviceType:Ascii", "FirmwareVersion", "DeviceUnit", "Pin", "Application_MediumType" },
 						Pages = new[] { "DeviceDataPageFmcw", "ApplicationPageFmcw", "AdjustmentPageFmcw", "AdditionalPageFmcw" },
-						Input = new[] { new[] { "DeviceDataPageFmcw", "sgTextBoxTAG", "Silo 3" } },
-						Expected = new Dictionary<string, string> { { "DeviceTag", "Silo 3" } } };
+						Input = new[] { new[] { "DeviceDataPageFmcw", "sgTextBoxTAG", "Silo 3" }, new[] { "AdjustmentPageFmcw", "sgTextBoxLevelCorMin", "12" } },
+						Expected = new Dictionary<string, string> { { "DeviceTag", "Silo 3" }, { "Level_AdjustmentData_MinPhysicalValue", "12" } } };
+				case "Dis82":
+					return new SetupCase { Functions = "Dis", DeviceTypeId = "160600", Navigator = (arg, type) => new SetupAssiNavigatorDis82(arg, type),
+						Parameters = new[] { "BacklightSel=BacklightList", "BackupSource:Ascii", "DeviceDetailsColA:Ascii", "DeviceDetailsColB:Ascii", "DeviceName:Ascii",
+							"DeviceTag:Ascii", "DisplayedValue1Sel=DisplayValueList", "DisplayedValue2Sel=DisplayValueList", "DisplayedValue3Sel=DisplayValueList",
+							"DisplayedValue4Sel=DisplayValueList", "ExportTime:Ascii", "HartCommunication", "HartMasterModeSel=HartMasterModeList",
+							"MenuLanguageSel=DisplayLanguage", "PlicscomPageIdSel=DisplayView", "ScalingFormatSel", "ScalingMax", "ScalingMin",
+							"ScalingPreselection=ScalingPreselectionList", "ScalingUnitSel=ScalingUnitList", "SensorAddressSel=HartAddressList", "Serialnumber:Ascii",
+							"UserDefinedUnit:Ascii", "SubDeviceType:Ascii", "FirmwareVersion" },
+						Pages = new[] { "DeviceDataPageDis82", "DisplayPageDis82", "AdditionalPageDis82" },
+						Input = new[] { new[] { "DeviceDataPageDis82", "sgTextBoxTAG", "Display 1" } },
+						Expected = new Dictionary<string, string> { { "DeviceTag", "Display 1" } } };
 			}
 			return null;
 		}
@@ -415,6 +441,7 @@ namespace EddDtmSuite.Tests
 		[Theory]
 		[InlineData("Bar80")]
 		[InlineData("Fmcw")]
+		[InlineData("Dis82")]
 		public void SetupAssistantWritesItsValues(string assistant)
 		{
 			SetupCase setup = setupCase(assistant);
