@@ -433,6 +433,27 @@ namespace EddDtmSuite.Tests
 						Pages = new[] { "DeviceDataPageDis82", "DisplayPageDis82", "AdditionalPageDis82" },
 						Input = new[] { new[] { "DeviceDataPageDis82", "sgTextBoxTAG", "Display 1" } },
 						Expected = new Dictionary<string, string> { { "DeviceTag", "Display 1" } } };
+				case "Radar":
+					return new SetupCase { Functions = "P3", DeviceTypeId = "10062", Navigator = (arg, type) => new SetupAssiNavigator(arg, type),
+						Parameters = new[] {
+					"AnalogChannel1_AdjustmentConfig_MaxRange", "AnalogChannel1_AdjustmentConfig_MinRange", "AnalogChannel2_AdjustmentConfig_MaxRange",
+					"AnalogChannel2_AdjustmentConfig_MinRange", "ApplicationLocked", "ApplicationTypeLiquids=ApplicationTypeLiquids",
+					"ApplicationTypeSolids=ApplicationTypeSolids", "CommonAdjustment_CommonAdjustment", "DeviceConfig_AdditionalElectronicsType",
+					"DeviceName:Ascii", "DeviceTag:Ascii", "DeviceUnit", "DeviceVariableCodeForPV", "DeviceVariableCodeForSV",
+					"ERCharacteristics=ERCharacteristicsList", "ERDistanceValue", "ERValue", "EndOfProbeErConfig_Er", "FirmwareVersion",
+					"Interface_AdjustmentData_MaxPercentValue", "Interface_AdjustmentData_MaxPhysicalValue", "Interface_AdjustmentData_MinPercentValue",
+					"Interface_AdjustmentData_MinPhysicalValue", "Level_AdjustmentData_MaxPercentValue", "Level_AdjustmentData_MaxPhysicalValue",
+					"Level_AdjustmentData_MinPercentValue", "Level_AdjustmentData_MinPhysicalValue", "Level_PhysicalDistanceAndHeightValues_Status1",
+					"Level_PhysicalDistanceAndHeightValues_Value1", "LinarizationCurve_SensorZeroToVesselTopDistance", "LinarizationCurve_VesselHeight",
+					"LinearisationTypeSel=Linearisierung", "MainCurrentOutput_Configuration_ErrorCurrentType=ErrorCurrentTypeList",
+					"MainCurrentOutput_Configuration_GradientType", "MediumLiquids=MediumLiquids", "MediumSolids=MediumSolids", "MediumType=MediumType",
+					"Modbus_DeviceVariableCodeForPV", "Modbus_DeviceVariableCodeForSV", "OverlappedGasPhase=YesNoList", "PA_FB1_Channel_Data",
+					"PA_FB1_PVscale_HiScale", "PA_FB1_PVscale_LoScale", "PA_FB2_Channel_Data", "PA_FB2_PVscale_HiScale", "PA_FB2_PVscale_LoScale",
+					"PA_FB3_Channel_Data", "PA_PB_DeviceAddressWritability_Data", "PA_PB_DeviceAddress_Data", "PipeDiameter", "ProbeFlex_Length",
+					"ProfileStatus_Length", "ProfileStatus_Mode", "Serialnumber:Ascii", "SubDeviceType:Ascii", "MbModeSel", "MbSourceBlock", "ProbeFlex_Type", "ServiceFlag", "ApplicationTypeSel", "ApprovalSil", "ApprovalWhg", "ProbetypePulsRadar", "VesselLiquidSel", "VesselSolidSel" },
+						Pages = new[] { "DeviceDataPage", "ApplicationPage", "AdjustmentInterfacePage", "FalseSignalPage", "LinearisationPage" },
+						Input = new[] { new[] { "DeviceDataPage", "sgTextBoxTAG", "Basin 2" }, new[] { "AdjustmentInterfacePage", "sgTextBoxLevelCorMax", "1.25" } },
+						Expected = new Dictionary<string, string> { { "DeviceTag", "Basin 2" }, { "Level_AdjustmentData_MaxPhysicalValue", "1.25" } } };
 			}
 			return null;
 		}
@@ -442,6 +463,7 @@ namespace EddDtmSuite.Tests
 		[InlineData("Bar80")]
 		[InlineData("Fmcw")]
 		[InlineData("Dis82")]
+		[InlineData("Radar")]
 		public void SetupAssistantWritesItsValues(string assistant)
 		{
 			SetupCase setup = setupCase(assistant);
