@@ -2,15 +2,19 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
+using CommDtmStandIn;
+using DeviceStandIn;
 using Xunit;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr;
+using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Modbus;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Trac;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
@@ -113,7 +117,9 @@ namespace EddDtmSuite.Tests
 		{
 			public readonly List<JobRequestData> Jobs = new List<JobRequestData>();
 			public int Changes;
-			public string DoActions(string actionType, string actionData) { return ""; }
+			/// <summary>The DTM's handling of a page action (type, data): its answer.</summary>
+			public Func<string, string, string> Actions;
+			public string DoActions(string actionType, string actionData) { return Actions != null ? Actions(actionType, actionData) : ""; }
 			public string DoActions(string actionType, string actionData, int blockNo) { return ""; }
 			public bool StartCommJob(JobRequestData rd) { Jobs.Add(rd); return true; }
 			public InstanceVariables GetOnlineDeviceData() { return null; }
@@ -135,6 +141,33 @@ namespace EddDtmSuite.Tests
 					return found;
 			}
 			return null;
+		}
+
+		/// <summary>The comm server on the frame's Ethernet channel to the device, set up as DtmBo.SetCommunication does.</summary>
+		private static NetCommWrapper commServer(DtmContext ctx, InstanceVariables data, FieldDevice device)
+		{
+			if (data.GetVariable("TargetAddress") == null)
+				data.Variables.Add(new InstanceVariable("TargetAddress", InstanceVariables.InstanceDataTypes.Ascii));
+			data.GetVariable("TargetAddress").ValueStr = device.VvoEndPoint.ToString();
+			NetCommWrapper server = new NetCommWrapper(ctx, "EN", data, "VVO", texts());
+			server.SetAddress(data);
+			Assert.True(server.SetCommunication(new EthernetChannel(null)));
+			return server;
+		}
+
+		/// <summary>Runs a comm job as DtmBo's job timer does and gives its result as DtmBo hands it to the screens.</summary>
+		private static CommServiceResult runJob(CommJob job)
+		{
+			DateTime end = DateTime.Now.AddSeconds(20);
+			while (job.JobState != CommJob.JobStates.done && DateTime.Now < end)
+			{
+				job.DoJob();
+				Thread.Sleep(5);
+			}
+			Assert.Equal(CommJob.JobStates.done, job.JobState);
+			CommServiceResult result = new CommServiceResult { JobState = job.JobState.ToString(), Finished = "1", JobType = job.JobType.ToString(), Success = job.Success ? 1 : 0 };
+			job.GetSpecificData(ref result);
+			return result;
 		}
 
 		/// <summary>Runs the action on a UI thread; a file dialog it opens gets the file name typed in and confirmed.</summary>
@@ -178,6 +211,22 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
+		/// <summary>Records and closes the message boxes the screens show, so that a test goes on past them.</summary>
+		private static System.Windows.Forms.Timer closeMessageBoxes(List<string> messages)
+		{
+			System.Windows.Forms.Timer boxes = new System.Windows.Forms.Timer { Interval = 300 };
+			boxes.Tick += (s, e) =>
+			{
+				foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+				{
+					messages.Add(box.Text + ": " + string.Join(" ", box.Controls.Cast<Control>().Select(c => c.Text)));
+					box.Close();
+				}
+			};
+			boxes.Start();
+			return boxes;
+		}
+
 		/// <summary>
 		/// Runs an assistant in its host on a form: each page shown gets the user's input (page, step name), then the
 		/// forward button is pressed until the assistant finishes. The host's answers to the pages' actions come from onAction.
@@ -191,19 +240,8 @@ namespace EddDtmSuite.Tests
 			bool finished = false;
 			host.OnAssistentFinished += (sender, success, res, download) => { finished = true; result = success ? res as InstanceVariables : null; };
 			host.OnAction += (object sender, string requestId, string requestData, ref string resultData) => { if (onAction != null) resultData = onAction(requestId, requestData); };
-			// a message box the assistant shows is recorded and closed, so that the test ends with it
 			List<string> messages = new List<string>();
-			System.Windows.Forms.Timer boxes = new System.Windows.Forms.Timer { Interval = 300 };
-			boxes.Tick += (s, e) =>
-			{
-				foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
-				{
-					messages.Add(string.Join(" ", box.Controls.Cast<Control>().Select(c => c.Text)) + box.Text);
-					box.Close();
-				}
-			};
-			boxes.Start();
-			using (boxes)
+			using (closeMessageBoxes(messages))
 			using (Form form = new Form { Size = new System.Drawing.Size(700, 500) })
 			{
 				form.Controls.Add(host);
@@ -483,6 +521,56 @@ namespace EddDtmSuite.Tests
 			Assert.Equal(setup.Pages, steps);
 			foreach (KeyValuePair<string, string> expected in setup.Expected)
 				Assert.Equal(expected.Value, result.GetVariable(expected.Key).ValueStr);
+		}
+
+		/// <summary>017: the register page of a Modbus device lists the registers of its register list file and reads them from the device.</summary>
+		[Fact]
+		public void RegisterPageReadsTheRegistersOfItsListFromTheDevice()
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.0.76"), 0))
+			{
+				device.SetParameter(new byte[] { 11 }, new byte[] { 0 }); // read first to check the link
+				device.SetRegister(true, 200, 1);
+				device.SetRegister(false, 100, 7);
+				device.SetRegister(false, 101, 0x4020); // 2.5 as a float, high word first
+				device.SetRegister(false, 102, 0x0000);
+				DtmContext ctx = context("plics");
+				ctx.ConnectionState = DtmContext.ConnectionStates.onlineChecked;
+				InstanceVariables data = variables();
+				NetCommWrapper server = commServer(ctx, data, device);
+				TextProvider dictionary = texts();
+				Host host = new Host();
+				List<string> requests = new List<string>(), messages = new List<string>();
+
+				using (closeMessageBoxes(messages))
+				using (Form form = new Form())
+				using (RegisterTable page = new RegisterTable())
+				{
+					host.Actions = (action, xml) =>
+					{
+						requests.Add(action);
+						JobRequestData request = new JobRequestData { JobType = CommJob.JobTypes.modbusRegister, SpecificData = xml };
+						page.ServiceCallback("", runJob(new CommJobModbusRegister(request, server, data, dictionary, "", ctx)));
+						return "1";
+					};
+					form.Controls.Add(page);
+					form.Show();
+					Assert.True(page.InitPage(ctx, new Parameters(), new Page { Name = "RegisterTable" }, host, data, new ViewSettings(), 0, dictionary));
+					// the page reads the registers shortly after it is shown
+					DateTime end = DateTime.Now.AddSeconds(10);
+					while (requests.Count == 0 && DateTime.Now < end)
+					{
+						Application.DoEvents();
+						Thread.Sleep(20);
+					}
+
+					ListView list = (ListView)find(page, c => c is ListView);
+					Assert.Empty(messages);
+					Assert.Equal(new[] { "ModbusRegister" }, requests);
+					Assert.Equal(new[] { "100", "Status", "", "7", "0x0007" }, list.Items[0].SubItems.Cast<ListViewItem.ListViewSubItem>().Select(i => i.Text));
+					Assert.Equal(new[] { "101", "Distance", "m", "2.50" }, list.Items[1].SubItems.Cast<ListViewItem.ListViewSubItem>().Take(4).Select(i => i.Text));
+				}
+			}
 		}
 
 		#endregion

@@ -1,5 +1,6 @@
 // Stands in for a field device on the network: it takes the DTM's VVO telegrams over TCP on a loopback address and
-// answers them from a parameter table (a read returns the stored value, a write stores it), and answers the
+// answers them from a parameter table (a read returns the stored value, a write stores it) and Modbus register reads
+// (function codes 3 and 4) from its register table, and answers the
 // "WHO IS ZALVAREN?" discovery on UDP port 5678 of the same address. It keeps its own copy of the telegram framing
 // and check byte that the suite's comm code uses (request [transactionId][len][cmd][n][sub-addresses][data][CRC],
 // response [transactionId][len][data][CRC], len counting every byte after the first, CRC-8 polynomial 0x07).
@@ -17,8 +18,10 @@ namespace DeviceStandIn
 	{
 		public const int WhoIsPort = 5678;
 		private const byte CmdDownload = 74, CmdUpload = 75, CmdPassthrough = 76;
+		private const byte ReadHoldingRegisters = 3, ReadInputRegisters = 4;
 
 		private readonly Dictionary<string, byte[]> parameters = new Dictionary<string, byte[]>();
+		private readonly Dictionary<int, ushort> registers = new Dictionary<int, ushort>();
 		private readonly TcpListener listener;
 		private readonly UdpClient whoIsSocket;
 		private volatile bool running = true;
@@ -67,6 +70,12 @@ namespace DeviceStandIn
 				byte[] value;
 				return parameters.TryGetValue(BitConverter.ToString(address), out value) ? value : null;
 			}
+		}
+
+		/// <summary>Sets a Modbus register of the device (a holding register, else an input register).</summary>
+		public void SetRegister(bool holding, int registerNo, ushort value)
+		{
+			lock (registers) registers[((holding ? ReadHoldingRegisters : ReadInputRegisters) << 16) | registerNo] = value;
 		}
 
 		/// <summary>Makes the device reachable through the Bluetooth radio stand-in under this address.</summary>
@@ -179,6 +188,30 @@ namespace DeviceStandIn
 				else if (n >= 3 && data[n - 3] == 2 && data[n - 2] == 0xA1 && data[n - 1] == 0x05)
 				{
 					AddUInt(payload, 0); // this device cannot encrypt
+				}
+			}
+			else if (cmd == ReadHoldingRegisters || cmd == ReadInputRegisters)
+			{
+				// Modbus PDU [function code][start register][count], registers high byte first; a register the device
+				// does not have gives the exception "illegal data address" (2)
+				int start = (data[1] << 8) | data[2], count = (data[3] << 8) | data[4];
+				List<byte> values = new List<byte>();
+				lock (registers)
+					for (int i = 0; i < count && values != null; i++)
+					{
+						ushort value;
+						if (registers.TryGetValue((cmd << 16) | (start + i), out value))
+							values.AddRange(new[] { (byte)(value >> 8), (byte)value });
+						else
+							values = null;
+					}
+				if (values == null)
+					payload.AddRange(new byte[] { (byte)(cmd | 0x80), 2 });
+				else
+				{
+					payload.Add(cmd);
+					payload.Add((byte)values.Count);
+					payload.AddRange(values);
 				}
 			}
 			else if (cmd == CmdUpload || cmd == CmdDownload)
