@@ -38,6 +38,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 		private AssistentPageBase page;
 		private DtmMethodArgument arg;
+		private bool asyncActionPending;
 		private string cancelMsgTextId;
 		private bool cancelMsgEnabled;
 		private Panel panelAction;
@@ -120,7 +121,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			if (page == null)
 				return false;
 			page.OnDataChanged += (s, e) => updateButtons();
-			page.OnAsyncActionFinished += (s, success) => updateButtons();
+			page.OnAsyncActionFinished += (s, success) =>
+			{
+				// the action the forward button started has ended: on success the assistant goes on
+				bool stepOn = asyncActionPending && success;
+				asyncActionPending = false;
+				if (stepOn)
+					stepForward();
+				else
+					updateButtons();
+			};
 			page.OnUpdateAssistantView += updateButtons;
 			page.OnAction += (object sender, string requestId, string requestData, ref string resultData) => OnAction?.Invoke(sender, requestId, requestData, ref resultData);
 			page.UpdateOnlineDataAction += (object sender, string requestId, string requestData, ref string resultData) => UpdateOnlineDataAction?.Invoke(sender, requestId, requestData, ref resultData);
@@ -151,6 +161,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		{
 			if (!page.ValidatePage())
 				return;
+			// a page that starts an action (e.g. a download) goes on once the action has finished
+			if (page.StartAsynchronousAction())
+			{
+				asyncActionPending = true;
+				cmdFwd.Enabled = cmdBack.Enabled = false;
+				return;
+			}
+			stepForward();
+		}
+
+		private void stepForward()
+		{
 			if (navigator.CurrentStep.LastStep)
 				OnAssistentFinished?.Invoke(this, true, getResult(), getDataChanged() ? navigator.DownloadRequest : AssiNavigator.DownloadRequestMode.no);
 			else if (navigator.NextStep(arg) > 0)
