@@ -258,6 +258,12 @@ namespace EddDtmSuite.Tests
 					Button forward = (Button)find(host, c => c is Button && (c.Text == dictionary.Text("6186") || c.Text.EndsWith(" >")));
 					Assert.True(forward.Enabled, "forward on " + step);
 					forward.PerformClick();
+					// the answers to actions the page started arrive as the DTM's callbacks do: later, on the screen's thread
+					for (int k = 0; k < 5; k++)
+					{
+						Application.DoEvents();
+						Thread.Sleep(10);
+					}
 				}
 			}
 			Assert.True(finished, "pages: " + string.Join(", ", steps) + "; messages: " + string.Join(" | ", messages));
@@ -570,6 +576,43 @@ namespace EddDtmSuite.Tests
 					Assert.Equal(new[] { "100", "Status", "", "7", "0x0007" }, list.Items[0].SubItems.Cast<ListViewItem.ListViewSubItem>().Select(i => i.Text));
 					Assert.Equal(new[] { "101", "Distance", "m", "2.50" }, list.Items[1].SubItems.Cast<ListViewItem.ListViewSubItem>().Take(4).Select(i => i.Text));
 				}
+			}
+		}
+
+		/// <summary>035: the lock assistant of a P3 device locks it for verification through the device with the PIN entered.</summary>
+		[Fact]
+		public void LockAssistantLocksTheDevice()
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.0.77"), 0) { UserPin = 4711 })
+			{
+				DtmContext ctx = context("P3Bar", "40081");
+				ctx.Plattform = "P3";
+				ctx.OnlineInfo.LockState = DtmContext.DeviceLockStates.parameterizationNotSIL;
+				InstanceVariables data = variables("Serialnumber");
+				NetCommWrapper server = commServer(ctx, data, device);
+				TextProvider dictionary = texts();
+				AssistentSensorControl screen = new AssistentSensorControl();
+				CsrLocking locked = null;
+				List<string> steps = new List<string>();
+
+				runAssistant(screen, ctx, new Parameters(), data, "StartLockP3Assistent", (page, step) =>
+				{
+					if (step == "LockUnlockPinP3")
+						setText(page, "sgTextBoxPin", "4711");
+				}, (action, xml) =>
+				{
+					// the DTM runs the lock job on the device and hands its result to the screen
+					JobRequestData request = new JobRequestData { JobType = CommJob.JobTypes.lockingP3, SpecificData = xml };
+					CommServiceResult result = runJob(new CommJobLockingP3(request, server, ctx, data, new Parameters(), new Transactions(), dictionary));
+					locked = result.SpecificData as CsrLocking;
+					screen.BeginInvoke((Action)(() => screen.CallbackMessage("", result)));
+					return "1";
+				}, steps);
+
+				Assert.Equal(new[] { "LockUnlockPinP3" }, steps);
+				Assert.Equal(3, device.LockState); // locked for verification
+				Assert.True(locked.Success);
+				Assert.Equal(DtmContext.DeviceLockStates.verifySIL, locked.State);
 			}
 		}
 

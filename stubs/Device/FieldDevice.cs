@@ -1,7 +1,7 @@
 // Stands in for a field device on the network: it takes the DTM's VVO telegrams over TCP on a loopback address and
-// answers them from a parameter table (a read returns the stored value, a write stores it) and Modbus register reads
-// (function codes 3 and 4) from its register table, and answers the
-// "WHO IS ZALVAREN?" discovery on UDP port 5678 of the same address. It keeps its own copy of the telegram framing
+// answers them from a parameter table (a read returns the stored value, a write stores it; a lock request written with
+// the device's PIN sets its lock state) and Modbus register reads (function codes 3 and 4) from its register table, and
+// answers the "WHO IS ZALVAREN?" discovery on UDP port 5678 of the same address. It keeps its own copy of the telegram framing
 // and check byte that the suite's comm code uses (request [transactionId][len][cmd][n][sub-addresses][data][CRC],
 // response [transactionId][len][data][CRC], len counting every byte after the first, CRC-8 polynomial 0x07).
 using System;
@@ -56,6 +56,35 @@ namespace DeviceStandIn
 				return string.Format("{0}:{1}:{2}:{3}:{4}:{5}:{6}:{7}:{8}:{9}:{10}:", DeviceName, VvoEndPoint.Address, "device-" + SerialNumber,
 					SerialNumber, "VVO", Manufacturer, DeviceType, DtmId, Tag, "E", "TCP");
 			}
+		}
+
+		/// <summary>Parameter addresses of the device's VVO3 lock request (action byte, PIN high byte first) and status (SIL active, lock state).</summary>
+		public static readonly byte[] LockRequestAddress = { 252, 0, 171 }, LockStatusAddress = { 252, 0, 226 };
+		/// <summary>The PIN that locks and unlocks the device's parameters.</summary>
+		public ushort UserPin { get; set; }
+		/// <summary>Lock state of the parameters: 0 open, 1 locked, 3 locked for verification.</summary>
+		public byte LockState
+		{
+			get { byte[] status = GetParameter(LockStatusAddress); return status == null ? (byte)0 : status[1]; }
+			set { SetParameter(LockStatusAddress, new byte[] { 0, value }); }
+		}
+
+		/// <summary>
+		/// Carries out a lock request written to the device: with the right PIN lock (3), lock for verification (5) and
+		/// unlock (4, 8) set the lock state; the request is kept with its action byte cleared once done. A wrong PIN is refused.
+		/// </summary>
+		private bool LockRequest(byte[] value)
+		{
+			if (value.Length < 3 || ((value[1] << 8) | value[2]) != UserPin)
+				return false;
+			switch (value[0])
+			{
+				case 3: LockState = 1; break;
+				case 5: LockState = 3; break;
+				case 4: case 8: LockState = 0; break;
+			}
+			SetParameter(LockRequestAddress, new byte[] { 0, value[1], value[2] });
+			return true;
 		}
 
 		public void SetParameter(byte[] address, byte[] value)
@@ -226,7 +255,11 @@ namespace DeviceStandIn
 					byte[] value = new byte[recLen - 2 - address.Length];
 					Array.Copy(data, pos + 2 + address.Length, value, 0, value.Length);
 					pos += recLen;
-					if (cmd == CmdDownload)
+					if (cmd == CmdDownload && BitConverter.ToString(address) == BitConverter.ToString(LockRequestAddress))
+					{
+						payload.AddRange(new byte[] { 2, (byte)(LockRequest(value) ? 0 : 2) }); // 2: refused
+					}
+					else if (cmd == CmdDownload)
 					{
 						SetParameter(address, value);
 						payload.AddRange(new byte[] { 2, 0 });
