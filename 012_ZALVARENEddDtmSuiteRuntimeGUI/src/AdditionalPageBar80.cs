@@ -415,10 +415,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
       // QsProgressbar setzen
       // Anzahl der MaxSteps holen, currentStep und CurrentPageInfo vom Navigator holen, damit QsBar initialisieren
-      this.maxSteps = (navigator as SetupAssiNavigatorBar80).MaxStep;
+      this.maxSteps = (navigator as ISetupAssiNavigator).MaxStep;
       this.InitProgressInfo(maxSteps,
-                            (navigator as SetupAssiNavigatorBar80).CurrentStep,
-                            (navigator as SetupAssiNavigatorBar80).CurrentPageInfo);
+                            (navigator as ISetupAssiNavigator).CurrentStep,
+                            (navigator as ISetupAssiNavigator).CurrentPageInfo);
       this.showProgressStep();
 
       // Menüpunkt

@@ -327,10 +327,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             return true;
         }
 
-        private sgLabel sgLabelSlaveActivation;
+        protected sgLabel sgLabelSlaveActivation;
         private sgTextBoxAssistent sgAddressConfig;
         private sgTextBoxAssistent sgTextBoxDevAddress;
-        private Button buttonSlave;
+        protected Button buttonSlave;
 
         /// <summary>
         /// Init page at start.
@@ -345,9 +345,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             this.panelPicture.Dock = DockStyle.Fill;
             this.panelPicture.BackColor = System.Drawing.Color.White;
             this.panelEdit.Height = 0;
-            // The navigator is cast to SetupAssiNavigatorBar80, so this page works only inside
-            // that wizard.
-            this.InitProgressInfo(((SetupAssiNavigatorBar80)navigator).MaxStep, ((SetupAssiNavigatorBar80)navigator).CurrentStep, ((SetupAssiNavigatorBar80)navigator).CurrentPageInfo);
+            // The step counts come from the quick setup navigator the page is shown by.
+            this.InitProgressInfo(((ISetupAssiNavigator)navigator).MaxStep, ((ISetupAssiNavigator)navigator).CurrentStep, ((ISetupAssiNavigator)navigator).CurrentPageInfo);
             this.showProgressStep();
 
             this.sgLabelHeader.Label = this.arg.Dictionary.Text("roland_sId_120104_114144");
@@ -401,7 +400,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 // This list must match the variables bound to the controls.
                 // SensorSystemConfig_IsSlaveActive is needed by buttonSlave_Click, and the address
                 // variables are added only for PA.
-                string ValiableList = "DeviceUnit,DeviceName,Serialnumber,DeviceTag,SensorSystemConfig_IsSlaveActive,Pin,DeviceConfig_AdditionalElectronicsType";
+                string ValiableList = uploadVariables;
                 if (busType == ZalvarenSubDeviceId.BusTypes.pb)
                     ValiableList += ",PA_PB_DeviceAddress_Data,PA_PB_DeviceAddressWritability_Data";
                                 // While the background upload runs the wizard cannot step forward,
@@ -515,9 +514,37 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             this.sgTextBoxSnr.UpdateValue();
             this.sgTextBoxTAG.UpdateValue();
 
+            updateSlaveActivation();
+
+            //Update PA_PB_DeviceAddress_Data and PA_PB_DeviceAddressWritability_Data for PA / PB devices
+            ZalvarenSubDeviceId zalvarenSubDevice = new ZalvarenSubDeviceId(this.arg.Context.DeviceTypeId);
+
+            ZalvarenSubDeviceId.BusTypes busType = zalvarenSubDevice.BusType;
+
+            if (busType == ZalvarenSubDeviceId.BusTypes.pb)
+            {
+                this.sgTextBoxDevAddress.UpdateValue();
+                this.sgAddressConfig.UpdateValue();
+                // The writability field is display only and is disabled again after every refresh.
+                // The address box is only ever disabled here, never re-enabled, so once
+                // writability reads 0 it stays disabled for the page's lifetime.
+                this.sgAddressConfig.Enabled = false;
+                if (this.arg.Variables.GetVariable("PA_PB_DeviceAddressWritability_Data").ValueInt == 0)
+                    this.sgTextBoxDevAddress.Enabled = false;
+            }
+        }
+
+        /// <summary>The variables the page reads from the device when it is shown.</summary>
+        protected virtual string uploadVariables
+        {
+            get { return "DeviceUnit,DeviceName,Serialnumber,DeviceTag,SensorSystemConfig_IsSlaveActive,Pin,DeviceConfig_AdditionalElectronicsType"; }
+        }
+
+        /// <summary>Shows the activation of the second (slave) electronics as the device allows it.</summary>
+        protected virtual void updateSlaveActivation()
+        {
             P3BarFunctions p3f = ((P3BarFunctions)DtmMethodsBase.GetFunctionsByNamespace(this.arg.Context.FunctionNameSpace));
 
-            //Slave activation
             if (p3f.SlaveLabelVisible(this.arg))
             {
                 this.sgLabelSlaveActivation.Visible = true;
@@ -538,23 +565,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // on or both off.
             buttonSlave.Enabled = p3f.LockEnabled(this.arg);
             this.sgLabelSlaveActivation.Enabled = p3f.LockEnabled(this.arg);
-
-            //Update PA_PB_DeviceAddress_Data and PA_PB_DeviceAddressWritability_Data for PA / PB devices
-            ZalvarenSubDeviceId zalvarenSubDevice = new ZalvarenSubDeviceId(this.arg.Context.DeviceTypeId);
-
-            ZalvarenSubDeviceId.BusTypes busType = zalvarenSubDevice.BusType;
-
-            if (busType == ZalvarenSubDeviceId.BusTypes.pb)
-            {
-                this.sgTextBoxDevAddress.UpdateValue();
-                this.sgAddressConfig.UpdateValue();
-                // The writability field is display only and is disabled again after every refresh.
-                // The address box is only ever disabled here, never re-enabled, so once
-                // writability reads 0 it stays disabled for the page's lifetime.
-                this.sgAddressConfig.Enabled = false;
-                if (this.arg.Variables.GetVariable("PA_PB_DeviceAddressWritability_Data").ValueInt == 0)
-                    this.sgTextBoxDevAddress.Enabled = false;
-            }
         }
 
         private void sgTextBoxTAG_ValueChanged(object sender, EventArgs e)

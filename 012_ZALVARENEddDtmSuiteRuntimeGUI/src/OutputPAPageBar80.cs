@@ -278,6 +278,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         }
 
 
+        /// <summary>The device's unit parameters read with the output values.</summary>
+        protected virtual string unitParameters
+        {
+            get { return "PA_TB1_SecondaryValue2Unit_UnitCode,PhysicalPressureAndHeightValues_Unit1,PhysicalPressureAndHeightValues_Unit2,ElectronicTemperatureValue_Unit,SensorTemperatureValue_Unit"; }
+        }
+
         /// <summary>
         /// Initializes the controls, show or hide control, save actual values
         /// </summary>
@@ -293,9 +299,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             panelEdit.Height = 0;
             // function InitProgressInfo, showProgressStep has to be implemented in every
             // navigation page
-            InitProgressInfo(((SetupAssiNavigatorBar80)navigator).MaxStep,
-                             ((SetupAssiNavigatorBar80)navigator).CurrentStep,
-                             ((SetupAssiNavigatorBar80)navigator).CurrentPageInfo);
+            InitProgressInfo(((ISetupAssiNavigator)navigator).MaxStep,
+                             ((ISetupAssiNavigator)navigator).CurrentStep,
+                             ((ISetupAssiNavigator)navigator).CurrentPageInfo);
             showProgressStep();
 
             // set the arguments important for the Assistant
@@ -336,10 +342,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     "PA_FB1_OutScale_LoScale,PA_FB1_OutScale_HiScale";
                 parameterList += "," +
                     "PA_FB1_OutScale_UnitCode,PA_TB1_PrimaryValueUnit_UnitCode,PA_TB1_SecondaryValue1Unit_UnitCode";
-                parameterList += "," +
-                    "PA_TB1_SecondaryValue2Unit_UnitCode,PhysicalPressureAndHeightValues_Unit1,PhysicalPressureAndHeightValues_Unit2";
-                parameterList += "," +
-                    "ElectronicTemperatureValue_Unit,SensorTemperatureValue_Unit";
+                parameterList += "," + unitParameters;
 
                 // ParameterListForPage may shorten the requested list. An empty result means
                 // nothing needs uploading, so the page is never blocked and no upload is started.

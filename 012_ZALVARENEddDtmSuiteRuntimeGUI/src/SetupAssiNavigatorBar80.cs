@@ -8,7 +8,7 @@ using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {
-  public class SetupAssiNavigatorBar80 : AssiNavigator
+  public class SetupAssiNavigatorBar80 : AssiNavigator, ISetupAssiNavigator
   {
     public enum Modes {internet = 0, file = 1, manual = 2, expert = 3 };
     public enum RestoreModes {dtm = 0, file = 1, none = 2};

@@ -14,7 +14,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
     /// Wizard navigator for the FMCW radar setup; defines the step order and the page shown for
     /// each step, with an extra output step for FOUNDATION Fieldbus.
     /// </summary>
-    public class SetupAssiNavigatorFmcw : AssiNavigator
+    public class SetupAssiNavigatorFmcw : AssiNavigator, ISetupAssiNavigator
     {
         #region public vars
 
