@@ -270,8 +270,6 @@ namespace EddDtmSuite.Tests
 			return result;
 		}
 
-		static PagesWizardsTests() { System.Diagnostics.Trace.Listeners.Add(new System.Diagnostics.TextWriterTraceListener("/tmp/pw_trace.log")); System.Diagnostics.Trace.AutoFlush = true; }
-
 		#region jobs
 
 		/// <summary>031: the level calibration table of a radiation sensor is loaded from a text file and saved again.</summary>
@@ -579,9 +577,11 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
-		/// <summary>035: the lock assistant of a P3 device locks it for verification through the device with the PIN entered.</summary>
-		[Fact]
-		public void LockAssistantLocksTheDevice()
+		/// <summary>
+		/// Runs the P3 lock assistant on an open device whose PIN is 4711, the user typing the PINs one after the other on
+		/// the PIN page; gives the pages shown, the lock job results and the device's lock state after each job.
+		/// </summary>
+		private static List<string> lockDevice(string[] pins, List<CsrLocking> results, List<int> deviceStates)
 		{
 			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.0.77"), 0) { UserPin = 4711 })
 			{
@@ -592,28 +592,38 @@ namespace EddDtmSuite.Tests
 				NetCommWrapper server = commServer(ctx, data, device);
 				TextProvider dictionary = texts();
 				AssistentSensorControl screen = new AssistentSensorControl();
-				CsrLocking locked = null;
 				List<string> steps = new List<string>();
 
 				runAssistant(screen, ctx, new Parameters(), data, "StartLockP3Assistent", (page, step) =>
 				{
 					if (step == "LockUnlockPinP3")
-						setText(page, "sgTextBoxPin", "4711");
+						setText(page, "sgTextBoxPin", pins[Math.Min(results.Count, pins.Length - 1)]);
 				}, (action, xml) =>
 				{
 					// the DTM runs the lock job on the device and hands its result to the screen
 					JobRequestData request = new JobRequestData { JobType = CommJob.JobTypes.lockingP3, SpecificData = xml };
 					CommServiceResult result = runJob(new CommJobLockingP3(request, server, ctx, data, new Parameters(), new Transactions(), dictionary));
-					locked = result.SpecificData as CsrLocking;
+					results.Add(result.SpecificData as CsrLocking);
+					deviceStates.Add(device.LockState);
 					screen.BeginInvoke((Action)(() => screen.CallbackMessage("", result)));
 					return "1";
 				}, steps);
-
-				Assert.Equal(new[] { "LockUnlockPinP3" }, steps);
-				Assert.Equal(3, device.LockState); // locked for verification
-				Assert.True(locked.Success);
-				Assert.Equal(DtmContext.DeviceLockStates.verifySIL, locked.State);
+				return steps;
 			}
+		}
+
+		/// <summary>035: the lock assistant of a P3 device locks it for verification through the device with the PIN entered.</summary>
+		[Fact]
+		public void LockAssistantLocksTheDevice()
+		{
+			List<CsrLocking> results = new List<CsrLocking>();
+			List<int> deviceStates = new List<int>();
+
+			Assert.Equal(new[] { "LockUnlockPinP3" }, lockDevice(new[] { "4711" }, results, deviceStates));
+
+			Assert.Equal(new[] { 3 }, deviceStates); // locked for verification
+			Assert.True(results[0].Success);
+			Assert.Equal(DtmContext.DeviceLockStates.verifySIL, results[0].State);
 		}
 
 		/// <summary>040: the measuring points page of a controller lists its measuring points, active or not, and marks the changed ones.</summary>
@@ -644,6 +654,20 @@ namespace EddDtmSuite.Tests
 				Assert.Equal(new[] { dictionary.Text("5253"), dictionary.Text("156"), dictionary.Text("5253") }, list.Items.Cast<ListViewItem>().Select(i => i.SubItems[1].Text));
 				Assert.Equal(new[] { 0, 0, 1 }, list.Items.Cast<ListViewItem>().Select(i => i.ImageIndex));
 			}
+		}
+
+		/// <summary>A wrong PIN is refused by the device: the lock job reports it, the device stays open and the assistant stays on the PIN page.</summary>
+		[Fact]
+		public void LockAssistantStaysOnThePinPageWhenTheDeviceRefusesThePin()
+		{
+			List<CsrLocking> results = new List<CsrLocking>();
+			List<int> deviceStates = new List<int>();
+
+			Assert.Equal(new[] { "LockUnlockPinP3", "LockUnlockPinP3" }, lockDevice(new[] { "1234", "4711" }, results, deviceStates));
+
+			Assert.False(results[0].Success);
+			Assert.Equal(DtmContext.DeviceLockStates.parameterizationNotSIL, results[0].State);
+			Assert.Equal(new[] { 0, 3 }, deviceStates);
 		}
 
 		#endregion
