@@ -309,7 +309,7 @@ namespace EddDtmSuite.Tests
 
 		private static readonly object[] calibrationVariables =
 		{
-			"WeighCalibrationMode", 0, "WeighCalibrationPoints", 0, "WeighCalibrationUnit", 61, "BeltScale_AdjustmentMode_Mode", 1,
+			"WeighCalibrationMode", 1, "WeighCalibrationPoints", 0, "WeighCalibrationUnit", 61, "BeltScale_AdjustmentMode_Mode", 1,
 			"Units_SpeedUnit_Unit", 21, "Units_MassUnit_Unit", 61, "ProcessSpeedUnit", 21, "DataCollect_TimeBackground_Value", 60, "DataCollect_Time_Value", 30,
 			"BeltScale_BeltSpeedLimits_High", 2.0, "BeltScale_Configuration_InputSelect", 0, "BeltScale_ConstantBeltSpeed_Value", 1.5, "Density_AdditionalInputOutput_Function", 0,
 			"Measurement_Application_ApplicationSelect", 0, "MultiIo_TemperatureMeasurement_Mode", 0, "ApplicationTypeSel", 0, "InpProcessSpeed", 0,
@@ -614,7 +614,7 @@ namespace EddDtmSuite.Tests
 				run.Callback(jobResult(CommJob.JobTypes.dataCollect, 1, "<DataCollect PageName=\"CalibrationGetCountsStatic\" CollectedCounts=\"120\"/>"));
 				Assert.True(run.CanGoForward);
 				run.Forward();
-				Assert.Equal("stepCalGetWeight", run.Step);
+				Assert.Equal("stepCalGetWeightStatic", run.Step);
 				Assert.Equal("120", run.Control<sgTextBox>("sgTextBoxCounts").CurrentValue);
 				run.Control<sgTextBox>("sgTextBoxWeight").CurrentValue = "50";
 				run.Forward();

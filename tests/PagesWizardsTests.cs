@@ -1,0 +1,675 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml;
+using CommDtmStandIn;
+using DeviceStandIn;
+using Xunit;
+using ZALVAREN.EddDtmSuite.Runtime;
+using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
+using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
+using ZALVAREN.EddDtmSuite.Runtime.GUI;
+using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr;
+using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Modbus;
+using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Trac;
+using ZALVAREN.EddDtmSuite.Runtime.Text;
+using ZALVAREN.EddDtmSuite.Runtime.Variables;
+
+namespace EddDtmSuite.Tests
+{
+	/// <summary>Special pages and wizards of the device families (009 … 055), on instance data under Xvfb.</summary>
+	public class PagesWizardsTests
+	{
+		private static string dtmPath = Path.GetDirectoryName(typeof(PagesWizardsTests).Assembly.Location);
+
+		private static TextProvider texts()
+		{
+			TextProvider dictionary = new TextProvider(dtmPath + "\\language");
+			dictionary.LoadTextStorage(1033);
+			return dictionary;
+		}
+
+		private static DtmContext context(string functionNamespace, string deviceTypeId = "160600")
+		{
+			DtmContext context = new DtmContext();
+			context.DtmPath = dtmPath;
+			context.DtmFamily = "Type.Puls";
+			context.DeviceTypeId = deviceTypeId;
+			context.FunctionNameSpace = functionNamespace;
+			context.FunctionCall = DtmMethodsBase.GetFunctionsByNamespace(functionNamespace);
+			context.TypeData.UnitTableSelection = "HART";
+			return context;
+		}
+
+		/// <summary>Instance data of the named variables (real numbers; "Name[n]" an array of n).</summary>
+		private static InstanceVariables variables(params string[] names)
+		{
+			InstanceVariables data = new InstanceVariables();
+			foreach (string name in names)
+			{
+				int open = name.IndexOf('[');
+				if (open > 0)
+					data.Variables.Add(new InstanceVariableArray(name.Substring(0, open), InstanceVariables.InstanceDataTypes.Real, int.Parse(name.Substring(open + 1, name.Length - open - 2))));
+				else
+					data.Variables.Add(new InstanceVariable(name, InstanceVariables.InstanceDataTypes.Real));
+			}
+			return data;
+		}
+
+		/// <summary>
+		/// Definitions of the named parameters as a device's parameter file holds them ("Name" a number, "Name:Ascii" a text,
+		/// "Name=List" a number chosen from the list the device functions' List function gives), and a new instance of them.
+		/// </summary>
+		private static Parameters definitions(DtmContext ctx, out InstanceVariables data, params string[] specs)
+		{
+			System.Text.StringBuilder xml = new System.Text.StringBuilder("<Parameters><Items>");
+			foreach (string spec in specs)
+			{
+				string[] parts = spec.Split('=');
+				string[] nameType = parts[0].Split(':');
+				xml.AppendFormat("<Parameter Name=\"{0}\" Valid=\"true\" DtmDataType=\"{1}\"><PropertyList>", nameType[0], nameType.Length > 1 ? nameType[1] : "Real");
+				xml.AppendFormat("<ElementPropertyConst Name=\"Default\" ReturnType=\"tString\" ConstValue=\"{0}\" />", nameType.Length > 1 ? "" : "0");
+				if (nameType.Length > 1)
+					xml.Append("<ElementPropertyConst Name=\"Format\" ReturnType=\"tInt\" ConstValue=\"4\" /><ElementPropertyConst Name=\"FormatInfo\" ReturnType=\"tInt\" ConstValue=\"32\" />");
+				if (parts.Length > 1)
+					xml.AppendFormat("<ElementPropertyMethod Name=\"ListFunction\" ReturnType=\"tUndefined\" Function=\"{0}\" />", parts[1]);
+				xml.Append("</PropertyList></Parameter>");
+			}
+			xml.Append("</Items></Parameters>");
+			Parameters parList = (Parameters)new System.Xml.Serialization.XmlSerializer(typeof(Parameters)).Deserialize(new StringReader(xml.ToString()));
+			data = null;
+			VariableHandling.LoadDevData(parList, true, ctx, ref data, texts());
+			return parList;
+		}
+
+		/// <summary>Adds a variable of block blockNo of the block type to the instance data.</summary>
+		private static InstanceVariable blockVariable(InstanceVariables data, string blockType, int blockNo, string name, InstanceVariables.InstanceDataTypes type)
+		{
+			BlockGroup group = data.Groups.GetItemByType(blockType);
+			if (group == null)
+				data.Groups.Add(group = new BlockGroup(blockType));
+			Block block = group.Blocks.GetItemByName(blockNo.ToString());
+			if (block == null)
+				group.Blocks.Add(block = new Block(blockNo) { BlockType = blockType });
+			InstanceVariable variable = new InstanceVariable(name, type, blockNo, blockType);
+			block.Variables.Add(variable);
+			return variable;
+		}
+
+		/// <summary>Types a value into the named field of a page, as the user does.</summary>
+		private static void setText(Control page, string field, string value)
+		{
+			Control box = find(page, c => c.Name == field);
+			find(box, c => c is TextBox).Text = value;
+		}
+
+		private static double item(InstanceVariables data, string array, int index)
+		{
+			return ((InstanceVariableArray)data.GetVariable(array)).Variables[array + index].ValueDbl;
+		}
+
+		/// <summary>A host of special pages that records what they hand it.</summary>
+		private class Host : IHostInterface
+		{
+			public readonly List<JobRequestData> Jobs = new List<JobRequestData>();
+			public int Changes;
+			/// <summary>The DTM's handling of a page action (type, data): its answer.</summary>
+			public Func<string, string, string> Actions;
+			public string DoActions(string actionType, string actionData) { return Actions != null ? Actions(actionType, actionData) : ""; }
+			public string DoActions(string actionType, string actionData, int blockNo) { return ""; }
+			public bool StartCommJob(JobRequestData rd) { Jobs.Add(rd); return true; }
+			public InstanceVariables GetOnlineDeviceData() { return null; }
+			public void OnParameterChanged(bool treeUpdateRequired) { Changes++; }
+			public void OnMinimalSizeChanged() { }
+			public bool AssistantMode() { return false; }
+			public string AssistantType() { return ""; }
+			public void ActionFunction(string function, DtmContext context, TextProvider dictionary, Parameters paramList, XmlElement dynInfo, string pageName, InstanceVariables devData, int blockNo) { }
+			public void ShowPage(string pageId) { }
+			public int FdtAppId() { return 0; }
+		}
+
+		private static Control find(Control parent, Func<Control, bool> match)
+		{
+			foreach (Control c in parent.Controls)
+			{
+				Control found = match(c) ? c : find(c, match);
+				if (found != null)
+					return found;
+			}
+			return null;
+		}
+
+		/// <summary>The comm server on the frame's Ethernet channel to the device, set up as DtmBo.SetCommunication does.</summary>
+		private static NetCommWrapper commServer(DtmContext ctx, InstanceVariables data, FieldDevice device)
+		{
+			if (data.GetVariable("TargetAddress") == null)
+				data.Variables.Add(new InstanceVariable("TargetAddress", InstanceVariables.InstanceDataTypes.Ascii));
+			data.GetVariable("TargetAddress").ValueStr = device.VvoEndPoint.ToString();
+			NetCommWrapper server = new NetCommWrapper(ctx, "EN", data, "VVO", texts());
+			server.SetAddress(data);
+			Assert.True(server.SetCommunication(new EthernetChannel(null)));
+			return server;
+		}
+
+		/// <summary>Runs a comm job as DtmBo's job timer does and gives its result as DtmBo hands it to the screens.</summary>
+		private static CommServiceResult runJob(CommJob job)
+		{
+			DateTime end = DateTime.Now.AddSeconds(20);
+			while (job.JobState != CommJob.JobStates.done && DateTime.Now < end)
+			{
+				job.DoJob();
+				Thread.Sleep(5);
+			}
+			Assert.Equal(CommJob.JobStates.done, job.JobState);
+			CommServiceResult result = new CommServiceResult { JobState = job.JobState.ToString(), Finished = "1", JobType = job.JobType.ToString(), Success = job.Success ? 1 : 0 };
+			job.GetSpecificData(ref result);
+			return result;
+		}
+
+		/// <summary>Runs the action on a UI thread; a file dialog it opens gets the file name typed in and confirmed.</summary>
+		private static void withFileDialog(string file, Action action)
+		{
+			Exception failure = null;
+			Thread ui = new Thread(() =>
+			{
+				System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 200 };
+				timer.Tick += (s, e) =>
+				{
+					Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.AcceptButton != null);
+					Control name = dialog == null ? null : find(dialog, c => c is ComboBox && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown);
+					if (name == null)
+						return;
+					timer.Stop();
+					name.Text = file;
+					dialog.AcceptButton.PerformClick();
+				};
+				timer.Start();
+				try { action(); }
+				catch (Exception e) { failure = e; }
+				timer.Dispose();
+			});
+			ui.SetApartmentState(ApartmentState.STA);
+			ui.Start();
+			Assert.True(ui.Join(60000));
+			if (failure != null)
+				throw new Exception("on the UI thread", failure);
+		}
+
+		/// <summary>Shows a navigator's pages in the assistant host, as a setup assistant screen does.</summary>
+		private class NavigatorHost : Assistent2BaseControl
+		{
+			private readonly Func<DtmMethodArgument, string, AssiNavigator> create;
+			public NavigatorHost(Func<DtmMethodArgument, string, AssiNavigator> create) { this.create = create; }
+			protected override bool addInitialization(int blockNo)
+			{
+				navigator = create(new DtmMethodArgument(deviceData, context, dictionary, blockNo, paramList), assistentType);
+				return true;
+			}
+		}
+
+		/// <summary>Records and closes the message boxes the screens show, so that a test goes on past them.</summary>
+		private static System.Windows.Forms.Timer closeMessageBoxes(List<string> messages)
+		{
+			System.Windows.Forms.Timer boxes = new System.Windows.Forms.Timer { Interval = 300 };
+			boxes.Tick += (s, e) =>
+			{
+				foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+				{
+					messages.Add(box.Text + ": " + string.Join(" ", box.Controls.Cast<Control>().Select(c => c.Text)));
+					box.Close();
+				}
+			};
+			boxes.Start();
+			return boxes;
+		}
+
+		/// <summary>
+		/// Runs an assistant in its host on a form: each page shown gets the user's input (page, step name), then the
+		/// forward button is pressed until the assistant finishes. The host's answers to the pages' actions come from onAction.
+		/// Gives the data the assistant hands back (null when it ended without success or result).
+		/// </summary>
+		private static InstanceVariables runAssistant(Assistent2BaseControl host, DtmContext ctx, Parameters parList, InstanceVariables data, string assistantType,
+			Action<AssistentPageBase, string> onPage, Func<string, string, string> onAction = null, List<string> steps = null)
+		{
+			TextProvider dictionary = texts();
+			InstanceVariables result = null;
+			bool finished = false;
+			host.OnAssistentFinished += (sender, success, res, download) => { finished = true; result = success ? res as InstanceVariables : null; };
+			host.OnAction += (object sender, string requestId, string requestData, ref string resultData) => { if (onAction != null) resultData = onAction(requestId, requestData); };
+			List<string> messages = new List<string>();
+			using (closeMessageBoxes(messages))
+			using (Form form = new Form { Size = new System.Drawing.Size(700, 500) })
+			{
+				form.Controls.Add(host);
+				form.Show();
+				Assert.True(host.Initialize(ctx, parList, data, data, new ViewSettings(), 0, dictionary, assistantType, null, 0));
+				steps = steps ?? new List<string>();
+				for (int i = 0; i < 20 && !finished; i++)
+				{
+					AssistentPageBase page = (AssistentPageBase)find(host, c => c is AssistentPageBase);
+					string step = page.GetType().Name;
+					steps.Add(step);
+					onPage(page, step);
+					Application.DoEvents();
+					Button forward = (Button)find(host, c => c is Button && (c.Text == dictionary.Text("6186") || c.Text.EndsWith(" >")));
+					Assert.True(forward.Enabled, "forward on " + step);
+					forward.PerformClick();
+					// the answers to actions the page started arrive as the DTM's callbacks do: later, on the screen's thread
+					for (int k = 0; k < 5; k++)
+					{
+						Application.DoEvents();
+						Thread.Sleep(10);
+					}
+				}
+			}
+			Assert.True(finished, "pages: " + string.Join(", ", steps) + "; messages: " + string.Join(" | ", messages));
+			return result;
+		}
+
+		#region jobs
+
+		/// <summary>031: the level calibration table of a radiation sensor is loaded from a text file and saved again.</summary>
+		[Fact]
+		public void LinearizationTableIsImportedAndExportedAsText()
+		{
+			InstanceVariables data = variables("Measurement_Application_ApplicationSelect", "Units_LevelUnit_Unit", "Units_DistanceUnit_Unit",
+				"Units_DensityUnit_Unit", "Units_MassFlowUnit_Unit", "MultiIo_TemperatureMeasurement_Mode", "Density_AdditionalInputOutput_Function",
+				"Density_ThicknessOfProcessMaterial_Value", "TemperatureUnit_Unit", "BeltScale_ZeroAdjustmentCountrate_Value",
+				"BeltScale_ZeroAdjustmentTimestamp_SecondsSince_1_1_1970", "Density_TemperatureLaboratory_Value", "BeltScale_AdjustmentMode_Mode", "BeltScale_Configuration_InputSelect",
+				"LevelCalibrationPoints", "LevelCalibrationPointX[32]", "LevelCalibrationPointY[32]", "LevelCalibrationProcessTemp[32]",
+				"LevelCalibrationPointActive[32]", "LevelCalibrationDate[32]");
+			data.GetVariable("Measurement_Application_ApplicationSelect").ValueInt = (int)P3TracFunctions.Applications.level;
+			data.GetVariable("Units_LevelUnit_Unit").ValueInt = 45; // m
+			DtmContext ctx = context("P3Trac");
+			string import = Path.GetTempFileName(), export = Path.GetTempFileName() + ".txt";
+			// X (count rate); Y (level); active; date; date as text; temperature; unit
+			File.WriteAllLines(import, new[] { "1200; 0.5; 1; 0; ; 0; 45;", "800; 2.25; 1; 0; ; 0; 0;" });
+			Host host = new Host();
+			Page page = new Page { Name = "AdjLinearizationPage" };
+
+			withFileDialog(import, () =>
+			{
+				using (AdjLinearizationPageTrac table = new AdjLinearizationPageTrac())
+				{
+					Assert.True(table.InitPage(ctx, new Parameters(), page, host, data, new ViewSettings(), 0, texts()));
+					ContextMenu menu = find(table, c => c.ContextMenu != null).ContextMenu;
+					menu.MenuItems[4].PerformClick(); // load table
+				}
+			});
+			Assert.Equal(2, data.GetVariable("LevelCalibrationPoints").ValueInt);
+			Assert.Equal(800.0, item(data, "LevelCalibrationPointX", 1), 3);
+			Assert.Equal(2.25, item(data, "LevelCalibrationPointY", 1), 3);
+			Assert.True(host.Changes > 0);
+
+			withFileDialog(export, () =>
+			{
+				using (AdjLinearizationPageTrac table = new AdjLinearizationPageTrac())
+				{
+					ctx.PrivateDialogEnabled = true;
+					Assert.True(table.InitPage(ctx, new Parameters(), page, host, data, new ViewSettings(), 0, texts()));
+					ContextMenu menu = find(table, c => c.ContextMenu != null).ContextMenu;
+					menu.MenuItems[3].PerformClick(); // save table
+				}
+			});
+			string[] lines = File.ReadAllLines(export);
+			Assert.Equal(2, lines.Length);
+			Assert.StartsWith("800.00; 2.250; 1; ", lines[1]);
+			File.Delete(import);
+			File.Delete(export);
+		}
+
+		/// <summary>040: the outputs page of a controller lists its relays and current outputs with the measuring points they follow.</summary>
+		[Fact]
+		public void ControllerOutputsPageShowsOutputsAndTheirMeasuringPoints()
+		{
+			InstanceVariables data = variables("MaxRelaisCount", "MaxStromCount", "MaxAbCount");
+			data.Variables.Add(new InstanceVariable("FbList", InstanceVariables.InstanceDataTypes.Ascii));
+			data.GetVariable("FbList").ValueStr = "03"; // measuring points 1 and 2 active
+			foreach (int fb in new[] { 1, 2 })
+			{
+				blockVariable(data, "FB", fb, "FbTag", InstanceVariables.InstanceDataTypes.Ascii).ValueStr = "Tank " + fb;
+			}
+			// relay 1 (block 8) follows point 2, current output 1 (block 2) is free
+			foreach (int ab in new[] { 8, 2 })
+				foreach (string name in new[] { "AbSourceBlock", "AbSourceType" })
+					blockVariable(data, "AB", ab, name, InstanceVariables.InstanceDataTypes.Int);
+			data.GetVariable("AbSourceBlock", "AB", 8).ValueInt = 2;
+			data.GetVariable("MaxRelaisCount").ValueInt = 1;
+			data.GetVariable("MaxStromCount").ValueInt = 1;
+			data.GetVariable("MaxAbCount").ValueInt = 13;
+			DtmContext ctx = context("MetV2", "162340");
+			TextProvider dictionary = texts();
+
+			using (Form form = new Form())
+			using (OutputsMetV2 page = new OutputsMetV2())
+			{
+				form.Controls.Add(page);
+				form.Show();
+				Assert.True(page.InitPage(ctx, new Parameters(), new Page { Name = "OutputsMetV2" }, new Host(), data, new ViewSettings(), 0, dictionary));
+				DataGridView grid = (DataGridView)find(page, c => c is DataGridView);
+				Assert.Equal(2, grid.Rows.Count);
+				Assert.Equal(new[] { dictionary.Text("6075"), "1", dictionary.Text("7142", "2") + " (Tank 2)" }, grid.Rows[0].Cells.Cast<DataGridViewCell>().Select(c => c.FormattedValue.ToString()));
+				Assert.Equal(new[] { dictionary.Text("3502"), "1", "-" }, grid.Rows[1].Cells.Cast<DataGridViewCell>().Select(c => c.FormattedValue.ToString()));
+				// the points offered are the active ones and "free"
+				Assert.Equal(new[] { dictionary.Text("7142", "1") + " (Tank 1)", dictionary.Text("7142", "2") + " (Tank 2)", "-" },
+					((List<string>)((DataGridViewComboBoxColumn)grid.Columns[2]).DataSource).ToArray());
+			}
+		}
+
+		/// <summary>015 and 045: the static belt scale calibration of a radiation sensor (P3 Trac, ProTrac) stores a calibration point from the counts and the weight.</summary>
+		[Theory]
+		[InlineData("P3Trac", "StartCalibrationAssistentTrac", "BeltScale_AdjustmentMode_Mode", "CalibrationInfoTrac", "CalibrationFinalTrac")]
+		[InlineData("protrac", "StartCalibrationAssistent", "WeighCalibrationMode", "CalibrationInfo", "CalibrationFinal")]
+		public void CalibrationAssistantStoresACalibrationPoint(string functions, string assistantType, string modeVariable, string infoPage, string finalPage)
+		{
+			InstanceVariables data = variables(modeVariable, "WeighCalibrationPoints", "Units_SpeedUnit_Unit", "Units_MassUnit_Unit", "WeighCalibrationUnit", "ProcessSpeedUnit",
+				"Units_MassFlowUnit_Unit", "Measurement_Application_ApplicationSelect", "BeltScale_Configuration_InputSelect", "DataCollect_TimeBackground_Value",
+				"DataCollect_Time_Value", "BeltScale_ConstantBeltSpeed_Value", "InpProcessSpeed", "ProcessSpeedPvConst", "ProcessSpeedPvMax", "WeighAdjustUnit", "ApplicationTypeSel", "WeighCalibrationPointCountRate[10]",
+				"WeighCalibrationPointFlow[10]", "WeighCalibrationPointMass[10]", "WeighCalibrationPointSpeed[10]", "WeighCalibrationPointPeriod[10]",
+				"WeighCalibrationPointActive[10]", "WeighCalibrationPointDate[10]");
+			data.GetVariable("Measurement_Application_ApplicationSelect").ValueInt = (int)P3TracFunctions.Applications.weighScale;
+			data.GetVariable("ApplicationTypeSel").ValueInt = 5; // ProTrac's belt scale
+			data.GetVariable(modeVariable).ValueInt = 1; // static
+			data.GetVariable("Units_MassUnit_Unit").ValueInt = 61; // kg
+			data.GetVariable("WeighCalibrationUnit").ValueInt = 61;
+			DtmContext ctx = context(functions);
+			AssistentSensorControl screen = new AssistentSensorControl();
+			List<string> steps = new List<string>();
+
+			InstanceVariables result = runAssistant(screen, ctx, new Parameters(), data, assistantType, (page, step) =>
+			{
+				if (step == "CalibrationGetCounts")
+					((Button)find(page, c => c is Button && c.Visible)).PerformClick(); // one reading of the count rate
+				if (step == "CalibrationWeightStatic")
+				{
+					setText(page, "sgTextBoxWeight", "25");
+					setText(page, "sgTextBoxLength", "2");
+				}
+			}, (request, requestData) =>
+			{
+				// the DTM answers the reading with the counts the device collected
+				if (request == "GetCountRateP3")
+				{
+					CommServiceResult collected = new CommServiceResult { JobType = CommJob.JobTypes.dataCollect.ToString(), Success = 1,
+						SpecificData = "<DataCollect PageName=\"CalibrationGetCountsStatic\" CollectedCounts=\"1234\"/>" };
+					screen.BeginInvoke((Action)(() => screen.CallbackMessage("", collected)));
+				}
+				return "1";
+			}, steps);
+
+			Assert.Equal(new[] { infoPage, "CalibrationGetCounts", "CalibrationWeightStatic", finalPage }, steps);
+			Assert.Equal(1, result.GetVariable("WeighCalibrationPoints").ValueInt);
+			Assert.Equal(1234.0, item(result, "WeighCalibrationPointCountRate", 0), 3);
+			// the mass column holds the load of the belt: 25 kg on 2 m
+			Assert.Equal(12.5, item(result, "WeighCalibrationPointMass", 0), 3);
+			Assert.Equal(1, ((InstanceVariableArray)result.GetVariable("WeighCalibrationPointActive")).Variables[0].ValueInt);
+		}
+
+		/// <summary>A quick setup assistant: its functions, device type, navigator, parameters, the user's input (page, field, value) and the values it must hand back.</summary>
+		private class SetupCase
+		{
+			public string Functions, DeviceTypeId;
+			public Func<DtmMethodArgument, string, AssiNavigator> Navigator;
+			public string[] Parameters, Pages;
+			public string[][] Input;
+			public Dictionary<string, string> Expected;
+		}
+
+		private static SetupCase setupCase(string name)
+		{
+			switch (name)
+			{
+				case "Bar80":
+					return new SetupCase { Functions = "P3Bar", DeviceTypeId = "40081", Navigator = (arg, type) => new SetupAssiNavigatorBar80(arg, type),
+						Parameters = new[] { "AdjustmentDataZeroSpan_SpanPhysicalValue", "AdjustmentDataZeroSpan_ZeroPhysicalValue",
+				"AdjustmentData_MaxPercentValue", "AdjustmentData_MaxPhysicalValue", "AdjustmentData_MinPercentValue", "AdjustmentData_MinPhysicalValue",
+				"AnalogChannel1_AdjustmentConfig_MaxRange", "AnalogChannel1_AdjustmentConfig_MinRange", "AnalogChannel2_AdjustmentConfig_MaxRange",
+				"AnalogChannel2_AdjustmentConfig_MinRange", "AnalogChannel2_CurrentOutputData_ErrorCurrentType", "AnalogChannel2_CurrentOutputData_MaxCurrent",
+				"AnalogChannel2_CurrentOutputData_MinCurrent", "ApplicationConfigPressure_ActiveApplication=DeviceApplicationList", "BackupSource:Ascii",
+				"ConfigDensityMeasuring_DistanceBetweenSensors", "ConfigInterfaceMeasuring_DensityLowerMedium", "ConfigInterfaceMeasuring_DensityUpperMedium",
+				"ConfigInterfaceMeasuring_DistanceBetweenSensors", "ConfigLevelMeasuring_DensityConfigValue", "DeviceConfig_AdditionalElectronicsType",
+				"DeviceDetailsColA:Ascii", "DeviceDetailsColB:Ascii", "DeviceName:Ascii", "DeviceTag:Ascii", "DeviceUnits_DensityUnit=DensityUnitList",
+				"DeviceUnits_PhysicalValueUnit=PhysicalUnitList", "DeviceUnits_PressureUnit=PhysicalUnitList", "ExportTime:Ascii", "FirmwareVersion",
+				"HartDynamicVariableChannel_DeviceVariableCodeForPV", "HartDynamicVariableChannel_DeviceVariableCodeForQV",
+				"HartDynamicVariableChannel_DeviceVariableCodeForSV=DeviceVariableCodeListSV", "HartDynamicVariableChannel_DeviceVariableCodeForTV", "LoopCurrentMode",
+				"MainCurrentOutput_Configuration_ErrorCurrentType=ErrorCurrentTypeList", "MainCurrentOutput_Configuration_GradientType", "MainCurrentOutput_Configuration_MaxCurrent",
+				"MainCurrentOutput_Configuration_MinCurrent", "OffsetCustomerInPressureUnit_Value", "OffsetCustomer_Value", "OffsetStaticPressure_Value",
+				"PA_FB1_Channel_Channel", "PA_FB1_OutScale_HiScale", "PA_FB1_OutScale_LoScale", "PA_FB1_OutScale_UnitCode", "PA_FB1_PVScale_HiScale",
+				"PA_FB1_PVScale_LoScale", "PA_PB_DeviceAddressWritability_Data", "PA_PB_DeviceAddress_Data", "SensorSystemConfig_IsSlaveActive",
+				"SensorSystemElectronicDifEnabled_Enable", "SensorSystemInfoMaster_MeasuringPrinciple", "SensorSystemTopology_IsBarometerConnected",
+				"Serialnumber:Ascii", "UserDefinedUnitPressure_BaseFactor", "UserDefinedUnitPressure_BaseUnit=PhysicalUnitList", "UserDefinedUnitPressure_UnitName:Ascii",
+				"SubDeviceType:Ascii", "UserDefinedUnitFlow_UnitName:Ascii", "DeviceUnit", "Pin", "SensorSystemInfoMaster_Type", "SensorSystemInfoSlave_Type" },
+						Pages = new[] { "DeviceDataPageBar80", "ApplicationPageBar80", "SensorMountingCorrectionBar80", "AdjustmentPageBar80", "AdditionalPageBar80" },
+						Input = new[] { new[] { "DeviceDataPageBar80", "sgTextBoxTAG", "Tank 7" }, new[] { "AdjustmentPageBar80", "sgTextBoxLevelCorMin", "0.5" },
+							new[] { "AdjustmentPageBar80", "sgTextBoxLevelCorMax", "4.5" } },
+						Expected = new Dictionary<string, string> { { "DeviceTag", "Tank 7" }, { "AdjustmentData_MinPhysicalValue", "0.5" }, { "AdjustmentData_MaxPhysicalValue", "4.5" } } };
+				case "Fmcw":
+					return new SetupCase { Functions = "P3FMCW", DeviceTypeId = "10169", Navigator = (arg, type) => new SetupAssiNavigatorFmcw(arg, type),
+						Parameters = new[] {
+					"AnalogChannel1_AdjustmentConfig_MaxRange", "AnalogChannel1_AdjustmentConfig_MinRange", "ApplicationLocked",
+					"Application_ApplicationTypeLiquids=ApplicationTypeLiquids", "Application_ApplicationTypeSolids=ApplicationTypeSolids",
+					"Application_MediumLiquids=MediumLiquids", "Application_MediumSolids=MediumSolids", "Application_VesselBottomLiquids=VesselBottomLiquids",
+					"Application_VesselBottomSolids=VesselBottomSolids", "Application_VesselHeight_MeasureEnd", "Application_VesselTopLiquids=VesselTopLiquids",
+					"BackupSource:Ascii", "DeviceDetailsColA:Ascii", "DeviceDetailsColB:Ascii", "DeviceName:Ascii", "DeviceTag:Ascii", "DeviceVariableCodeForPV",
+					"ExportTime:Ascii", "HartDynamicVariableChannel_DeviceVariableCodeForPV", "Level_AdjustmentData_MaxPercentValue",
+					"Level_AdjustmentData_MaxPhysicalValue", "Level_AdjustmentData_MinPercentValue", "Level_AdjustmentData_MinPhysicalValue",
+					"MainCurrentOutput_Configuration_ErrorCurrentType=ErrorCurrentTypeList", "MainCurrentOutput_Configuration_GradientType",
+					"PA_FB1_Channel_Channel=ChannelList", "PA_FB1_OutScale_HiScale", "PA_FB1_OutScale_LoScale", "PA_FB1_OutScale_UnitCode=PaOutscaleUnitList",
+					"PA_FB1_PVScale_HiScale", "PA_FB1_PVScale_LoScale", "PA_PB_DeviceAddressWritability_Data", "PA_PB_DeviceAddress_Data", "Serialnumber:Ascii",
+					"SubDeviceType:Ascii", "FirmwareVersion", "DeviceUnit", "Pin", "Application_MediumType" },
+						Pages = new[] { "DeviceDataPageFmcw", "ApplicationPageFmcw", "AdjustmentPageFmcw", "AdditionalPageFmcw" },
+						Input = new[] { new[] { "DeviceDataPageFmcw", "sgTextBoxTAG", "Silo 3" }, new[] { "AdjustmentPageFmcw", "sgTextBoxLevelCorMin", "12" } },
+						Expected = new Dictionary<string, string> { { "DeviceTag", "Silo 3" }, { "Level_AdjustmentData_MinPhysicalValue", "12" } } };
+				case "Dis82":
+					return new SetupCase { Functions = "Dis", DeviceTypeId = "160600", Navigator = (arg, type) => new SetupAssiNavigatorDis82(arg, type),
+						Parameters = new[] { "BacklightSel=BacklightList", "BackupSource:Ascii", "DeviceDetailsColA:Ascii", "DeviceDetailsColB:Ascii", "DeviceName:Ascii",
+							"DeviceTag:Ascii", "DisplayedValue1Sel=DisplayValueList", "DisplayedValue2Sel=DisplayValueList", "DisplayedValue3Sel=DisplayValueList",
+							"DisplayedValue4Sel=DisplayValueList", "ExportTime:Ascii", "HartCommunication", "HartMasterModeSel=HartMasterModeList",
+							"MenuLanguageSel=DisplayLanguage", "PlicscomPageIdSel=DisplayView", "ScalingFormatSel", "ScalingMax", "ScalingMin",
+							"ScalingPreselection=ScalingPreselectionList", "ScalingUnitSel=ScalingUnitList", "SensorAddressSel=HartAddressList", "Serialnumber:Ascii",
+							"UserDefinedUnit:Ascii", "SubDeviceType:Ascii", "FirmwareVersion" },
+						Pages = new[] { "DeviceDataPageDis82", "DisplayPageDis82", "AdditionalPageDis82" },
+						Input = new[] { new[] { "DeviceDataPageDis82", "sgTextBoxTAG", "Display 1" } },
+						Expected = new Dictionary<string, string> { { "DeviceTag", "Display 1" } } };
+				case "Radar":
+					return new SetupCase { Functions = "P3", DeviceTypeId = "10062", Navigator = (arg, type) => new SetupAssiNavigator(arg, type),
+						Parameters = new[] {
+					"AnalogChannel1_AdjustmentConfig_MaxRange", "AnalogChannel1_AdjustmentConfig_MinRange", "AnalogChannel2_AdjustmentConfig_MaxRange",
+					"AnalogChannel2_AdjustmentConfig_MinRange", "ApplicationLocked", "ApplicationTypeLiquids=ApplicationTypeLiquids",
+					"ApplicationTypeSolids=ApplicationTypeSolids", "CommonAdjustment_CommonAdjustment", "DeviceConfig_AdditionalElectronicsType",
+					"DeviceName:Ascii", "DeviceTag:Ascii", "DeviceUnit", "DeviceVariableCodeForPV", "DeviceVariableCodeForSV",
+					"ERCharacteristics=ERCharacteristicsList", "ERDistanceValue", "ERValue", "EndOfProbeErConfig_Er", "FirmwareVersion",
+					"Interface_AdjustmentData_MaxPercentValue", "Interface_AdjustmentData_MaxPhysicalValue", "Interface_AdjustmentData_MinPercentValue",
+					"Interface_AdjustmentData_MinPhysicalValue", "Level_AdjustmentData_MaxPercentValue", "Level_AdjustmentData_MaxPhysicalValue",
+					"Level_AdjustmentData_MinPercentValue", "Level_AdjustmentData_MinPhysicalValue", "Level_PhysicalDistanceAndHeightValues_Status1",
+					"Level_PhysicalDistanceAndHeightValues_Value1", "LinarizationCurve_SensorZeroToVesselTopDistance", "LinarizationCurve_VesselHeight",
+					"LinearisationTypeSel=Linearisierung", "MainCurrentOutput_Configuration_ErrorCurrentType=ErrorCurrentTypeList",
+					"MainCurrentOutput_Configuration_GradientType", "MediumLiquids=MediumLiquids", "MediumSolids=MediumSolids", "MediumType=MediumType",
+					"Modbus_DeviceVariableCodeForPV", "Modbus_DeviceVariableCodeForSV", "OverlappedGasPhase=YesNoList", "PA_FB1_Channel_Data",
+					"PA_FB1_PVscale_HiScale", "PA_FB1_PVscale_LoScale", "PA_FB2_Channel_Data", "PA_FB2_PVscale_HiScale", "PA_FB2_PVscale_LoScale",
+					"PA_FB3_Channel_Data", "PA_PB_DeviceAddressWritability_Data", "PA_PB_DeviceAddress_Data", "PipeDiameter", "ProbeFlex_Length",
+					"ProfileStatus_Length", "ProfileStatus_Mode", "Serialnumber:Ascii", "SubDeviceType:Ascii", "MbModeSel", "MbSourceBlock", "ProbeFlex_Type", "ServiceFlag", "ApplicationTypeSel", "ApprovalSil", "ApprovalWhg", "ProbetypePulsRadar", "VesselLiquidSel", "VesselSolidSel" },
+						Pages = new[] { "DeviceDataPage", "ApplicationPage", "AdjustmentInterfacePage", "FalseSignalPage", "LinearisationPage" },
+						Input = new[] { new[] { "DeviceDataPage", "sgTextBoxTAG", "Basin 2" }, new[] { "AdjustmentInterfacePage", "sgTextBoxLevelCorMax", "1.25" } },
+						Expected = new Dictionary<string, string> { { "DeviceTag", "Basin 2" }, { "Level_AdjustmentData_MaxPhysicalValue", "1.25" } } };
+			}
+			return null;
+		}
+
+		/// <summary>012, 019, 054, 041: the quick setup assistants step through their pages and hand back the values entered.</summary>
+		[Theory]
+		[InlineData("Bar80")]
+		[InlineData("Fmcw")]
+		[InlineData("Dis82")]
+		[InlineData("Radar")]
+		public void SetupAssistantWritesItsValues(string assistant)
+		{
+			SetupCase setup = setupCase(assistant);
+			DtmContext ctx = context(setup.Functions, setup.DeviceTypeId);
+			InstanceVariables data;
+			Parameters parList = definitions(ctx, out data, setup.Parameters);
+			data.GetVariable("SubDeviceType").ValueStr = ctx.DeviceTypeId;
+			List<string> steps = new List<string>();
+
+			InstanceVariables result = runAssistant(new NavigatorHost(setup.Navigator), ctx, parList, data, "StartSetupAssistent", (page, step) =>
+			{
+				foreach (string[] input in setup.Input)
+					if (input[0] == step)
+						setText(page, input[1], input[2]);
+			}, null, steps);
+
+			Assert.Equal(setup.Pages, steps);
+			foreach (KeyValuePair<string, string> expected in setup.Expected)
+				Assert.Equal(expected.Value, result.GetVariable(expected.Key).ValueStr);
+		}
+
+		/// <summary>017: the register page of a Modbus device lists the registers of its register list file and reads them from the device.</summary>
+		[Fact]
+		public void RegisterPageReadsTheRegistersOfItsListFromTheDevice()
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.0.76"), 0))
+			{
+				device.SetParameter(new byte[] { 11 }, new byte[] { 0 }); // read first to check the link
+				device.SetRegister(true, 200, 1);
+				device.SetRegister(false, 100, 7);
+				device.SetRegister(false, 101, 0x4020); // 2.5 as a float, high word first
+				device.SetRegister(false, 102, 0x0000);
+				DtmContext ctx = context("plics");
+				ctx.ConnectionState = DtmContext.ConnectionStates.onlineChecked;
+				InstanceVariables data = variables();
+				NetCommWrapper server = commServer(ctx, data, device);
+				TextProvider dictionary = texts();
+				Host host = new Host();
+				List<string> requests = new List<string>(), messages = new List<string>();
+
+				using (closeMessageBoxes(messages))
+				using (Form form = new Form())
+				using (RegisterTable page = new RegisterTable())
+				{
+					host.Actions = (action, xml) =>
+					{
+						requests.Add(action);
+						JobRequestData request = new JobRequestData { JobType = CommJob.JobTypes.modbusRegister, SpecificData = xml };
+						page.ServiceCallback("", runJob(new CommJobModbusRegister(request, server, data, dictionary, "", ctx)));
+						return "1";
+					};
+					form.Controls.Add(page);
+					form.Show();
+					Assert.True(page.InitPage(ctx, new Parameters(), new Page { Name = "RegisterTable" }, host, data, new ViewSettings(), 0, dictionary));
+					// the page reads the registers shortly after it is shown
+					DateTime end = DateTime.Now.AddSeconds(10);
+					while (requests.Count == 0 && DateTime.Now < end)
+					{
+						Application.DoEvents();
+						Thread.Sleep(20);
+					}
+
+					ListView list = (ListView)find(page, c => c is ListView);
+					Assert.Empty(messages);
+					Assert.Equal(new[] { "ModbusRegister" }, requests);
+					Assert.Equal(new[] { "100", "Status", "", "7", "0x0007" }, list.Items[0].SubItems.Cast<ListViewItem.ListViewSubItem>().Select(i => i.Text));
+					Assert.Equal(new[] { "101", "Distance", "m", "2.50" }, list.Items[1].SubItems.Cast<ListViewItem.ListViewSubItem>().Take(4).Select(i => i.Text));
+				}
+			}
+		}
+
+		/// <summary>
+		/// Runs the P3 lock assistant on an open device whose PIN is 4711, the user typing the PINs one after the other on
+		/// the PIN page; gives the pages shown, the lock job results and the device's lock state after each job.
+		/// </summary>
+		private static List<string> lockDevice(string[] pins, List<CsrLocking> results, List<int> deviceStates)
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.0.77"), 0) { UserPin = 4711 })
+			{
+				DtmContext ctx = context("P3Bar", "40081");
+				ctx.Plattform = "P3";
+				ctx.OnlineInfo.LockState = DtmContext.DeviceLockStates.parameterizationNotSIL;
+				InstanceVariables data = variables("Serialnumber");
+				NetCommWrapper server = commServer(ctx, data, device);
+				TextProvider dictionary = texts();
+				AssistentSensorControl screen = new AssistentSensorControl();
+				List<string> steps = new List<string>();
+
+				runAssistant(screen, ctx, new Parameters(), data, "StartLockP3Assistent", (page, step) =>
+				{
+					if (step == "LockUnlockPinP3")
+						setText(page, "sgTextBoxPin", pins[Math.Min(results.Count, pins.Length - 1)]);
+				}, (action, xml) =>
+				{
+					// the DTM runs the lock job on the device and hands its result to the screen
+					JobRequestData request = new JobRequestData { JobType = CommJob.JobTypes.lockingP3, SpecificData = xml };
+					CommServiceResult result = runJob(new CommJobLockingP3(request, server, ctx, data, new Parameters(), new Transactions(), dictionary));
+					results.Add(result.SpecificData as CsrLocking);
+					deviceStates.Add(device.LockState);
+					screen.BeginInvoke((Action)(() => screen.CallbackMessage("", result)));
+					return "1";
+				}, steps);
+				return steps;
+			}
+		}
+
+		/// <summary>035: the lock assistant of a P3 device locks it for verification through the device with the PIN entered.</summary>
+		[Fact]
+		public void LockAssistantLocksTheDevice()
+		{
+			List<CsrLocking> results = new List<CsrLocking>();
+			List<int> deviceStates = new List<int>();
+
+			Assert.Equal(new[] { "LockUnlockPinP3" }, lockDevice(new[] { "4711" }, results, deviceStates));
+
+			Assert.Equal(new[] { 3 }, deviceStates); // locked for verification
+			Assert.True(results[0].Success);
+			Assert.Equal(DtmContext.DeviceLockStates.verifySIL, results[0].State);
+		}
+
+		/// <summary>040: the measuring points page of a controller lists its measuring points, active or not, and marks the changed ones.</summary>
+		[Fact]
+		public void ControllerMeasuringPointsPageListsItsPoints()
+		{
+			InstanceVariables data = variables("MaxMstCount");
+			data.Variables.Add(new InstanceVariable("FbList", InstanceVariables.InstanceDataTypes.Ascii));
+			data.GetVariable("FbList").ValueStr = "05"; // points 1 and 3 active
+			data.GetVariable("MaxMstCount").ValueInt = 3;
+			foreach (int fb in new[] { 1, 2, 3 })
+			{
+				blockVariable(data, "FB", fb, "FbTag", InstanceVariables.InstanceDataTypes.Ascii).ValueStr = "Point " + fb;
+				foreach (string name in new[] { "FbSensorType", "FbSourceBlock", "FbType" })
+					blockVariable(data, "FB", fb, name, InstanceVariables.InstanceDataTypes.Int);
+			}
+			data.GetVariable("FbTag", "FB", 3).SetOfflineValue("Tank 3"); // changed by the user
+			TextProvider dictionary = texts();
+
+			using (Form form = new Form())
+			using (ScanMstPage page = new ScanMstPage())
+			{
+				form.Controls.Add(page);
+				form.Show();
+				Assert.True(page.InitPage(context("MetV2", "162340"), new Parameters(), new Page { Name = "ScanMstPage" }, new Host(), data, new ViewSettings(), 0, dictionary));
+				ListView list = (ListView)find(page, c => c is ListView);
+				Assert.Equal(new[] { dictionary.Text("7142", "1"), dictionary.Text("7142", "2"), dictionary.Text("7142", "3") }, list.Items.Cast<ListViewItem>().Select(i => i.Text));
+				Assert.Equal(new[] { dictionary.Text("5253"), dictionary.Text("156"), dictionary.Text("5253") }, list.Items.Cast<ListViewItem>().Select(i => i.SubItems[1].Text));
+				Assert.Equal(new[] { 0, 0, 1 }, list.Items.Cast<ListViewItem>().Select(i => i.ImageIndex));
+			}
+		}
+
+		/// <summary>A wrong PIN is refused by the device: the lock job reports it, the device stays open and the assistant stays on the PIN page.</summary>
+		[Fact]
+		public void LockAssistantStaysOnThePinPageWhenTheDeviceRefusesThePin()
+		{
+			List<CsrLocking> results = new List<CsrLocking>();
+			List<int> deviceStates = new List<int>();
+
+			Assert.Equal(new[] { "LockUnlockPinP3", "LockUnlockPinP3" }, lockDevice(new[] { "1234", "4711" }, results, deviceStates));
+
+			Assert.False(results[0].Success);
+			Assert.Equal(DtmContext.DeviceLockStates.parameterizationNotSIL, results[0].State);
+			Assert.Equal(new[] { 0, 3 }, deviceStates);
+		}
+
+		#endregion
+	}
+}
