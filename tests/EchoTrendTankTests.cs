@@ -306,7 +306,7 @@ namespace EddDtmSuite.Tests
 		/// Answers the next file dialog as a user does: the file name typed in (and, for a type,
 		/// the file type chosen), then Save or Open.
 		/// </summary>
-		static void AnswerFileDialog(string file, int typeIndex)
+		internal static void AnswerFileDialog(string file, int typeIndex)
 		{
 			Timer timer = new Timer { Interval = 200 };
 			timer.Tick += (sender, e) =>

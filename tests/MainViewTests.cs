@@ -8,6 +8,8 @@ using Xunit;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All;
+using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics;
+using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 namespace EddDtmSuite.Tests
@@ -69,7 +71,7 @@ namespace EddDtmSuite.Tests
             try
             {
                 TreeView tree = find<TreeView>(view);
-                Assert.Equal(new[] { "Device information", "Basic setup", "Measured value" },
+                Assert.Equal(new[] { "Device information", "Basic setup", "Measured value", "Echo curve", "Device trend" },
                     tree.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray());
 
                 tree.SelectedNode = tree.Nodes[1];
@@ -221,6 +223,101 @@ namespace EddDtmSuite.Tests
             {
                 form.Close();
                 dtm.PrepareToRelease();
+            }
+        }
+            private static MenuItem menu(Control view, string name)
+        {
+            return (MenuItem)view.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(view);
+        }
+
+        [Fact]
+        public void EchoCurvePageOpensAnEchoFile()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "mv" + Path.GetRandomFileName());
+            Directory.CreateDirectory(dir);
+            // As the DTM keeps the curves of a device of this family (EchoManager.InitNew, CommJobEchoP2).
+            EchoFileV2 written = new EchoFileV2();
+            written.Filepath = dir;
+            written.Filename = "4711_Echo";
+            written.Fileext = EchoFileBase.EchoCurveP2Ext;
+            written.Version = EchoFileBase.CurrentFileVersionP2;
+            written.SensorInfo.Tag = "Tank 7";
+            written.SensorInfo.SerialNumber = "4711";
+            written.SensorInfo.Min_abgleich = "10";
+            written.SensorInfo.Max_abgleich = "1";
+            written.SensorInfo.DtmVersion = "1.0.0";
+            Assert.True(written.Create(), written.LastError);
+            // A radar's echo curve comes as its raw value curve.
+            EchoKurveData curve = new EchoKurveData(EchoKurveData.CurveTypes.rohwerte);
+            curve.Abtastrate = 0.01;
+            curve.AbtastrateGesamt = 0.01;
+            curve.BereichseingrenzungEnd = 10;
+            curve.CurveData = Enumerable.Range(0, 1000).Select(i => (short)(i > 400 && i < 450 ? 85 : 20 + i % 7)).ToArray();
+            curve.Status = EchoKurveData.CurveStates.valid;
+            EchoShot echo = new EchoShot();
+            echo.DateValue = 45000.5;
+            echo.Items[(int)EchoShot.EchoShotItems.Rohwertkurve] = new EchoShotItem(EchoShot.EchoShotItems.Rohwertkurve, curve.Serialize());
+            echo.Items[(int)EchoShot.EchoShotItems.MB_Ende] = new EchoShotItem(EchoShot.EchoShotItems.MB_Ende, "10");
+            Assert.True(written.AddShot(echo), written.LastError);
+            written.Close();
+
+            StringWriter log = new StringWriter();
+            DtmMainProxy dtm;
+            Form form;
+            MainView view = open(log, out dtm, out form);
+            try
+            {
+                TreeView tree = find<TreeView>(view);
+                tree.SelectedNode = tree.Nodes[3];
+                CurveView curveView = find<CurveView>(find<echoPage>(view));
+                EchoTrendTankTests.AnswerFileDialog(Path.Combine(dir, "4711_Echo" + EchoFileBase.EchoCurveP2Ext), -1);
+                menu(curveView, "miFileOpen").PerformClick();
+                Assert.Equal(Path.Combine(dir, "4711_Echo" + EchoFileBase.EchoCurveP2Ext), curveView.FileName);
+                Assert.Equal(System.DateTime.FromOADate(45000.5).ToString(), curveView.Controls.Find("lblDatum", true)[0].Text);
+            }
+            finally
+            {
+                form.Close();
+                dtm.PrepareToRelease();
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
+        public void DeviceTrendPageOpensATrendFile()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "mv" + Path.GetRandomFileName());
+            Directory.CreateDirectory(dir);
+            DeviceTrendV1 file = new DeviceTrendV1();
+            Assert.True(file.OpenFile(dir + Path.DirectorySeparatorChar, "4711_trend"));
+            TrendSensorInfo sensor = new TrendSensorInfo();
+            sensor.Tag = "Tank 7";
+            DeviceTrendInfo info = new DeviceTrendInfo();
+            info.TrendAktAnzahl = 4;
+            info.TrendMerkmalRaster = 1200;
+            info.TrendStartTime = new System.DateTime(2026, 3, 5, 12, 0, 0).ToOADate();
+            Assert.True(file.SetValue(new[] { 0, 1200, 2400, 3600 }, new float[,] { { 8f, 6f, 5f, 2f } }, new[] { "10000000", "10000000", "10000000", "10000000" }, info, sensor));
+
+            StringWriter log = new StringWriter();
+            DtmMainProxy dtm;
+            Form form;
+            MainView view = open(log, out dtm, out form);
+            try
+            {
+                TreeView tree = find<TreeView>(view);
+                tree.SelectedNode = tree.Nodes[4];
+                TrendView trendView = find<TrendView>(find<TrendPage>(view));
+                string path = Path.Combine(dir, "4711_trend" + TrendFileBase.DeviceTrendExt);
+                EchoTrendTankTests.AnswerFileDialog(path, -1);
+                menu(trendView, "miFileLoad").PerformClick();
+                Assert.Equal(path, trendView.Filename);
+                Assert.Equal("4711_trend" + TrendFileBase.DeviceTrendExt, trendView.Controls.Find("lblFile", true)[0].Text);
+            }
+            finally
+            {
+                form.Close();
+                dtm.PrepareToRelease();
+                Directory.Delete(dir, true);
             }
         }
     }

@@ -30,6 +30,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             pgs = VariableHandling.LoadNavigationPages(context.DeviceTypeId, context);
             tree = VariableHandling.LoadNavigationNodesTree(context.DeviceTypeId, context);
             dynValues = new DynamicValueManager(fdtInvokeId);
+            if (DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace).EchoCurveAvailable(context.DeviceTypeId))
+            {
+                echoManager = new EchoManager();
+                echoManager.SetEnv(devData, context, dictionary);
+                echoManager.Host = this;
+            }
             // The request this view was opened with (e.g. StartServiceRecording), read once.
             guiStartInfo = sendMessageToBoString("OpenUiRequestInfo", "") ?? "";
 
@@ -329,6 +335,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 currentPage = page;
                 if (newPage is TrendPage)
                     connectTrendPage((TrendPage)newPage);
+                if (newPage is PageUc.Plics.echoPage)
+                    ((PageUc.Plics.echoPage)newPage).InitializeEchoData(echoManager);
             }
             finally
             {
@@ -342,6 +350,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
         {
             if (page.GenericPage)
                 return new genericPage();
+            if (page.Name == "GeraeteTrend" || page.Name == "DeviceTrend")
+                return new TrendPage();
             foreach (Type t in typeof(MainView).Assembly.GetTypes())
             {
                 if (t.Name == page.Name && !t.IsAbstract && typeof(UserControl).IsAssignableFrom(t)

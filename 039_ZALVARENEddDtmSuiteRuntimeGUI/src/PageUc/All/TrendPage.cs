@@ -29,8 +29,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
             view = new TrendView();
             view.Dock = DockStyle.Fill;
             Controls.Add(view);
-            view.SetEnv(devData, paramList, context, dictionary);
             view.AddInit();
+            view.SetEnv(devData, paramList, context, dictionary);
             return true;
         }
 
