@@ -233,7 +233,7 @@ namespace EddDtmSuite.Tests
 		/// Gives the data the assistant hands back (null when it ended without success or result).
 		/// </summary>
 		private static InstanceVariables runAssistant(Assistent2BaseControl host, DtmContext ctx, Parameters parList, InstanceVariables data, string assistantType,
-			Action<AssistentPageBase, string> onPage, Func<string, string, string> onAction = null, List<string> steps = null)
+			Action<Control, string> onPage, Func<string, string, string> onAction = null, List<string> steps = null, Pages pages = null)
 		{
 			TextProvider dictionary = texts();
 			InstanceVariables result = null;
@@ -246,17 +246,19 @@ namespace EddDtmSuite.Tests
 			{
 				form.Controls.Add(host);
 				form.Show();
-				Assert.True(host.Initialize(ctx, parList, data, data, new ViewSettings(), 0, dictionary, assistantType, null, 0));
+				// steps that show a page of the device description show it through the view, on its pages
+				host.Host = new Host();
+				Assert.True(host.Initialize(ctx, parList, data, data, new ViewSettings(), 0, dictionary, assistantType, pages, 0));
 				steps = steps ?? new List<string>();
 				for (int i = 0; i < 20 && !finished; i++)
 				{
-					AssistentPageBase page = (AssistentPageBase)find(host, c => c is AssistentPageBase);
+					Control page = find(host, c => c is IPageInterface);
 					string step = page.GetType().Name;
 					steps.Add(step);
 					onPage(page, step);
 					Application.DoEvents();
 					Button forward = (Button)find(host, c => c is Button && (c.Text == dictionary.Text("6186") || c.Text.EndsWith(" >")));
-					Assert.True(forward.Enabled, "forward on " + step);
+					Assert.True(forward.Enabled, "forward on " + string.Join(", ", steps));
 					forward.PerformClick();
 					// the answers to actions the page started arrive as the DTM's callbacks do: later, on the screen's thread
 					for (int k = 0; k < 5; k++)
@@ -668,6 +670,90 @@ namespace EddDtmSuite.Tests
 			Assert.False(results[0].Success);
 			Assert.Equal(DtmContext.DeviceLockStates.parameterizationNotSIL, results[0].State);
 			Assert.Equal(new[] { 0, 3 }, deviceStates);
+		}
+
+		/// <summary>
+		/// The context of a ProTrac; its DTM folder holds the device description's pages the ProTrac assistants look up
+		/// (given as "Name:Parameter" of their one text field, or "Name" of a special page), beside the DTM's own data.
+		/// </summary>
+		private static DtmContext proTrac(params string[] pages)
+		{
+			DtmContext ctx = context("protrac", "71180");
+			ctx.DtmPath = Path.Combine(Path.GetTempPath(), "protrac-dtm");
+			Directory.CreateDirectory(Path.Combine(ctx.DtmPath, "xml"));
+			File.WriteAllText(Path.Combine(ctx.DtmPath, "xml", "Pages_71180.xml"), "<Pages><Items>" + string.Concat(pages.Select(p => p.Split(':')).Select(p => p.Length == 1 ? string.Format("<Page Name=\"{0}\" />", p[0]) :
+				string.Format("<Page Name=\"{0}\" GenericPage=\"true\"><PageElements><PageElement ID=\"{1}\" Type=\"TextBox\" LabelId=\"2224\" /></PageElements></Page>", p[0], p[1]))) + "</Items></Pages>");
+			return ctx;
+		}
+
+		/// <summary>009: the summation input assistant of a ProTrac takes the sensors the user checks in the list of its slaves as its summation inputs.</summary>
+		[Fact]
+		public void ProTracInputAssistantTakesTheCheckedSensorsAsInputs()
+		{
+			InstanceVariables data = variables("ApprovalSil", "ApplicationTypeSel", "OptSummation", "OptXRay", "OptVaporcomp", "OptAutostandardize",
+				"InpAutostandardizeDig", "OptNormCompensation", "InpSummationAddr[4]");
+			data.GetVariable("ApplicationTypeSel").ValueInt = 1; // summation
+			data.Variables.Add(new InstanceVariable("SubDeviceType", InstanceVariables.InstanceDataTypes.Ascii) { ValueStr = "71180" });
+			DtmContext ctx = proTrac();
+			string children = "<Sensors><offline><Sensor address=\"2\" tag=\"Belt A\" name=\"Sensor\" snr=\"11\"/>"
+				+ "<Sensor address=\"5\" tag=\"Belt B\" name=\"Sensor\" snr=\"12\"/><Sensor address=\"7\" tag=\"Belt C\" name=\"Sensor\" snr=\"13\"/></offline></Sensors>";
+
+			InstanceVariables result = runAssistant(new AssistentProtracControl(), ctx, new Parameters(), data, "StartProtracInputAssistentSumm", (page, step) =>
+			{
+				ListView sensors = (ListView)find(page, c => c is ListView);
+				Assert.Equal(new[] { "2", "5", "7" }, sensors.Items.Cast<ListViewItem>().Select(i => i.Text));
+				sensors.Items[0].Checked = true;
+				sensors.Items[2].Checked = true;
+			}, (action, xml) => action == "GetChildList" ? children : "");
+
+			Assert.Equal(2, result.GetVariable("OptSummation").ValueInt);
+			Assert.Equal(2.0, item(result, "InpSummationAddr", 0), 3);
+			Assert.Equal(7.0, item(result, "InpSummationAddr", 1), 3);
+		}
+
+		/// <summary>009: the setup assistant of a ProTrac steps from the application through the source, adjustment and output pages to its end and hands back the values entered.</summary>
+		[Fact]
+		public void ProTracSetupAssistantWritesTheApplicationAndItsValues()
+		{
+			DtmContext ctx = proTrac("SourceType", "Adjustment:LevelAdjustOutMax", "AdjLinearization", "Integ:DampingFilterType", "Stromausgang:CurrentOutputActive",
+				"Relay:RelayPvMax");
+			InstanceVariables data;
+			Parameters parList = definitions(ctx, out data, "ApplicationTypeSel", "ApprovalSil", "MgcAddress", "SubDeviceType:Ascii", "DeviceUnit", "LevelAdjustUnit",
+				"DensityAdjustUnit", "WeighAdjustUnit", "OptTempcomp", "OptSummation", "OptXRay", "OptVaporcomp", "OptAutostandardize", "InpXRayDig",
+				"InpAutostandardizeDig", "OptNormCompensation", "OptAutoNullrate", "OptMoistcomp", "OptXRaySuppression", "InpFlow", "InpMoist",
+				"LevelAdjustOutMax", "DampingFilterType", "CurrentOutputActive", "RelayPvMax", "SourceTypeSel", "DecayCompensationDate:Ascii", "BackgroundRadiation");
+			foreach (string list in new[] { "InpXRayAddr", "InpVaporcompAddr", "InpAutostandardizeAddr", "InpSummationAddr", "InpNormCompAddr" })
+				data.Variables.Add(new InstanceVariableArray(list, InstanceVariables.InstanceDataTypes.Int, 4));
+			data.GetVariable("SubDeviceType").ValueStr = ctx.DeviceTypeId;
+			data.GetVariable("ApplicationTypeSel").ValueInt = (int)ProTracFunctions.Applications.level;
+			List<string> steps = new List<string>();
+			NavigatorHost screen = new NavigatorHost((arg, type) => new SetupAssistentNavigatorProTrac(arg, type));
+
+			InstanceVariables result = runAssistant(screen, ctx, parList, data, "StartSetupAssistent", (page, step) =>
+			{
+				if (step == "AssApplicationSel")
+					Assert.Equal((int)ProTracFunctions.Applications.level, ((ZALVAREN.EddDtmSuite.sgControls.sgDropdownList)find(page, c => c.Name == "sgAppl")).CurrentValueId);
+				if (step == "AssBackgroundRadiationPage")
+					((Button)find(find(page, c => c.Name == "sgButtonModify"), c => c is Button)).PerformClick(); // reads the radiation now
+				Control field = find(page, c => "LevelAdjustOutMax".Equals(c.Tag));
+				if (field != null)
+					find(field, c => c is TextBox).Text = "3.5";
+			}, (action, xml) =>
+			{
+				// the DTM answers the reading with the counts collected and the download of the radiation with its end
+				CommServiceResult done = action == "GetCounts"
+					? new CommServiceResult { JobType = CommJob.JobTypes.dataCollect.ToString(), Success = 1, SpecificData = "<DataCollect PageName=\"BackgroundRadiation\" CollectedCounts=\"42\"/>" }
+					: new CommServiceResult { JobType = CommJob.JobTypes.downloadGui.ToString(), Success = 1 };
+				if (action == "GetCounts" || action == "Download")
+					screen.BeginInvoke((Action)(() => screen.CallbackMessage("", done)));
+				return "1";
+			}, steps, DtmMethodsBase.LoadPagesDefinition(ctx));
+
+			// application, inputs, source, background radiation, adjustment, linearization, damping, current output, relay
+			Assert.Equal(new[] { "AssApplicationSel", "AssInputOptions", "SourceType", "AssBackgroundRadiationPage", "genericPage", "AdjLinearizationPage",
+				"genericPage", "genericPage", "genericPage", "SetupAssFinal" }, steps);
+			Assert.Equal(42.0, result.GetVariable("BackgroundRadiation").ValueDbl, 3);
+			Assert.Equal(3.5, result.GetVariable("LevelAdjustOutMax").ValueDbl, 3);
 		}
 
 		#endregion
