@@ -756,6 +756,39 @@ namespace EddDtmSuite.Tests
 			Assert.Equal(3.5, result.GetVariable("LevelAdjustOutMax").ValueDbl, 3);
 		}
 
+		/// <summary>055: the lock assistant of an open ProTrac makes the PIN entered the device's PIN and locks the device with it, through the device.</summary>
+		[Fact]
+		public void ProTracLockAssistantLocksTheDeviceWithTheNewPin()
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.0.78"), 0) { UserPin = 1, ProTracLockState = 2 })
+			{
+				DtmContext ctx = proTrac();
+				ctx.OnlineInfo.LockState = DtmContext.DeviceLockStates.parameterizationNotSIL;
+				InstanceVariables data = variables("ApprovalSil");
+				data.Variables.Add(new InstanceVariable("Serialnumber", InstanceVariables.InstanceDataTypes.Ascii) { ValueStr = "43215678" });
+				NetCommWrapper server = commServer(ctx, data, device);
+				AssistentSensorControl screen = new AssistentSensorControl();
+				List<string> steps = new List<string>();
+				List<CsrLocking> results = new List<CsrLocking>();
+
+				runAssistant(screen, ctx, new Parameters(), data, "StartLockAssistent", (page, step) => setText(page, "sgPin", "1234"), (action, xml) =>
+				{
+					// the DTM runs the lock job on the device and hands its result to the screen
+					JobRequestData request = new JobRequestData { JobType = CommJob.JobTypes.lockingProTrac, SpecificData = xml };
+					CommServiceResult result = runJob(new CommJobLockingProTrac(request, server, ctx, data, new Parameters(), new Transactions(), texts()));
+					results.Add((CsrLocking)result.SpecificData);
+					screen.BeginInvoke((Action)(() => screen.CallbackMessage("", result)));
+					return "1";
+				}, steps);
+
+				Assert.Equal(new[] { "LockUnlockPinProTrac" }, steps);
+				Assert.Equal(1, device.ProTracLockState); // locked
+				Assert.Equal(1234, device.UserPin);
+				Assert.True(results.Single().Success);
+				Assert.Equal(DtmContext.DeviceLockStates.lockedNotSIL, results[0].State);
+			}
+		}
+
 		#endregion
 	}
 }

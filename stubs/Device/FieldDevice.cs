@@ -1,6 +1,6 @@
 // Stands in for a field device on the network: it takes the DTM's VVO telegrams over TCP on a loopback address and
 // answers them from a parameter table (a read returns the stored value, a write stores it; a lock request written with
-// the device's PIN sets its lock state) and Modbus register reads (function codes 3 and 4) from its register table, and
+// the device's PIN sets its lock state, as do a ProTrac's lock parameters) and Modbus register reads (function codes 3 and 4) from its register table, and
 // answers the "WHO IS ZALVAREN?" discovery on UDP port 5678 of the same address. It keeps its own copy of the telegram framing
 // and check byte that the suite's comm code uses (request [transactionId][len][cmd][n][sub-addresses][data][CRC],
 // response [transactionId][len][data][CRC], len counting every byte after the first, CRC-8 polynomial 0x07).
@@ -89,6 +89,39 @@ namespace DeviceStandIn
 				case 4: case 8: LockState = 0; break;
 			}
 			SetParameter(LockRequestAddress, new byte[] { 0, value[1], value[2] });
+			return true;
+		}
+
+		/// <summary>
+		/// Escaped parameters of a ProTrac's lock (values as text): 0xD4[0] lock and 0xD4[2] unlock with the PIN,
+		/// 0xD3[0] the state of its safe parameters (1 measuring: locked, 2 user edit: open), 0x8A[2,4] a new PIN that the
+		/// action 0x89[2,2] (write 1, reads 0 once done) makes the PIN.
+		/// </summary>
+		public static readonly byte[] ProTracLockAddress = { 0x10, 0x02, 0xD4, 0 }, ProTracUnlockAddress = { 0x10, 0x02, 0xD4, 2 },
+			ProTracLockStateAddress = { 0x10, 0x02, 0xD3, 0 }, ProTracNewPinAddress = { 0x10, 0x02, 0x8A, 2, 4 }, ProTracPinActionAddress = { 0x10, 0x02, 0x89, 2, 2 };
+
+		/// <summary>State of a ProTrac's safe parameters: 1 locked, 2 open.</summary>
+		public int ProTracLockState
+		{
+			get { byte[] state = GetParameter(ProTracLockStateAddress); return state == null ? 2 : int.Parse(Encoding.ASCII.GetString(state)); }
+			set { SetParameter(ProTracLockStateAddress, Encoding.ASCII.GetBytes(value.ToString())); }
+		}
+
+		/// <summary>Carries out a write to a ProTrac's lock parameters; false when the device refuses it (wrong PIN).</summary>
+		private bool ProTracLockRequest(string address, byte[] value)
+		{
+			string text = Encoding.ASCII.GetString(value);
+			if (address == BitConverter.ToString(ProTracPinActionAddress))
+			{
+				byte[] pin = GetParameter(ProTracNewPinAddress);
+				if (text == "1" && pin != null)
+					UserPin = ushort.Parse(Encoding.ASCII.GetString(pin));
+				SetParameter(ProTracPinActionAddress, Encoding.ASCII.GetBytes("0"));
+				return true;
+			}
+			if (text != UserPin.ToString())
+				return false;
+			ProTracLockState = address == BitConverter.ToString(ProTracLockAddress) ? 1 : 2;
 			return true;
 		}
 
@@ -294,6 +327,10 @@ namespace DeviceStandIn
 					else if (cmd == CmdDownload && BitConverter.ToString(address) == BitConverter.ToString(LockRequestAddress))
 					{
 						payload.AddRange(new byte[] { 2, (byte)(LockRequest(value) ? 0 : 2) }); // 2: refused
+					}
+					else if (cmd == CmdDownload && new[] { ProTracLockAddress, ProTracUnlockAddress, ProTracPinActionAddress }.Any(a => BitConverter.ToString(a) == BitConverter.ToString(address)))
+					{
+						payload.AddRange(new byte[] { 2, (byte)(ProTracLockRequest(BitConverter.ToString(address), value) ? 0 : 2) });
 					}
 					else if (cmd == CmdDownload)
 					{

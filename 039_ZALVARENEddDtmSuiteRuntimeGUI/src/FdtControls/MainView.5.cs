@@ -155,6 +155,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                     StopServiceRecord();
                     return "1";
 
+                case "LockUnlock":
+                    rd = new JobRequestData();
+                    rd.JobType = context.FunctionNameSpace == "protrac" ? CommJob.JobTypes.lockingProTrac : CommJob.JobTypes.lockingP3;
+                    rd.SpecificData = actionData;
+                    rd.BlockingGui = true;
+                    return StartCommJob(rd) ? "1" : "0";
+
                 case "metrologyTestGeneric":
                     rd = new JobRequestData();
                     rd.JobType = context.FunctionNameSpace == "protrac" ? CommJob.JobTypes.metrologyTestProTrac : CommJob.JobTypes.metrologyTestP3;
@@ -190,7 +197,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             { "GetCounts", CommJob.JobTypes.dataCollect }, { "GetCountRateP3", CommJob.JobTypes.dataCollectP3 },
             { "DeviceTrend", CommJob.JobTypes.deviceTrend }, { "FalseSignal", CommJob.JobTypes.falseSignal },
             { "EchoCurveStorage", CommJob.JobTypes.echoCurveStorage }, { "EventList", CommJob.JobTypes.eventList },
-            { "LockUnlock", CommJob.JobTypes.lockingP3 }, { "LockUnlockP4", CommJob.JobTypes.lockingP4 },
+            { "LockUnlockP4", CommJob.JobTypes.lockingP4 },
             { "ActivateSilP4", CommJob.JobTypes.activateSilP4 }, { "ActivateHart", CommJob.JobTypes.activateHart },
             { "authentificationPM2", CommJob.JobTypes.authentificationPM2 }, { "authentificationP3", CommJob.JobTypes.authentificationP3 },
             { "vvoPassword", CommJob.JobTypes.vvoPassword }, { "networkCodeP3", CommJob.JobTypes.networkCodeP3 },
