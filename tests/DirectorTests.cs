@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Xunit;
@@ -9,6 +10,9 @@ namespace EddDtmSuite.Tests
 {
 	public class DirectorTests
 	{
+		[DllImport("libX11")]
+		static extern IntPtr XSetErrorHandler(IntPtr handler);
+
 		// 062's registry check in a domain of its own, beside a VendorSpecifics.xml that names the DTMs
 		// Puls and Bar (the shipped one names none). Keys: Puls right and under an old class id, Bar right,
 		// Bar's ProgID pointing to barProgIdClsId. Returns the rows, whether fix was offered, the keys left.
@@ -27,6 +31,10 @@ namespace EddDtmSuite.Tests
 			File.WriteAllText(Path.Combine(dir, "VendorSpecifics.xml"), "<VendorSpecifics VendorName=\"ZALVAREN\"><DtmProgIds><DtmProgIdCols>" +
 				"<ProgId ProgId=\"" + keys[0] + "\" ClassId=\"" + keys[2] + "\" /><ProgId ProgId=\"" + keys[1] + "\" ClassId=\"" + keys[4] + "\" />" +
 				"</DtmProgIdCols></DtmProgIds></VendorSpecifics>");
+			// WinForms in the domain makes its own handler the process's X error handler, which dies with the domain:
+			// the one before is given back before the domain is unloaded.
+			IntPtr errorHandler = XSetErrorHandler(IntPtr.Zero);
+			XSetErrorHandler(errorHandler);
 			AppDomain domain = AppDomain.CreateDomain("Director", null, new AppDomainSetup { ApplicationBase = dir });
 			try
 			{
@@ -36,6 +44,7 @@ namespace EddDtmSuite.Tests
 			}
 			finally
 			{
+				XSetErrorHandler(errorHandler);
 				AppDomain.Unload(domain);
 				Directory.Delete(dir, true);
 			}
