@@ -18,25 +18,10 @@ namespace EddDtmSuite.Tests
 	/// <summary>The assistants of 049 (sensors) and 044 (controllers), started and stepped through as MainView runs them.</summary>
 	public class AssistantTests
 	{
-		private static string dtmPath = Path.GetDirectoryName(Path.GetDirectoryName(typeof(AssistantTests).Assembly.Location));
-
-		private static TextProvider texts()
-		{
-			TextProvider dictionary = new TextProvider(dtmPath + "\\language");
-			dictionary.LoadTextStorage(1033);
-			return dictionary;
-		}
-
 		/// <summary>The context of a device type (the shipped one by default) as DtmBo sets it at InitNew, with the frame answering messages.</summary>
 		private static DtmContext context(string functionNamespace = "plics", string deviceTypeId = "11061")
 		{
-			DtmContext context = new DtmContext();
-			context.DtmPath = dtmPath;
-			context.DtmFamily = "Type.Puls";
-			context.DeviceTypeId = deviceTypeId;
-			context.FunctionNameSpace = functionNamespace;
-			context.FunctionCall = DtmMethodsBase.GetFunctionsByNamespace(functionNamespace);
-			context.TypeData.UnitTableSelection = "HART";
+			DtmContext context = TestDtm.Context(functionNamespace, deviceTypeId);
 			context.SpecificFunctionContext.FdtContainer = new Frame();
 			return context;
 		}
@@ -328,7 +313,7 @@ namespace EddDtmSuite.Tests
 		public void DeviceTrendAssistantStartsTheTrendWithTheChosenSettings()
 		{
 			DtmContext ctx = context("plics", sensorType);
-			TextProvider dictionary = texts();
+			TextProvider dictionary = TestDtm.Texts();
 			Parameters parList;
 			InstanceVariables devData = deviceData(ctx, dictionary, out parList, trendVariables);
 			using (Run run = new Run(new AssistentSensorControl(), "StartDeviceTrendAssistent", ctx, dictionary, parList, devData))
@@ -372,7 +357,7 @@ namespace EddDtmSuite.Tests
 		public void OffsetCorrectionSendsTheMeasuredDistanceAndReadsTheDeviceBack()
 		{
 			DtmContext ctx = context("plics", sensorType);
-			TextProvider dictionary = texts();
+			TextProvider dictionary = TestDtm.Texts();
 			Parameters parList;
 			InstanceVariables devData = deviceData(ctx, dictionary, out parList, "DeviceUnit", 45);
 			using (Run run = new Run(new AssistentSensorControl(), "StartOffsetCorrectionAssistent", ctx, dictionary, parList, devData))
@@ -413,7 +398,7 @@ namespace EddDtmSuite.Tests
 		public void CurrentCalibrationRunsThroughBothPointsWithTheDevice()
 		{
 			DtmContext ctx = context("plics", sensorType);
-			TextProvider dictionary = texts();
+			TextProvider dictionary = TestDtm.Texts();
 			Parameters parList;
 			InstanceVariables devData = deviceData(ctx, dictionary, out parList);
 			using (Run run = new Run(new AssistentSensorControl(), "StartCurrentCalibrationAssistent", ctx, dictionary, parList, devData))
@@ -452,7 +437,7 @@ namespace EddDtmSuite.Tests
 		public void DielectricAssistantMeasuresAndWritesTheDielectricConstant()
 		{
 			DtmContext ctx = context("plics", sensorType);
-			TextProvider dictionary = texts();
+			TextProvider dictionary = TestDtm.Texts();
 			Parameters parList;
 			InstanceVariables devData = deviceData(ctx, dictionary, out parList, "DeviceUnit", 45, "DielectricConstVal", 1.0);
 			using (Run run = new Run(new AssistentSensorControl(), "StartDielectricAssistent", ctx, dictionary, parList, devData))
@@ -483,7 +468,7 @@ namespace EddDtmSuite.Tests
 		public void ChangeAddressWritesTheNewHartAddressToDeviceAndData()
 		{
 			DtmContext ctx = context("plics", sensorType);
-			TextProvider dictionary = texts();
+			TextProvider dictionary = TestDtm.Texts();
 			Parameters parList;
 			InstanceVariables devData = deviceData(ctx, dictionary, out parList, "HartAddress", 0, "TargetAddress", "0", "ApprovalSil", 0);
 			using (Run run = new Run(new AssistentSensorControl(), "StartChangeAddressAssistent", ctx, dictionary, parList, devData))
@@ -509,7 +494,7 @@ namespace EddDtmSuite.Tests
 		{
 			DtmContext ctx = context("plics", sensorType);
 			ctx.OnlineInfo.LockState = DtmContext.DeviceLockStates.parameterizationNotSIL;
-			TextProvider dictionary = texts();
+			TextProvider dictionary = TestDtm.Texts();
 			Parameters parList;
 			InstanceVariables devData = deviceData(ctx, dictionary, out parList);
 			using (Run run = new Run(new AssistentSensorControl(), "StartLockAssistent", ctx, dictionary, parList, devData))
@@ -539,7 +524,7 @@ namespace EddDtmSuite.Tests
 		{
 			DtmContext ctx = context("P3FMCW", "11164");
 			ctx.Plattform = "P3";
-			TextProvider dictionary = texts();
+			TextProvider dictionary = TestDtm.Texts();
 			Parameters parList;
 			InstanceVariables devData = deviceData(ctx, dictionary, out parList, echoVariables);
 			using (Run run = new Run(new AssistentSensorControl(), "StartEchoCurveStorageAssistent", ctx, dictionary, parList, devData))
@@ -578,7 +563,7 @@ namespace EddDtmSuite.Tests
 			{
 				DtmContext ctx = context(c.Functions, c.Device);
 				ctx.Plattform = c.Platform;
-				TextProvider dictionary = texts();
+				TextProvider dictionary = TestDtm.Texts();
 				Parameters parList;
 				InstanceVariables devData = deviceData(ctx, dictionary, out parList, c.Variables);
 				string before = devData.Serialize();
@@ -599,7 +584,7 @@ namespace EddDtmSuite.Tests
 		public void CalibrationAssistantAddsTheWeighedPointToTheCalibrationTable()
 		{
 			DtmContext ctx = context("protrac", "71180");
-			TextProvider dictionary = texts();
+			TextProvider dictionary = TestDtm.Texts();
 			Parameters parList;
 			InstanceVariables devData = deviceData(ctx, dictionary, out parList, calibrationVariables);
 			using (Run run = new Run(new AssistentSensorControl(), "StartCalibrationAssistent", ctx, dictionary, parList, devData))
@@ -634,7 +619,7 @@ namespace EddDtmSuite.Tests
 		public void AHostRefusesAnAssistantTypeItDoesNotKnow()
 		{
 			DtmContext ctx = context("plics", sensorType);
-			TextProvider dictionary = texts();
+			TextProvider dictionary = TestDtm.Texts();
 			Parameters parList;
 			InstanceVariables devData = deviceData(ctx, dictionary, out parList, trendVariables);
 			Assert.False(new AssistentMetPrControl().Initialize(ctx, parList, devData, devData, new ViewSettings(), 0, dictionary, "StartDeviceTrendAssistent", null, 0));
@@ -646,7 +631,7 @@ namespace EddDtmSuite.Tests
 		public void AFailedDeviceActionKeepsTheAssistantOnItsPage()
 		{
 			DtmContext ctx = context("plics", sensorType);
-			TextProvider dictionary = texts();
+			TextProvider dictionary = TestDtm.Texts();
 			Parameters parList;
 			InstanceVariables devData = deviceData(ctx, dictionary, out parList);
 			using (Run run = new Run(new AssistentSensorControl(), "StartCurrentCalibrationAssistent", ctx, dictionary, parList, devData))
@@ -699,7 +684,7 @@ namespace EddDtmSuite.Tests
 		public void DiagnosisAssistantReadsTheChosenFileFromTheController()
 		{
 			DtmContext ctx = controllerContext();
-			TextProvider dictionary = texts();
+			TextProvider dictionary = TestDtm.Texts();
 			Parameters parList;
 			InstanceVariables devData = deviceData(ctx, dictionary, out parList);
 			devData.GetVariable("Serialnumber").ValueStr = "98765";
@@ -730,7 +715,7 @@ namespace EddDtmSuite.Tests
 		public void AccessProtectionAssistantSetsThePinLock()
 		{
 			DtmContext ctx = controllerContext();
-			TextProvider dictionary = texts();
+			TextProvider dictionary = TestDtm.Texts();
 			Parameters parList;
 			InstanceVariables devData = deviceData(ctx, dictionary, out parList, "PinEnabled", 0, "Pin", 0);
 			// block 1: the pin of the on-site operation
@@ -754,7 +739,7 @@ namespace EddDtmSuite.Tests
 		public void SimCardAssistantSendsThePinsToTheCard()
 		{
 			DtmContext ctx = controllerContext();
-			TextProvider dictionary = texts();
+			TextProvider dictionary = TestDtm.Texts();
 			Parameters parList;
 			InstanceVariables devData = deviceData(ctx, dictionary, out parList);
 			using (Run run = new Run(new AssistentMetPrControl(), "StartPmSimCardAssistent", ctx, dictionary, parList, devData))
@@ -792,7 +777,7 @@ namespace EddDtmSuite.Tests
 		public void ApplicationAssistantAssignsTheChosenSensorToTheMeasurementLoop()
 		{
 			DtmContext ctx = controllerContext();
-			TextProvider dictionary = texts();
+			TextProvider dictionary = TestDtm.Texts();
 			Parameters parList;
 			InstanceVariables devData = deviceData(ctx, dictionary, out parList, "ApplicationSel", 0, "ApprovalWhg", 0);
 			addBlock(devData, parList, "FB", 1, "FbSourceBlock", 1, "FbSourceType", 1, "FbType", 0, "FbTag", "Loop 1", "FbUnitSel", 0, "FbSensorType", 1,
@@ -848,7 +833,7 @@ namespace EddDtmSuite.Tests
 		public void EventAssistantSetsUpATimedMail()
 		{
 			DtmContext ctx = controllerContext();
-			TextProvider dictionary = texts();
+			TextProvider dictionary = TestDtm.Texts();
 			Parameters parList;
 			InstanceVariables devData = mailData(ctx, dictionary, out parList);
 			using (Run run = new Run(new AssistentMetPrControl(), "StartNewEventAssistent", ctx, dictionary, parList, devData, 1))
@@ -889,7 +874,7 @@ namespace EddDtmSuite.Tests
 			foreach (string type in new[] { "StartMetDiagFilesAssistent", "StartAccessProtectionAssistent", "StartPmSimCardAssistent", "StartAddressAssistent", "StartNewEventAssistent" })
 			{
 				DtmContext ctx = controllerContext();
-				TextProvider dictionary = texts();
+				TextProvider dictionary = TestDtm.Texts();
 				Parameters parList;
 				InstanceVariables devData = mailData(ctx, dictionary, out parList);
 				foreach (InstanceVariable v in deviceDataOf(parList, new object[] { "PinEnabled", 0, "Pin", 0, "ApprovalWhg", 0 }).Variables)
@@ -942,7 +927,7 @@ namespace EddDtmSuite.Tests
 		public void MeasurementLoopAssistantOfTheMultiChannelControllerSetsTheInputAddress()
 		{
 			DtmContext ctx = controllerContext();
-			TextProvider dictionary = texts();
+			TextProvider dictionary = TestDtm.Texts();
 			Parameters parList;
 			InstanceVariables devData = c62Data(ctx, dictionary, out parList);
 			try
@@ -992,7 +977,7 @@ namespace EddDtmSuite.Tests
 		public void MobileMeasurementLoopAssistantAssignsTheChosenSensor()
 		{
 			DtmContext ctx = context("plicsmobile2", "160763");
-			TextProvider dictionary = texts();
+			TextProvider dictionary = TestDtm.Texts();
 			Parameters parList;
 			InstanceVariables devData = pm2Data(ctx, dictionary, out parList);
 			// the sensor connected to the controller, as the frame's topology lists it for MainView
@@ -1049,7 +1034,7 @@ namespace EddDtmSuite.Tests
 		public void SetupAssistantOfTheSingleChannelControllerRunsFromNameToSummary()
 		{
 			DtmContext ctx = context("MetV2", "160391");
-			TextProvider dictionary = texts();
+			TextProvider dictionary = TestDtm.Texts();
 			Parameters parList;
 			InstanceVariables devData = setupData(ctx, dictionary, out parList);
 			try
@@ -1103,7 +1088,7 @@ namespace EddDtmSuite.Tests
 			foreach (var c in cases)
 			{
 				DtmContext ctx = context(c.Functions, c.Device);
-				TextProvider dictionary = texts();
+				TextProvider dictionary = TestDtm.Texts();
 				Parameters[] parList = new Parameters[1];
 				InstanceVariables devData = c.Data(ctx, dictionary, parList);
 				string before = devData.Serialize();

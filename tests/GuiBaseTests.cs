@@ -43,21 +43,13 @@ namespace EddDtmSuite.Tests
 			public int FdtAppId() { return 0; }
 		}
 
-		private static readonly string dtmPath = Path.GetDirectoryName(typeof(GuiBaseTests).Assembly.Location);
-
 		/// <summary>Context, texts, parameters and a new data set of the shipped device type, as DtmBo's InitNew makes them.</summary>
 		private static DtmMethodArgument newDevice()
 		{
-			DtmContext context = new DtmContext();
-			context.DtmPath = dtmPath;
-			context.DeviceTypeId = "11061";
-			context.FunctionNameSpace = "plics";
-			context.FunctionCall = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
-			TextProvider dictionary = new TextProvider(dtmPath + "\\language");
-			Assert.True(dictionary.LoadTextStorage(1033), dictionary.LastError);
-			Parameters parList = VariableHandling.LoadParameterData(context.DeviceTypeId, context);
-			InstanceVariables devData = null;
-			VariableHandling.LoadDevData(parList, true, context, ref devData, dictionary);
+			DtmContext context = TestDtm.Context();
+			TextProvider dictionary = TestDtm.Texts();
+			Parameters parList;
+			InstanceVariables devData = TestDtm.InstanceData(context, dictionary, out parList);
 			return new DtmMethodArgument(devData, context, dictionary, 0, parList);
 		}
 
@@ -198,7 +190,7 @@ namespace EddDtmSuite.Tests
 			using (Form form = new Form { Width = 700, Height = 400 })
 			{
 				GenericTableControl table = new GenericTableControl { Width = 600, Height = 250 };
-				table.Init(dtmPath + "\\Bitmaps");
+				table.Init(TestDtm.Path + "\\Bitmaps");
 				form.Controls.Add(table);
 				form.Show();
 				table.Show(values);
