@@ -27,22 +27,6 @@ namespace EddDtmSuite.Tests
 	/// <summary>Base GUI (058), picture generators (059), diagnosis lists (008) and the generic table (011).</summary>
 	public class GuiBaseTests
 	{
-		private class Host : IHostInterface
-		{
-			public readonly List<bool> Changes = new List<bool>();
-			public string DoActions(string actionType, string actionData) { return ""; }
-			public string DoActions(string actionType, string actionData, int blockNo) { return ""; }
-			public bool StartCommJob(JobRequestData rd) { return false; }
-			public InstanceVariables GetOnlineDeviceData() { return null; }
-			public void OnParameterChanged(bool treeUpdateRequired) { Changes.Add(treeUpdateRequired); }
-			public void OnMinimalSizeChanged() { }
-			public bool AssistantMode() { return false; }
-			public string AssistantType() { return ""; }
-			public void ActionFunction(string function, DtmContext context, TextProvider dictionary, Parameters paramList, XmlElement dynInfo, string pageName, InstanceVariables devData, int blockNo) { }
-			public void ShowPage(string pageId) { }
-			public int FdtAppId() { return 0; }
-		}
-
 		/// <summary>Context, texts, parameters and a new data set of the shipped device type, as DtmBo's InitNew makes them.</summary>
 		private static DtmMethodArgument newDevice()
 		{
@@ -73,7 +57,7 @@ namespace EddDtmSuite.Tests
 		{
 			DtmMethodArgument arg = newDevice();
 			Page page = DtmMethodsBase.LoadPagesDefinition(arg.Context).getPageByName("RS6X_Setup");
-			Host host = new Host();
+			TestHost host = new TestHost();
 			using (Form form = new Form())
 			{
 				genericPage gp = new genericPage();
@@ -269,7 +253,7 @@ namespace EddDtmSuite.Tests
 			{
 				genericPage gp = new genericPage();
 				form.Controls.Add(gp);
-				Assert.True(((IPageInterface)gp).InitPage(arg.Context, arg.ParameterList, page, new Host(), arg.Variables, new ViewSettings(), 0, arg.Dictionary));
+				Assert.True(((IPageInterface)gp).InitPage(arg.Context, arg.ParameterList, page, new TestHost(), arg.Variables, new ViewSettings(), 0, arg.Dictionary));
 				ComboBox units = all(gp).OfType<sgDropdownList>().Single().Controls.OfType<ComboBox>().Single();
 				Assert.Equal(new object[] { "m", "ft" }, units.Items.Cast<object>());
 

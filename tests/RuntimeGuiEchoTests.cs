@@ -16,29 +16,6 @@ namespace EddDtmSuite.Tests
     /// <summary>Echo half of 039: online echo/impedance managers, colour slider, curve view settings.</summary>
     public class RuntimeGuiEchoTests
     {
-        /// <summary>Records the jobs the managers start; Busy makes the host refuse them.</summary>
-        private class HostRecorder : IHostInterface
-        {
-            public readonly List<JobRequestData> Jobs = new List<JobRequestData>();
-            public bool Busy;
-            public string DoActions(string actionType, string actionData) { return ""; }
-            public string DoActions(string actionType, string actionData, int blockNo) { return ""; }
-            public bool StartCommJob(JobRequestData rd)
-            {
-                if (Busy) return false;
-                Jobs.Add(rd);
-                return true;
-            }
-            public InstanceVariables GetOnlineDeviceData() { return null; }
-            public void OnParameterChanged(bool treeUpdateRequired) { }
-            public void OnMinimalSizeChanged() { }
-            public bool AssistantMode() { return false; }
-            public string AssistantType() { return ""; }
-            public void ActionFunction(string function, DtmContext context, TextProvider dictionary, Parameters paramList, XmlElement dynInfo, string pageName, InstanceVariables devData, int blockNo) { }
-            public void ShowPage(string pageId) { }
-            public int FdtAppId() { return 0; }
-        }
-
         private static InstanceVariables deviceData(string serial)
         {
             InstanceVariables devData = new InstanceVariables();
@@ -74,7 +51,7 @@ namespace EddDtmSuite.Tests
             return es.SerializeXml();
         }
 
-        private static EchoManager onlineManager(HostRecorder host, string serial)
+        private static EchoManager onlineManager(TestHost host, string serial)
         {
             EchoManager manager = new EchoManager();
             manager.SetEnv(deviceData(serial), p3Context(), null);
@@ -86,7 +63,7 @@ namespace EddDtmSuite.Tests
         [Fact]
         public void EchoManagerRecordsCurvesFromTheDevice()
         {
-            HostRecorder host = new HostRecorder();
+            TestHost host = new TestHost();
             EchoManager manager = onlineManager(host, "T" + Guid.NewGuid().ToString("N"));
             List<EchoShot> shown = new List<EchoShot>();
             manager.NewEchoData += (s, shot) => shown.Add(shot);
@@ -120,7 +97,7 @@ namespace EddDtmSuite.Tests
         [Fact]
         public void EchoManagerWaitsWhileTheHostIsBusy()
         {
-            HostRecorder host = new HostRecorder { Busy = true };
+            TestHost host = new TestHost { Busy = true };
             EchoManager manager = onlineManager(host, "T" + Guid.NewGuid().ToString("N"));
             try
             {
@@ -140,7 +117,7 @@ namespace EddDtmSuite.Tests
         [Fact]
         public void StoredCurvesReplaceTheLoadedOnesButAStoreAnswerKeepsThem()
         {
-            HostRecorder host = new HostRecorder();
+            TestHost host = new TestHost();
             EchoManager manager = new EchoManager();
             manager.SetEnv(deviceData("T" + Guid.NewGuid().ToString("N")), p3Context(), null);
             manager.Host = host;
@@ -170,7 +147,7 @@ namespace EddDtmSuite.Tests
         [Fact]
         public void ImpedanceCurveManagerKeepsTheCurvesOfTheDevice()
         {
-            HostRecorder host = new HostRecorder();
+            TestHost host = new TestHost();
             ImpedanceCurveManager manager = new ImpedanceCurveManager();
             manager.SetEnv(deviceData("T" + Guid.NewGuid().ToString("N")), p3Context(), null);
             manager.Host = host;

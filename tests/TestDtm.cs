@@ -1,6 +1,10 @@
+using System;
+using System.Collections.Generic;
+using System.Xml;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
+using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
@@ -40,5 +44,31 @@ namespace EddDtmSuite.Tests
 			VariableHandling.LoadDevData(parList, true, context, ref devData, dictionary);
 			return devData;
 		}
+	}
+	/// <summary>The view's part for a page or manager under test: records the comm jobs and parameter changes, answers
+	/// page actions through Actions; while Busy it refuses jobs.</summary>
+	internal class TestHost : IHostInterface
+	{
+		public readonly List<JobRequestData> Jobs = new List<JobRequestData>();
+		public readonly List<bool> Changes = new List<bool>();
+		public bool Busy;
+		/// <summary>The DTM's handling of a page action (type, data): its answer.</summary>
+		public Func<string, string, string> Actions;
+		public string DoActions(string actionType, string actionData) { return Actions != null ? Actions(actionType, actionData) : ""; }
+		public string DoActions(string actionType, string actionData, int blockNo) { return ""; }
+		public bool StartCommJob(JobRequestData rd)
+		{
+			if (Busy) return false;
+			Jobs.Add(rd);
+			return true;
+		}
+		public InstanceVariables GetOnlineDeviceData() { return null; }
+		public void OnParameterChanged(bool treeUpdateRequired) { Changes.Add(treeUpdateRequired); }
+		public void OnMinimalSizeChanged() { }
+		public bool AssistantMode() { return false; }
+		public string AssistantType() { return ""; }
+		public void ActionFunction(string function, DtmContext context, TextProvider dictionary, Parameters paramList, XmlElement dynInfo, string pageName, InstanceVariables devData, int blockNo) { }
+		public void ShowPage(string pageId) { }
+		public int FdtAppId() { return 0; }
 	}
 }
