@@ -1,5 +1,7 @@
 using System.IO;
 using System.Net;
+using System.Text;
+using Jigfdt.Fdt100;
 using CommDtmStandIn;
 using DeviceStandIn;
 using FdtFrame;
@@ -42,6 +44,75 @@ namespace EddDtmSuite.Tests
 				Assert.Contains("<fdt:EnumeratorEntry index=\"4\" name=\"Error Nr. 4\"/>", status);
 				Assert.Contains("frame <- OnOnlineStateChanged True", log.ToString());
 				Assert.Contains("frame <- OnProgress Reading device data", log.ToString());
+				dtm.PrepareToRelease();
+			}
+		}
+
+		[Fact]
+		public void FrameDownloadsAChangedValueAndUploadsTheDevicesValueBack()
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.0.74"), 0))
+			{
+				device.SetVvoIdentification();
+				device.SetVvoParameters();
+				StringWriter log = new StringWriter();
+				Frame frame = new Frame(log, Path.GetTempPath());
+				DtmMainProxy dtm = Program.Start(frame, log);
+				Assert.True(Program.SetCommunication(dtm, new EthernetChannel(frame), device.VvoEndPoint.ToString(), log));
+
+				Program.WriteInstance(dtm, "Damping", "2.5", log);
+				Assert.True(Program.Transfer(dtm, frame, false, "download", log));
+				Assert.Equal("2.5", Encoding.ASCII.GetString(device.GetParameter(new byte[] { 23, 0 })));
+				Program.WriteInstance(dtm, "Damping", "0", log);
+				Assert.True(Program.Transfer(dtm, frame, true, "upload", log));
+
+				Assert.Equal("2.5", Program.ReadInstance(dtm, "Damping"));
+				Assert.Contains("frame <- OnProgress Writing parameters", log.ToString());
+				Assert.Contains("frame <- OnProgress Reading parameters", log.ToString());
+				dtm.PrepareToRelease();
+			}
+		}
+
+		[Fact]
+		public void FrameComparesTheInstanceWithTheDevice()
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.0.75"), 0))
+			{
+				device.SetVvoIdentification();
+				device.SetVvoParameters();
+				StringWriter log = new StringWriter();
+				Frame frame = new Frame(log, Path.GetTempPath());
+				DtmMainProxy dtm = Program.Start(frame, log);
+				Assert.True(Program.SetCommunication(dtm, new EthernetChannel(frame), device.VvoEndPoint.ToString(), log));
+				Assert.True(Program.Transfer(dtm, frame, true, "upload", log));
+
+				string equal = ((IDtmOnlineDiagnosis)dtm).Compare();
+				Program.WriteInstance(dtm, "Damping", "7", log);
+				string changed = ((IDtmOnlineDiagnosis)dtm).Compare();
+
+				Assert.Contains("<CompareResult statusFlag=\"equal\"", equal);
+				Assert.Contains("<CompareResult statusFlag=\"notEqual\"", changed);
+				dtm.PrepareToRelease();
+			}
+		}
+
+		[Fact]
+		public void FrameDoesNotDownloadToADeviceOfAnotherType()
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.0.76"), 0) { DtmId = "11062" })
+			{
+				device.SetVvoIdentification();
+				device.SetVvoParameters();
+				StringWriter log = new StringWriter();
+				Frame frame = new Frame(log, Path.GetTempPath());
+				DtmMainProxy dtm = Program.Start(frame, log);
+				Assert.True(Program.SetCommunication(dtm, new EthernetChannel(frame), device.VvoEndPoint.ToString(), log));
+
+				Program.WriteInstance(dtm, "Damping", "2.5", log);
+				bool downloaded = Program.Transfer(dtm, frame, false, "download", log);
+
+				Assert.False(downloaded);
+				Assert.Equal("0", Encoding.ASCII.GetString(device.GetParameter(new byte[] { 23, 0 })));
 				dtm.PrepareToRelease();
 			}
 		}

@@ -272,10 +272,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 {
                     case JT.uploadFdt:
                         fdtLock.LockedBy &= ~(int)FdtLock.LockSrc.lockedByUpload;
+                        if (job.Success) devData.DataSetState = (int)InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                         context.SpecificFunctionContext.DtmEvents.OnUploadFinished(job.FdtInvokeId, job.Success);
                         break;
                     case JT.downloadFdt:
                         fdtLock.LockedBy &= ~(int)FdtLock.LockSrc.lockedByDownload;
+                        if (job.Success) devData.DataSetState = (int)InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                         context.SpecificFunctionContext.DtmEvents.OnDownloadFinished(job.FdtInvokeId, job.Success);
                         break;
                     case JT.onlineCompareFdt:

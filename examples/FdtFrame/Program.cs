@@ -29,7 +29,7 @@ namespace FdtFrame
 			"<FDTFunctionCall func:functionId=\"1\" />" +
 			"</FDT>";
 
-		public const string UserInfo = "<FDT xmlns=\"x-schema:FDTUserInformationSchema.xml\"><FDTUserInformation userLevel=\"maintenance\" userName=\"frame\" /></FDT>";
+		public const string UserInfo = "<FDT xmlns=\"x-schema:FDTUserInformationSchema.xml\"><FDTUserInformation userLevel=\"planningEngineer\" userName=\"frame\" /></FDT>";
 
 		/// <summary>The bus category of the DTM's VVO channel.</summary>
 		public const string VvoBusCategory = "41AC4930-B617-11D4-9393-004033A0F806";
@@ -122,13 +122,37 @@ namespace FdtFrame
 			return finished != null && finished.EndsWith("True");
 		}
 
-		/// <summary>The online jobs: connect, device status, download, upload and compare, each reported to the log.</summary>
+		/// <summary>Writes a value into the DTM's instance data (IDtmSingleInstanceDataAccess), as the frame's parameter list does.</summary>
+		public static void WriteInstance(DtmMainProxy dtm, string id, string value, TextWriter log)
+		{
+			log.WriteLine("Write " + id + ": " + dtm.Write("<FDT xmlns=\"x-schema:DTMItemListSchema.xml\" xmlns:fdt=\"x-schema:FDTDataTypesSchema.xml\"><DtmItemList>" +
+				"<DtmItem fdt:id=\"" + id + "\"><fdt:Variant><fdt:StringData string=\"" + value + "\"/></fdt:Variant></DtmItem></DtmItemList></FDT>"));
+		}
+
+		/// <summary>The value of the DTM's instance data (IDtmSingleInstanceDataAccess.Read); null when it has none.</summary>
+		public static string ReadInstance(DtmMainProxy dtm, string id)
+		{
+			XmlDocument response = new XmlDocument();
+			response.LoadXml(dtm.Read("<FDT xmlns=\"x-schema:DTMItemListSchema.xml\" xmlns:fdt=\"x-schema:FDTDataTypesSchema.xml\"><DtmItemSelectionList>" +
+				"<DtmItemSelection fdt:id=\"" + id + "\"/></DtmItemSelectionList></FDT>"));
+			XmlElement data = (XmlElement)response.SelectSingleNode("//*[@string or @number]");
+			return data == null ? null : data.HasAttribute("string") ? data.GetAttribute("string") : data.GetAttribute("number");
+		}
+
+		/// <summary>
+		/// The online jobs, each reported to the log: connect and device status; a changed damping downloaded, set back
+		/// offline (compare: different) and uploaded again from the device (compare: equal).
+		/// </summary>
 		public static void Online(DtmMainProxy dtm, Frame frame, IFdtCommunication communication, string deviceAddress, TextWriter log)
 		{
 			SetCommunication(dtm, communication, deviceAddress, log);
 			log.WriteLine("GetDeviceStatus: " + dtm.GetDeviceStatus());
+			WriteInstance(dtm, "Damping", "2.5", log);
 			log.WriteLine("Download: " + Transfer(dtm, frame, false, "FdtFrame_download", log));
+			WriteInstance(dtm, "Damping", "0", log);
+			log.WriteLine("Compare: " + ((IDtmOnlineDiagnosis)dtm).Compare());
 			log.WriteLine("Upload: " + Transfer(dtm, frame, true, "FdtFrame_upload", log));
+			log.WriteLine("Damping: " + ReadInstance(dtm, "Damping"));
 			log.WriteLine("Compare: " + ((IDtmOnlineDiagnosis)dtm).Compare());
 		}
 
@@ -150,6 +174,7 @@ namespace FdtFrame
 			{
 				fieldDevice = new DeviceStandIn.FieldDevice(System.Net.IPAddress.Parse(device.Substring(7)), 0);
 				fieldDevice.SetVvoIdentification();
+				fieldDevice.SetVvoParameters();
 				Online(dtm, frame, new CommDtmStandIn.EthernetChannel(frame), fieldDevice.VvoEndPoint.ToString(), Console.Out);
 			}
 

@@ -1,5 +1,6 @@
 // Stands in for a field device on the network: it takes the DTM's VVO telegrams over TCP on a loopback address and
-// answers them from a parameter table (a read returns the stored value, a write stores it), and answers the
+// answers them from a parameter table (a read returns the stored value, a write stores it; Write tells the commands
+// and change counters of the plics sensor it stands for), and answers the
 // "WHO IS ZALVAREN?" discovery on UDP port 5678 of the same address. It keeps its own copy of the telegram framing
 // and check byte that the suite's comm code uses (request [transactionId][len][cmd][n][sub-addresses][data][CRC],
 // response [transactionId][len][data][CRC], len counting every byte after the first, CRC-8 polynomial 0x07).
@@ -69,26 +70,76 @@ namespace DeviceStandIn
 		public byte NamurStatus { get; set; }
 
 		/// <summary>
-		/// Puts the device's identification into its table as a MET-family device answers it (values as text): 11 the
-		/// identification request, escaped 72[0,0] serial number, 41[0,0] device version, 9 device name, 29[0] the device
-		/// type number (DtmId without its family prefix "160"), 10[2,0..2] the software version, 33[0,1,0] no WHG approval;
-		/// and its extended status (raw bytes): 172[0,0,0,0] gives the freeze handle 1, 172[1,129,1,0] the status record
-		/// [0][NamurStatus], a write to 172[1,0,0,0] releases the handle.
+		/// Puts the device's identification into its table as a plics (P2) sensor answers it (values as text): 93[0] the
+		/// family probe (20: P2), escaped 72[0,0] the device status (NamurStatus), 41[0,0] the serial number, 9 the device
+		/// name, 29[0] the device type number (DtmId's last three digits), 29[1] the measuring principle (0 pulse radar),
+		/// 29[6] the bus (3 HART two-wire), 10[2,0..2] and 10[0,0..2] the software and boot versions, 44[1,1] the HART
+		/// address, 33[0,0,0] no WHG approval, 29[8] HART off, 159[1,0,0] the fieldbus manufacturer; 11 the device name.
 		/// </summary>
 		public void SetVvoIdentification()
 		{
 			Func<string, byte[]> text = v => Encoding.GetEncoding("ISO-8859-1").GetBytes(v);
-			SetParameter(new byte[] { 11 }, text(DeviceName));
-			SetParameter(new byte[] { 0x10, 0x02, 72, 0, 0 }, text(SerialNumber.ToString()));
-			SetParameter(new byte[] { 0x10, 0x02, 41, 0, 0 }, text("1"));
+			SetParameter(new byte[] { 93, 0 }, text("20"));
+			SetParameter(new byte[] { 0x10, 0x02, 72, 0, 0 }, text(NamurStatus.ToString()));
+			SetParameter(new byte[] { 0x10, 0x02, 41, 0, 0 }, text(SerialNumber.ToString()));
 			SetParameter(new byte[] { 0x10, 0x02, 9 }, text(DeviceName));
-			SetParameter(new byte[] { 0x10, 0x02, 29, 0 }, text(DtmId.Substring(3)));
-			SetParameter(new byte[] { 0x10, 0x02, 10, 2, 0 }, text("1"));
-			SetParameter(new byte[] { 0x10, 0x02, 10, 2, 1 }, text("0"));
-			SetParameter(new byte[] { 0x10, 0x02, 10, 2, 2 }, text("0"));
-			SetParameter(new byte[] { 0x10, 0x02, 33, 0, 1, 0 }, text("0"));
-			SetParameter(new byte[] { 0x10, 0x02, 172, 0, 0, 0, 0 }, new byte[] { 1 });
-			SetParameter(new byte[] { 0x10, 0x02, 172, 1, 129, 1, 0 }, new byte[] { 0, NamurStatus });
+			SetParameter(new byte[] { 0x10, 0x02, 29, 0 }, text(int.Parse(DtmId.Substring(DtmId.Length - 3)).ToString()));
+			SetParameter(new byte[] { 0x10, 0x02, 29, 1 }, text("0"));
+			SetParameter(new byte[] { 0x10, 0x02, 29, 6 }, text("3"));
+			foreach (byte part in new byte[] { 0, 2 })
+			{
+				SetParameter(new byte[] { 0x10, 0x02, 10, part, 0 }, text("1"));
+				SetParameter(new byte[] { 0x10, 0x02, 10, part, 1 }, text("0"));
+				SetParameter(new byte[] { 0x10, 0x02, 10, part, 2 }, text("0"));
+			}
+			SetParameter(new byte[] { 0x10, 0x02, 44, 1, 1 }, text("0"));
+			SetParameter(new byte[] { 0x10, 0x02, 33, 0, 0, 0 }, text("0"));
+			SetParameter(new byte[] { 0x10, 0x02, 29, 8 }, text("0"));
+			SetParameter(new byte[] { 0x10, 0x02, 159, 1, 0, 0 }, text(Manufacturer));
+			SetParameter(new byte[] { 11 }, text(DeviceName));
+		}
+
+		/// <summary>
+		/// Puts the plics sensor's parameters into its table (values as text, struct items separated by ';'): 3[0] the tag,
+		/// 19[0,0] the serial number, 20[0] the distance, 21[0] the distance unit, 22[0..1] the adjustment, 23[0] the damping,
+		/// escaped 8[0..3] the change counters (user parameters, linearisation table, false signals, lab parameters),
+		/// 70[128,point,0|1] the linearisation table (0 % to 100 %), and for the false signal memory 35[254,52,0,curve,0|1,45]
+		/// the ranges of the curves (start;end), escaped 17[0|1,1,45,1,2] the range ends, 83[30] the range's fraction,
+		/// 27[0,45,1,2] the distance, 27[1,57,1,2] the percentage, 54[3,0] the number of false signals, 54[5,0] the
+		/// packets of the false signal curve (none), 50[5,45] its scan rate, 18[1,0,48] the memory's end; escaped
+		/// 7[0..5,0,0] the date of the last change (year, month, day, hour, minute, second).
+		/// </summary>
+		public void SetVvoParameters()
+		{
+			Func<string, byte[]> text = v => Encoding.GetEncoding("ISO-8859-1").GetBytes(v);
+			SetParameter(new byte[] { 3, 0 }, text(Tag));
+			SetParameter(new byte[] { 19, 0, 0 }, text(SerialNumber.ToString()));
+			SetParameter(new byte[] { 20, 0 }, text("4.2"));
+			SetParameter(new byte[] { 21, 0 }, text("45"));
+			SetParameter(new byte[] { 22, 0 }, text("10"));
+			SetParameter(new byte[] { 22, 1 }, text("1"));
+			SetParameter(new byte[] { 23, 0 }, text("0"));
+			for (byte counter = 0; counter < 4; counter++)
+				SetParameter(new byte[] { 0x10, 0x02, 8, counter }, text("1"));
+			SetParameter(new byte[] { 0x10, 0x02, 70, 128, 0, 0 }, text("0"));
+			SetParameter(new byte[] { 0x10, 0x02, 70, 128, 0, 1 }, text("0"));
+			SetParameter(new byte[] { 0x10, 0x02, 70, 128, 1, 0 }, text("100"));
+			SetParameter(new byte[] { 0x10, 0x02, 70, 128, 1, 1 }, text("100"));
+			foreach (byte curve in new byte[] { 1, 5 })
+				for (byte end = 0; end < 2; end++)
+					SetParameter(new byte[] { 35, 254, 52, 0, curve, end, 45 }, text("0;30"));
+			SetParameter(new byte[] { 0x10, 0x02, 17, 0, 1, 45, 1, 2 }, text("30"));
+			SetParameter(new byte[] { 0x10, 0x02, 17, 1, 1, 45, 1, 2 }, text("30"));
+			SetParameter(new byte[] { 0x10, 0x02, 83, 30 }, text("0"));
+			SetParameter(new byte[] { 0x10, 0x02, 27, 0, 45, 1, 2 }, text("4.2"));
+			SetParameter(new byte[] { 0x10, 0x02, 27, 1, 57, 1, 2 }, text("85.7"));
+			SetParameter(new byte[] { 0x10, 0x02, 54, 3, 0 }, text("0"));
+			SetParameter(new byte[] { 0x10, 0x02, 54, 5, 0 }, text("0"));
+			SetParameter(new byte[] { 0x10, 0x02, 50, 5, 45 }, text("0.1"));
+			SetParameter(new byte[] { 0x10, 0x02, 18, 1, 0, 48 }, text("30"));
+			int[] modified = { 2026, 1, 1, 8, 0, 0 };
+			for (byte part = 0; part < 6; part++)
+				SetParameter(new byte[] { 0x10, 0x02, 7, part, 0, 0 }, text(modified[part].ToString()));
 		}
 
 		public byte[] GetParameter(byte[] address)
@@ -231,7 +282,7 @@ namespace DeviceStandIn
 					}
 					else if (cmd == CmdDownload)
 					{
-						SetParameter(address, value);
+						Write(address, value);
 						payload.AddRange(new byte[] { 2, 0 });
 					}
 					else
@@ -254,6 +305,44 @@ namespace DeviceStandIn
 			response.AddRange(payload);
 			response.Add(Crc(response.ToArray()));
 			return response.ToArray();
+		}
+
+		/// <summary>
+		/// Stores a written value as the plics sensor does: its commands (escaped 22[2] clears the false signal memory,
+		/// escaped 53 provides a curve) are carried out at once and then read 0 (idle); a written user parameter (not
+		/// escaped) counts up change counter 8[0], a point of the linearisation table (escaped 70) 8[1], a part of the false
+		/// signal memory (escaped 59, 22[2]) 8[2]; the other escaped ones (curve settings, modification date) count nothing.
+		/// </summary>
+		private void Write(byte[] address, byte[] value)
+		{
+			bool escaped = address.Length > 2 && address[0] == 0x10 && address[1] == 0x02;
+			int number = escaped ? address[2] : -1;
+			int counter = escaped ? -1 : 0;
+			lock (parameters)
+			{
+				if (number == 22 && address.Length == 4 && address[3] == 2)
+				{
+					foreach (string key in parameters.Keys.Where(k => k.StartsWith(BitConverter.ToString(new byte[] { 0x10, 0x02, 59 }))).ToList())
+						parameters.Remove(key);
+					parameters[BitConverter.ToString(new byte[] { 0x10, 0x02, 54, 3, 0 })] = new byte[] { (byte)'0' };
+					value = new byte[] { (byte)'0' };
+					counter = 2;
+				}
+				else if (number == 53)
+					value = new byte[] { (byte)'0' };
+				else if (number == 70)
+					counter = 1;
+				else if (number == 59)
+					counter = 2;
+				parameters[BitConverter.ToString(address)] = value;
+				if (counter >= 0)
+				{
+					string key = BitConverter.ToString(new byte[] { 0x10, 0x02, 8, (byte)counter });
+					byte[] count;
+					int current = parameters.TryGetValue(key, out count) ? int.Parse(Encoding.ASCII.GetString(count)) : 0;
+					parameters[key] = Encoding.ASCII.GetBytes((current + 1).ToString());
+				}
+			}
 		}
 
 		// the authentication's VVO3 parameters (indexes 4000 to 4002): status and challenge (read), response (write),
