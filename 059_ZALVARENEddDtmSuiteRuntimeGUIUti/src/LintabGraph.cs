@@ -270,8 +270,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
             // Raising the DPI by the same factor keeps the printed physical size constant. A 2x
             // bitmap has twice the pixels at twice the DPI.
-            float X = bmp.HorizontalResolution * resolutionMultipicator;
-            float Y = bmp.VerticalResolution * resolutionMultipicator;
+            // A new bitmap carries the screen's 96 DPI (Mono's libgdiplus leaves it 0)
+            float X = (bmp.HorizontalResolution > 0 ? bmp.HorizontalResolution : 96) * resolutionMultipicator;
+            float Y = (bmp.VerticalResolution > 0 ? bmp.VerticalResolution : 96) * resolutionMultipicator;
             bmp.SetResolution(X, Y);
 
             return bmp;

@@ -52,6 +52,9 @@ namespace TestApplication1
                 // Installation of Viewer
                 context.ViewerPath = installation.ViewerPath;
 
+                // The program is its own host: its file and print dialogs are allowed
+                context.PrivateDialogEnabled = true;
+
                 // Initial start language
                 dictionary = new TextProvider(context.DtmPath + "\\language");
                 // Int32.Parse throws if the stored language id is not an integer string, so
