@@ -71,8 +71,8 @@ namespace DtmDevicesAdditional
                                            "ADDITIONAL_CYCLIC_VALUE_STATUS"
                                          });
       sDtmPath = dtmPath;
-      // Type-info files are expected in an "XML" subfolder of the DTM path.
-      sXmlPath = Path.Combine (sDtmPath, "XML");
+      // Type-info files are expected in the "xml" subfolder of the DTM path.
+      sXmlPath = Path.Combine (sDtmPath, "xml");
     }
 
     protected void ChangeName (PbChannelName eName)

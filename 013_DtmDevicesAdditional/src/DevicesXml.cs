@@ -408,7 +408,7 @@ namespace DtmDevicesAdditional
 		public void ReadSingleTypeInfoXml(string typeInfoFileName)
 		{
 			string sFdtDtmPath=dtmPath;
-			string sXmlFilePath = Path.Combine(sFdtDtmPath,"XML");
+			string sXmlFilePath = Path.Combine(sFdtDtmPath,"xml");
 
 			if (Directory.Exists(sXmlFilePath))
 			{

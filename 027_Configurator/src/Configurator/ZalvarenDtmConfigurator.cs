@@ -1466,7 +1466,7 @@ namespace Configurator
             // missing, the ini value stays.
             try
             {
-                string sPath = System.IO.Path.Combine(System.IO.Path.Combine(this.sDtmPath, "XML"), "TypeInfo_PULSG23.xml");
+                string sPath = System.IO.Path.Combine(System.IO.Path.Combine(this.sDtmPath, "xml"), "TypeInfo_PULSG23.xml");
                 if (System.IO.File.Exists(sPath))
                 {
                     XmlDocument xmlDoc = new XmlDocument();
