@@ -1,0 +1,162 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+using ZALVAREN.EddDtmSuite.Runtime;
+using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
+
+namespace EddDtmSuite.Tests
+{
+	/// <summary>
+	/// 025 MultiView. Its Main refuses here (the licence check stays in force); the tests begin behind it, with what Main
+	/// runs next: the Viewer with the files it was started on.
+	/// </summary>
+	public class MultiViewTests
+	{
+		static T Field<T>(object owner, string name)
+		{
+			return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+		}
+
+		/// <summary>Runs the action; message boxes it shows are answered with their default button and their texts kept.</summary>
+		static List<string> Answering(Action action)
+		{
+			List<string> shown = new List<string>();
+			Timer timer = new Timer { Interval = 200 };
+			timer.Tick += delegate
+			{
+				foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToArray())
+				{
+					FieldInfo text = box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+					shown.Add((text == null ? "" : text.GetValue(box)) + "|" + box.Text);
+					box.Close();
+				}
+			};
+			timer.Start();
+			try
+			{
+				action();
+			}
+			finally
+			{
+				timer.Stop();
+			}
+			return shown;
+		}
+
+		static IEnumerable<Control> Controls(Control parent)
+		{
+			foreach (Control c in parent.Controls)
+			{
+				yield return c;
+				foreach (Control d in Controls(c))
+					yield return d;
+			}
+		}
+
+		static string Folder()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "mv" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			return dir;
+		}
+
+		static string TrendFile(string dir)
+		{
+			DeviceTrendV1 file = new DeviceTrendV1();
+			Assert.True(file.OpenFile(dir + Path.DirectorySeparatorChar, "tank1"));
+			TrendSensorInfo sensor = new TrendSensorInfo();
+			sensor.Tag = "Tank 1";
+			sensor.DeviceTypeNo = "160600";
+			Assert.True(file.SetValue(new[] { 0, 60, 120 }, new float[,] { { 1.5f, 2.5f, 2.0f } }, new[] { "0", "0", "0" }, new DeviceTrendInfo(), sensor));
+			return Path.Combine(dir, "tank1" + TrendFileBase.DeviceTrendExt);
+		}
+
+		static string EchoFile(string dir)
+		{
+			EchoFileV2 file = new EchoFileV2();
+			file.Filepath = dir;
+			file.Filename = "tank1";
+			file.Fileext = EchoFileBase.EchoCurveP2Ext;
+			file.SensorInfo.Tag = "Tank 1";
+			file.SensorInfo.DeviceTypeNo = "160600";
+			// the adjustment and DTM version a recording carries
+			file.SensorInfo.Min_abgleich = "0.5";
+			file.SensorInfo.Max_abgleich = "10";
+			file.SensorInfo.DtmVersion = "1.0.0";
+			Assert.True(file.Create());
+			foreach (string distance in new[] { "1.5", "1.6" })
+			{
+				EchoShot shot = new EchoShot();
+				shot.DateValue = new DateTime(2026, 3, 1, 12, 0, 0).ToOADate();
+				shot.Items[(int)EchoShot.EchoShotItems.Distanz] = new EchoShotItem(EchoShot.EchoShotItems.Distanz, distance);
+				Assert.True(file.AddShot(shot));
+			}
+			file.Close();
+			return Path.Combine(dir, "tank1" + EchoFileBase.EchoCurveP2Ext);
+		}
+
+		[Fact]
+		public void OpensATrendFileInTheTrendViewer()
+		{
+			string dir = Folder();
+			try
+			{
+				string trend = TrendFile(dir);
+				MultiView.Viewer viewer = null;
+				List<string> shown = Answering(() => viewer = new MultiView.Viewer(new[] { trend }));
+				try
+				{
+					Assert.Empty(shown);
+					MultiView.TrendViewer child = Assert.IsType<MultiView.TrendViewer>(Assert.Single(viewer.MdiChildren));
+					TrendData data;
+					Field<TrendManagerBase>(child, "trendManager").GetTrendCurve(out data);
+					Assert.Equal("Tank 1", data.trendSensorInfo.Tag.Trim());
+					viewer.Show();
+					Application.DoEvents();
+				}
+				finally
+				{
+					viewer.Dispose();
+				}
+			}
+			finally
+			{
+				Directory.Delete(dir, true);
+			}
+		}
+	
+		[Fact]
+		public void OpensAnEchoFileInTheEchoViewer()
+		{
+			string dir = Folder();
+			try
+			{
+				string echo = EchoFile(dir);
+				MultiView.Viewer viewer = null;
+				List<string> shown = Answering(() => viewer = new MultiView.Viewer(new[] { echo }));
+				try
+				{
+					Assert.Empty(shown);
+					MultiView.EchoViewer child = Assert.IsType<MultiView.EchoViewer>(Assert.Single(viewer.MdiChildren));
+					viewer.Show();
+					Application.DoEvents();
+					EchoManager manager = Field<EchoManager>(child, "echoManager");
+					Assert.Equal(2, manager.GetNumberOfShots());
+					Assert.Equal("Tank 1", manager.GetSensorInfo().Tag.Trim());
+				}
+				finally
+				{
+					viewer.Dispose();
+				}
+			}
+			finally
+			{
+				Directory.Delete(dir, true);
+			}
+		}
+	}
+}
