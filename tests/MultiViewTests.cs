@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using Xunit;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
+using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 namespace EddDtmSuite.Tests
 {
@@ -99,6 +100,21 @@ namespace EddDtmSuite.Tests
 			return Path.Combine(dir, "tank1" + EchoFileBase.EchoCurveP2Ext);
 		}
 
+		/// <summary>A device's dataset as the DTM exports it (instance data as UTF-8 XML, the family's extension).</summary>
+		static string ExportFile(string dir, string name, string tag)
+		{
+			InstanceVariables data = new InstanceVariables();
+			foreach (string variable in new[] { "SubDeviceType", "DtmVersionCreation", "DeviceTag", "Serialnumber" })
+				data.Variables.Add(new InstanceVariable(variable, InstanceVariables.InstanceDataTypes.Ascii));
+			data.Variables["SubDeviceType"].ValueStr = "160600";
+			data.Variables["DtmVersionCreation"].ValueStr = "1.0.0";
+			data.Variables["DeviceTag"].ValueStr = tag;
+			data.Variables["Serialnumber"].ValueStr = "12345678";
+			string file = Path.Combine(dir, name + ".pul2");
+			File.WriteAllText(file, data.Serialize().Replace("encoding=\"utf-16\"", "encoding=\"utf-8\""));
+			return file;
+		}
+
 		[Fact]
 		public void OpensATrendFileInTheTrendViewer()
 		{
@@ -151,6 +167,41 @@ namespace EddDtmSuite.Tests
 				finally
 				{
 					viewer.Dispose();
+				}
+			}
+			finally
+			{
+				Directory.Delete(dir, true);
+			}
+		}
+	
+		[Fact]
+		public void TurnsAnExportFileIntoTheDocumentationPdf()
+		{
+			string dir = Folder();
+			string[] before = Directory.GetFiles(Path.GetTempPath(), "PrintingDocument*.pdf");
+			try
+			{
+				string export = ExportFile(dir, "tank1", "Tank 1");
+				MultiView.Viewer viewer = null;
+				List<string> shown = Answering(() => viewer = new MultiView.Viewer(new[] { export }));
+				viewer.Dispose();
+				Assert.Empty(shown);
+				// the documentation goes to the PdfGenerator, which saves the PDF beside its input
+				string pdf = Assert.Single(Directory.GetFiles(Path.GetTempPath(), "PrintingDocument*.pdf").Except(before));
+				string navigation = Path.ChangeExtension(pdf, ".xml");
+				try
+				{
+					Assert.StartsWith("%PDF", File.ReadAllText(pdf).Substring(0, 4));
+					// the device's pages with the exported values
+					string document = File.ReadAllText(navigation);
+					Assert.Contains("Tank 1", document);
+					Assert.Contains("12345678", document);
+				}
+				finally
+				{
+					File.Delete(pdf);
+					File.Delete(navigation);
 				}
 			}
 			finally

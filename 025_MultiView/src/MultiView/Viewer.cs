@@ -1004,7 +1004,10 @@ namespace MultiView
                 else
                 {
                     Documentation doc = new Documentation();
-                    doc.SetEnvironmentDeviceDocumentation(instanceVariables, parameters, transactions, localContext, dictionary, null, null, null, null);
+                    doc.SetEnvironmentDeviceDocumentation(instanceVariables, parameters, transactions, localContext, dictionary,
+                        VariableHandling.LoadNavigationPages(localContext.DeviceTypeId, localContext), VariableHandling.LoadNavigationNodesTree(localContext.DeviceTypeId, localContext),
+                        VariableHandling.LoadEventListLabels(localContext), VariableHandling.LoadEventListEnums(localContext));
+                    doc.GenerateDocumentation();
 
                     // The stream is disposed as soon as StartViewer returns, so StartViewer must
                     // have consumed it by then.
