@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 using ZALVAREN.EddDtmSuite.Runtime;
+using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
@@ -115,6 +116,24 @@ namespace EddDtmSuite.Tests
 			return file;
 		}
 
+		/// <summary>An event list as the DTM saves it: its status events (version 1) with the device's type.</summary>
+		static string EventList(string dir)
+		{
+			EventHistory events = new EventHistory(2, 1, 0);
+			events.DeviceTypeNo = "160600";
+			events.DeviceTag = "Tank 1";
+			for (int i = 0; i < 2; i++)
+			{
+				EventHistoryStatusItem item = new EventHistoryStatusItem();
+				item.EventId = (uint)(i + 1);
+				item.EventDate = (uint)(3600 * (i + 1));
+				events[i] = item;
+			}
+			string file = Path.Combine(dir, "tank1" + VendorSpecifics.FileExtensions.EventListFileExtension);
+			Assert.True(events.Serialize(file));
+			return file;
+		}
+
 		[Fact]
 		public void OpensATrendFileInTheTrendViewer()
 		{
@@ -202,6 +221,35 @@ namespace EddDtmSuite.Tests
 				{
 					File.Delete(pdf);
 					File.Delete(navigation);
+				}
+			}
+			finally
+			{
+				Directory.Delete(dir, true);
+			}
+		}
+	
+		[Fact]
+		public void OpensAnEventListInTheEventHistoryView()
+		{
+			string dir = Folder();
+			try
+			{
+				string events = EventList(dir);
+				MultiView.Viewer viewer = null;
+				List<string> shown = Answering(() => viewer = new MultiView.Viewer(new[] { events }));
+				try
+				{
+					Assert.Empty(shown);
+					MultiView.EventHistoryView child = Assert.IsType<MultiView.EventHistoryView>(Assert.Single(viewer.MdiChildren));
+					viewer.Show();
+					Application.DoEvents();
+					Assert.Equal("tank1.evl", child.Text);
+					Assert.Equal(2, Field<ListView>(child, "lvEvents").Items.Count);
+				}
+				finally
+				{
+					viewer.Dispose();
 				}
 			}
 			finally
