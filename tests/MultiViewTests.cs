@@ -49,6 +49,25 @@ namespace EddDtmSuite.Tests
 			return shown;
 		}
 
+		/// <summary>Clicks the button; the file dialog it opens gets the file typed into its name box and is accepted.</summary>
+		static void Choose(Button button, string file)
+		{
+			Timer timer = new Timer { Interval = 200 };
+			timer.Tick += delegate
+			{
+				Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.AcceptButton != null && !(f is MultiView.Viewer) && f.GetType().Name != "MessageBoxForm");
+				ComboBox name = dialog == null ? null : Controls(dialog).OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown);
+				if (name == null)
+					return;
+				timer.Stop();
+				name.Text = file;
+				dialog.AcceptButton.PerformClick();
+			};
+			timer.Start();
+			button.PerformClick();
+			timer.Stop();
+		}
+
 		static IEnumerable<Control> Controls(Control parent)
 		{
 			foreach (Control c in parent.Controls)
@@ -250,6 +269,37 @@ namespace EddDtmSuite.Tests
 				finally
 				{
 					viewer.Dispose();
+				}
+			}
+			finally
+			{
+				Directory.Delete(dir, true);
+			}
+		}
+	
+		[Fact]
+		public void ComparesTwoExportFiles()
+		{
+			string dir = Folder();
+			try
+			{
+				string first = ExportFile(dir, "tank1", "Tank 1"), second = ExportFile(dir, "tank2", "Tank 2");
+				using (MultiView.Viewer viewer = new MultiView.Viewer())
+				{
+					viewer.Show();
+					Field<MenuItem>(viewer, "miCompare").PerformClick();
+					MultiView.CompareExportData compare = Assert.IsType<MultiView.CompareExportData>(Assert.Single(viewer.MdiChildren));
+					Choose(Field<Button>(compare, "btFile1"), first);
+					Choose(Field<Button>(compare, "btFile2"), second);
+					Button start = Field<Button>(compare, "btCompare");
+					Assert.True(start.Enabled);
+					List<string> shown = Answering(() => start.PerformClick());
+					Assert.Empty(shown);
+					// one row a value: the mark of a difference, its name, its value in the first file, in the second
+					string[][] rows = Field<ListView>(compare, "listView1").Items.Cast<ListViewItem>()
+						.Select(r => r.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(c => c.Text).ToArray()).ToArray();
+					Assert.Contains("≠|Measurement loop name|Tank 1|Tank 2", rows.Select(r => string.Join("|", r.Select(c => c.Trim()))));
+					Assert.Contains("|Serial number|12345678|12345678", rows.Select(r => string.Join("|", r.Select(c => c.Trim()))));
 				}
 			}
 			finally

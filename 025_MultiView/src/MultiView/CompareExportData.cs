@@ -679,7 +679,10 @@ namespace MultiView
                 sSerialNumber = inHostVariables.GetVariable("Serialnumber").ValueStr;
 
                 Documentation doc = new Documentation();
-                doc.SetEnvironmentDeviceDocumentation(inHostVariables, paramParameters, transTransactions, context, dictionary, null, null, null, null, thisDeviceInfo: vvoType);
+                doc.SetEnvironmentDeviceDocumentation(inHostVariables, paramParameters, transTransactions, context, dictionary,
+                    VariableHandling.LoadNavigationPages(context.DeviceTypeId, context), VariableHandling.LoadNavigationNodesTree(context.DeviceTypeId, context),
+                    VariableHandling.LoadEventListLabels(context), VariableHandling.LoadEventListEnums(context), thisDeviceInfo: vvoType);
+                doc.GenerateDocumentation();
                 string sDocuFormat = "<?xml version=\"1.0\"?>\n" +
                     "<FDT xmlns=\"x-schema:DTMFunctionCallSchema.xml\" xmlns:func=\"x-schema:DTMFunctionsSchema.xml\" xmlns:appId=\"x-schema:FDTApplicationIdSchema.xml\" xmlns:ops=\"x-schema:FDTOperationPhaseSchema.xml\" >\n" +
                     "<FDTFunctionCall func:functionId=\"1\"/>\n" +
