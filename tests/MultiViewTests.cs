@@ -307,5 +307,57 @@ namespace EddDtmSuite.Tests
 				Directory.Delete(dir, true);
 			}
 		}
+	
+		[Fact]
+		public void EchoViewerOnItsOwnOpensAnEchoFile()
+		{
+			string dir = Folder();
+			try
+			{
+				string echo = EchoFile(dir);
+				// Main runs the viewer on a thread of its own; this thread finds its windows and uses them as a user would
+				MethodInfo main = typeof(MultiView.EchoViewer).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic);
+				System.Threading.Thread ui = new System.Threading.Thread(() => main.Invoke(null, null));
+				ui.SetApartmentState(System.Threading.ApartmentState.STA);
+				ui.Start();
+				Func<Func<Form, bool>, Form> wait = match =>
+				{
+					for (int i = 0; i < 300; i++)
+					{
+						Form found = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && match(f));
+						if (found != null)
+							return found;
+						System.Threading.Thread.Sleep(100);
+					}
+					throw new TimeoutException();
+				};
+				Form viewer = wait(f => f is MultiView.EchoViewer);
+				// the open button of the curve asks for the file
+				viewer.BeginInvoke((Action)(() => typeof(MultiView.EchoViewer).GetMethod("curve_OpenFile", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(viewer, null)));
+				Form dialog = wait(f => !(f is MultiView.EchoViewer) && f.AcceptButton != null);
+				dialog.Invoke((Action)(() =>
+				{
+					Controls(dialog).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = echo;
+					dialog.AcceptButton.PerformClick();
+				}));
+				wait(f => f is MultiView.EchoViewer && f.Text == "tank1.cr2");
+				int shots = 0;
+				string tag = null;
+				viewer.Invoke((Action)(() =>
+				{
+					EchoManager manager = Field<EchoManager>(viewer, "echoManager");
+					shots = manager.GetNumberOfShots();
+					tag = manager.GetSensorInfo().Tag;
+					viewer.Close();
+				}));
+				Assert.True(ui.Join(10000));
+				Assert.Equal(2, shots);
+				Assert.Equal("Tank 1", tag.Trim());
+			}
+			finally
+			{
+				Directory.Delete(dir, true);
+			}
+		}
 	}
 }

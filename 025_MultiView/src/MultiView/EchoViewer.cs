@@ -507,7 +507,19 @@ namespace MultiView
 			// then ends.
 			try
 			{
-				Application.Run(new EchoViewer());
+				// On its own the viewer takes the installation's context and texts, as the MultiViewer hands them on.
+				DtmContext context = new DtmContext();
+				VendorSpecifics.Installation installation = new VendorSpecifics.Installation(VendorSpecifics.Register.DtmWrapper[0].Name);
+				context.DtmPath = installation.InstallPath;
+				context.ViewerPath = installation.ViewerPath;
+				int languageId;
+				if (!int.TryParse(EnvironmentSpecificContext.ReadLastLanguageId(DtmVendor.Id), out languageId))
+					languageId = (int)TextProvider.LanguageID.undefined;
+				TextProvider dictionary = new TextProvider(context.DtmPath + "\\language");
+				dictionary.ChangeLanguage(languageId);
+				EchoViewer echoViewer = new EchoViewer();
+				echoViewer.SetEnv(dictionary, context);
+				Application.Run(echoViewer);
 			}
 			catch (Exception e)
 			{
