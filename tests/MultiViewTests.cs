@@ -78,6 +78,14 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
+		/// <summary>File/Exit: the viewer closes its windows, then itself.</summary>
+		static void Exit(MultiView.Viewer viewer)
+		{
+			Field<MenuItem>(viewer, "miExit").PerformClick();
+			Application.DoEvents();
+			viewer.Dispose();
+		}
+
 		static string Folder()
 		{
 			string dir = Path.Combine(Path.GetTempPath(), "mv" + Guid.NewGuid().ToString("N"));
@@ -174,7 +182,7 @@ namespace EddDtmSuite.Tests
 				}
 				finally
 				{
-					viewer.Dispose();
+					Exit(viewer);
 				}
 			}
 			finally
@@ -204,7 +212,7 @@ namespace EddDtmSuite.Tests
 				}
 				finally
 				{
-					viewer.Dispose();
+					Exit(viewer);
 				}
 			}
 			finally
@@ -223,7 +231,7 @@ namespace EddDtmSuite.Tests
 				string export = ExportFile(dir, "tank1", "Tank 1");
 				MultiView.Viewer viewer = null;
 				List<string> shown = Answering(() => viewer = new MultiView.Viewer(new[] { export }));
-				viewer.Dispose();
+				Exit(viewer);
 				Assert.Empty(shown);
 				// the documentation goes to the PdfGenerator, which saves the PDF beside its input
 				string pdf = Assert.Single(Directory.GetFiles(Path.GetTempPath(), "PrintingDocument*.pdf").Except(before));
@@ -268,7 +276,7 @@ namespace EddDtmSuite.Tests
 				}
 				finally
 				{
-					viewer.Dispose();
+					Exit(viewer);
 				}
 			}
 			finally
@@ -284,7 +292,8 @@ namespace EddDtmSuite.Tests
 			try
 			{
 				string first = ExportFile(dir, "tank1", "Tank 1"), second = ExportFile(dir, "tank2", "Tank 2");
-				using (MultiView.Viewer viewer = new MultiView.Viewer())
+				MultiView.Viewer viewer = new MultiView.Viewer();
+				try
 				{
 					viewer.Show();
 					Field<MenuItem>(viewer, "miCompare").PerformClick();
@@ -300,6 +309,10 @@ namespace EddDtmSuite.Tests
 						.Select(r => r.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(c => c.Text).ToArray()).ToArray();
 					Assert.Contains("≠|Measurement loop name|Tank 1|Tank 2", rows.Select(r => string.Join("|", r.Select(c => c.Trim()))));
 					Assert.Contains("|Serial number|12345678|12345678", rows.Select(r => string.Join("|", r.Select(c => c.Trim()))));
+				}
+				finally
+				{
+					Exit(viewer);
 				}
 			}
 			finally
