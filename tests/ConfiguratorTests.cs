@@ -12,6 +12,11 @@ namespace EddDtmSuite.Tests
 	/// <summary>027 Configurator: the DTM's start options (dtm.ini), the HART lengths (registry) and the catalog changes of 013.</summary>
 	public class ConfiguratorTests
 	{
+		public ConfiguratorTests()
+		{
+			MultiViewTests.OwnXErrorHandler();
+		}
+
 		const string ProgIdDotNet = "VEGACALP2.CCALP2DTM", ProgIdVb = "VEGACALP2.CCalP2DTM";
 
 		static readonly string Ini = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "ZALVAREN", "dtm.ini");

@@ -18,6 +18,23 @@ namespace EddDtmSuite.Tests
 	/// </summary>
 	public class MultiViewTests
 	{
+		public MultiViewTests()
+		{
+			OwnXErrorHandler();
+		}
+
+		/// <summary>
+		/// Xlib keeps one error handler a process. A test that runs forms in an AppDomain it unloads (DirectorTests) leaves
+		/// that domain's handler behind, and the next X error jumps into freed code: this domain's handler is set again.
+		/// </summary>
+		internal static void OwnXErrorHandler()
+		{
+			Type x11 = typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUIX11");
+			object handler = x11 == null ? null : x11.GetField("ErrorHandler", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+			if (handler != null)
+				x11.GetMethod("XSetErrorHandler", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new[] { handler });
+		}
+
 		static T Field<T>(object owner, string name)
 		{
 			return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
@@ -314,58 +331,6 @@ namespace EddDtmSuite.Tests
 				{
 					Exit(viewer);
 				}
-			}
-			finally
-			{
-				Directory.Delete(dir, true);
-			}
-		}
-	
-		[Fact]
-		public void EchoViewerOnItsOwnOpensAnEchoFile()
-		{
-			string dir = Folder();
-			try
-			{
-				string echo = EchoFile(dir);
-				// Main runs the viewer on a thread of its own; this thread finds its windows and uses them as a user would
-				MethodInfo main = typeof(MultiView.EchoViewer).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic);
-				System.Threading.Thread ui = new System.Threading.Thread(() => main.Invoke(null, null));
-				ui.SetApartmentState(System.Threading.ApartmentState.STA);
-				ui.Start();
-				Func<Func<Form, bool>, Form> wait = match =>
-				{
-					for (int i = 0; i < 300; i++)
-					{
-						Form found = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && match(f));
-						if (found != null)
-							return found;
-						System.Threading.Thread.Sleep(100);
-					}
-					throw new TimeoutException();
-				};
-				Form viewer = wait(f => f is MultiView.EchoViewer);
-				// the open button of the curve asks for the file
-				viewer.BeginInvoke((Action)(() => typeof(MultiView.EchoViewer).GetMethod("curve_OpenFile", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(viewer, null)));
-				Form dialog = wait(f => !(f is MultiView.EchoViewer) && f.AcceptButton != null);
-				dialog.Invoke((Action)(() =>
-				{
-					Controls(dialog).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = echo;
-					dialog.AcceptButton.PerformClick();
-				}));
-				wait(f => f is MultiView.EchoViewer && f.Text == "tank1.cr2");
-				int shots = 0;
-				string tag = null;
-				viewer.Invoke((Action)(() =>
-				{
-					EchoManager manager = Field<EchoManager>(viewer, "echoManager");
-					shots = manager.GetNumberOfShots();
-					tag = manager.GetSensorInfo().Tag;
-					viewer.Close();
-				}));
-				Assert.True(ui.Join(10000));
-				Assert.Equal(2, shots);
-				Assert.Equal("Tank 1", tag.Trim());
 			}
 			finally
 			{

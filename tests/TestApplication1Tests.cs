@@ -12,6 +12,11 @@ namespace EddDtmSuite.Tests
 	/// <summary>050 TestApplication1: the tank editor wizard in its host form, printed to the tank PDF.</summary>
 	public class TestApplication1Tests
 	{
+		public TestApplication1Tests()
+		{
+			MultiViewTests.OwnXErrorHandler();
+		}
+
 		static T Field<T>(object owner, string name)
 		{
 			return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
