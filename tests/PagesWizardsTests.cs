@@ -272,6 +272,24 @@ namespace EddDtmSuite.Tests
 			return result;
 		}
 
+		/// <summary>
+		/// Puts the identification of a plics sensor (the example device type: radar, HART) into the device's table as it
+		/// answers the identification (values as text): 93[0] 20 for a P2 device, escaped 29[1] its measuring principle,
+		/// 29[6] its bus, 29[8] its HART address, 10[0,0..2] the boot version, 44[1,1] its HART configuration,
+		/// 33[0,0,0] no WHG approval and 159[1,0,0] its fieldbus address.
+		/// </summary>
+		private static void plicsDevice(FieldDevice device)
+		{
+			device.SetVvoIdentification();
+			Action<byte[], string> set = (address, value) => device.SetParameter(address, System.Text.Encoding.ASCII.GetBytes(value));
+			set(new byte[] { 93, 0 }, "20");
+			foreach (var p in new[] { new { Address = new byte[] { 29, 1 }, Value = "0" }, new { Address = new byte[] { 29, 6 }, Value = "3" },
+				new { Address = new byte[] { 29, 8 }, Value = "0" }, new { Address = new byte[] { 10, 0, 0 }, Value = "1" }, new { Address = new byte[] { 10, 0, 1 }, Value = "0" },
+				new { Address = new byte[] { 10, 0, 2 }, Value = "0" }, new { Address = new byte[] { 44, 1, 1 }, Value = "0" }, new { Address = new byte[] { 33, 0, 0, 0 }, Value = "0" },
+				new { Address = new byte[] { 159, 1, 0, 0 }, Value = "0" } })
+				set(new byte[] { 0x10, 0x02 }.Concat(p.Address).ToArray(), p.Value);
+		}
+
 		#region jobs
 
 		/// <summary>031: the level calibration table of a radiation sensor is loaded from a text file and saved again.</summary>
@@ -786,6 +804,60 @@ namespace EddDtmSuite.Tests
 				Assert.Equal(1234, device.UserPin);
 				Assert.True(results.Single().Success);
 				Assert.Equal(DtmContext.DeviceLockStates.lockedNotSIL, results[0].State);
+			}
+		}
+
+		/// <summary>
+		/// 033: the hardware exchange of the example device (plics radar, P2) reads the new electronics, takes the file the
+		/// hardware exchange wrote from the old one and writes its values to the new electronics, through the device.
+		/// </summary>
+		[Fact]
+		public void HardwareExchangeRestoresTheDataOfAServiceFile()
+		{
+			using (FieldDevice oldDevice = new FieldDevice(IPAddress.Parse("127.0.0.79"), 0))
+			using (FieldDevice newDevice = new FieldDevice(IPAddress.Parse("127.0.0.80"), 0))
+			{
+				Func<string, byte[]> text = v => System.Text.Encoding.ASCII.GetBytes(v);
+				byte[] tag = { 0x10, 0x02, 3, 0 }, adjustment = { 0x10, 0x02, 20, 0 };
+				plicsDevice(oldDevice);
+				oldDevice.SetParameter(tag, text("Tank 1"));
+				oldDevice.SetParameter(adjustment, text("1.5"));
+				plicsDevice(newDevice);
+				newDevice.SetParameter(tag, text("Sensor"));
+				newDevice.SetParameter(adjustment, text("0"));
+				DtmContext ctx = context("plics", "11061");
+				ctx.DtmState = ZALVAREN.EddDtmSuite.Runtime.FdtInterface.FdtTypes.FdtStates.online;
+				ctx.PrivateDialogEnabled = true;
+				Parameters parList = VariableHandling.LoadParameterData(ctx.DeviceTypeId, ctx);
+				InstanceVariables data = null;
+				VariableHandling.LoadDevData(parList, true, ctx, ref data, texts());
+				Func<FieldDevice, string, CommServiceResult> hwExchange = (device, xml) => runJob(new CommJobHwExchangeP2(
+					new JobRequestData { JobType = CommJob.JobTypes.hardwareExchangeP2, SpecificData = xml }, commServer(ctx, data, device), data, parList, new Transactions(), ctx, texts()));
+				// the service file of the old electronics, as the hardware exchange reads it
+				string file = Path.Combine(Path.GetTempPath(), "hwex-service.xml");
+				File.WriteAllText(file, ((CsrHwExchange)hwExchange(oldDevice, "read").SpecificData).XmlRead);
+				AssistentSensorControl screen = new AssistentSensorControl();
+				List<string> steps = new List<string>();
+
+				withFileDialog(file, () => runAssistant(screen, ctx, parList, data, "StartHwExchangeAssistent", (page, step) =>
+				{
+					if (step == "SelectionPage")
+						((RadioButton)find(page, c => c.Name == "rbFile")).Checked = true;
+					if (step == "FilePage")
+						((Button)find(page, c => c.Name == "buttonOpen")).PerformClick();
+				}, (action, xml) =>
+				{
+					// the DTM runs the hardware exchange on the new electronics and hands its result to the screen
+					if (action != "HwExchange")
+						return "";
+					CommServiceResult result = hwExchange(newDevice, xml);
+					screen.BeginInvoke((Action)(() => screen.CallbackMessage("", result)));
+					return "1";
+				}, steps));
+
+				Assert.Equal(new[] { "IntroPage", "SelectionPage", "FilePage", "RestoreDataPage", "NoDownloadPage", "FinalPage" }, steps);
+				Assert.Equal("Tank 1", System.Text.Encoding.ASCII.GetString(newDevice.GetParameter(tag)));
+				Assert.Equal("1.5", System.Text.Encoding.ASCII.GetString(newDevice.GetParameter(adjustment)));
 			}
 		}
 

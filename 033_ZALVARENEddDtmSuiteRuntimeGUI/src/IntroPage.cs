@@ -162,6 +162,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // Forward stays blocked until ValidatePage runs. Only ValidatePage clears the block on
             // this page.
             navigator.BlockStepForward = true;
+            // reads the connected device; its result releases the step forward
+            string started = "";
+            onAction("HwExchange", "read", ref started);
             return true;
         }
 
@@ -175,13 +178,24 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             {
                 CommServiceResult res = messageData as CommServiceResult;
 
-                if (res.JobType == CommJob.JobTypes.ident.ToString()
-                    || res.JobType == CommJob.JobTypes.ident.ToString()
-                    || res.JobType == CommJob.JobTypes.ident.ToString()
+                if (res.JobType == CommJob.JobTypes.hardwareExchangeP2.ToString()
+                    || res.JobType == CommJob.JobTypes.hardwareExchangeP3.ToString()
+                    || res.JobType == CommJob.JobTypes.hardwareExchangeP4.ToString()
                     )
                 {
                     if (res.Success == 1)
                     {
+                        // the device read: what the next pages compare the file with
+                        HwExNavigator nav = (HwExNavigator)navigator;
+                        CsrHwExchange read = (CsrHwExchange)res.SpecificData;
+                        nav.IdentData = read.DeviceIdent;
+                        nav.DeviceSubDevTypeId = read.TypeInfo.SubDeviceType;
+                        nav.DeviceName = read.TypeInfo.DeviceName;
+                        nav.DeviceVersion = read.TypeInfo.FirmwareVersion;
+                        nav.SilDevice = read.TypeInfo.SilDevice != 0;
+                        nav.OnlineXmlData = read.XmlRead;
+                        navigator.BlockStepForward = false;
+                        onDataChanged();
                         // SIL devices use a single tall label for the whole text, so labels 2 and
                         // 3 stay hidden.
                         if (((HwExNavigator)navigator).SilDevice)

@@ -114,6 +114,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				case "StartDielectricAssistent":
 					navigator = new DielectricCalculateNavigator(new DtmMethodArgument(deviceData, context, dictionary, blockNo, paramList), assistentType);
 					break;
+				case "StartHwExchangeAssistent":
+					navigator = new HwExNavigator(new DtmMethodArgument(deviceData, context, dictionary, blockNo, paramList), assistentType);
+					break;
             }
             // Always true, even when no case matched.
             return true;

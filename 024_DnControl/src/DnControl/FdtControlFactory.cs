@@ -17,6 +17,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             {
                 case DtmFunctions.FunctionID.fdtOfflineParameterize:
                 case DtmFunctions.FunctionID.fdtOnlineParameterize:
+                case DtmFunctions.FunctionID.zalvarenHwExchange:
                     return new MainView();
                 case DtmFunctions.FunctionID.fdtMainOperation:
                     return new FdtControlMainOperation();

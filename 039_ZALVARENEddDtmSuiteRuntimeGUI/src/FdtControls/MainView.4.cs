@@ -59,6 +59,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                     context.SpecificFunctionContext.OnError(dictionary.Text("tom_sId_3"));
                 setLockMode();
             }
+            // the hardware exchange function shows its assistant in place of the pages
+            if (fdtAppId == (int)FdtInterface.DtmFunctions.FunctionID.zalvarenHwExchange)
+                startAssistent("StartHwExchangeAssistent", 0);
             return true;
         }
         #endregion

@@ -162,6 +162,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                     rd.BlockingGui = true;
                     return StartCommJob(rd) ? "1" : "0";
 
+                case "HwExchange":
+                    // "read" reads the device into the service table, a service table is written to it
+                    rd = new JobRequestData();
+                    rd.JobType = P3Functions.IsPuls4x(context.DeviceTypeId) ? CommJob.JobTypes.hardwareExchangeP4
+                        : context.Plattform == "P3" ? CommJob.JobTypes.hardwareExchangeP3 : CommJob.JobTypes.hardwareExchangeP2;
+                    rd.SpecificData = actionData;
+                    rd.BlockingGui = true;
+                    return StartCommJob(rd) ? "1" : "0";
+
                 case "metrologyTestGeneric":
                     rd = new JobRequestData();
                     rd.JobType = context.FunctionNameSpace == "protrac" ? CommJob.JobTypes.metrologyTestProTrac : CommJob.JobTypes.metrologyTestP3;
