@@ -159,8 +159,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 this.pictureElectronics.Visible = false;
             }
 
-            // Forward stays blocked until ValidatePage runs. Only ValidatePage clears the block on
-            // this page.
+            // Forward stays blocked until the device has been read (CallbackMessage).
             navigator.BlockStepForward = true;
             // reads the connected device; its result releases the step forward
             string started = "";

@@ -213,15 +213,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 else
                     connectionState = ConnectionStates.Online;
 
-                // The fdtAppId value selects how results are handled. 6, 9 and 12 share the full
-                // flow, 1 handles only a few jobs, and 5, 7 and 8 ignore results here. Any other
-                // value also falls through without action.
+                // The fdtAppId value selects how results are handled. 6, 9, 12 and 23 (hardware
+                // exchange) share the full flow, 1 handles only a few jobs, and 5, 7 and 8 ignore
+                // results here. Any other value also falls through without action.
                 switch (fdtAppId)
                 {
                     // ###########################################################################
                     case 6:
                     case 9:
                     case 12:
+                    case 23:
                         switch (state)
                         {
                             // =====================================================================
