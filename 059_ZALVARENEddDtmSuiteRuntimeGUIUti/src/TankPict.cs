@@ -345,8 +345,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             // physical size when printed or placed.
             if (hiResolution)
             {
-                float xResol = g.DpiX * anlageResolution;
-                float yResol = g.DpiY * anlageResolution;
+                float xResol = image.HorizontalResolution * anlageResolution;
+                float yResol = image.VerticalResolution * anlageResolution;
                 image.SetResolution(xResol, yResol);
             }
             return image;
