@@ -351,8 +351,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 #if Resolution
 			if (hiResolution)
 			{
-				float hr = bitmap.HorizontalResolution * howManyFold;
-				float vr = bitmap.VerticalResolution * howManyFold;
+				float hr = graphics.DpiX * howManyFold;
+				float vr = graphics.DpiY * howManyFold;
 				bitmap.SetResolution(hr, vr);
 			}
 #endif
