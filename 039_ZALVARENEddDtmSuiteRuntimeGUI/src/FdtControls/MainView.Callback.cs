@@ -631,7 +631,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                             CommJob.JobTypes.equalCheck, CommJob.JobTypes.blePin,
                             CommJob.JobTypes.falseSignal, CommJob.JobTypes.echoCurveStorage,
                             CommJob.JobTypes.falseSignalCurveBlob, CommJob.JobTypes.falseSignalCurveBlob,
-                            CommJob.JobTypes.hardwareExchangeP3, CommJob.JobTypes.hardwareExchangeP3,
+                            CommJob.JobTypes.hardwareExchangeP2, CommJob.JobTypes.hardwareExchangeP3, CommJob.JobTypes.hardwareExchangeP4,
                             CommJob.JobTypes.echoCurveStorage, CommJob.JobTypes.stopServiceRecord,
                             CommJob.JobTypes.simulation, CommJob.JobTypes.simulation,
                             CommJob.JobTypes.setStage, CommJob.JobTypes.uploadMinMaxP3,
