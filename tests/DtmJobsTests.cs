@@ -12,6 +12,15 @@ namespace EddDtmSuite.Tests
 {
 	public class DtmJobsTests
 	{
+		/// <summary>The frame's start of the DTM, handed the Ethernet channel stand-in to the device.</summary>
+		private static DtmMainProxy online(FieldDevice device, StringWriter log, out Frame frame)
+		{
+			frame = new Frame(log, Path.GetTempPath());
+			DtmMainProxy dtm = Program.Start(frame, log);
+			Assert.True(Program.SetCommunication(dtm, new EthernetChannel(frame), device.VvoEndPoint.ToString(), log));
+			return dtm;
+		}
+
 		[Fact]
 		public void FrameSavesTheDeviceInstanceAndLoadsItIntoANewDtm()
 		{
@@ -35,9 +44,8 @@ namespace EddDtmSuite.Tests
 			{
 				device.SetVvoIdentification();
 				StringWriter log = new StringWriter();
-				Frame frame = new Frame(log, Path.GetTempPath());
-				DtmMainProxy dtm = Program.Start(frame, log);
-				Assert.True(Program.SetCommunication(dtm, new EthernetChannel(frame), device.VvoEndPoint.ToString(), log));
+				Frame frame;
+				DtmMainProxy dtm = online(device, log, out frame);
 
 				string status = dtm.GetDeviceStatus();
 
@@ -56,9 +64,8 @@ namespace EddDtmSuite.Tests
 				device.SetVvoIdentification();
 				device.SetVvoParameters();
 				StringWriter log = new StringWriter();
-				Frame frame = new Frame(log, Path.GetTempPath());
-				DtmMainProxy dtm = Program.Start(frame, log);
-				Assert.True(Program.SetCommunication(dtm, new EthernetChannel(frame), device.VvoEndPoint.ToString(), log));
+				Frame frame;
+				DtmMainProxy dtm = online(device, log, out frame);
 
 				Program.WriteInstance(dtm, "Damping", "2.5", log);
 				Assert.True(Program.Transfer(dtm, frame, false, "download", log));
@@ -81,9 +88,8 @@ namespace EddDtmSuite.Tests
 				device.SetVvoIdentification();
 				device.SetVvoParameters();
 				StringWriter log = new StringWriter();
-				Frame frame = new Frame(log, Path.GetTempPath());
-				DtmMainProxy dtm = Program.Start(frame, log);
-				Assert.True(Program.SetCommunication(dtm, new EthernetChannel(frame), device.VvoEndPoint.ToString(), log));
+				Frame frame;
+				DtmMainProxy dtm = online(device, log, out frame);
 				Assert.True(Program.Transfer(dtm, frame, true, "upload", log));
 
 				string equal = ((IDtmOnlineDiagnosis)dtm).Compare();
@@ -104,9 +110,8 @@ namespace EddDtmSuite.Tests
 				device.SetVvoIdentification();
 				device.SetVvoParameters();
 				StringWriter log = new StringWriter();
-				Frame frame = new Frame(log, Path.GetTempPath());
-				DtmMainProxy dtm = Program.Start(frame, log);
-				Assert.True(Program.SetCommunication(dtm, new EthernetChannel(frame), device.VvoEndPoint.ToString(), log));
+				Frame frame;
+				DtmMainProxy dtm = online(device, log, out frame);
 
 				Program.WriteInstance(dtm, "Damping", "2.5", log);
 				bool downloaded = Program.Transfer(dtm, frame, false, "download", log);

@@ -68,21 +68,31 @@ namespace FdtFrame
 			return loaded;
 		}
 
-		/// <summary>Sets the device's address in the DTM's VVO channel parameters (ExportedVariable TargetAddress).</summary>
+		/// <summary>The TargetAddress entry (ExportedVariable) of a channel's VVO parameters and the documents that hold it; null without one.</summary>
+		private static XmlElement targetAddress(IFdtChannel channel, out XmlDocument parameters, out XmlNode information)
+		{
+			parameters = new XmlDocument();
+			parameters.LoadXml(channel.GetChannelParameters("FDT", VvoBusCategory));
+			information = parameters.GetElementsByTagName("VvoInformationChannel")[0];
+			if (information == null)
+				return null;
+			XmlDocument variables = new XmlDocument();
+			variables.LoadXml(information.InnerText);
+			return (XmlElement)variables.SelectSingleNode("//ExportedVariable[@newName='TargetAddress']");
+		}
+
+		/// <summary>Sets the device's address in the DTM's VVO channel parameters.</summary>
 		public static void SetDeviceAddress(DtmMainProxy dtm, string deviceAddress, TextWriter log)
 		{
 			foreach (IFdtChannel channel in (System.Collections.IEnumerable)dtm.GetChannels())
 			{
-				XmlDocument parameters = new XmlDocument();
-				parameters.LoadXml(channel.GetChannelParameters("FDT", VvoBusCategory));
-				XmlNode information = parameters.GetElementsByTagName("VvoInformationChannel")[0];
-				if (information == null)
+				XmlDocument parameters;
+				XmlNode information;
+				XmlElement address = targetAddress(channel, out parameters, out information);
+				if (address == null)
 					continue;
-				XmlDocument variables = new XmlDocument();
-				variables.LoadXml(information.InnerText);
-				XmlElement address = (XmlElement)variables.SelectSingleNode("//ExportedVariable[@newName='TargetAddress']");
 				address.SetAttribute("value", deviceAddress);
-				information.InnerText = variables.OuterXml;
+				information.InnerText = address.OwnerDocument.OuterXml;
 				log.WriteLine("SetChannelParameters: " + channel.SetChannelParameters("FDT", VvoBusCategory, parameters.OuterXml));
 			}
 		}
@@ -92,14 +102,11 @@ namespace FdtFrame
 		{
 			foreach (IFdtChannel channel in (System.Collections.IEnumerable)dtm.GetChannels())
 			{
-				XmlDocument parameters = new XmlDocument();
-				parameters.LoadXml(channel.GetChannelParameters("FDT", VvoBusCategory));
-				XmlNode information = parameters.GetElementsByTagName("VvoInformationChannel")[0];
-				if (information == null)
-					continue;
-				XmlDocument variables = new XmlDocument();
-				variables.LoadXml(information.InnerText);
-				return ((XmlElement)variables.SelectSingleNode("//ExportedVariable[@newName='TargetAddress']")).GetAttribute("value");
+				XmlDocument parameters;
+				XmlNode information;
+				XmlElement address = targetAddress(channel, out parameters, out information);
+				if (address != null)
+					return address.GetAttribute("value");
 			}
 			return null;
 		}
