@@ -24,27 +24,6 @@ namespace EddDtmSuite.Tests
 	/// <summary>Special pages and wizards of the device families (009 … 055), on instance data under Xvfb.</summary>
 	public class PagesWizardsTests
 	{
-		private static string dtmPath = Path.GetDirectoryName(typeof(PagesWizardsTests).Assembly.Location);
-
-		private static TextProvider texts()
-		{
-			TextProvider dictionary = new TextProvider(dtmPath + "\\language");
-			dictionary.LoadTextStorage(1033);
-			return dictionary;
-		}
-
-		private static DtmContext context(string functionNamespace, string deviceTypeId = "160600")
-		{
-			DtmContext context = new DtmContext();
-			context.DtmPath = dtmPath;
-			context.DtmFamily = "Type.Puls";
-			context.DeviceTypeId = deviceTypeId;
-			context.FunctionNameSpace = functionNamespace;
-			context.FunctionCall = DtmMethodsBase.GetFunctionsByNamespace(functionNamespace);
-			context.TypeData.UnitTableSelection = "HART";
-			return context;
-		}
-
 		/// <summary>Instance data of the named variables (real numbers; "Name[n]" an array of n).</summary>
 		private static InstanceVariables variables(params string[] names)
 		{
@@ -82,7 +61,7 @@ namespace EddDtmSuite.Tests
 			xml.Append("</Items></Parameters>");
 			Parameters parList = (Parameters)new System.Xml.Serialization.XmlSerializer(typeof(Parameters)).Deserialize(new StringReader(xml.ToString()));
 			data = null;
-			VariableHandling.LoadDevData(parList, true, ctx, ref data, texts());
+			VariableHandling.LoadDevData(parList, true, ctx, ref data, TestDtm.Texts());
 			return parList;
 		}
 
@@ -113,25 +92,6 @@ namespace EddDtmSuite.Tests
 		}
 
 		/// <summary>A host of special pages that records what they hand it.</summary>
-		private class Host : IHostInterface
-		{
-			public readonly List<JobRequestData> Jobs = new List<JobRequestData>();
-			public int Changes;
-			/// <summary>The DTM's handling of a page action (type, data): its answer.</summary>
-			public Func<string, string, string> Actions;
-			public string DoActions(string actionType, string actionData) { return Actions != null ? Actions(actionType, actionData) : ""; }
-			public string DoActions(string actionType, string actionData, int blockNo) { return ""; }
-			public bool StartCommJob(JobRequestData rd) { Jobs.Add(rd); return true; }
-			public InstanceVariables GetOnlineDeviceData() { return null; }
-			public void OnParameterChanged(bool treeUpdateRequired) { Changes++; }
-			public void OnMinimalSizeChanged() { }
-			public bool AssistantMode() { return false; }
-			public string AssistantType() { return ""; }
-			public void ActionFunction(string function, DtmContext context, TextProvider dictionary, Parameters paramList, XmlElement dynInfo, string pageName, InstanceVariables devData, int blockNo) { }
-			public void ShowPage(string pageId) { }
-			public int FdtAppId() { return 0; }
-		}
-
 		private static Control find(Control parent, Func<Control, bool> match)
 		{
 			foreach (Control c in parent.Controls)
@@ -149,7 +109,7 @@ namespace EddDtmSuite.Tests
 			if (data.GetVariable("TargetAddress") == null)
 				data.Variables.Add(new InstanceVariable("TargetAddress", InstanceVariables.InstanceDataTypes.Ascii));
 			data.GetVariable("TargetAddress").ValueStr = device.VvoEndPoint.ToString();
-			NetCommWrapper server = new NetCommWrapper(ctx, "EN", data, "VVO", texts());
+			NetCommWrapper server = new NetCommWrapper(ctx, "EN", data, "VVO", TestDtm.Texts());
 			server.SetAddress(data);
 			Assert.True(server.SetCommunication(new EthernetChannel(null)));
 			return server;
@@ -235,7 +195,7 @@ namespace EddDtmSuite.Tests
 		private static InstanceVariables runAssistant(Assistent2BaseControl host, DtmContext ctx, Parameters parList, InstanceVariables data, string assistantType,
 			Action<Control, string> onPage, Func<string, string, string> onAction = null, List<string> steps = null, Pages pages = null)
 		{
-			TextProvider dictionary = texts();
+			TextProvider dictionary = TestDtm.Texts();
 			InstanceVariables result = null;
 			bool finished = false;
 			host.OnAssistentFinished += (sender, success, res, download) => { finished = true; result = success ? res as InstanceVariables : null; };
@@ -247,7 +207,7 @@ namespace EddDtmSuite.Tests
 				form.Controls.Add(host);
 				form.Show();
 				// steps that show a page of the device description show it through the view, on its pages
-				host.Host = new Host();
+				host.Host = new TestHost();
 				Assert.True(host.Initialize(ctx, parList, data, data, new ViewSettings(), 0, dictionary, assistantType, pages, 0));
 				steps = steps ?? new List<string>();
 				for (int i = 0; i < 20 && !finished; i++)
@@ -304,18 +264,18 @@ namespace EddDtmSuite.Tests
 				"LevelCalibrationPointActive[32]", "LevelCalibrationDate[32]");
 			data.GetVariable("Measurement_Application_ApplicationSelect").ValueInt = (int)P3TracFunctions.Applications.level;
 			data.GetVariable("Units_LevelUnit_Unit").ValueInt = 45; // m
-			DtmContext ctx = context("P3Trac");
+			DtmContext ctx = TestDtm.Context("P3Trac", "160600");
 			string import = Path.GetTempFileName(), export = Path.GetTempFileName() + ".txt";
 			// X (count rate); Y (level); active; date; date as text; temperature; unit
 			File.WriteAllLines(import, new[] { "1200; 0.5; 1; 0; ; 0; 45;", "800; 2.25; 1; 0; ; 0; 0;" });
-			Host host = new Host();
+			TestHost host = new TestHost();
 			Page page = new Page { Name = "AdjLinearizationPage" };
 
 			withFileDialog(import, () =>
 			{
 				using (AdjLinearizationPageTrac table = new AdjLinearizationPageTrac())
 				{
-					Assert.True(table.InitPage(ctx, new Parameters(), page, host, data, new ViewSettings(), 0, texts()));
+					Assert.True(table.InitPage(ctx, new Parameters(), page, host, data, new ViewSettings(), 0, TestDtm.Texts()));
 					ContextMenu menu = find(table, c => c.ContextMenu != null).ContextMenu;
 					menu.MenuItems[4].PerformClick(); // load table
 				}
@@ -323,14 +283,14 @@ namespace EddDtmSuite.Tests
 			Assert.Equal(2, data.GetVariable("LevelCalibrationPoints").ValueInt);
 			Assert.Equal(800.0, item(data, "LevelCalibrationPointX", 1), 3);
 			Assert.Equal(2.25, item(data, "LevelCalibrationPointY", 1), 3);
-			Assert.True(host.Changes > 0);
+			Assert.NotEmpty(host.Changes);
 
 			withFileDialog(export, () =>
 			{
 				using (AdjLinearizationPageTrac table = new AdjLinearizationPageTrac())
 				{
 					ctx.PrivateDialogEnabled = true;
-					Assert.True(table.InitPage(ctx, new Parameters(), page, host, data, new ViewSettings(), 0, texts()));
+					Assert.True(table.InitPage(ctx, new Parameters(), page, host, data, new ViewSettings(), 0, TestDtm.Texts()));
 					ContextMenu menu = find(table, c => c.ContextMenu != null).ContextMenu;
 					menu.MenuItems[3].PerformClick(); // save table
 				}
@@ -361,15 +321,15 @@ namespace EddDtmSuite.Tests
 			data.GetVariable("MaxRelaisCount").ValueInt = 1;
 			data.GetVariable("MaxStromCount").ValueInt = 1;
 			data.GetVariable("MaxAbCount").ValueInt = 13;
-			DtmContext ctx = context("MetV2", "162340");
-			TextProvider dictionary = texts();
+			DtmContext ctx = TestDtm.Context("MetV2", "162340");
+			TextProvider dictionary = TestDtm.Texts();
 
 			using (Form form = new Form())
 			using (OutputsMetV2 page = new OutputsMetV2())
 			{
 				form.Controls.Add(page);
 				form.Show();
-				Assert.True(page.InitPage(ctx, new Parameters(), new Page { Name = "OutputsMetV2" }, new Host(), data, new ViewSettings(), 0, dictionary));
+				Assert.True(page.InitPage(ctx, new Parameters(), new Page { Name = "OutputsMetV2" }, new TestHost(), data, new ViewSettings(), 0, dictionary));
 				DataGridView grid = (DataGridView)find(page, c => c is DataGridView);
 				Assert.Equal(2, grid.Rows.Count);
 				Assert.Equal(new[] { dictionary.Text("6075"), "1", dictionary.Text("7142", "2") + " (Tank 2)" }, grid.Rows[0].Cells.Cast<DataGridViewCell>().Select(c => c.FormattedValue.ToString()));
@@ -396,7 +356,7 @@ namespace EddDtmSuite.Tests
 			data.GetVariable(modeVariable).ValueInt = 1; // static
 			data.GetVariable("Units_MassUnit_Unit").ValueInt = 61; // kg
 			data.GetVariable("WeighCalibrationUnit").ValueInt = 61;
-			DtmContext ctx = context(functions);
+			DtmContext ctx = TestDtm.Context(functions, "160600");
 			AssistentSensorControl screen = new AssistentSensorControl();
 			List<string> steps = new List<string>();
 
@@ -529,7 +489,7 @@ namespace EddDtmSuite.Tests
 		public void SetupAssistantWritesItsValues(string assistant)
 		{
 			SetupCase setup = setupCase(assistant);
-			DtmContext ctx = context(setup.Functions, setup.DeviceTypeId);
+			DtmContext ctx = TestDtm.Context(setup.Functions, setup.DeviceTypeId);
 			InstanceVariables data;
 			Parameters parList = definitions(ctx, out data, setup.Parameters);
 			data.GetVariable("SubDeviceType").ValueStr = ctx.DeviceTypeId;
@@ -558,12 +518,12 @@ namespace EddDtmSuite.Tests
 				device.SetRegister(false, 100, 7);
 				device.SetRegister(false, 101, 0x4020); // 2.5 as a float, high word first
 				device.SetRegister(false, 102, 0x0000);
-				DtmContext ctx = context("plics");
+				DtmContext ctx = TestDtm.Context("plics", "160600");
 				ctx.ConnectionState = DtmContext.ConnectionStates.onlineChecked;
 				InstanceVariables data = variables();
 				NetCommWrapper server = commServer(ctx, data, device);
-				TextProvider dictionary = texts();
-				Host host = new Host();
+				TextProvider dictionary = TestDtm.Texts();
+				TestHost host = new TestHost();
 				List<string> requests = new List<string>(), messages = new List<string>();
 
 				using (closeMessageBoxes(messages))
@@ -605,12 +565,12 @@ namespace EddDtmSuite.Tests
 		{
 			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.0.77"), 0) { UserPin = 4711 })
 			{
-				DtmContext ctx = context("P3Bar", "40081");
+				DtmContext ctx = TestDtm.Context("P3Bar", "40081");
 				ctx.Plattform = "P3";
 				ctx.OnlineInfo.LockState = DtmContext.DeviceLockStates.parameterizationNotSIL;
 				InstanceVariables data = variables("Serialnumber");
 				NetCommWrapper server = commServer(ctx, data, device);
-				TextProvider dictionary = texts();
+				TextProvider dictionary = TestDtm.Texts();
 				AssistentSensorControl screen = new AssistentSensorControl();
 				List<string> steps = new List<string>();
 
@@ -661,14 +621,14 @@ namespace EddDtmSuite.Tests
 					blockVariable(data, "FB", fb, name, InstanceVariables.InstanceDataTypes.Int);
 			}
 			data.GetVariable("FbTag", "FB", 3).SetOfflineValue("Tank 3"); // changed by the user
-			TextProvider dictionary = texts();
+			TextProvider dictionary = TestDtm.Texts();
 
 			using (Form form = new Form())
 			using (ScanMstPage page = new ScanMstPage())
 			{
 				form.Controls.Add(page);
 				form.Show();
-				Assert.True(page.InitPage(context("MetV2", "162340"), new Parameters(), new Page { Name = "ScanMstPage" }, new Host(), data, new ViewSettings(), 0, dictionary));
+				Assert.True(page.InitPage(TestDtm.Context("MetV2", "162340"), new Parameters(), new Page { Name = "ScanMstPage" }, new TestHost(), data, new ViewSettings(), 0, dictionary));
 				ListView list = (ListView)find(page, c => c is ListView);
 				Assert.Equal(new[] { dictionary.Text("7142", "1"), dictionary.Text("7142", "2"), dictionary.Text("7142", "3") }, list.Items.Cast<ListViewItem>().Select(i => i.Text));
 				Assert.Equal(new[] { dictionary.Text("5253"), dictionary.Text("156"), dictionary.Text("5253") }, list.Items.Cast<ListViewItem>().Select(i => i.SubItems[1].Text));
@@ -696,7 +656,7 @@ namespace EddDtmSuite.Tests
 		/// </summary>
 		private static DtmContext proTrac(params string[] pages)
 		{
-			DtmContext ctx = context("protrac", "71180");
+			DtmContext ctx = TestDtm.Context("protrac", "71180");
 			ctx.DtmPath = Path.Combine(Path.GetTempPath(), "protrac-dtm");
 			Directory.CreateDirectory(Path.Combine(ctx.DtmPath, "xml"));
 			File.WriteAllText(Path.Combine(ctx.DtmPath, "xml", "Pages_71180.xml"), "<Pages><Items>" + string.Concat(pages.Select(p => p.Split(':')).Select(p => p.Length == 1 ? string.Format("<Page Name=\"{0}\" />", p[0]) :
@@ -793,7 +753,7 @@ namespace EddDtmSuite.Tests
 				{
 					// the DTM runs the lock job on the device and hands its result to the screen
 					JobRequestData request = new JobRequestData { JobType = CommJob.JobTypes.lockingProTrac, SpecificData = xml };
-					CommServiceResult result = runJob(new CommJobLockingProTrac(request, server, ctx, data, new Parameters(), new Transactions(), texts()));
+					CommServiceResult result = runJob(new CommJobLockingProTrac(request, server, ctx, data, new Parameters(), new Transactions(), TestDtm.Texts()));
 					results.Add((CsrLocking)result.SpecificData);
 					screen.BeginInvoke((Action)(() => screen.CallbackMessage("", result)));
 					return "1";
@@ -825,7 +785,7 @@ namespace EddDtmSuite.Tests
 				runAssistant(screen, ctx, new Parameters(), data, "StartUnlockAssistent", (page, step) => setText(page, "sgPin", "1234"), (action, xml) =>
 				{
 					JobRequestData request = new JobRequestData { JobType = CommJob.JobTypes.lockingProTrac, SpecificData = xml };
-					CommServiceResult result = runJob(new CommJobLockingProTrac(request, server, ctx, data, new Parameters(), new Transactions(), texts()));
+					CommServiceResult result = runJob(new CommJobLockingProTrac(request, server, ctx, data, new Parameters(), new Transactions(), TestDtm.Texts()));
 					results.Add((CsrLocking)result.SpecificData);
 					screen.BeginInvoke((Action)(() => screen.CallbackMessage("", result)));
 					return "1";
@@ -855,14 +815,14 @@ namespace EddDtmSuite.Tests
 				plicsDevice(newDevice);
 				newDevice.SetParameter(tag, text("Sensor"));
 				newDevice.SetParameter(adjustment, text("0"));
-				DtmContext ctx = context("plics", "11061");
+				DtmContext ctx = TestDtm.Context("plics", "11061");
 				ctx.DtmState = ZALVAREN.EddDtmSuite.Runtime.FdtInterface.FdtTypes.FdtStates.online;
 				ctx.PrivateDialogEnabled = true;
 				Parameters parList = VariableHandling.LoadParameterData(ctx.DeviceTypeId, ctx);
 				InstanceVariables data = null;
-				VariableHandling.LoadDevData(parList, true, ctx, ref data, texts());
+				VariableHandling.LoadDevData(parList, true, ctx, ref data, TestDtm.Texts());
 				Func<FieldDevice, string, CommServiceResult> hwExchange = (device, xml) => runJob(new CommJobHwExchangeP2(
-					new JobRequestData { JobType = CommJob.JobTypes.hardwareExchangeP2, SpecificData = xml }, commServer(ctx, data, device), data, parList, new Transactions(), ctx, texts()));
+					new JobRequestData { JobType = CommJob.JobTypes.hardwareExchangeP2, SpecificData = xml }, commServer(ctx, data, device), data, parList, new Transactions(), ctx, TestDtm.Texts()));
 				// the service file of the old electronics, as the hardware exchange reads it
 				string file = Path.Combine(Path.GetTempPath(), "hwex-service.xml");
 				File.WriteAllText(file, ((CsrHwExchange)hwExchange(oldDevice, "read").SpecificData).XmlRead);
