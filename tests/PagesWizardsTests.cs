@@ -767,36 +767,6 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
-		/// <summary>055: the unlock of a locked ProTrac ends on the PIN page, which unlocks the device with its PIN, through the device.</summary>
-		[Fact]
-		public void ProTracUnlockAssistantUnlocksTheDeviceWithItsPin()
-		{
-			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.0.81"), 0) { UserPin = 1234, ProTracLockState = 1 })
-			{
-				DtmContext ctx = proTrac();
-				ctx.OnlineInfo.LockState = DtmContext.DeviceLockStates.lockedNotSIL;
-				InstanceVariables data = variables("ApprovalSil");
-				data.Variables.Add(new InstanceVariable("Serialnumber", InstanceVariables.InstanceDataTypes.Ascii) { ValueStr = "43215678" });
-				NetCommWrapper server = commServer(ctx, data, device);
-				AssistentSensorControl screen = new AssistentSensorControl();
-				List<string> steps = new List<string>();
-				List<CsrLocking> results = new List<CsrLocking>();
-
-				runAssistant(screen, ctx, new Parameters(), data, "StartUnlockAssistent", (page, step) => setText(page, "sgPin", "1234"), (action, xml) =>
-				{
-					JobRequestData request = new JobRequestData { JobType = CommJob.JobTypes.lockingProTrac, SpecificData = xml };
-					CommServiceResult result = runJob(new CommJobLockingProTrac(request, server, ctx, data, new Parameters(), new Transactions(), TestDtm.Texts()));
-					results.Add((CsrLocking)result.SpecificData);
-					screen.BeginInvoke((Action)(() => screen.CallbackMessage("", result)));
-					return "1";
-				}, steps);
-
-				Assert.Equal(new[] { "LockUnlockPinProTrac" }, steps);
-				Assert.Equal(2, device.ProTracLockState); // open
-				Assert.Equal(DtmContext.DeviceLockStates.parameterizationNotSIL, results.Single().State);
-			}
-		}
-
 		/// <summary>
 		/// 033: the hardware exchange of the example device (plics radar, P2) reads the new electronics, takes the file the
 		/// hardware exchange wrote from the old one and writes its values to the new electronics, through the device.

@@ -47,7 +47,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             switch (arg.Context.OnlineInfo.LockState)
             {
 
-                case DeviceLockStates.safeOperatingModeSIL:
+                case DeviceLockStates.LockStateUnknown:
                     action = SilFunctions.Actions.unknownSil;
                   break;
                   case DeviceLockStates.parameterizationNotSIL:
@@ -103,14 +103,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     else
                         firstStep = new AssiStep("stepPin", 1, "");
 
-                    // For unlocked, locked (the PIN page unlocks) or unknown states the PIN page is the only step.
+                    // For unlocked or unknown states the PIN page is marked as the only step.
                     switch (arg.Context.OnlineInfo.LockState)
                     {
                         case DeviceLockStates.parameterizationNotSIL:
-                        case DeviceLockStates.lockedNotSIL:
                             firstStep.LastStep = true;
                             break;
-                        case DeviceLockStates.safeOperatingModeSIL:
+                        case DeviceLockStates.LockStateUnknown:
                             firstStep.LastStep = true;
                             break;
                     }
@@ -133,7 +132,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     // assistant.
                     switch (arg.Context.OnlineInfo.LockState)
                     {
-                        case DeviceLockStates.safeOperatingModeSIL:
+                        case DeviceLockStates.LockStateUnknown:
                         case DeviceLockStates.parameterizationSIL:
                             // Jump to final page
                             nextStep = new AssiStep("stepUnlockInfo", CurrentStep.No + 1, "");
