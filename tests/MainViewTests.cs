@@ -125,6 +125,67 @@ namespace EddDtmSuite.Tests
         }
 
         [Fact]
+        public void ToolbarUploadShowsTheDevicesValueAndOkDownloadsAChangedValue()
+        {
+            using (DeviceStandIn.FieldDevice device = new DeviceStandIn.FieldDevice(System.Net.IPAddress.Parse("127.0.0.81"), 0))
+            {
+                device.SetVvoIdentification();
+                device.SetVvoParameters();
+                StringWriter log = new StringWriter();
+                Frame frame = new Frame(log, Path.GetTempPath());
+                DtmMainProxy dtm = Program.Start(frame, log);
+                Assert.True(Program.SetCommunication(dtm, new CommDtmStandIn.EthernetChannel(frame), device.VvoEndPoint.ToString(), log));
+                GenericControl control = new GenericControl();
+                Form form = new Form();
+                form.ClientSize = control.Size;
+                control.Dock = DockStyle.Fill;
+                form.Controls.Add(control);
+                form.Show();
+                try
+                {
+                    Assert.True(control.Init("FdtFrame_invoke_12", Program.FunctionCall.Replace("functionId=\"1\"", "functionId=\"12\""), dtm));
+                    MainView view = (MainView)control.Controls["child"];
+                    Button apply = (Button)view.Controls.Find("cmdApply", true)[0];
+                    ToolBar toolBar = find<ToolBar>(view);
+                    ToolBarButton upload = toolBar.Buttons.Cast<ToolBarButton>().First(b => b.Name == "toolBarButtonUpload");
+                    for (int i = 0; i < 500 && !(apply.Enabled && upload.Enabled); i++)
+                    {
+                        Application.DoEvents();
+                        System.Threading.Thread.Sleep(20);
+                    }
+                    TreeView tree = find<TreeView>(view);
+                    tree.SelectedNode = tree.Nodes[1];
+                    device.SetParameter(new byte[] { 23, 0 }, System.Text.Encoding.ASCII.GetBytes("4.5"));
+                    typeof(ToolBar).GetMethod("OnButtonClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                        .Invoke(toolBar, new object[] { new ToolBarButtonClickEventArgs(upload) });
+                    TextBox damping = find<TextBox>(findTag(find<genericPage>(view), "Damping"));
+                    for (int i = 0; i < 500 && damping.Text != "4.5"; i++)
+                    {
+                        Application.DoEvents();
+                        System.Threading.Thread.Sleep(20);
+                    }
+                    Assert.Equal("4.5", damping.Text);
+
+                    // OK online downloads the changed value before the view closes.
+                    damping.Text = "2.5";
+                    ((Button)view.Controls.Find("cmdOK", true)[0]).PerformClick();
+                    for (int i = 0; i < 500 && !form.IsDisposed; i++)
+                    {
+                        Application.DoEvents();
+                        System.Threading.Thread.Sleep(20);
+                    }
+                    Assert.True(form.IsDisposed);
+                    Assert.Equal("2.5", System.Text.Encoding.ASCII.GetString(device.GetParameter(new byte[] { 23, 0 })));
+                }
+                finally
+                {
+                    if (!form.IsDisposed) form.Close();
+                    dtm.PrepareToRelease();
+                }
+            }
+        }
+
+        [Fact]
         public void ValueOutOfRangeIsNotStored()
         {
             StringWriter log = new StringWriter();

@@ -49,14 +49,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         /// <summary>
         /// Maps the request type and the device family (function namespace) to its job class.
-        /// Jobs of the screens work on the online data, all others on the instance data.
+        /// Reading jobs of the screens work on the online data, all others (downloads too, which
+        /// compare the instance data with the online data) on the instance data.
         /// </summary>
         private CommJob createCommJob(JobRequestData jrd)
         {
             string ns = context.FunctionNameSpace;
             bool p3 = Array.IndexOf(p3Namespaces, ns) >= 0;
             bool met = ns == "MetScanPr" || ns == "MetV2" || ns == "PlicsRadioRTFunctions";
-            bool guiJob = jrd.JobType == JT.uploadGui || jrd.JobType == JT.uploadGuiNonSync || jrd.JobType == JT.downloadGui || jrd.JobType == JT.dynamicValues;
+            bool guiJob = jrd.JobType == JT.uploadGui || jrd.JobType == JT.uploadGuiNonSync || jrd.JobType == JT.dynamicValues;
             InstanceVariables v = guiJob ? onlineData : devData;
             NetCommWrapper cs = commServer;
             TextProvider dic = dictionary;

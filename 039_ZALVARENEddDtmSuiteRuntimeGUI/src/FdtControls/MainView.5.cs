@@ -317,15 +317,37 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             return true;
         }
 
+        /// <summary>
+        /// Online, the applied values are downloaded to the device as well.
+        /// </summary>
         private void cmdApply_Click(object sender, EventArgs e)
         {
-            applyPage();
+            if (applyPage() && connectionState == ConnectionStates.Online)
+                startDownload(false);
         }
 
+        /// <summary>
+        /// Online, the view closes once the applied values are downloaded.
+        /// </summary>
         private void cmdOK_Click(object sender, EventArgs e)
         {
-            if (applyPage())
+            if (!applyPage())
+                return;
+            if (connectionState == ConnectionStates.Online && startDownload(false))
+                state = GuiStates.preparingForRelease_downloading;
+            else
                 prepareReadyToClose();
+        }
+
+        /// <summary>
+        /// Writes the dataset to the device: its changed values, or all of them.
+        /// </summary>
+        private bool startDownload(bool all)
+        {
+            DownloadRequestInfo info = new DownloadRequestInfo();
+            info.InstanceDataXml = devData.Serialize();
+            info.DownloadAll = all;
+            return DoActions("Download", info.Serialize()) == "1";
         }
 
         private void cmdCancel_Click(object sender, EventArgs e)

@@ -87,7 +87,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 devData.Merge((InstanceVariables)result);
             OnParameterChanged(true);
             if (downloadRequest != AssiNavigator.DownloadRequestMode.no && connectionState == ConnectionStates.Online)
-                startCommJob(CommJob.JobTypes.downloadGui);
+                startDownload(false);
         }
         #endregion
 

@@ -183,6 +183,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 }
             }
 
+            // The business object's data set changed (stored values), or online its device data
+            // (an upload): the view takes it over and the shown page is refreshed.
+            if (messageType == "SetInstanceData" || (messageType == "SetOnlineData" && connectionState == ConnectionStates.Online))
+            {
+                devData.Merge(InstanceVariables.DeSerialize(data));
+                OnParameterChanged(true);
+                if (pageControl != null)
+                    (pageControl as IPageInterface).OnParameterChanged();
+            }
+
             // Service Callback
             if (messageType == "ServiceCallback")
             {
@@ -546,8 +556,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
                                     if (_dialogResult == DialogResult.No)
                                     {
-                                        // The business object picks the download of the function set.
-                                        if (!startCommJob(CommJob.JobTypes.downloadGui))
+                                        if (!startDownload(true))
                                         {
                                             context.SpecificFunctionContext.OnError(
                                                 dictionary.Text("tom_sId_3"));
