@@ -9,9 +9,6 @@ using DeviceStandIn;
 using Xunit;
 using ZALVAREN.Comtest;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 namespace EddDtmSuite.Tests
 {
@@ -279,61 +276,50 @@ namespace EddDtmSuite.Tests
 			{
 				using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.0.60"), 0))
 				{
+					device.SetVvoIdentification();
+					device.SetVvoParameters();
 					device.SetParameter(Distance, new byte[] { 0x40, 0x20, 0, 0, (byte)'m', 0, 0, 0 });
 					device.SetParameter(new byte[] { 40, 1, 6 }, new byte[] { 0x40, 0x01 });
 
-					// the DTM's side: its comm server on the frame's channel to the device
-					DtmContext context = new DtmContext();
-					context.AssemblyPath = AppDomain.CurrentDomain.BaseDirectory;
-					context.DtmPath = AppDomain.CurrentDomain.BaseDirectory;
-					context.SystemGuiLabel = "LT1";
-					InstanceVariables devData = new InstanceVariables();
-					devData.Variables.Add(new InstanceVariable("TargetAddress", InstanceVariables.InstanceDataTypes.Ascii) { ValueStr = "127.0.0.60:" + device.VvoEndPoint.Port });
-					TextProvider dictionary = new TextProvider();
-					NetCommWrapper commServer = new NetCommWrapper(context, "EN", devData, "", dictionary);
-					commServer.SetAddress(devData);
-					Assert.True(commServer.SetCommunication(new CommDtmStandIn.EthernetChannel(null)));
-					VvoDeviceTypeInfo deviceInfo = new VvoDeviceTypeInfo();
-					deviceInfo.DeviceTypeId = "11061";
-
-					// the DTM's Comtest function starts the program as a second process
-					ComtestApplication comtest = new ComtestApplication(context, deviceInfo);
-					comtest.StartApplication();
+					// the frame's DTM, online to the device, starts its Comtest function
+					StringWriter log = new StringWriter();
+					FdtFrame.Frame frame = new FdtFrame.Frame(log, Path.GetTempPath());
+					VeTestCsDtm.DtmMainProxy dtm = FdtFrame.Program.Start(frame, log);
+					Assert.True(FdtFrame.Program.SetCommunication(dtm, new CommDtmStandIn.EthernetChannel(frame), device.VvoEndPoint.ToString(), log));
+					Assert.True(dtm.InvokeFunctionRequest("comtest", "<FDT xmlns=\"x-schema:DTMFunctionCallSchema.xml\" xmlns:func=\"x-schema:DTMFunctionsSchema.xml\"><FDTFunctionCall func:functionId=\"24\" /></FDT>"));
 					string window = XDoTool("search --sync --name \"^Comtest$\"").Split('\n')[0];
 					try
 					{
-						// its user reads all transactions
+						// its user reads all transactions through the DTM; once they are read, the device's values change
 						XDoTool("windowfocus --sync " + window);
 						XDoTool("key --window " + window + " ctrl+a alt+c r");
-
-						// the DTM's cyclic work (DtmBo.doComtestJobs): each request becomes a job, its result goes back
-						System.Collections.Generic.List<string> results = new System.Collections.Generic.List<string>();
+						// the frame's message loop runs the DTM's cyclic work; the read is done when the device is quiet for a second
 						Stopwatch watch = Stopwatch.StartNew();
-						while (results.Count < 2 && watch.ElapsedMilliseconds < 30000)
+						int answered = -1;
+						while ((answered != device.Answered || answered == 0) && watch.ElapsedMilliseconds < 30000)
 						{
-							JobRequestData request = comtest.GetNextTransaction();
-							if (request == null)
-							{
-								System.Threading.Thread.Sleep(20);
-								continue;
-							}
-							CommJobVvo3Parameter job = new CommJobVvo3Parameter(request, commServer, dictionary);
-							while (job.JobState != CommJob.JobStates.done && watch.ElapsedMilliseconds < 30000)
-								job.DoJob();
-							CommServiceResult result = new CommServiceResult();
-							job.GetSpecificData(ref result);
-							results.Add((string)result.SpecificData);
-							comtest.SendTransactionResult(result);
+							answered = device.Answered;
+							frame.WaitFor("read", 1000);
 						}
-						Assert.Equal(2, results.Count);
-						Assert.Contains("responseData=\"402000006D000000\"", results[0]);
-						Assert.Contains("responseData=\"4001\"", results[1]);
+						device.SetParameter(Distance, new byte[] { 0x3F, 0x80, 0, 0, (byte)'f', (byte)'t', 0, 0 });
+						device.SetParameter(new byte[] { 40, 1, 6 }, new byte[] { 0, 0 });
+
+						// then writes what it read: the device has its first values again
+						XDoTool("key --window " + window + " alt+c w");
+						watch.Restart();
+						while (device.GetParameter(new byte[] { 40, 1, 6 })[0] == 0 && watch.ElapsedMilliseconds < 30000)
+							frame.WaitFor("written", 100);
+						Assert.Equal(new byte[] { 0x40, 0x20, 0, 0, (byte)'m', 0, 0, 0 }, device.GetParameter(Distance));
+						Assert.Equal(new byte[] { 0x40, 0x01 }, device.GetParameter(new byte[] { 40, 1, 6 }));
 					}
 					finally
 					{
-						comtest.Release();
+						// the frame releases the DTM's communication and then the DTM, which closes the program
+						dtm.PrepareToReleaseCommunication();
+						frame.WaitFor("OnOnlineStateChanged False", 10000);
+						dtm.ReleaseCommunication();
+						dtm.PrepareToRelease();
 					}
-					// closed at the DTM's request
 					Stopwatch closing = Stopwatch.StartNew();
 					while (XDoTool("search --name \"^Comtest$\"") != "" && closing.ElapsedMilliseconds < 10000)
 						System.Threading.Thread.Sleep(50);

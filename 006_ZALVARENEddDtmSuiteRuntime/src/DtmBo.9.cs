@@ -34,7 +34,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // identification, which connects to the device and makes that check.
             if (jrd.JobType != JT.ident && context.OnlineInfo.TypeCheckState != OnlineDeviceTypeInfo.TypeCheckInfo.checkedOk
                 && !System.Linq.Enumerable.Any(System.Linq.Enumerable.OfType<CommJob>(jobs.Items), j => j.JobType == JT.ident))
-                newCommJob(new JobRequestData { JobType = JT.ident, FdtInvokeId = jrd.FdtInvokeId, SendFdtOnProgress = jrd.SendFdtOnProgress });
+                newCommJob(new JobRequestData { JobType = JT.ident, FdtInvokeId = jrd.FdtInvokeId, GuiId = jrd.GuiId, SendFdtOnProgress = jrd.SendFdtOnProgress });
             CommJob job = createCommJob(jrd);
             if (job == null)
             {

@@ -25,7 +25,7 @@ namespace ZALVAREN.Comtest
         private FormMain parent;
         private string remoteDtmId;
         private DalroNix.ClientConnectionPointClass remoteDtm;
-        private string responseDataXml;
+        private string responseDataXml = "";
         private bool closeAppReq;
         private bool connected;
         private bool connectedChanged;
