@@ -768,6 +768,43 @@ namespace EddDtmSuite.Tests
 		}
 
 		/// <summary>
+		/// 055: the unlock assistant of a locked ProTrac unlocks it with its PIN on the PIN page, then goes through the
+		/// verification pages to the final page, whose closing request leaves it open, through the device.
+		/// </summary>
+		[Fact]
+		public void ProTracUnlockAssistantUnlocksTheLockedDevice()
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.0.81"), 0) { UserPin = 1234, ProTracLockState = 1 })
+			{
+				DtmContext ctx = proTrac();
+				ctx.OnlineInfo.LockState = DtmContext.DeviceLockStates.lockedNotSIL;
+				InstanceVariables data = variables("ApprovalSil");
+				data.Variables.Add(new InstanceVariable("Serialnumber", InstanceVariables.InstanceDataTypes.Ascii) { ValueStr = "43215678" });
+				data.Variables.Add(new InstanceVariable("DeviceName", InstanceVariables.InstanceDataTypes.Ascii) { ValueStr = "Sensor" });
+				NetCommWrapper server = commServer(ctx, data, device);
+				AssistentSensorControl screen = new AssistentSensorControl();
+				List<string> steps = new List<string>();
+				List<int> deviceStates = new List<int>();
+
+				runAssistant(screen, ctx, new Parameters(), data, "StartUnlockAssistent", (page, step) =>
+				{
+					if (step == "LockUnlockPinProTrac")
+						setText(page, "sgPin", "1234");
+				}, (action, xml) =>
+				{
+					JobRequestData request = new JobRequestData { JobType = CommJob.JobTypes.lockingProTrac, SpecificData = xml };
+					CommServiceResult result = runJob(new CommJobLockingProTrac(request, server, ctx, data, new Parameters(), new Transactions(), TestDtm.Texts()));
+					deviceStates.Add(device.ProTracLockState);
+					screen.BeginInvoke((Action)(() => screen.CallbackMessage("", result)));
+					return "1";
+				}, steps);
+
+				Assert.Equal(new[] { "LockUnlockPinProTrac", "LockUnlockVerifyString", "LockUnlockVerify", "LockUnlockFinal" }, steps);
+				Assert.Equal(new[] { 2, 2 }, deviceStates); // open after the PIN page and after the final page
+			}
+		}
+
+		/// <summary>
 		/// 033: the hardware exchange of the example device (plics radar, P2) reads the new electronics, takes the file the
 		/// hardware exchange wrote from the old one and writes its values to the new electronics, through the device.
 		/// </summary>

@@ -108,7 +108,10 @@ namespace DeviceStandIn
 			set { SetParameter(ProTracLockStateAddress, Encoding.ASCII.GetBytes(value.ToString())); }
 		}
 
-		/// <summary>Carries out a write to a ProTrac's lock parameters; false when the device refuses it (wrong PIN).</summary>
+		/// <summary>
+		/// Carries out a write to a ProTrac's lock parameters; false when the device refuses it (wrong PIN). An unlock of
+		/// parameters already open changes nothing and is taken whatever the PIN.
+		/// </summary>
 		private bool ProTracLockRequest(string address, byte[] value)
 		{
 			string text = Encoding.ASCII.GetString(value);
@@ -120,7 +123,7 @@ namespace DeviceStandIn
 				SetParameter(ProTracPinActionAddress, Encoding.ASCII.GetBytes("0"));
 				return true;
 			}
-			if (text != UserPin.ToString())
+			if (text != UserPin.ToString() && !(address == BitConverter.ToString(ProTracUnlockAddress) && ProTracLockState == 2))
 				return false;
 			ProTracLockState = address == BitConverter.ToString(ProTracLockAddress) ? 1 : 2;
 			return true;
