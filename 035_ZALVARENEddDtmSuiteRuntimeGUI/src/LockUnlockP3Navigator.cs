@@ -40,11 +40,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             mode = "";
             downloadRequest = DownloadRequestMode.no;
             // Initial action from the device lock state: an open device is to be locked, a locked
-            // one unlocked, and safeOperatingModeSIL or parameterizationSIL devices get UnknownSil. A state not listed
+            // one unlocked, and LockStateUnknown or parameterizationSIL devices get UnknownSil. A state not listed
             // keeps the enum default.
             switch(arg.Context.OnlineInfo.LockState)
             {
-                case DeviceLockStates.safeOperatingModeSIL:                    
+                case DeviceLockStates.LockStateUnknown:                    
                     action = SilFunctions.Actions.unknownSil;
                     break;                    
                 case DeviceLockStates.parameterizationNotSIL:
@@ -102,7 +102,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     // verification steps follow it.
                     switch(arg.Context.OnlineInfo.LockState)
                     {
-                        case DeviceLockStates.safeOperatingModeSIL:
+                        case DeviceLockStates.LockStateUnknown:
                         case DeviceLockStates.parameterizationNotSIL:
                             retVal.LastStep = true;
                             break;
@@ -126,12 +126,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             switch(this.CurrentStep.Name)
             {
                 case "stepPin":
-                    // safeOperatingModeSIL and parameterizationSIL devices, and verifySIL devices in the unlock assistant, go
+                    // LockStateUnknown and parameterizationSIL devices, and verifySIL devices in the unlock assistant, go
                     // straight to the final unlock page; every other state continues with the
                     // verification string.
                     switch (arg.Context.OnlineInfo.LockState)
                     {
-                        case DeviceLockStates.safeOperatingModeSIL:
+                        case DeviceLockStates.LockStateUnknown:
                         case DeviceLockStates.parameterizationSIL:
                             retVal = new AssiStep("stepUnlockInfo",  this.CurrentStep.No + 1, "");
                             retVal.LastStep = true;
