@@ -58,17 +58,7 @@ namespace EddDtmSuite.Tests
 			try
 			{
 				// V2 (P3), written as the DTM writes the device's last curves beside its report.
-				EchoFileV2 written = new EchoFileV2();
-				written.Filepath = dir;
-				written.Filename = "4711_Echo";
-				written.Fileext = EchoFileBase.EchoCurveP3Ext;
-				written.Version = EchoFileBase.CurrentFileVersionP3;
-				written.SensorInfo.Tag = "Tank 7";
-				written.SensorInfo.SerialNumber = "4711";
-				written.SensorInfo.Min_abgleich = "10";
-				written.SensorInfo.Max_abgleich = "1";
-				written.SensorInfo.DtmVersion = "1.0.0";
-				Assert.True(written.Create(), written.LastError);
+				EchoFileV2 written = NewEchoFile(dir, EchoFileBase.EchoCurveP3Ext, EchoFileBase.CurrentFileVersionP3);
 				foreach (double date in new[] { 45000.25, 45000.5 })
 				{
 					EchoShot shot = new EchoShot();
@@ -300,6 +290,23 @@ namespace EddDtmSuite.Tests
 			{
 				Directory.Delete(dir, true);
 			}
+		}
+
+		/// <summary>An echo file of device 4711 ("Tank 7", adjustment 10 m / 1 m) created in dir, as the DTM starts one.</summary>
+		internal static EchoFileV2 NewEchoFile(string dir, string ext, int version)
+		{
+			EchoFileV2 written = new EchoFileV2();
+			written.Filepath = dir;
+			written.Filename = "4711_Echo";
+			written.Fileext = ext;
+			written.Version = version;
+			written.SensorInfo.Tag = "Tank 7";
+			written.SensorInfo.SerialNumber = "4711";
+			written.SensorInfo.Min_abgleich = "10";
+			written.SensorInfo.Max_abgleich = "1";
+			written.SensorInfo.DtmVersion = "1.0.0";
+			Assert.True(written.Create(), written.LastError);
+			return written;
 		}
 
 		/// <summary>

@@ -297,17 +297,7 @@ namespace EddDtmSuite.Tests
             string dir = Path.Combine(Path.GetTempPath(), "mv" + Path.GetRandomFileName());
             Directory.CreateDirectory(dir);
             // As the DTM keeps the curves of a device of this family (EchoManager.InitNew, CommJobEchoP2).
-            EchoFileV2 written = new EchoFileV2();
-            written.Filepath = dir;
-            written.Filename = "4711_Echo";
-            written.Fileext = EchoFileBase.EchoCurveP2Ext;
-            written.Version = EchoFileBase.CurrentFileVersionP2;
-            written.SensorInfo.Tag = "Tank 7";
-            written.SensorInfo.SerialNumber = "4711";
-            written.SensorInfo.Min_abgleich = "10";
-            written.SensorInfo.Max_abgleich = "1";
-            written.SensorInfo.DtmVersion = "1.0.0";
-            Assert.True(written.Create(), written.LastError);
+            EchoFileV2 written = EchoTrendTankTests.NewEchoFile(dir, EchoFileBase.EchoCurveP2Ext, EchoFileBase.CurrentFileVersionP2);
             // A radar's echo curve comes as its raw value curve.
             EchoKurveData curve = new EchoKurveData(EchoKurveData.CurveTypes.rohwerte);
             curve.Abtastrate = 0.01;
