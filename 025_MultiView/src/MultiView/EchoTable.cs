@@ -296,14 +296,18 @@ namespace MultiView
 					lvi.SubItems.Add(UnitConversionTable.ConvertUnit(ede.Ort, UnitMetres, iUnitId).ToString(lenForm));
 					lvi.SubItems.Add(ede.Amplitude.ToString("0.0"));
 					lvi.SubItems.Add(UnitConversionTable.ConvertUnit(ede.Laenge, UnitMetres, iUnitId).ToString(lenForm));
-					// Stoerechow is written only in the 8-column layout. This keeps the remaining
-					// values under their own headers when SetHeadline has set 7 columns.
-					if(iColCount == 8)
+					// Stoerechow is written only in the 8-column layout and for an FMCW sensor, whose
+					// 7 columns leave out Mobilitaet instead. This keeps the remaining values under
+					// their own headers when SetHeadline has set 7 columns.
+					if(iColCount == 8 || IsFmcw)
 					{
 						lvi.SubItems.Add(ede.Stoerechow.ToString("0.0"));	
 					}
 					lvi.SubItems.Add(ede.Messsicherheit.ToString("0.0"));
-					lvi.SubItems.Add(ede.Mobilitaet.ToString("0.0"));
+					if(iColCount == 8 || !IsFmcw)
+					{
+						lvi.SubItems.Add(ede.Mobilitaet.ToString("0.0"));
+					}
 					lvi.SubItems.Add(ede.Fuellstandsw.ToString("0.0"));
 					this.listView1.Items.Add(lvi);
 
@@ -481,6 +485,16 @@ namespace MultiView
 			this.bSelectionChanging = false;
 			return;
 		}
+
+		/// <summary>
+		/// P3 flex sensor: its 7 columns are the 7-column layout
+		/// </summary>
+		public bool IsFlexP3 { get; set; }
+
+		/// <summary>
+		/// P3 FMCW sensor: its 7 columns show Stoerechow in place of Mobilitaet
+		/// </summary>
+		public bool IsFmcw { get; set; }
 
 		/// <summary>
 		/// Gets and sets HighlitColor

@@ -28,7 +28,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 		private System.Windows.Forms.Panel panel1;
 		private System.Windows.Forms.Label labelDate;
 		private System.Windows.Forms.Panel panelProgress;
-		private ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics.EchoTable echoTable1;
+		private MultiView.EchoTable echoTable1;
 		private System.Windows.Forms.Panel panel2;
 		private System.ComponentModel.Container components = null;
 
@@ -64,7 +64,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 			this.panel2 = new System.Windows.Forms.Panel();
 			this.panelProgress = new System.Windows.Forms.Panel();
 			this.labelDate = new System.Windows.Forms.Label();
-			this.echoTable1 = new ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics.EchoTable();
+			this.echoTable1 = new MultiView.EchoTable();
 			this.panel1.SuspendLayout();
 			this.panel2.SuspendLayout();
 			this.SuspendLayout();
@@ -118,7 +118,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 			this.echoTable1.Size = new System.Drawing.Size(498, 354);
 			this.echoTable1.TabIndex = 3;
 			this.echoTable1.Unit = 0;
-			this.echoTable1.SelectedEchoDataIdNo += new ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics.EchoTable.SelectedEchoDataIdNoEvent(this.echoTable1_SelectedEchoDataIdNo);
+			this.echoTable1.SelectedEchoDataIdNo += new MultiView.EchoTable.SelectedEchoDataIdNoEvent(this.echoTable1_SelectedEchoDataIdNo);
 			// 
 			// EchoDataPage
 			// 
@@ -180,7 +180,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 				echoTable1.SetHeadline(dictionary.Text("2709"),
 					dictionary.Text("2802") + " [" + sUnit + "]",
 					dictionary.Text("2706") + " [dB]",
-					dictionary.Text("2804") + " [" + sUnit + "]",
+					dictionary.Text("2804") + " [" + altUnit + "]",
 					dictionary.Text("2805") + " [%]",
 					dictionary.Text("2704") + " [dB]",
 					dictionary.Text("2703") + " [dB]");
