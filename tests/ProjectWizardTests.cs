@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using AddinHost;
 using DeviceStandIn;
 using Microsoft.Win32;
+using PWID.Classes;
 using PWID.Enumerations;
 using PWID.Interfaces;
 using Xunit;
@@ -100,6 +101,25 @@ namespace EddDtmSuite.Tests
 				addin.Unload();
 				if (link != null)
 					File.Delete(link);
+			}
+		}
+
+		[Fact]
+		public void AddinMenuShowsTheTextOfTheFrameLanguage()
+		{
+			// texts loaded for German, which dtm/ does not ship, until the frame sets its language
+			ZALVAREN.DtmLib.DtmTexte.LoadTextDictionary(1031);
+			ZALVAREN.ProjectWizzardPW5.Addin addin = new ZALVAREN.ProjectWizzardPW5.Addin();
+			Assert.True(addin.Initialize(new Frame()));
+			try
+			{
+				addin.SetLanguage(1033);
+				PACTwareMenuItem item = Assert.Single(addin.EndGetMenu(addin.BeginGetMenu(PACTwareEnumMenuTyp.ToolsMenu, null, null, null)));
+				Assert.Equal("Project wizard", item.Text);
+			}
+			finally
+			{
+				addin.Unload();
 			}
 		}
 	}
