@@ -129,6 +129,9 @@ namespace EddDtmSuite.Tests
 				Assert.Equal("31", Field<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(form, "sgTextBoxHartLengthRequest").CurrentValue);
 
 				Choose(form, "sgDropdownListDeviceTrend", 0);                  // standard
+				string service = Path.Combine(Path.GetTempPath(), "svc" + Path.GetRandomFileName());
+				Type(form, "sgTextBoxServiceRecordPath", service);
+				Assert.True(Field<Button>(form, "buttonOK").Enabled);
 				Type(form, "sgTextBoxHartLengthRequest", "64");                 // communication
 				Choose(form, "sgDropdownListCyclicParameterRefreshTime", 600);  // special
 				Choose(form, "sgDropdownListCatalog", 1);                       // interoperability
@@ -139,6 +142,9 @@ namespace EddDtmSuite.Tests
 				Assert.True(form.IsDisposed);
 
 				Assert.Equal("0", Value("StartOptions", "TrendAutostart"));
+				Assert.Equal(service + "\\", Value("StartOptions", "ServiceRecordPath"));
+				Assert.True(Directory.Exists(service));
+				Directory.Delete(service);
 				Assert.Equal("600", Value("StartOptions", "CyclicParameterRefreshTime"));
 				Assert.Equal("1", Value("Interoperability", "CatalogSeparateV4"));
 				Assert.Equal("1", Value("Interoperability", "ProfibusChannelNamePuls"));

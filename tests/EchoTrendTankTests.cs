@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using Xunit;
@@ -31,7 +33,7 @@ namespace EddDtmSuite.Tests
 		}
 
 		/// <summary>The topmost row of the column where the picture is red, -1 for none.</summary>
-		static int RedRow(Bitmap picture, int x)
+		internal static int RedRow(Bitmap picture, int x)
 		{
 			for (int y = 0; y < picture.Height; y++)
 			{
@@ -80,21 +82,9 @@ namespace EddDtmSuite.Tests
 				Assert.Equal(new short[] { 100, 102, 101, 111 }, new CurveDataP3(read.Items[(int)EchoShot.EchoShotItems.EchoCurveP3].SerializedData).CurveData);
 				view.Close();
 
-				// V1: an index (.xml) and the curve data (.crv) of older devices; each entry is its
-				// length (five digits, counted with them), one byte and the item's text.
-				string curve = "1;1;1;0;45000.75;0.01;0.5;10;0064006600650070;;0";
-				string distance = "3.25";
-				string data = string.Format("{0:00000}x{1}{2:00000}x{3}", curve.Length + 6, curve, distance.Length + 6, distance);
-				File.WriteAllText(Path.Combine(dir, "0815_Echo" + EchoFileBase.EchoCurveExt), data, Encoding.ASCII);
-				string[] offsets = new string[39];
-				for (int i = 0; i < offsets.Length; i++)
-					offsets[i] = "0";
-				offsets[(int)EchoShot.EchoShotItems.Echokurve] = "1";
-				offsets[(int)EchoShot.EchoShotItems.Distanz] = (curve.Length + 7).ToString();
-				File.WriteAllText(Path.Combine(dir, "0815_Echo.xml"),
-					"<echofile version=\"1.0\" lastindex=\"1\" snr=\"815\" sensortag=\"Silo 2\" geraetename=\"Radar Sensor 6X\" device_type_id=\"11061\" min_abgleich=\"10\" max_abgleich=\"1\">" +
-					"<curveheader datedouble=\"45000.75\" curvenindex=\"" + string.Join(";", offsets) + "\"/></echofile>");
-
+				// V1: an index (.xml) and the curve data (.crv) of older devices.
+				FirstFormatEchoFile(dir, new Dictionary<EchoShot.EchoShotItems, string> {
+					{ EchoShot.EchoShotItems.Echokurve, "1;1;1;0;45000.75;0.01;0.5;10;0064006600650070;;0" }, { EchoShot.EchoShotItems.Distanz, "3.25" } });
 				Assert.True(view.Open(Path.Combine(dir, "0815_Echo" + EchoFileBase.EchoCurveExt)), view.LastError);
 				Assert.Equal(1, view.GetNumberOfShots());
 				Assert.Equal("Silo 2", view.GetSensorInfo().Tag);
@@ -290,6 +280,26 @@ namespace EddDtmSuite.Tests
 			{
 				Directory.Delete(dir, true);
 			}
+		}
+
+		/// <summary>
+		/// A first-format echo file of device 815 ("Silo 2", a 11061) with one shot of these items: an index (.xml) and the
+		/// data (.crv), each entry its length (five digits, counted with them), one byte and the item's text.
+		/// </summary>
+		internal static string FirstFormatEchoFile(string dir, Dictionary<EchoShot.EchoShotItems, string> items)
+		{
+			StringBuilder data = new StringBuilder();
+			string[] offsets = Enumerable.Repeat("0", 39).ToArray();
+			foreach (KeyValuePair<EchoShot.EchoShotItems, string> item in items)
+			{
+				offsets[(int)item.Key] = (data.Length + 1).ToString();
+				data.AppendFormat("{0:00000}x{1}", item.Value.Length + 6, item.Value);
+			}
+			File.WriteAllText(Path.Combine(dir, "0815_Echo" + EchoFileBase.EchoCurveExt), data.ToString(), Encoding.ASCII);
+			File.WriteAllText(Path.Combine(dir, "0815_Echo.xml"),
+				"<echofile version=\"1.0\" lastindex=\"1\" snr=\"815\" sensortag=\"Silo 2\" geraetename=\"Radar Sensor 6X\" device_type_id=\"11061\" min_abgleich=\"10\" max_abgleich=\"1\">" +
+				"<curveheader datedouble=\"45000.75\" curvenindex=\"" + string.Join(";", offsets) + "\"/></echofile>");
+			return Path.Combine(dir, "0815_Echo" + EchoFileBase.EchoCurveExt);
 		}
 
 		/// <summary>An echo file of device 4711 ("Tank 7", adjustment 10 m / 1 m) created in dir, as the DTM starts one.</summary>

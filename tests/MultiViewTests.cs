@@ -198,17 +198,30 @@ namespace EddDtmSuite.Tests
 			try
 			{
 				string echo = EchoFile(dir);
+				// a first-format file without its measuring range: the raw curve (the echo curve of a P2 sensor), 300
+				// points from 0.5 m to 10 m with an echo in the middle
+				string curve = "1;0;1;0;45000.75;0.0317;0.5;10;" + string.Concat(Enumerable.Range(0, 300).Select(i => ((short)(20 + 50 * Math.Exp(-Math.Pow((i - 157) / 40.0, 2)))).ToString("X4"))) + ";;0";
+				string first = EchoTrendTankTests.FirstFormatEchoFile(dir, new Dictionary<EchoShot.EchoShotItems, string> { { EchoShot.EchoShotItems.Rohwertkurve, curve } });
 				MultiView.Viewer viewer = null;
-				List<string> shown = Answering(() => viewer = new MultiView.Viewer(new[] { echo }));
+				List<string> shown = Answering(() => viewer = new MultiView.Viewer(new[] { echo, first }));
 				try
 				{
 					Assert.Empty(shown);
-					MultiView.EchoViewer child = Assert.IsType<MultiView.EchoViewer>(Assert.Single(viewer.MdiChildren));
+					Assert.Equal(2, viewer.MdiChildren.Length);
+					MultiView.EchoViewer child = Assert.IsType<MultiView.EchoViewer>(viewer.MdiChildren.Single(c => c.Text == "tank1.cr2"));
 					viewer.Show();
 					Application.DoEvents();
 					EchoManager manager = Field<EchoManager>(child, "echoManager");
 					Assert.Equal(2, manager.GetNumberOfShots());
 					Assert.Equal("Tank 1", manager.GetSensorInfo().Tag.Trim());
+
+					// the curve is drawn over the range of its data: low at the start, the echo in the middle
+					MultiView.EchoViewer firstView = Assert.IsType<MultiView.EchoViewer>(viewer.MdiChildren.Single(c => c.Text == "0815_Echo.crv"));
+					firstView.WindowState = FormWindowState.Maximized;
+					Application.DoEvents();
+					System.Drawing.Bitmap picture = Field<System.Drawing.Bitmap>(Field<object>(firstView, "curve"), "img");
+					int start = EchoTrendTankTests.RedRow(picture, picture.Width / 10), middle = EchoTrendTankTests.RedRow(picture, picture.Width / 2);
+					Assert.True(start >= 0 && middle >= 0 && middle < start - 20, start + " " + middle);
 				}
 				finally
 				{

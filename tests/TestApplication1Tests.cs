@@ -34,6 +34,16 @@ namespace EddDtmSuite.Tests
 				string[] steps = { editor.Navigator.CurrentStep.Name };
 				for (int i = 0; i < 10 && !editor.CurrentStepInfo.LastStep; i++)
 				{
+					// on the dimensions page Forward follows the diameter: off for "abc", on again once corrected
+					object page = Field<object>(editor, "editPage");
+					if (page is TankEditCenter)
+					{
+						TextBox diameter = Field<Control>(page, "txtDia").Controls.OfType<TextBox>().First();
+						string value = diameter.Text;
+						diameter.Text = "abc";
+						Assert.False(forward.Enabled);
+						diameter.Text = value;
+					}
 					Assert.True(forward.Enabled, "step " + editor.Navigator.CurrentStep.Name + " holds invalid data");
 					forward.PerformClick();
 					Application.DoEvents();

@@ -2001,6 +2001,12 @@ namespace Configurator
                 // caller.
                 return false;
             }
+            catch (PlatformNotSupportedException)
+            {
+                // No access rules where the platform has none (Mono): the directory's read-only
+                // attribute, taken from its file mode, tells whether it can be written.
+                return (new DirectoryInfo(path).Attributes & FileAttributes.ReadOnly) == 0;
+            }
 
             return isInRoleWithAccess;
         }

@@ -136,6 +136,7 @@ namespace TestApplication1
 			this.tankEditMain1.Load += new System.EventHandler(this.tankEditMain1_Load);
 			this.tankEditMain1.OnFileSaved += new TankEditMain.OnFileSavedEvent(this.tankEditMain1_OnFileSaved);
 			this.tankEditMain1.print += new TankEditMain.Print(this.tankEditMain1_print);
+			this.tankEditMain1.OnStepChanged += new System.EventHandler(this.tankEditMain1_OnStepChanged);
 			// 
 			// panel1
 			// 

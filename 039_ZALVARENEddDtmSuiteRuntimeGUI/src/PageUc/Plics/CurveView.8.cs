@@ -161,9 +161,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             ecv.SetData(es);
             if (es.MB_Start >= 0)
                 fStartXPic = (float)es.MB_Start;
-            object end = es.GetItemData((int)EchoShot.EchoShotItems.MB_Ende);
-            if (end != null && Math.Abs((double)end - 1.0) > 0.01)
-                fEndXPic = (float)(double)end;
+            double end = (double)es.GetItemData((int)EchoShot.EchoShotItems.MB_Ende);
+            // A shot without its measuring range (0, as in first-format files) is shown up to the
+            // largest range end of its curves.
+            if ((int)end == 0)
+                foreach (EchoShot.EchoShotItems item in new[] { EchoShot.EchoShotItems.Rohwertkurve, EchoShot.EchoShotItems.Echokurve, EchoShot.EchoShotItems.Stoerechokurve, EchoShot.EchoShotItems.log_Echokurve })
+                {
+                    EchoKurveData curve = es.GetItemData((int)item) as EchoKurveData;
+                    if (curve != null && curve.BereichseingrenzungEnd > end)
+                        end = curve.BereichseingrenzungEnd;
+                }
+            if (Math.Abs(end - 1.0) > 0.01)
+                fEndXPic = (float)end;
             if (bNewFile)
             {
                 fStartXShow = fStartXPic;
