@@ -292,6 +292,58 @@ namespace EddDtmSuite.Tests
         }
 
         [Fact]
+        public void PrintMenuOffersNoSilPrintOrTestsOnTheExampleDevice()
+        {
+            StringWriter log = new StringWriter();
+            DtmMainProxy dtm;
+            Form form;
+            MainView view = open(log, out dtm, out form);
+            try
+            {
+                ContextMenu print = (ContextMenu)typeof(MainView).GetField("contextMenuPrint", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(view);
+                typeof(ContextMenu).GetMethod("OnPopup", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(print, new object[] { System.EventArgs.Empty });
+                // the plics functions have neither the SIL documents (P3, P4 setup) nor the tests
+                Assert.Equal(new[] { "menuItemPrintParam" }, new[] { "menuItemPrintParam", "menuItemPrintSil", "menuItemPrintSeparator", "menuItemExecuteDeviceTest",
+                    "menuItemExecuteProofTest", "menuItemExecuteWhgTest", "menuItemExecuteSilWhgTest" }.Where(n => menu(view, n).Visible).ToArray());
+            }
+            finally
+            {
+                form.Close();
+                dtm.PrepareToRelease();
+            }
+        }
+
+        [Fact]
+        public void RestoredBackupShowsOnTheOpenPage()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "mv" + Path.GetRandomFileName() + ".xml");
+            StringWriter log = new StringWriter();
+            DtmMainProxy dtm;
+            Form form;
+            MainView view = open(log, out dtm, out form);
+            try
+            {
+                InstanceVariables backup = InstanceVariables.DeSerialize(dtm.CallbackMessageString("GetOfflineData", ""));
+                backup.GetVariable("Damping").ValueFloat = 7.5f;
+                File.WriteAllText(file, backup.Serialize());
+                TreeView tree = find<TreeView>(view);
+                tree.SelectedNode = tree.Nodes[1];
+                TextBox damping = find<TextBox>(findTag(find<genericPage>(view), "Damping"));
+                Assert.Equal("0.0", damping.Text);
+
+                EchoTrendTankTests.AnswerFileDialog(file, -1);
+                menu(view, "menuImport").PerformClick();
+                Assert.Equal("7.5", damping.Text);
+            }
+            finally
+            {
+                form.Close();
+                dtm.PrepareToRelease();
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
         public void EchoCurvePageOpensAnEchoFile()
         {
             string dir = Path.Combine(Path.GetTempPath(), "mv" + Path.GetRandomFileName());

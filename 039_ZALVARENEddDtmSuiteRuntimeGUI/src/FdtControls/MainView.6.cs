@@ -264,6 +264,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             options.ImportModeSelection = DtmMethodsBase.ImportMode.restoreBackup;
             funcs.ImportData(importData, arg, options);
             OnParameterChanged(true);
+            if (pageControl != null)
+                (pageControl as IPageInterface).OnParameterChanged();
         }
         #endregion
     }

@@ -121,6 +121,23 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
         #region print and test menu
         /// <summary>
+        /// The drop-down offers the SIL print and the tests only where the device's functions have
+        /// them: the SIL documents are those of the P3 devices (lock record) and of the P4 setup.
+        /// </summary>
+        private void contextMenuPrint_Popup(object sender, EventArgs e)
+        {
+            DtmMethodsBase funcs = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
+            DtmMethodArgument arg = CreateDtmMethodArgument();
+            menuItemPrintSil.Visible = context.Plattform == "P3" ? funcs is P3Functions : funcs is PulsP4Functions;
+            menuItemExecuteDeviceTest.Visible = funcs.DeviceTestFunctionAvailable(arg);
+            menuItemExecuteProofTest.Visible = funcs.SILProofTestFunctionAvailable(arg);
+            menuItemExecuteWhgTest.Visible = funcs.WHGProofTestFunctionAvailable(arg);
+            menuItemExecuteSilWhgTest.Visible = funcs.DeviceFunctionSilWhgTestFunctionAvailable(arg);
+            menuItemPrintSeparator.Visible = menuItemExecuteDeviceTest.Visible || menuItemExecuteProofTest.Visible
+                || menuItemExecuteWhgTest.Visible || menuItemExecuteSilWhgTest.Visible;
+        }
+
+        /// <summary>
         /// Documents the SIL settings: the locking record on P3 devices, the SIL setup otherwise.
         /// </summary>
         private void menuItemPrintSil_Click(object sender, EventArgs e)

@@ -400,6 +400,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             this.menuItemExecuteProofTest,
             this.menuItemExecuteWhgTest,
             this.menuItemExecuteSilWhgTest});
+			this.contextMenuPrint.Popup += new System.EventHandler(this.contextMenuPrint_Popup);
 			// 
 			// menuItemPrintParam
 			// 
