@@ -387,6 +387,60 @@ namespace EddDtmSuite.Tests
         }
 
         [Fact]
+        public void EchoCurvePageRecordsTheCurveOfTheDevice()
+        {
+            using (DeviceStandIn.FieldDevice device = new DeviceStandIn.FieldDevice(System.Net.IPAddress.Parse("127.0.2.1"), 0))
+            {
+                device.SetVvoIdentification();
+                device.SetVvoParameters();
+                StringWriter log = new StringWriter();
+                Frame frame = new Frame(log, Path.GetTempPath());
+                DtmMainProxy dtm = Program.Start(frame, log);
+                Assert.True(Program.SetCommunication(dtm, new CommDtmStandIn.EthernetChannel(frame), device.VvoEndPoint.ToString(), log));
+                GenericControl control = new GenericControl();
+                Form form = new Form();
+                form.ClientSize = control.Size;
+                control.Dock = DockStyle.Fill;
+                form.Controls.Add(control);
+                form.Show();
+                try
+                {
+                    // online parameterization: the view uploads the device, then reads its curve
+                    Assert.True(control.Init("FdtFrame_invoke_12", Program.FunctionCall.Replace("functionId=\"1\"", "functionId=\"12\""), dtm));
+                    MainView view = (MainView)control.Controls["child"];
+                    TreeView tree = find<TreeView>(view);
+                    tree.SelectedNode = tree.Nodes[3];
+                    CurveView curveView = find<CurveView>(find<echoPage>(view));
+                    EchoManager manager = (EchoManager)typeof(MainView).GetField("echoManager", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(view);
+                    Button record = (Button)curveView.Controls.Find("btRecord2", true)[0];
+                    for (int i = 0; i < 500 && !record.Enabled; i++)
+                    {
+                        Application.DoEvents();
+                        System.Threading.Thread.Sleep(20);
+                    }
+                    record.PerformClick();
+                    Assert.Equal(EchoManager.States.Recording, manager.State);
+                    // the curve of the upload and, recording, the next one
+                    for (int i = 0; i < 1000 && manager.GetNumberOfShots() < 2; i++)
+                    {
+                        Application.DoEvents();
+                        System.Threading.Thread.Sleep(20);
+                    }
+                    ((Button)curveView.Controls.Find("btStop", true)[0]).PerformClick();
+                    Assert.True(manager.GetNumberOfShots() >= 2, manager.LastError);
+                    EchoKurveData raw = new EchoKurveData(manager.GetShotFromIndex(manager.GetNumberOfShots() - 1).Items[(int)EchoShot.EchoShotItems.Rohwertkurve].SerializedData, 1);
+                    Assert.Equal(device.EchoCurve.Select(b => (short)b).ToArray(), raw.CurveData);
+                    Assert.NotEqual("", curveView.Controls.Find("lblDatum", true)[0].Text);
+                }
+                finally
+                {
+                    form.Close();
+                    dtm.PrepareToRelease();
+                }
+            }
+        }
+
+        [Fact]
         public void DeviceTrendPageOpensATrendFile()
         {
             string dir = Path.Combine(Path.GetTempPath(), "mv" + Path.GetRandomFileName());

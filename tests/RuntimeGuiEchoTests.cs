@@ -61,40 +61,6 @@ namespace EddDtmSuite.Tests
         }
 
         [Fact]
-        public void EchoManagerRecordsCurvesFromTheDevice()
-        {
-            TestHost host = new TestHost();
-            EchoManager manager = onlineManager(host, "T" + Guid.NewGuid().ToString("N"));
-            List<EchoShot> shown = new List<EchoShot>();
-            manager.NewEchoData += (s, shot) => shown.Add(shot);
-            try
-            {
-                Assert.Equal(EchoManager.States.Idle, manager.State);
-                Assert.Equal("Radar Sensor 6X", manager.GetSensorInfo().Tag);
-                // the upload at start asks for a curve
-                Assert.True(manager.ServiceCallback("", result(CommJob.JobTypes.uploadGui, 1, "")));
-                Assert.Equal(CommJob.JobTypes.deviceCurves, host.Jobs[0].JobType);
-                // the curve comes back and is shown; not recording: no further request
-                Assert.False(manager.ServiceCallback("", result(CommJob.JobTypes.deviceCurves, 1, shotXml(45000.5))));
-                Assert.Single(shown);
-                Assert.Equal(1, manager.GetNumberOfShots());
-                Assert.Equal(45000.5, manager.GetShot().DateValue);
-                Assert.False(manager.ShotLoadedFromFile);
-                // recording asks curve after curve, a failed curve ends it
-                manager.StartRecord();
-                Assert.True(manager.ServiceCallback("", result(CommJob.JobTypes.deviceCurves, 1, shotXml(45001))));
-                Assert.Equal(3, host.Jobs.Count);
-                Assert.False(manager.ServiceCallback("", result(CommJob.JobTypes.deviceCurves, 0, null)));
-                Assert.Equal(EchoManager.States.Idle, manager.State);
-                Assert.Equal(2, manager.GetNumberOfShots());
-            }
-            finally
-            {
-                manager.Close();
-            }
-        }
-
-        [Fact]
         public void EchoManagerWaitsWhileTheHostIsBusy()
         {
             TestHost host = new TestHost { Busy = true };

@@ -185,9 +185,11 @@ namespace FdtFrame
 				Online(dtm, frame, new CommDtmStandIn.EthernetChannel(frame), fieldDevice.VvoEndPoint.ToString(), Console.Out);
 			}
 
-			// The frame creates the ActiveX the DTM names for the function and shows it in a window.
-			Console.WriteLine("GetActiveXGuid: " + dtm.GetActiveXGuid(FunctionCall));
-			string progId = dtm.GetActiveXProgId(FunctionCall);
+			// The frame creates the ActiveX the DTM names for the function and shows it in a window: online the online
+			// parameterization (12), else the offline one (1).
+			string call = fieldDevice != null ? FunctionCall.Replace("functionId=\"1\"", "functionId=\"12\"") : FunctionCall;
+			Console.WriteLine("GetActiveXGuid: " + dtm.GetActiveXGuid(call));
+			string progId = dtm.GetActiveXProgId(call);
 			Console.WriteLine("GetActiveXProgId: " + progId);
 			Type controlType = typeof(DtmMainProxy).Assembly.GetType(progId);
 			if (controlType == null)
@@ -202,7 +204,7 @@ namespace FdtFrame
 			form.ClientSize = control.Size;
 			control.Dock = DockStyle.Fill;
 			form.Controls.Add(control);
-			Console.WriteLine("ActiveX Init: " + activeX.Init("FdtFrame_invoke_1", FunctionCall, dtm));
+			Console.WriteLine("ActiveX Init: " + activeX.Init(fieldDevice != null ? "FdtFrame_invoke_12" : "FdtFrame_invoke_1", call, dtm));
 			form.FormClosed += delegate
 			{
 				Console.WriteLine("ActiveX PrepareToRelease: " + activeX.PrepareToRelease());

@@ -208,6 +208,33 @@ namespace DeviceStandIn
 			int[] modified = { 2026, 1, 1, 8, 0, 0 };
 			for (byte part = 0; part < 6; part++)
 				SetParameter(new byte[] { 0x10, 0x02, 7, part, 0, 0 }, text(modified[part].ToString()));
+			SetVvoEchoCurve();
+		}
+
+		/// <summary>
+		/// The sensor's raw value curve, one amplitude a sample of 2.5 cm (the echo at the distance of 4.2 m), in packets of
+		/// 16 samples; at most 224 samples, as the answer to a telegram holds 14 packets.
+		/// </summary>
+		public byte[] EchoCurve { get; set; } = Enumerable.Range(0, 208).Select(i => (byte)(Math.Abs(i - 168) < 12 ? 90 - 5 * Math.Abs(i - 168) : 20 + i % 5)).ToArray();
+
+		/// <summary>
+		/// Puts EchoCurve into the table as the plics sensor provides its curves after the request (escaped 53[curve,0]):
+		/// the raw value curve (1) and the echo curve (4) uncompressed (0), in packets of 16 samples 59[curve,0,packet],
+		/// their number 54[curve,0] and scan rate (m) 50[curve,45]; the echo list (54[0,0]) holds no echo, the echo is
+		/// approved (21[0|1,1,0,0]).
+		/// </summary>
+		public void SetVvoEchoCurve()
+		{
+			foreach (byte curve in new byte[] { 1, 4 })
+			{
+				SetParameter(new byte[] { 0x10, 0x02, 54, curve, 0 }, Encoding.ASCII.GetBytes(((EchoCurve.Length + 15) / 16).ToString()));
+				SetParameter(new byte[] { 0x10, 0x02, 50, curve, 45 }, Encoding.ASCII.GetBytes("0.025"));
+				for (int packet = 0; 16 * packet < EchoCurve.Length; packet++)
+					SetParameter(new byte[] { 0x10, 0x02, 59, curve, 0, (byte)packet }, EchoCurve.Skip(16 * packet).Concat(new byte[16]).Take(16).ToArray());
+			}
+			SetParameter(new byte[] { 0x10, 0x02, 54, 0, 0 }, Encoding.ASCII.GetBytes("0"));
+			SetParameter(new byte[] { 0x10, 0x02, 21, 0, 1, 0, 0 }, Encoding.ASCII.GetBytes("1"));
+			SetParameter(new byte[] { 0x10, 0x02, 21, 1, 1, 0, 0 }, Encoding.ASCII.GetBytes("1"));
 		}
 
 		public byte[] GetParameter(byte[] address)
@@ -428,7 +455,7 @@ namespace DeviceStandIn
 			{
 				if (number == 22 && address.Length == 4 && address[3] == 2)
 				{
-					foreach (string key in parameters.Keys.Where(k => k.StartsWith(BitConverter.ToString(new byte[] { 0x10, 0x02, 59 }))).ToList())
+					foreach (string key in parameters.Keys.Where(k => k.StartsWith(BitConverter.ToString(new byte[] { 0x10, 0x02, 59, 5 }))).ToList())
 						parameters.Remove(key);
 					parameters[BitConverter.ToString(new byte[] { 0x10, 0x02, 54, 3, 0 })] = new byte[] { (byte)'0' };
 					value = new byte[] { (byte)'0' };
