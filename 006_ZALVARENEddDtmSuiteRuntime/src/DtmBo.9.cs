@@ -212,7 +212,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case JT.liveAdjustP3: return new CommJobLiveAdjustP3(jrd, cs, ctx, v, par, tr, dic);
                 case JT.liveAdjustSwing: return new CommJobLiveAdjustSwingP4(jrd, cs, ctx, v, par, tr, dic);
                 case JT.metrologyTestProTrac: return new CommJobMetrologyTestProTrac(jrd, cs, v, ctx, dic);
-                case JT.metrologyTestP3: return new CommJobMetrologyTestP3(jrd, cs, v, tr, ctx, dic);
+                case JT.metrologyTestP3:
+                    // the metrology pages ask with "" or "SIL" for the test report, a device description page with its assistant's type for the results it shows
+                    if (string.IsNullOrEmpty(jrd.SpecificData) || jrd.SpecificData == "SIL") return new CommJobMetrologyTestP3(jrd, cs, v, tr, ctx, dic);
+                    return new CommJobGenericMetrologyTestP3(jrd, cs, v, tr, ctx, dic);
                 case JT.teachIn:
                     if (ns == "PulsFa") return new CommJobTeachInPulsFa(jrd, cs, v, par, tr, ctx, dic);
                     return new CommJobTeachIn(jrd, cs, v, par, tr, ctx, dic);

@@ -117,6 +117,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				case "StartHwExchangeAssistent":
 					navigator = new HwExNavigator(new DtmMethodArgument(deviceData, context, dictionary, blockNo, paramList), assistentType);
 					break;
+				// The device test and the SIL proof test of every device with the test; the proof
+				// test with its simulation steps only on the point level switches.
+				case "StartMetrologyAssistent":
+				case "StartSilMetrologyAssistent":
+					navigator = new MetrologyNavigator(new DtmMethodArgument(deviceData, context, dictionary, blockNo, paramList), assistentType);
+					break;
+				case "StartProofAssistent":
+					if (DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace) is P3PointFunctions)
+						navigator = new MetrologyNavigator(new DtmMethodArgument(deviceData, context, dictionary, blockNo, paramList), assistentType);
+					break;
             }
             // Always true, even when no case matched.
             return true;

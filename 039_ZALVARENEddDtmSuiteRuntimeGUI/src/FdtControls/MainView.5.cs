@@ -171,6 +171,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                     rd.BlockingGui = true;
                     return StartCommJob(rd) ? "1" : "0";
 
+                case "metrologyTest":
                 case "metrologyTestGeneric":
                     rd = new JobRequestData();
                     rd.JobType = context.FunctionNameSpace == "protrac" ? CommJob.JobTypes.metrologyTestProTrac : CommJob.JobTypes.metrologyTestP3;
@@ -224,6 +225,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             { "SetStage", CommJob.JobTypes.setStage }, { "DailyRestart", CommJob.JobTypes.dailyRestartPM2 },
             { "AutomaticSetup", CommJob.JobTypes.automaticSetupPM2 }, { "DocumentationAssist", CommJob.JobTypes.docuAssist },
             { "OffsetCorrection", CommJob.JobTypes.offsetCorrection }, { "ERCalculate", CommJob.JobTypes.erCalculate },
+            { "StartProofTestSimu", CommJob.JobTypes.proofTestSimuPoint },
         };
         #endregion
 
