@@ -292,6 +292,58 @@ namespace EddDtmSuite.Tests
         }
 
         [Fact]
+        public void PrintMenuOffersNoSilPrintOrTestsOnTheExampleDevice()
+        {
+            StringWriter log = new StringWriter();
+            DtmMainProxy dtm;
+            Form form;
+            MainView view = open(log, out dtm, out form);
+            try
+            {
+                ContextMenu print = (ContextMenu)typeof(MainView).GetField("contextMenuPrint", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(view);
+                typeof(ContextMenu).GetMethod("OnPopup", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(print, new object[] { System.EventArgs.Empty });
+                // the plics functions have neither the SIL documents (P3, P4 setup) nor the tests
+                Assert.Equal(new[] { "menuItemPrintParam" }, new[] { "menuItemPrintParam", "menuItemPrintSil", "menuItemPrintSeparator", "menuItemExecuteDeviceTest",
+                    "menuItemExecuteProofTest", "menuItemExecuteWhgTest", "menuItemExecuteSilWhgTest" }.Where(n => menu(view, n).Visible).ToArray());
+            }
+            finally
+            {
+                form.Close();
+                dtm.PrepareToRelease();
+            }
+        }
+
+        [Fact]
+        public void RestoredBackupShowsOnTheOpenPage()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "mv" + Path.GetRandomFileName() + ".xml");
+            StringWriter log = new StringWriter();
+            DtmMainProxy dtm;
+            Form form;
+            MainView view = open(log, out dtm, out form);
+            try
+            {
+                InstanceVariables backup = InstanceVariables.DeSerialize(dtm.CallbackMessageString("GetOfflineData", ""));
+                backup.GetVariable("Damping").ValueFloat = 7.5f;
+                File.WriteAllText(file, backup.Serialize());
+                TreeView tree = find<TreeView>(view);
+                tree.SelectedNode = tree.Nodes[1];
+                TextBox damping = find<TextBox>(findTag(find<genericPage>(view), "Damping"));
+                Assert.Equal("0.0", damping.Text);
+
+                EchoTrendTankTests.AnswerFileDialog(file, -1);
+                menu(view, "menuImport").PerformClick();
+                Assert.Equal("7.5", damping.Text);
+            }
+            finally
+            {
+                form.Close();
+                dtm.PrepareToRelease();
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
         public void EchoCurvePageOpensAnEchoFile()
         {
             string dir = Path.Combine(Path.GetTempPath(), "mv" + Path.GetRandomFileName());
@@ -331,6 +383,60 @@ namespace EddDtmSuite.Tests
                 form.Close();
                 dtm.PrepareToRelease();
                 Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
+        public void EchoCurvePageRecordsTheCurveOfTheDevice()
+        {
+            using (DeviceStandIn.FieldDevice device = new DeviceStandIn.FieldDevice(System.Net.IPAddress.Parse("127.0.2.1"), 0))
+            {
+                device.SetVvoIdentification();
+                device.SetVvoParameters();
+                StringWriter log = new StringWriter();
+                Frame frame = new Frame(log, Path.GetTempPath());
+                DtmMainProxy dtm = Program.Start(frame, log);
+                Assert.True(Program.SetCommunication(dtm, new CommDtmStandIn.EthernetChannel(frame), device.VvoEndPoint.ToString(), log));
+                GenericControl control = new GenericControl();
+                Form form = new Form();
+                form.ClientSize = control.Size;
+                control.Dock = DockStyle.Fill;
+                form.Controls.Add(control);
+                form.Show();
+                try
+                {
+                    // online parameterization: the view uploads the device, then reads its curve
+                    Assert.True(control.Init("FdtFrame_invoke_12", Program.FunctionCall.Replace("functionId=\"1\"", "functionId=\"12\""), dtm));
+                    MainView view = (MainView)control.Controls["child"];
+                    TreeView tree = find<TreeView>(view);
+                    tree.SelectedNode = tree.Nodes[3];
+                    CurveView curveView = find<CurveView>(find<echoPage>(view));
+                    EchoManager manager = (EchoManager)typeof(MainView).GetField("echoManager", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(view);
+                    Button record = (Button)curveView.Controls.Find("btRecord2", true)[0];
+                    for (int i = 0; i < 500 && !record.Enabled; i++)
+                    {
+                        Application.DoEvents();
+                        System.Threading.Thread.Sleep(20);
+                    }
+                    record.PerformClick();
+                    Assert.Equal(EchoManager.States.Recording, manager.State);
+                    // the curve of the upload and, recording, the next one
+                    for (int i = 0; i < 1000 && manager.GetNumberOfShots() < 2; i++)
+                    {
+                        Application.DoEvents();
+                        System.Threading.Thread.Sleep(20);
+                    }
+                    ((Button)curveView.Controls.Find("btStop", true)[0]).PerformClick();
+                    Assert.True(manager.GetNumberOfShots() >= 2, manager.LastError);
+                    EchoKurveData raw = new EchoKurveData(manager.GetShotFromIndex(manager.GetNumberOfShots() - 1).Items[(int)EchoShot.EchoShotItems.Rohwertkurve].SerializedData, 1);
+                    Assert.Equal(device.EchoCurve.Select(b => (short)b).ToArray(), raw.CurveData);
+                    Assert.NotEqual("", curveView.Controls.Find("lblDatum", true)[0].Text);
+                }
+                finally
+                {
+                    form.Close();
+                    dtm.PrepareToRelease();
+                }
             }
         }
 
