@@ -252,56 +252,6 @@ namespace EddDtmSuite.Tests
 
 		#region jobs
 
-		/// <summary>031: the level calibration table of a radiation sensor is loaded from a text file and saved again.</summary>
-		[Fact]
-		public void LinearizationTableIsImportedAndExportedAsText()
-		{
-			InstanceVariables data = variables("Measurement_Application_ApplicationSelect", "Units_LevelUnit_Unit", "Units_DistanceUnit_Unit",
-				"Units_DensityUnit_Unit", "Units_MassFlowUnit_Unit", "MultiIo_TemperatureMeasurement_Mode", "Density_AdditionalInputOutput_Function",
-				"Density_ThicknessOfProcessMaterial_Value", "TemperatureUnit_Unit", "BeltScale_ZeroAdjustmentCountrate_Value",
-				"BeltScale_ZeroAdjustmentTimestamp_SecondsSince_1_1_1970", "Density_TemperatureLaboratory_Value", "BeltScale_AdjustmentMode_Mode", "BeltScale_Configuration_InputSelect",
-				"LevelCalibrationPoints", "LevelCalibrationPointX[32]", "LevelCalibrationPointY[32]", "LevelCalibrationProcessTemp[32]",
-				"LevelCalibrationPointActive[32]", "LevelCalibrationDate[32]");
-			data.GetVariable("Measurement_Application_ApplicationSelect").ValueInt = (int)P3TracFunctions.Applications.level;
-			data.GetVariable("Units_LevelUnit_Unit").ValueInt = 45; // m
-			DtmContext ctx = TestDtm.Context("P3Trac", "160600");
-			string import = Path.GetTempFileName(), export = Path.GetTempFileName() + ".txt";
-			// X (count rate); Y (level); active; date; date as text; temperature; unit
-			File.WriteAllLines(import, new[] { "1200; 0.5; 1; 0; ; 0; 45;", "800; 2.25; 1; 0; ; 0; 0;" });
-			TestHost host = new TestHost();
-			Page page = new Page { Name = "AdjLinearizationPage" };
-
-			withFileDialog(import, () =>
-			{
-				using (AdjLinearizationPageTrac table = new AdjLinearizationPageTrac())
-				{
-					Assert.True(table.InitPage(ctx, new Parameters(), page, host, data, new ViewSettings(), 0, TestDtm.Texts()));
-					ContextMenu menu = find(table, c => c.ContextMenu != null).ContextMenu;
-					menu.MenuItems[4].PerformClick(); // load table
-				}
-			});
-			Assert.Equal(2, data.GetVariable("LevelCalibrationPoints").ValueInt);
-			Assert.Equal(800.0, item(data, "LevelCalibrationPointX", 1), 3);
-			Assert.Equal(2.25, item(data, "LevelCalibrationPointY", 1), 3);
-			Assert.NotEmpty(host.Changes);
-
-			withFileDialog(export, () =>
-			{
-				using (AdjLinearizationPageTrac table = new AdjLinearizationPageTrac())
-				{
-					ctx.PrivateDialogEnabled = true;
-					Assert.True(table.InitPage(ctx, new Parameters(), page, host, data, new ViewSettings(), 0, TestDtm.Texts()));
-					ContextMenu menu = find(table, c => c.ContextMenu != null).ContextMenu;
-					menu.MenuItems[3].PerformClick(); // save table
-				}
-			});
-			string[] lines = File.ReadAllLines(export);
-			Assert.Equal(2, lines.Length);
-			Assert.StartsWith("800.00; 2.250; 1; ", lines[1]);
-			File.Delete(import);
-			File.Delete(export);
-		}
-
 		/// <summary>040: the outputs page of a controller lists its relays and current outputs with the measuring points they follow.</summary>
 		[Fact]
 		public void ControllerOutputsPageShowsOutputsAndTheirMeasuringPoints()

@@ -34,14 +34,15 @@ namespace FdtFrame
 		/// <summary>The bus category of the DTM's VVO channel.</summary>
 		public const string VvoBusCategory = "41AC4930-B617-11D4-9393-004033A0F806";
 
-		/// <summary>Creates the DTM and runs it from Init to its information; returns the proxy.</summary>
-		public static DtmMainProxy Start(Frame frame, TextWriter log)
+		/// <summary>Creates the DTM and runs it from Init to its information; returns the proxy. deviceType: the FDT init
+		/// document of the device type to create (the one of dtm/ by default).</summary>
+		public static DtmMainProxy Start(Frame frame, TextWriter log, string deviceType = DeviceType)
 		{
 			DtmMainProxy dtm = new DtmMainProxy();
 			((IDtmBo)dtm).Init(ProgId);
 			dtm.InitNew();
 			log.WriteLine("Environment: " + dtm.Environment(SystemTag, frame));
-			log.WriteLine("InitNew: " + dtm.InitNew(DeviceType));
+			log.WriteLine("InitNew: " + dtm.InitNew(deviceType));
 			log.WriteLine("Config: " + dtm.Config(UserInfo));
 			log.WriteLine("SetLanguage: " + dtm.SetLanguage(1033));
 			log.WriteLine("GetFunctions: " + dtm.GetFunctions("<FDT xmlns=\"x-schema:FDTOperationPhaseSchema.xml\" operationPhase=\"engineering\" />"));

@@ -1,0 +1,214 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml;
+using DnControl;
+using FdtFrame;
+using VeTestCsDtm;
+using Xunit;
+using ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls;
+using ZALVAREN.EddDtmSuite.Runtime.GUI.GenericControls;
+using ZALVAREN.EddDtmSuite.Runtime.Variables;
+
+namespace EddDtmSuite.Tests
+{
+	/// <summary>
+	/// The special pages as a user opens them: MainView of the DTM the frame example starts (function 1), the page chosen
+	/// in its navigation tree. The pages of another device family come from that family's description in
+	/// tests/data/&lt;family&gt;.xml (how its device type differs from the example's, its parameters, pages and tree), put into the DTM's folder while the test runs.
+	/// </summary>
+	public class SpecialPagesTests
+	{
+		/// <summary>MainView of the frame's DTM for the example device or a family of tests/data in a form; Dispose closes both
+		/// and takes the family's description out of the DTM's folder again.</summary>
+		internal sealed class View : IDisposable
+		{
+			public readonly MainView Main;
+			public readonly DtmMainProxy Dtm;
+			public readonly StringWriter Log = new StringWriter();
+			private readonly Form form = new Form();
+			private readonly List<string> written = new List<string>();
+			private string typeInfo, typeInfoText;
+
+			public View(string family = null, Action<DtmMainProxy, Frame> online = null)
+			{
+				try
+				{
+					string deviceType = Program.DeviceType;
+					if (family != null)
+						deviceType = install(family);
+					Frame frame = new Frame(Log, Path.GetTempPath());
+					Dtm = Program.Start(frame, Log, deviceType);
+					online?.Invoke(Dtm, frame);
+					GenericControl control = new GenericControl();
+					form.ClientSize = new System.Drawing.Size(900, 650);
+					control.Dock = DockStyle.Fill;
+					form.Controls.Add(control);
+					form.Show();
+					string call = online == null ? Program.FunctionCall : Program.FunctionCall.Replace("functionId=\"1\"", "functionId=\"12\"");
+					Assert.True(control.Init("FdtFrame_invoke_1", call, Dtm), Log.ToString());
+					Main = (MainView)control.Controls["child"];
+					Button apply = (Button)Main.Controls.Find("cmdApply", true)[0];
+					WaitFor(() => apply.Enabled);
+				}
+				catch
+				{
+					Dispose();
+					throw;
+				}
+			}
+
+			/// <summary>Puts the family's description into the DTM's folder: its device type into the type list, its parameters
+			/// beside the example device's, its pages and tree. Gives the FDT init document of its device type.</summary>
+			private string install(string family)
+			{
+				XmlDocument doc = new XmlDocument();
+				doc.Load(Path.Combine(Path.GetDirectoryName(typeof(View).Assembly.Location), "data", family + ".xml"));
+				XmlElement info = doc.DocumentElement["DeviceTypeInfo"];
+				string id = info.GetAttribute("DeviceDescriptionPostfix"), xml = Path.Combine(TestDtm.Path, "xml");
+				// the family's type: the example device's entry with the family's attributes
+				typeInfo = Path.Combine(xml, "TypeInfo_Type.Puls.xml");
+				typeInfoText = File.ReadAllText(typeInfo);
+				XmlDocument types = new XmlDocument();
+				types.LoadXml(typeInfoText);
+				XmlElement example = (XmlElement)types.GetElementsByTagName("DeviceTypeInfo")[0], type = (XmlElement)example.CloneNode(true);
+				foreach (XmlAttribute a in info.Attributes)
+					type.SetAttribute(a.Name, a.Value);
+				example.ParentNode.InsertBefore(type, example);
+				types.Save(typeInfo);
+				Action<string, string> write = (name, text) =>
+				{
+					written.Add(Path.Combine(xml, name + "_" + id + ".xml"));
+					File.WriteAllText(written.Last(), text);
+				};
+				write("Parameter", File.ReadAllText(Path.Combine(xml, "Parameter_11061.xml")).Replace("</Items>", doc.DocumentElement["Parameters"].InnerXml + "</Items>"));
+				write("Transaction", File.ReadAllText(Path.Combine(xml, "Transaction_11061.xml")));
+				write("Pages", doc.DocumentElement["Pages"].OuterXml);
+				write("Navigation", doc.DocumentElement["Treenodes"].OuterXml);
+				return Program.DeviceType.Replace("\"11061\"", "\"" + info.GetAttribute("DeviceTypeId") + "\"");
+			}
+
+			/// <summary>Chooses the tree node of that text, as the user does, and gives the control of type T on the page shown.</summary>
+			public T Open<T>(string node) where T : Control
+			{
+				TreeView tree = Find<TreeView>(Main);
+				TreeNode chosen = nodes(tree.Nodes).FirstOrDefault(n => n.Text == node);
+				Assert.True(chosen != null, string.Join(", ", nodes(tree.Nodes).Select(n => n.Text)));
+				tree.SelectedNode = chosen;
+				Application.DoEvents();
+				T page = Find<T>(Main.Controls.Find("panelPage", true)[0]);
+				Assert.True(page != null, Log.ToString());
+				return page;
+			}
+
+			/// <summary>The instance data the DTM holds.</summary>
+			public InstanceVariables Stored()
+			{
+				return InstanceVariables.DeSerialize(Dtm.CallbackMessageString("GetOfflineData", ""));
+			}
+
+			private static IEnumerable<TreeNode> nodes(TreeNodeCollection list)
+			{
+				foreach (TreeNode n in list)
+				{
+					yield return n;
+					foreach (TreeNode child in nodes(n.Nodes))
+						yield return child;
+				}
+			}
+
+			public void Dispose()
+			{
+				form.Close();
+				Dtm?.PrepareToRelease();
+				foreach (string file in written)
+					File.Delete(file);
+				if (typeInfo != null)
+					File.WriteAllText(typeInfo, typeInfoText);
+			}
+		}
+
+		internal static T Find<T>(Control parent, Func<T, bool> match = null) where T : Control
+		{
+			foreach (Control c in parent.Controls)
+			{
+				if (c is T && (match == null || match((T)c))) return (T)c;
+				T found = Find(c, match);
+				if (found != null) return found;
+			}
+			return null;
+		}
+
+		internal static void WaitFor(Func<bool> done, int seconds = 10)
+		{
+			DateTime end = DateTime.Now.AddSeconds(seconds);
+			while (!done() && DateTime.Now < end)
+			{
+				Application.DoEvents();
+				System.Threading.Thread.Sleep(20);
+			}
+		}
+
+		/// <summary>The example device (plics): its linearisation table page takes a table from a text file and writes it
+		/// to one; Apply stores the imported table in the DTM's data set.</summary>
+		[Fact]
+		public void ExampleLinearisationTableIsImportedAndExported()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "lin" + Path.GetRandomFileName());
+			Directory.CreateDirectory(dir);
+			string import = Path.Combine(dir, "table.txt"), export = Path.Combine(dir, "saved.txt");
+			File.WriteAllLines(import, new[] { "* level volume", "0;20", "100\t100" });
+			using (View view = new View())
+			{
+				GenericTableControl table = view.Open<GenericTableControl>("Linearisation table");
+				Assert.Equal("0.00", table.GetTableValue(2, 0));
+				EchoTrendTankTests.AnswerFileDialog(import, -1);
+				table.Controls.OfType<Button>().Single(b => b.Text == "Import table").PerformClick();
+				Assert.Equal("20.00", table.GetTableValue(2, 0));
+				((Button)view.Main.Controls.Find("cmdApply", true)[0]).PerformClick();
+				Assert.Equal(20.0, ((InstanceVariableArray)view.Stored().GetVariable("LinTabY")).Variables["LinTabY0"].ValueDbl);
+
+				EchoTrendTankTests.AnswerFileDialog(export, -1);
+				table.Controls.OfType<Button>().Single(b => b.Text == "Export table").PerformClick();
+				Assert.Equal(new[] { "0.00          20.00", "100.00        100.00" }, File.ReadAllLines(export));
+			}
+			Directory.Delete(dir, true);
+		}
+
+		/// <summary>031: the level calibration table of a radiation sensor is loaded from a text file, shown, stored with
+		/// Apply and saved again (the frame allows the DTM's own dialogs).</summary>
+		[Fact]
+		public void TracCalibrationTableIsLoadedAndSaved()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "lin" + Path.GetRandomFileName());
+			Directory.CreateDirectory(dir);
+			string import = Path.Combine(dir, "table.txt"), export = Path.Combine(dir, "saved.txt");
+			// X (count rate); Y (level); active; date; date as text; temperature; unit
+			File.WriteAllLines(import, new[] { "1200; 0.5; 1; 0; ; 0; 45;", "800; 2.25; 1; 0; ; 0; 0;" });
+			using (View view = new View("Trac"))
+			{
+				ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Trac.AdjLinearizationPageTrac page = view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Trac.AdjLinearizationPageTrac>("Linearisation table");
+				ContextMenu menu = Find<Control>(page, c => c.ContextMenu != null).ContextMenu;
+				EchoTrendTankTests.AnswerFileDialog(import, -1);
+				menu.MenuItems[4].PerformClick();
+				C1.Win.C1FlexGrid.C1FlexGrid grid = Find<C1.Win.C1FlexGrid.C1FlexGrid>(page);
+				Assert.Contains(Enumerable.Range(0, grid.Cols.Count), c => Convert.ToString(grid[2, c]) == "800");
+				((Button)view.Main.Controls.Find("cmdApply", true)[0]).PerformClick();
+				InstanceVariables stored = view.Stored();
+				Assert.Equal(2, stored.GetVariable("LevelCalibrationPoints").ValueInt);
+				Assert.Equal(800.0, ((InstanceVariableArray)stored.GetVariable("LevelCalibrationPointX")).Variables["LevelCalibrationPointX1"].ValueDbl, 3);
+
+				view.Dtm.PrivateDialogEnabled(true);
+				Application.DoEvents();
+				EchoTrendTankTests.AnswerFileDialog(export, -1);
+				menu.MenuItems[3].PerformClick();
+				string[] lines = File.ReadAllLines(export);
+				Assert.Equal(2, lines.Length);
+				Assert.StartsWith("800.00; 2.250; 1; ", lines[1]);
+			}
+			Directory.Delete(dir, true);
+		}
+	}
+}
