@@ -210,5 +210,33 @@ namespace EddDtmSuite.Tests
 			}
 			Directory.Delete(dir, true);
 		}
+
+		private static IEnumerable<string> texts(Control parent)
+		{
+			foreach (Control c in parent.Controls)
+			{
+				if (c.Visible && !string.IsNullOrEmpty(c.Text)) yield return c.Text;
+				foreach (string t in texts(c)) yield return t;
+			}
+		}
+
+		/// <summary>The pages of the device families (029, 039, 040) open from the tree of their family's DTM and show its data.</summary>
+		[Theory]
+		[InlineData("Dis", "Options", "ConfigurationPageDis", "HART communication")]
+		[InlineData("Dis", "Measured value", "MeasValuePageDis", "Sensor value")]
+		[InlineData("Dis", "Diagnosis", "DiagnosePageDis", "Device status")]
+		[InlineData("Point", "Options", "ConfigurationPagePoint", "VEGAPOINT 21/23/31")]
+		[InlineData("Met", "Diagnosis", "DiagPageMet", "(Online)")]
+		[InlineData("Met", "Options", "ConfigurationPageMet", "Selected hardware")]
+		public void FamilyPageOpensFromTheTree(string family, string node, string pageClass, string shown)
+		{
+			using (View view = new View(family))
+			{
+				Control page = view.Open<Control>(node);
+				Assert.Equal(pageClass, page.GetType().Name);
+				Assert.Contains(shown, texts(page));
+				Assert.DoesNotContain(texts(page), t => t.StartsWith("?"));
+			}
+		}
 	}
 }
