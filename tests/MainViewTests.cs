@@ -71,7 +71,7 @@ namespace EddDtmSuite.Tests
             try
             {
                 TreeView tree = find<TreeView>(view);
-                Assert.Equal(new[] { "Device information", "Basic setup", "Measured value", "Linearisation table", "Echo curve", "Device trend" },
+                Assert.Equal(new[] { "Device information", "Basic setup", "Measured value", "Linearisation table", "Modbus registers", "Laboratory parameters", "Echo curve", "Device trend" },
                     tree.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray());
 
                 tree.SelectedNode = tree.Nodes[1];
@@ -319,7 +319,7 @@ namespace EddDtmSuite.Tests
             try
             {
                 TreeView tree = find<TreeView>(view);
-                tree.SelectedNode = tree.Nodes[4];
+                tree.SelectedNode = tree.Nodes[6];
                 CurveView curveView = find<CurveView>(find<echoPage>(view));
                 EchoTrendTankTests.AnswerFileDialog(Path.Combine(dir, "4711_Echo" + EchoFileBase.EchoCurveP2Ext), -1);
                 menu(curveView, "miFileOpen").PerformClick();
@@ -356,7 +356,7 @@ namespace EddDtmSuite.Tests
             try
             {
                 TreeView tree = find<TreeView>(view);
-                tree.SelectedNode = tree.Nodes[5];
+                tree.SelectedNode = tree.Nodes[7];
                 TrendView trendView = find<TrendView>(find<TrendPage>(view));
                 string path = Path.Combine(dir, "4711_trend" + TrendFileBase.DeviceTrendExt);
                 EchoTrendTankTests.AnswerFileDialog(path, -1);

@@ -457,56 +457,6 @@ namespace EddDtmSuite.Tests
 				Assert.Equal(expected.Value, result.GetVariable(expected.Key).ValueStr);
 		}
 
-		/// <summary>017: the register page of a Modbus device lists the registers of its register list file and reads them from the device.</summary>
-		[Fact]
-		public void RegisterPageReadsTheRegistersOfItsListFromTheDevice()
-		{
-			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.0.76"), 0))
-			{
-				device.SetParameter(new byte[] { 11 }, new byte[] { 0 }); // read first to check the link
-				device.SetRegister(true, 200, 1);
-				device.SetRegister(false, 100, 7);
-				device.SetRegister(false, 101, 0x4020); // 2.5 as a float, high word first
-				device.SetRegister(false, 102, 0x0000);
-				DtmContext ctx = TestDtm.Context("plics", "160600");
-				ctx.ConnectionState = DtmContext.ConnectionStates.onlineChecked;
-				InstanceVariables data = variables();
-				NetCommWrapper server = commServer(ctx, data, device);
-				TextProvider dictionary = TestDtm.Texts();
-				TestHost host = new TestHost();
-				List<string> requests = new List<string>(), messages = new List<string>();
-
-				using (closeMessageBoxes(messages))
-				using (Form form = new Form())
-				using (RegisterTable page = new RegisterTable())
-				{
-					host.Actions = (action, xml) =>
-					{
-						requests.Add(action);
-						JobRequestData request = new JobRequestData { JobType = CommJob.JobTypes.modbusRegister, SpecificData = xml };
-						page.ServiceCallback("", runJob(new CommJobModbusRegister(request, server, data, dictionary, "", ctx)));
-						return "1";
-					};
-					form.Controls.Add(page);
-					form.Show();
-					Assert.True(page.InitPage(ctx, new Parameters(), new Page { Name = "RegisterTable" }, host, data, new ViewSettings(), 0, dictionary));
-					// the page reads the registers shortly after it is shown
-					DateTime end = DateTime.Now.AddSeconds(10);
-					while (requests.Count == 0 && DateTime.Now < end)
-					{
-						Application.DoEvents();
-						Thread.Sleep(20);
-					}
-
-					ListView list = (ListView)find(page, c => c is ListView);
-					Assert.Empty(messages);
-					Assert.Equal(new[] { "ModbusRegister" }, requests);
-					Assert.Equal(new[] { "100", "Status", "", "7", "0x0007" }, list.Items[0].SubItems.Cast<ListViewItem.ListViewSubItem>().Select(i => i.Text));
-					Assert.Equal(new[] { "101", "Distance", "m", "2.50" }, list.Items[1].SubItems.Cast<ListViewItem.ListViewSubItem>().Take(4).Select(i => i.Text));
-				}
-			}
-		}
-
 		/// <summary>
 		/// Runs the P3 lock assistant on an open device whose PIN is 4711, the user typing the PINs one after the other on
 		/// the PIN page; gives the pages shown, the lock job results and the device's lock state after each job.

@@ -51,7 +51,7 @@ namespace EddDtmSuite.Tests
 					Assert.True(control.Init("FdtFrame_invoke_1", call, Dtm), Log.ToString());
 					Main = (MainView)control.Controls["child"];
 					Button apply = (Button)Main.Controls.Find("cmdApply", true)[0];
-					WaitFor(() => apply.Enabled);
+					WaitFor(() => apply.Enabled, online == null ? 10 : 30);
 				}
 				catch
 				{
@@ -236,6 +236,60 @@ namespace EddDtmSuite.Tests
 				Assert.Equal(pageClass, page.GetType().Name);
 				Assert.Contains(shown, texts(page));
 				Assert.DoesNotContain(texts(page), t => t.StartsWith("?"));
+			}
+		}
+
+		/// <summary>017: online, the example device's register page lists the registers of its register list and reads
+		/// them from the device through the DTM.</summary>
+		[Fact]
+		public void RegisterPageReadsTheRegistersOfItsListFromTheDevice()
+		{
+			using (DeviceStandIn.FieldDevice device = new DeviceStandIn.FieldDevice(System.Net.IPAddress.Parse("127.0.5.1"), 0))
+			{
+				device.SetVvoIdentification();
+				device.SetVvoParameters();
+				device.SetRegister(true, 200, 1);
+				device.SetRegister(false, 100, 7);
+				device.SetRegister(false, 101, 0x4020); // 2.5 as a float, high word first
+				device.SetRegister(false, 102, 0x0000);
+				using (View view = new View(null, (dtm, frame) => Assert.True(Program.SetCommunication(dtm, new CommDtmStandIn.EthernetChannel(frame), device.VvoEndPoint.ToString(), new StringWriter()))))
+				{
+					ListView list = Find<ListView>(view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Modbus.RegisterTable>("Modbus registers"));
+					WaitFor(() => list.Items.Count > 1 && list.Items[1].SubItems.Count > 3 && list.Items[1].SubItems[3].Text == "2.50", 20);
+					Assert.Equal(new[] { "100", "Status", "", "7", "0x0007" }, list.Items[0].SubItems.Cast<ListViewItem.ListViewSubItem>().Select(i => i.Text));
+					Assert.Equal(new[] { "101", "Distance", "m", "2.50" }, list.Items[1].SubItems.Cast<ListViewItem.ListViewSubItem>().Take(4).Select(i => i.Text));
+				}
+			}
+		}
+
+		/// <summary>039: online, the example device's laboratory parameter page reads a VVO parameter of the device (its serial
+		/// number) through the DTM and writes a new value to it.</summary>
+		[Fact]
+		public void ComtestPageReadsAndWritesAParameterOfTheDevice()
+		{
+			using (DeviceStandIn.FieldDevice device = new DeviceStandIn.FieldDevice(System.Net.IPAddress.Parse("127.0.5.2"), 0))
+			{
+				device.SetVvoIdentification();
+				device.SetVvoParameters();
+				using (View view = new View(null, (dtm, frame) => Assert.True(Program.SetCommunication(dtm, new CommDtmStandIn.EthernetChannel(frame), device.VvoEndPoint.ToString(), new StringWriter()))))
+				{
+					ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All.ComtestPage page = view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All.ComtestPage>("Laboratory parameters");
+					ComboBox parameter = (ComboBox)page.Controls["lstParameter"];
+					Button upload = (Button)page.Controls["cmdUpload"], download = (Button)page.Controls["cmdDownload"];
+					TextBox data = (TextBox)page.Controls["txtData"];
+					parameter.SelectedIndex = 1;
+					WaitFor(() => upload.Enabled, 20);
+					upload.PerformClick();
+					WaitFor(() => data.Text == "43215678", 20);
+					Assert.Equal("43215678", data.Text);
+
+					data.Text = "4711";
+					WaitFor(() => download.Enabled, 20);
+					download.PerformClick();
+					byte[] serialNumber = { 0x10, 0x02, 41, 0, 0 };
+					WaitFor(() => System.Text.Encoding.ASCII.GetString(device.GetParameter(serialNumber)) == "4711", 20);
+					Assert.Equal("4711", System.Text.Encoding.ASCII.GetString(device.GetParameter(serialNumber)));
+				}
 			}
 		}
 	}
