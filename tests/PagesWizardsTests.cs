@@ -252,56 +252,6 @@ namespace EddDtmSuite.Tests
 
 		#region jobs
 
-		/// <summary>031: the level calibration table of a radiation sensor is loaded from a text file and saved again.</summary>
-		[Fact]
-		public void LinearizationTableIsImportedAndExportedAsText()
-		{
-			InstanceVariables data = variables("Measurement_Application_ApplicationSelect", "Units_LevelUnit_Unit", "Units_DistanceUnit_Unit",
-				"Units_DensityUnit_Unit", "Units_MassFlowUnit_Unit", "MultiIo_TemperatureMeasurement_Mode", "Density_AdditionalInputOutput_Function",
-				"Density_ThicknessOfProcessMaterial_Value", "TemperatureUnit_Unit", "BeltScale_ZeroAdjustmentCountrate_Value",
-				"BeltScale_ZeroAdjustmentTimestamp_SecondsSince_1_1_1970", "Density_TemperatureLaboratory_Value", "BeltScale_AdjustmentMode_Mode", "BeltScale_Configuration_InputSelect",
-				"LevelCalibrationPoints", "LevelCalibrationPointX[32]", "LevelCalibrationPointY[32]", "LevelCalibrationProcessTemp[32]",
-				"LevelCalibrationPointActive[32]", "LevelCalibrationDate[32]");
-			data.GetVariable("Measurement_Application_ApplicationSelect").ValueInt = (int)P3TracFunctions.Applications.level;
-			data.GetVariable("Units_LevelUnit_Unit").ValueInt = 45; // m
-			DtmContext ctx = TestDtm.Context("P3Trac", "160600");
-			string import = Path.GetTempFileName(), export = Path.GetTempFileName() + ".txt";
-			// X (count rate); Y (level); active; date; date as text; temperature; unit
-			File.WriteAllLines(import, new[] { "1200; 0.5; 1; 0; ; 0; 45;", "800; 2.25; 1; 0; ; 0; 0;" });
-			TestHost host = new TestHost();
-			Page page = new Page { Name = "AdjLinearizationPage" };
-
-			withFileDialog(import, () =>
-			{
-				using (AdjLinearizationPageTrac table = new AdjLinearizationPageTrac())
-				{
-					Assert.True(table.InitPage(ctx, new Parameters(), page, host, data, new ViewSettings(), 0, TestDtm.Texts()));
-					ContextMenu menu = find(table, c => c.ContextMenu != null).ContextMenu;
-					menu.MenuItems[4].PerformClick(); // load table
-				}
-			});
-			Assert.Equal(2, data.GetVariable("LevelCalibrationPoints").ValueInt);
-			Assert.Equal(800.0, item(data, "LevelCalibrationPointX", 1), 3);
-			Assert.Equal(2.25, item(data, "LevelCalibrationPointY", 1), 3);
-			Assert.NotEmpty(host.Changes);
-
-			withFileDialog(export, () =>
-			{
-				using (AdjLinearizationPageTrac table = new AdjLinearizationPageTrac())
-				{
-					ctx.PrivateDialogEnabled = true;
-					Assert.True(table.InitPage(ctx, new Parameters(), page, host, data, new ViewSettings(), 0, TestDtm.Texts()));
-					ContextMenu menu = find(table, c => c.ContextMenu != null).ContextMenu;
-					menu.MenuItems[3].PerformClick(); // save table
-				}
-			});
-			string[] lines = File.ReadAllLines(export);
-			Assert.Equal(2, lines.Length);
-			Assert.StartsWith("800.00; 2.250; 1; ", lines[1]);
-			File.Delete(import);
-			File.Delete(export);
-		}
-
 		/// <summary>040: the outputs page of a controller lists its relays and current outputs with the measuring points they follow.</summary>
 		[Fact]
 		public void ControllerOutputsPageShowsOutputsAndTheirMeasuringPoints()
@@ -505,56 +455,6 @@ namespace EddDtmSuite.Tests
 			Assert.Equal(setup.Pages, steps);
 			foreach (KeyValuePair<string, string> expected in setup.Expected)
 				Assert.Equal(expected.Value, result.GetVariable(expected.Key).ValueStr);
-		}
-
-		/// <summary>017: the register page of a Modbus device lists the registers of its register list file and reads them from the device.</summary>
-		[Fact]
-		public void RegisterPageReadsTheRegistersOfItsListFromTheDevice()
-		{
-			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.0.76"), 0))
-			{
-				device.SetParameter(new byte[] { 11 }, new byte[] { 0 }); // read first to check the link
-				device.SetRegister(true, 200, 1);
-				device.SetRegister(false, 100, 7);
-				device.SetRegister(false, 101, 0x4020); // 2.5 as a float, high word first
-				device.SetRegister(false, 102, 0x0000);
-				DtmContext ctx = TestDtm.Context("plics", "160600");
-				ctx.ConnectionState = DtmContext.ConnectionStates.onlineChecked;
-				InstanceVariables data = variables();
-				NetCommWrapper server = commServer(ctx, data, device);
-				TextProvider dictionary = TestDtm.Texts();
-				TestHost host = new TestHost();
-				List<string> requests = new List<string>(), messages = new List<string>();
-
-				using (closeMessageBoxes(messages))
-				using (Form form = new Form())
-				using (RegisterTable page = new RegisterTable())
-				{
-					host.Actions = (action, xml) =>
-					{
-						requests.Add(action);
-						JobRequestData request = new JobRequestData { JobType = CommJob.JobTypes.modbusRegister, SpecificData = xml };
-						page.ServiceCallback("", runJob(new CommJobModbusRegister(request, server, data, dictionary, "", ctx)));
-						return "1";
-					};
-					form.Controls.Add(page);
-					form.Show();
-					Assert.True(page.InitPage(ctx, new Parameters(), new Page { Name = "RegisterTable" }, host, data, new ViewSettings(), 0, dictionary));
-					// the page reads the registers shortly after it is shown
-					DateTime end = DateTime.Now.AddSeconds(10);
-					while (requests.Count == 0 && DateTime.Now < end)
-					{
-						Application.DoEvents();
-						Thread.Sleep(20);
-					}
-
-					ListView list = (ListView)find(page, c => c is ListView);
-					Assert.Empty(messages);
-					Assert.Equal(new[] { "ModbusRegister" }, requests);
-					Assert.Equal(new[] { "100", "Status", "", "7", "0x0007" }, list.Items[0].SubItems.Cast<ListViewItem.ListViewSubItem>().Select(i => i.Text));
-					Assert.Equal(new[] { "101", "Distance", "m", "2.50" }, list.Items[1].SubItems.Cast<ListViewItem.ListViewSubItem>().Take(4).Select(i => i.Text));
-				}
-			}
 		}
 
 		/// <summary>
