@@ -24,22 +24,6 @@ namespace EddDtmSuite.Tests
 	[Collection("Comtest")]
 	public class ComtestTests
 	{
-		// a VVO3 structure (index 1003: distance and unit) and a VVO1 parameter (40, indexes 1 and 6)
-		const string TransactionFile =
-			"<?xml version=\"1.0\" encoding=\"utf-8\"?>\n" +
-			"<Transactions xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"><Items>\n" +
-			" <Vvo3Transaction Index=\"1003\" SubIndex=\"0\" Version=\"1\"><Content>\n" +
-			"  <TransactionContent ParameterName=\"Value\" DataType=\"VFLT32\" />\n" +
-			"  <TransactionContentString ParameterName=\"Unit\" DataType=\"VCHAR\" Length=\"4\" />\n" +
-			" </Content><Name>Distance</Name><Protocol>VVO3</Protocol></Vvo3Transaction>\n" +
-			" <Vvo1Transaction bEscPara=\"false\" paraNo=\"40\" maxReturnLength=\"2\"><Name>Para 40</Name>\n" +
-			"  <dataType><paraDataType baseDataType=\"VU16\" multiplier=\"1\" /></dataType>\n" +
-			"  <ContentVVO1><idxUsed><unsignedByte>1</unsignedByte><unsignedByte>6</unsignedByte></idxUsed></ContentVVO1>\n" +
-			" </Vvo1Transaction>\n" +
-			"</Items></Transactions>";
-
-		static readonly byte[] Distance = { 252, 0x03, 0xEB };
-
 		/// <summary>Runs the body with a fresh working directory, where the program keeps its files.</summary>
 		static void InTempDirectory(Action body)
 		{
@@ -49,7 +33,8 @@ namespace EddDtmSuite.Tests
 			Environment.CurrentDirectory = dir;
 			try
 			{
-				File.WriteAllText(Path.Combine(dir, "Vvo3Parameter.xml"), TransactionFile);
+				// the transaction file the program ships beside it
+				File.Copy(Path.Combine(Path.GetDirectoryName(typeof(FormMain).Assembly.Location), "Vvo3Parameter.xml"), Path.Combine(dir, "Vvo3Parameter.xml"));
 				body();
 			}
 			finally
@@ -101,7 +86,7 @@ namespace EddDtmSuite.Tests
 		static FormMain StartWith(FieldDevice device)
 		{
 			FormMain form = new FormMain(new string[0]);
-			FormMain.settings.CommunicationSettings.IPAddr = "127.0.0.1:" + device.VvoEndPoint.Port;
+			FormMain.settings.CommunicationSettings.IPAddr = device.VvoEndPoint.ToString();
 			form.Show();
 			return form;
 		}
@@ -170,23 +155,31 @@ namespace EddDtmSuite.Tests
 			});
 		}
 
+		/// <summary>The example device: the plics sensor's parameters as the device stand-in holds them.</summary>
+		static FieldDevice ExampleDevice(string address)
+		{
+			FieldDevice device = new FieldDevice(IPAddress.Parse(address), 0);
+			device.SetVvoIdentification();
+			device.SetVvoParameters();
+			return device;
+		}
+
+		static readonly byte[] SerialNumber = { 19, 0, 0 };
+
 		[Fact]
-		public void ReadsAVvo1AndAVvo3Transaction()
+		public void ReadsTheExampleDeviceWithTheShippedTransactions()
 		{
 			InTempDirectory(() =>
 			{
-				using (FieldDevice device = new FieldDevice(IPAddress.Loopback, 0))
+				using (FieldDevice device = ExampleDevice("127.0.3.2"))
 				{
-					device.SetParameter(Distance, new byte[] { 0x40, 0x20, 0, 0, (byte)'m', 0, 0, 0 });
-					device.SetParameter(new byte[] { 40, 1, 6 }, new byte[] { 0x40, 0x01 });
 					FormMain form = StartWith(device);
 					Grid(form).ClearSelection();
 					form.RunTransactions(TransactionItem.Operations.upload);
 					WaitWhileBusy(form);
-					Assert.Equal("2.5", Convert.ToString(Row(form, "Distance.Value").Cells[1].Value).Replace(',', '.'));
-					Assert.Equal("m", Row(form, "Distance.Unit").Cells[1].Value);
-					Assert.Equal("320", Row(form, "Para 40").Cells[1].Value);
-					Assert.Equal("0", Row(form, "Para 40").Cells[2].Value);
+					Assert.Equal("4;3;2;1;5;6;7;8", Row(form, "Serial number").Cells[1].Value);
+					Assert.Equal("0", Convert.ToString(Row(form, "Lock status.Lock state").Cells[1].Value));
+					Assert.Equal("0", Row(form, "Serial number").Cells[2].Value);
 					form.Close();
 				}
 			});
@@ -197,18 +190,17 @@ namespace EddDtmSuite.Tests
 		{
 			InTempDirectory(() =>
 			{
-				using (FieldDevice device = new FieldDevice(IPAddress.Loopback, 0))
+				using (FieldDevice device = ExampleDevice("127.0.3.3"))
 				{
-					device.SetParameter(Distance, new byte[] { 0x40, 0x20, 0, 0, (byte)'m', 0, 0, 0 });
 					FormMain form = StartWith(device);
-					DataGridViewRow value = Row(form, "Distance.Value");
-					value.Cells[1].Value = "4";
-					Row(form, "Distance.Unit").Cells[1].Value = "ft";
+					DataGridViewRow value = Row(form, "Lock status.Lock state");
+					value.Cells[1].Value = "1";
+					Row(form, "Lock status.SIL").Cells[1].Value = "0";
 					Grid(form).ClearSelection();
 					value.Selected = true;
 					form.RunTransactions(TransactionItem.Operations.download);
 					WaitWhileBusy(form);
-					Assert.Equal(new byte[] { 0x40, 0x80, 0, 0, (byte)'f', (byte)'t', 0, 0 }, device.GetParameter(Distance));
+					Assert.Equal(1, device.LockState);
 					form.Close();
 				}
 			});
@@ -274,13 +266,10 @@ namespace EddDtmSuite.Tests
 		{
 			InTempDirectory(() =>
 			{
-				using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.0.60"), 0))
+				// the frame's folder holds no transaction file: the DTM starts the program in its own folder
+				File.Delete("Vvo3Parameter.xml");
+				using (FieldDevice device = ExampleDevice("127.0.3.4"))
 				{
-					device.SetVvoIdentification();
-					device.SetVvoParameters();
-					device.SetParameter(Distance, new byte[] { 0x40, 0x20, 0, 0, (byte)'m', 0, 0, 0 });
-					device.SetParameter(new byte[] { 40, 1, 6 }, new byte[] { 0x40, 0x01 });
-
 					// the frame's DTM, online to the device, starts its Comtest function
 					StringWriter log = new StringWriter();
 					FdtFrame.Frame frame = new FdtFrame.Frame(log, Path.GetTempPath());
@@ -301,23 +290,21 @@ namespace EddDtmSuite.Tests
 							answered = device.Answered;
 							frame.WaitFor("read", 1000);
 						}
-						device.SetParameter(Distance, new byte[] { 0x3F, 0x80, 0, 0, (byte)'f', (byte)'t', 0, 0 });
-						device.SetParameter(new byte[] { 40, 1, 6 }, new byte[] { 0, 0 });
+						device.SetParameter(SerialNumber, Encoding.ASCII.GetBytes("00000000"));
+						device.LockState = 1;
 
 						// then writes what it read: the device has its first values again
 						XDoTool("key --window " + window + " alt+c w");
 						watch.Restart();
-						while (device.GetParameter(new byte[] { 40, 1, 6 })[0] == 0 && watch.ElapsedMilliseconds < 30000)
+						while (device.LockState == 1 && watch.ElapsedMilliseconds < 30000)
 							frame.WaitFor("written", 100);
-						Assert.Equal(new byte[] { 0x40, 0x20, 0, 0, (byte)'m', 0, 0, 0 }, device.GetParameter(Distance));
-						Assert.Equal(new byte[] { 0x40, 0x01 }, device.GetParameter(new byte[] { 40, 1, 6 }));
+						Assert.Equal("43215678", Encoding.ASCII.GetString(device.GetParameter(SerialNumber)));
+						Assert.Equal(0, device.LockState);
 					}
 					finally
 					{
 						// the frame releases the DTM's communication and then the DTM, which closes the program
-						dtm.PrepareToReleaseCommunication();
-						frame.WaitFor("OnOnlineStateChanged False", 10000);
-						dtm.ReleaseCommunication();
+						FdtFrame.Program.ReleaseCommunication(dtm, frame, log);
 						dtm.PrepareToRelease();
 					}
 					Stopwatch closing = Stopwatch.StartNew();

@@ -1,7 +1,13 @@
 using System.IO;
+using System.Net;
+using System.Windows.Forms;
 using System.Xml;
+using CommDtmStandIn;
+using DeviceStandIn;
 using FdtFrame;
+using Jigfdt.Fdt100;
 using VeTestCsDtm;
+using ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls;
 using Xunit;
 
 namespace EddDtmSuite.Tests
@@ -29,6 +35,38 @@ namespace EddDtmSuite.Tests
 
 			Assert.True(dtm.PrepareToRelease());
 			Assert.Contains("frame <- OnPreparedToRelease " + Program.SystemTag, log.ToString());
+		}
+
+		[Fact]
+		public void FrameOpensTheFunctionItsUserNames()
+		{
+			StringWriter log = new StringWriter();
+			DtmMainProxy dtm = Program.Start(new Frame(log, Path.GetTempPath()), log);
+			using (Form form = new Form())
+			{
+				IDtmActiveXControl diagnosis = Program.OpenFunction(dtm, form, Program.FunctionCall.Replace("\"1\"", "\"6\""), log);
+				Assert.IsType<MainView>(form.Controls[0].Controls["child"]);
+				Assert.True(diagnosis.PrepareToRelease());
+			}
+			Assert.True(dtm.PrepareToRelease());
+		}
+
+		[Fact]
+		public void FrameReleasesTheDtmAfterOnlineWork()
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.3.1"), 0))
+			{
+				device.SetVvoIdentification();
+				StringWriter log = new StringWriter();
+				Frame frame = new Frame(log, Path.GetTempPath());
+				DtmMainProxy dtm = Program.Start(frame, log);
+				Assert.True(Program.SetCommunication(dtm, new EthernetChannel(frame), device.VvoEndPoint.ToString(), log));
+				Assert.Contains("SetChannelParameters: True", log.ToString());
+				Assert.Contains("statusFlag=\"ok\"", dtm.GetDeviceStatus());
+
+				Assert.True(Program.ReleaseCommunication(dtm, frame, log));
+				Assert.True(dtm.PrepareToRelease());
+			}
 		}
 	}
 }

@@ -34,7 +34,8 @@ namespace EddDtmSuite.Tests
 		{
 			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.0.71"), 0) { Tag = "LT 4711", SerialNumber = 12345678 })
 			{
-				Frame frame = new Frame("127.0.0.71");
+				// the device named twice, as device= and scan= do, is one device
+				Frame frame = new Frame("127.0.0.71", "127.0.0.71:" + device.VvoEndPoint.Port);
 				string status = null;
 				frame.WindowOpened += window =>
 				{

@@ -112,7 +112,8 @@ public class VvoChannelHandler : ChannelHandler
         catch { return false; }
 
         //  write device info to DTM			
-        if (FdtVariablesHandler.SetPrivateParameters(xmlInOut,context, deviceData, ref dataChanged, ref communicationChanged, parameterList, dictionary))
+        success = FdtVariablesHandler.SetPrivateParameters(xmlInOut,context, deviceData, ref dataChanged, ref communicationChanged, parameterList, dictionary);
+        if (success)
         {
             if (communicationChanged)
             {

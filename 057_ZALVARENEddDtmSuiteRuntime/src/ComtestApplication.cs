@@ -47,7 +47,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
       /// <summary>
       /// Opens the exchange object under a new connection id, described by the device data, and
       /// starts the communication-test program (Comtest.exe beside the DTM assemblies) with that
-      /// id, so it links to this transaction.
+      /// id, so it links to this transaction; it starts in its own folder, where its files lie.
       /// </summary>
       public void StartApplication()
       {
@@ -67,7 +67,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
          string infoXml = info.OuterXml;
          remoteObject.Init(ref connId, ref infoXml);
          this.applicationClosed = (byte)0;
-         System.Diagnostics.Process.Start(System.IO.Path.Combine(context.AssemblyPath, "Comtest.exe"), connId);
+         System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(System.IO.Path.Combine(context.AssemblyPath, "Comtest.exe"), connId) { WorkingDirectory = context.AssemblyPath });
       }
 
       /// <summary>

@@ -164,8 +164,53 @@ namespace FdtFrame
 		}
 
 		/// <summary>
-		/// FdtFrame.exe [device=ip]: starts the DTM, saves and loads its instance; with device= it starts a field device
-		/// stand-in at that loopback address and runs the online jobs through the frame's Ethernet channel to it.
+		/// The frame's release of the DTM's communication after online work: PrepareToReleaseCommunication, and once the
+		/// DTM has ended its jobs and gone offline, ReleaseCommunication.
+		/// </summary>
+		public static bool ReleaseCommunication(DtmMainProxy dtm, Frame frame, TextWriter log)
+		{
+			bool prepared = dtm.PrepareToReleaseCommunication();
+			log.WriteLine("PrepareToReleaseCommunication: " + prepared);
+			if (prepared)
+				frame.WaitFor("OnOnlineStateChanged False", 10000);
+			bool released = dtm.ReleaseCommunication();
+			log.WriteLine("ReleaseCommunication: " + released);
+			return released;
+		}
+
+		/// <summary>
+		/// Opens a function of GetFunctions as a frame does: the ActiveX the DTM names for it, created and put into the
+		/// frame's window; a function without one the DTM runs itself (InvokeFunctionRequest). Returns the ActiveX, null when
+		/// there is none or its Init failed.
+		/// </summary>
+		public static IDtmActiveXControl OpenFunction(DtmMainProxy dtm, Form form, string functionCall, TextWriter log)
+		{
+			string guid = dtm.GetActiveXGuid(functionCall);
+			log.WriteLine("GetActiveXGuid: " + guid);
+			if (guid == "")
+			{
+				log.WriteLine("InvokeFunctionRequest: " + dtm.InvokeFunctionRequest("FdtFrame_invoke", functionCall));
+				return null;
+			}
+			string progId = dtm.GetActiveXProgId(functionCall);
+			log.WriteLine("GetActiveXProgId: " + progId);
+			Type controlType = typeof(DtmMainProxy).Assembly.GetType(progId);
+			if (controlType == null)
+				return null;
+			Control control = (Control)Activator.CreateInstance(controlType);
+			IDtmActiveXControl activeX = (IDtmActiveXControl)control;
+			form.ClientSize = control.Size;
+			control.Dock = DockStyle.Fill;
+			form.Controls.Add(control);
+			bool init = activeX.Init("FdtFrame_invoke", functionCall, dtm);
+			log.WriteLine("ActiveX Init: " + init);
+			return init ? activeX : null;
+		}
+
+		/// <summary>
+		/// FdtFrame.exe [device=ip] [function=N]: starts the DTM, saves and loads its instance; with device= it starts a field
+		/// device stand-in at that loopback address and runs the online jobs through the frame's Ethernet channel to it; then
+		/// opens function N of GetFunctions (1 by default) in the frame's window, and on close releases what it opened.
 		/// </summary>
 		[STAThread]
 		public static int Main(string[] args)
@@ -185,27 +230,18 @@ namespace FdtFrame
 				Online(dtm, frame, new CommDtmStandIn.EthernetChannel(frame), fieldDevice.VvoEndPoint.ToString(), Console.Out);
 			}
 
-			// The frame creates the ActiveX the DTM names for the function and shows it in a window.
-			Console.WriteLine("GetActiveXGuid: " + dtm.GetActiveXGuid(FunctionCall));
-			string progId = dtm.GetActiveXProgId(FunctionCall);
-			Console.WriteLine("GetActiveXProgId: " + progId);
-			Type controlType = typeof(DtmMainProxy).Assembly.GetType(progId);
-			if (controlType == null)
-			{
-				Console.WriteLine("PrepareToRelease: " + dtm.PrepareToRelease());
-				return 1;
-			}
-			Control control = (Control)Activator.CreateInstance(controlType);
-			IDtmActiveXControl activeX = (IDtmActiveXControl)control;
+			string function = Array.Find(args, a => a.StartsWith("function="));
+			string functionCall = function == null ? FunctionCall : FunctionCall.Replace("\"1\"", "\"" + function.Substring(9) + "\"");
 			Form form = new Form();
 			form.Text = "FdtFrame - " + SystemTag;
-			form.ClientSize = control.Size;
-			control.Dock = DockStyle.Fill;
-			form.Controls.Add(control);
-			Console.WriteLine("ActiveX Init: " + activeX.Init("FdtFrame_invoke_1", FunctionCall, dtm));
+			// The frame opens the function its user names (function=N) in its window.
+			IDtmActiveXControl activeX = OpenFunction(dtm, form, functionCall, Console.Out);
 			form.FormClosed += delegate
 			{
-				Console.WriteLine("ActiveX PrepareToRelease: " + activeX.PrepareToRelease());
+				if (activeX != null)
+					Console.WriteLine("ActiveX PrepareToRelease: " + activeX.PrepareToRelease());
+				if (fieldDevice != null)
+					ReleaseCommunication(dtm, frame, Console.Out);
 				Console.WriteLine("PrepareToRelease: " + dtm.PrepareToRelease());
 				if (fieldDevice != null) fieldDevice.Dispose();
 			};

@@ -175,11 +175,12 @@ namespace DeviceStandIn
 		/// the ranges of the curves (start;end), escaped 17[0|1,1,45,1,2] the range ends, 83[30] the range's fraction,
 		/// 27[0,45,1,2] the distance, 27[1,57,1,2] the percentage, 54[3,0] the number of false signals, 54[5,0] the
 		/// packets of the false signal curve (none), 50[5,45] its scan rate, 18[1,0,48] the memory's end; escaped
-		/// 7[0..5,0,0] the date of the last change (year, month, day, hour, minute, second).
+		/// 7[0..5,0,0] the date of the last change (year, month, day, hour, minute, second); VVO3 226 the lock status (open).
 		/// </summary>
 		public void SetVvoParameters()
 		{
 			Func<string, byte[]> text = v => Encoding.GetEncoding("ISO-8859-1").GetBytes(v);
+			LockState = 0;
 			SetParameter(new byte[] { 3, 0 }, text(Tag));
 			SetParameter(new byte[] { 19, 0, 0 }, text(SerialNumber.ToString()));
 			SetParameter(new byte[] { 20, 0 }, text("4.2"));

@@ -102,8 +102,9 @@ namespace CommDtmStandIn
 			using (UdpClient udp = new UdpClient(new IPEndPoint(IPAddress.Any, 0)))
 			{
 				byte[] question = Encoding.ASCII.GetBytes("WHO IS ZALVAREN?");
-				foreach (string address in ScanAddresses)
-					udp.Send(question, question.Length, new IPEndPoint(IPAddress.Parse(address.Split(':')[0]), WhoIsPort));
+				// each device is asked once, however many scan addresses name it
+				foreach (string ip in new HashSet<string>(ScanAddresses.ConvertAll(a => a.Split(':')[0])))
+					udp.Send(question, question.Length, new IPEndPoint(IPAddress.Parse(ip), WhoIsPort));
 				DateTime end = DateTime.UtcNow.AddMilliseconds(ScanTime);
 				while (DateTime.UtcNow < end)
 				{

@@ -17,6 +17,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             {
                 case DtmFunctions.FunctionID.fdtOfflineParameterize:
                 case DtmFunctions.FunctionID.fdtOnlineParameterize:
+                case DtmFunctions.FunctionID.fdtDiagnosis:
+                case DtmFunctions.FunctionID.fdtObserve:
                 case DtmFunctions.FunctionID.zalvarenHwExchange:
                     return new MainView();
                 case DtmFunctions.FunctionID.fdtMainOperation:

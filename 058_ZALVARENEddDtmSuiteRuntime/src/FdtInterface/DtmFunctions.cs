@@ -279,6 +279,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.FdtInterface
 		func24.Id = FunctionID.zalvarenComtest;
 		func24.Name = "Laborparameter";
 		func24.Label= "Laborparameter";
+		// Comtest is a program of its own that InvokeFunctionRequest starts: no ActiveX GUI.
+		func24.ProgId = "";
+		func24.ClassId = "";
 
 		DtmFunction func25 = funcs[(int)FunctionID.zalvarenParameterDump];
 		func25.Id = FunctionID.zalvarenParameterDump;
