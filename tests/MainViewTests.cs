@@ -28,6 +28,12 @@ namespace EddDtmSuite.Tests
             return null;
         }
 
+        /// <summary>The tree node of that text, as the user finds it.</summary>
+        private static TreeNode node(TreeView tree, string text)
+        {
+            return tree.Nodes.Cast<TreeNode>().First(n => n.Text == text);
+        }
+
         private static Control findTag(Control parent, string tag)
         {
             foreach (Control c in parent.Controls)
@@ -371,7 +377,7 @@ namespace EddDtmSuite.Tests
             try
             {
                 TreeView tree = find<TreeView>(view);
-                tree.SelectedNode = tree.Nodes[6];
+                tree.SelectedNode = node(tree, "Echo curve");
                 CurveView curveView = find<CurveView>(find<echoPage>(view));
                 EchoTrendTankTests.AnswerFileDialog(Path.Combine(dir, "4711_Echo" + EchoFileBase.EchoCurveP2Ext), -1);
                 menu(curveView, "miFileOpen").PerformClick();
@@ -409,7 +415,7 @@ namespace EddDtmSuite.Tests
                     Assert.True(control.Init("FdtFrame_invoke_12", Program.FunctionCall.Replace("functionId=\"1\"", "functionId=\"12\""), dtm));
                     MainView view = (MainView)control.Controls["child"];
                     TreeView tree = find<TreeView>(view);
-                    tree.SelectedNode = tree.Nodes[3];
+                    tree.SelectedNode = node(tree, "Echo curve");
                     CurveView curveView = find<CurveView>(find<echoPage>(view));
                     EchoManager manager = (EchoManager)typeof(MainView).GetField("echoManager", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(view);
                     Button record = (Button)curveView.Controls.Find("btRecord2", true)[0];
@@ -462,7 +468,7 @@ namespace EddDtmSuite.Tests
             try
             {
                 TreeView tree = find<TreeView>(view);
-                tree.SelectedNode = tree.Nodes[7];
+                tree.SelectedNode = node(tree, "Device trend");
                 TrendView trendView = find<TrendView>(find<TrendPage>(view));
                 string path = Path.Combine(dir, "4711_trend" + TrendFileBase.DeviceTrendExt);
                 EchoTrendTankTests.AnswerFileDialog(path, -1);

@@ -223,7 +223,7 @@ namespace EddDtmSuite.Tests
 		/// <summary>The pages of the device families (029, 039, 040) open from the tree of their family's DTM and show its data.</summary>
 		[Theory]
 		[InlineData("Dis", "Options", "ConfigurationPageDis", "HART communication")]
-		[InlineData("Dis", "Measured value", "MeasValuePageDis", "Sensor value")]
+		[InlineData("Dis", "Measured value", "MeasValuePageDis", "Current")]
 		[InlineData("Dis", "Diagnosis", "DiagnosePageDis", "Device status")]
 		[InlineData("Point", "Options", "ConfigurationPagePoint", "VEGAPOINT 21/23/31")]
 		[InlineData("Met", "Diagnosis", "DiagPageMet", "(Online)")]
