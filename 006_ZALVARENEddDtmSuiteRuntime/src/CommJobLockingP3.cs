@@ -95,7 +95,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         private DtmContext context;
         private DtmContext.DeviceLockStates silState;
 
-        private CommJobUploadP3 reloadJob;
+        private CommJob reloadJob;
 
         private InstanceVariables devData;
         private Parameters parList;
@@ -690,7 +690,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         JobRequestData jrd = new JobRequestData();
                         jrd.JobType = CommJob.JobTypes.uploadGui;
                         //Upload static parameters: this job read all static data e.g. manufacturer, and variables and reads this data from the device
-                        reloadJob = CommJobFactoryP3.Upload(jrd, commServer, devData, parList, transactionsList, context, dictionary , true);
+                        reloadJob = CommJobSelection.GetCommJobUpload(new DtmMethodArgument(devData, context, dictionary), jrd, commServer, parList, transactionsList);
 
                         state = States.waitingReload;
                         break;

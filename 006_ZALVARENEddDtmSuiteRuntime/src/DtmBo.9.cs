@@ -259,6 +259,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     info.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.checkedWrong;
                 context.OnlineInfo = info;
             }
+            // A lock job ends with the lock state it read from the device: the views lock or open by it.
+            CsrLocking locking = res.SpecificData as CsrLocking;
+            if (locking != null && job.Success)
+            {
+                context.OnlineInfo.LockState = locking.State;
+                sendContextChanged();
+            }
 
             JT requested;
             if (!requestedJobTypes.TryGetValue(job, out requested))
