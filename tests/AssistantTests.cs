@@ -29,6 +29,7 @@ namespace EddDtmSuite.Tests
 			public readonly DtmMainProxy Dtm;
 			public readonly Form Form = new Form();
 			public readonly MainView Main;
+			private readonly GenericControl control = new GenericControl();
 			/// <summary>The messages the DTM showed, each answered with its first button.</summary>
 			public readonly List<string> Messages = new List<string>();
 			private readonly Timer answer = new Timer { Interval = 100 };
@@ -49,7 +50,6 @@ namespace EddDtmSuite.Tests
 				Frame frame = new Frame(Log, Path.GetTempPath());
 				Dtm = Program.Start(frame, Log);
 				Assert.True(Program.SetCommunication(Dtm, new CommDtmStandIn.EthernetChannel(frame), device.VvoEndPoint.ToString(), Log));
-				GenericControl control = new GenericControl();
 				Form.ClientSize = control.Size;
 				control.Dock = DockStyle.Fill;
 				Form.Controls.Add(control);
@@ -89,6 +89,8 @@ namespace EddDtmSuite.Tests
 			public void Dispose()
 			{
 				answer.Stop();
+				// as the frame closes the view: released before its window goes
+				control.PrepareToRelease();
 				if (!Form.IsDisposed)
 					Form.Close();
 				Dtm.PrepareToRelease();
@@ -161,6 +163,36 @@ namespace EddDtmSuite.Tests
 				Assert.True(View.Wait(() => !view.Apply.Enabled));
 				Assert.Equal(new[] { "The device did not carry out the action." }, view.Messages);
 			}
+		}
+
+		/// <summary>Each button of the Service page shows its assistant's first page, in English; cancel goes back to the page.</summary>
+		[Fact]
+		public void ServicePageStartsEachAssistantOfTheDevice()
+		{
+			var first = new Dictionary<string, string>
+			{
+				{ "OffsetCorrectionAssistent", "step1" }, { "CurrentCalibrationAssistent", "stepIntro" }, { "DielectricAssistent", "step1" },
+				{ "ChangeAddressAssistent", "step1" }, { "HwExchangeAssistent", "intro" },
+			};
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.1.2"), 0))
+			using (View view = new View(device))
+			{
+				foreach (var assistant in first)
+				{
+					Assistent2BaseControl host = view.Start(assistant.Key);
+					Assert.Equal(assistant.Value, step(host));
+					Assert.Empty(texts(host).Where(t => t.Contains("?")));
+					field<Button>(host, "cmdCancel").PerformClick();
+					Assert.True(View.Wait(() => host.IsDisposed), assistant.Key);
+					Assert.True(find<genericPage>(view.Main).Visible);
+				}
+			}
+		}
+
+		/// <summary>The texts the control and the controls in it show.</summary>
+		private static IEnumerable<string> texts(Control control)
+		{
+			return new[] { control.Text }.Concat(control.Controls.Cast<Control>().Where(c => c.Visible).SelectMany(texts));
 		}
 	}
 }

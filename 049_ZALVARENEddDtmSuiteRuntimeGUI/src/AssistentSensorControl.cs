@@ -117,6 +117,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				case "StartHwExchangeAssistent":
 					navigator = new HwExNavigator(new DtmMethodArgument(deviceData, context, dictionary, blockNo, paramList), assistentType);
 					break;
+				case "StartSetupAssistent":
+					navigator = new SetupAssiNavigator(new DtmMethodArgument(deviceData, context, dictionary, blockNo, paramList), assistentType);
+					break;
             }
             // Always true, even when no case matched.
             return true;

@@ -18,6 +18,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 case DtmFunctions.FunctionID.fdtOfflineParameterize:
                 case DtmFunctions.FunctionID.fdtOnlineParameterize:
                 case DtmFunctions.FunctionID.zalvarenHwExchange:
+                case DtmFunctions.FunctionID.zalvarenCommissioningAssistant:
                     return new MainView();
                 case DtmFunctions.FunctionID.fdtMainOperation:
                     return new FdtControlMainOperation();

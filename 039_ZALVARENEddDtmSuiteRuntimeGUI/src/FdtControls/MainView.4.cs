@@ -62,6 +62,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             // the hardware exchange function shows its assistant in place of the pages
             if (fdtAppId == (int)FdtInterface.DtmFunctions.FunctionID.zalvarenHwExchange)
                 startAssistent("StartHwExchangeAssistent", 0);
+            // the setup assistant function shows the setup assistant in place of the pages
+            if (fdtAppId == (int)FdtInterface.DtmFunctions.FunctionID.zalvarenCommissioningAssistant)
+                startAssistent("StartSetupAssistent", 0);
             return true;
         }
         #endregion
