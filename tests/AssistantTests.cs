@@ -150,6 +150,7 @@ namespace EddDtmSuite.Tests
 			{
 				Assistent2BaseControl host = view.Start("LockAssistent");
 				Assert.Equal("stepPin", step(host));
+				Assert.Empty(texts(host).Where(t => t.Contains("?")));
 				type(host, "sgPin", "1234");
 				forward(host);
 				Assert.Equal(0, device.LockState);
@@ -163,6 +164,42 @@ namespace EddDtmSuite.Tests
 				Assert.True(View.Wait(() => !view.Apply.Enabled));
 				Assert.Equal(new[] { "The device did not carry out the action." }, view.Messages);
 			}
+		}
+
+		/// <summary>The current output calibration sets the output to 4 mA and 20 mA in the device, writes the currents measured
+		/// there and puts the output back to normal operation.</summary>
+		[Fact]
+		public void CurrentCalibrationWritesBothMeasuredCurrentsToTheDevice()
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.1.3"), 0))
+			using (View view = new View(device))
+			{
+				Assistent2BaseControl host = view.Start("CurrentCalibrationAssistent");
+				forward(host);
+				Assert.Equal("stepPt1", step(host));
+				Assert.Empty(texts(host).Where(t => t.Contains("?")));
+				Assert.Equal("1", value(device, 95, 136, 0, 2, 3)); // steady current
+				type(host, "sgCurrent", "4012");
+				forward(host);
+				Assert.Equal("stepPt2", step(host));
+				Assert.Empty(texts(host).Where(t => t.Contains("?")));
+				type(host, "sgCurrent", "19987");
+				forward(host);
+				Assert.Equal("final", step(host));
+				Assert.Empty(texts(host).Where(t => t.Contains("?")));
+				forward(host);
+				Assert.True(host.IsDisposed);
+				Assert.Equal("4012", value(device, 96, 136, 1, 0, 2, 3));
+				Assert.Equal("19987", value(device, 96, 136, 2, 0, 2, 3));
+				Assert.Equal("0", value(device, 95, 136, 0, 2, 3)); // normal operation again
+				Assert.Empty(view.Messages);
+			}
+		}
+
+		/// <summary>A parameter of the device (escaped address) as text.</summary>
+		private static string value(FieldDevice device, params byte[] address)
+		{
+			return System.Text.Encoding.ASCII.GetString(device.GetParameter(new byte[] { 0x10, 0x02 }.Concat(address).ToArray()) ?? new byte[0]);
 		}
 
 		/// <summary>Each button of the Service page shows its assistant's first page, in English; cancel goes back to the page.</summary>

@@ -159,9 +159,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                     // may have changed size.
                     centerCommPanel();
                     centerCreateDocumentationPanel();
-                    // The assistant only sees progress for device file import and export jobs.
-                    // Result messages reach it further below.
-                    if (assistent != null && pinfo.JobType == CommJob.JobTypes.fileUpload) assistent.CallbackMessage(messageType, pinfo);
+                    // The running assistant follows the progress of its jobs (steps a job reports, file
+                    // transfers). Result messages reach it further below.
+                    if (assistent != null) assistent.CallbackMessage(messageType, pinfo);
                 }
                 else
                 {
