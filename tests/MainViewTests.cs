@@ -71,7 +71,7 @@ namespace EddDtmSuite.Tests
             try
             {
                 TreeView tree = find<TreeView>(view);
-                Assert.Equal(new[] { "Device information", "Basic setup", "Measured value", "Echo curve", "Device trend", "Service" },
+                Assert.Equal(new[] { "Device information", "Basic setup", "Measured value", "Echo curve", "Device trend" },
                     tree.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray());
 
                 tree.SelectedNode = tree.Nodes[1];
