@@ -127,6 +127,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					if (DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace) is P3PointFunctions)
 						navigator = new MetrologyNavigator(new DtmMethodArgument(deviceData, context, dictionary, blockNo, paramList), assistentType);
 					break;
+				case "StartSetupAssistent":
+					navigator = new SetupAssiNavigator(new DtmMethodArgument(deviceData, context, dictionary, blockNo, paramList), assistentType);
+					break;
             }
             // Always true, even when no case matched.
             return true;

@@ -20,6 +20,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 case DtmFunctions.FunctionID.fdtDiagnosis:
                 case DtmFunctions.FunctionID.fdtObserve:
                 case DtmFunctions.FunctionID.zalvarenHwExchange:
+                case DtmFunctions.FunctionID.zalvarenCommissioningAssistant:
                     return new MainView();
                 case DtmFunctions.FunctionID.fdtMainOperation:
                     return new FdtControlMainOperation();
