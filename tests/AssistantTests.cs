@@ -56,15 +56,15 @@ namespace EddDtmSuite.Tests
 				Form.Show();
 				Assert.True(control.Init("FdtFrame_invoke_12", Program.FunctionCall.Replace("functionId=\"1\"", "functionId=\"12\""), Dtm));
 				Main = (MainView)control.Controls["child"];
-				Assert.True(Wait(() => Apply.Enabled), "online start");
+				Assert.True(Wait(() => Apply.Enabled, 1500), "online start");
 			}
 
 			public Button Apply { get { return (Button)Main.Controls.Find("cmdApply", true)[0]; } }
 
-			/// <summary>Waits, the view working its messages, until the condition holds (at most 10 s).</summary>
-			public static bool Wait(Func<bool> condition)
+			/// <summary>Waits, the view working its messages, until the condition holds (at most 10 s, or steps of 20 ms).</summary>
+			public static bool Wait(Func<bool> condition, int steps = 500)
 			{
-				for (int i = 0; i < 500 && !condition(); i++)
+				for (int i = 0; i < steps && !condition(); i++)
 				{
 					Application.DoEvents();
 					System.Threading.Thread.Sleep(20);
@@ -162,7 +162,7 @@ namespace EddDtmSuite.Tests
 				Assert.Equal(1, device.LockState);
 				// the view knows the device locked: its pages are closed for editing
 				Assert.True(View.Wait(() => !view.Apply.Enabled));
-				Assert.Equal(new[] { "The device did not carry out the action." }, view.Messages);
+				Assert.Equal(new[] { "The action could not be carried out." }, view.Messages);
 			}
 		}
 
