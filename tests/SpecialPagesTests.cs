@@ -83,8 +83,16 @@ namespace EddDtmSuite.Tests
 					written.Add(Path.Combine(xml, name + "_" + id + ".xml"));
 					File.WriteAllText(written.Last(), text);
 				};
-				write("Parameter", File.ReadAllText(Path.Combine(xml, "Parameter_11061.xml")).Replace("</Items>", doc.DocumentElement["Parameters"].InnerXml + "</Items>"));
-				write("Transaction", File.ReadAllText(Path.Combine(xml, "Transaction_11061.xml")));
+				// the family's parameters in place of the example device's of the same name
+				XmlDocument parameters = new XmlDocument();
+				parameters.Load(Path.Combine(xml, "Parameter_11061.xml"));
+				foreach (XmlElement p in doc.DocumentElement["Parameters"].ChildNodes.OfType<XmlElement>())
+				{
+					XmlNode same = parameters.SelectSingleNode("//Parameter[@Name='" + p.GetAttribute("Name") + "']");
+					same?.ParentNode.RemoveChild(same);
+				}
+				write("Parameter", parameters.OuterXml.Replace("</Items>", doc.DocumentElement["Parameters"].InnerXml + "</Items>"));
+				write("Transaction", File.ReadAllText(Path.Combine(xml, "Transaction_11061.xml")).Replace("</Items>", doc.DocumentElement["Transactions"]?.InnerXml + "</Items>"));
 				write("Pages", doc.DocumentElement["Pages"].OuterXml);
 				write("Navigation", doc.DocumentElement["Treenodes"].OuterXml);
 				return Program.DeviceType.Replace("\"11061\"", "\"" + info.GetAttribute("DeviceTypeId") + "\"");
@@ -289,6 +297,40 @@ namespace EddDtmSuite.Tests
 					byte[] serialNumber = { 0x10, 0x02, 41, 0, 0 };
 					WaitFor(() => System.Text.Encoding.ASCII.GetString(device.GetParameter(serialNumber)) == "4711", 20);
 					Assert.Equal("4711", System.Text.Encoding.ASCII.GetString(device.GetParameter(serialNumber)));
+				}
+			}
+		}
+
+		/// <summary>The print menu's item of that name, offered as MainView's drop-down shows it.</summary>
+		internal static MenuItem PrintMenu(View view, string item)
+		{
+			System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+			ContextMenu print = (ContextMenu)typeof(MainView).GetField("contextMenuPrint", flags).GetValue(view.Main);
+			typeof(ContextMenu).GetMethod("OnPopup", flags).Invoke(print, new object[] { EventArgs.Empty });
+			return (MenuItem)typeof(MainView).GetField(item, flags).GetValue(view.Main);
+		}
+
+		/// <summary>049: online, the device test of a P3 sensor, started from MainView's print menu, runs on the device through
+		/// the DTM (its status signal and temperature peaks) and shows the result.</summary>
+		[Fact]
+		public void DeviceTestFromThePrintMenuShowsTheResultOfTheDevice()
+		{
+			using (DeviceStandIn.FieldDevice device = new DeviceStandIn.FieldDevice(System.Net.IPAddress.Parse("127.0.7.1"), 0) { DtmId = "11141" })
+			{
+				device.SetVvoIdentification();
+				device.SetVvoParameters();
+				device.NamurStatus = 4; // out of specification: the status signal fails
+				device.DeviceState = 1;
+				using (View view = new View("Puls2x", (dtm, frame) => Assert.True(Program.SetCommunication(dtm, new CommDtmStandIn.EthernetChannel(frame), device.VvoEndPoint.ToString(), new StringWriter()))))
+				{
+					MenuItem test = PrintMenu(view, "menuItemExecuteDeviceTest");
+					Assert.True(test.Visible);
+					test.PerformClick();
+					ZALVAREN.EddDtmSuite.Runtime.GUI.MetrologyAssistentOnlineDiagnostic page = Find<ZALVAREN.EddDtmSuite.Runtime.GUI.MetrologyAssistentOnlineDiagnostic>(view.Main);
+					RichTextBox result = Find<RichTextBox>(Find<ZALVAREN.EddDtmSuite.Runtime.Controls.RTBox>(page));
+					WaitFor(() => result.Text.Contains("Function tests"), 30);
+					Assert.Equal(new[] { "Device test", "Device test failed", "Function tests:", "Failed Status signal" },
+						result.Lines.Select(l => l.Trim()).Where(l => l != "").ToArray());
 				}
 			}
 		}

@@ -659,10 +659,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 								
 							}
 
-							// The element name is the DetailedState text itself, so it must be a
-							// valid XML name. CreateElement throws for names that start with a
-							// digit.
-							xeNew = xmlPrintDoc.CreateElement(metroItem.DetailedState.ToString());
+							// The state numbers ("16011", "100-120") are no XML names: the element
+							// carries its state in the DetailedState attribute.
+							xeNew = xmlPrintDoc.CreateElement("DetailedState");
 							xeNew.SetAttribute("DetailedState", metroItem.DetailedState.ToString());
 							xeNew.SetAttribute("InfoText", metroItem.InfoText);
 							xeNew.SetAttribute("TextId", metroItem.TextId); 

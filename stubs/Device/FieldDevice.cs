@@ -1,7 +1,7 @@
 // Stands in for a field device on the network: it takes the DTM's VVO telegrams over TCP on a loopback address and
 // answers them from a parameter table (a read returns the stored value, a write stores it; Write tells the commands
 // and change counters of the plics sensor it stands for; a lock request written with the device's PIN sets its lock
-// state, as do a ProTrac's lock parameters) and Modbus register reads (function codes 3 and 4) from its register table,
+// state, as do a ProTrac's lock parameters; a P3 sensor's status signal and temperature peaks come from its state) and Modbus register reads (function codes 3 and 4) from its register table,
 // and answers the "WHO IS ZALVAREN?" discovery on UDP port 5678 of the same address. It keeps its own copy of the telegram framing
 // and check byte that the suite's comm code uses (request [transactionId][len][cmd][n][sub-addresses][data][CRC],
 // response [transactionId][len][data][CRC], len counting every byte after the first, CRC-8 polynomial 0x07).
@@ -136,6 +136,58 @@ namespace DeviceStandIn
 
 		/// <summary>The NAMUR status the device reports (0 ok); SetVvoIdentification puts it into the table.</summary>
 		public byte NamurStatus { get; set; }
+
+		/// <summary>VVO3 indexes a P3 sensor answers from its state: its modification record, change counters, status signal and
+		/// the peak values of its electronics temperature.</summary>
+		public const int ModificationIndex = 14, ChangeCountersIndex = 16, SignalStatusIndex = 273, TemperaturePeaksIndex = 288;
+		/// <summary>The device state (0 ok) and its detailed code of the status signal, beside NamurStatus.</summary>
+		public ushort DeviceState { get; set; }
+		public uint DetailedState { get; set; }
+		private float temperature = 25, minTemperature = 25, maxTemperature = 25;
+		private uint minTemperatureTime, maxTemperatureTime;
+		/// <summary>The electronics temperature (°C); the device keeps its lowest and highest value with their time (seconds since 1970).</summary>
+		public float ElectronicsTemperature
+		{
+			get { return temperature; }
+			set
+			{
+				uint now = (uint)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds;
+				temperature = value;
+				if (value < minTemperature) { minTemperature = value; minTemperatureTime = now; }
+				if (value > maxTemperature) { maxTemperature = value; maxTemperatureTime = now; }
+			}
+		}
+
+		/// <summary>
+		/// The answer of a VVO3 structure kept in the device's state (values high byte first): the status signal (NAMUR
+		/// status, device state, detailed state), the temperature peaks (time and value of the minimum, of the maximum), the
+		/// change counters (escaped 8[0..3]) and the modification record (their sum; day, month, year, hour, minute, second
+		/// of the last change, escaped 7[0..5]); null for any other parameter.
+		/// </summary>
+		private byte[] Vvo3State(byte[] address)
+		{
+			if (address.Length != 3 || address[0] != 252)
+				return null;
+			List<byte> data = new List<byte>();
+			Action<uint, int> add = (value, size) => { for (int i = size - 1; i >= 0; i--) data.Add((byte)(value >> (8 * i))); };
+			Func<float, uint> bits = f => BitConverter.ToUInt32(BitConverter.GetBytes(f), 0);
+			Func<byte[], uint> number = a => { byte[] v = GetParameter(a); return v == null ? 0 : uint.Parse(Encoding.ASCII.GetString(v)); };
+			switch ((address[1] << 8) | address[2])
+			{
+				case ChangeCountersIndex:
+					for (byte i = 0; i < 4; i++) add(number(new byte[] { 0x10, 0x02, 8, i }), 2);
+					break;
+				case ModificationIndex:
+					add(Enumerable.Range(0, 4).Aggregate(0u, (sum, i) => sum + number(new byte[] { 0x10, 0x02, 8, (byte)i })), 4);
+					foreach (int part in new[] { 2, 1, 0, 3, 4, 5 })
+						add(number(new byte[] { 0x10, 0x02, 7, (byte)part, 0, 0 }), part == 0 ? 2 : 1);
+					break;
+				case SignalStatusIndex: data.Add(NamurStatus); add(DeviceState, 2); add(DetailedState, 4); break;
+				case TemperaturePeaksIndex: add(minTemperatureTime, 4); add(bits(minTemperature), 4); add(maxTemperatureTime, 4); add(bits(maxTemperature), 4); break;
+				default: return null;
+			}
+			return data.ToArray();
+		}
 
 		/// <summary>
 		/// Puts the device's identification into its table as a plics (P2) sensor answers it (values as text): 93[0] the
@@ -420,7 +472,7 @@ namespace DeviceStandIn
 					}
 					else
 					{
-						byte[] stored = GetParameter(address);
+						byte[] stored = Vvo3State(address) ?? GetParameter(address);
 						if (stored == null)
 						{
 							payload.AddRange(new byte[] { 2, 1 }); // unknown parameter

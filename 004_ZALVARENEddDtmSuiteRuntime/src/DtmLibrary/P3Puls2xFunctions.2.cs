@@ -169,6 +169,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             return "ChangeCounterCustomerParameter,ChangeCounterFalseSignalAdministrator,ChangeCounterLinTable,ChangeCounterLabParameter";
         }
 
+        [DtmFunction("Parametername für GlobalChangeCounter")]
+        [UsedVariables("")]
+        [UsedFunctions("")]
+        public override string GetParNameGlobalChangeCounter() {
+            return "ParameterModificationInfo_GlobalChangeCounter";
+        }
+
         /// <summary>
         /// liefert eine Auswahlliste der möglichen Resets
         /// </summary>
