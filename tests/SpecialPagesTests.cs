@@ -32,7 +32,7 @@ namespace EddDtmSuite.Tests
 			private readonly List<string> written = new List<string>();
 			private string typeInfo, typeInfoText;
 
-			public View(string family = null, Action<DtmMainProxy, Frame> online = null)
+			public View(string family = null, Action<DtmMainProxy, Frame> online = null, bool offlineView = false)
 			{
 				try
 				{
@@ -47,7 +47,7 @@ namespace EddDtmSuite.Tests
 					control.Dock = DockStyle.Fill;
 					form.Controls.Add(control);
 					form.Show();
-					string call = online == null ? Program.FunctionCall : Program.FunctionCall.Replace("functionId=\"1\"", "functionId=\"12\"");
+					string call = online == null || offlineView ? Program.FunctionCall : Program.FunctionCall.Replace("functionId=\"1\"", "functionId=\"12\"");
 					Assert.True(control.Init("FdtFrame_invoke_1", call, Dtm), Log.ToString());
 					Main = (MainView)control.Controls["child"];
 					Button apply = (Button)Main.Controls.Find("cmdApply", true)[0];
@@ -308,6 +308,16 @@ namespace EddDtmSuite.Tests
 			ContextMenu print = (ContextMenu)typeof(MainView).GetField("contextMenuPrint", flags).GetValue(view.Main);
 			typeof(ContextMenu).GetMethod("OnPopup", flags).Invoke(print, new object[] { EventArgs.Empty });
 			return (MenuItem)typeof(MainView).GetField(item, flags).GetValue(view.Main);
+		}
+
+		/// <summary>The print menu offers no proof test whose assistant no host runs: a Trac sensor with its device reachable has
+		/// the SIL/WHG proof test in its functions, a wizard of its device description that no assistant steps.</summary>
+		[Fact]
+		public void PrintMenuOffersNoProofTestThatNoAssistantRuns()
+		{
+			using (DeviceStandIn.FieldDevice device = new DeviceStandIn.FieldDevice(System.Net.IPAddress.Parse("127.0.7.2"), 0))
+			using (View view = new View("Trac", (dtm, frame) => Assert.True(Program.SetCommunication(dtm, new CommDtmStandIn.EthernetChannel(frame), device.VvoEndPoint.ToString(), new StringWriter())), true))
+				Assert.False(PrintMenu(view, "menuItemExecuteSilWhgTest").Visible);
 		}
 
 		/// <summary>049: online, the device test of a P3 sensor, started from MainView's print menu, runs on the device through
