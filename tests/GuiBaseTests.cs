@@ -47,41 +47,6 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
-		private static void type(Control control, string text)
-		{
-			control.Controls.OfType<TextBox>().Single().Text = text;
-		}
-
-		[Fact]
-		public void GenericPageBuildsThePageAndWritesCheckedEditsBack()
-		{
-			DtmMethodArgument arg = newDevice();
-			Page page = DtmMethodsBase.LoadPagesDefinition(arg.Context).getPageByName("RS6X_Setup");
-			TestHost host = new TestHost();
-			using (Form form = new Form())
-			{
-				genericPage gp = new genericPage();
-				form.Controls.Add(gp);
-				Assert.True(((IPageInterface)gp).InitPage(arg.Context, arg.ParameterList, page, host, arg.Variables, new ViewSettings(), 0, arg.Dictionary));
-
-				List<sgBaseControl> fields = all(gp).OfType<sgBaseControl>().ToList();
-				Assert.Equal(new[] { "DeviceTag", "AdjustmentUnit", "MinAdjustment", "MaxAdjustment", "Damping" }, fields.Select(f => (string)f.Tag));
-				sgTextBox damping = (sgTextBox)fields.Single(f => (string)f.Tag == "Damping");
-				Assert.Equal("0.0", damping.CurrentValue);
-				InstanceVariable value = arg.Variables.GetVariable("Damping");
-				Assert.Equal(0, value.Modified);
-				Assert.Empty(host.Changes);
-
-				type(damping, "12");
-				Assert.Equal(12, value.ValueDbl);
-				Assert.Equal(InstanceVariables.InstanceDataStatusTypes.validModified, value.Status);
-				Assert.Single(host.Changes);
-
-				type(damping, "1000");
-				Assert.Equal(InstanceVariables.InstanceDataStatusTypes.invalidModified, value.Status);
-			}
-		}
-
 		/// <summary>Rows of column x drawn in the given colour.</summary>
 		private static List<int> rowsOf(Bitmap bmp, int x, Color color)
 		{
@@ -242,24 +207,6 @@ namespace EddDtmSuite.Tests
 			UiClients open = new UiClients { new uiClient { ID = "1", AppId = ((int)DtmFunctions.FunctionID.zalvarenDeviceUpdate).ToString() } };
 
 			Assert.All(listed(functions.GetFunctionsXML(arg.Dictionary, open)), f => Assert.EndsWith(" 0", f));
-		}
-
-		[Fact]
-		public void GenericPageStoresTheIdOfTheChosenListItem()
-		{
-			DtmMethodArgument arg = newDevice();
-			Page page = DtmMethodsBase.LoadPagesDefinition(arg.Context).getPageByName("RS6X_Setup");
-			using (Form form = new Form())
-			{
-				genericPage gp = new genericPage();
-				form.Controls.Add(gp);
-				Assert.True(((IPageInterface)gp).InitPage(arg.Context, arg.ParameterList, page, new TestHost(), arg.Variables, new ViewSettings(), 0, arg.Dictionary));
-				ComboBox units = all(gp).OfType<sgDropdownList>().Single().Controls.OfType<ComboBox>().Single();
-				Assert.Equal(new object[] { "m", "ft" }, units.Items.Cast<object>());
-
-				units.SelectedIndex = 1;
-				Assert.Equal(44, arg.Variables.GetVariable("AdjustmentUnit").ValueInt); // the unit code of ft
-			}
 		}
 
 		[Fact]

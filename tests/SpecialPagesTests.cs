@@ -220,7 +220,8 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
-		/// <summary>The pages of the device families (029, 039, 040) open from the tree of their family's DTM and show its data.</summary>
+		/// <summary>The pages of the device families (029, 039, 040) open from the tree of their family's DTM and show its data
+		/// (the linearisation page of a third generation sensor: the volume at 100 % and the filling height of its adjustment).</summary>
 		[Theory]
 		[InlineData("Dis", "Options", "ConfigurationPageDis", "HART communication")]
 		[InlineData("Dis", "Measured value", "MeasValuePageDis", "Sensor value")]
@@ -228,6 +229,7 @@ namespace EddDtmSuite.Tests
 		[InlineData("Point", "Options", "ConfigurationPagePoint", "VEGAPOINT 21/23/31")]
 		[InlineData("Met", "Diagnosis", "DiagPageMet", "(Online)")]
 		[InlineData("Met", "Options", "ConfigurationPageMet", "Selected hardware")]
+		[InlineData("P3", "Linearisation table", "LinearizationPageFlex80", "100 % corresponds to 2000.0 l at a filling height of 9.000 m")]
 		public void FamilyPageOpensFromTheTree(string family, string node, string pageClass, string shown)
 		{
 			using (View view = new View(family))
@@ -290,6 +292,22 @@ namespace EddDtmSuite.Tests
 					WaitFor(() => System.Text.Encoding.ASCII.GetString(device.GetParameter(serialNumber)) == "4711", 20);
 					Assert.Equal("4711", System.Text.Encoding.ASCII.GetString(device.GetParameter(serialNumber)));
 				}
+			}
+		}
+
+		/// <summary>058: the generic page of the example's basic setup offers the units the device functions list and stores
+		/// the id of the one chosen.</summary>
+		[Fact]
+		public void GenericPageStoresTheIdOfTheChosenListItem()
+		{
+			using (View view = new View())
+			{
+				ZALVAREN.EddDtmSuite.sgControls.sgDropdownList unit = Find<ZALVAREN.EddDtmSuite.sgControls.sgDropdownList>(view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All.genericPage>("Basic setup"));
+				ComboBox units = unit.Controls.OfType<ComboBox>().Single();
+				Assert.Equal(new object[] { "m", "ft" }, units.Items.Cast<object>());
+				units.SelectedIndex = 1;
+				((Button)view.Main.Controls.Find("cmdApply", true)[0]).PerformClick();
+				Assert.Equal(44, view.Stored().GetVariable("AdjustmentUnit").ValueInt); // the unit code of ft
 			}
 		}
 	}

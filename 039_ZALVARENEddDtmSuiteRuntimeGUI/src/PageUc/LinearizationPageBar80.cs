@@ -56,7 +56,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
             ZalvarenSubDeviceId subDevType = new ZalvarenSubDeviceId(devData.GetVariable("SubDeviceType").ValueStr);
 
             //Pfad auf Bilder für das Tanklinearisierungsformular
-            string bitmapPath = System.IO.Path.Combine(context.DtmPath + "\\", @"bitmaps\tankedit\");
+            string bitmapPath = System.IO.Path.Combine(context.DtmPath + "\\", @"Bitmaps\tankedit\");
 
             try
             {

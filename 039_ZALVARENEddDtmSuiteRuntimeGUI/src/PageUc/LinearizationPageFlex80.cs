@@ -50,7 +50,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
             DtmMethodArgument arg = new DtmMethodArgument(devData, context, dictionary, 0, paramList);
             ZalvarenSubDeviceId zalvarenSubDeviceId = new ZalvarenSubDeviceId(devData.GetVariable("SubDeviceType").ValueStr);
 
-            string BitmapsPath = System.IO.Path.Combine(context.DtmPath + "\\", @"bitmaps\tankedit\");
+            string BitmapsPath = System.IO.Path.Combine(context.DtmPath + "\\", @"Bitmaps\tankedit\");
             
             try
             {

@@ -182,7 +182,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 			DtmMethodArgument dmArg = new DtmMethodArgument(devData, context, dictionary, 0, paramList);
 			ZalvarenSubDeviceId subDev = new ZalvarenSubDeviceId(devData.GetVariable("SubDeviceType").ValueStr);
             
-			String bitmapPath = System.IO.Path.Combine(context.DtmPath + "\\" , "bitmaps\\tankedit\\" );
+			String bitmapPath = System.IO.Path.Combine(context.DtmPath + "\\" , "Bitmaps\\tankedit\\" );
 			
 			try
 			{
