@@ -221,7 +221,7 @@ namespace EddDtmSuite.Tests
 		}
 
 		/// <summary>The pages of the device families (029, 039, 040) open from the tree of their family's DTM and show its data
-		/// (the linearisation page of a third generation sensor: the volume at 100 % and the filling height of its adjustment).</summary>
+		/// (the linearisation pages of third generation sensors: the volume at 100 % and the filling height of the adjustment).</summary>
 		[Theory]
 		[InlineData("Dis", "Options", "ConfigurationPageDis", "HART communication")]
 		[InlineData("Dis", "Measured value", "MeasValuePageDis", "Sensor value")]
@@ -230,6 +230,7 @@ namespace EddDtmSuite.Tests
 		[InlineData("Met", "Diagnosis", "DiagPageMet", "(Online)")]
 		[InlineData("Met", "Options", "ConfigurationPageMet", "Selected hardware")]
 		[InlineData("P3", "Linearisation table", "LinearizationPageFlex80", "100 % corresponds to 2000.0 l at a filling height of 9.000 m")]
+		[InlineData("Fmcw", "Linearisation table", "LinearizationPageFmcw", "100 % corresponds to 2000.0 l at a filling height of 9.000 m")]
 		public void FamilyPageOpensFromTheTree(string family, string node, string pageClass, string shown)
 		{
 			using (View view = new View(family))
