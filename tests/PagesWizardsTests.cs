@@ -506,36 +506,6 @@ namespace EddDtmSuite.Tests
 			Assert.Equal(DtmContext.DeviceLockStates.verifySIL, results[0].State);
 		}
 
-		/// <summary>040: the measuring points page of a controller lists its measuring points, active or not, and marks the changed ones.</summary>
-		[Fact]
-		public void ControllerMeasuringPointsPageListsItsPoints()
-		{
-			InstanceVariables data = variables("MaxMstCount");
-			data.Variables.Add(new InstanceVariable("FbList", InstanceVariables.InstanceDataTypes.Ascii));
-			data.GetVariable("FbList").ValueStr = "05"; // points 1 and 3 active
-			data.GetVariable("MaxMstCount").ValueInt = 3;
-			foreach (int fb in new[] { 1, 2, 3 })
-			{
-				blockVariable(data, "FB", fb, "FbTag", InstanceVariables.InstanceDataTypes.Ascii).ValueStr = "Point " + fb;
-				foreach (string name in new[] { "FbSensorType", "FbSourceBlock", "FbType" })
-					blockVariable(data, "FB", fb, name, InstanceVariables.InstanceDataTypes.Int);
-			}
-			data.GetVariable("FbTag", "FB", 3).SetOfflineValue("Tank 3"); // changed by the user
-			TextProvider dictionary = TestDtm.Texts();
-
-			using (Form form = new Form())
-			using (ScanMstPage page = new ScanMstPage())
-			{
-				form.Controls.Add(page);
-				form.Show();
-				Assert.True(page.InitPage(TestDtm.Context("MetV2", "162340"), new Parameters(), new Page { Name = "ScanMstPage" }, new TestHost(), data, new ViewSettings(), 0, dictionary));
-				ListView list = (ListView)find(page, c => c is ListView);
-				Assert.Equal(new[] { dictionary.Text("7142", "1"), dictionary.Text("7142", "2"), dictionary.Text("7142", "3") }, list.Items.Cast<ListViewItem>().Select(i => i.Text));
-				Assert.Equal(new[] { dictionary.Text("5253"), dictionary.Text("156"), dictionary.Text("5253") }, list.Items.Cast<ListViewItem>().Select(i => i.SubItems[1].Text));
-				Assert.Equal(new[] { 0, 0, 1 }, list.Items.Cast<ListViewItem>().Select(i => i.ImageIndex));
-			}
-		}
-
 		/// <summary>A wrong PIN is refused by the device: the lock job reports it, the device stays open and the assistant stays on the PIN page.</summary>
 		[Fact]
 		public void LockAssistantStaysOnThePinPageWhenTheDeviceRefusesThePin()

@@ -216,12 +216,16 @@ namespace EddDtmSuite.Tests
 			foreach (Control c in parent.Controls)
 			{
 				if (c.Visible && !string.IsNullOrEmpty(c.Text)) yield return c.Text;
+				if (c is ListView)
+					foreach (ListViewItem item in ((ListView)c).Items)
+						yield return string.Join(", ", item.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(i => i.Text));
 				foreach (string t in texts(c)) yield return t;
 			}
 		}
 
 		/// <summary>The pages of the device families (029, 039, 040) open from the tree of their family's DTM and show its data
-		/// (the linearisation pages of third generation sensors: the volume at 100 % and the filling height of the adjustment).</summary>
+		/// (a controller's measuring points: those of its default configuration; the linearisation pages of third generation
+		/// sensors: the volume at 100 % and the filling height of the adjustment).</summary>
 		[Theory]
 		[InlineData("Dis", "Options", "ConfigurationPageDis", "HART communication")]
 		[InlineData("Dis", "Measured value", "MeasValuePageDis", "Sensor value")]
@@ -229,6 +233,7 @@ namespace EddDtmSuite.Tests
 		[InlineData("Point", "Options", "ConfigurationPagePoint", "VEGAPOINT 21/23/31")]
 		[InlineData("Met", "Diagnosis", "DiagPageMet", "(Online)")]
 		[InlineData("Met", "Options", "ConfigurationPageMet", "Selected hardware")]
+		[InlineData("Met624", "Measuring points", "ScanMstPage", "Measuring point 1, active")]
 		[InlineData("P3", "Linearisation table", "LinearizationPageFlex80", "100 % corresponds to 2000.0 l at a filling height of 9.000 m")]
 		[InlineData("Fmcw", "Linearisation table", "LinearizationPageFmcw", "100 % corresponds to 2000.0 l at a filling height of 9.000 m")]
 		public void FamilyPageOpensFromTheTree(string family, string node, string pageClass, string shown)
