@@ -327,6 +327,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
                 newPage.Dock = DockStyle.Fill;
                 panelPage.Controls.Add(newPage);
+                // a special page may show the pages below its node (a diagnosis group)
+                if (newPage is PageUc.SpecialPage)
+                {
+                    ((PageUc.SpecialPage)newPage).SetTreeNodes(tree);
+                    ((PageUc.SpecialPage)newPage).SetPages(pgs);
+                }
                 if (!(newPage as IPageInterface).InitPage(context, paramList, page, this, devData, viewSettings, blockNo, dictionary))
                 {
                     panelPage.Controls.Remove(newPage);
