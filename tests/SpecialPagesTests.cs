@@ -224,9 +224,9 @@ namespace EddDtmSuite.Tests
 		}
 
 		/// <summary>The pages of the device families (029, 039, 040) open from the tree of their family's DTM and show its data
-		/// (a controller's measuring points, outputs and measured values: those of its default configuration; the
-		/// linearisation pages of third generation sensors: the volume at 100 % and the filling height of the adjustment; the
-		/// diagnosis group of a fourth generation sensor: the pages below its node).</summary>
+		/// (a controller's and a plicsmobile's measuring points, outputs and measured values: those of their default
+		/// configuration; the linearisation pages of third generation sensors: the volume at 100 % and the filling height of
+		/// the adjustment; the diagnosis group of a fourth generation sensor: the pages below its node).</summary>
 		[Theory]
 		[InlineData("Dis", "Options", "ConfigurationPageDis", "HART communication")]
 		[InlineData("Dis", "Measured value", "MeasValuePageDis", "Sensor value")]
@@ -238,6 +238,7 @@ namespace EddDtmSuite.Tests
 		[InlineData("Met624", "Outputs", "OutputsMetScan", "Relay, 1, TAG No. 1")]
 		[InlineData("Met624", "Measured value", "MeasValuePageMet", "All measuring points")]
 		[InlineData("P4", "Diagnosis", "DiagnoseGruppeP4", "Measured value")]
+		[InlineData("PM2", "Measured value", "MeasValuePagePM2", "Measuring point 1")]
 		[InlineData("P3", "Linearisation table", "LinearizationPageFlex80", "100 % corresponds to 2000.0 l at a filling height of 9.000 m")]
 		[InlineData("Fmcw", "Linearisation table", "LinearizationPageFmcw", "100 % corresponds to 2000.0 l at a filling height of 9.000 m")]
 		public void FamilyPageOpensFromTheTree(string family, string node, string pageClass, string shown)
