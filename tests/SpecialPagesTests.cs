@@ -224,11 +224,17 @@ namespace EddDtmSuite.Tests
 			foreach (Control c in parent.Controls)
 			{
 				if (c.Visible && !string.IsNullOrEmpty(c.Text)) yield return c.Text;
+				if (c is ListView)
+					foreach (ListViewItem item in ((ListView)c).Items)
+						yield return string.Join(", ", item.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(i => i.Text));
 				foreach (string t in texts(c)) yield return t;
 			}
 		}
 
-		/// <summary>The pages of the device families (029, 039, 040) open from the tree of their family's DTM and show its data.</summary>
+		/// <summary>The pages of the device families (029, 039, 040) open from the tree of their family's DTM and show its data
+		/// (a controller's and a plicsmobile's measuring points, outputs and measured values: those of their default
+		/// configuration; the linearisation pages of third generation sensors: the volume at 100 % and the filling height of
+		/// the adjustment; the diagnosis group of a fourth generation sensor: the pages below its node).</summary>
 		[Theory]
 		[InlineData("Dis", "Options", "ConfigurationPageDis", "HART communication")]
 		[InlineData("Dis", "Measured value", "MeasValuePageDis", "Current")]
@@ -236,6 +242,13 @@ namespace EddDtmSuite.Tests
 		[InlineData("Point", "Options", "ConfigurationPagePoint", "VEGAPOINT 21/23/31")]
 		[InlineData("Met", "Diagnosis", "DiagPageMet", "(Online)")]
 		[InlineData("Met", "Options", "ConfigurationPageMet", "Selected hardware")]
+		[InlineData("Met624", "Measuring points", "ScanMstPage", "Measuring point 1, active")]
+		[InlineData("Met624", "Outputs", "OutputsMetScan", "Relay, 1, TAG No. 1")]
+		[InlineData("Met624", "Measured value", "MeasValuePageMet", "All measuring points")]
+		[InlineData("P4", "Diagnosis", "DiagnoseGruppeP4", "Measured value")]
+		[InlineData("PM2", "Measured value", "MeasValuePagePM2", "Measuring point 1")]
+		[InlineData("P3", "Linearisation table", "LinearizationPageFlex80", "100 % corresponds to 2000.0 l at a filling height of 9.000 m")]
+		[InlineData("Fmcw", "Linearisation table", "LinearizationPageFmcw", "100 % corresponds to 2000.0 l at a filling height of 9.000 m")]
 		public void FamilyPageOpensFromTheTree(string family, string node, string pageClass, string shown)
 		{
 			using (View view = new View(family))
@@ -342,6 +355,22 @@ namespace EddDtmSuite.Tests
 					Assert.Equal(new[] { "Device test", "Device test failed", "Function tests:", "Failed Status signal" },
 						result.Lines.Select(l => l.Trim()).Where(l => l != "").ToArray());
 				}
+			}
+		}
+
+		/// <summary>058: the generic page of the example's basic setup offers the units the device functions list and stores
+		/// the id of the one chosen.</summary>
+		[Fact]
+		public void GenericPageStoresTheIdOfTheChosenListItem()
+		{
+			using (View view = new View())
+			{
+				ZALVAREN.EddDtmSuite.sgControls.sgDropdownList unit = Find<ZALVAREN.EddDtmSuite.sgControls.sgDropdownList>(view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All.genericPage>("Basic setup"));
+				ComboBox units = unit.Controls.OfType<ComboBox>().Single();
+				Assert.Equal(new object[] { "m", "ft" }, units.Items.Cast<object>());
+				units.SelectedIndex = 1;
+				((Button)view.Main.Controls.Find("cmdApply", true)[0]).PerformClick();
+				Assert.Equal(44, view.Stored().GetVariable("AdjustmentUnit").ValueInt); // the unit code of ft
 			}
 		}
 	}
