@@ -211,7 +211,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // first is pending makes Add throw, and the entry is only removed when the adapter
             // reports a connect result whose WorkAddress equals this string.
             InitializingCallBacks.Add(sAddress, callBack);
-            _adapter.ConnectRequest(new ConnectRequestParameter(sAddress, _adapter.LogFileName));
+            _adapter.ConnectRequest(new ConnectRequestParameter(sAddress, _adapter.LogFileName) { InvokeId = invokeId });
             success = true;
             
         }
@@ -1248,7 +1248,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 return;
             
             // Perform disconnect
-            _adapter.DisconnectRequest(new DisconnectRequestParameter(communicationReference));
+            _adapter.DisconnectRequest(new DisconnectRequestParameter(communicationReference) { InvokeId = invokeId });
             success = true;
         }
 

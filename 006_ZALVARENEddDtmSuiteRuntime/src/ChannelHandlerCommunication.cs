@@ -111,6 +111,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 ch.channel.OnConnectRequest += channel_OnConnectRequest;
                 ch.channel.OnTransactionRequest += channel_OnTransactionRequest;
                 ch.channel.OnDisconnectRequest += channel_OnDisconnectRequest;
+                ch.channel.OnScanRequest += channel_OnScanRequest;
                 if (commServer != null) commServer.InitScan(ch.channel);
                 channels.Add(ch);
             }
@@ -132,6 +133,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 cc.OnConnectRequest -= channel_OnConnectRequest;
                 cc.OnTransactionRequest -= channel_OnTransactionRequest;
                 cc.OnDisconnectRequest -= channel_OnDisconnectRequest;
+                cc.OnScanRequest -= channel_OnScanRequest;
             }
         }
 

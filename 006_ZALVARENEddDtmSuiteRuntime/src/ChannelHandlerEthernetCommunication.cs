@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Security;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using CommunicationComponentInterface.Data;
@@ -56,6 +58,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             Dictionary<string, string> adapterSettings = new Dictionary<string, string>();
             adapterSettings.Add("DtmVendorShortName", context.DtmVendor.ShortName);
+            // the addresses (';'-separated) around which the scan asks for devices, beside the broadcasts
+            InstanceVariable routerIpAddress = deviceData.GetVariable("RouterIPAddress");
+            if (routerIpAddress != null && routerIpAddress.ValueStr != "")
+                adapterSettings.Add("RouterIPAddress", routerIpAddress.ValueStr);
             KeyStorage keyStorage = new KeyStorage(context.ToolsMyZalvarenClientPath);
             string sErrorInfo;
             bool bRet = _adapter.Initialize(Path.Combine(context.DtmPath, "XML"), debugDtmName, adapterSettings, dictionary, keyStorage, out sErrorInfo);
@@ -92,7 +98,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 return;
             string sAddress = request.GetAttribute("address");
             InitializingCallBacks.Add(sAddress, callBack);
-            success = _adapter.ConnectRequest(new ConnectRequestParameter(sAddress, _adapter.LogFileName));
+            success = _adapter.ConnectRequest(new ConnectRequestParameter(sAddress, _adapter.LogFileName) { InvokeId = invokeId });
             if (!success)
                 InitializingCallBacks.Remove(sAddress);
         }
@@ -123,6 +129,42 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             Guid communicationReference = new Guid(requestDoc.SelectSingleElement("/x:FDT/x:Abort").GetAttribute("communicationReference"));
             if (_adapter.Connections.ContainsKey(communicationReference))
                 _adapter.DisconnectRequest(new DisconnectRequestParameter(communicationReference));
+        }
+
+        /// <summary>
+        /// The frame's scan of the channel: the adapter asks the network for devices; those it found are
+        /// reported to the frame as the scan response (scan identifications).
+        /// </summary>
+        protected override void channel_OnScanRequest(string channelId, string invokeId, string request, ref bool success)
+        {
+            success = false;
+            if (!FdtMethodCallCheck.CheckFdtState((int)eIFdtCommunication.ConnectRequest, context.DtmState))
+                return;
+            DeviceScanRequestParameter scan = new DeviceScanRequestParameter();
+            scan.InvokeId = invokeId;
+            scan.OnCompleted = found => sendScanResponse(invokeId, found);
+            success = _adapter.DeviceScanRequest(scan);
+        }
+
+        private void sendScanResponse(string invokeId, DeviceScanList found)
+        {
+            StringBuilder response = new StringBuilder("<?xml version=\"1.0\"?><DevScanId:FDT xmlns:DevScanId=\"x-schema:FDTVVOScanIdentSchema.xml\" " +
+                "xmlns:vvoident=\"x-schema:FDTVVOIdentSchema.xml\" xmlns:fdt=\"x-schema:FDTDataTypesSchema.xml\"><DevScanId:ScanIdentifications fdt:busCategory=\"" +
+                typeInfo.CommChannels[0].supportedProtocols[0] + "\" resultState=\"final\">");
+            foreach (VvoDeviceScanData device in found.DeviceList)
+            {
+                response.Append("<DevScanId:ScanIdentification>");
+                foreach (string[] id in new[] { new[] { "IdAddress", "address", device.Address }, new[] { "IdBusType", "busType", device.BusType },
+                    new[] { "IdManufacturer", "manufacturerIdentificationCode", device.ManufacturerIdentificationCode }, new[] { "IdTypeID", "deviceTypeID", device.DeviceTypeID },
+                    new[] { "IdDtmTypeID", "dtmTypeID", device.DtmTypeID }, new[] { "IdTag", "tag", device.Tag }, new[] { "IdDeviceName", "deviceName", device.DeviceName },
+                    new[] { "IdSerialNumber", "serialNumber", device.SerialNumber } })
+                    response.Append("<DevScanId:" + id[0] + " vvoident:" + id[1] + "=\"" + SecurityElement.Escape(id[2]) + "\"/>");
+                response.Append("</DevScanId:ScanIdentification>");
+            }
+            response.Append("</DevScanId:ScanIdentifications></DevScanId:FDT>");
+            Jigfdt.Fdt100.IDtmScanEvents scanEvents = context.SpecificFunctionContext.FdtContainer as Jigfdt.Fdt100.IDtmScanEvents;
+            if (scanEvents != null)
+                scanEvents.OnScanResponse(invokeId, response.ToString());
         }
 
         protected override void channel_OnTransactionRequest(string channelId, string invokeId, string fieldbusFrame, ref bool success)

@@ -16,6 +16,11 @@ namespace FdtFrame
 		private readonly TextWriter log;
 		private readonly string schemaPath;
 		private readonly List<string> received = new List<string>();
+		/// <summary>The DTMs the frame started, by system tag; the windows it opened for them, by invoke id.</summary>
+		public readonly Dictionary<string, VeTestCsDtm.DtmMainProxy> Dtms = new Dictionary<string, VeTestCsDtm.DtmMainProxy>();
+		private readonly Dictionary<string, Form> windows = new Dictionary<string, Form>();
+		/// <summary>Raised with the user interface a DTM asked the frame to open (e.g. its PIN dialog).</summary>
+		public event Action<Control> ControlOpened;
 
 		public Frame(TextWriter log, string schemaPath)
 		{
@@ -74,7 +79,7 @@ namespace FdtFrame
 		public void OnPreparedToReleaseCommunication(string systemTag) { Log("OnPreparedToReleaseCommunication " + systemTag); }
 		public void OnPrint(string systemTag, string functionCall) { Log("OnPrint " + functionCall); }
 		public void OnProgress(string systemTag, string title, short percent, bool show) { Log("OnProgress " + title + " " + percent + "%"); }
-		public void OnScanResponse(string invokeId, string response) { Log("OnScanResponse " + response); }
+		public void OnScanResponse(string invokeId, string response) { Log("OnScanResponse " + invokeId + " " + response); }
 		public void OnScanHardwareResponse(string invokeId, string response) { Log("OnScanHardwareResponse " + response); }
 		public void OnUploadFinished(string invokeId, bool success) { Log("OnUploadFinished " + invokeId + " " + success); }
 		#endregion
@@ -100,8 +105,36 @@ namespace FdtFrame
 		#endregion
 
 		#region IFdtActiveX
-		public bool OpenActiveXControlRequest(string systemTag, string functionCall) { Log("OpenActiveXControlRequest " + functionCall); return false; }
-		public bool CloseActiveXControlRequest(string invokeId) { Log("CloseActiveXControlRequest " + invokeId); return false; }
+		/// <summary>Opens the DTM's user interface for the function in a window of its own.</summary>
+		public bool OpenActiveXControlRequest(string systemTag, string functionCall)
+		{
+			Log("OpenActiveXControlRequest " + functionCall);
+			VeTestCsDtm.DtmMainProxy dtm;
+			Type controlType = Dtms.TryGetValue(systemTag, out dtm) ? typeof(VeTestCsDtm.DtmMainProxy).Assembly.GetType(dtm.GetActiveXProgId(functionCall)) : null;
+			if (controlType == null)
+				return false;
+			Control control = (Control)Activator.CreateInstance(controlType);
+			string invokeId = "FdtFrame_window_" + windows.Count + "_" + DateTime.Now.Ticks;
+			Form form = new Form { Text = "FdtFrame - " + systemTag, ClientSize = control.Size };
+			control.Dock = DockStyle.Fill;
+			form.Controls.Add(control);
+			form.FormClosed += delegate { windows.Remove(invokeId); ((IDtmActiveXControl)control).PrepareToRelease(); };
+			windows[invokeId] = form;
+			bool init = ((IDtmActiveXControl)control).Init(invokeId, functionCall, dtm);
+			form.Show();
+			ControlOpened?.Invoke(control);
+			return init;
+		}
+
+		public bool CloseActiveXControlRequest(string invokeId)
+		{
+			Log("CloseActiveXControlRequest " + invokeId);
+			Form form;
+			if (!windows.TryGetValue(invokeId, out form))
+				return false;
+			form.BeginInvoke((Action)form.Close);
+			return true;
+		}
 		#endregion
 	}
 }

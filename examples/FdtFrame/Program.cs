@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
 using System.Xml;
@@ -34,14 +35,21 @@ namespace FdtFrame
 		/// <summary>The bus category of the DTM's VVO channel.</summary>
 		public const string VvoBusCategory = "41AC4930-B617-11D4-9393-004033A0F806";
 
-		/// <summary>Creates the DTM and runs it from Init to its information; returns the proxy.</summary>
-		public static DtmMainProxy Start(Frame frame, TextWriter log)
+		/// <summary>The DTMs of dtm/'s communication device types (type=): Ethernet and Bluetooth LE.</summary>
+		public static readonly Dictionary<string, string> CommProgIds = new Dictionary<string, string>
+		{
+			{ "210000", "ZALVAREN.EddDtmSuite.Ethernet" }, { "260000", "ZALVAREN.EddDtmSuite.Bluetooth" }
+		};
+
+		/// <summary>Creates the DTM (by default the example device's) and runs it from Init to its information; returns the proxy.</summary>
+		public static DtmMainProxy Start(Frame frame, TextWriter log, string progId = ProgId, string deviceTypeId = "11061", string systemTag = SystemTag)
 		{
 			DtmMainProxy dtm = new DtmMainProxy();
-			((IDtmBo)dtm).Init(ProgId);
+			((IDtmBo)dtm).Init(progId);
 			dtm.InitNew();
-			log.WriteLine("Environment: " + dtm.Environment(SystemTag, frame));
-			log.WriteLine("InitNew: " + dtm.InitNew(DeviceType));
+			frame.Dtms[systemTag] = dtm;
+			log.WriteLine("Environment: " + dtm.Environment(systemTag, frame));
+			log.WriteLine("InitNew: " + dtm.InitNew(DeviceType.Replace("11061", deviceTypeId)));
 			log.WriteLine("Config: " + dtm.Config(UserInfo));
 			log.WriteLine("SetLanguage: " + dtm.SetLanguage(1033));
 			log.WriteLine("GetFunctions: " + dtm.GetFunctions("<FDT xmlns=\"x-schema:FDTOperationPhaseSchema.xml\" operationPhase=\"engineering\" />"));
@@ -63,6 +71,7 @@ namespace FdtFrame
 			DtmMainProxy loaded = new DtmMainProxy();
 			((IDtmBo)loaded).Init(ProgId);
 			loaded.Load(stream);
+			frame.Dtms[SystemTag] = loaded;
 			log.WriteLine("Load Environment: " + loaded.Environment(SystemTag, frame));
 			log.WriteLine("Load Config: " + loaded.Config(UserInfo));
 			return loaded;
@@ -164,6 +173,74 @@ namespace FdtFrame
 		}
 
 		/// <summary>
+		/// The frame's part for a communication DTM: the DTM gets its communication and its channel scans; the example
+		/// device's DTM, put on the channel at the address the scan found for the device (deviceAddress), uploads its
+		/// parameters through the channel and releases its communication (disconnect). True when the upload succeeded.
+		/// </summary>
+		public static bool OnChannel(DtmMainProxy comm, Frame frame, string deviceAddress, TextWriter log)
+		{
+			log.WriteLine("SetCommunication: " + comm.SetCommunication(null));
+			IFdtChannel channel = null;
+			foreach (IFdtChannel c in (System.Collections.IEnumerable)comm.GetChannels())
+				channel = channel ?? c;
+			XmlDocument parameters = new XmlDocument();
+			parameters.LoadXml(channel.GetChannelParameters("", ""));
+			string busCategory = ((XmlElement)parameters.GetElementsByTagName("FDTChannelType")[0]).GetAttribute("gatewayBusCategory");
+			log.WriteLine("ScanRequest: " + ((IFdtChannelScan)channel).ScanRequest("FdtFrame_scan", "<FDT xmlns=\"x-schema:FDTScanRequestSchema.xml\" " +
+				"xmlns:fdt=\"x-schema:FDTDataTypesSchema.xml\"><ScanMode scanMode=\"allAddresses\" fdt:busCategory=\"" + busCategory + "\"/></FDT>"));
+			string found;
+			do
+				found = frame.WaitFor("OnScanResponse FdtFrame_scan", 60000);
+			while (found != null && !found.Contains("\"" + deviceAddress + "\""));
+			log.WriteLine("Found: " + (found != null));
+			if (found == null)
+				return false;
+
+			DtmMainProxy child = Start(frame, log, systemTag: SystemTag + "_child");
+			SetCommunication(child, (IFdtCommunication)channel, deviceAddress, log);
+			bool uploaded = Transfer(child, frame, true, "FdtFrame_channel_upload", log);
+			log.WriteLine("Upload: " + uploaded);
+			log.WriteLine("PrepareToReleaseCommunication: " + child.PrepareToReleaseCommunication());
+			log.WriteLine("ReleaseCommunication: " + child.ReleaseCommunication());
+			return uploaded;
+		}
+
+		/// <summary>
+		/// type=210000 (Ethernet) or type=260000 (Bluetooth LE) with device=ip [pin=PIN | psk=PSK]: starts the communication
+		/// DTM of that type and a field device stand-in at the loopback address (on Ethernet port 8200; on Bluetooth in
+		/// the radio's reach, under a MAC address made from the IP address), which wants the PIN or PSK; the Ethernet
+		/// channel is pointed at the device's network (RouterIPAddress: the PC's address there, host 1 or 2); then the frame's part on the channel (OnChannel).
+		/// </summary>
+		public static int Channel(Frame frame, string type, string[] args, TextWriter log)
+		{
+			Func<string, string> arg = name => Array.Find(args, a => a.StartsWith(name + "="))?.Substring(name.Length + 1);
+			System.Net.IPAddress ip = System.Net.IPAddress.Parse(arg("device"));
+			DtmMainProxy comm = Start(frame, log, CommProgIds[type], type, SystemTag + "_comm");
+			using (DeviceStandIn.FieldDevice device = new DeviceStandIn.FieldDevice(ip, type == "210000" ? 8200 : 0) { Pin = arg("pin"), Psk = arg("psk") })
+			{
+				device.SetVvoIdentification();
+				device.SetVvoParameters();
+				string address = device.VvoEndPoint.ToString();
+				if (type == "260000")
+				{
+					string mac = "02-00-" + BitConverter.ToString(ip.GetAddressBytes());
+					device.AdvertiseOnBluetooth(mac.Replace('-', ':'));
+					address = "Random:" + mac;
+				}
+				else
+				{
+					// the PC's own address in the device's network, around which the scan asks
+					byte[] pc = ip.GetAddressBytes();
+					pc[3] = (byte)(pc[3] == 1 ? 2 : 1);
+					WriteInstance(comm, "RouterIPAddress", new System.Net.IPAddress(pc).ToString(), log);
+				}
+				bool uploaded = OnChannel(comm, frame, address, log);
+				log.WriteLine("PrepareToRelease: " + comm.PrepareToRelease());
+				return uploaded ? 0 : 1;
+			}
+		}
+
+		/// <summary>
 		/// FdtFrame.exe [device=ip]: starts the DTM, saves and loads its instance; with device= it starts a field device
 		/// stand-in at that loopback address and runs the online jobs through the frame's Ethernet channel to it.
 		/// </summary>
@@ -171,6 +248,9 @@ namespace FdtFrame
 		public static int Main(string[] args)
 		{
 			Frame frame = new Frame(Console.Out, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Schemas"));
+			string type = Array.Find(args, a => a.StartsWith("type="));
+			if (type != null)
+				return Channel(frame, type.Substring(5), args, Console.Out);
 			DtmMainProxy created = Start(frame, Console.Out);
 			DtmMainProxy dtm = SaveAndLoad(created, frame, Console.Out);
 			Console.WriteLine("PrepareToRelease (saved instance): " + created.PrepareToRelease());

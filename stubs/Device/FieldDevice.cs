@@ -6,6 +6,8 @@
 // and check byte that the suite's comm code uses (request [transactionId][len][cmd][n][sub-addresses][data][CRC],
 // response [transactionId][len][data][CRC], len counting every byte after the first, CRC-8 polynomial 0x07).
 // With an AuthenticationPin it also answers the PIN authentication by challenge and response of the Comtest program.
+// With a Psk it wants its link encrypted: asked for its SSL info it says so, and once told to start the encryption it
+// takes the TLS-PSK handshake (TLS 1.2) with the key SHA-256(PSK + identity) of the PSK it holds; a wrong key fails it.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -39,6 +41,8 @@ namespace DeviceStandIn
 		public string Tag { get; set; } = "Sensor";
 		/// <summary>The PIN a Bluetooth central must pair with; null when none is needed.</summary>
 		public string Pin { get; set; }
+		/// <summary>The pre-shared key (20 letters) the device's encrypted link wants; null when it wants none.</summary>
+		public string Psk { get; set; }
 		/// <summary>The numeric PIN of the device's authentication by challenge and response; null when it has none.</summary>
 		public string AuthenticationPin { get; set; }
 		/// <summary>Number of telegrams answered so far.</summary>
@@ -273,7 +277,7 @@ namespace DeviceStandIn
 		{
 			using (client)
 			{
-				NetworkStream stream = client.GetStream();
+				Stream stream = client.GetStream();
 				try
 				{
 					while (running)
@@ -287,11 +291,59 @@ namespace DeviceStandIn
 						{
 							stream.Write(response, 0, response.Length);
 							Answered++;
+							if (Psk != null && IsUnitCommand(request, 0x05))
+							{
+								Org.BouncyCastle.Tls.TlsServerProtocol tls = new Org.BouncyCastle.Tls.TlsServerProtocol(client.GetStream());
+								tls.Accept(new PskServer(Psk));
+								stream = tls.Stream;
+							}
 						}
 					}
 				}
 				catch (Exception)
 				{
+				}
+			}
+		}
+
+		/// <summary>True for a passthrough telegram whose data end with the device unit's command [2][0xA1][command].</summary>
+		private static bool IsUnitCommand(byte[] request, byte command)
+		{
+			int n = request.Length - 1;
+			return request[2] == CmdPassthrough && n >= 7 && request[n - 3] == 2 && request[n - 2] == 0xA1 && request[n - 1] == command;
+		}
+
+		/// <summary>The device's side of the TLS-PSK handshake: the key of any identity comes from the device's PSK.</summary>
+		private class PskServer : Org.BouncyCastle.Tls.PskTlsServer
+		{
+			public PskServer(string psk)
+				: base(new Org.BouncyCastle.Tls.Crypto.Impl.BC.BcTlsCrypto(new Org.BouncyCastle.Security.SecureRandom()), new Keys(psk))
+			{
+			}
+
+			protected override Org.BouncyCastle.Tls.ProtocolVersion[] GetSupportedVersions()
+			{
+				return Org.BouncyCastle.Tls.ProtocolVersion.TLSv12.Only();
+			}
+
+			private class Keys : Org.BouncyCastle.Tls.TlsPskIdentityManager
+			{
+				private readonly string psk;
+
+				public Keys(string psk)
+				{
+					this.psk = psk.Trim().ToUpper().Replace("-", "");
+				}
+
+				public byte[] GetHint()
+				{
+					return null;
+				}
+
+				public byte[] GetPsk(byte[] identity)
+				{
+					using (SHA256 sha = SHA256.Create())
+						return sha.ComputeHash(Encoding.ASCII.GetBytes(psk).Concat(identity).ToArray());
 				}
 			}
 		}
@@ -326,15 +378,14 @@ namespace DeviceStandIn
 			if (cmd == CmdPassthrough)
 			{
 				// commands of the device's own unit end the data: [2][0xA1][command]
-				int n = data.Length;
-				if (n >= 3 && data[n - 3] == 2 && data[n - 2] == 0xA1 && data[n - 1] == 0x04)
+				if (IsUnitCommand(request, 0x04))
 				{
 					AddUInt(payload, SerialNumber);
-					AddUInt(payload, 0); // no encryption needed
+					AddUInt(payload, Psk == null ? 0u : 1u); // encryption needed
 				}
-				else if (n >= 3 && data[n - 3] == 2 && data[n - 2] == 0xA1 && data[n - 1] == 0x05)
+				else if (IsUnitCommand(request, 0x05))
 				{
-					AddUInt(payload, 0); // this device cannot encrypt
+					AddUInt(payload, Psk == null ? 0u : 1u); // encryption started
 				}
 			}
 			else if (cmd == ReadHoldingRegisters || cmd == ReadInputRegisters)

@@ -104,9 +104,10 @@ namespace VvoCommWrapper
 
     /// <summary>
     /// A communication channel: the devices below it are scanned through the comm server's link; the frame's
-    /// connect, transaction and disconnect calls (those of IFdtCommunication) are put to the channel's owner.
+    /// connect, transaction and disconnect calls (those of IFdtCommunication, which the frame hands a child DTM) and
+    /// its scan requests (IFdtChannelScan) are put to the channel's owner.
     /// </summary>
-    public class CommChannelClass : ProcessChannelClass
+    public class CommChannelClass : ProcessChannelClass, IFdtCommunication, IFdtChannelScan
     {
         private cWrapperClass server;
 
@@ -148,6 +149,43 @@ namespace VvoCommWrapper
             sink.OnTransactionRequest(Id, invokeId, fieldbusFrame, ref success);
             return success;
         }
+
+        public event __CommChannel_OnScanRequestEventHandler OnScanRequest
+        {
+            add { sink.m_OnScanRequestDelegate += value; }
+            remove { sink.m_OnScanRequestDelegate -= value; }
+        }
+
+        public bool ScanRequest(string invokeId, string request)
+        {
+            bool success = false;
+            sink.OnScanRequest(Id, invokeId, request, ref success);
+            return success;
+        }
+
+        public bool CancelAction(string invokeId)
+        {
+            bool success = false;
+            sink.OnScanCancel(Id, invokeId, ref success);
+            return success;
+        }
+
+        public void Abort(string fieldbusFrame)
+        {
+            sink.OnAbort(Id, fieldbusFrame);
+        }
+
+        public string GetSupportedProtocols()
+        {
+            string xml = "";
+            sink.OnGetSupportedProtocols(Id, ref xml);
+            return xml;
+        }
+
+        // the channel carries no sequences of transactions
+        public bool SequenceBegin(string fieldbusFrame) { return false; }
+        public bool SequenceEnd(string fieldbusFrame) { return false; }
+        public bool SequenceStart(string fieldbusFrame) { return false; }
 
 
         /// <summary>Addresses of the devices taken over from scan responses.</summary>

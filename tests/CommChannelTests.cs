@@ -1,0 +1,104 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
+using System.Threading;
+using System.Windows.Forms;
+using FdtFrame;
+using Xunit;
+
+namespace EddDtmSuite.Tests
+{
+	/// <summary>
+	/// The communication DTMs (Ethernet 210000, Bluetooth LE 260000) as the frame example starts them: the channel scans
+	/// and finds the device stand-in, the example device's DTM uploads through it after the PSK / PIN dialog refused a
+	/// wrong key and took the device's own, and releases its communication.
+	/// </summary>
+	public class CommChannelTests
+	{
+		/// <summary>Types each answer into the dialogs the DTM opens (one a dialog, once its request has arrived) and confirms it.</summary>
+		static void Answer(Frame frame, string inputName, List<string> answers)
+		{
+			frame.ControlOpened += control =>
+			{
+				System.Windows.Forms.Timer typing = new System.Windows.Forms.Timer { Interval = 3000 };
+				typing.Tick += delegate
+				{
+					typing.Stop();
+					((ZALVAREN.EddDtmSuite.sgControls.sgTextBox)control.Controls.Find(inputName, true)[0]).CurrentValue = answers[0];
+					answers.RemoveAt(0);
+					((Button)control.Controls.Find("cmdOk", true)[0]).PerformClick();
+				};
+				typing.Start();
+			};
+		}
+
+		static string Run(string type, string[] args, string inputName, List<string> answers)
+		{
+			StringWriter log = new StringWriter();
+			Frame frame = new Frame(log, Path.GetTempPath());
+			Answer(frame, inputName, answers);
+			Assert.True(Program.Channel(frame, type, args, log) == 0, log.ToString());
+			Assert.Empty(answers);
+			return log.ToString();
+		}
+
+		[Fact]
+		public void EthernetChannelCarriesTheUploadAfterTheDevicesPsk()
+		{
+			RunInOwnNetwork(() =>
+			{
+				string log = Run("210000", new[] { "device=127.0.4.20", "psk=ABCDEFGHIJKLMNOPQRST" }, "sgTextBoxPsk",
+					new List<string> { "ABCD-EFGH-IJKL-MNOP-QRSX", "ABCD-EFGH-IJKL-MNOP-QRST" });
+				Assert.Contains("Found: True", log);
+				Assert.Contains("ReleaseCommunication: True", log);
+			});
+		}
+
+		[DllImport("libc", SetLastError = true)]
+		static extern int unshare(int flags);
+
+		[DllImport("libc", SetLastError = true)]
+		static extern int socket(int domain, int type, int protocol);
+
+		[DllImport("libc", SetLastError = true)]
+		static extern int ioctl(int fd, ulong request, byte[] ifreq);
+
+		[DllImport("libc")]
+		static extern int close(int fd);
+
+		/// <summary>
+		/// Runs the body on a thread with a network namespace of its own (only loopback, brought up), so that the
+		/// scan's broadcasts reach no host but this one.
+		/// </summary>
+		static void RunInOwnNetwork(Action body)
+		{
+			Exception failure = null;
+			Thread thread = new Thread(() =>
+			{
+				try
+				{
+					Assert.True(unshare(0x40000000) == 0, "unshare(CLONE_NEWNET) failed: " + Marshal.GetLastWin32Error());
+					byte[] ifreq = new byte[40];
+					ifreq[0] = (byte)'l';
+					ifreq[1] = (byte)'o';
+					int fd = socket(2, 2, 0);
+					Assert.Equal(0, ioctl(fd, 0x8913, ifreq));
+					ifreq[16] |= 1; // IFF_UP
+					Assert.Equal(0, ioctl(fd, 0x8914, ifreq));
+					close(fd);
+					body();
+				}
+				catch (Exception e)
+				{
+					failure = e;
+				}
+			});
+			thread.Start();
+			thread.Join();
+			if (failure != null)
+				ExceptionDispatchInfo.Capture(failure).Throw();
+		}
+	}
+}
