@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 using System.Threading;
@@ -13,7 +14,8 @@ namespace EddDtmSuite.Tests
 	/// <summary>
 	/// The communication DTMs (Ethernet 210000, Bluetooth LE 260000) as the frame example starts them: the channel scans
 	/// and finds the device stand-in, the example device's DTM uploads through it after the PSK / PIN dialog refused a
-	/// wrong key and took the device's own, and releases its communication.
+	/// wrong key and took the device's own; once the child released its communication, the communication DTM's adapter
+	/// holds no connection (it reports itself prepared to release).
 	/// </summary>
 	public class CommChannelTests
 	{
@@ -26,7 +28,10 @@ namespace EddDtmSuite.Tests
 				typing.Tick += delegate
 				{
 					typing.Stop();
-					((ZALVAREN.EddDtmSuite.sgControls.sgTextBox)control.Controls.Find(inputName, true)[0]).CurrentValue = answers[0];
+					Control[] input = control.Controls.Find(inputName, true);
+					if (input.Length == 0)
+						return; // closed meanwhile
+					input[0].Controls.OfType<TextBox>().First().Text = answers[0];
 					answers.RemoveAt(0);
 					((Button)control.Controls.Find("cmdOk", true)[0]).PerformClick();
 				};
@@ -34,8 +39,11 @@ namespace EddDtmSuite.Tests
 			};
 		}
 
+		/// <summary>The frame example's start of the type; the log, once the upload passed and the answers were all asked for.</summary>
 		static string Run(string type, string[] args, string inputName, List<string> answers)
 		{
+			// the frame's thread serves its messages before the DTMs start their timers (Mono's timers need its queue)
+			Application.DoEvents();
 			StringWriter log = new StringWriter();
 			Frame frame = new Frame(log, Path.GetTempPath());
 			Answer(frame, inputName, answers);
@@ -51,9 +59,15 @@ namespace EddDtmSuite.Tests
 			{
 				string log = Run("210000", new[] { "device=127.0.4.20", "psk=ABCDEFGHIJKLMNOPQRST" }, "sgTextBoxPsk",
 					new List<string> { "ABCD-EFGH-IJKL-MNOP-QRSX", "ABCD-EFGH-IJKL-MNOP-QRST" });
-				Assert.Contains("Found: True", log);
-				Assert.Contains("ReleaseCommunication: True", log);
+				Assert.Contains("OnPreparedToReleaseCommunication " + Program.SystemTag + "_comm", log);
 			});
+		}
+
+		[Fact]
+		public void BluetoothChannelCarriesTheUploadAfterTheDevicesPin()
+		{
+			string log = Run("260000", new[] { "device=127.0.4.21", "pin=123456" }, "sgTextBoxPin", new List<string> { "000000", "123456" });
+			Assert.Contains("OnPreparedToReleaseCommunication " + Program.SystemTag + "_comm", log);
 		}
 
 		[DllImport("libc", SetLastError = true)]

@@ -202,6 +202,7 @@ namespace FdtFrame
 			log.WriteLine("Upload: " + uploaded);
 			log.WriteLine("PrepareToReleaseCommunication: " + child.PrepareToReleaseCommunication());
 			log.WriteLine("ReleaseCommunication: " + child.ReleaseCommunication());
+			log.WriteLine("PrepareToRelease (child): " + child.PrepareToRelease());
 			return uploaded;
 		}
 
@@ -235,6 +236,9 @@ namespace FdtFrame
 					WriteInstance(comm, "RouterIPAddress", new System.Net.IPAddress(pc).ToString(), log);
 				}
 				bool uploaded = OnChannel(comm, frame, address, log);
+				log.WriteLine("PrepareToReleaseCommunication: " + comm.PrepareToReleaseCommunication());
+				frame.WaitFor("OnPreparedToReleaseCommunication " + SystemTag + "_comm", 10000);
+				log.WriteLine("ReleaseCommunication: " + comm.ReleaseCommunication());
 				log.WriteLine("PrepareToRelease: " + comm.PrepareToRelease());
 				return uploaded ? 0 : 1;
 			}
