@@ -19,23 +19,25 @@ namespace EddDtmSuite.Tests
 	/// </summary>
 	public class CommChannelTests
 	{
-		/// <summary>Types each answer into the dialogs the DTM opens (one a dialog, once its request has arrived) and confirms it.</summary>
+		/// <summary>Types each answer into the dialogs the DTM opens (one a dialog, once it shows the device's request) and confirms it.</summary>
 		static void Answer(Frame frame, string inputName, List<string> answers)
 		{
-			frame.ControlOpened += control =>
+			List<Control> dialogs = new List<Control>();
+			frame.ControlOpened += dialogs.Add;
+			frame.Idle += delegate
 			{
-				System.Windows.Forms.Timer typing = new System.Windows.Forms.Timer { Interval = 3000 };
-				typing.Tick += delegate
+				foreach (Control dialog in dialogs.ToList())
 				{
-					typing.Stop();
-					Control[] input = control.Controls.Find(inputName, true);
+					Control[] input = dialog.Controls.Find(inputName, true), serial = dialog.Controls.Find("sgTextBoxSnr", true);
+					if (input.Length > 0 && serial.Length > 0 && string.IsNullOrEmpty(((ZALVAREN.EddDtmSuite.sgControls.sgTextBox)serial[0]).CurrentValue))
+						continue; // the device's request has not come yet
+					dialogs.Remove(dialog);
 					if (input.Length == 0)
-						return; // closed meanwhile
+						continue; // closed meanwhile
 					input[0].Controls.OfType<TextBox>().First().Text = answers[0];
 					answers.RemoveAt(0);
-					((Button)control.Controls.Find("cmdOk", true)[0]).PerformClick();
-				};
-				typing.Start();
+					((Button)dialog.Controls.Find("cmdOk", true)[0]).PerformClick();
+				}
 			};
 		}
 

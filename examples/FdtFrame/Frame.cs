@@ -21,6 +21,8 @@ namespace FdtFrame
 		private readonly Dictionary<string, Form> windows = new Dictionary<string, Form>();
 		/// <summary>Raised with the user interface a DTM asked the frame to open (e.g. its PIN dialog).</summary>
 		public event Action<Control> ControlOpened;
+		/// <summary>Raised while the frame waits, between its messages (its idle time).</summary>
+		public event Action Idle;
 
 		public Frame(TextWriter log, string schemaPath)
 		{
@@ -53,6 +55,7 @@ namespace FdtFrame
 					}
 				}
 				Application.DoEvents();
+				Idle?.Invoke();
 				Thread.Sleep(10);
 			} while (DateTime.Now < end);
 			return null;

@@ -247,6 +247,7 @@ namespace FdtFrame
 		/// <summary>
 		/// FdtFrame.exe [device=ip]: starts the DTM, saves and loads its instance; with device= it starts a field device
 		/// stand-in at that loopback address and runs the online jobs through the frame's Ethernet channel to it.
+		/// FdtFrame.exe type=210000|260000 device=ip [pin=PIN | psk=PSK]: the communication DTM of that type (Channel).
 		/// </summary>
 		[STAThread]
 		public static int Main(string[] args)
