@@ -143,7 +143,7 @@ namespace EddDtmSuite.Tests
 		}
 
 		[Fact]
-		public void LockAssistantLocksTheDeviceWithItsPinAndTheDeviceRefusesAWrongOne()
+		public void LockAssistantLocksTheDeviceAndMainViewsUnlockUnlocksItWithItsPinTheDeviceRefusingAWrongOne()
 		{
 			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.1.1"), 0) { UserPin = 4711 })
 			using (View view = new View(device))
@@ -151,18 +151,30 @@ namespace EddDtmSuite.Tests
 				Assistent2BaseControl host = view.Start("LockAssistent");
 				Assert.Equal("stepPin", step(host));
 				Assert.Empty(texts(host).Where(t => t.Contains("?")));
-				type(host, "sgPin", "1234");
-				forward(host);
-				Assert.Equal(0, device.LockState);
-				Assert.Equal("stepPin", step(host));
-
 				type(host, "sgPin", "4711");
 				forward(host);
 				Assert.True(host.IsDisposed);
 				Assert.Equal(1, device.LockState);
-				// the view knows the device locked: its pages are closed for editing
+				// the view knows the device locked: its pages are closed for editing, its Unlock button starts the unlock
 				Assert.True(View.Wait(() => !view.Apply.Enabled));
+				Button unlock = (Button)view.Main.Controls.Find("cmdUnlock", true)[0];
+				Assert.True(unlock.Visible);
+				unlock.PerformClick();
+				Application.DoEvents();
+				host = find<Assistent2BaseControl>(view.Main);
+				Assert.Equal("stepPin", step(host));
+				Assert.Empty(texts(host).Where(t => t.Contains("?")));
+				type(host, "sgPin", "1234");
+				forward(host);
+				Assert.Equal(1, device.LockState);
+				Assert.Equal("stepPin", step(host));
 				Assert.Equal(new[] { "The action could not be carried out." }, view.Messages);
+
+				type(host, "sgPin", "4711");
+				forward(host);
+				Assert.Equal(0, device.LockState);
+				Assert.True(View.Wait(() => view.Apply.Enabled));
+				Assert.False(unlock.Visible);
 			}
 		}
 

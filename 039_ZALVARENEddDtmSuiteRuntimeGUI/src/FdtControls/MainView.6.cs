@@ -154,9 +154,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
         #endregion
 
         #region menu handlers
+        /// <summary>Shown while the connected device is locked: its unlock assistant (the PIN, then the device unlocks).</summary>
         private void cmdUnlock_Click(object sender, EventArgs e)
         {
-            FdtUiFunctions.ShowFdtUi(DtmFunctions.FunctionID.zalvarenVvoPassword, context);
+            startAssistent("StartUnlockAssistent", 0);
         }
 
         /// <summary>
