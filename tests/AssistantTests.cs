@@ -20,7 +20,7 @@ namespace EddDtmSuite.Tests
 	/// The assistants as a user starts them: MainView opened by the frame example on the example device, a button of its
 	/// "Service" page, the jobs through DtmBo and the device stand-in.
 	/// </summary>
-	public class AssistantTests
+	public partial class AssistantTests
 	{
 		/// <summary>MainView opened by the frame for the online parameterization (function 12) of the device stand-in, in a form.</summary>
 		private sealed class View : IDisposable
@@ -204,6 +204,22 @@ namespace EddDtmSuite.Tests
 				Assert.Equal("4012", value(device, 96, 136, 1, 0, 2, 3));
 				Assert.Equal("19987", value(device, 96, 136, 2, 0, 2, 3));
 				Assert.Equal("0", value(device, 95, 136, 0, 2, 3)); // normal operation again
+				Assert.Empty(view.Messages);
+			}
+		}
+
+		/// <summary>The HART address chosen is written to the device (44[1,0]); the DTM then reaches the device under it.</summary>
+		[Fact]
+		public void ChangeAddressWritesTheNewHartAddressAndReconnectsUnderIt()
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.8.3"), 0))
+			using (View view = new View(device))
+			{
+				Assistent2BaseControl host = view.Start("ChangeAddressAssistent");
+				field<ComboBox>(field<Control>(host, "page"), "comboHartAddr").SelectedIndex = 5;
+				forward(host);
+				Assert.True(host.IsDisposed);
+				Assert.Equal("5", value(device, 44, 1, 0));
 				Assert.Empty(view.Messages);
 			}
 		}

@@ -175,7 +175,8 @@ namespace DeviceStandIn
 		/// the ranges of the curves (start;end), escaped 17[0|1,1,45,1,2] the range ends, 83[30] the range's fraction,
 		/// 27[0,45,1,2] the distance, 27[1,57,1,2] the percentage, 54[3,0] the number of false signals, 54[5,0] the
 		/// packets of the false signal curve (none), 50[5,45] its scan rate, 18[1,0,48] the memory's end; escaped
-		/// 7[0..5,0,0] the date of the last change (year, month, day, hour, minute, second); VVO3 226 the lock status (open).
+		/// 7[0..5,0,0] the date of the last change (year, month, day, hour, minute, second); escaped 44[1,0] the HART address and
+		/// 35[254,44,0,1,0] its range (lower;upper); VVO3 226 the lock status (open).
 		/// </summary>
 		public void SetVvoParameters()
 		{
@@ -206,6 +207,8 @@ namespace DeviceStandIn
 			SetParameter(new byte[] { 0x10, 0x02, 54, 5, 0 }, text("0"));
 			SetParameter(new byte[] { 0x10, 0x02, 50, 5, 45 }, text("0.1"));
 			SetParameter(new byte[] { 0x10, 0x02, 18, 1, 0, 48 }, text("30"));
+			SetParameter(new byte[] { 0x10, 0x02, 44, 1, 0 }, text("0"));
+			SetParameter(new byte[] { 35, 254, 44, 0, 1, 0 }, text("0;15"));
 			int[] modified = { 2026, 1, 1, 8, 0, 0 };
 			for (byte part = 0; part < 6; part++)
 				SetParameter(new byte[] { 0x10, 0x02, 7, part, 0, 0 }, text(modified[part].ToString()));

@@ -51,6 +51,7 @@ namespace CommDtmStandIn
 		private readonly IDtmScanEvents events;
 		private readonly Dictionary<string, Connection> connections = new Dictionary<string, Connection>();
 		public readonly List<string> ScanAddresses = new List<string>();
+		private string[] lastLink;
 
 		private class Connection
 		{
@@ -136,6 +137,12 @@ namespace CommDtmStandIn
 			if (request == null)
 				return false;
 			string[] address = request.GetAttribute("address").Split(':');
+			// a bus address alone (a device's HART address, which the DTM connects under once it changed it) names the
+			// device on the link this channel opened last
+			int busAddress;
+			if (address.Length == 1 && int.TryParse(address[0], out busAddress) && lastLink != null)
+				address = lastLink;
+			lastLink = address;
 			new Thread(() =>
 			{
 				try
