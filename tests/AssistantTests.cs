@@ -224,6 +224,25 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
+		/// <summary>The dielectric constant of the upper medium: the device works it out from the layer's thickness entered
+		/// (the distance between level and interface) and the apparent one it measures; the view takes it.</summary>
+		[Fact]
+		public void DielectricAssistantTakesTheDielectricConstantTheDeviceWorksOut()
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.8.2"), 0) { InterfaceEchoDistance = 5.8 })
+			using (View view = new View(device))
+			{
+				Assistent2BaseControl host = view.Start("DielectricAssistent");
+				Assert.True(View.Wait(() => field<Control>(field<Control>(host, "page"), "sgTextBox1").Enabled));
+				type(host, "sgTextBox1", "0.8");
+				forward(host);
+				Assert.True(host.IsDisposed);
+				Assert.Equal("4", value(device, 17, 0, 0));
+				Assert.Equal(4, field<ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables>(view.Main, "devData").GetVariable("DielectricConstVal").ValueDbl);
+				Assert.Empty(view.Messages);
+			}
+		}
+
 		/// <summary>A parameter of the device (escaped address) as text.</summary>
 		private static string value(FieldDevice device, params byte[] address)
 		{

@@ -471,6 +471,10 @@ namespace DeviceStandIn
 					counter = 1;
 				else if (number == 59)
 					counter = 2;
+				else if (number == 16 && address.Length == 4 && address[3] == 11)
+				{
+					value = DielectricConstant();
+				}
 				parameters[BitConverter.ToString(address)] = value;
 				if (counter >= 0)
 				{
@@ -480,6 +484,27 @@ namespace DeviceStandIn
 					parameters[key] = Encoding.ASCII.GetBytes((current + 1).ToString());
 				}
 			}
+		}
+
+		/// <summary>Apparent distance (m) of the interface echo, seen through the upper medium.</summary>
+		public double InterfaceEchoDistance { get; set; } = 5.6;
+
+		/// <summary>
+		/// The dielectric constant calculation started by writing 1 to escaped 16[11] (parameters locked): the thickness of the
+		/// upper layer written to 15[11,0,unit] against the apparent one between the level echo (27[0,45,1,2]) and the
+		/// interface echo gives εr = (apparent / real)²; the result goes to 17[0,0] and the status (16[11]) reads 0, or 3
+		/// for a thickness not above 0.
+		/// </summary>
+		private byte[] DielectricConstant()
+		{
+			string layer = parameters.Keys.FirstOrDefault(k => k.StartsWith(BitConverter.ToString(new byte[] { 0x10, 0x02, 15, 11, 0 })));
+			double real = layer == null ? 0 : double.Parse(Encoding.ASCII.GetString(parameters[layer]).Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture);
+			double apparent = InterfaceEchoDistance - double.Parse(Encoding.ASCII.GetString(parameters[BitConverter.ToString(new byte[] { 0x10, 0x02, 27, 0, 45, 1, 2 })]), System.Globalization.CultureInfo.InvariantCulture);
+			if (real <= 0)
+				return Encoding.ASCII.GetBytes("3");
+			parameters[BitConverter.ToString(new byte[] { 0x10, 0x02, 17, 0, 0 })] =
+				Encoding.ASCII.GetBytes(Math.Round(Math.Pow(apparent / real, 2), 3).ToString(System.Globalization.CultureInfo.InvariantCulture));
+			return Encoding.ASCII.GetBytes("0");
 		}
 
 		// the authentication's VVO3 parameters (indexes 4000 to 4002): status and challenge (read), response (write),
