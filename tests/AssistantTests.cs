@@ -208,6 +208,32 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
+		/// <summary>The offset correction: the device measures against the distance entered and takes the offset that
+		/// makes its distance that one.</summary>
+		[Fact]
+		public void OffsetCorrectionMakesTheDeviceMeasureTheDistanceEntered()
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.8.1"), 0))
+			using (View view = new View(device))
+			{
+				Assistent2BaseControl host = view.Start("OffsetCorrectionAssistent");
+				forward(host);
+				type(host, "sgTextBoxDist", "4.5");
+				forward(host);
+				Assert.Equal("step3", step(host));
+				Assert.Empty(texts(host).Where(t => t.Contains("?")));
+				// the device measures some cycles with each application type before it takes an offset
+				field<Button>(host, "cmdFwd").PerformClick();
+				Assert.True(View.Wait(() => step(host) == "step4", 1500));
+				Assert.Equal("4.5", value(device, 27, 0, 45, 1, 2));
+				Assert.Equal("0.3", value(device, 12, 1, 45, 1, 1));
+				forward(host);
+				Assert.Equal("step5", step(host));
+				Assert.Empty(texts(host).Where(t => t.Contains("?")));
+				Assert.Empty(view.Messages);
+			}
+		}
+
 		/// <summary>The HART address chosen is written to the device (44[1,0]); the DTM then reaches the device under it.</summary>
 		[Fact]
 		public void ChangeAddressWritesTheNewHartAddressAndReconnectsUnderIt()

@@ -176,7 +176,9 @@ namespace DeviceStandIn
 		/// 27[0,45,1,2] the distance, 27[1,57,1,2] the percentage, 54[3,0] the number of false signals, 54[5,0] the
 		/// packets of the false signal curve (none), 50[5,45] its scan rate, 18[1,0,48] the memory's end; escaped
 		/// 7[0..5,0,0] the date of the last change (year, month, day, hour, minute, second); escaped 44[1,0] the HART address and
-		/// 35[254,44,0,1,0] its range (lower;upper); VVO3 226 the lock status (open).
+		/// 35[254,44,0,1,0] its range (lower;upper); escaped 29[4] the probe (no standpipe), 30[0,45] the standpipe length,
+		/// 126[0..1] the application type, 122[0..1] the averaging, 12[1|3,45,1,1] the offsets of the distance (m);
+		/// VVO3 226 the lock status (open).
 		/// </summary>
 		public void SetVvoParameters()
 		{
@@ -208,6 +210,14 @@ namespace DeviceStandIn
 			SetParameter(new byte[] { 0x10, 0x02, 50, 5, 45 }, text("0.1"));
 			SetParameter(new byte[] { 0x10, 0x02, 18, 1, 0, 48 }, text("30"));
 			SetParameter(new byte[] { 0x10, 0x02, 44, 1, 0 }, text("0"));
+			SetParameter(new byte[] { 0x10, 0x02, 29, 4 }, text("0"));
+			SetParameter(new byte[] { 0x10, 0x02, 30, 0, 45 }, text("0"));
+			SetParameter(new byte[] { 0x10, 0x02, 126, 0 }, text("1"));
+			SetParameter(new byte[] { 0x10, 0x02, 126, 1 }, text("1"));
+			SetParameter(new byte[] { 0x10, 0x02, 122, 0 }, text("1"));
+			SetParameter(new byte[] { 0x10, 0x02, 122, 1 }, text("1"));
+			SetParameter(new byte[] { 0x10, 0x02, 12, 1, 45, 1, 1 }, text("0"));
+			SetParameter(new byte[] { 0x10, 0x02, 12, 3, 45, 1, 1 }, text("0"));
 			SetParameter(new byte[] { 35, 254, 44, 0, 1, 0 }, text("0;15"));
 			int[] modified = { 2026, 1, 1, 8, 0, 0 };
 			for (byte part = 0; part < 6; part++)
@@ -424,7 +434,8 @@ namespace DeviceStandIn
 					}
 					else
 					{
-						byte[] stored = GetParameter(address);
+						byte[] stored = BitConverter.ToString(address) == BitConverter.ToString(LoopCounterAddress)
+							? Encoding.ASCII.GetBytes((measuring.ElapsedMilliseconds / 20 & 0xFFFF).ToString()) : GetParameter(address);
 						if (stored == null)
 						{
 							payload.AddRange(new byte[] { 2, 1 }); // unknown parameter
@@ -446,7 +457,8 @@ namespace DeviceStandIn
 
 		/// <summary>
 		/// Stores a written value as the plics sensor does: its commands (escaped 22[2] clears the false signal memory,
-		/// escaped 53 provides a curve) are carried out at once and then read 0 (idle); a written user parameter (not
+		/// escaped 22[7] resets the offset correction's measurement, escaped 53 provides a curve) are carried out at once and
+		/// then read 0 (idle); a written offset (escaped 12[1,45,1,1]) moves the measured distance (27[0,45,1,2]) with it; a written user parameter (not
 		/// escaped) counts up change counter 8[0], a point of the linearisation table (escaped 70) 8[1], a part of the false
 		/// signal memory (escaped 59, 22[2]) 8[2]; the other escaped ones (curve settings, modification date) count nothing.
 		/// </summary>
@@ -471,6 +483,17 @@ namespace DeviceStandIn
 					counter = 1;
 				else if (number == 59)
 					counter = 2;
+				else if (number == 22 && address.Length > 3 && address[3] == 7)
+					value = new byte[] { (byte)'0' };
+				else if (number == 12 && address.Length == 7 && address[3] == 1)
+				{
+					// the measured distance moves with the offset
+					string distance = BitConverter.ToString(new byte[] { 0x10, 0x02, 27, 0, 45, 1, 2 });
+					Func<byte[], double> real = v => double.Parse(Encoding.ASCII.GetString(v).Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture);
+					byte[] old;
+					double shift = real(value) - (parameters.TryGetValue(BitConverter.ToString(address), out old) ? real(old) : 0);
+					parameters[distance] = Encoding.ASCII.GetBytes((real(parameters[distance]) + shift).ToString(System.Globalization.CultureInfo.InvariantCulture));
+				}
 				else if (number == 16 && address.Length == 4 && address[3] == 11)
 				{
 					value = DielectricConstant();
@@ -485,6 +508,10 @@ namespace DeviceStandIn
 				}
 			}
 		}
+
+		/// <summary>Escaped 151[0,4]: the number of measurement cycles (one each 20 ms) since the device started, the low 16 bits.</summary>
+		public static readonly byte[] LoopCounterAddress = { 0x10, 0x02, 151, 0, 4 };
+		private readonly System.Diagnostics.Stopwatch measuring = System.Diagnostics.Stopwatch.StartNew();
 
 		/// <summary>Apparent distance (m) of the interface echo, seen through the upper medium.</summary>
 		public double InterfaceEchoDistance { get; set; } = 5.6;
