@@ -20,7 +20,7 @@ namespace EddDtmSuite.Tests
 	/// The assistants as a user starts them: MainView opened by the frame example on the example device, a button of its
 	/// "Service" page, the jobs through DtmBo and the device stand-in.
 	/// </summary>
-	public partial class AssistantTests
+	public class AssistantTests
 	{
 		/// <summary>MainView opened by the frame for the online parameterization (function 12) of the device stand-in, in a form.</summary>
 		private sealed class View : IDisposable
