@@ -143,7 +143,7 @@ namespace EddDtmSuite.Tests
 		}
 
 		[Fact]
-		public void LockAssistantLocksTheDeviceWithItsPinAndTheDeviceRefusesAWrongOne()
+		public void LockAssistantLocksTheDeviceAndMainViewsUnlockUnlocksItWithItsPinTheDeviceRefusingAWrongOne()
 		{
 			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.1.1"), 0) { UserPin = 4711 })
 			using (View view = new View(device))
@@ -151,18 +151,30 @@ namespace EddDtmSuite.Tests
 				Assistent2BaseControl host = view.Start("LockAssistent");
 				Assert.Equal("stepPin", step(host));
 				Assert.Empty(texts(host).Where(t => t.Contains("?")));
-				type(host, "sgPin", "1234");
-				forward(host);
-				Assert.Equal(0, device.LockState);
-				Assert.Equal("stepPin", step(host));
-
 				type(host, "sgPin", "4711");
 				forward(host);
 				Assert.True(host.IsDisposed);
 				Assert.Equal(1, device.LockState);
-				// the view knows the device locked: its pages are closed for editing
+				// the view knows the device locked: its pages are closed for editing, its Unlock button starts the unlock
 				Assert.True(View.Wait(() => !view.Apply.Enabled));
+				Button unlock = (Button)view.Main.Controls.Find("cmdUnlock", true)[0];
+				Assert.True(unlock.Visible);
+				unlock.PerformClick();
+				Application.DoEvents();
+				host = find<Assistent2BaseControl>(view.Main);
+				Assert.Equal("stepPin", step(host));
+				Assert.Empty(texts(host).Where(t => t.Contains("?")));
+				type(host, "sgPin", "1234");
+				forward(host);
+				Assert.Equal(1, device.LockState);
+				Assert.Equal("stepPin", step(host));
 				Assert.Equal(new[] { "The action could not be carried out." }, view.Messages);
+
+				type(host, "sgPin", "4711");
+				forward(host);
+				Assert.Equal(0, device.LockState);
+				Assert.True(View.Wait(() => view.Apply.Enabled));
+				Assert.False(unlock.Visible);
 			}
 		}
 
@@ -192,6 +204,67 @@ namespace EddDtmSuite.Tests
 				Assert.Equal("4012", value(device, 96, 136, 1, 0, 2, 3));
 				Assert.Equal("19987", value(device, 96, 136, 2, 0, 2, 3));
 				Assert.Equal("0", value(device, 95, 136, 0, 2, 3)); // normal operation again
+				Assert.Empty(view.Messages);
+			}
+		}
+
+		/// <summary>The offset correction: the device measures against the distance entered and takes the offset that
+		/// makes its distance that one.</summary>
+		[Fact]
+		public void OffsetCorrectionMakesTheDeviceMeasureTheDistanceEntered()
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.8.1"), 0))
+			using (View view = new View(device))
+			{
+				Assistent2BaseControl host = view.Start("OffsetCorrectionAssistent");
+				forward(host);
+				type(host, "sgTextBoxDist", "4.5");
+				forward(host);
+				Assert.Equal("step3", step(host));
+				Assert.Empty(texts(host).Where(t => t.Contains("?")));
+				// the device measures some cycles with each application type before it takes an offset
+				field<Button>(host, "cmdFwd").PerformClick();
+				Assert.True(View.Wait(() => step(host) == "step4", 1500));
+				Assert.Equal("4.5", value(device, 27, 0, 45, 1, 2));
+				Assert.Equal("0.3", value(device, 12, 1, 45, 1, 1));
+				forward(host);
+				Assert.Equal("step5", step(host));
+				Assert.Empty(texts(host).Where(t => t.Contains("?")));
+				Assert.Empty(view.Messages);
+			}
+		}
+
+		/// <summary>The HART address chosen is written to the device (44[1,0]); the DTM then reaches the device under it.</summary>
+		[Fact]
+		public void ChangeAddressWritesTheNewHartAddressAndReconnectsUnderIt()
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.8.3"), 0))
+			using (View view = new View(device))
+			{
+				Assistent2BaseControl host = view.Start("ChangeAddressAssistent");
+				field<ComboBox>(field<Control>(host, "page"), "comboHartAddr").SelectedIndex = 5;
+				forward(host);
+				Assert.True(host.IsDisposed);
+				Assert.Equal("5", value(device, 44, 1, 0));
+				Assert.Empty(view.Messages);
+			}
+		}
+
+		/// <summary>The dielectric constant of the upper medium: the device works it out from the layer's thickness entered
+		/// (the distance between level and interface) and the apparent one it measures; the view takes it.</summary>
+		[Fact]
+		public void DielectricAssistantTakesTheDielectricConstantTheDeviceWorksOut()
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.8.2"), 0) { InterfaceEchoDistance = 5.8 })
+			using (View view = new View(device))
+			{
+				Assistent2BaseControl host = view.Start("DielectricAssistent");
+				Assert.True(View.Wait(() => field<Control>(field<Control>(host, "page"), "sgTextBox1").Enabled));
+				type(host, "sgTextBox1", "0.8");
+				forward(host);
+				Assert.True(host.IsDisposed);
+				Assert.Equal("4", value(device, 17, 0, 0));
+				Assert.Equal(4, field<ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables>(view.Main, "devData").GetVariable("DielectricConstVal").ValueDbl);
 				Assert.Empty(view.Messages);
 			}
 		}

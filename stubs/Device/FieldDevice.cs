@@ -231,7 +231,10 @@ namespace DeviceStandIn
 		/// the ranges of the curves (start;end), escaped 17[0|1,1,45,1,2] the range ends, 83[30] the range's fraction,
 		/// 27[0,45,1,2] the distance, 27[1,57,1,2] the percentage, 54[3,0] the number of false signals, 54[5,0] the
 		/// packets of the false signal curve (none), 50[5,45] its scan rate, 18[1,0,48] the memory's end; escaped
-		/// 7[0..5,0,0] the date of the last change (year, month, day, hour, minute, second); VVO3 226 the lock status (open).
+		/// 7[0..5,0,0] the date of the last change (year, month, day, hour, minute, second); escaped 44[1,0] the HART address and
+		/// 35[254,44,0,1,0] its range (lower;upper); escaped 29[4] the probe (no standpipe), 30[0,45] the standpipe length,
+		/// 126[0..1] the application type, 122[0..1] the averaging, 12[1|3,45,1,1] the offsets of the distance (m);
+		/// VVO3 226 the lock status (open).
 		/// </summary>
 		public void SetVvoParameters()
 		{
@@ -262,6 +265,16 @@ namespace DeviceStandIn
 			SetParameter(new byte[] { 0x10, 0x02, 54, 5, 0 }, text("0"));
 			SetParameter(new byte[] { 0x10, 0x02, 50, 5, 45 }, text("0.1"));
 			SetParameter(new byte[] { 0x10, 0x02, 18, 1, 0, 48 }, text("30"));
+			SetParameter(new byte[] { 0x10, 0x02, 44, 1, 0 }, text("0"));
+			SetParameter(new byte[] { 0x10, 0x02, 29, 4 }, text("0"));
+			SetParameter(new byte[] { 0x10, 0x02, 30, 0, 45 }, text("0"));
+			SetParameter(new byte[] { 0x10, 0x02, 126, 0 }, text("1"));
+			SetParameter(new byte[] { 0x10, 0x02, 126, 1 }, text("1"));
+			SetParameter(new byte[] { 0x10, 0x02, 122, 0 }, text("1"));
+			SetParameter(new byte[] { 0x10, 0x02, 122, 1 }, text("1"));
+			SetParameter(new byte[] { 0x10, 0x02, 12, 1, 45, 1, 1 }, text("0"));
+			SetParameter(new byte[] { 0x10, 0x02, 12, 3, 45, 1, 1 }, text("0"));
+			SetParameter(new byte[] { 35, 254, 44, 0, 1, 0 }, text("0;15"));
 			int[] modified = { 2026, 1, 1, 8, 0, 0 };
 			for (byte part = 0; part < 6; part++)
 				SetParameter(new byte[] { 0x10, 0x02, 7, part, 0, 0 }, text(modified[part].ToString()));
@@ -524,7 +537,8 @@ namespace DeviceStandIn
 					}
 					else
 					{
-						byte[] stored = Vvo3State(address) ?? GetParameter(address);
+						byte[] stored = Vvo3State(address) ?? (BitConverter.ToString(address) == BitConverter.ToString(LoopCounterAddress)
+							? Encoding.ASCII.GetBytes((measuring.ElapsedMilliseconds / 20 & 0xFFFF).ToString()) : GetParameter(address));
 						if (stored == null)
 						{
 							payload.AddRange(new byte[] { 2, 1 }); // unknown parameter
@@ -546,7 +560,8 @@ namespace DeviceStandIn
 
 		/// <summary>
 		/// Stores a written value as the plics sensor does: its commands (escaped 22[2] clears the false signal memory,
-		/// escaped 53 provides a curve) are carried out at once and then read 0 (idle); a written user parameter (not
+		/// escaped 22[7] resets the offset correction's measurement, escaped 53 provides a curve) are carried out at once and
+		/// then read 0 (idle); a written offset (escaped 12[1,45,1,1]) moves the measured distance (27[0,45,1,2]) with it; a written user parameter (not
 		/// escaped) counts up change counter 8[0], a point of the linearisation table (escaped 70) 8[1], a part of the false
 		/// signal memory (escaped 59, 22[2]) 8[2]; the other escaped ones (curve settings, modification date) count nothing.
 		/// </summary>
@@ -571,6 +586,21 @@ namespace DeviceStandIn
 					counter = 1;
 				else if (number == 59)
 					counter = 2;
+				else if (number == 22 && address.Length > 3 && address[3] == 7)
+					value = new byte[] { (byte)'0' };
+				else if (number == 12 && address.Length == 7 && address[3] == 1)
+				{
+					// the measured distance moves with the offset
+					string distance = BitConverter.ToString(new byte[] { 0x10, 0x02, 27, 0, 45, 1, 2 });
+					Func<byte[], double> real = v => double.Parse(Encoding.ASCII.GetString(v).Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture);
+					byte[] old;
+					double shift = real(value) - (parameters.TryGetValue(BitConverter.ToString(address), out old) ? real(old) : 0);
+					parameters[distance] = Encoding.ASCII.GetBytes((real(parameters[distance]) + shift).ToString(System.Globalization.CultureInfo.InvariantCulture));
+				}
+				else if (number == 16 && address.Length == 4 && address[3] == 11)
+				{
+					value = DielectricConstant();
+				}
 				parameters[BitConverter.ToString(address)] = value;
 				if (counter >= 0)
 				{
@@ -580,6 +610,31 @@ namespace DeviceStandIn
 					parameters[key] = Encoding.ASCII.GetBytes((current + 1).ToString());
 				}
 			}
+		}
+
+		/// <summary>Escaped 151[0,4]: the number of measurement cycles (one each 20 ms) since the device started, the low 16 bits.</summary>
+		public static readonly byte[] LoopCounterAddress = { 0x10, 0x02, 151, 0, 4 };
+		private readonly System.Diagnostics.Stopwatch measuring = System.Diagnostics.Stopwatch.StartNew();
+
+		/// <summary>Apparent distance (m) of the interface echo, seen through the upper medium.</summary>
+		public double InterfaceEchoDistance { get; set; } = 5.6;
+
+		/// <summary>
+		/// The dielectric constant calculation started by writing 1 to escaped 16[11] (parameters locked): the thickness of the
+		/// upper layer written to 15[11,0,unit] against the apparent one between the level echo (27[0,45,1,2]) and the
+		/// interface echo gives εr = (apparent / real)²; the result goes to 17[0,0] and the status (16[11]) reads 0, or 3
+		/// for a thickness not above 0.
+		/// </summary>
+		private byte[] DielectricConstant()
+		{
+			string layer = parameters.Keys.FirstOrDefault(k => k.StartsWith(BitConverter.ToString(new byte[] { 0x10, 0x02, 15, 11, 0 })));
+			double real = layer == null ? 0 : double.Parse(Encoding.ASCII.GetString(parameters[layer]).Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture);
+			double apparent = InterfaceEchoDistance - double.Parse(Encoding.ASCII.GetString(parameters[BitConverter.ToString(new byte[] { 0x10, 0x02, 27, 0, 45, 1, 2 })]), System.Globalization.CultureInfo.InvariantCulture);
+			if (real <= 0)
+				return Encoding.ASCII.GetBytes("3");
+			parameters[BitConverter.ToString(new byte[] { 0x10, 0x02, 17, 0, 0 })] =
+				Encoding.ASCII.GetBytes(Math.Round(Math.Pow(apparent / real, 2), 3).ToString(System.Globalization.CultureInfo.InvariantCulture));
+			return Encoding.ASCII.GetBytes("0");
 		}
 
 		// the authentication's VVO3 parameters (indexes 4000 to 4002): status and challenge (read), response (write),
