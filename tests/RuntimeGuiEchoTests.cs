@@ -143,37 +143,6 @@ namespace EddDtmSuite.Tests
             }
         }
 
-        /// <summary>The echo data page shows a P2 shot's echoes in 025's echo table: distances in the device's unit (ft),
-        /// the useful echo probability (tenths of %) in %, the level echo bold.</summary>
-        [Fact]
-        public void EchoDataPageShowsTheEchoesOfAShot()
-        {
-            DtmContext context = TestDtm.Context();
-            context.Plattform = "P2";
-            TextProvider dictionary = TestDtm.Texts();
-            Parameters parList;
-            InstanceVariables data = TestDtm.InstanceData(context, dictionary, out parList);
-            data.GetVariable("DeviceUnit").ValueInt = 44;
-            EchodatenType echos = new EchodatenType { Status = EchodatenType.CurveStates.valid, AnzahlEchos = 1 };
-            echos.EchoDatenEK = new[] { new EchoDataElement { IdNr = 3, OrtKorr = 1234, Laenge = 61, AmpNorm = 40, Nutz = 875 } };
-            EchoShot shot = new EchoShot();
-            foreach (var item in new[] { Tuple.Create(EchoShot.EchoShotItems.Echos, echos.Serialize()), Tuple.Create(EchoShot.EchoShotItems.Echo_vermessen, "1"),
-                Tuple.Create(EchoShot.EchoShotItems.Echos_vermessen_id, "3"), Tuple.Create(EchoShot.EchoShotItems.Echo_vermessen_2, "0"),
-                Tuple.Create(EchoShot.EchoShotItems.Echos_vermessen_2_id, "0") })
-                shot.Items[(int)item.Item1] = new EchoShotItem(item.Item1, item.Item2);
-            using (Form form = new Form())
-            using (EchoDataPage page = new EchoDataPage())
-            {
-                form.Controls.Add(page);
-                form.Show();
-                Assert.True(page.InitPage(context, parList, new Page { Name = "EchoDataPage" }, new TestHost(), data, new ViewSettings(), 0, dictionary));
-                page.NewEchoData(shot);
-                ListViewItem row = Assert.Single(((ListView)page.Controls.Find("listView1", true).Single()).Items.Cast<ListViewItem>());
-                Assert.Equal(new[] { "3", "40.49", "40", "2.00", "87.5" }, row.SubItems.Cast<ListViewItem.ListViewSubItem>().Take(5).Select(c => c.Text));
-                Assert.True(row.Font.Bold);
-            }
-        }
-
         [Fact]
         public void ColorSliderRunsOverTheColoursOfTheMap()
         {

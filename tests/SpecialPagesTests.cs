@@ -373,5 +373,34 @@ namespace EddDtmSuite.Tests
 				Assert.Equal(44, view.Stored().GetVariable("AdjustmentUnit").ValueInt); // the unit code of ft
 			}
 		}
+
+		/// <summary>039: the echo data page lists the echoes of the shot the echo curve page shows (here opened from an echo
+		/// file): the position in the device's unit (m), the width in cm, the useful echo probability (tenths of %) in %, the level echo bold.</summary>
+		[Fact]
+		public void EchoDataPageListsTheEchoesOfTheShownCurve()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "echo" + Path.GetRandomFileName());
+			Directory.CreateDirectory(dir);
+			ZALVAREN.EddDtmSuite.Runtime.EchoFileV2 written = EchoTrendTankTests.NewEchoFile(dir, ZALVAREN.EddDtmSuite.Runtime.EchoFileBase.EchoCurveP2Ext, ZALVAREN.EddDtmSuite.Runtime.EchoFileBase.CurrentFileVersionP2);
+			ZALVAREN.EddDtmSuite.Runtime.EchodatenType echos = new ZALVAREN.EddDtmSuite.Runtime.EchodatenType { Status = ZALVAREN.EddDtmSuite.Runtime.EchodatenType.CurveStates.valid, AnzahlEchos = 1 };
+			echos.EchoDatenEK = new[] { new ZALVAREN.EddDtmSuite.Runtime.EchoDataElement { IdNr = 3, OrtKorr = 1234, Laenge = 61, AmpNorm = 40, Nutz = 875 } };
+			ZALVAREN.EddDtmSuite.Runtime.EchoShot shot = new ZALVAREN.EddDtmSuite.Runtime.EchoShot();
+			foreach (var item in new[] { Tuple.Create(ZALVAREN.EddDtmSuite.Runtime.EchoShot.EchoShotItems.Echos, echos.Serialize()), Tuple.Create(ZALVAREN.EddDtmSuite.Runtime.EchoShot.EchoShotItems.Echo_vermessen, "1"),
+				Tuple.Create(ZALVAREN.EddDtmSuite.Runtime.EchoShot.EchoShotItems.Echos_vermessen_id, "3"), Tuple.Create(ZALVAREN.EddDtmSuite.Runtime.EchoShot.EchoShotItems.Echo_vermessen_2, "0"),
+				Tuple.Create(ZALVAREN.EddDtmSuite.Runtime.EchoShot.EchoShotItems.Echos_vermessen_2_id, "0") })
+				shot.Items[(int)item.Item1] = new ZALVAREN.EddDtmSuite.Runtime.EchoShotItem(item.Item1, item.Item2);
+			Assert.True(written.AddShot(shot), written.LastError);
+			written.Close();
+			using (View view = new View())
+			{
+				Control curve = Find<Control>(view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics.echoPage>("Echo curve"), c => c.GetType().Name == "CurveView");
+				EchoTrendTankTests.AnswerFileDialog(Path.Combine(dir, "4711_Echo" + ZALVAREN.EddDtmSuite.Runtime.EchoFileBase.EchoCurveP2Ext), -1);
+				((MenuItem)curve.GetType().GetField("miFileOpen", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(curve)).PerformClick();
+				ListViewItem row = Assert.Single(Find<ListView>(view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics.EchoDataPage>("Echo data")).Items.Cast<ListViewItem>());
+				Assert.Equal(new[] { "3", "12.34", "40", "61", "87.5" }, row.SubItems.Cast<ListViewItem.ListViewSubItem>().Take(5).Select(c => c.Text));
+				Assert.True(row.Font.Bold);
+			}
+			Directory.Delete(dir, true);
+		}
 	}
 }

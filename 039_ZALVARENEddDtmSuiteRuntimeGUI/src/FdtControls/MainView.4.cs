@@ -35,6 +35,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 echoManager = new EchoManager();
                 echoManager.SetEnv(devData, context, dictionary);
                 echoManager.Host = this;
+                echoManager.NewEchoData += (sender, shot) => (pageControl as PageUc.Plics.EchoDataPage)?.NewEchoData(shot);
+            }
+            if (DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace).ImpedanceCurveAvailable(new DtmMethodArgument(devData, context, dictionary, 0, paramList)))
+            {
+                impedanceCurveManager = new ImpedanceCurveManager();
+                impedanceCurveManager.SetEnv(devData, context, dictionary);
+                impedanceCurveManager.Host = this;
             }
             // The request this view was opened with (e.g. StartServiceRecording), read once.
             guiStartInfo = sendMessageToBoString("OpenUiRequestInfo", "") ?? "";
@@ -349,6 +356,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                     connectTrendPage((TrendPage)newPage);
                 if (newPage is PageUc.Plics.echoPage)
                     ((PageUc.Plics.echoPage)newPage).InitializeEchoData(echoManager);
+                if (newPage is PageUc.Plics.EchoDataPage)
+                    ((PageUc.Plics.EchoDataPage)newPage).InitializeEchoData(echoManager);
+                if (newPage is PageUc.Plics.ImpedanceCurve)
+                    ((PageUc.Plics.ImpedanceCurve)newPage).InitializeImpedanceData(impedanceCurveManager);
             }
             finally
             {

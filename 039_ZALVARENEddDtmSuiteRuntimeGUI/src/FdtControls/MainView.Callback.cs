@@ -611,6 +611,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                     }
                                     else
                                     {
+                                        impedanceCurveManager?.InitNew(context);
                                         state = GuiStates.running;
                                         pendingCommJob = null;
                                         gotoRunningState(true);
