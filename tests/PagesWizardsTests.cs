@@ -65,20 +65,6 @@ namespace EddDtmSuite.Tests
 			return parList;
 		}
 
-		/// <summary>Adds a variable of block blockNo of the block type to the instance data.</summary>
-		private static InstanceVariable blockVariable(InstanceVariables data, string blockType, int blockNo, string name, InstanceVariables.InstanceDataTypes type)
-		{
-			BlockGroup group = data.Groups.GetItemByType(blockType);
-			if (group == null)
-				data.Groups.Add(group = new BlockGroup(blockType));
-			Block block = group.Blocks.GetItemByName(blockNo.ToString());
-			if (block == null)
-				group.Blocks.Add(block = new Block(blockNo) { BlockType = blockType });
-			InstanceVariable variable = new InstanceVariable(name, type, blockNo, blockType);
-			block.Variables.Add(variable);
-			return variable;
-		}
-
 		/// <summary>Types a value into the named field of a page, as the user does.</summary>
 		private static void setText(Control page, string field, string value)
 		{
@@ -251,44 +237,6 @@ namespace EddDtmSuite.Tests
 		}
 
 		#region jobs
-
-		/// <summary>040: the outputs page of a controller lists its relays and current outputs with the measuring points they follow.</summary>
-		[Fact]
-		public void ControllerOutputsPageShowsOutputsAndTheirMeasuringPoints()
-		{
-			InstanceVariables data = variables("MaxRelaisCount", "MaxStromCount", "MaxAbCount");
-			data.Variables.Add(new InstanceVariable("FbList", InstanceVariables.InstanceDataTypes.Ascii));
-			data.GetVariable("FbList").ValueStr = "03"; // measuring points 1 and 2 active
-			foreach (int fb in new[] { 1, 2 })
-			{
-				blockVariable(data, "FB", fb, "FbTag", InstanceVariables.InstanceDataTypes.Ascii).ValueStr = "Tank " + fb;
-			}
-			// relay 1 (block 8) follows point 2, current output 1 (block 2) is free
-			foreach (int ab in new[] { 8, 2 })
-				foreach (string name in new[] { "AbSourceBlock", "AbSourceType" })
-					blockVariable(data, "AB", ab, name, InstanceVariables.InstanceDataTypes.Int);
-			data.GetVariable("AbSourceBlock", "AB", 8).ValueInt = 2;
-			data.GetVariable("MaxRelaisCount").ValueInt = 1;
-			data.GetVariable("MaxStromCount").ValueInt = 1;
-			data.GetVariable("MaxAbCount").ValueInt = 13;
-			DtmContext ctx = TestDtm.Context("MetV2", "162340");
-			TextProvider dictionary = TestDtm.Texts();
-
-			using (Form form = new Form())
-			using (OutputsMetV2 page = new OutputsMetV2())
-			{
-				form.Controls.Add(page);
-				form.Show();
-				Assert.True(page.InitPage(ctx, new Parameters(), new Page { Name = "OutputsMetV2" }, new TestHost(), data, new ViewSettings(), 0, dictionary));
-				DataGridView grid = (DataGridView)find(page, c => c is DataGridView);
-				Assert.Equal(2, grid.Rows.Count);
-				Assert.Equal(new[] { dictionary.Text("6075"), "1", dictionary.Text("7142", "2") + " (Tank 2)" }, grid.Rows[0].Cells.Cast<DataGridViewCell>().Select(c => c.FormattedValue.ToString()));
-				Assert.Equal(new[] { dictionary.Text("3502"), "1", "-" }, grid.Rows[1].Cells.Cast<DataGridViewCell>().Select(c => c.FormattedValue.ToString()));
-				// the points offered are the active ones and "free"
-				Assert.Equal(new[] { dictionary.Text("7142", "1") + " (Tank 1)", dictionary.Text("7142", "2") + " (Tank 2)", "-" },
-					((List<string>)((DataGridViewComboBoxColumn)grid.Columns[2]).DataSource).ToArray());
-			}
-		}
 
 		/// <summary>015 and 045: the static belt scale calibration of a radiation sensor (P3 Trac, ProTrac) stores a calibration point from the counts and the weight.</summary>
 		[Theory]

@@ -95,6 +95,12 @@ namespace EddDtmSuite.Tests
 				write("Transaction", File.ReadAllText(Path.Combine(xml, "Transaction_11061.xml")).Replace("</Items>", doc.DocumentElement["Transactions"]?.InnerXml + "</Items>"));
 				write("Pages", doc.DocumentElement["Pages"].OuterXml);
 				write("Navigation", doc.DocumentElement["Treenodes"].OuterXml);
+				// a controller's applications (MetV2), from which it builds its blocks
+				if (doc.DocumentElement["MetApplications"] != null)
+				{
+					written.Add(Path.Combine(xml, "Application_Met-v2G1.xml"));
+					File.WriteAllText(written.Last(), doc.DocumentElement["MetApplications"].OuterXml);
+				}
 				return Program.DeviceType.Replace("\"11061\"", "\"" + info.GetAttribute("DeviceTypeId") + "\"");
 			}
 
@@ -227,6 +233,9 @@ namespace EddDtmSuite.Tests
 				if (c is ListView)
 					foreach (ListViewItem item in ((ListView)c).Items)
 						yield return string.Join(", ", item.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(i => i.Text));
+				if (c is DataGridView)
+					foreach (DataGridViewRow row in ((DataGridView)c).Rows)
+						yield return string.Join(", ", row.Cells.Cast<DataGridViewCell>().Select(i => Convert.ToString(i.FormattedValue)));
 				foreach (string t in texts(c)) yield return t;
 			}
 		}
@@ -245,6 +254,7 @@ namespace EddDtmSuite.Tests
 		[InlineData("Met624", "Measuring points", "ScanMstPage", "Measuring point 1, active")]
 		[InlineData("Met624", "Outputs", "OutputsMetScan", "Relay, 1, TAG No. 1")]
 		[InlineData("Met624", "Measured value", "MeasValuePageMet", "All measuring points")]
+		[InlineData("MetV2", "Outputs", "OutputsMetV2", "Current output, 1, Measuring point 1 (TAG No. 1)")]
 		[InlineData("P4", "Diagnosis", "DiagnoseGruppeP4", "Measured value")]
 		[InlineData("PM2", "Measured value", "MeasValuePagePM2", "Measuring point 1")]
 		[InlineData("P3", "Linearisation table", "LinearizationPageFlex80", "100 % corresponds to 2000.0 l at a filling height of 9.000 m")]
