@@ -259,6 +259,7 @@ namespace EddDtmSuite.Tests
 		[InlineData("PM2", "Measured value", "MeasValuePagePM2", "Measuring point 1")]
 		[InlineData("P3", "Linearisation table", "LinearizationPageFlex80", "100 % corresponds to 2000.0 l at a filling height of 9.000 m")]
 		[InlineData("Fmcw", "Linearisation table", "LinearizationPageFmcw", "100 % corresponds to 2000.0 l at a filling height of 9.000 m")]
+		[InlineData("Bar80", "Linearisation table", "LinearizationPageBar80", "100 % corresponds to 2000.0 l at a filling height of 2.000 m")]
 		public void FamilyPageOpensFromTheTree(string family, string node, string pageClass, string shown)
 		{
 			using (View view = new View(family))

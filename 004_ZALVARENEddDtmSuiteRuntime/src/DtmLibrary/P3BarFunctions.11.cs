@@ -395,6 +395,38 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         }
 
 
+        [DtmFunction("Parametername für min. Skalierungswert zurückgeben")]
+        [UsedVariables("")]
+        [UsedFunctions("")]
+        public override string GetParNameMinScale(DtmMethodArgument arg)
+        {
+            return "Scaling_MinScaledValue";
+        }
+
+        [DtmFunction("Parametername für max. Skalierungswert zurückgeben")]
+        [UsedVariables("")]
+        [UsedFunctions("")]
+        public override string GetParNameMaxScale(DtmMethodArgument arg)
+        {
+            return "Scaling_MaxScaledValue";
+        }
+
+        [DtmFunction("Parametername für Skalierungsformat zurückgeben")]
+        [UsedVariables("")]
+        [UsedFunctions("")]
+        public override string GetParNameScalingFormat(DtmMethodArgument arg)
+        {
+            return "Scaling_DecimalPlacesDisplay";
+        }
+
+        [DtmFunction("Parametername für Skalierungseinheit zurückgeben")]
+        [UsedVariables("")]
+        [UsedFunctions("")]
+        public override string GetParNameScalingUnit(DtmMethodArgument arg)
+        {
+            return "Scaling_ScalingUnit";
+        }
+
         /// <summary>
         /// Re-validates both scaled limits after a format change. A failed limit is marked Invalid
         /// and Modified. A limit that passes but was Invalid is set back to Changed. The method
