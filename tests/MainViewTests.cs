@@ -77,7 +77,7 @@ namespace EddDtmSuite.Tests
             try
             {
                 TreeView tree = find<TreeView>(view);
-                Assert.Equal(new[] { "Device information", "Basic setup", "Measured value", "Linearisation table", "Modbus registers", "Laboratory parameters", "Echo curve", "Echo data", "Device trend" },
+                Assert.Equal(new[] { "Device information", "Basic setup", "Measured value", "Linearisation table", "Modbus registers", "Register access", "Laboratory parameters", "Echo curve", "Echo data", "Device trend" },
                     tree.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray());
 
                 tree.SelectedNode = tree.Nodes[1];

@@ -413,5 +413,30 @@ namespace EddDtmSuite.Tests
 			}
 			Directory.Delete(dir, true);
 		}
+
+		/// <summary>017: online, the example device's register access page reads the register the user names (a float in two
+		/// input registers) from the device through the DTM.</summary>
+		[Fact]
+		public void RegisterAccessPageReadsTheRegisterNamedFromTheDevice()
+		{
+			using (DeviceStandIn.FieldDevice device = new DeviceStandIn.FieldDevice(System.Net.IPAddress.Parse("127.0.10.1"), 0))
+			{
+				device.SetVvoIdentification();
+				device.SetVvoParameters();
+				device.SetRegister(false, 101, 0x0000); // 2.5 as a float, low word first (CDAB, the page's byte order at first)
+				device.SetRegister(false, 102, 0x4020);
+				using (View view = new View(null, (dtm, frame) => Assert.True(Program.SetCommunication(dtm, new CommDtmStandIn.EthernetChannel(frame), device.VvoEndPoint.ToString(), new StringWriter()))))
+				{
+					ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Modbus.RegisterAccess page = view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Modbus.RegisterAccess>("Register access");
+					ZALVAREN.EddDtmSuite.sgControls.sgTextBox number = Find<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(page, c => c.Name == "sgRegisterNo"), value = Find<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(page, c => c.Name == "sgRegisterValue");
+					number.CurrentValue = "101";
+					Button read = Find<Button>(Find<Control>(page, c => c.Name == "sgReadRegisterButton"));
+					WaitFor(() => read.Enabled, 20);
+					read.PerformClick();
+					WaitFor(() => value.CurrentValue != "", 20);
+					Assert.Equal("2.50", value.CurrentValue);
+				}
+			}
+		}
 	}
 }
