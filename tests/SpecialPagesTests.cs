@@ -249,6 +249,7 @@ namespace EddDtmSuite.Tests
 		[InlineData("Dis", "Measured value", "MeasValuePageDis", "Current")]
 		[InlineData("Dis", "Diagnosis", "DiagnosePageDis", "Device status")]
 		[InlineData("Point", "Options", "ConfigurationPagePoint", "VEGAPOINT 21/23/31")]
+		[InlineData("Point", "Impedance curve", "ImpedanceCurve", "0 / 0")]
 		[InlineData("Met", "Diagnosis", "DiagPageMet", "(Online)")]
 		[InlineData("Met", "Options", "ConfigurationPageMet", "Selected hardware")]
 		[InlineData("Met624", "Measuring points", "ScanMstPage", "Measuring point 1, active")]
