@@ -95,6 +95,12 @@ namespace EddDtmSuite.Tests
 				write("Transaction", File.ReadAllText(Path.Combine(xml, "Transaction_11061.xml")).Replace("</Items>", doc.DocumentElement["Transactions"]?.InnerXml + "</Items>"));
 				write("Pages", doc.DocumentElement["Pages"].OuterXml);
 				write("Navigation", doc.DocumentElement["Treenodes"].OuterXml);
+				// a controller's applications (MetV2), from which it builds its blocks
+				if (doc.DocumentElement["MetApplications"] != null)
+				{
+					written.Add(Path.Combine(xml, "Application_Met-v2G1.xml"));
+					File.WriteAllText(written.Last(), doc.DocumentElement["MetApplications"].OuterXml);
+				}
 				return Program.DeviceType.Replace("\"11061\"", "\"" + info.GetAttribute("DeviceTypeId") + "\"");
 			}
 
@@ -227,6 +233,9 @@ namespace EddDtmSuite.Tests
 				if (c is ListView)
 					foreach (ListViewItem item in ((ListView)c).Items)
 						yield return string.Join(", ", item.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(i => i.Text));
+				if (c is DataGridView)
+					foreach (DataGridViewRow row in ((DataGridView)c).Rows)
+						yield return string.Join(", ", row.Cells.Cast<DataGridViewCell>().Select(i => Convert.ToString(i.FormattedValue)));
 				foreach (string t in texts(c)) yield return t;
 			}
 		}
@@ -240,15 +249,18 @@ namespace EddDtmSuite.Tests
 		[InlineData("Dis", "Measured value", "MeasValuePageDis", "Current")]
 		[InlineData("Dis", "Diagnosis", "DiagnosePageDis", "Device status")]
 		[InlineData("Point", "Options", "ConfigurationPagePoint", "VEGAPOINT 21/23/31")]
+		[InlineData("Point", "Impedance curve", "ImpedanceCurve", "0 / 0")]
 		[InlineData("Met", "Diagnosis", "DiagPageMet", "(Online)")]
 		[InlineData("Met", "Options", "ConfigurationPageMet", "Selected hardware")]
 		[InlineData("Met624", "Measuring points", "ScanMstPage", "Measuring point 1, active")]
 		[InlineData("Met624", "Outputs", "OutputsMetScan", "Relay, 1, TAG No. 1")]
 		[InlineData("Met624", "Measured value", "MeasValuePageMet", "All measuring points")]
+		[InlineData("MetV2", "Outputs", "OutputsMetV2", "Current output, 1, Measuring point 1 (TAG No. 1)")]
 		[InlineData("P4", "Diagnosis", "DiagnoseGruppeP4", "Measured value")]
 		[InlineData("PM2", "Measured value", "MeasValuePagePM2", "Measuring point 1")]
 		[InlineData("P3", "Linearisation table", "LinearizationPageFlex80", "100 % corresponds to 2000.0 l at a filling height of 9.000 m")]
 		[InlineData("Fmcw", "Linearisation table", "LinearizationPageFmcw", "100 % corresponds to 2000.0 l at a filling height of 9.000 m")]
+		[InlineData("Bar80", "Linearisation table", "LinearizationPageBar80", "100 % corresponds to 2000.0 l at a filling height of 2.000 m")]
 		public void FamilyPageOpensFromTheTree(string family, string node, string pageClass, string shown)
 		{
 			using (View view = new View(family))
@@ -371,6 +383,60 @@ namespace EddDtmSuite.Tests
 				units.SelectedIndex = 1;
 				((Button)view.Main.Controls.Find("cmdApply", true)[0]).PerformClick();
 				Assert.Equal(44, view.Stored().GetVariable("AdjustmentUnit").ValueInt); // the unit code of ft
+			}
+		}
+
+		/// <summary>039: the echo data page lists the echoes of the shot the echo curve page shows (here opened from an echo
+		/// file): the position in the device's unit (m), the width in cm, the useful echo probability (tenths of %) in %, the level echo bold.</summary>
+		[Fact]
+		public void EchoDataPageListsTheEchoesOfTheShownCurve()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "echo" + Path.GetRandomFileName());
+			Directory.CreateDirectory(dir);
+			ZALVAREN.EddDtmSuite.Runtime.EchoFileV2 written = EchoTrendTankTests.NewEchoFile(dir, ZALVAREN.EddDtmSuite.Runtime.EchoFileBase.EchoCurveP2Ext, ZALVAREN.EddDtmSuite.Runtime.EchoFileBase.CurrentFileVersionP2);
+			ZALVAREN.EddDtmSuite.Runtime.EchodatenType echos = new ZALVAREN.EddDtmSuite.Runtime.EchodatenType { Status = ZALVAREN.EddDtmSuite.Runtime.EchodatenType.CurveStates.valid, AnzahlEchos = 1 };
+			echos.EchoDatenEK = new[] { new ZALVAREN.EddDtmSuite.Runtime.EchoDataElement { IdNr = 3, OrtKorr = 1234, Laenge = 61, AmpNorm = 40, Nutz = 875 } };
+			ZALVAREN.EddDtmSuite.Runtime.EchoShot shot = new ZALVAREN.EddDtmSuite.Runtime.EchoShot();
+			foreach (var item in new[] { Tuple.Create(ZALVAREN.EddDtmSuite.Runtime.EchoShot.EchoShotItems.Echos, echos.Serialize()), Tuple.Create(ZALVAREN.EddDtmSuite.Runtime.EchoShot.EchoShotItems.Echo_vermessen, "1"),
+				Tuple.Create(ZALVAREN.EddDtmSuite.Runtime.EchoShot.EchoShotItems.Echos_vermessen_id, "3"), Tuple.Create(ZALVAREN.EddDtmSuite.Runtime.EchoShot.EchoShotItems.Echo_vermessen_2, "0"),
+				Tuple.Create(ZALVAREN.EddDtmSuite.Runtime.EchoShot.EchoShotItems.Echos_vermessen_2_id, "0") })
+				shot.Items[(int)item.Item1] = new ZALVAREN.EddDtmSuite.Runtime.EchoShotItem(item.Item1, item.Item2);
+			Assert.True(written.AddShot(shot), written.LastError);
+			written.Close();
+			using (View view = new View())
+			{
+				Control curve = Find<Control>(view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics.echoPage>("Echo curve"), c => c.GetType().Name == "CurveView");
+				EchoTrendTankTests.AnswerFileDialog(Path.Combine(dir, "4711_Echo" + ZALVAREN.EddDtmSuite.Runtime.EchoFileBase.EchoCurveP2Ext), -1);
+				((MenuItem)curve.GetType().GetField("miFileOpen", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(curve)).PerformClick();
+				ListViewItem row = Assert.Single(Find<ListView>(view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics.EchoDataPage>("Echo data")).Items.Cast<ListViewItem>());
+				Assert.Equal(new[] { "3", "12.34", "40", "61", "87.5" }, row.SubItems.Cast<ListViewItem.ListViewSubItem>().Take(5).Select(c => c.Text));
+				Assert.True(row.Font.Bold);
+			}
+			Directory.Delete(dir, true);
+		}
+
+		/// <summary>017: online, the example device's register access page reads the register the user names (a float in two
+		/// input registers) from the device through the DTM.</summary>
+		[Fact]
+		public void RegisterAccessPageReadsTheRegisterNamedFromTheDevice()
+		{
+			using (DeviceStandIn.FieldDevice device = new DeviceStandIn.FieldDevice(System.Net.IPAddress.Parse("127.0.10.1"), 0))
+			{
+				device.SetVvoIdentification();
+				device.SetVvoParameters();
+				device.SetRegister(false, 101, 0x0000); // 2.5 as a float, low word first (CDAB, the page's byte order at first)
+				device.SetRegister(false, 102, 0x4020);
+				using (View view = new View(null, (dtm, frame) => Assert.True(Program.SetCommunication(dtm, new CommDtmStandIn.EthernetChannel(frame), device.VvoEndPoint.ToString(), new StringWriter()))))
+				{
+					ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Modbus.RegisterAccess page = view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Modbus.RegisterAccess>("Register access");
+					ZALVAREN.EddDtmSuite.sgControls.sgTextBox number = Find<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(page, c => c.Name == "sgRegisterNo"), value = Find<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(page, c => c.Name == "sgRegisterValue");
+					number.CurrentValue = "101";
+					Button read = Find<Button>(Find<Control>(page, c => c.Name == "sgReadRegisterButton"));
+					WaitFor(() => read.Enabled, 20);
+					read.PerformClick();
+					WaitFor(() => value.CurrentValue != "", 20);
+					Assert.Equal("2.50", value.CurrentValue);
+				}
 			}
 		}
 	}
