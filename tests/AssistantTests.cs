@@ -109,7 +109,7 @@ namespace EddDtmSuite.Tests
 		}
 
 		/// <summary>A field of a control (of its class or a base class), as the user reaches the control it holds.</summary>
-		private static T field<T>(object control, string name)
+		internal static T field<T>(object control, string name)
 		{
 			for (Type type = control.GetType(); type != null; type = type.BaseType)
 			{
@@ -120,13 +120,13 @@ namespace EddDtmSuite.Tests
 			throw new MissingFieldException(control.GetType().Name, name);
 		}
 
-		private static string step(Assistent2BaseControl host)
+		internal static string step(Assistent2BaseControl host)
 		{
 			return field<AssiNavigator>(host, "navigator").CurrentStep.Name;
 		}
 
 		/// <summary>Clicks forward and waits until the assistant moves on (forward open again) or ends.</summary>
-		private static void forward(Assistent2BaseControl host)
+		internal static void forward(Assistent2BaseControl host)
 		{
 			Button b = field<Button>(host, "cmdFwd");
 			Assert.True(b.Enabled, "forward on " + step(host));
@@ -135,7 +135,7 @@ namespace EddDtmSuite.Tests
 		}
 
 		/// <summary>Types the text into a text box of the assistant's page.</summary>
-		private static void type(Assistent2BaseControl host, string box, string text)
+		internal static void type(Assistent2BaseControl host, string box, string text)
 		{
 			Control page = field<Control>(host, "page");
 			field<TextBox>(field<object>(page, box), "valueTextBox").Text = text;
@@ -227,7 +227,7 @@ namespace EddDtmSuite.Tests
 		}
 
 		/// <summary>The texts the control and the controls in it show.</summary>
-		private static IEnumerable<string> texts(Control control)
+		internal static IEnumerable<string> texts(Control control)
 		{
 			return new[] { control.Text }.Concat(control.Controls.Cast<Control>().Where(c => c.Visible).SelectMany(texts));
 		}

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Jigfdt.Fdt100;
@@ -305,6 +306,45 @@ namespace EddDtmSuite.Tests
 			"WeighCalibrationPointDate", new double[10],
 		};
 
+		#region through MainView on the family's instance data (tests/data)
+
+		/// <summary>The assistant the view shows in place of its page.</summary>
+		private static Assistent2BaseControl shown(SpecialPagesTests.View view)
+		{
+			Application.DoEvents();
+			Assistent2BaseControl host = SpecialPagesTests.Find<Assistent2BaseControl>(view.Main);
+			Assert.True(host != null, view.Log.ToString());
+			Assert.Empty(AssistantTests.texts(view.Main).Where(t => t.Contains("?")));
+			return host;
+		}
+
+		/// <summary>040's access protection page of the controller starts the assistant of the chosen protection (1, the PIN);
+		/// its result goes into the data set with Apply.</summary>
+		[Fact]
+		public void AccessProtectionAssistantSetsThePinLock()
+		{
+			using (SpecialPagesTests.View view = new SpecialPagesTests.View("Met"))
+			{
+				Control page = view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr.AccessProtection>("Access protection");
+				SpecialPagesTests.Find<ListView>(page).Items[0].Selected = true;
+				AssistantTests.field<Button>(page, "buttonChange").PerformClick();
+				Assistent2BaseControl host = shown(view);
+				Assert.Equal("pin", AssistantTests.step(host));
+				Control pin = AssistantTests.field<Control>(host, "page");
+				Assert.False(AssistantTests.field<Control>(pin, "sgTextBoxPin").Enabled);
+				AssistantTests.field<CheckBox>(AssistantTests.field<object>(pin, "sgCheckboxPin"), "checkBox").Checked = true;
+				AssistantTests.type(host, "sgTextBoxPin", "4321");
+				AssistantTests.forward(host);
+				Assert.True(host.IsDisposed);
+				Assert.Equal(0, view.Stored().GetVariable("PinEnabled").ValueInt);
+				((Button)view.Main.Controls.Find("cmdApply", true)[0]).PerformClick();
+				Assert.Equal(1, view.Stored().GetVariable("PinEnabled").ValueInt);
+				Assert.Equal(4321, view.Stored().GetVariable("Pin").ValueInt);
+			}
+		}
+
+		#endregion
+
 		#region sensor assistants of the other families (049)
 
 		/// <summary>A HART radar sensor's sub device type (measuring code 1, bus code 1): the sensor functions tell the family by it.</summary>
@@ -462,30 +502,6 @@ namespace EddDtmSuite.Tests
 				run.Forward();
 				Assert.True(run.Success);
 				Assert.Equal(AssiNavigator.DownloadRequestMode.no, run.Download);
-			}
-		}
-
-		[Fact]
-		public void AccessProtectionAssistantSetsThePinLock()
-		{
-			DtmContext ctx = controllerContext();
-			TextProvider dictionary = TestDtm.Texts();
-			Parameters parList;
-			InstanceVariables devData = deviceData(ctx, dictionary, out parList, "PinEnabled", 0, "Pin", 0);
-			// block 1: the pin of the on-site operation
-			using (Run run = new Run(new AssistentMetPrControl(), "StartAccessProtectionAssistent", ctx, dictionary, parList, devData, 1))
-			{
-				Assert.Equal("pin", run.Step);
-				Assert.False(run.Control<Control>("sgTextBoxPin").Enabled);
-				run.Check("sgCheckboxPin", true);
-				Assert.True(run.Control<Control>("sgTextBoxPin").Enabled);
-				run.Type("sgTextBoxPin", "4321");
-				run.Forward();
-				Assert.True(run.Success);
-				InstanceVariables result = (InstanceVariables)run.Result;
-				Assert.Equal(1, result.GetVariable("PinEnabled").ValueInt);
-				Assert.Equal(4321, result.GetVariable("Pin").ValueInt);
-				Assert.Equal(0, devData.GetVariable("PinEnabled").ValueInt);
 			}
 		}
 
