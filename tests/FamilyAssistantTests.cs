@@ -314,7 +314,8 @@ namespace EddDtmSuite.Tests
 			Application.DoEvents();
 			Assistent2BaseControl host = SpecialPagesTests.Find<Assistent2BaseControl>(view.Main);
 			Assert.True(host != null, view.Log.ToString());
-			Assert.Empty(AssistantTests.texts(view.Main).Where(t => t.Contains("?")));
+			string[] missing = AssistantTests.texts(view.Main).Where(t => t.Contains("?")).ToArray();
+			Assert.True(missing.Length == 0, string.Join(" ", missing));
 			return host;
 		}
 
@@ -340,6 +341,21 @@ namespace EddDtmSuite.Tests
 				((Button)view.Main.Controls.Find("cmdApply", true)[0]).PerformClick();
 				Assert.Equal(1, view.Stored().GetVariable("PinEnabled").ValueInt);
 				Assert.Equal(4321, view.Stored().GetVariable("Pin").ValueInt);
+			}
+		}
+
+		/// <summary>The setup assistant function (29) of a guided radar opens MainView with 041's quick setup on its device
+		/// data page; cancel goes back to the pages.</summary>
+		[Fact]
+		public void SetupAssistantOfTheGuidedRadarStartsOnTheDeviceDataPage()
+		{
+			using (SpecialPagesTests.View view = new SpecialPagesTests.View("GuidedRadar", null, 29))
+			{
+				Assistent2BaseControl host = shown(view);
+				Assert.Equal("deviceData", AssistantTests.step(host));
+				Assert.IsType<DeviceDataPage>(AssistantTests.field<Control>(host, "page"));
+				AssistantTests.field<Button>(host, "cmdCancel").PerformClick();
+				Assert.True(host.IsDisposed);
 			}
 		}
 
@@ -407,24 +423,6 @@ namespace EddDtmSuite.Tests
 				Assert.Equal(120.0, ((InstanceVariableArray)result.GetVariable("WeighCalibrationPointCountRate")).Variables[0].ValueDbl);
 				Assert.Equal(1, ((InstanceVariableArray)result.GetVariable("WeighCalibrationPointActive")).Variables[0].ValueInt);
 				Assert.Equal(0, devData.GetVariable("WeighCalibrationPoints").ValueInt);
-			}
-		}
-
-		/// <summary>041's quick setup of the guided radar (the setup assistant function, 29) starts on its device data page.</summary>
-		[Fact]
-		public void SetupAssistantOfTheGuidedRadarStartsOnTheDeviceDataPage()
-		{
-			DtmContext ctx = context("P3", "11085");
-			ctx.Plattform = "P3";
-			TextProvider dictionary = TestDtm.Texts();
-			Parameters parList;
-			InstanceVariables devData = deviceData(ctx, dictionary, out parList, "ProbeFlex_Length", 2.5, "ProbeFlex_Type", 0, "DeviceUnit", 45);
-			using (Run run = new Run(new AssistentSensorControl(), "StartSetupAssistent", ctx, dictionary, parList, devData))
-			{
-				Assert.Equal("deviceData", run.Step);
-				Assert.IsType<DeviceDataPage>(run.Page);
-				run.Cancel();
-				Assert.False(run.Success);
 			}
 		}
 

@@ -32,7 +32,8 @@ namespace EddDtmSuite.Tests
 			private readonly List<string> written = new List<string>();
 			private string typeInfo, typeInfoText;
 
-			public View(string family = null, Action<DtmMainProxy, Frame> online = null)
+			/// <param name="function">the DTM function to open offline in place of the offline parameterization (1)</param>
+			public View(string family = null, Action<DtmMainProxy, Frame> online = null, int function = 1)
 			{
 				try
 				{
@@ -47,7 +48,7 @@ namespace EddDtmSuite.Tests
 					control.Dock = DockStyle.Fill;
 					form.Controls.Add(control);
 					form.Show();
-					string call = online == null ? Program.FunctionCall : Program.FunctionCall.Replace("functionId=\"1\"", "functionId=\"12\"");
+					string call = Program.FunctionCall.Replace("functionId=\"1\"", "functionId=\"" + (online == null ? function : 12) + "\"");
 					Assert.True(control.Init("FdtFrame_invoke_1", call, Dtm), Log.ToString());
 					Main = (MainView)control.Controls["child"];
 					Button apply = (Button)Main.Controls.Find("cmdApply", true)[0];
