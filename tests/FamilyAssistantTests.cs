@@ -16,8 +16,9 @@ using ZALVAREN.EddDtmSuite.sgControls;
 
 namespace EddDtmSuite.Tests
 {
-	/// <summary>The assistants of the other device families (a P3 radar, a ProTrac, the controllers of 044), stepped through with
-	/// MainView's part played here; those of the example device run from MainView in AssistantTests.</summary>
+	/// <summary>The assistants of the other device families (a P3 radar, a ProTrac, the controllers of 044): those of the first
+	/// region started from MainView on the family's data (tests/data), the others still stepped through with MainView's part
+	/// played here; those of the example device run from MainView in AssistantTests.</summary>
 	public class FamilyAssistantTests
 	{
 		/// <summary>The context of a device type (the shipped one by default) as DtmBo sets it at InitNew, with the frame answering messages.</summary>
