@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Jigfdt.Fdt100;
@@ -15,8 +16,9 @@ using ZALVAREN.EddDtmSuite.sgControls;
 
 namespace EddDtmSuite.Tests
 {
-	/// <summary>The assistants of the other device families (a P3 radar, a ProTrac, the controllers of 044), stepped through with
-	/// MainView's part played here; those of the example device run from MainView in AssistantTests.</summary>
+	/// <summary>The assistants of the other device families (a P3 radar, a ProTrac, the controllers of 044): those of the first
+	/// region started from MainView on the family's data (tests/data), the others still stepped through with MainView's part
+	/// played here; those of the example device run from MainView in AssistantTests.</summary>
 	public class FamilyAssistantTests
 	{
 		/// <summary>The context of a device type (the shipped one by default) as DtmBo sets it at InitNew, with the frame answering messages.</summary>
@@ -305,6 +307,61 @@ namespace EddDtmSuite.Tests
 			"WeighCalibrationPointDate", new double[10],
 		};
 
+		#region through MainView on the family's instance data (tests/data)
+
+		/// <summary>The assistant the view shows in place of its page.</summary>
+		private static Assistent2BaseControl shown(SpecialPagesTests.View view)
+		{
+			Application.DoEvents();
+			Assistent2BaseControl host = SpecialPagesTests.Find<Assistent2BaseControl>(view.Main);
+			Assert.True(host != null, view.Log.ToString());
+			string[] missing = AssistantTests.texts(view.Main).Where(t => t.Contains("?")).ToArray();
+			Assert.True(missing.Length == 0, string.Join(" ", missing));
+			return host;
+		}
+
+		/// <summary>040's access protection page of the controller starts the assistant of the chosen protection (1, the PIN);
+		/// its result goes into the data set with Apply.</summary>
+		[Fact]
+		public void AccessProtectionAssistantSetsThePinLock()
+		{
+			using (SpecialPagesTests.View view = new SpecialPagesTests.View("Met"))
+			{
+				Control page = view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr.AccessProtection>("Access protection");
+				SpecialPagesTests.Find<ListView>(page).Items[0].Selected = true;
+				AssistantTests.field<Button>(page, "buttonChange").PerformClick();
+				Assistent2BaseControl host = shown(view);
+				Assert.Equal("pin", AssistantTests.step(host));
+				Control pin = AssistantTests.field<Control>(host, "page");
+				Assert.False(AssistantTests.field<Control>(pin, "sgTextBoxPin").Enabled);
+				AssistantTests.field<CheckBox>(AssistantTests.field<object>(pin, "sgCheckboxPin"), "checkBox").Checked = true;
+				AssistantTests.type(host, "sgTextBoxPin", "4321");
+				AssistantTests.forward(host);
+				Assert.True(host.IsDisposed);
+				Assert.Equal(0, view.Stored().GetVariable("PinEnabled").ValueInt);
+				((Button)view.Main.Controls.Find("cmdApply", true)[0]).PerformClick();
+				Assert.Equal(1, view.Stored().GetVariable("PinEnabled").ValueInt);
+				Assert.Equal(4321, view.Stored().GetVariable("Pin").ValueInt);
+			}
+		}
+
+		/// <summary>The setup assistant function (29) of a guided radar opens MainView with 041's quick setup on its device
+		/// data page; cancel goes back to the pages.</summary>
+		[Fact]
+		public void SetupAssistantOfTheGuidedRadarStartsOnTheDeviceDataPage()
+		{
+			using (SpecialPagesTests.View view = new SpecialPagesTests.View("GuidedRadar", function: 29))
+			{
+				Assistent2BaseControl host = shown(view);
+				Assert.Equal("deviceData", AssistantTests.step(host));
+				Assert.IsType<DeviceDataPage>(AssistantTests.field<Control>(host, "page"));
+				AssistantTests.field<Button>(host, "cmdCancel").PerformClick();
+				Assert.True(host.IsDisposed);
+			}
+		}
+
+		#endregion
+
 		#region sensor assistants of the other families (049)
 
 		/// <summary>A HART radar sensor's sub device type (measuring code 1, bus code 1): the sensor functions tell the family by it.</summary>
@@ -367,24 +424,6 @@ namespace EddDtmSuite.Tests
 				Assert.Equal(120.0, ((InstanceVariableArray)result.GetVariable("WeighCalibrationPointCountRate")).Variables[0].ValueDbl);
 				Assert.Equal(1, ((InstanceVariableArray)result.GetVariable("WeighCalibrationPointActive")).Variables[0].ValueInt);
 				Assert.Equal(0, devData.GetVariable("WeighCalibrationPoints").ValueInt);
-			}
-		}
-
-		/// <summary>041's quick setup of the guided radar (the setup assistant function, 29) starts on its device data page.</summary>
-		[Fact]
-		public void SetupAssistantOfTheGuidedRadarStartsOnTheDeviceDataPage()
-		{
-			DtmContext ctx = context("P3", "11085");
-			ctx.Plattform = "P3";
-			TextProvider dictionary = TestDtm.Texts();
-			Parameters parList;
-			InstanceVariables devData = deviceData(ctx, dictionary, out parList, "ProbeFlex_Length", 2.5, "ProbeFlex_Type", 0, "DeviceUnit", 45);
-			using (Run run = new Run(new AssistentSensorControl(), "StartSetupAssistent", ctx, dictionary, parList, devData))
-			{
-				Assert.Equal("deviceData", run.Step);
-				Assert.IsType<DeviceDataPage>(run.Page);
-				run.Cancel();
-				Assert.False(run.Success);
 			}
 		}
 
@@ -462,30 +501,6 @@ namespace EddDtmSuite.Tests
 				run.Forward();
 				Assert.True(run.Success);
 				Assert.Equal(AssiNavigator.DownloadRequestMode.no, run.Download);
-			}
-		}
-
-		[Fact]
-		public void AccessProtectionAssistantSetsThePinLock()
-		{
-			DtmContext ctx = controllerContext();
-			TextProvider dictionary = TestDtm.Texts();
-			Parameters parList;
-			InstanceVariables devData = deviceData(ctx, dictionary, out parList, "PinEnabled", 0, "Pin", 0);
-			// block 1: the pin of the on-site operation
-			using (Run run = new Run(new AssistentMetPrControl(), "StartAccessProtectionAssistent", ctx, dictionary, parList, devData, 1))
-			{
-				Assert.Equal("pin", run.Step);
-				Assert.False(run.Control<Control>("sgTextBoxPin").Enabled);
-				run.Check("sgCheckboxPin", true);
-				Assert.True(run.Control<Control>("sgTextBoxPin").Enabled);
-				run.Type("sgTextBoxPin", "4321");
-				run.Forward();
-				Assert.True(run.Success);
-				InstanceVariables result = (InstanceVariables)run.Result;
-				Assert.Equal(1, result.GetVariable("PinEnabled").ValueInt);
-				Assert.Equal(4321, result.GetVariable("Pin").ValueInt);
-				Assert.Equal(0, devData.GetVariable("PinEnabled").ValueInt);
 			}
 		}
 
