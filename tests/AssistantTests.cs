@@ -230,6 +230,10 @@ namespace EddDtmSuite.Tests
 				forward(host);
 				Assert.Equal("step5", step(host));
 				Assert.Empty(texts(host).Where(t => t.Contains("?")));
+				// finish: the view reads the device's data again, then its details
+				forward(host);
+				Assert.True(host.IsDisposed);
+				Assert.True(View.Wait(() => view.Apply.Enabled));
 				Assert.Empty(view.Messages);
 			}
 		}

@@ -785,8 +785,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		public override bool StartAsynchronousAction()
 		{
 			string resStr = "";
-			// The upload runs with empty specific data; it finishes when a diagnosis callback
-			// arrives.
+			// The upload runs with empty specific data; the device details read after it end the
+			// action.
 			this.onAction("Upload","",ref resStr);
 			return(resStr == "1");
 		}
@@ -815,9 +815,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			if (messageData is CommServiceResult)
 			{
 				CommServiceResult res = messageData as CommServiceResult;
-				// Either diagnosis job ends the upload, and it counts as success whether or not it
-				// succeeded.
-				if (res.JobType == CommJob.JobTypes.getDeviceStatus.ToString() || 
+				// The upload is followed by the device details (the diagnosis); either diagnosis job
+				// ends the action, and it counts as success whether or not it succeeded.
+				string resStr = "";
+				if (res.JobType == CommJob.JobTypes.uploadGui.ToString())
+					this.onAction("DeviceDetails", "", ref resStr);
+				else if (res.JobType == CommJob.JobTypes.getDeviceStatus.ToString() || 
 					res.JobType == CommJob.JobTypes.deviceDetails.ToString()) 
 				{
 					base.onAsyncActionFinished(true);

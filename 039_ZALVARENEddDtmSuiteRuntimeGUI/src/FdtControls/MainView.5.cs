@@ -225,7 +225,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             { "SetStage", CommJob.JobTypes.setStage }, { "DailyRestart", CommJob.JobTypes.dailyRestartPM2 },
             { "AutomaticSetup", CommJob.JobTypes.automaticSetupPM2 }, { "DocumentationAssist", CommJob.JobTypes.docuAssist },
             { "OffsetCorrection", CommJob.JobTypes.offsetCorrection }, { "ERCalculate", CommJob.JobTypes.erCalculate },
-            { "StartProofTestSimu", CommJob.JobTypes.proofTestSimuPoint },
+            { "StartProofTestSimu", CommJob.JobTypes.proofTestSimuPoint }, { "DeviceDetails", CommJob.JobTypes.deviceDetails },
         };
         #endregion
 

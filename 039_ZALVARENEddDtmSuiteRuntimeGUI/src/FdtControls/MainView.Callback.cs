@@ -663,7 +663,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                             CommJob.JobTypes.reset, CommJob.JobTypes.deviceCurves,
                             CommJob.JobTypes.ident, CommJob.JobTypes.equalCheck,
                             CommJob.JobTypes.equalCheck, CommJob.JobTypes.setDeviceTime,
-                            CommJob.JobTypes.blePin
+                            CommJob.JobTypes.blePin, CommJob.JobTypes.deviceDetails
                         };
 
                         // For any of these jobs, the pending job is released only if it is the
