@@ -273,6 +273,36 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
+		/// <summary>The hardware exchange entered by hand: the new electronics read, the serial number of the old one entered
+		/// is written to it (the data of the DTM not restored).</summary>
+		[Fact]
+		public void HardwareExchangeWritesTheSerialNumberEnteredToTheNewElectronics()
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.11.1"), 0))
+			using (View view = new View(device))
+			{
+				Assistent2BaseControl host = view.Start("HwExchangeAssistent");
+				Assert.True(View.Wait(() => field<Button>(host, "cmdFwd").Enabled), "the device read");
+				forward(host);
+				field<RadioButton>(field<Control>(host, "page"), "rbManual").Checked = true;
+				forward(host);
+				Assert.Equal("manual", step(host));
+				Assert.Empty(texts(host).Where(t => t.Contains("?")));
+				type(host, "sgSnr", "12345678");
+				forward(host);
+				Assert.Equal("restore", step(host));
+				field<RadioButton>(field<Control>(host, "page"), "rbNone").Checked = true;
+				forward(host);
+				forward(host);
+				Assert.Equal("final", step(host));
+				Assert.Empty(texts(host).Where(t => t.Contains("?")));
+				forward(host);
+				Assert.True(host.IsDisposed);
+				Assert.Equal("12345678", value(device, 41, 0, 0));
+				Assert.Equal(new[] { "Write the data entered to the device?" }, view.Messages);
+			}
+		}
+
 		/// <summary>A parameter of the device (escaped address) as text.</summary>
 		private static string value(FieldDevice device, params byte[] address)
 		{

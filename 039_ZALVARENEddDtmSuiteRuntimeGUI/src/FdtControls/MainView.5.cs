@@ -124,10 +124,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                     setToolbar();
                     return "";
 
+                case "GetRunningGuiList":
+                    // the other windows of the device: this view, which shows the asking page, is not one
+                    System.Collections.Generic.List<string> guis = new System.Collections.Generic.List<string>(sendMessageToBoString(actionType, actionData).Split(','));
+                    guis.Remove(fdtAppId.ToString());
+                    return string.Join(",", guis);
+
                 case "GetChildList":
                 case "GetChildAndSelfList":
                 case "SetCommJobData":
-                case "GetRunningGuiList":
                 case "GetBleConnections":
                 case "ChangePoint24":
                 case "ChangeMet391Sil":
