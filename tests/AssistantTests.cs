@@ -75,13 +75,13 @@ namespace EddDtmSuite.Tests
 			/// <summary>Opens the Service page and clicks the button of the element; gives the assistant then shown.</summary>
 			public Assistent2BaseControl Start(string element)
 			{
-				TreeView tree = find<TreeView>(Main);
+				TreeView tree = SpecialPagesTests.Find<TreeView>(Main);
 				tree.SelectedNode = tree.Nodes.Cast<TreeNode>().First(n => n.Text == "Service");
 				Application.DoEvents();
-				Control button = field<Control[]>(find<genericPage>(Main), "editFields").First(f => f != null && (string)f.Tag == element);
+				Control button = field<Control[]>(SpecialPagesTests.Find<genericPage>(Main), "editFields").First(f => f != null && (string)f.Tag == element);
 				field<Button>(button, "button").PerformClick();
 				Application.DoEvents();
-				Assistent2BaseControl host = find<Assistent2BaseControl>(Main);
+				Assistent2BaseControl host = SpecialPagesTests.Find<Assistent2BaseControl>(Main);
 				Assert.NotNull(host);
 				return host;
 			}
@@ -95,17 +95,6 @@ namespace EddDtmSuite.Tests
 					Form.Close();
 				Dtm.PrepareToRelease();
 			}
-		}
-
-		private static T find<T>(Control parent) where T : Control
-		{
-			foreach (Control c in parent.Controls)
-			{
-				if (c is T) return (T)c;
-				T found = find<T>(c);
-				if (found != null) return found;
-			}
-			return null;
 		}
 
 		/// <summary>A field of a control (of its class or a base class), as the user reaches the control it holds.</summary>
@@ -161,7 +150,7 @@ namespace EddDtmSuite.Tests
 				Assert.True(unlock.Visible);
 				unlock.PerformClick();
 				Application.DoEvents();
-				host = find<Assistent2BaseControl>(view.Main);
+				host = SpecialPagesTests.Find<Assistent2BaseControl>(view.Main);
 				Assert.Equal("stepPin", step(host));
 				Assert.Empty(texts(host).Where(t => t.Contains("?")));
 				type(host, "sgPin", "1234");
@@ -328,7 +317,7 @@ namespace EddDtmSuite.Tests
 					Assert.Empty(texts(host).Where(t => t.Contains("?")));
 					field<Button>(host, "cmdCancel").PerformClick();
 					Assert.True(View.Wait(() => host.IsDisposed), assistant.Key);
-					Assert.True(find<genericPage>(view.Main).Visible);
+					Assert.True(SpecialPagesTests.Find<genericPage>(view.Main).Visible);
 				}
 			}
 		}

@@ -17,17 +17,6 @@ namespace EddDtmSuite.Tests
     /// <summary>MainView of 039 as the frame example opens it for function 1 (offline parameterization).</summary>
     public class MainViewTests
     {
-        private static T find<T>(Control parent) where T : Control
-        {
-            foreach (Control c in parent.Controls)
-            {
-                if (c is T) return (T)c;
-                T found = find<T>(c);
-                if (found != null) return found;
-            }
-            return null;
-        }
-
         /// <summary>The tree node of that text, as the user finds it.</summary>
         private static TreeNode node(TreeView tree, string text)
         {
@@ -76,13 +65,13 @@ namespace EddDtmSuite.Tests
             MainView view = open(log, out dtm, out form);
             try
             {
-                TreeView tree = find<TreeView>(view);
+                TreeView tree = SpecialPagesTests.Find<TreeView>(view);
                 Assert.Equal(new[] { "Device information", "Basic setup", "Measured value", "Linearisation table", "Modbus registers", "Register access", "Laboratory parameters", "Echo curve", "Echo data", "Device trend" },
                     tree.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray());
 
                 tree.SelectedNode = tree.Nodes[1];
                 Application.DoEvents();
-                genericPage page = find<genericPage>(view);
+                genericPage page = SpecialPagesTests.Find<genericPage>(view);
                 Assert.NotNull(page);
                 Assert.Equal("Basic setup", page.Controls.Find("lblHd", true)[0].Text);
                 Assert.NotNull(findTag(page, "Damping"));
@@ -103,10 +92,10 @@ namespace EddDtmSuite.Tests
             MainView view = open(log, out dtm, out form);
             try
             {
-                TreeView tree = find<TreeView>(view);
+                TreeView tree = SpecialPagesTests.Find<TreeView>(view);
                 tree.SelectedNode = tree.Nodes[1];
-                genericPage page = find<genericPage>(view);
-                TextBox damping = find<TextBox>(findTag(page, "Damping"));
+                genericPage page = SpecialPagesTests.Find<genericPage>(view);
+                TextBox damping = SpecialPagesTests.Find<TextBox>(findTag(page, "Damping"));
                 Assert.True(damping.Enabled);
 
                 // Above the range the device functions give: kept but invalid, the node red.
@@ -152,19 +141,19 @@ namespace EddDtmSuite.Tests
                     Assert.True(control.Init("FdtFrame_invoke_12", Program.FunctionCall.Replace("functionId=\"1\"", "functionId=\"12\""), dtm));
                     MainView view = (MainView)control.Controls["child"];
                     Button apply = (Button)view.Controls.Find("cmdApply", true)[0];
-                    ToolBar toolBar = find<ToolBar>(view);
+                    ToolBar toolBar = SpecialPagesTests.Find<ToolBar>(view);
                     ToolBarButton upload = toolBar.Buttons.Cast<ToolBarButton>().First(b => b.Name == "toolBarButtonUpload");
                     for (int i = 0; i < 500 && !(apply.Enabled && upload.Enabled); i++)
                     {
                         Application.DoEvents();
                         System.Threading.Thread.Sleep(20);
                     }
-                    TreeView tree = find<TreeView>(view);
+                    TreeView tree = SpecialPagesTests.Find<TreeView>(view);
                     tree.SelectedNode = tree.Nodes[1];
                     device.SetParameter(new byte[] { 23, 0 }, System.Text.Encoding.ASCII.GetBytes("4.5"));
                     typeof(ToolBar).GetMethod("OnButtonClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
                         .Invoke(toolBar, new object[] { new ToolBarButtonClickEventArgs(upload) });
-                    TextBox damping = find<TextBox>(findTag(find<genericPage>(view), "Damping"));
+                    TextBox damping = SpecialPagesTests.Find<TextBox>(findTag(SpecialPagesTests.Find<genericPage>(view), "Damping"));
                     for (int i = 0; i < 500 && damping.Text != "4.5"; i++)
                     {
                         Application.DoEvents();
@@ -200,9 +189,9 @@ namespace EddDtmSuite.Tests
             MainView view = open(log, out dtm, out form);
             try
             {
-                TreeView tree = find<TreeView>(view);
+                TreeView tree = SpecialPagesTests.Find<TreeView>(view);
                 tree.SelectedNode = tree.Nodes[1];
-                find<TextBox>(findTag(find<genericPage>(view), "Damping")).Text = "1500";
+                SpecialPagesTests.Find<TextBox>(findTag(SpecialPagesTests.Find<genericPage>(view), "Damping")).Text = "1500";
 
                 ((Button)view.Controls.Find("cmdApply", true)[0]).PerformClick();
                 InstanceVariable stored = InstanceVariables.DeSerialize(dtm.CallbackMessageString("GetOfflineData", "")).GetVariable("Damping");
@@ -332,9 +321,9 @@ namespace EddDtmSuite.Tests
                 InstanceVariables backup = InstanceVariables.DeSerialize(dtm.CallbackMessageString("GetOfflineData", ""));
                 backup.GetVariable("Damping").ValueFloat = 7.5f;
                 File.WriteAllText(file, backup.Serialize());
-                TreeView tree = find<TreeView>(view);
+                TreeView tree = SpecialPagesTests.Find<TreeView>(view);
                 tree.SelectedNode = tree.Nodes[1];
-                TextBox damping = find<TextBox>(findTag(find<genericPage>(view), "Damping"));
+                TextBox damping = SpecialPagesTests.Find<TextBox>(findTag(SpecialPagesTests.Find<genericPage>(view), "Damping"));
                 Assert.Equal("0.0", damping.Text);
 
                 EchoTrendTankTests.AnswerFileDialog(file, -1);
@@ -376,9 +365,9 @@ namespace EddDtmSuite.Tests
             MainView view = open(log, out dtm, out form);
             try
             {
-                TreeView tree = find<TreeView>(view);
+                TreeView tree = SpecialPagesTests.Find<TreeView>(view);
                 tree.SelectedNode = node(tree, "Echo curve");
-                CurveView curveView = find<CurveView>(find<echoPage>(view));
+                CurveView curveView = SpecialPagesTests.Find<CurveView>(SpecialPagesTests.Find<echoPage>(view));
                 EchoTrendTankTests.AnswerFileDialog(Path.Combine(dir, "4711_Echo" + EchoFileBase.EchoCurveP2Ext), -1);
                 menu(curveView, "miFileOpen").PerformClick();
                 Assert.Equal(Path.Combine(dir, "4711_Echo" + EchoFileBase.EchoCurveP2Ext), curveView.FileName);
@@ -414,9 +403,9 @@ namespace EddDtmSuite.Tests
                     // online parameterization: the view uploads the device, then reads its curve
                     Assert.True(control.Init("FdtFrame_invoke_12", Program.FunctionCall.Replace("functionId=\"1\"", "functionId=\"12\""), dtm));
                     MainView view = (MainView)control.Controls["child"];
-                    TreeView tree = find<TreeView>(view);
+                    TreeView tree = SpecialPagesTests.Find<TreeView>(view);
                     tree.SelectedNode = node(tree, "Echo curve");
-                    CurveView curveView = find<CurveView>(find<echoPage>(view));
+                    CurveView curveView = SpecialPagesTests.Find<CurveView>(SpecialPagesTests.Find<echoPage>(view));
                     EchoManager manager = (EchoManager)typeof(MainView).GetField("echoManager", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(view);
                     Button record = (Button)curveView.Controls.Find("btRecord2", true)[0];
                     for (int i = 0; i < 500 && !record.Enabled; i++)
@@ -467,9 +456,9 @@ namespace EddDtmSuite.Tests
             MainView view = open(log, out dtm, out form);
             try
             {
-                TreeView tree = find<TreeView>(view);
+                TreeView tree = SpecialPagesTests.Find<TreeView>(view);
                 tree.SelectedNode = node(tree, "Device trend");
-                TrendView trendView = find<TrendView>(find<TrendPage>(view));
+                TrendView trendView = SpecialPagesTests.Find<TrendView>(SpecialPagesTests.Find<TrendPage>(view));
                 string path = Path.Combine(dir, "4711_trend" + TrendFileBase.DeviceTrendExt);
                 EchoTrendTankTests.AnswerFileDialog(path, -1);
                 menu(trendView, "miFileLoad").PerformClick();
