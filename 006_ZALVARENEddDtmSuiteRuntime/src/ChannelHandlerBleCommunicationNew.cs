@@ -556,23 +556,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         }
 
         /// <summary>
-        /// Escapes text for use inside a double-quoted XML attribute by letting XmlDocument
-        /// serialize it and taking the part between the first pair of quotes; this relies on the
-        /// serializer escaping any quote in the value, so the split yields exactly the value as
-        /// piece one.
-        /// </summary>
-        private static string stringToXml(string sAsciiText)
-        {
-            XmlDocument doc = new XmlDocument();
-            // Create forged XML file with an element containing an enchanceable attribute.
-            doc.LoadXml("<node value=\"\"/>");
-            // Get that element ...
-            (doc.SelectSingleNode("/node") as XmlElement).SetAttribute("value", sAsciiText);// ... and use it to apply the attribute value for escaping.
-            string sXmlEscapedAttribVal = doc.OuterXml;     // Serialize as the forged XML file has been changed enabling an enhanced output.
-            string[] sXmlParts = sXmlEscapedAttribVal.Split('"');    // Get the escaped attribute builing a array of pieces divided by '"'.
-            return sXmlParts[1];                            // Send the attribute value piece only.
-        }
-        /// <summary>
         /// Pads text with CRLF until it holds at least minLines line feeds, so each connection
         /// block in the debug window takes a fixed height; text that already has enough lines is
         /// returned unchanged.
@@ -921,40 +904,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             }
             if (sScanInvokeIdFdt121 != null)
             {
-                StringBuilder topologyData = new StringBuilder();
-
-                topologyData.AppendLine("<?xml version=\"1.0\"?>");
-                topologyData.AppendLine("<DevScanId:FDT xmlns:DevScanId=\"x-schema:FDTVVOScanIdentSchema.xml\" xmlns:vvoident=\"x-schema:FDTVVOIdentSchema.xml\" xmlns:fdt=\"x-schema:FDTDataTypesSchema.xml\">");
-                // busCategory is the BLE protocol id also checked in connect and scan requests;
-                // resultState tells the caller whether more results will follow.
-                topologyData.AppendLine("   <DevScanId:ScanIdentifications fdt:busCategory=\"5934D7F1-3C04-4112-AD03-9A33AEBCE082\" resultState=\"" + (isProvisional?"provisional":"final") + "\">");
-                foreach (var data in scanData)
-                {
-                    topologyData.AppendLine("  <DevScanId:ScanIdentification>");
-                    topologyData.AppendLine("    <DevScanId:IdAddress vvoident:address=\"" + stringToXml(data.Address) + "\"/>");
-                    topologyData.AppendLine("    <DevScanId:IdBusProtocol vvoident:busProtocol=\"" + stringToXml(data.BusProtocol) + "\"/>");
-                    topologyData.AppendLine("    <DevScanId:IdBusType vvoident:busType=\"" + stringToXml(data.BusType) + "\"/>");
-                    topologyData.AppendLine("    <DevScanId:IdManufacturer vvoident:manufacturerIdentificationCode=\"" + data.ManufacturerIdentificationCode + "\"/>");
-                    topologyData.AppendLine("    <DevScanId:IdTypeID vvoident:deviceTypeID=\"" + data.DeviceTypeID + "\"/>");
-                    topologyData.AppendLine("    <DevScanId:IdDtmTypeID vvoident:dtmTypeID=\"" + data.DtmTypeID + "\"/>");
-                    topologyData.AppendLine("    <DevScanId:IdTag vvoident:tag=\"" + stringToXml(data.Tag) + "\"/>");
-                    topologyData.AppendLine("    <DevScanId:IdDeviceName vvoident:deviceName=\"" + stringToXml(data.DeviceName) + "\"/>");
-                    topologyData.AppendLine("    <DevScanId:IdSerialNumber vvoident:serialNumber=\"" + stringToXml(data.SerialNumber) + "\"/>");
-                    topologyData.AppendLine("    <DevScanId:IdSelector vvoident:selector=\"" + stringToXml(data.Selector) + "\"/>");
-                    topologyData.AppendLine("    <DevScanId:IdPlicscomSubDevice vvoident:plicscomSubDevice=\"" + stringToXml(data.PlicscomSubDevice) + "\"/>");
-                    topologyData.AppendLine("    <DevScanId:IdConnectable vvoident:connectable=\"" + data.Connectable + "\"/>");
-                    topologyData.AppendLine("    <DevScanId:IdRssi vvoident:rssi=\"" + data.Rssi + "\"/>");
-                    topologyData.AppendLine("  </DevScanId:ScanIdentification>");
-                }
-                topologyData.AppendLine("   </DevScanId:ScanIdentifications>");
-                topologyData.AppendLine("</DevScanId:FDT>");
+                // busCategory is the BLE protocol id also checked in connect and scan requests.
+                string topologyData = scanIdentifications("5934D7F1-3C04-4112-AD03-9A33AEBCE082", scanData, isProvisional);
 
                 // Generate result for scan job
                 try
                 {
                         IDtmScanEvents dtmScanEvents = context.SpecificFunctionContext.FdtContainer as IDtmScanEvents;
                         if (dtmScanEvents != null)
-                            dtmScanEvents.OnScanResponse(sScanInvokeIdFdt121, topologyData.ToString());
+                            dtmScanEvents.OnScanResponse(sScanInvokeIdFdt121, topologyData);
                 }
                 catch (Exception ex)
                 {

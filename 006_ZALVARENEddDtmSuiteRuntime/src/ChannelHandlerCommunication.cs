@@ -3,6 +3,9 @@ using System.Windows.Forms;
 using System.Diagnostics;
 using System.Collections;
 using System.Collections.Generic;
+using System.Text;
+using System.Xml;
+using CommunicationComponentInterface.Data;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
@@ -1373,6 +1376,58 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     max = 562949953421311;
                     break;
             }
+        }
+
+        /// <summary>
+        /// The FDT 1.2.1 scan response of a channel: the scan identification of each device found.
+        /// </summary>
+        protected static string scanIdentifications(string busCategory, IEnumerable<VvoDeviceScanData> scanData, bool isProvisional)
+        {
+            StringBuilder topologyData = new StringBuilder();
+
+            topologyData.AppendLine("<?xml version=\"1.0\"?>");
+            topologyData.AppendLine("<DevScanId:FDT xmlns:DevScanId=\"x-schema:FDTVVOScanIdentSchema.xml\" xmlns:vvoident=\"x-schema:FDTVVOIdentSchema.xml\" xmlns:fdt=\"x-schema:FDTDataTypesSchema.xml\">");
+            // resultState tells the caller whether more results will follow.
+            topologyData.AppendLine("   <DevScanId:ScanIdentifications fdt:busCategory=\"" + busCategory + "\" resultState=\"" + (isProvisional?"provisional":"final") + "\">");
+            foreach (var data in scanData)
+            {
+                topologyData.AppendLine("  <DevScanId:ScanIdentification>");
+                topologyData.AppendLine("    <DevScanId:IdAddress vvoident:address=\"" + stringToXml(data.Address) + "\"/>");
+                topologyData.AppendLine("    <DevScanId:IdBusProtocol vvoident:busProtocol=\"" + stringToXml(data.BusProtocol) + "\"/>");
+                topologyData.AppendLine("    <DevScanId:IdBusType vvoident:busType=\"" + stringToXml(data.BusType) + "\"/>");
+                topologyData.AppendLine("    <DevScanId:IdManufacturer vvoident:manufacturerIdentificationCode=\"" + data.ManufacturerIdentificationCode + "\"/>");
+                topologyData.AppendLine("    <DevScanId:IdTypeID vvoident:deviceTypeID=\"" + data.DeviceTypeID + "\"/>");
+                topologyData.AppendLine("    <DevScanId:IdDtmTypeID vvoident:dtmTypeID=\"" + data.DtmTypeID + "\"/>");
+                topologyData.AppendLine("    <DevScanId:IdTag vvoident:tag=\"" + stringToXml(data.Tag) + "\"/>");
+                topologyData.AppendLine("    <DevScanId:IdDeviceName vvoident:deviceName=\"" + stringToXml(data.DeviceName) + "\"/>");
+                topologyData.AppendLine("    <DevScanId:IdSerialNumber vvoident:serialNumber=\"" + stringToXml(data.SerialNumber) + "\"/>");
+                topologyData.AppendLine("    <DevScanId:IdSelector vvoident:selector=\"" + stringToXml(data.Selector) + "\"/>");
+                topologyData.AppendLine("    <DevScanId:IdPlicscomSubDevice vvoident:plicscomSubDevice=\"" + stringToXml(data.PlicscomSubDevice) + "\"/>");
+                topologyData.AppendLine("    <DevScanId:IdConnectable vvoident:connectable=\"" + data.Connectable + "\"/>");
+                topologyData.AppendLine("    <DevScanId:IdRssi vvoident:rssi=\"" + data.Rssi + "\"/>");
+                topologyData.AppendLine("  </DevScanId:ScanIdentification>");
+            }
+            topologyData.AppendLine("   </DevScanId:ScanIdentifications>");
+            topologyData.AppendLine("</DevScanId:FDT>");
+            return topologyData.ToString();
+        }
+
+        /// <summary>
+        /// Escapes text for use inside a double-quoted XML attribute by letting XmlDocument
+        /// serialize it and taking the part between the first pair of quotes; this relies on the
+        /// serializer escaping any quote in the value, so the split yields exactly the value as
+        /// piece one.
+        /// </summary>
+        protected static string stringToXml(string sAsciiText)
+        {
+            XmlDocument doc = new XmlDocument();
+            // Create forged XML file with an element containing an enchanceable attribute.
+            doc.LoadXml("<node value=\"\"/>");
+            // Get that element ...
+            (doc.SelectSingleNode("/node") as XmlElement).SetAttribute("value", sAsciiText);// ... and use it to apply the attribute value for escaping.
+            string sXmlEscapedAttribVal = doc.OuterXml;     // Serialize as the forged XML file has been changed enabling an enhanced output.
+            string[] sXmlParts = sXmlEscapedAttribVal.Split('"');    // Get the escaped attribute builing a array of pieces divided by '"'.
+            return sXmlParts[1];                            // Send the attribute value piece only.
         }
     }
 }

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Security;
-using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using CommunicationComponentInterface.Data;
@@ -148,23 +146,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         private void sendScanResponse(string invokeId, DeviceScanList found)
         {
-            StringBuilder response = new StringBuilder("<?xml version=\"1.0\"?><DevScanId:FDT xmlns:DevScanId=\"x-schema:FDTVVOScanIdentSchema.xml\" " +
-                "xmlns:vvoident=\"x-schema:FDTVVOIdentSchema.xml\" xmlns:fdt=\"x-schema:FDTDataTypesSchema.xml\"><DevScanId:ScanIdentifications fdt:busCategory=\"" +
-                typeInfo.CommChannels[0].supportedProtocols[0] + "\" resultState=\"final\">");
-            foreach (VvoDeviceScanData device in found.DeviceList)
-            {
-                response.Append("<DevScanId:ScanIdentification>");
-                foreach (string[] id in new[] { new[] { "IdAddress", "address", device.Address }, new[] { "IdBusType", "busType", device.BusType },
-                    new[] { "IdManufacturer", "manufacturerIdentificationCode", device.ManufacturerIdentificationCode }, new[] { "IdTypeID", "deviceTypeID", device.DeviceTypeID },
-                    new[] { "IdDtmTypeID", "dtmTypeID", device.DtmTypeID }, new[] { "IdTag", "tag", device.Tag }, new[] { "IdDeviceName", "deviceName", device.DeviceName },
-                    new[] { "IdSerialNumber", "serialNumber", device.SerialNumber } })
-                    response.Append("<DevScanId:" + id[0] + " vvoident:" + id[1] + "=\"" + SecurityElement.Escape(id[2]) + "\"/>");
-                response.Append("</DevScanId:ScanIdentification>");
-            }
-            response.Append("</DevScanId:ScanIdentifications></DevScanId:FDT>");
             Jigfdt.Fdt100.IDtmScanEvents scanEvents = context.SpecificFunctionContext.FdtContainer as Jigfdt.Fdt100.IDtmScanEvents;
             if (scanEvents != null)
-                scanEvents.OnScanResponse(invokeId, response.ToString());
+                scanEvents.OnScanResponse(invokeId, scanIdentifications(typeInfo.CommChannels[0].supportedProtocols[0], found.DeviceList, false));
         }
 
         protected override void channel_OnTransactionRequest(string channelId, string invokeId, string fieldbusFrame, ref bool success)
