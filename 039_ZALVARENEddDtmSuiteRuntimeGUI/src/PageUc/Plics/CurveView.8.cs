@@ -161,9 +161,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             ecv.SetData(es);
             if (es.MB_Start >= 0)
                 fStartXPic = (float)es.MB_Start;
-            double end = (double)es.GetItemData((int)EchoShot.EchoShotItems.MB_Ende);
-            // A shot without its measuring range (0, as in first-format files) is shown up to the
-            // largest range end of its curves.
+            object endData = es.GetItemData((int)EchoShot.EchoShotItems.MB_Ende);
+            double end = endData == null ? 0 : (double)endData;
+            // A shot without its measuring range (none or 0, as in first-format files) is shown up
+            // to the largest range end of its curves.
             if ((int)end == 0)
                 foreach (EchoShot.EchoShotItems item in new[] { EchoShot.EchoShotItems.Rohwertkurve, EchoShot.EchoShotItems.Echokurve, EchoShot.EchoShotItems.Stoerechokurve, EchoShot.EchoShotItems.log_Echokurve })
                 {
