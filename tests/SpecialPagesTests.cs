@@ -257,7 +257,6 @@ namespace EddDtmSuite.Tests
 		[InlineData("Met624", "Outputs", "OutputsMetScan", "Relay, 1, TAG No. 1")]
 		[InlineData("Met624", "Measured value", "MeasValuePageMet", "All measuring points")]
 		[InlineData("MetV2", "Outputs", "OutputsMetV2", "Current output, 1, Measuring point 1 (TAG No. 1)")]
-		[InlineData("Met624", "Display", "DisplayMetScanPrPage", "Displayed value of Measuring point")]
 		[InlineData("Met624", "Fault signal relay", "StoermeldeRelaisPage", "Measuring point: TAG No. 1")]
 		[InlineData("Met624", "Trend memory", "TrendMemoryManagement", "34")]
 		[InlineData("Met624", "Simulation", "SimulationMet6xx", "Simulation value")]
@@ -265,6 +264,8 @@ namespace EddDtmSuite.Tests
 		[InlineData("Met624", "Device trend", "DeviceTrendList", "Trend 3, not active")]
 		[InlineData("Met624", "Events", "EventList", "Test")]
 		[InlineData("MetV2", "Device trend", "DeviceTrendListV2", "Trend 2, not active")]
+		[InlineData("C62", "Measuring points", "C62MstPage", "Measuring point 1, T6x Address 0 / Input 0, Current output 1")]
+		[InlineData("C62", "Display", "DisplayC62Page", "Lin. percent")]
 		[InlineData("PM2", "Measuring points", "PlicsMobile2MstPage", "Measuring point 1, not active")]
 		[InlineData("PM2", "Network access", "AuthentificationNetworkPM2", "Inactive")]
 		[InlineData("PM2", "Bluetooth access", "AuthentificationBlePM2", "Bluetooth access code")]
@@ -281,6 +282,46 @@ namespace EddDtmSuite.Tests
 				Assert.Equal(pageClass, page.GetType().Name);
 				Assert.Contains(shown, texts(page));
 				Assert.DoesNotContain(texts(page), t => t.StartsWith("?"));
+			}
+		}
+
+		/// <summary>040: the display page of a one-point controller offers the display's languages and the value its measuring point
+		/// shows; Apply stores the language chosen (its country code).</summary>
+		[Fact]
+		public void ControllerDisplayPageStoresTheChosenLanguage()
+		{
+			using (View view = new View("Met624"))
+			{
+				ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr.DisplayMetScanPrPage page = view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr.DisplayMetScanPrPage>("Display");
+				Assert.Contains("Displayed value of Measuring point", texts(page));
+				ComboBox language = Find<ZALVAREN.EddDtmSuite.sgControls.sgDropdownList>(page, c => c.Name == "listLanguage").Controls.OfType<ComboBox>().Single();
+				Assert.Equal(new object[] { "German", "English", "French", "Spanish", "Russian", "Dutch" }, language.Items.Cast<object>());
+				language.SelectedIndex = 1;
+				((Button)view.Main.Controls.Find("cmdApply", true)[0]).PerformClick();
+				Assert.Equal(44, view.Stored().GetVariable("MenuLanguageSel").ValueInt);
+			}
+		}
+
+		/// <summary>040: the input page of a multi-channel controller's measuring point takes the address of its T6x sensor and the
+		/// sensor's input; Apply stores them for the four inputs of the point's sensor.</summary>
+		[Fact]
+		public void MultiChannelControllerInputPageStoresTheSensorAddressAndInput()
+		{
+			using (View view = new View("C62"))
+			{
+				ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr.C62Input page = view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr.C62Input>("Input");
+				Func<string, ComboBox> list = name => Find<ZALVAREN.EddDtmSuite.sgControls.sgDropdownList>(page, c => c.Name == name).Controls.OfType<ComboBox>().Single();
+				list("sgAddress").SelectedItem = "3";
+				ComboBox input = list("sgInput");
+				Assert.Equal(new object[] { "Input 1", "Input 2", "Input 3" }, input.Items.Cast<object>());
+				input.SelectedItem = "Input 2";
+				((Button)view.Main.Controls.Find("cmdApply", true)[0]).PerformClick();
+				InstanceVariables stored = view.Stored();
+				for (int eb = 1; eb <= 4; eb++)
+				{
+					Assert.Equal(3, stored.GetVariable("EbSensorAddress", "EB", eb).ValueInt);
+					Assert.Equal(4 + eb, stored.GetVariable("EbValueSel", "EB", eb).ValueInt);
+				}
 			}
 		}
 
