@@ -269,6 +269,7 @@ namespace EddDtmSuite.Tests
 		[InlineData("PM2", "Measuring points", "PlicsMobile2MstPage", "Measuring point 1, not active")]
 		[InlineData("PM2", "Network access", "AuthentificationNetworkPM2", "Inactive")]
 		[InlineData("PM2", "Bluetooth access", "AuthentificationBlePM2", "Bluetooth access code")]
+		[InlineData("PM2", "Measured variable", "PM2MstValueSelection", "TAG No. 1")]
 		[InlineData("P4", "Diagnosis", "DiagnoseGruppeP4", "Measured value")]
 		[InlineData("PM2", "Measured value", "MeasValuePagePM2", "Measuring point 1")]
 		[InlineData("P3", "Linearisation table", "LinearizationPageFlex80", "100 % corresponds to 2000.0 l at a filling height of 9.000 m")]
