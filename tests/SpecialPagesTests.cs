@@ -257,7 +257,6 @@ namespace EddDtmSuite.Tests
 		[InlineData("Met624", "Outputs", "OutputsMetScan", "Relay, 1, TAG No. 1")]
 		[InlineData("Met624", "Measured value", "MeasValuePageMet", "All measuring points")]
 		[InlineData("MetV2", "Outputs", "OutputsMetV2", "Current output, 1, Measuring point 1 (TAG No. 1)")]
-		[InlineData("Met624", "Fault signal relay", "StoermeldeRelaisPage", "Measuring point: TAG No. 1")]
 		[InlineData("Met624", "Trend memory", "TrendMemoryManagement", "34")]
 		[InlineData("Met624", "Simulation", "SimulationMet6xx", "Simulation value")]
 		[InlineData("Met624", "Date/time", "RealtimeClockMet", "Take over PC system time")]
@@ -300,6 +299,22 @@ namespace EddDtmSuite.Tests
 				language.SelectedIndex = 1;
 				((Button)view.Main.Controls.Find("cmdApply", true)[0]).PerformClick();
 				Assert.Equal(44, view.Stored().GetVariable("MenuLanguageSel").ValueInt);
+			}
+		}
+
+		/// <summary>040: the fault signal relay page of a one-point controller lists its active measuring point, whose faults switch
+		/// the relay at first; unchecked, Apply stores the relay's selection without the point.</summary>
+		[Fact]
+		public void FaultSignalRelayPageStoresTheMeasuringPointsItSignals()
+		{
+			using (View view = new View("Met624"))
+			{
+				ZALVAREN.EddDtmSuite.sgControls.sgCheckbox point = Find<ZALVAREN.EddDtmSuite.sgControls.sgCheckbox>(view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr.StoermeldeRelaisPage>("Fault signal relay"));
+				Assert.Equal("Measuring point: TAG No. 1", point.Label);
+				Assert.True(point.CurrentValue);
+				point.Controls.OfType<CheckBox>().Single().Checked = false;
+				((Button)view.Main.Controls.Find("cmdApply", true)[0]).PerformClick();
+				Assert.Equal("FEFF", view.Stored().GetVariable("AbAlarmSelection", "AB", 1).ValueStr);
 			}
 		}
 
