@@ -2,6 +2,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
+using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr;
 using ZALVAREN.EddDtmSuite.sgControls;
 
@@ -64,6 +65,44 @@ namespace EddDtmSuite.Tests
 				apply(view);
 				for (int eb = 1; eb <= 4; eb++)
 					Assert.Equal(5, view.Stored().GetVariable("EbSensorAddress", "EB", eb).ValueInt);
+			}
+		}
+
+		/// <summary>The text box of a page of the device description the assistant shows, for the element (its parameter's name).</summary>
+		private static TextBox field(Assistent2BaseControl host, string element)
+		{
+			Control field = AssistantTests.field<Control[]>(page(host), "editFields").First(f => f != null && (string)f.Tag == element);
+			return AssistantTests.field<TextBox>(field, "valueTextBox");
+		}
+
+		/// <summary>The setup page of the single-channel controller (a generic page of its description) starts the setup
+		/// assistant with its button on measurement loop 1: the loop's name on the first page (a page of the description), through
+		/// the application, sensor, adjustment, linearisation, scaling and relay pages to the summary.</summary>
+		[Fact]
+		public void SetupAssistantOfTheSingleChannelControllerRunsFromNameToSummary()
+		{
+			using (SpecialPagesTests.View view = new SpecialPagesTests.View("Met391"))
+			{
+				Control setup = view.Open<genericPage>("Setup assistant");
+				SpecialPagesTests.Find<Button>(setup).PerformClick();
+				Assistent2BaseControl host = shown(view);
+				Assert.Equal("Ass391Tag", AssistantTests.step(host));
+				field(host, "FbTag").Text = "Pump shaft";
+				AssistantTests.forward(host);
+				Assert.Equal("MeasFunction", AssistantTests.step(host));
+				back(host);
+				Assert.Equal("Pump shaft", field(host, "FbTag").Text);
+				string steps = "";
+				while (!host.IsDisposed)
+				{
+					AssistantTests.forward(host);
+					steps += host.IsDisposed ? "" : " " + AssistantTests.step(host) + string.Join("", AssistantTests.texts(host).Where(t => t.Contains("?")));
+				}
+				// each page's texts known; the controller has no communication: the summary follows the relays
+				Assert.Equal(" MeasFunction SensorCharacteristics SetupAdjust LinearisierungAssistant Skalierung Setup391StmRelais Setup391PumpRelais Setup391StdRelaisSel setup391Final", steps);
+				Assert.Equal("TAG No. 1", view.Stored().GetVariable("FbTag", "FB", 1).ValueStr);
+				apply(view);
+				Assert.Equal("Pump shaft", view.Stored().GetVariable("FbTag", "FB", 1).ValueStr);
 			}
 		}
 	}
