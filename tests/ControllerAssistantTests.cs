@@ -105,5 +105,28 @@ namespace EddDtmSuite.Tests
 				Assert.Equal("Pump shaft", view.Stored().GetVariable("FbTag", "FB", 1).ValueStr);
 			}
 		}
+
+		/// <summary>Cancel after an edit on a page of the device description in the assistant: the controller's data stays as
+		/// it was, also after Apply.</summary>
+		[Fact]
+		public void CancelAfterAnEditOnADeviceDescriptionPageLeavesTheDataUnchanged()
+		{
+			using (SpecialPagesTests.View view = new SpecialPagesTests.View("C62"))
+			{
+				C62MstPage list = view.Open<C62MstPage>("Measuring points");
+				string before = view.Stored().Serialize();
+				SpecialPagesTests.Find<ListView>(list).Items[0].Selected = true;
+				AssistantTests.field<Button>(list, "buttonChange").PerformClick();
+				Assistent2BaseControl host = shown(view);
+				AssistantTests.forward(host);
+				Assert.Equal("tag", AssistantTests.step(host));
+				field(host, "FbTag").Text = "Pump shaft";
+				AssistantTests.field<Button>(host, "cmdCancel").PerformClick();
+				Assert.True(host.IsDisposed);
+				Assert.True(list.Visible);
+				apply(view);
+				Assert.Equal(before, view.Stored().Serialize());
+			}
+		}
 	}
 }

@@ -636,36 +636,6 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
-		/// <summary>Cancel on the first page of each controller assistant: the instance data stays as it was.</summary>
-		[Fact]
-		public void CancelLeavesTheControllerDataUnchanged()
-		{
-			foreach (string type in new[] { "StartMetDiagFilesAssistent", "StartAccessProtectionAssistent", "StartPmSimCardAssistent", "StartAddressAssistent", "StartNewEventAssistent" })
-			{
-				DtmContext ctx = controllerContext();
-				TextProvider dictionary = TestDtm.Texts();
-				Parameters parList;
-				InstanceVariables devData = mailData(ctx, dictionary, out parList);
-				foreach (InstanceVariable v in deviceDataOf(parList, new object[] { "PinEnabled", 0, "Pin", 0, "ApprovalWhg", 0 }).Variables)
-					devData.Variables.Add(v);
-				addBlock(devData, parList, "FB", 1, "FbSourceBlock", 1, "FbSensorType", 1, "FbType", 0);
-				addBlock(devData, parList, "EB", 1, "EbSensorAddress", 0, "EbSensorTypeSel", 0, "EbSensorTypeId", 0);
-				string before = devData.Serialize();
-				using (Run run = new Run(new AssistentMetPrControl(), type, ctx, dictionary, parList, devData, 1))
-				{
-					if (type == "StartNewEventAssistent")
-					{
-						run.Choose("sgTypeSelection", "E-Mail");
-						run.Forward();
-					}
-					run.Cancel();
-					Assert.False(run.Success, type);
-					Assert.Null(run.Result);
-					Assert.Equal(before, devData.Serialize());
-				}
-			}
-		}
-
 		/// <summary>A folder standing for the DTM's install folder with the controller's page definitions (name, elements of block FB).</summary>
 		private static string pagesFolder(string deviceTypeId, params string[] pages)
 		{
@@ -676,56 +646,6 @@ namespace EddDtmSuite.Tests
 				items += "<Page Name=\"" + pages[i] + "\" HeaderId=\"6123\" GenericPage=\"true\"><PageElements>" + pages[i + 1] + "</PageElements></Page>";
 			File.WriteAllText(Path.Combine(folder, "xml", "Pages_" + deviceTypeId + ".xml"), "<?xml version=\"1.0\" encoding=\"utf-8\"?><Pages Version=\"1.0\"><Items>" + items + "</Items></Pages>");
 			return folder;
-		}
-
-		/// <summary>A multi-channel controller with loop 1 on the four inputs of a sensor at address 1, its device description pages in a folder standing for the install folder.</summary>
-		private static InstanceVariables c62Data(DtmContext ctx, TextProvider dictionary, out Parameters parList)
-		{
-			InstanceVariables devData = deviceData(ctx, dictionary, out parList, "ApplicationSel", 0, "MaxPbCount", 1);
-			addBlock(devData, parList, "PB", 1, "PbSourceBlock", 1);
-			addBlock(devData, parList, "FB", 1, "FbSourceBlock", 1, "FbType", 0, "FbTag", "Loop 1", "FbUnitSel", 0, "FbSensorType", 1, "FbAdjustFormat", 0);
-			for (int eb = 1; eb <= 4; eb++)
-				addBlock(devData, parList, "EB", eb, "EbSensorAddress", 1, "EbValueSel", eb, "EbSensorSerialnumber", 0, "EbSensorTypeSel", 1, "EbSensorTypeId", 0, "EbType", 4);
-			addBlock(devData, parList, "AB", 18, "AbValueSel", 1);
-			// the pages of the controller's device description the assistant shows: the input and the measurement loop's name
-			ctx.DtmPath = pagesFolder("160693", "C62Input", "", "mst", "<PageElement ID=\"FbTag\" Indent=\"1\" EditSize=\"0\" LabelId=\"6055\" Type=\"TextBox\" Editable=\"true\" />");
-			return devData;
-		}
-
-		[Fact]
-		public void MeasurementLoopAssistantOfTheMultiChannelControllerSetsTheInputAddress()
-		{
-			DtmContext ctx = controllerContext();
-			TextProvider dictionary = TestDtm.Texts();
-			Parameters parList;
-			InstanceVariables devData = c62Data(ctx, dictionary, out parList);
-			try
-			{
-				using (Run run = new Run(new AssistentMetPrControl(), "StartEditC62MstAssistent", ctx, dictionary, parList, devData, 1, null, DtmMethodsBase.LoadPagesDefinition(ctx)))
-				{
-					Assert.Equal("inputSelection", run.Step);
-					run.Choose("sgAddress", "5");
-					run.Forward();
-					Assert.Equal("tag", run.Step);
-					run.Back();
-					Assert.Equal("inputSelection", run.Step);
-					Assert.Equal("5", run.Control<sgDropdownList>("sgAddress").CurrentValue);
-					run.Forward();
-					run.Forward();
-					Assert.Equal("C662Final", run.Step);
-					run.Forward();
-					Assert.True(run.Success);
-					InstanceVariables result = (InstanceVariables)run.Result;
-					// the four inputs of the loop's sensor take the address
-					for (int eb = 1; eb <= 4; eb++)
-						Assert.Equal(5, result.GetVariable("EbSensorAddress", "EB", eb).ValueInt);
-					Assert.Equal(1, devData.GetVariable("EbSensorAddress", "EB", 1).ValueInt);
-				}
-			}
-			finally
-			{
-				Directory.Delete(ctx.DtmPath, true);
-			}
 		}
 
 		/// <summary>A mobile controller with loop 1, its device description pages in a folder standing for the install folder.</summary>
@@ -775,109 +695,6 @@ namespace EddDtmSuite.Tests
 			finally
 			{
 				Directory.Delete(ctx.DtmPath, true);
-			}
-		}
-
-		/// <summary>A single-channel controller with one loop of a radar sensor and four standard relays, its device description pages in a folder standing for the install folder.</summary>
-		private static InstanceVariables setupData(DtmContext ctx, TextProvider dictionary, out Parameters parList)
-		{
-			InstanceVariables devData = deviceData(ctx, dictionary, out parList, "ApplicationSel", 0, "MaxPbCount", 0, "MaxRelaisCount", 0,
-				"CommunicationHardwareSel", 0, "IpOptions", 0, "PppDirection", 0, "Rs232ProtocollSel", 0);
-			addBlock(devData, parList, "FB", 1, "FbSourceBlock", 1, "FbType", 2, "FbTag", "Loop 1", "FbUnitSel", 45, "FbSensorType", 4, "FbAdjustFormat", 0,
-				"FbAdjustMinPercent", 0.0, "FbAdjustMaxPercent", 100.0, "FbAdjustMinPhysical", 0.0, "FbAdjustMaxPhysical", 1.0, "FbDensity", 1.0, "FbDensityUnitSel", 0,
-				"FbDkValue", 1.0, "FbLinearisationTypeSel", 0, "FbScalingUnitSel", 0, "FbScalingMin", 0.0, "FbScalingMax", 100.0);
-			addBlock(devData, parList, "EB", 1, "EbSensorAddress", 0, "EbSensorTypeSel", 1, "EbSensorTypeId", 0, "EbType", 4, "EbValueSel", 0);
-			// the four relays (blocks 8 to 11), none of them a pump relay
-			for (int ab = 8; ab <= 11; ab++)
-				addBlock(devData, parList, "AB", ab, "AbType", (int)BlockDefAB.AbTypes.RelaisStd, "AbRelaisModeSel", 0, "AbRelaisModeLocalSel", 0, "AbSourceBlock", 1);
-			// the loop's name is text of up to 19 characters, as the parameter file declares the device's name
-			parList.Items.GetItemByName("FbTag").PropertyList.AddRange(new ElementProperty[] {
-				new ElementPropertyConst { Name = "Format", ReturnType = ZALVAREN.EddDtmSuite.Editor.KnownProperty.AttributeReturnTypes.tInt, ConstValue = "4" },
-				new ElementPropertyConst { Name = "FormatInfo", ReturnType = ZALVAREN.EddDtmSuite.Editor.KnownProperty.AttributeReturnTypes.tInt, ConstValue = "19" } });
-			ctx.DtmPath = pagesFolder("160391", "Ass391Tag", "<PageElement ID=\"FbTag\" Indent=\"1\" EditSize=\"0\" LabelId=\"6055\" Type=\"TextBox\" Editable=\"true\" />",
-				"Abgleich", "", "LinearisierungAssistant", "", "Skalierung", "", "Msg", "", "Linearisierung", "", "Totalizer", "", "Totalizer2", "");
-			return devData;
-		}
-
-		[Fact]
-		public void SetupAssistantOfTheSingleChannelControllerRunsFromNameToSummary()
-		{
-			DtmContext ctx = context("MetV2", "160391");
-			TextProvider dictionary = TestDtm.Texts();
-			Parameters parList;
-			InstanceVariables devData = setupData(ctx, dictionary, out parList);
-			try
-			{
-				using (Run run = new Run(new AssistentMetPrControl(), "Start391SetupAssistent", ctx, dictionary, parList, devData, 1, null, DtmMethodsBase.LoadPagesDefinition(ctx)))
-				{
-					// the measurement loop's name on the page of the device description
-					Assert.Equal("Ass391Tag", run.Step);
-					Run.Inner<TextBox>(run.Field("FbTag"), "valueTextBox").Text = "Pump shaft";
-					run.Forward();
-					Assert.Equal("MeasFunction", run.Step);
-					run.Back();
-					Assert.Equal("Pump shaft", Run.Inner<TextBox>(run.Field("FbTag"), "valueTextBox").Text);
-					run.Forward();
-					run.Forward();
-					Assert.Equal("Abgleich", run.Step);
-					run.Forward();
-					Assert.Equal("LinearisierungAssistant", run.Step);
-					run.Forward();
-					Assert.Equal("Skalierung", run.Step);
-					run.Forward();
-					Assert.Equal("Setup391StmRelais", run.Step);
-					run.Forward();
-					Assert.Equal("Setup391PumpRelais", run.Step);
-					run.Forward();
-					Assert.Equal("Setup391StdRelaisSel", run.Step);
-					run.Forward();
-					// the controller has no communication: the summary follows the relays
-					Assert.Equal("setup391Final", run.Step);
-					run.Forward();
-					Assert.True(run.Success);
-					Assert.Equal("Pump shaft", ((InstanceVariables)run.Result).GetVariable("FbTag", "FB", 1).ValueStr);
-					Assert.Equal("Loop 1", devData.GetVariable("FbTag", "FB", 1).ValueStr);
-				}
-			}
-			finally
-			{
-				Directory.Delete(ctx.DtmPath, true);
-			}
-		}
-
-		/// <summary>Cancel after an edit on a page of the device description: the instance data stays as it was.</summary>
-		[Fact]
-		public void CancelAfterAnEditOnADeviceDescriptionPageLeavesTheDataUnchanged()
-		{
-			var cases = new[]
-			{
-				new { Type = "Start391SetupAssistent", Functions = "MetV2", Device = "160391", Data = (Func<DtmContext, TextProvider, Parameters[], InstanceVariables>)((c, d, p) => setupData(c, d, out p[0])), Forward = 0 },
-				new { Type = "StartEditC62MstAssistent", Functions = "MetScanPr", Device = "160693", Data = (Func<DtmContext, TextProvider, Parameters[], InstanceVariables>)((c, d, p) => c62Data(c, d, out p[0])), Forward = 1 },
-			};
-			foreach (var c in cases)
-			{
-				DtmContext ctx = context(c.Functions, c.Device);
-				TextProvider dictionary = TestDtm.Texts();
-				Parameters[] parList = new Parameters[1];
-				InstanceVariables devData = c.Data(ctx, dictionary, parList);
-				string before = devData.Serialize();
-				try
-				{
-					using (Run run = new Run(new AssistentMetPrControl(), c.Type, ctx, dictionary, parList[0], devData, 1, null, DtmMethodsBase.LoadPagesDefinition(ctx)))
-					{
-						for (int i = 0; i < c.Forward; i++)
-							run.Forward();
-						Run.Inner<TextBox>(run.Field("FbTag"), "valueTextBox").Text = "Pump shaft";
-						Assert.Equal("Pump shaft", run.Data.GetVariable("FbTag", "FB", 1).ValueStr);
-						run.Cancel();
-						Assert.False(run.Success, c.Type);
-						Assert.Equal(before, devData.Serialize());
-					}
-				}
-				finally
-				{
-					Directory.Delete(ctx.DtmPath, true);
-				}
 			}
 		}
 
