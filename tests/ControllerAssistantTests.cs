@@ -12,17 +12,6 @@ namespace EddDtmSuite.Tests
 	/// family's description (tests/data) by the page or tree node that starts it; the result goes into the data set with Apply.</summary>
 	public class ControllerAssistantTests
 	{
-		/// <summary>The assistant the view shows in place of its page, all its texts known.</summary>
-		private static Assistent2BaseControl shown(SpecialPagesTests.View view)
-		{
-			Application.DoEvents();
-			Assistent2BaseControl host = SpecialPagesTests.Find<Assistent2BaseControl>(view.Main);
-			Assert.True(host != null, view.Log.ToString());
-			string[] missing = AssistantTests.texts(view.Main).Where(t => t.Contains("?")).ToArray();
-			Assert.True(missing.Length == 0, string.Join(" ", missing));
-			return host;
-		}
-
 		private static Control page(Assistent2BaseControl host)
 		{
 			return AssistantTests.field<Control>(host, "page") ?? AssistantTests.field<Control>(host, "devicePage");
@@ -49,7 +38,7 @@ namespace EddDtmSuite.Tests
 				C62MstPage list = view.Open<C62MstPage>("Measuring points");
 				SpecialPagesTests.Find<ListView>(list).Items[0].Selected = true;
 				AssistantTests.field<Button>(list, "buttonChange").PerformClick();
-				Assistent2BaseControl host = shown(view);
+				Assistent2BaseControl host = FamilyAssistantTests.shown(view);
 				Assert.Equal("inputSelection", AssistantTests.step(host));
 				ComboBox address = AssistantTests.field<ComboBox>(AssistantTests.field<object>(page(host), "sgAddress"), "dropdownList");
 				address.SelectedIndex = address.FindStringExact("5");
@@ -85,7 +74,7 @@ namespace EddDtmSuite.Tests
 			{
 				Control setup = view.Open<genericPage>("Setup assistant");
 				SpecialPagesTests.Find<Button>(setup).PerformClick();
-				Assistent2BaseControl host = shown(view);
+				Assistent2BaseControl host = FamilyAssistantTests.shown(view);
 				Assert.Equal("Ass391Tag", AssistantTests.step(host));
 				field(host, "FbTag").Text = "Pump shaft";
 				AssistantTests.forward(host);
@@ -117,7 +106,7 @@ namespace EddDtmSuite.Tests
 				string before = view.Stored().Serialize();
 				SpecialPagesTests.Find<ListView>(list).Items[0].Selected = true;
 				AssistantTests.field<Button>(list, "buttonChange").PerformClick();
-				Assistent2BaseControl host = shown(view);
+				Assistent2BaseControl host = FamilyAssistantTests.shown(view);
 				AssistantTests.forward(host);
 				Assert.Equal("tag", AssistantTests.step(host));
 				field(host, "FbTag").Text = "Pump shaft";

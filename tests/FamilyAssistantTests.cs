@@ -310,7 +310,7 @@ namespace EddDtmSuite.Tests
 		#region through MainView on the family's instance data (tests/data)
 
 		/// <summary>The assistant the view shows in place of its page.</summary>
-		private static Assistent2BaseControl shown(SpecialPagesTests.View view)
+		internal static Assistent2BaseControl shown(SpecialPagesTests.View view)
 		{
 			Application.DoEvents();
 			Assistent2BaseControl host = SpecialPagesTests.Find<Assistent2BaseControl>(view.Main);
