@@ -1,0 +1,121 @@
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+using ZALVAREN.EddDtmSuite.Runtime.GUI;
+using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All;
+using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr;
+using ZALVAREN.EddDtmSuite.sgControls;
+
+namespace EddDtmSuite.Tests
+{
+	/// <summary>The controller assistants of 044 that edit the controller's data set, each started from MainView on its
+	/// family's description (tests/data) by the page or tree node that starts it; the result goes into the data set with Apply.</summary>
+	public class ControllerAssistantTests
+	{
+		private static Control page(Assistent2BaseControl host)
+		{
+			return AssistantTests.field<Control>(host, "page") ?? AssistantTests.field<Control>(host, "devicePage");
+		}
+
+		private static void back(Assistent2BaseControl host)
+		{
+			AssistantTests.field<Button>(host, "cmdBack").PerformClick();
+			Application.DoEvents();
+		}
+
+		private static void apply(SpecialPagesTests.View view)
+		{
+			((Button)view.Main.Controls.Find("cmdApply", true)[0]).PerformClick();
+		}
+
+		/// <summary>040's measuring points page of the multi-channel controller: change on loop 1 starts the measurement loop
+		/// assistant; the address chosen goes to the four inputs of the loop.</summary>
+		[Fact]
+		public void MeasurementLoopAssistantOfTheMultiChannelControllerSetsTheInputAddress()
+		{
+			using (SpecialPagesTests.View view = new SpecialPagesTests.View("C693"))
+			{
+				C62MstPage list = view.Open<C62MstPage>("Measuring points");
+				SpecialPagesTests.Find<ListView>(list).Items[0].Selected = true;
+				AssistantTests.field<Button>(list, "buttonChange").PerformClick();
+				Assistent2BaseControl host = FamilyAssistantTests.shown(view);
+				Assert.Equal("inputSelection", AssistantTests.step(host));
+				ComboBox address = AssistantTests.field<ComboBox>(AssistantTests.field<object>(page(host), "sgAddress"), "dropdownList");
+				address.SelectedIndex = address.FindStringExact("5");
+				AssistantTests.forward(host);
+				Assert.Equal("tag", AssistantTests.step(host));
+				back(host);
+				Assert.Equal("5", AssistantTests.field<sgDropdownList>(page(host), "sgAddress").CurrentValue);
+				AssistantTests.forward(host);
+				AssistantTests.forward(host);
+				Assert.Equal("C662Final", AssistantTests.step(host));
+				AssistantTests.forward(host);
+				Assert.True(host.IsDisposed);
+				apply(view);
+				for (int eb = 1; eb <= 4; eb++)
+					Assert.Equal(5, view.Stored().GetVariable("EbSensorAddress", "EB", eb).ValueInt);
+			}
+		}
+
+		/// <summary>The text box of a page of the device description the assistant shows, for the element (its parameter's name).</summary>
+		private static TextBox field(Assistent2BaseControl host, string element)
+		{
+			Control field = AssistantTests.field<Control[]>(page(host), "editFields").First(f => f != null && (string)f.Tag == element);
+			return AssistantTests.field<TextBox>(field, "valueTextBox");
+		}
+
+		/// <summary>The setup page of the single-channel controller (a generic page of its description) starts the setup
+		/// assistant with its button on measurement loop 1: the loop's name on the first page (a page of the description), through
+		/// the application, sensor, adjustment, linearisation, scaling and relay pages to the summary.</summary>
+		[Fact]
+		public void SetupAssistantOfTheSingleChannelControllerRunsFromNameToSummary()
+		{
+			using (SpecialPagesTests.View view = new SpecialPagesTests.View("Met391"))
+			{
+				Control setup = view.Open<genericPage>("Setup assistant");
+				SpecialPagesTests.Find<Button>(setup).PerformClick();
+				Assistent2BaseControl host = FamilyAssistantTests.shown(view);
+				Assert.Equal("Ass391Tag", AssistantTests.step(host));
+				field(host, "FbTag").Text = "Pump shaft";
+				AssistantTests.forward(host);
+				Assert.Equal("MeasFunction", AssistantTests.step(host));
+				back(host);
+				Assert.Equal("Pump shaft", field(host, "FbTag").Text);
+				string steps = "";
+				while (!host.IsDisposed)
+				{
+					AssistantTests.forward(host);
+					steps += host.IsDisposed ? "" : " " + AssistantTests.step(host) + string.Join("", AssistantTests.texts(host).Where(t => t.Contains("?")));
+				}
+				// each page's texts known; the controller has no communication: the summary follows the relays
+				Assert.Equal(" MeasFunction SensorCharacteristics SetupAdjust LinearisierungAssistant Skalierung Setup391StmRelais Setup391PumpRelais Setup391StdRelaisSel setup391Final", steps);
+				Assert.Equal("TAG No. 1", view.Stored().GetVariable("FbTag", "FB", 1).ValueStr);
+				apply(view);
+				Assert.Equal("Pump shaft", view.Stored().GetVariable("FbTag", "FB", 1).ValueStr);
+			}
+		}
+
+		/// <summary>Cancel after an edit on a page of the device description in the assistant: the controller's data stays as
+		/// it was, also after Apply.</summary>
+		[Fact]
+		public void CancelAfterAnEditOnADeviceDescriptionPageLeavesTheDataUnchanged()
+		{
+			using (SpecialPagesTests.View view = new SpecialPagesTests.View("C693"))
+			{
+				C62MstPage list = view.Open<C62MstPage>("Measuring points");
+				string before = view.Stored().Serialize();
+				SpecialPagesTests.Find<ListView>(list).Items[0].Selected = true;
+				AssistantTests.field<Button>(list, "buttonChange").PerformClick();
+				Assistent2BaseControl host = FamilyAssistantTests.shown(view);
+				AssistantTests.forward(host);
+				Assert.Equal("tag", AssistantTests.step(host));
+				field(host, "FbTag").Text = "Pump shaft";
+				AssistantTests.field<Button>(host, "cmdCancel").PerformClick();
+				Assert.True(host.IsDisposed);
+				Assert.True(list.Visible);
+				apply(view);
+				Assert.Equal(before, view.Stored().Serialize());
+			}
+		}
+	}
+}
