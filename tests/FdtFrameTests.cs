@@ -8,6 +8,7 @@ using FdtFrame;
 using Jigfdt.Fdt100;
 using VeTestCsDtm;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls;
+using ZALVAREN.EddDtmSuite.sgControls;
 using Xunit;
 
 namespace EddDtmSuite.Tests
@@ -47,6 +48,23 @@ namespace EddDtmSuite.Tests
 				IDtmActiveXControl diagnosis = Program.OpenFunction(dtm, form, Program.FunctionCall.Replace("\"1\"", "\"6\""), log);
 				Assert.IsType<MainView>(form.Controls[0].Controls["child"]);
 				Assert.True(diagnosis.PrepareToRelease());
+			}
+			Assert.True(dtm.PrepareToRelease());
+		}
+
+		[Fact]
+		public void VersionInformationShowsTheDtmAndItsDevice()
+		{
+			StringWriter log = new StringWriter();
+			DtmMainProxy dtm = Program.Start(new Frame(log, Path.GetTempPath()), log);
+			using (Form form = new Form())
+			{
+				IDtmActiveXControl about = Program.OpenFunction(dtm, form, Program.FunctionCall.Replace("\"1\"", "\"19\""), log);
+				Control screen = form.Controls[0].Controls["child"];
+				Assert.IsType<FdtControlAbout>(screen);
+				Assert.Equal("1.0.0 (2026-01-01)", ((sgTextBox)screen.Controls.Find("sgTextBoxAbout0", true)[0]).CurrentValue);
+				Assert.Equal("Radar Sensor 6X", ((sgTextBox)screen.Controls.Find("sgTextBoxAbout2", true)[0]).CurrentValue);
+				Assert.True(about.PrepareToRelease());
 			}
 			Assert.True(dtm.PrepareToRelease());
 		}

@@ -113,20 +113,21 @@ namespace FdtFrame
 		{
 			Log("OpenActiveXControlRequest " + functionCall);
 			VeTestCsDtm.DtmMainProxy dtm;
-			Type controlType = Dtms.TryGetValue(systemTag, out dtm) ? typeof(VeTestCsDtm.DtmMainProxy).Assembly.GetType(dtm.GetActiveXProgId(functionCall)) : null;
-			if (controlType == null)
+			if (!Dtms.TryGetValue(systemTag, out dtm))
 				return false;
-			Control control = (Control)Activator.CreateInstance(controlType);
 			string invokeId = "FdtFrame_window_" + windows.Count + "_" + DateTime.Now.Ticks;
-			Form form = new Form { Text = "FdtFrame - " + systemTag, ClientSize = control.Size };
-			control.Dock = DockStyle.Fill;
-			form.Controls.Add(control);
-			form.FormClosed += delegate { windows.Remove(invokeId); ((IDtmActiveXControl)control).PrepareToRelease(); };
+			Form form = new Form { Text = "FdtFrame - " + systemTag };
 			windows[invokeId] = form;
-			bool init = ((IDtmActiveXControl)control).Init(invokeId, functionCall, dtm);
+			IDtmActiveXControl activeX = Program.OpenActiveX(dtm, form, invokeId, functionCall, log);
+			if (activeX == null)
+			{
+				windows.Remove(invokeId);
+				return false;
+			}
+			form.FormClosed += delegate { windows.Remove(invokeId); activeX.PrepareToRelease(); };
 			form.Show();
-			ControlOpened?.Invoke(control);
-			return init;
+			ControlOpened?.Invoke((Control)activeX);
+			return true;
 		}
 
 		public bool CloseActiveXControlRequest(string invokeId)

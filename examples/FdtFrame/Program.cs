@@ -197,24 +197,30 @@ namespace FdtFrame
 		{
 			string guid = dtm.GetActiveXGuid(functionCall);
 			log.WriteLine("GetActiveXGuid: " + guid);
-			if (guid == "")
-			{
-				log.WriteLine("InvokeFunctionRequest: " + dtm.InvokeFunctionRequest("FdtFrame_invoke", functionCall));
-				return null;
-			}
+			if (guid != "")
+				return OpenActiveX(dtm, form, "FdtFrame_invoke", functionCall, log);
+			log.WriteLine("InvokeFunctionRequest: " + dtm.InvokeFunctionRequest("FdtFrame_invoke", functionCall));
+			return null;
+		}
+
+		/// <summary>
+		/// The ActiveX of the ProgId the DTM names for the function, put into the form and initialised; null when the DTM
+		/// has no such control or its Init failed.
+		/// </summary>
+		public static IDtmActiveXControl OpenActiveX(DtmMainProxy dtm, Form form, string invokeId, string functionCall, TextWriter log)
+		{
 			string progId = dtm.GetActiveXProgId(functionCall);
 			log.WriteLine("GetActiveXProgId: " + progId);
 			Type controlType = typeof(DtmMainProxy).Assembly.GetType(progId);
 			if (controlType == null)
 				return null;
 			Control control = (Control)Activator.CreateInstance(controlType);
-			IDtmActiveXControl activeX = (IDtmActiveXControl)control;
 			form.ClientSize = control.Size;
 			control.Dock = DockStyle.Fill;
 			form.Controls.Add(control);
-			bool init = activeX.Init("FdtFrame_invoke", functionCall, dtm);
+			bool init = ((IDtmActiveXControl)control).Init(invokeId, functionCall, dtm);
 			log.WriteLine("ActiveX Init: " + init);
-			return init ? activeX : null;
+			return init ? (IDtmActiveXControl)control : null;
 		}
 
 		/// <summary>

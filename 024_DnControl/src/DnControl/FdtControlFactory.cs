@@ -38,6 +38,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                     return new FdtControlFirmwareUpdateApl();
                 case DtmFunctions.FunctionID.zalvarenPasswordPsk:
                     return new PasswordPsk();
+                case DtmFunctions.FunctionID.zalvarenAbout:
+                    return new FdtControlAbout();
                 default:
                     return null;
             }
