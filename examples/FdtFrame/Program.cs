@@ -197,10 +197,12 @@ namespace FdtFrame
 		{
 			string guid = dtm.GetActiveXGuid(functionCall);
 			log.WriteLine("GetActiveXGuid: " + guid);
-			if (guid != "")
-				return OpenActiveX(dtm, form, "FdtFrame_invoke", functionCall, log);
-			log.WriteLine("InvokeFunctionRequest: " + dtm.InvokeFunctionRequest("FdtFrame_invoke", functionCall));
-			return null;
+			if (guid == "")
+			{
+				log.WriteLine("InvokeFunctionRequest: " + dtm.InvokeFunctionRequest("FdtFrame_invoke", functionCall));
+				return null;
+			}
+			return OpenActiveX(dtm, form, "FdtFrame_invoke", functionCall, log);
 		}
 
 		/// <summary>
@@ -215,12 +217,13 @@ namespace FdtFrame
 			if (controlType == null)
 				return null;
 			Control control = (Control)Activator.CreateInstance(controlType);
+			IDtmActiveXControl activeX = (IDtmActiveXControl)control;
 			form.ClientSize = control.Size;
 			control.Dock = DockStyle.Fill;
 			form.Controls.Add(control);
-			bool init = ((IDtmActiveXControl)control).Init(invokeId, functionCall, dtm);
+			bool init = activeX.Init(invokeId, functionCall, dtm);
 			log.WriteLine("ActiveX Init: " + init);
-			return init ? (IDtmActiveXControl)control : null;
+			return init ? activeX : null;
 		}
 
 		/// <summary>
