@@ -202,6 +202,15 @@ namespace FdtFrame
 				log.WriteLine("InvokeFunctionRequest: " + dtm.InvokeFunctionRequest("FdtFrame_invoke", functionCall));
 				return null;
 			}
+			return OpenActiveX(dtm, form, "FdtFrame_invoke", functionCall, log);
+		}
+
+		/// <summary>
+		/// The ActiveX of the ProgId the DTM names for the function, put into the form and initialised; null when the DTM
+		/// has no such control or its Init failed.
+		/// </summary>
+		public static IDtmActiveXControl OpenActiveX(DtmMainProxy dtm, Form form, string invokeId, string functionCall, TextWriter log)
+		{
 			string progId = dtm.GetActiveXProgId(functionCall);
 			log.WriteLine("GetActiveXProgId: " + progId);
 			Type controlType = typeof(DtmMainProxy).Assembly.GetType(progId);
@@ -212,7 +221,7 @@ namespace FdtFrame
 			form.ClientSize = control.Size;
 			control.Dock = DockStyle.Fill;
 			form.Controls.Add(control);
-			bool init = activeX.Init("FdtFrame_invoke", functionCall, dtm);
+			bool init = activeX.Init(invokeId, functionCall, dtm);
 			log.WriteLine("ActiveX Init: " + init);
 			return init ? activeX : null;
 		}
