@@ -1,5 +1,6 @@
 using System.IO;
 using System.Net;
+using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
 using CommDtmStandIn;
@@ -52,19 +53,27 @@ namespace EddDtmSuite.Tests
 			Assert.True(dtm.PrepareToRelease());
 		}
 
+		/// <summary>MainView's Help > Info asks the frame to open the version information (function 19) in a window of its own.</summary>
 		[Fact]
-		public void VersionInformationShowsTheDtmAndItsDevice()
+		public void VersionInformationOpensFromMainViewAndShowsTheDtmAndItsDevice()
 		{
 			StringWriter log = new StringWriter();
-			DtmMainProxy dtm = Program.Start(new Frame(log, Path.GetTempPath()), log);
+			Frame frame = new Frame(log, Path.GetTempPath());
+			Control opened = null;
+			frame.ControlOpened += c => opened = c;
+			DtmMainProxy dtm = Program.Start(frame, log);
 			using (Form form = new Form())
 			{
-				IDtmActiveXControl about = Program.OpenFunction(dtm, form, Program.FunctionCall.Replace("\"1\"", "\"19\""), log);
-				Control screen = form.Controls[0].Controls["child"];
+				IDtmActiveXControl main = Program.OpenFunction(dtm, form, Program.FunctionCall, log);
+				Control view = form.Controls[0].Controls["child"];
+				((MenuItem)typeof(MainView).GetField("menuItemHelpInfo", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view)).PerformClick();
+				Assert.True(opened != null, log.ToString());
+				Control screen = opened.Controls["child"];
 				Assert.IsType<FdtControlAbout>(screen);
 				Assert.Equal("1.0.0 (2026-01-01)", ((sgTextBox)screen.Controls.Find("sgTextBoxAbout0", true)[0]).CurrentValue);
 				Assert.Equal("Radar Sensor 6X", ((sgTextBox)screen.Controls.Find("sgTextBoxAbout2", true)[0]).CurrentValue);
-				Assert.True(about.PrepareToRelease());
+				opened.FindForm().Close();
+				Assert.True(main.PrepareToRelease());
 			}
 			Assert.True(dtm.PrepareToRelease());
 		}

@@ -768,6 +768,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         #region sendFdt121Messages
 
+        public Jigfdt.Fdt100.IFdtContainer FdtContainer
+        {
+            get { return context.SpecificFunctionContext.FdtContainer; }
+        }
+
         // t_BtmUiCallbackEvents callback 
         public bool CallbackRegisterGui(string invokeId, string applicationId, VVO.EddDtmSuite.Runtime.IDtmGui control)
         {

@@ -11,6 +11,8 @@ namespace VVO.EddDtmSuite.Runtime
         string CallbackMessageString(string messageType, string messageData);
         bool CallbackRegisterGui(string invokeId, string applicationId, IDtmGui control);
         bool CallbackUnRegisterGui(string invokeId);
+        /// <summary>The frame's container the DTM got with its environment: a screen asks the frame through it to open a function.</summary>
+        Jigfdt.Fdt100.IFdtContainer FdtContainer { get; }
     }
 
     /// <summary>

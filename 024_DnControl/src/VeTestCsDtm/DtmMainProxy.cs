@@ -444,6 +444,11 @@ namespace VeTestCsDtm
             bool result =  dtmBo.CallbackUnRegisterGui(invokeId);
             return result;
         }
+
+        public IFdtContainer FdtContainer
+        {
+            get { return dtmBo.FdtContainer; }
+        }
         #endregion
         #region IDtmCore Member
 

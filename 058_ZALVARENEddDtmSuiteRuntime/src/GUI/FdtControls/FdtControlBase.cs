@@ -54,6 +54,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 				fdtAppId = (int)FdtInterface.DtmFunctions.FunctionID.fdtOfflineParameterize;
 
 			context = DtmContext.DeSerialize(dtmBo.CallbackMessageString("GetContext", ""));
+			context.SpecificFunctionContext.FdtContainer = dtmBo.FdtContainer;
 			context.FunctionCall = DtmLibrary.DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
 			dictionary = new TextProvider(context.DtmPath + "\\language");
 			dictionary.ChangeLanguage(languageId(context));
@@ -86,6 +87,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 			{
 				DtmContext oldContext = context;
 				context = DtmContext.DeSerialize(messageData);
+				context.SpecificFunctionContext.FdtContainer = dtmBo.FdtContainer;
 				context.FunctionCall = DtmLibrary.DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
 				if (context.LanguageId != oldContext.LanguageId)
 					dictionary.ChangeLanguage(languageId(context));
