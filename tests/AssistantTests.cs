@@ -292,6 +292,45 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
+		/// <summary>The device trend: the value, the time interval and the value difference chosen, the recording stopping when
+		/// the memory is full, written to the device, which then records.</summary>
+		[Fact]
+		public void DeviceTrendAssistantConfiguresTheDeviceTrendAndStartsTheRecording()
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.21.1"), 0))
+			using (View view = new View(device))
+			{
+				Assistent2BaseControl host = view.Start("DeviceTrendAssistent");
+				field<RadioButton[]>(field<Control>(host, "page"), "rbMwSelect").First(r => r.Text == "Level").Checked = true;
+				forward(host);
+				Control page = field<Control>(host, "page");
+				Assert.Empty(texts(host).Where(t => t.Contains("?")));
+				field<CheckBox>(page, "checkDifference").Checked = true;
+				field<ComboBox>(page, "comboRaster").SelectedIndex = 5;
+				field<TextBox>(page, "textDifference").Text = "0.05";
+				forward(host);
+				Assert.Equal("step3", step(host));
+				Assert.Empty(texts(host).Where(t => t.Contains("?")));
+				field<CheckBox>(field<Control>(host, "page"), "checkStopFull").Checked = true;
+				forward(host);
+				Assert.Equal("stepFinal", step(host));
+				Assert.Empty(texts(host).Where(t => t.Contains("?")));
+				forward(host);
+				Assert.True(host.IsDisposed);
+				Assert.Equal("4", value(device, 131, 0, 0, 2)); // level
+				Assert.Equal("2", value(device, 132, 0, 0, 1)); // time interval and value difference
+				Assert.Equal("600", value(device, 133, 0, 0, 0));
+				Assert.Equal("0.05", value(device, 133, 0, 0, 1));
+				Assert.Equal("1", value(device, 132, 0, 0, 5));
+				Assert.Equal("1", value(device, 135, 0, 0)); // recording
+				// the view takes the settings and the size of the device's trend memory read back
+				var devData = field<ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables>(view.Main, "devData");
+				Assert.True(View.Wait(() => devData.GetVariable("TrendConditionMaxCount").ValueInt == 60000));
+				Assert.Equal(2, devData.GetVariable("TrendModeSel").ValueInt);
+				Assert.Empty(view.Messages);
+			}
+		}
+
 		/// <summary>A parameter of the device (escaped address) as text.</summary>
 		private static string value(FieldDevice device, params byte[] address)
 		{
@@ -305,7 +344,7 @@ namespace EddDtmSuite.Tests
 			var first = new Dictionary<string, string>
 			{
 				{ "OffsetCorrectionAssistent", "step1" }, { "CurrentCalibrationAssistent", "stepIntro" }, { "DielectricAssistent", "step1" },
-				{ "ChangeAddressAssistent", "step1" }, { "HwExchangeAssistent", "intro" },
+				{ "ChangeAddressAssistent", "step1" }, { "DeviceTrendAssistent", "step1" }, { "HwExchangeAssistent", "intro" },
 			};
 			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.1.2"), 0))
 			using (View view = new View(device))

@@ -18,8 +18,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public enum MethodCause
         {
             Default,
-            Normal = Default,
             UserEdit,
+            Normal = UserEdit,
             UserInput = UserEdit,
             UI_ELEMENT = UserEdit,
             Restore,

@@ -3268,7 +3268,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 updateFields(null);
                 return "1";
             }
-            else if (messageData.JobType == CommJob.JobTypes.deviceTrend.ToString())
+            // the recorded state of a P3 device's trend; the plics trend assistant's job reports to its own page
+            else if (messageData.JobType == CommJob.JobTypes.deviceTrend.ToString() && DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace) is P3Functions)
             {
                 P3Functions functions = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace);
                 functions.GetTrendRecordedState(arg, functions.GetParNameTrendActivationStatus(), messageData.SpecificData as string);
