@@ -147,15 +147,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 		}
 
 		/// <summary>
-		/// Asks the frame to close the screen; without a frame container the form holding the
-		/// screen is closed.
+		/// Asks the frame to close the screen; without a frame container, or where the frame did not
+		/// open this screen by its request, the form holding the screen is closed.
 		/// </summary>
 		protected void closeUIRequest()
 		{
 			IFdtActiveX frame = context?.SpecificFunctionContext?.FdtContainer as IFdtActiveX;
-			if (frame != null)
-				frame.CloseActiveXControlRequest(fdtInvokeId);
-			else
+			if (frame == null || !frame.CloseActiveXControlRequest(fdtInvokeId))
 				FindForm()?.Close();
 		}
 	}
