@@ -77,6 +77,8 @@ namespace EddDtmSuite.Tests
 				XmlElement example = (XmlElement)types.GetElementsByTagName("DeviceTypeInfo")[0], type = (XmlElement)example.CloneNode(true);
 				foreach (XmlAttribute a in info.Attributes)
 					type.SetAttribute(a.Name, a.Value);
+				foreach (XmlNode child in info.ChildNodes)
+					type.AppendChild(types.ImportNode(child, true));
 				example.ParentNode.InsertBefore(type, example);
 				types.Save(typeInfo);
 				Action<string, string> write = (name, text) =>
@@ -262,6 +264,7 @@ namespace EddDtmSuite.Tests
 		[InlineData("P3", "Linearisation table", "LinearizationPageFlex80", "100 % corresponds to 2000.0 l at a filling height of 9.000 m")]
 		[InlineData("Fmcw", "Linearisation table", "LinearizationPageFmcw", "100 % corresponds to 2000.0 l at a filling height of 9.000 m")]
 		[InlineData("Bar80", "Linearisation table", "LinearizationPageBar80", "100 % corresponds to 2000.0 l at a filling height of 2.000 m")]
+		[InlineData("Ble", "Limit values", "LimitSearchPageBle", "Limit values")]
 		public void FamilyPageOpensFromTheTree(string family, string node, string pageClass, string shown)
 		{
 			using (View view = new View(family))
@@ -324,6 +327,66 @@ namespace EddDtmSuite.Tests
 					WaitFor(() => System.Text.Encoding.ASCII.GetString(device.GetParameter(serialNumber)) == "4711", 20);
 					Assert.Equal("4711", System.Text.Encoding.ASCII.GetString(device.GetParameter(serialNumber)));
 				}
+			}
+		}
+
+		/// <summary>053: the Bluetooth DTM's diagnosis page lists the connections of its radio, here a sensor (advertised by the
+		/// radio stand-in) that a child DTM reached through the DTM's channel, and the radio's port and software version.</summary>
+		[Fact]
+		public void BleDiagnosisPageListsTheConnectionsOfTheRadio()
+		{
+			using (DeviceStandIn.FieldDevice device = new DeviceStandIn.FieldDevice(System.Net.IPAddress.Parse("127.0.26.1"), 0))
+			{
+				device.SetVvoIdentification();
+				device.SetVvoParameters();
+				device.AdvertiseOnBluetooth("02:00:7F:00:1A:01");
+				DtmMainProxy child = null;
+				using (View view = new View("Ble", (dtm, frame) =>
+				{
+					Assert.True(dtm.SetCommunication(null));
+					Jigfdt.Fdt100.IFdtChannel channel = ((System.Collections.IEnumerable)dtm.GetChannels()).Cast<Jigfdt.Fdt100.IFdtChannel>().First();
+					child = Program.Start(frame, new StringWriter(), systemTag: Program.SystemTag + "_child");
+					Assert.True(Program.SetCommunication(child, (Jigfdt.Fdt100.IFdtCommunication)channel, "Random:02-00-7F-00-1A-01", new StringWriter()));
+					Assert.True(Program.Transfer(child, frame, true, "ble_upload", new StringWriter()));
+				}, true))
+				{
+					ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.DiagnosePageBle page = view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.DiagnosePageBle>("Diagnosis");
+					ListViewItem row = Assert.Single(Find<ListView>(page).Items.Cast<ListViewItem>());
+					Assert.Equal(new[] { "43215678", "02-00-7F-00-1A-01", "Radar Sensor 6X", "---", "-60" }, row.SubItems.Cast<ListViewItem.ListViewSubItem>().Skip(1).Select(i => i.Text));
+					Assert.Equal(0, row.ImageIndex);
+					Assert.Equal(new[] { "COM3", "1.0.0" }, new[] { "sgTextBoxCom", "sgTextBoxSwDongle" }.Select(n => Find<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(page, c => c.Name == n).CurrentValue));
+					child.PrepareToRelease();
+				}
+			}
+		}
+
+		/// <summary>053: the Bluetooth DTM's log file page: the log ticked, for later sessions too, in a folder of the user's;
+		/// Apply keeps the choice in the DTM's data set and the folder and name in dtm.ini, where the channel takes them.</summary>
+		[Fact]
+		public void BleLogFilePageKeepsTheLogSettings()
+		{
+			string ini = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "ZALVAREN", "dtm.ini");
+			string kept = File.Exists(ini) ? File.ReadAllText(ini) : null, dir = Path.Combine(Path.GetTempPath(), "blelog");
+			try
+			{
+				using (View view = new View("Ble"))
+				{
+					ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.LogFilePageBle page = view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.LogFilePageBle>("Log file");
+					Assert.Contains("Write a log file of the communication", texts(page));
+					Find<ZALVAREN.EddDtmSuite.sgControls.sgCheckbox>(page, c => c.Name == "sgCheckboxLogFile").CurrentValue = true;
+					Find<ZALVAREN.EddDtmSuite.sgControls.sgCheckbox>(page, c => c.Name == "sgCheckboxLogFileSave").CurrentValue = true;
+					Find<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(page, c => c.Name == "sgTextBoxFilePath").CurrentValue = dir;
+					((Button)view.Main.Controls.Find("cmdApply", true)[0]).PerformClick();
+					Assert.Equal(1, view.Stored().GetVariable("LogFileEnabled").ValueInt);
+				}
+				string[] lines = File.ReadAllLines(ini).Select(l => l.Replace(" ", "")).ToArray();
+				Assert.Contains("BleLogfile=1", lines);
+				Assert.Contains("BleLogfilePath=" + dir, lines);
+				Assert.Contains("BleLogfileName=Bluetooth", lines);
+			}
+			finally
+			{
+				if (kept != null) File.WriteAllText(ini, kept);
 			}
 		}
 

@@ -129,6 +129,44 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             _adapter.DoJobs();
         }
 
+        /// <summary>
+        /// The radio's current connections for the diagnosis page: the radio's port and software version, one element a
+        /// connection with its address as the channel names it ("Random:..."), its state, the device's signal strength and
+        /// identity (a device element as the radio reports it) once paired.
+        /// </summary>
+        public string GetBleConnections()
+        {
+            XmlDocument doc = new XmlDocument();
+            XmlElement root = doc.CreateElement("BleConnections");
+            doc.AppendChild(root);
+            root.SetAttribute("comPort", _adapter.ComPort);
+            root.SetAttribute("dongleSwVersion", _adapter.DongleSwVersion);
+            foreach (BluetoothConnectionData connectionData in _adapter.BluetoothConnections.Values)
+            {
+                XmlElement connection = doc.CreateElement("BleConnection");
+                connection.SetAttribute("macAddress", connectionData.Address);
+                connection.SetAttribute("connState", connectionData.ConnectionState == ConnectionStateBluetooth.Connected ? "BLE_PS_OPEN" : "BLE_PS_CLOSED");
+                BluetoothLe.BleAdvertisement peer = connectionData.Advertisement;
+                connection.SetAttribute("rssiState", peer == null ? "BLE_EC_VALUE_INVALID" : "BLE_EC_VALUE_VALID");
+                if (peer != null)
+                {
+                    global::Communication.WhoIs.WhoIsZalvarenModel identity = new global::Communication.WhoIs.WhoIsZalvarenModel();
+                    identity.DecodeWhoIsZalvaren(peer.ManufacturerData ?? "");
+                    XmlElement device = doc.CreateElement("device");
+                    device.SetAttribute("address", peer.Address);
+                    device.SetAttribute("rssi", peer.Rssi.ToString(CultureInfo.InvariantCulture));
+                    device.SetAttribute("serialNumber", identity.SerialNo);
+                    device.SetAttribute("deviceName", identity.DeviceName != "" ? identity.DeviceName : peer.LocalName);
+                    connection.SetAttribute("deviceInfoXML", device.OuterXml);
+                    connection.SetAttribute("serialNumber", device.GetAttribute("serialNumber"));
+                    connection.SetAttribute("deviceName", device.GetAttribute("deviceName"));
+                    connection.SetAttribute("rssi", device.GetAttribute("rssi"));
+                }
+                root.AppendChild(connection);
+            }
+            return doc.OuterXml;
+        }
+
         #endregion CANopen stuff
 
         #region general DTM functions

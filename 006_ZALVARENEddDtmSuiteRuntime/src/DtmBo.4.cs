@@ -743,6 +743,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
 
                 case "GetBleConnections":
+                    ChannelHandlerBleCommunicationNew channelBle = communicationDtmChannel as ChannelHandlerBleCommunicationNew;
+                    if (channelBle != null)
+                        return channelBle.GetBleConnections();
                     break;
 
                 //called every second from DtmUi timeOut

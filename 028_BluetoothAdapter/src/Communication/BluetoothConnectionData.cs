@@ -36,6 +36,9 @@ namespace Communication.Data
 		/// <summary>Set as soon as a disconnect is asked for, so no transaction is started after it.</summary>
 		public DisconnectRequestParameter DisconnectRequest { get; set; }
 
+		/// <summary>The device's advertisement as the radio paired with it (its identity and signal strength); null before.</summary>
+		public BluetoothLe.BleAdvertisement Advertisement { get; set; }
+
 		/// <summary>The frame's abort request, kept by the channel.</summary>
 		public string AbortRequest { get; set; }
 	}

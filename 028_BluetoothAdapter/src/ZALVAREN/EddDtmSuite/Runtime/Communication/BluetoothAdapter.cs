@@ -422,7 +422,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Communication
 		{
 			BleAdvertisement peer;
 			connData.LastError = "";
-			if (central.Pair(connData.MacAddress, pin, out peer))
+			bool paired = central.Pair(connData.MacAddress, pin, out peer);
+			connData.Advertisement = peer;
+			if (paired)
 			{
 				if (pin != null)
 					OnAuthenticationSuccess?.Invoke(connData.WhoIsZalvarenIdentity.SerialNo, AuthenticationMethod.None, pin);
