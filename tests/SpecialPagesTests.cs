@@ -252,7 +252,6 @@ namespace EddDtmSuite.Tests
 		[InlineData("Dis", "Measured value", "MeasValuePageDis", "Current")]
 		[InlineData("Dis", "Diagnosis", "DiagnosePageDis", "Device status")]
 		[InlineData("Point", "Options", "ConfigurationPagePoint", "VEGAPOINT 21/23/31")]
-		[InlineData("Point", "Impedance curve", "ImpedanceCurve", "0 / 0")]
 		[InlineData("Met", "Diagnosis", "DiagPageMet", "(Online)")]
 		[InlineData("Met", "Options", "ConfigurationPageMet", "Selected hardware")]
 		[InlineData("Met624", "Measuring points", "ScanMstPage", "Measuring point 1, active")]
@@ -387,6 +386,36 @@ namespace EddDtmSuite.Tests
 			finally
 			{
 				if (kept != null) File.WriteAllText(ini, kept);
+			}
+		}
+
+		/// <summary>039: online, the impedance curve page of a point level switch records the device's curve: the device sends it
+		/// in packets through the DTM, the page shows it (101 points, 0 % to 100 %).</summary>
+		[Fact]
+		public void ImpedanceCurvePageShowsTheCurveOfTheDevice()
+		{
+			using (DeviceStandIn.FieldDevice device = new DeviceStandIn.FieldDevice(System.Net.IPAddress.Parse("127.0.26.2"), 0) { DtmId = "1000010" })
+			{
+				device.SetVvoIdentification();
+				device.SetVvoParameters();
+				// a point level switch (measuring principle 1000) on Bluetooth (bus 8): the device type 1000010
+				device.SetParameter(new byte[] { 0x10, 0x02, 29, 1 }, System.Text.Encoding.ASCII.GetBytes("1000"));
+				device.SetParameter(new byte[] { 0x10, 0x02, 29, 6 }, System.Text.Encoding.ASCII.GetBytes("8"));
+				using (View view = new View("Point", (dtm, frame) => Assert.True(Program.SetCommunication(dtm, new CommDtmStandIn.EthernetChannel(frame), device.VvoEndPoint.ToString(), new StringWriter()))))
+				{
+					ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics.ImpedanceCurve page = view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics.ImpedanceCurve>("Impedance curve");
+					Label shots = Find<Label>(page);
+					Button record = Find<Button>(page, b => b.Text == "\u25CF");
+					WaitFor(() => record.Enabled, 20);
+					record.PerformClick();
+					WaitFor(() => shots.Text != "0 / 0", 30);
+					Find<Button>(page, b => b.Text == "\u25A0").PerformClick();
+					ZALVAREN.EddDtmSuite.Runtime.ImpedanceCurveShot shown = (ZALVAREN.EddDtmSuite.Runtime.ImpedanceCurveShot)typeof(ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics.ImpedanceCurve)
+						.GetField("shot", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(page);
+					Assert.NotNull(shown);
+					Assert.Equal(101, shown.GetPointCount());
+					Assert.Equal(device.ImpedanceCurve[120], shown.GetPointAtIndex(60).ValueY, 2);
+				}
 			}
 		}
 

@@ -1,7 +1,8 @@
 // Stands in for a field device on the network: it takes the DTM's VVO telegrams over TCP on a loopback address and
 // answers them from a parameter table (a read returns the stored value, a write stores it; Write tells the commands
 // and change counters of the plics sensor it stands for; a lock request written with the device's PIN sets its lock
-// state, as do a ProTrac's lock parameters; a P3 sensor's status signal and temperature peaks come from its state) and Modbus register reads (function codes 3 and 4) from its register table,
+// state, as do a ProTrac's lock parameters; a P3 sensor's status signal and temperature peaks come from its state, a point level
+// switch's impedance curve is sent in packets after its request) and Modbus register reads (function codes 3 and 4) from its register table,
 // and answers the "WHO IS ZALVAREN?" discovery on UDP port 5678 of the same address. It keeps its own copy of the telegram framing
 // and check byte that the suite's comm code uses (request [transactionId][len][cmd][n][sub-addresses][data][CRC],
 // response [transactionId][len][data][CRC], len counting every byte after the first, CRC-8 polynomial 0x07).
@@ -188,9 +189,67 @@ namespace DeviceStandIn
 					break;
 				case SignalStatusIndex: data.Add(NamurStatus); add(DeviceState, 2); add(DetailedState, 4); break;
 				case TemperaturePeaksIndex: add(minTemperatureTime, 4); add(bits(minTemperature), 4); add(maxTemperatureTime, 4); add(bits(maxTemperature), 4); break;
+				case ImpedanceCurveStatusIndex: add(impedanceGuiId, 2); data.Add((byte)(impedanceTransfer == null ? 2 : 1)); break;
+				case ImpedanceCurvePacketCountIndex:
+					if (impedanceTransfer == null)
+						return null;
+					add((uint)((impedanceTransfer.Length + impedancePacketSize - 1) / impedancePacketSize), 2);
+					break;
+				case ImpedanceCurvePacketIndex:
+					if (impedanceTransfer == null)
+						return null;
+					add((uint)impedancePacket, 2);
+					data.AddRange(impedanceTransfer.Skip(impedancePacket++ * impedancePacketSize).Take(impedancePacketSize));
+					break;
 				default: return null;
 			}
 			return data.ToArray();
+		}
+
+		/// <summary>VVO3 indexes of a point level switch's impedance curve transfer: packet count, packet pointer, packet, request,
+		/// status, end of the transfer.</summary>
+		public const int ImpedanceCurvePacketCountIndex = 177, ImpedanceCurvePacketPointerIndex = 178, ImpedanceCurvePacketIndex = 179,
+			ImpedanceCurveRequestIndex = 180, ImpedanceCurveStatusIndex = 181, ImpedanceCurveFinishedIndex = 182;
+		/// <summary>The point level switch's impedance curve: its amplitude at 0 % to 100 % of its frequency sweep, a value each 0.5 %.</summary>
+		public double[] ImpedanceCurve { get; set; } = Enumerable.Range(0, 201).Select(i => Math.Round(20 + 60 * Math.Exp(-Math.Pow((i - 120) / 20.0, 2)), 2)).ToArray();
+		private byte[] impedanceTransfer;
+		private int impedancePacketSize, impedancePacket;
+		private uint impedanceGuiId;
+
+		/// <summary>
+		/// A write to the impedance curve transfer: the request (selection, resolution 0 fine / 1 coarse, packet size, GUI
+		/// id, timeout) prepares the curve as the switch sends it: selection, status, application and output modes (1 byte
+		/// each), the adjustments (12 values), the impedance point (2), the switching states (4 bytes) and the covered state,
+		/// all 0 (no adjustment), then the points (fine each 0.5 %, coarse each 1 %), each value x100, 2 bytes high byte
+		/// first; the pointer sets the next packet, the end closes the transfer. False for any other parameter.
+		/// </summary>
+		private bool ImpedanceCurveWrite(byte[] address, byte[] value)
+		{
+			if (address.Length != 3 || address[0] != 252)
+				return false;
+			switch ((address[1] << 8) | address[2])
+			{
+				case ImpedanceCurveRequestIndex:
+					List<byte> data = new List<byte> { value[0], value[1] };
+					data.AddRange(new byte[37]);
+					for (int i = 0; i < ImpedanceCurve.Length; i += value[2] == 0 ? 1 : 2)
+					{
+						short point = (short)Math.Round(ImpedanceCurve[i] * 100);
+						data.AddRange(new[] { (byte)(point >> 8), (byte)point });
+					}
+					impedancePacketSize = value[3];
+					impedanceGuiId = (uint)((value[4] << 8) | value[5]);
+					impedancePacket = 0;
+					impedanceTransfer = data.ToArray();
+					return true;
+				case ImpedanceCurvePacketPointerIndex:
+					impedancePacket = (value[2] << 8) | value[3];
+					return true;
+				case ImpedanceCurveFinishedIndex:
+					impedanceTransfer = null;
+					return true;
+			}
+			return false;
 		}
 
 		/// <summary>
@@ -529,6 +588,10 @@ namespace DeviceStandIn
 					else if (cmd == CmdDownload && new[] { ProTracLockAddress, ProTracUnlockAddress, ProTracPinActionAddress }.Any(a => BitConverter.ToString(a) == BitConverter.ToString(address)))
 					{
 						payload.AddRange(new byte[] { 2, (byte)(ProTracLockRequest(BitConverter.ToString(address), value) ? 0 : 2) });
+					}
+					else if (cmd == CmdDownload && ImpedanceCurveWrite(address, value))
+					{
+						payload.AddRange(new byte[] { 2, 0 });
 					}
 					else if (cmd == CmdDownload)
 					{

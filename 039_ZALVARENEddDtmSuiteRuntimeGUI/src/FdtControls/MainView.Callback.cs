@@ -759,6 +759,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                         }
                                         else
                                         {
+                                            // the impedance curves of the device uploaded, as after an equal data set
+                                            impedanceCurveManager?.InitNew(context);
                                             gotoRunningState(true);
                                         }
                                     }
