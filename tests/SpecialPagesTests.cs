@@ -330,7 +330,7 @@ namespace EddDtmSuite.Tests
 		}
 
 		/// <summary>053: the Bluetooth DTM's diagnosis page lists the connections of its radio, here a sensor (advertised by the
-		/// radio stand-in) that a child DTM reached through the DTM's channel, and the radio's port and software version.</summary>
+		/// radio stand-in) that a child DTM reached through the DTM's channel, and the radio's port and software version (kept in its data set).</summary>
 		[Fact]
 		public void BleDiagnosisPageListsTheConnectionsOfTheRadio()
 		{
@@ -354,6 +354,7 @@ namespace EddDtmSuite.Tests
 					Assert.Equal(new[] { "43215678", "02-00-7F-00-1A-01", "Radar Sensor 6X", "---", "-60" }, row.SubItems.Cast<ListViewItem.ListViewSubItem>().Skip(1).Select(i => i.Text));
 					Assert.Equal(0, row.ImageIndex);
 					Assert.Equal(new[] { "COM3", "1.0.0" }, new[] { "sgTextBoxCom", "sgTextBoxSwDongle" }.Select(n => Find<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(page, c => c.Name == n).CurrentValue));
+					Assert.Equal("COM3", view.Stored().GetVariable("COMPort").ValueStr);
 					child.PrepareToRelease();
 				}
 			}

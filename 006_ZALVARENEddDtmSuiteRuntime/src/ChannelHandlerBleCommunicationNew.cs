@@ -192,6 +192,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             }
             else
             {
+                // the radio the adapter opened
+                sDongleAddress = _adapter.DongleAddress;
+                sCOMPort = _adapter.ComPort;
+                sDongleManufacturer = _adapter.DongleManufacturer;
+                sDongleDeviceType = _adapter.DongleDeviceType;
+                sDongleSwVersion = _adapter.DongleSwVersion;
                 deviceData.GetVariable("DongleAddress").ValueStr = sDongleAddress;
                 deviceData.GetVariable("COMPort").ValueStr = sCOMPort;
                 deviceData.GetVariable("DongleManufacturer").ValueStr = sDongleManufacturer;
