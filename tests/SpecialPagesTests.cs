@@ -387,6 +387,7 @@ namespace EddDtmSuite.Tests
 			finally
 			{
 				if (kept != null) File.WriteAllText(ini, kept);
+				else File.Delete(ini);
 			}
 		}
 

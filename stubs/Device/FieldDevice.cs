@@ -167,7 +167,8 @@ namespace DeviceStandIn
 		/// The answer of a VVO3 structure kept in the device's state (values high byte first): the status signal (NAMUR
 		/// status, device state, detailed state), the temperature peaks (time and value of the minimum, of the maximum), the
 		/// change counters (escaped 8[0..3]) and the modification record (their sum; day, month, year, hour, minute, second
-		/// of the last change, escaped 7[0..5]); null for any other parameter.
+		/// of the last change, escaped 7[0..5]), the impedance curve transfer (status, packet count, the next packet with its
+		/// number); null for any other parameter.
 		/// </summary>
 		private byte[] Vvo3State(byte[] address)
 		{
