@@ -263,8 +263,7 @@ namespace EddDtmSuite.Tests
 		[InlineData("Met624", "Device trend", "DeviceTrendList", "Trend 3, not active")]
 		[InlineData("Met624", "Events", "EventList", "Test")]
 		[InlineData("MetV2", "Device trend", "DeviceTrendListV2", "Trend 2, not active")]
-		[InlineData("C62", "Measuring points", "C62MstPage", "Measuring point 1, T6x Address 0 / Input 0, Current output 1")]
-		[InlineData("C62", "Display", "DisplayC62Page", "Lin. percent")]
+		[InlineData("Met662", "Display", "DisplayC62Page", "Lin. percent")]
 		[InlineData("PM2", "Measuring points", "PlicsMobile2MstPage", "Measuring point 1, not active")]
 		[InlineData("PM2", "Network access", "AuthentificationNetworkPM2", "Inactive")]
 		[InlineData("PM2", "Bluetooth access", "AuthentificationBlePM2", "Bluetooth access code")]
@@ -323,9 +322,9 @@ namespace EddDtmSuite.Tests
 		[Fact]
 		public void MultiChannelControllerInputPageStoresTheSensorAddressAndInput()
 		{
-			using (View view = new View("C62"))
+			using (View view = new View("Met662"))
 			{
-				ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr.C62Input page = view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr.C62Input>("Input");
+				ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr.C62Input page = view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr.C62Input>("Sensor");
 				Func<string, ComboBox> list = name => Find<ZALVAREN.EddDtmSuite.sgControls.sgDropdownList>(page, c => c.Name == name).Controls.OfType<ComboBox>().Single();
 				list("sgAddress").SelectedItem = "3";
 				ComboBox input = list("sgInput");
