@@ -242,8 +242,8 @@ namespace EddDtmSuite.Tests
 		}
 
 		/// <summary>The pages of the device families (029, 039, 040) open from the tree of their family's DTM and show its data
-		/// (a controller's and a plicsmobile's measuring points, outputs and measured values: those of their default
-		/// configuration; the linearisation pages of third generation sensors: the volume at 100 % and the filling height of
+		/// (a controller's and a plicsmobile's measuring points, outputs, measured values, display, trend, event and access
+		/// pages: those of their default configuration; the linearisation pages of third generation sensors: the volume at 100 % and the filling height of
 		/// the adjustment; the diagnosis group of a fourth generation sensor: the pages below its node).</summary>
 		[Theory]
 		[InlineData("Dis", "Options", "ConfigurationPageDis", "HART communication")]
