@@ -438,6 +438,27 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
+		/// <summary>039: online, the Bluetooth access page of a P3 sensor reads the sensor's Bluetooth access code from the device
+		/// through the DTM (VVO3).</summary>
+		[Fact]
+		public void BluetoothAccessPageReadsTheAccessCodeOfTheDevice()
+		{
+			using (DeviceStandIn.FieldDevice device = new DeviceStandIn.FieldDevice(System.Net.IPAddress.Parse("127.0.27.1"), 0) { DtmId = "11141" })
+			{
+				device.SetVvoIdentification();
+				device.SetVvoParameters();
+				device.SetParameter(new byte[] { 252, 1, 0xF4 }, System.Text.Encoding.ASCII.GetBytes("482915")); // BluetoothAccessCode (500)
+				device.SetParameter(new byte[] { 252, 1, 0xF5 }, new byte[] { 0 });
+				using (View view = new View("Puls2x", (dtm, frame) => Assert.True(Program.SetCommunication(dtm, new CommDtmStandIn.EthernetChannel(frame), device.VvoEndPoint.ToString(), new StringWriter()))))
+				{
+					ZALVAREN.EddDtmSuite.sgControls.sgTextBox code = Find<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics.AuthentificationP3>("Bluetooth access"));
+					WaitFor(() => code.CurrentValue == "482915", 20);
+					Assert.Equal("482915", code.CurrentValue);
+					Assert.Equal("Bluetooth access code", code.Label);
+				}
+			}
+		}
+
 		/// <summary>058: the generic page of the example's basic setup offers the units the device functions list and stores
 		/// the id of the one chosen.</summary>
 		[Fact]
