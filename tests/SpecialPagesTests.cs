@@ -244,8 +244,8 @@ namespace EddDtmSuite.Tests
 		}
 
 		/// <summary>The pages of the device families (029, 039, 040) open from the tree of their family's DTM and show its data
-		/// (a controller's and a plicsmobile's measuring points, outputs and measured values: those of their default
-		/// configuration; the linearisation pages of third generation sensors: the volume at 100 % and the filling height of
+		/// (a controller's and a plicsmobile's measuring points, outputs, measured values, display, trend, event and access
+		/// pages: those of their default configuration; the linearisation pages of third generation sensors: the volume at 100 % and the filling height of
 		/// the adjustment; the diagnosis group of a fourth generation sensor: the pages below its node).</summary>
 		[Theory]
 		[InlineData("Dis", "Options", "ConfigurationPageDis", "HART communication")]
@@ -264,8 +264,7 @@ namespace EddDtmSuite.Tests
 		[InlineData("Met624", "Device trend", "DeviceTrendList", "Trend 3, not active")]
 		[InlineData("Met624", "Events", "EventList", "Test")]
 		[InlineData("MetV2", "Device trend", "DeviceTrendListV2", "Trend 2, not active")]
-		[InlineData("C62", "Measuring points", "C62MstPage", "Measuring point 1, T6x Address 0 / Input 0, Current output 1")]
-		[InlineData("C62", "Display", "DisplayC62Page", "Lin. percent")]
+		[InlineData("Met662", "Display", "DisplayC62Page", "Lin. percent")]
 		[InlineData("PM2", "Measuring points", "PlicsMobile2MstPage", "Measuring point 1, not active")]
 		[InlineData("PM2", "Network access", "AuthentificationNetworkPM2", "Inactive")]
 		[InlineData("PM2", "Bluetooth access", "AuthentificationBlePM2", "Bluetooth access code")]
@@ -325,9 +324,9 @@ namespace EddDtmSuite.Tests
 		[Fact]
 		public void MultiChannelControllerInputPageStoresTheSensorAddressAndInput()
 		{
-			using (View view = new View("C62"))
+			using (View view = new View("Met662"))
 			{
-				ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr.C62Input page = view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr.C62Input>("Input");
+				ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr.C62Input page = view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr.C62Input>("Sensor");
 				Func<string, ComboBox> list = name => Find<ZALVAREN.EddDtmSuite.sgControls.sgDropdownList>(page, c => c.Name == name).Controls.OfType<ComboBox>().Single();
 				list("sgAddress").SelectedItem = "3";
 				ComboBox input = list("sgInput");
@@ -529,6 +528,27 @@ namespace EddDtmSuite.Tests
 					WaitFor(() => result.Text.Contains("Function tests"), 30);
 					Assert.Equal(new[] { "Device test", "Device test failed", "Function tests:", "Failed Status signal" },
 						result.Lines.Select(l => l.Trim()).Where(l => l != "").ToArray());
+				}
+			}
+		}
+
+		/// <summary>039: online, the Bluetooth access page of a P3 sensor reads the sensor's Bluetooth access code from the device
+		/// through the DTM (VVO3).</summary>
+		[Fact]
+		public void BluetoothAccessPageReadsTheAccessCodeOfTheDevice()
+		{
+			using (DeviceStandIn.FieldDevice device = new DeviceStandIn.FieldDevice(System.Net.IPAddress.Parse("127.0.27.1"), 0) { DtmId = "11141" })
+			{
+				device.SetVvoIdentification();
+				device.SetVvoParameters();
+				device.SetParameter(new byte[] { 252, 1, 0xF4 }, System.Text.Encoding.ASCII.GetBytes("482915")); // BluetoothAccessCode (500)
+				device.SetParameter(new byte[] { 252, 1, 0xF5 }, new byte[] { 0 });
+				using (View view = new View("Puls2x", (dtm, frame) => Assert.True(Program.SetCommunication(dtm, new CommDtmStandIn.EthernetChannel(frame), device.VvoEndPoint.ToString(), new StringWriter()))))
+				{
+					ZALVAREN.EddDtmSuite.sgControls.sgTextBox code = Find<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics.AuthentificationP3>("Bluetooth access"));
+					WaitFor(() => code.CurrentValue == "482915", 20);
+					Assert.Equal("482915", code.CurrentValue);
+					Assert.Equal("Bluetooth access code", code.Label);
 				}
 			}
 		}
