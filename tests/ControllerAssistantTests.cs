@@ -1,5 +1,7 @@
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using FdtFrame;
 using Xunit;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All;
@@ -54,6 +56,63 @@ namespace EddDtmSuite.Tests
 				apply(view);
 				for (int eb = 1; eb <= 4; eb++)
 					Assert.Equal(5, view.Stored().GetVariable("EbSensorAddress", "EB", eb).ValueInt);
+			}
+		}
+
+		/// <summary>040's input page of the multi-channel controller starts the address assistant on loop 1: it offers the
+		/// sensor the frame put below the controller's channel (the example device at address 3), the one found chosen; with
+		/// the value chosen, the sensor's address and the value go to the loop's input with Apply.</summary>
+		[Fact]
+		public void AddressAssistantAssignsTheSensorBelowTheController()
+		{
+			using (SpecialPagesTests.View view = new SpecialPagesTests.View("C693", (dtm, frame) => Program.AddChild(dtm, frame, "3", TextWriter.Null), true))
+			{
+				InputMetScan input = view.Open<InputMetScan>("Input");
+				AssistantTests.field<Button>(AssistantTests.field<object>(input, "sgButton1"), "button").PerformClick();
+				Assistent2BaseControl host = FamilyAssistantTests.shown(view);
+				Assert.Equal("input1", AssistantTests.step(host));
+				Assert.Equal("3", Assert.Single(AssistantTests.field<ListView>(page(host), "listSensor").Items.Cast<ListViewItem>()).SubItems[2].Text);
+				AssistantTests.forward(host);
+				Assert.Equal("input1sv", AssistantTests.step(host));
+				ComboBox value = AssistantTests.field<ComboBox>(AssistantTests.field<object>(page(host), "sgSensorValue"), "dropdownList");
+				value.SelectedIndex = 1;
+				int chosen = AssistantTests.field<sgDropdownList>(page(host), "sgSensorValue").CurrentValueId;
+				AssistantTests.forward(host);
+				Assert.Equal("addrFinal", AssistantTests.step(host));
+				AssistantTests.forward(host);
+				Assert.True(host.IsDisposed);
+				apply(view);
+				Assert.Equal(3, view.Stored().GetVariable("EbSensorAddress", "EB", 1).ValueInt);
+				Assert.Equal(chosen, view.Stored().GetVariable("EbValueSel", "EB", 1).ValueInt);
+			}
+		}
+
+		/// <summary>040's measuring points page of the plicsmobile: set up on point 1 (not active) starts its measuring point assistant,
+		/// which offers the sensor the frame put below the plicsmobile's channel (at address 7), through the point's page of the
+		/// description; the sensor's address and type go to the point with Apply.</summary>
+		[Fact]
+		public void MobileMeasuringPointAssistantAssignsTheSensorBelowTheController()
+		{
+			using (SpecialPagesTests.View view = new SpecialPagesTests.View("PM2", (dtm, frame) => Program.AddChild(dtm, frame, "7", TextWriter.Null), true))
+			{
+				PlicsMobile2MstPage list = view.Open<PlicsMobile2MstPage>("Measuring points");
+				SpecialPagesTests.Find<ListView>(list).Items[0].Selected = true;
+				AssistantTests.field<Button>(list, "buttonNew").PerformClick();
+				Assistent2BaseControl host = FamilyAssistantTests.shown(view);
+				Assert.Equal("inputSelection", AssistantTests.step(host));
+				Assert.Equal("7", Assert.Single(AssistantTests.field<ListView>(page(host), "listSensor").Items.Cast<ListViewItem>()).SubItems[2].Text);
+				AssistantTests.forward(host);
+				Assert.Equal("MstValueSelectionPM2", AssistantTests.step(host));
+				back(host);
+				Assert.Equal("inputSelection", AssistantTests.step(host));
+				AssistantTests.forward(host);
+				AssistantTests.forward(host);
+				Assert.Equal("inputFinal", AssistantTests.step(host));
+				AssistantTests.forward(host);
+				Assert.True(host.IsDisposed);
+				apply(view);
+				Assert.Equal(7, view.Stored().GetVariable("FbSensorAddress", "FB", 1).ValueInt);
+				Assert.Equal(4, view.Stored().GetVariable("FbSensorType", "FB", 1).ValueInt);
 			}
 		}
 

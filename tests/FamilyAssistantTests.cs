@@ -542,46 +542,6 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
-		[Fact]
-		public void ApplicationAssistantAssignsTheChosenSensorToTheMeasurementLoop()
-		{
-			DtmContext ctx = controllerContext();
-			TextProvider dictionary = TestDtm.Texts();
-			Parameters parList;
-			InstanceVariables devData = deviceData(ctx, dictionary, out parList, "ApplicationSel", 0, "ApprovalWhg", 0);
-			addBlock(devData, parList, "FB", 1, "FbSourceBlock", 1, "FbSourceType", 1, "FbType", 0, "FbTag", "Loop 1", "FbUnitSel", 0, "FbSensorType", 1,
-				"FbAdjustFormat", 0, "FbValueSel", 0, "FbApplicationType", 0, "FbApprovalWhg", 0, "FbDensity", 1.0, "FbDensityUnitSel", 0,
-				"FbAdjustMinPercent", 0.0, "FbAdjustMaxPercent", 100.0, "FbAdjustMinPhysical", 0.0, "FbAdjustMaxPhysical", 1.0);
-			foreach (int eb in new[] { 1, 16 })
-				addBlock(devData, parList, "EB", eb, "EbSensorAddress", 0, "EbSensorTypeSel", 0, "EbValueSel", 0, "EbType", 0, "EbSensorTypeId", 0,
-					"EbSensorTag", "", "EbSensorSerialnumber", 0, "EbUnitSel", 0, "EbRangeMin", 0.0, "EbRangeMax", 1.0);
-			// the display output of loop 1
-			addBlock(devData, parList, "AB", 18, "AbValueSel", 1);
-			// the sensors connected to the controller, as the frame's topology lists them for MainView
-			Func<string, string, string> children = (id, data) => id == "GetChildList"
-				? "<Sensors><offline><Sensor address=\"3\" sensortyp=\"1\" deviceTypeId=\"11061\" snr=\"12345\" tag=\"Sensor 3\"/></offline></Sensors>" : "1";
-			using (Run run = new Run(new AssistentMetPrControl(), "StartAddressAssistent", ctx, dictionary, parList, devData, 1, children))
-			{
-				Assert.Equal("input1", run.Step);
-				// the one sensor found is chosen
-				Assert.Single(run.Control<ListView>("listSensor").Items);
-				run.Forward();
-				Assert.Equal("input1sv", run.Step);
-				run.Back();
-				Assert.Equal("input1", run.Step);
-				run.Forward();
-				run.ChooseAt("sgSensorValue", 1);
-				int value = run.Control<sgDropdownList>("sgSensorValue").CurrentValueId;
-				run.Forward();
-				Assert.Equal("addrFinal", run.Step);
-				run.Forward();
-				Assert.True(run.Success);
-				InstanceVariables result = (InstanceVariables)run.Result;
-				Assert.Equal(value, result.GetVariable("EbValueSel", "EB", 1).ValueInt);
-				Assert.Equal(3, result.GetVariable("EbSensorAddress", "EB", 1).ValueInt);
-			}
-		}
-
 		/// <summary>A controller's data with one event (block MB 1): an e-mail sent at a time.</summary>
 		private static InstanceVariables mailData(DtmContext ctx, TextProvider dictionary, out Parameters parList)
 		{
@@ -633,68 +593,6 @@ namespace EddDtmSuite.Tests
 				Assert.Equal("service@example.org", result.GetVariable("MailAddress1").ValueStr);
 				Assert.Equal("Level report", result.GetVariable("MailSubject1").ValueStr);
 				Assert.Equal(0, result.GetVariable("MbFileType", "MB", 1).ValueInt);
-			}
-		}
-
-		/// <summary>A folder standing for the DTM's install folder with the controller's page definitions (name, elements of block FB).</summary>
-		private static string pagesFolder(string deviceTypeId, params string[] pages)
-		{
-			string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(Path.Combine(folder, "xml"));
-			string items = "";
-			for (int i = 0; i < pages.Length; i += 2)
-				items += "<Page Name=\"" + pages[i] + "\" HeaderId=\"6123\" GenericPage=\"true\"><PageElements>" + pages[i + 1] + "</PageElements></Page>";
-			File.WriteAllText(Path.Combine(folder, "xml", "Pages_" + deviceTypeId + ".xml"), "<?xml version=\"1.0\" encoding=\"utf-8\"?><Pages Version=\"1.0\"><Items>" + items + "</Items></Pages>");
-			return folder;
-		}
-
-		/// <summary>A mobile controller with loop 1, its device description pages in a folder standing for the install folder.</summary>
-		private static InstanceVariables pm2Data(DtmContext ctx, TextProvider dictionary, out Parameters parList)
-		{
-			InstanceVariables devData = deviceData(ctx, dictionary, out parList, "ApplicationSel", 0, "MaxPbCount", 0, "MaxMstCount", 1);
-			addBlock(devData, parList, "FB", 1, "FbSourceBlock", 1, "FbType", 0, "FbTag", "Loop 1", "FbUnitSel", 0, "FbSensorType", 0, "FbSensorAddress", 0, "FbAdjustFormat", 0);
-			List<object> inputs = new List<object> { "EbSensorAddress", 0, "EbSensorTypeSel", 0, "EbSensorTypeId", 0, "EbType", 4, "EbValueSel", 0 };
-			for (int i = 0; i < 8; i++)
-				inputs.AddRange(new object[] { "EbValueSel_" + i, 255, "EbUnitSel_" + i, 0 });
-			addBlock(devData, parList, "EB", 1, inputs.ToArray());
-			addBlock(devData, parList, "AB", 18, "AbValueSel", 1);
-			ctx.DtmPath = pagesFolder("160763", "MstValueSelectionPM2", "<PageElement ID=\"FbTag\" Indent=\"1\" EditSize=\"0\" LabelId=\"6055\" Type=\"TextBox\" Editable=\"true\" />");
-			return devData;
-		}
-
-		[Fact]
-		public void MobileMeasurementLoopAssistantAssignsTheChosenSensor()
-		{
-			DtmContext ctx = context("plicsmobile2", "160763");
-			TextProvider dictionary = TestDtm.Texts();
-			Parameters parList;
-			InstanceVariables devData = pm2Data(ctx, dictionary, out parList);
-			// the sensor connected to the controller, as the frame's topology lists it for MainView
-			Func<string, string, string> children = (id, data) => id == "GetChildList"
-				? "<Sensors><offline><Sensor name=\"Radar\" address=\"7\" sensortyp=\"1\" deviceTypeId=\"11061\" snr=\"555\" tag=\"Sensor 7\"/></offline></Sensors>" : "1";
-			try
-			{
-				using (Run run = new Run(new AssistentMetPrControl(), "StartEditPlicsMobile2MstAssistent", ctx, dictionary, parList, devData, 1, children, DtmMethodsBase.LoadPagesDefinition(ctx)))
-				{
-					Assert.Equal("inputSelection", run.Step);
-					run.Forward();
-					Assert.Equal("MstValueSelectionPM2", run.Step);
-					run.Back();
-					Assert.Equal("inputSelection", run.Step);
-					run.Forward();
-					run.Forward();
-					Assert.Equal("inputFinal", run.Step);
-					run.Forward();
-					Assert.True(run.Success);
-					Assert.Equal(AssiNavigator.DownloadRequestMode.newMst, run.Download);
-					InstanceVariables result = (InstanceVariables)run.Result;
-					Assert.Equal(7, result.GetVariable("FbSensorAddress", "FB", 1).ValueInt);
-					Assert.Equal(1, result.GetVariable("FbSensorType", "FB", 1).ValueInt);
-				}
-			}
-			finally
-			{
-				Directory.Delete(ctx.DtmPath, true);
 			}
 		}
 

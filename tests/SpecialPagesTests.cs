@@ -77,6 +77,9 @@ namespace EddDtmSuite.Tests
 				XmlElement example = (XmlElement)types.GetElementsByTagName("DeviceTypeInfo")[0], type = (XmlElement)example.CloneNode(true);
 				foreach (XmlAttribute a in info.Attributes)
 					type.SetAttribute(a.Name, a.Value);
+				// its communication channels, to which the frame puts the devices below it
+				foreach (XmlElement channel in info.ChildNodes.OfType<XmlElement>())
+					type.AppendChild(types.ImportNode(channel, true));
 				example.ParentNode.InsertBefore(type, example);
 				types.Save(typeInfo);
 				Action<string, string> write = (name, text) =>

@@ -88,11 +88,20 @@ namespace FdtFrame
 		#endregion
 
 		#region IFdtTopology
-		// A frame holding this one DTM: it has no parents or children to hand out.
+		/// <summary>The system tags of the DTMs the frame put below a channel of a DTM, by channel path (systemTag/channel).</summary>
+		public readonly Dictionary<string, List<string>> Children = new Dictionary<string, List<string>>();
 		public string CreateChild(string deviceType, string channelPath) { Log("CreateChild " + channelPath); return ""; }
 		public bool DeleteChild(string systemTag, string channelPath) { Log("DeleteChild " + systemTag); return false; }
-		public string GetChildNodes(string systemTag, string channelPath) { return ""; }
-		public IDtm GetDtmForSystemTag(string systemTag) { return null; }
+		public string GetChildNodes(string systemTag, string channelPath)
+		{
+			List<string> children;
+			string tags = "";
+			if (Children.TryGetValue(channelPath, out children))
+				foreach (string child in children)
+					tags += "<DtmSystemTag systemTag=\"" + child + "\"/>";
+			return "<FDT xmlns=\"x-schema:DTMSystemTagListSchema.xml\"><DtmChildList><DtmSystemTagList>" + tags + "</DtmSystemTagList></DtmChildList></FDT>";
+		}
+		public IDtm GetDtmForSystemTag(string systemTag) { VeTestCsDtm.DtmMainProxy dtm; return Dtms.TryGetValue(systemTag, out dtm) ? dtm : null; }
 		public string GetDtmInfoList() { return ""; }
 		public string GetParentNodes(string systemTag) { return ""; }
 		public bool MoveChild(string systemTag, string destinationchannelPath) { return false; }

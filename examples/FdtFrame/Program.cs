@@ -121,6 +121,25 @@ namespace FdtFrame
 			return null;
 		}
 
+		/// <summary>
+		/// The frame's project below a DTM with a communication channel (e.g. a controller): a DTM of the device type (the one
+		/// of dtm/ by default) started under the parent's first channel at the bus address, as the frame's topology then lists
+		/// it to the parent. Returns the child.
+		/// </summary>
+		public static DtmMainProxy AddChild(DtmMainProxy parent, Frame frame, string address, TextWriter log, string deviceType = DeviceType)
+		{
+			IFdtChannel channel = null;
+			foreach (IFdtChannel c in (System.Collections.IEnumerable)parent.GetChannels())
+				channel = channel ?? c;
+			string path = channel.GetChannelPath(), systemTag = path + "_" + address;
+			DtmMainProxy child = Start(frame, log, deviceType, ProgId, systemTag);
+			SetDeviceAddress(child, address, log);
+			if (!frame.Children.ContainsKey(path))
+				frame.Children[path] = new List<string>();
+			frame.Children[path].Add(systemTag);
+			return child;
+		}
+
 		/// <summary>Sets the device's address and hands the DTM the frame's communication channel to it.</summary>
 		public static bool SetCommunication(DtmMainProxy dtm, IFdtCommunication communication, string deviceAddress, TextWriter log)
 		{
