@@ -533,11 +533,12 @@ namespace DeviceStandIn
 					else if (cmd == CmdDownload)
 					{
 						Write(address, value);
+						ControllerRequest(address, value);
 						payload.AddRange(new byte[] { 2, 0 });
 					}
 					else
 					{
-						byte[] stored = Vvo3State(address) ?? (BitConverter.ToString(address) == BitConverter.ToString(LoopCounterAddress)
+						byte[] stored = Vvo3State(address) ?? ControllerState(address) ?? (BitConverter.ToString(address) == BitConverter.ToString(LoopCounterAddress)
 							? Encoding.ASCII.GetBytes((measuring.ElapsedMilliseconds / 20 & 0xFFFF).ToString()) : GetParameter(address));
 						if (stored == null)
 						{
@@ -609,6 +610,71 @@ namespace DeviceStandIn
 					int current = parameters.TryGetValue(key, out count) ? int.Parse(Encoding.ASCII.GetString(count)) : 0;
 					parameters[key] = Encoding.ASCII.GetBytes((current + 1).ToString());
 				}
+			}
+		}
+
+		/// <summary>
+		/// A controller's diagnosis files (number: text; 100 its event log). Escaped 20[100] written with a file's number
+		/// selects it; escaped 48[100,0,1,1] then reads its next piece, an empty one at its end.
+		/// </summary>
+		public Dictionary<int, string> DiagnosisFiles { get; } = new Dictionary<int, string>();
+		public static readonly byte[] FileSelectAddress = { 0x10, 0x02, 20, 100 }, FilePieceAddress = { 0x10, 0x02, 48, 100, 0, 1, 1 };
+		private string fileLeft = "";
+
+		/// <summary>The PIN of the controller's SIM card, its tries left (3 after a right PIN) and whether the card is opened.</summary>
+		public int SimCardPin { get; set; }
+		public int SimCardTries { get; set; } = 3;
+		public bool SimCardOpen { get; private set; }
+		/// <summary>
+		/// Escaped 137[3,3] the card's PIN tries left, 137[3,5] its PUK tries, 42[12,0,10] its state (0xD0: ready, known, PIN
+		/// asked); 138[3,0] the PIN, which 137[3,2] written with 1 sends to the card: a closed card opens with its PIN (137[3,2]
+		/// reads 0) and counts a wrong one (reads 2), an opened one takes the PIN as its new one.
+		/// </summary>
+		public static readonly byte[] SimTriesAddress = { 0x10, 0x02, 137, 3, 3 }, SimPukTriesAddress = { 0x10, 0x02, 137, 3, 5 },
+			SimStateAddress = { 0x10, 0x02, 42, 12, 0, 10 }, SimPinAddress = { 0x10, 0x02, 138, 3, 0 }, SimSendPinAddress = { 0x10, 0x02, 137, 3, 2 };
+
+		/// <summary>What a controller answers from its state to a read of the address; null for any other.</summary>
+		private byte[] ControllerState(byte[] address)
+		{
+			string key = BitConverter.ToString(address);
+			if (key == BitConverter.ToString(FilePieceAddress))
+			{
+				string piece = fileLeft.Substring(0, Math.Min(200, fileLeft.Length));
+				fileLeft = fileLeft.Substring(piece.Length);
+				return Encoding.GetEncoding("ISO-8859-1").GetBytes(piece);
+			}
+			if (key == BitConverter.ToString(SimTriesAddress))
+				return Encoding.ASCII.GetBytes(SimCardTries.ToString());
+			if (key == BitConverter.ToString(SimPukTriesAddress))
+				return Encoding.ASCII.GetBytes("10");
+			if (key == BitConverter.ToString(SimStateAddress))
+				return Encoding.ASCII.GetBytes("208");
+			return null;
+		}
+
+		/// <summary>Carries out a controller's file selection and SIM card request written (see DiagnosisFiles, SimCardPin).</summary>
+		private void ControllerRequest(byte[] address, byte[] value)
+		{
+			string key = BitConverter.ToString(address), text = Encoding.ASCII.GetString(value);
+			if (key == BitConverter.ToString(FileSelectAddress))
+			{
+				string file;
+				fileLeft = DiagnosisFiles.TryGetValue(int.Parse(text), out file) ? file : "";
+			}
+			else if (key == BitConverter.ToString(SimSendPinAddress) && text == "1")
+			{
+				int pin = int.Parse(Encoding.ASCII.GetString(GetParameter(SimPinAddress)));
+				bool taken = SimCardOpen || pin == SimCardPin;
+				if (SimCardOpen)
+					SimCardPin = pin;
+				else if (taken)
+				{
+					SimCardOpen = true;
+					SimCardTries = 3;
+				}
+				else if (SimCardTries > 0)
+					SimCardTries--;
+				SetParameter(SimSendPinAddress, Encoding.ASCII.GetBytes(taken ? "0" : "2"));
 			}
 		}
 
