@@ -21,20 +21,29 @@ namespace EddDtmSuite.Tests
 		private static SpecialPagesTests.View online(FieldDevice device)
 		{
 			device.DtmId = "160699";
-			device.SetVvoIdentification();
+			device.SetVvoController();
 			return new SpecialPagesTests.View("Met", (dtm, frame) =>
-				Assert.True(Program.SetCommunication(dtm, new CommDtmStandIn.EthernetChannel(frame), device.VvoEndPoint.ToString(), TextWriter.Null)));
+			{
+				// the frame reaches the controller over Ethernet
+				Program.SetExportedVariable(dtm, "CommunicationHardwareSel", "4", TextWriter.Null);
+				Assert.True(Program.SetCommunication(dtm, new CommDtmStandIn.EthernetChannel(frame), device.VvoEndPoint.ToString(), TextWriter.Null));
+			});
 		}
 
 		/// <summary>The assistant shown in place of the page once the page's button is clicked.</summary>
 		private static Assistent2BaseControl start(SpecialPagesTests.View view, Control page, string button)
 		{
+			Action textsShown = () =>
+			{
+				string[] missing = AssistantTests.texts(view.Main).Where(t => t.Contains("?")).ToArray();
+				Assert.True(missing.Length == 0, string.Join(" ", missing));
+			};
+			textsShown();
 			AssistantTests.field<Button>(page, button).PerformClick();
 			Application.DoEvents();
 			Assistent2BaseControl host = SpecialPagesTests.Find<Assistent2BaseControl>(view.Main);
 			Assert.True(host != null, view.Log.ToString());
-			string[] missing = AssistantTests.texts(view.Main).Where(t => t.Contains("?")).ToArray();
-			Assert.True(missing.Length == 0, string.Join(" ", missing));
+			textsShown();
 			return host;
 		}
 
@@ -59,6 +68,40 @@ namespace EddDtmSuite.Tests
 				Assert.Equal("<html><body>" + log + "</body></html>", AssistantTests.field<string>(page, "fileContent"));
 				AssistantTests.forward(host);
 				Assert.True(host.IsDisposed);
+			}
+		}
+
+		/// <summary>The SIM card page's button starts the SIM card assistant: the card's tries are read, a wrong PIN costs one, the
+		/// right one opens the card, which then takes the new PIN.</summary>
+		[Fact]
+		public void SimCardAssistantSendsThePinsToTheCard()
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.22.2"), 0) { SimCardPin = 1234 })
+			using (SpecialPagesTests.View view = online(device))
+			{
+				Control service = view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All.genericPage>("SIM card");
+				Assistent2BaseControl host = start(view, AssistantTests.field<Control[]>(service, "editFields").First(f => f != null && (string)f.Tag == "SimCardAssistent"), "button");
+				Assert.Equal("pinInput", AssistantTests.step(host));
+				Control page = AssistantTests.field<Control>(host, "page");
+				Func<string> tries = () => AssistantTests.field<ZALVAREN.EddDtmSuite.sgControls.sgLabel>(page, "sgLabel3").Label;
+				SpecialPagesTests.WaitFor(() => tries() == "Tries left: 3");
+				Assert.Equal("Tries left: 3", tries());
+				AssistantTests.type(host, "sgTextBoxPin", "1111");
+				AssistantTests.field<Button>(host, "cmdFwd").PerformClick();
+				SpecialPagesTests.WaitFor(() => tries() == "Tries left: 2");
+				Assert.True(AssistantTests.field<Label>(page, "labelError").Visible);
+				Assert.Equal("pinInput", AssistantTests.step(host));
+				Assert.Equal(2, device.SimCardTries);
+				AssistantTests.type(host, "sgTextBoxPin", "1234");
+				AssistantTests.forward(host);
+				Assert.Equal("pinInputStep2", AssistantTests.step(host));
+				Assert.Equal(3, device.SimCardTries);
+				page = AssistantTests.field<Control>(host, "page");
+				AssistantTests.field<CheckBox>(AssistantTests.field<object>(page, "sgCheckbox1"), "checkBox").Checked = true;
+				AssistantTests.type(host, "sgTextBox1", "5678");
+				AssistantTests.forward(host);
+				Assert.True(host.IsDisposed);
+				Assert.Equal(5678, device.SimCardPin);
 			}
 		}
 	}

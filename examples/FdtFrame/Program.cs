@@ -78,8 +78,8 @@ namespace FdtFrame
 			return loaded;
 		}
 
-		/// <summary>The TargetAddress entry (ExportedVariable) of a channel's VVO parameters and the documents that hold it; null without one.</summary>
-		private static XmlElement targetAddress(IFdtChannel channel, out XmlDocument parameters, out XmlNode information)
+		/// <summary>The entry (ExportedVariable) of that name of a channel's VVO parameters and the documents that hold it; null without one.</summary>
+		private static XmlElement exportedVariable(IFdtChannel channel, string name, out XmlDocument parameters, out XmlNode information)
 		{
 			parameters = new XmlDocument();
 			parameters.LoadXml(channel.GetChannelParameters("FDT", VvoBusCategory));
@@ -88,21 +88,28 @@ namespace FdtFrame
 				return null;
 			XmlDocument variables = new XmlDocument();
 			variables.LoadXml(information.InnerText);
-			return (XmlElement)variables.SelectSingleNode("//ExportedVariable[@newName='TargetAddress']");
+			return (XmlElement)variables.SelectSingleNode("//ExportedVariable[@newName='" + name + "']");
 		}
 
 		/// <summary>Sets the device's address in the DTM's VVO channel parameters.</summary>
 		public static void SetDeviceAddress(DtmMainProxy dtm, string deviceAddress, TextWriter log)
 		{
+			SetExportedVariable(dtm, "TargetAddress", deviceAddress, log);
+		}
+
+		/// <summary>Sets a device parameter the DTM exports in its VVO channel parameters (e.g. CommunicationHardwareSel, the
+		/// interface the frame reaches a controller by: 1 RS232, 4 Ethernet).</summary>
+		public static void SetExportedVariable(DtmMainProxy dtm, string name, string value, TextWriter log)
+		{
 			foreach (IFdtChannel channel in (System.Collections.IEnumerable)dtm.GetChannels())
 			{
 				XmlDocument parameters;
 				XmlNode information;
-				XmlElement address = targetAddress(channel, out parameters, out information);
-				if (address == null)
+				XmlElement variable = exportedVariable(channel, name, out parameters, out information);
+				if (variable == null)
 					continue;
-				address.SetAttribute("value", deviceAddress);
-				information.InnerText = address.OwnerDocument.OuterXml;
+				variable.SetAttribute("value", value);
+				information.InnerText = variable.OwnerDocument.OuterXml;
 				log.WriteLine("SetChannelParameters: " + channel.SetChannelParameters("FDT", VvoBusCategory, parameters.OuterXml));
 			}
 		}
@@ -114,7 +121,7 @@ namespace FdtFrame
 			{
 				XmlDocument parameters;
 				XmlNode information;
-				XmlElement address = targetAddress(channel, out parameters, out information);
+				XmlElement address = exportedVariable(channel, "TargetAddress", out parameters, out information);
 				if (address != null)
 					return address.GetAttribute("value");
 			}

@@ -1,7 +1,8 @@
 // Stands in for a field device on the network: it takes the DTM's VVO telegrams over TCP on a loopback address and
 // answers them from a parameter table (a read returns the stored value, a write stores it; Write tells the commands
 // and change counters of the plics sensor it stands for; a lock request written with the device's PIN sets its lock
-// state, as do a ProTrac's lock parameters; a P3 sensor's status signal and temperature peaks come from its state) and Modbus register reads (function codes 3 and 4) from its register table,
+// state, as do a ProTrac's lock parameters; a P3 sensor's status signal and temperature peaks come from its state; as a controller it
+// gives its clock and diagnosis files and sends PINs to its SIM card) and Modbus register reads (function codes 3 and 4) from its register table,
 // and answers the "WHO IS ZALVAREN?" discovery on UDP port 5678 of the same address. It keeps its own copy of the telegram framing
 // and check byte that the suite's comm code uses (request [transactionId][len][cmd][n][sub-addresses][data][CRC],
 // response [transactionId][len][data][CRC], len counting every byte after the first, CRC-8 polynomial 0x07).
@@ -633,10 +634,27 @@ namespace DeviceStandIn
 		public static readonly byte[] SimTriesAddress = { 0x10, 0x02, 137, 3, 3 }, SimPukTriesAddress = { 0x10, 0x02, 137, 3, 5 },
 			SimStateAddress = { 0x10, 0x02, 42, 12, 0, 10 }, SimPinAddress = { 0x10, 0x02, 138, 3, 0 }, SimSendPinAddress = { 0x10, 0x02, 137, 3, 2 };
 
+		/// <summary>
+		/// Puts a controller of type DtmId into the table: its identification and the parameters it shares with the plics
+		/// sensor (SetVvoIdentification, SetVvoParameters), its software 1.80.0 (escaped 10[2,1] 80); its clock (escaped
+		/// 68[0,part,1,0]: year, month, day, hour, minute, second) runs with this machine's.
+		/// </summary>
+		public void SetVvoController()
+		{
+			SetVvoIdentification();
+			SetVvoParameters();
+			SetParameter(new byte[] { 0x10, 0x02, 10, 2, 1 }, Encoding.ASCII.GetBytes("80"));
+		}
+
 		/// <summary>What a controller answers from its state to a read of the address; null for any other.</summary>
 		private byte[] ControllerState(byte[] address)
 		{
 			string key = BitConverter.ToString(address);
+			if (address.Length == 7 && key.StartsWith("10-02-44-00-") && address[5] == 1 && address[6] == 0 && address[4] < 6)
+			{
+				DateTime now = DateTime.Now;
+				return Encoding.ASCII.GetBytes(new[] { now.Year, now.Month, now.Day, now.Hour, now.Minute, now.Second }[address[4]].ToString());
+			}
 			if (key == BitConverter.ToString(FilePieceAddress))
 			{
 				string piece = fileLeft.Substring(0, Math.Min(200, fileLeft.Length));
