@@ -13,7 +13,8 @@ namespace EddDtmSuite.Tests
 	/// <summary>
 	/// The controller assistants of 044 that talk to the device, as a user starts them: MainView of a controller (tests/data/Met.xml)
 	/// online on the device stand-in in its controller mode, the assistant started by a page of the controller, its jobs
-	/// through DtmBo and the stand-in.
+	/// through DtmBo and the stand-in; the event assistant, which only edits the data set, from the event list of a controller
+	/// with its default blocks (tests/data/Met624.xml).
 	/// </summary>
 	public class ControllerDeviceAssistantTests
 	{
@@ -33,18 +34,20 @@ namespace EddDtmSuite.Tests
 		/// <summary>The assistant shown in place of the page once the page's button is clicked.</summary>
 		private static Assistent2BaseControl start(SpecialPagesTests.View view, Control page, string button)
 		{
-			Action textsShown = () =>
-			{
-				string[] missing = AssistantTests.texts(view.Main).Where(t => t.Contains("?")).ToArray();
-				Assert.True(missing.Length == 0, string.Join(" ", missing));
-			};
-			textsShown();
+			textsShown(view);
 			AssistantTests.field<Button>(page, button).PerformClick();
 			Application.DoEvents();
 			Assistent2BaseControl host = SpecialPagesTests.Find<Assistent2BaseControl>(view.Main);
 			Assert.True(host != null, view.Log.ToString());
-			textsShown();
+			textsShown(view);
 			return host;
+		}
+
+		/// <summary>Each text the view shows has its English text.</summary>
+		private static void textsShown(SpecialPagesTests.View view)
+		{
+			string[] missing = AssistantTests.texts(view.Main).Where(t => t.Contains("?")).ToArray();
+			Assert.True(missing.Length == 0, string.Join(" ", missing));
 		}
 
 		/// <summary>The diagnosis page's button starts the diagnosis assistant; a customer reads the controller's event log,
@@ -57,7 +60,6 @@ namespace EddDtmSuite.Tests
 			{
 				string log = string.Concat(Enumerable.Range(1, 30).Select(i => "2026-12-13 08:" + i.ToString("00") + " relay 1 switched<br>"));
 				device.DiagnosisFiles[100] = log;
-				device.DiagnosisFiles[224] = "modem ready";
 				Assistent2BaseControl host = start(view, view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr.DiagPageMet>("Diagnosis"), "buttonFiles");
 				Assert.Equal("diagFilesFinal", AssistantTests.step(host));
 				Control page = AssistantTests.field<Control>(host, "page");
@@ -102,6 +104,42 @@ namespace EddDtmSuite.Tests
 				AssistantTests.forward(host);
 				Assert.True(host.IsDisposed);
 				Assert.Equal(5678, device.SimCardPin);
+			}
+		}
+
+		/// <summary>The event list's New starts the event assistant on the first free event: a daily e-mail to the address entered;
+		/// Apply puts the event and its address into the data set.</summary>
+		[Fact]
+		public void EventAssistantSetsUpATimedMail()
+		{
+			// the frame reaches the controller over Ethernet, by which it sends its e-mails
+			using (SpecialPagesTests.View view = new SpecialPagesTests.View("Met624", (dtm, frame) => Program.SetExportedVariable(dtm, "CommunicationHardwareSel", "4", TextWriter.Null), true))
+			{
+				Assistent2BaseControl host = start(view, view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr.EventList>("Event history"), "buttonNew");
+				Assert.Equal("eventType", AssistantTests.step(host));
+				Control page = AssistantTests.field<Control>(host, "page");
+				ComboBox type = AssistantTests.field<ComboBox>(AssistantTests.field<object>(page, "sgTypeSelection"), "dropdownList");
+				type.SelectedIndex = type.FindStringExact("E-Mail");
+				AssistantTests.forward(host);
+				Assert.Equal("address", AssistantTests.step(host));
+				textsShown(view);
+				page = AssistantTests.field<Control>(host, "page");
+				AssistantTests.field<ComboBox>(page, "comboAddress").Text = "service@example.org";
+				AssistantTests.field<TextBox>(page, "textSubject").Text = "Level report";
+				foreach (string step in new[] { "mailTime", "mailContent", "mailFormat", "mailFinal" })
+				{
+					AssistantTests.forward(host);
+					Assert.Equal(step, AssistantTests.step(host));
+					textsShown(view);
+				}
+				AssistantTests.forward(host);
+				Assert.True(host.IsDisposed);
+				((Button)view.Main.Controls.Find("cmdApply", true)[0]).PerformClick();
+				ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables stored = view.Stored();
+				Assert.Equal("service@example.org", stored.GetVariable("MailAddress1").ValueStr);
+				Assert.Equal("Level report", stored.GetVariable("MailSubject1").ValueStr);
+				Assert.NotEqual(0, stored.GetVariable("MbType", "MB", 1).ValueInt);
+				textsShown(view);
 			}
 		}
 	}

@@ -529,44 +529,6 @@ namespace EddDtmSuite.Tests
 			return devData;
 		}
 
-		[Fact]
-		public void EventAssistantSetsUpATimedMail()
-		{
-			DtmContext ctx = controllerContext();
-			TextProvider dictionary = TestDtm.Texts();
-			Parameters parList;
-			InstanceVariables devData = mailData(ctx, dictionary, out parList);
-			using (Run run = new Run(new AssistentMetPrControl(), "StartNewEventAssistent", ctx, dictionary, parList, devData, 1))
-			{
-				Assert.Equal("eventType", run.Step);
-				// the controller is on the network: it sends e-mails
-				run.Choose("sgTypeSelection", "E-Mail");
-				run.Forward();
-				Assert.Equal("address", run.Step);
-				// an address already used by another event is offered
-				ComboBox address = run.Control<ComboBox>("comboAddress");
-				address.SelectedIndex = address.FindStringExact("service@example.org");
-				run.Control<TextBox>("textSubject").Text = "Level report";
-				run.Forward();
-				Assert.Equal("mailTime", run.Step);
-				run.Back();
-				Assert.Equal("address", run.Step);
-				run.Forward();
-				run.Forward();
-				Assert.Equal("mailContent", run.Step);
-				run.Forward();
-				Assert.Equal("mailFormat", run.Step);
-				run.Forward();
-				Assert.Equal("mailFinal", run.Step);
-				run.Forward();
-				Assert.True(run.Success);
-				InstanceVariables result = (InstanceVariables)run.Result;
-				Assert.Equal("service@example.org", result.GetVariable("MailAddress1").ValueStr);
-				Assert.Equal("Level report", result.GetVariable("MailSubject1").ValueStr);
-				Assert.Equal(0, result.GetVariable("MbFileType", "MB", 1).ValueInt);
-			}
-		}
-
 		/// <summary>Cancel on the first page of each controller assistant: the instance data stays as it was.</summary>
 		[Fact]
 		public void CancelLeavesTheControllerDataUnchanged()
