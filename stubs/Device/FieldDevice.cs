@@ -650,7 +650,7 @@ namespace DeviceStandIn
 		private byte[] ControllerState(byte[] address)
 		{
 			string key = BitConverter.ToString(address);
-			if (address.Length == 7 && key.StartsWith("10-02-44-00-") && address[5] == 1 && address[6] == 0 && address[4] < 6)
+			if (address.Length == 7 && address[0] == 0x10 && address[1] == 0x02 && address[2] == 68 && address[3] == 0 && address[4] < 6 && address[5] == 1 && address[6] == 0)
 			{
 				DateTime now = DateTime.Now;
 				return Encoding.ASCII.GetBytes(new[] { now.Year, now.Month, now.Day, now.Hour, now.Minute, now.Second }[address[4]].ToString());
