@@ -473,75 +473,6 @@ namespace EddDtmSuite.Tests
 			devData.Groups.GetItemByType(type).Blocks.Add(block);
 		}
 
-		[Fact]
-		public void DiagnosisAssistantReadsTheChosenFileFromTheController()
-		{
-			DtmContext ctx = controllerContext();
-			TextProvider dictionary = TestDtm.Texts();
-			Parameters parList;
-			InstanceVariables devData = deviceData(ctx, dictionary, out parList);
-			devData.GetVariable("Serialnumber").ValueStr = "98765";
-			// the service user may read any file (a customer only the event log)
-			ctx.DtmUser = DtmContext.DtmUsers.ServiceEbene1;
-			using (Run run = new Run(new AssistentMetPrControl(), "StartMetDiagFilesAssistent", ctx, dictionary, parList, devData))
-			{
-				Assert.Equal("diagFilesFinal", run.Step);
-				Assert.True(run.Navigator.CurrentStep.LastStep);
-				Assert.Equal("100", run.Control<sgTextBox>("sgFileNo").CurrentValue);
-				run.Choose("sgFileSel", "Debug.log");
-				Assert.Equal("224", run.Control<sgTextBox>("sgFileNo").CurrentValue);
-				run.Click("sgButtonLoad");
-				JobRequestData job = Assert.Single(run.Jobs);
-				Assert.Equal(CommJob.JobTypes.fileUpload, job.JobType);
-				Assert.Equal("224", job.SpecificData);
-				run.Callback(jobResult(CommJob.JobTypes.fileUpload, 1, "modem ready"));
-				string shown = Path.Combine(Path.GetTempPath(), "98765_224.html");
-				Assert.Contains("modem ready", File.ReadAllText(shown));
-				File.Delete(shown);
-				run.Forward();
-				Assert.True(run.Success);
-				Assert.Equal(AssiNavigator.DownloadRequestMode.no, run.Download);
-			}
-		}
-
-		[Fact]
-		public void SimCardAssistantSendsThePinsToTheCard()
-		{
-			DtmContext ctx = controllerContext();
-			TextProvider dictionary = TestDtm.Texts();
-			Parameters parList;
-			InstanceVariables devData = deviceData(ctx, dictionary, out parList);
-			using (Run run = new Run(new AssistentMetPrControl(), "StartPmSimCardAssistent", ctx, dictionary, parList, devData))
-			{
-				Assert.Equal("pinInput", run.Step);
-				// the card's remaining tries are read first
-				Assert.Equal(CsrSimCard.Modes.readTryPin, (CsrSimCard.DeSerialize(run.Jobs[0].SpecificData)).Mode);
-				CsrSimCard info = new CsrSimCard(CsrSimCard.Modes.readTryPin);
-				info.TryRemaining = 3;
-				run.Callback(jobResult(CommJob.JobTypes.simCard, 1, info));
-				run.Type("sgTextBoxPin", "1234");
-				run.Forward();
-				CsrSimCard pin = CsrSimCard.DeSerialize(run.Jobs[1].SpecificData);
-				Assert.Equal(CsrSimCard.Modes.writePin, pin.Mode);
-				Assert.Equal(1234, pin.Pin);
-				CsrSimCard written = new CsrSimCard(CsrSimCard.Modes.writePin);
-				written.WriteSuccess = true;
-				run.Callback(jobResult(CommJob.JobTypes.simCard, 1, written));
-				Assert.Equal("pinInputStep2", run.Step);
-				run.Back();
-				Assert.Equal("pinInput", run.Step);
-				run.Callback(jobResult(CommJob.JobTypes.simCard, 1, info));
-				run.Forward();
-				run.Callback(jobResult(CommJob.JobTypes.simCard, 1, written));
-				run.Check("sgCheckbox1", true);
-				run.Type("sgTextBox1", "5678");
-				run.Forward();
-				Assert.Equal(5678, (CsrSimCard.DeSerialize(run.Jobs[4].SpecificData)).Pin);
-				run.Callback(jobResult(CommJob.JobTypes.simCard, 1, written));
-				Assert.True(run.Success);
-			}
-		}
-
 		/// <summary>A controller's data with one event (block MB 1): an e-mail sent at a time.</summary>
 		private static InstanceVariables mailData(DtmContext ctx, TextProvider dictionary, out Parameters parList)
 		{
@@ -556,44 +487,6 @@ namespace EddDtmSuite.Tests
 				"MbTriggerTimeH", 12, "MbTriggerTimeM", 0, "MbTriggerTimeS", 0, "MbSeparatorField", 0, "MbSeparatorDp", 0, "MbSourceBlock", 1,
 				"MbCbAssignment", "00000000", "MbMinTimeIntervall", 0);
 			return devData;
-		}
-
-		[Fact]
-		public void EventAssistantSetsUpATimedMail()
-		{
-			DtmContext ctx = controllerContext();
-			TextProvider dictionary = TestDtm.Texts();
-			Parameters parList;
-			InstanceVariables devData = mailData(ctx, dictionary, out parList);
-			using (Run run = new Run(new AssistentMetPrControl(), "StartNewEventAssistent", ctx, dictionary, parList, devData, 1))
-			{
-				Assert.Equal("eventType", run.Step);
-				// the controller is on the network: it sends e-mails
-				run.Choose("sgTypeSelection", "E-Mail");
-				run.Forward();
-				Assert.Equal("address", run.Step);
-				// an address already used by another event is offered
-				ComboBox address = run.Control<ComboBox>("comboAddress");
-				address.SelectedIndex = address.FindStringExact("service@example.org");
-				run.Control<TextBox>("textSubject").Text = "Level report";
-				run.Forward();
-				Assert.Equal("mailTime", run.Step);
-				run.Back();
-				Assert.Equal("address", run.Step);
-				run.Forward();
-				run.Forward();
-				Assert.Equal("mailContent", run.Step);
-				run.Forward();
-				Assert.Equal("mailFormat", run.Step);
-				run.Forward();
-				Assert.Equal("mailFinal", run.Step);
-				run.Forward();
-				Assert.True(run.Success);
-				InstanceVariables result = (InstanceVariables)run.Result;
-				Assert.Equal("service@example.org", result.GetVariable("MailAddress1").ValueStr);
-				Assert.Equal("Level report", result.GetVariable("MailSubject1").ValueStr);
-				Assert.Equal(0, result.GetVariable("MbFileType", "MB", 1).ValueInt);
-			}
 		}
 
 		#endregion

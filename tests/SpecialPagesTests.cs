@@ -262,7 +262,7 @@ namespace EddDtmSuite.Tests
 		[InlineData("Met624", "Simulation", "SimulationMet6xx", "Simulation value")]
 		[InlineData("Met624", "Date/time", "RealtimeClockMet", "Take over PC system time")]
 		[InlineData("Met624", "Device trend", "DeviceTrendList", "Trend 3, not active")]
-		[InlineData("Met624", "Events", "EventList", "Test")]
+		[InlineData("Met624", "Event history", "EventList", "Test")]
 		[InlineData("MetV2", "Device trend", "DeviceTrendListV2", "Trend 2, not active")]
 		[InlineData("Met662", "Display", "DisplayC62Page", "Lin. percent")]
 		[InlineData("PM2", "Measuring points", "PlicsMobile2MstPage", "Measuring point 1, not active")]

@@ -53,9 +53,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 			if (call == null || !int.TryParse(call.GetAttribute("func:functionId"), out fdtAppId))
 				fdtAppId = (int)FdtInterface.DtmFunctions.FunctionID.fdtOfflineParameterize;
 
-			context = DtmContext.DeSerialize(dtmBo.CallbackMessageString("GetContext", ""));
-			context.SpecificFunctionContext.FdtContainer = dtmBo.FdtContainer;
-			context.FunctionCall = DtmLibrary.DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
+			context = readContext(dtmBo.CallbackMessageString("GetContext", ""));
 			dictionary = new TextProvider(context.DtmPath + "\\language");
 			dictionary.ChangeLanguage(languageId(context));
 
@@ -86,9 +84,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 			if (messageType == "ContextChanged")
 			{
 				DtmContext oldContext = context;
-				context = DtmContext.DeSerialize(messageData);
-				context.SpecificFunctionContext.FdtContainer = dtmBo.FdtContainer;
-				context.FunctionCall = DtmLibrary.DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
+				context = readContext(messageData);
 				if (context.LanguageId != oldContext.LanguageId)
 					dictionary.ChangeLanguage(languageId(context));
 				executionContextChanged(oldContext);
@@ -107,6 +103,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 			return "0";
 		}
 		#endregion
+
+		/// <summary>
+		/// The DTM's context as the screen works with it: with the frame's container, the functions of its
+		/// namespace and the data of the device type (error codes, event list labels, ...) as the DTM's own context.
+		/// </summary>
+		private DtmContext readContext(string xml)
+		{
+			DtmContext read = DtmContext.DeSerialize(xml);
+			read.SpecificFunctionContext.FdtContainer = dtmBo.FdtContainer;
+			read.FunctionCall = DtmLibrary.DtmMethodsBase.GetFunctionsByNamespace(read.FunctionNameSpace);
+			DtmLibrary.DataResourceProviderBase.InitAll4Dtm(read);
+			return read;
+		}
 
 		private static int languageId(DtmContext context)
 		{
