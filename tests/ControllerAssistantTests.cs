@@ -67,7 +67,7 @@ namespace EddDtmSuite.Tests
 		{
 			using (SpecialPagesTests.View view = new SpecialPagesTests.View("C693", (dtm, frame) => Program.AddChild(dtm, frame, "3", TextWriter.Null), true))
 			{
-				InputMetScan input = view.Open<InputMetScan>("Input");
+				InputMetScan input = view.Open<InputMetScan>("Sensor");
 				AssistantTests.field<Button>(AssistantTests.field<object>(input, "sgButton1"), "button").PerformClick();
 				Assistent2BaseControl host = FamilyAssistantTests.shown(view);
 				Assert.Equal("input1", AssistantTests.step(host));
