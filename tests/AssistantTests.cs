@@ -23,7 +23,7 @@ namespace EddDtmSuite.Tests
 	public class AssistantTests
 	{
 		/// <summary>MainView opened by the frame for the online parameterization (function 12) of the device stand-in, in a form.</summary>
-		private sealed class View : IDisposable
+		internal sealed class View : IDisposable
 		{
 			public readonly StringWriter Log = new StringWriter();
 			public readonly DtmMainProxy Dtm;

@@ -123,60 +123,26 @@ namespace EddDtmSuite.Tests
         public void ToolbarUploadShowsTheDevicesValueAndOkDownloadsAChangedValue()
         {
             using (DeviceStandIn.FieldDevice device = new DeviceStandIn.FieldDevice(System.Net.IPAddress.Parse("127.0.0.81"), 0))
+            using (AssistantTests.View online = new AssistantTests.View(device))
             {
-                device.SetVvoIdentification();
-                device.SetVvoParameters();
-                StringWriter log = new StringWriter();
-                Frame frame = new Frame(log, Path.GetTempPath());
-                DtmMainProxy dtm = Program.Start(frame, log);
-                Assert.True(Program.SetCommunication(dtm, new CommDtmStandIn.EthernetChannel(frame), device.VvoEndPoint.ToString(), log));
-                GenericControl control = new GenericControl();
-                Form form = new Form();
-                form.ClientSize = control.Size;
-                control.Dock = DockStyle.Fill;
-                form.Controls.Add(control);
-                form.Show();
-                try
-                {
-                    Assert.True(control.Init("FdtFrame_invoke_12", Program.FunctionCall.Replace("functionId=\"1\"", "functionId=\"12\""), dtm));
-                    MainView view = (MainView)control.Controls["child"];
-                    Button apply = (Button)view.Controls.Find("cmdApply", true)[0];
-                    ToolBar toolBar = SpecialPagesTests.Find<ToolBar>(view);
-                    ToolBarButton upload = toolBar.Buttons.Cast<ToolBarButton>().First(b => b.Name == "toolBarButtonUpload");
-                    for (int i = 0; i < 500 && !(apply.Enabled && upload.Enabled); i++)
-                    {
-                        Application.DoEvents();
-                        System.Threading.Thread.Sleep(20);
-                    }
-                    TreeView tree = SpecialPagesTests.Find<TreeView>(view);
-                    tree.SelectedNode = tree.Nodes[1];
-                    device.SetParameter(new byte[] { 23, 0 }, System.Text.Encoding.ASCII.GetBytes("4.5"));
-                    typeof(ToolBar).GetMethod("OnButtonClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                        .Invoke(toolBar, new object[] { new ToolBarButtonClickEventArgs(upload) });
-                    TextBox damping = SpecialPagesTests.Find<TextBox>(findTag(SpecialPagesTests.Find<genericPage>(view), "Damping"));
-                    for (int i = 0; i < 500 && damping.Text != "4.5"; i++)
-                    {
-                        Application.DoEvents();
-                        System.Threading.Thread.Sleep(20);
-                    }
-                    Assert.Equal("4.5", damping.Text);
+                MainView view = online.Main;
+                ToolBar toolBar = SpecialPagesTests.Find<ToolBar>(view);
+                ToolBarButton upload = toolBar.Buttons.Cast<ToolBarButton>().First(b => b.Name == "toolBarButtonUpload");
+                Assert.True(AssistantTests.View.Wait(() => upload.Enabled));
+                TreeView tree = SpecialPagesTests.Find<TreeView>(view);
+                tree.SelectedNode = tree.Nodes[1];
+                device.SetParameter(new byte[] { 23, 0 }, System.Text.Encoding.ASCII.GetBytes("4.5"));
+                typeof(ToolBar).GetMethod("OnButtonClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(toolBar, new object[] { new ToolBarButtonClickEventArgs(upload) });
+                TextBox damping = SpecialPagesTests.Find<TextBox>(findTag(SpecialPagesTests.Find<genericPage>(view), "Damping"));
+                AssistantTests.View.Wait(() => damping.Text == "4.5");
+                Assert.Equal("4.5", damping.Text);
 
-                    // OK online downloads the changed value before the view closes.
-                    damping.Text = "2.5";
-                    ((Button)view.Controls.Find("cmdOK", true)[0]).PerformClick();
-                    for (int i = 0; i < 500 && !form.IsDisposed; i++)
-                    {
-                        Application.DoEvents();
-                        System.Threading.Thread.Sleep(20);
-                    }
-                    Assert.True(form.IsDisposed);
-                    Assert.Equal("2.5", System.Text.Encoding.ASCII.GetString(device.GetParameter(new byte[] { 23, 0 })));
-                }
-                finally
-                {
-                    if (!form.IsDisposed) form.Close();
-                    dtm.PrepareToRelease();
-                }
+                // OK online downloads the changed value before the view closes.
+                damping.Text = "2.5";
+                ((Button)view.Controls.Find("cmdOK", true)[0]).PerformClick();
+                Assert.True(AssistantTests.View.Wait(() => online.Form.IsDisposed));
+                Assert.Equal("2.5", System.Text.Encoding.ASCII.GetString(device.GetParameter(new byte[] { 23, 0 })));
             }
         }
 
@@ -385,53 +351,25 @@ namespace EddDtmSuite.Tests
         public void EchoCurvePageRecordsTheCurveOfTheDevice()
         {
             using (DeviceStandIn.FieldDevice device = new DeviceStandIn.FieldDevice(System.Net.IPAddress.Parse("127.0.2.1"), 0))
+            using (AssistantTests.View online = new AssistantTests.View(device))
             {
-                device.SetVvoIdentification();
-                device.SetVvoParameters();
-                StringWriter log = new StringWriter();
-                Frame frame = new Frame(log, Path.GetTempPath());
-                DtmMainProxy dtm = Program.Start(frame, log);
-                Assert.True(Program.SetCommunication(dtm, new CommDtmStandIn.EthernetChannel(frame), device.VvoEndPoint.ToString(), log));
-                GenericControl control = new GenericControl();
-                Form form = new Form();
-                form.ClientSize = control.Size;
-                control.Dock = DockStyle.Fill;
-                form.Controls.Add(control);
-                form.Show();
-                try
-                {
-                    // online parameterization: the view uploads the device, then reads its curve
-                    Assert.True(control.Init("FdtFrame_invoke_12", Program.FunctionCall.Replace("functionId=\"1\"", "functionId=\"12\""), dtm));
-                    MainView view = (MainView)control.Controls["child"];
-                    TreeView tree = SpecialPagesTests.Find<TreeView>(view);
-                    tree.SelectedNode = node(tree, "Echo curve");
-                    CurveView curveView = SpecialPagesTests.Find<CurveView>(SpecialPagesTests.Find<echoPage>(view));
-                    EchoManager manager = (EchoManager)typeof(MainView).GetField("echoManager", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(view);
-                    Button record = (Button)curveView.Controls.Find("btRecord2", true)[0];
-                    for (int i = 0; i < 500 && !record.Enabled; i++)
-                    {
-                        Application.DoEvents();
-                        System.Threading.Thread.Sleep(20);
-                    }
-                    record.PerformClick();
-                    Assert.Equal(EchoManager.States.Recording, manager.State);
-                    // the curve of the upload and, recording, the next one
-                    for (int i = 0; i < 1000 && manager.GetNumberOfShots() < 2; i++)
-                    {
-                        Application.DoEvents();
-                        System.Threading.Thread.Sleep(20);
-                    }
-                    ((Button)curveView.Controls.Find("btStop", true)[0]).PerformClick();
-                    Assert.True(manager.GetNumberOfShots() >= 2, manager.LastError);
-                    EchoKurveData raw = new EchoKurveData(manager.GetShotFromIndex(manager.GetNumberOfShots() - 1).Items[(int)EchoShot.EchoShotItems.Rohwertkurve].SerializedData, 1);
-                    Assert.Equal(device.EchoCurve.Select(b => (short)b).ToArray(), raw.CurveData);
-                    Assert.NotEqual("", curveView.Controls.Find("lblDatum", true)[0].Text);
-                }
-                finally
-                {
-                    form.Close();
-                    dtm.PrepareToRelease();
-                }
+                // online parameterization: the view uploads the device, then reads its curve
+                MainView view = online.Main;
+                TreeView tree = SpecialPagesTests.Find<TreeView>(view);
+                tree.SelectedNode = node(tree, "Echo curve");
+                CurveView curveView = SpecialPagesTests.Find<CurveView>(SpecialPagesTests.Find<echoPage>(view));
+                EchoManager manager = (EchoManager)typeof(MainView).GetField("echoManager", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(view);
+                Button record = (Button)curveView.Controls.Find("btRecord2", true)[0];
+                AssistantTests.View.Wait(() => record.Enabled);
+                record.PerformClick();
+                Assert.Equal(EchoManager.States.Recording, manager.State);
+                // the curve of the upload and, recording, the next one
+                AssistantTests.View.Wait(() => manager.GetNumberOfShots() >= 2, 1000);
+                ((Button)curveView.Controls.Find("btStop", true)[0]).PerformClick();
+                Assert.True(manager.GetNumberOfShots() >= 2, manager.LastError);
+                EchoKurveData raw = new EchoKurveData(manager.GetShotFromIndex(manager.GetNumberOfShots() - 1).Items[(int)EchoShot.EchoShotItems.Rohwertkurve].SerializedData, 1);
+                Assert.Equal(device.EchoCurve.Select(b => (short)b).ToArray(), raw.CurveData);
+                Assert.NotEqual("", curveView.Controls.Find("lblDatum", true)[0].Text);
             }
         }
 
