@@ -275,6 +275,7 @@ namespace EddDtmSuite.Tests
 		[InlineData("Fmcw", "Linearisation table", "LinearizationPageFmcw", "100 % corresponds to 2000.0 l at a filling height of 9.000 m")]
 		[InlineData("Bar80", "Linearisation table", "LinearizationPageBar80", "100 % corresponds to 2000.0 l at a filling height of 2.000 m")]
 		[InlineData("Ble", "Limit values", "LimitSearchPageBle", "Limit values")]
+		[InlineData("MetV2", "Operating state", "DisplayMetV2OperatingStatesPage", "Operating state 1")]
 		public void FamilyPageOpensFromTheTree(string family, string node, string pageClass, string shown)
 		{
 			using (View view = new View(family))
@@ -300,6 +301,28 @@ namespace EddDtmSuite.Tests
 				language.SelectedIndex = 1;
 				((Button)view.Main.Controls.Find("cmdApply", true)[0]).PerformClick();
 				Assert.Equal(44, view.Stored().GetVariable("MenuLanguageSel").ValueInt);
+			}
+		}
+
+		/// <summary>039: the display page of a second generation controller: with the backlight signalling the relays, their
+		/// colour user defined and picked on the colour slider (the LED colours of xml/LedColors.xml), Apply stores the colour.</summary>
+		[Fact]
+		public void ControllerV2DisplayPageStoresThePickedColour()
+		{
+			using (View view = new View("MetV2"))
+			{
+				ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.DisplayMetV2Page page = view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.DisplayMetV2Page>("Display");
+				Func<string, ComboBox> list = name => Find<ZALVAREN.EddDtmSuite.sgControls.sgDropdownList>(page, c => c.Name == name).Controls.OfType<ComboBox>().Single();
+				list("sgColourBaseSignalisation").SelectedItem = "Relay";
+				ComboBox colour = list("sgColourSelectionRangeEnd");
+				Assert.Equal(new object[] { "Red", "Yellow", "Green", "Blue", "White", "Orange", "User defined", "Off" }, colour.Items.Cast<object>());
+				colour.SelectedItem = "User defined";
+				Find<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics.ColorSlider>(Find<Control>(page, c => c.Name == "colorPicker_ColourSelectionRangeEnd")).ColorMapIndex = 8;
+				((Button)view.Main.Controls.Find("cmdApply", true)[0]).PerformClick();
+				InstanceVariables stored = view.Stored();
+				Assert.Equal(50, stored.GetVariable("ColourBaseSignalisation").ValueInt);
+				Assert.Equal(0, stored.GetVariable("ColourSelectionRangeEnd").ValueInt);
+				Assert.Equal(new[] { 0, 0, 255 }, new[] { "Red", "Green", "Blue" }.Select(c => stored.GetVariable("ColourRgbValueRangeEnd_" + c).ValueInt));
 			}
 		}
 

@@ -625,8 +625,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
         /// </summary>
         void ResizeControls()
         { 
-            // OnResize can call this before the designer controls exist.
-            if (sgNumberOfAreas != null)
+            // OnResize can call this before the constructor has built the row arrays.
+            if (sgLabels != null)
             {
                 int width = this.panelParameter.Width;
                 // The field width is clamped between the page's minimal width and

@@ -729,8 +729,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 		/// </summary>
 		private void ResizeControls()
 		{
-			// Layout can be requested before the designer controls exist; it is skipped then.
-			if (sgNumberOfAreas == null) return;
+			// Layout can be requested before the constructor has built the row arrays; it is skipped then.
+			if (sgLabels == null) return;
 
 			int width = panelParameter.Width;
 
