@@ -276,6 +276,7 @@ namespace EddDtmSuite.Tests
 		[InlineData("Bar80", "Linearisation table", "LinearizationPageBar80", "100 % corresponds to 2000.0 l at a filling height of 2.000 m")]
 		[InlineData("Ble", "Limit values", "LimitSearchPageBle", "Limit values")]
 		[InlineData("MetV2", "Operating state", "DisplayMetV2OperatingStatesPage", "Operating state 1")]
+		[InlineData("PulsFa", "Operating state", "DisplayAreasSettings", "Operating state 1")]
 		public void FamilyPageOpensFromTheTree(string family, string node, string pageClass, string shown)
 		{
 			using (View view = new View(family))
