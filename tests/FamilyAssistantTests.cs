@@ -284,17 +284,6 @@ namespace EddDtmSuite.Tests
 			"DeviceUnit", 45,
 		};
 
-		private static readonly object[] echoVariables =
-		{
-			"EchoCurveStorageBaseRecordingConfiguration_EventTrigger", 0, "EchoCurveStorageBaseRecordingConfiguration_RecordMode", 0,
-			"EchoCurveStorageBaseRecordingConfiguration_SampleTime_s", -1, "EchoCurveStorageBaseRecordingConfiguration_StopMemoryFull", 0,
-			"EchoCurveStorageBaseRecordingConfiguration_TriggeredValue", -1, "EchoCurveStorageBaseRecordingConfiguration_ValueDifference", 0.0,
-			"EchoCurveStorageExtendedRecordingConfiguration_StartTrigger", 0, "EchoCurveStorageExtendedRecordingConfiguration_StopTrigger", 0,
-			"EchoCurveStorageExtendedRecordingConfiguration_StartTriggerCondition", 0, "EchoCurveStorageExtendedRecordingConfiguration_StopTriggerCondition", 0,
-			"EchoCurveStorageExtendedRecordingConfiguration_StartTriggerValue", 0.0, "EchoCurveStorageExtendedRecordingConfiguration_StopTriggerValue", 0.0,
-			"EchoStorage_TriggerUnit", 0, "DeviceUnit", 45, "LastModificationDate", "",
-		};
-
 		private static readonly object[] calibrationVariables =
 		{
 			"WeighCalibrationMode", 1, "WeighCalibrationPoints", 0, "WeighCalibrationUnit", 61, "BeltScale_AdjustmentMode_Mode", 1,
@@ -366,31 +355,6 @@ namespace EddDtmSuite.Tests
 
 		/// <summary>A HART radar sensor's sub device type (measuring code 1, bus code 1): the sensor functions tell the family by it.</summary>
 		private const string sensorType = "11061";
-
-		[Fact]
-		public void EchoCurveStorageStartsTheRecordingWithItsTrigger()
-		{
-			DtmContext ctx = context("P3FMCW", "11164");
-			ctx.Plattform = "P3";
-			TextProvider dictionary = TestDtm.Texts();
-			Parameters parList;
-			InstanceVariables devData = deviceData(ctx, dictionary, out parList, echoVariables);
-			using (Run run = new Run(new AssistentSensorControl(), "StartEchoCurveStorageAssistent", ctx, dictionary, parList, devData))
-			{
-				Assert.Equal("step1", run.Step);
-				run.Forward();
-				Assert.Equal("stepFinal", run.Step);
-				run.Back();
-				Assert.Equal("step1", run.Step);
-				run.Forward();
-				run.Forward();
-				string action = Assert.Single(run.Actions);
-				Assert.StartsWith("EchoCurveStorage:<EchoCurveStorage selection=\"StartRecording\">", action);
-				run.Callback(jobResult(CommJob.JobTypes.echoCurveStorage, 1, "<EchoCurveStorage modificationDate=\"2026-12-13\"/>"));
-				Assert.True(run.Success);
-				Assert.Equal("2026-12-13", ((InstanceVariables)run.Result).GetVariable("LastModificationDate").ValueStr);
-			}
-		}
 
 		/// <summary>Cancel, after a step forward where the assistant has one without the device: the instance data stays as it was.</summary>
 		[Fact]

@@ -141,9 +141,11 @@ namespace DeviceStandIn
 		/// <summary>The NAMUR status the device reports (0 ok); SetVvoIdentification puts it into the table.</summary>
 		public byte NamurStatus { get; set; }
 
-		/// <summary>VVO3 indexes a P3 sensor answers from its state: its modification record, change counters, status signal and
-		/// the peak values of its electronics temperature.</summary>
-		public const int ModificationIndex = 14, ChangeCountersIndex = 16, SignalStatusIndex = 273, TemperaturePeaksIndex = 288;
+		/// <summary>VVO3 indexes a P3 sensor answers from its state: its modification record, change counters, status signal,
+		/// the peak values of its electronics temperature and the status of its echo curve recording.</summary>
+		public const int ModificationIndex = 14, ChangeCountersIndex = 16, SignalStatusIndex = 273, TemperaturePeaksIndex = 288, EchoRecordingStatusIndex = 6, DeviceModeIndex = 225, LinearisationIndex = 7;
+		/// <summary>VVO3 indexes of the echo curve recording's configuration (base, extended) and its start (enable 1) or stop (0), stored as written.</summary>
+		public static readonly byte[] EchoRecordingBaseAddress = { 252, 0, 122 }, EchoRecordingExtendedAddress = { 252, 0, 125 }, EchoRecordingEnableAddress = { 252, 0, 124 };
 		/// <summary>The device state (0 ok) and its detailed code of the status signal, beside NamurStatus.</summary>
 		public ushort DeviceState { get; set; }
 		public uint DetailedState { get; set; }
@@ -166,7 +168,10 @@ namespace DeviceStandIn
 		/// The answer of a VVO3 structure kept in the device's state (values high byte first): the status signal (NAMUR
 		/// status, device state, detailed state), the temperature peaks (time and value of the minimum, of the maximum), the
 		/// change counters (escaped 8[0..3]) and the modification record (their sum; day, month, year, hour, minute, second
-		/// of the last change, escaped 7[0..5]); null for any other parameter.
+		/// of the last change, escaped 7[0..5]), the echo curve recording's status (recording as last enabled, times of the
+		/// first and last curve, their number, time of the comparison curve: none recorded yet), its units (distance m, temperature
+		/// °C) and the first struct of its linearisation table (validity, two points X;Y) as written, else linear (0;0 and 100;100);
+		/// null for any other parameter.
 		/// </summary>
 		private byte[] Vvo3State(byte[] address)
 		{
@@ -188,6 +193,15 @@ namespace DeviceStandIn
 					break;
 				case SignalStatusIndex: data.Add(NamurStatus); add(DeviceState, 2); add(DetailedState, 4); break;
 				case TemperaturePeaksIndex: add(minTemperatureTime, 4); add(bits(minTemperature), 4); add(maxTemperatureTime, 4); add(bits(maxTemperature), 4); break;
+				case DeviceModeIndex: add(45, 2); add(32, 2); break;
+				case LinearisationIndex:
+					byte[] points = GetParameter(address);
+					if (points != null)
+						return points;
+					data.Add(1);
+					foreach (float point in new float[] { 0, 0, 100, 100 }) add(bits(point), 4);
+					break;
+				case EchoRecordingStatusIndex: data.Add((GetParameter(EchoRecordingEnableAddress) ?? new byte[1])[0]); for (int i = 0; i < 4; i++) add(0, 4); break;
 				default: return null;
 			}
 			return data.ToArray();

@@ -37,6 +37,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 echoManager.Host = this;
                 echoManager.NewEchoData += (sender, shot) => (pageControl as PageUc.Plics.EchoDataPage)?.NewEchoData(shot);
             }
+            // the curves stored in a P3 sensor, loaded beside its live curves after the upload
+            P3Functions p3 = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace) as P3Functions;
+            if (p3 != null && p3.EchoCurveStorageAvailable(new DtmMethodArgument(devData, context, dictionary, 0, paramList)))
+            {
+                echoManagerStorage = new EchoManager();
+                echoManagerStorage.SetEnv(devData, context, dictionary);
+                echoManagerStorage.Host = this;
+                echoManagerStorage.Mode = EchoManager.Modes.Storage;
+            }
             if (DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace).ImpedanceCurveAvailable(new DtmMethodArgument(devData, context, dictionary, 0, paramList)))
             {
                 impedanceCurveManager = new ImpedanceCurveManager();

@@ -1,0 +1,68 @@
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Windows.Forms;
+using DeviceStandIn;
+using FdtFrame;
+using Xunit;
+using ZALVAREN.EddDtmSuite.Runtime;
+using ZALVAREN.EddDtmSuite.Runtime.GUI;
+using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All;
+
+namespace EddDtmSuite.Tests
+{
+	/// <summary>
+	/// The assistants of a P3 radar and a radiation sensor as a user starts them: MainView on the family's description
+	/// (tests/data), a button of its page, the jobs through DtmBo and the device stand-in.
+	/// </summary>
+	public class TracAndP3AssistantTests
+	{
+		/// <summary>MainView online on the family's description with the device stand-in.</summary>
+		private static SpecialPagesTests.View online(string family, FieldDevice device)
+		{
+			device.SetVvoIdentification();
+			device.SetVvoParameters();
+			return new SpecialPagesTests.View(family, (dtm, frame) => Assert.True(Program.SetCommunication(dtm, new CommDtmStandIn.EthernetChannel(frame), device.VvoEndPoint.ToString(), new StringWriter())));
+		}
+
+		/// <summary>Opens the page of the node and clicks the button of the element; gives the assistant then shown, its texts in English.</summary>
+		private static Assistent2BaseControl start(SpecialPagesTests.View view, string node, string element)
+		{
+			Control button = AssistantTests.field<Control[]>(view.Open<genericPage>(node), "editFields").First(f => f != null && (string)f.Tag == element);
+			AssistantTests.field<Button>(button, "button").PerformClick();
+			Application.DoEvents();
+			Assistent2BaseControl host = SpecialPagesTests.Find<Assistent2BaseControl>(view.Main);
+			Assert.True(host != null, view.Log.ToString());
+			Assert.Empty(AssistantTests.texts(host).Where(t => t.Contains("?")));
+			return host;
+		}
+
+		/// <summary>049: the echo curve memory page of an FMCW radar starts the echo curve storage; its trigger chosen, the
+		/// device takes the recording configuration and starts recording.</summary>
+		[Fact]
+		public void EchoCurveStorageStartsTheRecordingWithItsTrigger()
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.24.1"), 0) { DtmId = "11164" })
+			using (SpecialPagesTests.View view = online("Fmcw", device))
+			{
+				// after the upload the view loads the curves stored in the device: none yet
+				SpecialPagesTests.WaitFor(() => AssistantTests.field<EchoManager>(view.Main, "echoManagerStorage").LastError != "", 20);
+				Assistent2BaseControl host = start(view, "Echo curve memory", "EchoStorageAssistent");
+				Assert.Equal("step1", AssistantTests.step(host));
+				ComboBox trigger = AssistantTests.field<ComboBox>(AssistantTests.field<object>(AssistantTests.field<Control>(host, "page"), "sgTrigger"), "dropdownList");
+				trigger.SelectedIndex = 1;
+				Application.DoEvents();
+				AssistantTests.forward(host);
+				Assert.Equal("stepFinal", AssistantTests.step(host));
+				Assert.Empty(AssistantTests.texts(host).Where(t => t.Contains("?")));
+				AssistantTests.forward(host);
+				Assert.True(host.IsDisposed, view.Log.ToString());
+				// the view then writes the assistant's data to the device
+				SpecialPagesTests.WaitFor(() => AssistantTests.field<object>(view.Main, "pendingCommJob") == null, 30);
+				// base configuration (VVO3 122): record mode, sample time, the triggered value; recording enabled (124)
+				Assert.Equal(1, device.GetParameter(FieldDevice.EchoRecordingBaseAddress)[5]);
+				Assert.Equal(new byte[] { 1 }, device.GetParameter(FieldDevice.EchoRecordingEnableAddress));
+			}
+		}
+	}
+}
