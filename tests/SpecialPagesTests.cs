@@ -244,7 +244,8 @@ namespace EddDtmSuite.Tests
 		/// <summary>The pages of the device families (029, 039, 040) open from the tree of their family's DTM and show its data
 		/// (a controller's and a plicsmobile's measuring points, outputs and measured values: those of their default
 		/// configuration; the linearisation pages of third generation sensors: the volume at 100 % and the filling height of
-		/// the adjustment; the diagnosis group of a fourth generation sensor: the pages below its node).</summary>
+		/// the adjustment; the diagnosis group of a fourth generation sensor: the pages below its node; a ProTrac's source
+		/// and the reference temperature of its temperature compensation).</summary>
 		[Theory]
 		[InlineData("Dis", "Options", "ConfigurationPageDis", "HART communication")]
 		[InlineData("Dis", "Measured value", "MeasValuePageDis", "Current")]
@@ -262,6 +263,8 @@ namespace EddDtmSuite.Tests
 		[InlineData("P3", "Linearisation table", "LinearizationPageFlex80", "100 % corresponds to 2000.0 l at a filling height of 9.000 m")]
 		[InlineData("Fmcw", "Linearisation table", "LinearizationPageFmcw", "100 % corresponds to 2000.0 l at a filling height of 9.000 m")]
 		[InlineData("Bar80", "Linearisation table", "LinearizationPageBar80", "100 % corresponds to 2000.0 l at a filling height of 2.000 m")]
+		[InlineData("ProTrac", "Source type", "SourceType", "Cs-137")]
+		[InlineData("ProTrac", "Temperature compensation", "TempCompPage", "20")]
 		public void FamilyPageOpensFromTheTree(string family, string node, string pageClass, string shown)
 		{
 			using (View view = new View(family))
