@@ -246,7 +246,8 @@ namespace EddDtmSuite.Tests
 		/// <summary>The pages of the device families (029, 039, 040) open from the tree of their family's DTM and show its data
 		/// (a controller's and a plicsmobile's measuring points, outputs, measured values, display, trend, event and access
 		/// pages: those of their default configuration; the linearisation pages of third generation sensors: the volume at 100 % and the filling height of
-		/// the adjustment; the diagnosis group of a fourth generation sensor: the pages below its node).</summary>
+		/// the adjustment; the diagnosis group of a fourth generation sensor: the pages below its node; a ProTrac's source
+		/// and the reference temperature of its temperature compensation).</summary>
 		[Theory]
 		[InlineData("Dis", "Options", "ConfigurationPageDis", "HART communication")]
 		[InlineData("Dis", "Measured value", "MeasValuePageDis", "Current")]
@@ -277,6 +278,8 @@ namespace EddDtmSuite.Tests
 		[InlineData("Ble", "Limit values", "LimitSearchPageBle", "Limit values")]
 		[InlineData("MetV2", "Operating state", "DisplayMetV2OperatingStatesPage", "Operating state 1")]
 		[InlineData("PulsFa", "Operating state", "DisplayAreasSettings", "Operating state 1")]
+		[InlineData("ProTrac", "Source type", "SourceType", "Cs-137")]
+		[InlineData("ProTrac", "Temperature compensation", "TempCompPage", "20")]
 		public void FamilyPageOpensFromTheTree(string family, string node, string pageClass, string shown)
 		{
 			using (View view = new View(family))
