@@ -4,6 +4,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
     using System.Drawing;
     using System.Windows.Forms;
     using ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation;
+    using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics;
 
     public partial class TrendView : System.Windows.Forms.UserControl
     {
@@ -152,42 +153,24 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             }
         }
 
-        /// <summary>
-        /// A button's tooltip text is its Tag; it shows in lblToolTip after the hover delay.
-        /// </summary>
         private void bt_MouseHover(object sender, EventArgs e)
         {
-            Control bt = (Control)sender;
-            if (!(bt.Tag is string) || (string)bt.Tag == "")
-                return;
-            lblToolTip.Text = (string)bt.Tag;
-            Point p = PointToClient(bt.Parent.PointToScreen(new Point(bt.Left, bt.Bottom + 2)));
-            lblToolTip.Location = new Point(Math.Max(0, Math.Min(p.X, Width - lblToolTip.Width)), p.Y);
-            timerToolTip.Interval = 500;
-            timerToolTip.Start();
+            CurveViewShared.ToolTipHover(this, lblToolTip, timerToolTip, sender);
         }
 
         private void bt_MouseMove(object sender, MouseEventArgs e)
         {
-            // Moving over the button restarts the delay while the tip is not shown yet.
-            if (!lblToolTip.Visible && timerToolTip.Enabled)
-            {
-                timerToolTip.Stop();
-                timerToolTip.Start();
-            }
+            CurveViewShared.ToolTipMove(lblToolTip, timerToolTip);
         }
 
         private void bt_MouseLeave(object sender, EventArgs e)
         {
-            timerToolTip.Stop();
-            lblToolTip.Visible = false;
+            CurveViewShared.ToolTipShow(lblToolTip, timerToolTip, false);
         }
 
         private void timerToolTip_Tick(object sender, EventArgs e)
         {
-            timerToolTip.Stop();
-            lblToolTip.Visible = true;
-            lblToolTip.BringToFront();
+            CurveViewShared.ToolTipShow(lblToolTip, timerToolTip, true);
         }
 
         /// <summary>

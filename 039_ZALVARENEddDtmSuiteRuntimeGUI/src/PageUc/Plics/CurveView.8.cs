@@ -209,15 +209,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
         /// <summary>The progress bar: the done part in the bar colour, the percentage on it.</summary>
         private void panelProgress_Paint(object sender, PaintEventArgs e)
         {
-            Rectangle r = panelProgress.ClientRectangle;
-            e.Graphics.DrawRectangle(Pens.Gray, r.X, r.Y, r.Width - 1, r.Height - 1);
-            using (Brush bar = new SolidBrush(barCol))
-                e.Graphics.FillRectangle(bar, r.X + 1, r.Y + 1, (r.Width - 2) * Math.Min(100, progress) / 100, r.Height - 2);
-            StringFormat sf = new StringFormat();
-            sf.Alignment = StringAlignment.Center;
-            sf.LineAlignment = StringAlignment.Center;
-            using (Brush text = new SolidBrush(textCol))
-                e.Graphics.DrawString(progress.ToString() + " %", fnt ?? Font, text, r, sf);
+            CurveViewShared.PaintProgress(panelProgress, e, progress, barCol, textCol, fnt ?? Font);
         }
     }
 }

@@ -164,15 +164,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             string[,] echodata;
             string[,] stoerEchodata;
             BuildEchodataTables(out echodata, out stoerEchodata);
-            PrintDetails details = new PrintDetails();
-            EchoSensorInfo esi = GetSensorInfo != null ? GetSensorInfo() : null;
-            if (esi != null)
-            {
-                details.DeviceName = esi.DeviceName;
-                details.DeviceTag = esi.Tag;
-                details.SerialNr = esi.SerialNumber;
-                details.RecordDtmVersion = esi.DtmVersion;
-            }
+            PrintDetails details = CurveViewShared.DetailsOf(GetSensorInfo != null ? GetSensorInfo() : null);
             using (Bitmap bmp = BuildCurvesForPrinting())
                 PrintDocument(bmp, lblDatum.Text, System.IO.Path.GetFileName(fileName), tbShotNr.Text, echodata, stoerEchodata,
                     GetComment != null ? GetComment() : "", details);
@@ -258,35 +250,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             stoerEchodata = new string[0, 4];
             if (context.Plattform == "P3")
             {
-                EchosDataP3 echos = es.GetItemData((int)EchoShot.EchoShotItems.EchosP3) as EchosDataP3;
-                if (echos != null && echos.EchoDatenP3 != null)
-                {
-                    echodata = new string[echos.EchoDatenP3.Length, 7];
-                    for (int i = 0; i < echos.EchoDatenP3.Length; i++)
-                    {
-                        EchoDataElementP3 e = echos.EchoDatenP3[i];
-                        echodata[i, 0] = ToShowUnit(e.Ort).ToString("0.000");
-                        echodata[i, 1] = e.Amplitude.ToString("0.0");
-                        echodata[i, 2] = ToShowUnit(e.Laenge).ToString("0.000");
-                        echodata[i, 3] = e.Stoerechow.ToString("0");
-                        echodata[i, 4] = e.Messsicherheit.ToString("0.0");
-                        echodata[i, 5] = e.Mobilitaet.ToString("0");
-                        echodata[i, 6] = e.Fuellstandsw.ToString("0");
-                    }
-                }
-                FalseSignalsDataP3 falseSignals = es.GetItemData((int)EchoShot.EchoShotItems.FalseSignalsP3) as FalseSignalsDataP3;
-                if (falseSignals != null && falseSignals.FalseSignalDataP3 != null)
-                {
-                    stoerEchodata = new string[falseSignals.FalseSignalDataP3.Length, 4];
-                    for (int i = 0; i < falseSignals.FalseSignalDataP3.Length; i++)
-                    {
-                        FalseSignalDataElementP3 f = falseSignals.FalseSignalDataP3[i];
-                        stoerEchodata[i, 0] = f.IdNr.ToString();
-                        stoerEchodata[i, 1] = ToShowUnit(f.Begin).ToString("0.000");
-                        stoerEchodata[i, 2] = ToShowUnit(f.End).ToString("0.000");
-                        stoerEchodata[i, 3] = f.Amplitude.ToString("0.0");
-                    }
-                }
+                CurveViewShared.EchodataTablesP3(es.GetItemData((int)EchoShot.EchoShotItems.EchosP3) as EchosDataP3,
+                    es.GetItemData((int)EchoShot.EchoShotItems.FalseSignalsP3) as FalseSignalsDataP3, ToShowUnit, ref echodata, ref stoerEchodata);
                 return;
             }
             EchodatenType echosP2 = es.GetItemData((int)EchoShot.EchoShotItems.Echos) as EchodatenType;
@@ -422,31 +387,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             }
             int x = (int)((dDist - fStartXShow) * panelBitmap.ClientSize.Width / (fEndXShow - fStartXShow));
             iXPositionOfLastEcho = x;
-            using (Graphics g = Graphics.FromImage(bmp))
-            {
-                g.TextRenderingHint = textRenderingHint;
-                g.DrawLine(Pens.DarkGray, x, 0, x, bmp.Height);
-                SizeF sz = g.MeasureString(txt, labelX.Font);
-                float tx = x + 4 + sz.Width < bmp.Width ? x + 4 : x - 4 - sz.Width;
-                float ty = Math.Max(0, Math.Min(bmp.Height - sz.Height, iYPositionOfInfo - sz.Height));
-                g.FillRectangle(Brushes.LightYellow, tx, ty, sz.Width, sz.Height);
-                g.DrawRectangle(Pens.Gray, tx, ty, sz.Width, sz.Height);
-                g.DrawString(txt, labelX.Font, Brushes.Black, tx, ty);
-            }
+            CurveViewShared.DrawInfoMark(bmp, x, iYPositionOfInfo, txt, labelX.Font, textRenderingHint);
             return bmp;
         }
 
         /// <summary>Shot number and track bar follow the manager's index.</summary>
         private void ShowShotPosition()
         {
-            if (GetCurrentIndex == null || GetNumberOfShots == null)
-                return;
-            int n = GetNumberOfShots();
-            int i = GetCurrentIndex() + 1;
-            tbShotNr.Text = i.ToString() + " / " + n.ToString();
-            trackBarSelectShotNr.Maximum = Math.Max(iTrackBarMin, n);
-            if (!bMBDownOnTB1)
-                trackBarSelectShotNr.Value = Math.Max(trackBarSelectShotNr.Minimum, Math.Min(trackBarSelectShotNr.Maximum, i));
+            CurveViewShared.ShowShotPosition(GetCurrentIndex, GetNumberOfShots, tbShotNr, trackBarSelectShotNr, iTrackBarMin, bMBDownOnTB1);
         }
 
         private void ToggleCurve(ref bool bActive, MenuItem mi, Action<bool> selected)
@@ -534,26 +482,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
         private void tbShotNr_KeyPress(object sender, KeyPressEventArgs e)
         {
-            if (e.KeyChar == (char)Keys.Return)
-            {
-                e.Handled = true;
-                int iShot;
-                if (int.TryParse(tbShotNr.Text.Split('/')[0].Trim(), out iShot) && GetNumberOfShots != null
-                    && iShot >= 1 && iShot <= GetNumberOfShots() && SetCurrentIndex != null)
-                    SetCurrentIndex(iShot - 1);
-                tbShotNr.ReadOnly = true;
-                ShowShotPosition();
-                panelBitmap.Focus();
-                buttonKeyControls.Focus();
-            }
-            else if (e.KeyChar == (char)Keys.Escape)
-            {
-                e.Handled = true;
-                tbShotNr.ReadOnly = true;
-                ShowShotPosition();
-            }
-            else if (!char.IsDigit(e.KeyChar) && !char.IsControl(e.KeyChar))
-                e.Handled = true;
+            CurveViewShared.ShotNrKeyPress(e, tbShotNr, GetNumberOfShots, SetCurrentIndex, ShowShotPosition, panelBitmap, buttonKeyControls);
         }
 
         /// <summary>While the slider is dragged only the number follows; the shot is loaded on release.</summary>
@@ -808,23 +737,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
         /// <summary>Shows the typed range; a range that is empty or not a number is not taken.</summary>
         private void btZoomsettingsOK_Click(object sender, EventArgs e)
         {
-            double dFrom, dTo, aFrom, aTo;
-            if (!double.TryParse(tbZoomsettingsDistanceFrom.Text, out dFrom) || !double.TryParse(tbZoomsettingsDistanceTo.Text, out dTo)
-                || !double.TryParse(tbZoomsettingsAmplitudeFrom.Text, out aFrom) || !double.TryParse(tbZoomsettingsAmplitudeTo.Text, out aTo)
-                || dFrom >= dTo || aFrom >= aTo)
-            {
-                System.Media.SystemSounds.Beep.Play();
+            if (!CurveViewShared.ReadZoomSettings(tbZoomsettingsDistanceFrom, tbZoomsettingsDistanceTo, tbZoomsettingsAmplitudeFrom, tbZoomsettingsAmplitudeTo,
+                iUnitId, ref fStartXShow, ref fEndXShow, ref fStartYShow, ref fEndYShow))
                 return;
-            }
-            if (iUnitId != 45)
-            {
-                dFrom = UnitConversionTable.ConvertUnit(dFrom, iUnitId, 45, null);
-                dTo = UnitConversionTable.ConvertUnit(dTo, iUnitId, 45, null);
-            }
-            fStartXShow = (float)dFrom;
-            fEndXShow = (float)dTo;
-            fStartYShow = (float)aFrom;
-            fEndYShow = (float)aTo;
             panelZoomsettings.Visible = false;
             ResetFrameSize();
             calcBitmapSize();

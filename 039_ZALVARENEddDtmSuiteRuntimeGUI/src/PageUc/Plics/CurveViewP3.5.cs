@@ -6,59 +6,29 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 {
     public partial class CurveViewP3 : UserControl, ICurveViewBase, IMessageFilter
     {
-        /// <summary>
-        /// Enlarges the picture by dx/dy pixels (white), keeping what is drawn; bmp and g are
-        /// replaced, so later drawing goes to the enlarged picture.
-        /// </summary>
         private void ResizePicture(ref Bitmap bmp, ref Graphics g, int dx, int dy)
         {
-            Bitmap bmpNew = new Bitmap(bmp.Width + dx, bmp.Height + dy);
-            Graphics gNew = Graphics.FromImage(bmpNew);
-            gNew.TextRenderingHint = g.TextRenderingHint;
-            gNew.Clear(Color.White);
-            gNew.DrawImage(bmp, 0, 0, bmp.Width, bmp.Height);
-            g.Dispose();
-            bmp.Dispose();
-            bmp = bmpNew;
-            g = gNew;
+            CurveViewShared.ResizePicture(ref bmp, ref g, dx, dy);
         }
 
-        /// <summary>
-        /// A button's tooltip text is its Tag; it shows in lblToolTip after the hover delay.
-        /// </summary>
         private void bt_MouseHover(object sender, EventArgs e)
         {
-            Control bt = (Control)sender;
-            if (!(bt.Tag is string) || (string)bt.Tag == "")
-                return;
-            lblToolTip.Text = (string)bt.Tag;
-            Point p = PointToClient(bt.Parent.PointToScreen(new Point(bt.Left, bt.Bottom + 2)));
-            lblToolTip.Location = new Point(Math.Max(0, Math.Min(p.X, Width - lblToolTip.Width)), p.Y);
-            timerToolTip.Interval = 500;
-            timerToolTip.Start();
+            CurveViewShared.ToolTipHover(this, lblToolTip, timerToolTip, sender);
         }
 
         private void bt_MouseMove(object sender, MouseEventArgs e)
         {
-            // Moving over the button restarts the delay while the tip is not shown yet.
-            if (!lblToolTip.Visible && timerToolTip.Enabled)
-            {
-                timerToolTip.Stop();
-                timerToolTip.Start();
-            }
+            CurveViewShared.ToolTipMove(lblToolTip, timerToolTip);
         }
 
         private void bt_MouseLeave(object sender, EventArgs e)
         {
-            timerToolTip.Stop();
-            lblToolTip.Visible = false;
+            CurveViewShared.ToolTipShow(lblToolTip, timerToolTip, false);
         }
 
         private void timerToolTip_Tick(object sender, EventArgs e)
         {
-            timerToolTip.Stop();
-            lblToolTip.Visible = true;
-            lblToolTip.BringToFront();
+            CurveViewShared.ToolTipShow(lblToolTip, timerToolTip, true);
         }
 
         /// <summary>
@@ -104,20 +74,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             fEndYBack = fEndYShow;
         }
 
-        /// <summary>
-        /// Size of a picture covering the Back range at the scale of the shown range.
-        /// </summary>
-        private Size backBitmapSize()
-        {
-            int w = panelBitmap.Width;
-            int h = panelBitmap.Height;
-            if (fEndXShow != fStartXShow)
-                w = (int)Math.Round(panelBitmap.Width * (double)(fEndXBack - fStartXBack) / (fEndXShow - fStartXShow));
-            if (fEndYShow != fStartYShow)
-                h = (int)Math.Round(panelBitmap.Height * (double)(fEndYBack - fStartYBack) / (fEndYShow - fStartYShow));
-            return new Size(Math.Max(1, w), Math.Max(1, h));
-        }
-
         private static void replaceImage(ref Image target, Image newImage)
         {
             if (target != null)
@@ -132,24 +88,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
         {
             if (ecv == null || ecv.SensorInfo == null || panelBitmap.Width <= 0 || panelBitmap.Height <= 0)
                 return;
-            Size size = backBitmapSize();
+            Size size = CurveViewShared.BackBitmapSize(panelBitmap, fStartXShow, fEndXShow, fStartYShow, fEndYShow, fStartXBack, fEndXBack, fStartYBack, fEndYBack);
             int curveCodierung = 0;
             if (context.Plattform == "P3")
-            {
-                if (bEchoCurveActive) curveCodierung += 16384;
-                if (bDetectionCurveActive) curveCodierung += 8192;
-                if (bErrorCurveActive) curveCodierung += 32768;
-                if (bRawCurveActive) curveCodierung += 4096;
-                if (bEchoCurveComparisonActive) curveCodierung += 65536;
-                if (bOverfillActive) curveCodierung += 131072;
-                if (bRawCurveVoltActive) curveCodierung += 1048576;
-                if (bBaselineCurveActive) curveCodierung += 2097152;
-                if (bDifferenceBaselineCurveActive) curveCodierung += 4194304;
-                if (bDetectionCurveVoltPosActive) curveCodierung += 8388608;
-                if (bDetectionCurveVoltNegActive) curveCodierung += 16777216;
-                if (bSilFunctionTestWithMediumActive) curveCodierung += 67108864;
-                if (bSilFunctionTestWithoutMediumActive) curveCodierung += 134217728;
-            }
+                curveCodierung = ActiveCurveTypes();
             else
             {
                 if (bEchoCurveActive) curveCodierung += 1024;
@@ -239,29 +181,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             getBitmap();
         }
 
-        /// <summary>
-        /// + and - zoom like the buttons, Home shows the whole picture; the arrow keys are taken
-        /// by PreFilterMessage.
-        /// </summary>
         private void controlsPanelBitmap_KeyDown(object sender, KeyEventArgs e)
         {
-            switch (e.KeyCode)
-            {
-                case Keys.Add:
-                case Keys.Oemplus:
-                    btZoomIn_Click(this, EventArgs.Empty);
-                    break;
-                case Keys.Subtract:
-                case Keys.OemMinus:
-                    btZoomOut_Click(this, EventArgs.Empty);
-                    break;
-                case Keys.Home:
-                    bt100Percent_Click(this, EventArgs.Empty);
-                    break;
-                default:
-                    return;
-            }
-            e.Handled = true;
+            CurveViewShared.ZoomKeys(e, btZoomIn_Click, btZoomOut_Click, bt100Percent_Click);
         }
 
         /// <summary>

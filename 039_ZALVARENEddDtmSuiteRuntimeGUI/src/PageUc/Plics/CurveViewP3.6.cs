@@ -373,42 +373,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                 return;
             string[,] echodata = new string[0, 7];
             string[,] stoerEchodata = new string[0, 4];
-            if (edtP3 != null && edtP3.EchoDatenP3 != null)
-            {
-                echodata = new string[edtP3.EchoDatenP3.Length, 7];
-                for (int i = 0; i < edtP3.EchoDatenP3.Length; i++)
-                {
-                    EchoDataElementP3 e = edtP3.EchoDatenP3[i];
-                    echodata[i, 0] = ToShowUnit(e.Ort).ToString("0.000");
-                    echodata[i, 1] = e.Amplitude.ToString("0.0");
-                    echodata[i, 2] = ToShowUnit(e.Laenge).ToString("0.000");
-                    echodata[i, 3] = e.Stoerechow.ToString("0");
-                    echodata[i, 4] = e.Messsicherheit.ToString("0.0");
-                    echodata[i, 5] = e.Mobilitaet.ToString("0");
-                    echodata[i, 6] = e.Fuellstandsw.ToString("0");
-                }
-            }
-            if (edtFalseSigP3 != null && edtFalseSigP3.FalseSignalDataP3 != null)
-            {
-                stoerEchodata = new string[edtFalseSigP3.FalseSignalDataP3.Length, 4];
-                for (int i = 0; i < edtFalseSigP3.FalseSignalDataP3.Length; i++)
-                {
-                    FalseSignalDataElementP3 f = edtFalseSigP3.FalseSignalDataP3[i];
-                    stoerEchodata[i, 0] = f.IdNr.ToString();
-                    stoerEchodata[i, 1] = ToShowUnit(f.Begin).ToString("0.000");
-                    stoerEchodata[i, 2] = ToShowUnit(f.End).ToString("0.000");
-                    stoerEchodata[i, 3] = f.Amplitude.ToString("0.0");
-                }
-            }
-            PrintDetails details = new PrintDetails();
-            EchoSensorInfo esi = GetSensorInfo != null ? GetSensorInfo() : null;
-            if (esi != null)
-            {
-                details.DeviceName = esi.DeviceName;
-                details.DeviceTag = esi.Tag;
-                details.SerialNr = esi.SerialNumber;
-                details.RecordDtmVersion = esi.DtmVersion;
-            }
+            CurveViewShared.EchodataTablesP3(edtP3, edtFalseSigP3, ToShowUnit, ref echodata, ref stoerEchodata);
+            PrintDetails details = CurveViewShared.DetailsOf(GetSensorInfo != null ? GetSensorInfo() : null);
             using (Bitmap bmp = BuildCurvesForPrinting())
                 PrintDocument(bmp, lblDatum.Text, Path.GetFileName(fileName), tbShotNr.Text, echodata, stoerEchodata,
                     GetComment != null ? GetComment() : "", details);
@@ -645,31 +611,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             string txt = ToShowUnit(dDist).ToString("0.000") + " " + unitNames.Unit(iUnitId) + "\n" + dAmp.ToString("0.00") + " " + labelY.Text;
             int x = (int)((dDist - fStartXShow) * panelBitmap.ClientSize.Width / (fEndXShow - fStartXShow));
             iXPositionOfLastEcho = x;
-            using (Graphics g = Graphics.FromImage(bmp))
-            {
-                g.TextRenderingHint = textRenderingHint;
-                g.DrawLine(Pens.DarkGray, x, 0, x, bmp.Height);
-                SizeF sz = g.MeasureString(txt, labelX.Font);
-                float tx = x + 4 + sz.Width < bmp.Width ? x + 4 : x - 4 - sz.Width;
-                float ty = Math.Max(0, Math.Min(bmp.Height - sz.Height, iYPositionOfInfo - sz.Height));
-                g.FillRectangle(Brushes.LightYellow, tx, ty, sz.Width, sz.Height);
-                g.DrawRectangle(Pens.Gray, tx, ty, sz.Width, sz.Height);
-                g.DrawString(txt, labelX.Font, Brushes.Black, tx, ty);
-            }
+            CurveViewShared.DrawInfoMark(bmp, x, iYPositionOfInfo, txt, labelX.Font, textRenderingHint);
             return bmp;
         }
 
         /// <summary>Shot number and track bar follow the manager's index.</summary>
         private void ShowShotPosition()
         {
-            if (GetCurrentIndex == null || GetNumberOfShots == null)
-                return;
-            int n = GetNumberOfShots();
-            int i = GetCurrentIndex() + 1;
-            tbShotNr.Text = i.ToString() + " / " + n.ToString();
-            trackBarSelectShotNr.Maximum = Math.Max(iTrackBarMin, n);
-            if (!bMBDownOnTB1)
-                trackBarSelectShotNr.Value = Math.Max(trackBarSelectShotNr.Minimum, Math.Min(trackBarSelectShotNr.Maximum, i));
+            CurveViewShared.ShowShotPosition(GetCurrentIndex, GetNumberOfShots, tbShotNr, trackBarSelectShotNr, iTrackBarMin, bMBDownOnTB1);
         }
 
         /// <summary>
@@ -709,19 +658,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                 pFrame.AutoScroll = false;
                 pFrame = null;
             }
-        }
-
-        private void paintProgress(Panel p, PaintEventArgs e)
-        {
-            Rectangle r = p.ClientRectangle;
-            e.Graphics.DrawRectangle(Pens.Gray, r.X, r.Y, r.Width - 1, r.Height - 1);
-            using (Brush bar = new SolidBrush(barCol))
-                e.Graphics.FillRectangle(bar, r.X + 1, r.Y + 1, (r.Width - 2) * Math.Min(100, progress) / 100, r.Height - 2);
-            StringFormat sf = new StringFormat();
-            sf.Alignment = StringAlignment.Center;
-            sf.LineAlignment = StringAlignment.Center;
-            using (Brush text = new SolidBrush(textCol))
-                e.Graphics.DrawString(progress.ToString() + " %", fnt ?? Font, text, r, sf);
         }
 
         #endregion
@@ -790,25 +726,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
         private void tbShotNr_KeyPress(object sender, KeyPressEventArgs e)
         {
-            if (e.KeyChar == (char)Keys.Return)
-            {
-                e.Handled = true;
-                int iShot;
-                if (int.TryParse(tbShotNr.Text.Split('/')[0].Trim(), out iShot) && GetNumberOfShots != null
-                    && iShot >= 1 && iShot <= GetNumberOfShots() && SetCurrentIndex != null)
-                    SetCurrentIndex(iShot - 1);
-                tbShotNr.ReadOnly = true;
-                ShowShotPosition();
-                buttonKeyControls.Focus();
-            }
-            else if (e.KeyChar == (char)Keys.Escape)
-            {
-                e.Handled = true;
-                tbShotNr.ReadOnly = true;
-                ShowShotPosition();
-            }
-            else if (!char.IsDigit(e.KeyChar) && !char.IsControl(e.KeyChar))
-                e.Handled = true;
+            CurveViewShared.ShotNrKeyPress(e, tbShotNr, GetNumberOfShots, SetCurrentIndex, ShowShotPosition, buttonKeyControls);
         }
 
         /// <summary>While the slider is dragged only the number follows; the shot is loaded on release.</summary>
@@ -956,23 +874,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
         /// <summary>Shows the typed range; a range that is empty or not a number is not taken.</summary>
         private void btZoomsettingsOK_Click(object sender, EventArgs e)
         {
-            double dFrom, dTo, aFrom, aTo;
-            if (!double.TryParse(tbZoomsettingsDistanceFrom.Text, out dFrom) || !double.TryParse(tbZoomsettingsDistanceTo.Text, out dTo)
-                || !double.TryParse(tbZoomsettingsAmplitudeFrom.Text, out aFrom) || !double.TryParse(tbZoomsettingsAmplitudeTo.Text, out aTo)
-                || dFrom >= dTo || aFrom >= aTo)
-            {
-                System.Media.SystemSounds.Beep.Play();
+            if (!CurveViewShared.ReadZoomSettings(tbZoomsettingsDistanceFrom, tbZoomsettingsDistanceTo, tbZoomsettingsAmplitudeFrom, tbZoomsettingsAmplitudeTo,
+                iUnitId, ref fStartXShow, ref fEndXShow, ref fStartYShow, ref fEndYShow))
                 return;
-            }
-            if (iUnitId != 45)
-            {
-                dFrom = UnitConversionTable.ConvertUnit(dFrom, iUnitId, 45, null);
-                dTo = UnitConversionTable.ConvertUnit(dTo, iUnitId, 45, null);
-            }
-            fStartXShow = (float)dFrom;
-            fEndXShow = (float)dTo;
-            fStartYShow = (float)aFrom;
-            fEndYShow = (float)aTo;
             panelZoomsettings.Visible = false;
             ResetFrameSize();
             calcBitmapSize();
@@ -1076,12 +980,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
         private void panelProgress_Paint(object sender, PaintEventArgs e)
         {
-            paintProgress(panelProgress, e);
+            CurveViewShared.PaintProgress(panelProgress, e, progress, barCol, textCol, fnt ?? Font);
         }
 
         private void panelProgress2_Paint(object sender, PaintEventArgs e)
         {
-            paintProgress(panelProgress2, e);
+            CurveViewShared.PaintProgress(panelProgress2, e, progress, barCol, textCol, fnt ?? Font);
         }
 
         /// <summary>A click beside the picture closes the open curve panels.</summary>
