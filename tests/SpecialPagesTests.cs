@@ -102,6 +102,12 @@ namespace EddDtmSuite.Tests
 					written.Add(Path.Combine(xml, "Application_Met-v2G1.xml"));
 					File.WriteAllText(written.Last(), doc.DocumentElement["MetApplications"].OuterXml);
 				}
+				// a family's error codes, by which its functions name the device's states
+				if (doc.DocumentElement["DeviceErrorCodes"] != null)
+				{
+					written.Add(Path.Combine(xml, "DeviceErrorCodes_" + doc.DocumentElement["DeviceErrorCodes"].GetAttribute("Family") + ".xml"));
+					File.WriteAllText(written.Last(), doc.DocumentElement["DeviceErrorCodes"].OuterXml);
+				}
 				return Program.DeviceType.Replace("\"11061\"", "\"" + info.GetAttribute("DeviceTypeId") + "\"");
 			}
 

@@ -35,12 +35,24 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (jrd.JobType != JT.ident && context.OnlineInfo.TypeCheckState != OnlineDeviceTypeInfo.TypeCheckInfo.checkedOk
                 && !System.Linq.Enumerable.Any(System.Linq.Enumerable.OfType<CommJob>(jobs.Items), j => j.JobType == JT.ident))
                 newCommJob(new JobRequestData { JobType = JT.ident, FdtInvokeId = jrd.FdtInvokeId, GuiId = jrd.GuiId, SendFdtOnProgress = jrd.SendFdtOnProgress });
+            // the measured values are read round after round (cyclic) by one job: a view asking again, or another view,
+            // registers with the running job and hands it its request
+            CommJob reading = jrd.JobType != JT.dynamicValues ? null : System.Linq.Enumerable.FirstOrDefault(System.Linq.Enumerable.OfType<CommJob>(jobs.Items),
+                j => j.JobType == JT.dynamicValues && j.JobMode == CommJob.JobModes.cyclic && !j.NoLongerNeeded);
+            if (reading != null)
+            {
+                reading.RegisterGui(jrd.GuiId);
+                reading.SetJobParameter(jrd.SpecificData);
+                return true;
+            }
             CommJob job = createCommJob(jrd);
             if (job == null)
             {
                 Debug.WriteLine("DtmBo.newCommJob: no job for " + jrd.JobType + " in " + context.FunctionNameSpace);
                 return false;
             }
+            if (jrd.JobType == JT.dynamicValues)
+                job.JobMode = CommJob.JobModes.cyclic;
             if (job.JobFinishedCallback == null)
                 job.JobFinishedCallback = jrd.JobFinishedCallback;
             requestedJobTypes[job] = jrd.JobType;

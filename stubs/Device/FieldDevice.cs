@@ -1,7 +1,7 @@
 // Stands in for a field device on the network: it takes the DTM's VVO telegrams over TCP on a loopback address and
 // answers them from a parameter table (a read returns the stored value, a write stores it; Write tells the commands
 // and change counters of the plics sensor it stands for; a lock request written with the device's PIN sets its lock
-// state, as do a ProTrac's lock parameters; a P3 sensor's status signal and temperature peaks come from its state) and Modbus register reads (function codes 3 and 4) from its register table,
+// state, as do a ProTrac's lock parameters; a P3 sensor's status signal and temperature peaks, a point switch's switching outputs and their simulation come from its state) and Modbus register reads (function codes 3 and 4) from its register table,
 // and answers the "WHO IS ZALVAREN?" discovery on UDP port 5678 of the same address. It keeps its own copy of the telegram framing
 // and check byte that the suite's comm code uses (request [transactionId][len][cmd][n][sub-addresses][data][CRC],
 // response [transactionId][len][data][CRC], len counting every byte after the first, CRC-8 polynomial 0x07).
@@ -162,6 +162,14 @@ namespace DeviceStandIn
 			}
 		}
 
+		/// <summary>VVO3 indexes of a point level switch: the states of its two switching outputs, their simulation (enable and
+		/// simulated state, written by the proof test) and the peaks of its front end temperature.</summary>
+		public const int SwitchingStatesIndex = 310, SimulationSwitchingState1Index = 172, FrontEndTemperaturePeaksIndex = 311;
+		/// <summary>The states of the switching outputs (0 off, 1 on) the switch measures; a simulation switched on puts its state in their place.</summary>
+		public byte[] SwitchingStates { get; } = { 0, 0 };
+		/// <summary>The front end temperature (°C), which stays as it is: its peaks are this value.</summary>
+		public float FrontEndTemperature { get; set; } = 30;
+
 		/// <summary>
 		/// The answer of a VVO3 structure kept in the device's state (values high byte first): the status signal (NAMUR
 		/// status, device state, detailed state), the temperature peaks (time and value of the minimum, of the maximum), the
@@ -188,6 +196,14 @@ namespace DeviceStandIn
 					break;
 				case SignalStatusIndex: data.Add(NamurStatus); add(DeviceState, 2); add(DetailedState, 4); break;
 				case TemperaturePeaksIndex: add(minTemperatureTime, 4); add(bits(minTemperature), 4); add(maxTemperatureTime, 4); add(bits(maxTemperature), 4); break;
+				case FrontEndTemperaturePeaksIndex: add(0, 4); add(bits(FrontEndTemperature), 4); add(0, 4); add(bits(FrontEndTemperature), 4); break;
+				case SwitchingStatesIndex:
+					for (int i = 0; i < SwitchingStates.Length; i++)
+					{
+						byte[] simulation = GetParameter(new byte[] { 252, 0, (byte)(SimulationSwitchingState1Index + i) });
+						data.Add(simulation != null && simulation.Length == 2 && simulation[0] == 1 ? simulation[1] : SwitchingStates[i]);
+					}
+					break;
 				default: return null;
 			}
 			return data.ToArray();

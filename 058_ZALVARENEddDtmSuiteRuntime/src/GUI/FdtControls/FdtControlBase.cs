@@ -55,6 +55,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
 			context = DtmContext.DeSerialize(dtmBo.CallbackMessageString("GetContext", ""));
 			context.FunctionCall = DtmLibrary.DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
+			// the device functions the screens call read the DTM's data files (error codes, pictures ...) through the context
+			DtmLibrary.DataResourceProviderBase.InitAll4Dtm(context);
 			dictionary = new TextProvider(context.DtmPath + "\\language");
 			dictionary.ChangeLanguage(languageId(context));
 
@@ -87,6 +89,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 				DtmContext oldContext = context;
 				context = DtmContext.DeSerialize(messageData);
 				context.FunctionCall = DtmLibrary.DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
+				DtmLibrary.DataResourceProviderBase.InitAll4Dtm(context);
 				if (context.LanguageId != oldContext.LanguageId)
 					dictionary.ChangeLanguage(languageId(context));
 				executionContextChanged(oldContext);
