@@ -115,12 +115,12 @@ namespace EddDtmSuite.Tests
 		}
 
 		/// <summary>Clicks forward and waits until the assistant moves on (forward open again) or ends.</summary>
-		internal static void forward(Assistent2BaseControl host)
+		internal static void forward(Assistent2BaseControl host, int steps = 500)
 		{
 			Button b = field<Button>(host, "cmdFwd");
 			Assert.True(b.Enabled, "forward on " + step(host));
 			b.PerformClick();
-			Assert.True(View.Wait(() => host.IsDisposed || b.Enabled));
+			Assert.True(View.Wait(() => host.IsDisposed || b.Enabled, steps), "moved on from " + step(host));
 		}
 
 		/// <summary>Types the text into a text box of the assistant's page.</summary>
@@ -198,7 +198,7 @@ namespace EddDtmSuite.Tests
 		}
 
 		/// <summary>The offset correction: the device measures against the distance entered and takes the offset that
-		/// makes its distance that one.</summary>
+		/// makes its distance that one; at the end the view reads the device's data and details again.</summary>
 		[Fact]
 		public void OffsetCorrectionMakesTheDeviceMeasureTheDistanceEntered()
 		{
@@ -223,6 +223,8 @@ namespace EddDtmSuite.Tests
 				forward(host);
 				Assert.True(host.IsDisposed);
 				Assert.True(View.Wait(() => view.Apply.Enabled));
+				// the device details read from the device, both columns (the second one starts at half of the job)
+				Assert.Contains("Reading the device details 50%", view.Log.ToString());
 				Assert.Empty(view.Messages);
 			}
 		}
@@ -278,7 +280,8 @@ namespace EddDtmSuite.Tests
 				Assert.Equal("manual", step(host));
 				Assert.Empty(texts(host).Where(t => t.Contains("?")));
 				type(host, "sgSnr", "12345678");
-				forward(host);
+				// the device details read go to the new electronics too; the job then waits 10 s before it writes the date of the change
+				forward(host, 1500);
 				Assert.Equal("restore", step(host));
 				field<RadioButton>(field<Control>(host, "page"), "rbNone").Checked = true;
 				forward(host);

@@ -162,6 +162,20 @@ namespace DeviceStandIn
 			}
 		}
 
+		/// <summary>The device details (sensor details) in two columns (label, value): SetVvoParameters puts them into the table
+		/// as escaped 116[line, column, block] in blocks of 16 characters, where a hardware exchange writes them too.</summary>
+		public string[][] DeviceDetails { get; set; } =
+		{
+			new[] { "Measuring principle", "Frequency", "Measuring range" },
+			new[] { "Pulse radar", "26 GHz", "0 ... 35 m" }
+		};
+
+		/// <summary>A block of the device details the device does not hold (past a line's end, a line after the last): empty.</summary>
+		private static byte[] EmptyDetailsBlock(byte[] address)
+		{
+			return address.Length == 6 && address[0] == 0x10 && address[1] == 0x02 && address[2] == 116 ? new byte[0] : null;
+		}
+
 		/// <summary>VVO3 indexes of a point level switch: the states of its two switching outputs, their simulation (enable and
 		/// simulated state, written by the proof test) and the peaks of its front end temperature.</summary>
 		public const int SwitchingStatesIndex = 310, SimulationSwitchingState1Index = 172, FrontEndTemperaturePeaksIndex = 311;
@@ -249,7 +263,7 @@ namespace DeviceStandIn
 		/// packets of the false signal curve (none), 50[5,45] its scan rate, 18[1,0,48] the memory's end; escaped
 		/// 7[0..5,0,0] the date of the last change (year, month, day, hour, minute, second); escaped 44[1,0] the HART address and
 		/// 35[254,44,0,1,0] its range (lower;upper); escaped 29[4] the probe (no standpipe), 30[0,45] the standpipe length,
-		/// 126[0..1] the application type, 122[0..1] the averaging, 12[1|3,45,1,1] the offsets of the distance (m);
+		/// 126[0..1] the application type, 122[0..1] the averaging, 12[1|3,45,1,1] the offsets of the distance (m); escaped 116[line,column,block] the device details (DeviceDetails);
 		/// VVO3 226 the lock status (open).
 		/// </summary>
 		public void SetVvoParameters()
@@ -257,6 +271,10 @@ namespace DeviceStandIn
 			Func<string, byte[]> text = v => Encoding.GetEncoding("ISO-8859-1").GetBytes(v);
 			LockState = 0;
 			SetParameter(new byte[] { 3, 0 }, text(Tag));
+			for (byte column = 0; column < DeviceDetails.Length; column++)
+				for (byte line = 0; line < DeviceDetails[column].Length; line++)
+					for (byte block = 0; 16 * block < DeviceDetails[column][line].Length; block++)
+						SetParameter(new byte[] { 0x10, 0x02, 116, line, column, block }, text(DeviceDetails[column][line].Substring(16 * block, Math.Min(16, DeviceDetails[column][line].Length - 16 * block))));
 			SetParameter(new byte[] { 19, 0, 0 }, text(SerialNumber.ToString()));
 			SetParameter(new byte[] { 20, 0 }, text("4.2"));
 			SetParameter(new byte[] { 21, 0 }, text("45"));
@@ -554,7 +572,7 @@ namespace DeviceStandIn
 					else
 					{
 						byte[] stored = Vvo3State(address) ?? (BitConverter.ToString(address) == BitConverter.ToString(LoopCounterAddress)
-							? Encoding.ASCII.GetBytes((measuring.ElapsedMilliseconds / 20 & 0xFFFF).ToString()) : GetParameter(address));
+							? Encoding.ASCII.GetBytes((measuring.ElapsedMilliseconds / 20 & 0xFFFF).ToString()) : GetParameter(address)) ?? EmptyDetailsBlock(address);
 						if (stored == null)
 						{
 							payload.AddRange(new byte[] { 2, 1 }); // unknown parameter

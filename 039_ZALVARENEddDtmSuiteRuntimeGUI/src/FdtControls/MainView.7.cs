@@ -132,8 +132,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             menuItemExecuteDeviceTest.Visible = funcs.DeviceTestFunctionAvailable(arg);
             menuItemExecuteProofTest.Visible = funcs.SILProofTestFunctionAvailable(arg);
             menuItemExecuteWhgTest.Visible = funcs.WHGProofTestFunctionAvailable(arg);
-            // the SIL/WHG proof test of the other families is a wizard of their device description
-            // (GenericWizard), which no assistant host steps: only the point switches' assistant runs it
+            // the SIL/WHG proof test of the other families is a wizard of the description for the display
+            // module (003 GenericWizard, named by DeviceTypeInfo.XCOM_UsedGenericWizardDefinition), which
+            // nothing in the DTM loads or steps: only the point switches' assistant runs a proof test
             menuItemExecuteSilWhgTest.Visible = funcs.DeviceFunctionSilWhgTestFunctionAvailable(arg) && funcs is P3PointFunctions;
             menuItemPrintSeparator.Visible = menuItemExecuteDeviceTest.Visible || menuItemExecuteProofTest.Visible
                 || menuItemExecuteWhgTest.Visible || menuItemExecuteSilWhgTest.Visible;
