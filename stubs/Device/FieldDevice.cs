@@ -1,9 +1,10 @@
 // Stands in for a field device on the network: it takes the DTM's VVO telegrams over TCP on a loopback address and
 // answers them from a parameter table (a read returns the stored value, a write stores it; Write tells the commands
 // and change counters of the plics sensor it stands for; a lock request written with the device's PIN sets its lock
-// state, as do a ProTrac's lock parameters; a P3 sensor's status signal and temperature peaks come from its state, a point level
-// switch's impedance curve is sent in packets after its request; as a controller it gives its clock and diagnosis files and sends
-// PINs to its SIM card) and Modbus register reads (function codes 3 and 4) from its register table,
+// state, as do a ProTrac's lock parameters; a P3 sensor's status signal and temperature peaks, a point switch's switching
+// outputs and their simulation come from its state, a point level switch's impedance curve is sent in packets after its
+// request; as a controller it gives its clock and diagnosis files and sends PINs to its SIM card) and Modbus register reads
+// (function codes 3 and 4) from its register table,
 // and answers the "WHO IS ZALVAREN?" discovery on UDP port 5678 of the same address. It keeps its own copy of the telegram framing
 // and check byte that the suite's comm code uses (request [transactionId][len][cmd][n][sub-addresses][data][CRC],
 // response [transactionId][len][data][CRC], len counting every byte after the first, CRC-8 polynomial 0x07).
@@ -166,6 +167,28 @@ namespace DeviceStandIn
 			}
 		}
 
+		/// <summary>The device details (sensor details) in two columns (label, value): SetVvoParameters puts them into the table
+		/// as escaped 116[line, column, block] in blocks of 16 characters, where a hardware exchange writes them too.</summary>
+		public string[][] DeviceDetails { get; set; } =
+		{
+			new[] { "Measuring principle", "Frequency", "Measuring range" },
+			new[] { "Pulse radar", "26 GHz", "0 ... 35 m" }
+		};
+
+		/// <summary>A block of the device details the device does not hold (past a line's end, a line after the last): empty.</summary>
+		private static byte[] EmptyDetailsBlock(byte[] address)
+		{
+			return address.Length == 6 && address[0] == 0x10 && address[1] == 0x02 && address[2] == 116 ? new byte[0] : null;
+		}
+
+		/// <summary>VVO3 indexes of a point level switch: the states of its two switching outputs, their simulation (enable and
+		/// simulated state, written by the proof test) and the peaks of its front end temperature.</summary>
+		public const int SwitchingStatesIndex = 310, SimulationSwitchingState1Index = 172, FrontEndTemperaturePeaksIndex = 311;
+		/// <summary>The states of the switching outputs (0 off, 1 on) the switch measures; a simulation switched on puts its state in their place.</summary>
+		public byte[] SwitchingStates { get; } = { 0, 0 };
+		/// <summary>The front end temperature (°C), which stays as it is: its peaks are this value.</summary>
+		public float FrontEndTemperature { get; set; } = 30;
+
 		/// <summary>
 		/// The answer of a VVO3 structure kept in the device's state (values high byte first): the status signal (NAMUR
 		/// status, device state, detailed state), the temperature peaks (time and value of the minimum, of the maximum), the
@@ -216,6 +239,14 @@ namespace DeviceStandIn
 					foreach (float point in new float[] { 0, 0, 100, 100 }) add(bits(point), 4);
 					break;
 				case EchoRecordingStatusIndex: data.Add((GetParameter(EchoRecordingEnableAddress) ?? new byte[1])[0]); for (int i = 0; i < 4; i++) add(0, 4); break;
+				case FrontEndTemperaturePeaksIndex: add(0, 4); add(bits(FrontEndTemperature), 4); add(0, 4); add(bits(FrontEndTemperature), 4); break;
+				case SwitchingStatesIndex:
+					for (int i = 0; i < SwitchingStates.Length; i++)
+					{
+						byte[] simulation = GetParameter(new byte[] { 252, 0, (byte)(SimulationSwitchingState1Index + i) });
+						data.Add(simulation != null && simulation.Length == 2 && simulation[0] == 1 ? simulation[1] : SwitchingStates[i]);
+					}
+					break;
 				default: return null;
 			}
 			return data.ToArray();
@@ -307,15 +338,20 @@ namespace DeviceStandIn
 		/// packets of the false signal curve (none), 50[5,45] its scan rate, 18[1,0,48] the memory's end; escaped
 		/// 7[0..5,0,0] the date of the last change (year, month, day, hour, minute, second); escaped 44[1,0] the HART address and
 		/// 35[254,44,0,1,0] its range (lower;upper); escaped 29[4] the probe (no standpipe), 30[0,45] the standpipe length,
-		/// 126[0..1] the application type, 122[0..1] the averaging, 12[1|3,45,1,1] the offsets of the distance (m);
-		/// escaped 134[0,0,2] the values its trend memory holds (TrendMemorySize), whose settings (131..134[0,0,n]) and
-		/// action (135[0,0]: 0 stopped, 1 recording) are kept as written; VVO3 226 the lock status (open).
+		/// 126[0..1] the application type, 122[0..1] the averaging, 12[1|3,45,1,1] the offsets of the distance (m); escaped
+		/// 116[line,column,block] the device details (DeviceDetails); escaped 134[0,0,2] the values its trend memory holds
+		/// (TrendMemorySize), whose settings (131..134[0,0,n]) and action (135[0,0]: 0 stopped, 1 recording) are kept as
+		/// written; VVO3 226 the lock status (open).
 		/// </summary>
 		public void SetVvoParameters()
 		{
 			Func<string, byte[]> text = v => Encoding.GetEncoding("ISO-8859-1").GetBytes(v);
 			LockState = 0;
 			SetParameter(new byte[] { 3, 0 }, text(Tag));
+			for (byte column = 0; column < DeviceDetails.Length; column++)
+				for (byte line = 0; line < DeviceDetails[column].Length; line++)
+					for (byte block = 0; 16 * block < DeviceDetails[column][line].Length; block++)
+						SetParameter(new byte[] { 0x10, 0x02, 116, line, column, block }, text(DeviceDetails[column][line].Substring(16 * block, Math.Min(16, DeviceDetails[column][line].Length - 16 * block))));
 			SetParameter(new byte[] { 19, 0, 0 }, text(SerialNumber.ToString()));
 			SetParameter(new byte[] { 20, 0 }, text("4.2"));
 			SetParameter(new byte[] { 21, 0 }, text("45"));
@@ -623,7 +659,7 @@ namespace DeviceStandIn
 					else
 					{
 						byte[] stored = Vvo3State(address) ?? ControllerState(address) ?? (BitConverter.ToString(address) == BitConverter.ToString(LoopCounterAddress)
-							? Encoding.ASCII.GetBytes((measuring.ElapsedMilliseconds / 20 & 0xFFFF).ToString()) : GetParameter(address));
+							? Encoding.ASCII.GetBytes((measuring.ElapsedMilliseconds / 20 & 0xFFFF).ToString()) : GetParameter(address)) ?? EmptyDetailsBlock(address);
 						if (stored == null)
 						{
 							payload.AddRange(new byte[] { 2, 1 }); // unknown parameter
