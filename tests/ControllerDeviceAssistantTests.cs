@@ -18,12 +18,15 @@ namespace EddDtmSuite.Tests
 	/// </summary>
 	public class ControllerDeviceAssistantTests
 	{
-		/// <summary>MainView of the controller online on the device stand-in.</summary>
-		private static SpecialPagesTests.View online(FieldDevice device)
+		/// <summary>MainView of the controller (or another family of tests/data and its type) online on the device stand-in.</summary>
+		internal static SpecialPagesTests.View online(FieldDevice device, string family = "Met", string dtmId = "160699")
 		{
-			device.DtmId = "160699";
-			device.SetVvoController();
-			return new SpecialPagesTests.View("Met", (dtm, frame) =>
+			device.DtmId = dtmId;
+			if (family == "PM2")
+				device.SetVvoPlicsmobile();
+			else
+				device.SetVvoController();
+			return new SpecialPagesTests.View(family, (dtm, frame) =>
 			{
 				// the frame reaches the controller over Ethernet
 				Program.SetExportedVariable(dtm, "CommunicationHardwareSel", "4", TextWriter.Null);

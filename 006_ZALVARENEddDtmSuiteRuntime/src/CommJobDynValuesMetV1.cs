@@ -12,6 +12,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             notStarted = 0,
             setDynParam,
             getDynParam,
+            clock,
 
             done
         }
@@ -26,6 +27,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         private DtmContext context;
         private DynValuesMetList dynValueMetList;
         int buildCnt = 0;
+        // the device clock (StructDataYear 68[0,part,1,0]): a SetTime of the clock page writes it, each cycle reads it
+        private CommPacket clockComm;
+        private bool setTimeRequest, clockWrite;
+        private double newTimeDifference;
+        private int timeUploadCount;
 
         public CommJobDynValuesMetV1(JobRequestData initData, NetCommWrapper commServer,
                                     ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables devData, ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Parameters parList,
@@ -34,6 +40,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             : base(initData, commServer, dictionary)
         {
             jobType = JobTypes.dynamicValues;
+            // restarted once done (restart), reading the values until the view releases it
+            JobMode = JobModes.cyclic;
 
             state = States.notStarted;
 
@@ -47,6 +55,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             this.context = context;
 
             dynVarList = new XmlDocument();
+            if (initData.SpecificData != null && initData.SpecificData.StartsWith("<SetTime"))
+                SetJobParameter(initData.SpecificData);
+        }
+
+        /// <summary>The clock page's SetTime: the device's clock is set to the PC's time plus the difference (seconds).</summary>
+        public override void SetJobParameter(string jobParameter)
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(jobParameter);
+            if (doc.DocumentElement.Name == "SetTime")
+            {
+                newTimeDifference = DtmMethodsBase.DoubleParse(doc.DocumentElement.GetAttribute("difference"));
+                setTimeRequest = true;
+            }
         }
         public override void NewDevData(ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables newDevData)
         {
@@ -128,6 +150,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // getDynParam
                     case States.getDynParam:
                         if (GetDynParam())
+                        {
+                            state = States.clock;
+                            StateInitialized = false;
+                        }
+                        break;
+
+                    case States.clock:
+                        if (Clock())
                         {
                             state = States.done;
                             StateInitialized = false;
@@ -371,6 +401,47 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // The device status is derived from the whole list after every element has been
             // updated, so it must run after the loop.
             DynValuesMetList.SetDeviceStatus(dynVarList, context, dictionary);
+            return true;
+        }
+
+        /// <summary>Writes the clock when asked, then reads it: SB_001/SystemTimeDifference gets the device's time less the
+        /// PC's (seconds) and a new timeUploadCount. True once read (or failed).</summary>
+        bool Clock()
+        {
+            if (clockComm == null)
+            {
+                clockWrite = setTimeRequest;
+                setTimeRequest = false;
+                DateTime t = DateTime.Now.AddSeconds(newTimeDifference);
+                int[] parts = { t.Year, t.Month, t.Day, t.Hour, t.Minute, t.Second };
+                clockComm = commServer.NewCommPacket(clockWrite ? NetCommWrapper.Command.download : NetCommWrapper.Command.upload);
+                for (int i = 0; i < parts.Length; i++)
+                {
+                    clockComm.AddParameter(i + 1, CommPacket.StructDataYear, true, IndexBytes("0," + i + ",1,0"));
+                    if (clockWrite)
+                        clockComm.SetData(i + 1, parts[i].ToString());
+                }
+                return false;
+            }
+            if (!clockComm.PollAsync())
+                return false;
+            CommPacket packet = clockComm;
+            clockComm = null;
+            if (packet.GetCommStatus() > 1)
+                return true;
+            if (clockWrite)
+                return false;   // read back next
+            try
+            {
+                DateTime device = new DateTime(packet.GetDataInt(1), packet.GetDataInt(2), packet.GetDataInt(3), packet.GetDataInt(4), packet.GetDataInt(5), packet.GetDataInt(6));
+                XmlElement difference = (XmlElement)dynVarList.SelectSingleNode("DynValues/SB_001/SystemTimeDifference");
+                difference.SetAttribute("valueStr", (device - DateTime.Now).TotalSeconds.ToString("0"));
+                difference.SetAttribute("timeUploadCount", (++timeUploadCount).ToString());
+            }
+            catch (ArgumentOutOfRangeException)
+            {
+                // no valid time in the device
+            }
             return true;
         }
 

@@ -571,6 +571,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 case "StartAccessProtectionAssistent":
                     navigator = new AccessProtectionAssiNavigator(arg2, assistentType);
                     break;
+                case "StartAuthentificationBlePinPM2Assistent":
+                case "StartAuthentificationPskPM2Assistent":
+                    navigator = new AuthentificationPM2AssiNavigator(arg2, assistentType);
+                    break;
             }
             return true;
         }

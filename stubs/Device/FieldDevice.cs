@@ -2,7 +2,7 @@
 // answers them from a parameter table (a read returns the stored value, a write stores it; Write tells the commands
 // and change counters of the plics sensor it stands for; a lock request written with the device's PIN sets its lock
 // state, as do a ProTrac's lock parameters; a P3 sensor's status signal and temperature peaks come from its state, a point level
-// switch's impedance curve is sent in packets after its request; as a controller it gives its clock and diagnosis files and sends
+// switch's impedance curve is sent in packets after its request; as a controller it gives and takes its clock, gives its diagnosis files and sends
 // PINs to its SIM card) and Modbus register reads (function codes 3 and 4) from its register table,
 // and answers the "WHO IS ZALVAREN?" discovery on UDP port 5678 of the same address. It keeps its own copy of the telegram framing
 // and check byte that the suite's comm code uses (request [transactionId][len][cmd][n][sub-addresses][data][CRC],
@@ -707,7 +707,7 @@ namespace DeviceStandIn
 		/// <summary>
 		/// Puts a controller of type DtmId into the table: its identification and the parameters it shares with the plics
 		/// sensor (SetVvoIdentification, SetVvoParameters), its software 1.80.0 (escaped 10[2,1] 80); its clock (escaped
-		/// 68[0,part,1,0]: year, month, day, hour, minute, second) runs with this machine's.
+		/// 68[0,part,1,0]: year, month, day, hour, minute, second) runs with this machine's, ClockOffset ahead.
 		/// </summary>
 		public void SetVvoController()
 		{
@@ -716,13 +716,25 @@ namespace DeviceStandIn
 			SetParameter(new byte[] { 0x10, 0x02, 10, 2, 1 }, Encoding.ASCII.GetBytes("80"));
 		}
 
+		/// <summary>
+		/// Puts a plicsmobile into the table: a controller (SetVvoController) with its network state, its IP address (escaped
+		/// 267[0,0,1,0], the address it listens on; the telegram carries the low byte of the number) and its parameter storage
+		/// status (escaped 268: items separated by ';').
+		/// </summary>
+		public void SetVvoPlicsmobile()
+		{
+			SetVvoController();
+			SetParameter(new byte[] { 0x10, 0x02, 267 & 0xFF, 0, 0, 1, 0 }, VvoEndPoint.Address.GetAddressBytes());
+			SetParameter(new byte[] { 0x10, 0x02, 268 & 0xFF }, Encoding.ASCII.GetBytes("0;0;1"));
+		}
+
 		/// <summary>What a controller answers from its state to a read of the address; null for any other.</summary>
 		private byte[] ControllerState(byte[] address)
 		{
 			string key = BitConverter.ToString(address);
 			if (address.Length == 7 && address[0] == 0x10 && address[1] == 0x02 && address[2] == 68 && address[3] == 0 && address[4] < 6 && address[5] == 1 && address[6] == 0)
 			{
-				DateTime now = DateTime.Now;
+				DateTime now = DateTime.Now + ClockOffset;
 				return Encoding.ASCII.GetBytes(new[] { now.Year, now.Month, now.Day, now.Hour, now.Minute, now.Second }[address[4]].ToString());
 			}
 			if (key == BitConverter.ToString(FilePieceAddress))
@@ -740,10 +752,20 @@ namespace DeviceStandIn
 			return null;
 		}
 
-		/// <summary>Carries out a controller's file selection and SIM card request written (see DiagnosisFiles, SimCardPin).</summary>
+		/// <summary>How far the controller's clock is ahead of this machine's; a part of the clock written sets it.</summary>
+		public TimeSpan ClockOffset { get; set; }
+
+		/// <summary>Carries out a controller's clock part, file selection and SIM card request written (see DiagnosisFiles, SimCardPin).</summary>
 		private void ControllerRequest(byte[] address, byte[] value)
 		{
 			string key = BitConverter.ToString(address), text = Encoding.ASCII.GetString(value);
+			if (address.Length == 7 && address[0] == 0x10 && address[1] == 0x02 && address[2] == 68 && address[3] == 0 && address[4] < 6 && address[5] == 1 && address[6] == 0)
+			{
+				DateTime now = DateTime.Now, clock = now + ClockOffset;
+				int[] parts = { clock.Year, clock.Month, clock.Day, clock.Hour, clock.Minute, clock.Second };
+				parts[address[4]] = int.Parse(text);
+				ClockOffset = new DateTime(parts[0], parts[1], Math.Min(parts[2], DateTime.DaysInMonth(parts[0], parts[1])), parts[3], parts[4], parts[5]) - now;
+			}
 			if (key == BitConverter.ToString(FileSelectAddress))
 			{
 				string file;

@@ -1,0 +1,90 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Windows.Forms;
+using DeviceStandIn;
+using Xunit;
+using ZALVAREN.EddDtmSuite.Runtime.GUI;
+using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr;
+
+namespace EddDtmSuite.Tests
+{
+	/// <summary>
+	/// The online actions of the controller pages of 040 as a user runs them: MainView of a controller family (tests/data)
+	/// online on the device stand-in in its controller mode, the page chosen in the tree, its action through DtmBo and the
+	/// stand-in, which holds what was written.
+	/// </summary>
+	public class ControllerPagesOnlineTests
+	{
+		/// <summary>Escaped 138[5,0]: the plicsmobile's Bluetooth access code.</summary>
+		private static readonly byte[] bleCodeAddress = { 0x10, 0x02, 138, 5, 0 };
+
+		/// <summary>The plicsmobile's Bluetooth access page shows the code the device holds; its button starts the assistant, which
+		/// writes the new code to the device.</summary>
+		[Fact]
+		public void BluetoothAccessPageChangesTheAccessCodeOfThePlicsmobile()
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.31.1"), 0))
+			using (SpecialPagesTests.View view = ControllerDeviceAssistantTests.online(device, "PM2", "160763"))
+			{
+				device.SetParameter(bleCodeAddress, Encoding.ASCII.GetBytes("482915"));
+				AuthentificationBlePM2 page = view.Open<AuthentificationBlePM2>("Bluetooth access");
+				ZALVAREN.EddDtmSuite.sgControls.sgTextBox code = SpecialPagesTests.Find<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(page);
+				SpecialPagesTests.WaitFor(() => code.CurrentValue == "482915", 20);
+				Assert.Equal("482915", code.CurrentValue);
+				AssistantTests.field<Button>(AssistantTests.field<object>(page, "sgButtonPin"), "button").PerformClick();
+				Application.DoEvents();
+				Assistent2BaseControl host = SpecialPagesTests.Find<Assistent2BaseControl>(view.Main);
+				Assert.True(host != null, view.Log.ToString());
+				// the assistant reads the code again before the user types the new one
+				ZALVAREN.EddDtmSuite.sgControls.sgTextBox box = AssistantTests.field<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(AssistantTests.field<Control>(host, "page"), "sgTextBoxBlePin");
+				SpecialPagesTests.WaitFor(() => box.CurrentValue == "482915", 20);
+				Assert.DoesNotContain(AssistantTests.texts(view.Main), t => t.Contains("?"));
+				AssistantTests.type(host, "sgTextBoxBlePin", "135790");
+				AssistantTests.forward(host);
+				SpecialPagesTests.WaitFor(() => host.IsDisposed, 20);
+				Assert.True(host.IsDisposed);
+				Assert.Equal("135790", Encoding.ASCII.GetString(device.GetParameter(bleCodeAddress)));
+			}
+		}
+
+		/// <summary>The plicsmobile's network access page shows the network access code (PSK) the device holds, in groups of four.</summary>
+		[Fact]
+		public void NetworkAccessPageShowsTheAccessCodeOfThePlicsmobile()
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.31.2"), 0))
+			using (SpecialPagesTests.View view = ControllerDeviceAssistantTests.online(device, "PM2", "160763"))
+			{
+				device.SetParameter(bleCodeAddress, Encoding.ASCII.GetBytes("482915")); // read first
+				device.SetParameter(new byte[] { 0x10, 0x02, 98, 0, 9, 0, 0 }, Encoding.ASCII.GetBytes("K7QM2XW9PL4TZR8BN3VD"));
+				ZALVAREN.EddDtmSuite.sgControls.sgTextBox code = SpecialPagesTests.Find<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(view.Open<AuthentificationNetworkPM2>("Network access"), c => c.Name == "sgTextBoxPsk");
+				SpecialPagesTests.WaitFor(() => code.CurrentValue == "K7QM-2XW9-PL4T-ZR8B-N3VD", 20);
+				Assert.Equal("K7QM-2XW9-PL4T-ZR8B-N3VD", code.CurrentValue);
+			}
+		}
+
+		/// <summary>The controller's date/time page shows the controller's clock, two hours behind; taking over the PC's time and
+		/// writing it sets the controller's clock to it.</summary>
+		[Fact]
+		public void DateTimePageSetsTheControllerClockToThePcTime()
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.31.3"), 0) { ClockOffset = TimeSpan.FromHours(-2) })
+			using (SpecialPagesTests.View view = ControllerDeviceAssistantTests.online(device))
+			{
+				RealtimeClockMet page = view.Open<RealtimeClockMet>("Date/time");
+				DateTimePicker time = AssistantTests.field<DateTimePicker>(page, "dtpTime");
+				Button takeOver = AssistantTests.field<Button>(page, "buttonSetPcTime"), write = AssistantTests.field<Button>(page, "buttonDownload");
+				Func<double> shown = () => (time.Value - DateTime.Now).TotalMinutes;
+				SpecialPagesTests.WaitFor(() => write.Enabled && Math.Abs(shown() + 120) < 1, 20);
+				Assert.InRange(shown(), -121, -119);
+				takeOver.PerformClick();
+				SpecialPagesTests.WaitFor(() => Math.Abs(shown()) < 0.1);
+				write.PerformClick();
+				SpecialPagesTests.WaitFor(() => write.Enabled, 20);
+				Assert.InRange(device.ClockOffset.TotalSeconds, -5, 5);
+				Assert.InRange(shown(), -0.1, 0.1);
+			}
+		}
+	}
+}
