@@ -717,7 +717,7 @@ namespace DeviceStandIn
 		}
 
 		/// <summary>
-		/// Puts a plicsmobile into the table: a controller (SetVvoController) with its network state, its IP address (escaped
+		/// Puts a plicsmobile into the table: a controller (SetVvoController) with its IP address (escaped
 		/// 267[0,0,1,0], the address it listens on; the telegram carries the low byte of the number) and its parameter storage
 		/// status (escaped 268: items separated by ';').
 		/// </summary>
