@@ -350,7 +350,7 @@ namespace EddDtmSuite.Tests
         [Fact]
         public void EchoCurvePageRecordsTheCurveOfTheDevice()
         {
-            using (DeviceStandIn.FieldDevice device = new DeviceStandIn.FieldDevice(System.Net.IPAddress.Parse("127.0.2.1"), 0))
+            using (DeviceStandIn.FieldDevice device = new DeviceStandIn.FieldDevice(System.Net.IPAddress.Parse("127.0.32.1"), 0))
             using (AssistantTests.View online = new AssistantTests.View(device))
             {
                 // online parameterization: the view uploads the device, then reads its curve
@@ -365,11 +365,19 @@ namespace EddDtmSuite.Tests
                 Assert.Equal(EchoManager.States.Recording, manager.State);
                 // the curve of the upload and, recording, the next one
                 AssistantTests.View.Wait(() => manager.GetNumberOfShots() >= 2, 1000);
-                ((Button)curveView.Controls.Find("btStop", true)[0]).PerformClick();
+                ((Button)curveView.Controls.Find("btStop2", true)[0]).PerformClick();
+                Assert.Equal(EchoManager.States.Idle, manager.State);
                 Assert.True(manager.GetNumberOfShots() >= 2, manager.LastError);
-                EchoKurveData raw = new EchoKurveData(manager.GetShotFromIndex(manager.GetNumberOfShots() - 1).Items[(int)EchoShot.EchoShotItems.Rohwertkurve].SerializedData, 1);
-                Assert.Equal(device.EchoCurve.Select(b => (short)b).ToArray(), raw.CurveData);
                 Assert.NotEqual("", curveView.Controls.Find("lblDatum", true)[0].Text);
+                // a second online DTM of the same device starts its own echo file; the recorded shots stay and are shown
+                using (new AssistantTests.View(device))
+                    foreach (string step in new[] { "btFirst", "btLast" })
+                    {
+                        ((Button)curveView.Controls.Find(step, true)[0]).PerformClick();
+                        Assert.Equal(step == "btFirst" ? 0 : manager.GetNumberOfShots() - 1, manager.CurrentIndex);
+                        EchoKurveData raw = new EchoKurveData(AssistantTests.field<EchoShot>(curveView, "es").Items[(int)EchoShot.EchoShotItems.Rohwertkurve].SerializedData, 1);
+                        Assert.Equal(device.EchoCurve.Select(b => (short)b).ToArray(), raw.CurveData);
+                    }
             }
         }
 

@@ -41,6 +41,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         private bool bWaitingForTrigger;
         private bool bOnlineFile;
         private Modes mode = Modes.Default;
+        /// <summary>This manager's own folder for its online file: another DTM of the device creating its file keeps off this one.</summary>
+        private readonly string tempPath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
 
         public void SetEnv(InstanceVariables devData, DtmContext context, TextProvider dictionary)
         {
@@ -94,9 +96,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         }
 
         /// <summary>
-        /// Starts an online echo file for the connected device: a new temporary file, named by
-        /// its serial number (and the mode, so the managers of one device keep apart files),
-        /// with the device's sensor info.
+        /// Starts an online echo file for the connected device: a new temporary file in this
+        /// manager's own temp folder, named by its serial number (and the mode), with the
+        /// device's sensor info.
         /// </summary>
         public void InitNew(DtmContext context)
         {
@@ -105,7 +107,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             bWaitingForTrigger = false;
             EchoFileV2 file = new EchoFileV2();
             file.Dictionary = dictionary;
-            file.Filepath = Path.GetTempPath();
+            file.Filepath = Directory.CreateDirectory(tempPath).FullName;
             file.Filename = variableText("Serialnumber") + "_Echo" + (mode == Modes.Default ? "" : "_" + mode);
             file.Fileext = context.Plattform == "P3" ? EchoFileBase.EchoCurveP3Ext : EchoFileBase.EchoCurveP2Ext;
             file.Version = context.Plattform == "P3" ? EchoFileBase.CurrentFileVersionP3 : EchoFileBase.CurrentFileVersionP2;
