@@ -18,13 +18,8 @@ namespace EddDtmSuite.Tests
 		[Fact]
 		public void PointSwitchProofTestSimulatesTheOutputAndShowsTheResult()
 		{
-			using (DeviceStandIn.FieldDevice device = new DeviceStandIn.FieldDevice(System.Net.IPAddress.Parse("127.0.25.1"), 0) { DtmId = "1000010" })
+			using (DeviceStandIn.FieldDevice device = SpecialPagesTests.PointSwitch("127.0.25.1"))
 			{
-				device.SetVvoIdentification();
-				device.SetVvoParameters();
-				// a point level switch (measuring principle 1000) with Bluetooth (bus 8): the sub device type 1000010
-				device.SetParameter(new byte[] { 0x10, 0x02, 29, 1 }, System.Text.Encoding.ASCII.GetBytes("1000"));
-				device.SetParameter(new byte[] { 0x10, 0x02, 29, 6 }, System.Text.Encoding.ASCII.GetBytes("8"));
 				device.SetParameter(new byte[] { 0x10, 0x02, 33, 0, 0, 0 }, System.Text.Encoding.ASCII.GetBytes("1")); // WHG approval
 				using (View view = new View("Point", (dtm, frame) => Assert.True(Program.SetCommunication(dtm, new CommDtmStandIn.EthernetChannel(frame), device.VvoEndPoint.ToString(), new StringWriter()))))
 				{

@@ -491,18 +491,24 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
+		/// <summary>The device stand-in as a point level switch (measuring principle 1000) on Bluetooth (bus 8): the device type 1000010.</summary>
+		internal static DeviceStandIn.FieldDevice PointSwitch(string address)
+		{
+			DeviceStandIn.FieldDevice device = new DeviceStandIn.FieldDevice(System.Net.IPAddress.Parse(address), 0) { DtmId = "1000010" };
+			device.SetVvoIdentification();
+			device.SetVvoParameters();
+			device.SetParameter(new byte[] { 0x10, 0x02, 29, 1 }, System.Text.Encoding.ASCII.GetBytes("1000"));
+			device.SetParameter(new byte[] { 0x10, 0x02, 29, 6 }, System.Text.Encoding.ASCII.GetBytes("8"));
+			return device;
+		}
+
 		/// <summary>039: online, the impedance curve page of a point level switch records the device's curve: the device sends it
 		/// in packets through the DTM, the page shows it (101 points, 0 % to 100 %).</summary>
 		[Fact]
 		public void ImpedanceCurvePageShowsTheCurveOfTheDevice()
 		{
-			using (DeviceStandIn.FieldDevice device = new DeviceStandIn.FieldDevice(System.Net.IPAddress.Parse("127.0.26.2"), 0) { DtmId = "1000010" })
+			using (DeviceStandIn.FieldDevice device = PointSwitch("127.0.26.2"))
 			{
-				device.SetVvoIdentification();
-				device.SetVvoParameters();
-				// a point level switch (measuring principle 1000) on Bluetooth (bus 8): the device type 1000010
-				device.SetParameter(new byte[] { 0x10, 0x02, 29, 1 }, System.Text.Encoding.ASCII.GetBytes("1000"));
-				device.SetParameter(new byte[] { 0x10, 0x02, 29, 6 }, System.Text.Encoding.ASCII.GetBytes("8"));
 				using (View view = new View("Point", (dtm, frame) => Assert.True(Program.SetCommunication(dtm, new CommDtmStandIn.EthernetChannel(frame), device.VvoEndPoint.ToString(), new StringWriter()))))
 				{
 					ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics.ImpedanceCurve page = view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics.ImpedanceCurve>("Impedance curve");
