@@ -270,7 +270,7 @@ namespace EddDtmSuite.Tests
 			}, (request, requestData) =>
 			{
 				// the DTM answers the reading with the counts the device collected
-				if (request == "GetCountRateP3")
+				if (request == "GetCountRateP3" || request == "GetCounts")
 				{
 					CommServiceResult collected = new CommServiceResult { JobType = CommJob.JobTypes.dataCollect.ToString(), Success = 1,
 						SpecificData = "<DataCollect PageName=\"CalibrationGetCountsStatic\" CollectedCounts=\"1234\"/>" };

@@ -8,6 +8,7 @@ using Xunit;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All;
+using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 namespace EddDtmSuite.Tests
 {
@@ -18,11 +19,11 @@ namespace EddDtmSuite.Tests
 	public class TracAndP3AssistantTests
 	{
 		/// <summary>MainView online on the family's description with the device stand-in.</summary>
-		private static SpecialPagesTests.View online(string family, FieldDevice device)
+		private static SpecialPagesTests.View online(string family, FieldDevice device, bool offlineView = false)
 		{
 			device.SetVvoIdentification();
 			device.SetVvoParameters();
-			return new SpecialPagesTests.View(family, (dtm, frame) => Assert.True(Program.SetCommunication(dtm, new CommDtmStandIn.EthernetChannel(frame), device.VvoEndPoint.ToString(), new StringWriter())));
+			return new SpecialPagesTests.View(family, (dtm, frame) => Assert.True(Program.SetCommunication(dtm, new CommDtmStandIn.EthernetChannel(frame), device.VvoEndPoint.ToString(), new StringWriter())), offlineView);
 		}
 
 		/// <summary>Opens the page of the node and clicks the button of the element; gives the assistant then shown, its texts in English.</summary>
@@ -62,6 +63,36 @@ namespace EddDtmSuite.Tests
 				// base configuration (VVO3 122): record mode, sample time, the triggered value; recording enabled (124)
 				Assert.Equal(1, device.GetParameter(FieldDevice.EchoRecordingBaseAddress)[5]);
 				Assert.Equal(new byte[] { 1 }, device.GetParameter(FieldDevice.EchoRecordingEnableAddress));
+			}
+		}
+
+		/// <summary>049 and 045: the calibration assistant of a ProTrac (static belt scale) takes the count rate the device
+		/// collects and the weight entered as a new point of the calibration table.</summary>
+		[Fact]
+		public void ProTracCalibrationAddsTheWeighedPointWithTheDevicesCountRate()
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.33.1"), 0) { DtmId = "71180", MeasuringPrinciple = 9, CountRate = 120 })
+			using (SpecialPagesTests.View view = online("ProTrac", device, true))
+			{
+				Assistent2BaseControl host = start(view, "Service", "CalibrationAssistent");
+				Button forward = AssistantTests.field<Button>(host, "cmdFwd");
+				forward.PerformClick();
+				Application.DoEvents();
+				Assert.Equal("stepGetCounts", AssistantTests.step(host));
+				// forward waits for the count rate of the device
+				Assert.False(forward.Enabled);
+				AssistantTests.field<Button>(AssistantTests.field<Control>(host, "page"), "btnStart").PerformClick();
+				SpecialPagesTests.WaitFor(() => forward.Enabled, 30);
+				AssistantTests.forward(host);
+				Assert.Equal("stepCalGetWeightStatic", AssistantTests.step(host));
+				AssistantTests.type(host, "sgTextBoxWeight", "50");
+				AssistantTests.forward(host);
+				AssistantTests.forward(host);
+				Assert.True(host.IsDisposed, view.Log.ToString());
+				// the view holds the assistant's table (its download to the ProTrac is not yet served by the stand-in)
+				InstanceVariables data = AssistantTests.field<InstanceVariables>(view.Main, "devData");
+				Assert.Equal(1, data.GetVariable("WeighCalibrationPoints").ValueInt);
+				Assert.Equal(120.0, ((InstanceVariableArray)data.GetVariable("WeighCalibrationPointCountRate")).Variables[0].ValueDbl);
 			}
 		}
 	}

@@ -395,10 +395,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				}
 				// Any result other than alive data is acknowledged with "1" and not processed
 				// further.
-				if( csr.JobType != CommJob.JobTypes.dataCollect.ToString() )
+				if( csr.JobType != CommJob.JobTypes.dataCollect.ToString() && csr.JobType != CommJob.JobTypes.dataCollectP3.ToString() )
 					return "1";
 
-				if( csr.JobType == CommJob.JobTypes.dataCollect.ToString() )
 				{
 					P3TracFunctions pf = new P3TracFunctions();
 					// cast to string, check for data collect
@@ -534,7 +533,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				string resp = xmlDoc.InnerXml.ToString();
 				resp = dataCollect(msgKey, "1");
 
-				onAction("GetCountRateP3", resp, ref device);
+				// a ProTrac collects its counts by the data collect job of its generation
+				onAction(proTrac != null ? "GetCounts" : "GetCountRateP3", resp, ref device);
 			}
 			else	// dynamische Kalibrierung
 			{					

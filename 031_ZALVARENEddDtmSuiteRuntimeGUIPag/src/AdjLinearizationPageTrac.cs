@@ -1950,7 +1950,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Trac
 
         private void buttonNullrate_Click(object sender, EventArgs e)
         {
-            base.DoActions("StartAssistent", "StartNullrateCalibrationAssistent", blockNo);
+            base.DoActions("StartAssistent", "StartNullCalibrationAssistentTrac", blockNo);
         }
 
         private void buttonComment_Click(object sender, EventArgs e)

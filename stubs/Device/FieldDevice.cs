@@ -2,7 +2,7 @@
 // answers them from a parameter table (a read returns the stored value, a write stores it; Write tells the commands
 // and change counters of the plics sensor it stands for; a lock request written with the device's PIN sets its lock
 // state, as do a ProTrac's lock parameters; a P3 sensor's status signal and temperature peaks come from its state, a point level
-// switch's impedance curve is sent in packets after its request; as a controller it gives its clock and diagnosis files and sends
+// switch's impedance curve is sent in packets after its request; a radiation sensor's data collection gives the count rate it holds; as a controller it gives its clock and diagnosis files and sends
 // PINs to its SIM card) and Modbus register reads (function codes 3 and 4) from its register table,
 // and answers the "WHO IS ZALVAREN?" discovery on UDP port 5678 of the same address. It keeps its own copy of the telegram framing
 // and check byte that the suite's comm code uses (request [transactionId][len][cmd][n][sub-addresses][data][CRC],
@@ -41,6 +41,8 @@ namespace DeviceStandIn
 		public string DeviceType { get; set; } = "11061";
 		public string DtmId { get; set; } = "11061";
 		public string Tag { get; set; } = "Sensor";
+		/// <summary>The measuring principle the device names in its identification (0 pulse radar, 9 radiometric).</summary>
+		public int MeasuringPrinciple { get; set; }
 		/// <summary>The PIN a Bluetooth central must pair with; null when none is needed.</summary>
 		public string Pin { get; set; }
 		/// <summary>The pre-shared key (20 letters) the device's encrypted link wants; null when it wants none.</summary>
@@ -133,6 +135,28 @@ namespace DeviceStandIn
 				return false;
 			ProTracLockState = address == BitConverter.ToString(ProTracLockAddress) ? 1 : 2;
 			return true;
+		}
+
+		/// <summary>The count rate (ct/s) the radiation sensor measures.</summary>
+		public double CountRate { get; set; }
+
+		/// <summary>
+		/// A radiation sensor's data collection (escaped, values as text): written with its mode (180[3,32]) it is done at
+		/// once, its state (180[7,32]) then reads 2, else 0; the time to collect (179[20,0]) and the time left (178[34,16])
+		/// read 0, no source error (180[94,32]), the collected count rate (176[11,16,240]) is CountRate; a ProTrac's sum of
+		/// its change counters (8[4]) the sum of 8[0..3]; null for any other parameter.
+		/// </summary>
+		private byte[] DataCollectState(byte[] address)
+		{
+			switch (BitConverter.ToString(address))
+			{
+				case "10-02-08-04":
+					return Encoding.ASCII.GetBytes(Enumerable.Range(0, 4).Sum(i => int.Parse(Encoding.ASCII.GetString(GetParameter(new byte[] { 0x10, 0x02, 8, (byte)i }) ?? new byte[] { (byte)'0' }))).ToString());
+				case "10-02-B0-0B-10-F0": return Encoding.ASCII.GetBytes(CountRate.ToString(System.Globalization.CultureInfo.InvariantCulture));
+				case "10-02-B4-07-20": return Encoding.ASCII.GetBytes(GetParameter(new byte[] { 0x10, 0x02, 180, 3, 32 }) == null ? "0" : "2");
+				case "10-02-B3-14-00": case "10-02-B2-22-10": case "10-02-B4-5E-20": return Encoding.ASCII.GetBytes("0");
+				default: return null;
+			}
 		}
 
 		public void SetParameter(byte[] address, byte[] value)
@@ -270,7 +294,7 @@ namespace DeviceStandIn
 		/// <summary>
 		/// Puts the device's identification into its table as a plics (P2) sensor answers it (values as text): 93[0] the
 		/// family probe (20: P2), escaped 72[0,0] the device status (NamurStatus), 41[0,0] the serial number, 9 the device
-		/// name, 29[0] the device type number (DtmId's last three digits), 29[1] the measuring principle (0 pulse radar),
+		/// name, 29[0] the device type number (DtmId's last three digits), 29[1] the measuring principle (MeasuringPrinciple),
 		/// 29[6] the bus (3 HART two-wire), 10[2,0..2] and 10[0,0..2] the software and boot versions, 44[1,1] the HART
 		/// address, 33[0,0,0] no WHG approval, 29[8] HART off, 159[1,0,0] the fieldbus manufacturer; 11 the device name.
 		/// </summary>
@@ -282,7 +306,7 @@ namespace DeviceStandIn
 			SetParameter(new byte[] { 0x10, 0x02, 41, 0, 0 }, text(SerialNumber.ToString()));
 			SetParameter(new byte[] { 0x10, 0x02, 9 }, text(DeviceName));
 			SetParameter(new byte[] { 0x10, 0x02, 29, 0 }, text(int.Parse(DtmId.Substring(DtmId.Length - 3)).ToString()));
-			SetParameter(new byte[] { 0x10, 0x02, 29, 1 }, text("0"));
+			SetParameter(new byte[] { 0x10, 0x02, 29, 1 }, text(MeasuringPrinciple.ToString()));
 			SetParameter(new byte[] { 0x10, 0x02, 29, 6 }, text("3"));
 			foreach (byte part in new byte[] { 0, 2 })
 			{
@@ -622,7 +646,7 @@ namespace DeviceStandIn
 					}
 					else
 					{
-						byte[] stored = Vvo3State(address) ?? ControllerState(address) ?? (BitConverter.ToString(address) == BitConverter.ToString(LoopCounterAddress)
+						byte[] stored = Vvo3State(address) ?? ControllerState(address) ?? DataCollectState(address) ?? (BitConverter.ToString(address) == BitConverter.ToString(LoopCounterAddress)
 							? Encoding.ASCII.GetBytes((measuring.ElapsedMilliseconds / 20 & 0xFFFF).ToString()) : GetParameter(address));
 						if (stored == null)
 						{
@@ -720,7 +744,7 @@ namespace DeviceStandIn
 		/// <summary>
 		/// Puts a controller of type DtmId into the table: its identification and the parameters it shares with the plics
 		/// sensor (SetVvoIdentification, SetVvoParameters), its software 1.80.0 (escaped 10[2,1] 80); its clock (escaped
-		/// 68[0,part,1,0]: year, month, day, hour, minute, second) runs with this machine's.
+		/// 68[0,part,1,0], a ProTrac's 68[0,part]: year, month, day, hour, minute, second) runs with this machine's.
 		/// </summary>
 		public void SetVvoController()
 		{
@@ -733,7 +757,7 @@ namespace DeviceStandIn
 		private byte[] ControllerState(byte[] address)
 		{
 			string key = BitConverter.ToString(address);
-			if (address.Length == 7 && address[0] == 0x10 && address[1] == 0x02 && address[2] == 68 && address[3] == 0 && address[4] < 6 && address[5] == 1 && address[6] == 0)
+			if (address.Length >= 5 && address[0] == 0x10 && address[1] == 0x02 && address[2] == 68 && address[3] == 0 && address[4] < 6 && (address.Length == 5 || address.Length == 7 && address[5] == 1 && address[6] == 0))
 			{
 				DateTime now = DateTime.Now;
 				return Encoding.ASCII.GetBytes(new[] { now.Year, now.Month, now.Day, now.Hour, now.Minute, now.Second }[address[4]].ToString());

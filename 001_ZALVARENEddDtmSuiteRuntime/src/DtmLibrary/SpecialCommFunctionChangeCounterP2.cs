@@ -92,7 +92,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     func = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
                     if (func.RealTimeClockAvailable(new DtmMethodArgument(devData, context)))
                     {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+                        // the clock is read in the same request as the counters
                         comm.AddParameter(101, 68, true, CommJob.IndexBytes("0,0"));
                         comm.AddParameter(102, 68, true, CommJob.IndexBytes("0,1"));
                         comm.AddParameter(103, 68, true, CommJob.IndexBytes("0,2"));
