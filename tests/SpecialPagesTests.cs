@@ -29,6 +29,7 @@ namespace EddDtmSuite.Tests
 			public readonly DtmMainProxy Dtm;
 			public readonly StringWriter Log = new StringWriter();
 			private readonly Form form = new Form();
+			private readonly GenericControl control = new GenericControl();
 			private readonly List<string> written = new List<string>();
 			private string typeInfo, typeInfoText;
 
@@ -43,7 +44,6 @@ namespace EddDtmSuite.Tests
 					Frame frame = new Frame(Log, Path.GetTempPath());
 					Dtm = Program.Start(frame, Log, deviceType);
 					online?.Invoke(Dtm, frame);
-					GenericControl control = new GenericControl();
 					form.ClientSize = new System.Drawing.Size(900, 650);
 					control.Dock = DockStyle.Fill;
 					form.Controls.Add(control);
@@ -144,6 +144,9 @@ namespace EddDtmSuite.Tests
 
 			public void Dispose()
 			{
+				// as the frame closes the view: released before its window goes, then the DTM
+				if (Main != null)
+					control.PrepareToRelease();
 				form.Close();
 				Dtm?.PrepareToRelease();
 				foreach (string file in written)
