@@ -64,5 +64,36 @@ namespace EddDtmSuite.Tests
 				Assert.Equal(new byte[] { 1 }, device.GetParameter(FieldDevice.EchoRecordingEnableAddress));
 			}
 		}
+
+		/// <summary>049: the device trend page of an FMCW radar starts the device trend assistant in its P3 form; the values
+		/// and the time interval chosen, the device takes the recording settings and starts recording.</summary>
+		[Fact]
+		public void DeviceTrendAssistantOfAP3SensorStartsTheRecording()
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.34.1"), 0) { DtmId = "11164" })
+			using (SpecialPagesTests.View view = online("Fmcw", device))
+			{
+				// after the upload the view loads the curves stored in the device: none yet
+				SpecialPagesTests.WaitFor(() => AssistantTests.field<EchoManager>(view.Main, "echoManagerStorage").LastError != "", 20);
+				Assistent2BaseControl host = start(view, "Device trend", "DeviceTrendAssistent");
+				Assert.Equal("step1", AssistantTests.step(host));
+				// the first value (percentage) is chosen already; the distance beside it
+				AssistantTests.field<ZALVAREN.EddDtmSuite.sgControls.sgCheckbox[]>(AssistantTests.field<Control>(host, "page"), "cbMwSelect")[2].CurrentValue = true;
+				AssistantTests.forward(host);
+				Assert.Equal("step2", AssistantTests.step(host));
+				Assert.Empty(AssistantTests.texts(host).Where(t => t.Contains("?")));
+				AssistantTests.field<ComboBox>(AssistantTests.field<object>(AssistantTests.field<Control>(host, "page"), "sgRaster"), "dropdownList").SelectedIndex = 3;
+				AssistantTests.forward(host);
+				Assert.Equal("stepFinal", AssistantTests.step(host));
+				Assert.Empty(AssistantTests.texts(host).Where(t => t.Contains("?")));
+				AssistantTests.forward(host);
+				Assert.True(host.IsDisposed, view.Log.ToString());
+				SpecialPagesTests.WaitFor(() => AssistantTests.field<object>(view.Main, "pendingCommJob") == null, 30);
+				// base settings (VVO3 81): sample time 1 min, recorded values percentage and distance; recording enabled (80)
+				Assert.Equal(new byte[] { 0, 0, 0xEA, 0x60 }, device.GetParameter(new byte[] { 252, 0, 81 }).Take(4).ToArray());
+				Assert.Equal(new byte[] { 0, 0, 0, 4 | 2 }, device.GetParameter(new byte[] { 252, 0, 81 }).Skip(10).Take(4).ToArray());
+				Assert.Equal(new byte[] { 1 }, device.GetParameter(new byte[] { 252, 0, 80 }));
+			}
+		}
 	}
 }
