@@ -649,5 +649,31 @@ namespace EddDtmSuite.Tests
 				}
 			}
 		}
+
+		/// <summary>039: online, the example device's device trend status page shows the recording state and the memory used,
+		/// read from the device; its button stops the recording in the device.</summary>
+		[Fact]
+		public void DeviceTrendStatusPageShowsTheRecordingAndStopsIt()
+		{
+			using (DeviceStandIn.FieldDevice device = new DeviceStandIn.FieldDevice(System.Net.IPAddress.Parse("127.0.34.2"), 0) { TrendCount = 15000 })
+			{
+				device.SetVvoIdentification();
+				device.SetVvoParameters();
+				byte[] action = { 0x10, 0x02, 135, 0, 0 };
+				device.SetParameter(action, System.Text.Encoding.ASCII.GetBytes("1"));
+				using (View view = new View(null, (dtm, frame) => Assert.True(Program.SetCommunication(dtm, new CommDtmStandIn.EthernetChannel(frame), device.VvoEndPoint.ToString(), new StringWriter()))))
+				{
+					ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics.DeviceTrendStatus page = view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics.DeviceTrendStatus>("Device trend status");
+					ZALVAREN.EddDtmSuite.sgControls.sgButton button = Find<ZALVAREN.EddDtmSuite.sgControls.sgButton>(page);
+					ZALVAREN.EddDtmSuite.sgControls.sgTextBox usage = Find<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(page, c => c.Name == "sgTxtUsage");
+					WaitFor(() => button.Enabled && usage.CurrentValue == "15000 / 60000", 30);
+					Assert.Equal("15000 / 60000", usage.CurrentValue);
+					Assert.Equal("Curve active (running)", Find<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(page, c => c.Name == "sgTxtState").CurrentValue);
+					Find<Button>(button).PerformClick();
+					WaitFor(() => System.Text.Encoding.ASCII.GetString(device.GetParameter(action)) == "0", 20);
+					Assert.Equal("0", System.Text.Encoding.ASCII.GetString(device.GetParameter(action)));
+				}
+			}
+		}
 	}
 }

@@ -308,7 +308,7 @@ namespace DeviceStandIn
 		/// 7[0..5,0,0] the date of the last change (year, month, day, hour, minute, second); escaped 44[1,0] the HART address and
 		/// 35[254,44,0,1,0] its range (lower;upper); escaped 29[4] the probe (no standpipe), 30[0,45] the standpipe length,
 		/// 126[0..1] the application type, 122[0..1] the averaging, 12[1|3,45,1,1] the offsets of the distance (m);
-		/// escaped 134[0,0,2] the values its trend memory holds (TrendMemorySize), whose settings (131..134[0,0,n]) and
+		/// escaped 134[0,0,2] the values its trend memory holds (TrendMemorySize) and 134[1,0,3] those recorded (TrendCount), whose settings (131..134[0,0,n]) and
 		/// action (135[0,0]: 0 stopped, 1 recording) are kept as written; VVO3 226 the lock status (open).
 		/// </summary>
 		public void SetVvoParameters()
@@ -352,6 +352,7 @@ namespace DeviceStandIn
 			SetParameter(new byte[] { 35, 254, 44, 0, 1, 0 }, text("0;15"));
 			SetParameter(new byte[] { 0x10, 0x02, 134, 0, 0, 2 }, text(TrendMemorySize.ToString()));
 			SetParameter(new byte[] { 0x10, 0x02, 135, 0, 0 }, text("0"));
+			SetParameter(new byte[] { 0x10, 0x02, 134, 1, 0, 3 }, text(TrendCount.ToString()));
 			int[] modified = { 2026, 1, 1, 8, 0, 0 };
 			for (byte part = 0; part < 6; part++)
 				SetParameter(new byte[] { 0x10, 0x02, 7, part, 0, 0 }, text(modified[part].ToString()));
@@ -360,6 +361,8 @@ namespace DeviceStandIn
 
 		/// <summary>The number of values the device's trend memory holds.</summary>
 		public int TrendMemorySize { get; set; } = 60000;
+		/// <summary>The values the device trend has recorded (escaped 134[1,0,3]).</summary>
+		public int TrendCount { get; set; }
 
 		/// <summary>
 		/// The sensor's raw value curve, one amplitude a sample of 2.5 cm (the echo at the distance of 4.2 m), in packets of
