@@ -330,7 +330,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                         // subDevId built from the device answer. The radar branch
                                         // is chosen by what the DTM expects, as in
                                         // waitingStepPlics1.
-                                        if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Prad6x)
+                                        if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Prad6x || subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
                                         {
                                             comm.AddParameter(2, 33, true, CommJob.IndexBytes(@"4,0,0"));      // SIL
                                             comm.AddParameter(3, 211, true, CommJob.IndexBytes(@"0"));         // SIL state
@@ -391,7 +391,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 									// subDevId is rebuilt from the stored answer fields. The
 									// packet now in comm no longer contains them.
 									ZalvarenSubDeviceId subDevId = new ZalvarenSubDeviceId(deviceTypeNo, busType, measType);
-									if (subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Prad6x)
+									if (subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Prad6x || subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
 									{
 										silDevice = comm.GetDataInt(2);		// Sil 1/2
 										ProTracFunctions pmethod = new ProTracFunctions();
@@ -433,7 +433,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                             fieldBusManufacturerId = 5654347;    // Foundation Fieldbus
                                         }
                                     }
-                                    if (subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Prad6x)
+                                    if (subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Prad6x || subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
                                     {
                                         comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                         comm.AddParameter(1, 33, true, CommJob.IndexBytes(@"4"));        // SIL

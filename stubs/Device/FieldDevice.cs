@@ -328,7 +328,8 @@ namespace DeviceStandIn
 		/// family probe (20: P2), escaped 72[0,0] the device status (NamurStatus), 41[0,0] the serial number, 9 the device
 		/// name, 29[0] the device type number (DtmId's last three digits), 29[1] the measuring principle (MeasuringPrinciple),
 		/// 29[6] the bus (3 HART two-wire), 10[2,0..2] and 10[0,0..2] the software and boot versions, 44[1,1] the HART
-		/// address, 33[0,0,0] no WHG approval, 29[8] HART off, 159[1,0,0] the fieldbus manufacturer; 11 the device name.
+		/// address, 33[0,0,0] no WHG approval, 29[8] HART off, 159[1,0,0] the fieldbus manufacturer; 11 the device name;
+		/// a ProTrac's 33[4,0,0] and 33[4] no SIL approval and 0xD3[0] its lock state (ProTracLockState, open unless set).
 		/// </summary>
 		public void SetVvoIdentification()
 		{
@@ -348,6 +349,10 @@ namespace DeviceStandIn
 			}
 			SetParameter(new byte[] { 0x10, 0x02, 44, 1, 1 }, text("0"));
 			SetParameter(new byte[] { 0x10, 0x02, 33, 0, 0, 0 }, text("0"));
+			SetParameter(new byte[] { 0x10, 0x02, 33, 4, 0, 0 }, text("0"));
+			SetParameter(new byte[] { 0x10, 0x02, 33, 4 }, text("0"));
+			if (GetParameter(ProTracLockStateAddress) == null)
+				ProTracLockState = 2;
 			SetParameter(new byte[] { 0x10, 0x02, 29, 8 }, text("0"));
 			SetParameter(new byte[] { 0x10, 0x02, 159, 1, 0, 0 }, text(Manufacturer));
 			SetParameter(new byte[] { 11 }, text(DeviceName));
