@@ -97,19 +97,29 @@ namespace EddDtmSuite.Tests
 		}
 
 		/// <summary>055: the lock assistant of an open ProTrac, started from its Service page, makes the PIN entered the
-		/// device's PIN and locks the device with it; MainView's unlock then refuses a wrong PIN and opens it with the right one.</summary>
+		/// device's PIN and locks the device with it; on the device identified as locked it unlocks with that PIN.</summary>
 		[Fact]
-		public void ProTracLockAssistantLocksTheDeviceWithThePinAndItsUnlockRefusesAWrongOne()
+		public void ProTracLockAssistantLocksTheDeviceWithThePinAndUnlocksIt()
 		{
 			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.36.1"), 0) { DtmId = "71180", MeasuringPrinciple = 9, UserPin = 1 })
-			using (SpecialPagesTests.View view = online("ProTrac", device, true))
 			{
-				Assistent2BaseControl host = start(view, "Service", "LockAssistent");
-				AssistantTests.type(host, "sgPin", "1234");
-				AssistantTests.forward(host);
-				Assert.True(host.IsDisposed, view.Log.ToString());
-				Assert.Equal(1, device.ProTracLockState); // locked
-				Assert.Equal(1234, device.UserPin);
+				using (SpecialPagesTests.View view = online("ProTrac", device, true))
+				{
+					Assistent2BaseControl host = start(view, "Service", "LockAssistent");
+					AssistantTests.type(host, "sgPin", "1234");
+					AssistantTests.forward(host);
+					Assert.True(host.IsDisposed, view.Log.ToString());
+					Assert.Equal(1, device.ProTracLockState); // locked
+					Assert.Equal(1234, device.UserPin);
+				}
+				// the device identified as locked: the assistant unlocks it
+				using (SpecialPagesTests.View view = online("ProTrac", device, true))
+				{
+					Assistent2BaseControl host = start(view, "Service", "LockAssistent");
+					AssistantTests.type(host, "sgPin", "1234");
+					AssistantTests.forward(host);
+					Assert.Equal(2, device.ProTracLockState); // open
+				}
 			}
 		}
 	}
