@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -97,9 +98,9 @@ namespace EddDtmSuite.Tests
 		}
 
 		/// <summary>055: the lock assistant of an open ProTrac, started from its Service page, makes the PIN entered the
-		/// device's PIN and locks the device with it; on the device identified as locked it unlocks with that PIN.</summary>
+		/// device's PIN and locks the device with it; on the device identified as locked it unlocks with that PIN, a wrong one refused.</summary>
 		[Fact]
-		public void ProTracLockAssistantLocksTheDeviceWithThePinAndUnlocksIt()
+		public void ProTracLockAssistantLocksTheDeviceWithThePinAndUnlocksItAWrongPinRefused()
 		{
 			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.36.1"), 0) { DtmId = "71180", MeasuringPrinciple = 9, UserPin = 1 })
 			{
@@ -112,10 +113,27 @@ namespace EddDtmSuite.Tests
 					Assert.Equal(1, device.ProTracLockState); // locked
 					Assert.Equal(1234, device.UserPin);
 				}
-				// the device identified as locked: the assistant unlocks it
+				// the device identified as locked: the assistant unlocks it, a wrong PIN refused (its message answered)
+				List<string> messages = new List<string>();
+				using (Timer answer = new Timer { Interval = 100 })
 				using (SpecialPagesTests.View view = online("ProTrac", device, true))
 				{
+					answer.Tick += delegate
+					{
+						foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToArray())
+						{
+							messages.Add(AssistantTests.field<string>(box, "msgbox_text"));
+							box.Close();
+						}
+					};
+					answer.Start();
 					Assistent2BaseControl host = start(view, "Service", "LockAssistent");
+					string pinStep = AssistantTests.step(host);
+					AssistantTests.type(host, "sgPin", "4711");
+					AssistantTests.forward(host);
+					Assert.Equal(pinStep, AssistantTests.step(host));
+					Assert.Equal(1, device.ProTracLockState);
+					Assert.Single(messages);
 					AssistantTests.type(host, "sgPin", "1234");
 					AssistantTests.forward(host);
 					Assert.Equal(2, device.ProTracLockState); // open
