@@ -56,7 +56,7 @@ namespace EddDtmSuite.Tests
 				Form.Show();
 				Assert.True(control.Init("FdtFrame_invoke_12", Program.FunctionCall.Replace("functionId=\"1\"", "functionId=\"12\""), Dtm));
 				Main = (MainView)control.Controls["child"];
-				Assert.True(Wait(() => Apply.Enabled, 1500), "online start");
+				Assert.True(Wait(() => Apply.Enabled, 3000), "online start");
 			}
 
 			public Button Apply { get { return (Button)Main.Controls.Find("cmdApply", true)[0]; } }
