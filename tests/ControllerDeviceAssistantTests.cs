@@ -13,8 +13,8 @@ namespace EddDtmSuite.Tests
 	/// <summary>
 	/// The controller assistants of 044 that talk to the device, as a user starts them: MainView of a controller (tests/data/Met.xml)
 	/// online on the device stand-in in its controller mode, the assistant started by a page of the controller, its jobs
-	/// through DtmBo and the stand-in; the event assistant from the event list of a controller with its default blocks
-	/// (tests/data/Met624.xml) online.
+	/// through DtmBo and the stand-in; the event assistant, which only edits the data set, from the event list of a controller
+	/// with its default blocks (tests/data/Met624.xml).
 	/// </summary>
 	public class ControllerDeviceAssistantTests
 	{
@@ -110,13 +110,23 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
+		/// <summary>The one-point controller with its default blocks goes online: its upload reads its blocks, linearisation
+		/// tables and passwords from the stand-in.</summary>
+		[Fact]
+		public void OnePointControllerGoesOnline()
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.35.1"), 0))
+			using (SpecialPagesTests.View view = online(device, "Met624", "160624"))
+				Assert.DoesNotContain("OnErrorMessage", view.Log.ToString());
+		}
+
 		/// <summary>The event list's New starts the event assistant on the first free event: a daily e-mail to the address entered;
 		/// Apply puts the event and its address into the data set.</summary>
 		[Fact]
 		public void EventAssistantSetsUpATimedMail()
 		{
-			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.35.1"), 0))
-			using (SpecialPagesTests.View view = online(device, "Met624", "160624"))
+			// the frame reaches the controller over Ethernet, by which it sends its e-mails
+			using (SpecialPagesTests.View view = new SpecialPagesTests.View("Met624", (dtm, frame) => Program.SetExportedVariable(dtm, "CommunicationHardwareSel", "4", TextWriter.Null), true))
 			{
 				Assistent2BaseControl host = start(view, view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr.EventList>("Event history"), "buttonNew");
 				Assert.Equal("eventType", AssistantTests.step(host));

@@ -756,13 +756,22 @@ namespace DeviceStandIn
 		/// <summary>
 		/// Puts a controller of type DtmId into the table: its identification and the parameters it shares with the plics
 		/// sensor (SetVvoIdentification, SetVvoParameters), its software 1.80.0 (escaped 10[2,1] 80); its clock (escaped
-		/// 68[0,part,1,0]: year, month, day, hour, minute, second) runs with this machine's, ClockOffset ahead.
+		/// 68[0,part,1,0]: year, month, day, hour, minute, second) runs with this machine's, ClockOffset ahead; its linearisation
+		/// tables 129 and 130 beside the sensor's 128 (escaped 70[table,point,x/y]), linear as that one; its version bytes
+		/// (112: 1, 80, 0) and its two passwords (161[1], 161[2], stored XOR 0x55555555: none set), which its password job reads.
 		/// </summary>
 		public void SetVvoController()
 		{
 			SetVvoIdentification();
 			SetVvoParameters();
 			SetParameter(new byte[] { 0x10, 0x02, 10, 2, 1 }, Encoding.ASCII.GetBytes("80"));
+			for (byte table = 129; table <= 130; table++)
+				for (byte point = 0; point < 2; point++)
+					for (byte axis = 0; axis < 2; axis++)
+						SetParameter(new byte[] { 0x10, 0x02, 70, table, point, axis }, GetParameter(new byte[] { 0x10, 0x02, 70, 128, point, axis }));
+			SetParameter(new byte[] { 112 }, new byte[] { 1, 80, 0 });
+			for (byte password = 1; password <= 2; password++)
+				SetParameter(new byte[] { 161, password }, Encoding.ASCII.GetBytes(0x55555555.ToString()));
 		}
 
 		/// <summary>

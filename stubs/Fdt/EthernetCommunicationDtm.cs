@@ -130,7 +130,8 @@ namespace CommDtmStandIn
 				"\" xmlns:fdtvvodevice=\"x-schema:DTMVVODeviceSchema.xml\">" + devices + "</TopologyScan>";
 		}
 
-		/// <summary>Opens a TCP link to the device at the request's address ("ip" or "ip:port").</summary>
+		/// <summary>Opens a TCP link to the device at the request's address ("ip" or "ip:port"); the link carries the telegram
+		/// lengths the Ethernet channel gives (242 bytes of request data, 253 of response data), within the telegram's length byte.</summary>
 		public bool ConnectRequest(IFdtCommunicationEvents callBack, string invokeId, string protocolId, string fieldbusFrame)
 		{
 			XmlElement request = Find(fieldbusFrame, "ConnectRequest");
@@ -150,7 +151,7 @@ namespace CommDtmStandIn
 					TcpClient client = new TcpClient(address[0], address.Length > 1 ? int.Parse(address[1]) : VvoPort);
 					string reference = Guid.NewGuid().ToString().ToUpper();
 					lock (connections) connections[reference] = new Connection { CallBack = callBack, Client = client };
-					callBack.OnConnectResponse(invokeId, Frame("<ConnectResponse communicationReference=\"" + reference + "\" WorkAddress=\"" +
+					callBack.OnConnectResponse(invokeId, Frame("<ConnectResponse communicationReference=\"" + reference + "\" DataRequestLen=\"242\" DataResponseLen=\"253\" WorkAddress=\"" +
 						SecurityElement.Escape(request.GetAttribute("address")) + "\"/>"));
 				}
 				catch (Exception e)
