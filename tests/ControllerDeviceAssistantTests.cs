@@ -110,6 +110,16 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
+		/// <summary>The one-point controller with its default blocks goes online: its upload reads its blocks, linearisation
+		/// tables and passwords from the stand-in.</summary>
+		[Fact]
+		public void OnePointControllerGoesOnline()
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.35.1"), 0))
+			using (SpecialPagesTests.View view = online(device, "Met624", "160624"))
+				Assert.DoesNotContain("OnErrorMessage", view.Log.ToString());
+		}
+
 		/// <summary>The event list's New starts the event assistant on the first free event: a daily e-mail to the address entered;
 		/// Apply puts the event and its address into the data set.</summary>
 		[Fact]
