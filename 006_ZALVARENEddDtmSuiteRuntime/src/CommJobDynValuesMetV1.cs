@@ -40,8 +40,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             : base(initData, commServer, dictionary)
         {
             jobType = JobTypes.dynamicValues;
-            // restarted once done (restart), reading the values until the view releases it
-            JobMode = JobModes.cyclic;
 
             state = States.notStarted;
 
@@ -55,20 +53,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             this.context = context;
 
             dynVarList = new XmlDocument();
-            if (initData.SpecificData != null && initData.SpecificData.StartsWith("<SetTime"))
-                SetJobParameter(initData.SpecificData);
+            SetJobParameter(initData.SpecificData);
         }
 
-        /// <summary>The clock page's SetTime: the device's clock is set to the PC's time plus the difference (seconds).</summary>
+        /// <summary>The clock page's SetTime: the device's clock is set to the PC's time plus the difference (seconds);
+        /// another view's request for the values (no SetTime) leaves the clock as it is.</summary>
         public override void SetJobParameter(string jobParameter)
         {
+            if (jobParameter == null || !jobParameter.StartsWith("<SetTime"))
+                return;
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(jobParameter);
-            if (doc.DocumentElement.Name == "SetTime")
-            {
-                newTimeDifference = DtmMethodsBase.DoubleParse(doc.DocumentElement.GetAttribute("difference"));
-                setTimeRequest = true;
-            }
+            newTimeDifference = DtmMethodsBase.DoubleParse(doc.DocumentElement.GetAttribute("difference"));
+            setTimeRequest = true;
         }
         public override void NewDevData(ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables newDevData)
         {

@@ -30,7 +30,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             pgs = VariableHandling.LoadNavigationPages(context.DeviceTypeId, context);
             tree = VariableHandling.LoadNavigationNodesTree(context.DeviceTypeId, context);
             dynValues = new DynamicValueManager(fdtInvokeId);
-            if (DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace).EchoCurveAvailable(context.DeviceTypeId))
+            DtmMethodsBase funcs = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
+            if (funcs.EchoCurveAvailable(context.DeviceTypeId))
             {
                 echoManager = new EchoManager();
                 echoManager.SetEnv(devData, context, dictionary);
@@ -38,15 +39,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 echoManager.NewEchoData += (sender, shot) => (pageControl as PageUc.Plics.EchoDataPage)?.NewEchoData(shot);
             }
             // the curves stored in a P3 sensor, loaded beside its live curves after the upload
-            P3Functions p3 = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace) as P3Functions;
-            if (p3 != null && p3.EchoCurveStorageAvailable(new DtmMethodArgument(devData, context, dictionary, 0, paramList)))
+            P3Functions p3 = funcs as P3Functions;
+            if (p3 != null && p3.EchoCurveStorageAvailable(CreateDtmMethodArgument()))
             {
                 echoManagerStorage = new EchoManager();
                 echoManagerStorage.SetEnv(devData, context, dictionary);
                 echoManagerStorage.Host = this;
                 echoManagerStorage.Mode = EchoManager.Modes.Storage;
             }
-            if (DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace).ImpedanceCurveAvailable(new DtmMethodArgument(devData, context, dictionary, 0, paramList)))
+            if (funcs.ImpedanceCurveAvailable(CreateDtmMethodArgument()))
             {
                 impedanceCurveManager = new ImpedanceCurveManager();
                 impedanceCurveManager.SetEnv(devData, context, dictionary);
