@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -19,12 +20,22 @@ namespace EddDtmSuite.Tests
 	/// </summary>
 	public class TracAndP3AssistantTests
 	{
-		/// <summary>MainView online on the family's description with the device stand-in.</summary>
-		private static SpecialPagesTests.View online(string family, FieldDevice device, bool offlineView = false)
+		/// <summary>MainView online on the family's description with the device stand-in; the instance data changed first
+		/// where a change is given.</summary>
+		private static SpecialPagesTests.View online(string family, FieldDevice device, bool offlineView = false, Action<InstanceVariables> change = null)
 		{
 			device.SetVvoIdentification();
 			device.SetVvoParameters();
-			return new SpecialPagesTests.View(family, (dtm, frame) => Assert.True(Program.SetCommunication(dtm, new CommDtmStandIn.EthernetChannel(frame), device.VvoEndPoint.ToString(), new StringWriter())), offlineView);
+			return new SpecialPagesTests.View(family, (dtm, frame) =>
+			{
+				if (change != null)
+				{
+					InstanceVariables data = InstanceVariables.DeSerialize(dtm.CallbackMessageString("GetOfflineData", ""));
+					change(data);
+					dtm.CallbackMessageString("SetOfflineData", data.Serialize());
+				}
+				Assert.True(Program.SetCommunication(dtm, new CommDtmStandIn.EthernetChannel(frame), device.VvoEndPoint.ToString(), new StringWriter()));
+			}, offlineView);
 		}
 
 		/// <summary>Opens the page of the node and clicks the button of the element; gives the assistant then shown, its texts in English.</summary>
@@ -94,6 +105,29 @@ namespace EddDtmSuite.Tests
 				InstanceVariables data = AssistantTests.field<InstanceVariables>(view.Main, "devData");
 				Assert.Equal(1, data.GetVariable("WeighCalibrationPoints").ValueInt);
 				Assert.Equal(120.0, ((InstanceVariableArray)data.GetVariable("WeighCalibrationPointCountRate")).Variables[0].ValueDbl);
+			}
+		}
+
+		/// <summary>015 and 006: the null rate calibration of a P3 radiation sensor's belt scale, started from its calibration
+		/// table, takes the count rate the device collects (VVO3) as the null rate.</summary>
+		[Fact]
+		public void TracNullRateCalibrationTakesTheCountRateTheDeviceCollects()
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.40.1"), 0) { DtmId = "1021180", MeasuringPrinciple = 13, CountRate = 345.6 })
+			using (SpecialPagesTests.View view = online("Trac", device, true,
+				data => data.GetVariable("Measurement_Application_ApplicationSelect").ValueInt = (int)ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.P3TracFunctions.Applications.weighScale))
+			{
+				Control table = view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Trac.AdjLinearizationPageTrac>("Linearisation table");
+				AssistantTests.field<Button>(table, "buttonNullrate").PerformClick();
+				Application.DoEvents();
+				Assistent2BaseControl host = SpecialPagesTests.Find<Assistent2BaseControl>(view.Main);
+				Assert.True(host != null, view.Log.ToString());
+				Control page = AssistantTests.field<Control>(host, "page");
+				AssistantTests.field<Button>(AssistantTests.field<object>(page, "sgCmdActivate"), "button").PerformClick();
+				ZALVAREN.EddDtmSuite.sgControls.sgTextBox counts = AssistantTests.field<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(page, "sgTextBoxCounts");
+				SpecialPagesTests.WaitFor(() => counts.CurrentValue == "345", 30);
+				Assert.True(counts.CurrentValue == "345", view.Log.ToString());
+				Assert.Empty(AssistantTests.texts(host).Where(t => t.Contains("?")));
 			}
 		}
 

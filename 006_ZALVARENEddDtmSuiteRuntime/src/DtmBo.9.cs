@@ -179,6 +179,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case JT.activateHart: return new CommJobActivateHart(jrd, cs, ctx, v, par, tr, dic);
                 case JT.activateSilP4: return new CommJobActivateSilP4(jrd, cs, ctx, v, par, tr, dic);
                 case JT.dataCollect: return new CommJobDataCollect(jrd, cs, v, par, tr, dic, "", ctx);
+                case JT.dataCollectP3: return new CommJobDataCollectP3(jrd, cs, v, par, tr, dic, ctx);
                 case JT.silDocument:
                     if (met) return new CommJobSilDocMet(jrd, cs, ctx, v, par, tr, dic);
                     if (ns == "protrac") return new CommJobSilDocProTrac(jrd, cs, ctx, v, par, tr, dic);

@@ -254,7 +254,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
       if (messageData is ZALVAREN.EddDtmSuite.Runtime.CommServiceResult)
       {
         ZALVAREN.EddDtmSuite.Runtime.CommServiceResult commServiceResult = messageData as ZALVAREN.EddDtmSuite.Runtime.CommServiceResult;
-        if (commServiceResult.JobType == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.dataCollect.ToString())
+        if (commServiceResult.JobType == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.dataCollectP3.ToString())
         {
           if (commServiceResult.Success == 1)
           {

@@ -1561,7 +1561,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Trac
                 return "1";
             }
 
-            if (messageData.JobType != CommJob.JobTypes.dataCollect.ToString()) return "1";
+            if (messageData.JobType != CommJob.JobTypes.dataCollectP3.ToString()) return "1";
             CommServiceResult csresult = messageData;
             if (csresult.SpecificData != null)
             {

@@ -3,7 +3,7 @@
 // and change counters of the plics sensor it stands for; a lock request written with the device's PIN sets its lock
 // state, as do a ProTrac's lock parameters; a P3 sensor's status signal and temperature peaks, a point switch's switching
 // outputs and their simulation come from its state, a point level switch's impedance curve is sent in packets after its
-// request; a radiation sensor's data collection gives the count rate it holds; as a controller it gives and takes its clock,
+// request; a radiation sensor's data collection (a P3 one's over VVO3) gives the count rate it holds; as a controller it gives and takes its clock,
 // gives its diagnosis files and sends PINs to its SIM card) and Modbus register reads (function codes 3 and 4) from its
 // register table,
 // and answers the "WHO IS ZALVAREN?" discovery on UDP port 5678 of the same address. It keeps its own copy of the telegram framing
@@ -142,6 +142,11 @@ namespace DeviceStandIn
 		/// <summary>The count rate (ct/s) the radiation sensor measures.</summary>
 		public double CountRate { get; set; }
 
+		/// <summary>VVO3 indexes of a P3 radiation sensor's data collection (the P3 Trac description's DataCollect_Control and
+		/// DataCollect_Status): its control (mode, period in s) is kept as written; a mode other than 0 collects at once, the
+		/// status then reads done (2), the period as the time collected, CountRate and no process value difference, else idle (0).</summary>
+		public const int DataCollectControlIndex = 5250, DataCollectStatusIndex = 5251;
+
 		/// <summary>
 		/// A radiation sensor's data collection (escaped, values as text): written with its mode (180[3,32]) it is done at
 		/// once, its state (180[7,32]) then reads 2, else 0; the time to collect (179[20,0]) and the time left (178[34,16])
@@ -221,7 +226,8 @@ namespace DeviceStandIn
 		/// of the last change, escaped 7[0..5]), the impedance curve transfer (status, packet count, the next packet with its
 		/// number), the echo curve recording's status (recording as last enabled, times of the first and last curve, their
 		/// number, time of the comparison curve: none recorded yet), its units (distance m, temperature °C) and the first struct
-		/// of its linearisation table (validity, two points X;Y) as written, else linear (0;0 and 100;100); null for any other parameter.
+		/// of its linearisation table (validity, two points X;Y) as written, else linear (0;0 and 100;100); a P3 radiation sensor's
+		/// data collection status; null for any other parameter.
 		/// </summary>
 		private byte[] Vvo3State(byte[] address)
 		{
@@ -262,6 +268,14 @@ namespace DeviceStandIn
 						return points;
 					data.Add(1);
 					foreach (float point in new float[] { 0, 0, 100, 100 }) add(bits(point), 4);
+					break;
+				case DataCollectStatusIndex:
+					byte[] control = GetParameter(new byte[] { 252, DataCollectControlIndex >> 8, DataCollectControlIndex & 0xFF });
+					bool collected = control != null && control[0] != 0;
+					data.Add((byte)(collected ? 2 : 0));
+					add(collected ? (uint)((control[1] << 24) | (control[2] << 16) | (control[3] << 8) | control[4]) : 0, 4);
+					add(bits((float)CountRate), 4);
+					add(0, 4);
 					break;
 				case EchoRecordingStatusIndex: data.Add((GetParameter(EchoRecordingEnableAddress) ?? new byte[1])[0]); for (int i = 0; i < 4; i++) add(0, 4); break;
 				case FrontEndTemperaturePeaksIndex: add(0, 4); add(bits(FrontEndTemperature), 4); add(0, 4); add(bits(FrontEndTemperature), 4); break;
