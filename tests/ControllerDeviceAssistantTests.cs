@@ -28,7 +28,7 @@ namespace EddDtmSuite.Tests
 				device.SetVvoController();
 			return new SpecialPagesTests.View(family, (dtm, frame) =>
 			{
-				// the frame reaches the controller over Ethernet
+				// the frame reaches the controller over Ethernet (the frame's code 4, which the DTM takes as its interface 12)
 				Program.SetExportedVariable(dtm, "CommunicationHardwareSel", "4", TextWriter.Null);
 				Assert.True(Program.SetCommunication(dtm, new CommDtmStandIn.EthernetChannel(frame), device.VvoEndPoint.ToString(), TextWriter.Null));
 			});
@@ -121,12 +121,17 @@ namespace EddDtmSuite.Tests
 		}
 
 		/// <summary>The event list's New starts the event assistant on the first free event: a daily e-mail to the address entered;
-		/// Apply puts the event and its address into the data set.</summary>
-		[Fact]
-		public void EventAssistantSetsUpATimedMail()
+		/// offline Apply puts the event and its address into the data set, online the assistant's end downloads them through
+		/// DtmBo, the controller getting the event.</summary>
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void EventAssistantSetsUpATimedMail(bool onDevice)
 		{
 			// the frame reaches the controller over Ethernet, by which it sends its e-mails
-			using (SpecialPagesTests.View view = new SpecialPagesTests.View("Met624", (dtm, frame) => Program.SetExportedVariable(dtm, "CommunicationHardwareSel", "4", TextWriter.Null), true))
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.37.1"), 0))
+			using (SpecialPagesTests.View view = onDevice ? online(device, "Met624", "160624")
+				: new SpecialPagesTests.View("Met624", (dtm, frame) => Program.SetExportedVariable(dtm, "CommunicationHardwareSel", "4", TextWriter.Null), true))
 			{
 				Assistent2BaseControl host = start(view, view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr.EventList>("Event history"), "buttonNew");
 				Assert.Equal("eventType", AssistantTests.step(host));
@@ -147,11 +152,18 @@ namespace EddDtmSuite.Tests
 				}
 				AssistantTests.forward(host);
 				Assert.True(host.IsDisposed);
-				((Button)view.Main.Controls.Find("cmdApply", true)[0]).PerformClick();
+				// online, the assistant's end downloads the data set the view shows: the new event goes to the controller
+				byte[] mbType = { 0x10, 0x02, 157, 1, 0 };
+				if (onDevice)
+					SpecialPagesTests.WaitFor(() => device.GetParameter(mbType) != null, 30);
+				else
+					((Button)view.Main.Controls.Find("cmdApply", true)[0]).PerformClick();
 				ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables stored = view.Stored();
 				Assert.Equal("service@example.org", stored.GetVariable("MailAddress1").ValueStr);
 				Assert.Equal("Level report", stored.GetVariable("MailSubject1").ValueStr);
 				Assert.NotEqual(0, stored.GetVariable("MbType", "MB", 1).ValueInt);
+				if (onDevice)
+					Assert.Equal(stored.GetVariable("MbType", "MB", 1).ValueStr, System.Text.Encoding.ASCII.GetString(device.GetParameter(mbType) ?? new byte[0]));
 				textsShown(view);
 			}
 		}

@@ -45,6 +45,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 reading.SetJobParameter(jrd.SpecificData);
                 return true;
             }
+            // a screen downloads the data set it shows: taken into the instance data, as SetOfflineData takes it, before the job
+            string shown = jrd.JobType == JT.downloadGui ? DownloadRequestInfo.DeSerialize(jrd.SpecificData).InstanceDataXml : "";
+            if (shown != "")
+                callbackMessageString("SetOfflineData", shown);
             CommJob job = createCommJob(jrd);
             if (job == null)
             {
