@@ -690,5 +690,53 @@ namespace EddDtmSuite.Tests
 				}
 			}
 		}
+
+		/// <summary>The curve the P3 curve view of the page shows.</summary>
+		private static short[] shownCurve(Control page)
+		{
+			ZALVAREN.EddDtmSuite.Runtime.EchoShot shot = AssistantTests.field<ZALVAREN.EddDtmSuite.Runtime.EchoShot>(Find<Control>(page, c => c.GetType().Name == "CurveViewP3"), "es");
+			return shot == null ? null : ((ZALVAREN.EddDtmSuite.Runtime.CurveDataP3)shot.GetItemData((int)ZALVAREN.EddDtmSuite.Runtime.EchoShot.EchoShotItems.EchoCurveP3)).CurveData;
+		}
+
+		/// <summary>039: online, an FMCW radar's echo curve memory page stores the device's echo curve in its logbook; the stored
+		/// echo curves page loads the curves stored in the device and shows the curve as it was when stored.</summary>
+		[Fact]
+		public void StoredEchoCurvesPageShowsTheCurveStoredInTheDevice()
+		{
+			using (DeviceStandIn.FieldDevice device = new DeviceStandIn.FieldDevice(System.Net.IPAddress.Parse("127.0.43.1"), 0) { DtmId = "11164" })
+			using (View view = TracAndP3AssistantTests.online("Fmcw", device))
+			{
+				// after the upload the view loads the curves stored in the device: none yet
+				WaitFor(() => AssistantTests.field<ZALVAREN.EddDtmSuite.Runtime.EchoManager>(view.Main, "echoManagerStorage").LastError != "", 20);
+				byte[] stored = device.EchoCurve;
+				TracAndP3AssistantTests.click(view, "Echo curve memory", "StoreEchoCurve");
+				WaitFor(() => device.StoredCurves.Count == 1 && AssistantTests.field<object>(view.Main, "pendingCommJob") == null, 30);
+				device.EchoCurve = stored.Select(b => (byte)(b / 2)).ToArray();
+				ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics.EchoCurveStoragePageP3 page = view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics.EchoCurveStoragePageP3>("Stored echo curves");
+				Find<Button>(page, b => b.Name == "btLoadFromDevice").PerformClick();
+				WaitFor(() => shownCurve(page) != null, 30);
+				Assert.Equal(stored.Select(b => (short)b), shownCurve(page));
+			}
+		}
+
+		/// <summary>039: online, an FMCW radar's echo curve memory page stores the device's echo curve as its comparison curve
+		/// and reads it back; the comparison echo curve page shows it.</summary>
+		[Fact]
+		public void ComparisonCurvePageShowsTheCurveStoredAsComparisonCurve()
+		{
+			using (DeviceStandIn.FieldDevice device = new DeviceStandIn.FieldDevice(System.Net.IPAddress.Parse("127.0.43.2"), 0) { DtmId = "11164" })
+			using (View view = TracAndP3AssistantTests.online("Fmcw", device))
+			{
+				WaitFor(() => AssistantTests.field<ZALVAREN.EddDtmSuite.Runtime.EchoManager>(view.Main, "echoManagerStorage").LastError != "", 20);
+				Assert.Null(shownCurve(view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics.ComparisonCurvePageP3>("Comparison echo curve")));
+				byte[] stored = device.EchoCurve;
+				TracAndP3AssistantTests.click(view, "Echo curve memory", "StoreComparisonCurve");
+				// the view takes the curve read back into its data
+				WaitFor(() => AssistantTests.field<InstanceVariables>(view.Main, "devData").GetVariable("ComparisonEchoCurve").ValueStr != "", 30);
+				Assert.NotNull(device.ComparisonCurve);
+				device.EchoCurve = stored.Select(b => (byte)(b / 2)).ToArray();
+				Assert.Equal(stored.Select(b => (short)b), shownCurve(view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics.ComparisonCurvePageP3>("Comparison echo curve")));
+			}
+		}
 	}
 }

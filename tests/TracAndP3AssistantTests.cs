@@ -20,19 +20,25 @@ namespace EddDtmSuite.Tests
 	public class TracAndP3AssistantTests
 	{
 		/// <summary>MainView online on the family's description with the device stand-in.</summary>
-		private static SpecialPagesTests.View online(string family, FieldDevice device, bool offlineView = false)
+		internal static SpecialPagesTests.View online(string family, FieldDevice device, bool offlineView = false)
 		{
 			device.SetVvoIdentification();
 			device.SetVvoParameters();
 			return new SpecialPagesTests.View(family, (dtm, frame) => Assert.True(Program.SetCommunication(dtm, new CommDtmStandIn.EthernetChannel(frame), device.VvoEndPoint.ToString(), new StringWriter())), offlineView);
 		}
 
-		/// <summary>Opens the page of the node and clicks the button of the element; gives the assistant then shown, its texts in English.</summary>
-		private static Assistent2BaseControl start(SpecialPagesTests.View view, string node, string element)
+		/// <summary>Opens the page of the node and clicks the button of the element.</summary>
+		internal static void click(SpecialPagesTests.View view, string node, string element)
 		{
 			Control button = AssistantTests.field<Control[]>(view.Open<genericPage>(node), "editFields").First(f => f != null && (string)f.Tag == element);
 			AssistantTests.field<Button>(button, "button").PerformClick();
 			Application.DoEvents();
+		}
+
+		/// <summary>Opens the page of the node and clicks the button of the element; gives the assistant then shown, its texts in English.</summary>
+		private static Assistent2BaseControl start(SpecialPagesTests.View view, string node, string element)
+		{
+			click(view, node, element);
 			Assistent2BaseControl host = SpecialPagesTests.Find<Assistent2BaseControl>(view.Main);
 			Assert.True(host != null, view.Log.ToString());
 			Assert.Empty(AssistantTests.texts(host).Where(t => t.Contains("?")));

@@ -161,8 +161,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case "StartRecording":
                     this.storageSel = StorageSelection.storedCurves;      // Escursion eina
                     this.actionSel = ActionSelection.startRecording;
-                    // Starting recording is the only action that reports changed variables,
-                    // because it reloads the change counters afterwards.
+                    // Starting recording reports changed variables, because it reloads the
+                    // change counters afterwards.
                     this.variablesChanged = true;
                     break;
                 case "StopRecording":
@@ -170,6 +170,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     this.actionSel = ActionSelection.stopRecording;
                     break;
             }
+            // A comparison curve read writes the comparison variables of the device data.
+            if (this.storageSel == StorageSelection.comparisonCurve && this.actionSel != ActionSelection.storeCurve)
+                this.variablesChanged = true;
         } // public CommJobEchoCurveStorage
 
         /// <summary>

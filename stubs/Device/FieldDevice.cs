@@ -3,7 +3,8 @@
 // and change counters of the plics sensor it stands for; a lock request written with the device's PIN sets its lock
 // state, as do a ProTrac's lock parameters; a P3 sensor's status signal and temperature peaks, a point switch's switching
 // outputs and their simulation come from its state, a point level switch's impedance curve is sent in packets after its
-// request; a radiation sensor's data collection gives the count rate it holds; as a controller it gives and takes its clock,
+// request; a P3 sensor stores its echo curve when told to (in its logbook or as its comparison curve) and sends the
+// stored curves in packets after their request; a radiation sensor's data collection gives the count rate it holds; as a controller it gives and takes its clock,
 // gives its diagnosis files and sends PINs to its SIM card) and Modbus register reads (function codes 3 and 4) from its
 // register table,
 // and answers the "WHO IS ZALVAREN?" discovery on UDP port 5678 of the same address. It keeps its own copy of the telegram framing
@@ -172,6 +173,8 @@ namespace DeviceStandIn
 		/// <summary>VVO3 indexes a P3 sensor answers from its state: its modification record, change counters, status signal,
 		/// the peak values of its electronics temperature and the status of its echo curve recording.</summary>
 		public const int ModificationIndex = 14, ChangeCountersIndex = 16, SignalStatusIndex = 273, TemperaturePeaksIndex = 288, EchoRecordingStatusIndex = 6, DeviceModeIndex = 225, LinearisationIndex = 7;
+		/// <summary>VVO3 indexes of an FMCW sensor's clock and its format.</summary>
+		public const int ClockIndex = 148, ClockFormatIndex = 150;
 		/// <summary>VVO3 indexes of the echo curve recording's configuration (base, extended) and its start (enable 1) or stop (0), stored as written.</summary>
 		public static readonly byte[] EchoRecordingBaseAddress = { 252, 0, 122 }, EchoRecordingExtendedAddress = { 252, 0, 125 }, EchoRecordingEnableAddress = { 252, 0, 124 };
 		/// <summary>The device state (0 ok) and its detailed code of the status signal, beside NamurStatus.</summary>
@@ -218,9 +221,11 @@ namespace DeviceStandIn
 		/// The answer of a VVO3 structure kept in the device's state (values high byte first): the status signal (NAMUR
 		/// status, device state, detailed state), the temperature peaks (time and value of the minimum, of the maximum), the
 		/// change counters (escaped 8[0..3]) and the modification record (their sum; day, month, year, hour, minute, second
-		/// of the last change, escaped 7[0..5]), the impedance curve transfer (status, packet count, the next packet with its
-		/// number), the echo curve recording's status (recording as last enabled, times of the first and last curve, their
-		/// number, time of the comparison curve: none recorded yet), its units (distance m, temperature °C) and the first struct
+		/// of the last change, escaped 7[0..5]), the impedance curve transfer and the echo curve storage's (status, packet count,
+		/// the next packet with its number), the state of the last curve stored (not busy, its selection, no error), the echo
+		/// curve recording's status (recording as last enabled, times of the first and last curve stored, their number, time of
+		/// the comparison curve), the clock of an FMCW sensor (year, month, day, hour, minute, second, 24 hours: ClockOffset ahead
+		/// of this machine's), its units (distance m, temperature °C) and the first struct
 		/// of its linearisation table (validity, two points X;Y) as written, else linear (0;0 and 100;100); null for any other parameter.
 		/// </summary>
 		private byte[] Vvo3State(byte[] address)
@@ -243,18 +248,25 @@ namespace DeviceStandIn
 					break;
 				case SignalStatusIndex: data.Add(NamurStatus); add(DeviceState, 2); add(DetailedState, 4); break;
 				case TemperaturePeaksIndex: add(minTemperatureTime, 4); add(bits(minTemperature), 4); add(maxTemperatureTime, 4); add(bits(maxTemperature), 4); break;
-				case ImpedanceCurveStatusIndex: add(impedanceGuiId, 2); data.Add((byte)(impedanceTransfer == null ? 2 : 1)); break;
-				case ImpedanceCurvePacketCountIndex:
-					if (impedanceTransfer == null)
+				case ImpedanceCurveStatusIndex: case EchoStorageStatusIndex: add(transferGuiId, 2); data.Add((byte)(transfer == null ? 2 : 1)); break;
+				case ImpedanceCurvePacketCountIndex: case EchoStoragePacketCountIndex:
+					if (transfer == null)
 						return null;
-					add((uint)((impedanceTransfer.Length + impedancePacketSize - 1) / impedancePacketSize), 2);
+					add((uint)((transfer.Length + transferPacketSize - 1) / transferPacketSize), transferNumberSize);
 					break;
-				case ImpedanceCurvePacketIndex:
-					if (impedanceTransfer == null)
+				case ImpedanceCurvePacketIndex: case EchoStoragePacketIndex:
+					if (transfer == null)
 						return null;
-					add((uint)impedancePacket, 2);
-					data.AddRange(impedanceTransfer.Skip(impedancePacket++ * impedancePacketSize).Take(impedancePacketSize));
+					add((uint)transferPacket, transferNumberSize);
+					data.AddRange(transfer.Skip(transferPacket++ * transferPacketSize).Take(transferPacketSize));
 					break;
+				case EchoStoreStateIndex: data.AddRange(new byte[] { 0, storedSelection, 0 }); break;
+				case ClockIndex:
+					DateTime clock = DateTime.Now + ClockOffset;
+					add((uint)clock.Year, 2);
+					data.AddRange(new[] { clock.Month, clock.Day, clock.Hour, clock.Minute, clock.Second, 0 }.Select(part => (byte)part));
+					break;
+				case ClockFormatIndex: data.Add(0); break;
 				case DeviceModeIndex: add(45, 2); add(32, 2); break;
 				case LinearisationIndex:
 					byte[] points = GetParameter(address);
@@ -263,7 +275,13 @@ namespace DeviceStandIn
 					data.Add(1);
 					foreach (float point in new float[] { 0, 0, 100, 100 }) add(bits(point), 4);
 					break;
-				case EchoRecordingStatusIndex: data.Add((GetParameter(EchoRecordingEnableAddress) ?? new byte[1])[0]); for (int i = 0; i < 4; i++) add(0, 4); break;
+				case EchoRecordingStatusIndex:
+					data.Add((GetParameter(EchoRecordingEnableAddress) ?? new byte[1])[0]);
+					add(StoredCurves.Select(c => c.Time).FirstOrDefault(), 4);
+					add(StoredCurves.Select(c => c.Time).LastOrDefault(), 4);
+					add((uint)StoredCurves.Count, 4);
+					add(ComparisonCurve == null ? 0 : ComparisonCurve.Time, 4);
+					break;
 				case FrontEndTemperaturePeaksIndex: add(0, 4); add(bits(FrontEndTemperature), 4); add(0, 4); add(bits(FrontEndTemperature), 4); break;
 				case SwitchingStatesIndex:
 					for (int i = 0; i < SwitchingStates.Length; i++)
@@ -283,18 +301,21 @@ namespace DeviceStandIn
 			ImpedanceCurveRequestIndex = 180, ImpedanceCurveStatusIndex = 181, ImpedanceCurveFinishedIndex = 182;
 		/// <summary>The point level switch's impedance curve: its amplitude at 0 % to 100 % of its frequency sweep, a value each 0.5 %.</summary>
 		public double[] ImpedanceCurve { get; set; } = Enumerable.Range(0, 201).Select(i => Math.Round(20 + 60 * Math.Exp(-Math.Pow((i - 120) / 20.0, 2)), 2)).ToArray();
-		private byte[] impedanceTransfer;
-		private int impedancePacketSize, impedancePacket;
-		private uint impedanceGuiId;
+		/// <summary>The curve transfer the device prepared (impedance curve or stored echo curves), the size of its packets, the
+		/// next packet, the bytes of the packet count and number (impedance curve 2, echo curve storage 4) and the GUI id.</summary>
+		private byte[] transfer;
+		private int transferPacketSize, transferPacket, transferNumberSize;
+		private uint transferGuiId;
 
 		/// <summary>
 		/// A write to the impedance curve transfer: the request (selection, resolution 0 fine / 1 coarse, packet size, GUI
 		/// id, timeout) prepares the curve as the switch sends it: selection, status, application and output modes (1 byte
 		/// each), the adjustments (12 values), the impedance point (2), the switching states (4 bytes) and the covered state,
 		/// all 0 (no adjustment), then the points (fine each 0.5 %, coarse each 1 %), each value x100, 2 bytes high byte
-		/// first; the pointer sets the next packet, the end closes the transfer. False for any other parameter.
+		/// first; the pointer sets the next packet, the end closes the transfer. The echo curve storage's (see StoredCurves) as
+		/// well. False for any other parameter.
 		/// </summary>
-		private bool ImpedanceCurveWrite(byte[] address, byte[] value)
+		private bool CurveTransferWrite(byte[] address, byte[] value)
 		{
 			if (address.Length != 3 || address[0] != 252)
 				return false;
@@ -308,19 +329,123 @@ namespace DeviceStandIn
 						short point = (short)Math.Round(ImpedanceCurve[i] * 100);
 						data.AddRange(new[] { (byte)(point >> 8), (byte)point });
 					}
-					impedancePacketSize = value[3];
-					impedanceGuiId = (uint)((value[4] << 8) | value[5]);
-					impedancePacket = 0;
-					impedanceTransfer = data.ToArray();
+					transferPacketSize = value[3];
+					transferGuiId = (uint)((value[4] << 8) | value[5]);
+					transferPacket = 0;
+					transferNumberSize = 2;
+					transfer = data.ToArray();
 					return true;
 				case ImpedanceCurvePacketPointerIndex:
-					impedancePacket = (value[2] << 8) | value[3];
+					transferPacket = (value[2] << 8) | value[3];
 					return true;
-				case ImpedanceCurveFinishedIndex:
-					impedanceTransfer = null;
+				case EchoStoragePacketPointerIndex:
+					transferPacket = (int)BigEndian(value, 2, 4);
+					return true;
+				case ImpedanceCurveFinishedIndex: case EchoStorageFinishedIndex:
+					transfer = null;
+					return true;
+				case EchoStoreCurveIndex:
+					StoredEchoCurve stored = new StoredEchoCurve { Time = (uint)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds, Curve = EchoCurve.ToArray() };
+					storedSelection = value[0];
+					if (value[0] == 1)
+						StoredCurves.Add(stored);
+					else
+						ComparisonCurve = stored;
+					return true;
+				case EchoStorageComparisonRequestIndex: case EchoStorageStoredRequestIndex:
+					bool logbook = address[2] == EchoStorageStoredRequestIndex;
+					int at = logbook ? 8 : 0;
+					List<StoredEchoCurve> curves = logbook ? StoredCurves.Where(c => c.Time >= BigEndian(value, 0, 4) && c.Time <= BigEndian(value, 4, 4)).ToList()
+						: ComparisonCurve == null ? new List<StoredEchoCurve>() : new List<StoredEchoCurve> { ComparisonCurve };
+					transferPacketSize = (int)BigEndian(value, at, 2);
+					transferGuiId = BigEndian(value, at + 2, 2);
+					transferPacket = 0;
+					transferNumberSize = 4;
+					transfer = curves.Count == 0 ? null : EchoCurveSets(curves);
 					return true;
 			}
 			return false;
+		}
+
+		/// <summary>The unsigned number of the bytes of the value from that position, high byte first.</summary>
+		private static uint BigEndian(byte[] value, int at, int size)
+		{
+			return (uint)value.Skip(at).Take(size).Aggregate(0L, (n, b) => n << 8 | b);
+		}
+
+		/// <summary>VVO3 indexes of a P3 sensor's echo curve storage: the store request (selection 1 the logbook, 0 the comparison
+		/// curve) and its state; the transfer requests of the comparison curve (packet size, GUI id, timeout) and of the logbook
+		/// (the curves stored from a time to a time, packet size, GUI id, timeout), the end of the transfer, its packet, packet
+		/// count, packet pointer (GUI id, packet) and status.</summary>
+		public const int EchoStoreCurveIndex = 112, EchoStoreStateIndex = 105, EchoStorageComparisonRequestIndex = 123, EchoStorageStoredRequestIndex = 126,
+			EchoStorageFinishedIndex = 127, EchoStoragePacketIndex = 128, EchoStoragePacketCountIndex = 129, EchoStoragePacketPointerIndex = 130, EchoStorageStatusIndex = 131;
+		/// <summary>An echo curve the P3 sensor stored: its time (seconds since 1970) and its samples, EchoCurve when it was stored.</summary>
+		public class StoredEchoCurve
+		{
+			public uint Time;
+			public byte[] Curve;
+		}
+		/// <summary>The echo curves stored in the logbook, oldest first, and the comparison curve (null: none stored).</summary>
+		public List<StoredEchoCurve> StoredCurves { get; } = new List<StoredEchoCurve>();
+		public StoredEchoCurve ComparisonCurve { get; set; }
+		private byte storedSelection;
+
+		/// <summary>
+		/// Stored echo curves as the P3 sensor sends them: their number, the operating mode (0), the unit (45: m), low byte first,
+		/// then for each its time (low byte first) and three blocks, each its type (2 bytes) and version (1), high byte first:
+		/// the curve (type 2: header length 25, x scale 0.025 m, x offset 0, y scale 1, y offset 0, the numbers of compressed
+		/// and uncompressed bytes, reference echo 0, the samples compressed), the echo list (type 8: no echo) and the additional
+		/// data (type 0x40: 28 bytes, all 0 but the distance, m, of the highest sample).
+		/// </summary>
+		private static byte[] EchoCurveSets(List<StoredEchoCurve> curves)
+		{
+			List<byte> data = new List<byte> { (byte)curves.Count, 0, 45, 0 };
+			Action<uint, int> add = (value, size) => { for (int i = size - 1; i >= 0; i--) data.Add((byte)(value >> (8 * i))); };
+			Func<float, uint> bits = f => BitConverter.ToUInt32(BitConverter.GetBytes(f), 0);
+			foreach (StoredEchoCurve curve in curves)
+			{
+				data.AddRange(new[] { (byte)curve.Time, (byte)(curve.Time >> 8), (byte)(curve.Time >> 16), (byte)(curve.Time >> 24) });
+				byte[] compressed = Compress(curve.Curve);
+				add(2, 2);
+				data.AddRange(new byte[] { 1, 25 });
+				foreach (float f in new[] { 0.025f, 0, 1, 0 })
+					add(bits(f), 4);
+				add((uint)compressed.Length, 2);
+				add((uint)curve.Curve.Length * 2, 2);
+				add(0, 4);
+				data.AddRange(compressed);
+				data.AddRange(new byte[] { 0, 8, 1, 0, 0, 0, 0x40, 1, 28 });
+				data.AddRange(new byte[23]);
+				add(bits(Array.IndexOf(curve.Curve, curve.Curve.Max()) * 0.025f), 4);
+				data.Add(0);
+			}
+			return data.ToArray();
+		}
+
+		/// <summary>
+		/// Samples compressed as the P3 sensor sends them, high bit first: the first value (16 bits), then each difference to
+		/// the value before: its class (2 bits; 0: 0..3, 1: 4..19, 2: 20..147, 3: from 148), a sign bit and its amount above
+		/// the class's base in 2, 4, 7 or 15 bits, of a negative difference the amount less one with its bits inverted.
+		/// </summary>
+		private static byte[] Compress(byte[] samples)
+		{
+			List<bool> bits = new List<bool>();
+			Action<int, int> put = (value, count) => { for (int i = count - 1; i >= 0; i--) bits.Add((value >> i & 1) != 0); };
+			int[] bases = { 0, 4, 20, 148 }, sizes = { 2, 4, 7, 15 };
+			put(samples[0], 16);
+			for (int i = 1; i < samples.Length; i++)
+			{
+				int difference = samples[i] - samples[i - 1], amount = difference < 0 ? -difference - 1 : difference;
+				int c = amount < 4 ? 0 : amount < 20 ? 1 : amount < 148 ? 2 : 3;
+				put(c, 2);
+				put(difference < 0 ? 1 : 0, 1);
+				put(difference < 0 ? ~(amount - bases[c]) : amount - bases[c], sizes[c]);
+			}
+			byte[] packed = new byte[(bits.Count + 7) / 8];
+			for (int i = 0; i < bits.Count; i++)
+				if (bits[i])
+					packed[i / 8] |= (byte)(0x80 >> (i % 8));
+			return packed;
 		}
 
 		/// <summary>
@@ -679,7 +804,7 @@ namespace DeviceStandIn
 					{
 						payload.AddRange(new byte[] { 2, (byte)(ProTracLockRequest(BitConverter.ToString(address), value) ? 0 : 2) });
 					}
-					else if (cmd == CmdDownload && ImpedanceCurveWrite(address, value))
+					else if (cmd == CmdDownload && CurveTransferWrite(address, value))
 					{
 						payload.AddRange(new byte[] { 2, 0 });
 					}
@@ -844,7 +969,7 @@ namespace DeviceStandIn
 			return null;
 		}
 
-		/// <summary>How far the controller's clock is ahead of this machine's; a part of the clock written sets it.</summary>
+		/// <summary>How far the controller's (or FMCW sensor's) clock is ahead of this machine's; a part of the controller's clock written sets it.</summary>
 		public TimeSpan ClockOffset { get; set; }
 
 		/// <summary>Carries out a controller's clock part, file selection and SIM card request written (see DiagnosisFiles, SimCardPin).</summary>

@@ -368,6 +368,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                     ((PageUc.Plics.echoPage)newPage).InitializeEchoData(echoManager);
                 if (newPage is PageUc.Plics.EchoDataPage)
                     ((PageUc.Plics.EchoDataPage)newPage).InitializeEchoData(echoManager);
+                if (newPage is PageUc.Plics.EchoCurveStoragePageP3)
+                    ((PageUc.Plics.EchoCurveStoragePageP3)newPage).InitializeEchoData(echoManagerStorage);
                 if (newPage is PageUc.Plics.ImpedanceCurve)
                     ((PageUc.Plics.ImpedanceCurve)newPage).InitializeImpedanceData(impedanceCurveManager);
             }
