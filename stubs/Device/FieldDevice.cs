@@ -4,7 +4,8 @@
 // state, as do a ProTrac's lock parameters; a P3 sensor's status signal and temperature peaks, a point switch's switching
 // outputs and their simulation come from its state, a point level switch's impedance curve is sent in packets after its
 // request; a P3 sensor stores its echo curve when told to (in its logbook or as its comparison curve) and sends the
-// stored curves in packets after their request; a radiation sensor's data collection gives the count rate it holds; as a controller it gives and takes its clock,
+// stored curves in packets after their request; a radiation sensor's data collection gives the count rate it holds;
+// as a controller it gives and takes its clock,
 // gives its diagnosis files and sends PINs to its SIM card) and Modbus register reads (function codes 3 and 4) from its
 // register table,
 // and answers the "WHO IS ZALVAREN?" discovery on UDP port 5678 of the same address. It keeps its own copy of the telegram framing
