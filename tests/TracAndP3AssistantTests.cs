@@ -22,7 +22,7 @@ namespace EddDtmSuite.Tests
 	{
 		/// <summary>MainView online on the family's description with the device stand-in; the instance data changed first
 		/// where a change is given.</summary>
-		private static SpecialPagesTests.View online(string family, FieldDevice device, bool offlineView = false, Action<InstanceVariables> change = null)
+		internal static SpecialPagesTests.View online(string family, FieldDevice device, bool offlineView = false, Action<InstanceVariables> change = null)
 		{
 			device.SetVvoIdentification();
 			device.SetVvoParameters();
@@ -38,12 +38,18 @@ namespace EddDtmSuite.Tests
 			}, offlineView);
 		}
 
-		/// <summary>Opens the page of the node and clicks the button of the element; gives the assistant then shown, its texts in English.</summary>
-		private static Assistent2BaseControl start(SpecialPagesTests.View view, string node, string element)
+		/// <summary>Opens the page of the node and clicks the button of the element.</summary>
+		internal static void click(SpecialPagesTests.View view, string node, string element)
 		{
 			Control button = AssistantTests.field<Control[]>(view.Open<genericPage>(node), "editFields").First(f => f != null && (string)f.Tag == element);
 			AssistantTests.field<Button>(button, "button").PerformClick();
 			Application.DoEvents();
+		}
+
+		/// <summary>Opens the page of the node and clicks the button of the element; gives the assistant then shown, its texts in English.</summary>
+		private static Assistent2BaseControl start(SpecialPagesTests.View view, string node, string element)
+		{
+			click(view, node, element);
 			Assistent2BaseControl host = SpecialPagesTests.Find<Assistent2BaseControl>(view.Main);
 			Assert.True(host != null, view.Log.ToString());
 			Assert.Empty(AssistantTests.texts(host).Where(t => t.Contains("?")));
