@@ -158,7 +158,7 @@ namespace EddDtmSuite.Tests
 		}
 
 		/// <summary>Records and closes the message boxes the screens show, so that a test goes on past them.</summary>
-		private static System.Windows.Forms.Timer closeMessageBoxes(List<string> messages)
+		internal static System.Windows.Forms.Timer closeMessageBoxes(List<string> messages)
 		{
 			System.Windows.Forms.Timer boxes = new System.Windows.Forms.Timer { Interval = 300 };
 			boxes.Tick += (s, e) =>

@@ -237,7 +237,7 @@ namespace EddDtmSuite.Tests
 			Directory.Delete(dir, true);
 		}
 
-		private static IEnumerable<string> texts(Control parent)
+		internal static IEnumerable<string> texts(Control parent)
 		{
 			foreach (Control c in parent.Controls)
 			{

@@ -143,9 +143,9 @@ namespace DeviceStandIn
 		public double CountRate { get; set; }
 
 		/// <summary>
-		/// A radiation sensor's data collection (escaped, values as text): written with its mode (180[3,32]) it is done at
-		/// once, its state (180[7,32]) then reads 2, else 0; the time to collect (179[20,0]) and the time left (178[34,16])
-		/// read 0, no source error (180[94,32]), the collected count rate (176[11,16,240]) is CountRate; a ProTrac's sum of
+		/// A radiation sensor's data collection (escaped, values as text): written with its mode (180[3,32]), or the vapour
+		/// correction started (180[85,32]), it is done at once, its state (180[7,32]) then reads 2, else 0; the time to
+		/// collect (179[20,0]) and the time left (178[34,16]) read 0, no source error (180[94,32]), the collected count rate (176[11,16,240]) is CountRate; a ProTrac's sum of
 		/// its change counters (8[4]) the sum of 8[0..3]; null for any other parameter.
 		/// </summary>
 		private byte[] DataCollectState(byte[] address)
@@ -155,7 +155,7 @@ namespace DeviceStandIn
 				case "10-02-08-04":
 					return Encoding.ASCII.GetBytes(Enumerable.Range(0, 4).Sum(i => int.Parse(Encoding.ASCII.GetString(GetParameter(new byte[] { 0x10, 0x02, 8, (byte)i }) ?? new byte[] { (byte)'0' }))).ToString());
 				case "10-02-B0-0B-10-F0": return Encoding.ASCII.GetBytes(CountRate.ToString(System.Globalization.CultureInfo.InvariantCulture));
-				case "10-02-B4-07-20": return Encoding.ASCII.GetBytes(GetParameter(new byte[] { 0x10, 0x02, 180, 3, 32 }) == null ? "0" : "2");
+				case "10-02-B4-07-20": return Encoding.ASCII.GetBytes(GetParameter(new byte[] { 0x10, 0x02, 180, 3, 32 }) == null && GetParameter(new byte[] { 0x10, 0x02, 180, 85, 32 }) == null ? "0" : "2");
 				case "10-02-B3-14-00": case "10-02-B2-22-10": case "10-02-B4-5E-20": return Encoding.ASCII.GetBytes("0");
 				default: return null;
 			}

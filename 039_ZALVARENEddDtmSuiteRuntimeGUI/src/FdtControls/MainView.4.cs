@@ -385,12 +385,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 return new genericPage();
             if (page.Name == "GeraeteTrend" || page.Name == "DeviceTrend")
                 return new TrendPage();
-            foreach (Type t in typeof(MainView).Assembly.GetTypes())
-            {
-                if (t.Name == page.Name && !t.IsAbstract && typeof(UserControl).IsAssignableFrom(t)
-                    && typeof(IPageInterface).IsAssignableFrom(t))
-                    return (UserControl)Activator.CreateInstance(t);
-            }
+            // the class of the page's name, else of its name with "Page" (the names the functions and jobs know, e.g.
+            // InputStandardize, VaporCompRefPuls); the summation inputs and those of the norm compensation share one class
+            string name = page.Name == "InputSummation" || page.Name == "InputNormCompensation" ? "SummationInputsPage" : page.Name;
+            Type[] types = typeof(MainView).Assembly.GetTypes();
+            foreach (string className in new[] { name, name + "Page" })
+                foreach (Type t in types)
+                {
+                    if (t.Name == className && !t.IsAbstract && typeof(UserControl).IsAssignableFrom(t)
+                        && typeof(IPageInterface).IsAssignableFrom(t))
+                        return (UserControl)Activator.CreateInstance(t);
+                }
             return null;
         }
         #endregion

@@ -1587,6 +1587,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                         }
 
                         if (assistent != null) assistent.CallbackMessage(messageType, data2);
+                        // the job a page started on the device (its buttons are offered while the DTM is online) ends on the page
+                        else if (pendingCommJob != null && pendingCommJob.JobType.ToString() == data2.JobType && pageControl != null)
+                        {
+                            pendingCommJob = null;
+                            setLockMode();
+                            ((IPageInterface)pageControl).ServiceCallback(messageType, data2);
+                        }
 
                         // ---------------------------------------------------------------
                         break;
