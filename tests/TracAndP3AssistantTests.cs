@@ -20,7 +20,7 @@ namespace EddDtmSuite.Tests
 	public class TracAndP3AssistantTests
 	{
 		/// <summary>MainView online on the family's description with the device stand-in.</summary>
-		private static SpecialPagesTests.View online(string family, FieldDevice device, bool offlineView = false)
+		internal static SpecialPagesTests.View online(string family, FieldDevice device, bool offlineView = false)
 		{
 			device.SetVvoIdentification();
 			device.SetVvoParameters();
@@ -28,7 +28,7 @@ namespace EddDtmSuite.Tests
 		}
 
 		/// <summary>Opens the page of the node and clicks the button of the element; gives the assistant then shown, its texts in English.</summary>
-		private static Assistent2BaseControl start(SpecialPagesTests.View view, string node, string element)
+		internal static Assistent2BaseControl start(SpecialPagesTests.View view, string node, string element)
 		{
 			Control button = AssistantTests.field<Control[]>(view.Open<genericPage>(node), "editFields").First(f => f != null && (string)f.Tag == element);
 			AssistantTests.field<Button>(button, "button").PerformClick();

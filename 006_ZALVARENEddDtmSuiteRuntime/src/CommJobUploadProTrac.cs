@@ -266,7 +266,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     break;
                 case States.linTableDensity:
-                    this.lintab = new SpecialCommFunctionLintableProTrac(this.commServer, this.context, SpecialCommFunctionLintable.CommFunctionOperations.download, "Density", this.devData);
+                    this.lintab = new SpecialCommFunctionLintableProTrac(this.commServer, this.context, SpecialCommFunctionLintable.CommFunctionOperations.upload, "Density", this.devData);
                     // The density table is checked first, then the level table. After a table is
                     // read, waitingLinTable tells which one it was by lintab.App.
                     if (lintab.UpDnloadRequired(this.changeCounters))
@@ -275,7 +275,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         this.state = States.linTableLevel;
                     break;
                 case States.linTableLevel:
-                    this.lintab = new SpecialCommFunctionLintableProTrac(this.commServer, this.context, SpecialCommFunctionLintable.CommFunctionOperations.download, "Level", this.devData);
+                    this.lintab = new SpecialCommFunctionLintableProTrac(this.commServer, this.context, SpecialCommFunctionLintable.CommFunctionOperations.upload, "Level", this.devData);
                     if (lintab.UpDnloadRequired(this.changeCounters))
                         this.state = States.waitingLinTable;
                     else if (ptFunctions.IsCompatibleVersion("C", devData))
@@ -312,7 +312,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     break;
                 case States.linTableWeigh:
-                    this.lintabWeigh = new SpecialCommFunctionLintableProTracWeigh(this.commServer, this.context, SpecialCommFunctionLintable.CommFunctionOperations.download, "Weigh", this.devData);
+                    this.lintabWeigh = new SpecialCommFunctionLintableProTracWeigh(this.commServer, this.context, SpecialCommFunctionLintable.CommFunctionOperations.upload, "Weigh", this.devData);
                     if (lintabWeigh.UpDnloadRequired(this.changeCounters))
                         this.state = States.waitingLinTableWeigh;
                     else
@@ -376,7 +376,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     
                     this.arrayList = new SpecialCommFunctionArrayListProTrac(this.commServer, this.context,
-                        SpecialCommFunctionLintable.CommFunctionOperations.download, arrayListName,
+                        SpecialCommFunctionLintable.CommFunctionOperations.upload, arrayListName,
                         this.changeCounters, devData, this.parList, this.transactionsList);
                     state = States.waitingInputArrayList;                    
                     break;
@@ -504,7 +504,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (!reloadAfterDownload)
                     {
                         this.modificationDate = new SpecialCommFunctionModificationDate(this.commServer, this.context,
-                            SpecialCommFunctions.CommFunctionOperations.download,
+                            SpecialCommFunctions.CommFunctionOperations.upload,
                             this.devData, this.parList, this.transactionsList);
                         state = States.waitingModificationDate;
                     }

@@ -627,7 +627,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                             CommJob.JobTypes.reset, CommJob.JobTypes.singleVvoParameterDownload,
                             CommJob.JobTypes.hartBurstMode, CommJob.JobTypes.hartBurstMode,
                             CommJob.JobTypes.lockingP4, CommJob.JobTypes.lockingP3,
-                            CommJob.JobTypes.lockingP3, CommJob.JobTypes.singleVvo3Parameter,
+                            CommJob.JobTypes.lockingProTrac, CommJob.JobTypes.singleVvo3Parameter,
                             CommJob.JobTypes.lockingP4, CommJob.JobTypes.lockingP4,
                             CommJob.JobTypes.deviceTrend, CommJob.JobTypes.falseSignal,
                             CommJob.JobTypes.singleVvo3Parameter, CommJob.JobTypes.blePin,

@@ -1,0 +1,68 @@
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Windows.Forms;
+using DeviceStandIn;
+using Xunit;
+using ZALVAREN.EddDtmSuite.Runtime.GUI;
+using ZALVAREN.EddDtmSuite.Runtime.Variables;
+
+namespace EddDtmSuite.Tests
+{
+	/// <summary>
+	/// A ProTrac online in MainView (function 12) on the device stand-in: the upload at the online start, the lock from its
+	/// Service page and its special pages that talk to the device, chosen in the tree.
+	/// </summary>
+	public class ProTracOnlineTests
+	{
+		/// <summary>A ProTrac whose level calibration table (change counter 8[5], points 181[14,0]) holds one point; the
+		/// density table (8[6], 181[13,0]) none.</summary>
+		private static FieldDevice proTrac(string address)
+		{
+			FieldDevice device = new FieldDevice(IPAddress.Parse(address), 0) { DtmId = "71180", MeasuringPrinciple = 9, UserPin = 1 };
+			foreach (byte[] counter in new[] { new byte[] { 0x10, 0x02, 8, 5 }, new byte[] { 0x10, 0x02, 8, 6 } })
+				device.SetParameter(counter, Encoding.ASCII.GetBytes("1"));
+			device.SetParameter(new byte[] { 0x10, 0x02, 181, 14, 0 }, Encoding.ASCII.GetBytes("1"));
+			device.SetParameter(new byte[] { 0x10, 0x02, 187, 0, 0, 0, 240 }, Encoding.ASCII.GetBytes("500"));
+			device.SetParameter(new byte[] { 0x10, 0x02, 187, 0, 0, 1, 45 }, Encoding.ASCII.GetBytes("80"));
+			device.SetParameter(new byte[] { 0x10, 0x02, 188, 0, 0 }, new byte[] { 26, 3, 1, 8, 0, 0 });
+			return device;
+		}
+
+		/// <summary>The online start reads the device's level calibration table into the view and leaves the device's table as it is.</summary>
+		[Fact]
+		public void OnlineStartReadsTheLevelCalibrationTable()
+		{
+			using (FieldDevice device = proTrac("127.0.38.1"))
+			using (SpecialPagesTests.View view = TracAndP3AssistantTests.online("ProTrac", device))
+			{
+				InstanceVariables data = AssistantTests.field<InstanceVariables>(view.Main, "devData");
+				Assert.Equal(1, data.GetVariable("LevelCalibrationPoints").ValueInt);
+				Assert.Equal(500.0, ((InstanceVariableArray)data.GetVariable("LevelCalibrationPointX")).Variables[0].ValueDbl);
+				Assert.Equal(80.0, ((InstanceVariableArray)data.GetVariable("LevelCalibrationPointY")).Variables[0].ValueDbl);
+				Assert.Equal("500", Encoding.ASCII.GetString(device.GetParameter(new byte[] { 0x10, 0x02, 187, 0, 0, 0, 240 })));
+			}
+		}
+
+		/// <summary>055: the lock assistant started from the Service page of the online view locks the device; the view
+		/// then refreshes its lock mode (the lock job no longer pending, the device shown locked).</summary>
+		[Fact]
+		public void LockFromTheOnlineViewEndsWithTheViewReleased()
+		{
+			using (FieldDevice device = proTrac("127.0.38.2"))
+			using (SpecialPagesTests.View view = TracAndP3AssistantTests.online("ProTrac", device))
+			{
+				Assistent2BaseControl host = TracAndP3AssistantTests.start(view, "Service", "LockAssistent");
+				AssistantTests.type(host, "sgPin", "1234");
+				AssistantTests.forward(host);
+				Assert.True(host.IsDisposed, view.Log.ToString());
+				Assert.Equal(1, device.ProTracLockState);
+				SpecialPagesTests.WaitFor(() => AssistantTests.field<object>(view.Main, "pendingCommJob") == null, 20);
+				Assert.Null(AssistantTests.field<object>(view.Main, "pendingCommJob"));
+				// the view shows the device locked: its unlock button in place of Apply
+				Assert.True(view.Main.Controls.Find("cmdUnlock", true)[0].Visible);
+				Assert.False(view.Main.Controls.Find("cmdApply", true)[0].Enabled);
+			}
+		}
+	}
+}
