@@ -5,7 +5,9 @@ using System.Windows.Forms;
 using DeviceStandIn;
 using Xunit;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
+using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
+using ZALVAREN.EddDtmSuite.sgControls;
 
 namespace EddDtmSuite.Tests
 {
@@ -62,6 +64,64 @@ namespace EddDtmSuite.Tests
 				// the view shows the device locked: its unlock button in place of Apply
 				Assert.True(view.Main.Controls.Find("cmdUnlock", true)[0].Visible);
 				Assert.False(view.Main.Controls.Find("cmdApply", true)[0].Enabled);
+			}
+		}
+
+		/// <summary>009: the device trend status page shows the recording state and the memory used that the device reports
+		/// (its trend status, escaped 259); its button, the recording ready to start, sends the trend action to the device
+		/// (the activation, escaped 260).</summary>
+		[Fact]
+		public void DeviceTrendStatusPageShowsTheMemoryUsedAndSendsTheTrendAction()
+		{
+			using (FieldDevice device = proTrac("127.0.38.3"))
+			{
+				device.SetParameter(new byte[] { 0x10, 0x02, 259 & 0xFF }, Encoding.ASCII.GetBytes("0;0;0;10000;30"));
+				using (SpecialPagesTests.View view = TracAndP3AssistantTests.online("ProTrac", device))
+				{
+					DeviceTrendStatusProTrac page = view.Open<DeviceTrendStatusProTrac>("Device trend status");
+					sgTextBox usage = AssistantTests.field<sgTextBox>(page, "sgTxtUsage");
+					sgButton action = AssistantTests.field<sgButton>(page, "sgBtnAction");
+					SpecialPagesTests.WaitFor(() => action.Enabled, 20);
+					Assert.Equal("30 / 10000", usage.CurrentValue);
+					Assert.Equal("Curve active", AssistantTests.field<sgTextBox>(page, "sgTxtState").CurrentValue);
+					Assert.DoesNotContain(AssistantTests.texts(page), t => t.Contains("?"));
+					Assert.Null(device.GetParameter(new byte[] { 0x10, 0x02, 260 & 0xFF }));
+					AssistantTests.field<Button>(action, "button").PerformClick();
+					SpecialPagesTests.WaitFor(() => device.GetParameter(new byte[] { 0x10, 0x02, 260 & 0xFF }) != null, 20);
+					Assert.Equal("0", Encoding.ASCII.GetString(device.GetParameter(new byte[] { 0x10, 0x02, 260 & 0xFF })));
+				}
+			}
+		}
+
+		/// <summary>009: the simulation page shows the count rate the device measures; started, the device simulates the count
+		/// rate (its flag 180[38,32] and the value, 27[0,240,1,2]), a changed value is simulated, stopped the flag is off.</summary>
+		[Fact]
+		public void SimulationPageSimulatesTheCountRateInTheDevice()
+		{
+			byte[] flag = { 0x10, 0x02, 180, 38, 32 }, countRate = { 0x10, 0x02, 27, 0, 240, 1, 2 };
+			using (FieldDevice device = proTrac("127.0.38.4"))
+			{
+				device.SetParameter(countRate, Encoding.ASCII.GetBytes("120"));
+				using (SpecialPagesTests.View view = TracAndP3AssistantTests.online("ProTrac", device))
+				{
+					SimulationProTrac page = view.Open<SimulationProTrac>("Simulation");
+					sgButton start = AssistantTests.field<sgButton>(page, "sgCmdActivate"), change = AssistantTests.field<sgButton>(page, "sgCmdChange");
+					sgTextBox value = AssistantTests.field<sgTextBox>(page, "sgSimuInput1");
+					SpecialPagesTests.WaitFor(() => start.Enabled && value.CurrentValue == "120", 20);
+					Assert.Equal("120", value.CurrentValue);
+					AssistantTests.field<Button>(start, "button").PerformClick();
+					SpecialPagesTests.WaitFor(() => Encoding.ASCII.GetString(device.GetParameter(flag)) == "1", 20);
+					Assert.Equal("1", Encoding.ASCII.GetString(device.GetParameter(flag)));
+					AssistantTests.field<TextBox>(value, "valueTextBox").Text = "250";
+					Application.DoEvents();
+					AssistantTests.field<Button>(change, "button").PerformClick();
+					SpecialPagesTests.WaitFor(() => Encoding.ASCII.GetString(device.GetParameter(countRate)) == "250", 20);
+					Assert.Equal("250", Encoding.ASCII.GetString(device.GetParameter(countRate)));
+					Assert.DoesNotContain(AssistantTests.texts(page), t => t.Contains("?"));
+					AssistantTests.field<Button>(start, "button").PerformClick();
+					SpecialPagesTests.WaitFor(() => Encoding.ASCII.GetString(device.GetParameter(flag)) == "0", 20);
+					Assert.Equal("0", Encoding.ASCII.GetString(device.GetParameter(flag)));
+				}
 			}
 		}
 	}

@@ -611,7 +611,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 				{
 					case ZalvarenSubDeviceId.BusTypes.hart4L:
 					case ZalvarenSubDeviceId.BusTypes.hart2L1:
-					case ZalvarenSubDeviceId.BusTypes.bluetooth:
+					case ZalvarenSubDeviceId.BusTypes.hart2L2:
                         switch (mwList[sgMsgSimuList.CurrentValueId].ToString())
                         {
 							case "Current":
