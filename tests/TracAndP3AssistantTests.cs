@@ -47,7 +47,7 @@ namespace EddDtmSuite.Tests
 		}
 
 		/// <summary>Opens the page of the node and clicks the button of the element; gives the assistant then shown, its texts in English.</summary>
-		private static Assistent2BaseControl start(SpecialPagesTests.View view, string node, string element)
+		internal static Assistent2BaseControl start(SpecialPagesTests.View view, string node, string element)
 		{
 			click(view, node, element);
 			Assistent2BaseControl host = SpecialPagesTests.Find<Assistent2BaseControl>(view.Main);
