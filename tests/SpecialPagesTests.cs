@@ -339,6 +339,31 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
+		/// <summary>039: the display pages of a two-wire pressure transmitter with an LED ring: the ring's colour for the device
+		/// state, user defined and picked on the colour slider, and the colour of the current output's first range (a page of
+		/// one of four ranges), its own colour shown and a listed one chosen; Apply stores both.</summary>
+		[Fact]
+		public void Bar1xDisplayPagesStoreTheRingColours()
+		{
+			using (View view = new View("Bar1x"))
+			{
+				ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics.DisplayBar2L state = view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics.DisplayBar2L>("Display");
+				Find<ZALVAREN.EddDtmSuite.sgControls.sgDropdownList>(state, c => c.Name == "sgColorAssignmentStates_DeviceState").Controls.OfType<ComboBox>().Single().SelectedItem = "User defined";
+				Find<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics.ColorPicker>(state).ColorMapIndex = 8;
+				((Button)view.Main.Controls.Find("cmdApply", true)[0]).PerformClick();
+				InstanceVariables stored = view.Stored();
+				Assert.Equal(0, stored.GetVariable("ColorAssignmentStates_DeviceState").ValueInt);
+				Assert.Equal(new[] { 0, 0, 255 }, new[] { "Red", "Green", "Blue" }.Select(c => stored.GetVariable("LedColourAdjustmentState_" + c).ValueInt));
+
+				ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics.DisplayArea range = view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics.DisplayArea>("Current output range 1");
+				Assert.Equal(new[] { "0", "0", "255" }, new[] { "sgTextBoxRed", "sgTextBoxGreen", "sgTextBoxBlue" }.Select(n => Find<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(range, c => c.Name == n).CurrentValue));
+				Find<ZALVAREN.EddDtmSuite.sgControls.sgDropdownList>(range, c => c.Name == "sgListColourSelection").Controls.OfType<ComboBox>().Single().SelectedItem = "Green";
+				Assert.DoesNotContain(texts(state).Concat(texts(range)), t => t.StartsWith("?"));
+				((Button)view.Main.Controls.Find("cmdApply", true)[0]).PerformClick();
+				Assert.Equal(4, view.Stored().GetVariable("ColourSelectionCurrentOutputRange1_ColourSelection").ValueInt);
+			}
+		}
+
 		/// <summary>040: the fault signal relay page of a one-point controller lists its active measuring point, whose faults switch
 		/// the relay at first; unchecked, Apply stores the relay's selection without the point.</summary>
 		[Fact]

@@ -385,12 +385,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 return new genericPage();
             if (page.Name == "GeraeteTrend" || page.Name == "DeviceTrend")
                 return new TrendPage();
-            foreach (Type t in typeof(MainView).Assembly.GetTypes())
-            {
-                if (t.Name == page.Name && !t.IsAbstract && typeof(UserControl).IsAssignableFrom(t)
-                    && typeof(IPageInterface).IsAssignableFrom(t))
-                    return (UserControl)Activator.CreateInstance(t);
-            }
+            // a page of one of several ranges (DisplayArea1 ... 4) is shown by the class of its name without the number
+            foreach (string name in new[] { page.Name, page.Name.TrimEnd("0123456789".ToCharArray()) })
+                foreach (Type t in typeof(MainView).Assembly.GetTypes())
+                {
+                    if (t.Name == name && !t.IsAbstract && typeof(UserControl).IsAssignableFrom(t)
+                        && typeof(IPageInterface).IsAssignableFrom(t))
+                        return (UserControl)Activator.CreateInstance(t);
+                }
             return null;
         }
         #endregion
