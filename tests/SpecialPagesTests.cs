@@ -256,7 +256,8 @@ namespace EddDtmSuite.Tests
 		/// (a controller's and a plicsmobile's measuring points, outputs, measured values, display, trend, event and access
 		/// pages: those of their default configuration; the linearisation pages of third generation sensors: the volume at 100 % and the filling height of
 		/// the adjustment; the diagnosis group of a fourth generation sensor: the pages below its node; a ProTrac's source
-		/// and the reference temperature of its temperature compensation).</summary>
+		/// and the reference temperature of its temperature compensation; the well adjustment and empty distance pages of a second
+		/// generation controller's assistants: their values).</summary>
 		[Theory]
 		[InlineData("Dis", "Options", "ConfigurationPageDis", "HART communication")]
 		[InlineData("Dis", "Measured value", "MeasValuePageDis", "Current")]
@@ -286,6 +287,8 @@ namespace EddDtmSuite.Tests
 		[InlineData("Bar80", "Linearisation table", "LinearizationPageBar80", "100 % corresponds to 2000.0 l at a filling height of 2.000 m")]
 		[InlineData("Ble", "Limit values", "LimitSearchPageBle", "Limit values")]
 		[InlineData("MetV2", "Operating state", "DisplayMetV2OperatingStatesPage", "Operating state 1")]
+		[InlineData("MetV2", "Well adjustment", "AdjustmentAssiWell", "Height of the wellhead")]
+		[InlineData("MetV2", "Empty distance", "LinAssistGaugeEmptyDistance", "Current distance")]
 		[InlineData("PulsFa", "Operating state", "DisplayAreasSettings", "Operating state 1")]
 		[InlineData("ProTrac", "Source type", "SourceType", "Cs-137")]
 		[InlineData("ProTrac", "Temperature compensation", "TempCompPage", "20")]
@@ -687,6 +690,65 @@ namespace EddDtmSuite.Tests
 					WaitFor(() => value.CurrentValue != "", 20);
 					Assert.Equal("2.50", value.CurrentValue);
 				}
+			}
+		}
+
+		/// <summary>039: the documentation page of a P3 sensor: without the device, Apply documents the data set with the user's
+		/// note (PDF) and writes the backup of the data set beside it to the service folder; online, the example device's backup
+		/// page saves the device's data there as a backup record, and its page of service records for a support request lists
+		/// the device's records there (zip files of its serial number), the one chosen attached to the request.</summary>
+		[Fact]
+		public void DocumentationBackupAndServiceRecordPagesWriteAndAttachTheirFiles()
+		{
+			ZALVAREN.EddDtmSuite.Runtime.DtmStartOptions options = new ZALVAREN.EddDtmSuite.Runtime.DtmStartOptions();
+			options.Read("", "ZALVAREN");
+			DateTime start = DateTime.Now.AddSeconds(-1);
+			List<FileInfo> written = new List<FileInfo>();
+			Func<string, FileInfo> newFile = pattern => new DirectoryInfo(options.ServiceRecordPath).GetFiles(pattern).FirstOrDefault(f => f.LastWriteTime >= start);
+			try
+			{
+				using (View view = new View("Puls2x"))
+				{
+					ZALVAREN.EddDtmSuite.Runtime.GUI.DocumentationAssist docu = view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.DocumentationAssist>("Documentation");
+					Find<TextBox>(Find<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(docu, c => (string)c.Tag == "UserNote")).Text = "Tank 3 after cleaning";
+					((Button)view.Main.Controls.Find("cmdApply", true)[0]).PerformClick();
+					FileInfo pdf = new DirectoryInfo(options.ServiceRecordPath).GetFiles("0_Documentation_*.pdf").Where(f => f.LastWriteTime >= start).Single(f =>
+					{
+						var text = new System.Diagnostics.ProcessStartInfo("pdftotext", "\"" + f.FullName + "\" -") { UseShellExecute = false, RedirectStandardOutput = true };
+						using (var process = System.Diagnostics.Process.Start(text))
+							return process.StandardOutput.ReadToEnd().Contains("Tank 3 after cleaning");
+					});
+					written.Add(pdf);
+					written.AddRange(new DirectoryInfo(options.ServiceRecordPath).GetFiles(pdf.Name.Replace("Documentation", "Backup").Replace(".pdf", ".*")));
+					Assert.Contains(written.Skip(1), f => File.ReadAllText(f.FullName).Contains("Tank 3 after cleaning"));
+				}
+				using (DeviceStandIn.FieldDevice device = new DeviceStandIn.FieldDevice(System.Net.IPAddress.Parse("127.0.44.1"), 0))
+				using (AssistantTests.View view = new AssistantTests.View(device))
+				{
+					TreeView tree = Find<TreeView>(view.Main);
+					tree.SelectedNode = tree.Nodes.Cast<TreeNode>().First(n => n.Text == "Backup");
+					Assert.True(AssistantTests.View.Wait(() => newFile("43215678_*.piv") != null, 1000), view.Log.ToString());
+					written.Add(newFile("43215678_*.piv"));
+					written.Add(newFile(Path.ChangeExtension(written.Last().Name, ".bakd")));
+					Assert.Contains("43215678", File.ReadAllText(written[written.Count - 2].FullName));
+					Assert.NotNull(written.Last());
+
+					// the service records of the device offered to a support request: the one chosen is attached
+					written.Add(new FileInfo(Path.Combine(options.ServiceRecordPath, "43215678_Support.zip")));
+					File.WriteAllBytes(written.Last().FullName, new byte[22]);
+					tree.SelectedNode = tree.Nodes.Cast<TreeNode>().First(n => n.Text == "Service records for the support");
+					Application.DoEvents();
+					GenericTableControl records = Find<GenericTableControl>(Find<ZALVAREN.EddDtmSuite.Runtime.GUI.ServiceSupportAttachmentPage>(view.Main));
+					int row = Enumerable.Range(0, records.TableItemsCount).Single(r => records.GetTableValue(0, r) == "43215678_Support.zip");
+					Find<ListView>(records).Items[row].Selected = true;
+					view.Apply.PerformClick();
+					Assert.Equal(written.Last().FullName, InstanceVariables.DeSerialize(view.Dtm.CallbackMessageString("GetOfflineData", "")).GetVariable("ServiceSupportServiceRecordList").ValueStr);
+				}
+			}
+			finally
+			{
+				foreach (FileInfo file in written.Where(f => f != null))
+					file.Delete();
 			}
 		}
 

@@ -53,11 +53,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             
             backupCreator.NewBackupRecordsFiles();
 
-            // In synchronized mode the upload is not started from this page.
+            // In synchronized mode the upload is not started from this page: the data set is the device's.
             if (!context.SynchronizedModeActive)
             {
                 backupCreator.StartUpload();
             }
+            else
+                backupCreator.SaveSynchronized();
 
             return true;
         }

@@ -80,6 +80,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         }
 
         /// <summary>
+        /// In synchronized mode the data set holds the device's data: the backup is saved from it at once.
+        /// </summary>
+        public void SaveSynchronized()
+        {
+            if (backupFile == "")
+                NewBackupRecordsFiles();
+            bool ok = save();
+            if (Finished != null)
+                Finished(ok);
+        }
+
+        /// <summary>
         /// The result of the upload saves the backup; other results are not for the creator.
         /// </summary>
         public void ServiceCallback(string messageType, CommServiceResult result)

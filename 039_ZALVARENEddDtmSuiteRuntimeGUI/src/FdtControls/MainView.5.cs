@@ -176,6 +176,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                     rd.BlockingGui = true;
                     return StartCommJob(rd) ? "1" : "0";
 
+                case "DocumentationAssist":
+                    // without a device's communication no job can read it: the page documents the data set itself
+                    if (!context.CommunicationPossible)
+                        return "0";
+                    break;
+
                 case "metrologyTest":
                 case "metrologyTestGeneric":
                     rd = new JobRequestData();
@@ -334,11 +340,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
         }
 
         /// <summary>
-        /// Online, the applied values are downloaded to the device as well.
+        /// Online, the applied values are downloaded to the device as well; a page with an action of its own
+        /// (documentation, backup, service request) starts it in place of the download.
         /// </summary>
         private void cmdApply_Click(object sender, EventArgs e)
         {
-            if (applyPage() && connectionState == ConnectionStates.Online)
+            if (applyPage() && (pageControl as PageUc.SpecialPage)?.StartAsynchronousAction() != true && connectionState == ConnectionStates.Online)
                 startDownload(false);
         }
 
