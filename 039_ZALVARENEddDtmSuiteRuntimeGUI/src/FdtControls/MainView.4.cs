@@ -388,10 +388,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             if (page.Name == "GeraeteTrend" || page.Name == "DeviceTrend")
                 return new TrendPage();
             // the class of the page's name, else of its name with "Page" (the names the functions and jobs know, e.g.
-            // InputStandardize, VaporCompRefPuls); the summation inputs and those of the norm compensation share one class
+            // InputStandardize, VaporCompRefPuls), else without its number (a page of one of several ranges, DisplayArea1 ... 4);
+            // the summation inputs and those of the norm compensation share one class
             string name = page.Name == "InputSummation" || page.Name == "InputNormCompensation" ? "SummationInputsPage" : page.Name;
             Type[] types = typeof(MainView).Assembly.GetTypes();
-            foreach (string className in new[] { name, name + "Page" })
+            foreach (string className in new[] { name, name + "Page", name.TrimEnd("0123456789".ToCharArray()) })
                 foreach (Type t in types)
                 {
                     if (t.Name == className && !t.IsAbstract && typeof(UserControl).IsAssignableFrom(t)
