@@ -86,5 +86,33 @@ namespace EddDtmSuite.Tests
 				Assert.InRange(shown(), -0.1, 0.1);
 			}
 		}
+
+		/// <summary>The one-point controller's simulation page lists the controller's measuring point; activating the simulation
+		/// of its value writes the simulation to the controller, which then gives the simulated value; deactivating ends it.</summary>
+		[Fact]
+		public void SimulationPageSimulatesTheMeasuredValueOfTheController()
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.42.1"), 0))
+			using (SpecialPagesTests.View view = ControllerDeviceAssistantTests.online(device, "Met624", "160624"))
+			{
+				SimulationMet6xx page = view.Open<SimulationMet6xx>("Simulation");
+				Button activate = AssistantTests.field<Button>(AssistantTests.field<object>(page, "sgCmdActivate"), "button");
+				SpecialPagesTests.WaitFor(() => activate.Enabled, 20);
+				Assert.Contains("Measuring point 1", AssistantTests.texts(page));
+				Assert.Contains("Percent", AssistantTests.texts(page));
+				activate.PerformClick();
+				AssistantTests.field<TextBox>(AssistantTests.field<object>(page, "sgSimuInput1"), "valueTextBox").Text = "42.5";
+				AssistantTests.field<Button>(AssistantTests.field<object>(page, "sgCmdChange"), "button").PerformClick();
+				// MW_proz of measuring point 1: the switch 75[1,1,2], the value 27[1,57,1,2]
+				byte[] simulation = { 0x10, 0x02, 75, 1, 1, 2 }, value = { 0x10, 0x02, 27, 1, 57, 1, 2 };
+				Func<byte[], string> held = a => Encoding.ASCII.GetString(device.GetParameter(a) ?? new byte[0]);
+				SpecialPagesTests.WaitFor(() => held(value) == "42.5", 20);
+				Assert.Equal("1", held(simulation));
+				Assert.Equal("42.5", held(value));
+				activate.PerformClick();
+				SpecialPagesTests.WaitFor(() => held(simulation) == "0", 20);
+				Assert.Equal("0", held(simulation));
+			}
+		}
 	}
 }

@@ -10,6 +10,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         private enum States
         {
             notStarted = 0,
+            simulation,
             setDynParam,
             getDynParam,
             clock,
@@ -32,6 +33,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         private bool setTimeRequest, clockWrite;
         private double newTimeDifference;
         private int timeUploadCount;
+        // the simulation page's SimulationRequests (value nodes with simulationChange and simulationValueChange), written
+        // before the next read: the switch 75[value kind,block,block kind] and the value 27[the index words the value is read with]
+        private readonly System.Collections.Generic.Queue<string> simulationRequests = new System.Collections.Generic.Queue<string>();
+        private CommPacket simuComm;
 
         public CommJobDynValuesMetV1(JobRequestData initData, NetCommWrapper commServer,
                                     ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables devData, ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Parameters parList,
@@ -60,6 +65,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// another view's request for the values (no SetTime) leaves the clock as it is.</summary>
         public override void SetJobParameter(string jobParameter)
         {
+            if (jobParameter != null && jobParameter.StartsWith("<SimulationRequest"))
+                lock (simulationRequests)
+                    simulationRequests.Enqueue(jobParameter);
             if (jobParameter == null || !jobParameter.StartsWith("<SetTime"))
                 return;
             XmlDocument doc = new XmlDocument();
@@ -128,7 +136,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             dynVarList.LoadXml(xml);
                         }
 
-                        state = States.setDynParam;
+                        state = simulationRequests.Count > 0 ? States.simulation : States.setDynParam;
+                        break;
+
+                    case States.simulation:
+                        if (Simulation())
+                            state = simulationRequests.Count > 0 ? States.simulation : States.setDynParam;
                         break;
 
                     //
@@ -398,6 +411,43 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // The device status is derived from the whole list after every element has been
             // updated, so it must run after the loop.
             DynValuesMetList.SetDeviceStatus(dynVarList, context, dictionary);
+            return true;
+        }
+
+        /// <summary>Writes the next simulation request: each value named takes its simulation state and value in the list
+        /// and in the device. True once written (or failed).</summary>
+        bool Simulation()
+        {
+            if (simuComm == null)
+            {
+                XmlDocument request = new XmlDocument();
+                lock (simulationRequests)
+                    request.LoadXml(simulationRequests.Dequeue());
+                simuComm = commServer.NewCommPacket(NetCommWrapper.Command.download);
+                int key = 0;
+                foreach (XmlElement change in request.SelectNodes("SimulationRequest/*/*"))
+                {
+                    XmlElement value = dynVarList.SelectSingleNode("DynValues/" + change.ParentNode.Name + "/" + change.Name) as XmlElement;
+                    if (value == null || value.GetAttribute("simulationEnabled") != "1")
+                        continue;
+                    string blockNo = int.Parse(change.ParentNode.Name.Substring(change.ParentNode.Name.Length - 3)).ToString();
+                    string unit = value.GetAttribute("i2").ToUpper() == "MEH" ? DtmMethodsBase.IntParse(value.GetAttribute("unitCode")).ToString() : value.GetAttribute("i2");
+                    value.SetAttribute("simulation", change.GetAttribute("simulationChange"));
+                    simuComm.AddParameter(++key, 75, true, IndexBytes(value.GetAttribute("i1") + "," + blockNo + "," + value.GetAttribute("i4")));
+                    simuComm.SetData(key, change.GetAttribute("simulationChange"));
+                    if (change.GetAttribute("simulationChange") != "1")
+                        continue;
+                    value.SetAttribute("simulationValue", change.GetAttribute("simulationValueChange"));
+                    simuComm.AddParameter(++key, 27, true, IndexBytes(value.GetAttribute("i1") + "," + unit + "," + blockNo + "," + value.GetAttribute("i4")));
+                    simuComm.SetData(key, change.GetAttribute("simulationValueChange"));
+                }
+                if (key == 0)
+                    simuComm = null;
+                return key == 0;
+            }
+            if (!simuComm.PollAsync())
+                return false;
+            simuComm = null;
             return true;
         }
 
