@@ -114,5 +114,29 @@ namespace EddDtmSuite.Tests
 				Assert.Equal("0", held(simulation));
 			}
 		}
+
+		/// <summary>The one-point controller's event page lists the event the controller holds; enabled and chosen, its test is
+		/// sent to the controller (the family's transaction MbTest of the event).</summary>
+		[Fact]
+		public void EventPageSendsATestOfTheEventToTheController()
+		{
+			FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.42.2"), 0);
+			device.SetParameter(new byte[] { 0x10, 0x02, 157, 2, 0 }, Encoding.ASCII.GetBytes("1")); // MbType of event 2
+			using (device)
+			using (SpecialPagesTests.View view = ControllerDeviceAssistantTests.online(device, "Met624", "160624"))
+			{
+				EventList page = view.Open<EventList>("Event history");
+				ListView list = AssistantTests.field<ListView>(page, "listEv");
+				Assert.Equal(1, list.Items.Count);
+				Assert.DoesNotContain(list.Items[0].SubItems.Cast<ListViewItem.ListViewSubItem>(), i => i.Text.StartsWith("?"));
+				list.Items[0].Checked = true;
+				list.Items[0].Selected = true;
+				Button test = AssistantTests.field<Button>(page, "buttonTest");
+				Assert.True(test.Enabled);
+				test.PerformClick();
+				SpecialPagesTests.WaitFor(() => device.GetParameter(new byte[] { 0x10, 0x02, 157, 2, 40 }) != null, 20);
+				Assert.Equal("1", Encoding.ASCII.GetString(device.GetParameter(new byte[] { 0x10, 0x02, 157, 2, 40 })));
+			}
+		}
 	}
 }

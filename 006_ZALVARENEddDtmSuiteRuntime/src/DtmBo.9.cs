@@ -158,6 +158,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (ns == "plicsmobile2") return new CommJobEventListPlicsMobile2(jrd, cs, v, par, tr, ctx, dic);
                     return null;
                 case JT.errorList: return new CommJobErrorListProTrac(jrd, cs, v, par, tr, ctx, dic);
+                case JT.eventTestMet: return new CommJobEventTestMet(jrd, cs, tr, dic);
                 case JT.vvoPassword: return new CommJobVvoPassword(jrd, cs, ctx, v, dic);
                 case JT.authentificationPM2: return new CommJobAuthentificationPM2(jrd, cs, ctx, v, par, tr, dic);
                 case JT.authentificationP3: return new CommJobAuthentificationP3(jrd, cs, ctx, v, par, tr, dic);
