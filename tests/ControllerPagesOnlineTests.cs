@@ -138,5 +138,30 @@ namespace EddDtmSuite.Tests
 				Assert.Equal("1", Encoding.ASCII.GetString(device.GetParameter(new byte[] { 0x10, 0x02, 157, 2, 40 })));
 			}
 		}
+
+		/// <summary>The second generation controller's simulation page (a generic page, online): its buttons start the simulation
+		/// of the chosen measured variable (percent of measuring point 1) and stop it; the page shows the simulation's state and unit.</summary>
+		[Fact]
+		public void GenericSimulationPageStartsAndStopsTheSimulation()
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.42.3"), 0))
+			using (SpecialPagesTests.View view = ControllerDeviceAssistantTests.online(device, "MetV2", "162340"))
+			{
+				SimulationMet page = view.Open<SimulationMet>("Simulation");
+				Control[] fields = AssistantTests.field<Control[]>(page, "editFields");
+				Func<string, Control> field = id => fields.First(f => f != null && (string)f.Tag == id);
+				Func<string, string> shown = id => ((ZALVAREN.EddDtmSuite.sgControls.sgTextBox)field(id)).CurrentValue;
+				Assert.DoesNotContain(AssistantTests.texts(page), t => t.StartsWith("?"));
+				// the switch of MW_proz of measuring point 1: 75[1,1,2]
+				byte[] simulation = { 0x10, 0x02, 75, 1, 1, 2 };
+				AssistantTests.field<Button>(field("SimulationStart"), "button").PerformClick();
+				SpecialPagesTests.WaitFor(() => shown("MwSimulationActive") == "1", 20);
+				Assert.Equal("1", Encoding.ASCII.GetString(device.GetParameter(simulation)));
+				Assert.Equal("57", shown("SimulationUnit"));
+				AssistantTests.field<Button>(field("SimulationStop"), "button").PerformClick();
+				SpecialPagesTests.WaitFor(() => shown("MwSimulationActive") == "0", 20);
+				Assert.Equal("0", Encoding.ASCII.GetString(device.GetParameter(simulation)));
+			}
+		}
 	}
 }

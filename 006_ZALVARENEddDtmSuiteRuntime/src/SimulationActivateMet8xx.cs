@@ -24,7 +24,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			// Device data is copied into a fresh container so later merges do not affect the
 			// caller's object.
-			jobType = CommJob.JobTypes.SimulateMet8xx;
+			jobType = CommJob.JobTypes.simulation;
 			state = States.notStarted;
 			this.devData = new InstanceVariables(true);
 			this.devData.Merge(devData);

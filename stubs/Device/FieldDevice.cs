@@ -806,6 +806,13 @@ namespace DeviceStandIn
 			SetParameter(new byte[] { 112 }, new byte[] { 1, 80, 0 });
 			for (byte password = 1; password <= 2; password++)
 				SetParameter(new byte[] { 161, password }, Encoding.ASCII.GetBytes(0x55555555.ToString()));
+			// a second generation controller (DtmId 162nn0) gives its type number nn1 (2341 for 162340) and its SIL state
+			// (VVO3 223: SIL active, state, connection state, bus id)
+			if (DtmId.StartsWith("162"))
+			{
+				SetParameter(new byte[] { 0x10, 0x02, 29, 0 }, Encoding.ASCII.GetBytes(DtmId.Substring(2, 3) + "1"));
+				SetParameter(new byte[] { 252, 0, 223 }, new byte[4]);
+			}
 		}
 
 		/// <summary>

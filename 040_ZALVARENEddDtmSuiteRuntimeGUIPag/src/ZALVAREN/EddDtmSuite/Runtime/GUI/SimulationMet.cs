@@ -33,7 +33,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         {
             DtmMethodArgument args = new DtmMethodArgument(this.devData, this.context, this.dictionary, this.blockNo, this.paramList);
 
-            if (messageData.JobType == CommJob.JobTypes.dynamicValues.ToString())
+            if (messageData.JobType == CommJob.JobTypes.simulation.ToString())
             {
                 CommServiceResult result = messageData;
 
