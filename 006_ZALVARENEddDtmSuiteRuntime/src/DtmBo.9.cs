@@ -159,7 +159,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     return null;
                 case JT.errorList: return new CommJobErrorListProTrac(jrd, cs, v, par, tr, ctx, dic);
                 case JT.eventTestMet: return new CommJobEventTestMet(jrd, cs, tr, dic);
-                case JT.simulation: return met ? new SimulationActivateMet8xx(jrd, cs, v, par, tr, ctx, dic) : null;
+                case JT.simulation: return ns == "MetV2" ? new SimulationActivateMet8xx(jrd, cs, v, par, tr, ctx, dic) : null;
                 case JT.vvoPassword: return new CommJobVvoPassword(jrd, cs, ctx, v, dic);
                 case JT.authentificationPM2: return new CommJobAuthentificationPM2(jrd, cs, ctx, v, par, tr, dic);
                 case JT.authentificationP3: return new CommJobAuthentificationP3(jrd, cs, ctx, v, par, tr, dic);
