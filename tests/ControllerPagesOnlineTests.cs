@@ -86,5 +86,82 @@ namespace EddDtmSuite.Tests
 				Assert.InRange(shown(), -0.1, 0.1);
 			}
 		}
+
+		/// <summary>The one-point controller's simulation page lists the controller's measuring point; activating the simulation
+		/// of its value writes the simulation to the controller, which then gives the simulated value; deactivating ends it.</summary>
+		[Fact]
+		public void SimulationPageSimulatesTheMeasuredValueOfTheController()
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.42.1"), 0))
+			using (SpecialPagesTests.View view = ControllerDeviceAssistantTests.online(device, "Met624", "160624"))
+			{
+				SimulationMet6xx page = view.Open<SimulationMet6xx>("Simulation");
+				Button activate = AssistantTests.field<Button>(AssistantTests.field<object>(page, "sgCmdActivate"), "button");
+				SpecialPagesTests.WaitFor(() => activate.Enabled, 20);
+				Assert.Contains("Measuring point 1", AssistantTests.texts(page));
+				Assert.Contains("Percent", AssistantTests.texts(page));
+				activate.PerformClick();
+				AssistantTests.field<TextBox>(AssistantTests.field<object>(page, "sgSimuInput1"), "valueTextBox").Text = "42.5";
+				AssistantTests.field<Button>(AssistantTests.field<object>(page, "sgCmdChange"), "button").PerformClick();
+				// MW_proz of measuring point 1: the switch 75[1,1,2], the value 27[1,57,1,2]
+				byte[] simulation = { 0x10, 0x02, 75, 1, 1, 2 }, value = { 0x10, 0x02, 27, 1, 57, 1, 2 };
+				Func<byte[], string> held = a => Encoding.ASCII.GetString(device.GetParameter(a) ?? new byte[0]);
+				SpecialPagesTests.WaitFor(() => held(value) == "42.5", 20);
+				Assert.Equal("1", held(simulation));
+				Assert.Equal("42.5", held(value));
+				activate.PerformClick();
+				SpecialPagesTests.WaitFor(() => held(simulation) == "0", 20);
+				Assert.Equal("0", held(simulation));
+			}
+		}
+
+		/// <summary>The one-point controller's event page lists the event the controller holds; enabled and chosen, its test is
+		/// sent to the controller (the family's transaction MbTest of the event).</summary>
+		[Fact]
+		public void EventPageSendsATestOfTheEventToTheController()
+		{
+			FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.42.2"), 0);
+			device.SetParameter(new byte[] { 0x10, 0x02, 157, 2, 0 }, Encoding.ASCII.GetBytes("1")); // MbType of event 2
+			using (device)
+			using (SpecialPagesTests.View view = ControllerDeviceAssistantTests.online(device, "Met624", "160624"))
+			{
+				EventList page = view.Open<EventList>("Event history");
+				ListView list = AssistantTests.field<ListView>(page, "listEv");
+				Assert.Equal(1, list.Items.Count);
+				Assert.DoesNotContain(list.Items[0].SubItems.Cast<ListViewItem.ListViewSubItem>(), i => i.Text.StartsWith("?"));
+				list.Items[0].Checked = true;
+				list.Items[0].Selected = true;
+				Button test = AssistantTests.field<Button>(page, "buttonTest");
+				Assert.True(test.Enabled);
+				test.PerformClick();
+				SpecialPagesTests.WaitFor(() => device.GetParameter(new byte[] { 0x10, 0x02, 157, 2, 40 }) != null, 20);
+				Assert.Equal("1", Encoding.ASCII.GetString(device.GetParameter(new byte[] { 0x10, 0x02, 157, 2, 40 })));
+			}
+		}
+
+		/// <summary>The second generation controller's simulation page (a generic page, online): its buttons start the simulation
+		/// of the chosen measured variable (percent of measuring point 1) and stop it; the page shows the simulation's state and unit.</summary>
+		[Fact]
+		public void GenericSimulationPageStartsAndStopsTheSimulation()
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.42.3"), 0))
+			using (SpecialPagesTests.View view = ControllerDeviceAssistantTests.online(device, "MetV2", "162340"))
+			{
+				SimulationMet page = view.Open<SimulationMet>("Simulation");
+				Control[] fields = AssistantTests.field<Control[]>(page, "editFields");
+				Func<string, Control> field = id => fields.First(f => f != null && (string)f.Tag == id);
+				Func<string, string> shown = id => ((ZALVAREN.EddDtmSuite.sgControls.sgTextBox)field(id)).CurrentValue;
+				Assert.DoesNotContain(AssistantTests.texts(page), t => t.StartsWith("?"));
+				// the switch of MW_proz of measuring point 1: 75[1,1,2]
+				byte[] simulation = { 0x10, 0x02, 75, 1, 1, 2 };
+				AssistantTests.field<Button>(field("SimulationStart"), "button").PerformClick();
+				SpecialPagesTests.WaitFor(() => shown("MwSimulationActive") == "1", 20);
+				Assert.Equal("1", Encoding.ASCII.GetString(device.GetParameter(simulation)));
+				Assert.Equal("57", shown("SimulationUnit"));
+				AssistantTests.field<Button>(field("SimulationStop"), "button").PerformClick();
+				SpecialPagesTests.WaitFor(() => shown("MwSimulationActive") == "0", 20);
+				Assert.Equal("0", Encoding.ASCII.GetString(device.GetParameter(simulation)));
+			}
+		}
 	}
 }
