@@ -18,12 +18,10 @@ namespace EddDtmSuite.Tests
 	public class ProTracOnlineTests
 	{
 		/// <summary>A ProTrac whose level calibration table (change counter 8[5], points 181[14,0]) holds one point; the
-		/// density table (8[6], 181[13,0]) none.</summary>
+		/// density table (change counter 8[6], 181[13,0]) none.</summary>
 		private static FieldDevice proTrac(string address)
 		{
 			FieldDevice device = new FieldDevice(IPAddress.Parse(address), 0) { DtmId = "71180", MeasuringPrinciple = 9, UserPin = 1 };
-			foreach (byte[] counter in new[] { new byte[] { 0x10, 0x02, 8, 5 }, new byte[] { 0x10, 0x02, 8, 6 } })
-				device.SetParameter(counter, Encoding.ASCII.GetBytes("1"));
 			device.SetParameter(new byte[] { 0x10, 0x02, 181, 14, 0 }, Encoding.ASCII.GetBytes("1"));
 			device.SetParameter(new byte[] { 0x10, 0x02, 187, 0, 0, 0, 240 }, Encoding.ASCII.GetBytes("500"));
 			device.SetParameter(new byte[] { 0x10, 0x02, 187, 0, 0, 1, 45 }, Encoding.ASCII.GetBytes("80"));
