@@ -436,6 +436,12 @@ namespace DeviceStandIn
 			int[] modified = { 2026, 1, 1, 8, 0, 0 };
 			for (byte part = 0; part < 6; part++)
 				SetParameter(new byte[] { 0x10, 0x02, 7, part, 0, 0 }, text(modified[part].ToString()));
+			// the registers of its Modbus register list (dtm/xml/ModbusRegister.xml): address, device state, distance (float, high word first)
+			uint distance = BitConverter.ToUInt32(BitConverter.GetBytes(4.2f), 0);
+			SetRegister(true, 200, 1);
+			SetRegister(false, 100, DeviceState);
+			SetRegister(false, 101, (ushort)(distance >> 16));
+			SetRegister(false, 102, (ushort)distance);
 			SetVvoEchoCurve();
 		}
 
