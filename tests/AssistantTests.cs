@@ -139,6 +139,8 @@ namespace EddDtmSuite.Tests
 			{
 				Assistent2BaseControl host = view.Start("LockAssistent");
 				Assert.Equal("stepPin", step(host));
+				Button fwd = field<Button>(host, "cmdFwd");
+				Assert.True(fwd.Right <= fwd.Parent.ClientSize.Width, "forward in sight");
 				Assert.Empty(texts(host).Where(t => t.Contains("?")));
 				type(host, "sgPin", "4711");
 				forward(host);

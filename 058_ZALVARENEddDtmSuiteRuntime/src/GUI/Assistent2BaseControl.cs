@@ -54,7 +54,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 		public Assistent2BaseControl()
 		{
-			panelAction = new Panel { Dock = DockStyle.Bottom, Height = 40 };
+			// the buttons keep their distance to the right edge of the panel as wide as the control
+			panelAction = new Panel { Dock = DockStyle.Bottom, Size = new Size(648, 40) };
 			panelEdit = new Panel { Dock = DockStyle.Fill };
 			cmdCancel = new Button { Anchor = AnchorStyles.Bottom | AnchorStyles.Right, Location = new Point(424, 8), Size = new Size(88, 24), FlatStyle = FlatStyle.System };
 			cmdFwd = new Button { Anchor = AnchorStyles.Bottom | AnchorStyles.Right, Location = new Point(520, 8), Size = new Size(96, 24), FlatStyle = FlatStyle.System };
@@ -63,9 +64,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			cmdFwd.Click += cmdFwd_Click;
 			cmdCancel.Click += cmdCancel_Click;
 			panelAction.Controls.AddRange(new Control[] { cmdCancel, cmdFwd, cmdBack });
+			Size = new Size(648, 392);
 			Controls.Add(panelEdit);
 			Controls.Add(panelAction);
-			Size = new Size(648, 392);
 		}
 
 		/// <summary>
