@@ -50,6 +50,8 @@ namespace EddDtmSuite.Tests
 				Frame frame = new Frame(Log, Path.GetTempPath());
 				Dtm = Program.Start(frame, Log);
 				Assert.True(Program.SetCommunication(Dtm, new CommDtmStandIn.EthernetChannel(frame), device.VvoEndPoint.ToString(), Log));
+				// the frame asks the device status first, as the example does: the view must still open unlocked
+				Assert.Contains("statusFlag=\"ok\"", Dtm.GetDeviceStatus());
 				Form.ClientSize = control.Size;
 				control.Dock = DockStyle.Fill;
 				Form.Controls.Add(control);

@@ -70,6 +70,8 @@ namespace EddDtmSuite.Tests
 				Program.WriteInstance(dtm, "Damping", "2.5", log);
 				Assert.True(Program.Transfer(dtm, frame, false, "download", log));
 				Assert.Equal("2.5", Encoding.ASCII.GetString(device.GetParameter(new byte[] { 23, 0 })));
+				// the distance the device measures is not written
+				Assert.Equal("4.2", Encoding.ASCII.GetString(device.GetParameter(new byte[] { 20, 0 })));
 				Program.WriteInstance(dtm, "Damping", "0", log);
 				Assert.True(Program.Transfer(dtm, frame, true, "upload", log));
 

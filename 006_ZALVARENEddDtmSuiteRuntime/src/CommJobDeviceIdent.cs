@@ -63,7 +63,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             this.fieldBusAddress = 0;
             this.context = context;
             this.hartOn = "";
-            this.silState = DtmContext.DeviceLockStates.LockStateUnknown;
+            // a device whose identification reads no lock state (no SIL) stays open for parameterization
+            this.silState = DtmContext.DeviceLockStates.parameterizationNotSIL;
             this.silDevice = 0;
             this.retryCnt = 0;
             this.spareElectronics = 0;
