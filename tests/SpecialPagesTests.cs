@@ -752,6 +752,42 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
+		/// <summary>039: online, the example device's support page sends the request with its note through the account client
+		/// (the stand-in, where the installation's setting points) and reports it sent.</summary>
+		[Fact]
+		public void ServiceSupportPageSendsTheRequestThroughTheAccountClient()
+		{
+			string folder = Path.GetDirectoryName(typeof(SpecialPagesTests).Assembly.Location);
+			string vendor = Path.Combine(folder, "VendorSpecifics.xml"), original = File.ReadAllText(vendor), sent = Path.Combine(folder, "Sent");
+			File.WriteAllText(vendor, original.Replace("ToolsMyZalvarenClientSubPath=\"myZALVAREN Client\"", "ToolsMyZalvarenClientSubPath=\"" + folder + "\""));
+			// the request names the user's language and country (this machine's culture has none)
+			System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+			System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-GB");
+			try
+			{
+				using (DeviceStandIn.FieldDevice device = new DeviceStandIn.FieldDevice(System.Net.IPAddress.Parse("127.0.46.1"), 0))
+				using (AssistantTests.View view = new AssistantTests.View(device))
+				{
+					TreeView tree = Find<TreeView>(view.Main);
+					tree.SelectedNode = tree.Nodes.Cast<TreeNode>().First(n => n.Text == "Contact customer service");
+					Application.DoEvents();
+					ZALVAREN.EddDtmSuite.Runtime.GUI.ServiceSupportPage page = Find<ZALVAREN.EddDtmSuite.Runtime.GUI.ServiceSupportPage>(view.Main);
+					Find<TextBox>(Find<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(page, c => (string)c.Tag == "ServiceSupportEmail")).Text = "service@plant.example";
+					Find<TextBox>(Find<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(page, c => (string)c.Tag == "ServiceSupportNote")).Text = "No echo after cleaning";
+					view.Apply.PerformClick();
+					Assert.True(AssistantTests.View.Wait(() => view.Messages.Contains("The support request was sent.")), string.Join("|", view.Messages));
+					Assert.Contains("No echo after cleaning", File.ReadAllText(Directory.GetFiles(sent).Single()));
+				}
+			}
+			finally
+			{
+				System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+				File.WriteAllText(vendor, original);
+				if (Directory.Exists(sent))
+					Directory.Delete(sent, true);
+			}
+		}
+
 		/// <summary>039: online, the example device's device trend status page shows the recording state and the memory used,
 		/// read from the device; its button stops the recording in the device.</summary>
 		[Fact]
