@@ -25,11 +25,6 @@ namespace EddDtmSuite.Tests
 			Application.DoEvents();
 		}
 
-		private static void apply(SpecialPagesTests.View view)
-		{
-			((Button)view.Main.Controls.Find("cmdApply", true)[0]).PerformClick();
-		}
-
 		/// <summary>040's measuring points page of the multi-channel controller: change on loop 1 starts the measurement loop
 		/// assistant; the address chosen goes to the four inputs of the loop.</summary>
 		[Fact]
@@ -53,7 +48,7 @@ namespace EddDtmSuite.Tests
 				Assert.Equal("C662Final", AssistantTests.step(host));
 				AssistantTests.forward(host);
 				Assert.True(host.IsDisposed);
-				apply(view);
+				view.Apply();
 				for (int eb = 1; eb <= 4; eb++)
 					Assert.Equal(5, view.Stored().GetVariable("EbSensorAddress", "EB", eb).ValueInt);
 			}
@@ -81,7 +76,7 @@ namespace EddDtmSuite.Tests
 				Assert.Equal("addrFinal", AssistantTests.step(host));
 				AssistantTests.forward(host);
 				Assert.True(host.IsDisposed);
-				apply(view);
+				view.Apply();
 				Assert.Equal(3, view.Stored().GetVariable("EbSensorAddress", "EB", 1).ValueInt);
 				Assert.Equal(chosen, view.Stored().GetVariable("EbValueSel", "EB", 1).ValueInt);
 			}
@@ -110,7 +105,7 @@ namespace EddDtmSuite.Tests
 				Assert.Equal("inputFinal", AssistantTests.step(host));
 				AssistantTests.forward(host);
 				Assert.True(host.IsDisposed);
-				apply(view);
+				view.Apply();
 				Assert.Equal(7, view.Stored().GetVariable("FbSensorAddress", "FB", 1).ValueInt);
 				Assert.Equal(4, view.Stored().GetVariable("FbSensorType", "FB", 1).ValueInt);
 			}
@@ -149,7 +144,7 @@ namespace EddDtmSuite.Tests
 				// each page's texts known; the controller has no communication: the summary follows the relays
 				Assert.Equal(" MeasFunction SensorCharacteristics SetupAdjust LinearisierungAssistant Skalierung Setup391StmRelais Setup391PumpRelais Setup391StdRelaisSel setup391Final", steps);
 				Assert.Equal("TAG No. 1", view.Stored().GetVariable("FbTag", "FB", 1).ValueStr);
-				apply(view);
+				view.Apply();
 				Assert.Equal("Pump shaft", view.Stored().GetVariable("FbTag", "FB", 1).ValueStr);
 			}
 		}
@@ -172,7 +167,7 @@ namespace EddDtmSuite.Tests
 				AssistantTests.field<Button>(host, "cmdCancel").PerformClick();
 				Assert.True(host.IsDisposed);
 				Assert.True(list.Visible);
-				apply(view);
+				view.Apply();
 				Assert.Equal(before, view.Stored().Serialize());
 			}
 		}

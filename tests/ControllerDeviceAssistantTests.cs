@@ -157,7 +157,7 @@ namespace EddDtmSuite.Tests
 				if (onDevice)
 					SpecialPagesTests.WaitFor(() => device.GetParameter(mbType) != null, 30);
 				else
-					((Button)view.Main.Controls.Find("cmdApply", true)[0]).PerformClick();
+					view.Apply();
 				ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables stored = view.Stored();
 				Assert.Equal("service@example.org", stored.GetVariable("MailAddress1").ValueStr);
 				Assert.Equal("Level report", stored.GetVariable("MailSubject1").ValueStr);

@@ -120,7 +120,7 @@ namespace EddDtmSuite.Tests
 				AssistantTests.forward(host);
 				Assert.True(host.IsDisposed);
 				Assert.Equal(0, view.Stored().GetVariable("PinEnabled").ValueInt);
-				((Button)view.Main.Controls.Find("cmdApply", true)[0]).PerformClick();
+				view.Apply();
 				Assert.Equal(1, view.Stored().GetVariable("PinEnabled").ValueInt);
 				Assert.Equal(4321, view.Stored().GetVariable("Pin").ValueInt);
 			}

@@ -18,11 +18,6 @@ namespace EddDtmSuite.Tests
 	/// </summary>
 	public class ProTracPagesTests
 	{
-		private static void apply(SpecialPagesTests.View view)
-		{
-			((Button)view.Main.Controls.Find("cmdApply", true)[0]).PerformClick();
-		}
-
 		/// <summary>MainView (offline parameterization) of the ProTrac with its device reachable: the frame asks for the device's
 		/// status, the DTM goes online, its pages offer their measurements.</summary>
 		private static SpecialPagesTests.View online(FieldDevice device)
@@ -85,7 +80,7 @@ namespace EddDtmSuite.Tests
 					sgTextBox shown = SpecialPagesTests.Find<sgTextBox>(page, c => c.Name == field);
 					SpecialPagesTests.WaitFor(() => shown.CurrentValue == "120", 30);
 					Assert.Equal("120", shown.CurrentValue);
-					apply(view);
+					view.Apply();
 					Assert.Equal(120.0, view.Stored().GetVariable(variable).ValueDbl);
 				}
 			}
@@ -117,7 +112,7 @@ namespace EddDtmSuite.Tests
 					Assert.Equal("1.25", factor.CurrentValue);
 					Assert.Equal("350", System.Text.Encoding.ASCII.GetString(device.GetParameter(new byte[] { 0x10, 0x02, 177, 246, 0, 240 })));
 					Assert.Equal("2.5", System.Text.Encoding.ASCII.GetString(device.GetParameter(new byte[] { 0x10, 0x02, 176, 160, 16, 45 })));
-					apply(view);
+					view.Apply();
 					Assert.Equal(1.25, view.Stored().GetVariable("VaporCorrectionFactor").ValueDbl);
 				}
 			}
@@ -132,7 +127,7 @@ namespace EddDtmSuite.Tests
 				DataGridView grid = SpecialPagesTests.Find<DataGridView>(view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac.AdjLinearizationPage>("Linearisation table"));
 				Assert.Equal(new object[] { true, "900", "1" }, grid.Rows[0].Cells.Cast<DataGridViewCell>().Select(c => c.Value));
 				grid.Rows[0].Cells[1].Value = "1250";
-				apply(view);
+				view.Apply();
 				Assert.Equal(1250.0, ((InstanceVariableArray)view.Stored().GetVariable("DensityCalibrationPointX")).Variables[0].ValueDbl);
 			}
 		}

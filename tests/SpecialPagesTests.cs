@@ -126,6 +126,12 @@ namespace EddDtmSuite.Tests
 				return page;
 			}
 
+			/// <summary>Clicks MainView's Apply.</summary>
+			public void Apply()
+			{
+				((Button)Main.Controls.Find("cmdApply", true)[0]).PerformClick();
+			}
+
 			/// <summary>The instance data the DTM holds.</summary>
 			public InstanceVariables Stored()
 			{

@@ -241,7 +241,6 @@ namespace DeviceStandIn
 				return null;
 			List<byte> data = new List<byte>();
 			Action<uint, int> add = (value, size) => { for (int i = size - 1; i >= 0; i--) data.Add((byte)(value >> (8 * i))); };
-			Func<float, uint> bits = f => BitConverter.ToUInt32(BitConverter.GetBytes(f), 0);
 			Func<byte[], uint> number = a => { byte[] v = GetParameter(a); return v == null ? 0 : uint.Parse(Encoding.ASCII.GetString(v)); };
 			switch ((address[1] << 8) | address[2])
 			{
@@ -254,7 +253,7 @@ namespace DeviceStandIn
 						add(number(new byte[] { 0x10, 0x02, 7, (byte)part, 0, 0 }), part == 0 ? 2 : 1);
 					break;
 				case SignalStatusIndex: data.Add(NamurStatus); add(DeviceState, 2); add(DetailedState, 4); break;
-				case TemperaturePeaksIndex: add(minTemperatureTime, 4); add(bits(minTemperature), 4); add(maxTemperatureTime, 4); add(bits(maxTemperature), 4); break;
+				case TemperaturePeaksIndex: add(minTemperatureTime, 4); add(Bits(minTemperature), 4); add(maxTemperatureTime, 4); add(Bits(maxTemperature), 4); break;
 				case ImpedanceCurveStatusIndex: case EchoStorageStatusIndex: add(transferGuiId, 2); data.Add((byte)(transfer == null ? 2 : 1)); break;
 				case ImpedanceCurvePacketCountIndex: case EchoStoragePacketCountIndex:
 					if (transfer == null)
@@ -280,14 +279,14 @@ namespace DeviceStandIn
 					if (points != null)
 						return points;
 					data.Add(1);
-					foreach (float point in new float[] { 0, 0, 100, 100 }) add(bits(point), 4);
+					foreach (float point in new float[] { 0, 0, 100, 100 }) add(Bits(point), 4);
 					break;
 				case DataCollectStatusIndex:
 					byte[] control = GetParameter(new byte[] { 252, DataCollectControlIndex >> 8, DataCollectControlIndex & 0xFF });
 					bool collected = control != null && control[0] != 0;
 					data.Add((byte)(collected ? 2 : 0));
-					add(collected ? (uint)((control[1] << 24) | (control[2] << 16) | (control[3] << 8) | control[4]) : 0, 4);
-					add(bits((float)CountRate), 4);
+					add(collected ? BigEndian(control, 1, 4) : 0, 4);
+					add(Bits((float)CountRate), 4);
 					add(0, 4);
 					break;
 				case EchoRecordingStatusIndex:
@@ -297,7 +296,7 @@ namespace DeviceStandIn
 					add((uint)StoredCurves.Count, 4);
 					add(ComparisonCurve == null ? 0 : ComparisonCurve.Time, 4);
 					break;
-				case FrontEndTemperaturePeaksIndex: add(0, 4); add(bits(FrontEndTemperature), 4); add(0, 4); add(bits(FrontEndTemperature), 4); break;
+				case FrontEndTemperaturePeaksIndex: add(0, 4); add(Bits(FrontEndTemperature), 4); add(0, 4); add(Bits(FrontEndTemperature), 4); break;
 				case SwitchingStatesIndex:
 					for (int i = 0; i < SwitchingStates.Length; i++)
 					{
@@ -345,13 +344,13 @@ namespace DeviceStandIn
 						data.AddRange(new[] { (byte)(point >> 8), (byte)point });
 					}
 					transferPacketSize = value[3];
-					transferGuiId = (uint)((value[4] << 8) | value[5]);
+					transferGuiId = BigEndian(value, 4, 2);
 					transferPacket = 0;
 					transferNumberSize = 2;
 					transfer = data.ToArray();
 					return true;
 				case ImpedanceCurvePacketPointerIndex:
-					transferPacket = (value[2] << 8) | value[3];
+					transferPacket = (int)BigEndian(value, 2, 2);
 					return true;
 				case EchoStoragePacketPointerIndex:
 					transferPacket = (int)BigEndian(value, 2, 4);
@@ -388,6 +387,12 @@ namespace DeviceStandIn
 			return (uint)value.Skip(at).Take(size).Aggregate(0L, (n, b) => n << 8 | b);
 		}
 
+		/// <summary>The bits of a float (IEEE 754 single), as the device sends it.</summary>
+		private static uint Bits(float value)
+		{
+			return BitConverter.ToUInt32(BitConverter.GetBytes(value), 0);
+		}
+
 		/// <summary>VVO3 indexes of a P3 sensor's echo curve storage: the store request (selection 1 the logbook, 0 the comparison
 		/// curve) and its state; the transfer requests of the comparison curve (packet size, GUI id, timeout) and of the logbook
 		/// (the curves stored from a time to a time, packet size, GUI id, timeout), the end of the transfer, its packet, packet
@@ -416,7 +421,6 @@ namespace DeviceStandIn
 		{
 			List<byte> data = new List<byte> { (byte)curves.Count, 0, 45, 0 };
 			Action<uint, int> add = (value, size) => { for (int i = size - 1; i >= 0; i--) data.Add((byte)(value >> (8 * i))); };
-			Func<float, uint> bits = f => BitConverter.ToUInt32(BitConverter.GetBytes(f), 0);
 			foreach (StoredEchoCurve curve in curves)
 			{
 				data.AddRange(new[] { (byte)curve.Time, (byte)(curve.Time >> 8), (byte)(curve.Time >> 16), (byte)(curve.Time >> 24) });
@@ -424,14 +428,14 @@ namespace DeviceStandIn
 				add(2, 2);
 				data.AddRange(new byte[] { 1, 25 });
 				foreach (float f in new[] { 0.025f, 0, 1, 0 })
-					add(bits(f), 4);
+					add(Bits(f), 4);
 				add((uint)compressed.Length, 2);
 				add((uint)curve.Curve.Length * 2, 2);
 				add(0, 4);
 				data.AddRange(compressed);
 				data.AddRange(new byte[] { 0, 8, 1, 0, 0, 0, 0x40, 1, 28 });
 				data.AddRange(new byte[23]);
-				add(bits(Array.IndexOf(curve.Curve, curve.Curve.Max()) * 0.025f), 4);
+				add(Bits(Array.IndexOf(curve.Curve, curve.Curve.Max()) * 0.025f), 4);
 				data.Add(0);
 			}
 			return data.ToArray();
@@ -569,7 +573,7 @@ namespace DeviceStandIn
 			for (byte part = 0; part < 6; part++)
 				SetParameter(new byte[] { 0x10, 0x02, 7, part, 0, 0 }, text(modified[part].ToString()));
 			// the registers of its Modbus register list (dtm/xml/ModbusRegister.xml): address, device state, distance (float, high word first)
-			uint distance = BitConverter.ToUInt32(BitConverter.GetBytes(4.2f), 0);
+			uint distance = Bits(4.2f);
 			SetRegister(true, 200, 1);
 			SetRegister(false, 100, DeviceState);
 			SetRegister(false, 101, (ushort)(distance >> 16));
