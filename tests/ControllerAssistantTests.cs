@@ -82,6 +82,26 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
+		/// <summary>040's input page of a plicsmobile's measuring point (type 160761 with the functions of plicsmobile2) shows the
+		/// sensor of the input block the point reads, no sensor assigned yet, so its value selection offers only that state; its
+		/// button starts the address assistant of the point, which offers the sensor the frame put below the channel (address 3).</summary>
+		[Fact]
+		public void MobileInputPageStartsTheAddressAssistant()
+		{
+			using (SpecialPagesTests.View view = new SpecialPagesTests.View("PM", (dtm, frame) => Program.AddChild(dtm, frame, "3", TextWriter.Null), true))
+			{
+				MstInputPM2 input = view.Open<MstInputPM2>("Sensor");
+				Assert.Equal(new[] { "0", "---", "---", "---" }, new[] { "sgAddress", "sgSnr", "sgTag", "sgType" }.Select(n => AssistantTests.field<sgTextBox>(input, n).CurrentValue));
+				sgDropdownList value = AssistantTests.field<sgDropdownList>(input, "sgSensorValue");
+				Assert.Equal(-1, value.CurrentValueId);
+				Assert.False(value.Enabled);
+				AssistantTests.field<Button>(AssistantTests.field<object>(input, "sgButton1"), "button").PerformClick();
+				Assistent2BaseControl host = FamilyAssistantTests.shown(view);
+				Assert.Equal("input1", AssistantTests.step(host));
+				Assert.Equal("3", Assert.Single(AssistantTests.field<ListView>(page(host), "listSensor").Items.Cast<ListViewItem>()).SubItems[2].Text);
+			}
+		}
+
 		/// <summary>040's measuring points page of the plicsmobile: set up on point 1 (not active) starts its measuring point assistant,
 		/// which offers the sensor the frame put below the plicsmobile's channel (at address 7), through the point's page of the
 		/// description; the sensor's address and type go to the point with Apply.</summary>

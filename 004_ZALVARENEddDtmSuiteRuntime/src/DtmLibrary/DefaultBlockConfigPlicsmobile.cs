@@ -3,8 +3,8 @@ using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
     /// <summary>
-    /// Default blocks for the first mobile display unit: four input blocks, fifteen MB blocks and
-    /// one CB block.
+    /// Default blocks for the first mobile display unit: four input blocks, the function block of
+    /// its measuring point, fifteen MB blocks and one CB block.
     /// </summary>
     public class DefaultBlockConfigPlicsmobile {
 
@@ -22,6 +22,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
             for (int i = 1; i <= 4; i++) {
                 builder.CreateBlock(i, new BlockDefEbHartPMobile());
             }
+
+            // Its only measuring point (1) reads input block 1.
+            builder.CreateBlock(1, new BlockDefFbStandard("1", "TAG No. 1"));
 
             for (int i = 1; i <= 15; i++) {
                 // Block numbers here run from 1, separately from the input numbers above.
