@@ -66,27 +66,30 @@ namespace EddDtmSuite.Tests
 		}
 
 		/// <summary>009: the device trend status page shows the recording state and the memory used that the device reports
-		/// (its trend status, escaped 259); its button, the recording ready to start, sends the trend action to the device
-		/// (the activation, escaped 260).</summary>
-		[Fact]
-		public void DeviceTrendStatusPageShowsTheMemoryUsedAndSendsTheTrendAction()
+		/// (its trend status, escaped 259); its button, the device recording, stops the recording (the trend action 0,
+		/// escaped 260), the device not recording, it starts the device trend assistant.</summary>
+		[Theory]
+		[InlineData(1, "Curve active")]
+		[InlineData(0, "Not recording")]
+		public void DeviceTrendStatusPageShowsTheStateAndItsButtonStopsOrStartsTheRecording(int recording, string state)
 		{
-			using (FieldDevice device = proTrac("127.0.38.3"))
+			byte[] action = { 0x10, 0x02, 260 & 0xFF };
+			using (FieldDevice device = proTrac("127.0.52." + (recording + 1)))
 			{
-				device.SetParameter(new byte[] { 0x10, 0x02, 259 & 0xFF }, Encoding.ASCII.GetBytes("0;0;0;10000;30"));
+				device.SetParameter(new byte[] { 0x10, 0x02, 259 & 0xFF }, Encoding.ASCII.GetBytes(recording + ";0;0;10000;30"));
 				using (SpecialPagesTests.View view = TracAndP3AssistantTests.online("ProTrac", device))
 				{
 					DeviceTrendStatusProTrac page = view.Open<DeviceTrendStatusProTrac>("Device trend status");
-					sgTextBox usage = AssistantTests.field<sgTextBox>(page, "sgTxtUsage");
-					sgButton action = AssistantTests.field<sgButton>(page, "sgBtnAction");
-					SpecialPagesTests.WaitFor(() => action.Enabled, 20);
-					Assert.Equal("30 / 10000", usage.CurrentValue);
-					Assert.Equal("Curve active", AssistantTests.field<sgTextBox>(page, "sgTxtState").CurrentValue);
-					Assert.DoesNotContain(AssistantTests.texts(page), t => t.Contains("?"));
-					Assert.Null(device.GetParameter(new byte[] { 0x10, 0x02, 260 & 0xFF }));
-					AssistantTests.field<Button>(action, "button").PerformClick();
-					SpecialPagesTests.WaitFor(() => device.GetParameter(new byte[] { 0x10, 0x02, 260 & 0xFF }) != null, 20);
-					Assert.Equal("0", Encoding.ASCII.GetString(device.GetParameter(new byte[] { 0x10, 0x02, 260 & 0xFF })));
+					sgButton button = AssistantTests.field<sgButton>(page, "sgBtnAction");
+					SpecialPagesTests.WaitFor(() => button.Enabled, 20);
+					Assert.Equal("30 / 10000", AssistantTests.field<sgTextBox>(page, "sgTxtUsage").CurrentValue);
+					Assert.Equal(state, AssistantTests.field<sgTextBox>(page, "sgTxtState").CurrentValue);
+					AssistantTests.field<Button>(button, "button").PerformClick();
+					SpecialPagesTests.WaitFor(() => device.GetParameter(action) != null || SpecialPagesTests.Find<Assistent2BaseControl>(view.Main) != null, 20);
+					Assert.Equal(recording == 1 ? "0" : null, device.GetParameter(action) == null ? null : Encoding.ASCII.GetString(device.GetParameter(action)));
+					Assistent2BaseControl host = SpecialPagesTests.Find<Assistent2BaseControl>(view.Main);
+					Assert.Equal(recording == 0, host != null && AssistantTests.field<object>(host, "navigator") is DeviceTrendNavigator);
+					Assert.DoesNotContain(AssistantTests.texts(view.Main), t => t.Contains("?"));
 				}
 			}
 		}

@@ -30,8 +30,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
         ProgressBar progressBar;
         sgTextBox sgDate;
 
-        // Values of TrendStatus_ActivationStatus: ready to start, recording.
-        private enum TrendStatus { ACTIVABLE = 0, RUNNING = 1 }
+        // Values of TrendStatus_ActivationStatus (1 recording, 0 not, as P3Functions reads it): recording, the button
+        // stops it (trend action 0); not recording, the button starts the device trend assistant.
+        private enum TrendStatus { ACTIVABLE = 1, RUNNING = 0 }
         private int trendAction = 0;
         private string DynAddStr = "";
         private int trendConditionMaxCount = 0;
@@ -376,7 +377,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
                 // For any other status the state and button texts keep their previous values.
                 switch (this.trendAction)
                 {
-                    case (int)TrendStatus.ACTIVABLE: // bereit zum Starten
+                    case (int)TrendStatus.ACTIVABLE: // Aufzeichnung läuft
                         if ((count == 0) && (devData.GetVariable("TrendExtendedRecordSettings_StartTrigger").ValueInt == 1))
                         {
                             this.sgTxtState.CurrentValue = dictionary.Text("2838") + " " + dictionary.Text("3878");  //Initial + Remote Start
@@ -386,9 +387,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
                             this.sgTxtState.CurrentValue = dictionary.Text("2838");//Initial
                         }
 
-                        this.sgBtnAction.ButtonText = dictionary.Text("6380"); //Neustart
+                        this.sgBtnAction.ButtonText = dictionary.Text("6380"); //Aufzeichnung (Klick stoppt sie)
                         break;
-                    case (int)TrendStatus.RUNNING: //In Progress																										
+                    case (int)TrendStatus.RUNNING: //nicht aktiv																										
                         this.sgTxtState.CurrentValue = dictionary.Text("sId_63");
                         this.sgBtnAction.ButtonText = dictionary.Text("author1_sId_45");
                         break;
@@ -503,10 +504,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
             switch (this.trendAction)
             {
 
-                case (int)TrendStatus.ACTIVABLE: // bereit zum Starten
+                case (int)TrendStatus.ACTIVABLE: // Aufzeichnung läuft
                 case 2:
                     {
-                        // Starten
+                        // Stoppen
                         XmlElement tbNode = arg.CreateElement("TB_000");
                         tbNode.SetAttribute("enabled", "1");
                         arg.DocumentElement.AppendChild(tbNode);
@@ -524,7 +525,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
                         this.DoActions("DeviceTrend", arg.OuterXml, this.blockNo);
                         break;
                     }
-                case (int)TrendStatus.RUNNING:   // läuft
+                case (int)TrendStatus.RUNNING:   // nicht aktiv: Assistent zum Starten
                     {
                         this.DoActions("StartAssistent", "StartDeviceTrendAssistent", 0);
                         break;
