@@ -3,9 +3,11 @@ using System.Linq;
 using System.Windows.Forms;
 using FdtFrame;
 using Xunit;
+using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr;
+using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.sgControls;
 
 namespace EddDtmSuite.Tests
@@ -99,6 +101,30 @@ namespace EddDtmSuite.Tests
 				Assistent2BaseControl host = FamilyAssistantTests.shown(view);
 				Assert.Equal("input1", AssistantTests.step(host));
 				Assert.Equal("3", Assert.Single(AssistantTests.field<ListView>(page(host), "listSensor").Items.Cast<ListViewItem>()).SubItems[2].Text);
+			}
+		}
+
+		/// <summary>The input page of a point whose input holds a level sensor (a data set the address assistant filled): its values
+		/// are offered, and choosing one stores it with the unit that value takes (BlockBuilder.SetEbDefaults).</summary>
+		[Fact]
+		public void MobileInputPageStoresTheChosenSensorValue()
+		{
+			using (SpecialPagesTests.View view = new SpecialPagesTests.View("PM", (dtm, frame) =>
+			{
+				InstanceVariables stored = InstanceVariables.DeSerialize(dtm.CallbackMessageString("GetOfflineData", ""));
+				stored.GetVariable("EbType", "EB", 1).ValueInt = 4;
+				stored.GetVariable("EbSensorTypeSel", "EB", 1).ValueInt = (int)BlockDefFB.SensorTypes.Puls;
+				dtm.CallbackMessageString("SetOfflineData", stored.Serialize());
+			}, true))
+			{
+				InstanceVariables data = AssistantTests.field<InstanceVariables>(view.Main, "devData");
+				sgDropdownList value = AssistantTests.field<sgDropdownList>(view.Open<MstInputPM2>("Sensor"), "sgSensorValue");
+				Assert.True(value.Enabled);
+				ComboBox list = AssistantTests.field<ComboBox>(value, "dropdownList");
+				Assert.Equal(5, list.Items.Count);
+				list.SelectedIndex = 4;
+				Assert.Equal((int)BlockDefEB.SensorValues.Forth, data.GetVariable("EbValueSel", "EB", 1).ValueInt);
+				Assert.Equal(251, data.GetVariable("EbUnitSel", "EB", 1).ValueInt);
 			}
 		}
 
