@@ -350,7 +350,9 @@ namespace EddDtmSuite.Tests
 
 		/// <summary>039: the display pages of a two-wire pressure transmitter with an LED ring: the ring's colour for the device
 		/// state, user defined and picked on the colour slider, and the colour of the current output's first range (a page of
-		/// one of four ranges), its own colour shown and a listed one chosen; Apply stores both.</summary>
+		/// one of four ranges), its own colour shown and a listed one chosen; Apply stores both. The LED ring page (Display3L)
+		/// shows the dimming and the switching state's colour, the operating state off; user defined, picked and blinking, Apply
+		/// stores it.</summary>
 		[Fact]
 		public void Bar1xDisplayPagesStoreTheRingColours()
 		{
@@ -370,6 +372,21 @@ namespace EddDtmSuite.Tests
 				Assert.DoesNotContain(texts(state).Concat(texts(range)), t => t.StartsWith("?"));
 				((Button)view.Main.Controls.Find("cmdApply", true)[0]).PerformClick();
 				Assert.Equal(4, view.Stored().GetVariable("ColourSelectionCurrentOutputRange1_ColourSelection").ValueInt);
+
+				ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics.Display3L ring = view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics.Display3L>("LED ring");
+				Func<string, Control> control = name => Find<Control>(ring, c => c.Name == name);
+				Assert.Equal("60%", control("sgLedDimValue_DimmingValue").Controls.OfType<ComboBox>().Single().Text);
+				Assert.Equal(System.Drawing.Color.FromArgb(255, 139, 0), control("pictureBox_SwitchingState").BackColor);
+				Assert.Equal(System.Drawing.SystemColors.Control, control("pictureBox_OperationState").BackColor);
+				Assert.Contains("Blinking", texts(ring));
+				control("sgColorAssignmentStates_OperationState").Controls.OfType<ComboBox>().Single().SelectedItem = "User defined";
+				((ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics.ColorPicker)control("colorPicker_OperationState")).ColorMapIndex = 10;
+				control("sgLedOperationStateBlink_Blink").Controls.OfType<CheckBox>().Single().Checked = true;
+				Assert.DoesNotContain(texts(ring), t => t.StartsWith("?"));
+				view.Apply();
+				stored = view.Stored();
+				Assert.Equal(new[] { 0, 1 }, new[] { "ColorAssignmentStates_OperationState", "LedOperationStateBlink_Blink" }.Select(n => stored.GetVariable(n).ValueInt));
+				Assert.Equal(new[] { 255, 0, 255 }, new[] { "Red", "Green", "Blue" }.Select(c => stored.GetVariable("LedColourAdjustmentOperate_" + c).ValueInt));
 			}
 		}
 

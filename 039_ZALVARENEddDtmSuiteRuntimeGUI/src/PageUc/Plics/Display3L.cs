@@ -131,16 +131,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             DeviceVersionInfo fcgVersionInfo = new DeviceVersionInfo(arg.Variables.GetVariable("FirmwareVersion").ValueInt, true);
 
             // Paket
-            if ((fcgVersionInfo.Composite < (P3Functions.IsBar1x(arg.Context.DeviceTypeId) ? 1030000 : 1040000)
+            if (!(fcgVersionInfo.Composite < (P3Functions.IsBar1x(arg.Context.DeviceTypeId) ? 1030000 : 1040000)
                 && !P3Functions.IsPoint24(context.DeviceTypeId)
                 && !P3Functions.IsPuls42(context.DeviceTypeId))
                     || P3Functions.IsSwing(context.DeviceTypeId))
             {
-                // Set when the firmware composite is below the threshold (1030000 for Bar1x,
-                // 1040000 for other types) and the device is neither Point24 nor Puls42, or
-                // whenever the device is Swing. For example, 1035000 sets it on a non-Bar1x device
-                // but not on a Bar1x. When it stays false, the blink checkboxes are hidden and
-                // take no space in the layout.
+                // Set unless the firmware composite is below the threshold (1030000 for Bar1x,
+                // 1040000 for other types) on a device that is neither Point24 nor Puls42, and
+                // always on Swing. For example, 1035000 sets it on a Bar1x but not on another
+                // device. When it stays false, the blink checkboxes are hidden and take no space
+                // in the layout.
                 isExtendedVersion = true;
             }
             sgCmdSwitchPage.Visible = false;
@@ -608,12 +608,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
         /// </summary>
         private void UpdateColorBox()
         {
-            // Channels start at -1, so if no colour is assigned, the range check below fills the
-            // box with SystemColors.Control. The same values are written to the colour
-            // configuration string as they stand.
-            int r = -1;
-            int g = -1;
-            int b = -1;
             DtmMethodsBase dtmMB = new DtmMethodsBase();
 
             foreach (UserControl ctrl in this.sgControls)
@@ -621,6 +615,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                 ColorAssignmentHelper ca = ctrl as ColorAssignmentHelper;
                 if (ca != null)
                 {
+                    // Channels start at -1 for each row, so if no colour is assigned, the range
+                    // check below fills the box with SystemColors.Control. The same values are
+                    // written to the colour configuration string as they stand.
+                    int r = -1;
+                    int g = -1;
+                    int b = -1;
                     string varname = (string)ctrl.Tag;
                     // The variable's value selects the source of the colour. The six state and
                     // area types look up the colour selection list, using the value as the
