@@ -18,7 +18,7 @@ namespace EddDtmSuite.Tests
 	/// <summary>The device report (030) of a DTM instance, made into a PDF by 005's PdfGenerator.exe.</summary>
 	public class DocumentationTests
 	{
-		static string Run(string file, string args)
+		internal static string Run(string file, string args)
 		{
 			var info = new ProcessStartInfo(file, args) { UseShellExecute = false, RedirectStandardOutput = true, StandardOutputEncoding = Encoding.UTF8 };
 			using (var process = Process.Start(info))

@@ -758,6 +758,49 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
+		/// <summary>039: online (the frame asked the device status first), Apply on the documentation page of a P3 sensor runs
+		/// its job (docuAssist) through the DTM: the data set read from the device, named by its serial number, documented with
+		/// the user's note.</summary>
+		[Fact]
+		public void DocumentationPageOnlineDocumentsTheDataReadFromTheDevice()
+		{
+			ZALVAREN.EddDtmSuite.Runtime.DtmStartOptions options = new ZALVAREN.EddDtmSuite.Runtime.DtmStartOptions();
+			options.Read("", "ZALVAREN");
+			DateTime start = DateTime.Now.AddSeconds(-1);
+			Func<FileInfo[]> written = () => new DirectoryInfo(options.ServiceRecordPath).GetFiles("87654321_*").Where(f => f.LastWriteTime >= start).ToArray();
+			try
+			{
+				using (DeviceStandIn.FieldDevice device = new DeviceStandIn.FieldDevice(System.Net.IPAddress.Parse("127.0.51.1"), 0) { DtmId = "11141", SerialNumber = 87654321 })
+				{
+					device.SetVvoIdentification();
+					device.SetVvoParameters();
+					using (View view = new View("Puls2x", (dtm, frame) =>
+					{
+						Assert.True(Program.SetCommunication(dtm, new CommDtmStandIn.EthernetChannel(frame), device.VvoEndPoint.ToString(), new StringWriter()));
+						Assert.Contains("statusFlag=\"ok\"", dtm.GetDeviceStatus());
+					}))
+					{
+						ZALVAREN.EddDtmSuite.Runtime.GUI.DocumentationAssist docu = view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.DocumentationAssist>("Documentation");
+						Find<TextBox>(Find<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(docu, c => (string)c.Tag == "UserNote")).Text = "Tank 4 online";
+						view.Apply();
+						WaitFor(() => written().Any(f => f.Name.Contains("_Documentation_")), 60);
+						string text = DocumentationTests.Run("pdftotext", "\"" + written().Single(f => f.Name.Contains("_Documentation_")).FullName + "\" -");
+						Assert.Contains("Tank 4 online", text);
+						Assert.DoesNotContain("?", text);
+						// the frame saw the job's steps, no error at the online start
+						string[] progress = view.Log.ToString().Split('\n').Where(l => l.StartsWith("frame <- On")).ToArray();
+						Assert.Contains(progress, l => l.StartsWith("frame <- OnProgress Reading the device data"));
+						Assert.DoesNotContain(progress, l => l.Contains("?") || l.Contains("OnErrorMessage"));
+					}
+				}
+			}
+			finally
+			{
+				foreach (FileInfo file in written())
+					file.Delete();
+			}
+		}
+
 		/// <summary>039: online, the example device's support page sends the request with its note through the account client
 		/// (the stand-in, where the installation's setting points) and reports it sent.</summary>
 		[Fact]

@@ -178,7 +178,7 @@ namespace DeviceStandIn
 
 		/// <summary>VVO3 indexes a P3 sensor answers from its state: its modification record, change counters, status signal,
 		/// the peak values of its electronics temperature and the status of its echo curve recording.</summary>
-		public const int ModificationIndex = 14, ChangeCountersIndex = 16, SignalStatusIndex = 273, TemperaturePeaksIndex = 288, EchoRecordingStatusIndex = 6, DeviceModeIndex = 225, LinearisationIndex = 7;
+		public const int ModificationIndex = 14, ChangeCountersIndex = 16, SignalStatusIndex = 273, TemperaturePeaksIndex = 288, EchoRecordingStatusIndex = 6, DeviceModeIndex = 225, LinearisationIndex = 7, UnitsIndex = 222;
 		/// <summary>VVO3 indexes of an FMCW sensor's clock and its format.</summary>
 		public const int ClockIndex = 148, ClockFormatIndex = 150;
 		/// <summary>VVO3 indexes of the echo curve recording's configuration (base, extended) and its start (enable 1) or stop (0), stored as written.</summary>
@@ -231,7 +231,7 @@ namespace DeviceStandIn
 		/// the next packet with its number), the state of the last curve stored (not busy, its selection, no error), the echo
 		/// curve recording's status (recording as last enabled, times of the first and last curve stored, their number, time of
 		/// the comparison curve), the clock of an FMCW sensor (year, month, day, hour, minute, second, 24 hours: ClockOffset ahead
-		/// of this machine's), its units (distance m, temperature °C) and the first struct
+		/// of this machine's), its units, a pulse radar's as well (distance m, temperature °C) and the first struct
 		/// of its linearisation table (validity, two points X;Y) as written, else linear (0;0 and 100;100); a P3 radiation sensor's
 		/// data collection status; null for any other parameter.
 		/// </summary>
@@ -273,7 +273,7 @@ namespace DeviceStandIn
 					data.AddRange(new[] { clock.Month, clock.Day, clock.Hour, clock.Minute, clock.Second, 0 }.Select(part => (byte)part));
 					break;
 				case ClockFormatIndex: data.Add(0); break;
-				case DeviceModeIndex: add(45, 2); add(32, 2); break;
+				case DeviceModeIndex: case UnitsIndex: add(45, 2); add(32, 2); break;
 				case LinearisationIndex:
 					byte[] points = GetParameter(address);
 					if (points != null)
