@@ -114,25 +114,57 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
-		/// <summary>015 and 006: the null rate calibration of a P3 radiation sensor's belt scale, started from its calibration
-		/// table, takes the count rate the device collects (VVO3) as the null rate.</summary>
+		/// <summary>015 and 006: online, the calibration table of a P3 radiation sensor's belt scale shows the null rate read
+		/// from the device; its null rate calibration takes the count rate the device collects (VVO3) as the null rate.</summary>
 		[Fact]
 		public void TracNullRateCalibrationTakesTheCountRateTheDeviceCollects()
 		{
 			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.40.1"), 0) { DtmId = "1021180", MeasuringPrinciple = 13, CountRate = 345.6 })
+			{
+				// the device's application (VVO3 5254 of the description) a belt scale, its null rate (5253) 120.0, a float high byte first
+				device.SetParameter(new byte[] { 252, 5254 >> 8, 5254 & 0xFF }, new[] { (byte)ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.P3TracFunctions.Applications.weighScale });
+				device.SetParameter(new byte[] { 252, 5253 >> 8, 5253 & 0xFF }, new byte[] { 0x42, 0xF0, 0, 0 });
+				using (SpecialPagesTests.View view = online("Trac", device))
+				{
+					// the page shown at the start, before the device's data came, chosen again
+					SpecialPagesTests.Find<TreeView>(view.Main).SelectedNode = null;
+					Control table = view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Trac.AdjLinearizationPageTrac>("Linearisation table");
+					Assert.Equal("120", AssistantTests.field<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(table, "sgTextBoxNullrate").CurrentValue);
+					AssistantTests.field<Button>(table, "buttonNullrate").PerformClick();
+					Application.DoEvents();
+					Assistent2BaseControl host = SpecialPagesTests.Find<Assistent2BaseControl>(view.Main);
+					Assert.True(host != null, view.Log.ToString());
+					Control page = AssistantTests.field<Control>(host, "page");
+					AssistantTests.field<Button>(AssistantTests.field<object>(page, "sgCmdActivate"), "button").PerformClick();
+					ZALVAREN.EddDtmSuite.sgControls.sgTextBox counts = AssistantTests.field<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(page, "sgTextBoxCounts");
+					SpecialPagesTests.WaitFor(() => counts.CurrentValue == "345", 30);
+					Assert.True(counts.CurrentValue == "345", view.Log.ToString());
+					Assert.Empty(AssistantTests.texts(host).Where(t => t.Contains("?")));
+				}
+			}
+		}
+
+		/// <summary>015, 039 and 006: the dynamic calibration of a P3 radiation sensor's belt scale, started from its calibration
+		/// table with the device connected, shows the count rate the device measures (its dynamic values).</summary>
+		[Fact]
+		public void TracDynamicCalibrationShowsTheCountRateTheDeviceMeasures()
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.53.1"), 0) { DtmId = "1021180", MeasuringPrinciple = 13, CountRate = 345.6 })
 			using (SpecialPagesTests.View view = online("Trac", device, true,
 				data => data.GetVariable("Measurement_Application_ApplicationSelect").ValueInt = (int)ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.P3TracFunctions.Applications.weighScale))
 			{
 				Control table = view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Trac.AdjLinearizationPageTrac>("Linearisation table");
-				AssistantTests.field<Button>(table, "buttonNullrate").PerformClick();
+				AssistantTests.field<Button>(table, "buttonCalibration").PerformClick();
 				Application.DoEvents();
 				Assistent2BaseControl host = SpecialPagesTests.Find<Assistent2BaseControl>(view.Main);
 				Assert.True(host != null, view.Log.ToString());
-				Control page = AssistantTests.field<Control>(host, "page");
-				AssistantTests.field<Button>(AssistantTests.field<object>(page, "sgCmdActivate"), "button").PerformClick();
-				ZALVAREN.EddDtmSuite.sgControls.sgTextBox counts = AssistantTests.field<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(page, "sgTextBoxCounts");
-				SpecialPagesTests.WaitFor(() => counts.CurrentValue == "345", 30);
-				Assert.True(counts.CurrentValue == "345", view.Log.ToString());
+				AssistantTests.field<Button>(host, "cmdFwd").PerformClick();
+				Application.DoEvents();
+				// the counts page in its dynamic mode (the description's default)
+				Assert.Equal("stepGetCounts", AssistantTests.step(host));
+				ZALVAREN.EddDtmSuite.sgControls.sgTextBox counts = AssistantTests.field<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(AssistantTests.field<Control>(host, "page"), "sgTextBoxCounts");
+				SpecialPagesTests.WaitFor(() => counts.CurrentValue == "346", 30);
+				Assert.True(counts.CurrentValue == "346", view.Log.ToString());
 				Assert.Empty(AssistantTests.texts(host).Where(t => t.Contains("?")));
 			}
 		}

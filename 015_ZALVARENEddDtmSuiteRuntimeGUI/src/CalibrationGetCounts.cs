@@ -382,9 +382,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					CsrDynValues dynValues = (CsrDynValues)csr.SpecificData;
 					XmlElement dynValuesElement = dynValues.GetDynValues();
 
-					// Only the CountRate value updates the live text box, and other dynamic values
-					// are ignored.
-					XmlElement dynEl = (XmlElement)dynValuesElement.SelectSingleNode( "DynVal[@name=\"CountRate\"]" );
+					// Only the count rate updates the live text box (a ProTrac's CountRate, a P3 Trac's filtered count
+					// rate), and other dynamic values are ignored.
+					XmlElement dynEl = (XmlElement)dynValuesElement.SelectSingleNode( "DynVal[@name=\"" + (proTrac != null ? "CountRate" : "SigProc_CountrateFiltered_Value") + "\"]" );
 					if( dynEl != null ) 
 					{
 						double val = DtmMethodsBase.DoubleParse( dynEl.GetAttribute( "valueStr" ) ); 

@@ -146,8 +146,9 @@ namespace DeviceStandIn
 
 		/// <summary>VVO3 indexes of a P3 radiation sensor's data collection (the P3 Trac description's DataCollect_Control and
 		/// DataCollect_Status): its control (mode, period in s) is kept as written; a mode other than 0 collects at once, the
-		/// status then reads done (2), the period as the time collected, CountRate and no process value difference, else idle (0).</summary>
-		public const int DataCollectControlIndex = 5250, DataCollectStatusIndex = 5251;
+		/// status then reads done (2), the period as the time collected, CountRate and no process value difference, else idle (0);
+		/// its filtered count rate (the P3 Trac description's SigProc_CountrateFiltered) reads CountRate.</summary>
+		public const int DataCollectControlIndex = 5250, DataCollectStatusIndex = 5251, CountRateFilteredIndex = 5252;
 
 		/// <summary>
 		/// A radiation sensor's data collection (escaped, values as text): written with its mode (180[3,32]), or the vapour
@@ -233,7 +234,7 @@ namespace DeviceStandIn
 		/// the comparison curve), the clock of an FMCW sensor (year, month, day, hour, minute, second, 24 hours: ClockOffset ahead
 		/// of this machine's), its units (distance m, temperature °C) and the first struct
 		/// of its linearisation table (validity, two points X;Y) as written, else linear (0;0 and 100;100); a P3 radiation sensor's
-		/// data collection status; null for any other parameter.
+		/// data collection status and filtered count rate; null for any other parameter.
 		/// </summary>
 		private byte[] Vvo3State(byte[] address)
 		{
@@ -289,6 +290,7 @@ namespace DeviceStandIn
 					add(Bits((float)CountRate), 4);
 					add(0, 4);
 					break;
+				case CountRateFilteredIndex: add(Bits((float)CountRate), 4); break;
 				case EchoRecordingStatusIndex:
 					data.Add((GetParameter(EchoRecordingEnableAddress) ?? new byte[1])[0]);
 					add(StoredCurves.Select(c => c.Time).FirstOrDefault(), 4);

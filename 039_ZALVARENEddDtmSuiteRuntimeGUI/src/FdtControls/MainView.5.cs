@@ -216,6 +216,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             { "ProofAssistData", CommJob.JobTypes.proofAssistData }, { "SetupAssist", CommJob.JobTypes.setupAssist },
             { "SetupAssistData", CommJob.JobTypes.setupAssistData }, { "Reset", CommJob.JobTypes.reset },
             { "GetCounts", CommJob.JobTypes.dataCollect }, { "GetCountRateP3", CommJob.JobTypes.dataCollectP3 },
+            { "GetCountsDynamicP3", CommJob.JobTypes.dynamicValues },
             { "DeviceTrend", CommJob.JobTypes.deviceTrend }, { "FalseSignal", CommJob.JobTypes.falseSignal },
             { "EchoCurveStorage", CommJob.JobTypes.echoCurveStorage }, { "EventList", CommJob.JobTypes.eventList },
             { "LockUnlockP4", CommJob.JobTypes.lockingP4 },
