@@ -67,7 +67,8 @@ namespace EddDtmSuite.Tests
 
 		/// <summary>009: the device trend status page shows the recording state and the memory used that the device reports
 		/// (its trend status, escaped 259); its button, the device recording, stops the recording (the trend action 0,
-		/// escaped 260), the device not recording, it starts the device trend assistant.</summary>
+		/// escaped 260) and the page's next reading of the status shows it stopped, the device not recording, it starts the
+		/// device trend assistant.</summary>
 		[Theory]
 		[InlineData(1, "Curve active")]
 		[InlineData(0, "Not recording")]
@@ -87,6 +88,8 @@ namespace EddDtmSuite.Tests
 					AssistantTests.field<Button>(button, "button").PerformClick();
 					SpecialPagesTests.WaitFor(() => device.GetParameter(action) != null || SpecialPagesTests.Find<Assistent2BaseControl>(view.Main) != null, 20);
 					Assert.Equal(recording == 1 ? "0" : null, device.GetParameter(action) == null ? null : Encoding.ASCII.GetString(device.GetParameter(action)));
+					SpecialPagesTests.WaitFor(() => AssistantTests.field<sgTextBox>(page, "sgTxtState").CurrentValue == "Not recording", 20);
+					Assert.Equal("Not recording", AssistantTests.field<sgTextBox>(page, "sgTxtState").CurrentValue);
 					Assistent2BaseControl host = SpecialPagesTests.Find<Assistent2BaseControl>(view.Main);
 					Assert.Equal(recording == 0, host != null && AssistantTests.field<object>(host, "navigator") is DeviceTrendNavigator);
 					Assert.DoesNotContain(AssistantTests.texts(view.Main), t => t.Contains("?"));

@@ -873,7 +873,8 @@ namespace DeviceStandIn
 		/// escaped 22[7] resets the offset correction's measurement, escaped 53 provides a curve) are carried out at once and
 		/// then read 0 (idle); a written offset (escaped 12[1,45,1,1]) moves the measured distance (27[0,45,1,2]) with it; a written user parameter (not
 		/// escaped) counts up change counter 8[0], a point of the linearisation table (escaped 70) 8[1], a part of the false
-		/// signal memory (escaped 59, 22[2]) 8[2]; the other escaped ones (curve settings, modification date) count nothing.
+		/// signal memory (escaped 59, 22[2]) 8[2]; the other escaped ones (curve settings, modification date) count nothing; a
+		/// ProTrac's trend activation (escaped 260) is taken into its trend status (escaped 259) as its first item.
 		/// </summary>
 		private void Write(byte[] address, byte[] value)
 		{
@@ -911,6 +912,9 @@ namespace DeviceStandIn
 				{
 					value = DielectricConstant();
 				}
+				else if (number == (260 & 0xFF) && address.Length == 3 && parameters.TryGetValue(BitConverter.ToString(new byte[] { 0x10, 0x02, 259 & 0xFF }), out byte[] status))
+					// a ProTrac's trend status (escaped 259: activation;first time;last time;memory size;count) follows its activation (escaped 260)
+					parameters[BitConverter.ToString(new byte[] { 0x10, 0x02, 259 & 0xFF })] = value.Concat(status.SkipWhile(b => b != ';')).ToArray();
 				parameters[BitConverter.ToString(address)] = value;
 				if (counter >= 0)
 				{
