@@ -163,5 +163,28 @@ namespace EddDtmSuite.Tests
 				Assert.Equal("0", Encoding.ASCII.GetString(device.GetParameter(simulation)));
 			}
 		}
+
+		/// <summary>The second generation controller's well adjustment and empty distance pages (044) online: each shows the physical
+		/// value of its measuring point that the controller measures (the measured values job); Apply takes it into the data set, the well
+		/// adjustment into the measuring point's adjustment (lowering depth 12 m plus the 3.5 m measured), which the download writes to
+		/// the controller (escaped 120[1,4] in the family's description); the empty distance page writes nothing.</summary>
+		[Theory]
+		[InlineData("Well adjustment", "FbAdjustMaxPhysical", "15.5", "15.5")]
+		[InlineData("Empty distance", "LinAssist_ActualDistance", "3.500", null)]
+		public void WellPagesTakeOverTheMeasuredValueOfTheController(string node, string variable, string stored, string written)
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.50.1"), 0) { MeasuringPoints = { new[] { 3.5f, 40f, 40f, 3.5f } } })
+			using (SpecialPagesTests.View view = ControllerDeviceAssistantTests.online(device, "MetV2", "162340"))
+			{
+				Control page = view.Open<Control>(node);
+				SpecialPagesTests.WaitFor(() => SpecialPagesTests.texts(page).Contains("3.500"), 20);
+				Assert.Contains("3.500", SpecialPagesTests.texts(page));
+				view.Apply();
+				Assert.Equal(stored, (view.Stored().GetVariable(variable, "FB", 1) ?? view.Stored().GetVariable(variable)).ValueStr);
+				SpecialPagesTests.WaitFor(() => AssistantTests.field<object>(view.Main, "pendingCommJob") == null, 30);
+				byte[] held = device.GetParameter(new byte[] { 0x10, 0x02, 120, 1, 4 });
+				Assert.Equal(written, held == null ? null : Encoding.ASCII.GetString(held));
+			}
+		}
 	}
 }

@@ -5,7 +5,7 @@
 // outputs and their simulation come from its state, a point level switch's impedance curve is sent in packets after its
 // request; a P3 sensor stores its echo curve when told to (in its logbook or as its comparison curve) and sends the
 // stored curves in packets after their request; a radiation sensor's data collection (a P3 one's over VVO3) gives the count rate it holds;
-// as a controller it gives and takes its clock,
+// as a controller it gives and takes its clock, gives the measured values of its measuring points,
 // gives its diagnosis files and sends PINs to its SIM card) and Modbus register reads (function codes 3 and 4) from its
 // register table,
 // and answers the "WHO IS ZALVAREN?" discovery on UDP port 5678 of the same address. It keeps its own copy of the telegram framing
@@ -1004,13 +1004,64 @@ namespace DeviceStandIn
 				return Encoding.ASCII.GetBytes("10");
 			if (key == BitConverter.ToString(SimStateAddress))
 				return Encoding.ASCII.GetBytes("208");
+			if (address.Length == 7 && address[0] == 0x10 && address[1] == 0x02 && address[2] == 172)
+				return MeasuredValues(address);
+			if (key == BitConverter.ToString(OnTimeAddress))
+				return Encoding.ASCII.GetBytes(((int)measuring.Elapsed.TotalSeconds).ToString());
 			return null;
+		}
+
+		/// <summary>Escaped 69[1]: the seconds the controller is switched on.</summary>
+		public static readonly byte[] OnTimeAddress = { 0x10, 0x02, 69, 1 };
+
+		/// <summary>A controller's measuring points (1, 2, …): each its physical, percent, linearised percent and scaled value.</summary>
+		public List<float[]> MeasuringPoints { get; } = new List<float[]>();
+		private readonly Dictionary<byte, float[][]> frozen = new Dictionary<byte, float[][]>();
+		private byte lastHandle;
+
+		/// <summary>
+		/// Escaped 172[0,0,0,0] freezes the measured values of the measuring points and gives the handle of the frozen set;
+		/// 172[handle, n, first, type] then reads the values of n blocks of the type from the first (2: measuring points),
+		/// 172[handle, 128 + n, first, type] their states (0, 2, 4: the device, its measuring points): a mask of the blocks there (a bit each,
+		/// lowest first) and for each there its four values (floats, lowest byte first) or its state (0: OK); written, 172[handle,0,0,0] releases
+		/// the set (ControllerRequest). Null for an unknown handle.
+		/// </summary>
+		private byte[] MeasuredValues(byte[] address)
+		{
+			lock (frozen)
+			{
+				float[][] points;
+				if (address[3] == 0)
+				{
+					lastHandle = (byte)(lastHandle % 255 + 1);
+					frozen[lastHandle] = MeasuringPoints.Select(p => (float[])p.Clone()).ToArray();
+					return new[] { lastHandle };
+				}
+				if (!frozen.TryGetValue(address[3], out points))
+					return null;
+				bool states = address[4] >= 128;
+				int count = address[4] & 0x7F, first = address[5], type = address[6];
+				int there = states && type == 0 ? 1 : (states && type == 4) || type == 2 ? points.Length : 0;
+				byte[] mask = new byte[(count + 7) / 8];
+				List<byte> data = new List<byte>();
+				for (int i = 0; i < count && first + i <= there; i++)
+				{
+					mask[i / 8] |= (byte)(1 << i % 8);
+					if (states)
+						data.Add(0);
+					else
+						foreach (uint bits in points[first + i - 1].Select(Bits))
+							for (int at = 0; at < 4; at++)
+								data.Add((byte)(bits >> 8 * at));
+				}
+				return mask.Concat(data).ToArray();
+			}
 		}
 
 		/// <summary>How far the controller's (or FMCW sensor's) clock is ahead of this machine's; a part of the controller's clock written sets it.</summary>
 		public TimeSpan ClockOffset { get; set; }
 
-		/// <summary>Carries out a controller's clock part, file selection and SIM card request written (see DiagnosisFiles, SimCardPin).</summary>
+		/// <summary>Carries out a controller's clock part, file selection, SIM card request and release of frozen measured values written (see DiagnosisFiles, SimCardPin, MeasuredValues).</summary>
 		private void ControllerRequest(byte[] address, byte[] value)
 		{
 			string key = BitConverter.ToString(address), text = Encoding.ASCII.GetString(value);
@@ -1021,6 +1072,9 @@ namespace DeviceStandIn
 				parts[address[4]] = int.Parse(text);
 				ClockOffset = new DateTime(parts[0], parts[1], Math.Min(parts[2], DateTime.DaysInMonth(parts[0], parts[1])), parts[3], parts[4], parts[5]) - now;
 			}
+			if (address.Length == 7 && address[0] == 0x10 && address[1] == 0x02 && address[2] == 172 && address[4] == 0)
+				lock (frozen)
+					frozen.Remove(address[3]);
 			if (key == BitConverter.ToString(FileSelectAddress))
 			{
 				string file;
