@@ -776,7 +776,7 @@ namespace EddDtmSuite.Tests
 		}
 
 		/// <summary>039: online (the frame asked the device status first), Apply on the documentation page of a P3 sensor runs
-		/// its job (docuAssist) through the DTM: the data set read from the device, named by its serial number, documented with
+		/// its job (docuAssist) through the DTM: the data set read from the device, named by its serial number and showing it, documented with
 		/// the user's note.</summary>
 		[Fact]
 		public void DocumentationPageOnlineDocumentsTheDataReadFromTheDevice()
@@ -803,6 +803,7 @@ namespace EddDtmSuite.Tests
 						WaitFor(() => written().Any(f => f.Name.Contains("_Documentation_")), 60);
 						string text = DocumentationTests.Run("pdftotext", "\"" + written().Single(f => f.Name.Contains("_Documentation_")).FullName + "\" -");
 						Assert.Contains("Tank 4 online", text);
+						Assert.Contains("87654321", text);
 						Assert.DoesNotContain("?", text);
 						// the frame saw the job's steps, no error at the online start
 						string[] progress = view.Log.ToString().Split('\n').Where(l => l.StartsWith("frame <- On")).ToArray();

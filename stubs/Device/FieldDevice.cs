@@ -177,8 +177,8 @@ namespace DeviceStandIn
 		public byte NamurStatus { get; set; }
 
 		/// <summary>VVO3 indexes a P3 sensor answers from its state: its modification record, change counters, status signal,
-		/// the peak values of its electronics temperature and the status of its echo curve recording.</summary>
-		public const int ModificationIndex = 14, ChangeCountersIndex = 16, SignalStatusIndex = 273, TemperaturePeaksIndex = 288, EchoRecordingStatusIndex = 6, DeviceModeIndex = 225, LinearisationIndex = 7, UnitsIndex = 222;
+		/// the peak values of its electronics temperature, the status of its echo curve recording and its serial number as text.</summary>
+		public const int ModificationIndex = 14, ChangeCountersIndex = 16, SignalStatusIndex = 273, TemperaturePeaksIndex = 288, EchoRecordingStatusIndex = 6, DeviceModeIndex = 225, LinearisationIndex = 7, UnitsIndex = 222, SerialNumberStringIndex = 143;
 		/// <summary>VVO3 indexes of an FMCW sensor's clock and its format.</summary>
 		public const int ClockIndex = 148, ClockFormatIndex = 150;
 		/// <summary>VVO3 indexes of the echo curve recording's configuration (base, extended) and its start (enable 1) or stop (0), stored as written.</summary>
@@ -233,7 +233,7 @@ namespace DeviceStandIn
 		/// the comparison curve), the clock of an FMCW sensor (year, month, day, hour, minute, second, 24 hours: ClockOffset ahead
 		/// of this machine's), its units, a pulse radar's as well (distance m, temperature °C) and the first struct
 		/// of its linearisation table (validity, two points X;Y) as written, else linear (0;0 and 100;100); a P3 radiation sensor's
-		/// data collection status; null for any other parameter.
+		/// data collection status; the serial number as text (SerialNumber, 12 characters, zero-filled); null for any other parameter.
 		/// </summary>
 		private byte[] Vvo3State(byte[] address)
 		{
@@ -274,6 +274,7 @@ namespace DeviceStandIn
 					break;
 				case ClockFormatIndex: data.Add(0); break;
 				case DeviceModeIndex: case UnitsIndex: add(45, 2); add(32, 2); break;
+				case SerialNumberStringIndex: data.AddRange(Encoding.ASCII.GetBytes(SerialNumber.ToString().PadRight(12, '\0'))); break;
 				case LinearisationIndex:
 					byte[] points = GetParameter(address);
 					if (points != null)
