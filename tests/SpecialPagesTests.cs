@@ -390,6 +390,31 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
+		/// <summary>039: the LED ring page of a vibrating level switch signalling customer-specific by frequency ranges shows the
+		/// style and the switching state's colour, no dimming, and its button in that place; the button opens the page of the
+		/// ranges' colours (DisplayAreasSettings).</summary>
+		[Fact]
+		public void SwingLedRingPageLeadsToTheOperatingStatesPage()
+		{
+			using (View view = new View("Swing"))
+			{
+				ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics.Display3L ring = view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics.Display3L>("LED ring");
+				Func<string, Control> control = name => Find<Control>(ring, c => c.Name == name);
+				Assert.Equal("No, customer-specific by frequency ranges", control("sgGlobalSignalisationStyle_SignalisationStyle").Controls.OfType<ComboBox>().Single().Text);
+				Assert.Equal("Green", control("sgColorAssignmentStates_SwitchingState1").Controls.OfType<ComboBox>().Single().Text);
+				Assert.Equal(System.Drawing.Color.FromArgb(0, 255, 0), control("pictureBox_SwitchingState").BackColor);
+				Assert.False(control("sgLedDimValue_DimmingValue").Visible);
+				Button button = Find<Button>(control("sgCmdSwitchPage"));
+				Assert.Equal("Adjust operating states", button.Text);
+				Assert.DoesNotContain(texts(ring), t => t.StartsWith("?"));
+				button.PerformClick();
+				Control page = Find<Control>(view.Main.Controls.Find("panelPage", true)[0]);
+				Assert.Equal("DisplayAreasSettings", page.GetType().Name);
+				Assert.Contains("Operating state 2", texts(page));
+				Assert.DoesNotContain(texts(page), t => t.Contains("?"));
+			}
+		}
+
 		/// <summary>040: the fault signal relay page of a one-point controller lists its active measuring point, whose faults switch
 		/// the relay at first; unchecked, Apply stores the relay's selection without the point.</summary>
 		[Fact]
