@@ -298,6 +298,7 @@ namespace EddDtmSuite.Tests
 		[InlineData("PulsFa", "Operating state", "DisplayAreasSettings", "Operating state 1")]
 		[InlineData("ProTrac", "Source type", "SourceType", "Cs-137")]
 		[InlineData("ProTrac", "Temperature compensation", "TempCompPage", "20")]
+		[InlineData("ProTrac", "Vapour density compensation", "VaporCompPage", "Vapour density compensation")]
 		public void FamilyPageOpensFromTheTree(string family, string node, string pageClass, string shown)
 		{
 			using (View view = new View(family))
