@@ -916,9 +916,14 @@ namespace DeviceStandIn
 				{
 					value = DielectricConstant();
 				}
-				else if (number == (260 & 0xFF) && address.Length == 3 && parameters.TryGetValue(BitConverter.ToString(new byte[] { 0x10, 0x02, 259 & 0xFF }), out byte[] status))
+				else if (number == (260 & 0xFF) && address.Length == 3)
+				{
 					// a ProTrac's trend status (escaped 259: activation;first time;last time;memory size;count) follows its activation (escaped 260)
-					parameters[BitConverter.ToString(new byte[] { 0x10, 0x02, 259 & 0xFF })] = value.Concat(status.SkipWhile(b => b != ';')).ToArray();
+					string trend = BitConverter.ToString(new byte[] { 0x10, 0x02, 259 & 0xFF });
+					byte[] status;
+					if (parameters.TryGetValue(trend, out status))
+						parameters[trend] = value.Concat(status.SkipWhile(b => b != ';')).ToArray();
+				}
 				parameters[BitConverter.ToString(address)] = value;
 				if (counter >= 0)
 				{
