@@ -55,6 +55,8 @@ namespace EddDtmSuite.Tests
 				Form.ClientSize = control.Size;
 				control.Dock = DockStyle.Fill;
 				Form.Controls.Add(control);
+				// as the frame does: the screen is released when its window closes (also when the view closes it)
+				Form.FormClosed += delegate { control.PrepareToRelease(); };
 				Form.Show();
 				Assert.True(control.Init("FdtFrame_invoke_12", Program.FunctionCall.Replace("functionId=\"1\"", "functionId=\"12\""), Dtm));
 				Main = (MainView)control.Controls["child"];
@@ -91,8 +93,6 @@ namespace EddDtmSuite.Tests
 			public void Dispose()
 			{
 				answer.Stop();
-				// as the frame closes the view: released before its window goes
-				control.PrepareToRelease();
 				if (!Form.IsDisposed)
 					Form.Close();
 				Dtm.PrepareToRelease();

@@ -43,6 +43,8 @@ namespace EddDtmSuite.Tests
             form.ClientSize = control.Size;
             control.Dock = DockStyle.Fill;
             form.Controls.Add(control);
+            // as the frame does: the screen is released when its window closes
+            form.FormClosed += delegate { control.PrepareToRelease(); };
             form.Show();
             Assert.True(control.Init("FdtFrame_invoke_1", Program.FunctionCall, dtm));
             MainView view = (MainView)control.Controls["child"];

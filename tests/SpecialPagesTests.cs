@@ -47,6 +47,8 @@ namespace EddDtmSuite.Tests
 					form.ClientSize = new System.Drawing.Size(900, 650);
 					control.Dock = DockStyle.Fill;
 					form.Controls.Add(control);
+					// as the frame does: the screen is released when its window closes (also when the view closes it)
+					form.FormClosed += delegate { if (Main != null) control.PrepareToRelease(); };
 					form.Show();
 					string call = Program.FunctionCall.Replace("functionId=\"1\"", "functionId=\"" + (online == null || offlineView ? function : 12) + "\"");
 					Assert.True(control.Init("FdtFrame_invoke_1", call, Dtm), Log.ToString());
@@ -150,9 +152,6 @@ namespace EddDtmSuite.Tests
 
 			public void Dispose()
 			{
-				// as the frame closes the view: released before its window goes, then the DTM
-				if (Main != null)
-					control.PrepareToRelease();
 				form.Close();
 				Dtm?.PrepareToRelease();
 				foreach (string file in written)
