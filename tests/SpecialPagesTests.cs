@@ -780,6 +780,9 @@ namespace EddDtmSuite.Tests
 					written.Add(newFile(Path.ChangeExtension(written.Last().Name, ".bakd")));
 					Assert.Contains("43215678", File.ReadAllText(written[written.Count - 2].FullName));
 					Assert.NotNull(written.Last());
+					// the page tells where the backup is kept
+					Assert.Equal("The device data are saved as a backup in the service folder " + options.ServiceRecordPath + ".",
+						Find<ZALVAREN.EddDtmSuite.sgControls.sgLabel>(Find<ZALVAREN.EddDtmSuite.Runtime.GUI.BackupAssistPage>(view.Main)).Label);
 
 					// the service records of the device offered to a support request: the one chosen is attached
 					written.Add(new FileInfo(Path.Combine(options.ServiceRecordPath, "43215678_Support.zip")));
@@ -864,10 +867,15 @@ namespace EddDtmSuite.Tests
 					tree.SelectedNode = tree.Nodes.Cast<TreeNode>().First(n => n.Text == "Contact customer service");
 					Application.DoEvents();
 					ZALVAREN.EddDtmSuite.Runtime.GUI.ServiceSupportPage page = Find<ZALVAREN.EddDtmSuite.Runtime.GUI.ServiceSupportPage>(view.Main);
-					Find<TextBox>(Find<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(page, c => (string)c.Tag == "ServiceSupportEmail")).Text = "service@plant.example";
+					Assert.Equal("43215678", Find<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(page, c => (string)c.Tag == "ServiceSupportSnr").CurrentValue);
 					Find<TextBox>(Find<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(page, c => (string)c.Tag == "ServiceSupportNote")).Text = "No echo after cleaning";
+					// without an e-mail address nothing is sent
+					view.Apply.PerformClick();
+					Assert.False(Directory.Exists(sent) && Directory.GetFiles(sent).Any());
+					Find<TextBox>(Find<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(page, c => (string)c.Tag == "ServiceSupportEmail")).Text = "service@plant.example";
 					view.Apply.PerformClick();
 					Assert.True(AssistantTests.View.Wait(() => view.Messages.Contains("The support request was sent.")), string.Join("|", view.Messages));
+					Assert.Contains("<SerialNumber>43215678</SerialNumber>", File.ReadAllText(Directory.GetFiles(sent).Single()));
 					Assert.Contains("No echo after cleaning", File.ReadAllText(Directory.GetFiles(sent).Single()));
 				}
 			}

@@ -333,6 +333,10 @@ namespace FdtFrame
 		[STAThread]
 		public static int Main(string[] args)
 		{
+			// A frame runs in its user's culture (language and country); where the machine names none (the C locale), in that
+			// of the language it sets the DTM to
+			if (System.Globalization.CultureInfo.CurrentCulture.Name == "")
+				System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo(1033);
 			Frame frame = new Frame(Console.Out, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Schemas"));
 			string type = Array.Find(args, a => a.StartsWith("type="));
 			if (type != null)
