@@ -26,6 +26,8 @@ namespace EddDtmSuite.Tests
 		internal sealed class View : IDisposable
 		{
 			public readonly MainView Main;
+			/// <summary>The screen of the function opened: MainView, or another function's.</summary>
+			public readonly Control Screen;
 			public readonly DtmMainProxy Dtm;
 			public readonly StringWriter Log = new StringWriter();
 			private readonly Form form = new Form();
@@ -48,13 +50,17 @@ namespace EddDtmSuite.Tests
 					control.Dock = DockStyle.Fill;
 					form.Controls.Add(control);
 					// as the frame does: the screen is released when its window closes (also when the view closes it)
-					form.FormClosed += delegate { if (Main != null) control.PrepareToRelease(); };
+					form.FormClosed += delegate { if (Screen != null) control.PrepareToRelease(); };
 					form.Show();
 					string call = Program.FunctionCall.Replace("functionId=\"1\"", "functionId=\"" + (online == null || offlineView ? function : 12) + "\"");
 					Assert.True(control.Init("FdtFrame_invoke_1", call, Dtm), Log.ToString());
-					Main = (MainView)control.Controls["child"];
-					Button apply = (Button)Main.Controls.Find("cmdApply", true)[0];
-					WaitFor(() => apply.Enabled, online == null ? 10 : 30);
+					Screen = control.Controls["child"];
+					Main = Screen as MainView;
+					if (Main != null)
+					{
+						Button apply = (Button)Main.Controls.Find("cmdApply", true)[0];
+						WaitFor(() => apply.Enabled, online == null ? 10 : 30);
+					}
 				}
 				catch
 				{
@@ -876,6 +882,64 @@ namespace EddDtmSuite.Tests
 				System.Threading.Thread.CurrentThread.CurrentCulture = culture;
 				File.WriteAllText(vendor, original);
 				if (Directory.Exists(sent))
+					Directory.Delete(sent, true);
+			}
+		}
+
+		/// <summary>039 and 006: the firmware update screen of an APL device, opened as the frame opens function 34, shows the
+		/// serial number, versions and address its job reads from the device (VVO3); with the device's web server off its update
+		/// button switches the device's HTTP protocol on, then opens the device's update page in the desktop's browser (where
+		/// none is, the screen's message says so and is answered).</summary>
+		[Fact]
+		public void AplFirmwareUpdateShowsTheDeviceAndSwitchesItsWebServerOn()
+		{
+			string folder = Path.GetDirectoryName(typeof(SpecialPagesTests).Assembly.Location);
+			string vendor = Path.Combine(folder, "VendorSpecifics.xml"), original = File.ReadAllText(vendor), sent = Path.Combine(folder, "Sent");
+			bool hadSent = Directory.Exists(sent);
+			// the account client (the stand-in) tells the screen the network is there
+			File.WriteAllText(vendor, original.Replace("ToolsMyZalvarenClientSubPath=\"myZALVAREN Client\"", "ToolsMyZalvarenClientSubPath=\"" + folder + "\""));
+			Func<int, byte[]> vvo3 = index => new byte[] { 252, (byte)(index >> 8), (byte)index };
+			try
+			{
+				using (DeviceStandIn.FieldDevice device = new DeviceStandIn.FieldDevice(System.Net.IPAddress.Parse("127.0.105.1"), 0) { DtmId = "18260" })
+				using (Timer answer = new Timer { Interval = 100 })
+				{
+					device.SetVvoIdentification();
+					// on PROFINET (bus 10); the values of the description's transactions (tests/data/Apl.xml), texts of 20 characters:
+					// versions, the network (host name, DHCP, IP address, subnet mask, gateway) and its protocols, all off
+					Func<string, byte[]> text = t => System.Text.Encoding.ASCII.GetBytes(t.PadRight(20, '\0'));
+					device.SetParameter(new byte[] { 0x10, 0x02, 29, 6 }, System.Text.Encoding.ASCII.GetBytes("10"));
+					device.SetParameter(vvo3(1103), text("2.1.0"));
+					device.SetParameter(vvo3(1104), text("1.3.0"));
+					device.SetParameter(vvo3(1101), text("radar").Concat(new byte[1]).Concat(text("127.0.105.1")).Concat(text("255.0.0.0")).Concat(text("")).ToArray());
+					device.SetParameter(vvo3(DeviceStandIn.FieldDevice.AplProtocolsIndex), new byte[14]);
+					answer.Tick += delegate
+					{
+						foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToArray())
+							box.Close();
+					};
+					answer.Start();
+					using (View view = new View("Apl", (dtm, frame) => Assert.True(Program.SetCommunication(dtm, new CommDtmStandIn.EthernetChannel(frame), device.VvoEndPoint.ToString(), new StringWriter())), true, 34))
+					{
+						Assert.IsType<FdtControlFirmwareUpdateApl>(view.Screen);
+						ZALVAREN.EddDtmSuite.sgControls.sgButton update = Find<ZALVAREN.EddDtmSuite.sgControls.sgButton>(view.Screen, c => c.Name == "sgButtonSwUpdate");
+						WaitFor(() => update.Enabled, 30);
+						Func<string, string> shown = name => Find<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(view.Screen, c => c.Name == name).CurrentValue;
+						Assert.True(shown("sgTextBoxSerialNumberAscii") == "43215678", view.Log.ToString());
+						Assert.Equal("2.1.0", shown("sgTextBoxSWRev"));
+						Assert.Equal("1.3.0", shown("sgTextBoxHWRev"));
+						Assert.Equal("127.0.105.1", shown("sgTextBoxIpAdress"));
+						Find<Button>(update).PerformClick();
+						// HTTP, the fifth of the protocols
+						WaitFor(() => device.GetParameter(vvo3(DeviceStandIn.FieldDevice.AplProtocolsIndex))[4] == 1 && update.Enabled, 30);
+						Assert.Equal(new byte[] { 0, 0, 0, 0, 1, 0, 0, 0, 0, 0, 0, 0, 0, 0 }, device.GetParameter(vvo3(DeviceStandIn.FieldDevice.AplProtocolsIndex)));
+					}
+				}
+			}
+			finally
+			{
+				File.WriteAllText(vendor, original);
+				if (!hadSent && Directory.Exists(sent))
 					Directory.Delete(sent, true);
 			}
 		}

@@ -249,6 +249,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case JT.simulationP3: return new CommJobSimulationP3(jrd, cs, v, par, tr, ctx, dic);
                 case JT.setDeviceTimeP2: return new CommJobSetDeviceTimeP2(jrd, cs, v, par, tr, ctx, dic);
                 case JT.setDeviceTime: return new CommJobSetDeviceTimeP3(jrd, cs, v, par, tr, ctx, dic);
+                case JT.firmwareUpdateApl: return new CommJobFirmwareUpdateApl(jrd, cs, v, par, tr, ctx, dic);
             }
             return null;
         }

@@ -6,7 +6,7 @@
 // request; a P3 sensor stores its echo curve when told to (in its logbook or as its comparison curve) and sends the
 // stored curves in packets after their request; a radiation sensor's data collection (a P3 one's over VVO3) gives the count rate it holds;
 // as a controller it gives and takes its clock, gives the measured values of its measuring points,
-// gives its diagnosis files and sends PINs to its SIM card) and Modbus register reads (function codes 3 and 4) from its
+// gives its diagnosis files and sends PINs to its SIM card; an APL device switches a protocol written) and Modbus register reads (function codes 3 and 4) from its
 // register table,
 // and answers the "WHO IS ZALVAREN?" discovery on UDP port 5678 of the same address. It keeps its own copy of the telegram framing
 // and check byte that the suite's comm code uses (request [transactionId][len][cmd][n][sub-addresses][data][CRC],
@@ -180,6 +180,8 @@ namespace DeviceStandIn
 		/// <summary>VVO3 indexes a P3 sensor answers from its state: its modification record, change counters, status signal,
 		/// the peak values of its electronics temperature, the status of its echo curve recording and its serial number as text.</summary>
 		public const int ModificationIndex = 14, ChangeCountersIndex = 16, SignalStatusIndex = 273, TemperaturePeaksIndex = 288, EchoRecordingStatusIndex = 6, DeviceModeIndex = 225, LinearisationIndex = 7, UnitsIndex = 222, SerialNumberStringIndex = 143;
+		/// <summary>VVO3 index of an APL device's network protocols (one byte each, 1 on), as SetParameter puts them into its table.</summary>
+		public const int AplProtocolsIndex = 1102;
 		/// <summary>VVO3 indexes of an FMCW sensor's clock and its format.</summary>
 		public const int ClockIndex = 148, ClockFormatIndex = 150;
 		/// <summary>VVO3 indexes of the echo curve recording's configuration (base, extended) and its start (enable 1) or stop (0), stored as written.</summary>
@@ -878,7 +880,8 @@ namespace DeviceStandIn
 		/// then read 0 (idle); a written offset (escaped 12[1,45,1,1]) moves the measured distance (27[0,45,1,2]) with it; a written user parameter (not
 		/// escaped) counts up change counter 8[0], a point of the linearisation table (escaped 70) 8[1], a part of the false
 		/// signal memory (escaped 59, 22[2]) 8[2]; the other escaped ones (curve settings, modification date) count nothing; a
-		/// ProTrac's trend activation (escaped 260) is taken into its trend status (escaped 259) as its first item.
+		/// ProTrac's trend activation (escaped 260) is taken into its trend status (escaped 259) as its first item; an APL
+		/// device's protocol written by its sub index (e.g. HTTP, its web server) is switched in its protocols (VVO3 AplProtocolsIndex).
 		/// </summary>
 		private void Write(byte[] address, byte[] value)
 		{
@@ -923,6 +926,13 @@ namespace DeviceStandIn
 					byte[] status;
 					if (parameters.TryGetValue(trend, out status))
 						parameters[trend] = value.Concat(status.SkipWhile(b => b != ';')).ToArray();
+				}
+				else if (address.Length == 4 && address[0] == 252 && ((address[1] << 8) | address[2]) == AplProtocolsIndex)
+				{
+					// one protocol switched by its sub index (1 the first) in the protocols the APL device holds
+					byte[] protocols;
+					if (parameters.TryGetValue(BitConverter.ToString(address, 0, 3), out protocols) && address[3] <= protocols.Length)
+						protocols[address[3] - 1] = value[0];
 				}
 				parameters[BitConverter.ToString(address)] = value;
 				if (counter >= 0)

@@ -361,8 +361,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             {
                 // A fresh object in Start state asks the device to set AplProtocolsHttp to 1,
                 // which switches its web server on. When the job's ServiceCallback arrives, the
-                // Start branch opens the page.
+                // Start branch opens the page at the device's address read before.
+                FirmwareUpdateASCIIParameter address = this.parameters.AplNetIpAddress;
                 this.parameters = new FirmwareUpdateAplParameters();
+                this.parameters.AplNetIpAddress = address;
                 this.parameters.FirmwareUpdateState = FirmwareUpdateState_Apl.initWebServer;
                 this.parameters.AplProtocolsHttp.Value = 1;
                 this.parameters.AplProtocolsHttp.bValid = true;
