@@ -165,6 +165,7 @@ namespace EddDtmSuite.Tests
 
 				type(host, "sgPin", "4711");
 				forward(host);
+				Assert.True(host.IsDisposed);
 				Assert.Equal(0, device.LockState);
 				Assert.True(View.Wait(() => view.Apply.Enabled));
 				Assert.False(unlock.Visible);

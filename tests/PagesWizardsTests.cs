@@ -586,8 +586,7 @@ namespace EddDtmSuite.Tests
 		}
 
 		/// <summary>
-		/// 055: the unlock assistant of a locked ProTrac unlocks it with its PIN on the PIN page, then goes through the
-		/// verification pages to the final page, whose closing request leaves it open, through the device.
+		/// 055: the unlock assistant of a locked ProTrac unlocks it with its PIN on the PIN page, its last page, through the device.
 		/// </summary>
 		[Fact]
 		public void ProTracUnlockAssistantUnlocksTheLockedDevice()
@@ -598,7 +597,6 @@ namespace EddDtmSuite.Tests
 				ctx.OnlineInfo.LockState = DtmContext.DeviceLockStates.lockedNotSIL;
 				InstanceVariables data = variables("ApprovalSil");
 				data.Variables.Add(new InstanceVariable("Serialnumber", InstanceVariables.InstanceDataTypes.Ascii) { ValueStr = "43215678" });
-				data.Variables.Add(new InstanceVariable("DeviceName", InstanceVariables.InstanceDataTypes.Ascii) { ValueStr = "Sensor" });
 				NetCommWrapper server = commServer(ctx, data, device);
 				AssistentSensorControl screen = new AssistentSensorControl();
 				List<string> steps = new List<string>();
@@ -617,8 +615,8 @@ namespace EddDtmSuite.Tests
 					return "1";
 				}, steps);
 
-				Assert.Equal(new[] { "LockUnlockPinProTrac", "LockUnlockVerifyString", "LockUnlockVerify", "LockUnlockFinal" }, steps);
-				Assert.Equal(new[] { 2, 2 }, deviceStates); // open after the PIN page and after the final page
+				Assert.Equal(new[] { "LockUnlockPinProTrac" }, steps);
+				Assert.Equal(new[] { 2 }, deviceStates); // open
 			}
 		}
 

@@ -103,10 +103,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     else
                         firstStep = new AssiStep("stepPin", 1, "");
 
-                    // For unlocked or unknown states the PIN page is marked as the only step.
+                    // For unlocked, locked (its PIN page unlocks it) or unknown states the PIN page is marked as the only step.
                     switch (arg.Context.OnlineInfo.LockState)
                     {
                         case DeviceLockStates.parameterizationNotSIL:
+                        case DeviceLockStates.lockedNotSIL:
                             firstStep.LastStep = true;
                             break;
                         case DeviceLockStates.LockStateUnknown:
