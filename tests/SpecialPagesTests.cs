@@ -799,7 +799,7 @@ namespace EddDtmSuite.Tests
 					int row = Enumerable.Range(0, records.TableItemsCount).Single(r => records.GetTableValue(0, r) == "43215678_Support.zip");
 					Find<ListView>(records).Items[row].Selected = true;
 					view.Apply.PerformClick();
-					Assert.Equal(written.Last().FullName, InstanceVariables.DeSerialize(view.Dtm.CallbackMessageString("GetOfflineData", "")).GetVariable("ServiceSupportServiceRecordList").ValueStr);
+					Assert.Equal(written.Last().FullName, new FileInfo(InstanceVariables.DeSerialize(view.Dtm.CallbackMessageString("GetOfflineData", "")).GetVariable("ServiceSupportServiceRecordList").ValueStr).FullName);
 				}
 			}
 			finally
