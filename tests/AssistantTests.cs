@@ -79,15 +79,21 @@ namespace EddDtmSuite.Tests
 			/// <summary>Opens the Service page and clicks the button of the element; gives the assistant then shown.</summary>
 			public Assistent2BaseControl Start(string element)
 			{
-				TreeView tree = SpecialPagesTests.Find<TreeView>(Main);
-				tree.SelectedNode = tree.Nodes.Cast<TreeNode>().First(n => n.Text == "Service");
-				Application.DoEvents();
-				Control button = field<Control[]>(SpecialPagesTests.Find<genericPage>(Main), "editFields").First(f => f != null && (string)f.Tag == element);
-				field<Button>(button, "button").PerformClick();
+				field<Button>(Field("Service", element), "button").PerformClick();
 				Application.DoEvents();
 				Assistent2BaseControl host = SpecialPagesTests.Find<Assistent2BaseControl>(Main);
 				Assert.NotNull(host);
 				return host;
+			}
+
+			/// <summary>The field of the element on the page of the tree node (null: the page shown).</summary>
+			public Control Field(string node, string element)
+			{
+				TreeView tree = SpecialPagesTests.Find<TreeView>(Main);
+				if (node != null)
+					tree.SelectedNode = tree.Nodes.Cast<TreeNode>().First(n => n.Text == node);
+				Application.DoEvents();
+				return field<Control[]>(SpecialPagesTests.Find<genericPage>(Main), "editFields").First(f => f != null && (string)f.Tag == element);
 			}
 
 			public void Dispose()
@@ -220,6 +226,9 @@ namespace EddDtmSuite.Tests
 				Assert.True(View.Wait(() => step(host) == "step4", 1500));
 				Assert.Equal("4.5", value(device, 27, 0, 45, 1, 2));
 				Assert.Equal("0.3", value(device, 12, 1, 45, 1, 1));
+				// the check page shows the distance the device measures with its new offset
+				Assert.True(View.Wait(() => field<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(field<Control>(host, "page"), "sgTextBoxDist").CurrentValue == "4.500"));
+				Assert.Contains("If the measured value is correct, click Next.", texts(host));
 				forward(host);
 				Assert.Equal("step5", step(host));
 				Assert.Empty(texts(host).Where(t => t.Contains("?")));
@@ -227,6 +236,7 @@ namespace EddDtmSuite.Tests
 				forward(host);
 				Assert.True(host.IsDisposed);
 				Assert.True(View.Wait(() => view.Apply.Enabled));
+				Assert.True(View.Wait(() => ((ZALVAREN.EddDtmSuite.sgControls.sgTextBox)view.Field("Measured value", "Distance")).CurrentValue == "4.500"));
 				// the device details read from the device, both columns (the second one starts at half of the job)
 				Assert.Contains("Reading the device details 50%", view.Log.ToString());
 				Assert.Empty(view.Messages);
@@ -264,6 +274,8 @@ namespace EddDtmSuite.Tests
 				Assert.True(host.IsDisposed);
 				Assert.Equal("4", value(device, 17, 0, 0));
 				Assert.Equal(4, field<ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables>(view.Main, "devData").GetVariable("DielectricConstVal").ValueDbl);
+				// the Service page, shown again, shows it
+				Assert.Equal("4.000", ((ZALVAREN.EddDtmSuite.sgControls.sgTextBox)view.Field(null, "DielectricConstVal")).CurrentValue);
 				Assert.Empty(view.Messages);
 			}
 		}

@@ -875,7 +875,7 @@ namespace DeviceStandIn
 		/// <summary>
 		/// Stores a written value as the plics sensor does: its commands (escaped 22[2] clears the false signal memory,
 		/// escaped 22[7] resets the offset correction's measurement, escaped 53 provides a curve) are carried out at once and
-		/// then read 0 (idle); a written offset (escaped 12[1,45,1,1]) moves the measured distance (27[0,45,1,2]) with it; a written user parameter (not
+		/// then read 0 (idle); a written offset (escaped 12[1,45,1,1]) moves the measured distance (27[0,45,1,2], 20[0]) with it; a written user parameter (not
 		/// escaped) counts up change counter 8[0], a point of the linearisation table (escaped 70) 8[1], a part of the false
 		/// signal memory (escaped 59, 22[2]) 8[2]; the other escaped ones (curve settings, modification date) count nothing; a
 		/// ProTrac's trend activation (escaped 260) is taken into its trend status (escaped 259) as its first item.
@@ -905,12 +905,12 @@ namespace DeviceStandIn
 					value = new byte[] { (byte)'0' };
 				else if (number == 12 && address.Length == 7 && address[3] == 1)
 				{
-					// the measured distance moves with the offset
-					string distance = BitConverter.ToString(new byte[] { 0x10, 0x02, 27, 0, 45, 1, 2 });
+					// the measured distance (27[0,45,1,2] and 20[0]) moves with the offset
 					Func<byte[], double> real = v => double.Parse(Encoding.ASCII.GetString(v).Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture);
 					byte[] old;
 					double shift = real(value) - (parameters.TryGetValue(BitConverter.ToString(address), out old) ? real(old) : 0);
-					parameters[distance] = Encoding.ASCII.GetBytes((real(parameters[distance]) + shift).ToString(System.Globalization.CultureInfo.InvariantCulture));
+					foreach (string distance in new[] { BitConverter.ToString(new byte[] { 0x10, 0x02, 27, 0, 45, 1, 2 }), BitConverter.ToString(new byte[] { 20, 0 }) })
+						parameters[distance] = Encoding.ASCII.GetBytes((real(parameters[distance]) + shift).ToString(System.Globalization.CultureInfo.InvariantCulture));
 				}
 				else if (number == 16 && address.Length == 4 && address[3] == 11)
 				{
