@@ -123,5 +123,29 @@ namespace EddDtmSuite.Tests
 				dtm.PrepareToRelease();
 			}
 		}
+
+		/// <summary>The frame's hardware scan (IDtmHardwareIdentification): the DTM's scan job reads the device's
+		/// identification and the DTM answers the frame with it (FDT scan identification, VVO bus).</summary>
+		[Fact]
+		public void FrameScansTheHardwareAndGetsTheDeviceIdentification()
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.108.1"), 0))
+			{
+				device.SetVvoIdentification();
+				StringWriter log = new StringWriter();
+				Frame frame;
+				DtmMainProxy dtm = online(device, log, out frame);
+				Assert.True(((IDtmHardwareIdentification)dtm).ScanHardwareRequest("hwscan1", ""));
+				string response = frame.WaitFor("OnScanHardwareResponse hwscan1", 60000);
+				Assert.True(response != null, log.ToString());
+				Assert.Contains("vvoident:serialNumber=\"" + device.SerialNumber + "\"", response);
+				Assert.Contains("vvoident:deviceTypeID=\"" + device.DeviceType + "\"", response);
+				Assert.Contains("vvoident:dtmTypeID=\"" + device.DtmId + "\"", response);
+				// the scan is over: the frame may scan again
+				Assert.True(((IDtmHardwareIdentification)dtm).ScanHardwareRequest("hwscan2", ""));
+				Assert.NotNull(frame.WaitFor("OnScanHardwareResponse hwscan2", 60000));
+				dtm.PrepareToRelease();
+			}
+		}
 	}
 }

@@ -843,8 +843,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             System.Diagnostics.Trace.WriteLine("DtmBo IDtmHardwareIdentification::ScanHardwareRequest " + invokeId);
             // Only one scan at a time is allowed, and only when communication is possible.
-            // hwScanAction is not cleared here, so something else must reset it before the next
-            // scan.
+            // hwScanAction is not cleared here: commJobResultCheck hands it the scan job's result
+            // and clears it.
             if (hwScanAction == null && context.CommunicationPossible)
             {
                 JobRequestData jrd = new JobRequestData();

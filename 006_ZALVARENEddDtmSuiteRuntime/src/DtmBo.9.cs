@@ -209,6 +209,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case JT.simCard:
                     if (ns == "plicsmobile") return new CommJobSimCardPMobile(jrd, cs, v, par, tr, ctx, dic);
                     return new CommJobSimCardPM2(jrd, cs, v, par, tr, ctx, dic);
+                case JT.scanFdt:
                 case JT.hwScan: return new CommJobHwScan(jrd, cs, ctx, dic);
                 case JT.vaporCalculate: return new CommJobVaporCalculate(jrd, cs, v, dic, "", ctx);
                 case JT.modbusRegister: return new CommJobModbusRegister(jrd, cs, v, dic, "", ctx);
@@ -256,7 +257,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         /// <summary>
         /// Handles the result of the finished job at the index: tells the frame about an FDT
-        /// request (upload, download, compare, device status), reports the final progress, passes
+        /// request (upload, download, compare, device status, hardware scan), reports the final progress, passes
         /// the result to the screens and publishes changed data.
         /// </summary>
         private void commJobResultCheck(int index)
@@ -320,6 +321,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         int namur = -1;
                         if (job.Success && status != null) int.TryParse(status.NamurStatus, out namur);
                         GetDeviceStatusEnd(job.FdtInvokeId, namur);
+                        break;
+                    case JT.scanFdt:
+                        CommJobHwScan scan = (CommJobHwScan)job;
+                        hwScanAction?.CheckResult(job.Success, scan.GetScanResult(), scan.ScannedBusType);
+                        hwScanAction = null;
                         break;
                 }
             }

@@ -83,7 +83,7 @@ namespace FdtFrame
 		public void OnPrint(string systemTag, string functionCall) { Log("OnPrint " + functionCall); }
 		public void OnProgress(string systemTag, string title, short percent, bool show) { Log("OnProgress " + title + " " + percent + "%"); }
 		public void OnScanResponse(string invokeId, string response) { Log("OnScanResponse " + invokeId + " " + response); }
-		public void OnScanHardwareResponse(string invokeId, string response) { Log("OnScanHardwareResponse " + response); }
+		public void OnScanHardwareResponse(string invokeId, string response) { Log("OnScanHardwareResponse " + invokeId + " " + response); }
 		public void OnUploadFinished(string invokeId, bool success) { Log("OnUploadFinished " + invokeId + " " + success); }
 		#endregion
 

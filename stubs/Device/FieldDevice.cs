@@ -478,7 +478,7 @@ namespace DeviceStandIn
 		/// family probe (20: P2), escaped 72[0,0] the device status (NamurStatus), 41[0,0] the serial number, 9 the device
 		/// name, 29[0] the device type number (DtmId's last three digits), 29[1] the measuring principle (MeasuringPrinciple),
 		/// 29[6] the bus (3 HART two-wire), 10[2,0..2] and 10[0,0..2] the software and boot versions, 44[1,1] the HART
-		/// address, 33[0,0,0] no WHG approval, 29[8] HART off, 159[1,0,0] the fieldbus manufacturer; 11 the device name;
+		/// address, 33[0,0,0] no WHG approval, 29[8] HART off, 159[1,0,0] the fieldbus manufacturer, 159[2,0,0] its device type (DeviceType), 6[0,0] the tag; 11 the device name;
 		/// a ProTrac's 33[4,0,0] and 33[4] no SIL approval, 0xD3[0] its lock state (ProTracLockState, open unless set) and
 		/// 180[38|79|34|35|32|98|31,32] the simulation of its measured values (count rate, process value, analogue and digital
 		/// input, relay, switching state, current) off, written they are kept as written; 34[3] the format of its clock (0).
@@ -510,6 +510,8 @@ namespace DeviceStandIn
 			SetParameter(new byte[] { 0x10, 0x02, 34, 3 }, text("0"));
 			SetParameter(new byte[] { 0x10, 0x02, 29, 8 }, text("0"));
 			SetParameter(new byte[] { 0x10, 0x02, 159, 1, 0, 0 }, text(Manufacturer));
+			SetParameter(new byte[] { 0x10, 0x02, 159, 2, 0, 0 }, text(DeviceType));
+			SetParameter(new byte[] { 0x10, 0x02, 6, 0, 0 }, text(Tag));
 			SetParameter(new byte[] { 11 }, text(DeviceName));
 		}
 
