@@ -27,6 +27,7 @@ namespace EddDtmSuite.Tests
 		{
 			public readonly StringWriter Log = new StringWriter();
 			public readonly DtmMainProxy Dtm;
+			public readonly Frame Host;
 			public readonly Form Form = new Form();
 			public readonly MainView Main;
 			private readonly GenericControl control = new GenericControl();
@@ -47,9 +48,9 @@ namespace EddDtmSuite.Tests
 				answer.Start();
 				device.SetVvoIdentification();
 				device.SetVvoParameters();
-				Frame frame = new Frame(Log, Path.GetTempPath());
-				Dtm = Program.Start(frame, Log);
-				Assert.True(Program.SetCommunication(Dtm, new CommDtmStandIn.EthernetChannel(frame), device.VvoEndPoint.ToString(), Log));
+				Host = new Frame(Log, Path.GetTempPath());
+				Dtm = Program.Start(Host, Log);
+				Assert.True(Program.SetCommunication(Dtm, new CommDtmStandIn.EthernetChannel(Host), device.VvoEndPoint.ToString(), Log));
 				// the frame asks the device status first, as the example does: the view must still open unlocked
 				Assert.Contains("statusFlag=\"ok\"", Dtm.GetDeviceStatus());
 				Form.ClientSize = control.Size;

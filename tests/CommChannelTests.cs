@@ -15,7 +15,7 @@ namespace EddDtmSuite.Tests
 	/// The communication DTMs (Ethernet 210000, Bluetooth LE 260000) as the frame example starts them: the channel scans
 	/// and finds the device stand-in, the example device's DTM uploads through it after the PSK / PIN dialog refused a
 	/// wrong key and took the device's own; once the child released its communication, the communication DTM's adapter
-	/// holds no connection (it reports itself prepared to release).
+	/// holds no connection (it reports itself prepared to release), and both DTMs are released.
 	/// </summary>
 	public class CommChannelTests
 	{
@@ -51,6 +51,8 @@ namespace EddDtmSuite.Tests
 			Answer(frame, inputName, answers);
 			Assert.True(Program.Channel(frame, type, args, log) == 0, log.ToString());
 			Assert.Empty(answers);
+			Assert.Contains("PrepareToRelease (child): True", log.ToString());
+			Assert.Contains("\nPrepareToRelease: True", log.ToString());
 			return log.ToString();
 		}
 

@@ -140,10 +140,13 @@ namespace EddDtmSuite.Tests
                 AssistantTests.View.Wait(() => damping.Text == "4.5");
                 Assert.Equal("4.5", damping.Text);
 
-                // OK online downloads the changed value before the view closes.
+                // OK online downloads the changed value before the view closes; the frame then releases its communication.
+                bool released = false;
+                online.Form.FormClosed += delegate { released = Program.ReleaseCommunication(online.Dtm, online.Host, online.Log); };
                 damping.Text = "2.5";
                 ((Button)view.Controls.Find("cmdOK", true)[0]).PerformClick();
                 Assert.True(AssistantTests.View.Wait(() => online.Form.IsDisposed));
+                Assert.True(released, online.Log.ToString());
                 Assert.Equal("2.5", System.Text.Encoding.ASCII.GetString(device.GetParameter(new byte[] { 23, 0 })));
             }
         }

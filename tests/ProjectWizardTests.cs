@@ -66,14 +66,17 @@ namespace EddDtmSuite.Tests
 		public void OptionsPageSavesTheScanSettingsAsAutostartLink()
 		{
 			Frame frame = new Frame();
-			ZALVAREN.ProjectWizzardPW5.Addin addin = new ZALVAREN.ProjectWizzardPW5.Addin();
-			Assert.True(addin.Initialize(frame));
 			string name = "Wizard " + Path.GetRandomFileName().Replace(".", "");
 			string link = null;
 			frame.WindowOpened += window =>
 			{
 				window.Shown += (s, e) =>
 				{
+					if (window.UiTyp != PACTwareEnumUserinterfaceType.Options)
+					{
+						window.Close(); // the wizard, shown as the frame's user interface is up
+						return;
+					}
 					Find<TextBox>(window, "tbLinkTitle").Text = name;
 					Find<RadioButton>(window, "rbTCPIP").Checked = true;
 					Find<CheckBox>(window, "cbAutoUpload").Checked = true;
@@ -84,7 +87,7 @@ namespace EddDtmSuite.Tests
 					}
 					catch (Win32Exception)
 					{
-						// the link folder is opened last; this machine has no desktop program to open folders with
+						// the link folder is opened last; Mono opens no folder here (its shell execute starts no opener)
 					}
 					link = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory), "ZALVAREN Autostart for PACTware", name + ".desktop");
 					window.Close();
@@ -92,14 +95,14 @@ namespace EddDtmSuite.Tests
 			};
 			try
 			{
-				Assert.True(frame.ShowWindow(addin, PACTwareEnumUserinterfaceType.Options, ""));
+				// the host's start with its user's "options": the frame opens the add-in's options page
+				Assert.True(AddinHost.Program.Run(frame, true));
 				string entry = File.ReadAllText(link);
 				Assert.Contains("\" /VEGAscan:setonline /VEGAscan:autoupload /VEGAscan:scanselectstep /VEGAscan:TCPIP\n", entry);
 				Assert.Contains("Name=" + name + "\n", entry);
 			}
 			finally
 			{
-				addin.Unload();
 				if (link != null)
 					File.Delete(link);
 			}

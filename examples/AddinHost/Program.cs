@@ -14,9 +14,9 @@ namespace AddinHost
 	/// interface kernel, asks its menu, then reports the user interface as ready, upon which the add-in has its wizard
 	/// shown (the frame gets the control name from the add-in, creates the control and shows it modally); at the end the
 	/// add-in is unloaded.
-	/// AddinHost.exe [device=ip] [scan=ip[:port]] [/VEGAscan:...]: device= starts a field device stand-in at that loopback
-	/// address; scan= (and device=) are the addresses the Ethernet communication DTM asks; /VEGAscan: switches go to the
-	/// wizard as the frame's command line.
+	/// AddinHost.exe [device=ip] [scan=ip[:port]] [options] [/VEGAscan:...]: device= starts a field device stand-in at that loopback
+	/// address; scan= (and device=) are the addresses the Ethernet communication DTM asks; options: the user then opens the
+	/// add-in's options page from the frame; /VEGAscan: switches go to the wizard as the frame's command line.
 	/// </summary>
 	public static class Program
 	{
@@ -29,10 +29,10 @@ namespace AddinHost
 			Registry.CurrentUser.CreateSubKey(@"SOFTWARE\ZALVAREN\ProjectWizzard\HWconfig").SetValue("autoDetect", 0);
 			Application.EnableVisualStyles();
 			using (FieldDevice fieldDevice = device == null ? null : new FieldDevice(IPAddress.Parse(device), 8100))
-				return Run(new Frame(scan)) ? 0 : 1;
+				return Run(new Frame(scan), args.Contains("options")) ? 0 : 1;
 		}
 
-		public static bool Run(Frame frame)
+		public static bool Run(Frame frame, bool options = false)
 		{
 			ZALVAREN.ProjectWizzardPW5.Addin addin = new ZALVAREN.ProjectWizzardPW5.Addin();
 			if (!addin.Initialize(frame))
@@ -41,6 +41,8 @@ namespace AddinHost
 			foreach (PACTwareMenuItem item in addin.EndGetMenu(addin.BeginGetMenu(PACTwareEnumMenuTyp.ToolsMenu, null, null, null)))
 				Console.WriteLine("menu: " + item.Text + " -> " + item.TypInfo);
 			frame.InitialiseFinished();
+			if (options)
+				frame.ShowWindow(addin, PACTwareEnumUserinterfaceType.Options, "");
 			return addin.Unload();
 		}
 	}

@@ -280,8 +280,7 @@ namespace FdtFrame
 			SetCommunication(child, (IFdtCommunication)channel, deviceAddress, log);
 			bool uploaded = Transfer(child, frame, true, "FdtFrame_channel_upload", log);
 			log.WriteLine("Upload: " + uploaded);
-			log.WriteLine("PrepareToReleaseCommunication: " + child.PrepareToReleaseCommunication());
-			log.WriteLine("ReleaseCommunication: " + child.ReleaseCommunication());
+			ReleaseCommunication(child, frame, log);
 			log.WriteLine("PrepareToRelease (child): " + child.PrepareToRelease());
 			return uploaded;
 		}

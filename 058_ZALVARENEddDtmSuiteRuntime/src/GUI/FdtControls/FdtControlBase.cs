@@ -157,13 +157,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
 		/// <summary>
 		/// Asks the frame to close the screen; without a frame container, or where the frame did not
-		/// open this screen by its request, the form holding the screen is closed.
+		/// open this screen by its request, the form holding the screen is closed once the call that
+		/// asked for it has returned, as a frame closes it (a view closing on a job's result would else
+		/// close, and its frame release the DTM, inside the DTM's cyclic job processing).
 		/// </summary>
 		protected void closeUIRequest()
 		{
 			IFdtActiveX frame = context?.SpecificFunctionContext?.FdtContainer as IFdtActiveX;
-			if (frame == null || !frame.CloseActiveXControlRequest(fdtInvokeId))
-				FindForm()?.Close();
+			Form form = FindForm();
+			if ((frame == null || !frame.CloseActiveXControlRequest(fdtInvokeId)) && form != null)
+				form.BeginInvoke((Action)form.Close);
 		}
 	}
 }
