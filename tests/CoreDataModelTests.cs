@@ -107,8 +107,8 @@ namespace EddDtmSuite.Tests
 			Transactions transactions = VariableHandling.LoadTransactionData(context.DeviceTypeId, context);
 			VariableHandling.UpdateTransactionContentLen(transactions, parameters);
 			VvoTransaction maxAdjustment = (VvoTransaction)transactions.Items.GetItemByName("MaxAdjustment");
-			Assert.Equal(22, maxAdjustment.Number);
-			Assert.Equal(1, ((VvoIndexConst)maxAdjustment.IndexList[0]).IndexValue);
+			Assert.Equal(1, maxAdjustment.Number);
+			Assert.Equal(1, ((VvoIndexConst)maxAdjustment.IndexList[1]).IndexValue);
 			Assert.Equal(20, transactions.Items.GetItemByName("DeviceTag").Content[0].ArrayLength);
 
 			Pages pages = VariableHandling.LoadNavigationPages(context.DeviceTypeId, context);
@@ -129,8 +129,8 @@ namespace EddDtmSuite.Tests
 
 			// defaults, a reference to another value and a list from the functions of the type
 			Assert.Equal("Sensor", devData.GetVariable("DeviceTag").ValueStr);
-			Assert.Equal(2, ((InstanceVariableArray)devData.GetVariable("LinTabX")).Variables.Count);
-			Assert.Equal(45, parameters.Items.GetItemByName("MinAdjustment").GetPropertyValue("UnitCode", context, devData, dictionary, "", 0, 0));
+			Assert.Equal(33, ((InstanceVariableArray)devData.GetVariable("LinTabX")).Variables.Count);
+			Assert.Equal(45, parameters.Items.GetItemByName("AdjustMinPhysical").GetPropertyValue("UnitCode", context, devData, dictionary, "", 0, 0));
 			SelectionList units = (SelectionList)parameters.Items.GetItemByName("AdjustmentUnit").GetPropertyValue("ListFunction", context, devData, dictionary, "", 0, null);
 			Assert.Equal("m", units.Items[0].Label);
 			Assert.Equal("ft", units.Items[1].Label);

@@ -43,7 +43,7 @@ namespace EddDtmSuite.Tests
 				IDtmBo bo = dtm;
 				InstanceVariables edited = InstanceVariables.DeSerialize(bo.CallbackMessageString("GetOfflineData", ""));
 				edited.GetVariable("DeviceTag").ValueStr = "Tank 7";
-				edited.GetVariable("MinAdjustment").ValueDbl = 12.5;
+				edited.GetVariable("AdjustMinPhysical").ValueDbl = 12.5;
 				edited.GetVariable("Serialnumber").ValueInt = 4711;
 				bo.CallbackMessageString("SetOfflineData", edited.Serialize());
 				InstanceVariables devData = InstanceVariables.DeSerialize(bo.CallbackMessageString("GetOfflineData", ""));

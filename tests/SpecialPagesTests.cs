@@ -182,28 +182,47 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
-		/// <summary>The example device (plics): its linearisation table page takes a table from a text file and writes it
-		/// to one; Apply stores the imported table in the DTM's data set.</summary>
+		/// <summary>The example device (plics) online: its linearisation table page takes a table from a text file, shows
+		/// it under its column headers with the level of each point in the device's adjustment, and writes it to one; Apply
+		/// stores the imported table in the DTM's data set.</summary>
 		[Fact]
 		public void ExampleLinearisationTableIsImportedAndExported()
 		{
 			string dir = Path.Combine(Path.GetTempPath(), "lin" + Path.GetRandomFileName());
 			Directory.CreateDirectory(dir);
 			string import = Path.Combine(dir, "table.txt"), export = Path.Combine(dir, "saved.txt");
-			File.WriteAllLines(import, new[] { "* level volume", "0;20", "100\t100" });
-			using (View view = new View())
+			File.WriteAllLines(import, new[] { "* level volume", "0;0", "25\t10", "50 40", "100\t100" });
+			using (DeviceStandIn.FieldDevice device = new DeviceStandIn.FieldDevice(System.Net.IPAddress.Parse("127.0.34.3"), 0))
 			{
-				GenericTableControl table = view.Open<GenericTableControl>("Linearisation table");
-				Assert.Equal("0.00", table.GetTableValue(2, 0));
-				EchoTrendTankTests.AnswerFileDialog(import, -1);
-				table.Controls.OfType<Button>().Single(b => b.Text == "Import table").PerformClick();
-				Assert.Equal("20.00", table.GetTableValue(2, 0));
-				((Button)view.Main.Controls.Find("cmdApply", true)[0]).PerformClick();
-				Assert.Equal(20.0, ((InstanceVariableArray)view.Stored().GetVariable("LinTabY")).Variables["LinTabY0"].ValueDbl);
+				device.SetVvoIdentification();
+				device.SetVvoParameters();
+				using (View view = new View(null, (dtm, frame) => Program.Online(dtm, frame, new CommDtmStandIn.EthernetChannel(frame), device.VvoEndPoint.ToString(), new StringWriter())))
+				{
+					GenericTableControl table = view.Open<GenericTableControl>("Linearisation table");
+					Assert.Equal("0.00", table.GetTableValue(2, 0));
+					EchoTrendTankTests.AnswerFileDialog(import, -1);
+					table.Controls.OfType<Button>().Single(b => b.Text == "Import table").PerformClick();
+					Assert.Equal(4, table.TableItemsCount);
+					Assert.Equal("40.00", table.GetTableValue(2, 2));
+					// the level of each point: its percentage of the adjustment (10 m to 1 m distance) the device holds
+					Assert.Equal(new[] { "0.000", "2.250", "4.500", "9.000" }, Enumerable.Range(0, 4).Select(r => table.GetTableValue(3, r)));
+					// the column headers, drawn on the screen above the rows (the header's colour, not the list's white)
+					ListView list = Find<ListView>(table);
+					Assert.Equal(new[] { "Point", "Level (%)", "Volume (%)", "Level [m]" }, list.Columns.Cast<ColumnHeader>().Select(c => c.Text));
+					WaitFor(() => false, 1);
+					using (System.Drawing.Bitmap header = new System.Drawing.Bitmap(list.Width - 4, 8))
+					{
+						using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(header))
+							g.CopyFromScreen(list.PointToScreen(new System.Drawing.Point(2, 4)), System.Drawing.Point.Empty, header.Size);
+						Assert.Contains(Enumerable.Range(0, header.Width), x => header.GetPixel(x, 4).ToArgb() == System.Drawing.SystemColors.Control.ToArgb());
+					}
+					((Button)view.Main.Controls.Find("cmdApply", true)[0]).PerformClick();
+					Assert.Equal(40.0, ((InstanceVariableArray)view.Stored().GetVariable("LinTabY")).Variables["LinTabY2"].ValueDbl);
 
-				EchoTrendTankTests.AnswerFileDialog(export, -1);
-				table.Controls.OfType<Button>().Single(b => b.Text == "Export table").PerformClick();
-				Assert.Equal(new[] { "0.00          20.00", "100.00        100.00" }, File.ReadAllLines(export));
+					EchoTrendTankTests.AnswerFileDialog(export, -1);
+					table.Controls.OfType<Button>().Single(b => b.Text == "Export table").PerformClick();
+					Assert.Equal(new[] { "0.00          0.00", "25.00         10.00", "50.00         40.00", "100.00        100.00" }, File.ReadAllLines(export));
+				}
 			}
 			Directory.Delete(dir, true);
 		}
@@ -891,7 +910,8 @@ namespace EddDtmSuite.Tests
 				device.SetVvoParameters();
 				byte[] action = { 0x10, 0x02, 135, 0, 0 };
 				device.SetParameter(action, System.Text.Encoding.ASCII.GetBytes("1"));
-				using (View view = new View(null, (dtm, frame) => Assert.True(Program.SetCommunication(dtm, new CommDtmStandIn.EthernetChannel(frame), device.VvoEndPoint.ToString(), new StringWriter()))))
+				// online as the example frame goes (its download leaves the recording and the values the device counts to the device)
+				using (View view = new View(null, (dtm, frame) => Program.Online(dtm, frame, new CommDtmStandIn.EthernetChannel(frame), device.VvoEndPoint.ToString(), new StringWriter())))
 				{
 					ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics.DeviceTrendStatus page = view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics.DeviceTrendStatus>("Device trend status");
 					ZALVAREN.EddDtmSuite.sgControls.sgButton button = Find<ZALVAREN.EddDtmSuite.sgControls.sgButton>(page);
@@ -899,6 +919,8 @@ namespace EddDtmSuite.Tests
 					WaitFor(() => button.Enabled && usage.CurrentValue == "15000 / 60000", 30);
 					Assert.Equal("15000 / 60000", usage.CurrentValue);
 					Assert.Equal("Curve active (running)", Find<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(page, c => c.Name == "sgTxtState").CurrentValue);
+					// the recording period: the time interval (60 s) times the values the memory holds
+					Assert.Equal("41d 16h 0min 0sec ", Find<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(page, c => c.Name == "sgTxtPeriod").CurrentValue);
 					Find<Button>(button).PerformClick();
 					WaitFor(() => System.Text.Encoding.ASCII.GetString(device.GetParameter(action)) == "0", 20);
 					Assert.Equal("0", System.Text.Encoding.ASCII.GetString(device.GetParameter(action)));

@@ -513,7 +513,8 @@ namespace DeviceStandIn
 
 		/// <summary>
 		/// Puts the plics sensor's parameters into its table (values as text, struct items separated by ';'): 3[0] the tag,
-		/// 19[0,0] the serial number, 20[0] the distance, 21[0] the distance unit, 22[0..1] the adjustment, 23[0] the damping,
+		/// 19[0,0] the serial number, 20[0] the distance, 21[0] the distance unit, escaped 1[1,0..1,45,1] the adjustment (distance
+		/// at min. and max., m) and 1[1,2..3,57,1] its levels (%), 23[0] the damping,
 		/// escaped 8[0..3] the change counters (user parameters, linearisation table, false signals, lab parameters) and a
 		/// ProTrac's 8[5], 8[6] (its level and density calibration tables),
 		/// 70[128,point,0|1] the linearisation table (0 % to 100 %), and for the false signal memory 35[254,52,0,curve,0|1,45]
@@ -539,8 +540,10 @@ namespace DeviceStandIn
 			SetParameter(new byte[] { 19, 0, 0 }, text(SerialNumber.ToString()));
 			SetParameter(new byte[] { 20, 0 }, text("4.2"));
 			SetParameter(new byte[] { 21, 0 }, text("45"));
-			SetParameter(new byte[] { 22, 0 }, text("10"));
-			SetParameter(new byte[] { 22, 1 }, text("1"));
+			SetParameter(new byte[] { 0x10, 0x02, 1, 1, 0, 45, 1 }, text("10"));
+			SetParameter(new byte[] { 0x10, 0x02, 1, 1, 1, 45, 1 }, text("1"));
+			SetParameter(new byte[] { 0x10, 0x02, 1, 1, 2, 57, 1 }, text("0"));
+			SetParameter(new byte[] { 0x10, 0x02, 1, 1, 3, 57, 1 }, text("100"));
 			SetParameter(new byte[] { 23, 0 }, text("0"));
 			foreach (byte counter in new byte[] { 0, 1, 2, 3, 5, 6 })
 				SetParameter(new byte[] { 0x10, 0x02, 8, counter }, text("1"));

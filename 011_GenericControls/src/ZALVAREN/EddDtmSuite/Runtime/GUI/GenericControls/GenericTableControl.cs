@@ -212,7 +212,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.GenericControls
         public void Show(ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Table.TableValues tableValues)                            //use only this for display ! 
         {            
             // The table stays hidden and its layout suspended while columns, rows and buttons are
-            // rebuilt.
+            // rebuilt; its update ends once it shows again, so the list lays out its column headers
+            // while visible (Mono's list loses them when laid out hidden).
+            this.tableView.BeginUpdate();
             this.tableView.Visible = false;           
             this.tableView.SuspendLayout();            
             // The handler is detached while items are cleared and rebuilt, so the rebuild raises
@@ -313,6 +315,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.GenericControls
                         
             this.tableView.ResumeLayout();
             this.tableView.Visible = true;
+            this.tableView.EndUpdate();
         }              
         #endregion
         #region helper private
