@@ -167,6 +167,28 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
+		/// <summary>Points the installation's setting of the account client at its stand-in beside the tests for the test's
+		/// duration; then puts the setting back and removes the requests the stand-in kept (Sent).</summary>
+		private sealed class AccountClient : IDisposable
+		{
+			private static readonly string folder = Path.GetDirectoryName(typeof(SpecialPagesTests).Assembly.Location);
+			private readonly string vendor = Path.Combine(folder, "VendorSpecifics.xml"), original;
+			public readonly string Sent = Path.Combine(folder, "Sent");
+
+			public AccountClient()
+			{
+				original = File.ReadAllText(vendor);
+				File.WriteAllText(vendor, original.Replace("ToolsMyZalvarenClientSubPath=\"myZALVAREN Client\"", "ToolsMyZalvarenClientSubPath=\"" + folder + "\""));
+			}
+
+			public void Dispose()
+			{
+				File.WriteAllText(vendor, original);
+				if (Directory.Exists(Sent))
+					Directory.Delete(Sent, true);
+			}
+		}
+
 		internal static T Find<T>(Control parent, Func<T, bool> match = null) where T : Control
 		{
 			foreach (Control c in parent.Controls)
@@ -877,14 +899,12 @@ namespace EddDtmSuite.Tests
 		[Fact]
 		public void ServiceSupportPageSendsTheRequestThroughTheAccountClient()
 		{
-			string folder = Path.GetDirectoryName(typeof(SpecialPagesTests).Assembly.Location);
-			string vendor = Path.Combine(folder, "VendorSpecifics.xml"), original = File.ReadAllText(vendor), sent = Path.Combine(folder, "Sent");
-			File.WriteAllText(vendor, original.Replace("ToolsMyZalvarenClientSubPath=\"myZALVAREN Client\"", "ToolsMyZalvarenClientSubPath=\"" + folder + "\""));
 			// the request names the user's language and country (this machine's culture has none)
 			System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
 			System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-GB");
 			try
 			{
+				using (AccountClient client = new AccountClient())
 				using (DeviceStandIn.FieldDevice device = new DeviceStandIn.FieldDevice(System.Net.IPAddress.Parse("127.0.46.1"), 0))
 				using (AssistantTests.View view = new AssistantTests.View(device))
 				{
@@ -896,20 +916,17 @@ namespace EddDtmSuite.Tests
 					Find<TextBox>(Find<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(page, c => (string)c.Tag == "ServiceSupportNote")).Text = "No echo after cleaning";
 					// without an e-mail address nothing is sent
 					view.Apply.PerformClick();
-					Assert.False(Directory.Exists(sent) && Directory.GetFiles(sent).Any());
+					Assert.False(Directory.Exists(client.Sent) && Directory.GetFiles(client.Sent).Any());
 					Find<TextBox>(Find<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(page, c => (string)c.Tag == "ServiceSupportEmail")).Text = "service@plant.example";
 					view.Apply.PerformClick();
 					Assert.True(AssistantTests.View.Wait(() => view.Messages.Contains("The support request was sent.")), string.Join("|", view.Messages));
-					Assert.Contains("<SerialNumber>43215678</SerialNumber>", File.ReadAllText(Directory.GetFiles(sent).Single()));
-					Assert.Contains("No echo after cleaning", File.ReadAllText(Directory.GetFiles(sent).Single()));
+					Assert.Contains("<SerialNumber>43215678</SerialNumber>", File.ReadAllText(Directory.GetFiles(client.Sent).Single()));
+					Assert.Contains("No echo after cleaning", File.ReadAllText(Directory.GetFiles(client.Sent).Single()));
 				}
 			}
 			finally
 			{
 				System.Threading.Thread.CurrentThread.CurrentCulture = culture;
-				File.WriteAllText(vendor, original);
-				if (Directory.Exists(sent))
-					Directory.Delete(sent, true);
 			}
 		}
 
@@ -920,13 +937,9 @@ namespace EddDtmSuite.Tests
 		[Fact]
 		public void AplFirmwareUpdateShowsTheDeviceAndSwitchesItsWebServerOn()
 		{
-			string folder = Path.GetDirectoryName(typeof(SpecialPagesTests).Assembly.Location);
-			string vendor = Path.Combine(folder, "VendorSpecifics.xml"), original = File.ReadAllText(vendor), sent = Path.Combine(folder, "Sent");
-			bool hadSent = Directory.Exists(sent);
-			// the account client (the stand-in) tells the screen the network is there
-			File.WriteAllText(vendor, original.Replace("ToolsMyZalvarenClientSubPath=\"myZALVAREN Client\"", "ToolsMyZalvarenClientSubPath=\"" + folder + "\""));
 			Func<int, byte[]> vvo3 = index => new byte[] { 252, (byte)(index >> 8), (byte)index };
-			try
+			// the account client (the stand-in) tells the screen the network is there
+			using (new AccountClient())
 			{
 				using (DeviceStandIn.FieldDevice device = new DeviceStandIn.FieldDevice(System.Net.IPAddress.Parse("127.0.105.1"), 0) { DtmId = "18260" })
 				using (Timer answer = new Timer { Interval = 100 })
@@ -962,12 +975,6 @@ namespace EddDtmSuite.Tests
 						Assert.Equal(new byte[] { 0, 0, 0, 0, 1, 0, 0, 0, 0, 0, 0, 0, 0, 0 }, device.GetParameter(vvo3(DeviceStandIn.FieldDevice.AplProtocolsIndex)));
 					}
 				}
-			}
-			finally
-			{
-				File.WriteAllText(vendor, original);
-				if (!hadSent && Directory.Exists(sent))
-					Directory.Delete(sent, true);
 			}
 		}
 
