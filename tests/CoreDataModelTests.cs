@@ -129,7 +129,7 @@ namespace EddDtmSuite.Tests
 
 			// defaults, a reference to another value and a list from the functions of the type
 			Assert.Equal("Sensor", devData.GetVariable("DeviceTag").ValueStr);
-			Assert.Equal(2, ((InstanceVariableArray)devData.GetVariable("LinTabX")).Variables.Count);
+			Assert.Equal(33, ((InstanceVariableArray)devData.GetVariable("LinTabX")).Variables.Count);
 			Assert.Equal(45, parameters.Items.GetItemByName("AdjustMinPhysical").GetPropertyValue("UnitCode", context, devData, dictionary, "", 0, 0));
 			SelectionList units = (SelectionList)parameters.Items.GetItemByName("AdjustmentUnit").GetPropertyValue("ListFunction", context, devData, dictionary, "", 0, null);
 			Assert.Equal("m", units.Items[0].Label);

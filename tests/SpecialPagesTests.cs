@@ -212,14 +212,14 @@ namespace EddDtmSuite.Tests
 
 		/// <summary>The example device (plics) online: its linearisation table page takes a table from a text file, shows
 		/// it under its column headers with the level of each point in the device's adjustment, and writes it to one; Apply
-		/// stores the imported table in the DTM's data set.</summary>
+		/// stores the imported table in the DTM's data set and writes it to the device.</summary>
 		[Fact]
 		public void ExampleLinearisationTableIsImportedAndExported()
 		{
 			string dir = Path.Combine(Path.GetTempPath(), "lin" + Path.GetRandomFileName());
 			Directory.CreateDirectory(dir);
 			string import = Path.Combine(dir, "table.txt"), export = Path.Combine(dir, "saved.txt");
-			File.WriteAllLines(import, new[] { "* level volume", "0;20", "100\t100" });
+			File.WriteAllLines(import, new[] { "* level volume", "0;20", "25;10", "50\t40", "100\t100" });
 			using (DeviceStandIn.FieldDevice device = new DeviceStandIn.FieldDevice(System.Net.IPAddress.Parse("127.0.34.3"), 0))
 			{
 				device.SetVvoIdentification();
@@ -230,10 +230,10 @@ namespace EddDtmSuite.Tests
 					Assert.Equal("0.00", table.GetTableValue(2, 0));
 					EchoTrendTankTests.AnswerFileDialog(import, -1);
 					table.Controls.OfType<Button>().Single(b => b.Text == "Import table").PerformClick();
-					Assert.Equal(2, table.TableItemsCount);
+					Assert.Equal(4, table.TableItemsCount);
 					Assert.Equal("20.00", table.GetTableValue(2, 0));
 					// the level of each point: its percentage of the adjustment (10 m to 1 m distance) the device holds
-					Assert.Equal(new[] { "0.000", "9.000" }, Enumerable.Range(0, 2).Select(r => table.GetTableValue(3, r)));
+					Assert.Equal(new[] { "0.000", "2.250", "4.500", "9.000" }, Enumerable.Range(0, 4).Select(r => table.GetTableValue(3, r)));
 					// the column headers, drawn on the screen above the rows (the header's colour, not the list's white)
 					ListView list = Find<ListView>(table);
 					Assert.Equal(new[] { "Point", "Level (%)", "Volume (%)", "Level [m]" }, list.Columns.Cast<ColumnHeader>().Select(c => c.Text));
@@ -246,10 +246,15 @@ namespace EddDtmSuite.Tests
 					}
 					((Button)view.Main.Controls.Find("cmdApply", true)[0]).PerformClick();
 					Assert.Equal(20.0, ((InstanceVariableArray)view.Stored().GetVariable("LinTabY")).Variables["LinTabY0"].ValueDbl);
+					// the download writes the table to the device (escaped 70[128,point,x|y]), then shows the page read back
+					Func<string> pointY2 = () => System.Text.Encoding.ASCII.GetString(device.GetParameter(new byte[] { 0x10, 0x02, 70, 128, 2, 1 }) ?? new byte[0]);
+					WaitFor(() => pointY2() == "40" && Find<GenericTableControl>(view.Main) != table, 30);
+					Assert.Equal("40", pointY2());
+					table = Find<GenericTableControl>(view.Main);
 
 					EchoTrendTankTests.AnswerFileDialog(export, -1);
 					table.Controls.OfType<Button>().Single(b => b.Text == "Export table").PerformClick();
-					Assert.Equal(new[] { "0.00          20.00", "100.00        100.00" }, File.ReadAllLines(export));
+					Assert.Equal(new[] { "0.00          20.00", "25.00         10.00", "50.00         40.00", "100.00        100.00" }, File.ReadAllLines(export));
 				}
 			}
 			Directory.Delete(dir, true);

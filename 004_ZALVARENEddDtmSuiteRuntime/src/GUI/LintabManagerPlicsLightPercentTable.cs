@@ -130,14 +130,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     }
                 }
             }
-            // The arrays are marked valid even when some items were not found and so not written.
+            // The arrays are marked valid even when some items were not found and so not written; changed by the user, they
+            // are marked changed offline, so a download writes them.
             xvar.Status = InstanceDataStatusTypes.allDataLoaded;
             yvar.Status = InstanceDataStatusTypes.allDataLoaded;
             
             if (setModified)
             {
-                xvar.Modified = 1;
-                yvar.Modified = 1;
+                xvar.SetOfflineChanged();
+                yvar.SetOfflineChanged();
             }
             return true;
         }        
