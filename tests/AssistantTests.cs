@@ -102,6 +102,7 @@ namespace EddDtmSuite.Tests
 				answer.Stop();
 				if (!Form.IsDisposed)
 					Form.Close();
+				Program.ReleaseCommunication(Dtm, Host, Log);
 				Dtm.PrepareToRelease();
 			}
 		}

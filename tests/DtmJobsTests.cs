@@ -52,6 +52,7 @@ namespace EddDtmSuite.Tests
 				Assert.Contains("<fdt:EnumeratorEntry index=\"4\" name=\"Error Nr. 4\"/>", status);
 				Assert.Contains("frame <- OnOnlineStateChanged True", log.ToString());
 				Assert.Contains("frame <- OnProgress Reading device data", log.ToString());
+				Program.ReleaseCommunication(dtm, frame, log);
 				dtm.PrepareToRelease();
 			}
 		}
@@ -78,6 +79,7 @@ namespace EddDtmSuite.Tests
 				Assert.Equal("2.5", Program.ReadInstance(dtm, "Damping"));
 				Assert.Contains("frame <- OnProgress Writing parameters", log.ToString());
 				Assert.Contains("frame <- OnProgress Reading parameters", log.ToString());
+				Program.ReleaseCommunication(dtm, frame, log);
 				dtm.PrepareToRelease();
 			}
 		}
@@ -100,6 +102,7 @@ namespace EddDtmSuite.Tests
 
 				Assert.Contains("<CompareResult statusFlag=\"equal\"", equal);
 				Assert.Contains("<CompareResult statusFlag=\"notEqual\"", changed);
+				Program.ReleaseCommunication(dtm, frame, log);
 				dtm.PrepareToRelease();
 			}
 		}
@@ -120,6 +123,7 @@ namespace EddDtmSuite.Tests
 
 				Assert.False(downloaded);
 				Assert.Equal("0", Encoding.ASCII.GetString(device.GetParameter(new byte[] { 23, 0 })));
+				Program.ReleaseCommunication(dtm, frame, log);
 				dtm.PrepareToRelease();
 			}
 		}
@@ -144,6 +148,7 @@ namespace EddDtmSuite.Tests
 				// the scan is over: the frame may scan again
 				Assert.True(((IDtmHardwareIdentification)dtm).ScanHardwareRequest("hwscan2", ""));
 				Assert.NotNull(frame.WaitFor("OnScanHardwareResponse hwscan2", 60000));
+				Program.ReleaseCommunication(dtm, frame, log);
 				dtm.PrepareToRelease();
 			}
 		}

@@ -34,6 +34,7 @@ namespace EddDtmSuite.Tests
 			private readonly GenericControl control = new GenericControl();
 			private readonly List<string> written = new List<string>();
 			private string typeInfo, typeInfoText;
+			private Frame frame;
 
 			/// <param name="function">the DTM function to open offline in place of the offline parameterization (1)</param>
 			public View(string family = null, Action<DtmMainProxy, Frame> online = null, bool offlineView = false, int function = 1)
@@ -43,7 +44,7 @@ namespace EddDtmSuite.Tests
 					string deviceType = Program.DeviceType;
 					if (family != null)
 						deviceType = install(family);
-					Frame frame = new Frame(Log, Path.GetTempPath());
+					frame = new Frame(Log, Path.GetTempPath());
 					Dtm = Program.Start(frame, Log, deviceType);
 					online?.Invoke(Dtm, frame);
 					form.ClientSize = new System.Drawing.Size(900, 650);
@@ -159,7 +160,12 @@ namespace EddDtmSuite.Tests
 			public void Dispose()
 			{
 				form.Close();
-				Dtm?.PrepareToRelease();
+				// as the frame does: a DTM online first releases its communication (it refuses its release while online)
+				if (Dtm != null)
+				{
+					Program.ReleaseCommunication(Dtm, frame, Log);
+					Dtm.PrepareToRelease();
+				}
 				foreach (string file in written)
 					File.Delete(file);
 				if (typeInfo != null)
@@ -571,8 +577,10 @@ namespace EddDtmSuite.Tests
 				device.SetVvoParameters();
 				device.AdvertiseOnBluetooth("02:00:7F:00:1A:01");
 				DtmMainProxy child = null;
+				Frame host = null;
 				using (View view = new View("Ble", (dtm, frame) =>
 				{
+					host = frame;
 					Assert.True(dtm.SetCommunication(null));
 					Jigfdt.Fdt100.IFdtChannel channel = ((System.Collections.IEnumerable)dtm.GetChannels()).Cast<Jigfdt.Fdt100.IFdtChannel>().First();
 					child = Program.Start(frame, new StringWriter(), systemTag: Program.SystemTag + "_child");
@@ -586,6 +594,7 @@ namespace EddDtmSuite.Tests
 					Assert.Equal(0, row.ImageIndex);
 					Assert.Equal(new[] { "COM3", "1.0.0" }, new[] { "sgTextBoxCom", "sgTextBoxSwDongle" }.Select(n => Find<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(page, c => c.Name == n).CurrentValue));
 					Assert.Equal("COM3", view.Stored().GetVariable("COMPort").ValueStr);
+					Program.ReleaseCommunication(child, host, new StringWriter());
 					child.PrepareToRelease();
 				}
 			}

@@ -205,6 +205,8 @@ namespace FdtFrame
 		/// </summary>
 		public static bool ReleaseCommunication(DtmMainProxy dtm, Frame frame, TextWriter log)
 		{
+			// an earlier going offline (a reconnect) is not the one asked for here
+			while (frame.WaitFor("OnOnlineStateChanged False", 0) != null) { }
 			bool prepared = dtm.PrepareToReleaseCommunication();
 			log.WriteLine("PrepareToReleaseCommunication: " + prepared);
 			if (prepared)

@@ -81,6 +81,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 		#region IDtmGui
 		public void CallbackMessageVoid(string messageType, string messageData)
 		{
+			// A message from another thread (the Bluetooth channel hands the PIN dialog its data from its own) is handled
+			// on the screen's thread, as the frame's COM hands an ActiveX its calls: controls shown from another thread
+			// are never drawn.
+			if (InvokeRequired)
+			{
+				Invoke((Action)(() => CallbackMessageVoid(messageType, messageData)));
+				return;
+			}
 			if (messageType == "ContextChanged")
 			{
 				DtmContext oldContext = context;
