@@ -1021,6 +1021,47 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
+		/// <summary>039: online, the example device's device trend page offers to load the trend from the device once the device
+		/// sent its measured values, also when the page is first shown; loading reads the trend the device recorded and shows it.</summary>
+		[Fact]
+		public void DeviceTrendPageLoadsTheTrendFromTheDevice()
+		{
+			using (DeviceStandIn.FieldDevice device = new DeviceStandIn.FieldDevice(System.Net.IPAddress.Parse("127.0.34.4"), 0))
+			{
+				device.SetVvoIdentification();
+				device.SetVvoParameters();
+				string name = device.SerialNumber + "_trend" + ZALVAREN.EddDtmSuite.Runtime.TrendFileBase.DeviceTrendExt;
+				File.Delete(Path.Combine(Path.GetTempPath(), name));
+				try
+				{
+					using (View view = new View(null, (dtm, frame) => Program.Online(dtm, frame, new CommDtmStandIn.EthernetChannel(frame), device.VvoEndPoint.ToString(), new StringWriter())))
+					{
+						ZALVAREN.EddDtmSuite.Runtime.DeviceTrendManager manager = AssistantTests.field<ZALVAREN.EddDtmSuite.Runtime.DeviceTrendManager>(view.Main, "devTrendManager");
+						WaitFor(() => manager.HasDynamicData(), 20);
+						ZALVAREN.EddDtmSuite.Runtime.GUI.Util.TrendView trend = Find<ZALVAREN.EddDtmSuite.Runtime.GUI.Util.TrendView>(view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All.TrendPage>("Device trend"));
+						MenuItem load = AssistantTests.field<MenuItem>(trend, "miLoadFromDevice");
+						Assert.True(load.Enabled);
+						load.PerformClick();
+						// as the user clicks it, once it takes clicks
+						Button ok = Find<Button>(trend, b => b.Name == "btLoadOK");
+						WaitFor(() => ok.CanSelect, 30);
+						ok.PerformClick();
+						Label file = Find<Label>(trend, l => l.Name == "lblFile");
+						WaitFor(() => file.Text == name, 30);
+						Assert.True(file.Text == name, view.Log.ToString());
+						ZALVAREN.EddDtmSuite.Runtime.TrendData data;
+						Assert.True(manager.GetTrendCurve(out data));
+						Assert.Equal(device.TrendCount, data.GetLength());
+						Assert.Equal(4.2, data.GetCurveVal(0, device.TrendCount - 1), 3);
+					}
+				}
+				finally
+				{
+					File.Delete(Path.Combine(Path.GetTempPath(), name));
+				}
+			}
+		}
+
 		/// <summary>The curve the P3 curve view of the page shows.</summary>
 		private static short[] shownCurve(Control page)
 		{

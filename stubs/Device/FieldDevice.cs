@@ -530,7 +530,10 @@ namespace DeviceStandIn
 		/// 126[0..1] the application type, 122[0..1] the averaging, 12[1|3,45,1,1] the offsets of the distance (m); escaped
 		/// 116[line,column,block] the device details (DeviceDetails); escaped 134[0,0,2] the values its trend memory holds
 		/// (TrendMemorySize) and 134[1,0,3] those recorded (TrendCount), whose settings (131..134[0,0,n]) and action
-		/// (135[0,0]: 0 stopped, 1 recording) are kept as written; VVO3 226 the lock status (open).
+		/// (135[0,0]: 0 stopped, 1 recording) are kept as written; the recording's (131..134[1,0,n]): a value a minute (133[1,0,0],
+		/// s) of the distance in m (134[1,0,4]), no temperature, no start or stop condition; its values up to now (142[9,0,0,51],
+		/// s), each the distance (a float, lowest byte first) and its status (1 valid), in packets of 16 bytes (136[9,0,0,packet, lowest
+		/// byte first]), their number 143[9,0,0]; VVO3 226 the lock status (open).
 		/// </summary>
 		public void SetVvoParameters()
 		{
@@ -580,6 +583,20 @@ namespace DeviceStandIn
 			SetParameter(new byte[] { 0x10, 0x02, 134, 0, 0, 2 }, text(TrendMemorySize.ToString()));
 			SetParameter(new byte[] { 0x10, 0x02, 135, 0, 0 }, text("0"));
 			SetParameter(new byte[] { 0x10, 0x02, 134, 1, 0, 3 }, text(TrendCount.ToString()));
+			foreach (byte[] setting in new[] { new byte[] { 131, 0 }, new byte[] { 131, 1 }, new byte[] { 131, 2 }, new byte[] { 132, 1 }, new byte[] { 132, 2 },
+				new byte[] { 132, 3 }, new byte[] { 132, 4 }, new byte[] { 132, 5 }, new byte[] { 133, 1 }, new byte[] { 133, 2 }, new byte[] { 133, 3 }, new byte[] { 134, 0 }, new byte[] { 134, 1 } })
+				SetParameter(new byte[] { 0x10, 0x02, setting[0], 1, 0, setting[1] }, text("0"));
+			SetParameter(new byte[] { 0x10, 0x02, 133, 1, 0, 0 }, text("60"));
+			SetParameter(new byte[] { 0x10, 0x02, 134, 1, 0, 4 }, text("45"));
+			SetParameter(new byte[] { 0x10, 0x02, 142, 9, 0, 0, 51 }, text((-60 * TrendCount).ToString()));
+			byte[] recorded = Enumerable.Repeat(BitConverter.GetBytes(4.2f).Concat(new byte[] { 1 }), TrendCount).SelectMany(v => v).ToArray();
+			SetParameter(new byte[] { 0x10, 0x02, 143, 9, 0, 0 }, text(((recorded.Length + 15) / 16).ToString()));
+			for (int packet = 0; 16 * packet < recorded.Length; packet++)
+			{
+				byte[] data = new byte[16];
+				Array.Copy(recorded, 16 * packet, data, 0, Math.Min(16, recorded.Length - 16 * packet));
+				SetParameter(new byte[] { 0x10, 0x02, 136, 9, 0, 0, (byte)packet, (byte)(packet >> 8) }, data);
+			}
 			int[] modified = { 2026, 1, 1, 8, 0, 0 };
 			for (byte part = 0; part < 6; part++)
 				SetParameter(new byte[] { 0x10, 0x02, 7, part, 0, 0 }, text(modified[part].ToString()));
@@ -594,8 +611,8 @@ namespace DeviceStandIn
 
 		/// <summary>The number of values the device's trend memory holds.</summary>
 		public int TrendMemorySize { get; set; } = 60000;
-		/// <summary>The values the device trend has recorded (escaped 134[1,0,3]).</summary>
-		public int TrendCount { get; set; }
+		/// <summary>The values the device trend has recorded (escaped 134[1,0,3]): an hour's.</summary>
+		public int TrendCount { get; set; } = 60;
 
 		/// <summary>
 		/// The sensor's raw value curve, one amplitude a sample of 2.5 cm (the echo at the distance of 4.2 m), in packets of
@@ -881,7 +898,8 @@ namespace DeviceStandIn
 
 		/// <summary>
 		/// Stores a written value as the plics sensor does: its commands (escaped 22[2] clears the false signal memory,
-		/// escaped 22[7] resets the offset correction's measurement, escaped 53 provides a curve) are carried out at once and
+		/// escaped 22[7] resets the offset correction's measurement, escaped 53 provides a curve, escaped 141 the trend's
+		/// range) are carried out at once and
 		/// then read 0 (idle); a written offset (escaped 12[1,45,1,1]) moves the measured distance (27[0,45,1,2], 20[0]) with it; a written user parameter (not
 		/// escaped) counts up change counter 8[0], a point of the linearisation table (escaped 70) 8[1], a part of the false
 		/// signal memory (escaped 59, 22[2]) 8[2]; the other escaped ones (curve settings, modification date) count nothing; a
@@ -903,7 +921,7 @@ namespace DeviceStandIn
 					value = new byte[] { (byte)'0' };
 					counter = 2;
 				}
-				else if (number == 53)
+				else if (number == 53 || number == 141)
 					value = new byte[] { (byte)'0' };
 				else if (number == 70)
 					counter = 1;

@@ -53,6 +53,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 impedanceCurveManager.SetEnv(devData, context, dictionary);
                 impedanceCurveManager.Host = this;
             }
+            // the device trend's manager takes the measured values from the start: the trend is read from a device that sent them
+            if (pgs != null && (pgs.getPageByName("GeraeteTrend") != null || pgs.getPageByName("DeviceTrend") != null))
+                devTrendManager = new DeviceTrendManager(context.Plattform == "P3" || context.FunctionNameSpace == "protrac");
             // The request this view was opened with (e.g. StartServiceRecording), read once.
             guiStartInfo = sendMessageToBoString("OpenUiRequestInfo", "") ?? "";
 

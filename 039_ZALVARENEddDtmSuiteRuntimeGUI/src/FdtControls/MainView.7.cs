@@ -94,17 +94,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
         #region trend pages
         /// <summary>
         /// The device trend pages show the trend read from the device, any other trend page the
-        /// trend the DTM records; each manager is made when its first page is shown.
+        /// trend the DTM records, whose manager is made when its first page is shown.
         /// </summary>
         private void connectTrendPage(TrendPage page)
         {
             TrendManagerBase manager;
             if (page.Name == "GeraeteTrend" || page.Name == "DeviceTrend")
-            {
-                if (devTrendManager == null)
-                    devTrendManager = new DeviceTrendManager(context.Plattform == "P3" || context.FunctionNameSpace == "protrac");
                 manager = devTrendManager;
-            }
             else
             {
                 if (dtmTrendManager == null)

@@ -1,3 +1,4 @@
+using System;
 using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 
@@ -31,7 +32,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
             Controls.Add(view);
             view.AddInit();
             view.SetEnv(devData, paramList, context, dictionary);
+            view.SetLocalizedText();
+            view.GetTrendFromDevice += view_GetTrendFromDevice;
             return true;
+        }
+
+        /// <summary>
+        /// The device trend job reads the trend (it takes no action data for that); its result
+        /// reaches the device trend manager, which shows the file it wrote.
+        /// </summary>
+        private void view_GetTrendFromDevice(DateTime dtStart, DateTime dtEnd, int iCurveIndex)
+        {
+            DoActions("DeviceTrend", null);
         }
 
         /// <summary>
