@@ -33,19 +33,11 @@ namespace EddDtmSuite.Tests
 			private readonly GenericControl control = new GenericControl();
 			/// <summary>The messages the DTM showed, each answered with its first button.</summary>
 			public readonly List<string> Messages = new List<string>();
-			private readonly Timer answer = new Timer { Interval = 100 };
+			private readonly Timer answer;
 
 			public View(FieldDevice device)
 			{
-				answer.Tick += delegate
-				{
-					foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToArray())
-					{
-						Messages.Add(field<string>(box, "msgbox_text"));
-						box.Close();
-					}
-				};
-				answer.Start();
+				answer = AnswerMessages(Messages);
 				device.SetVvoIdentification();
 				device.SetVvoParameters();
 				Host = new Frame(Log, Path.GetTempPath());
@@ -105,6 +97,22 @@ namespace EddDtmSuite.Tests
 				Program.ReleaseCommunication(Dtm, Host, Log);
 				Dtm.PrepareToRelease();
 			}
+		}
+
+		/// <summary>Closes each message box the DTM shows once it is shown, as the user confirms it; its text goes into the list.</summary>
+		internal static Timer AnswerMessages(List<string> messages)
+		{
+			Timer answer = new Timer { Interval = 100 };
+			answer.Tick += delegate
+			{
+				foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToArray())
+				{
+					messages.Add(field<string>(box, "msgbox_text"));
+					box.Close();
+				}
+			};
+			answer.Start();
+			return answer;
 		}
 
 		/// <summary>A field of a control (of its class or a base class), as the user reaches the control it holds.</summary>

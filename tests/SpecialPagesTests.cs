@@ -30,6 +30,9 @@ namespace EddDtmSuite.Tests
 			public readonly Control Screen;
 			public readonly DtmMainProxy Dtm;
 			public readonly StringWriter Log = new StringWriter();
+			/// <summary>The messages the DTM showed, each closed once shown.</summary>
+			public readonly List<string> Messages = new List<string>();
+			private readonly Timer answer;
 			private readonly Form form = new Form();
 			private readonly GenericControl control = new GenericControl();
 			private readonly List<string> written = new List<string>();
@@ -39,6 +42,7 @@ namespace EddDtmSuite.Tests
 			/// <param name="function">the DTM function to open offline in place of the offline parameterization (1)</param>
 			public View(string family = null, Action<DtmMainProxy, Frame> online = null, bool offlineView = false, int function = 1)
 			{
+				answer = AssistantTests.AnswerMessages(Messages);
 				try
 				{
 					string deviceType = Program.DeviceType;
@@ -170,6 +174,7 @@ namespace EddDtmSuite.Tests
 					File.Delete(file);
 				if (typeInfo != null)
 					File.WriteAllText(typeInfo, typeInfoText);
+				answer.Dispose();
 			}
 		}
 
@@ -956,7 +961,6 @@ namespace EddDtmSuite.Tests
 			using (new AccountClient())
 			{
 				using (DeviceStandIn.FieldDevice device = new DeviceStandIn.FieldDevice(System.Net.IPAddress.Parse("127.0.105.1"), 0) { DtmId = "18260" })
-				using (Timer answer = new Timer { Interval = 100 })
 				{
 					device.SetVvoIdentification();
 					// on PROFINET (bus 10); the values of the description's transactions (tests/data/Apl.xml), texts of 20 characters:
@@ -967,12 +971,6 @@ namespace EddDtmSuite.Tests
 					device.SetParameter(vvo3(1104), text("1.3.0"));
 					device.SetParameter(vvo3(1101), text("radar").Concat(new byte[1]).Concat(text("127.0.105.1")).Concat(text("255.0.0.0")).Concat(text("")).ToArray());
 					device.SetParameter(vvo3(DeviceStandIn.FieldDevice.AplProtocolsIndex), new byte[14]);
-					answer.Tick += delegate
-					{
-						foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToArray())
-							box.Close();
-					};
-					answer.Start();
 					using (View view = new View("Apl", (dtm, frame) => Assert.True(Program.SetCommunication(dtm, new CommDtmStandIn.EthernetChannel(frame), device.VvoEndPoint.ToString(), new StringWriter())), true, 34))
 					{
 						Assert.IsType<FdtControlFirmwareUpdateApl>(view.Screen);
@@ -1026,7 +1024,7 @@ namespace EddDtmSuite.Tests
 		[Fact]
 		public void DeviceTrendPageLoadsTheTrendFromTheDevice()
 		{
-			using (DeviceStandIn.FieldDevice device = new DeviceStandIn.FieldDevice(System.Net.IPAddress.Parse("127.0.34.4"), 0))
+			using (DeviceStandIn.FieldDevice device = new DeviceStandIn.FieldDevice(System.Net.IPAddress.Parse("127.0.34.4"), 0) { TrendValues = new[] { 4.2f, 4.5f, 3.9f } })
 			{
 				device.SetVvoIdentification();
 				device.SetVvoParameters();
@@ -1048,11 +1046,10 @@ namespace EddDtmSuite.Tests
 						ok.PerformClick();
 						Label file = Find<Label>(trend, l => l.Name == "lblFile");
 						WaitFor(() => file.Text == name, 30);
-						Assert.True(file.Text == name, view.Log.ToString());
+						Assert.True(file.Text == name, string.Join("\n", view.Messages) + view.Log);
 						ZALVAREN.EddDtmSuite.Runtime.TrendData data;
 						Assert.True(manager.GetTrendCurve(out data));
-						Assert.Equal(device.TrendCount, data.GetLength());
-						Assert.Equal(4.2, data.GetCurveVal(0, device.TrendCount - 1), 3);
+						Assert.Equal(new[] { 4.2, 4.5, 3.9 }, Enumerable.Range(0, data.GetLength()).Select(i => Math.Round(data.GetCurveVal(0, i), 3)));
 					}
 				}
 				finally

@@ -529,10 +529,10 @@ namespace DeviceStandIn
 		/// 35[254,44,0,1,0] its range (lower;upper); escaped 29[4] the probe (no standpipe), 30[0,45] the standpipe length,
 		/// 126[0..1] the application type, 122[0..1] the averaging, 12[1|3,45,1,1] the offsets of the distance (m); escaped
 		/// 116[line,column,block] the device details (DeviceDetails); escaped 134[0,0,2] the values its trend memory holds
-		/// (TrendMemorySize) and 134[1,0,3] those recorded (TrendCount), whose settings (131..134[0,0,n]) and action
+		/// (TrendMemorySize) and 134[1,0,3] those recorded (TrendCount, or as many as TrendValues), whose settings (131..134[0,0,n]) and action
 		/// (135[0,0]: 0 stopped, 1 recording) are kept as written; the recording's (131..134[1,0,n]): a value a minute (133[1,0,0],
 		/// s) of the distance in m (134[1,0,4]), no temperature, no start or stop condition; its values up to now (142[9,0,0,51],
-		/// s), each the distance (a float, lowest byte first) and its status (1 valid), in packets of 16 bytes (136[9,0,0,packet, lowest
+		/// s), each of TrendValues (a float, lowest byte first) and its status (1 valid), in packets of 16 bytes (136[9,0,0,packet, lowest
 		/// byte first]), their number 143[9,0,0]; VVO3 226 the lock status (open).
 		/// </summary>
 		public void SetVvoParameters()
@@ -582,14 +582,15 @@ namespace DeviceStandIn
 			SetParameter(new byte[] { 35, 254, 44, 0, 1, 0 }, text("0;15"));
 			SetParameter(new byte[] { 0x10, 0x02, 134, 0, 0, 2 }, text(TrendMemorySize.ToString()));
 			SetParameter(new byte[] { 0x10, 0x02, 135, 0, 0 }, text("0"));
-			SetParameter(new byte[] { 0x10, 0x02, 134, 1, 0, 3 }, text(TrendCount.ToString()));
+			float[] values = TrendValues ?? Enumerable.Repeat(4.2f, TrendCount).ToArray();
+			SetParameter(new byte[] { 0x10, 0x02, 134, 1, 0, 3 }, text(values.Length.ToString()));
 			foreach (byte[] setting in new[] { new byte[] { 131, 0 }, new byte[] { 131, 1 }, new byte[] { 131, 2 }, new byte[] { 132, 1 }, new byte[] { 132, 2 },
 				new byte[] { 132, 3 }, new byte[] { 132, 4 }, new byte[] { 132, 5 }, new byte[] { 133, 1 }, new byte[] { 133, 2 }, new byte[] { 133, 3 }, new byte[] { 134, 0 }, new byte[] { 134, 1 } })
 				SetParameter(new byte[] { 0x10, 0x02, setting[0], 1, 0, setting[1] }, text("0"));
 			SetParameter(new byte[] { 0x10, 0x02, 133, 1, 0, 0 }, text("60"));
 			SetParameter(new byte[] { 0x10, 0x02, 134, 1, 0, 4 }, text("45"));
-			SetParameter(new byte[] { 0x10, 0x02, 142, 9, 0, 0, 51 }, text((-60 * TrendCount).ToString()));
-			byte[] recorded = Enumerable.Repeat(BitConverter.GetBytes(4.2f).Concat(new byte[] { 1 }), TrendCount).SelectMany(v => v).ToArray();
+			SetParameter(new byte[] { 0x10, 0x02, 142, 9, 0, 0, 51 }, text((-60 * values.Length).ToString()));
+			byte[] recorded = values.SelectMany(v => BitConverter.GetBytes(v).Concat(new byte[] { 1 })).ToArray();
 			SetParameter(new byte[] { 0x10, 0x02, 143, 9, 0, 0 }, text(((recorded.Length + 15) / 16).ToString()));
 			for (int packet = 0; 16 * packet < recorded.Length; packet++)
 			{
@@ -613,6 +614,8 @@ namespace DeviceStandIn
 		public int TrendMemorySize { get; set; } = 60000;
 		/// <summary>The values the device trend has recorded (escaped 134[1,0,3]): an hour's.</summary>
 		public int TrendCount { get; set; } = 60;
+		/// <summary>The recorded values, a value a minute up to now; unset, TrendCount times the distance (4.2 m).</summary>
+		public float[] TrendValues { get; set; }
 
 		/// <summary>
 		/// The sensor's raw value curve, one amplitude a sample of 2.5 cm (the echo at the distance of 4.2 m), in packets of
