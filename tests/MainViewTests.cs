@@ -227,13 +227,7 @@ namespace EddDtmSuite.Tests
             {
                 MenuItem command = (MenuItem)typeof(MainView).GetField("menuItemPrintParam", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(view);
                 // Where no PDF viewer can show the report, a message says so; it is answered.
-                Timer answer = new Timer { Interval = 200 };
-                answer.Tick += delegate
-                {
-                    foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToArray())
-                        box.Close();
-                };
-                answer.Start();
+                Timer answer = AssistantTests.AnswerMessages(new System.Collections.Generic.List<string>());
                 command.PerformClick();
                 answer.Stop();
 

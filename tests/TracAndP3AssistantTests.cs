@@ -217,26 +217,15 @@ namespace EddDtmSuite.Tests
 					Assert.Equal(1234, device.UserPin);
 				}
 				// the device identified as locked: the assistant unlocks it, a wrong PIN refused (its message answered)
-				List<string> messages = new List<string>();
-				using (Timer answer = new Timer { Interval = 100 })
 				using (SpecialPagesTests.View view = online("ProTrac", device, true))
 				{
-					answer.Tick += delegate
-					{
-						foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToArray())
-						{
-							messages.Add(AssistantTests.field<string>(box, "msgbox_text"));
-							box.Close();
-						}
-					};
-					answer.Start();
 					Assistent2BaseControl host = start(view, "Service", "LockAssistent");
 					string pinStep = AssistantTests.step(host);
 					AssistantTests.type(host, "sgPin", "4711");
 					AssistantTests.forward(host);
 					Assert.Equal(pinStep, AssistantTests.step(host));
 					Assert.Equal(1, device.ProTracLockState);
-					Assert.Single(messages);
+					Assert.Single(view.Messages);
 					AssistantTests.type(host, "sgPin", "1234");
 					AssistantTests.forward(host);
 					Assert.Equal(2, device.ProTracLockState); // open
