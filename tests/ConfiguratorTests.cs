@@ -75,6 +75,8 @@ namespace EddDtmSuite.Tests
 			Registry.ClassesRoot.CreateSubKey(@"Clsid\" + clsid + @"\ProgID").SetValue("", ProgIdDotNet);
 			Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\FDT\DTMCatalogUpdates", false);
 
+			// the language a DTM in an English frame leaves (a new machine holds none, and the default, German, is not in the DTM folder)
+			EnvironmentSpecificContext.WriteLastLanguageId("1033", "ZALVAREN");
 			string saved = File.Exists(Ini) ? File.ReadAllText(Ini) : null;
 			Directory.CreateDirectory(Path.GetDirectoryName(Ini));
 			File.WriteAllText(Ini, "[StartOptions]\r\nTrendAutostart=1\r\nCyclicParameterRefreshTime=60\r\nServiceRecordPath=" + Path.GetTempPath() + "\r\n" +

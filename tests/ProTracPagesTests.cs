@@ -27,7 +27,16 @@ namespace EddDtmSuite.Tests
 				Assert.True(Program.SetCommunication(dtm, new CommDtmStandIn.EthernetChannel(frame), device.VvoEndPoint.ToString(), new StringWriter()));
 				dtm.GetDeviceStatus();
 			}, true);
-			SpecialPagesTests.WaitFor(() => AssistantTests.field<ZALVAREN.EddDtmSuite.Runtime.DtmContext>(view.Main, "context").ConnectionState == ZALVAREN.EddDtmSuite.Runtime.DtmContext.ConnectionStates.onlineChecked, 20);
+			try
+			{
+				SpecialPagesTests.WaitFor(() => AssistantTests.field<ZALVAREN.EddDtmSuite.Runtime.DtmContext>(view.Main, "context").ConnectionState == ZALVAREN.EddDtmSuite.Runtime.DtmContext.ConnectionStates.onlineChecked, 20);
+			}
+			catch
+			{
+				// the view's Dispose puts the DTM's folder back
+				view.Dispose();
+				throw;
+			}
 			return view;
 		}
 

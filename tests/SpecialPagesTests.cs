@@ -82,17 +82,17 @@ namespace EddDtmSuite.Tests
 				doc.Load(Path.Combine(Path.GetDirectoryName(typeof(View).Assembly.Location), "data", family + ".xml"));
 				XmlElement info = doc.DocumentElement["DeviceTypeInfo"];
 				string id = info.GetAttribute("DeviceDescriptionPostfix"), xml = Path.Combine(TestDtm.Path, "xml");
-				// the family's type: the example device's entry with the family's attributes
+				// the family's type, first in the list (before any a killed run left): the example device's entry with the family's attributes
 				typeInfo = Path.Combine(xml, "TypeInfo_Type.Puls.xml");
 				typeInfoText = File.ReadAllText(typeInfo);
 				XmlDocument types = new XmlDocument();
 				types.LoadXml(typeInfoText);
-				XmlElement example = (XmlElement)types.GetElementsByTagName("DeviceTypeInfo")[0], type = (XmlElement)example.CloneNode(true);
+				XmlElement example = (XmlElement)types.SelectSingleNode("//DeviceTypeInfo[@DeviceTypeId='11061']"), type = (XmlElement)example.CloneNode(true);
 				foreach (XmlAttribute a in info.Attributes)
 					type.SetAttribute(a.Name, a.Value);
 				foreach (XmlNode child in info.ChildNodes)
 					type.AppendChild(types.ImportNode(child, true));
-				example.ParentNode.InsertBefore(type, example);
+				example.ParentNode.PrependChild(type);
 				types.Save(typeInfo);
 				Action<string, string> write = (name, text) =>
 				{
@@ -163,18 +163,25 @@ namespace EddDtmSuite.Tests
 
 			public void Dispose()
 			{
-				form.Close();
-				// as the frame does: a DTM online first releases its communication (it refuses its release while online)
-				if (Dtm != null)
+				try
 				{
-					Program.ReleaseCommunication(Dtm, frame, Log);
-					Dtm.PrepareToRelease();
+					form.Close();
+					// as the frame does: a DTM online first releases its communication (it refuses its release while online)
+					if (Dtm != null)
+					{
+						Program.ReleaseCommunication(Dtm, frame, Log);
+						Dtm.PrepareToRelease();
+					}
 				}
-				foreach (string file in written)
-					File.Delete(file);
-				if (typeInfo != null)
-					File.WriteAllText(typeInfo, typeInfoText);
-				answer.Dispose();
+				finally
+				{
+					// the DTM's folder as shipped again, also where the release failed (later tests and runs read it)
+					foreach (string file in written)
+						File.Delete(file);
+					if (typeInfo != null)
+						File.WriteAllText(typeInfo, typeInfoText);
+					answer.Dispose();
+				}
 			}
 		}
 
