@@ -78,6 +78,8 @@ namespace EddDtmSuite.Tests
 			// the language a DTM in an English frame leaves (a new machine holds none, and the default, German, is not in the DTM folder)
 			EnvironmentSpecificContext.WriteLastLanguageId("1033", "ZALVAREN");
 			string saved = File.Exists(Ini) ? File.ReadAllText(Ini) : null;
+			// a change of the Profibus channel names rewrites every type list of the DTM's folder: the shipped ones are put back
+			var shipped = Directory.GetFiles(Path.Combine(Install, "xml"), "TypeInfo_*.xml").ToDictionary(f => f, File.ReadAllBytes);
 			Directory.CreateDirectory(Path.GetDirectoryName(Ini));
 			File.WriteAllText(Ini, "[StartOptions]\r\nTrendAutostart=1\r\nCyclicParameterRefreshTime=60\r\nServiceRecordPath=" + Path.GetTempPath() + "\r\n" +
 				"[Interoperability]\r\nProfibusChannelNamePuls=0\r\nOldProjects=0\r\nCatalogSeparateV4=0\r\n");
@@ -98,6 +100,8 @@ namespace EddDtmSuite.Tests
 			}
 			finally
 			{
+				foreach (var list in shipped)
+					File.WriteAllBytes(list.Key, list.Value);
 				File.Delete(selector);
 				File.Delete(TypeInfo);
 				File.Delete(TypeInfoFmcw);
