@@ -75,8 +75,6 @@ namespace EddDtmSuite.Tests
 			Registry.ClassesRoot.CreateSubKey(@"Clsid\" + clsid + @"\ProgID").SetValue("", ProgIdDotNet);
 			Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\FDT\DTMCatalogUpdates", false);
 
-			// the language a DTM in an English frame leaves (a new machine holds none, and the default, German, is not in the DTM folder)
-			EnvironmentSpecificContext.WriteLastLanguageId("1033", "ZALVAREN");
 			string saved = File.Exists(Ini) ? File.ReadAllText(Ini) : null;
 			// a change of the Profibus channel names rewrites every type list of the DTM's folder: the shipped ones are put back
 			var shipped = Directory.GetFiles(Path.Combine(Install, "xml"), "TypeInfo_*.xml").ToDictionary(f => f, File.ReadAllBytes);

@@ -18,13 +18,6 @@ namespace EddDtmSuite.Tests
 	/// </summary>
 	public class MultiViewTests
 	{
-		/// <summary>The viewer shows the language a DTM last chose on this machine, German where none did (the DTM folder
-		/// holds English only): English, as a DTM in an English frame leaves it.</summary>
-		public MultiViewTests()
-		{
-			EnvironmentSpecificContext.WriteLastLanguageId("1033", "ZALVAREN");
-		}
-
 		static T Field<T>(object owner, string name)
 		{
 			return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);

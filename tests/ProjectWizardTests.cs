@@ -111,8 +111,8 @@ namespace EddDtmSuite.Tests
 		[Fact]
 		public void AddinMenuShowsTheTextOfTheFrameLanguage()
 		{
-			// texts loaded for German, which dtm/ does not ship, until the frame sets its language
-			ZALVAREN.DtmLib.DtmTexte.LoadTextDictionary(1031);
+			// texts loaded for French, which dtm/ does not serve, until the frame sets its language
+			ZALVAREN.DtmLib.DtmTexte.LoadTextDictionary(1036);
 			ZALVAREN.ProjectWizzardPW5.Addin addin = new ZALVAREN.ProjectWizzardPW5.Addin();
 			Assert.True(addin.Initialize(new Frame()));
 			try
