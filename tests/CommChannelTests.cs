@@ -113,6 +113,10 @@ namespace EddDtmSuite.Tests
 					failure = e;
 				}
 			});
+			// the runner's thread, on which the other tests drive their DTMs as a frame does on its window thread, gets its message
+			// queue before a thread of this test's own uses Windows Forms: it has one from the start only where it is the first to
+			// use them, and under Mono a timer started on a thread without one (a DTM's job timer) never ticks
+			Application.DoEvents();
 			thread.Start();
 			thread.Join();
 			if (failure != null)
