@@ -357,9 +357,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                 elem.SetAttribute("nameId", "user_sId_121022_162704");
                                 elem.SetAttribute("pnr", "225");
                                 elem.SetAttribute("i1", "0");
-                                elem.SetAttribute("i1", "0");
-                                elem.SetAttribute("i1", "n");
-                                elem.SetAttribute("i1", "1");
+                                elem.SetAttribute("i2", "0");
+                                elem.SetAttribute("i3", "n");
+                                elem.SetAttribute("i4", "1");
                                 break;
                             default:
                                 break;
