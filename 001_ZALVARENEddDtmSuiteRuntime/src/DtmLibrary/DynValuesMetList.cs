@@ -504,9 +504,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 								dynListElem.SetAttribute("nameId", "alex_sId_121022_162704");
 								dynListElem.SetAttribute("pnr", "225");
 								dynListElem.SetAttribute("i1", "0");
-								dynListElem.SetAttribute("i1", "0");
-								dynListElem.SetAttribute("i1", "n");
-								dynListElem.SetAttribute("i1", "1");
+								dynListElem.SetAttribute("i2", "0");
+								dynListElem.SetAttribute("i3", "n");
+								dynListElem.SetAttribute("i4", "1");
 								break;
 						}
 
