@@ -138,12 +138,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                 case States.downloadStep1Wait:
                     progress = comm.GetProgress();
-                    // The download ends as successful once polling completes; the communication
-                    // status is not checked.
+                    // The download ends once polling completes; it is successful only when the
+                    // communication status is 0 or 1.
                     if( comm.PollAsync())
                     {
+                        commStatus = comm.GetCommStatus();
                         state = States.done;
-                        success = true;
+                        success = (commStatus == 0 || commStatus == 1);
                     }
                     break;
 
@@ -261,10 +262,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             state = States.done;
                             success = false;
                         }
-                        // These lines run after both branches, so an upload with a bad status
-                        // still ends as successful.
+                        // These lines run after both branches; the result follows the
+                        // communication status.
                         state = States.done;
-                        success = true;
+                        success = (commStatus == 0 || commStatus == 1);
                     }
                     break;
                 
