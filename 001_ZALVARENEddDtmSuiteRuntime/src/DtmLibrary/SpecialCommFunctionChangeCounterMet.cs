@@ -314,8 +314,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         this.commStatus = this.comm.GetCommStatus();
                         int mbCount = 0;
 
-                        // A failed upload is not passed to setError here. The total stays 0, that
-                        // 0 is still assigned below, and the state moves on.
+                        // A failed transfer is passed to setError here, and no counter is changed.
+                        // Status 1 (modules that answer with an error) leaves the total at 0.
                         if (this.commStatus == (int)NetCommWrapper.CommSrvReturnVal.OK)
                         {
                             for (int i = 1; i <= this.devData.GetVariable("MaxMbCount").ValueInt; i++)
@@ -327,6 +327,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                     mbCount = mbCount + this.comm.GetDataInt(i);
                                 }
                             }
+                        }
+                        else if (this.commStatus > 1)
+                        {
+                            this.setError();
+                            break;
                         }
 
                         for (int i = 0; i < this.changeCounters.Count; i++)
@@ -390,6 +395,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                     cbCount = cbCount + this.comm.GetDataInt(i);
                                 }
                             }
+                        }
+                        else if (this.commStatus > 1)
+                        {
+                            this.setError();
+                            break;
                         }
 
                         for (int i = 0; i < this.changeCounters.Count; i++)
