@@ -209,8 +209,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        // If the packet fails, no error is raised. The sum stays 0 and every
-                        // ChangeCounterMb entry gets 0.
+                        // If the transfer fails, an error is raised and the job ends. Status 1
+                        // (modules that answer with an error) leaves the sum at 0.
+                        if (commStatus > 1)
+                        {
+                            setError();
+                            break;
+                        }
                         int changeCounterMbValue = 0;
                         if (commStatus == 0)
                         {
