@@ -244,13 +244,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                     int hr = SystemTimeStruct[3].GetDataByte;
                                     int meridiem = SystemTimeStruct[6].GetDataByte;
                                     // The hour is moved to 24-hour form only when the time format
-                                    // byte is 1, the hour is below 12 and the meridiem flag is 1.
-                                    // For example, hr 3 with meridiem 1 becomes 15. In every other
-                                    // case the hour is used as read.
+                                    // byte is 1. An hour below 12 with meridiem flag 1 gets 12 added,
+                                    // and hour 12 with any other meridiem flag becomes 0. For example,
+                                    // hr 3 with meridiem 1 becomes 15. In every other case the hour
+                                    // is used as read.
                                     if (daylightsaving == 1)
+                                    {
                                         if (hr < 12)
+                                        {
                                             if (meridiem == 1)
                                                 hr += 12;
+                                        }
+                                        else if (hr == 12 && meridiem != 1)
+                                            hr = 0;
+                                    }
 									try
 									{
 										systemTime = new DateTime(
