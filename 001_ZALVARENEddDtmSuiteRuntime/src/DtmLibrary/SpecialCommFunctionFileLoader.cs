@@ -91,6 +91,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             else
                                 state = States.initDataDn;
                         }
+                        else
+                        {
+                            setError();
+                        }
                     }
                     break;
                 case States.initDataUp:
