@@ -129,12 +129,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 case States.downloadStep1Wait:
                     progress = comm.GetProgress();
 
-                    // The communication status is not checked here, so completion alone counts as
-                    // success.
+                    // Completion counts as success only with communication status 0 or 1.
                     if (comm.PollAsync())
                     {
-                        state = States.done;
-                        success = true;
+                        commStatus = comm.GetCommStatus();
+                        if ((commStatus == 0) || (commStatus == 1))
+                        {
+                            state = States.done;
+                            success = true;
+                        }
+                        else
+                            setError();
                     }
                     break;
                 case States.uploadStep1:
