@@ -484,9 +484,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					for (int idx = 0; idx < usedPoints; idx++)
 					{
 						InstanceVariable var = tableCalDate.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableCalDate.ID, idx));
-						// A date of 0.0 means no date was set, so the current local time is
-						// written instead.
-						if(var.ValueDbl != 0.0)
+						// A date of 0.0 means no date was set, and a changed point needs a new
+						// date, so in both cases the current local time is written instead.
+						if(var.ValueDbl != 0.0 && checkPoints[idx])
 							dt = DateTime.FromOADate(var.ValueDbl).AddSeconds(-devData.GetVariable("ActualTimeDifference").ValueDbl).ToLocalTime();
 						else
 							dt = DateTime.Now;
