@@ -285,9 +285,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
           for (int i = 0; i < usedPoints; i++)
           {
             sortedValues[i] = new LinearisationValues();
-            // The sort key is the whole-number part of X, so 12.7 and 12.2 both sort as 12.
+            // The sort key is the full X value, fractional part included.
             // Array.Sort is not stable, so rows with equal keys may come out in any order.
             sortedValues[i].SortedXVal = (int)tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableX.ID, i)).ValueDbl;
+            sortedValues[i].ExactXVal = tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableX.ID, i)).ValueDbl;
             sortedValues[i].SortedYVal = tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableY.ID, i)).ValueDbl;
             if (app == "Density") sortedValues[i].SortedTempVal = tableProcessTemp.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableProcessTemp.ID, i)).ValueDbl;
             sortedValues[i].SortedActive = tableActive.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableActive.ID, i)).ValueInt;
@@ -305,7 +306,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
               comm.AddParameterG3(i, 4955 + i);
 
             requestData = new VvoStructElement[this.structElements];
-            requestData[0] = new VvoStructElement("InValue", "FLOAT", (object)sortedValues[i].SortedXVal);
+            requestData[0] = new VvoStructElement("InValue", "FLOAT", (object)sortedValues[i].ExactXVal);
             requestData[1] = new VvoStructElement("OutValue", "FLOAT", (object)sortedValues[i].SortedYVal);
             requestData[2] = new VvoStructElement("Mode", "UBYTE", (object)sortedValues[i].SortedActive);
             // A calibration date of 0 means none was set, and the current time is sent instead.
@@ -523,6 +524,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     private class LinearisationValues : IComparable
     {
         private int sortedXVal;
+        private double exactXVal;
         private double sortedYVal;
         private double sortedTempVal;
         private double sortedCalDate;
@@ -533,6 +535,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             get { return sortedXVal; }
             set { sortedXVal = value; }
+        }
+        public double ExactXVal
+        {
+            get { return exactXVal; }
+            set { exactXVal = value; }
         }
         public double SortedYVal
         {
@@ -556,17 +563,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         }
 
         /// <summary>
-        /// Orders rows by ascending integer X. Any object that is not a LinearisationValues
+        /// Orders rows by ascending X. Any object that is not a LinearisationValues
         /// compares as equal.
         /// </summary>
         public int CompareTo(object obj)
         {
             if (obj is LinearisationValues)
             {
-                int i = (obj as LinearisationValues).sortedXVal;
-                if (i > sortedXVal)
+                double i = (obj as LinearisationValues).exactXVal;
+                if (i > exactXVal)
                     return -1;
-                else if (i == sortedXVal)
+                else if (i == exactXVal)
                     return 0;
                 else
                     return 1;
