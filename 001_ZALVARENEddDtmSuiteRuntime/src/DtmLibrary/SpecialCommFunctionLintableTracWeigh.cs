@@ -481,7 +481,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             tempValues[i].SortedActive = tableActive.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableActive.ID, i)).ValueInt;
             tempValues[i].SortedCalDate = tableCalDate.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableCalDate.ID, i)).ValueDbl;
 
-            // Flow is read only for mass-flow units; otherwise it stays 0. It is never placed in
+            // Flow is read only for mass-flow units; otherwise it stays 0 and is not placed in
             // the download packet.
             if (ptFunc.WeighAdjustUnitMassFlow(arg))
             {
@@ -507,6 +507,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             requestData[3] = new VvoStructElement("AvgSpeed", "FLOAT", tempValues[i].SortedSpeed);
             requestData[4] = new VvoStructElement("Mode", "UBYTE", tempValues[i].SortedActive);
             comm.SetDataStructG3(i, ref requestData);
+
+            if (ptFunc.WeighAdjustUnitMassFlow(arg))
+            {
+              comm.AddParameterG3(i + 100, 5203 + i); // G3_CAL_POINT_FLOW
+              requestData = new VvoStructElement[1];
+              requestData[0] = new VvoStructElement("Value", "FLOAT", tempValues[i].SortedFlow);
+              comm.SetDataStructG3(i + 100, ref requestData);
+            }
 
             comm.AddParameterG3(i + 200, 5126 + i); // G3_CAL_POINTS_DATE
 
