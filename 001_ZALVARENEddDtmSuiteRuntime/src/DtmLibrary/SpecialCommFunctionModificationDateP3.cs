@@ -78,8 +78,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     progress = comm.GetProgress();
                     if (comm.PollAsync())
                     {
-                        state = States.done;
-                        success = true;
+                        commStatus = comm.GetCommStatus();
+                        if (commStatus == 0)
+                        {
+                            state = States.done;
+                            success = true;
+                        }
+                        else
+                        {
+                            setError();
+                        }
                     }
                     break;
                 case States.uploadStep1:
