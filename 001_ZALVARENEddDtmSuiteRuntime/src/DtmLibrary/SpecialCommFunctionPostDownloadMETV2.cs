@@ -239,8 +239,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     MetV2Functions metV2 = new MetV2Functions();
                     int maxRelaisCount = devData.GetVariable("MaxRelaisCount").ValueInt;
                     comm = commServer.NewCommPacket(Command.download);
-                    // This slot number never changes inside the loop, so every matching relay is
-                    // added to slot 1.
+                    // Each matching relay gets its own slot, counting up from slot 1.
                     int itemRelDataSet = 1;
 
                     // Relay items count from 1 up to MaxRelaisCount inclusive. With a count of 0
@@ -262,6 +261,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                     true,
                                     CommJob.IndexBytes("0," + block.ToString() + ",3"));
                                 comm.SetData(itemRelDataSet, devData.GetVariable("AbRelaisOperationMode", "AB", block).ValueStr);
+                                itemRelDataSet++;
                             };
                         };
                     };
