@@ -77,9 +77,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     }
                     else
                     {
-#if DEBUG
-                        string error = "E" + comm.GetParameterStatus(1).ToString() + " with VVO3:" + vvo3IndexPuls.DeviceConfigPulsRadarSet.ToString();
-#endif
+                        errorMessage = "E" + comm.GetParameterStatus(1).ToString() + " with VVO3:" + vvo3IndexPuls.DeviceConfigPulsRadarSet.ToString();
+                        success = false;
+                        commFunctionState = CommJob.JobStates.done;
+                        break;
                     }
                     state = States.done;
                     break;
