@@ -100,7 +100,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     // Reads the current maximum distance and maximum percent, needed to choose
                     // which adjustment point to write first.
-                    comm.AddParameter((byte)0, 1, true, CommJob.IndexBytes("1,0," + unitCode + ",1"));
+                    comm.AddParameter((byte)0, 1, true, CommJob.IndexBytes("1,1," + unitCode + ",1"));
                     comm.AddParameter((byte)1, 1, true, CommJob.IndexBytes("1,3,57,1"));
                     // Names go into the caller's list before the transfer finishes, so they are
                     // listed even when a later step fails.
