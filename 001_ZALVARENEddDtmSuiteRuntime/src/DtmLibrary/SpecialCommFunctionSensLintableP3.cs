@@ -201,11 +201,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     used = 0;
                     flag = false;
                     // Structures are rebuilt here because a download can run without an upload
-                    // first; the same odd-count rule as in uploadStep1 applies.
+                    // first; the last structure is marked when the point count is odd.
                     for (int j = 0; j < this.strList.Length; j++)
                     {
                         this.strList[j] = new linTabStruct(j, j, this.baseIndex);
-                        if ((j == (this.strList.Length - 1)) && ((this.strList.Length % 2) == 1))
+                        if ((j == (this.strList.Length - 1)) && ((this.tableLength % 2) == 1))
                         {
                             this.strList[j].Used = 1;
                         }
