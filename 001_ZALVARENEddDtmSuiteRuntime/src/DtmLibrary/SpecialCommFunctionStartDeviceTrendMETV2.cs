@@ -101,14 +101,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     state = States.stopCurvesWait;
                     break;
                 case States.stopCurvesWait:
-                    // The write status is stored but not checked; the job continues whatever the
-                    // device replied.
+                    // The write status is stored and checked; a failed write ends the job.
                     if (!comm.PollAsync())
                         break;
                     commStatus = comm.GetCommStatus();
                     // A DataLoggerActivate value of 3 leaves the curves stopped; any other value
                     // goes on to restart them.
-                    if (devData.GetVariable("DataLoggerActivate").ValueInt == 3)
+                    if ((commStatus != 0 && commStatus != 1) || devData.GetVariable("DataLoggerActivate").ValueInt == 3)
                         state = States.done;
                     else
                         state = States.startCurves;
@@ -134,8 +133,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     state = States.done;
                     break;
                 case States.done:
-                    // Success is set on every path into done, including failed reads and writes.
-                    success = true;
+                    // Success is set only when the last read or write reported status 0 or 1.
+                    success = (commStatus == 0 || commStatus == 1);
                     commFunctionState = CommJob.JobStates.done;
                     break;
             }
