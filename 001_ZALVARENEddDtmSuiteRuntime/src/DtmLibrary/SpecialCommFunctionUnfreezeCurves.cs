@@ -166,10 +166,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                 case States.downloadStep1Wait:
                     this.progress = this.comm.GetProgress();
-                    // Once the transfer finishes the job reports success without reading the comm
-                    // status, so a device-side failure is not surfaced here.
+                    // Once the transfer finishes the comm status is read, so a device-side
+                    // failure is surfaced here.
                     if (this.comm.PollAsync())
                     {
+                        if (this.comm.GetCommStatus() != 0)
+                        {
+                            this.setError();
+                            break;
+                        }
                         this.state = States.done;
                         this.success = true;
                     }
@@ -185,7 +190,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         #region Private Methods
 
         /// <summary>
-        /// Not called from DoJob.
+        /// Called from DoJob when the comm status reports a failure.
         /// </summary>
         private void setError()
         {
