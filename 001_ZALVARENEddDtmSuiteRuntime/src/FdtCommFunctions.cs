@@ -752,7 +752,7 @@ public class JobManager
          CommServiceResult serviceResult = new CommServiceResult();
 
          serviceResult.JobState = job.JobState.ToString();
-         serviceResult.FdtInvokeId = job.JobState.ToString();
+         serviceResult.FdtInvokeId = job.FdtInvokeId;
          serviceResult.Finished = "1";
 
          serviceResult.JobType = job.ToString();
