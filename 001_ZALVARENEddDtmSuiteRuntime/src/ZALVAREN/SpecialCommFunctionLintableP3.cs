@@ -138,7 +138,11 @@ namespace ZALVAREN
 
                                     if (commStatus == 0)
                                     {
-                                        strList[0].Read(comm);
+                                        if (!strList[0].Read(comm))
+                                        {
+                                            setError();
+                                            break;
+                                        }
 
                                         InstanceVariable var;
 
@@ -231,7 +235,11 @@ namespace ZALVAREN
                                         for (int i = 1; i < strList.Length; i++)
                                         {
 
-                                            strList[i].Read(comm);
+                                            if (!strList[i].Read(comm))
+                                            {
+                                                setError();
+                                                return;
+                                            }
 
                                             InstanceVariable var;
 
@@ -311,7 +319,7 @@ namespace ZALVAREN
                                    
 
 
-                                    if (i == (strList.Length - 1) && strList.Length % 2 == 1) strList[i].Used = 1; //letztes Element
+                                    if (i == (strList.Length - 1) && tableLength % 2 == 1) strList[i].Used = 1; //letztes Element
 
                                     InstanceVariable var;
 
