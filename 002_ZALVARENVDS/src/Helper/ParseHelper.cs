@@ -61,6 +61,14 @@ namespace ZALVAREN.VDS.Helper
             char[] charArray = text.ToCharArray();
             for (System.Int32 i = 0; i < charArray.Length; i++)
             {
+                // A surrogate pair becomes a single reference to the code point it encodes.
+                if (char.IsHighSurrogate(charArray[i]) && i + 1 < charArray.Length && char.IsLowSurrogate(charArray[i + 1]))
+                {
+                    text = text.Replace(new string(charArray, i, 2), "&#" + char.ConvertToUtf32(charArray[i], charArray[i + 1]).ToString() + ";");
+                    i++;
+                    continue;
+                }
+
                 // Characters above 127 become decimal references, for example 'é' (233) becomes
                 // "&#233;". Replace handles every occurrence at once.
                 if ((System.Int32)charArray[i] > 127)
