@@ -130,9 +130,9 @@ public partial class MainWindow : XamRibbonWindow, INotifyPropertyChanged
 
     _ = await localDbInstance.SetDatabase(DatabaseSelectionList.LocalDb, this.userSettings);
 
-    // The online database is preferred whenever it is in use or available. The local database is
-    // the main instance only when online is neither.
-    if (this.userSettings.Connection.ExternalDatabaseInUse || this.userSettings.Connection.ExternalDatabaseAvailable)
+    // The online database is preferred whenever it is in use, or available while the local database
+    // is not in use. Otherwise the local database is the main instance when it is in use.
+    if (this.userSettings.Connection.ExternalDatabaseInUse || (this.userSettings.Connection.ExternalDatabaseAvailable && !this.userSettings.Connection.LiteDatabaseInUse))
     {
       this.userSettings.Connection.CurrentDatabase = ZALVAREN.VDS.Setting.ConnectionSettings.DatabaseUsage.ExternalDatabase;
 
@@ -251,15 +251,20 @@ public partial class MainWindow : XamRibbonWindow, INotifyPropertyChanged
 
               SetWaitMessage(this.dictionary.Text("txt_vdsID_310"), this);
 
-              bool bOk = await localDbInstance.CommonInformationInterface.UpdateDatabase(cts.Token);
-              if (!bOk)
+              try
               {
-                bAllDBUpToDate = false;
+                bool bOk = await localDbInstance.CommonInformationInterface.UpdateDatabase(cts.Token);
+                if (!bOk)
+                {
+                  bAllDBUpToDate = false;
+                }
               }
-
-              if (!bWithWaitCircle)
+              finally
               {
-                HideWaitWindow(this);
+                if (!bWithWaitCircle)
+                {
+                  HideWaitWindow(this);
+                }
               }
 
               break;
@@ -677,6 +682,10 @@ public partial class MainWindow : XamRibbonWindow, INotifyPropertyChanged
                 catch (Exception e)
                 {
                   VdsLogger.Logger.LogWarning($"VDS:MainWindow:Window_Loaded: AddInit fill DeviceTable Column {col.ToString()} failed: {e.Message}");
+                  if ((col & dataColumns) > 0 && ++iOrdinalColumellRunningIndex == tableData[0].Count)
+                  {
+                    break;
+                  }
                 }
               }
 
