@@ -48,7 +48,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
 		/// </summary>
 		public void ReadXml(XmlReader reader)
 		{
-			while (reader.Read())
+			int depth = reader.Depth;
+			bool isEmpty = reader.IsEmptyElement;
+			while (!isEmpty && reader.Read() && reader.Depth > depth)
 			{
 				// Nodes without the attribute return null and are skipped, but ReadString still
 				// advances the reader.
@@ -57,6 +59,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
 				if (subDeviceType != null)
 					this.Dictionary.Add(subDeviceType, iconName);
 			}
+			reader.Read();
 		}
 		#endregion
 
