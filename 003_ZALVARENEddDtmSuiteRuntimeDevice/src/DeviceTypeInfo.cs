@@ -1522,6 +1522,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription {
             d.subDeviceType = this.subDeviceType;
             d.deviceDescriptionPostfix = this.deviceDescriptionPostfix;
             d.typeDescriptorTextId = this.typeDescriptorTextId;
+            d.infoTypeDescriptorText = this.infoTypeDescriptorText;
             d.fdtClassificationId = this.fdtClassificationId;
             d.yGsdFile = this.yGsdFile;
             d.gsdFile = this.gsdFile;
@@ -1557,6 +1558,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription {
             d.approvalSIL = this.approvalSIL;
             d.dd_Code_PagesPrefix = this.dd_Code_PagesPrefix;
             d.note = this.note;
+            d.gsd_BitmapDevice = this.gsd_BitmapDevice;
+            d.gsd_BitmapDiag = this.gsd_BitmapDiag;
+            d.gsd_BitmapSF = this.gsd_BitmapSF;
             d.supportedWebUI = this.supportedWebUI;
             d.supportedInApp = this.supportedInApp;
             d.supportedDTM = this.supportedDTM;
@@ -1580,6 +1584,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription {
             d.pdm_Class = this.pdm_Class;
             d.pdm_Subclass = this.pdm_Subclass;
             d.pdm_Subclass2 = this.pdm_Subclass2;
+            d.pdm_ObjectType_Second = this.pdm_ObjectType_Second;
+            d.pdm_Class_Second = this.pdm_Class_Second;
+            d.pdm_Subclass_Second = this.pdm_Subclass_Second;
+            d.pdm_Subclass2_Second = this.pdm_Subclass2_Second;
 
             d.FDIattachment_SpecificationSheet = this.FDIattachment_SpecificationSheet;
             d.FDIattachment_OperatingInstruction = this.FDIattachment_OperatingInstruction;
@@ -1617,6 +1625,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription {
             d.deviceCharacteristic = this.deviceCharacteristic;
             d.iODDinfo = this.iODDinfo;
             d.uses6DigitPlicscomPin = this.uses6DigitPlicscomPin;
+            d.deviceListWith6DigitPin = this.deviceListWith6DigitPin;
             d.ModbusProductCode = this.modbusProductCode;
 
             return d;
