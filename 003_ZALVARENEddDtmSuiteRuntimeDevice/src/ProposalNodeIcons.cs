@@ -36,13 +36,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
         // IXmlSerializable
         public void ReadXml(XmlReader reader)
         {
-            // Reads to the end of the input; nodes without a PageLabelID attribute are skipped, so
+            // Reads up to and past this map's own end element; nodes without a PageLabelID attribute are skipped, so
             // only ProposalNodeIcon entries land in the map.
-            while (reader.Read()) {
-                string pageLabelId = reader.GetAttribute("PageLabelID", string.Empty);
-                string icon = reader.ReadString();
-                if (pageLabelId != null) Dictionary.Add(pageLabelId, icon);
+            reader.MoveToContent();
+            bool isEmpty = reader.IsEmptyElement;
+            reader.Read();
+            if (isEmpty) return;
+            while (reader.NodeType != XmlNodeType.EndElement && reader.NodeType != XmlNodeType.None) {
+                string pageLabelId = reader.NodeType == XmlNodeType.Element ? reader.GetAttribute("PageLabelID", string.Empty) : null;
+                if (pageLabelId != null) Dictionary.Add(pageLabelId, reader.ReadElementContentAsString());
+                else reader.Skip();
             }
+            if (reader.NodeType == XmlNodeType.EndElement) reader.ReadEndElement();
         }
 
         public void Add(string pageLabelId, string iconName)
