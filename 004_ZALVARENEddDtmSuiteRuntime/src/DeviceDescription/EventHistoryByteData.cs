@@ -30,8 +30,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
             {
                 ret += item + ",";
             }
-            // Removes the trailing comma; an empty list makes Substring(0, -1) throw.
-            ret = ret.Substring(0, ret.Length - 1);
+            // Removes the trailing comma; an empty list yields an empty string.
+            if (ret.Length > 0)
+                ret = ret.Substring(0, ret.Length - 1);
             switch (storageSelection)
             {
                 case (int)EventHistoryStorageType.StatusItems:
