@@ -207,7 +207,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
 
             Value = "";
             int length = 0;
-            // Unlisted type ids and TSTAMP, BYTEARRAYN and PSTRING leave Value empty and do not
+            // Unlisted type ids and BYTEARRAYN and PSTRING leave Value empty and do not
             // advance idx, so any following value bytes are read as the start of the next record.
             switch (TypeId)
             {
@@ -264,6 +264,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
                         break;
                     }
                 case (byte)EventHistoryDataTypes.TSTAMP:
+                    Value = GetEventValue(TypeId, b, idx, idx + 6);
+                    idx += 6;
                     break;
                 case (byte)EventHistoryDataTypes.BYTEARRAYN:
                     break;
