@@ -97,15 +97,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // Row layout: optional status byte, 6-byte timestamp, NAMUR status byte, 2-byte
                 // status word, then per column a 4-byte float and a status byte.
                 iOffset = 7 + cNoCols * iRowDataSize + i * (9 + len + cNoCols * 5);
-                if (iOffset + 10 + cNoCols * 5 < buffer.Length)
+                if (iOffset + 9 + len + cNoCols * 5 <= buffer.Length)
                 {
                     int dev_stat = cDataSetVersion == 3 ? 0 : buffer[iOffset];
                     ulong tm = ByteArray.BytesToULong48VVO2(buffer, iOffset + len);
                     // A zero timestamp after a non-zero one marks the end of the recorded data.
-                    // NumPts is set to i - 1, so the row before it is also left out of the count.
+                    // NumPts is set to i, the number of rows recorded before it.
                     if (lastTime > 0 && tm == 0)
                     {
-                        results.NumPts = i - 1;
+                        results.NumPts = i;
                         break;
                     }
                     lastTime = tm;
@@ -128,9 +128,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 }
                 else
                 {
-                    // Runs when the next row would reach past the buffer end; this also sets
-                    // NumPts to i - 1, and the arrays keep their full length.
-                    results.NumPts = i - 1;
+                    // Runs when the next row would reach past the buffer end; this sets
+                    // NumPts to i, and the arrays keep their full length.
+                    results.NumPts = i;
                     break;
                 }
             }
