@@ -17,9 +17,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// <returns></returns>
         public bool CommunicationPossible(DtmMethodArgument arg)
         {
-            // This returns the same negated value as CommunicationNotPossible, so both methods
-            // always give the same result.
-            return !arg.Context.CommunicationPossible;
+            // This returns the context value directly, so CommunicationNotPossible
+            // always gives the opposite result.
+            return arg.Context.CommunicationPossible;
         }
 
         /// <summary>
