@@ -900,7 +900,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			}
 			else
 			{
-				arg.Variables.GetVariable("LinAssist_VesselTypeUnit").ValueInt=arg.Variables.GetVariable("DeviceUnits_PhysicalValueUnit").ValueInt;
+				ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariable unitVariable = arg.Variables.GetVariable("DeviceUnits_PhysicalValueUnit");
+				if (unitVariable == null)
+				{
+					unitVariable = arg.Variables.GetVariable("DeviceUnit");
+				}
+				if (unitVariable != null)
+				{
+					arg.Variables.GetVariable("LinAssist_VesselTypeUnit").ValueInt = unitVariable.ValueInt;
+				}
 			}
 			
 			arg.Variables.GetVariable("LinAssist_FadingOutH1").ValueDbl = 0.0;
