@@ -598,12 +598,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         }
         
         [DtmFunctionAttribute("Auswahl des Parameternames für den Simulationswert")]
-        [UsedVariables("Simulation_Level_Enable,Simulation_Density_Enable,Simulation_MassFlow_Enable,Simulation_PointLevelState_Enable,Simulation_XrayState_Enable,Simulation_FilteredCounts_Enable,Simulation_Temperature_Enable,Simulation_PmtTemperature_Enable,SensorInputVoltageSimulation_Enable,Simulation_HighVoltage_Enable,Level_SimulationScaling_Enable,MainCurrentOutput_Simulation_Enable,Simulation_RelayOutput_Enable,Simulation_ProcessTemperature_Enable,Simulation_VolumeFlowRate_Enable,Simulation_Load_Enable,Simulation_BeltSpeed")]
+        [UsedVariables("Simulation_Level_Enable,Simulation_Density_Enable,Simulation_MassFlow_Enable,Simulation_PointLevelState_Enable,Simulation_XrayState_Enable,Simulation_FilteredCounts_Enable,Simulation_Temperature_Enable,Simulation_PmtTemperature_Enable,SensorInputVoltageSimulation_Enable,Simulation_HighVoltage_Enable,Level_SimulationScaling_Enable,MainCurrentOutput_Simulation_Enable,Simulation_RelayOutput_Enable,Simulation_ProcessTemperature_Enable,Simulation_VolumeFlowRate_Enable,Simulation_Load_Enable,Simulation_BeltSpeed_Enable")]
         [UsedFunctions("")]
         public override string[] GetParNameSimulationEnableValues(DtmMethodArgument arg) {
             // Index i here pairs with index i of GetParNameSimulationValues, so both arrays must
-            // keep the same length and order. Every entry except the last ends in _Enable, while
-            // the last, Simulation_BeltSpeed, has the same name in both arrays.
+            // keep the same length and order. Every entry ends in _Enable.
             return new string[] {
                     "Simulation_Level_Enable",
                     "Simulation_Density_Enable",
@@ -621,7 +620,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     "Simulation_ProcessTemperature_Enable",
                     "Simulation_VolumeFlowRate_Enable",
                     "Simulation_Load_Enable",
-                    "Simulation_BeltSpeed"};
+                    "Simulation_BeltSpeed_Enable"};
         }
         
         [DtmFunctionAttribute("Auswahl des Parameternames für den Simulationswert")]
