@@ -58,10 +58,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         }
 
         /// <summary>
-        /// p3Format is accepted but never set here, so the value is decoded in the classic format.
+        /// p3Format selects the format in which the value is decoded.
         /// </summary>
         public DeviceVersionInfo(string v, bool p3Format, bool showRevision)
         {
+            this.p3Format = p3Format;
             if (v == "*")
                 Composite = 0;
             else
