@@ -761,10 +761,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 {
                     for (int i = 1; i <= 4; i++)
                     {
-                        // Page ids run from ValueUnitTag (10001) upward, so view id 10001 - 1 + i
-                        // is the first view that shows value i; with Values3 (10004) selected,
-                        // values 1 to 3 are checked and value 4 is ignored.
-                        if (arg.Variables.GetVariable("PlicscomPageIdSel").ValueInt >= (int)DisplayViewSelection.ValueUnitTag - 1 + i)
+                        // Value 1 is shown by every view checked here; from value 2 on, view id
+                        // Values2 (10003) - 2 + i is the first view that shows value i; with Values3
+                        // (10004) selected, values 1 to 3 are checked and value 4 is ignored.
+                        if (i == 1 || arg.Variables.GetVariable("PlicscomPageIdSel").ValueInt >= (int)DisplayViewSelection.Values2 - 2 + i)
                         {
                             if (arg.Variables.GetVariable("DisplayedValue" + i.ToString() + "Sel").ValueInt == (int)hartValue) return true;
                         }
