@@ -24,9 +24,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             }
 
 
-            // Only the exact value 0 gets this text. A byte such as 0x01 masks to 0x00 but still
-            // skips it and shows only the limit text.
-            if(statusNoInt == 0)
+            // Any byte whose bits 7..2 are 0 gets this text, so 0x01 shows it before the limit
+            // text.
+            if((statusNoInt & 0xFC) == 0x00)
             { txt += (txt.Length > 0 ? ", " : "") + "BAD - non specific"; }
             // Each check compares bits 7..2 (mask 0xFC) against one quality/substatus code. The
             // codes are all different, so at most one of these texts is added. Unlisted codes add
