@@ -74,7 +74,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
 				DtmMethodsBase funcCall = GetFunctionsByNamespace(arg.Context.FunctionNameSpace);
 				// Passing NaN as the default makes an unresolved function count as a failure
 				// rather than as a range of 0.
-				if (!Double.TryParse(funcCall.InvokeFunction((p as ElementPropertyMethod).Function, arg, double.NaN).ToString(), NumberStyles.Any, CultureInfo.InvariantCulture, out rangeValue) || double.IsNaN(rangeValue)) {
+				if (!Double.TryParse(Convert.ToString(funcCall.InvokeFunction((p as ElementPropertyMethod).Function, arg, double.NaN), CultureInfo.InvariantCulture), NumberStyles.Any, CultureInfo.InvariantCulture, out rangeValue) || double.IsNaN(rangeValue)) {
 					return false;
 				}
 				if (unitCodeDef is ElementPropertyReference) {
@@ -482,6 +482,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
 
 			double[] xData = new double[33];
 			double[] yData = new double[33];
+
+			int blockNo = arg.BlockNo + 127;
+			InstanceVariableArray tabx = arg.Variables.GetVariable("LinTabX", "LT", blockNo) as InstanceVariableArray;
+			InstanceVariableArray taby = arg.Variables.GetVariable("LinTabY", "LT", blockNo) as InstanceVariableArray;
+
+			for (int i = 0; i < 33; i++) {
+				xData[i] = tabx.Variables.GetItemByID("LinTabX" + i.ToString()).ValueDbl;
+				yData[i] = taby.Variables.GetItemByID("LinTabY" + i.ToString()).ValueDbl;
+			}
 
 			double heightDifference = adjustMin - adjustMax;
 			if (isDistanceMeasure) {
