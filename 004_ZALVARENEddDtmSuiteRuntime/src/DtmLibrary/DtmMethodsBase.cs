@@ -404,7 +404,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
       if (arg.Context.OnlineInfo.IsDeviceConnected)
       {
         // A sub-device type shorter than 5 characters is treated as a communication error.
-        if (arg.Context.OnlineInfo.SubDeviceType.Length < 5)
+        if (arg.Context.OnlineInfo.SubDeviceType == null ? arg.Context.OnlineInfo.Plattform != "P3" : arg.Context.OnlineInfo.SubDeviceType.Length < 5)
         {
           errorString = arg.Dictionary.Text("4217"); //Communication error
         }
