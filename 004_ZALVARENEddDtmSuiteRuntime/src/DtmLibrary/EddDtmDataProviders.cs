@@ -25,13 +25,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			{
 				return GetItemByName(name);
 			}
-			// Replaces the first entry with an exactly matching name, or appends when none
-			// matches, so setting never creates a duplicate of an exact name.
+			// Replaces the first entry whose name matches ignoring case, or appends when none
+			// matches, so setting never creates a duplicate of a name.
 			set
 			{
 				for (int i = 0; i < this.Count; i++)
 				{
-					if (this[i].Name == name)
+					if (this[i].Name.ToUpper() == name.ToUpper())
 					{
 						this[i] = value;
 						return;
@@ -45,8 +45,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		{
 			for (int i = 0; i < this.Count; i++)
 			{
-				// Lookup ignores case while the setter compares exactly, so setting "abc" when
-				// "ABC" exists appends a second entry that the getter never reaches.
+				// Lookup ignores case, the same way the setter compares names.
 				if (this[i].Name.ToUpper() == name.ToUpper())
 				{
 					return this[i];
