@@ -553,14 +553,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 {
                     // Hydrostatic pressure is height * density * 1000 * 9.80665. Example: 10 in
                     // code 45 with density 1 gives 98066.5, which is taken as a value in code 11
-                    // and then converted to unitTo. The inner calls pass no dtmId, so a device
-                    // override applies only to the From and To lookups above, not to the final
-                    // conversion into unitTo.
-                    return ConvertUnit(ConvertUnit(valIn, unitFrom, Meter) * density * 1000 * 9.80665, Pascal, unitTo);
+                    // and then converted to unitTo.
+                    return ConvertUnit(ConvertUnit(valIn, unitFrom, Meter, dtmId) * density * 1000 * 9.80665, Pascal, unitTo, dtmId);
                 }
                 else
                 {
-                    return ConvertUnit(valIn, unitFrom, unitTo);
+                    return ConvertUnit(valIn, unitFrom, unitTo, dtmId);
                 }
             }
             else if (From.Class == Pressure)
@@ -570,16 +568,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // Inverse of the height-to-pressure step: the pressure goes to code 11, is
                     // divided by density * 1000 * 9.80665, and the result is read as code 45
                     // before it is converted to unitTo.
-                    return ConvertUnit(ConvertUnit(valIn, unitFrom, Pascal) / density / 1000 / 9.80665, Meter, unitTo);
+                    return ConvertUnit(ConvertUnit(valIn, unitFrom, Pascal, dtmId) / density / 1000 / 9.80665, Meter, unitTo, dtmId);
                 }
                 else
                 {
-                    return ConvertUnit(valIn, unitFrom, unitTo);
+                    return ConvertUnit(valIn, unitFrom, unitTo, dtmId);
                 }
             }
             else
             {
-                return ConvertUnit(valIn, unitFrom, unitTo);
+                return ConvertUnit(valIn, unitFrom, unitTo, dtmId);
             }
         }
 
