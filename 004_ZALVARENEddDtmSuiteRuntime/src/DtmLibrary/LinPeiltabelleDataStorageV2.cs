@@ -111,6 +111,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             else
             {
                 b.Add(0);  // table length = 0 for version 1 
+                if (recordVersion >= 3)
+                    b.Add((byte)UnitCode);
             }
 
             return b;
