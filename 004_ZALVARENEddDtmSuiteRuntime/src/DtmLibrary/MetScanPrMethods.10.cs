@@ -52,12 +52,12 @@ using System.Web;
         public SelectionList FbOpenChannelTypeList(DtmMethodArgument arg, int preselection)
         {
             int FbType = 0;
-            // FbType is checked on this block, but the value read is FbSensorType of block 1. If
+            // FbType is read from the FbType variable of this block. If
             // the FbType variable is missing, FbType stays 0.
             InstanceVariable var = arg.Variables.GetVariable("FbType", "FB", arg.BlockNo);
             if (var != null) 
             { 
-                FbType = arg.Variables.GetVariable("FbSensorType", "FB", 1).ValueInt; 
+                FbType = var.ValueInt; 
             }
             
             SelectionList list = new SelectionList();
