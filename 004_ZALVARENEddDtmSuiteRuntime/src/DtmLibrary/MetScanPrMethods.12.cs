@@ -121,7 +121,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     }
                     var valMax = arg.Variables.GetVariable(minPhysicalValue , "FB", arg.BlockNo).ValueFloat;
                     var valMin = arg.Variables.GetVariable(maxPhysicalValue , "FB", arg.BlockNo).ValueFloat;
-                    if ((calculationType) & (scaleLinTabVisible))
+                    if (calculationType)
                     {
                         // Both spans must be positive before dividing. Otherwise the percent
                         // values read above are written back unchanged, so a zero span never
