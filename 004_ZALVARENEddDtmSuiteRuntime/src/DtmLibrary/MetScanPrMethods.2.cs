@@ -169,7 +169,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				DtmMethodArgument loopArg = new DtmMethodArgument(arg.Variables, arg.Context, arg.Dictionary, itemNo);
 				if (IsMstActive(loopArg))
 				{
-					// bNo is computed here but not used in this loop.
+					// bNo is the FB block number mapped from this loop's item number.
 					int bNo = BlockNoFromItemNo(itemNo, "FB", "", arg.Context.DeviceTypeId);
 					int mstNo = itemNo;
 					il = new MvItemInfoList();
@@ -179,7 +179,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					il.ItemNo = itemNo;
 					
 					MvItemInfo mvii = new MvItemInfo("FbTag", arg.Dictionary.Text("6055")); 
-					mvii.BlockNo = mstNo;
+					mvii.BlockNo = bNo;
 					mvii.BlockType = "FB";
 					mvii.ContentType = "Variable";
 					il.Items.Add(mvii);
