@@ -1280,7 +1280,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // The stored value is checked as the candidate against its partner threshold. If
                 // it now passes, the Error flag is cleared by marking it as changed offline.
                 arg.ValueToCheck = var.ValueStr;
-                if (abThresholdValidation(arg, var))
+                InstanceVariable upper = arg.Variables.GetVariable("AbUpperThreshold", "AB", arg.BlockNo);
+                InstanceVariable partner = (var == upper) ? arg.Variables.GetVariable("AbLowerThreshold", "AB", arg.BlockNo) : upper;
+                if (abThresholdValidation(arg, partner))
                 {
                     var.SetOfflineChanged();
                 }
