@@ -107,6 +107,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 for (int itemNo = 1; itemNo <= maxRelais; itemNo++)
                 {
                     int relaisNo = BlockNoFromItemNo(itemNo, "AB", "relais", arg.Context.DeviceTypeId);
+                    if (arg.Variables.GetVariable("AbPumpWeatherActive", "AB", relaisNo) == null)
+                        continue;
                     // Only relays in group mode (15) or weather mode (17) are considered.
                     if (arg.Variables.GetVariable("AbRelaisModeSel", "AB", relaisNo).ValueInt == 15/* pGroup */ ||
                         arg.Variables.GetVariable("AbRelaisModeSel", "AB", relaisNo).ValueInt == 17/* pWeather */)
