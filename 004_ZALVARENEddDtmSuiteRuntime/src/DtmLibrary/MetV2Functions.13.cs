@@ -68,8 +68,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             arg.Variables.GetVariable("FbScalingMax", "FB", blockNo).SetOfflineValue(wellHead);
 
             //Schaltpunkte an den neuen Bereich anpassen //Maxw.
-            arg.Variables.GetVariable("AbUpperThreshold", "AB", 8).SetOfflineValue(wellHead - (lDepth + mValue));
-            arg.Variables.GetVariable("AbLowerThreshold", "AB", 8).SetOfflineValue(wellHead);
+            arg.Variables.GetVariable("AbUpperThreshold", "AB", 8).SetOfflineValue(wellHead);
+            arg.Variables.GetVariable("AbLowerThreshold", "AB", 8).SetOfflineValue(wellHead - (lDepth + mValue));
             //Beginnend bei der Anzahl der Relaisblöcke
             for (int releaseBlockCount = 1; releaseBlockCount <= arg.Variables.GetVariable("MaxRelaisCount").ValueInt; releaseBlockCount++)
             {
