@@ -519,10 +519,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                 else
                                     lower = -arg.Variables.GetVariable("FbScalingMax", "FB", 1).ValueDbl;
                                 range = arg.Variables.GetVariable("FbScalingMax", "FB", 2).ValueDbl + arg.Variables.GetVariable("FbScalingMax", "FB", 1).ValueDbl;
-                                // The upper threshold is 80 % of the range and the lower one
-                                // starts 20 % of the range above the lower end; with maxima 4 and
-                                // 6 and order 1 that is 8 and -6 + 2 = -4.
-                                arg.Variables.GetVariable("AbUpperThreshold", "AB", relayBlockNo).SetOfflineValue(0.8 * range);
+                                // The upper threshold starts 80 % and the lower one 20 % of the
+                                // range above the lower end; with maxima 4 and 6 and order 1 that
+                                // is -6 + 8 = 2 and -6 + 2 = -4.
+                                arg.Variables.GetVariable("AbUpperThreshold", "AB", relayBlockNo).SetOfflineValue(lower + 0.8 * range);
                                 arg.Variables.GetVariable("AbLowerThreshold", "AB", relayBlockNo).SetOfflineValue(lower + 0.2 * range);
                                 break;
                             }
