@@ -180,10 +180,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     {
                         retVal = this.CheckNextPageLinAssistFlowIsco(arg);
                     }
-                    else if ("Scaling" == arg.ValueToCheck)
+                    else if ("LinAssist_Scaling" == arg.ValueToCheck)
                     {
-                        // This compares against "Scaling", not "LinAssist_Scaling", so only a
-                        // candidate with exactly that name matches here.
+                        // The fixed-curve check decides whether the scaling page follows the
+                        // flow adjustment page.
                         retVal = this.CheckNextPageLinAssistFlowFixedCurve(arg);
                     }
                     else if ("SummaryAssist" == arg.ValueToCheck)
@@ -287,10 +287,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // Fallback bei Fehler
             if (!validResult)
             {
-                // The fallback writes the raw value 45, which is the HART code for metres. It is
-                // not converted like the list entries. Marking the variable as Changed lets the
-                // new value be picked up as an edit.
-                arg.Variables.GetVariable("FbUnitSel", "FB", arg.BlockNo).ValueInt = 45; // m
+                // The fallback writes metres, converted from HART code 45 like the list entries.
+                // Marking the variable as Changed lets the new value be picked up as an edit.
+                arg.Variables.GetVariable("FbUnitSel", "FB", arg.BlockNo).ValueInt = UnitList.GetUnitCodeFromHart(45, arg.Context.TypeData.UnitTableSelection); // m
                 arg.Variables.GetVariable("FbUnitSel", "FB", arg.BlockNo).Status = InstanceDataStatusTypes.validModified;
             }
 
