@@ -57,9 +57,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		[UsedFunctions("")]
 		public string LinAssistCalcAdjustmentUnitNote(DtmMethodArgument arg)
 		{
-			// The unit name here always comes from the "HART" unit table, whereas the parameter
-			// labels below use the table chosen in the type data.
-			UnitList ul = new UnitList("HART");
+			// The unit name here comes from the unit table chosen in the type data, like the
+			// parameter labels below.
+			UnitList ul = new UnitList(arg.Context.TypeData.UnitTableSelection);
 
 			string unit = ul.Unit(arg.Variables.GetVariable("FbUnitSel", "FB", arg.BlockNo).ValueInt);
 
