@@ -263,7 +263,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // The old unit comes from PostEditOldValue and int.Parse throws if that text is not an
             // integer. The new unit is mapped through the unit list's GetHartUnit, so both sides
             // are passed to ConvertUnit as HART codes.
-            int iOldHartUnit = int.Parse(arg.PostEditOldValue);
+            int iOldHartUnit = ul.GetHartUnit(int.Parse(arg.PostEditOldValue));
             int iNewHartUnit = ul.GetHartUnit(arg.Variables.GetVariable("LinAssist_VesselTypeUnit").ValueInt);
 
             // alle Maße konvertieren
