@@ -178,6 +178,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 {
                     for (i = 1; i <= abCounter; i++)
                     {
+                        ab = xmlDoc.CreateElement("Ab_" + i.ToString("00"));
+                        ab.SetAttribute("blNo", i.ToString());
                         for (int j = 0; j < abApplicationList.Count; j++)
                         {
                             int hilfsAb = 0;
