@@ -696,6 +696,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             for (int tankNo = 128; tankNo < (128 + arg.Variables.GetVariable("MaxLtCount").ValueInt); tankNo++)
             {
                 string blockType = "LT";
+                if (import.Groups[blockType] == null)
+                    continue;
                 Block impBlk = import.Groups[blockType].Blocks.GetItemByName(tankNo.ToString());
                 if (impBlk == null)
                     continue;
