@@ -1290,7 +1290,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("DataIntegrationVisible,IsNarrowBandCommModeLora,TransmissionIntervallV2Visible,PostEditBulkTransmissionInterval")]
         public bool PostEditNarrowBandCommunicationMode(DtmMethodArgument arg)
         {
-            if (DataIntegrationVisible(arg))
+            if (TransmissionIntervallV2Visible(arg))
             {
                 //PostEdit bei Auswahl einer Versandart (Seite Kommunikation)
                 if (!IsNarrowBandCommModeLora(arg) && (arg.Variables.GetVariable("NarrowBandCommunicationIntegration_Integration").ValueInt == 1))
@@ -1514,16 +1514,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             if (CheckSendingTime(arg.ValueToCheck, ref hour, ref minute) == true)
             {
-                // The start minute is stored before it is compared. A start that is not before the
-                // end is therefore already written when the error is reported.
-                arg.Variables.GetVariable("WakeUpTimeConfigInterval_Start_min").SetOfflineValue(hour * 60 + minute);
-
+                // The start minute is compared before it is stored. A start that is not before the
+                // end is not written when the error is reported.
                 // Start must be strictly earlier than end. An equal value counts as out of range.
-                if (!(arg.Variables.GetVariable("WakeUpTimeConfigInterval_Start_min").ValueInt < arg.Variables.GetVariable("WakeUpTimeConfigInterval_End_min").ValueInt))
+                if (!(hour * 60 + minute < arg.Variables.GetVariable("WakeUpTimeConfigInterval_End_min").ValueInt))
                 {
                     arg.OutParameter = arg.Dictionary.Text("21"); //Value out of range
                     return false;
                 }
+
+                arg.Variables.GetVariable("WakeUpTimeConfigInterval_Start_min").SetOfflineValue(hour * 60 + minute);
             }
             else
             {
@@ -1554,15 +1554,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             if (CheckSendingTime(arg.ValueToCheck, ref hour, ref minute) == true)
             {
-                // As with the start time, the value is written before the check, and end must be
+                // As with the start time, the value is checked before it is written, and end must be
                 // strictly later than start.
-                arg.Variables.GetVariable("WakeUpTimeConfigInterval_End_min").SetOfflineValue(hour * 60 + minute);
-
-                if (!(arg.Variables.GetVariable("WakeUpTimeConfigInterval_End_min").ValueInt > arg.Variables.GetVariable("WakeUpTimeConfigInterval_Start_min").ValueInt))
+                if (!(hour * 60 + minute > arg.Variables.GetVariable("WakeUpTimeConfigInterval_Start_min").ValueInt))
                 {
                     arg.OutParameter = arg.Dictionary.Text("21"); //Value out of range
                     return false;
                 }
+
+                arg.Variables.GetVariable("WakeUpTimeConfigInterval_End_min").SetOfflineValue(hour * 60 + minute);
             }
             else
             {
