@@ -134,9 +134,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public bool IsAppDensityCompHeightVisible(DtmMethodArgument arg)
         {
             bool isvisible = false;
-            // All three conditions are needed: a revision 2 differential sensor, a type other than
+            // All three conditions are needed: a revision 3 differential sensor, a type other than
             // Bar85_PRT_NON, and a density/interface measuring principle.
-            if (IsBarRevision2(arg) && IsElDif(arg))
+            if (IsBarRevision3(arg) && IsElDif(arg))
                 if (arg.Variables.GetVariable("SensorSystemInfoMaster_Type").ValueInt != (int) BarType.Bar85_PRT_NON)
                     if (arg.Variables.GetVariable("SensorSystemInfoMaster_MeasuringPrinciple").ValueInt == (int) SensorVariableCategory.DensityInterface)
                         isvisible = true;
