@@ -99,7 +99,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 case "318":    //PhysicalDistanceAndHeightValues_Value2
                     Unit = unitList.Unit(arg.Variables.GetVariable("Level_PhysicalDistanceAndHeightValues_Unit2").ValueInt);
                     break;
-                case "271":    //PhysicalDistanceAndHeightValues_Value1
+                case "272":    //PhysicalDistanceAndHeightValues_Value1
                     Unit = unitList.Unit(arg.Variables.GetVariable("Level_PhysicalDistanceAndHeightValues_Unit1").ValueInt);
                     break;
                 case "314":    //Reliability
@@ -144,7 +144,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 case "318":    //PhysicalDistanceAndHeightValues_Value2
                     Unit = arg.Variables.GetVariable("Level_PhysicalDistanceAndHeightValues_Unit2").ValueInt;
                     break;
-                case "271":    //PhysicalDistanceAndHeightValues_Value1
+                case "272":    //PhysicalDistanceAndHeightValues_Value1
                     Unit = arg.Variables.GetVariable("Level_PhysicalDistanceAndHeightValues_Unit1").ValueInt;
                     break;
                 case "314":    //Reliability
