@@ -261,8 +261,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             int unit = 0;
 
-            // Only values 0 and 1 get a unit. Index 2, level 1 in
-            // TrendTriggeredValueListForEchoStorage, falls through with unit 0.
+            // Values 0 to 2 of TrendTriggeredValueListForEchoStorage get a unit. Index 2,
+            // level 1, shares the percent unit of the proportional value.
             switch (arg.Variables.GetVariable(GetParNameEchoStorageTriggeredValue()).ValueInt)
             {
                 // Abstand/Höhe ohne Linearisierung 
@@ -274,6 +274,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 }
                 // Proportionalwert und Level 1 ohne Linearisierung 
                 case 1:
+                case 2:
                 {
                     unit = UnitList.GetUnitCodeFromHart(57, arg.Context.TypeData.UnitTableSelection);
                     break;
