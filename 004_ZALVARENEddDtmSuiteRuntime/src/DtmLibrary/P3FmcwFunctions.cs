@@ -1249,14 +1249,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// </summary>
         /// <returns>true wenn DeviceConfig_AdditionalElectronicsType s 3 ist</returns>
         [DtmFunction("Seite Stromausgang2 nur sichtbar mit Zusatzelektronik")]
-        [UsedVariables("DeviceConfig_AdditionalElectronicsType")]
+        [UsedVariables("DeviceConfig_AdditionalElectronicsType,DeviceConfig_General_AdditionalElectronicsType")]
         [UsedFunctions("")]
         public override bool CurrentOutput2Visible(DtmMethodArgument arg)
         {
-            // Unlike ShowConfigurationOutput2, this reads only
-            // DeviceConfig_AdditionalElectronicsType, requires its value to be exactly 3, and
-            // skips the Puls64 check. The && stops the variable lookup whenever IsHart is false.
-            return (IsHart(arg) && arg.Variables.GetVariable("DeviceConfig_AdditionalElectronicsType").ValueInt == 3);
+            // Like ShowConfigurationOutput2, this falls back to the General variant when
+            // DeviceConfig_AdditionalElectronicsType is absent. Unlike it, this requires the value
+            // to be exactly 3 and skips the Puls64 check. No variable lookup happens whenever
+            // IsHart is false.
+            var v = IsHart(arg) ? (arg.Variables.GetVariable("DeviceConfig_AdditionalElectronicsType") ?? arg.Variables.GetVariable("DeviceConfig_General_AdditionalElectronicsType")) : null;
+            return (v != null && v.ValueInt == 3);
         }
 
         #endregion
