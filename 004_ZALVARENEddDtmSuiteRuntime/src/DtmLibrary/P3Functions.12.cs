@@ -819,10 +819,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         // in the month. Day is only meaningful for a fixed-date rule, and for a
                         // floating rule it is not the weekday.
                         arg.Variables.GetVariable("DaylightSavingStart_WeekDayInMonth").SetOfflineValue(adjustRule.DaylightTransitionStart.Week);
-                        // This stores the day of a fixed-date transition, not DayOfWeek. The
-                        // variable name suggests a weekday, but the value comes from
-                        // TransitionTime.Day.
-                        arg.Variables.GetVariable("DaylightSavingStart_WeekDay").SetOfflineValue(adjustRule.DaylightTransitionStart.Day);
+                        // This stores the weekday of the transition, taken from
+                        // TransitionTime.DayOfWeek.
+                        arg.Variables.GetVariable("DaylightSavingStart_WeekDay").SetOfflineValue((int)adjustRule.DaylightTransitionStart.DayOfWeek);
                         arg.Variables.GetVariable("DaylightSavingStart_Hour").SetOfflineValue(adjustRule.DaylightTransitionStart.TimeOfDay.Hour);
                         arg.Variables.GetVariable("DaylightSavingStart_Minute").SetOfflineValue(adjustRule.DaylightTransitionStart.TimeOfDay.Minute);
                         // The time is given in seconds after midnight, with the seconds part
@@ -831,7 +830,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                         arg.Variables.GetVariable("DaylightSavingEnd_Month").SetOfflineValue(adjustRule.DaylightTransitionEnd.Month);
                         arg.Variables.GetVariable("DaylightSavingEnd_WeekDayInMonth").SetOfflineValue(adjustRule.DaylightTransitionEnd.Week);
-                        arg.Variables.GetVariable("DaylightSavingEnd_WeekDay").SetOfflineValue(adjustRule.DaylightTransitionEnd.Day);
+                        arg.Variables.GetVariable("DaylightSavingEnd_WeekDay").SetOfflineValue((int)adjustRule.DaylightTransitionEnd.DayOfWeek);
                         arg.Variables.GetVariable("DaylightSavingEnd_Hour").SetOfflineValue(adjustRule.DaylightTransitionEnd.TimeOfDay.Hour);
                         arg.Variables.GetVariable("DaylightSavingEnd_Minute").SetOfflineValue(adjustRule.DaylightTransitionEnd.TimeOfDay.Minute);
                         // This uses the same seconds-after-midnight encoding as the start time.
