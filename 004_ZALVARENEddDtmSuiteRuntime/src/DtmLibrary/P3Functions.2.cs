@@ -1155,9 +1155,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         public virtual bool HartBurstMsgTriggerValueVisible(DtmMethodArgument arg, int msgNo)
         {
-            // The trigger level is shown unless trigger mode is 1 or the command is 48. Command 48
+            // The trigger level is shown unless trigger mode is 0 (Continuous) or the command is 48. Command 48
             // is excluded on its own because its trigger mode is forced to Continuous.
-            return  arg.Variables.GetVariable(String.Format("HartBurstModeControl_Msg{0}_BurstTriggerMode", msgNo)).ValueInt != 1 &&
+            return  arg.Variables.GetVariable(String.Format("HartBurstModeControl_Msg{0}_BurstTriggerMode", msgNo)).ValueInt != 0 &&
                 !(    arg.Variables.GetVariable(String.Format("HartBurstModeControl_Msg{0}_BurstCommandNumber", msgNo)).ValueInt == 48);
         }
 
