@@ -313,9 +313,13 @@ public partial class P3Functions : DtmMethodsBase
             // in list order.
             if ((item.NumValue & value) != 0)
             {
-                // Only ones are written here; a checkbox whose bit is clear keeps whatever value
-                // it already had.
+                // A checkbox whose bit is set is ticked here; one whose bit is clear is
+                // cleared below.
                 arg.Variables.GetVariable("DeviceTrendRecordedValue" + (index + 1).ToString()).ValueInt = 1;
+            }
+            else
+            {
+                arg.Variables.GetVariable("DeviceTrendRecordedValue" + (index + 1).ToString()).ValueInt = 0;
             }
         }
 
@@ -440,9 +444,9 @@ public partial class P3Functions : DtmMethodsBase
         arg.Variables.GetVariable(Func.GetParNameTrendRecordMode()).SetOfflineValue(trendRecordMode);
         arg.Variables.GetVariable(Func.GetParNameTrendSampleTimeMs()).SetOfflineValue(arg.Variables.GetVariable("DeviceTrendSampleTimeValue").ValueInt);
         arg.Variables.GetVariable(Func.GetParNameTrendTriggeredValue()).SetOfflineValue(arg.Variables.GetVariable("DeviceTrendConditionBasedValue").ValueInt);
-        // The difference is read through ValueInt, while the page-open step filled this variable
-        // through ValueDbl.
-        arg.Variables.GetVariable(Func.GetParNameTrendValueDifference()).SetOfflineValue(arg.Variables.GetVariable("DeviceTrendConditionDifferenceValue").ValueInt);
+        // The difference is read through ValueDbl, the same way the page-open step filled this
+        // variable.
+        arg.Variables.GetVariable(Func.GetParNameTrendValueDifference()).SetOfflineValue(arg.Variables.GetVariable("DeviceTrendConditionDifferenceValue").ValueDbl);
         // Start and stop settings are only written when condition-based recording is on; otherwise
         // both triggers are switched off and their condition and value parameters keep their old
         // contents.
