@@ -459,6 +459,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
             if (!bRet) {
                 string s = (arg.Dictionary.Text("22"));
                 s = s + arg.Dictionary.Text("author2_sId_31", string.Format("{0:0.###}", PhVaMin) + "..." + string.Format("{0:0.###}", PhVaMax));
+                arg.OutParameter = s;
 
                 // The variable is overwritten with the clamped bound, so 80 with a range of 0..75
                 // becomes 75.
