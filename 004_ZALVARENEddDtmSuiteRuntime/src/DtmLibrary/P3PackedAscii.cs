@@ -97,6 +97,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             char[] chars = new char[ascii.Length];
             ascii.CopyTo(0, chars, 0, ascii.Length);
+            if (chars.Length == 0)
+                return new byte[0];
 
             ArrayList l = new ArrayList();
             int pos = 0;
