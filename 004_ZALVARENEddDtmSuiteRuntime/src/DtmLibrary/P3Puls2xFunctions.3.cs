@@ -661,7 +661,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			//default 45
 			if (!adaptUnit)
 			{
-				arg.Variables.GetVariable("DeviceUnits_PhysicalValueUnit").ValueInt = (int)HartUnits.Distance.meters;//meters
+				arg.Variables.GetVariable("DeviceUnits_PhysicalValueUnit").ValueInt = UnitList.GetUnitCodeFromHart((int)HartUnits.Distance.meters, arg.Context.TypeData.UnitTableSelection);//meters
 				arg.Variables.GetVariable("DeviceUnits_PhysicalValueUnit").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 			}
 
