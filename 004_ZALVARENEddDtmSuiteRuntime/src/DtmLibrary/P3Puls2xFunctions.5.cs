@@ -400,11 +400,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 								//wenn das der erste Punkt ist, dann interpolieren und den ersten Punkt mitbenutzen
 								if (i == 0)
 								{
-									// This extrapolates from the first two points without adding
-									// y[0], so the new first Y is measured relative to y[0]. The
-									// shift further below subtracts this value again, so the
+									// This extrapolates from the first two points. The shift
+									// further below subtracts this value again, so the
 									// resulting table still starts at 0.
-									float custom_val_y_new = (((float)y[1] - (float)y[0]) * (fFadingOutH2 - (float)x[0])) / ((float)x[1] - (float)x[0]);
+									float custom_val_y_new = (float)y[0] + (((float)y[1] - (float)y[0]) * (fFadingOutH2 - (float)x[0])) / ((float)x[1] - (float)x[0]);
 									x.Insert(0, fFadingOutH2);
 									y.Insert(0, custom_val_y_new);
 								}
@@ -484,11 +483,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 								{
 									// If the cut-off lies below the first point, the second point
 									// is moved onto it. The line through the first two points is
-									// used, but without adding y[0], so the result matches the
-									// standard formula only when y[0] is 0. After the bottom
-									// cut-off that always holds, because y[0] has already been
-									// shifted to 0.
-									y[i + 1] = ((((float)y[1] - (float)y[0]) * (custom_x - (float)x[0])) / ((float)x[1] - (float)x[0]));
+									// used, starting from y[0], as in the standard formula.
+									y[i + 1] = (float)y[0] + ((((float)y[1] - (float)y[0]) * (custom_x - (float)x[0])) / ((float)x[1] - (float)x[0]));
 								}
 								//hat schon Vorgänger -> Standardinterpolation
 								else
