@@ -412,7 +412,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 		    int selectFlumeType = arg.Variables.GetVariable("LinAssist_Flow_IscoFlumeTypeList").ValueInt;
 			int physicalUnitCode = arg.Variables.GetVariable("DeviceUnits_PhysicalValueUnit").ValueInt;
-			FlowUnit unit = (FlowUnit) arg.Variables.GetVariable("LinAssist_Flow_IscoFlowUnit").ValueInt;
+			FlowUnit unit = (FlowUnit) physicalUnit.GetHartUnit(arg.Variables.GetVariable("LinAssist_Flow_IscoFlowUnit").ValueInt);
 			
 		
 		    // selectFlumeType is used directly as an index, so it must lie within flumen.Flumes.
