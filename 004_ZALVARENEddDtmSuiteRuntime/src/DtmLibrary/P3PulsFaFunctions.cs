@@ -1356,13 +1356,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// <param name="arg"></param>
         /// <returns></returns>
         [DtmFunction("Abgleich mit Medium: Sichtbarkeit Auswahl Schaltausgang 1")]
-        [UsedVariables("V_SSP_SSC01_Config_Mode")]
+        [UsedVariables("V_SSP_SSC02_Config_Mode")]
         [UsedFunctions("SwitchingOutput2Visible")]
         public bool TeachSelectChannelOutput2Visible(DtmMethodArgument arg)
         {
-            // The channel 2 entry needs output 1's mode to be other than PNP-on, and it also needs
+            // The channel 2 entry needs output 2's mode to be other than PNP-on, and it also needs
             // output 2 to be a switching output.
-            return (arg.Variables.GetVariable("V_SSP_SSC01_Config_Mode").ValueInt != (int)DoubleOutputSwitchConfigIndexList.PNPOn)
+            return (arg.Variables.GetVariable("V_SSP_SSC02_Config_Mode").ValueInt != (int)DoubleOutputSwitchConfigIndexList.PNPOn)
                     &&  SwitchingOutput2Visible(arg);
         }
 
