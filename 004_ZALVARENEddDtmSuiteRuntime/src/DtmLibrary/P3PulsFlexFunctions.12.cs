@@ -97,10 +97,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             string str = DocumentationUtil.FormattedValue(Math.Abs(tmp), decSep);
             str = str.Replace(".", "");
             str = str.Replace(",", "");
-            // The message always shows the fixed range -99999 ... 99999, whatever decimal count
-            // was used for the digit check.
+            // The message shows the range that matches the decimal count used for the digit
+            // check, built the same way as in the level check.
+            string range = new string('9', Math.Max(0, 5 - decSep)) + "." + new string('9', Math.Max(0, decSep));
             if (str.Length > 5)
-                arg.OutParameter = arg.Dictionary.Text("2627", "-99999 ... 99999");
+                arg.OutParameter = arg.Dictionary.Text("2627", "-" + range + "..." + range);
             else
                 arg.OutParameter = "";
             ret = (str.Length <= 5);
