@@ -203,7 +203,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 		/// <inheritdoc/>
 		[DtmFunction("")]
-		[UsedVariables("Level_Scaling_MinScaledValue,Level_Scaling_MaxScaledValue,MinScaledValue,MaxScaledValue,ScalingUnitSel")]
+		[UsedVariables("Level_Scaling_MinScaledValue,Level_Scaling_MaxScaledValue,Level_Scaling_ScalingUnit,MinScaledValue,MaxScaledValue,ScalingUnitSel")]
 		[UsedFunctions("IsFlex")]
 		public override bool Scaled0And100PercentValues(DtmMethodArgument arg, ref double percent0, ref double percent100, ref int scalingUnit)
 		{
@@ -230,17 +230,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 							double startValue;
 							double endValue;
+							int unit;
 							// Flex devices keep their scaling in the Level_Scaling parameters,
 							// others in MinScaledValue and MaxScaledValue.
 							if (IsFlex(arg.Context.DeviceTypeId))
 							{
 								startValue = arg.Variables.GetVariable("Level_Scaling_MinScaledValue").ValueDbl;
 								endValue = arg.Variables.GetVariable("Level_Scaling_MaxScaledValue").ValueDbl;
+								unit = arg.Variables.GetVariable("Level_Scaling_ScalingUnit").ValueInt;
 							}
 							else
 							{
 								startValue = arg.Variables.GetVariable("MinScaledValue").ValueDbl;
 								endValue = arg.Variables.GetVariable("MaxScaledValue").ValueDbl;
+								unit = arg.Variables.GetVariable("ScalingUnitSel").ValueInt;
 							}
 
 							 // Berechnen von 0%, gleichbedeutend mit Trennstrich 4mA.
@@ -251,7 +254,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 							// min is 0 and max is 100; reversed start and end give a falling scale
 							// with percent100 below percent0.
 							percent100 = percent0 + (100d * ( endValue - startValue ) / ( max - min ));
-							scalingUnit = arg.Variables.GetVariable("ScalingUnitSel").ValueInt;
+							scalingUnit = unit;
 						}
 						break;
 				}
