@@ -518,9 +518,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // Without flume data, neither the table nor the scaling is written.
             if (flume == null) return;
 
-            // Here the raw FlowIscoFlowUnit value is cast to FlowUnit without a HART conversion.
+            // Here the FlowIscoFlowUnit value is mapped to a HART code before the cast to FlowUnit.
             // The same value is later copied unchanged into the scaling unit variables.
-            flume.SelectUnit((Tank.FlowUnit)arg.Variables.GetVariable("FlowIscoFlowUnit").ValueInt);
+            flume.SelectUnit((Tank.FlowUnit)new UnitList(arg.Context.TypeData.UnitTableSelection).GetHartUnit(arg.Variables.GetVariable("FlowIscoFlowUnit").ValueInt));
             
             int flumeType = arg.Variables.GetVariable("FlowIscoFlumeTypeList").ValueInt;
 
