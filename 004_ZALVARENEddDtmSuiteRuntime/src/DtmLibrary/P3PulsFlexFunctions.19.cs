@@ -727,7 +727,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public override string GetFfFbOutInputUnit(DtmMethodArgument arg, string OutName)
         {
             // An OutName that is not recognised falls back to output 1. The FF counterpart of
-            // GetPaFbOutInputUnit uses the same channel codes.
+            // GetPaFbOutInputUnit also accepts the FF channel codes 1 to 4.
             int outNo = 1;
 
             switch (OutName)
@@ -752,15 +752,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             switch (channel)
             {
+                case 1:
                 case 264:
                     unit = unitList.Unit(arg.Variables.GetVariable("FF_TB1_PrimaryValueUnit_UnitCode").ValueInt);
                     break;
+                case 2:
                 case 270:
                     unit = unitList.Unit(arg.Variables.GetVariable("FF_TB1_SecondaryValue1Unit_UnitCode").ValueInt);
                     break;
+                case 3:
                 case 272:
                     unit = unitList.Unit(arg.Variables.GetVariable("FF_TB1_SecondaryValue2Unit_UnitCode").ValueInt);
                     break;
+                case 4:
                 case 318:
                     unit = unitList.Unit(arg.Variables.GetVariable("DeviceUnit").ValueInt);
                     break;
