@@ -637,8 +637,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
       XmlElement collRoot = (XmlElement)xmlDocDataCollect.SelectSingleNode("DataCollect");
       string function = xmlDocDataCollect.DocumentElement.GetAttribute("Function");
       // A locked response only shows a message and applies no counts, so the method returns false;
-      // mesTxt is passed as a dictionary key string, and any function not listed falls back to the
-      // first key.
+      // mesTxt holds a dictionary key that is translated for display, and any function not listed
+      // falls back to the first key.
       if (xmlDocDataCollect.DocumentElement.GetAttribute("IsLocked") == "true")
       {
         string mesTxt = "userC_sId_297";
@@ -653,7 +653,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             break;
         }
 
-        arg.Context.VvoFdtMessageBox(arg.Dictionary.Text("UserB_sId_230330_091547"), mesTxt, ZALVAREN.EddDtmSuite.Runtime.VvoMessageBox.VvoMessageBoxButtons.OK, ZALVAREN.EddDtmSuite.Runtime.VvoMessageBox.VvoMessageBoxIcon.Information, ZALVAREN.EddDtmSuite.Runtime.VvoMessageBox.VvoMessageBoxDefaultButton.Button1);  //Message       Operation timeout!   
+        arg.Context.VvoFdtMessageBox(arg.Dictionary.Text("UserB_sId_230330_091547"), arg.Dictionary.Text(mesTxt), ZALVAREN.EddDtmSuite.Runtime.VvoMessageBox.VvoMessageBoxButtons.OK, ZALVAREN.EddDtmSuite.Runtime.VvoMessageBox.VvoMessageBoxIcon.Information, ZALVAREN.EddDtmSuite.Runtime.VvoMessageBox.VvoMessageBoxDefaultButton.Button1);  //Message       Operation timeout!   
       }
       else
       {
