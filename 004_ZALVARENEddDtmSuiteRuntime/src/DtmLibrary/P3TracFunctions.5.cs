@@ -97,7 +97,7 @@ using static ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.DeviceTestAssistantD
 		}
 
 		[DtmFunctionAttribute("Next-Button im Assistenten auf Seite 'ProofAssist_CurrentValueUncovered2' freigeben")]
-		[UsedVariables("ProofAssist_CurrentValueCovered2Check")]
+		[UsedVariables("ProofAssist_CurrentValueUncovered2Check")]
 		[UsedFunctions("")]
 		public bool AssistantNextButtonEnabled_ProofAssistCurrentValueUncovered2(DtmMethodArgument arg)
 		{
@@ -152,6 +152,10 @@ using static ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.DeviceTestAssistantD
 			arg.Variables.GetVariable("ProofAssist_Remarks").ValueStr = "";
 			arg.Variables.GetVariable("ProofAssist_SimulationValue").ValueStr = string.Empty;
 			arg.Variables.GetVariable("ProofAssist_RestartCheck").ValueInt = 0;
+			arg.Variables.GetVariable("ProofAssist_CurrentValueUncoveredCheck").ValueInt = 0;
+			arg.Variables.GetVariable("ProofAssist_CurrentValueCoveredCheck").ValueInt = 0;
+			arg.Variables.GetVariable("ProofAssist_CurrentValueUncovered2Check").ValueInt = 0;
+			arg.Variables.GetVariable("ProofAssist_SimulatedValueCheck").ValueInt = 0;
 			// Resetting to 0 enables the restart button again for a new run.
 			arg.Variables.GetVariable("ProofAssist_RestartState").ValueInt = 0;
 			// These defaults stand for the pre-restart reading until ProofAssistRestartPressed
@@ -471,6 +475,7 @@ using static ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.DeviceTestAssistantD
 				arg.Variables.GetVariable("SetupAssist_StringCheck").ValueInt = 0;
 				arg.Variables.GetVariable("SetupAssist_SafetyParamsCheck").ValueInt = 0;
 				arg.Variables.GetVariable("SetupAssist_NotSafetyParamsCheck").ValueInt = 0;
+				arg.Variables.GetVariable("SetupAssist_FalseSignalCheck").ValueInt = 0;
 			}
 			arg.Variables.GetVariable("SetupAssist_PictureInfo").ValueStr = "";
 			arg.Variables.GetVariable("SetupAssist_Note").ValueStr = "";
