@@ -301,8 +301,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // Code 3 is hidden only when IsAllApplicationExceptXraySecMode is false.
             returnValue.Items.AddExt(new SelctionListItem("3", arg.Dictionary.Text("10")), new BoolFunction(this.IsAllApplicationExceptXraySecMode), arg);
 
-            returnValue.Items.Add(new SelctionListItem("38", arg.Dictionary.Text("AuthorC_sId_210924_141031")));
-
             returnValue.Items.AddExt(new SelctionListItem("16", arg.Dictionary.Text("7689")), new BoolFunction(this.IsDensityApplication), arg);
 
             returnValue.Items.AddExt(new SelctionListItem("19", arg.Dictionary.Text("authorA_sId_54")), new BoolFunction(this.IsMassFlowApplication), arg);
@@ -498,9 +496,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             returnValue.Items.AddExt(new SelctionListItem("3", arg.Dictionary.Text("10")), new BoolFunction(this.IsAllApplicationExceptXraySecMode), arg);
 
-            // The list is returned without calling FilterVisibleItems, unlike the current-output
+            // The list is filtered with FilterVisibleItems, like the current-output
             // lists.
-            return returnValue;
+            return returnValue.FilterVisibleItems(arg.GenerateMaxEnumList);
         } // function
 
         [DtmFunctionAttribute("Seite Transistorausgang: Einheit Summenzähler")]
