@@ -171,15 +171,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // P3BARFunktionsobjekt erzeugen
             P3BarFunctions p3BarFct = new P3BarFunctions();
 
-            // The probe flags and sensor types are read before the null check on instData, so they
-            // are computed even on the default path.
-            bool newElDifProbe = p3BarFct.IsElDif(functionArguments);
+            // The probe flags are read before the null check on instData, so they are computed
+            // even on the default path. Without instData ElDif is false and the sensor types stay 0.
+            bool newElDifProbe = (instData != null) && p3BarFct.IsElDif(functionArguments);
             bool newDifProbe = p3BarFct.IsDif(functionArguments);
 
             // PictureSensorType reduces the raw sensor system type to a picture class. A value of
             // 0 selects the first variant of each image pair.
-            int newSensorTypeMaster = p3BarFct.PictureSensorType(functionArguments, instData.GetVariable("SensorSystemInfoMaster_Type").ValueInt);
-            int newSensorTypeSlave = p3BarFct.PictureSensorType(functionArguments, instData.GetVariable("SensorSystemInfoSlave_Type").ValueInt);
+            int newSensorTypeMaster = (instData != null) ? p3BarFct.PictureSensorType(functionArguments, instData.GetVariable("SensorSystemInfoMaster_Type").ValueInt) : 0;
+            int newSensorTypeSlave = (instData != null) ? p3BarFct.PictureSensorType(functionArguments, instData.GetVariable("SensorSystemInfoSlave_Type").ValueInt) : 0;
 
             // Image name creation
             if (instData != null)
@@ -722,12 +722,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // P3BARFunktionsobjekt erzeugen
             P3BarFunctions p3BarFct = new P3BarFunctions();
 
-            bool newElDifProbe = p3BarFct.IsElDif(functionArguments);
+            bool newElDifProbe = (instData != null) && p3BarFct.IsElDif(functionArguments);
             bool newDifProbe = p3BarFct.IsDif(functionArguments);
 
             // As in the adjustment generator, these are evaluated before the instData null check.
-            int newSensorTypeMaster = p3BarFct.PictureSensorType(functionArguments, instData.GetVariable("SensorSystemInfoMaster_Type").ValueInt);
-            int newSensorTypeSlave = p3BarFct.PictureSensorType(functionArguments, instData.GetVariable("SensorSystemInfoSlave_Type").ValueInt);
+            int newSensorTypeMaster = (instData != null) ? p3BarFct.PictureSensorType(functionArguments, instData.GetVariable("SensorSystemInfoMaster_Type").ValueInt) : 0;
+            int newSensorTypeSlave = (instData != null) ? p3BarFct.PictureSensorType(functionArguments, instData.GetVariable("SensorSystemInfoSlave_Type").ValueInt) : 0;
 
             // Image name creation
             if (instData != null)
@@ -1014,9 +1014,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             string tailPictureName = "";
             string headPicturName = "";
 
-            // SubDeviceType is read before the instData null check, so instData must not be null
-            // here.
-            ZalvarenSubDeviceId subDevice = new ZalvarenSubDeviceId(instData.GetVariable("SubDeviceType").ValueStr);
+            // SubDeviceType is read when instData exists; otherwise the context device type id is
+            // used.
+            ZalvarenSubDeviceId subDevice = new ZalvarenSubDeviceId((instData != null) ? instData.GetVariable("SubDeviceType").ValueStr : context.DeviceTypeId);
 
             // Device types 111 and 121 share the PSC11 prefix. An unlisted type leaves the prefix
             // empty, so the result is just the tail.
@@ -1935,7 +1935,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // P3BARFunktionsobjekt erzeugen
             P3BarFunctions p3BarFct = new P3BarFunctions();
 
-            bool newElDifProbe = p3BarFct.IsElDif(functionArguments);
+            bool newElDifProbe = (instData != null) && p3BarFct.IsElDif(functionArguments);
             bool newDifProbe = p3BarFct.IsDif(functionArguments);
 
             if (instData != null)
