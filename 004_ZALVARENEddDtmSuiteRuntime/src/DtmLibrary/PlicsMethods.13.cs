@@ -249,7 +249,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // The distance case requires the max-physical value above the min-physical one,
                 // the other case the reverse; a zero or reversed span leaves the percent entries
                 // unchanged and so avoids dividing by zero.
-                if (isDistance && scaledTabVisible)
+                if (isDistance)
                 {
                     if (scaledMax - scaledMin > 0 && adjMin - adjMax > 0)
                     {
