@@ -135,10 +135,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             if (changeParameters)
                             {
                                 //Keine Fehlermeldung, sondern : "normale" Einstellung für den Parameter
-                                arg.Variables.GetVariable("AdjustSpanPhysical").ValueDbl = arg.Variables.GetVariable("MeasRangeMin").ValueDbl;
+                                arg.Variables.GetVariable("AdjustSpanPhysical").ValueDbl = arg.Variables.GetVariable("MeasRangeMax").ValueDbl;
                                 arg.Variables.GetVariable("AdjustSpanPhysical").SetOfflineChanged();
-                                // Span is set to the low end of the measuring range and zero to 0.
-                                // If that range minimum is not above 0, the check still fails on
+                                // Span is set to the high end of the measuring range and zero to 0.
+                                // If that range maximum is not above 0, the check still fails on
                                 // the next call.
                                 arg.Variables.GetVariable("AdjustZeroPhysical").ValueDbl = 0;
                                 arg.Variables.GetVariable("AdjustZeroPhysical").SetOfflineChanged();
