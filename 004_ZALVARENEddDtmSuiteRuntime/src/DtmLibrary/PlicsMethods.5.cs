@@ -203,7 +203,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         ///                [en] "converts an ID in a list"
         /// </summary>
         [DtmFunction("")]
-        [UsedVariables("AppllicationTypeSel")]
+        [UsedVariables("ApplicationTypeSel")]
         [UsedFunctions("")]
         public virtual SelectionList AnwendungBehForm(DtmMethodArgument arg)
         {
