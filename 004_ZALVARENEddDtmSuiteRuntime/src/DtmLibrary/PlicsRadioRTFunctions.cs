@@ -350,14 +350,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if (selVar != null)
                 sel = selVar.ValueInt;
 
-            // Codes 1..12 are the per-input display value selections (four per input). Any other
+            // Codes 1..12 are the per-input display value selections of DisplayValueXList (four
+            // per input), and 13 is the phys entry of input 3 with Input3Selection 13. Any other
             // value, including 0 when the DisplayValueNSel variable is missing, falls back to
             // LINPROZ.
             switch (sel)
             {
-                case 1:
-                case 5:
-                case 9:
+                case 3:
+                case 7:
+                case 11:
+                case 13:
                     rc = (int)MeasValueSelection.SIGNAL;
                     break;
                 case 2:
@@ -365,9 +367,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 case 10:
                     rc = (int)MeasValueSelection.PROZ;
                     break;
-                case 3:
-                case 7:
-                case 11:
+                case 1:
+                case 5:
+                case 9:
                     rc = (int)MeasValueSelection.LINPROZ;
                     break;
                 case 4:
@@ -830,8 +832,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             }
 
             // The entry order (phys, proz, linproz, skal) and the codes per input must match what
-            // GetSelectedDisplayValueForMst decodes. The code layout is not the same in both
-            // places, so a change here must be checked against that switch.
+            // GetSelectedDisplayValueForMst decodes, so a change here must be checked against
+            // that switch.
             items.Items.Add(new SelctionListItem(physIndex, arg.Dictionary.Text("3804")));
             items.Items.Add(new SelctionListItem(prozIndex + 2, arg.Dictionary.Text("9")));
             items.Items.Add(new SelctionListItem(prozIndex + 1, arg.Dictionary.Text("11")));
