@@ -779,12 +779,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			{
 				mintime = arg.Variables.GetVariable("MbStartTimeH", "MB", arg.BlockNo).ValueInt;
 				// SendungszeitM = mm
-				arg.Variables.GetVariable("MbStartTimeM", "MB", arg.BlockNo).ValueInt = (int) maxtime;
+				maxtime = arg.Variables.GetVariable("MbStartTimeM", "MB", arg.BlockNo).ValueInt;
 				// intime = hh * 3600 + mm * 60
 				minUpdate = mintime * 3600 + (int) maxtime * 60;
 				mintime = arg.Variables.GetVariable("MbStopTimeH", "MB", arg.BlockNo).ValueInt;
 				// SendungszeitM = mm
-				arg.Variables.GetVariable("MbStopTimeM", "MB", arg.BlockNo).ValueInt = (int) maxtime;
+				maxtime = arg.Variables.GetVariable("MbStopTimeM", "MB", arg.BlockNo).ValueInt;
 				// intime = hh * 3600 + mm * 60
 				maxUpdate = mintime * 3600 + (int) maxtime * 60;
 				if(minUpdate > maxUpdate)
