@@ -181,7 +181,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         // weiter zu den Messstellen?
                         if
                         // alle bis auf InfoGW/Diagnose: nur dann weiter zu den Messstellen
-                        (!bCmdGW
+                        (bCmdGW
                         || (bInfoGW && iMbType == 1)
                         || (bInfoGW && iMbType == 3 && iCType == 0)
                         || (bInfoGW && iMbType == 2 && iCType == 0)
