@@ -248,8 +248,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				item.BlockNo = ebBlockNo;
 				item.BlockType = "EB";
 				list.Items.Add(item);
-				// Every measurement point lists MST_001/MW_phys, whatever the loop index is.
-				item = new MvItemInfo("MST_001/MW_phys", arg.Dictionary.Text("3804"));
+				// Every measurement point lists its own MW_phys, chosen by the loop index.
+				item = new MvItemInfo("MST_" + itemCount.ToString("000") + "/MW_phys", arg.Dictionary.Text("3804"));
 				item.ContentType = "Value";
 				list.Items.Add(item);
             }
