@@ -959,7 +959,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
           string idx = parEvent.Vvo2Index.Substring(1);
           // For an index like ".a.b.c" only the first two parts are kept, so the enumeration is
           // looked up at the parent entry.
-          var items = parEvent.Vvo2Index.Split('.');
+          var items = idx.Split('.');
           int count = items.Length;
           if (count > 2) //subindex ist vorhanden...
           {
