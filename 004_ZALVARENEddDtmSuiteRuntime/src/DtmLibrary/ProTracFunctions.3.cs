@@ -319,11 +319,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // Values 0 and 1 are always present; value 5 is added only when the X-ray alarm item
             // is visible.
             selectionList.Items.Add(new SelctionListItem((1), arg.Dictionary.Text("7688")));   // Messwert        
-            // This list is returned without FilterVisibleItems, unlike ResetAuswahl.
+            // This list is returned through FilterVisibleItems, like ResetAuswahl.
             selectionList.Items.AddExt(new SelctionListItem(5, arg.Dictionary.Text("ZZ_Generator_sId_20190312_113715_16")),
                 new BoolFunction(IsRelayValueListItemXrayAlarmVisible), arg);
 
-            return selectionList;
+            return selectionList.FilterVisibleItems(arg.GenerateMaxEnumList);
         }
 
         // -------------------------------
