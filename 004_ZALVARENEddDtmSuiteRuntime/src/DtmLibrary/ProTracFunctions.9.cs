@@ -485,9 +485,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
               else
                   retVal =  arg.Variables.GetVariable("WeighAdjustUnit").ValueInt;  // Mass
             }
-            // This assignment replaces whatever the branch above chose. The weigh-scale result is
-            // therefore always WeighAdjustUnit, and the MassLayerUnit value is never returned.
-            retVal = arg.Variables.GetVariable("WeighAdjustUnit").ValueInt;
             break;
           default:
               retVal =  arg.Variables.GetVariable("LevelAdjustUnit").ValueInt;
