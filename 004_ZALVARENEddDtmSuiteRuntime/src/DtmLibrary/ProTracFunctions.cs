@@ -73,6 +73,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 case "203" :
                 case "210" :
                 case "204" :
+                case "205" :
+                case "208" :
                 case "209" :
                     devClass = ProtracDeviceClass.mini;
                     break;
