@@ -258,6 +258,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         selList.Items.AddExt(new SelctionListItem("20", arg.Dictionary.Text("author1_sId_111021_162327")), new BoolFunction(CurrentOutput2Visible), arg);
                     break;
                 case ZalvarenSubDeviceId.BusTypes.pb:
+                case ZalvarenSubDeviceId.BusTypes.ff:
 
                     selList.Items.AddExt(new SelctionListItem("0", arg.Dictionary.Text("author1_sId_120705_134732")));
                     selList.Items.AddExt(new SelctionListItem("1", arg.Dictionary.Text("author1_sId_131209_072503")));
