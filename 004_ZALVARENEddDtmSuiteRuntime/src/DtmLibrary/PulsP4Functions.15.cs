@@ -205,7 +205,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         }
 
         [DtmFunctionAttribute("Next-Button im Assistenten freigeben")]
-        [UsedVariables("SetupAssist_SnrCheck")]
+        [UsedVariables("SetupAssist_FalseSignalCheck")]
         [UsedFunctions("")]
         public bool AssistantNextButtonEnabled_FalseSignal(DtmMethodArgument arg)
         {
@@ -348,7 +348,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         }
 
         [DtmFunctionAttribute("Next-Button im Assistenten freigeben")]
-        [UsedVariables("SetupAssist_RangeSelection")]
+        [UsedVariables("ProofAssist_SilRangeSelection,ProofAssist_ContinueTestActive")]
         [UsedFunctions("")]
         public bool AssistantNextButtonEnabled_SilRangeSelection(DtmMethodArgument arg)
         {
