@@ -316,8 +316,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public void PostEditGenericTableLinTableEdit(DtmMethodArgument arg)
         {
             // Mode 0 turns the two percentages into height and scaled values. Any other mode turns
-            // height and scaled values back into percentages. The PA scaling source is only used
-            // in mode 0; the reverse path always reads the Level_Scaling range.
+            // height and scaled values back into percentages. Both modes take the scaling range
+            // from the PA output scale on PA devices.
             if (arg.Variables.GetVariable("GenericTableLinTableEditMode").ValueInt == 0)
             {
                 double percentHeight = arg.Variables.GetVariable("GenericTableLtPercent").ValueDbl;
@@ -351,8 +351,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 float percentHeight = arg.Variables.GetVariable("GenericTableLtPercent").ValueFloat;
                 float percentScaled = arg.Variables.GetVariable("GenericTableLtLinPercent").ValueFloat;
 
-                float minScaled = arg.Variables.GetVariable("Level_Scaling_MinScaledValue").ValueFloat;
-                float maxScaled = arg.Variables.GetVariable("Level_Scaling_MaxScaledValue").ValueFloat;
+                float minScaled = IsPa(arg) ? arg.Variables.GetVariable("PA_FB1_OutScale_LoScale").ValueFloat : arg.Variables.GetVariable("Level_Scaling_MinScaledValue").ValueFloat;
+                float maxScaled = IsPa(arg) ? arg.Variables.GetVariable("PA_FB1_OutScale_HiScale").ValueFloat : arg.Variables.GetVariable("Level_Scaling_MaxScaledValue").ValueFloat;
                 float minHeight = arg.Variables.GetVariable("Level_AdjustmentData_MinPhysicalValue").ValueFloat;
                 float maxHeight = arg.Variables.GetVariable("Level_AdjustmentData_MaxPhysicalValue").ValueFloat;
 
