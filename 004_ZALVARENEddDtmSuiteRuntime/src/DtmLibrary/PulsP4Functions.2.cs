@@ -90,7 +90,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         if ("SetupAssist_VerifyNotSafetyParams" == arg.ValueToCheck)
                             result = (arg.Variables.GetVariable("SetupAssist_SafetyParamsCheck").ValueInt == 1);
                         if ("SetupAssist_FunctionTestFalse" == arg.ValueToCheck)
-                            result = (arg.Variables.GetVariable("SetupAssist_NotSafetyParamsCheck").ValueInt != 1);
+                            result = (arg.Variables.GetVariable("SetupAssist_SafetyParamsCheck").ValueInt != 1);
                         break;
 
                     case "SetupAssist_VerifyNotSafetyParams":
@@ -474,7 +474,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             result = (arg.Variables.GetVariable("ProofAssist_ContinueTestCheck").ValueInt == 2);
 
                         if ("ProofAssist_ProofTestFalse" == arg.ValueToCheck)
-                            result = !(arg.Variables.GetVariable("ProofAssist_SilRangeLimitCheck").ValueInt == 1);
+                            result = !((arg.Variables.GetVariable("ProofAssist_ContinueTestCheck").ValueInt == 1)
+                                    || (arg.Variables.GetVariable("ProofAssist_ContinueTestCheck").ValueInt == 2));
                         break;
                 }
             }
@@ -558,7 +559,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         if ("SetupAssist_VerifyNotSafetyParams" == arg.ValueToCheck)
                             result = (arg.Variables.GetVariable("SetupAssist_SafetyParamsCheck").ValueInt == 1);
                         if("SetupAssist_FunctionTestFalse"== arg.ValueToCheck)
-                            result = (arg.Variables.GetVariable("SetupAssist_NotSafetyParamsCheck").ValueInt != 1);
+                            result = (arg.Variables.GetVariable("SetupAssist_SafetyParamsCheck").ValueInt != 1);
                         break;
 
                     case "SetupAssist_VerifyNotSafetyParams":
