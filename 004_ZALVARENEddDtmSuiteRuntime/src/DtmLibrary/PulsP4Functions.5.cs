@@ -588,7 +588,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 								if (i == 0)
 								{
 									// Die Ausblendgrenze liegt vor dem ersten Punkt, daher wird ein neuer Punkt eingefügt
-									float wert = ((float)fltPhysValues[1] - (float)fltPhysValues[0]) * (fltFadeOutH2 - (float)fltValues[0]) / ((float)fltValues[1] - (float)fltValues[0]);
+									float wert = (float)fltPhysValues[0] + ((float)fltPhysValues[1] - (float)fltPhysValues[0]) * (fltFadeOutH2 - (float)fltValues[0]) / ((float)fltValues[1] - (float)fltValues[0]);
 									// The inserted point lies before the first stored distance.
 									// Its physical value uses the slope of the first segment
 									// measured from the first point, not from zero.
@@ -626,7 +626,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 						}
 						// The physical value at the new first point becomes the zero reference for
 						// every remaining point.
-						float fltPhysNullpunkt = (float)fltPhysValues[0];
+						float fltPhysNullpunkt = fltPhysValues.Count > 0 ? (float)fltPhysValues[0] : 0f;
 
 						// Abstände und Füllhöhen neu rechnen
 						for (int i = 0; i < fltValues.Count; i++)
@@ -640,7 +640,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					}
 
 					// Ausblenden unten
-					if (fltFadeOutH1 > 0)
+					if (fltFadeOutH1 > 0 && pointCnt > 0)
 					{
 						// The lower boundary is measured back from the largest remaining distance.
 						// Continuing the example, H1=1 on (0,0),(1,2.5),(3,7.5) gives H1Min=3-1=2.
@@ -655,10 +655,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 							else if ((float)fltValues[i] < fltH1Min)
 							{
 								// For i=0 the physical value is the first segment's slope times
-								// the offset from the first distance. It is not added to the first
-								// physical value.
+								// the offset from the first distance, added to the first physical
+								// value.
 								if (i == 0)
-									fltPhysValues[i + 1] = ((float)fltPhysValues[1] - (float)fltPhysValues[0]) * (fltH1Min - (float)fltValues[0]) / ((float)fltValues[1] - (float)fltValues[0]);
+									fltPhysValues[i + 1] = (float)fltPhysValues[0] + ((float)fltPhysValues[1] - (float)fltPhysValues[0]) * (fltH1Min - (float)fltValues[0]) / ((float)fltValues[1] - (float)fltValues[0]);
 								else
 								{
 									// Die Ausblendgrenze liegt zwischen dem i-ten und dem i+1-ten Punkt, der i+1-te Punkt wird zur Ausblendgrenze
@@ -739,12 +739,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 						arg.Variables.GetVariable("PA_FB1_LinType_LinType").SetOfflineValue(0);
 						// This reads the last list entry, which is only present if at least one
 						// point survived the parsing and fading out.
-						arg.Variables.GetVariable("PA_FB1_OutScale_HiScale").SetOfflineValue((double)(float)fltPhysValues[fltPhysValues.Count - 1]);
+						if (fltPhysValues.Count > 0)
+							arg.Variables.GetVariable("PA_FB1_OutScale_HiScale").SetOfflineValue((double)(float)fltPhysValues[fltPhysValues.Count - 1]);
 						arg.Variables.GetVariable("PA_FB1_OutScale_LoScale").SetOfflineValue(0);
 					}
 					else
 					{
-						arg.Variables.GetVariable("Level_Scaling_MaxScaledValue").SetOfflineValue((double)(float)fltPhysValues[fltPhysValues.Count - 1]);
+						if (fltPhysValues.Count > 0)
+							arg.Variables.GetVariable("Level_Scaling_MaxScaledValue").SetOfflineValue((double)(float)fltPhysValues[fltPhysValues.Count - 1]);
 						arg.Variables.GetVariable("Level_Scaling_MinScaledValue").SetOfflineValue(0);
 
 						if (arg.Variables.GetVariable("LinAssist_LinSelection").ValueInt == 4)
