@@ -523,7 +523,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             int selectedUnit = arg.Variables.GetVariable("DeviceUnits_PhysicalValueUnit").ValueInt;
 
-            Tank.FlowUnit linAssistFlowUnit = (Tank.FlowUnit)arg.Variables.GetVariable("LinAssist_Flow_IscoFlowUnit").ValueInt;
+            Tank.FlowUnit linAssistFlowUnit = (Tank.FlowUnit)units.GetHartUnit(arg.Variables.GetVariable("LinAssist_Flow_IscoFlowUnit").ValueInt);
             // MinHeight is in the flume's own length unit, which is code 45 for CMpH and LpS and
             // code 44 otherwise. It is converted into the device unit for display.
             double minimumHeight = flowChannelList.Flumes[flumeType].MinHeight;
