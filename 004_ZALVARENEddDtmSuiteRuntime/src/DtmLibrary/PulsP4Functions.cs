@@ -277,8 +277,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if (!contains)
             {
                 // Marking the variable Changed makes the fallback count as a user edit, not just a
-                // shown value. The written code is the HART code 45 as it stands.
-                arg.Variables.GetVariable("DeviceUnits_PhysicalValueUnit").ValueInt = 45; // m
+                // shown value. The written code is the device table code for HART code 45.
+                arg.Variables.GetVariable("DeviceUnits_PhysicalValueUnit").ValueInt = UnitList.GetUnitCodeFromHart(45, arg.Context.TypeData.UnitTableSelection); // m
                 arg.Variables.GetVariable("DeviceUnits_PhysicalValueUnit").Status = InstanceDataStatusTypes.validModified;
             }
 
