@@ -44,8 +44,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary { //  if you want to use your 
         bool falseEchosDownload = false;
         bool reloadFalseSignalAfterDownload = true;
         /// <summary>
-        /// Clone does not copy this field or overfillingDetectionDataUpload, so a clone always has
-        /// the constructor defaults for both (false and true).
+        /// Clone copies this field and overfillingDetectionDataUpload along with the other
+        /// settings.
         /// </summary>
         bool returnBytesInsteadOfEchoShot = false;
 
@@ -345,6 +345,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary { //  if you want to use your 
             instance.baselineUpload = baselineUpload;
             instance.differenceBaselineUpload = differenceBaselineUpload;
             instance.detectionCurveInfoUpload = detectionCurveInfoUpload;
+            instance.overfillingDetectionDataUpload = overfillingDetectionDataUpload;
             instance.SilFunctionTestDataUpload = SilFunctionTestDataUpload;
             instance.xResolution = xResolution;
             instance.falseSignal = falseSignal;
@@ -356,6 +357,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary { //  if you want to use your 
             instance.falseSignalDownload = falseSignalDownload;
             instance.falseEchosDownload = falseEchosDownload;
             instance.reloadFalseSignalAfterDownload = reloadFalseSignalAfterDownload;
+            instance.returnBytesInsteadOfEchoShot = returnBytesInsteadOfEchoShot;
             return instance;
         }
     }
