@@ -910,9 +910,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         ProofTestAssistantVisualInspection(arg),
         ProofTestAssistantFaultCurrentMax(arg),
         ProofTestAssistantFaultCurrentMin(arg),
-        ProofTestAssistantOutputValueCovered(arg),
+        ProofTestAssistantCurrentValueCovered(arg),
         ProofTestAssistantOutputValueUncovered(arg),
-        ProofTestAssistantCurrentValueCovered(arg)
+        ProofTestAssistantCurrentValueCovered2(arg)
       };
     }
 
@@ -2203,7 +2203,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
       // The branches must stay in descending order because each one only tests a lower bound. For
       // example, 8018 would also pass the "> 3000" test if that test came first.
-      if (resetValue > 8001)
+      if (resetValue > 8001 && resetValue != 8035)
       {
 				//ResetSignalProcessing [8018] 
 				vvo3Index = Vvo3IndexNo(Vvo3Struct.SignalProcessingReset, context.DeviceTypeId);
@@ -3260,6 +3260,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
       arg.Variables.GetVariable("ProofAssist_Pin").ValueStr = "";
 
       arg.Variables.GetVariable("ProofAssist_CurrentValueCoveredCheck").ValueInt = 0;
+      arg.Variables.GetVariable("ProofAssist_CurrentValueCovered2Check").ValueInt = 0;
       arg.Variables.GetVariable("ProofAssist_CurrentValueUncovered2Check").ValueInt = 0;
       arg.Variables.GetVariable("ProofAssist_CurrentValueUncoveredCheck").ValueInt = 0;
 			arg.Variables.GetVariable("ProofAssist_FaultCurrentMaxCheck").ValueInt = 0;
