@@ -176,8 +176,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     this.busType = BusTypes.undefined;
                 
                 // For six characters the first two are the prefix; "240000" trims to an empty
-                // deviceTypeNo.
+                // number, which is kept as "0" for the USB converter.
                 this.deviceTypeNo = subDeviceType.Substring(2).TrimStart(new char[] { '0' });
+                if(this.measType == MeasuringTypes.USB && this.deviceTypeNo == "")
+                    this.deviceTypeNo = "0";
             }
 
             if(subDeviceType.Length == 7) {
@@ -261,6 +263,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         id = "2";
                         break;
                     case MeasuringTypes.barRel:
+                        id = "4";
+                        break;
                     case MeasuringTypes.barAbs:
                         id = "5";
                         break;
@@ -302,8 +306,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     case MeasuringTypes.iotTerminal:
                         id = "16";
                         break;
-                    // Ble, undefined and barRel/barAbs pairs differ here: barRel and barAbs both
-                    // map to "5", so a barRel id read back from SubId parses as barAbs.
+                    // Ble and undefined have no prefix here.
                     default:
                         RuefE = true;
                         break;
@@ -340,9 +343,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         id += "9";
                         break;
                     case BusTypes.bluetooth:
-                        // Only a P3 Bluetooth device adds the "0" bus digit; other Bluetooth
-                        // devices, such as Met6xx, add no bus digit at all.
-                        if(Plattform == "P3")//P3 Mobile hat keine 2-Stellen Id
+                        // Only a P3 Bluetooth device other than the IoT terminal adds the "0" bus
+                        // digit; other Bluetooth devices, such as Met6xx, add no bus digit at all.
+                        if(Plattform == "P3" && measType != MeasuringTypes.iotTerminal)//P3 Mobile hat keine 2-Stellen Id
                             id += "0";
                         break;
                     case BusTypes.undefined:
