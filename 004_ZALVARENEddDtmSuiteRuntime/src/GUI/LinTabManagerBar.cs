@@ -105,12 +105,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             CalculateToScaledTank();
         }
         /// <summary>
-        /// Here the whole-tank volume is taken as Scale100 - Scale0, with no extrapolation from the
-        /// adjustment points.
+        /// Here the whole-tank volume is extrapolated from Scale100 - Scale0 over the volume share
+        /// between the adjustment points.
         /// </summary>
         public void CalculateToScaledTank()
         {
-            vesselVol = Scale100 - Scale0;
+            float spanVol = Scale100 - Scale0;
+            float usedPercent = percentTable.Pts.Count > 1 ? GetUsedVolumePercent() : 0;
+            vesselVol = usedPercent > 0 ? spanVol * 100 / usedPercent : spanVol;
             scaledTable = new LinTable(percentTable.Pts.Count);
             for (int i = 0; i < percentTable.Pts.Count; i++)
             {
@@ -119,9 +121,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 scaledTable.Pts[i].X = newX;
                 scaledTable.Pts[i].Y = newY;
             }
-           // Makes Scale100 mean the whole-tank volume again.
-           Scale100 = vesselVol;
-
         }
         public float GetUsedVolumePercent()
         {
