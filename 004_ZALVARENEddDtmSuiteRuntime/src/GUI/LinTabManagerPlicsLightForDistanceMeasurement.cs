@@ -234,6 +234,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 return false;
 
             float temp = scaledTable.Pts[idx].Y;
+            float oldX = scaledTable.Pts[idx].X;
 
             // If it's the "extended point"  just change VesselH, AdjDist100, and the scaled
             // value.  Otherwise use the ADD function.
@@ -241,9 +242,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             {
                 // Remove then add, so the moved point is placed back in X order.
                 scaledTable.Remove(idx);
-                // The result is not checked: if the new height is rejected, the point has already
-                // been removed.
-                AddScaledTablePoint(newX, temp);
+                // If the new height is rejected, the point is put back at its old height.
+                if (!AddScaledTablePoint(newX, temp))
+                {
+                    scaledTable.Add(new LinTable.LinPoint(oldX, temp));
+                    return false;
+                }
             }
             else
             {
@@ -565,10 +569,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         /// <returns></returns>
         public override float GetUsedVolume()
         {
-            // GetUsedVolume passes the sensor-relative heights to the scaled table without adding
-            // sensorPosition.
-            float volAt0 = AdjHeight0;
-            float volAt100 = AdjHeight100;
+            // GetUsedVolume passes the vessel-bottom heights (sensor-relative heights plus
+            // sensorPosition) to the scaled table.
+            float volAt0 = Adj0FromVesselBottom;
+            float volAt100 = Adj100FromVesselBottom;
             // the new volume is the volume at the  "volAt100" - the volume at the  "volAt0"
             float volAtNewDist100 = scaledTable.InterpolateY(volAt0);
             float volAtNewDist0 = scaledTable.InterpolateY(volAt100);
