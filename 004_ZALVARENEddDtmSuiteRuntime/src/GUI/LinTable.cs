@@ -114,7 +114,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             switch(FindXPt(x, out idx))
             {
                 case Matching.belowTable:
-                    newY = (Pts[1].Y - Pts[0].Y)*(x - Pts[0].X)/(Pts[1].X - Pts[0].X);
+                    newY = Pts[0].Y + (Pts[1].Y - Pts[0].Y)*(x - Pts[0].X)/(Pts[1].X - Pts[0].X);
                     break;
                 case Matching.aboveTable:
                     newY = Pts[numPoints-1].Y + (Pts[numPoints].Y - Pts[numPoints-1].Y)* (x - Pts[numPoints-1].X)/(Pts[numPoints].X-Pts[numPoints-1].X);
