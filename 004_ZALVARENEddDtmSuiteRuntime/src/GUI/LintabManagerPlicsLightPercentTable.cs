@@ -146,14 +146,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         public double GetXPercent(int idx)
         {
             // Out-of-range indexes read as the end marker (100) rather than throwing.
-            if ((idx >= npts) || (idx < 0))
+            if ((idx >= npts) || (idx >= percentTable.Pts.Count) || (idx < 0))
                 return 100d;
             return percentTable.Pts[idx].X;
         }
 
         public double GetYPercent(int idx)
         {
-            if ((idx >= npts) || (idx < 0))
+            if ((idx >= npts) || (idx >= percentTable.Pts.Count) || (idx < 0))
                 return 100d;
             return percentTable.Pts[idx].Y;
         }
