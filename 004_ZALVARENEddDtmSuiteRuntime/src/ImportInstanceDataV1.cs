@@ -800,7 +800,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				iVar.ValueDbl = val / 100;
 				iVar.Status = stat;
 
-				if (z * 2 < oldItems.Length)
+				val = 0;
+				if (z * 2 + 1 < oldItems.Length)
 				{
 					val = DtmMethodsBase.DoubleParse(oldItems[z * 2 + 1]);
 				}
