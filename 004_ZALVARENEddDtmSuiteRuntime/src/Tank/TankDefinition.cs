@@ -544,6 +544,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
                 case TankEnd.CapType.Dkugel:
                     {
                         TankEndSpheric tESp = new TankEndSpheric();
+                        tESp.Height = dto.height;
+                        tESp.InnerDia = dto.innerDia;
                         return tESp;
                     }
             }
@@ -777,6 +779,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
         public static void GetVariablesFromTankEnd(string selection, InstanceVariables variables, TankEnd tankEnd)
         {
             //yes those parameter names seem to be weird but they are existing like this in the code
+            string endSeriesName = "LinAssist_" + selection + "EndSeries";
+            switch (tankEnd.Bodentyp)
+            {
+                case TankEnd.CapType.Dkloepper: variables.GetVariable(endSeriesName).ValueInt = 0; break;
+                case TankEnd.CapType.Dkorb: variables.GetVariable(endSeriesName).ValueInt = 1; break;
+                case TankEnd.CapType.D6608: variables.GetVariable(endSeriesName).ValueInt = 2; break;
+                case TankEnd.CapType.D6618: variables.GetVariable(endSeriesName).ValueInt = 3; break;
+                case TankEnd.CapType.Dkugel: variables.GetVariable(endSeriesName).ValueInt = 4; break;
+                case TankEnd.CapType.Dflach: variables.GetVariable(endSeriesName).ValueInt = 5; break;
+                case TankEnd.CapType.DSchraeg: variables.GetVariable(endSeriesName).ValueInt = 6; break;
+                case TankEnd.CapType.Dkegel: variables.GetVariable(endSeriesName).ValueInt = 7; break;
+            }
+
             if (tankEnd.Bodentyp == TankEnd.CapType.Dkloepper || tankEnd.Bodentyp == TankEnd.CapType.D6608 || tankEnd.Bodentyp == TankEnd.CapType.D6618 || tankEnd.Bodentyp == TankEnd.CapType.Dkorb)
             {
                 variables.GetVariable("LinAssist_" + selection + "EndWallThk").ValueDbl = ((TankEndRounded)tankEnd).WallThk;
