@@ -73,6 +73,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
                     segments.Add(new TankDefinitionSegmentDto
                     {
                         shape = TankDefinitionSegmentDto.TankSegmentType.box,
+                        name = seg.Name,
                         height = seg.Height,
                         xWidth = box.XWidth,
                         yWidth = box.YWidth
@@ -85,6 +86,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
                     segments.Add(new TankDefinitionSegmentDto
                     {
                         shape = TankDefinitionSegmentDto.TankSegmentType.cone,
+                        name = seg.Name,
                         height = seg.Height,
                         diameterTop = cone.DiameterTop,
                         diameterBottom = cone.DiameterBottom
@@ -97,6 +99,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
                     segments.Add(new TankDefinitionSegmentDto
                     {
                         shape = TankDefinitionSegmentDto.TankSegmentType.cylinder,
+                        name = seg.Name,
                         height = seg.Height,
                         diameter = cyl.Diameter
                     });
@@ -108,6 +111,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
                     segments.Add(new TankDefinitionSegmentDto
                     {
                         shape = TankDefinitionSegmentDto.TankSegmentType.pyramid,
+                        name = seg.Name,
                         height = seg.Height,
                         xWidthTop = pyr.XWidthTop,
                         yWidthTop = pyr.YWidthTop,
