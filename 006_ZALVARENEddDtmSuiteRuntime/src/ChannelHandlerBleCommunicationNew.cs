@@ -400,7 +400,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // deviceScanList1 is never cleared in this class, so a device seen once is
                     // never added as a child again for the lifetime of this handler, even across
                     // later scans.
-                    if (!deviceScanList1.Contains(device.Address))
+                    if (sScanAddInvokeId != null && !deviceScanList1.Contains(device.Address))
                     {
                         deviceScanList1.Add(device.Address);
                         addChild(device);
@@ -408,12 +408,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 }
 
                 
-                // Provisional results keep the scan invoke ids alive; only the final result
-                // finishes the Scan&Add function and frees all three ids so a new scan can be
-                // accepted.
+                // Provisional results keep the scan invoke ids alive; only the final result of the
+                // Scan&Add request finishes that function and frees its id, and any final result
+                // frees the topology scan ids so a new scan can be accepted.
                 if (!deviceList.IsProvisional)
                 {
-                    if (sScanAddInvokeId != null)
+                    if (sScanAddInvokeId != null && invokeId == sScanAddInvokeId)
                     {
                         // Assumes a Scan&Add invoke id begins with "ScanAddByInvokedFunction:"; a
                         // shorter id makes Substring throw before the finished event is sent.
@@ -427,8 +427,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             Debug.WriteLine("DtmEvents.OnInvokedFunctionFinished Error:" + ex.Message, this.GetType().Name);
                             notifyDebugEvent("BluetoothAdapter_OnDeviceScanResult Error: " + ex.Message);
                         }
+                        sScanAddInvokeId = null;
                     }
-                    sScanAddInvokeId = null;
                     sScanInvokeIdFdt120 = null;
                     sScanInvokeIdFdt121 = null;
                 }
@@ -920,6 +920,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 topologyData.AppendLine("<TopologyScan xmlns=\"x-schema:DTMTopologyScanSchema.xml\" xmlns:fdt=\"x-schema:FDTDataTypesSchema.xml\" xmlns:fdtvvo=\"x-schema:FDTVVOCommunicationSchema.xml\" xmlns:fdtvvodevice=\"x-schema:DTMVVODeviceSchema.xml\">");
                 foreach (VvoDeviceScanData data in scanData)
                 {
+                    topologyData.Append("<fdtvvodevice:VVODevice fdtvvo:selector=\"" + data.Selector + "\" ");
                     topologyData.Append("fdtvvo:address=\"" + stringToXml(data.Address) + "\" ");
                     topologyData.Append("fdtvvo:serialnumber=\"" + stringToXml(data.SerialNumber) + "\" ");
                     topologyData.Append("fdt:manufacturerId=\"" + data.ManufacturerIdentificationCode + "\" ");
@@ -929,7 +930,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     topologyData.Append("fdt:tag=\"" + stringToXml(data.Tag) + "\" ");
                     topologyData.Append(" PlicscomSubdevice=\"" + stringToXml(data.PlicscomSubDevice) + "\" ");
                     topologyData.AppendLine("connectable=\"" + data.Connectable+ "\" ");
-                    topologyData.Append("<fdtvvodevice:VVODevice fdtvvo:selector=\"" + data.Selector + "\" ");
                     topologyData.AppendLine("/>");
                 }
                 topologyData.AppendLine("</TopologyScan>");
@@ -1181,6 +1181,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 }
             }
             
+            if (!success)
+                return;
             // disable topology scan, if FDT state isn't permadisabled scan|sendready
 
 
