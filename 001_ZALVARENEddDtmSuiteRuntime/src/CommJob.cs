@@ -249,6 +249,24 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             retryManager = new RetryManager(commServer);
         }
 
+        /// <summary>
+        /// Takes the parent's I2C or BLE connection out of the special mode a job put it in
+        /// (asynchronous mode inhibited, encryption suppressed).
+        /// </summary>
+        protected void ResetSpecialMode()
+        {
+            if (commServer.GetBusTypeParent().ToUpper() == "I2C")
+            {
+                commServer.I2CAsynchronModeInhibition = false;
+                commServer.Reconnect();
+            }
+            if (commServer.GetBusTypeParent().ToUpper() == "BLE")
+            {
+                commServer.EncryptionSuppression = false;
+                commServer.Reconnect();
+            }
+        }
+
         #endregion constuction
         #region properties
 

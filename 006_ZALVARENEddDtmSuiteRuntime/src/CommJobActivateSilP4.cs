@@ -89,6 +89,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // flight, and ends the job as failed on the next call.
             if (this.releaseRequest)
             {
+                if (state == States.waitingActivateDeactivateSil || state == States.initWaitingChangeSil || state == States.waitingChangeSil)
+                    ResetSpecialMode();
                 state = States.doneError;
                 lastError = "Canceled";
                 Success = false;
@@ -155,6 +157,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                         else
                         {
+                            ResetSpecialMode();
                             lastError = dictionary.Text("104");
                             state = States.doneError;
                         }
