@@ -79,11 +79,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     this.progressData.AddStep((int)States.waitingStep1, 40.0, this.dictionary.Text("jdoe_sId_120215_140947"));
                     this.progressData.AddStep((int)States.waitingStep2, 80.0, this.dictionary.Text("jdoe_sId_120215_140947"));
                     // Only assiMode "ERCalculate" starts the work; any other value or a missing
-                    // attribute leaves the state at notStarted, so the job keeps returning here
-                    // and never finishes on its own.
+                    // attribute ends the job with an error.
                     assiMode = iniDoc.DocumentElement.GetAttribute("assiMode");
                     if (assiMode == "ERCalculate")
                         state = States.erCalculate;
+                    else
+                    {
+                        lastError = "Unsupported assiMode";
+                        state = States.doneError;
+                    }
 
                     break;
 
