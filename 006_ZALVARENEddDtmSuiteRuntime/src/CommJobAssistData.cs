@@ -259,9 +259,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					case States.setPacketPointer:
 						if (setPacketPointer() == true)
 						{
-							timeout = new TimeoutCheck(60);
 							if (actionSel == ActionSelection.loadSetupAssistData || actionSel == ActionSelection.loadProofAssistData)
+							{
+								timeout = new TimeoutCheck(60);
 								state = States.readData;
+							}
 							else
 								state = States.writeData;
 							StateInitialized = false;
@@ -795,12 +797,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		}
 
 		/// <summary>
-		/// Success is judged only by the last comm status, so an error from setErrorStat reports
-		/// the status of the last exchange.
+		/// Success needs a zero last comm status and a job that did not end in the error state;
+		/// an error reports the status of the last exchange.
 		/// </summary>
 		public override void GetSpecificData(ref CommServiceResult res)
 		{
-			if (commStatus == 0)
+			if (commStatus == 0 && state != States.doneError)
 			{
 				res.SpecificData = assistDataStr;
 				res.Success = 1;
