@@ -267,7 +267,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     // Only a 6-character code is sent. For any other length, the packet goes out
                     // without a parameter and the job still waits for it.
-                    if (newBlePw.Length == 6)
+                    if (newBlePw != null && newBlePw.Length == 6)
                     {              
                         sr.PwBle = newBlePw;
 
@@ -303,7 +303,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // 24 characters are the 20 key characters plus the 4 dashes of the display
                     // form. sr keeps the dashed form, and the device receives the key without
                     // dashes.
-                    if (newPskPw.Length == 24)
+                    if (newPskPw != null && newPskPw.Length == 24)
                     {
                         sr.PwPsk = newPskPw;
                         //Remove formatting characters
