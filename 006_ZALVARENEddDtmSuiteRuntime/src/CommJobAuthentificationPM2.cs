@@ -222,17 +222,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     progressData.AddStep((int)States.initDownloadBlePin, 50, dictionary.Text("Author_sId_160920_071239") + "...");
                     progress = progressData.GetProgressInfo((int)state, comm.GetProgress(), jobType);
 
-                    // Only a 6-character code is sent. For any other length, the packet goes out
-                    // without a parameter and the job still waits for it.
-                    if (newBlePw.Length == 6)
+                    // Only a 6-character code is sent. For any other length, or no code, the job
+                    // ends with an error.
+                    if (newBlePw != null && newBlePw.Length == 6)
                     {
                         sr.PwBle = newBlePw;
 
                         comm.AddParameter(1, 138, true, IndexBytes("5,0"));
                         comm.SetData(1, newBlePw);
+                        state = States.waitingDownloadBlePin;
                     }
-
-                    state = States.waitingDownloadBlePin;
+                    else
+                    {
+                        lastError = "Invalid access code length";
+                        state = States.doneError;
+                    }
                     break;
 
                 case States.waitingDownloadBlePin:
@@ -264,7 +268,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     // 24 characters are the 20 key characters plus 4 dashes. sr keeps the dashed
                     // form, while the device gets the 20 stripped characters as ASCII bytes.
-                    if (newPskPw.Length == 24)
+                    if (newPskPw != null && newPskPw.Length == 24)
                     {
                         sr.PwPsk = newPskPw;
 
@@ -274,9 +278,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                         comm.AddParameter(1, 98, true, IndexBytes("0,9,0,0"));
                         comm.SetDataArray(1, bytes);
+                        state = States.waitingDownloadPsk;
                     }
-
-                    state = States.waitingDownloadPsk;
+                    else
+                    {
+                        lastError = "Invalid key length";
+                        state = States.doneError;
+                    }
                     break;
 
                 case States.waitingDownloadPsk:
