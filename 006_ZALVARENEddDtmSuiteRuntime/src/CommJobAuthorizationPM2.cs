@@ -65,8 +65,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             sr = new CsrAuthorization();
             this.jobType = JobTypes.authorizationPM2;
-            // If the mode is not "downloadPin", the constructor returns early but state is already
-            // set to initDownloadPin, so the job still runs with null PIN and mode.
+            // If the mode is not "downloadPin", the state is set to doneError so the job ends
+            // as a failure without writing to the device.
             state = States.initDownloadPin;
             this.context = context;
             this.devData = devData;
@@ -90,6 +90,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     break;
 
                 default:
+                    lastError = "Unknown job mode: " + jobMode;
+                    state = States.doneError;
                     return;
             }
         }
