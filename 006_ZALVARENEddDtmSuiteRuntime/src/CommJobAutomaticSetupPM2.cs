@@ -208,7 +208,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
     /// </summary>
     public override void GetSpecificData(ref CommServiceResult res)
     {
-      if (commStatus == 0)
+      if (commStatus == 0 && Success)
       {
         res.Success = 1;
         // resultInfo holds the localized text for the final setup code.
