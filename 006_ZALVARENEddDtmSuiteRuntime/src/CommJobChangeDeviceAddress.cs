@@ -295,6 +295,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             lastError = dictionary.Text("devname_sId_241");
                             state = States.doneError;
                         }
+                        comm.Release();
+                        comm = null;
                     }
                     break;
 
@@ -334,6 +336,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 state = States.doneError;
                                 break;
                         }
+                        comm.Release();
+                        comm = null;
                     }
                     break;
 
@@ -425,6 +429,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 state = States.doneError;
                             } 
                         }
+                        comm.Release();
+                        comm = null;
                     }
                     break;
 
@@ -473,6 +479,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     {
                                         bHandleLevelmasterAddr = true;
                                         state = States.checkNewAddr;
+                                        comm.Release();
+                                        comm = null;
                                         break;
                                     }
                                     else
@@ -502,6 +510,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             lastError = dictionary.Text("devname_sId_241");
                             state = States.doneError;
                         }
+                        comm.Release();
+                        comm = null;
                     }
                     break;
 
