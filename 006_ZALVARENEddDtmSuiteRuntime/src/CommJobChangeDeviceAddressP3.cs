@@ -115,11 +115,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case "changeAddress":      // ChangeAddress
                     this.busType = xml.DocumentElement.GetAttribute("bustype"); // mandatory
                     // GetAttribute returns an empty string for a missing attribute, never null, so
-                    // a missing attribute overwrites the defaults with "". For Modbus, an empty
+                    // a missing address attribute overwrites its default with "". For Modbus, an empty
                     // address means "keep the stored value" further on.
                     if (xml.DocumentElement.GetAttribute("address") != null) this.address = xml.DocumentElement.GetAttribute("address");
                     if (xml.DocumentElement.GetAttribute("addressLevelmaster") != null) this.addressLevelmaster = xml.DocumentElement.GetAttribute("addressLevelmaster");
-                    if (xml.DocumentElement.GetAttribute("loopCurrentMode") != null) this.loopCurrentMode = xml.DocumentElement.GetAttribute("loopCurrentMode");
+                    if (xml.DocumentElement.HasAttribute("loopCurrentMode")) this.loopCurrentMode = xml.DocumentElement.GetAttribute("loopCurrentMode");
                     this.state = States.startAddrChange;
                     break;
                 default:
