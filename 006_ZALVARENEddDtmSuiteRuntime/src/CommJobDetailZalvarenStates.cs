@@ -135,7 +135,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (transmissionFinished())
                         {
                             StateInitialized = false;
-                            state = States.doneOK;
+                            // A transfer given up before its last packet ends as an error.
+                            state = lastError == "" ? States.doneOK : States.doneError;
                         }
                         break;
                     }
@@ -170,7 +171,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         public override void GetSpecificData(ref CommServiceResult res)
         {
-            if (commStatus == 0)
+            if (commStatus == 0 && Success)
             {
                 res.SpecificData = byteString;
             }
@@ -272,8 +273,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     else
                     {
-                        // A failed status read returns false without clearing the flag, and the
-                        // old packet keeps being polled.
+                        // A failed status read ends the job with an error.
+                        state = States.doneError;
                         return false;
                     }
                 }
@@ -337,7 +338,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                         // The bound check stops at a cut-off entry instead of reading past the
                         // array.
-                        for (int x = 0; x < stateCount && i + 7 <= packetData.Length; x++)
+                        for (int x = 0; receivedPacketNumber == packetNo && x < stateCount && i + 7 <= packetData.Length; x++)
                         {
                             if (byteString != "")
                                 byteString += ";";
@@ -349,8 +350,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             byteString += astate + "," + activeState + "," + eventState;
                         }
 
-                        // Entries are added before the packet number is checked, so a packet with
-                        // an unexpected number still adds its data.
+                        // Only a packet with the expected number adds its entries.
                         if (receivedPacketNumber == packetNo)
                         {
                             if (packetNo + 1 < packetCount)
@@ -369,12 +369,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         else
                         {
                             // The retry count is not reset after a good packet, so after more than
-                            // three mismatches in total the job stops fetching and just sends the
-                            // finish message.
+                            // three mismatches in total the job stops fetching, sends the finish
+                            // message and ends with an error.
                             retryCount++;
                             if (retryCount > 3)
                             {
+                                lastError = dictionary.Text("104");
                                 state = States.transmissionFinishedDetailedState;
+                                StateInitialized = false;
                                 return false;
                             }
                             // Sends the expected packet number back to the device and then waits
@@ -389,14 +391,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         // After a failed read, another read is tried while the sensor wait allows
                         // it and the 60-second timeout has not passed; otherwise fetching stops
-                        // and the job goes to the finish step.
+                        // and the job goes to the finish step and ends with an error.
                         if (waitForSensor(this.comm, 1) && !timeout.TimeOver)
                         {
                             StateInitialized = false; 
                         }
                         else
                         {
+                            lastError = dictionary.Text("104");
                             state = States.transmissionFinishedDetailedState;
+                            StateInitialized = false;
                         }
 
                         return false;
@@ -434,7 +438,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         /// <summary>
         /// The finish message frees the request on the device. Both results return true, so the job
-        /// ends as doneOK even if this write fails.
+        /// ends as doneOK even if this write fails, unless the transfer was given up before.
         /// </summary>
         private bool transmissionFinished()
         {
