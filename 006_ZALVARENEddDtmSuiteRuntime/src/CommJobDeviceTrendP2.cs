@@ -1191,7 +1191,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             // A success returns the trend file path only for the download path. Start and stop
             // return an empty string.
-            if (commStatus == 0) //success
+            if (Success) //success
             {
                 if (dnAction != 0 && dnAction != 1)
                 {
