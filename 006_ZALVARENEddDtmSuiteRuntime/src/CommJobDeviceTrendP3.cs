@@ -934,7 +934,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// </summary>
         public override void GetSpecificData(ref CommServiceResult res)
         {
-            if (commStatus == 0)
+            if (commStatus == 0 && Success)
             {
                 // dnAction is -1 or any other value on the read path, so those cases fall through
                 // to the file path.
