@@ -1007,7 +1007,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // end of the recorded data.
                             if ((timeStampPrevious > 0) && (timeStamp == 0))
                             {
-                                deviceTrendInfo.TrendAktAnzahl = index - 1;
+                                deviceTrendInfo.TrendAktAnzahl = index;
                                 break;
                             }
                             timeStampPrevious = timeStamp;
