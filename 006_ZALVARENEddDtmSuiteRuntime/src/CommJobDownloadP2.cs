@@ -577,8 +577,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		public override void GetSpecificData(ref CommServiceResult res)
 		{
 			// commStatus holds the last vvo or HART status. A failure in a special function leaves
-			// it 0, so that failure is still reported as a success result.
-			if (commStatus == 0)
+			// it 0, so the job state is checked as well.
+			if (commStatus == 0 && state != CommJobDownloadP2.States.doneError)
 			{
 				CsrUpDownload csr = new CsrUpDownload();
 				csr.DeviceName = deviceName;
