@@ -533,11 +533,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
     }
 
     /// <summary>
-    /// A communication status of 0 returns the device data result. Any other value returns the
-    /// status and lastError as error info.
+    /// A successful job returns the device data result. Otherwise the communication status and
+    /// lastError are returned as error info.
     /// </summary>
     public override void GetSpecificData(ref CommServiceResult res) {
-      if (commStatus == 0) {
+      if (Success) {
         CsrUpDownload csrUd = new CsrUpDownload();
         csrUd.DeviceName    = deviceName;
         res.SpecificData = csrUd;
