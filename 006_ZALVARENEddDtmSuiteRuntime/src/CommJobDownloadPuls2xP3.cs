@@ -654,9 +654,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 		public override void GetSpecificData(ref CommServiceResult res)
 		{
-			// Status 0 is taken as success; any other value reports the last comm status with
-			// lastError.
-			if (commStatus == 0)
+			// Status 0 of a successful job is taken as success; otherwise the last comm status is
+			// reported with lastError.
+			if (commStatus == 0 && success)
 			{
 				CsrUpDownload csrUD = new CsrUpDownload();
 				csrUD.DeviceName = deviceName;
