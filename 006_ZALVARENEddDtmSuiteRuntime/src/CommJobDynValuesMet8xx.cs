@@ -122,7 +122,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         public override void SetJobParameter(string jobParameterXml)
         {
-            newJobParameterXml.Add(jobParameterXml);
+            lock (this)
+            {
+                newJobParameterXml.Add(jobParameterXml);
+            }
         }
 
 
@@ -656,9 +659,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (ebStat.CommStatus > 0)
                     {
                         SetErrorStat();
+                        ret = false;
                     }
+                    else
+                        ret = true;
                     ebStat = null;
-                    ret = true;
                 }
             }
             return ret;
@@ -846,7 +851,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 }
                 comm.AddParameter(7, 69, true, CommJob.IndexBytes("1"));    // on time
                 int subInd;
-                int idx = 8;    // commPacket idx
+                int idx = 9;    // commPacket idx
                 // Trend blocks are looked up as TB_000 to TB_(MaxTbCount-1). With MaxTbCount 0, no
                 // trend block is requested.
                 for (int trdNr = 0; trdNr <= devData.GetVariable("MaxTbCount").ValueInt - 1; trdNr++)
@@ -2003,7 +2008,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         {
                             if (mbNode.Name.StartsWith("MST_"))   //only for the regular Mst_ blocks
                             {
-                                newSimuGroup = int.Parse(mbNode.Name.Substring(4, 3));
+                                int mstNr = int.Parse(mbNode.Name.Substring(4, 3));
                                 XmlElement mw_phys = mbNode.SelectSingleNode("MW_phys") as XmlElement;
                                 if (mw_phys != null)
                                 {
@@ -2013,28 +2018,28 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     // variable is 0 to 3 for phys, percent, linearised percent and
                                     // scaled. For example, scaled simulation on MST_002 gives
                                     // group 2 and variable 3.
-                                    if(storeSimulation==1)newSimuVar = 0;
+                                    if (storeSimulation == 1) { newSimuGroup = mstNr; newSimuVar = 0; }
                                 }
                                 XmlElement mw_proz = mbNode.SelectSingleNode("MW_proz") as XmlElement;
                                 if (mw_proz != null)
                                 {
                                     storeSimulation = comm.GetDataInt(idx = idx + 1);
                                     mw_proz.SetAttribute("simulation", storeSimulation.ToString());
-                                    if (storeSimulation == 1) newSimuVar = 1;
+                                    if (storeSimulation == 1) { newSimuGroup = mstNr; newSimuVar = 1; }
                                 }
                                 XmlElement mw_lproz = mbNode.SelectSingleNode("MW_linproz") as XmlElement;
                                 if (mw_lproz != null)
                                 {
                                     storeSimulation = comm.GetDataInt(idx = idx + 1);
                                     mw_lproz.SetAttribute("simulation", storeSimulation.ToString());
-                                    if (storeSimulation == 1) newSimuVar = 2;
+                                    if (storeSimulation == 1) { newSimuGroup = mstNr; newSimuVar = 2; }
                                 }
                                 XmlElement mw_skal = mbNode.SelectSingleNode("MW_skal") as XmlElement;
                                 if (mw_skal != null)
                                 {
                                     storeSimulation = comm.GetDataInt(idx = idx + 1);
                                     mw_skal.SetAttribute("simulation", storeSimulation.ToString());
-                                    if (storeSimulation == 1) newSimuVar = 3;
+                                    if (storeSimulation == 1) { newSimuGroup = mstNr; newSimuVar = 3; }
                                 }
                             }
                             if (mbNode.Name.StartsWith("AB_"))
@@ -2096,10 +2101,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             dynVarList.DocumentElement.SetAttribute("simulationGroup", newSimuGroup.ToString());
                             dynVarList.DocumentElement.SetAttribute("simulationVariable", newSimuVar.ToString());                            
                         }
-                        // The state is accepted only after a successful read. A failed read keeps
-                        // returning false, so the job stays in this step and polls the finished
-                        // packet again.
+                        // The state is accepted only after a successful read. A failed read ends
+                        // the job through SetErrorStat.
                         simuEvaluationIsOk = true;
+                    }
+                    else
+                    {
+                        SetErrorStat();
                     }
                 }
             }
@@ -2237,11 +2245,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             }
             else
             {
-                // This returns true once the write finishes, without checking the comm status, so
-                // a failed write is not reported as an error.
+                // This returns true once the write finishes successfully. A failed write ends the
+                // job through SetErrorStat.
                 if (comm.PollAsync())
                 {
-                    simuIsOk = true;
+                    commStatus = comm.GetCommStatus();
+                    if (commStatus == 0)
+                        simuIsOk = true;
+                    else
+                        SetErrorStat();
                 }
             }
             return simuIsOk;
