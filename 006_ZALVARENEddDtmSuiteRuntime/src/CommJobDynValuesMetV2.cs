@@ -2122,7 +2122,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			if (commStatus > 1)
 			{
 				SetErrorStat();
-				return true;
+				return false;
 			}
 			//..................................
 			// save dynParams at commList
