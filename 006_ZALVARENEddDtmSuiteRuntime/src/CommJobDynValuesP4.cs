@@ -46,6 +46,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         private string newSimulationXml;
         private bool simulationChanged;
         private bool simulationRangesLoaded;
+        private string simulationListBackup;
 #pragma warning disable 0109
 		protected new CommJob deviceZalvarenStatesJob;
 #pragma warning restore 0109
@@ -177,7 +178,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						{
 							var p3 = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace) as P3Functions;
 							if (p3.HartDeviceStateVvo3ParameterSupported(arg))
-								state = States.standardParameter;
+							{
+								if (loadAddDiagnosisInfo && p3.IsDeviceZalvarenStatesSupported(arg))
+								{
+									deviceZalvarenStatesJob = new CommJobDetailZalvarenStates(initData, commServer, devData, transactionsList, context, dictionary);
+									state = States.requestDetailedState;
+								}
+								else
+									state = States.standardParameter;
+							}
 							else
 							{
 								commHart = commServer.NewHartCommunication(0);
@@ -912,9 +921,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				foreach (XmlElement node in dynVarList.SelectNodes("DynValues/DynVal"))
 				{
 					string active = (requestManager.IsActive(node.GetAttribute("name"))) ? "1" : "0";
-					node.SetAttribute("active", active);
 					if (active == "1")
 					{
+						node.SetAttribute("active", active);
 						var id = node.GetAttribute("statusReference");
 						if (id!="")
 						{
@@ -1273,6 +1282,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				var xmlDoc = new XmlDocument();
 				xmlDoc.XmlResolver = null;
 				xmlDoc.LoadXml(newSimulationXml);
+				simulationListBackup = dynVarList.OuterXml;
 				if (xmlDoc.DocumentElement.Name == "SimulationOff")
 				{
 					foreach (XmlElement node in dynVarList.SelectNodes("DynValues/DynVal[@simulationEnabled=\"1\"]"))
@@ -1397,6 +1407,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							count ++;
 						}
 					}
+					foreach (XmlElement node in dynVarList.SelectNodes("DynValues/DynVal[@simulationActive=\"1\"]"))
+						simuActive = true;
 				}
 				if (count > 0)
 				{
@@ -1413,7 +1425,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				if (comm.PollAsync())
 				{
 					commStatus = comm.GetCommStatus();
-					return true;
+					if (commStatus == 0 || commStatus == 1)
+						return true;
+					dynVarList.LoadXml(simulationListBackup);
+					lastError = "E" + commStatus.ToString() + "\n" + comm.GetErrorText();
+					Success = false;
+					state = States.done;
+					return false;
 				}
 				return false;
 			}
