@@ -201,8 +201,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case States.commStatisics:
                         if (CommStatistics())
                         {
-                            state = States.setTime;
-                            StateInitialized = false;
+                            if (state != States.done)
+                            {
+                                state = States.setTime;
+                                StateInitialized = false;
+                            }
                         }
                         break;
                     // SetTime returns true at once when no SetTime parameter is pending, so this
