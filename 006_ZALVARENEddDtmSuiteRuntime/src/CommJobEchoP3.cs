@@ -503,8 +503,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							
 							// The status values are checked one after another; 0 polls again, 1
 							// goes on to the level data, 2 fails and 3 closes the transfer. Any
-							// other value leaves the state at waitCheckReady, so the next doJob
-							// call polls the same packet once more.
+							// other value polls again like 0.
+							state = States.checkReady;
 							if (curveStatus.Status == 0)
 							{
 								state = States.checkReady;
