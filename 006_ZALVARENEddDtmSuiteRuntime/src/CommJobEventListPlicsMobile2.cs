@@ -515,14 +515,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             uint timeOfLastEntry = UInt32.Parse(comm.GetStructDataString(2, 0));
                             uint idOfLastEntry = UInt32.Parse(comm.GetStructDataString(2, 2));
                             // check if data was not deleted
-                            if (this.startIdParams > idOfLastEntry + 1 || this.startTimeParams < timeOfLastEntry)
+                            if (this.startIdParams > idOfLastEntry + 1 || this.startTimeParams > timeOfLastEntry)
                             {
                                 this.evhOld = null;
+                                this.startIdParams = 1;
                             }
                         }
                         catch
                         {
                             this.evhOld = null;
+                            this.startIdParams = 1;
                         }
                         // Failing to parse is not an error for the job. Only the merge decision
                         // depends on these values.
