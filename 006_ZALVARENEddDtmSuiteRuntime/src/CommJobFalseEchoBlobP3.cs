@@ -221,9 +221,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             {
                                 if (setPacketPointer())
                                 {
-                                    timeout = new TimeoutCheck(60);
                                     if (actionSel == ActionSelection.loadCurveBlob)
+                                    {
+                                        timeout = new TimeoutCheck(60);
                                         state = States.readData; //Neuer Versuch die Packeten anzufordern
+                                    }
                                     else
                                         state = States.writeData; //Neuer Versuch zu senden
                                     StateInitialized = false;
