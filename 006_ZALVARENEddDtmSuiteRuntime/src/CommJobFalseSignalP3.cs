@@ -287,7 +287,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case States.falseSignalEditFmcw:
                         if (falseSignalEditFmcw.DoJob())
                         {
-                            if (initDataEchoCurveP3.ReloadFalseSignalAfterDownload)
+                            if (falseSignalEditFmcw.CommStatus != (int)NetCommWrapper.VVOCommState.OK)
+                            {
+                                state = States.doneError;
+                            }
+                            else if (initDataEchoCurveP3.ReloadFalseSignalAfterDownload)
                             {
                                 // check update echos
                                 P3Functions iCScommand = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
@@ -335,6 +339,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             {
                                 lastError = dictionary.Text("UserB_sId_161013_133338"); // Command string not supported
                                 commStatus = 128;
+                                state = States.doneError;
+                            }
+                            else if (falseSignalEditFlex.CommStatus != (int)NetCommWrapper.VVOCommState.OK)
+                            {
+                                commStatus = falseSignalEditFlex.CommStatus;
                                 state = States.doneError;
                             }
                             else
