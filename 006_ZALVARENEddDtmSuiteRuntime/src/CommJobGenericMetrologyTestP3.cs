@@ -698,10 +698,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                                             // detail state.
                                             isCorrespondingDetailState = CheckDetailStates(testDetailItem.DetailedState);
                                             // With detailed device states, the comparison value
-                                            // becomes the item's own state number, so the range
-                                            // and single checks below match the item itself
-                                            // instead of the primary detail state.
-                                            primaryDetailStateMasked = int.Parse(testDetailItem.DetailedState);
+                                            // becomes the item's own state number when it is a
+                                            // single number, so the single check below matches
+                                            // the item itself instead of the primary detail state.
+                                            if (int.TryParse(testDetailItem.DetailedState, out int itemDetailState)) primaryDetailStateMasked = itemDetailState;
                                         }
                                         else isCorrespondingDetailState = testDetailItem.DetailedState == this.primaryDetailState.ToString();
 
