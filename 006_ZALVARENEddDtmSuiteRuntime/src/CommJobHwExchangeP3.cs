@@ -162,7 +162,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         if (!loadServiceXml())
                         {
-                            this.lastError = this.identJob.GetLastError();
+                            this.lastError = dictionary.Text("3341");
                             this.state = States.doneError;
                             return;
                         }
@@ -236,7 +236,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     this.state = States.doneError;
                                     break;
                             }
-                            this.state = States.readElectronicsVariantResp;
+                            if (this.state != States.doneError)
+                                this.state = States.readElectronicsVariantResp;
                         }
                         else
                         {
@@ -265,7 +266,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             deviceIdent.fieldBusManufacturerId = DtmMethodsBase.IntParse(elements[0].Data.ToString());
                             deviceIdent.fieldBusDeviceType = DtmMethodsBase.IntParse(elements[1].Data.ToString());
                             deviceIdent.serialnumber = elements[4].GetDataUInt32;
-                            deviceIdent.measTypeNo = elements[1].GetDataByte;
+                            deviceIdent.measTypeNo = elements[3].GetDataByte;
                             deviceIdent.busType = elements[2].GetDataByte;
                             deviceIdent.subDeviceTypeId = elements[5].Data.ToString();
 
@@ -1119,11 +1120,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     else if (comm.GetCommStatus() == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                     {
-                        // On a partial error, the routine finishes only for this one combination
-                        // of parameter status and command.
+                        // On a partial error, the routine finishes without an error only for this
+                        // one combination of parameter status and command.
                         if (comm.GetParameterStatus(1) == 136 && actionType == 8) //0x0FFF = Connection failed  0X88 = action succeeded in state locked
                         {
                             this.state = sqStates.ready;
+                        }
+                        else
+                        {
+                            setError(arg.Dictionary.Text("104"));
                         }
                     }
                     else
