@@ -150,8 +150,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
               deviceIdent.measTypeId = hardwareExchangeMeasType();
               comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
               comm.AddParameterG3(1, 1);
-              // SON and CAL set doneError here, but state is overwritten just after the switch,
-              // and comm has then only the first parameter.
+              // SON and CAL set doneError here; only the other types add the second parameter
+              // to comm.
               switch (deviceIdent.measTypeId)
               {
                 case "PULS":
@@ -186,9 +186,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                   state = States.doneError;
                   break;
               }
-              // This runs for every measuring type, so it replaces the doneError set by SON or CAL
-              // above.
-              state = States.readElectronicsVariantResp;
+              // This runs only when no doneError was set above.
+              if (state != States.doneError)
+                state = States.readElectronicsVariantResp;
             }
             else
             {
@@ -1317,10 +1317,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 else if (comm.GetCommStatus() == 1)
                 {
                     // Parameter error 136 on action 8 ends the sequence without an error text. Any
-                    // other status 1 leaves the state unchanged, so the same response is polled
-                    // again.
+                    // other status 1 ends the sequence with an error.
                     if (comm.GetParameterStatus(1) == 136 && actionType == 8) { //Error: "device not authorized"
                         state = sqStates.ready;
+                    }
+                    else
+                    {
+                        setError(arg.Dictionary.Text("104"));
                     }
                 }
                 else
