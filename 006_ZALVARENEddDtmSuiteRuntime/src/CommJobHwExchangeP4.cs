@@ -1398,8 +1398,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         dlg.ShowDialog();
                         Pin = dlg.Pin;
                         if (Pin == null) {
-                            // On cancel the state goes straight to doneError without setting
-                            // ErrorText.
+                            // On cancel the state goes straight to doneError with ErrorText set
+                            // to "cancel".
+                            ErrorText = "cancel";
                             state = states.doneError;
                         } else if (Pin.Length == 6) {
                             int pinTest;
