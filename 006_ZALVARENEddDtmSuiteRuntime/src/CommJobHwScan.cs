@@ -523,9 +523,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     vvoIdent.ManufacturerIdentificationCode = fieldBusManufacturerId;
 
                                     // busSelect was set in waitingStepPlics2 from the connection
-                                    // type. Only HART needs a further step (command 0). VVO and
-                                    // PROFIBUS finish here.
-                                    if (busSelect == "VVO")
+                                    // type. Only HART needs a further step (command 0). VVO,
+                                    // PROFIBUS and FF finish here.
+                                    if ((busSelect == "VVO") || (busSelect == "FF"))
                                     {
                                         state = States.done;
                                         Success = true;
@@ -666,7 +666,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                         comm.AddParameterG3(6, 0x4008);
                                         state = States.waitingStepPb_P3;
                                     }
-                                    if (busSelect == "VVO")
+                                    if ((busSelect == "VVO") || (busSelect == "FF"))
                                     {
                                         state = States.done;
                                         Success = true;
