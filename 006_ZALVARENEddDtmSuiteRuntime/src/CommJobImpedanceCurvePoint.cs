@@ -242,8 +242,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								if (curveStatus.Status == 3)
 								{
 									// Transmission interrupted: the job still sends the finished
-									// message. It then goes on to decode whatever was collected,
-									// which is nothing at this point.
+									// message. With nothing collected at this point, it then
+									// ends with an error.
 									state = States.terminate;
 								}
 							}
@@ -406,8 +406,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						break;
 
 					case States.evalResultData:
-						EvalResultData();
-						state = States.doneOk;
+						if (responseData.Count == 0)
+						{
+							state = States.doneError;
+						}
+						else
+						{
+							EvalResultData();
+							state = States.doneOk;
+						}
 						done = true;
 						break;
 
