@@ -175,7 +175,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		/// </summary>
 		public override void GetSpecificData(ref CommServiceResult res)
 		{
-			if (commStatus == 0)
+			if (commStatus == 0 && state == States.doneOK)
 			{
 				LinearizationAssiDownloadData lind = new LinearizationAssiDownloadData();
 				res.SpecificData = lind.Serialize();
