@@ -706,8 +706,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 if (comm.PollAsync())
                 {
-                    loop = true;
-                    return true;
+                    commStatus = comm.GetCommStatus();
+                    if (commStatus == 0)
+                    {
+                        loop = true;
+                        return true;
+                    }
+                    else
+                    {
+                        setErrorStat();
+                        return false;
+                    }
                 }
                 else
                     return false;
@@ -733,9 +742,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         public override void GetSpecificData(ref CommServiceResult res)
         {
-            if (commStatus == 0)
+            if (commStatus == 0 && state == States.doneOK)
             {
-                res.SpecificData = string.Format("<DataLinearizationDocu LinearizationDocu=\"{0}\"</DataLinearizationDocu>", this.devData.GetVariable("LinearizationDocu").ValueStr);
+                res.SpecificData = string.Format("<DataLinearizationDocu LinearizationDocu=\"{0}\"></DataLinearizationDocu>", this.devData.GetVariable("LinearizationDocu").ValueStr);
                 res.Success = 1;
             }
             else
