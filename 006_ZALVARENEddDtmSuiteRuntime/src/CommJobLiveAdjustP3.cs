@@ -122,6 +122,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // new packet replaces the finished one.
                     case States.initAdjustActionState:
                         {
+                            comm.Release();
                             comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             if (jobMode == "Min")
                             {
@@ -171,6 +172,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                     case States.reloadAdjust:
                         {
+                            comm.Release();
                             comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             // The adjust info is only read after the action byte clears, so the
                             // limits returned reflect the completed adjustment.
