@@ -29,8 +29,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         private string verificationSnr;
         private string verificationStringConstant;
 
-        private ArrayList verificationName;
-        private ArrayList verificationValue;
+        private ArrayList verificationName = new ArrayList();
+        private ArrayList verificationValue = new ArrayList();
         private ArrayList verificationParamId;
         private string verificationStringParam = "";
         private string verificationStringValue = "";
@@ -734,7 +734,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             CsrLocking dataResult = new CsrLocking();
             dataResult.Action = action;
 
-            if (commStatus == 0 )
+            if (commStatus == 0 && state != States.doneError)
             {
                 dataResult.Success = actionSuccessful;
                 dataResult.State = silState;
