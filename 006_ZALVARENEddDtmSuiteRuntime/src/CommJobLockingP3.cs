@@ -698,7 +698,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case States.waitingReload:
                         // The nested upload job is driven by this job's own polling, so its
                         // progress is mapped onto the reload step.
-                        progress = progressData.GetProgressInfo((int)state, reloadJob.Progress.Percent / 100d, jobType);
+                        progress = progressData.GetProgressInfo((int)States.reloadState, reloadJob.Progress.Percent / 100d, jobType);
 
                         reloadJob.DoJob();
 
@@ -789,7 +789,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         #region Results
 
         /// <summary>
-        /// Builds the locking result. Success is decided by the last communication status, so a
+        /// Builds the locking result. Success is decided by the last communication status and by
+        /// whether the job ended in its error state, so a
         /// device-side rejection still yields res.Success = 1 with csr.Success false.
         /// </summary>
         public override void GetSpecificData(ref CommServiceResult res)
@@ -797,7 +798,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             CsrLocking csr = new CsrLocking();
             csr.Action = action;
 
-            if (commStatus == 0)
+            if (commStatus == 0 && state != States.doneError)
             {
                 csr.Success = actionSuccessful;
                 csr.State = silState;
