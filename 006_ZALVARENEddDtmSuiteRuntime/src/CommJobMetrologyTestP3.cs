@@ -214,8 +214,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                             testResult = 2;
                                             break;
                                         case 1002:
-                                            textNd = (XmlElement)xmlDoc.SelectSingleNode("DeviceTest/FunctionTests/clockControl");
-                                            textNd.SetAttribute("result", "2");
+                                            if (funcP3.QuarzFrequencyAvailable(arg))
+                                            {
+                                                textNd = (XmlElement)xmlDoc.SelectSingleNode("DeviceTest/FunctionTests/clockControl");
+                                                textNd.SetAttribute("result", "2");
+                                            }
                                             testResult = 2;
                                             break;
                                         case 16001:
@@ -368,7 +371,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     textNd.SetAttribute("result", "2");
                                     testResult = 2;
                                 }
-                                state = States.initPeak;
+                                if (Runtime.DtmLibrary.P3Functions.IsPoint2x(context.DeviceTypeId))
+                                    state = States.initPeakPoint;
+                                else
+                                    state = States.initPeak;
                             }
                             else
                             {
