@@ -376,6 +376,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						}
 						state = States.doneOK;
 					}
+					else
+					{
+						state = States.doneError;
+					}
 				}
 				break;
 			case States.doneOK:
