@@ -1271,16 +1271,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             int m = -1;
             if (CheckSendingTime(arg.ValueToCheck, ref h, ref m))
             {
-                // The new start is written before the order check. If start is not strictly before
-                // end, the check fails with the value already set.
-                arg.Variables.GetVariable("WakeUpTimeConfigInterval_Start_min").SetOfflineValue(h * 60 + m);
                 // Start must be strictly less than end. Equal values, for example both 600, are
-                // rejected.
-                if (arg.Variables.GetVariable("WakeUpTimeConfigInterval_Start_min").ValueInt >= arg.Variables.GetVariable("WakeUpTimeConfigInterval_End_min").ValueInt)
+                // rejected, and the new start is only written once it passes.
+                if (h * 60 + m >= arg.Variables.GetVariable("WakeUpTimeConfigInterval_End_min").ValueInt)
                 {
                     arg.OutParameter = arg.Dictionary.Text("21");
                     return false;
                 }
+                arg.Variables.GetVariable("WakeUpTimeConfigInterval_Start_min").SetOfflineValue(h * 60 + m);
             }
             else
             {
@@ -1307,14 +1305,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             int m = -1;
             if (CheckSendingTime(arg.ValueToCheck, ref h, ref m))
             {
-                arg.Variables.GetVariable("WakeUpTimeConfigInterval_End_min").SetOfflineValue(h * 60 + m);
                 // End must be strictly greater than start; equal values are rejected, as in the
                 // start check.
-                if (arg.Variables.GetVariable("WakeUpTimeConfigInterval_End_min").ValueInt <= arg.Variables.GetVariable("WakeUpTimeConfigInterval_Start_min").ValueInt)
+                if (h * 60 + m <= arg.Variables.GetVariable("WakeUpTimeConfigInterval_Start_min").ValueInt)
                 {
                     arg.OutParameter = arg.Dictionary.Text("21");
                     return false;
                 }
+                arg.Variables.GetVariable("WakeUpTimeConfigInterval_End_min").SetOfflineValue(h * 60 + m);
             }
             else
             {
