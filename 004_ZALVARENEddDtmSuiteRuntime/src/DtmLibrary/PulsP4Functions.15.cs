@@ -612,10 +612,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                         arg.Variables.GetVariable("DaylightSavingStart_Month").SetOfflineValue(adjustment.DaylightTransitionStart.Month);
                         // Week is the n-th occurrence of the weekday in the month, with 5 meaning
-                        // the last one; it is only meaningful for floating rules, as is Day below,
-                        // which holds the day of the week here.
+                        // the last one; it is only meaningful for floating rules, as is DayOfWeek
+                        // below.
                         arg.Variables.GetVariable("DaylightSavingStart_WeekDayInMonth").SetOfflineValue(adjustment.DaylightTransitionStart.Week);
-                        arg.Variables.GetVariable("DaylightSavingStart_WeekDay").SetOfflineValue(adjustment.DaylightTransitionStart.Day);
+                        arg.Variables.GetVariable("DaylightSavingStart_WeekDay").SetOfflineValue((int)adjustment.DaylightTransitionStart.DayOfWeek);
                         arg.Variables.GetVariable("DaylightSavingStart_Hour").SetOfflineValue(adjustment.DaylightTransitionStart.TimeOfDay.Hour);
                         arg.Variables.GetVariable("DaylightSavingStart_Minute").SetOfflineValue(adjustment.DaylightTransitionStart.TimeOfDay.Minute);
                         // Start time as seconds past midnight; e.g. 02:30 gives 2*3600 + 30*60 =
@@ -624,7 +624,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                         arg.Variables.GetVariable("DaylightSavingEnd_Month").SetOfflineValue(adjustment.DaylightTransitionEnd.Month);
                         arg.Variables.GetVariable("DaylightSavingEnd_WeekDayInMonth").SetOfflineValue(adjustment.DaylightTransitionEnd.Week);
-                        arg.Variables.GetVariable("DaylightSavingEnd_WeekDay").SetOfflineValue(adjustment.DaylightTransitionEnd.Day);
+                        arg.Variables.GetVariable("DaylightSavingEnd_WeekDay").SetOfflineValue((int)adjustment.DaylightTransitionEnd.DayOfWeek);
                         arg.Variables.GetVariable("DaylightSavingEnd_Hour").SetOfflineValue(adjustment.DaylightTransitionEnd.TimeOfDay.Hour);
                         arg.Variables.GetVariable("DaylightSavingEnd_Minute").SetOfflineValue(adjustment.DaylightTransitionEnd.TimeOfDay.Minute);
                         // Same encoding as the start time; e.g. 03:00 gives 10800.
