@@ -1989,8 +1989,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     [DtmFunction("Seiten Burst Message: Sichtbarkeit Trigger level"), UsedVariables(new string[3] { "HartBurstModeControl_Msg0_BurstTriggerMode", "HartBurstModeControl_Msg1_BurstTriggerMode", "HartBurstModeControl_Msg2_BurstTriggerMode" }), UsedFunctions(new string[0] { })]
     public override bool HartBurstMsgTriggerValueVisible(DtmMethodArgument arg, int msgNo)
     {
-			// Trigger mode 1 and burst command 48 both hide the trigger level.
-			return arg.Variables.GetVariable(string.Format("HartBurstModeControl_Msg{0}_BurstTriggerMode", msgNo)).ValueInt != 1 &&
+			// Trigger mode 0 (Continuous) and burst command 48 both hide the trigger level.
+			return arg.Variables.GetVariable(string.Format("HartBurstModeControl_Msg{0}_BurstTriggerMode", msgNo)).ValueInt != 0 &&
         arg.Variables.GetVariable(string.Format("HartBurstModeControl_Msg{0}_BurstCommandNumber", msgNo)).ValueInt != 48; //Minimum Current Detected
     }
 
