@@ -662,7 +662,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			if (flumes == null)
 				return;
 
-			FlowUnit unit = (FlowUnit)arg.Variables.GetVariable("LinAssist_Flow_IscoFlowUnit").ValueInt;
+			FlowUnit unit = (FlowUnit)new UnitList(arg.Context.TypeData.UnitTableSelection).GetHartUnit(arg.Variables.GetVariable("LinAssist_Flow_IscoFlowUnit").ValueInt);
 			flumes.SelectUnit(unit);
 
 			int nFlumeTypeIndex = arg.Variables.GetVariable("LinAssist_Flow_IscoFlumeTypeList").ValueInt;
