@@ -426,7 +426,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if (iscoList == null)
                 return;
 
-            FlowUnit flowUnit = (FlowUnit)arg.Variables.GetVariable("LinAssist_Flow_IscoFlowUnit").ValueInt;
+            FlowUnit flowUnit = (FlowUnit)new UnitList(arg.Context.TypeData.UnitTableSelection).GetHartUnit(arg.Variables.GetVariable("LinAssist_Flow_IscoFlowUnit").ValueInt);
             iscoList.SelectUnit(flowUnit);
             int selectedFlume = arg.Variables.GetVariable("LinAssist_Flow_IscoFlumeTypeList").ValueInt;
 
