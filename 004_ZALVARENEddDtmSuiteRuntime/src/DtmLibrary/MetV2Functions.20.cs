@@ -633,7 +633,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if (iscoList == null)
                 return;
 
-            FlowUnit flowUnitToUse = (FlowUnit)arg.Variables.GetVariable("LinAssist_Flow_IscoFlowUnit").ValueInt;
+            FlowUnit flowUnitToUse = (FlowUnit)new UnitList(arg.Context.TypeData.UnitTableSelection).GetHartUnit(arg.Variables.GetVariable("LinAssist_Flow_IscoFlowUnit").ValueInt);
             // Selecting the unit first makes the flume calculations below use that flow unit.
             iscoList.SelectUnit(flowUnitToUse); // do this to convert numbers to correct formats  (eg mbar_s = 1022)
 
