@@ -95,7 +95,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         base.commStatus = this.comm.GetCommStatus();
                         if (base.commStatus == 0)
                         {
-                            this.strList[0].Read(this.comm);
+                            if (!this.strList[0].Read(this.comm))
+                            {
+                                this.setError();
+                                break;
+                            }
                             InstanceVariable variable = this.tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(this.tableX.ID, 0));
                             variable.ValueDbl = this.strList[0].X1;
                             variable.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
@@ -161,7 +165,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             int num3 = 2;
                             for (int j = 1; j < this.strList.Length; j++)
                             {
-                                this.strList[j].Read(this.comm);
+                                if (!this.strList[j].Read(this.comm))
+                                {
+                                    this.setError();
+                                    return;
+                                }
                                 InstanceVariable variable = this.tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(this.tableX.ID, num3));
                                 variable.ValueDbl = this.strList[j].X1;
                                 variable.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
