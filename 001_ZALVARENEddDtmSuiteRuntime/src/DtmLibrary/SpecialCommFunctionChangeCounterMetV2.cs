@@ -268,8 +268,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        // As with modules, a failed packet leaves every ChangeCounterCb entry at 0
-                        // without an error.
+                        // As with modules, a failed transfer raises an error and ends the job.
+                        if (commStatus > 1)
+                        {
+                            setError();
+                            break;
+                        }
                         int changeCounterCbValue = 0;
                         if (commStatus == 0)
                         {
