@@ -629,9 +629,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     {
                         InstanceVariable variable = tableCalDate.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableCalDate.ID, i));
                         DateTime cTime;
-                        // A date of 0 means no date was set. The current time is used in that
-                        // case.
-                        if (variable.ValueDbl != 0)
+                        // A date of 0 means no date was set, and a changed point needs a new
+                        // date. The current time is used in both cases.
+                        if (variable.ValueDbl != 0 && checkPoints[i])
                             cTime = DateTime.FromOADate (variable.ValueDbl);
                         else
                             cTime = System.DateTime.Now;
