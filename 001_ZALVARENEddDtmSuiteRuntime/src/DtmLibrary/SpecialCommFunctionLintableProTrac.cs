@@ -316,9 +316,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					for (int idx = 0; idx < usedPoints; idx++)
 					{
 						valueArray[idx] = new LinearisationValues();
-						// X is truncated to an integer here, so both the sort and the value
-						// written back use whole numbers. For example, 12.7 becomes 12.
-						valueArray[idx].SortedXVal = ((int)tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableX.ID, idx)).ValueDbl);
+						// X keeps its fractional part for the sort and the value written back.
+						valueArray[idx].SortedXVal = (tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableX.ID, idx)).ValueDbl);
 						valueArray[idx].SortedYVal = (tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableY.ID, idx)).ValueDbl);
 						if (densityTempLoad)
 							valueArray[idx].SortedTempVal = (tableProcessTemp.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableProcessTemp.ID, idx)).ValueDbl);
@@ -339,7 +338,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 							+ idx.ToString() + ",0,240") );				//Calibration Point X
 						// The sorted values are written back into the local table rows before
 						// being sent, so the local table ends up in the same order as the device.
-						var.ValueInt = valueArray[idx].SortedXVal;
+						var.ValueDbl = valueArray[idx].SortedXVal;
 						comm.SetData((idx * 10) + 1, var.ValueStr);
 
 						var = tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableY.ID, idx));
@@ -609,7 +608,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		/// </summary>
 		private class LinearisationValues : IComparable
 		{
-			private int sortedXVal;
+			private double sortedXVal;
 			private double sortedYVal;
 			private double sortedTempVal;
 			private double sortedCalDate;
@@ -618,7 +617,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			public LinearisationValues()
 			{}
 
-			public int SortedXVal
+			public double SortedXVal
 			{
 				set { sortedXVal = value; }
 				get { return sortedXVal; }
@@ -656,7 +655,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			{
 				if (obj is LinearisationValues)
 				{
-					int tempVal = (obj as LinearisationValues).sortedXVal;
+					double tempVal = (obj as LinearisationValues).sortedXVal;
 					if (tempVal > sortedXVal) return -1;
 					else if (tempVal == sortedXVal) return 0;
 					else return 1;
