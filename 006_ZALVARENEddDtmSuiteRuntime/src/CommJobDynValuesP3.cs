@@ -1344,12 +1344,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                         // This reverses the 12-hour form. Hour 3 with meridiem 1 becomes 15. Hour
                         // 12 with meridiem 1 is already ≥ 12 and stays 12. Hour 12 with meridiem 0
-                        // also stays 12, not 0.
+                        // becomes 0.
                         if (currentTimeFormat == 1)
                         {
                             if (hours < 12)
+                            {
                                 if (meridiem == 1)
                                     hours += 12;
+                            }
+                            else if (hours == 12 && meridiem != 1)
+                                hours = 0;
                         }
 
                         
@@ -1528,8 +1532,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (currentTimeFormat == 1)
                         {
                             if (hours < 12)
+                            {
                                 if (meridiem == 1)
                                     hours += 12;
+                            }
+                            else if (hours == 12 && meridiem != 1)
+                                hours = 0;
                         }
 
                         // An invalid device date falls back to now, which gives a difference near
