@@ -186,12 +186,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             hour = outData[3].GetDataByte;
                             ampm = outData[6].GetDataByte;
                             // Converts a 12-hour reading back to 24 hours, e.g. hour 3 with
-                            // meridiem 1 gives 15. An hour of 12 is left unchanged.
+                            // meridiem 1 gives 15. An hour of 12 with meridiem 0 gives 0.
                             if (timeFormat == 1 && hour < 12)
                             {
                                 if (ampm == 1)
                                     hour += 12;
                             }
+                            else if (timeFormat == 1 && hour == 12 && ampm != 1)
+                                hour = 0;
                             DateTime dt ;
                             // An invalid date from the device, such as month 0, makes the
                             // constructor throw. Falling back to now then yields a difference of
