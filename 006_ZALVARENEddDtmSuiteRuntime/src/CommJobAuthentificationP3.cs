@@ -265,15 +265,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     progressData.AddStep((int)States.initDownloadBlePin, 50, dictionary.Text("Author_sId_160920_071239") + "...");
                     progress = progressData.GetProgressInfo((int)state, comm.GetProgress(), jobType);
 
-                    // Only a 6-character code is sent. For any other length, the packet goes out
-                    // without a parameter and the job still waits for it.
+                    // Only a 6-character code is sent. For any other length, or no code, the job
+                    // ends with an error.
                     if (newBlePw != null && newBlePw.Length == 6)
                     {              
                         sr.PwBle = newBlePw;
 
                         comm.AddParameterG3(1, "BluetoothAccessCode", transactionsList, 1, newBlePw);
+                        state = States.waitingDownloadBlePin;
                     }
-                    state = States.waitingDownloadBlePin;
+                    else
+                    {
+                        lastError = "Invalid access code length";
+                        state = States.doneError;
+                    }
                     break;
 
                 case States.waitingDownloadBlePin:
@@ -310,8 +315,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         newPskPw = newPskPw.Replace("-", "");            
 
                         comm.AddParameterG3(1, "DtlsPsk", transactionsList, 1, newPskPw);
+                        state = States.waitingDownloadPsk;
                     }
-                    state = States.waitingDownloadPsk;
+                    else
+                    {
+                        lastError = "Invalid key length";
+                        state = States.doneError;
+                    }
                     break;
 
                 case States.waitingDownloadPsk:
