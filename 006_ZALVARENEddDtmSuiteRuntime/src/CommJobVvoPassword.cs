@@ -317,7 +317,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                     //Check PSK Password Lenght
-                    if (newPskPw.Length == 24)
+                    if (newPskPw != null && newPskPw.Length == 24)
                     {
 
                         newPskPw = newPskPw.Replace("-", "");
