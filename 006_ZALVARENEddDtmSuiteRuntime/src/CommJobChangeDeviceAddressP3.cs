@@ -495,6 +495,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             lastError = dictionary.Text("authorB_sId_241");
                             state = States.doneError;
                         }
+                        comm.Release();
+                        comm = null;
                     }
                     #endregion
                     break;
@@ -544,6 +546,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 state = States.doneError;
                             }
                         }
+                        comm.Release();
+                        comm = null;
                     }
                     #endregion
                     break;
@@ -610,6 +614,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             lastError = dictionary.Text("authorB_sId_241");
                             state = States.doneError;
                         }
+                        comm.Release();
+                        comm = null;
                     }
                     #endregion
                     break;
@@ -652,6 +658,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             lastError = dictionary.Text("authorB_sId_241");
                             state = States.doneError;
                         }
+                        comm.Release();
+                        comm = null;
                     }
                     #endregion
                     break;
@@ -692,6 +700,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             lastError = dictionary.Text("authorB_sId_241");
                             state = States.doneError;
                         }
+                        comm.Release();
+                        comm = null;
                     }
                     #endregion
                     break;
@@ -728,6 +738,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             lastError = dictionary.Text("authorB_sId_241");
                             state = States.doneError;
                         }
+                        comm.Release();
+                        comm = null;
                     }
                     #endregion
                     break;
