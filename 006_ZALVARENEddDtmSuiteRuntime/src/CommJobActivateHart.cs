@@ -61,6 +61,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
       if (releaseRequest)
       {
         // job wird vom Manager abgebrochen
+        if (state == States.waitingHart || state == States.waitingRestart || state == States.waitingRestartStep2)
+          ResetSpecialMode();
         state = States.doneError;
         lastError = "Canceled";
         Success = false;
@@ -131,7 +133,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 waitTime = DateTime.Now.AddSeconds(30);
                 state = States.waitingRestart;
               }
-              else state = States.doneError;
+              else
+              {
+                ResetSpecialMode();
+                state = States.doneError;
+              }
             }
             break;
 
