@@ -103,6 +103,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 // A cancel request is checked before the switch on every call, so it also stops a
                 // reload or poll that is in progress. The pending packet is not released here.
+                if (this.state == States.waitingStep1 || this.state == States.waitingStep2)
+                    ResetSpecialMode();
                 this.state = States.doneError;
                 lastError = "Canceled";
                 Success = false;
@@ -143,8 +145,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // Disable Error check for Multiple Master I2C
                         if (this.commServer.GetBusTypeParent().ToUpper() == "I2C")
                         {
-                            // The I2C and BLE overrides are undone in waitingStep2 only after busy
-                            // reads 0. An error or cancel before that leaves them set.
+                            // The I2C and BLE overrides are undone in waitingStep2 once busy reads
+                            // 0, or on an error or cancel before that.
                             this.commServer.I2CAsynchronModeInhibition = true;
                             this.commServer.Reconnect();
                         }
@@ -220,6 +222,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                         else
                         {
+                            ResetSpecialMode();
                             this.state = States.doneError;
                         }
                     }
@@ -290,6 +293,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                         else
                         {
+                            ResetSpecialMode();
                             this.state = States.doneError;
                         }
                     }
@@ -527,6 +531,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     break;
             }
         }
+
+        private new void ResetSpecialMode()
+        {
+            if (this.vvo3Index == DtmLibrary.P3Functions.Vvo3IndexNo(DtmLibrary.P3Functions.Vvo3Struct.useDefaultAddress, this.context.DeviceTypeId))
+                base.ResetSpecialMode();
+        }
+
         //
         // Called to release the remaining pending communication channel
         //
