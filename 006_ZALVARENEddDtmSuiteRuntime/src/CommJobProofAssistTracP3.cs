@@ -321,6 +321,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 // A cancel ends the job in doneOK but with Success false, so GetSpecificData still
                 // reports an error.
+                if (state == States.waitingRestart || state == States.waitingRestartStep2 || state == States.waitingRestartTime)
+                    ResetSpecialMode();
                 state = States.doneOK;
                 lastError = "Canceled";
                 this.Success = false;
@@ -332,8 +334,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 case States.initRestart:
                     progress = progressData.GetProgressInfo((int)state, 0, jobType);
-                    // Both bus flags are set before the restart command and cleared only in
-                    // waitingRestartTime; a cancel or error before that leaves them set.
+                    // Both bus flags are set before the restart command and cleared in
+                    // waitingRestartTime, or on a cancel before that.
                     if (commServer.GetBusTypeParent().ToUpper() == "I2C")
                     {
                         //After a restart the I2C-Multiflag is activ=> all comm.-packages ate disturbt + need a long exec-comm time
@@ -535,7 +537,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     break;
             }
         }
-
 
         /// <summary>
         /// try to release all open ressources
