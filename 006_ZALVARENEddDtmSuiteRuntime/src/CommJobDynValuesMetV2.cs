@@ -1030,11 +1030,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					if(ebStat.CommStatus > 0)
 					{
 						SetErrorStat();
+						ret = false;
 					}
+					else
+						ret = true;
 					// The helper is dropped after each cycle, so the next cycle starts a fresh
 					// statistics read.
 					ebStat = null;
-					ret = true;
 				}
 			}
 			return ret;
@@ -1256,7 +1258,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				int commRead;
 				// Parameters 1..8 are only sent when a fresh time reading is needed. Otherwise
-				// trend parameters still start at 8, leaving those numbers unused.
+				// trend parameters still start at 9, leaving those numbers unused.
 				if(newTimeUploadRequired)
 				{
 					//Actual device time
@@ -1276,7 +1278,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						comm.AddParameter(8, 34, true, CommJob.IndexBytes("3"));					
 					}
 				}
-				commRead = 8;
+				commRead = 9;
 				for(int i=0; i<=devData.GetVariable("MaxTbCount").ValueInt-1; i++ )
 				{
 					XmlElement node = dynVarList.SelectSingleNode("DynValues/TB_"+i.ToString("000")) as XmlElement;
