@@ -539,10 +539,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (ebStat.CommStatus > 0)
                     {
                         SetErrorStat();
+                        ready = false;
                     }
+                    else
+                        ready = true;
                     // Cleared so the next cycle starts a fresh collection.
                     ebStat = null;
-                    ready = true;
                 }
             }
             return ready;
