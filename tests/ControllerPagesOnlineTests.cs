@@ -49,6 +49,37 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
+		/// <summary>The plicsmobile's access code job, handed a code of five characters, writes nothing: it reports the failure
+		/// and the device keeps its code.</summary>
+		[Fact]
+		public void AccessCodeJobReportsACodeOfAnotherLengthAsFailed()
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.31.4"), 0))
+			using (SpecialPagesTests.View view = ControllerDeviceAssistantTests.online(device, "PM2", "160763"))
+			{
+				device.SetParameter(bleCodeAddress, Encoding.ASCII.GetBytes("482915"));
+				ZALVAREN.EddDtmSuite.Runtime.DtmContext ctx = AssistantTests.field<ZALVAREN.EddDtmSuite.Runtime.DtmContext>(view.Main, "context");
+				ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables data = AssistantTests.field<ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables>(view.Main, "devData");
+				// a comm server of its own, set up as DtmBo.SetCommunication does
+				ZALVAREN.EddDtmSuite.Runtime.NetCommWrapper server = new ZALVAREN.EddDtmSuite.Runtime.NetCommWrapper(ctx, "EN", data, "VVO", TestDtm.Texts());
+				server.SetAddress(data);
+				Assert.True(server.SetCommunication(new CommDtmStandIn.EthernetChannel(null)));
+				ZALVAREN.EddDtmSuite.Runtime.JobRequestData request = new ZALVAREN.EddDtmSuite.Runtime.JobRequestData
+				{ JobType = ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.authentificationPM2, SpecificData = "<req mode=\"downloadBlePin\" newBlePin=\"13579\"/>" };
+				ZALVAREN.EddDtmSuite.Runtime.CommJob job = new ZALVAREN.EddDtmSuite.Runtime.CommJobAuthentificationPM2(request, server, ctx, data,
+					AssistantTests.field<ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Parameters>(view.Main, "paramList"),
+					AssistantTests.field<ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Transactions>(view.Main, "transactionsList"), TestDtm.Texts());
+				SpecialPagesTests.WaitFor(() => { job.DoJob(); return job.JobState == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobStates.done; }, 20);
+				ZALVAREN.EddDtmSuite.Runtime.CommServiceResult result = new ZALVAREN.EddDtmSuite.Runtime.CommServiceResult();
+				job.GetSpecificData(ref result);
+
+				Assert.Equal(ZALVAREN.EddDtmSuite.Runtime.CommJob.JobStates.done, job.JobState);
+				Assert.False(job.Success);
+				Assert.NotNull(result.ErrInfo);
+				Assert.Equal("482915", Encoding.ASCII.GetString(device.GetParameter(bleCodeAddress)));
+			}
+		}
+
 		/// <summary>The plicsmobile's network access page shows the network access code (PSK) the device holds, in groups of four.</summary>
 		[Fact]
 		public void NetworkAccessPageShowsTheAccessCodeOfThePlicsmobile()
