@@ -121,7 +121,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if (dtmFunctions.IsMet8xx(arg))
                 arg.Variables.GetVariable("LinAssist_VesselTypeUnit").ValueInt = arg.Variables.GetVariable("FbUnitSel", "FB", arg.BlockNo).ValueInt;
             else
-                arg.Variables.GetVariable("LinAssist_VesselTypeUnit").ValueInt = arg.Variables.GetVariable("DeviceUnits_PhysicalValueUnit").ValueInt;
+            {
+                ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariable unitVariable = arg.Variables.GetVariable("DeviceUnits_PhysicalValueUnit");
+                if (unitVariable == null)
+                    unitVariable = arg.Variables.GetVariable("DeviceUnit");
+                if (unitVariable != null)
+                    arg.Variables.GetVariable("LinAssist_VesselTypeUnit").ValueInt = unitVariable.ValueInt;
+            }
 
             arg.Variables.GetVariable("LinAssist_QhOffset").ValueDbl = data.QhOffset;
             // The fading-out variables are always cleared for QH tables, whatever the record held.
