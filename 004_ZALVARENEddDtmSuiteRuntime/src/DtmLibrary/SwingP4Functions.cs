@@ -3303,10 +3303,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
           case "SetupAssist_VerifySafetyParams":
             if (("SilLock_Finish") == arg.ValueToCheck)
               result = (arg.Variables.GetVariable("SetupAssist_SafetyParamsCheck").ValueInt == 1);
-            // This tests the separate not-safety-params check, not the negation of the
-            // safety-params check.
             if (("SetupAssist_FunctionTestFalse") == arg.ValueToCheck)
-              result = (arg.Variables.GetVariable("SetupAssist_NotSafetyParamsCheck").ValueInt != 1);
+              result = (arg.Variables.GetVariable("SetupAssist_SafetyParamsCheck").ValueInt != 1);
             break;
         }
       }
