@@ -161,8 +161,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 float newY = scaledTable.Pts[idx].Y;
                 if (scaledTable.Pts.Count > 2)
                 {
+                    float oldX = scaledTable.Pts[idx].X;
                     scaledTable.Remove(idx);
-                    AddScaledTablePoint(newX, newY);
+                    if (!AddScaledTablePoint(newX, newY))
+                    {
+                        scaledTable.Add(new LinTable.LinPoint(oldX, newY));
+                        return false;
+                    }
                 }
                 else
                 {
@@ -242,6 +247,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         {
             if (idx == scaledTable.Pts.Count - 1)
             {
+                if (scaledTable.Pts.Count <= 2)
+                    return;
                 VesselH = scaledTable.Pts[scaledTable.Pts.Count - 2].X;
             }
             scaledTable.Remove(idx);
