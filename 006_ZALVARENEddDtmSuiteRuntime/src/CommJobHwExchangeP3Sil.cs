@@ -217,8 +217,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
               deviceIdent.fieldBusManufacturerId = DtmMethodsBase.IntParse(dvTechParas[0].Data.ToString());
               deviceIdent.fieldBusDeviceType = DtmMethodsBase.IntParse(dvTechParas[1].Data.ToString());
               deviceIdent.serialnumber = dvTechParas[4].GetDataUInt32;
-              // The measuring type number is taken from the typ field, not from messpr.
-              deviceIdent.measTypeNo = dvTechParas[1].GetDataByte;
+              deviceIdent.measTypeNo = dvTechParas[3].GetDataByte;
               deviceIdent.busType = dvTechParas[2].GetDataByte;
               deviceIdent.subDeviceTypeId = dvTechParas[5].Data.ToString();
 
