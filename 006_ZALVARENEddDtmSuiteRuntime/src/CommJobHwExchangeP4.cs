@@ -217,9 +217,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                             deviceIdent.fieldBusManufacturerId = DtmMethodsBase.IntParse(elements2[0].Data.ToString());
                             deviceIdent.fieldBusDeviceType = DtmMethodsBase.IntParse(elements2[1].Data.ToString());
                             deviceIdent.serialnumber = elements2[4].GetDataUInt32;
-                            // The measuring type number is taken from the same "typ" element as
-                            // fieldBusDeviceType, read as a byte.
-                            deviceIdent.measTypeNo = elements2[1].GetDataByte;
+                            deviceIdent.measTypeNo = elements2[3].GetDataByte;
                             deviceIdent.busType = elements2[2].GetDataByte;
                             deviceIdent.subDeviceTypeId = elements2[5].Data.ToString();
                             // Bus type 1 selects the HART unit table. Every other value selects
