@@ -791,12 +791,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 return false;
             }
 
-            // Only completion of the close request is checked; its communication status is not
-            // evaluated.
             if (comm.PollAsync() == true)
             {
-                loop = true;
-                return true;
+                commStatus = comm.GetCommStatus();
+                if (commStatus == 0)
+                {
+                    loop = true;
+                    return true;
+                }
+                setErrorStat();
+                return false;
             }
 
             return false;
@@ -916,9 +920,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         public override void GetSpecificData(ref CommServiceResult res)
         {
-            // The curve and counters are reported only when the last communication status was 0;
-            // otherwise the status code and last error are returned.
-            if (commStatus == 0)
+            // The curve and counters are reported only when the last communication status was 0
+            // and the job did not end in error; otherwise the status code and last error are returned.
+            if (commStatus == 0 && state != States.doneError)
             {
                 res.SpecificData = String.Format("<FalseEchoCurveBlob ChangeCounterFalseSignalAdministrator=\"{0}\" FalseEchoBlob_ChangeCounter=\"{1}\">{2}</FalseEchoCurveBlob>",
                     devData.GetVariable("ChangeCounterFalseSignalAdministrator").ValueStr, devData.GetVariable("FalseEchoBlob_ChangeCounter").ValueStr, devData.GetVariable("FalseEchoCurveBlob").ValueStr);
