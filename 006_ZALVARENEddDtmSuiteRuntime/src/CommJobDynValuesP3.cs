@@ -80,6 +80,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         private string newSimulationXml;
         private bool simulationChanged = false;
         private bool simulationRangesLoaded = false;
+        private string simulationListBackup;
 
         public CommJobDynValuesP3(JobRequestData initData, NetCommWrapper commServer, InstanceVariables devData, Parameters parList, Transactions transactionsList, DtmContext context, TextProvider dictionary)
             : base(initData, commServer, dictionary)
@@ -1072,9 +1073,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 foreach (XmlElement dynValue in dynVarList.SelectNodes("DynValues/DynVal"))
                 {
                     string active = this.requestManager.IsActive(dynValue.GetAttribute("name")) ? "1" : "0";
-                    dynValue.SetAttribute("active", active);
                     if (active == "1")
                     {
+                        dynValue.SetAttribute("active", active);
                         string sref = dynValue.GetAttribute("statusReference");
                         if (sref != "")
                         {
@@ -1598,6 +1599,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 XmlDocument valuesXml = new XmlDocument();
                 valuesXml.LoadXml(this.newSimulationXml);
+                simulationListBackup = dynVarList.OuterXml;
 
                 // SimulationOff switches off every item that is active in the current list,
                 // ignoring the content of the new XML.
@@ -1742,6 +1744,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             count++;
                         }
                     }
+                    if (dynVarList.SelectSingleNode("DynValues/DynVal[@simulationActive=\"1\"]") != null)
+                        releaseActionRequired = true;
                 }
                     // Nothing changed, so nothing is sent and the state machine moves on in the
                     // same call.
@@ -1759,7 +1763,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 if (comm.PollAsync())
                 {
                     commStatus = comm.GetCommStatus();
-                    return true;
+                    if (commStatus == 0 || commStatus == 1)
+                        return true;
+                    dynVarList.LoadXml(simulationListBackup);
+                    lastError = "E" + commStatus.ToString() + "\n" + comm.GetErrorText();
+                    this.Success = false;
+                    state = States.done;
                 }
             }
             return false;
