@@ -170,8 +170,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
                     case States.commStatisics:
                         if (CommStatistics()) {
-                            state = States.setTime;
-                            StateInitialized = false;
+                            if (state != States.done) {
+                                state = States.setTime;
+                                StateInitialized = false;
+                            }
                         }
                         break;
                     case States.setTime:
