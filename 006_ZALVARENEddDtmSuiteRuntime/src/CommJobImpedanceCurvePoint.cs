@@ -208,8 +208,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						done = true;
 						break;
 
-					// Status values other than 0 to 3 leave the state at waitCheckReady with no
-					// pending packet. The next PollAsync call then polls the old packet again.
+					// Status values other than 0 to 3 poll again like 0.
 					case States.waitCheckReady:
 						if (comm.PollAsync()) 
 						{
@@ -225,6 +224,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								// = 1 Maximum content upload
 								// = 2 ERROR
 								// = 3 Transmission interrupted
+								state = States.checkReady;
 								if (curveStatus.Status == 0)
 								{
 									// Busy: the status is read again at once, with no delay
