@@ -472,6 +472,26 @@ namespace EddDtmSuite.Tests
 			Assert.Equal(new[] { 0, 3 }, deviceStates);
 		}
 
+		/// <summary>A lock job that is released before it has locked the device reports no success, and the device stays open.</summary>
+		[Fact]
+		public void LockJobReleasedBeforeItEndsReportsNoSuccess()
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.0.93"), 0) { UserPin = 4711 })
+			{
+				DtmContext ctx = TestDtm.Context("P3Bar", "40081");
+				ctx.Plattform = "P3";
+				InstanceVariables data = variables("Serialnumber");
+				JobRequestData request = new JobRequestData { JobType = CommJob.JobTypes.lockingP3, SpecificData = "<req action=\"5\" pin=\"4711\"/>" };
+				CommJobLockingP3 job = new CommJobLockingP3(request, commServer(ctx, data, device), ctx, data, new Parameters(), new Transactions(), TestDtm.Texts());
+				job.PrepareToRelease();
+
+				CommServiceResult result = runJob(job);
+
+				Assert.Equal(0, result.Success);
+				Assert.Equal(0, device.LockState);
+			}
+		}
+
 		/// <summary>
 		/// The context of a ProTrac; its DTM folder holds the device description's pages the ProTrac assistants look up
 		/// (given as "Name:Parameter" of their one text field, or "Name" of a special page), beside the DTM's own data.
