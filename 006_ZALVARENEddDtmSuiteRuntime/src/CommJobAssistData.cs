@@ -764,8 +764,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 			if (comm.PollAsync())
 			{
-				loop = true;
-				return true;
+				commStatus = comm.GetCommStatus();
+				if (commStatus == 0)
+				{
+					loop = true;
+					return true;
+				}
+				setErrorStat();
 			}
 			return false;
 		}
