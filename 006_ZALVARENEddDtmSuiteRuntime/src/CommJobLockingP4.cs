@@ -904,9 +904,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
             gsdRes.Action = action;
             
 
-            // commStatus holds the status of the last finished packet. A cancelled job can still
-            // report success here when its last packet succeeded.
-            if (this.commStatus == 0) {
+            // commStatus holds the status of the last finished packet; a job that ended in error
+            // reports no success even when its last packet succeeded.
+            if (this.commStatus == 0 && this.state != States.doneError) {
                 gsdRes.Success = this.actionSuccessful;                       
                 gsdRes.State = this.silState;
                 gsdRes.VerifySilConstant = this.verificationStringConstant;
