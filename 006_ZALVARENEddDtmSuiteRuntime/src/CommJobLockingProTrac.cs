@@ -738,9 +738,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             CsrLocking loc = new CsrLocking();
             loc.Action = this.action;
-            // commStatus holds the status of the last packet that was polled, so success here
-            // reflects the final exchange, not every step.
-            if (commStatus == 0)
+            // commStatus holds the status of the last packet that was polled; a job that ended in
+            // error reports no success even when that packet succeeded.
+            if (commStatus == 0 && state != States.doneError)
             {
                 loc.Success = this.actionSuccessful;
                 loc.State = this.silState;
