@@ -208,7 +208,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		/// </summary>
 		public override void GetSpecificData(ref CommServiceResult  res) 
 		{
-			if (commStatus == ((int)NetCommWrapper.VVOCommState.OK)) 
+			if (commStatus == ((int)NetCommWrapper.VVOCommState.OK) && state == States.doneOK) 
 			{
 				LinearizationAssiDownloadData data = new LinearizationAssiDownloadData();
 				res.SpecificData = data.Serialize();
