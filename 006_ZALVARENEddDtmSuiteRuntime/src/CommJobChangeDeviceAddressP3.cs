@@ -115,11 +115,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case "changeAddress":      // ChangeAddress
                     this.busType = xml.DocumentElement.GetAttribute("bustype"); // mandatory
                     // GetAttribute returns an empty string for a missing attribute, never null, so
-                    // a missing attribute overwrites the defaults with "". For Modbus, an empty
+                    // a missing address attribute overwrites its default with "". For Modbus, an empty
                     // address means "keep the stored value" further on.
                     if (xml.DocumentElement.GetAttribute("address") != null) this.address = xml.DocumentElement.GetAttribute("address");
                     if (xml.DocumentElement.GetAttribute("addressLevelmaster") != null) this.addressLevelmaster = xml.DocumentElement.GetAttribute("addressLevelmaster");
-                    if (xml.DocumentElement.GetAttribute("loopCurrentMode") != null) this.loopCurrentMode = xml.DocumentElement.GetAttribute("loopCurrentMode");
+                    if (xml.DocumentElement.HasAttribute("loopCurrentMode")) this.loopCurrentMode = xml.DocumentElement.GetAttribute("loopCurrentMode");
                     this.state = States.startAddrChange;
                     break;
                 default:
@@ -495,6 +495,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             lastError = dictionary.Text("authorB_sId_241");
                             state = States.doneError;
                         }
+                        comm.Release();
+                        comm = null;
                     }
                     #endregion
                     break;
@@ -544,6 +546,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 state = States.doneError;
                             }
                         }
+                        comm.Release();
+                        comm = null;
                     }
                     #endregion
                     break;
@@ -610,6 +614,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             lastError = dictionary.Text("authorB_sId_241");
                             state = States.doneError;
                         }
+                        comm.Release();
+                        comm = null;
                     }
                     #endregion
                     break;
@@ -652,6 +658,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             lastError = dictionary.Text("authorB_sId_241");
                             state = States.doneError;
                         }
+                        comm.Release();
+                        comm = null;
                     }
                     #endregion
                     break;
@@ -692,6 +700,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             lastError = dictionary.Text("authorB_sId_241");
                             state = States.doneError;
                         }
+                        comm.Release();
+                        comm = null;
                     }
                     #endregion
                     break;
@@ -728,6 +738,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             lastError = dictionary.Text("authorB_sId_241");
                             state = States.doneError;
                         }
+                        comm.Release();
+                        comm = null;
                     }
                     #endregion
                     break;

@@ -150,8 +150,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
               deviceIdent.measTypeId = hardwareExchangeMeasType();
               comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
               comm.AddParameterG3(1, 1);
-              // SON and CAL set doneError here, but state is overwritten just after the switch,
-              // and comm has then only the first parameter.
+              // SON and CAL set doneError here; only the other types add the second parameter
+              // to comm.
               switch (deviceIdent.measTypeId)
               {
                 case "PULS":
@@ -186,9 +186,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                   state = States.doneError;
                   break;
               }
-              // This runs for every measuring type, so it replaces the doneError set by SON or CAL
-              // above.
-              state = States.readElectronicsVariantResp;
+              // This runs only when no doneError was set above.
+              if (state != States.doneError)
+                state = States.readElectronicsVariantResp;
             }
             else
             {
@@ -217,8 +217,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
               deviceIdent.fieldBusManufacturerId = DtmMethodsBase.IntParse(dvTechParas[0].Data.ToString());
               deviceIdent.fieldBusDeviceType = DtmMethodsBase.IntParse(dvTechParas[1].Data.ToString());
               deviceIdent.serialnumber = dvTechParas[4].GetDataUInt32;
-              // The measuring type number is taken from the typ field, not from messpr.
-              deviceIdent.measTypeNo = dvTechParas[1].GetDataByte;
+              deviceIdent.measTypeNo = dvTechParas[3].GetDataByte;
               deviceIdent.busType = dvTechParas[2].GetDataByte;
               deviceIdent.subDeviceTypeId = dvTechParas[5].Data.ToString();
 
@@ -1317,10 +1316,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 else if (comm.GetCommStatus() == 1)
                 {
                     // Parameter error 136 on action 8 ends the sequence without an error text. Any
-                    // other status 1 leaves the state unchanged, so the same response is polled
-                    // again.
+                    // other status 1 ends the sequence with an error.
                     if (comm.GetParameterStatus(1) == 136 && actionType == 8) { //Error: "device not authorized"
                         state = sqStates.ready;
+                    }
+                    else
+                    {
+                        setError(arg.Dictionary.Text("104"));
                     }
                 }
                 else

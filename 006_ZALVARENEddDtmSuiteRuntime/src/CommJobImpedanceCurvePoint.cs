@@ -208,8 +208,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						done = true;
 						break;
 
-					// Status values other than 0 to 3 leave the state at waitCheckReady with no
-					// pending packet. The next PollAsync call then polls the old packet again.
+					// Status values other than 0 to 3 poll again like 0.
 					case States.waitCheckReady:
 						if (comm.PollAsync()) 
 						{
@@ -225,6 +224,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								// = 1 Maximum content upload
 								// = 2 ERROR
 								// = 3 Transmission interrupted
+								state = States.checkReady;
 								if (curveStatus.Status == 0)
 								{
 									// Busy: the status is read again at once, with no delay
@@ -242,8 +242,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								if (curveStatus.Status == 3)
 								{
 									// Transmission interrupted: the job still sends the finished
-									// message. It then goes on to decode whatever was collected,
-									// which is nothing at this point.
+									// message. With nothing collected at this point, it then
+									// ends with an error.
 									state = States.terminate;
 								}
 							}
@@ -406,8 +406,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						break;
 
 					case States.evalResultData:
-						EvalResultData();
-						state = States.doneOk;
+						if (responseData.Count == 0)
+						{
+							state = States.doneError;
+						}
+						else
+						{
+							EvalResultData();
+							state = States.doneOk;
+						}
 						done = true;
 						break;
 

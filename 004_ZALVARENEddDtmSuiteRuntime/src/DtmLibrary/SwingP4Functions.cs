@@ -910,9 +910,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         ProofTestAssistantVisualInspection(arg),
         ProofTestAssistantFaultCurrentMax(arg),
         ProofTestAssistantFaultCurrentMin(arg),
-        ProofTestAssistantOutputValueCovered(arg),
+        ProofTestAssistantCurrentValueCovered(arg),
         ProofTestAssistantOutputValueUncovered(arg),
-        ProofTestAssistantCurrentValueCovered(arg)
+        ProofTestAssistantCurrentValueCovered2(arg)
       };
     }
 
@@ -1989,8 +1989,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     [DtmFunction("Seiten Burst Message: Sichtbarkeit Trigger level"), UsedVariables(new string[3] { "HartBurstModeControl_Msg0_BurstTriggerMode", "HartBurstModeControl_Msg1_BurstTriggerMode", "HartBurstModeControl_Msg2_BurstTriggerMode" }), UsedFunctions(new string[0] { })]
     public override bool HartBurstMsgTriggerValueVisible(DtmMethodArgument arg, int msgNo)
     {
-			// Trigger mode 1 and burst command 48 both hide the trigger level.
-			return arg.Variables.GetVariable(string.Format("HartBurstModeControl_Msg{0}_BurstTriggerMode", msgNo)).ValueInt != 1 &&
+			// Trigger mode 0 (Continuous) and burst command 48 both hide the trigger level.
+			return arg.Variables.GetVariable(string.Format("HartBurstModeControl_Msg{0}_BurstTriggerMode", msgNo)).ValueInt != 0 &&
         arg.Variables.GetVariable(string.Format("HartBurstModeControl_Msg{0}_BurstCommandNumber", msgNo)).ValueInt != 48; //Minimum Current Detected
     }
 
@@ -2203,7 +2203,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
       // The branches must stay in descending order because each one only tests a lower bound. For
       // example, 8018 would also pass the "> 3000" test if that test came first.
-      if (resetValue > 8001)
+      if (resetValue > 8001 && resetValue != 8035)
       {
 				//ResetSignalProcessing [8018] 
 				vvo3Index = Vvo3IndexNo(Vvo3Struct.SignalProcessingReset, context.DeviceTypeId);
@@ -3260,6 +3260,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
       arg.Variables.GetVariable("ProofAssist_Pin").ValueStr = "";
 
       arg.Variables.GetVariable("ProofAssist_CurrentValueCoveredCheck").ValueInt = 0;
+      arg.Variables.GetVariable("ProofAssist_CurrentValueCovered2Check").ValueInt = 0;
       arg.Variables.GetVariable("ProofAssist_CurrentValueUncovered2Check").ValueInt = 0;
       arg.Variables.GetVariable("ProofAssist_CurrentValueUncoveredCheck").ValueInt = 0;
 			arg.Variables.GetVariable("ProofAssist_FaultCurrentMaxCheck").ValueInt = 0;
@@ -3302,10 +3303,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
           case "SetupAssist_VerifySafetyParams":
             if (("SilLock_Finish") == arg.ValueToCheck)
               result = (arg.Variables.GetVariable("SetupAssist_SafetyParamsCheck").ValueInt == 1);
-            // This tests the separate not-safety-params check, not the negation of the
-            // safety-params check.
             if (("SetupAssist_FunctionTestFalse") == arg.ValueToCheck)
-              result = (arg.Variables.GetVariable("SetupAssist_NotSafetyParamsCheck").ValueInt != 1);
+              result = (arg.Variables.GetVariable("SetupAssist_SafetyParamsCheck").ValueInt != 1);
             break;
         }
       }

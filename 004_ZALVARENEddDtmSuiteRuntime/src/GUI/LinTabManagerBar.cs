@@ -105,12 +105,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             CalculateToScaledTank();
         }
         /// <summary>
-        /// Here the whole-tank volume is taken as Scale100 - Scale0, with no extrapolation from the
-        /// adjustment points.
+        /// Here the whole-tank volume is extrapolated from Scale100 - Scale0 over the volume share
+        /// between the adjustment points.
         /// </summary>
         public void CalculateToScaledTank()
         {
-            vesselVol = Scale100 - Scale0;
+            float spanVol = Scale100 - Scale0;
+            float usedPercent = percentTable.Pts.Count > 1 ? GetUsedVolumePercent() : 0;
+            vesselVol = usedPercent > 0 ? spanVol * 100 / usedPercent : spanVol;
             scaledTable = new LinTable(percentTable.Pts.Count);
             for (int i = 0; i < percentTable.Pts.Count; i++)
             {
@@ -119,9 +121,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 scaledTable.Pts[i].X = newX;
                 scaledTable.Pts[i].Y = newY;
             }
-           // Makes Scale100 mean the whole-tank volume again.
-           Scale100 = vesselVol;
-
         }
         public float GetUsedVolumePercent()
         {
@@ -210,8 +209,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 float newY = scaledTable.Pts[idx].Y;
                 if (scaledTable.Pts.Count > 2)
                 {
+                    float oldX = scaledTable.Pts[idx].X;
                     scaledTable.Remove(idx);
-                    AddScaledTablePoint(newX, newY);
+                    if (!AddScaledTablePoint(newX, newY))
+                    {
+                        scaledTable.Add(new LinTable.LinPoint(oldX, newY));
+                        return false;
+                    }
                 }
                 else
                 {
@@ -337,6 +341,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         {
             if (idx == scaledTable.Pts.Count - 1)
             {
+                if (scaledTable.Pts.Count <= 2)
+                    return;
                 VesselH = scaledTable.Pts[scaledTable.Pts.Count - 2].X;
             }
             scaledTable.Remove(idx);
