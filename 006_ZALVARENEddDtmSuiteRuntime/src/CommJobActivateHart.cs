@@ -165,16 +165,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
               if (commStatus == 0)
               {
                 // I2C enable asynchron mode
-                if (commServer.GetBusTypeParent().ToUpper() == "I2C")
-                {
-                  commServer.I2CAsynchronModeInhibition = false;
-                  commServer.Reconnect();
-                }
-				if (commServer.GetBusTypeParent().ToUpper() == "BLE")
-				{
-				  commServer.EncryptionSuppression = false;
-				  commServer.Reconnect();
-				}
+                ResetSpecialMode();
 				state = States.doneOK;
               }
               else

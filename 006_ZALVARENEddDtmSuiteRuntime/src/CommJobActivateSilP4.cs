@@ -183,16 +183,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // the I2C or BLE modes switched back off.
                             if (comm.GetDataInt(1) == 0)
                             {
-                                if (commServer.GetBusTypeParent().ToUpper() == "I2C")
-                                {
-                                    commServer.I2CAsynchronModeInhibition = false;
-                                    commServer.Reconnect();
-                                }
-                                if (commServer.GetBusTypeParent().ToUpper() == "BLE")
-                                {
-                                    commServer.EncryptionSuppression = false;
-                                    commServer.Reconnect();
-                                }
+                                ResetSpecialMode();
                                 state = States.reloadState;
                             }
                             else

@@ -538,6 +538,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             }
         }
 
+
         /// <summary>
         /// try to release all open ressources
         /// </summary>

@@ -257,22 +257,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     this.devData.GetVariable("EventHistory").ValueStr = "";
                                 }
 
-                                if (this.vvo3Index == DtmLibrary.P3Functions.Vvo3IndexNo(DtmLibrary.P3Functions.Vvo3Struct.useDefaultAddress, this.context.DeviceTypeId))
-                                {
-                                    // Reset to error check in I2C mode
-                                    if (this.commServer.GetBusTypeParent().ToUpper() == "I2C")
-                                    {
-                                        this.commServer.I2CAsynchronModeInhibition = false;
-                                        this.commServer.Reconnect();
-                                    }
-
-                                    // Reset to encryption in BLE mode
-                                    if (this.commServer.GetBusTypeParent().ToUpper() == "BLE")
-                                    {
-                                        this.commServer.EncryptionSuppression = false;
-                                        this.commServer.Reconnect();
-                                    }
-                                }
+                                // Reset to error check in I2C mode and to encryption in BLE mode
+                                ResetSpecialMode();
 
                                 this.state = States.reload;
                             }
