@@ -893,23 +893,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			}
 			arg.Variables.GetVariable("LinAssist_IsDistanceMeasurement").ValueInt = (int)this2.IsDistanceMeasurement;
 			
-			DtmMethodsBase functionsByNamespace = DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace);
-			if (functionsByNamespace.IsMet8xx(arg))
-			{
-				arg.Variables.GetVariable("LinAssist_VesselTypeUnit").ValueInt=arg.Variables.GetVariable("FbUnitSel", "FB", arg.BlockNo).ValueInt;
-			}
-			else
-			{
-				ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariable unitVariable = arg.Variables.GetVariable("DeviceUnits_PhysicalValueUnit");
-				if (unitVariable == null)
-				{
-					unitVariable = arg.Variables.GetVariable("DeviceUnit");
-				}
-				if (unitVariable != null)
-				{
-					arg.Variables.GetVariable("LinAssist_VesselTypeUnit").ValueInt = unitVariable.ValueInt;
-				}
-			}
+			DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace).SetLinAssistVesselTypeUnit(arg);
 			
 			arg.Variables.GetVariable("LinAssist_FadingOutH1").ValueDbl = 0.0;
 			arg.Variables.GetVariable("LinAssist_FadingOutH2").ValueDbl = 0.0;

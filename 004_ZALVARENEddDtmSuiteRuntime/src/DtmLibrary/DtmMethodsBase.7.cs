@@ -277,6 +277,36 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
 
 
 		/// <summary>
+		/// Sets the vessel unit of a restored linearisation record: a Met8xx function block's unit,
+		/// else the device's physical-value unit, or DeviceUnit where the device has none.
+		/// </summary>
+		internal void SetLinAssistVesselTypeUnit(DtmMethodArgument arg) {
+			if (IsMet8xx(arg)) {
+				arg.Variables.GetVariable("LinAssist_VesselTypeUnit").ValueInt = arg.Variables.GetVariable("FbUnitSel", "FB", arg.BlockNo).ValueInt;
+				return;
+			}
+			InstanceVariable unitVariable = arg.Variables.GetVariable("DeviceUnits_PhysicalValueUnit") ?? arg.Variables.GetVariable("DeviceUnit");
+			if (unitVariable != null)
+				arg.Variables.GetVariable("LinAssist_VesselTypeUnit").ValueInt = unitVariable.ValueInt;
+		}
+
+		/// <summary>
+		/// Reads the stored table of the current function block. It sits in the LT block numbered
+		/// function block + 127, so block 1 reads LT block 128; exactly 33 points are read, with IDs
+		/// LinTabX0..LinTabX32 and LinTabY0..LinTabY32.
+		/// </summary>
+		private static void readFunctionBlockLinTable(DtmMethodArgument arg, double[] xData, double[] yData) {
+			int blockNo = arg.BlockNo + 127;
+			InstanceVariableArray tabx = arg.Variables.GetVariable("LinTabX", "LT", blockNo) as InstanceVariableArray;
+			InstanceVariableArray taby = arg.Variables.GetVariable("LinTabY", "LT", blockNo) as InstanceVariableArray;
+
+			for (int i = 0; i < 33; i++) {
+				xData[i] = tabx.Variables.GetItemByID("LinTabX" + i.ToString()).ValueDbl;
+				yData[i] = taby.Variables.GetItemByID("LinTabY" + i.ToString()).ValueDbl;
+			}
+		}
+
+		/// <summary>
 		/// Builds the manager from the stored 33-point table of the current function block, with
 		/// units, adjustment and scaling read from that block. Always returns true.
 		/// </summary>
@@ -324,18 +354,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
 
 			double[] xData = new double[33];
 			double[] yData = new double[33];
-
-			// The table sits in the LT block numbered function block + 127, so block 1 reads LT
-			// block 128.
-			int blockNo = arg.BlockNo + 127;
-			InstanceVariableArray tabx = arg.Variables.GetVariable("LinTabX", "LT", blockNo) as InstanceVariableArray;
-			InstanceVariableArray taby = arg.Variables.GetVariable("LinTabY", "LT", blockNo) as InstanceVariableArray;
-
-			// Exactly 33 points are read, with IDs LinTabX0..LinTabX32 and LinTabY0..LinTabY32.
-			for (int i = 0; i < 33; i++) {
-				xData[i] = tabx.Variables.GetItemByID("LinTabX" + i.ToString()).ValueDbl;
-				yData[i] = taby.Variables.GetItemByID("LinTabY" + i.ToString()).ValueDbl;
-			}
+			readFunctionBlockLinTable(arg, xData, yData);
 
 			// The span is min − max, and distance measurement flips the sign. For example, min 0.5
 			// and max 4.5 give −4 for level and 4 for distance.
@@ -482,15 +501,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
 
 			double[] xData = new double[33];
 			double[] yData = new double[33];
-
-			int blockNo = arg.BlockNo + 127;
-			InstanceVariableArray tabx = arg.Variables.GetVariable("LinTabX", "LT", blockNo) as InstanceVariableArray;
-			InstanceVariableArray taby = arg.Variables.GetVariable("LinTabY", "LT", blockNo) as InstanceVariableArray;
-
-			for (int i = 0; i < 33; i++) {
-				xData[i] = tabx.Variables.GetItemByID("LinTabX" + i.ToString()).ValueDbl;
-				yData[i] = taby.Variables.GetItemByID("LinTabY" + i.ToString()).ValueDbl;
-			}
+			readFunctionBlockLinTable(arg, xData, yData);
 
 			double heightDifference = adjustMin - adjustMax;
 			if (isDistanceMeasure) {

@@ -172,16 +172,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             arg.Variables.GetVariable("LinAssist_IsDistanceMeasurement").ValueInt = data.IsDistanceMeasurement;
 
             DtmMethodsBase dtmFunctions = DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace);
-            if (dtmFunctions.IsMet8xx(arg))
-                arg.Variables.GetVariable("LinAssist_VesselTypeUnit").ValueInt = arg.Variables.GetVariable("FbUnitSel", "FB", arg.BlockNo).ValueInt;
-            else
-            {
-                ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariable unitVariable = arg.Variables.GetVariable("DeviceUnits_PhysicalValueUnit");
-                if (unitVariable == null)
-                    unitVariable = arg.Variables.GetVariable("DeviceUnit");
-                if (unitVariable != null)
-                    arg.Variables.GetVariable("LinAssist_VesselTypeUnit").ValueInt = unitVariable.ValueInt;
-            }
+            dtmFunctions.SetLinAssistVesselTypeUnit(arg);
 
             arg.Variables.GetVariable("LinAssist_FadingOutH1").ValueDbl = data.FadingOutH1;
             arg.Variables.GetVariable("LinAssist_FadingOutH2").ValueDbl = data.FadingOutH2;
