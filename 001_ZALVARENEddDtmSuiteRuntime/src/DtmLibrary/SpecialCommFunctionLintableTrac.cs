@@ -287,8 +287,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             sortedValues[i] = new LinearisationValues();
             // The sort key is the full X value, fractional part included.
             // Array.Sort is not stable, so rows with equal keys may come out in any order.
-            sortedValues[i].SortedXVal = (int)tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableX.ID, i)).ValueDbl;
-            sortedValues[i].ExactXVal = tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableX.ID, i)).ValueDbl;
+            sortedValues[i].SortedXVal = tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableX.ID, i)).ValueDbl;
             sortedValues[i].SortedYVal = tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableY.ID, i)).ValueDbl;
             if (app == "Density") sortedValues[i].SortedTempVal = tableProcessTemp.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableProcessTemp.ID, i)).ValueDbl;
             sortedValues[i].SortedActive = tableActive.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableActive.ID, i)).ValueInt;
@@ -306,7 +305,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
               comm.AddParameterG3(i, 4955 + i);
 
             requestData = new VvoStructElement[this.structElements];
-            requestData[0] = new VvoStructElement("InValue", "FLOAT", (object)sortedValues[i].ExactXVal);
+            requestData[0] = new VvoStructElement("InValue", "FLOAT", (object)sortedValues[i].SortedXVal);
             requestData[1] = new VvoStructElement("OutValue", "FLOAT", (object)sortedValues[i].SortedYVal);
             requestData[2] = new VvoStructElement("Mode", "UBYTE", (object)sortedValues[i].SortedActive);
             // A calibration date of 0 means none was set, and the current time is sent instead.
@@ -523,23 +522,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
  
     private class LinearisationValues : IComparable
     {
-        private int sortedXVal;
-        private double exactXVal;
+        private double sortedXVal;
         private double sortedYVal;
         private double sortedTempVal;
         private double sortedCalDate;
         private int sortedActive;
         public LinearisationValues() { }
 
-        public int SortedXVal
+        public double SortedXVal
         {
             get { return sortedXVal; }
             set { sortedXVal = value; }
-        }
-        public double ExactXVal
-        {
-            get { return exactXVal; }
-            set { exactXVal = value; }
         }
         public double SortedYVal
         {
@@ -570,10 +563,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             if (obj is LinearisationValues)
             {
-                double i = (obj as LinearisationValues).exactXVal;
-                if (i > exactXVal)
+                double i = (obj as LinearisationValues).sortedXVal;
+                if (i > sortedXVal)
                     return -1;
-                else if (i == exactXVal)
+                else if (i == sortedXVal)
                     return 0;
                 else
                     return 1;
