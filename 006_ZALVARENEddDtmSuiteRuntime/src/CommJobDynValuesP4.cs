@@ -1407,7 +1407,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							count ++;
 						}
 					}
-					foreach (XmlElement node in dynVarList.SelectNodes("DynValues/DynVal[@simulationActive=\"1\"]"))
+					if (dynVarList.SelectSingleNode("DynValues/DynVal[@simulationActive=\"1\"]") != null)
 						simuActive = true;
 				}
 				if (count > 0)

@@ -505,10 +505,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							// goes on to the level data, 2 fails and 3 closes the transfer. Any
 							// other value polls again like 0.
 							state = States.checkReady;
-							if (curveStatus.Status == 0)
-							{
-								state = States.checkReady;
-							}
 
 							if (curveStatus.Status == 1)
 							{

@@ -224,13 +224,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								// = 1 Maximum content upload
 								// = 2 ERROR
 								// = 3 Transmission interrupted
+								// Busy, or any other status: the status is read again at once,
+								// with no delay between reads.
 								state = States.checkReady;
-								if (curveStatus.Status == 0)
-								{
-									// Busy: the status is read again at once, with no delay
-									// between reads.
-									state = States.checkReady;
-								}
 								if (curveStatus.Status == 1)
 								{
 									state = States.packetCount;
