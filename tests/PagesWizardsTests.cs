@@ -90,7 +90,7 @@ namespace EddDtmSuite.Tests
 		}
 
 		/// <summary>The comm server on the frame's Ethernet channel to the device, set up as DtmBo.SetCommunication does.</summary>
-		private static NetCommWrapper commServer(DtmContext ctx, InstanceVariables data, FieldDevice device)
+		internal static NetCommWrapper commServer(DtmContext ctx, InstanceVariables data, FieldDevice device)
 		{
 			if (data.GetVariable("TargetAddress") == null)
 				data.Variables.Add(new InstanceVariable("TargetAddress", InstanceVariables.InstanceDataTypes.Ascii));
