@@ -50,10 +50,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			XmlDocument xmlDoc = new XmlDocument();
 			xmlDoc.LoadXml( initData.SpecificData);
 			string idString = xmlDoc.DocumentElement.GetAttribute("ParameterData");
-			string[] split = idString.Split( splitChar);
+			string[] split = idString.Split( splitChar, StringSplitOptions.RemoveEmptyEntries);
 
 			parameterNr = int.Parse( split[0]);
-			// A trailing ';' produces an empty last entry, and int.Parse then throws.
+			// Empty entries, such as the one after a trailing ';', are dropped before parsing.
 			index = new int[split.Length - 1];
 			for( int i = 1; i < split.Length; ++i)
 			{
