@@ -279,7 +279,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.doneOk:
 
                     progress = new ProgressInfo(jobType, "", 100, false);
-                    Success = true;
+                    Success = commStatus == (int)NetCommWrapper.VVOCommState.OK;
                     jobDone = true;
                     break;
             }
