@@ -259,6 +259,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 							//Gruppieren der SIL Parameter
 							ArrayList groupElements = new ArrayList();
 							ArrayList groupIds = new ArrayList();
+							ArrayList groupMarkers = new ArrayList();
 
 							// One marker element is added per verify group. groupElements[index]
 							// always points at the last node inserted for that group, so
@@ -273,6 +274,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 
 								groupElements.Add(groupElement);
 								groupIds.Add(verifyGroup.Id);
+								groupMarkers.Add(groupElement);
 
 								groupSafeParams.AppendChild(groupElement);
 							}
@@ -335,7 +337,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 
 							// Marker elements whose name begins with "G" are removed again after
 							// sorting, so for those groups only the sorted parameters remain.
-							foreach(XmlElement groupEl in groupElements) {
+							foreach(XmlElement groupEl in groupMarkers) {
 								if(groupEl.Name.StartsWith("G")) {
 									groupSafeParams.RemoveChild(groupEl);
 								}
