@@ -220,11 +220,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 };
                                 break;
                         }
+                        commStatus = comm.GetCommStatus();
+                        if (commStatus != (int)NetCommStatus.OK)
+                        {
+                            state = States.doneError;
+                            break;
+                        }
                         comm.GetDataStructG3(1, ref outData);
-                        // The value is always read as a float, including for the coverage and
-                        // switching states, whose value element is declared as UBYTE. The comm
-                        // status is not checked in this step.
-                        simuValue = outData[1].GetDataFloat.ToString();
+                        // The coverage and switching states carry a byte value; all others a float.
+                        if (simuParName == "SimulationCoverageState" || simuParName == "SimulationSwitchingState")
+                            simuValue = outData[1].GetDataByte.ToString();
+                        else
+                            simuValue = outData[1].GetDataFloat.ToString();
                         state = States.setSimulationValue;
                     }
                     break;
@@ -307,6 +314,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                                     if (comm.PollAsync())
                                     {
+                                        commStatus = comm.GetCommStatus();
+                                        if (commStatus != (int)NetCommStatus.OK)
+                                        {
+                                            state = States.doneError;
+                                            break;
+                                        }
                                         paramNames = funcP3.GetParNameSimulationValues(arg);
                                         int enable = 0;
                                         double val = 0;
