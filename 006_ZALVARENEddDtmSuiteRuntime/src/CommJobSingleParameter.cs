@@ -167,6 +167,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 // resolve against it.
                                 it.Value = comm.GetDataString(1);
                             }
+                            comm = null;
                             state = States.nextParameterUpload;
 						}
 						else
