@@ -101,12 +101,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                         else
                         {
-                            // No new packet, and ret stays false. The next call then dereferences
-                            // the null comm.
+                            // No new packet; the function ends here with the item marked failed.
                             comm = null;
                             dtmItem.Value = "4";
                             dtmItem.ParameterStatus = 128;
                             dtmItem.CommError = true;
+                            ret = true;
                         }
                     }
                     break;
