@@ -187,14 +187,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 case States.waitingStandardizationDn:
                     progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
-                    // A non-zero status here leaves the state unchanged, so the job keeps polling
-                    // this same packet instead of failing.
+                    // A non-zero status here ends the job as failed.
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
                         if (commStatus == 0)
                         {
                             state = States.waitingStandardizationAction;
+                        }
+                        else
+                        {
+                            state = States.doneError;
                         }
                     }
 
