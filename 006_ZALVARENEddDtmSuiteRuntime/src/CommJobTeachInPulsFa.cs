@@ -115,7 +115,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                         else
                         {
-                            state = States.doneOK;
+                            lastError = dictionary.Text("27023");
+                            state = States.doneError;
                         }
                         break;
                     case States.initDownload:
