@@ -601,9 +601,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// </summary>
 		public override void GetSpecificData(ref CommServiceResult res)
 		{
-			// Only the last communication status decides between a result and an error. lastError
-			// is reported only when that status is non-zero.
-			if (commStatus == 0)
+			// The last communication status and the job result decide between a result and an
+			// error. lastError is reported when that status is non-zero or the job failed.
+			if (commStatus == 0 && Success)
             {
                 CsrUpDownload data;
                 data = new CsrUpDownload();
