@@ -277,6 +277,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             for (int i = 1; i <= devData.GetVariable("MaxFbCount").ValueInt; i++)
                             {
                                 dma = new DtmMethodArgument(devData, context, dictionary, met.ItemNoFromBlockNo(i, "FB", context.DeviceTypeId), parList);
+                                if (devData.GetVariable("FbType", blockType, i) == null) continue;
                                 addParameterToItemList("FbType", blockType, i, cmdIndex++);
                                 addParameterToItemList("FbChangeCounter", blockType, i, cmdIndex++);
                                 addParameterToItemList("FbUnitSel", blockType, i, cmdIndex++);
@@ -449,6 +450,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                             }
                                             BlockBuilder bb = new BlockBuilder(devData, parList);
                                             bb.CreateBlock(i, met.GetNewAbBlock(abEbNr, abFbNr, 0, context));
+                                            item.SetVariables(comm, devData, context, dictionary, parList);            // AbType
 
                                             if (i >= 8 && i <= 17)
                                             {
@@ -481,6 +483,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                             // before the block is rebuilt. SetVariables runs only
                                             // after CreateBlock has set up the block for the type
                                             // and mode just read.
+                                            if (devData.GetVariable("MbType", blockType, i) == null) continue;
                                             upDownloadItem itemType = items[cmdIndex++] as upDownloadItem;
                                             int mbType = comm.GetDataInt(itemType.CommIndex);
                                             upDownloadItem itemMode = items[cmdIndex++] as upDownloadItem;
@@ -506,6 +509,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     {
                                         // One item per TB block, matching the single
                                         // TbChangeCounter queued per block in initBlockGrunddaten.
+                                        if (devData.GetVariable("TbChangeCounter", blockType, i) == null) continue;
                                         upDownloadItem item = items[cmdIndex++] as upDownloadItem;
                                         item.SetVariables(comm, devData, context, dictionary, parList);            // TbChangeCounter
                                     }
@@ -983,7 +987,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			// A zero status reports the device name. Any other status reports the last status code
 			// and lastError.
-			if (commStatus == 0)
+			if (commStatus == 0 && this.Success)
 			{
 				CsrUpDownload spezData = new CsrUpDownload();
 				spezData.DeviceName = deviceName;
