@@ -122,11 +122,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
               else
               {
                 lastError = "E" + comm.GetCommStatus().ToString() + "\n" + comm.GetErrorText();
-                // A failed unit upload that may be retried moves on to the min/max parameters
-                // rather than repeating the unit request, so the units keep whatever values they
-                // had before.
+                // A failed unit upload that may be retried repeats the unit request before the
+                // min/max parameters are read.
                 if (retryManager.RetryCheck(comm))
-                  state = States.standardParameter;
+                  state = States.referencedParameters;
                 else
                   state = States.doneError;
               }
