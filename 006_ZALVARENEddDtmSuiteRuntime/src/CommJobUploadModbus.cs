@@ -319,9 +319,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         public override void GetSpecificData(ref CommServiceResult res)
         {
-            // Status 0 returns upload data. Any other status, including 1, returns error info with
+            // A successful job returns upload data. A failed job returns error info with
             // lastError.
-            if (commStatus == 0)
+            if (Success)
             {
                 CsrUpDownload csrData = new CsrUpDownload();
                 csrData.DeviceName = this.deviceName;
