@@ -163,8 +163,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						if(items.Count > 0)
 						{
 							// The extra unit items go after the referenced items, so their comm
-							// indices continue after the last list index.
-							int itemIndex = items.Count;
+							// indices continue after the highest comm index in the list.
+							int itemIndex = 0;
+							for(int i=0;i<items.Count;i++) itemIndex = Math.Max(itemIndex, (items[i] as upDownloadItem).CommIndex + 1);
 							Transaction tr = null;
 							int[] indices = new int[3];
 							// Jetzt noch falls nötig (LXG, TPS) für Nichthart-Devices noch die SecondaryValue Units:
@@ -601,7 +602,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		public override void GetSpecificData(ref CommServiceResult res)
 		{
 			// commStatus holds the last status of the step that ran last, not of the whole job.
-			if(commStatus == 0)
+			if(state == States.doneOK)
 			{
 				CsrUpDownload csr = new CsrUpDownload();
 				csr.DeviceName = deviceName;
