@@ -702,9 +702,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// <param name="res"></param>
         public override void GetSpecificData(ref CommServiceResult res)
         {
-            // A commStatus of 0 or 1 counts as success. It stays 0 when the last step sent no
-            // packet.
-            if (commStatus <= 1)
+            // A commStatus of 0 or 1 counts as success unless the job failed. It stays 0 when the
+            // last step sent no packet.
+            if (commStatus <= 1 && Success)
             {
                 if (nonSyncMode)
                 {
