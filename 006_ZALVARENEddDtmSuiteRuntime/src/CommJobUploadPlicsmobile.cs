@@ -417,11 +417,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 {
                                     blockType = "MB";
                                     // This loop reads three items for every MB index from 1 to
-                                    // MaxMbCount. The loop in initBlockGrunddaten only adds them
-                                    // where an MbType variable already exists, so both loops must
-                                    // agree on which blocks have one.
+                                    // MaxMbCount that has an MbType variable. The loop in
+                                    // initBlockGrunddaten adds them under the same test, so both
+                                    // loops must agree on which blocks have one.
                                     for (int i = 1; i <= devData.GetVariable("MaxMbCount").ValueInt; i++)
                                     {
+                                        if (devData.GetVariable("MbType", blockType, i) == null) continue;
                                         // The MB block is rebuilt from the freshly read MbType and
                                         // MbModeSel before any item's SetVariables runs, because
                                         // CreateBlock can change which variables the block holds.
@@ -438,6 +439,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                         it2.SetVariables(comm, devData, context, dictionary, parList);
                                         it3.SetVariables(comm, devData, context, dictionary, parList);
                                     }
+                                }
+                            }
+
+                            if (cbUploadRequired)
+                            {
+                                for (int i = 1; i <= devData.GetVariable("MaxCbCount").ValueInt; i++)
+                                {
+                                    upDownloadItem it = items[idx++] as upDownloadItem;       // CbChangeCounter
+                                    it.SetVariables(comm, devData, context, dictionary, parList);
                                 }
                             }
 
@@ -865,7 +875,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public override void GetSpecificData(ref CommServiceResult res)
         {
             // Kein Spezialdatensatz bei Fehler
-            if (commStatus == 0)
+            if (Success && commStatus == 0)
             {
                 CsrUpDownload csrData = new CsrUpDownload();
                 csrData.DeviceName = deviceName;
