@@ -275,6 +275,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								// counter and a mismatch shifts every later value.
 								for (int no = 1; no <= devData.GetVariable("MaxMbCount").ValueInt + 1; no++)
 								{
+									if (devData.GetVariable("MbType", blockType, no) == null)
+										continue;
 									upDownloadItem item1 = items[counter++] as upDownloadItem;
 									int mask = comm.GetDataInt(item1.CommIndex);
 									upDownloadItem item2 = items[counter++] as upDownloadItem;
