@@ -96,7 +96,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					Byte[] arrayB = new Byte[arrayLen];
 					// Content holds values separated by spaces; with "10 20" and ArrayLen 4 the
 					// bytes are {10,20,0,0}.
-					string[] arraySplit = data.Trim().Split(new Char[] {' '});
+					string[] arraySplit = data.Trim().Split(new Char[] {' '}, StringSplitOptions.RemoveEmptyEntries);
 					for (int i = 0; i < arrayB.Length; i++)
 					{
 						// Surplus values beyond arrayLen are dropped.
