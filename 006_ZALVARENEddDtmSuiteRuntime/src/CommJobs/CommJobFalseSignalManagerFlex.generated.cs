@@ -187,8 +187,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
 					break;
 
 				// A nonzero error byte sends the job back to read the primary block again. This
-				// loop has no limit. A failed communication here leaves the state as it is and
-				// does not end the job.
+				// loop has no limit. A failed communication here ends the job.
 				case States.waitCheckCommand :
 
 					if (comm.PollAsync())
@@ -209,6 +208,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
 							{
 								state = States.checkCommand;
 							}
+						}
+						else
+						{
+							endPending = true;
 						}
 					}
 
@@ -252,6 +255,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
 								CommStatus = (int)data[0].GetDataByte;
 								endPending = true;
 							}
+						}
+						else
+						{
+							endPending = true;
 						}
 					}
 					break;
