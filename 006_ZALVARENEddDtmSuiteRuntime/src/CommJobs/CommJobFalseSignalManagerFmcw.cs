@@ -562,6 +562,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
                                 state = States.checkStatus;
                             }
                         }
+                        else
+                        {
+                            state = States.done;
+                            done = true;
+                        }
                     }
                     break;
 
