@@ -571,13 +571,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         ChildDtmList childList = new ChildDtmList(context, "");
                         result_child = childList.GetXmlList();
+                        return childList.AddThis(result_child, context, devData);
                     }
                     else
                     {
                         childList.UpdateOfflineChildlist();
                         result_child = childList.GetXmlList();
                     }
-                    // Uses the field, not the local above, so this throws while the field is null.
+                    // Uses the field; the null case has already returned above.
                     return childList.AddThis(result_child, context, devData);
 
                 case "OnChildAddressChanged":       // changed message from the child DRV to know if the bus scanner is still open
