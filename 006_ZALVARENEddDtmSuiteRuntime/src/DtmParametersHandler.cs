@@ -559,9 +559,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         }
       }
 
-      // OnEndEdit always reports a change here, even when every item failed or the lock was
-      // refused.
-      if (OnEndEdit != null) OnEndEdit(this, true);
+      // OnEndEdit reports a change whenever the lock was taken, even when every item failed.
+      if (success && OnEndEdit != null) OnEndEdit(this, true);
       return singleInstanceParameter.GetResponseXml(itemListItems, readOrWrite, "");
     }
 
