@@ -471,7 +471,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 }
                             }
                             break;
-                        case "DeviceType":
+                        case "SubDeviceType":
                             if (var.ValueStr != par.GetAttribute("value"))
                             {
                                 var.ValueStr = par.GetAttribute("value");
