@@ -469,7 +469,7 @@ byte[] p_code = {
 		        // order, which the sibling property of the adaptive tree requires.
 		        for (k = (UInt16)(j - 1); f < freq[k]; k--) ;
 		        k++;
-		        l = (UInt16)((j - k) * 2);
+		        l = (UInt16)(j - k);
 
 		        // copy top down, the ranges overlap
 		        for (short h = (short)(l-1); h >= 0; h--) freq[(int)(k + 1 + h)] = freq[(int)(k + h)];
