@@ -40,8 +40,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 			buildCnt = 0;
 			simuStartdoc = new XmlDocument();
-			// The start request is parsed once here and kept for both applying the change and
-			// choosing the starting value.
+			// The start request is parsed here and kept for both applying the change and
+			// choosing the starting value; a later request replaces it.
 			simuStartdoc.LoadXml(initData.SpecificData);
 		}
 
@@ -162,8 +162,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							dynVarList.LoadXml(dynVarStr);
 						}
 
-						// The start request is applied again on every pass through notStarted, so
-						// a restart re-sends the same simulation change.
+						// The latest request is applied on every pass through notStarted, so a
+						// restart sends the most recent simulation change.
+						simuStartdoc.LoadXml((string)newJobParameterXml[newJobParameterXml.Count - 1]);
 						setSimuRequest(simuStartdoc);
 
 						state = States.setSimulation;
