@@ -192,17 +192,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 int parCount = 0;
                 foreach(TransactionContent tc in ta.Content)
                 {
-                    if (vvoParameterVersion >= ta.Content[parCount].Version)
+                    if (vvoParameterVersion >= tc.Version)
                     {
-                        InstanceVariable v = devData.GetVariable(ta.Content[parCount].ParameterName);
+                        InstanceVariable v = devData.GetVariable(tc.ParameterName);
                         if (v != null)
                         {
-                            parameterContentInfo.Add(new ContentInfo(ta.Content[parCount].ParameterName, v.ValueStr));
+                            parameterContentInfo.Add(new ContentInfo(tc.ParameterName, v.ValueStr));
                             // parCount advances only for parameters the firmware version supports,
-                            // so later entries shift down and the array tail stays null; the index
-                            // into ta.Content is parCount, not the foreach position, so once an
-                            // entry is skipped the version check and the name lookup read a
-                            // different entry than tc.
+                            // so later entries shift down and the array tail stays null; the
+                            // version check and the name lookup use the foreach entry tc.
                             data[parCount++] = new CommPacket.VvoStructElement(tc.ParameterName, tc.DataType.ToString(),
                                 v.ValueStr, tc.ArrayLength);
                         }
