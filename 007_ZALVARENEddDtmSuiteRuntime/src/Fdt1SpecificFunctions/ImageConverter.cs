@@ -102,7 +102,7 @@ namespace Fdt1SpecificFunctions
 				// The file stream stays open until the JPEG is written, because GDI+ needs the
 				// source stream for the lifetime of an image made by Image.FromStream.
 				using (FileStream fs = System.IO.File.OpenRead(pictureFile)) {
-					img = Image.FromStream(fs);
+					using (img = Image.FromStream(fs))
 					if ( img != null ) {
 						// 回転しなきゃいけない具合だけ抽出
 						RotateFlipType flipType = RotateFlipType.RotateNoneFlipNone;
