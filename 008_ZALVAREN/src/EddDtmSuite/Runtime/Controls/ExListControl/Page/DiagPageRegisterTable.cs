@@ -62,6 +62,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Page
 				this.sgRegisterRange = new ZALVAREN.EddDtmSuite.sgControls.sgDropdownList();
 				this.sgButtonRefresh = new ZALVAREN.EddDtmSuite.sgControls.sgButton();
 				this.timerDelayedJobStart = new System.Windows.Forms.Timer(this.components);
+				this.timerDelayedJobStart.Tick += new System.EventHandler(this.timerDelayedJobStart1_Tick);
 				this.SuspendLayout();
 				// 
 				// listViewGrid
@@ -283,6 +284,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Page
 				lvi.Tag = cnt.ToString();
 				lvi.SubItems.Add(txt);
 				lvi.SubItems.Add(txt2);
+				cnt++;
 			}
 		}
 
@@ -366,7 +368,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Page
 
 		private void startRegisterReadJob()
 		{
-			(this.domRegisters.SelectSingleNode("/ModbusRegister") as XmlElement).SetAttribute("action","read");
+			XmlElement root = this.domRegisters.SelectSingleNode("/ModbusRegister") as XmlElement;
+			if (root == null) return;
+			root.SetAttribute("action","read");
 			string argumentString = this.domRegisters.InnerXml.ToString();
 			this.OnAction.Invoke(argumentString, "ModbusRegisterP3");
 		}
