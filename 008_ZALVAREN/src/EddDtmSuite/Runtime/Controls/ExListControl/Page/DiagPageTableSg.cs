@@ -56,6 +56,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Page
 		public void InitTable(int rowCount)
 		{
 			// Builds a new set of text boxes on each call.
+			foreach (sgTextBox old in this.rows)
+			{
+				this.Controls.Remove(old);
+				old.Dispose();
+			}
 			this.rows = new sgTextBox[rowCount];		
 			int top = 8;
 			int left = 4;
