@@ -242,19 +242,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 
 		#region private functions
         /// <summary>
-        /// Same write as sgSlave_ValueChanged, but keyed on the stored application rather than the
-        /// dropdown selection; the two differ until ValidatePage commits a new application.
+        /// Same write as sgSlave_ValueChanged, keyed on the dropdown selection.
         /// </summary>
         private void sgSlave_Click(object sender, EventArgs e)
         {
             ProTracFunctions fnc = (ProTracFunctions)DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace);
             // Writes only when the checkbox differs from the device value, so a click that changes
             // nothing does not mark the variable as offline-changed.
-            if (fnc.GetSlaveOutput((ProTracFunctions.Applications)arg.Variables.GetVariable("ApplicationTypeSel").ValueInt, arg) != sgSlave.CurrentValue)
+            if (fnc.GetSlaveOutput((ProTracFunctions.Applications)sgAppl.CurrentValueId, arg) != sgSlave.CurrentValue)
             {
                 int newValue = 0;
                 if (sgSlave.CurrentValue) newValue = 1;
-                switch (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt)
+                switch (sgAppl.CurrentValueId)
                 {
                     case 7:
                         arg.Variables.GetVariable("XRaySlaveOutput").ValueInt = newValue;
@@ -295,10 +294,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
                 case 10:
                     sgSlave.Visible = true;
                     ProTracFunctions fnc = (ProTracFunctions)DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace);
-                    // Reads the slave state for the stored application, not the dropdown
-                    // selection, so after picking another application the checkbox still shows the
-                    // stored one's value.
-                    sgSlave.CurrentValue = fnc.GetSlaveOutput((ProTracFunctions.Applications)arg.Variables.GetVariable("ApplicationTypeSel").ValueInt, arg);
+                    // Reads the slave state for the application selected in the dropdown.
+                    sgSlave.CurrentValue = fnc.GetSlaveOutput((ProTracFunctions.Applications)sgAppl.CurrentValueId, arg);
                     break;
                 default:
                     sgSlave.Visible = false;
