@@ -240,6 +240,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 					{
 						//Download failed...
 						arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("author2_sId_248"));
+						this.onAsyncActionFinished(false);
 					}
 				}
                 // Result of the GetCounts request started by sgButtonModify_Click; the page name
