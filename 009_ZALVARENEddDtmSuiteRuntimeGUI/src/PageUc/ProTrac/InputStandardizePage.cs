@@ -469,12 +469,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 
                         var = (InstanceVariable)this.devData.GetVariable(func.GetInpAutostandardizeValName(this.devData), "", 0, i);
                         varDown = (InstanceVariable)this.devData.GetVariable(func.GetInpAutostandardizeValName(this.devData), "", 0, i + 1);
-                        var.ValueInt = varDown.ValueInt;
+                        var.ValueStr = varDown.ValueStr;
                         var.SetOfflineChanged();
                     }
-                    // Slot 0 is cleared after the loop; in the downward shift this overwrites the
-                    // value just copied from slot 1.
-                    InstanceVariable varLast = (InstanceVariable)this.devData.GetVariable("InpAutostandardizeAddr", "", 0, 0);
+                    // The last slot is cleared after the loop, since its entry has moved down
+                    // by one.
+                    InstanceVariable varLast = (InstanceVariable)this.devData.GetVariable("InpAutostandardizeAddr", "", 0, Math.Max(no - 1, 0));
                     varLast.ValueInt = 0;
                     varLast.SetOfflineChanged();
                     this.devData.GetVariable("OptAutostandardize").ValueInt = no - 1;
@@ -501,7 +501,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 
                         var = (InstanceVariable)this.devData.GetVariable(func.GetInpAutostandardizeValName(this.devData), "", 0, i);
                         varDown = (InstanceVariable)this.devData.GetVariable(func.GetInpAutostandardizeValName(this.devData), "", 0, i - 1);
-                        var.ValueInt = varDown.ValueInt;
+                        var.ValueStr = varDown.ValueStr;
                         var.SetOfflineChanged();
                     }
                     InstanceVariable varLast = (InstanceVariable)this.devData.GetVariable("InpAutostandardizeAddr", "", 0, 0);
