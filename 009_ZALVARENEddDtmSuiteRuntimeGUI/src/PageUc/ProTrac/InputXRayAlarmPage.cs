@@ -219,12 +219,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 			devData.GetVariable("InpXRayDig").SetOfflineChanged();
 			sgInputSel.State =sgControls.State.WAITING;
 
-			if (sgInputSel.CurrentValueId == 1 || assistantMode) {
+			if (sgInputSel.CurrentValueId == 1) {
 				childInfo.Visible = false;
 				cmdModify.Visible = false;
 				int count = (int)devData.GetVariable("OptXRay").ValueInt;
 				// Moves each address one slot down. With count 3: addr[0]=addr[1],
-				// addr[1]=addr[2]. Afterwards slot 0 is set to 0 and OptXRay becomes 2.
+				// addr[1]=addr[2]. Afterwards the last slot is set to 0 and OptXRay becomes 2.
 				for (int j = 0; j < count - 1; j++)
 				{
 					InstanceVariable targetV = devData.GetVariable("InpXRayAddr", "", 0, j);
@@ -232,14 +232,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 					targetV.ValueInt = sourceV.ValueInt;
 					targetV.SetOfflineChanged();
 				}
-				InstanceVariable v = devData.GetVariable("InpXRayAddr", "", 0, 0);
+				InstanceVariable v = devData.GetVariable("InpXRayAddr", "", 0, Math.Max(count - 1, 0));
 				v.ValueInt = 0;
 				v.SetOfflineChanged();
 				devData.GetVariable("OptXRay").ValueInt = count - 1;
 			}
 			else 
 			{
-				childInfo.Visible = true;
+				childInfo.Visible = !assistantMode;
 				cmdModify.Visible = !assistantMode;
 				int count = (int)devData.GetVariable("OptXRay").ValueInt;
 				// Copies from the top downwards so no slot is overwritten before it is read. With
