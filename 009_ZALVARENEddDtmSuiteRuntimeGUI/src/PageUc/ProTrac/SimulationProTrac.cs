@@ -393,11 +393,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 							// non-numeric attribute makes int.Parse throw inside the poll
 							// callback.
 							chk = int.Parse (de.GetAttribute ("simulation"));
-							if (chk != 0)
+							string mwName = parList [i].ToString () == "DigitalInBool" ? "DigitalIn" : parList [i].ToString ();
+							int mwIndex = mwList.IndexOf (mwName);
+							if (chk != 0 && mwIndex >= 0)
 							{
 								// Every active entry found overwrites the selection, so if several
 								// are flagged, the last one in parList wins.
-								sgMsgSimuList.CurrentValueId = i;
+								sgMsgSimuList.CurrentValueId = mwIndex;
 								sgSimuInput1.Enabled = true;
 								sgRelais.Enabled = true;
 								sgSwitching.Enabled = true;
