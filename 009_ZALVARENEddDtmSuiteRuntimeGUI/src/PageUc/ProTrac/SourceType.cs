@@ -213,7 +213,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 			byte[] date = ByteArray.HexToBytes(devData.GetVariable("DecayCompensationDate").ValueStr);
 			System.DateTime dateTime;
 			//falls das Datum ungültig ist, wird das aktuelle Datum gesetzt
-			if (! (date.Length==6))	
+			if (! (date.Length==6) || date[1]<1 || date[1]>12 || date[2]<1 || date[2]>DateTime.DaysInMonth(2000+date[0], date[1]) || date[3]>23 || date[4]>59 || date[5]>59)	
 			{
 				dateTime = System.DateTime.Now;
 				date = new byte[6];
@@ -228,7 +228,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 				devData.GetVariable("DecayCompensationDate").ValueStr = ByteArray.BytesToHex(date);
 				devData.GetVariable("DecayCompensationDate").SetOfflineChanged();
 			}
-			// Six bytes with an invalid month or day make this constructor throw.
+			// Bytes with an invalid month, day or time were replaced above, so this constructor does not throw.
 			dateTime = new System.DateTime(2000+date[0], (int)date[1], (int)date[2], (int)date[3], (int)date[4], (int)date[5]);
 			if(dateTime>dtpDate.MaxDate) dtpDate.MaxDate = dateTime;
 			dtpDate.Value = dateTime;
