@@ -382,7 +382,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
             sgDynProcessValue.State = State.Normal;
             sgActualValue.State = State.Normal;
 
-            // Hides all step controls once initialisation is done.
+            // Hides all step controls once initialisation is done; a double-click on the
+            // parameter panel shows them.
             VisibleAll(false);
             
             return true;
@@ -613,6 +614,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 
         private void panelParameter_DoubleClick(object sender, EventArgs e)
         {
+            VisibleAll(true);
         }
     }
 }
