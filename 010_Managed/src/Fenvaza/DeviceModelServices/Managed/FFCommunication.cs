@@ -296,9 +296,9 @@ namespace Fenvaza.DeviceModelServices.Managed {
                 byte[] readData = CommunicationParameter<byte[]>.Get(genericTransaction.GetParameter(ParamKeyReadData), ParamKeyReadData);
                 CommunicationError errorInfo = CommunicationParameter<CommunicationError>.Get(genericTransaction.GetParameter(ParamKeyErrorInfo), ParamKeyErrorInfo, true);
 
-                if (operation != "READ") {
+                if (operation != "GETOD") {
 
-                    throw new System.ArgumentException(System.String.Format("Communication parameter '{0}' has invalid value '{1}' (expected '{2}')", ParamKeyOperation, operation, "READ"));
+                    throw new System.ArgumentException(System.String.Format("Communication parameter '{0}' has invalid value '{1}' (expected '{2}')", ParamKeyOperation, operation, "GETOD"));
                 }
                 return new FFGetODResponse(transactionId, index, readData, errorInfo);
             }
