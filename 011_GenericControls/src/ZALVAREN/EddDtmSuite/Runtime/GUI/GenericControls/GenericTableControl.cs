@@ -243,6 +243,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.GenericControls
                 sgColumn.Text = col.Header;
                 tableView.Columns.Add(sgColumn);
             }
+            if (sortedCol >= tableValues.TableCols.Length)
+            {
+                sortedCol = -1;
+            }
                        
             ShowTable();                
             RemoveButtons();  
@@ -280,6 +284,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.GenericControls
                 {
                     this.tableView.Items[SelectedIndex].Selected = true;
                     this.tableView.Items[SelectedIndex].EnsureVisible();
+                }
+                else
+                {
+                    SelectedIndex = -1;
                 }
             }    
             
