@@ -615,8 +615,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     parameterList += "AdjustmentZeroSpanLimitsMax_SpanPhysicalValue,AdjustmentZeroSpanLimitsMin_SpanPhysicalValue,AdjustmentLimitsMax_MaxPhysicalValue,AdjustmentLimitsMin_MaxPhysicalValue";
 
                 // Both navigation directions stay blocked while the upload runs. CallbackMessage
-                // unblocks them when an Upload or UploadNonSync result reports success, so the
-                // user can't leave the page with half-loaded values.
+                // unblocks them when an Upload result reports success or an UploadNonSync result
+                // arrives, so the user can't leave the page while values are still loading.
                 navigator.BlockStepForward = true;
                 navigator.BlockStepBack = true;
                 base.onDataChanged();
@@ -690,6 +690,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     }
                     else
                     {
+                        navigator.BlockStepForward = false;
+                        navigator.BlockStepBack = false;
+                        base.onDataChanged();
                         arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("userB_sId_248"));
                     }
                 }
@@ -902,13 +905,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         private void timer1_Tick(object sender, System.EventArgs e)
         {
             string returnString = "";
+            // The tick turns the timer off while the request runs and on again afterwards, so an
+            // UpdateDynValues request goes out about every 1000 ms.
+            timer1.Enabled = false;
             base.onAction("UpdateDynValues",
                 parNameMW + "," + parNameMWUnit + "," + parNameMWStatus,
                 ref returnString);
-
-            // The tick turns the timer off again, so each enable produces exactly one
-            // UpdateDynValues request about 1000 ms later.
-            timer1.Enabled = false;
+            timer1.Enabled = true;
         }
 
         private void sgTextBoxInterfaceDistance_ValueChanged(object sender, EventArgs e)
