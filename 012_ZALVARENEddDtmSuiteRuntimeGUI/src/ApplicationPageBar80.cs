@@ -442,7 +442,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			{
 				P3Functions dm = (P3Functions) DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace);
 				String errInfo = "";
-				String paramList = "DeviceUnits_PhysicalValueUnit,DeviceUnits_DensityUnit,ApplicationConfigPressure_ActiveApplication,"
+				String paramList = "DeviceUnits_PhysicalValueUnit,DeviceUnits_DensityUnit,DeviceUnits_PressureUnit,ApplicationConfigPressure_ActiveApplication,"
 					+ "ConfigInterfaceMeasuring_DensityUpperMedium,ConfigInterfaceMeasuring_DensityLowerMedium,ConfigLevelMeasuring_DensityConfigValue,"
 					+ "UserDefinedUnitPressure_UnitName,UserDefinedUnitPressure_BaseUnit,UserDefinedUnitPressure_BaseFactor,"
 					+ "SensorSystemInfoMaster_Type";
@@ -575,12 +575,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			else
 				sgDropdownListPressureUnit.Top = sgDropdownListPhysUnit.Top + sgDropdownListPhysUnit.Height + 8;
 
-			// A hidden pressure unit lets the density unit move up under the physical unit. This
-			// uses the physical unit even when the user-unit fields are visible.
+			// A hidden pressure unit lets the density unit move up into its slot, which lies below
+			// the user-unit fields when they are visible.
 			if (sgDropdownListPressureUnit.Visible)
 				sgDropdownListDensityUnit.Top = sgDropdownListPressureUnit.Top + sgDropdownListPressureUnit.Height + 8;
 			else
-				sgDropdownListDensityUnit.Top = sgDropdownListPhysUnit.Top + sgDropdownListPhysUnit.Height + 8;
+				sgDropdownListDensityUnit.Top = sgDropdownListPressureUnit.Top;
 
 			sgTextBoxDensity1.Top = sgDropdownListDensityUnit.Top + sgDropdownListDensityUnit.Height + 8;
 			sgTextBoxDensity2.Top = sgTextBoxDensity1.Top + sgTextBoxDensity1.Height + 8;
