@@ -527,6 +527,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     {
                         arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("dev2_sId_248"));
                     }
+                    navigator.BlockStepForward = false;
+                    navigator.BlockStepBack = false;
+                    onDataChanged();
                 }
                 // download
                 if (resData.JobType == CommJob.JobTypes.downloadGui.ToString())
@@ -593,6 +596,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
             // update the init strings
             sgDropdownListOutputMode.UpdateValue();
+            sgDropdownListOutputValue.UpdateValue();
             sgDropdownListMinCurrent.UpdateValue();
             sgDropdownListMaxCurrent.UpdateValue();
             sgDropdownListFalse.UpdateValue();
