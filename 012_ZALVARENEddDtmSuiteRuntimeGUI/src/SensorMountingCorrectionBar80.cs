@@ -648,8 +648,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             {
                 sgTextBoxOffset.UpdateValue();
                 // The static pressure and pressure-unit offsets are refreshed only for revision 2
-                // ElDif devices.
-                if (functions.IsBarRevision2(arg) && functions.IsElDif(arg))
+                // Dif or ElDif devices.
+                if (functions.IsBarRevision2(arg) && functions.IsDifOrEldif(arg))
                 {
                     sgTextBoxOffsetStaticPressure.UpdateValue();
                     sgTextBoxInterfaceOffset.UpdateValue();
