@@ -22,7 +22,8 @@ namespace ZALVAREN.EddDtmSuite.sgControls
 		--*/
 		public static double MergeFeet(int feet, int inch, int inch16)
 		{
-            // The sign comes from feet alone; inch and inch16 always add to the magnitude. For
+            // The sign comes from feet; when feet is 0, a negative inch and inch16 carry it.
+            // Otherwise inch and inch16 add to the magnitude. For
             // example, (-1, 6, 8) gives -(1 + 6.5/12) = -1.5417.
             double sign = feet < 0 ? -1.0 : 1.0;   
             return ((double)sign * (Math.Abs(feet) + ((double)inch + (double)inch16/16.0) / 12.0));
@@ -54,6 +55,11 @@ namespace ZALVAREN.EddDtmSuite.sgControls
 				outInch = 0;
 			}
             outFeet = outFeet * sign;
+            if(outFeet == 0 && sign < 0)
+            {
+                outInch = -outInch;
+                outInch16 = -outInch16;
+            }
 		}
 	}
 }
