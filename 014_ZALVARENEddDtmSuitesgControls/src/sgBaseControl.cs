@@ -608,7 +608,7 @@ namespace ZALVAREN.EddDtmSuite.sgControls
             float transparent = 40.0F;
             // The line fades in over the first 40 px and out over the last 40 px. For example, a
             // width of 200 gives 0.2.
-            float sampleSize = transparent / rectGradient.Width;
+            float sampleSize = Math.Min(transparent / rectGradient.Width, 0.5f);
 
             int brighten = 15;
             Color color2 = this.BackColor;
