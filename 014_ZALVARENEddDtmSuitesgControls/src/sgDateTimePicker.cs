@@ -119,6 +119,8 @@ namespace ZALVAREN.EddDtmSuite.sgControls
         private void ValueToControl()
         {
             DetachHandler();
+            try
+            {
             dateTimePicker.Value = currentValue;
             if (format == EditFormat.CustomTimeFormat)
                 if (FormatInfo == 0)
@@ -133,7 +135,11 @@ namespace ZALVAREN.EddDtmSuite.sgControls
                     else
                         dateTimePicker.CustomFormat = "h:mm:ss 'AM";
                 }
-            AttachHandler();
+            }
+            finally
+            {
+                AttachHandler();
+            }
         }
 
         private DateTime ValueFromControl()
