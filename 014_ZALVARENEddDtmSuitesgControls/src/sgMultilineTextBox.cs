@@ -309,13 +309,13 @@ namespace ZALVAREN.EddDtmSuite.sgControls
 
         /// <summary>
         /// Counts '\n' characters, so n line breaks mean n+1 lines. With a limit of 3, two breaks
-        /// pass and three fail. A null value throws.
+        /// pass and three fail. A null value counts as empty text.
         /// </summary>
         private bool CheckMaxLines()
         {
             int numberOfLines = 0;
 
-            foreach (char character in currentValue) 
+            foreach (char character in currentValue ?? string.Empty) 
 	        {
                 if (character == '\n')
                 {
@@ -330,7 +330,7 @@ namespace ZALVAREN.EddDtmSuite.sgControls
         {
             // FormatInfo acts as the maximum text length. With the default of 0, any non-empty
             // text fails.
-            if (!CheckMaxLines() || currentValue.Length > formatInfo)
+            if (!CheckMaxLines() || (currentValue != null && currentValue.Length > formatInfo))
                 return false;
 
             return true;
