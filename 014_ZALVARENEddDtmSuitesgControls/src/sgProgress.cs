@@ -45,9 +45,8 @@ namespace ZALVAREN.EddDtmSuite.sgControls
         public string ProgressText
         {
             get { return progressText; }
-            // Update only repaints regions that are already invalid, so new text can wait for the
-            // next repaint.
-            set { progressText = value; this.Update(); }
+            // Refresh invalidates and repaints at once, so new text is drawn immediately.
+            set { progressText = value; this.Refresh(); }
         }
 
         public sgProgress()
