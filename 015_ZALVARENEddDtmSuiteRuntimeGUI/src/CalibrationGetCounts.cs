@@ -419,6 +419,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 								MessageBoxButtons.OK, 
 								MessageBoxIcon.Information, 
 								MessageBoxDefaultButton.Button1);
+							btnStart.Enabled = true;
 						}
 						else
 						{
