@@ -574,8 +574,12 @@ namespace PwProjectConvert
 						scCorruptedFiles.Add(Path.GetFileName(sFilename));
 					}
 				}
-				catch
-				{}
+				catch (Exception ex)
+				{
+					MessageBox.Show(ex.Message);
+					bRetWert = false;
+					scCorruptedFiles.Add(Path.GetFileName(sFilename));
+				}
 			}
 
 			return bRetWert;
