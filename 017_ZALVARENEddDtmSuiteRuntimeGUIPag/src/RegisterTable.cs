@@ -203,7 +203,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Modbus
 
     private void startRegisterReadJob ()
     {
-      (domRegisters.SelectSingleNode ("/ModbusRegister") as XmlElement).SetAttribute ("action", "read");
+      XmlElement domRoot = domRegisters.SelectSingleNode ("/ModbusRegister") as XmlElement;
+      if (domRoot == null)
+        return;
+      domRoot.SetAttribute ("action", "read");
       string outputXml = domRegisters.InnerXml.ToString ();
       this.DoActions ("ModbusRegister", outputXml);
     }
