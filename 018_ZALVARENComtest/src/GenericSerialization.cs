@@ -40,10 +40,12 @@ namespace ZALVAREN.Comtest
 		    XmlSerializer serializer = new XmlSerializer(t);
 		    try
 		    {		    
-			    TextReader textReader = new StreamReader(path);
+			    using (TextReader textReader = new StreamReader(path))
+			    {
 			    object obj = serializer.Deserialize(textReader);
 			    textReader.Close();				
 			    return obj;
+			    }
 		    }
 		    catch (Exception)
 		    {
