@@ -463,8 +463,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
           }
         }
 
-        // After a successful download, the navigator is told the asynchronous step has finished.
-        // On failure it is not told.
+        // After a download, the navigator is told the asynchronous step has finished.
+        // On failure it is told so with a negative result.
         if (csr.JobType == CommJob.JobTypes.downloadGui.ToString())
         {
           if (csr.Success == 1)
@@ -474,6 +474,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
           else    // Download failed!
           {
             arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("dev2_sId_248"));
+            this.onAsyncActionFinished(false);
           }
         }
       }
