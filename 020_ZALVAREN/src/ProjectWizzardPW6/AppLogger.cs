@@ -13,6 +13,7 @@ namespace ZALVAREN.ProjectWizzardPW6
     {
         private static string filename;
         private static StreamWriter logger;
+        private static readonly object sync = new object();
         public static readonly string Vendor = "ZALVAREN";
         public static string filepath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), Vendor, "ProjectAssistant", "Log");
 
@@ -45,6 +46,8 @@ namespace ZALVAREN.ProjectWizzardPW6
 
         public static void SetMessage(string message)
         {
+            lock (sync)
+            {
             Open();
             // If the file could not be opened, the message is dropped silently.
             if (logger == null) return;
@@ -55,10 +58,13 @@ namespace ZALVAREN.ProjectWizzardPW6
             logger.Flush(); 
             if (logger != null)
                 logger.Close();
+            }
         }
 
         public static void SetMessages(List<string> messages)
         {
+            lock (sync)
+            {
             // Null or empty lists do not touch the file.
             if (messages != null && messages.Count > 0)
             { 
@@ -74,6 +80,7 @@ namespace ZALVAREN.ProjectWizzardPW6
                 }
                 if (logger != null)
                     logger.Close();
+            }
             }
         }
 
