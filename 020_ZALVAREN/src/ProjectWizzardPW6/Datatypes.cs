@@ -116,6 +116,29 @@ namespace ZALVAREN.ProjectWizzardPW6
             }
         }
 
+        [System.Runtime.InteropServices.DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
+
+        /// <summary>
+        /// The image of a catalogue icon; the GDI bitmap made on the way is freed after it is copied.
+        /// </summary>
+        internal static ImageSource IconSource(System.Drawing.Icon icon)
+        {
+            using (var bitmap = icon.ToBitmap())
+            {
+                var handle = bitmap.GetHbitmap();
+                try
+                {
+                    var imageSource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(handle, IntPtr.Zero, Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+                    return imageSource;
+                }
+                finally
+                {
+                    DeleteObject(handle);
+                }
+            }
+        }
+
         public ImageSource DeviceIcon
         {
             get
@@ -124,10 +147,7 @@ namespace ZALVAREN.ProjectWizzardPW6
                 // catalogue node there is no icon.
                 if (catalogueNode != null)
                 {
-                    var bitmap = catalogueNode.Icon.ToBitmap();
-                    var handle = bitmap.GetHbitmap();
-                    var imageSource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(handle, IntPtr.Zero, Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
-                    return imageSource;
+                    return EthernetDevice.IconSource(catalogueNode.Icon);
                 }
                 else
                     return null;
@@ -350,10 +370,7 @@ namespace ZALVAREN.ProjectWizzardPW6
             {
                 if (catalogueNode != null)
                 {
-                    var bitmap = catalogueNode.Icon.ToBitmap();
-                    var handle = bitmap.GetHbitmap();
-                    var imageSource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(handle, IntPtr.Zero, Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
-                    return imageSource;
+                    return EthernetDevice.IconSource(catalogueNode.Icon);
                 }
                 else
                     return null;
@@ -648,10 +665,7 @@ namespace ZALVAREN.ProjectWizzardPW6
             {
                 if (catalogueNode != null)
                 {
-                    var bitmap = catalogueNode.Icon.ToBitmap();
-                    var handle = bitmap.GetHbitmap();
-                    var imageSource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(handle, IntPtr.Zero, Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
-                    return imageSource;
+                    return EthernetDevice.IconSource(catalogueNode.Icon);
                 }
                 else
                     return null;
