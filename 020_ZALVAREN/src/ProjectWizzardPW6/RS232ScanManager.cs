@@ -33,8 +33,9 @@ namespace ZALVAREN.ProjectWizzardPW6
                 return false;
             }
 
-            // Reuses the inherited cancellation source instead of creating a new one, unlike the
+            // Creates a new cancellation source for each scan, like the
             // Bluetooth and Ethernet scans.
+            CancellationToken = new CancellationTokenSource();
             var job = new clsScanner(addinBase, CancellationToken.Token);
             // These scanner settings are static, so they apply to every scanner and must be set
             // before the job starts.
