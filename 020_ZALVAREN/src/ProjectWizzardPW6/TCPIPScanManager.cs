@@ -113,9 +113,9 @@ namespace ZALVAREN.ProjectWizzardPW6
                 XmlNode addressNode = node.Attributes.GetNamedItem("Address");
                 if (addressNode != null)
                 {
-                    // A prefix match, so an address followed by more text matches, and a shorter
-                    // address can match a longer one. The last match wins.
-                    if (addressNode.Value.StartsWith(ethernetDevAdresse))
+                    // The whole host part of the address, read as the found device's address was
+                    // (its port and sub-address left out). The last match wins.
+                    if (new clsIPaddress(addressNode.Value).ToString() == ethernetDevAdresse)
                         returnValue = node.CloneNode(true);
                 }
             }
