@@ -1090,7 +1090,7 @@ namespace ZALVAREN.ProjectWizzardPW6
             // If Topologyscan started from ChildSelector take over selected childen into the solution
             StringCollection sChildIds = JobInfo_SelectedChildren;
             //
-            Step = Steps.FdtScanRequest;
+            Step = (m_ActualNode?.DeviceName == "ZALVAREN Bluetooth" || m_ActualNode?.DeviceName == "ZALVAREN Ethernet") ? Steps.FdtChannelScanRequest : Steps.FdtScanRequest;
             for (int i = 0; i < iSoluCnt; i++)
             {
                 if (cancellationToken.IsCancellationRequested)
@@ -1248,7 +1248,7 @@ namespace ZALVAREN.ProjectWizzardPW6
                     {
                         // The selection UI is shown before the scan starts, so the device events
                         // raised by Fdt121ChannelScanResponse already have a receiver.
-                        ShowBluetoothDeviceSelectionEvent(this);
+                        ShowBluetoothDeviceSelectionEvent?.Invoke(this);
                         if (!StepFdtChannelScanRequest())
                         {
                             m_ActualNode.EndAddObjectCallbackObserver(m_ActualNode.BeginRemoveObjectCallbackObserver("clsScanner", this, null, null));
@@ -1297,7 +1297,7 @@ namespace ZALVAREN.ProjectWizzardPW6
                     // hands control back to the parent scanner's loop in StepScanNextLevel.
                     MSG("TextKey_sId_180327_144853");
                     //
-                    if (bSetOnline == false)
+                    if (bSetOnline == false && m_ActualNode != null)
                     {
                         //disconnect cause it was just connected for reading device information
                         if (m_ActualNode.DeviceName != "ZALVAREN Bluetooth")
