@@ -789,10 +789,11 @@ namespace ZALVAREN.ProjectWizzardPW6
                     if (catalogueItems.Count != 1)
                     {
                         string tmpDeviceTypeId = identifier.GetGenericTypeId(deviceTypeId, m_genType);
-                        manufacturerId = identifier.GetGenericManufacturerId(deviceTypeId, m_genType);
+                        string tmpManufacturerId = identifier.GetGenericManufacturerId(deviceTypeId, m_genType);
 
-                        if (tmpDeviceTypeId != null && manufacturerId != null)
+                        if (tmpDeviceTypeId != null && tmpManufacturerId != null)
                         {
+                            manufacturerId = tmpManufacturerId;
                             catalogueItems = SearchCatalogue(manufacturerId, tmpDeviceTypeId, null, null, catalogue);
                             deviceTypeId = tmpDeviceTypeId;
                         }
@@ -936,10 +937,11 @@ namespace ZALVAREN.ProjectWizzardPW6
                             if (catalogueItems.Count != 1)
                             {
                                 string tmpDeviceTypeId = identifier.GetGenericTypeId(deviceTypeId, m_genType);
-                                manufacturerId = identifier.GetGenericManufacturerId(deviceTypeId, m_genType);
+                                string tmpManufacturerId = identifier.GetGenericManufacturerId(deviceTypeId, m_genType);
 
-                                if (tmpDeviceTypeId != null && manufacturerId != null)
+                                if (tmpDeviceTypeId != null && tmpManufacturerId != null)
                                 {
+                                    manufacturerId = tmpManufacturerId;
                                     catalogueItems = SearchCatalogue(manufacturerId, tmpDeviceTypeId, null, null, catalogue);
                                     deviceTypeId = tmpDeviceTypeId;
                                 }
@@ -1299,8 +1301,8 @@ namespace ZALVAREN.ProjectWizzardPW6
 
 
         /// <summary>
-        /// Each later bus type runs only if the previous one returned true, which is the opposite
-        /// of IdentifyDevices. The devices are appended to the existing result document.
+        /// Every bus type is tried, regardless of what the previous ones found. The devices are
+        /// appended to the existing result document.
         /// </summary>
         public void IdentifyNewDevices(XmlDocument scanResponse, ReadOnlyCollection<IPACTwareCatalogueNode> catalogue)
         {
@@ -1308,10 +1310,10 @@ namespace ZALVAREN.ProjectWizzardPW6
             {
                 bool managed = false;
                 managed = IdentifyVvoDevices(scanResponse, catalogue);
-                if (managed) managed = IdentifyHartDevices(scanResponse, catalogue);
-                if (managed) managed = IdentifyProfibusDevices(scanResponse, catalogue);
-                if (managed) managed = IdentifyModbusDevices(scanResponse, catalogue);
-                if (managed) managed = IdentifyIOLINKDevices(scanResponse, catalogue);
+                managed |= IdentifyHartDevices(scanResponse, catalogue);
+                managed |= IdentifyProfibusDevices(scanResponse, catalogue);
+                managed |= IdentifyModbusDevices(scanResponse, catalogue);
+                managed |= IdentifyIOLINKDevices(scanResponse, catalogue);
             }
             catch (System.Xml.XmlException)
             {
@@ -1608,17 +1610,17 @@ namespace ZALVAREN.ProjectWizzardPW6
             XmlNodeList nodes = xmlInformationDoc.SelectNodes("/VEGAidentify/FoundDevice");
             foreach (XmlNode node in nodes)
             {
-                string add = node.Attributes.GetNamedItem("Address").Value;
-                if (node.Attributes.GetNamedItem("Address").Value.Contains("Random:"))
+                string add = GetSafeAttribute(node, "Address") ?? string.Empty;
+                if (add.Contains("Random:"))
                 {
-                    add = node.Attributes.GetNamedItem("Address").Value.Replace("Random:", "");
+                    add = add.Replace("Random:", "");
 
                 }
                 else
                 {
-                    if (node.Attributes.GetNamedItem("Address").Value.Contains(":"))
+                    if (add.Contains(":"))
                     {
-                        string[] devicearr = node.Attributes.GetNamedItem("Address").Value.Split(':');
+                        string[] devicearr = add.Split(':');
                         if (devicearr.Length > 0)
                                 add = devicearr[0];
                     }
