@@ -254,6 +254,8 @@ namespace ZALVAREN.ProjectWizzardPW6 {
 						}
 					}
 				}
+				else
+					OnScanFinishedEvent();
 			}
 			else {
 				AsyncActionHelper.ShowMessageBox(addinBase.UIKernel, addinBase, usbManager.LastError, "USB", PWID.Enumerations.PACTwareEnumMessageTypes.PACTWARE_MESSAGE_ERROR);
@@ -518,7 +520,7 @@ namespace ZALVAREN.ProjectWizzardPW6 {
 
 		private void btTest_Click(object sender, RoutedEventArgs e) {
 			foreach (var emg in ctrlUiWpfBluetoothDevices.m_Bluetooth_ViewModel.MyDevices) {
-				if (emg.IsChecked && emg.DeviceInfoNode != null) {
+				if (emg.IsChecked && emg.DeviceInfoNode != null && bluetoothManager.BluetoothDtmNode != null) {
 					// Devices are added below the first child of the Bluetooth port node;
 					// BluetoothDtmNode must be set and have a child.
 					string bluetoothName = bluetoothManager.BluetoothDtmNode.Children[0].Id;
