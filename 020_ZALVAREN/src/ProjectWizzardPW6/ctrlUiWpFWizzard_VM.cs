@@ -733,9 +733,13 @@ namespace ZALVAREN.ProjectWizzardPW6
                     // taken as the channel.
                     string ethernetChannelId = tcpipManager.EthernetDtmNode.Children[0].Id;
                     System.Xml.XmlNode node_CatalogIdOfNewDevice = ethDevice.DeviceInfoNode.Attributes.GetNamedItem("catalogueId");
-                    // Checked devices must carry a catalogueId attribute. The value is read
-                    // without a null check and outside any try, so the method ends here for such a
-                    // device and later devices are not added.
+                    // A checked device without a catalogueId attribute is skipped, and later
+                    // devices are still added.
+                    if (node_CatalogIdOfNewDevice == null)
+                    {
+                        ethDevice.IsChecked = false;
+                        continue;
+                    }
                     string catalogIdOfNewDevice = node_CatalogIdOfNewDevice.Value;
                     string parentId = addinBase.PWBO.Project.EndAddProjectNodeFromCatalogue(
                         addinBase.PWBO.Project.BeginAddProjectNodeFromCatalogue(ethernetChannelId, ethernetChannelId, catalogIdOfNewDevice, null, null));
@@ -1045,8 +1049,12 @@ namespace ZALVAREN.ProjectWizzardPW6
                 {
                     string bluetoothChannelId = bluetoothManager.BluetoothDtmNode.Children[0].Id;
                     System.Xml.XmlNode node_CatalogIdOfNewDevice = blueDevice.DeviceInfoNode.Attributes.GetNamedItem("catalogueId");
-                    // Checked devices must carry a catalogueId attribute, read here without a null
-                    // check and outside any try.
+                    // A checked device without a catalogueId attribute is skipped.
+                    if (node_CatalogIdOfNewDevice == null)
+                    {
+                        blueDevice.IsChecked = false;
+                        continue;
+                    }
                     string catalogIdOfNewDevice = node_CatalogIdOfNewDevice.Value;
                     string parentId = addinBase.PWBO.Project.EndAddProjectNodeFromCatalogue(
                         addinBase.PWBO.Project.BeginAddProjectNodeFromCatalogue(bluetoothChannelId, bluetoothChannelId, catalogIdOfNewDevice, null, null));
