@@ -3801,9 +3801,15 @@ namespace ZALVAREN.Comtest
                 case CommState.livelistPollTagResp:
                 case CommState.livelistReadSerialNumber:
                 case CommState.livelistPollSerialNumberResp:
-                    // The live list window and the disabled main form are left as they are when
+                    // The live list window is closed and the main form is enabled again when
                     // cancelling.
                     vvoCom32DllAccess.TerminateCurrentCommand();
+                    if (formLivelist != null)
+                    {
+                        formLivelist.Close();
+                        formLivelist = null;
+                        parent.Enabled = true;
+                    }
                     lastError = "Communication canceled";
                     state = CommState.unconnected;
                     SendCommActionFinished(ReturnCode.error);
