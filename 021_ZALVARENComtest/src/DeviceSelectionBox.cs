@@ -63,6 +63,17 @@ namespace ZALVAREN.Comtest
             // Preselects the stored entry's VVO revision. If no entry matches it, fillRevisionList
             // falls back to the last revision.
             fillRevisionList(items[idx].VVOcommunicationRevision);
+            // The revision list holds one line per entry of this Name/Bus in items order, so the
+            // requested entry's line is the count of earlier entries with the same Name and Bus.
+            int revIndex = 0;
+            for (int i = 0; i < idx; i++)
+            {
+                if (items[i].Name == items[idx].Name && items[i].Bus == items[idx].Bus)
+                {
+                    revIndex++;
+                }
+            }
+            cmbRevision.SelectedIndex = revIndex;
             noEvents = false;
             if (OnSelectionChanged != null)
             {
