@@ -119,7 +119,7 @@ namespace ZALVAREN.Comtest
         /// Only one unread response is held; a second reply arriving before the next poll replaces
         /// the first.
         /// </summary>
-        private void remoteDtm_OnTransactionResponse(ref string data) { responseDataXml = data; }
+        private void remoteDtm_OnTransactionResponse(ref string data) { lock (this) { responseDataXml = data; } }
 
         /// <summary>
         /// Both this and ConnectToDevice only set the state; the address is not used.
