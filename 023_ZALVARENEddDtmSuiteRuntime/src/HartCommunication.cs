@@ -114,11 +114,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // fields with zero.
                             if (dataOffset < dataBytes.Length)
                             {
-                                data[i].Data = dataBytes[dataOffset++];
+                                data[i].Data = unchecked((sbyte)dataBytes[dataOffset++]);
                             }
                             else
                             {
-                                data[i].Data = 0;
+                                data[i].Data = (sbyte)0;
                             }
 
                             break;
@@ -163,14 +163,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             break;
 
                         case "ASCII":
-                            // The ASCII case does not advance the offset, so any field after an
-                            // ASCII field starts at the same position as the ASCII bytes.
+                            // The ASCII case advances the offset by the packed byte length, so any
+                            // field after an ASCII field starts after the ASCII bytes.
                             ByteArray bytesString = new ByteArray(dataBytes, dataOffset, data[i].ArrayLen); 
                             // Packed ASCII stores four characters in three bytes, so the character
                             // count is the byte length times four divided by three; for example, 6
                             // bytes give 8 characters and 9 bytes give 12.
                             short count = (short)(data[i].ArrayLen * 4 / 3);
                             data[i].Data = this.comm.CvtPackedASCIIhexToASCII(bytesString.StringValue, ref count);
+                            dataOffset += data[i].ArrayLen;
                             break;
                     }
                 }
