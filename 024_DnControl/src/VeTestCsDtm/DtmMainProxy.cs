@@ -410,6 +410,10 @@ namespace VeTestCsDtm
             catch (Exception ex)
             {
                 Debug.Write("Error:" + ex.Message);
+                bo = null;
+                dtm = null;
+                dtmBo = null;
+                throw;
             }
             dtmBo.Init(ProgId);
  
