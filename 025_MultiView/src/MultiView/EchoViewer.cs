@@ -1487,7 +1487,9 @@ namespace MultiView
 			double dTimeLast = echoManager.GetShotFromIndex(iShotCount-1, EchoShot.EchoShotItems.Distanz).DateValue;
 			// Linear guess that assumes shots are evenly spaced in time. With first = 0.0, last =
 			// 10.0 days and 100 shots, dTime = 5.0 gives index 50.
-			int iIdx = (int)(((dTime - dTimeFirst) / (dTimeLast - dTimeFirst)) * iShotCount);
+			int iIdx = (dTimeLast > dTimeFirst) ? (int)(((dTime - dTimeFirst) / (dTimeLast - dTimeFirst)) * iShotCount) : 0;
+			if (iIdx >= iShotCount) iIdx = iShotCount - 1;
+			if (iIdx < 0) iIdx = 0;
 			double dAct = echoManager.GetShotFromIndex (iIdx, EchoShot.EchoShotItems.Distanz).DateValue;
 
 			// One second expressed in OLE days (1/86400), which is the unit of DateValue.
@@ -1527,7 +1529,8 @@ namespace MultiView
 					// If the first full step still falls short, diff is set to twice iStart. The
 					// loop's halving brings it back to iStart, so the search keeps moving by
 					// iStart until it passes the target, and only then starts halving.
-					if ((diff == iStart) && (dTime > dAct)) diff = iStart<<1;
+					// At the last shot there is nothing further to step to, so the steps halve.
+					if ((diff == iStart) && (dTime > dAct) && (iIdx < iShotCount - 1)) diff = iStart<<1;
 				}
 				else		// dTime < dAct Zu hoch
 				{
@@ -1540,7 +1543,7 @@ namespace MultiView
 
 					// This is the backward counterpart of the forward case: full-size steps repeat
 					// until the probe is at or before the target.
-					if ((diff == iStart) && ( dTime<dAct)) diff = iStart<<1;
+					if ((diff == iStart) && ( dTime<dAct) && (iIdx > 0)) diff = iStart<<1;
 				}
 				iSteps++;
 			}
