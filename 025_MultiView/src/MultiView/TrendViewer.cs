@@ -539,6 +539,8 @@ namespace MultiView
     #region export
     private void miExportExport_Click(object sender, System.EventArgs e)
     {
+      if (trendManager == null)
+        return;
       Export dlg = new Export();
       dlg.SetText(dictionary);
       ZALVAREN.EddDtmSuite.Runtime.TrendData td;
