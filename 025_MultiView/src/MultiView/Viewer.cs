@@ -965,7 +965,7 @@ namespace MultiView
                             localContext.FunctionCall = DtmMethodsBase.GetFunctionsByNamespace(localContext.FunctionNameSpace);
 
                             parameters = VariableHandling.LoadParameterData(importData.DeviceTypeId, localContext);
-                            transactions = VariableHandling.LoadTransactionData(context.DeviceTypeId, context);
+                            transactions = VariableHandling.LoadTransactionData(importData.DeviceTypeId, context);
 
                             VariableHandling.LoadDevData(parameters, true, localContext, ref instanceVariables, dictionary);
 
