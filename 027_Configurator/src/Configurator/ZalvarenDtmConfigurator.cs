@@ -1347,7 +1347,7 @@ namespace Configurator
             }
             // The file pattern is built from the vendor id in lower case, e.g.
             // "zalvaren*selector.exe". If several files match, the first one is taken.
-            string[] files = Directory.GetFiles(sDtmAssemblyPath, (DtmVendor.Id).ToLowerInvariant() + "*selector.exe");
+            string[] files = Directory.Exists(sDtmAssemblyPath) ? Directory.GetFiles(sDtmAssemblyPath, (DtmVendor.Id).ToLowerInvariant() + "*selector.exe") : new string[0];
             if (files.Length > 0)
             {
                 sSelectorPath = files[0];
@@ -2051,7 +2051,7 @@ namespace Configurator
                     }
                     catch
                     {
-                        customErrorMessage = dictionary.Text("devB_sId_120308_153708", path);
+                        customErrorMessage = dictionary != null ? dictionary.Text("devB_sId_120308_153708", path) : "Das Verzeichnis " + path + " konnte nicht erstellt werden";
                         succesfull = false;
                     }
                 }
@@ -2068,7 +2068,7 @@ namespace Configurator
                     }
                     catch
                     {
-                        customErrorMessage = dictionary.Text("devB_sId_120308_153708", path);
+                        customErrorMessage = dictionary != null ? dictionary.Text("devB_sId_120308_153708", path) : "Das Verzeichnis " + path + " konnte nicht erstellt werden";
                         succesfull = false;
                     }
                 }
@@ -2151,7 +2151,14 @@ namespace Configurator
             if (tabControl1.SelectedTab == tabPageInterop && this.showAdminRequiredMessageOnInteropTab)
             {
                 this.showAdminRequiredMessageOnInteropTab = false;
-                System.Windows.Forms.MessageBox.Show(dictionary.Text("devA_sId_131128_161155", dictionary.Text("devA_sId_120305_123338")));
+                if (dictionary != null)
+                {
+                    System.Windows.Forms.MessageBox.Show(dictionary.Text("devA_sId_131128_161155", dictionary.Text("devA_sId_120305_123338")));
+                }
+                else
+                {
+                    System.Windows.Forms.MessageBox.Show("Es werden Admin-Rechte benötigt");
+                }
             }
         }
 
