@@ -123,7 +123,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc {
 			checkBoxHart.Text = dictionary.Text("Jordan_sId_130925_144311");
 			// The box shows checked only for the exact code 820; any other value, not just 821,
 			// shows it unchecked.
+			this.checkBoxHart.CheckedChanged -= new System.EventHandler(this.checkBoxHart_CheckedChanged);
 			checkBoxHart.Checked = devData.GetVariable("HartCommunication").ValueInt == 820;
+			this.checkBoxHart.CheckedChanged += new System.EventHandler(this.checkBoxHart_CheckedChanged);
 			// Editing is only allowed while the variable's status is Edited; in any other status
 			// the box stays read-only.
 			checkBoxHart.Enabled = devData.GetVariable("HartCommunication").Status == InstanceVariables.InstanceDataStatusTypes.validModified;
