@@ -241,7 +241,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc {
 				DtmMethodArgument dtmArg = new DtmMethodArgument(this.devData,context,dictionary);
 				DisFunctions disFunc = (DisFunctions)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
 				
-				for (int i = 0; i < itemList.Blocks.Count; i++)
+				for (int i = 0; itemList != null && i < itemList.Blocks.Count; i++)
 				{
 					MvItemInfoList blockSensor = itemList.Blocks[i];
 
@@ -296,6 +296,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc {
 							break;
 						case MvItemInfoList.ViewTypeSelection.PageGrid:
 							DiagPageGrid diagPageTable = (DiagPageGrid)exList1.pageItems.GetItemByID(blockSensor.Name);
+							if (diagPageTable == null)
+								break;
 
 							DiagnosisItemDataDiagTable dataGridParameter = blockSensor.DataFunction(dynValue, blockSensor.Name, dtmArg) as DiagnosisItemDataDiagTable;
 							for (int j = 0; j < dataGridParameter.RowCount; j++)
