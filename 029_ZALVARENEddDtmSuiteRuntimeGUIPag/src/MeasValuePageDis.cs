@@ -297,7 +297,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc {
 			// updated.
 			bargraph.Visible = context.CommunicationPossible;
 
-			for (int i = 0; i < itemList.Blocks.Count; i++)
+			for (int i = 0; itemList != null && i < itemList.Blocks.Count; i++)
 			{					
 				MvItemInfoList blockSensor = itemList.Blocks[i];
 
