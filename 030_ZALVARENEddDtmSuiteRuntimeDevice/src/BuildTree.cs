@@ -570,11 +570,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                             string label = "";
                                             string tdpLabelId = pe.LabelId;
                                             if (tdpLabelId != "") label = Dictionary.Text(tdpLabelId);
-                                            else
+                                            else if (para != null)
                                             {
-                                                // This fallback needs para. It is reached only when
-                                                // the element has no label ID, and para is null here
-                                                // by the branch condition.
+                                                // This fallback needs para. Since para is null here
+                                                // by the branch condition, it is skipped and the
+                                                // label stays empty.
                                                 tdpLabelId = (string)para.GetPropertyValue("LabelId", Context, DevData, Dictionary, "", iBlockNo, "");
                                                 if (tdpLabelId != "")
                                                 {
