@@ -42,9 +42,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             SXmlElement xeMesswert;
             SXmlElement xePar;
             string strValue;
-            // The result is not checked for null; the properties read below need the node to
-            // exist.
+            // The properties read below need the node to exist; without it nothing is generated.
             Treenode tnMesswertGruppe = tree.DeepFindNodeByName("MesswertGruppe", tree.Items);
+            if (tnMesswertGruppe != null)
             {
                 xeMesswert = new SXmlElement("Page");
                 AddAttribute("Label", tnMesswertGruppe.Label, xeMesswert);
@@ -60,6 +60,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     mvItemInfoList.Blocks = new MvItemInfoListCollection();
                     MvItemInfo mvItemInfo = new MvItemInfo(tnMesswertGruppe.Name, dictionary.Text(tnMesswertGruppe.LabelId));
                     mvItemInfoList.Blocks.Add(mvItemInfo);
+                    xeRoot.AddElement(xeMesswert);
 
                     // Then: iterate through all subelements in the "tnMesswert.Items" list
                     foreach (Treenode tnmesswert_subelements in tnMesswertGruppe.Items)
@@ -75,9 +76,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                 // 4. Check the pages "visible" property
                                 bool bVisible = (bool)methodHandler.ResolveFunction(pageMesswert.PropertyList.GetItemByName("Visible"),
                                                                                     0, methodArgDummy, true);
-                                // A non-visible page does not create a new section, so xeMesswert
-                                // keeps the previous section and step 10 adds that same section
-                                // again.
+                                // A non-visible page does not create a new section.
                                 if (bVisible)
                                 {
                                     // create a page section 
@@ -135,9 +134,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                                                         // 9. now add a parameter element to the "measurement group" section
                                                         xePar = new SXmlElement("Parameter");
-                                                        // param is used here without a null check, unlike on
-                                                        // line 100.
-                                                        AddAttribute("Name", param.Name, xePar);
+                                                        // Without a parameter definition the page element ID is used as name.
+                                                        AddAttribute("Name", param != null ? param.Name : pageElement.ID, xePar);
                                                         AddAttribute("Text", dictionary.Text(strMeldung), xePar);
                                                         AddAttribute("Value", strValue, xePar);
 
@@ -147,12 +145,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                             }
                                         }
                                     }
+
+                                    // 10. Finally add the page element to the documentation
+                                    xeRoot.AddElement(xeMesswert);
                                 }
                             }
                         }
-
-                        // 10. Finally add the page element to the documentation
-                        xeRoot.AddElement(xeMesswert);
                     }
 
                     // 2. Initialize the navigation object – which will be the content of the final documentation file
