@@ -111,12 +111,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                         {
                             // A raw "valueStr" of "0" means the device state is OK. Any other
                             // value is shown as the formatted value followed by the status text
-                            // that GetStatusText returns for that code.
+                            // that GetStatusText returns for that code. A missing node or an empty
+                            // "valueStr" is shown as "---".
                             case "DeviceState":
                                 {
                                     XmlElement pv = (XmlElement)dynInfo.SelectSingleNode("DynVal[@name=\"" + listDiagWin.Items[i].Name + "\"]");
                                     XmlElement pvNamurState = (XmlElement)dynInfo.SelectSingleNode("DynVal[@name=\"NamurState\"]");
-                                    if (pv != null)
+                                    if (pv != null && pv.GetAttribute("valueStr") != "")
                                     {
                                         if (pv.GetAttribute("valueStr") == "0")
                                             valueStr = "OK";
@@ -126,7 +127,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
 
                                     }
-                                    else if (pv.GetAttribute("valueStr") == "")
+                                    else if (pv == null || pv.GetAttribute("valueStr") == "")
                                     {
                                         valueStr = "---";
 
