@@ -221,6 +221,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                                     string e = "";
                                                     if (type != null) e = (string)(object)type.GetPropertyValue("LabelId", context, devData, dictionary, "", 0, "");
                                                     if (RevNr.LabelId != "") e = RevNr.LabelId;
+                                                    if (type == null) break;
 
 
                                                     // Werte abfragen
@@ -318,11 +319,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                         }
                                     }
                                 }
+                                // Adding happens once per visible submenu page, after all of its elements have
+                                // been processed.
+                                returnElement.AddElement(sXmlPageElement);
                             }
                         }
-                        // Adding happens once per allowed submenu, after all of its elements have
-                        // been processed.
-                        returnElement.AddElement(sXmlPageElement);
                     }
                 }
                 // Diagnose - End
