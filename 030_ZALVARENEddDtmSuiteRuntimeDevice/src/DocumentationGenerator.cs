@@ -88,7 +88,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                         }
                     }
 
-                    catch { }
+                    catch
+                    {
+                        arg.Context.SpecificFunctionContext.FdtExclamationBox("Printing DTM failed");
+                    }
                 }
             }
         }
