@@ -30,8 +30,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             int BlockNoMsg = BlockNo;
             bool mail = false, sms = false, lognet = false;
             // Bit n-1 of MbList marks message block n as active. Line 192 and the file-type
-            // branches later reuse this variable for other bit arrays, so a block reached after
-            // one of those sees the wrong array at line 93.
+            // branches later reuse this variable for other bit arrays, so the active flag reads
+            // MbList again for each message block.
             ByteArray MbSelectionArray = new ByteArray(VariablesAccess.GetValue("MbList", BlockNo));
             // Upper bound of the message block numbers; blocks are numbered 1 to MaxMbCount
             // inclusive.
@@ -123,7 +123,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                                 // The bit index is zero-based while block numbers start at 1, so
                                 // block 3 reads bit 2.
-                                string msgActive = (MbSelectionArray.GetBit(BlockNoMsg - 1)) ? dictionary.Text("1") : dictionary.Text("2");
+                                string msgActive = (new ByteArray(VariablesAccess.GetValue("MbList", BlockNo)).GetBit(BlockNoMsg - 1)) ? dictionary.Text("1") : dictionary.Text("2");
                                 AddParameter("Active", dictionary.Text("6312"), msgActive, true, true, MsgPage);
 
                                 //---------------
@@ -209,9 +209,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                         Offset = VariablesAccess.GetIntValue("MbSourceBlock", BlockNoMsg);
                                         sEinheitString = DtmMethodsBase.UnitString(metScanPrMethods.GetUnitForOutValue(VariablesAccess.GetIntValue("MbValueSel", BlockNoMsg), Offset, devData), "VVO2");
                                         int offsetForFB = metScanPrMethods.ItemNoFromBlockNo(Offset, "FB", context.DeviceTypeId);
-                                        // When FbTag is absent, MbBaString keeps whatever text was
-                                        // built last, possibly for an earlier block, and line 173
-                                        // still prints it.
+                                        // When FbTag is absent, the text shows mode, threshold and
+                                        // unit without a tag.
                                         if (VariablesAccess.GetInstanceVariable("FbTag", Offset) != null)
                                         {
                                             // For this device type, FB items above 3 omit the
@@ -227,6 +226,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                                 MbBaString = metScanPrMethods.GetMbBaText(VariablesAccess.GetIntValue("MbModeSel", BlockNoMsg), 2, BlockNoMsg, devData, dictionary, context.DeviceTypeId) + " / " + VariablesAccess.GetValue("MbThreshold", BlockNoMsg) + sEinheitString + " / " + dictionary.Text("6123") + ": " + VariablesAccess.GetValue("FbTag", Offset);
                                             }
                                         }
+                                        else
+                                            MbBaString = metScanPrMethods.GetMbBaText(VariablesAccess.GetIntValue("MbModeSel", BlockNoMsg), 2, BlockNoMsg, devData, dictionary, context.DeviceTypeId) + " / " + VariablesAccess.GetValue("MbThreshold", BlockNoMsg) + sEinheitString;
                                         AddParameter("VersandBei", dictionary.Text("6314"), MbBaString, page);
                                         if (metScanPrMethods.IsCompatibleVersion("C", devData))
                                         {
