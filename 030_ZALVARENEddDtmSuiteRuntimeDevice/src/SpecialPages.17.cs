@@ -516,9 +516,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     AddParameter("ColorAssignmentStates_DeviceState", parentElement, BlockNo, Indent.Standard);
                     if (args.Variables.GetVariable("ColorAssignmentStates_DeviceState").ValueInt == 0)
                     {
-                        var rgb = args.Variables.GetVariable("LedColourAdjustmentState__Red").ValueStr;
-                        rgb = rgb + ":" + args.Variables.GetVariable("LedColourAdjustmentState__Green").ValueStr;
-                        rgb = rgb + ":" + args.Variables.GetVariable("LedColourAdjustmentState__Blue").ValueStr;
+                        var rgb = args.Variables.GetVariable("LedColourAdjustmentState_Red").ValueStr;
+                        rgb = rgb + ":" + args.Variables.GetVariable("LedColourAdjustmentState_Green").ValueStr;
+                        rgb = rgb + ":" + args.Variables.GetVariable("LedColourAdjustmentState_Blue").ValueStr;
                         AddParameter("LedColourAdjustmentStat_RGB", args.Dictionary.Text("EditorA_sId_180515_084638"), rgb, parentElement);
                     }                    
                     AddParameter("LedDeviceStateBlink_Blink", parentElement, BlockNo, Indent.Right);
