@@ -755,7 +755,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                         xmlColumn3.AddElement(xmlRecord2);
 
                         xmlRecord2 = new SXmlElement("Parameter");
-                        Documentation.AddAttribute("Name", "LinTableLinPercent_" + i.ToString(), xmlRecord2);
+                        Documentation.AddAttribute("Name", "LinTableVol_" + i.ToString(), xmlRecord2);
                         // The point volume is (Vol_100 × Yp / 100 + Vol_0) × dVolFactor. For
                         // example, Vol_100 10, Yp 50, Vol_0 2 and a factor of 1 give 7.
                         Documentation.AddAttribute("Value", ((((((tank_null.Vol_100 * ((LinCurveDefinition)tank_null).Yp[i])) / (100d)) + tank_null.Vol_0)) * (dVolFactor)).ToString(sVolFormat), xmlRecord2);
