@@ -372,6 +372,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                         linScaled.AddElement(linScaled1);
                         linScaled.AddElement(linScaled2);
+                        linScaled.AddElement(linScaled3);
                         linScaled.AddElement(linScaled4);
                         linScaled.AddElement(linScaled5);
                         linScaled.AddElement(linScaled6);
