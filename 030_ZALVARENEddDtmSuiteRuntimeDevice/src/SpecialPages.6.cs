@@ -382,6 +382,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                 // The list is created here so that later picture handling finds it non-null.
                 if (images == null) images = new List<Picture>();
+
+                var pointCount = GetPointsCount(linCurveX);
+
+                GenerateLinPicture(PictureGenerator, new LinearisationCurveDto
+                {
+                    XAxisText = dictionary.Text("userB_sId_12", "bar"),
+                    XAxisValues = linCurveX.Take(pointCount).ToArray(),
+                    YAxisText = dictionary.Text("userB_sId_13", "bar"),
+                    YAxisValues = linCurveY.Take(pointCount).ToArray()
+                }, image);
             }
         }
 
