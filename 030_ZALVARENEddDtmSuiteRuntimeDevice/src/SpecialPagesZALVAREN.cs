@@ -234,7 +234,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation {
                         exa.AddParameter("EchoDataStoerechow" + (i + 1).ToString(), (i + 1).ToString(), Echodata[i, 3], Column3);
                         exa.AddParameter("EchoDataMesssicherheit" + (i + 1).ToString(), (i + 1).ToString(), Echodata[i, 4], Column4);
                         exa.AddParameter("EchoDataMobilitaet" + (i + 1).ToString(), (i + 1).ToString(), Echodata[i, 5], Column5);
-                        exa.AddParameter("EchoDataFuellstandsw" + (i + 1).ToString(), (i + 1).ToString(), Echodata[i, 6], Column6);
+                        if (Echodata.GetLength(1) == 7)
+                            exa.AddParameter("EchoDataFuellstandsw" + (i + 1).ToString(), (i + 1).ToString(), Echodata[i, 6], Column6);
                     }
 
                 }
@@ -254,7 +255,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation {
 
                 // Only P3 has a sixth column (Fuellstand), which is filled from field 6. P2 rows
                 // use fields 0 to 5 only.
-                if (context.Plattform == "P3") {
+                if (context.Plattform == "P3" && Echodata.GetLength(1) == 7) {
                     Table.AddElement(Column6);
                 }
 
