@@ -191,9 +191,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 			if(var != null)
 			{
 				Parameter param = paramList.Items.GetItemByName(id);
-				isVisible = (bool) param.GetPropertyValue("Visible", context, devData, dictionary, var.BlockType, BlockNo, true);
+				isVisible = param == null || (bool) param.GetPropertyValue("Visible", context, devData, dictionary, var.BlockType, BlockNo, true);
                 int fv = GetIntValue("FirmwareVersion");
-                isVisible &= param.CheckVersion(fv);
+                isVisible &= param == null || param.CheckVersion(fv);
             }
 			return isVisible;
 		}
