@@ -1596,7 +1596,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Trac
                     // forces it off until the user enters the reading.
                     dr["Y"] = DBNull.Value;
                         dr["Date"] = DateTime.Now.ToString() ;
-                        dr["DateData"] = DateTime.Now ;
+                        dr["DateData"] = DateTime.Now.ToUniversalTime().ToOADate().ToString() ;
                         this.m_dtDataTable.Rows.Add(dr);
 
                         this.c1FlexGrid1.Refresh();
