@@ -416,8 +416,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				{
 					// Error loading old (or new) data format
 					arg.Context.SpecificFunctionContext.FdtExclamationBox( arg.Dictionary.Text("3337")); 
-					// On any failure importData may stay non-null but partly filled. isOk keeps
-					// its earlier value and the list is not refreshed.
+					// On any failure importData may stay non-null but partly filled. isOk is
+					// reset so ValidatePage refuses it, and the list is not refreshed.
+					isOk = false;
 					return;
 				}
 			}
