@@ -476,8 +476,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				if ((this.navigator as HwExNavigator).ConvertServiceXml(inputData, ref onlineData) == false)
 				{
 					arg.Context.SpecificFunctionContext.FdtExclamationBox("Wrong data in import file!");
-					// On a failed conversion the status icon, label and BlockStepForward are left
-					// as they were, so the page stays blocked from initPage or the previous check.
+					// On a failed conversion the status icon and label are left as they were,
+					// and forward is blocked.
+					navigator.BlockStepForward = true;
 					return;
 				}
 				downloadXml = onlineData;
