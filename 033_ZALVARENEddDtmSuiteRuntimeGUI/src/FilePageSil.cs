@@ -239,6 +239,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     this.rtBox.Text = arg.Dictionary.Text("deva_sId_310");
                     this.labelFile.Text = arg.Dictionary.Text("29953") + ": ---";
                     this.buttonOpen.Text = arg.Dictionary.Text("devb_sId_107");
+                    this.buttonOpen.Visible = true;
 
                     // Forward stays blocked until a file has been loaded and checked.
                     this.navigator.BlockStepForward = true;
