@@ -142,7 +142,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     MeasTypeOk = (devMeasType == MeasType);
                     break;
                 case "FMCWV2":
-                    MeasTypeOk = (devMeasType == MeasType);
+                    MeasTypeOk = (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.fmcwV2);
                     break;
                 }
 
@@ -300,9 +300,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         {
                         item.Label = dictionary.Text("2237");
                         item.FileData = Dis80ElVariantLabel(ElVariant);
-                        // Needs devElVariant to be numeric, which holds only after CheckP2 has set
-                        // it from the device type number.
-                        item.DeviceData = Dis80ElVariantLabel(int.Parse(devElVariant));
+                        // devElVariant is numeric only after CheckP2 has set it from the device
+                        // type number; otherwise it is shown as it is.
+                        int devVariantNo;
+                        item.DeviceData = int.TryParse(devElVariant, out devVariantNo) ? Dis80ElVariantLabel(devVariantNo) : devElVariant;
                         item.State = (ElVariantOk ? 1 : -1);
                         }
                     else
