@@ -935,7 +935,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		private void sgSnr_ValueChanged(object sender, System.EventArgs e)
 		{
 			rowInfo ri = this.sgSnr.Tag as rowInfo;
-			FdtXmlElement xePar = ri.XeNew;
+			FdtXmlElement xePar = (ri==null) ? null : ri.XeNew;
 			if(xePar!=null)
 			{
 				// The serial number is stored as the parsed integer, so the text is normalized.
