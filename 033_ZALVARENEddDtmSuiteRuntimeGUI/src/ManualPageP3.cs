@@ -317,8 +317,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
             this.deviceIdent = (this.navigator as HwExNavigator).IdentData;
             // Both documents load the same online data. domOld stays untouched as the reference,
             // and all edits go into domNew.
-            this.domOld.LoadXml((this.navigator as HwExNavigator).OnlineXmlData);
-            this.domNew.LoadXml((this.navigator as HwExNavigator).OnlineXmlData);
+            try {
+                this.domOld.LoadXml((this.navigator as HwExNavigator).OnlineXmlData);
+                this.domNew.LoadXml((this.navigator as HwExNavigator).OnlineXmlData);
+            }
+            catch {
+                this.domOld = new XmlDocument();
+                this.domNew = new XmlDocument();
+            }
 
             // An empty or unreadable service document disables the page and makes initPage report
             // failure.
@@ -489,7 +495,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
                         this.getListText(xe, xeList.GetAttribute("listData")));
                 }
                 // Setting the values here can raise ValueChanged before Tag is assigned; the
-                // handlers read Tag and rely on it already being set.
+                // handler then finds no Tag and ignores the event.
                 int val = DtmMethodsBase.IntParse(xe.GetAttribute("value"));
                 this.sgType.CurrentValueId = val;
                 this.sgType.Tag = ri;
@@ -669,7 +675,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
                     break;
                 case "list":
                     p = val.IndexOf("-");
-                    if (p > 0) val = val.Substring(0, p);
+                    if (p > 0) val = val.Substring(0, p).Trim();
                     break;
             }
             // Only a real change marks the element: state "2" and source "user" tag it as
@@ -788,7 +794,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
         /// </summary>
         private void sgType_ValueChanged(object sender, EventArgs e) {
             rowInfo ri = this.sgType.Tag as rowInfo;
-            XmlElement sr = ri.XeNew;
+            XmlElement sr = ri == null ? null : ri.XeNew;
             if (sr != null) {
                 int val = this.sgType.CurrentValueId;
                 sr.SetAttribute("value", val.ToString());
