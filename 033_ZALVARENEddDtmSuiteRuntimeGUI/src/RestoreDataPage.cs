@@ -337,8 +337,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
     /// <returns></returns>
     public override string CallbackMessage(string messageType, object messageData)
     {
-      // Only Download or Receive results end the wait; a failure shows a message and leaves the
-      // page waiting.
+      // Only Download or Receive results end the wait; a failure shows a message and then ends
+      // the wait as failed.
       if (messageData is CommServiceResult)
       {
         CommServiceResult result = messageData as CommServiceResult;
@@ -350,7 +350,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             onAsyncActionFinished(true);
           }
           else
+          {
             arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("jonas_sId_248"));
+            onAsyncActionFinished(false);
+          }
         }
       }
       // "1" is returned for every message, whether it was handled or not.
