@@ -140,11 +140,16 @@ namespace RemoveSharedFiles
 					sClsId = this.DecompressClassId(sCompressedClsId);
 				}
 
-				String sInstDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), elt.GetAttribute("ProgramFilesSubPath"));
+				String sSubPath = elt.GetAttribute("ProgramFilesSubPath");
+				String sInstDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), sSubPath);
 				// Same rule as for the VVO path: empty means no second location is checked.
 				String sInstDir_x86 = sInstDir.Replace("Program Files", "Program Files (x86)");
 				if (sInstDir_x86 == sInstDir)
 					sInstDir_x86 = "";
+				// Registered files are matched below the folder only, not in a sibling folder
+				// whose name starts the same.
+				String sInstPrefix = sInstDir.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
+				String sInstPrefix_x86 = sInstDir_x86.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
 
 				String sName = elt.GetAttribute("Name");
 				// Both the native and the Wow6432Node views are checked; a hit in either marks the
@@ -176,7 +181,7 @@ namespace RemoveSharedFiles
 					}
 				}
 
-				if (!bIsInstalled)
+				if ((!bIsInstalled) && (sSubPath.Trim() != ""))
 				{
 					Console.WriteLine("  counter for " + sName + " files will be set to \"0\"");
 					if (this.bDeleteFiles)
@@ -191,7 +196,7 @@ namespace RemoveSharedFiles
 						{
 							// StartsWith here is case-sensitive, so a registered path that differs
 							// only in letter case is not matched.
-							if (sValue.StartsWith(sInstDir))
+							if (sValue.StartsWith(sInstPrefix))
 							{
 								// The file is removed before its count is zeroed. Errors are
 								// swallowed so one locked file does not stop the run, and the
@@ -225,7 +230,7 @@ namespace RemoveSharedFiles
 									}
 								}
 							}
-							else if (((sInstDir_x86 != null) && (sInstDir_x86 != "")) && (sValue.StartsWith(sInstDir_x86)))
+							else if (((sInstDir_x86 != null) && (sInstDir_x86 != "")) && (sValue.StartsWith(sInstPrefix_x86)))
 							{
 								if ((this.bDeleteFiles) && (File.Exists(sValue)))
 								{
@@ -259,7 +264,7 @@ namespace RemoveSharedFiles
 						String[] sValues = key2_sharedl.GetValueNames();
 						foreach (String sValue in sValues)
 						{
-							if (sValue.StartsWith(sInstDir))
+							if (sValue.StartsWith(sInstPrefix))
 							{
 								if ((this.bDeleteFiles) && (File.Exists(sValue)))
 								{
@@ -286,7 +291,7 @@ namespace RemoveSharedFiles
 									}
 								}
 							}
-							else if (((sInstDir_x86 != null) && (sInstDir_x86 != "")) && (sValue.StartsWith(sInstDir_x86)))
+							else if (((sInstDir_x86 != null) && (sInstDir_x86 != "")) && (sValue.StartsWith(sInstPrefix_x86)))
 							{
 								if ((this.bDeleteFiles) && (File.Exists(sValue)))
 								{
