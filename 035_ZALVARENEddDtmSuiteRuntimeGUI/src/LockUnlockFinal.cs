@@ -259,8 +259,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
                     }else
                     {
-                        // When the job itself failed, onAsyncActionFinished is never called here,
-                        // unlike the refused-action branch above.
+                        // When the job itself failed, the wizard is told the action did not
+                        // succeed, like the refused-action branch above.
                         switch(step.Name)
                         {
                             case "stepUnlockInfo":
@@ -273,6 +273,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                                 arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("104"));
                                 break;
                         }
+
+                        onAsyncActionFinished(false);
                     }
                 }
             }
