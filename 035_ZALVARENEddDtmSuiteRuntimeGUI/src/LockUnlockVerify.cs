@@ -443,9 +443,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             sgLabelSilTable.Label     = arg.Dictionary.Text("editorB_sId_518");
             sgLabelNoneSilTable.Label = arg.Dictionary.Text("editorA_sId_120319_105403");
 
-            // Only the SIL list is cleared. If the page is initialised again, new non-SIL rows are
-            // appended after the old ones.
+            // Both lists are cleared, so rows are rebuilt when the page is initialised again.
             this.listSilParameter.Items.Clear();
+            this.listNoneSilParameter.Items.Clear();
 
             // The namespace decides which fields appear. The P3 family hides the serial number and
             // uses a different radio prompt. Unlisted namespaces hide the non-SIL count and move
