@@ -297,9 +297,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					}
 					else
 					{
-						// A failed communication job shows an error but never calls
-						// onAsyncActionFinished.
+						// A failed communication job shows an error and finishes the
+						// asynchronous action as failed.
 						arg.Context.SpecificFunctionContext.FdtExclamationBox(this.arg.Dictionary.Text("104"));
+						onAsyncActionFinished(false);
 					}
 				}
 			}
