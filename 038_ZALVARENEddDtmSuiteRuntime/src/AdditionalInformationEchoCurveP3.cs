@@ -629,10 +629,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public DetectionCurveDataFlexP3()
         {
             version = "1";
-            faSchwellwertX_positiv = null;
-            faSchwellwertY_positiv = null;
-            faSchwellwertX_negativ = null;
-            faSchwellwertY_negativ = null;
+            faSchwellwertX_positiv = new float[0];
+            faSchwellwertY_positiv = new float[0];
+            faSchwellwertX_negativ = new float[0];
+            faSchwellwertY_negativ = new float[0];
             anzahlWerte = 0;
         }
 
