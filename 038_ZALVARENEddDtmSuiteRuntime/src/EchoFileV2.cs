@@ -341,6 +341,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							// After this cut Length no longer agrees with the count stored in the
 							// header. The header is not rewritten here.
 							this.lastIndex = t-1;
+							// The append position stays at the start of the failing shot.
+							nextentry = nextPosition;
 						}
 						nextPosition = nextentry;
 
@@ -597,24 +599,23 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		/// </returns>
 		public override bool AddShot(EchoShot shot)
 		{
-			// The count is raised before the write and is not rolled back when Open() or
+			// The count is raised once the stream is open and is not rolled back when
 			// Serialize() fails.
+			if(!IsOpened())
+			{
+				Open();
+				if(!IsOpened())
+				{
+					System.Diagnostics.Trace.WriteLine("AddShot failed: Datastream is not opened", "EchoFileV2");
+					return false;
+				}
+			}
 			lastIndex++;
 			shot.Index = lastIndex;
 
 			// The append offset is saved because Serialize() moves nextPosition on to the end of
 			// the new shot through its ref parameter.
 			long savedPos = nextPosition;
-
-			if(dataStream == null)
-			{
-				Open();
-				if(dataStream == null)
-				{
-					System.Diagnostics.Trace.WriteLine("AddShot failed: Datastream is not opened", "EchoFileV2");
-					return false;
-				}
-			}
 			if(shot.Serialize(dataStream, ref nextPosition))
 			{
 				//Update number of shots
