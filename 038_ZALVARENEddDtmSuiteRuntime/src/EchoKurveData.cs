@@ -79,8 +79,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			version = "1";
 			try
 			{
-				// Unlike the parameterless constructor, this one stores local time instead of UTC.
-				date = DateTime.Now.ToOADate();
+				// Like the parameterless constructor, this one stores UTC.
+				date = DateTime.Now.ToUniversalTime().ToOADate();
 			}
 			catch
 			{
