@@ -17,8 +17,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
         //hier muss also der interessierende Block(Puffer) komplett gelesen werden.
         public override bool Read(byte[] data, ref int idx)
         {
-            // The fixed fields read before the optional range need more than 23 bytes beyond idx.
-            if (idx + 23 >= data.Length)
+            // The fixed fields read before the optional range need more than 29 bytes beyond idx.
+            if (idx + 29 >= data.Length)
             {
                 return false;
             }   
