@@ -514,11 +514,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					min_abgleich = reader.ReadString();
 					max_abgleich = reader.ReadString();
 
-					// A value other than "0" that parses to 0 is taken as not numeric. Both
+					// A non-empty value that parses to 0 but is not written with zeros, signs and
+					// separators only is taken as not numeric. Both
 					// calibration values are then reset to "0" and their bytes are read again as
 					// later fields.
-					if ((min_abgleich != "0" && DtmMethodsBase.DoubleParse(min_abgleich) == 0) ||
-						(max_abgleich != "0" && DtmMethodsBase.DoubleParse(max_abgleich) == 0))
+					if ((min_abgleich.Trim('0', '.', ',', '-', '+') != "" && DtmMethodsBase.DoubleParse(min_abgleich) == 0) ||
+						(max_abgleich.Trim('0', '.', ',', '-', '+') != "" && DtmMethodsBase.DoubleParse(max_abgleich) == 0))
 					{
 						stm.Seek(pos, SeekOrigin.Begin);
 						min_abgleich = "0";
@@ -549,7 +550,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 						dtmVersion = "";
 					}
-					else
+					if (dtmVersion != "" || stm.Position != pos)
 					{
 						if (iVersion >= 4)
 						{
@@ -563,7 +564,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								string[] deviceVersions = deviceVersion.Split(new[] { '.', '/' });
 								if (deviceVersion.Length > 15 || deviceVersions.Length < 2 || deviceVersions.Length > 4)
 								{
-									stm.Seek(pos, SeekOrigin.Begin);
+									if (deviceVersion != "")
+										stm.Seek(pos, SeekOrigin.Begin);
 									deviceVersion = String.Empty;
 								}
 							}
