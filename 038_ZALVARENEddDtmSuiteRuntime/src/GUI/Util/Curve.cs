@@ -187,7 +187,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 			// Shifts every sample position by the curve's own x offset, in the same ×1000 scale.
 			xOffset = cdataP3.XOffset*1000;
 			double yvalue = 0;
-			short[] workarray = cdataP3.CurveData;
+			short[] workarray = cdataP3.CurveData ?? new short[0];
 			double[] doublearray = new double[workarray.Length];
 			for (int h = 0; h < workarray.Length; h++)
 			{
@@ -322,7 +322,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
 			xOffset = functionTestData.XOffset * 1000;
 			double yvalue = 0;
-			short[] workarray = cdataP3.CurveData;
+			short[] workarray = cdataP3.CurveData ?? new short[0];
 			double[] doublearray = new double[workarray.Length];
 			for (int h = 0; h < workarray.Length; h++)
 			{
