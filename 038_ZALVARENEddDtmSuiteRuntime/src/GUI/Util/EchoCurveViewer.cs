@@ -1080,9 +1080,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 							if (rangeAdjustPoint > font.Height + 1)
 							{
 								sf.LineAlignment = StringAlignment.Far;
-								// This branch anchors at graphArea.Bottom plus an offset, while
-								// the other branch uses graphArea.Y.
-								DrawVerticalText (gr, sFunctionTestMaxAdjustText, font, Brushes.Goldenrod, graphArea.X + rangeAdjustPoint - 3, graphArea.Bottom + offsetY,
+								// Both branches anchor at graphArea.Y plus an offset.
+								DrawVerticalText (gr, sFunctionTestMaxAdjustText, font, Brushes.Goldenrod, graphArea.X + rangeAdjustPoint - 3, graphArea.Y + offsetY,
 												  sf);
 							}
 							else
