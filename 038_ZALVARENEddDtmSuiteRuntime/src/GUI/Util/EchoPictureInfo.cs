@@ -522,14 +522,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                         {
                             if (es != null)
                             {
-                                // Values are mapped to pixels relative to the graph area with
-                                // rounding by +0.5; for Xstart 0, Xend 100, width 340, a switch
-                                // point of 25 gives (25*340/100)+0.5 = 85.5, truncated to 85.
-                                int iLeftRise = (int)((es.EmtpyAdjustment.SwitchPoint1 - actualRange.Xstart) * graphArea.Width / (actualRange.Xend - actualRange.Xstart) + 0.5);
-                                int iRightFall = (int)((es.EmtpyAdjustment.SwitchPoint2 - actualRange.Xstart) * graphArea.Width / (actualRange.Xend - actualRange.Xstart) + 0.5);
-                                // Pixel row of the value 0 measured from the top of the graph
-                                // area; the zone polygons stand on this baseline.
-                                int iZero = graphArea.Height - (int)((0 - actualRange.Ystart) * graphArea.Height / (actualRange.Yend - actualRange.Ystart) + 0.5);
+                                // Values are mapped to bitmap pixels from the graph area's edges
+                                // with rounding by +0.5; for Xstart 0, Xend 100, width 340, a switch
+                                // point of 25 lies (25*340/100)+0.5 = 85.5, truncated to 85, right
+                                // of the left edge.
+                                int iLeftRise = graphArea.Left + (int)((es.EmtpyAdjustment.SwitchPoint1 - actualRange.Xstart) * graphArea.Width / (actualRange.Xend - actualRange.Xstart) + 0.5);
+                                int iRightFall = graphArea.Left + (int)((es.EmtpyAdjustment.SwitchPoint2 - actualRange.Xstart) * graphArea.Width / (actualRange.Xend - actualRange.Xstart) + 0.5);
+                                // Pixel row of the value 0 in the bitmap; the zone polygons stand
+                                // on this baseline.
+                                int iZero = graphArea.Bottom - (int)((0 - actualRange.Ystart) * graphArea.Height / (actualRange.Yend - actualRange.Ystart) + 0.5);
                                 Point[] ptf;
 
                                 SolidBrush blueBrush2 = new SolidBrush(System.Drawing.Color.FromArgb(240, 240, 240));
@@ -539,8 +540,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                                 // follow.
                                 if (es.EmtpyAdjustment.SwitchPoint1 < es.EmtpyAdjustment.SwitchPoint2)
                                 {
-                                    int iLeftFall = graphArea.Height - (int)((es.EmtpyAdjustment.AmplitudeThresholdLeft - actualRange.Ystart) * graphArea.Height / (actualRange.Yend - actualRange.Ystart) + 0.5);
-                                    int iRightRise = graphArea.Height - (int)((es.EmtpyAdjustment.AmplitudeThresholdRight - actualRange.Ystart) * graphArea.Height / (actualRange.Yend - actualRange.Ystart) + 0.5);
+                                    int iLeftFall = graphArea.Bottom - (int)((es.EmtpyAdjustment.AmplitudeThresholdLeft - actualRange.Ystart) * graphArea.Height / (actualRange.Yend - actualRange.Ystart) + 0.5);
+                                    int iRightRise = graphArea.Bottom - (int)((es.EmtpyAdjustment.AmplitudeThresholdRight - actualRange.Ystart) * graphArea.Height / (actualRange.Yend - actualRange.Ystart) + 0.5);
 
                                     ptf = new Point[] { new Point(iLeftRise, iZero), new Point(iLeftRise, iLeftFall), new Point(iRightFall, iRightRise), new Point(iRightFall, iZero) };
 
@@ -564,8 +565,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                                     }
 
                                     // Zweite Hysteresis
-                                    int iSwitchPoint1 = (int)((adjustment.SwitchPoint1 - actualRange.Xstart) * graphArea.Width / (actualRange.Xend - actualRange.Xstart) + 0.5);
-                                    int iSwitchPoint2 = (int)((adjustment.SwitchPoint2 - actualRange.Xstart) * graphArea.Width / (actualRange.Xend - actualRange.Xstart) + 0.5);
+                                    int iSwitchPoint1 = graphArea.Left + (int)((adjustment.SwitchPoint1 - actualRange.Xstart) * graphArea.Width / (actualRange.Xend - actualRange.Xstart) + 0.5);
+                                    int iSwitchPoint2 = graphArea.Left + (int)((adjustment.SwitchPoint2 - actualRange.Xstart) * graphArea.Width / (actualRange.Xend - actualRange.Xstart) + 0.5);
 
                                     System.Drawing.Color highColor;
                                     System.Drawing.Color lowColor;
@@ -586,8 +587,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
                                     Pen adjPen = new Pen(aBrush);
 
-                                    int iLeftFall = graphArea.Height - (int)((adjustment.AmplitudeThresholdLeft - actualRange.Ystart) * graphArea.Height / (actualRange.Yend - actualRange.Ystart) + 0.5);
-                                    int iRightRise = graphArea.Height - (int)((adjustment.AmplitudeThresholdRight - actualRange.Ystart) * graphArea.Height / (actualRange.Yend - actualRange.Ystart) + 0.5);
+                                    int iLeftFall = graphArea.Bottom - (int)((adjustment.AmplitudeThresholdLeft - actualRange.Ystart) * graphArea.Height / (actualRange.Yend - actualRange.Ystart) + 0.5);
+                                    int iRightRise = graphArea.Bottom - (int)((adjustment.AmplitudeThresholdRight - actualRange.Ystart) * graphArea.Height / (actualRange.Yend - actualRange.Ystart) + 0.5);
 
                                     // The covered zone runs from the empty adjustment's left edge
                                     // to the output's first switch point, the hysteresis zone from
@@ -615,7 +616,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                                             closed = SwitchPointFree;
                                             open = SwitchPointCovered;
                                         }
-                                        else if (bDrawSwitch2Adjustment && es.Application.OutputMode2 == 1)
+                                        else if (!bDrawSwitch1Adjustment && bDrawSwitch2Adjustment && es.Application.OutputMode2 == 1)
                                         {
                                             closed = SwitchPointFree;
                                             open = SwitchPointCovered;
