@@ -608,22 +608,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         }
         
         /// <summary>
-        /// Reads the record length as a raw Int32. Serialize writes it as a length-prefixed
-        /// five-character string, so this value is the string's bytes read as an integer, not the
-        /// decimal length. The seek happens only when the target position lies beyond the stream
-        /// length. The method returns true only in that case, and false when fileVersion is below 1
-        /// or the target lies inside the stream.
+        /// Reads the record length that Serialize writes as a length-prefixed five-character
+        /// string. The length counts from the record start, so the seek targets that start plus
+        /// the length. The method returns true when that target lies within the stream, and false
+        /// when fileVersion is below 1 or the target lies beyond the stream end.
         /// </summary>
         public static bool PositinOfNextImpedanceCurveShot(FileStream stm, Int16 fileVersion)
         {
             if (fileVersion >= 1)
             {
+                long shotPositionStart = stm.Position;
                 BinaryReader reader = new BinaryReader(stm);
-                Int32 lenght = reader.ReadInt32();
+                Int32 lenght = DtmMethodsBase.IntParse(reader.ReadString());
 
-                if (stm.Length < (stm.Position + lenght))
+                if (stm.Length >= (shotPositionStart + lenght))
                 {
-                    stm.Seek(lenght, SeekOrigin.Current);
+                    stm.Seek(shotPositionStart + lenght, SeekOrigin.Begin);
                     return true;
                 }
             }
