@@ -806,7 +806,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
                     // The dialog writes the chosen path into the variable named by the dialog
                     // info. That variable is read right after the dialog closes.
+                    devData.GetVariable("ServiceSupportPicture").SetOnlineValue("");
                     OpenFileFunction("FileOpenDialogInfo_ServiceSupportAddFiles", devData, context, dictionary, paramList, blockNo);
+                    if (devData.GetVariable("ServiceSupportPicture").ValueStr == "")
+                        break;
                     // The separator is added only when the list already has entries. For example,
                     // "a.png" plus "b.png" gives "a.png;b.png", and an empty list plus "b.png"
                     // gives "b.png".
