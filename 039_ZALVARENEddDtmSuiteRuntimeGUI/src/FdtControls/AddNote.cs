@@ -415,7 +415,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             }
 
             int cnt = 0;
-            string FileName = context.ServiceRecordFileName + NoteExtension;
+            string FileName = context.ServiceRecordFileNameBase + NoteExtension;
             if (File.Exists(FileName))
             {
                 NotesExport notesExport = NotesExport.Deserialize(FileName);
@@ -469,6 +469,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             catch (Exception ex)
             {
                 System.Diagnostics.Debug.WriteLine("SaveNotesToServiceRecordFile Error: " + ex.Message);
+                context.SpecificFunctionContext.FdtExclamationBox(ex.Message);
                 return false;
             }
         }
