@@ -184,6 +184,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             // The back button is moved to x = 544 here, overriding its designer position of 776.
             buttonBack.Left = 544;
             buttonBack.Visible = false;
+            buttonClose.Visible = true;
             buttonBack.Text = dictionary.Text("5349");
 
             #region UserLevels
