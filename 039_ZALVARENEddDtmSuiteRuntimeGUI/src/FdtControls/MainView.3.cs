@@ -154,6 +154,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                     doc.GenerateSilSetupDocumentation(arg);
                     break;
                 case "StartSilLockP3Assistent":
+                case "CreateSilLockP3Document":
                     doc.GenerateSilLockDocumentation(arg);
                     break;
                 case "StartProofAssistent":
