@@ -332,12 +332,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                                         paralist += p3Functions.ParameterListForPage(currentPage.Name, pgs, devData, paramList, false);
 
                                                     // "1" means the upload job was accepted.
-                                                    // lastPageUpload then records currentPage.Name, so
-                                                    // currentPage must not be null on that path.
+                                                    // lastPageUpload then records currentPage.Name when
+                                                    // a current page is selected.
                                                     if (DoActions("UploadPage", paralist) == "1")
                                                     {
                                                         state = GuiStates.init_up_down_loading;
-                                                        lastPageUpload = currentPage.Name;
+                                                        if (currentPage != null)
+                                                            lastPageUpload = currentPage.Name;
                                                     }
                                                     else
                                                     {
@@ -379,8 +380,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                 // question below, so the dataset stays as it is.
                                 string ServiceRecordStates = sendMessageToBoString("GetRunningGuiList", "");
 
-                                if (ServiceRecordStates.IndexOf(1.ToString() + ",", 0) != 0 ||
-                                    ServiceRecordStates.IndexOf(12.ToString() + ",", 0) != 0)
+                                if (ServiceRecordStates.IndexOf(1.ToString() + ",", 0) >= 0 ||
+                                    ServiceRecordStates.IndexOf(12.ToString() + ",", 0) >= 0)
                                 {
                                     if ((fdtAppId == 9) || (fdtAppId == 6)) DoUploadDat = false;
                                 }
