@@ -418,10 +418,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                     // A network access code is accepted by length alone, 8 to 20 characters after
                     // trimming; "12345678" passes and "1234567" fails.
                     b = sPin.Length >= 8 && (sPin.Length <= 20);
-                    // This ORs in a second rule: any text containing "admin" (case-sensitive,
-                    // anywhere in the string) passes whatever its length, so "admin" with 5
-                    // characters is accepted.
-                    b |= Regex.IsMatch(sPin, "admin");
                     break;
                 case AutentificateionMethod.NetworkEmergencyCode:
                     // An emergency code is accepted on length only, exactly 20 characters after
