@@ -479,6 +479,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 						sgPwVv.State = ZALVAREN.EddDtmSuite.sgControls.State.STATE_CHANGED;
 					}
 				}
+			} else
+			{
+				sgPwDtm.State = ZALVAREN.EddDtmSuite.sgControls.State.STATE_OK;
+				sgPwVv.State = ZALVAREN.EddDtmSuite.sgControls.State.STATE_OK;
 			}
 		}
 
