@@ -389,6 +389,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
         if (sgAssign != null)
         {
           string baseName = (string)sg.Tag;
+          red = -1;
+          green = -1;
+          blue = -1;
 
           // 1 to 6 pick an entry of the colour selection list and 0 takes the custom picker
           // colour. The components start at -1, which is outside 0..255, so a value that sets no
