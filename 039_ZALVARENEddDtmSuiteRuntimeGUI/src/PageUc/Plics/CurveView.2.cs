@@ -31,8 +31,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
       bShiftModus = false;
       btZoomModus.BackColor = SystemColors.ControlDark;
       btShiftModus.BackColor = Color.Transparent;
+      MouseWheel -= form1_MouseWheel;
       MouseWheel += form1_MouseWheel;
+      hScrollBar1.MouseMove -= hScrollBar_MouseMove;
       hScrollBar1.MouseMove += hScrollBar_MouseMove;
+      vScrollBar1.MouseMove -= vScrollBar_MouseMove;
       vScrollBar1.MouseMove += vScrollBar_MouseMove;
 
       ecv = new EchoCurveViewer();
