@@ -17,6 +17,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 		/// </summary>
 		private void panelBitmapPaint()
 		{
+			Graphics gBitmap = null;
 			try
 			{
 				// bNoPaintNow is set further down when a scroll bar is shown or hidden. While it
@@ -45,7 +46,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 							// each repaint holds only one.
 							if (imgBitmap != null) imgBitmap.Dispose();
 							imgBitmap = new Bitmap(panelBitmap.Width, panelBitmap.Height);
-							Graphics gBitmap = Graphics.FromImage(imgBitmap);
+							gBitmap = Graphics.FromImage(imgBitmap);
 							
 							gBitmap.TextRenderingHint = textRenderingHint;
 					
@@ -183,6 +184,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 								}
 								
 								gMinMax.Flush();
+								gMinMax.Dispose();
 							}
 
 
@@ -914,6 +916,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 					}
 					Trace.IndentLevel = i;
 				}
+			}
+			finally
+			{
+				if (gBitmap != null) gBitmap.Dispose();
 			}
 		}
 	}
