@@ -474,12 +474,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                             int Hicon = 0;
                             if (end_of_lin > 0)
                             {
-                                // This position is scaled by the on-screen panel width, not by
-                                // innerWidth.
-                                Hicon = (int)(((end_of_lin - fStartXShow) / (fEndXShow - fStartXShow)) * (panelBitmap.ClientSize.Width));
+                                // This position is scaled by innerWidth, like the other
+                                // marks.
+                                Hicon = (int)(((end_of_lin - fStartXShow) / (fEndXShow - fStartXShow)) * (innerWidth));
                                 if (Hicon > 0)
                                 {
-                                    if (Hicon < panelBitmap.ClientSize.Width - 1)
+                                    if (Hicon < innerWidth - 1)
                                     {
                                         // Enda wirksame STörsignalausblendung
                                         StringFormat sFormat1 = new StringFormat(sFormat);
