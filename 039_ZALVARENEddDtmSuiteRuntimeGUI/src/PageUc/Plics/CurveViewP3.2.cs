@@ -35,9 +35,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 			this.btZoomModus.BackColor = System.Drawing.SystemColors.ControlDark;
 			this.btShiftModus.BackColor = System.Drawing.Color.Transparent;
 
+			this.MouseWheel	-= new MouseEventHandler(form1_MouseWheel);
 			this.MouseWheel	+= new MouseEventHandler(form1_MouseWheel);	
 
+			this.hScrollBar1.MouseMove				-= new MouseEventHandler(hScrollBar_MouseMove);
 			this.hScrollBar1.MouseMove				+= new MouseEventHandler(hScrollBar_MouseMove);		
+			this.vScrollBar1.MouseMove				-= new MouseEventHandler(vScrollBar_MouseMove);
 			this.vScrollBar1.MouseMove				+= new MouseEventHandler(vScrollBar_MouseMove);	
 
 			ecv = new EchoCurveViewer();
