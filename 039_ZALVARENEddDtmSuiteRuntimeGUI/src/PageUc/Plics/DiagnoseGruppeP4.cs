@@ -420,6 +420,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                             Parameter par = paramList.Items.GetItemByName(pgidElement.ID);
                             bool visible = (bool)resolveFunction(pgidElement.PropertyList.GetItemByName("Visible"), devData, true);
                             if (par != null) visible &= (bool)resolveFunction(par.PropertyList.GetItemByName("Visible"), devData, true);
+                            var fwVar = this.devData.GetVariable("FirmwareVersion");
+                            if (par != null) visible &= par.CheckVersion(fwVar != null ? fwVar.ValueInt : 0);
                             // DetailedState is always refreshed, even when its own Visible
                             // property resolves to false, so its cell is filled on every update.
                             if (pgidElement.ID == "DetailedState") visible = true;
