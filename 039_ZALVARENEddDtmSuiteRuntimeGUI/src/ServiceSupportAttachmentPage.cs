@@ -32,12 +32,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
                     if (editFields[nIndex].Tag.ToString() == "ServiceRecordStart") {
                         sgControls.sgButton but = ((editFields[nIndex]) as sgControls.sgButton);
                         if (but != null) {
+                            but.Click -= But_Click;
                             but.Click += But_Click;
                         }
                     }
                     if (editFields[nIndex].Tag.ToString() == "ServiceRecordTable") {
                         GenericControls.GenericTableControl but = ((editFields[nIndex]) as GenericControls.GenericTableControl);
                         if (but != null) {
+                            but.SelectionChanged -= Table_SelectionChanged;
                             but.SelectionChanged += Table_SelectionChanged;
                             table1 = (GenericTableControl)editFields[nIndex];
                         }
@@ -117,6 +119,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
                     if (editFields[nIndex].Tag.ToString() == "ServiceRecordTable") {
                         GenericControls.GenericTableControl but = ((editFields[nIndex]) as GenericControls.GenericTableControl);
                         if (but != null) {
+                            but.SelectionChanged -= Table_SelectionChanged;
                             but.SelectionChanged += Table_SelectionChanged;
                             table1 = (GenericTableControl)editFields[nIndex];
                             // Takes the last row as the recording that just finished.
