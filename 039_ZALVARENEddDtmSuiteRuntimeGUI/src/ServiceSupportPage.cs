@@ -102,13 +102,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
                 DoActions("ShowProgress", sProgress);
                 Timer1.Enabled = false;
                 context.SpecificFunctionContext.FdtInfoBox(dictionary.Text("userb_sId_711"));
-                // Only the success branch reports the asynchronous action as finished.
+                // Both the success and the failure branch report the asynchronous action as finished.
                 onAsyncActionFinished(this, true);
             }
             if(ok == -1) {
                 DoActions("ShowProgress", sProgress);
                 Timer1.Enabled = false;
                 arg.Context.SpecificFunctionContext.FdtInfoBox(dictionary.Text("userb_sId_712"));
+                if(this.setEnableForwardButton != null) {
+                    setEnableForwardButton(true);
+                }
+                onAsyncActionFinished(this, false);
             }
         }
 
