@@ -115,7 +115,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     tdd.MenuEntry.alIndexOfCol.Add(j++);
                 }
                 // The file name, path and header are set only when every step above succeeded. On
-                // an exception they are skipped, but the name is still returned.
+                // an exception they are skipped and an empty name is returned.
                 bNewTrend = true;
                 trendFile.Filename = strFilename;
                 trendFile.Filepath = strDir;
@@ -124,9 +124,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             catch (Exception e)
             {
                 string s = e.Message;
+                strFilename = "";
             }
-            // The name always contains "_EchoTrend", so it is never empty here and always gets the
-            // extension added.
+            // The name is empty only when creation failed; otherwise it gets the extension
+            // added.
             if (strFilename != "")
                 strFilename += TrendFileBase.DtmTrendExt;
             return strFilename;
