@@ -148,7 +148,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			this.bFileSaved = true;
 			this.NewFile();
 
-			this.trendFile.SaveFileAs(Path.GetDirectoryName(sFilepathWithoutExt), sFilepathWithoutExt);
+			this.trendFile.SaveFileAs(Path.GetDirectoryName(sFilepathWithoutExt), Path.GetFileName(sFilepathWithoutExt));
 			// After SaveFileAs the header data counts as new and the file as not empty, so the
 			// next callback reloads units and no save prompt appears for it.
 			this.bNewTrend = true;
