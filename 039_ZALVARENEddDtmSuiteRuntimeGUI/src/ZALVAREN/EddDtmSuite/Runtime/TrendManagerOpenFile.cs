@@ -25,6 +25,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
       // separately.
       string Path_ = Path.GetDirectoryName(sFileOpened) + "\\";
 
+      newManager = null;
+
       if (Extension == TrendFileBase.DtmTrendExt)
       {
         newManager = new DtmTrendManager();
@@ -36,8 +38,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         newManager = new DeviceTrendManager(Extension == TrendFileBase.DeviceTrendP3Ext);
       }
 
-      // An unknown extension leaves newManager unchanged, so in this overload it may still hold
-      // the manager from an earlier call.
+      // An unknown extension leaves newManager null, so no manager from an earlier call is kept.
       if (newManager != null)
       {
         // The environment must be handed over before NewDataSet, since the new manager loads data
