@@ -285,7 +285,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
 
 			int index = listTnd.SelectedIndices[0];
 			
-			if (devData.GetVariable("TrendActive","TB",index) == null)	return;
+			if (devData.GetVariable("TrendActive","TB",index) == null)	{ cmdNew.Enabled = false; cmdChange.Enabled = false; cmdDel.Enabled = false; return; }
 
 			// Only the exact value 1 counts as active here, while fillList treats any nonzero
 			// value as set up.
@@ -370,7 +370,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
 				bool bActiveTrend = false;
 				for(int i=0;  i<devData.GetVariable("MaxTbCount").ValueInt;  i++) 
 				{
-					if ( devData.GetVariable("TrendActive","TB",i).ValueInt == 1)
+					if ( devData.GetVariable("TrendActive","TB",i) != null && devData.GetVariable("TrendActive","TB",i).ValueInt == 1)
 					{
 						bActiveTrend = true;
 						if (dynInfo != null)
@@ -483,7 +483,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
 
 			for (int i=0; i< devData.GetVariable("MaxTbCount").ValueInt; i++)
 			{
-				if (devData.GetVariable("TrendActive","TB",i).ValueInt == 1)	//Trend i aktiv	
+				if (devData.GetVariable("TrendActive","TB",i) != null && devData.GetVariable("TrendActive","TB",i).ValueInt == 1)	//Trend i aktiv	
 				{
 
 					// "TB_0" plus two digits gives the same three-digit name as the dynamic
@@ -520,7 +520,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
 
 			for(int tb = 0;  tb < devData.GetVariable("MaxTbCount").ValueInt;  tb++)
 			{
-				if (devData.GetVariable("TrendActive","TB",tb).ValueInt == 1) 
+				if (devData.GetVariable("TrendActive","TB",tb) != null && devData.GetVariable("TrendActive","TB",tb).ValueInt == 1) 
 				{
 					for(int i=0;  i< devData.Groups["TB"].Blocks[tb.ToString()].Variables.Count;  i++)
 					{
@@ -545,7 +545,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
 		{
 			bool ret = false;
 
-			if (devData.GetVariable("TrendActive","TB",blockNo).ValueInt == 1)
+			if (devData.GetVariable("TrendActive","TB",blockNo) != null && devData.GetVariable("TrendActive","TB",blockNo).ValueInt == 1)
 			{
 				for(int i=0;  i< devData.Groups["TB"].Blocks[blockNo.ToString()].Variables.Count;  i++)
 				{
@@ -579,7 +579,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
 			dynInfo = (messageData.SpecificData as CsrDynValues).GetDynValues();
 			for (int i=0; i<listTnd.Items.Count; i++)
 			{
-				if (devData.GetVariable("TrendActive","TB",i).ValueInt == 1)	//Trend i aktiv	
+				if (devData.GetVariable("TrendActive","TB",i) != null && devData.GetVariable("TrendActive","TB",i).ValueInt == 1)	//Trend i aktiv	
 				{
 					string path = ("TB_" + i.ToString("000") + "/");
 					XmlElement elementx_TAction = (XmlElement)dynInfo.SelectSingleNode(path + "DynVar[@name=\"TrendAction\"]");
