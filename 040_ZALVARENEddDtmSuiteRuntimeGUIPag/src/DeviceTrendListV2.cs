@@ -372,7 +372,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
                 bool firsttrend = false;
                 for (int i = 0; i < devData.GetVariable("MaxTbCount").ValueInt; i++)
                 {
-                    if (devData.GetVariable("TrendActive", "TB", i).ValueInt == 1)
+                    if (devData.GetVariable("TrendActive", "TB", i) != null && devData.GetVariable("TrendActive", "TB", i).ValueInt == 1)
                     {
                         firsttrend = true;
                         if (dynInfo != null)
@@ -461,7 +461,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
             action.LoadXml("<TBAction/>");
             for (int i = 0; i < devData.GetVariable("MaxTbCount").ValueInt; i++)
             {
-                if (devData.GetVariable("TrendActive", "TB", i).ValueInt == 1)
+                if (devData.GetVariable("TrendActive", "TB", i) != null && devData.GetVariable("TrendActive", "TB", i).ValueInt == 1)
                 {
                     // The element name is "TB_0" plus two digits, e.g. i = 3 gives "TB_003". This
                     // matches the three-digit names in the dynamic values up to i = 99.
@@ -493,7 +493,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
             bool ret = false;
             for (int i = 0; i < devData.GetVariable("MaxTbCount").ValueInt; i++)
             {
-                if (devData.GetVariable("TrendActive", "TB", i).ValueInt == 1)
+                if (devData.GetVariable("TrendActive", "TB", i) != null && devData.GetVariable("TrendActive", "TB", i).ValueInt == 1)
                 {
                     for (int j = 0; j < devData.Groups["TB"].Blocks[i.ToString()].Variables.Count; j++)
                     {
@@ -516,7 +516,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
         private bool GetBlockModified(int blockNo)
         {
             bool ret = false;
-            if (devData.GetVariable("TrendActive", "TB", blockNo).ValueInt == 1)
+            if (devData.GetVariable("TrendActive", "TB", blockNo) != null && devData.GetVariable("TrendActive", "TB", blockNo).ValueInt == 1)
             {
                 for (int j = 0; j < devData.Groups["TB"].Blocks[blockNo.ToString()].Variables.Count; j++)
                 {
@@ -556,7 +556,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
                 // This only holds because fillList adds exactly one row per block, in block order.
                 for (int i = 0; i < listTnd.Items.Count; i++)
                 {
-                    if (devData.GetVariable("TrendActive", "TB", i).ValueInt == 1)
+                    if (devData.GetVariable("TrendActive", "TB", i) != null && devData.GetVariable("TrendActive", "TB", i).ValueInt == 1)
                     {
                         //ändern
                         string xbase = "TB_" + i.ToString("000") + "/";
