@@ -281,6 +281,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
 					// channels 1 and 3 active, channel 3 ends up in sgMst2 and sgMst3 stays
 					// hidden. The label and Tag keep the real channel and block.
 					listValue[++listIndex].Visible = true;
+					listValue[listIndex].Clear();
 					// The Tag holds the AB block index that the handler and updateStatus use to
 					// reach AbSourceBlock; a slot without a Tag is never written or marked.
 					listValue[listIndex].Tag = abItemIndex;
