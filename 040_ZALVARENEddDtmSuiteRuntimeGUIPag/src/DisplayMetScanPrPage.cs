@@ -440,7 +440,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
                             this.sgBacklight.State = ZALVAREN.EddDtmSuite.sgControls.State.Error;
                             break;
                         default:
-                            this.sgBacklight.State = ZALVAREN.EddDtmSuite.sgControls.State.Editable;
+                            this.sgBacklight.State = ZALVAREN.EddDtmSuite.sgControls.State.Modified;
                             break;
                     }
                 }
