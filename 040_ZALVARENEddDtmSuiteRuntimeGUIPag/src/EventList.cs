@@ -454,6 +454,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
 									item.SubItems.Add(dictionary.Text("dev1_sId_292"));
 							}
 						}
+						else
+						{
+							item.SubItems.Add("");
+						}
 			
 						item.SubItems.Add(this.typeText(i));					
 						item.SubItems.Add(methods.GetMbEventText(meth));
