@@ -410,6 +410,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
 
          }
          // Refreshes the changed marker before the change is reported to the base page.
+         fillListA();
          OnParameterStatusChanged();
          OnParameterChanged(true);
       }
@@ -448,6 +449,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
             }
 
          }
+         fillListA();
          OnParameterStatusChanged();
          OnParameterChanged(true);
       }
