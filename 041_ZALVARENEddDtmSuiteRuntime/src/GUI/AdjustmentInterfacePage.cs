@@ -920,8 +920,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			P3Functions functions = ((P3Functions)DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace));
 
 			if (functions.IsInterfaceApp(arg))
-				onAction("UpdateDynValues", senddata, ref result);
-			else
 				senddata = senddata + "," + parNameInterfaceMW + "," + parNameInterfaceMWUnit + "," + parNameInterfaceMWStatus;
 
 			onAction("UpdateDynValues", senddata, ref result);
