@@ -851,9 +851,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             sgDropdownListMediumLiquids.Top = top;
             sgDropdownListMediumSolids.Top = top;
 
-            // The gas-phase dropdown shares the row of the medium dropdowns instead of sitting
-            // below them. Where both are visible, they overlap.
-            top = sgDropdownListMediumLiquids.Top;
+            // The gas-phase dropdown sits below the medium dropdowns.
+            top = sgDropdownListMediumLiquids.Top + sgDropdownListMediumLiquids.Height + 8;
             sgDropdownListInterfaceGas.Top = top;
             
             top = sgDropdownListInterfaceGas.Top + sgDropdownListInterfaceGas.Height + 8;
@@ -983,10 +982,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         sgDropdownListOberesMedium.OnValueChanged();
                         UpdateControls();
 
-                        // Only forward navigation is released here. BlockStepBack keeps the value
-                        // StartAsynchronousAction gave it.
+                        // Both navigation directions are released here and the asynchronous step
+                        // ends unsuccessfully.
                         navigator.BlockStepForward = false;
+                        navigator.BlockStepBack = false;
                         onDataChanged();
+                        onAsyncActionFinished(false);
                     }
                 }
             }
