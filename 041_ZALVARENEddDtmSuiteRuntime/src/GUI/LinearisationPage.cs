@@ -311,8 +311,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 if (res.JobType == CommJob.JobTypes.uploadGuiNonSync.ToString()
                     || res.JobType == CommJob.JobTypes.uploadGuiNonSync.ToString())
                 {
-                    // Controls and the picture are refreshed only after a successful upload, and
-                    // only then is navigation released.
+                    // Controls and the picture are refreshed only after a successful upload.
+                    // Navigation is released once the upload result arrives.
                     if (res.Success == 1)
                     {
                         updateControls();
@@ -324,6 +324,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     else
                     {
                         arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("userB_sId_248"));
+                        navigator.BlockStepForward = false;
+                        navigator.BlockStepBack = false;
+                        onDataChanged();
                     }
                 }
 
@@ -338,6 +341,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     else
                     {
                         arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("userB_sId_248"));
+                        navigator.BlockStepBack = false;
+                        onDataChanged();
+                        onAsyncActionFinished(false);
                     }
                 }
             }
