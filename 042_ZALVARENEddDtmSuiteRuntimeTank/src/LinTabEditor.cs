@@ -637,6 +637,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 			else 
 			{
 				// new value
+				if (e.Row[2] == DBNull.Value)
+				{
+					return;
+				}
 				double dNewValue = (double)e.Row[2];
 				// Writing e.Row[1] raises RowChanged again; comparing against the last handled
 				// scaled value stops that second event from recomputing it once more.
@@ -690,6 +694,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 		{
 			// ein- /ausschalten 
 			menuItemScaledAiFb1.Checked = !menuItemScaledAiFb1.Checked;
+			menuItemScaled.Checked = false;
 			menuItemScaledAiFb2.Checked = false;
 			menuItemScaledAiFb3.Checked = false;
 
@@ -709,6 +714,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 		{
 			// ein- /ausschalten 
 			menuItemScaledAiFb2.Checked = !menuItemScaledAiFb2.Checked;
+			menuItemScaled.Checked = false;
 			menuItemScaledAiFb1.Checked = false;
 			menuItemScaledAiFb3.Checked = false;
 
@@ -728,6 +734,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 		{
 			// ein- /ausschalten 
 			menuItemScaledAiFb3.Checked = !menuItemScaledAiFb3.Checked;
+			menuItemScaled.Checked = false;
 			menuItemScaledAiFb1.Checked = false;
 			menuItemScaledAiFb2.Checked = false;
 
@@ -752,6 +759,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 			if (m_dgts.GridColumnStyles[1].ReadOnly)
 			{
 				// init third column with 0
+				m_iHiddenColumn = 2;
 				foreach (DataRow row in dataGridSource.Rows)
 				{
 					// Column 2 is typed double, so 0 fills it here. The formatted strings written
@@ -1351,10 +1359,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 			// rescaled only when their values are visible.
 			if (m_dgts.GridColumnStyles[1].ReadOnly)
 			{
+				m_iHiddenColumn = 2;
 				foreach (DataRow row in dataGridSource.Rows)
 				{
 					row[2] = (((double)row[1]) * m_dSkalierungsfaktor + m_dOffset).ToString(sFormat);
 				}
+				m_iHiddenColumn = -1;
 			}
 		}
 		/// <summary>
@@ -1406,10 +1416,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 			// get datatable
 			if (m_dgts.GridColumnStyles[1].ReadOnly)
 			{
+				m_iHiddenColumn = 2;
 				foreach (DataRow row in dataGridSource.Rows)
 				{
 					row[2] = (((double)row[1]) * m_dSkalierungsfaktor + m_dOffset).ToString(sFormat);
 				}
+				m_iHiddenColumn = -1;
 			}
 		}
 		/// <summary>
