@@ -346,6 +346,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 			validation &= setErrorStatus(txtDia);
 			validation &= setErrorStatus(txtH);
       validation &= setErrorStatus(txtAl);
+			validation &= setErrorStatus(txtHTotal);
 			
 			sendOnValidation(validation);
 		}
