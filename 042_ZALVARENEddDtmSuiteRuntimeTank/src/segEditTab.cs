@@ -117,8 +117,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 		/// </summary>
 		public void Remove(int index)
 		{
-			this.Controls.Remove( segEditList[index] );
+			SegEdit removed = segEditList[index];
+			this.Controls.Remove( removed );
 			segEditList.RemoveAt(index);
+			removed.Dispose();
 			if (index > 0) selectedIndex = index - 1;
 			else selectedIndex = 0;
 			if (selectedIndex >= segEditList.Count) selectedIndex = segEditList.Count -1;
@@ -134,6 +136,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 		public void Clear()
 		{
 			Controls.Clear();
+			foreach (SegEdit item in segEditList) item.Dispose();
 			segEditList.Clear();
 			int i = 0;
 			foreach (SegEdit item in segEditList)
