@@ -174,6 +174,9 @@ namespace ZALVAREN.ProjectWizzardPW6
             // flags set in the UI.
             var xmlZalvarenIdentify = this.CreateZalvarenIdentifyXml();
 
+            // A new cancellation source for each scan, so a cancelled earlier scan does not stop
+            // this one.
+            this.CancellationToken = new CancellationTokenSource();
             clsScanner job = new clsScanner(this.addinBase, this.CancellationToken.Token);
 
             // These are static settings shared by every clsScanner, so they must be set before the
