@@ -1183,9 +1183,9 @@ namespace ZALVAREN.ProjectWizzardPW5
                             this.Step = clsScanner.Steps.end;
                             break;
                         }
-                        // This is called without a null check, so a handler must be attached
-                        // before a Bluetooth gateway reaches this step.
-                        this.ShowBluetoothDeviceSelectionEvent(this);
+                        // A scanner without a handler (a child scanner) goes on without the
+                        // selection.
+                        this.ShowBluetoothDeviceSelectionEvent?.Invoke(this);
                         if (!this.StepFdtChannelScanRequest())
                         {
                             this.m_ActualNode.EndAddObjectCallbackObserver(this.m_ActualNode.BeginRemoveObjectCallbackObserver("clsScanner", this, null, null));
