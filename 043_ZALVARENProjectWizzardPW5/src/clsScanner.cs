@@ -1229,8 +1229,9 @@ namespace ZALVAREN.ProjectWizzardPW5
                     case clsScanner.Steps.end:
                         this.MSG("EndScanNode");
                         // The node stays connected only when SetOnline is set; otherwise it is
-                        // disconnected even if it was never connected.
-                        if (!clsScanner.bSetOnline)
+                        // disconnected even if it was never connected. A scanner that has no node
+                        // (none added, or started at the next level) has nothing to disconnect.
+                        if (!clsScanner.bSetOnline && this.m_ActualNode != null)
                         {
                             IAsyncResult r = this.m_Addin.PWBO.Project.BeginDisconnectNode(this.m_ActualNode.Id, this.m_ActualNode.Id, false, null, null);
                             this.m_Addin.PWBO.Project.EndDisconnectNode(r);
