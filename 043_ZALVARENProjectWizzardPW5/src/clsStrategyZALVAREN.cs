@@ -825,9 +825,10 @@ namespace ZALVAREN.ProjectWizzardPW5
                     if (result.Count != 1)
                     {
                         String newDeviceTypeId = identifier.GetGenericTypeId(deviceTypeId, m_genType);
-                        manufacturerId = identifier.GetGenericManufacturerId(deviceTypeId, m_genType);
-                        if (newDeviceTypeId != null && manufacturerId != null)
+                        String newManufacturerId = identifier.GetGenericManufacturerId(deviceTypeId, m_genType);
+                        if (newDeviceTypeId != null && newManufacturerId != null)
                         {
+                            manufacturerId = newManufacturerId;
                             result = SearchCatalogue(manufacturerId, newDeviceTypeId, null, null, catalogue);
                             deviceTypeId = newDeviceTypeId;
                         }
@@ -977,9 +978,10 @@ namespace ZALVAREN.ProjectWizzardPW5
                             if (result.Count != 1)
                             {
                                 String newDeviceTypeId = identifier.GetGenericTypeId(deviceTypeId, m_genType);
-                                manufacturerId = identifier.GetGenericManufacturerId(deviceTypeId, m_genType);
-                                if (newDeviceTypeId != null && manufacturerId != null)
+                                String newManufacturerId = identifier.GetGenericManufacturerId(deviceTypeId, m_genType);
+                                if (newDeviceTypeId != null && newManufacturerId != null)
                                 {
+                                    manufacturerId = newManufacturerId;
                                     result = SearchCatalogue(manufacturerId, newDeviceTypeId, null, null, catalogue);
                                     deviceTypeId = newDeviceTypeId;
                                 }
