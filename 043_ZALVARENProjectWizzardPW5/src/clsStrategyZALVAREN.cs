@@ -1630,7 +1630,7 @@ namespace ZALVAREN.ProjectWizzardPW5
             XmlNodeList solutions = xmlInformationDoc.SelectNodes("/VEGAidentify/FoundDevice");
             foreach (XmlNode solution in solutions)
             {
-                String address = solution.Attributes.GetNamedItem("Address").Value.Replace("Random:","");
+                String address = (GetSafeAttribute(solution, "Address") ?? String.Empty).Replace("Random:","");
                 if (!selectedBluetoothMacs.Contains(address))
                 {
                     XmlAttribute newAttr = xmlInformationDoc.CreateAttribute("status");
