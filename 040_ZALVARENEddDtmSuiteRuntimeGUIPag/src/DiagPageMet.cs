@@ -315,7 +315,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr {
 			DtmMethodsBase baseLib = DtmMethodsBase.GetFunctionsByNamespace(this.context.FunctionNameSpace);
         	MetScanPrMethods lib = baseLib as MetScanPrMethods;
 
-            for (int j = 0; j < this.itemList.Blocks.Count; j++) {
+            for (int j = 0; this.itemList != null && j < this.itemList.Blocks.Count; j++) {
                 MvItemInfoList block1 = this.itemList.Blocks[j];
                 blockNo = block1.ItemNo;
                 DtmMethodArgument args = new DtmMethodArgument(this.onlineData, this.context,dictionary, blockNo);                
