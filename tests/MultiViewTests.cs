@@ -234,6 +234,37 @@ namespace EddDtmSuite.Tests
 			}
 		}
 	
+		/// <summary>The echo viewer goes to the shot of a time (as the trend viewer's goto echo asks): a time after the
+		/// recording, whose two shots share one time, ends on the last shot.</summary>
+		[Fact]
+		public void EchoViewerGoesToTheLastShotForATimeAfterTheRecording()
+		{
+			string dir = Folder();
+			try
+			{
+				string echo = EchoFile(dir);
+				MultiView.Viewer viewer = null;
+				List<string> shown = Answering(() => viewer = new MultiView.Viewer(new[] { echo }));
+				try
+				{
+					Assert.Empty(shown);
+					MultiView.EchoViewer child = Assert.IsType<MultiView.EchoViewer>(Assert.Single(viewer.MdiChildren));
+					viewer.Show();
+					Application.DoEvents();
+					child.SetEchoCurveTime(new DateTime(2026, 3, 1, 13, 0, 0).ToOADate());
+					Assert.Equal(1, Field<EchoManager>(child, "echoManager").CurrentIndex);
+				}
+				finally
+				{
+					Exit(viewer);
+				}
+			}
+			finally
+			{
+				Directory.Delete(dir, true);
+			}
+		}
+	
 		[Fact]
 		public void TurnsAnExportFileIntoTheDocumentationPdf()
 		{
