@@ -698,6 +698,56 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
+		/// <summary>
+		/// 033: the hardware exchange of the example device whose restore of the DTM's data fails: the restore page takes the
+		/// failure, and the user goes on without restoring the data.
+		/// </summary>
+		[Fact]
+		public void HardwareExchangeGoesOnAfterTheRestoreOfTheDataFailed()
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.57.5"), 0))
+			{
+				plicsDevice(device);
+				DtmContext ctx = TestDtm.Context("plics", "11061");
+				ctx.DtmState = ZALVAREN.EddDtmSuite.Runtime.FdtInterface.FdtTypes.FdtStates.online;
+				ctx.PrivateDialogEnabled = true;
+				Parameters parList = VariableHandling.LoadParameterData(ctx.DeviceTypeId, ctx);
+				InstanceVariables data = null;
+				VariableHandling.LoadDevData(parList, true, ctx, ref data, TestDtm.Texts());
+				// the DTM's data read from the old electronics: the data the restore page offers to write back
+				data.GetVariable("DeviceName").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+				data.GetVariable("Serialnumber").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+				Func<string, CommServiceResult> hwExchange = xml => runJob(new CommJobHwExchangeP2(
+					new JobRequestData { JobType = CommJob.JobTypes.hardwareExchangeP2, SpecificData = xml }, commServer(ctx, data, device), data, parList, new Transactions(), ctx, TestDtm.Texts()));
+				string file = Path.Combine(Path.GetTempPath(), "hwex-restore.xml");
+				File.WriteAllText(file, ((CsrHwExchange)hwExchange("read").SpecificData).XmlRead);
+				AssistentSensorControl screen = new AssistentSensorControl();
+				List<string> steps = new List<string>();
+
+				withFileDialog(file, () => runAssistant(screen, ctx, parList, data, "StartHwExchangeAssistent", (page, step) =>
+				{
+					if (step == "SelectionPage")
+						((RadioButton)find(page, c => c.Name == "rbFile")).Checked = true;
+					if (step == "FilePage")
+						((Button)find(page, c => c.Name == "buttonOpen")).PerformClick();
+					// back on the restore page after the download failed, the user restores nothing
+					if (step == "RestoreDataPage" && steps.Count(s => s == step) == 2)
+						((RadioButton)find(page, c => c.Name == "rbNone")).Checked = true;
+				}, (action, xml) =>
+				{
+					// the device refuses the download of the DTM's data
+					CommServiceResult result = action == "HwExchange" ? hwExchange(xml)
+						: action == "Download" ? new CommServiceResult { JobType = CommJob.JobTypes.downloadGui.ToString(), Success = 0 } : null;
+					if (result == null)
+						return "";
+					screen.BeginInvoke((Action)(() => screen.CallbackMessage("", result)));
+					return "1";
+				}, steps));
+
+				Assert.Equal(new[] { "IntroPage", "SelectionPage", "FilePage", "RestoreDataPage", "RestoreDataPage", "NoDownloadPage", "FinalPage" }, steps);
+			}
+		}
+
 		#endregion
 	}
 }
