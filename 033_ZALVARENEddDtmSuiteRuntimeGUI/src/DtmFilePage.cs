@@ -311,7 +311,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			{
 				Runtime.CommServiceResult result = messageData as Runtime.CommServiceResult;
 				// Only download and set-parameter results are handled. A failed result shows a
-				// warning and never finishes the async action.
+				// warning and finishes the async action as failed.
 				if (result.JobType == Runtime.CommJob.JobTypes.downloadGui.ToString() || result.JobType == Runtime.CommJob.JobTypes.downloadGui.ToString())
 				{
 					if (result.Success == 1)
@@ -321,6 +321,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					else
 					{
 						arg.Context.SpecificFunctionContext.FdtExclamationBox( arg.Dictionary.Text("editorA_sId_248")); 
+						base.onAsyncActionFinished(false);
 					}
 				}
 			}
