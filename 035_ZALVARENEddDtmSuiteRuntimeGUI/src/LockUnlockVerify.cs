@@ -532,8 +532,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     result.JobType == CommJob.JobTypes.lockingP3V2.ToString() || 
                     result.JobType == CommJob.JobTypes.lockingP3.ToString())
                 {
-                    // A failed transport shows a message but never calls onAsyncActionFinished, so
-                    // a waiting action is not completed on this path.
+                    // A failed transport shows a message and finishes the waiting action as failed.
                     if (result.Success == 1)
                     {
                         // Return data 
@@ -554,6 +553,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     else
                     {
                         arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("104"));
+                        this.onAsyncActionFinished(false);
                     }
                 }
             }
