@@ -220,6 +220,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					else
 					{
 						arg.Context.SpecificFunctionContext.FdtExclamationBox(this.arg.Dictionary.Text("104"));
+						onAsyncActionFinished(false);
 					}
 				}
 			}
