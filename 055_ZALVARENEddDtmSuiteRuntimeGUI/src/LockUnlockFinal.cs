@@ -242,8 +242,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     }
                     else
                     {
-                        // When the job itself fails, only a message is shown and
-                        // onAsyncActionFinished is not called.
+                        // When the job itself fails, a message is shown and the async action
+                        // ends as failed.
                         switch (this.step.Name)
                         {
                             case "stepUnlockInfo":
@@ -253,6 +253,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                                     arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("104"));
                                 break;
                         }
+                        onAsyncActionFinished(false);
                     }
 				}
 			}
