@@ -523,7 +523,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     result.JobType == CommJob.JobTypes.lockingP3V2.ToString())
                 {
                     // Success == 1 means the job finished; any other value is treated as a
-                    // timeout, and no onAsyncActionFinished is sent in that branch.
+                    // timeout, which ends the async action as failed.
                     if (result.Success == 1) //JOBFINISHED
                     {
                         CsrLocking specificData = result.SpecificData as CsrLocking;
@@ -545,6 +545,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     else //Timeout
                     {
                         arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("104"));
+                        this.onAsyncActionFinished(false);
                     }
                 }
             }
