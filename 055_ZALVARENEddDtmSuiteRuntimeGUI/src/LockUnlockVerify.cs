@@ -433,9 +433,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             this.sgLabelNoneSilTable.Label = arg.Dictionary.Text("userA_sId_120319_105403");
 
 
-            // Only the SIL list is cleared here; the non-SIL list is not, so a repeated initPage
-            // on the same instance can append its rows a second time.
+            // Both lists are cleared, so a repeated initPage rebuilds their rows.
             listSilParameter.Items.Clear();
+            listNoneSilParameter.Items.Clear();
 
             switch (arg.Context.FunctionNameSpace)
             {
