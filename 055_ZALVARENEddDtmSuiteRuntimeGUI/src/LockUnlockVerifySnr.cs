@@ -241,10 +241,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     }
                     else
                     {
-                        // On a communication failure only a message is shown and
-                        // onAsyncActionFinished is not called, so the wizard is not told that the
-                        // step ended.
+                        // On a communication failure a message is shown and the wizard is told
+                        // that the step ended as failed.
                         arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("104"));//"Werte konnte nicht gelesen werden"
+                        base.onAsyncActionFinished(false);
                     }
                 }
             }
