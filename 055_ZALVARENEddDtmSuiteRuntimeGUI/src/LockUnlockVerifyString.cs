@@ -314,9 +314,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     }
                     else
                     {
-                        // As on the serial number page, a failed job only shows a message without
-                        // ending the async step.
+                        // As on the serial number page, a failed job shows a message and ends the
+                        // async step as failed.
                         arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("104"));//"Werte konnte nicht gelesen werden"
+                        base.onAsyncActionFinished(false);
                     }
                 }
             }
