@@ -344,7 +344,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 {
                     // A Success of 1 means the communication job itself succeeded; whether the
                     // device accepted the request is then read from CsrLocking. When communication
-                    // fails, only a message box is shown and onAsyncActionFinished is not called.
+                    // fails, a message box is shown and the async action ends as failed.
                     if (result.Success == 1)
                     {
                         CsrLocking csrResult = result.SpecificData as CsrLocking;
@@ -362,6 +362,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     else
                     {
                         this.arg.Context.SpecificFunctionContext.FdtExclamationBox(this.arg.Dictionary.Text("104"));
+                        this.onAsyncActionFinished(false);
                     }
                 }
 
