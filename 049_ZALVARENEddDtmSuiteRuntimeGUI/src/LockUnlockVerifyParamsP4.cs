@@ -404,6 +404,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					else
 					{
 						arg.Context.SpecificFunctionContext.FdtExclamationBox( arg.Dictionary.Text("104"));
+						base.onAsyncActionFinished(false);
 					}
 				}
 			}
