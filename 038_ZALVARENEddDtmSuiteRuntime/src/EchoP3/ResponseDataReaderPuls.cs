@@ -559,7 +559,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
 
         public override bool Read(byte[] data, ref int idx)
         {
-            if ((idx + 23) >= data.Length)
+            if ((idx + 29) >= data.Length)
                 return false;
             Version = data[idx++];
             var headerLength = data[idx++];
