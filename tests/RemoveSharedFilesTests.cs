@@ -75,5 +75,36 @@ namespace EddDtmSuite.Tests
 				shared.DeleteValue(newDll, false);
 			}
 		}
+
+		[Fact]
+		public void DtmListedWithoutFolderRemovesNoSharedFileOfOthers()
+		{
+			if (Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH") == null)
+				Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "reg" + Path.GetRandomFileName()));
+			string dir = Path.Combine(Path.GetTempPath(), "dtm" + Path.GetRandomFileName());
+			string otherDll = Path.Combine(dir, "Other", "Other.dll");
+			Directory.CreateDirectory(Path.GetDirectoryName(otherDll));
+			File.WriteAllText(otherDll, "other");
+
+			// A listed DTM that is not installed and names no folder below Program Files.
+			string xml = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "DtmUpgradeCodes.xml");
+			File.WriteAllText(xml, "<root>\n" +
+				"  <UpgradeCode Name=\"NoFolderDtm\" ClsId=\"{" + Guid.NewGuid().ToString().ToUpper() + "}\" />\n" +
+				"</root>");
+			RegistryKey shared = Registry.LocalMachine.CreateSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\SharedDlls");
+			shared.SetValue(otherDll, 2, RegistryValueKind.DWord);
+			try
+			{
+				Run("d");
+				Assert.True(File.Exists(otherDll));
+				Assert.Equal(2, shared.GetValue(otherDll));
+			}
+			finally
+			{
+				File.Delete(xml);
+				shared.DeleteValue(otherDll, false);
+				Directory.Delete(dir, true);
+			}
+		}
 	}
 }
