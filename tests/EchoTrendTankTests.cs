@@ -101,6 +101,35 @@ namespace EddDtmSuite.Tests
 		}
 
 		[Fact]
+		public void ShotAddedAfterTheEchoFileWasClosedIsSavedAsTheNextShot()
+		{
+			string dir = NewDir();
+			try
+			{
+				EchoFileV2 written = NewEchoFile(dir, EchoFileBase.EchoCurveP3Ext, EchoFileBase.CurrentFileVersionP3);
+				foreach (string distance in new[] { "2.5", "3.5" })
+				{
+					EchoShot shot = new EchoShot();
+					shot.Items[(int)EchoShot.EchoShotItems.Distanz] = new EchoShotItem(EchoShot.EchoShotItems.Distanz, distance);
+					Assert.True(written.AddShot(shot), written.LastError);
+					// Closed between curves, as the echo view does around reading (EchoManager.Open(false)).
+					written.Close();
+				}
+
+				EchoManager view = new EchoManager();
+				Assert.True(view.Open(Path.Combine(dir, "4711_Echo" + EchoFileBase.EchoCurveP3Ext)), view.LastError);
+				Assert.Equal(2, view.GetNumberOfShots());
+				view.CurrentIndex = 1;
+				Assert.Equal("3.5", view.GetShot().Items[(int)EchoShot.EchoShotItems.Distanz].SerializedData);
+				view.Close();
+			}
+			finally
+			{
+				Directory.Delete(dir, true);
+			}
+		}
+
+		[Fact]
 		public void OnlineEchoRecordingIsSavedAndOpenedAgain()
 		{
 			string serial = "T" + Guid.NewGuid().ToString("N");
