@@ -222,6 +222,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                                             gfxBitmap.FillRectangle((new SolidBrush(Color.FromArgb(235, 235, 235))), 0, 0, panelBitmap.Width, panelBitmap.Height);
                                     }
                                     gfxMinMax.Flush();
+                                    gfxMinMax.Dispose();
                                 }
                             }
 
@@ -1127,6 +1128,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                             }
 
                             gfxBitmap.Flush();
+                            gfxBitmap.Dispose();
 
                             // The scroll range equals the panel width in pixels. Value and
                             // LargeChange are the shown window's position and size, both scaled to
