@@ -517,13 +517,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                             int adjWirksameStoer = 0;
                             if (fTemporary > 0)
                             {
-                                // This pixel is scaled by the width of the on-screen panelBitmap,
-                                // not by plotWidth. The other markers in this picture use
-                                // plotWidth.
-                                adjWirksameStoer = (int)((fTemporary - fStartXShow) / (fEndXShow - fStartXShow) * panelBitmap.ClientSize.Width);
+                                // This pixel is scaled by plotWidth, like the other markers
+                                // in this picture.
+                                adjWirksameStoer = (int)((fTemporary - fStartXShow) / (fEndXShow - fStartXShow) * plotWidth);
                                 if (adjWirksameStoer > 0)
                                 {
-                                    if (adjWirksameStoer < panelBitmap.ClientSize.Width - 1)
+                                    if (adjWirksameStoer < plotWidth - 1)
                                     {
                                         // This is a copy, so changing its alignment does not
                                         // change sf, which the adjustment labels below use.
