@@ -379,6 +379,22 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
+		/// <summary>039: the diagnosis group of a fourth generation sensor leaves out a value its firmware doesn't have (a
+		/// parameter of a later version); the values the device sends then show in their own rows all the same.</summary>
+		[Fact]
+		public void DiagnosisGroupShowsTheValuesPastOneOfALaterFirmwareInTheirRows()
+		{
+			using (View view = new View("P4"))
+			{
+				ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics.DiagnoseGruppeP4 page = view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics.DiagnoseGruppeP4>("Diagnosis");
+				ZALVAREN.EddDtmSuite.Runtime.CsrDynValues values = new ZALVAREN.EddDtmSuite.Runtime.CsrDynValues();
+				values.XmlData = "<DynValues time=\"" + DateTime.Now.Ticks + "\"><DynVal name=\"Distance\" valueStr=\"1.234\" valueStrFm=\"1.234\" unitStr=\"m\" /></DynValues>";
+				page.ServiceCallback("ServiceCallback", new ZALVAREN.EddDtmSuite.Runtime.CommServiceResult { JobType = ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.dynamicValues.ToString(), SpecificData = values });
+				Control table = Find<ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Page.DiagPageTableSg2>(page);
+				Assert.Equal(new[] { "1.234 m" }, table.Controls.OfType<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>().Select(t => t.CurrentValue));
+			}
+		}
+
 		/// <summary>040: the display page of a one-point controller offers the display's languages and the value its measuring point
 		/// shows; Apply stores the language chosen (its country code).</summary>
 		[Fact]
