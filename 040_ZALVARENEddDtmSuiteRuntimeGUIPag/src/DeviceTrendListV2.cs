@@ -283,13 +283,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
 
         private void enableButtons()
         {
-            // With no selection, or no TrendActive variable for the selected block, the buttons
-            // keep their current state.
+            // With no selection the buttons keep their current state; a block without a
+            // TrendActive variable disables them.
             if (listTnd.SelectedIndices.Count == 0) return;
             if (listTnd.SelectedIndices[0] > listTnd.Items.Count) return;
             int i = listTnd.SelectedIndices[0];
 
-            if (devData.GetVariable("TrendActive", "TB", i) == null) return;
+            if (devData.GetVariable("TrendActive", "TB", i) == null) { cmdNew.Enabled = false; cmdChange.Enabled = false; cmdDel.Enabled = false; return; }
             if (devData.GetVariable("TrendActive", "TB", i).ValueInt == 1)
             {
                 //Trendkurve ist angelegt
