@@ -170,6 +170,23 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
+		/// <summary>The one-point controller's event page shows the type of an event under its column: the energy scheme
+		/// column, hidden for a controller, stays empty.</summary>
+		[Fact]
+		public void EventPageShowsTheTypeOfTheEventInItsColumn()
+		{
+			FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.42.4"), 0);
+			device.SetParameter(new byte[] { 0x10, 0x02, 157, 2, 0 }, Encoding.ASCII.GetBytes("1")); // MbType of event 2
+			using (device)
+			using (SpecialPagesTests.View view = ControllerDeviceAssistantTests.online(device, "Met624", "160624"))
+			{
+				ListView list = AssistantTests.field<ListView>(view.Open<EventList>("Event history"), "listEv");
+				Assert.Equal(1, list.Items.Count);
+				Assert.Equal("Type", list.Columns[3].Text);
+				Assert.Equal("E-Mail", list.Items[0].SubItems[3].Text);
+			}
+		}
+
 		/// <summary>The second generation controller's simulation page (a generic page, online): its buttons start the simulation
 		/// of the chosen measured variable (percent of measuring point 1) and stop it; the page shows the simulation's state and unit.</summary>
 		[Fact]
