@@ -135,8 +135,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 							state = States.waitLoadInfo;
 						}
 						else{
-							// A failed status goes to doneOk, and doneOk sets Success back to
-							// true; what GetSpecificData reports then depends on commStatus.
+							// A failed status goes to doneOk, and doneOk sets Success from
+							// commStatus, so the job ends as failed.
 							state = States.doneOk;
 							this.Success = false;
 							break;
@@ -501,7 +501,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 				case States.doneOk:
 					progress = new ProgressInfo(jobType, "", 100, false);
 					
-					this.Success = true;
+					this.Success = commStatus == (int)NetCommWrapper.VVOCommState.OK;
 
 					jobDone = true;
 
