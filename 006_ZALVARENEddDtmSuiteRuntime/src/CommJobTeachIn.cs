@@ -122,7 +122,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				case States.notStarted:
 				{
 					// Unless the device is online (onlineChecked) nothing is sent and the job ends as
-					// successful.
+					// failed.
 					if (context.ConnectionState == DtmContext.ConnectionStates.onlineChecked)
 					{
 						Success = true;
@@ -151,7 +151,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					}
 					else
 					{
-						state = States.doneOK;
+						lastError = dictionary.Text("27023"); //Kommunikationsfehler
+						state = States.doneError;
 					}
 					break;
 				}
