@@ -50,7 +50,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			XmlDocument xmlDoc = new XmlDocument();
 			xmlDoc.LoadXml( initData.SpecificData);
 			string idString = xmlDoc.DocumentElement.GetAttribute("ParameterData");
-			string[] split = idString.Split( splitChar);
+			string[] split = idString.Split( splitChar, StringSplitOptions.RemoveEmptyEntries);
 
 			parameterNr = int.Parse( split[0]);
 			index = new int[split.Length - 1];
