@@ -595,6 +595,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                         blockType = "MB";
                                         for (int blockNo = 1; blockNo <= this.devData.GetVariable("MaxMbCount").ValueInt; blockNo++)
                                         {
+                                            if (this.devData.GetVariable("MbType", blockType, blockNo) == null) continue;
                                             upDownloadItem item1 = (upDownloadItem)items[itemNr++];
                                             // Both MB values are read raw from the reply before
                                             // the block exists. The block is rebuilt from them
@@ -653,6 +654,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                         blockType = "TB";
                                         for (int blockNo = 0; blockNo < this.devData.GetVariable("MaxTbCount").ValueInt; blockNo++)
                                         {
+                                            if (this.devData.GetVariable("TbChangeCounter", blockType, blockNo) == null) continue;
                                             upDownloadItem item1 = (upDownloadItem)items[itemNr++];
                                             item1.SetVariables(comm, this.devData, this.context, this.dictionary, this.parList);
                                         }
