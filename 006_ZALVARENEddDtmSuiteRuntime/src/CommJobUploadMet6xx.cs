@@ -570,6 +570,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                                 // matching that type. For blocks outside 8..17 the
                                                 // relay mode stays 0.
                                                 builder.CreateBlock(blockNo, dtmSpecial.GetNewAbBlock(type, relaisMode, 0, this.context));
+                                                item1.SetVariables(comm, this.devData, this.context, this.dictionary, this.parList);            // AbType
 
                                                 if (blockNo >= 8 && blockNo < 18)
                                                 {
