@@ -621,8 +621,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             // commStatus holds the last comm or HART status read, and it stays 0 if no packet was
             // ever polled. Status 1, which counts as success during the read, is reported here as
-            // an error.
-            if (commStatus == 0)
+            // an error, and so is a failed job.
+            if (commStatus == 0 && Success)
             {
                 CsrUpDownload csr = new CsrUpDownload();
                 csr.DeviceName = this.deviceName;
