@@ -726,9 +726,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 		public override void GetSpecificData(ref CommServiceResult res)
 		{
-			// Any nonzero status from the last packet is reported as an error, even when the job
+			// Any nonzero status from the last packet is reported as an error, and so is a job that
 			// failed elsewhere.
-			if (commStatus == 0)
+			if (commStatus == 0 && Success)
 			{
 				CsrUpDownload spCsr = new CsrUpDownload();
 				spCsr.DeviceName = deviceName;
