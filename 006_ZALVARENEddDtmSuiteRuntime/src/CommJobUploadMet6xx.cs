@@ -1617,7 +1617,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// </summary>
         public override void GetSpecificData(ref CommServiceResult res)
         {
-            if (this.commStatus == (int)NetCommWrapper.VVOCommState.OK)
+            if (this.commStatus == (int)NetCommWrapper.VVOCommState.OK && this.Success)
             {
                 CsrUpDownload sdUpDownload = new CsrUpDownload();
                 sdUpDownload.DeviceName = this.deviceName;
