@@ -304,8 +304,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public override void GetSpecificData(ref CommServiceResult res)
         {
             // commStatus keeps its default of 0 when a job fails before any parameter packet is
-            // polled. Such failures still return result data instead of ErrInfo.
-            if (commStatus <= 1)
+            // polled, so a failed job is told by Success and returns ErrInfo.
+            if (commStatus <= 1 && Success)
             {
                 if (pageParameterList != null)
                 {
