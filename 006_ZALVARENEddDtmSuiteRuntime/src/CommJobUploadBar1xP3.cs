@@ -381,9 +381,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// <param name="res"></param>
         public override void GetSpecificData(ref CommServiceResult res)
         {
-            // The result depends only on the status of the last standard-parameter packet. Any
-            // status other than OK, VVOErrorCode included, is reported as an error with lastError.
-            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
+            // The result depends on the status of the last standard-parameter packet and on the
+            // job result. Any status other than OK, VVOErrorCode included, or a failed job is
+            // reported as an error with lastError.
+            if (commStatus == (int)NetCommWrapper.VVOCommState.OK && this.Success)
             {
                 if (nonSyncMode)
                 {
