@@ -550,9 +550,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 
         #region public function returns specific data
         public override void GetSpecificData(ref CommServiceResult res) {
-            // commStatus holds the status of the last packet handled by this job. Sync mode
-            // returns only the device name; non-sync mode returns all of devData serialised.
-            if (commStatus == (int)NetCommWrapper.VVOCommState.OK) {
+            // commStatus holds the status of the last packet handled by this job; a failed job
+            // reports an error too. Sync mode returns only the device name; non-sync mode returns
+            // all of devData serialised.
+            if (commStatus == (int)NetCommWrapper.VVOCommState.OK && this.Success) {
                 if (!this.nonSyncMode) {
                     CsrUpDownload dl = new CsrUpDownload();
 
