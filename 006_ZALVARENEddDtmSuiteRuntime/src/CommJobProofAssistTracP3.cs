@@ -335,7 +335,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.initRestart:
                     progress = progressData.GetProgressInfo((int)state, 0, jobType);
                     // Both bus flags are set before the restart command and cleared in
-                    // waitingRestartTime, or on a cancel before that.
+                    // waitingRestartTime, or on a cancel or failed write before that.
                     if (commServer.GetBusTypeParent().ToUpper() == "I2C")
                     {
                         //After a restart the I2C-Multiflag is activ=> all comm.-packages ate disturbt + need a long exec-comm time
@@ -378,6 +378,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     state = States.waitingRestartStep2;
                                 }
                         }
+                        else
+                        {
+                            ResetSpecialMode();
+                            state = States.doneError;
+                        }
                     }
 
                     break;
@@ -388,8 +393,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         commStatus = comm.GetCommStatus();
                         if (commStatus == 0)
                         {
-                            // A read value of 0 means the restart has finished; any other value or
-                            // a failed read starts another 20 second wait and then reads again.
+                            // A read value of 0 means the restart has finished; any other value
+                            // starts another 20 second wait and then reads again. A failed read
+                            // goes back to waitingRestart, which ends the job in doneError.
                             if (comm.GetDataInt(1) == 0) //Success!
                             {
                                 waitTime = DateTime.Now.AddSeconds(10);
