@@ -484,11 +484,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         if (!assistData.Success)
                         {
-                            // A failed save is only traced in debug output; the job still goes on
-                            // and ends in doneOK, or in the event log entry for a final save.
+                            // A failed save is traced in debug output and ends the job in
+                            // doneError.
                             System.Diagnostics.Debug.WriteLine("downloadSetupAssist Failure");
+                            state = States.doneError;
                         }
-                        if (jobSelection == "ProofAssistSaveFinal")
+                        else if (jobSelection == "ProofAssistSaveFinal")
                             state = States.initSaveEventStorageEntry;
                         else
                             state = States.doneOK;
