@@ -565,7 +565,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             // On success SpecificData is empty; on failure it carries jobSelection so the caller
             // can tell which proof step failed.
-            if (commStatus == 0 && Success)
+            if ((commStatus == 0 || commStatus == 1) && Success)
             {
                 //Successful: csr.SpecificData stays empty
                 res.Success = 1;
