@@ -328,6 +328,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                         
                     }
+                    else
+                    {
+                        lastError = "Invalid key length";
+                        Success = false;
+                        jobDone = true;
+                        state = States.done;
+                        break;
+                    }
          
 
                     state = States.waitingDownloadPsk;
