@@ -453,9 +453,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				paramList = dm.ParameterListForPage(paramList, arg.Variables, arg.ParameterList, true);
 				if (paramList != "")	// Page has variables that should be synchronized
 				{
-					// Both directions stay blocked until a DownloadInstanceData or DownloadAll
-					// result reports success in CallbackMessage. A failed result only shows a
-					// message and leaves the page blocked.
+					// Both directions stay blocked until the upload result arrives in
+					// CallbackMessage, which releases them whether it succeeded or not.
 					navigator.BlockStepForward = true;
 					navigator.BlockStepBack = true;
 					// This is raised before the job starts, so the host sees the blocked
@@ -490,6 +489,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					else
 					{
 						arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("dev2_sId_248"));
+						navigator.BlockStepForward = false;
+						navigator.BlockStepBack = false;
+						onDataChanged();
 					}
 				}
 				if (commServiceResult.JobType == CommJob.JobTypes.downloadGui.ToString())
