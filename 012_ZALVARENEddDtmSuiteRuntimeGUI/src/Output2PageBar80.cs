@@ -376,8 +376,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				if (parameterList != "")
 				{
 					// Both navigation directions stay blocked until the upload result arrives, so
-					// the user cannot leave the page while device values are still being read. On
-					// failure only a message box is shown and the block is not lifted here.
+					// the user cannot leave the page while device values are still being read.
 					navigator.BlockStepForward = true;
 					this.navigator.BlockStepBack = true;
 					onDataChanged();
@@ -411,7 +410,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 						this.showInfo();
 					}
 					else  //Fehler anzeigen
+					{
 						this.arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("devB_sId_248"));
+						this.navigator.BlockStepForward = false;
+						this.navigator.BlockStepBack = false;
+						onDataChanged();
+					}
 				}
 
 				if (result.JobType == CommJob.JobTypes.downloadGui.ToString())
