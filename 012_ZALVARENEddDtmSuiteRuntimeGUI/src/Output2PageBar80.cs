@@ -458,8 +458,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		///
 		private void UpdateControls()
 		{			
-			// The output value dropdown is not refreshed here; changing it calls this method, so
-			// the current and range controls can follow the newly selected output value.
+			this.sgDropdownListOutputValue.UpdateValue();
 			this.sgDropdownListMinCurrent.UpdateValue();
 			this.sgDropdownListMaxCurrent.UpdateValue();
 			this.sgDropdownListFalse.UpdateValue();
