@@ -350,7 +350,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
                 if (parameterList != "")
                 {
-                    // Both directions stay blocked until CallbackMessage receives a successful
+                    // Both directions stay blocked until CallbackMessage receives the
                     // UploadNonSync or UploadAll result for this request.
                     navigator.BlockStepForward = true;  // do not allow the user to leave the page until this is done
                     navigator.BlockStepBack = true;
@@ -376,7 +376,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             {
                 CommServiceResult res = messageData as CommServiceResult;
                 // Either upload kind refreshes the controls and releases the navigation block. A
-                // failed upload only shows the message box.
+                // failed upload shows the message box and releases the block too.
                 if (res.JobType == CommJob.JobTypes.uploadGuiNonSync.ToString() ||
                     res.JobType == CommJob.JobTypes.uploadGui.ToString())
                 {
@@ -390,6 +390,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     else
                     {
                         arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("user2_sId_248"));
+                        navigator.BlockStepForward = false;
+                        navigator.BlockStepBack = false;
+                        onDataChanged();
                     }
                 }
                 // Only a successful download reports the asynchronous action as finished. A
