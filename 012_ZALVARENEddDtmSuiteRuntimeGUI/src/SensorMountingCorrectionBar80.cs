@@ -517,7 +517,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     CsrDeviceIdent specificData = csr.SpecificData as CsrDeviceIdent;
                     LockState = (DeviceLockStates)specificData.LockState;
                 }
-                // A failed measuring range write shows a message and leaves navigation blocked.
+                // The upload result releases navigation, whether the upload succeeded or not.
                 if (csr.JobType == CommJob.JobTypes.uploadGuiNonSync.ToString())
                 {
                     if (csr.Success == 1)
@@ -530,6 +530,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     else
                     {
                         this.arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("chris_sId_248"));
+                        navigator.BlockStepForward = false;
+                        navigator.BlockStepBack = false;
+                        this.onDataChanged();
                     }
                 }
                 // After a successful offset write, a one-shot timer triggers a single refresh of
