@@ -548,6 +548,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         
                         arg.Context.SpecificFunctionContext.FdtExclamationBox(
                             arg.Dictionary.Text("authorB_sId_248"));
+                        navigator.BlockStepForward = false;
+                        navigator.BlockStepBack = false;
+                        this.onDataChanged();
                         
                     }
                 }
