@@ -420,9 +420,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         varNames = fkt.ParameterListForPage(varNames, this.arg.Variables, this.arg.ParameterList, true);
         if (varNames != "")
         {
-          // Block navigation in both directions while the upload runs. Only a successful upload
-          // callback clears both flags again, so the user cannot leave the page with controls that
-          // still show stale values.
+          // Block navigation in both directions while the upload runs. The upload callback
+          // clears both flags again, so the user cannot leave the page while it runs.
           this.navigator.BlockStepForward = true;
           this.navigator.BlockStepBack = true;
           this.onDataChanged();
@@ -460,6 +459,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
           else    // Upload failed!
           {
             arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("dev2_sId_248"));
+            this.navigator.BlockStepForward = false;
+            this.navigator.BlockStepBack = false;
+            this.onDataChanged();
           }
         }
 
