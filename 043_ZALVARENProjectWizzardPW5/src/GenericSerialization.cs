@@ -87,12 +87,10 @@ namespace ZALVAREN.EddDtmSuite
         
 			try
 			{
-                TextReader reader = new StreamReader(path, encoding);
-
-				object obj = xmlSrl.Deserialize(reader);
-				reader.Close();
-
-				return obj;
+                using (TextReader reader = new StreamReader(path, encoding))
+				{
+					return xmlSrl.Deserialize(reader);
+				}
 			}
 			catch(Exception)
 			{
