@@ -47,10 +47,10 @@ namespace ZALVAREN.Comtest
             XmlSerializer serializer = new XmlSerializer(typeof(VVO3StructureCollection));
             try
             {
-                TextReader textReader = new StreamReader(fileName);
-                VVO3StructureCollection myC = serializer.Deserialize(textReader) as VVO3StructureCollection;
-                textReader.Close();
-                return myC;
+                using (TextReader textReader = new StreamReader(fileName))
+                {
+                    return serializer.Deserialize(textReader) as VVO3StructureCollection;
+                }
             }
             catch (Exception ex)
             {
