@@ -44,10 +44,10 @@ namespace ZALVAREN.Comtest
 			XmlSerializer s = new XmlSerializer(typeof(VVO1ParaCollection));
 			try
 			{
-				TextReader w = new StreamReader(fileName);
-				VVO1ParaCollection c = (s.Deserialize(w) as VVO1ParaCollection);
-				w.Close();
-				return c;
+				using (TextReader w = new StreamReader(fileName))
+				{
+					return (s.Deserialize(w) as VVO1ParaCollection);
+				}
 			}
 			catch(Exception ee)
 			{
