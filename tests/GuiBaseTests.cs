@@ -238,6 +238,34 @@ namespace EddDtmSuite.Tests
 		}
 
 		[Fact]
+		public void GenericTableSortedOnALaterColumnShowsATableWithFewerColumns()
+		{
+			TableValues wide = new TableValues(3, 2) { AllowSort = true };
+			TableValues narrow = new TableValues(2, 2) { AllowSort = true };
+			for (int row = 0; row < 2; row++)
+			{
+				for (int col = 0; col < 3; col++)
+					wide.TableCols[col].TableRows[row].Text = "W" + col + row;
+				narrow.TableCols[0].TableRows[row].Text = "P" + row;
+				narrow.TableCols[1].TableRows[row].Text = row.ToString();
+			}
+			using (Form form = new Form())
+			{
+				GenericTableControl table = new GenericTableControl();
+				form.Controls.Add(table);
+				table.Show(wide);
+				ListView view = table.Controls.OfType<ListView>().Single();
+				typeof(ListView).GetMethod("OnColumnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+					.Invoke(view, new object[] { new ColumnClickEventArgs(2) });
+
+				table.Show(narrow);
+
+				Assert.Equal(2, table.TableItemsCount);
+				Assert.Equal("P1", table.GetTableValue(0, 1));
+			}
+		}
+
+		[Fact]
 		public void DiagnosisListShownLeftPutsThePageBelowItsRow()
 		{
 			using (Form form = new Form { Width = 600, Height = 500 })
