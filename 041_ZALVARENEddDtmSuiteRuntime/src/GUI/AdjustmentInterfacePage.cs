@@ -640,6 +640,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					else
 					{
 						arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("author2_sId_248"));
+						navigator.BlockStepForward = false;
+						navigator.BlockStepBack = false;
+						onDataChanged();
 					}
 				}
 
@@ -686,6 +689,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					else
 					{
 						arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("author2_sId_248"));
+						navigator.BlockStepBack = false;
+						onDataChanged();
+						onAsyncActionFinished(false);
 					}
 				}
 
