@@ -943,6 +943,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     else
                     {
                         arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("authorB_sId_248"));
+                        navigator.BlockStepForward = false;
+                        navigator.BlockStepBack = false;
+                        onDataChanged();
                     }
                 }
                 // A UserExpanded2 result may chain a second action. For liquid medium type 0 with
@@ -964,6 +967,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     else
                     {
                         arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("authorB_sId_248"));
+                        navigator.BlockStepBack = false;
+                        onDataChanged();
+                        onAsyncActionFinished(false);
                     }
                 }
                 // The UserUpload result reports the Er measurement. On failure, ERCharacteristics
