@@ -537,7 +537,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
                                     }
                                 }
                             }
-                        // else retval stays false
+                        else retval = true;
                         }
                     break;
 
@@ -610,7 +610,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
                                     }
                                 }
                             }
-                        // else retval stays false
+                        else retval = true;
                         }
                     break;
 
