@@ -51,12 +51,17 @@ namespace ZALVAREN
 
               /// <summary>
               /// Adds one control per item and stacks them from y = 8 with a 3 pixel gap. Example:
-              /// two rows 20 high give minimalHeight 8 + 23 + 23 = 54. Calling it again adds more
-              /// controls without removing earlier ones.
+              /// two rows 20 high give minimalHeight 8 + 23 + 23 = 54. Calling it again replaces
+              /// the earlier controls.
               /// </summary>
               public void InitTable(DtmLibrary.MvItemInfoList infoList, bool online)
               {
 
+                foreach (Control old in rows)
+                {
+                  Controls.Remove(old);
+                  old.Dispose();
+                }
                 rows = new Control[infoList.Items.Count];
                 int y = 8;
                 int left_pad = 4;
