@@ -19,6 +19,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Page
 		/// <summary>One row per item of the block, labelled with the item's label; offline the rows are disabled.</summary>
 		public void InitTable(MvItemInfoList block, bool online)
 		{
+			foreach (sgTextBox old in rows)
+			{
+				Controls.Remove(old);
+				old.Dispose();
+			}
 			rows = new sgTextBox[block.Items.Count];
 			int top = 8;
 			int left = 4;
