@@ -180,9 +180,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 					}
 					else
 					{	
-						// On failure the action is not reported as finished, so the wizard stays
-						// on this page.
+						// On failure the action is reported as failed, so the wizard stays on
+						// this page with its buttons free again.
 						arg.Context.SpecificFunctionContext.FdtExclamationBox(this.arg.Dictionary.Text("editor_sId_248"));
+						base.onAsyncActionFinished(false);
 					}
 				}	
 			} 
