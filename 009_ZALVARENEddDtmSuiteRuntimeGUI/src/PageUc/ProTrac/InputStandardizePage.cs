@@ -448,8 +448,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
                 this.devData.GetVariable("InpAutostandardizeDig").SetOfflineChanged();
                 this.sgInputSel.State = State.Modified;
 
-                if (this.sgInputSel.CurrentValueId == 1
-                    || this.assistantMode)
+                if (this.sgInputSel.CurrentValueId == 1)
                 {
                     this.sgStdValue.CurrentValue = devData.GetVariable("InpAutostandardizeDigVal").ValueStr;
                     this.childInfo.Visible = false;
@@ -484,7 +483,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
                     InstanceVariableArray astdVal = (InstanceVariableArray)this.devData.GetVariable(func.GetInpAutostandardizeValName(this.devData));
                     this.sgStdValue.CurrentValue = astdVal.Variables.GetItemByID(func.GetInpAutostandardizeValName(this.devData) + this.inputNo.ToString()).ValueStr;
 
-                    this.childInfo.Visible = true;
+                    this.childInfo.Visible = !this.assistantMode;
                     this.cmdModify.Visible = !this.assistantMode;
                     // Switching to the analog input adds one slot: it iterates from the top down
                     // so that no entry is overwritten before it has been copied, moves entries
