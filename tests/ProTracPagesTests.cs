@@ -140,5 +140,20 @@ namespace EddDtmSuite.Tests
 				Assert.Equal(1250.0, ((InstanceVariableArray)view.Stored().GetVariable("DensityCalibrationPointX")).Variables[0].ValueDbl);
 			}
 		}
+
+		/// <summary>The source type page of a ProTrac whose stored decay compensation date is no date (month 13) opens with
+		/// today's date in its place.</summary>
+		[Fact]
+		public void SourceTypePageTakesTodayForAnInvalidDate()
+		{
+			using (SpecialPagesTests.View view = new SpecialPagesTests.View("ProTrac"))
+			{
+				AssistantTests.field<InstanceVariables>(view.Main, "devData").GetVariable("DecayCompensationDate").ValueStr = "1A0D01000000";
+				// the source type page is the first one shown: it is built anew when chosen again
+				view.Open<Control>("Temperature compensation");
+				Control page = view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac.SourceType>("Source type");
+				Assert.Equal(System.DateTime.Today, SpecialPagesTests.Find<DateTimePicker>(page).Value.Date);
+			}
+		}
 	}
 }
