@@ -570,6 +570,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                                 // matching that type. For blocks outside 8..17 the
                                                 // relay mode stays 0.
                                                 builder.CreateBlock(blockNo, dtmSpecial.GetNewAbBlock(type, relaisMode, 0, this.context));
+                                                item1.SetVariables(comm, this.devData, this.context, this.dictionary, this.parList);            // AbType
 
                                                 if (blockNo >= 8 && blockNo < 18)
                                                 {
@@ -595,6 +596,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                         blockType = "MB";
                                         for (int blockNo = 1; blockNo <= this.devData.GetVariable("MaxMbCount").ValueInt; blockNo++)
                                         {
+                                            if (this.devData.GetVariable("MbType", blockType, blockNo) == null) continue;
                                             upDownloadItem item1 = (upDownloadItem)items[itemNr++];
                                             // Both MB values are read raw from the reply before
                                             // the block exists. The block is rebuilt from them
@@ -653,6 +655,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                         blockType = "TB";
                                         for (int blockNo = 0; blockNo < this.devData.GetVariable("MaxTbCount").ValueInt; blockNo++)
                                         {
+                                            if (this.devData.GetVariable("TbChangeCounter", blockType, blockNo) == null) continue;
                                             upDownloadItem item1 = (upDownloadItem)items[itemNr++];
                                             item1.SetVariables(comm, this.devData, this.context, this.dictionary, this.parList);
                                         }
@@ -1614,7 +1617,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// </summary>
         public override void GetSpecificData(ref CommServiceResult res)
         {
-            if (this.commStatus == (int)NetCommWrapper.VVOCommState.OK)
+            if (this.commStatus == (int)NetCommWrapper.VVOCommState.OK && this.Success)
             {
                 CsrUpDownload sdUpDownload = new CsrUpDownload();
                 sdUpDownload.DeviceName = this.deviceName;

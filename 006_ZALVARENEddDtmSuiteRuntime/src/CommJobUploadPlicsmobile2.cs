@@ -275,6 +275,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								// counter and a mismatch shifts every later value.
 								for (int no = 1; no <= devData.GetVariable("MaxMbCount").ValueInt + 1; no++)
 								{
+									if (devData.GetVariable("MbType", blockType, no) == null)
+										continue;
 									upDownloadItem item1 = items[counter++] as upDownloadItem;
 									int mask = comm.GetDataInt(item1.CommIndex);
 									upDownloadItem item2 = items[counter++] as upDownloadItem;
@@ -724,9 +726,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 		public override void GetSpecificData(ref CommServiceResult res)
 		{
-			// Any nonzero status from the last packet is reported as an error, even when the job
+			// Any nonzero status from the last packet is reported as an error, and so is a job that
 			// failed elsewhere.
-			if (commStatus == 0)
+			if (commStatus == 0 && Success)
 			{
 				CsrUpDownload spCsr = new CsrUpDownload();
 				spCsr.DeviceName = deviceName;

@@ -420,9 +420,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         varNames = fkt.ParameterListForPage(varNames, this.arg.Variables, this.arg.ParameterList, true);
         if (varNames != "")
         {
-          // Block navigation in both directions while the upload runs. Only a successful upload
-          // callback clears both flags again, so the user cannot leave the page with controls that
-          // still show stale values.
+          // Block navigation in both directions while the upload runs. The upload callback
+          // clears both flags again, so the user cannot leave the page while it runs.
           this.navigator.BlockStepForward = true;
           this.navigator.BlockStepBack = true;
           this.onDataChanged();
@@ -460,11 +459,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
           else    // Upload failed!
           {
             arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("dev2_sId_248"));
+            this.navigator.BlockStepForward = false;
+            this.navigator.BlockStepBack = false;
+            this.onDataChanged();
           }
         }
 
-        // After a successful download, the navigator is told the asynchronous step has finished.
-        // On failure it is not told.
+        // After a download, the navigator is told the asynchronous step has finished.
+        // On failure it is told so with a negative result.
         if (csr.JobType == CommJob.JobTypes.downloadGui.ToString())
         {
           if (csr.Success == 1)
@@ -474,6 +476,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
           else    // Download failed!
           {
             arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("dev2_sId_248"));
+            this.onAsyncActionFinished(false);
           }
         }
       }

@@ -311,7 +311,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			{
 				Runtime.CommServiceResult result = messageData as Runtime.CommServiceResult;
 				// Only download and set-parameter results are handled. A failed result shows a
-				// warning and never finishes the async action.
+				// warning and finishes the async action as failed.
 				if (result.JobType == Runtime.CommJob.JobTypes.downloadGui.ToString() || result.JobType == Runtime.CommJob.JobTypes.downloadGui.ToString())
 				{
 					if (result.Success == 1)
@@ -321,6 +321,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					else
 					{
 						arg.Context.SpecificFunctionContext.FdtExclamationBox( arg.Dictionary.Text("editorA_sId_248")); 
+						base.onAsyncActionFinished(false);
 					}
 				}
 			}
@@ -416,8 +417,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				{
 					// Error loading old (or new) data format
 					arg.Context.SpecificFunctionContext.FdtExclamationBox( arg.Dictionary.Text("3337")); 
-					// On any failure importData may stay non-null but partly filled. isOk keeps
-					// its earlier value and the list is not refreshed.
+					// On any failure importData may stay non-null but partly filled. isOk is
+					// reset so ValidatePage refuses it, and the list is not refreshed.
+					isOk = false;
 					return;
 				}
 			}

@@ -443,9 +443,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             sgLabelSilTable.Label     = arg.Dictionary.Text("editorB_sId_518");
             sgLabelNoneSilTable.Label = arg.Dictionary.Text("editorA_sId_120319_105403");
 
-            // Only the SIL list is cleared. If the page is initialised again, new non-SIL rows are
-            // appended after the old ones.
+            // Both lists are cleared, so rows are rebuilt when the page is initialised again.
             this.listSilParameter.Items.Clear();
+            this.listNoneSilParameter.Items.Clear();
 
             // The namespace decides which fields appear. The P3 family hides the serial number and
             // uses a different radio prompt. Unlisted namespaces hide the non-SIL count and move
@@ -532,8 +532,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     result.JobType == CommJob.JobTypes.lockingP3V2.ToString() || 
                     result.JobType == CommJob.JobTypes.lockingP3.ToString())
                 {
-                    // A failed transport shows a message but never calls onAsyncActionFinished, so
-                    // a waiting action is not completed on this path.
+                    // A failed transport shows a message and finishes the waiting action as failed.
                     if (result.Success == 1)
                     {
                         // Return data 
@@ -554,6 +553,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     else
                     {
                         arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("104"));
+                        this.onAsyncActionFinished(false);
                     }
                 }
             }

@@ -283,13 +283,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
 
         private void enableButtons()
         {
-            // With no selection, or no TrendActive variable for the selected block, the buttons
-            // keep their current state.
+            // With no selection the buttons keep their current state; a block without a
+            // TrendActive variable disables them.
             if (listTnd.SelectedIndices.Count == 0) return;
             if (listTnd.SelectedIndices[0] > listTnd.Items.Count) return;
             int i = listTnd.SelectedIndices[0];
 
-            if (devData.GetVariable("TrendActive", "TB", i) == null) return;
+            if (devData.GetVariable("TrendActive", "TB", i) == null) { cmdNew.Enabled = false; cmdChange.Enabled = false; cmdDel.Enabled = false; return; }
             if (devData.GetVariable("TrendActive", "TB", i).ValueInt == 1)
             {
                 //Trendkurve ist angelegt
@@ -372,7 +372,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
                 bool firsttrend = false;
                 for (int i = 0; i < devData.GetVariable("MaxTbCount").ValueInt; i++)
                 {
-                    if (devData.GetVariable("TrendActive", "TB", i).ValueInt == 1)
+                    if (devData.GetVariable("TrendActive", "TB", i) != null && devData.GetVariable("TrendActive", "TB", i).ValueInt == 1)
                     {
                         firsttrend = true;
                         if (dynInfo != null)
@@ -461,7 +461,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
             action.LoadXml("<TBAction/>");
             for (int i = 0; i < devData.GetVariable("MaxTbCount").ValueInt; i++)
             {
-                if (devData.GetVariable("TrendActive", "TB", i).ValueInt == 1)
+                if (devData.GetVariable("TrendActive", "TB", i) != null && devData.GetVariable("TrendActive", "TB", i).ValueInt == 1)
                 {
                     // The element name is "TB_0" plus two digits, e.g. i = 3 gives "TB_003". This
                     // matches the three-digit names in the dynamic values up to i = 99.
@@ -493,7 +493,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
             bool ret = false;
             for (int i = 0; i < devData.GetVariable("MaxTbCount").ValueInt; i++)
             {
-                if (devData.GetVariable("TrendActive", "TB", i).ValueInt == 1)
+                if (devData.GetVariable("TrendActive", "TB", i) != null && devData.GetVariable("TrendActive", "TB", i).ValueInt == 1)
                 {
                     for (int j = 0; j < devData.Groups["TB"].Blocks[i.ToString()].Variables.Count; j++)
                     {
@@ -516,7 +516,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
         private bool GetBlockModified(int blockNo)
         {
             bool ret = false;
-            if (devData.GetVariable("TrendActive", "TB", blockNo).ValueInt == 1)
+            if (devData.GetVariable("TrendActive", "TB", blockNo) != null && devData.GetVariable("TrendActive", "TB", blockNo).ValueInt == 1)
             {
                 for (int j = 0; j < devData.Groups["TB"].Blocks[blockNo.ToString()].Variables.Count; j++)
                 {
@@ -556,7 +556,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
                 // This only holds because fillList adds exactly one row per block, in block order.
                 for (int i = 0; i < listTnd.Items.Count; i++)
                 {
-                    if (devData.GetVariable("TrendActive", "TB", i).ValueInt == 1)
+                    if (devData.GetVariable("TrendActive", "TB", i) != null && devData.GetVariable("TrendActive", "TB", i).ValueInt == 1)
                     {
                         //ändern
                         string xbase = "TB_" + i.ToString("000") + "/";

@@ -1183,9 +1183,9 @@ namespace ZALVAREN.ProjectWizzardPW5
                             this.Step = clsScanner.Steps.end;
                             break;
                         }
-                        // This is called without a null check, so a handler must be attached
-                        // before a Bluetooth gateway reaches this step.
-                        this.ShowBluetoothDeviceSelectionEvent(this);
+                        // A scanner without a handler (a child scanner) goes on without the
+                        // selection.
+                        this.ShowBluetoothDeviceSelectionEvent?.Invoke(this);
                         if (!this.StepFdtChannelScanRequest())
                         {
                             this.m_ActualNode.EndAddObjectCallbackObserver(this.m_ActualNode.BeginRemoveObjectCallbackObserver("clsScanner", this, null, null));
@@ -1229,8 +1229,9 @@ namespace ZALVAREN.ProjectWizzardPW5
                     case clsScanner.Steps.end:
                         this.MSG("EndScanNode");
                         // The node stays connected only when SetOnline is set; otherwise it is
-                        // disconnected even if it was never connected.
-                        if (!clsScanner.bSetOnline)
+                        // disconnected even if it was never connected. A scanner that has no node
+                        // (none added, or started at the next level) has nothing to disconnect.
+                        if (!clsScanner.bSetOnline && this.m_ActualNode != null)
                         {
                             IAsyncResult r = this.m_Addin.PWBO.Project.BeginDisconnectNode(this.m_ActualNode.Id, this.m_ActualNode.Id, false, null, null);
                             this.m_Addin.PWBO.Project.EndDisconnectNode(r);

@@ -825,9 +825,10 @@ namespace ZALVAREN.ProjectWizzardPW5
                     if (result.Count != 1)
                     {
                         String newDeviceTypeId = identifier.GetGenericTypeId(deviceTypeId, m_genType);
-                        manufacturerId = identifier.GetGenericManufacturerId(deviceTypeId, m_genType);
-                        if (newDeviceTypeId != null && manufacturerId != null)
+                        String newManufacturerId = identifier.GetGenericManufacturerId(deviceTypeId, m_genType);
+                        if (newDeviceTypeId != null && newManufacturerId != null)
                         {
+                            manufacturerId = newManufacturerId;
                             result = SearchCatalogue(manufacturerId, newDeviceTypeId, null, null, catalogue);
                             deviceTypeId = newDeviceTypeId;
                         }
@@ -977,9 +978,10 @@ namespace ZALVAREN.ProjectWizzardPW5
                             if (result.Count != 1)
                             {
                                 String newDeviceTypeId = identifier.GetGenericTypeId(deviceTypeId, m_genType);
-                                manufacturerId = identifier.GetGenericManufacturerId(deviceTypeId, m_genType);
-                                if (newDeviceTypeId != null && manufacturerId != null)
+                                String newManufacturerId = identifier.GetGenericManufacturerId(deviceTypeId, m_genType);
+                                if (newDeviceTypeId != null && newManufacturerId != null)
                                 {
+                                    manufacturerId = newManufacturerId;
                                     result = SearchCatalogue(manufacturerId, newDeviceTypeId, null, null, catalogue);
                                     deviceTypeId = newDeviceTypeId;
                                 }
@@ -1628,7 +1630,7 @@ namespace ZALVAREN.ProjectWizzardPW5
             XmlNodeList solutions = xmlInformationDoc.SelectNodes("/VEGAidentify/FoundDevice");
             foreach (XmlNode solution in solutions)
             {
-                String address = solution.Attributes.GetNamedItem("Address").Value.Replace("Random:","");
+                String address = (GetSafeAttribute(solution, "Address") ?? String.Empty).Replace("Random:","");
                 if (!selectedBluetoothMacs.Contains(address))
                 {
                     XmlAttribute newAttr = xmlInformationDoc.CreateAttribute("status");

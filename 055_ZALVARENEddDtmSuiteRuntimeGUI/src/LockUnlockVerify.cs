@@ -433,9 +433,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             this.sgLabelNoneSilTable.Label = arg.Dictionary.Text("userA_sId_120319_105403");
 
 
-            // Only the SIL list is cleared here; the non-SIL list is not, so a repeated initPage
-            // on the same instance can append its rows a second time.
+            // Both lists are cleared, so a repeated initPage rebuilds their rows.
             listSilParameter.Items.Clear();
+            listNoneSilParameter.Items.Clear();
 
             switch (arg.Context.FunctionNameSpace)
             {
@@ -523,7 +523,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     result.JobType == CommJob.JobTypes.lockingP3V2.ToString())
                 {
                     // Success == 1 means the job finished; any other value is treated as a
-                    // timeout, and no onAsyncActionFinished is sent in that branch.
+                    // timeout, which ends the async action as failed.
                     if (result.Success == 1) //JOBFINISHED
                     {
                         CsrLocking specificData = result.SpecificData as CsrLocking;
@@ -545,6 +545,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     else //Timeout
                     {
                         arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("104"));
+                        this.onAsyncActionFinished(false);
                     }
                 }
             }

@@ -448,8 +448,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
                 this.devData.GetVariable("InpAutostandardizeDig").SetOfflineChanged();
                 this.sgInputSel.State = State.Modified;
 
-                if (this.sgInputSel.CurrentValueId == 1
-                    || this.assistantMode)
+                if (this.sgInputSel.CurrentValueId == 1)
                 {
                     this.sgStdValue.CurrentValue = devData.GetVariable("InpAutostandardizeDigVal").ValueStr;
                     this.childInfo.Visible = false;
@@ -469,12 +468,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 
                         var = (InstanceVariable)this.devData.GetVariable(func.GetInpAutostandardizeValName(this.devData), "", 0, i);
                         varDown = (InstanceVariable)this.devData.GetVariable(func.GetInpAutostandardizeValName(this.devData), "", 0, i + 1);
-                        var.ValueInt = varDown.ValueInt;
+                        var.ValueStr = varDown.ValueStr;
                         var.SetOfflineChanged();
                     }
-                    // Slot 0 is cleared after the loop; in the downward shift this overwrites the
-                    // value just copied from slot 1.
-                    InstanceVariable varLast = (InstanceVariable)this.devData.GetVariable("InpAutostandardizeAddr", "", 0, 0);
+                    // The last slot is cleared after the loop, since its entry has moved down
+                    // by one.
+                    InstanceVariable varLast = (InstanceVariable)this.devData.GetVariable("InpAutostandardizeAddr", "", 0, Math.Max(no - 1, 0));
                     varLast.ValueInt = 0;
                     varLast.SetOfflineChanged();
                     this.devData.GetVariable("OptAutostandardize").ValueInt = no - 1;
@@ -484,7 +483,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
                     InstanceVariableArray astdVal = (InstanceVariableArray)this.devData.GetVariable(func.GetInpAutostandardizeValName(this.devData));
                     this.sgStdValue.CurrentValue = astdVal.Variables.GetItemByID(func.GetInpAutostandardizeValName(this.devData) + this.inputNo.ToString()).ValueStr;
 
-                    this.childInfo.Visible = true;
+                    this.childInfo.Visible = !this.assistantMode;
                     this.cmdModify.Visible = !this.assistantMode;
                     // Switching to the analog input adds one slot: it iterates from the top down
                     // so that no entry is overwritten before it has been copied, moves entries
@@ -501,7 +500,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 
                         var = (InstanceVariable)this.devData.GetVariable(func.GetInpAutostandardizeValName(this.devData), "", 0, i);
                         varDown = (InstanceVariable)this.devData.GetVariable(func.GetInpAutostandardizeValName(this.devData), "", 0, i - 1);
-                        var.ValueInt = varDown.ValueInt;
+                        var.ValueStr = varDown.ValueStr;
                         var.SetOfflineChanged();
                     }
                     InstanceVariable varLast = (InstanceVariable)this.devData.GetVariable("InpAutostandardizeAddr", "", 0, 0);
