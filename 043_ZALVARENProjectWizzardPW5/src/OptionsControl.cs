@@ -341,7 +341,7 @@ namespace ZALVAREN.ProjectWizzardPW5
                     return;
                 }
 				// Substring(4) removes the first four characters of the port text, so an item such
-				// as "COM3" yields "RS232(3)". Text shorter than four characters throws.
+				// as "COM 3" yields "RS232(3)". Text shorter than four characters throws.
 				parameter += " /VEGAscan:RS232(" + comboListConnection.SelectedItem.ToString().Substring(4) + ")";
 			}
 			else if (rbTCPIP.Checked)
