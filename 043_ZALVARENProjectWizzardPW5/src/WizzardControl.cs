@@ -616,9 +616,10 @@ namespace ZALVAREN.ProjectWizzardPW5
             cancellationTokenSource = new CancellationTokenSource();
             m_ScanSetOnlineNodes = new StringCollection();
 
-            // A node selected in the project takes precedence over the connection radio buttons.
+            // A node selected in the project that has a catalogue object takes precedence over
+            // the connection radio buttons.
             m_ScanStartNode = addinBase.PWBO.SelectedProjectNode;
-            if (m_ScanStartNode != null)
+            if (m_ScanStartNode != null && m_ScanStartNode.CatalogueObject != null)
             {
                 ScanNode();
             }
