@@ -14,7 +14,12 @@ namespace ZALVAREN.DtmLib
 		{
 			get
 			{
-				return dictionary.CurrentLanguage;
+				if (texte == null)
+				{
+					LoadTextDictionary(1031);
+				}
+
+				return dictionary != null ? dictionary.CurrentLanguage : default(Language);
 			}
 		}
 
