@@ -1284,8 +1284,8 @@ namespace ZALVAREN.ProjectWizzardPW5
 
         /// <summary>
         /// Appends to the existing result document, so IdentifyDevices must have run first to
-        /// create the root. Each protocol runs only while the previous one found something, so the
-        /// first protocol that finds nothing ends the chain.
+        /// create the root. Each protocol runs only while the earlier ones found nothing, so the
+        /// first protocol that finds device entries ends the chain.
         /// </summary>
         public void IdentifyNewDevices(XmlDocument scanResponse, ReadOnlyCollection<IPACTwareCatalogueNode> catalogue)
         {
@@ -1296,17 +1296,17 @@ namespace ZALVAREN.ProjectWizzardPW5
                 // VVO devices:
                 solutionFound = IdentifyVvoDevices(scanResponse, catalogue);
 
-                if(solutionFound)
+                if(!solutionFound)
                 {
                     solutionFound = IdentifyHartDevices(scanResponse, catalogue);
                 }
 
-                if (solutionFound)
+                if (!solutionFound)
                 {
                     solutionFound = IdentifyProfibusDevices(scanResponse, catalogue);
                 }
 
-                if (solutionFound)
+                if (!solutionFound)
                 {
                     solutionFound = IdentifyModbusDevices(scanResponse, catalogue);
                 }
@@ -1559,7 +1559,7 @@ namespace ZALVAREN.ProjectWizzardPW5
                 // Other devices report tags of the form "Name (TAG)"; only the part in brackets is
                 // kept. For example, "Sensor (TANK1)" gives "TANK1". A tag without " (" is left as
                 // it is. Both listed types keep the full tag.
-                if (deviceTypeId != "160765" && deviceTypeId != "160766")
+                if (tag != null && deviceTypeId != "160765" && deviceTypeId != "160766")
                 {
                     // tag must not be null here, or TrimEnd throws.
                     String[] arrtag = tag.TrimEnd(')').Split(new string[] { " (" }, StringSplitOptions.None);
