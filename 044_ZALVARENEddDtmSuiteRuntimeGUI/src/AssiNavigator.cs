@@ -609,9 +609,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             switch (newValue)
             {
                 case 0:
-                    newConfi=true;
-                    // In this case newConfi is true, so prepareForStandard receives false and
-                    // creates no default configuration.
+                    newConfi=arg.Variables.GetVariable("ApplicationSel").ValueInt==newValue;
+                    // When the application changes, newConfi is false, so prepareForStandard
+                    // receives true and creates a default configuration.
                     prepareForStandard(!newConfi);
                     break;
 
