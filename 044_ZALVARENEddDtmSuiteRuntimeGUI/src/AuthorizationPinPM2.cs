@@ -236,9 +236,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
             // load password from file
             KeyStorage keyStorage1 = new KeyStorage(arg.Context.ToolsMyZalvarenClientPath);
-            // Replaces the store built on the previous line, so the PIN is read from the assembly
-            // path, while the download callback writes to the client path.
-            keyStorage1 = new KeyStorage(arg.Context.AssemblyPath);
 
             string pin = keyStorage1.ReadDefaultUserPin(arg.Context.OnlineInfo.SerialNumber);
             // An empty or missing stored PIN leaves the designer default in the field.
