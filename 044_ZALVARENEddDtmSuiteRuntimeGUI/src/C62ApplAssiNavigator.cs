@@ -107,8 +107,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         currStepName = this.CurrentStep.Name;
 		currNo = this.CurrentStep.No + 1;
       }
-      // Each known step name yields a result on the first pass. An unknown name gives null and,
-      // since it is never "appFinal", repeats forever.
+      // Each known step name yields a result on the first pass. An unknown name gives null and
+      // ends the loop.
       do
       {
         switch (currStepName)
@@ -126,6 +126,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
           case "tag":
             result = new AssiStep("C662Final", currNo, (Page)null, this.mstNo.ToString());
             result.LastStep = true;
+            break;
+          default:
+            currStepName = "appFinal";
             break;
         }
       }while(result == null && currStepName != "appFinal");
