@@ -612,6 +612,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
           if (dt.Rows.Count >= 33)
           {
             arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("userA_sId_5", "33"));
+            // The refused row is taken out after the event has finished.
+            this.BeginInvoke(new MethodInvoker(delegate
+            {
+              if (row.RowState == DataRowState.Detached || row.RowState == DataRowState.Deleted)
+                return;
+              bool bNoRefreshPrev = bNoRefresh;
+              bNoRefresh = true;
+              row.Delete();
+              bNoRefresh = bNoRefreshPrev;
+              dataGrid1.Refresh();
+              UpdateForwardEnabled();
+            }));
             // Returning here also skips the timer and the forward-button update for this change.
             return;
           }
