@@ -349,6 +349,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
             // The first code is added before the loop, which therefore starts at 1.
             sgScalingUnit.Add(ucArr, pu.Unit(ucArr));
+            if(scalingUnit == arr[0]) unitCode = scalingUnit;
             if (!isPlics)
             {
                 for(int k = 1; k < arr.Length; k++)
@@ -446,7 +447,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     arg.Variables.GetVariable(p3Functions.GetParNameMinPhysicalValue(arg)).SetOfflineValue(adjustMin);
 
                     // The null-conditional call skips devices that have no vessel-height variable.
-                    arg.Variables.GetVariable("LinarizationCurve_VesselHeight")?.SetOfflineValue(tank.HTotal * lengthFactor);
+                    arg.Variables.GetVariable("LinarizationCurve_VesselHeight")?.SetOfflineValue((tank.HTotal - tank.AbglHe_0 - tank.AbglHe_100) * lengthFactor);
 
                     linTabX = (InstanceVariableArray)arg.Variables.GetVariable("LinTabX");
                     linTabY = (InstanceVariableArray)arg.Variables.GetVariable("LinTabY");
@@ -460,7 +461,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     arg.Variables.GetVariable(p3Functions.GetParNameMaxPhysicalValue(arg)).SetOfflineValue(adjustMax);
                     arg.Variables.GetVariable(p3Functions.GetParNameMinPhysicalValue(arg)).SetOfflineValue(adjustMin);
 
-                    arg.Variables.GetVariable("LinarizationCurve_VesselHeight")?.SetOfflineValue(tank.HTotal * lengthFactor);
+                    arg.Variables.GetVariable("LinarizationCurve_VesselHeight")?.SetOfflineValue((tank.HTotal - tank.AbglHe_0 - tank.AbglHe_100) * lengthFactor);
 
                     linTabX = (InstanceVariableArray)arg.Variables.GetVariable("LinTabX");
                     linTabY = (InstanceVariableArray)arg.Variables.GetVariable("LinTabY");
