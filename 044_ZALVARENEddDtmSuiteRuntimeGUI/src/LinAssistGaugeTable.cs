@@ -615,7 +615,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			for (int i = 0; i < RowCount; i++)
 			{
 				// Each row is read by position, so column 0 must stay X and column 1 Y; a row with
-				// an empty cell holds DBNull and would fail this cast.
+				// an empty cell holds DBNull and is skipped.
+				if (((DataTable) dataGrid1.DataSource).Rows[i].IsNull (0) || ((DataTable) dataGrid1.DataSource).Rows[i].IsNull (1))
+					continue;
 				double x = (double) ((DataTable) dataGrid1.DataSource).Rows[i].ItemArray[0];
 				double y = (double) ((DataTable) dataGrid1.DataSource).Rows[i].ItemArray[1];
 				// The table is accepted only if it holds an exact (0, 0) point, the empty-vessel
@@ -1012,6 +1014,25 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		{
 			// Column 2 is Id; a row whose Id is DBNull makes this unboxing cast throw.
 			ltm.DeleteTablePoint ((int)e.Row[2]);
+
+			// The remaining rows get their Ids looked up again by height, as the scaled table
+			// indices have moved.
+			bool oldNoRefresh = bNoRefresh;
+			bNoRefresh = true;
+			DataTable dt = sender as DataTable;
+			foreach (DataRow tableRow in dt.Rows)
+			{
+				if (tableRow == e.Row || tableRow.RowState == DataRowState.Deleted)
+					continue;
+				int id = 0;
+				float x = DtmMethodsBase.FloatParse (tableRow[colVsX].ToString ());
+				if (ltm.ScaledTable.FindXPt (x, out id) == LinTable.Matching.exactMatch)
+					tableRow["Id"] = id;
+			}
+			if (oldNoRefresh == false)
+			{
+				bNoRefresh = false;
+			}
 
 			ShowPicture ();
 		}
