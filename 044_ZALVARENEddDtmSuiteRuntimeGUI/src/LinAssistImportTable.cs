@@ -477,7 +477,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     dr = dt.Rows[i];
                     // Values are rewritten only where they differ, so unchanged rows do not raise
                     // more RowChanged events.
-                    if (((double)dr[colAbglPc] != ltm.GetXPercent(i)) || ((double)dr[colLinPc] != ltm.GetYPercent(i)))
+                    if ((dr[colAbglPc] == DBNull.Value) || (dr[colLinPc] == DBNull.Value) ||
+                        ((double)dr[colAbglPc] != ltm.GetXPercent(i)) || ((double)dr[colLinPc] != ltm.GetYPercent(i)))
                     {
                         dr[colAbglPc] = ltm.GetXPercent(i);
                         dr[colLinPc] = ltm.GetYPercent(i);
@@ -740,10 +741,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         private void btnImportMst_Click(object sender, EventArgs e)
         {
             // Builds an argument for block importMstNo so the sibling's lintab is read through the
-            // same manager. The points are loaded before the unit check below, so ltm holds the
-            // sibling curve even when its scaling is not copied.
+            // same manager. The points are loaded only after the unit check below, so ltm keeps
+            // the current curve when the units differ.
             DtmMethodArgument argH = new DtmMethodArgument(arg.Variables, arg.Context, arg.Dictionary, importMstNo, arg.ParameterList);
-            ltm.ReadLintabArray(argH);
 
             int FbUnitSel = arg.Variables.GetVariable("FbUnitSel", "FB", arg.BlockNo).ValueInt;
             int FbUnitSelMstb = arg.Variables.GetVariable("FbUnitSel", "FB", importMstNo).ValueInt;
@@ -752,6 +752,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // because physical min/max in another unit would not match.
             if (FbUnitSel == FbUnitSelMstb)
             {
+                ltm.ReadLintabArray(argH);
                 arg.Variables.GetVariable("FbAdjustMinPhysical", "FB", arg.BlockNo).SetOfflineValue(arg.Variables.GetVariable("FbAdjustMinPhysical", "FB", importMstNo).ValueDbl);
                 arg.Variables.GetVariable("FbAdjustMaxPhysical", "FB", arg.BlockNo).SetOfflineValue(arg.Variables.GetVariable("FbAdjustMaxPhysical", "FB", importMstNo).ValueDbl);
                 arg.Variables.GetVariable("FbScalingUnitGroupSel", "FB", arg.BlockNo).SetOfflineValue(arg.Variables.GetVariable("FbScalingUnitGroupSel", "FB", importMstNo).ValueInt);
