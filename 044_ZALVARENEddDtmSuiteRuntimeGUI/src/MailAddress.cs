@@ -455,14 +455,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
 		#endregion
 
 		/// <summary>
-		/// Only the fields of the active mode are checked; in mail mode both the address and the
-		/// subject must be non-empty. An unknown mode passes as valid.
+		/// Only the fields of the active mode are checked; in mail mode the address and, while its
+		/// field is enabled, the subject must be non-empty. An unknown mode passes as valid.
 		/// </summary>
 		public override bool ValidatePage() {
 			bool valid = true;
 
 			if (this.mode == "mail") {
-				valid = this.textSubject.Text != "" && comboAddress.Text != "";
+				valid = (this.textSubject.Text != "" || !this.textSubject.Enabled) && comboAddress.Text != "";
 			}
 
 			if (this.mode == "sms") {
@@ -569,8 +569,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
 						pictureHd.Image = (Image)PictureGenerator.LoadPictureFile(arg.Context.DtmPath, "Bitmaps\\Pages\\PgMET6xx_Datenversand.png");
 					}
 					break;
-				// Same as the mail types, but the subject field is disabled; ValidatePage still
-				// requires a subject text.
+				// Same as the mail types, but the subject field is disabled; ValidatePage then
+				// does not require a subject text.
 				case 9:
 					// mail addresses
 					mode = "mail";
