@@ -259,7 +259,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             arg.Variables.GetVariable("CbValueSel", "CB", i1).SetOfflineChanged();
 
             UnitList unitLstTmp = new UnitList(2);
-            arg.Variables.GetVariable("CbValueUnit", "CB", i1).ValueInt = func.CbValueSelUnit(arg, i, valueSel);
+            arg.Variables.GetVariable("CbValueUnit", "CB", i1).ValueInt = func.CbValueSelUnit(arg, i, GetValueSel(strVal));
           } else {
             newCBAssignedValues.SetBit((int)(i1 - 1), false);
           }
