@@ -305,11 +305,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         // $Cbx.VALUE_SEL 
                         arg.Variables.GetVariable("CbValueSel", "CB", iCbAssignIdx).ValueInt = iValueSel;
                         arg.Variables.GetVariable("CbValueSel", "CB", iCbAssignIdx).SetOfflineChanged();
+                        iValueSel = GetValueSel(strMeasValType);
 
                         // $CB.VALUE_UNIT
                         DtmLibrary.UnitList ulst = new DtmLibrary.UnitList(2);
-                        // The unit is derived from the measuring point and the final iValueSel.
-                        // For 160662 and PlicsMobile this is the forced 0, not the selection shown
+                        // The unit is derived from the measuring point and the selection shown
                         // in the grid.
                         arg.Variables.GetVariable("CbValueUnit", "CB", iCbAssignIdx).ValueInt = func.CbValueSelUnit(arg, i, iValueSel);                        
 
