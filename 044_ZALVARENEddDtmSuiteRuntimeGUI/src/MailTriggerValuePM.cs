@@ -388,7 +388,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // Every change of source resets the value selection to 0, because the earlier
             // selection belongs to the previous source.
             int valueSel = 0;
-            if (arg.Variables.GetVariable("MbValueSel", "MB", mbNo).ValueInt != valueSel)
+            if (!initControlFlag && arg.Variables.GetVariable("MbValueSel", "MB", mbNo).ValueInt != valueSel)
             {
                 arg.Variables.GetVariable("MbValueSel", "MB", mbNo).ValueInt = valueSel;
                 arg.Variables.GetVariable("MbValueSel", "MB", mbNo).SetOfflineChanged();
