@@ -337,10 +337,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 this.mbNoAccuState = func.SetNewVisAccuMbBlock(arg, mbNoAccuState, true);
 
                 //Akkuladung aus der Textbox lesen und im Datenpunkt setzen
-                double accuLoad = DtmMethodsBase.DoubleParse(this.sgTextBoxAccuLoad.CurrentValue);
-                // The threshold is written only when it differs, so ticking the box with an
-                // unchanged value leaves no offline change behind.
-                if (this.arg.Variables.GetVariable("MbThreshold", "MB", mbNoAccuState).ValueDbl != accuLoad)
+                int accuLoad = DtmMethodsBase.IntParse(this.sgTextBoxAccuLoad.CurrentValue);
+                DtmMethodArgument fArg = new DtmMethodArgument(arg.Variables, arg.Context, arg.Dictionary, mbNoAccuState);
+                fArg.ValueToCheck = accuLoad.ToString();
+                // The threshold is written only when it passes the check and differs, so ticking
+                // the box with an unchanged value leaves no offline change behind.
+                if (this.func.ValidationCheckMbThreshold(fArg) && this.arg.Variables.GetVariable("MbThreshold", "MB", mbNoAccuState).ValueDbl != accuLoad)
                 {
                     this.arg.Variables.GetVariable("MbThreshold", "MB", mbNoAccuState).ValueDbl = accuLoad;
                     this.arg.Variables.GetVariable("MbThreshold", "MB", mbNoAccuState).SetOfflineChanged();
@@ -367,8 +369,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             if (this.initControlFlag)
                 return;
             // The text is reduced to an integer before the check, so a decimal entry is validated
-            // and stored as a whole percent, while ticking the checkbox stores the double as
-            // typed.
+            // and stored as a whole percent, and ticking the checkbox stores the same whole
+            // percent.
             int toCheck = DtmMethodsBase.IntParse(this.sgTextBoxAccuLoad.CurrentValue);
             
             // The check runs against the block in mbNoAccuState, so it needs a valid block number,
@@ -382,10 +384,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 {
                     arg.Variables.GetVariable("MbThreshold", "MB", mbNoAccuState).ValueDbl = (double)toCheck;
                     arg.Variables.GetVariable("MbThreshold", "MB", mbNoAccuState).SetOfflineChanged();
-                    // A value that passes the check but equals the stored one leaves the state as
-                    // it was, so an earlier Error mark can stay and ValidatePage keeps blocking
-                    // the page.
                     this.sgTextBoxAccuLoad.State = State.ChangeNotVerified;
+                }
+                else if (this.sgTextBoxAccuLoad.State == State.Error)
+                {
+                    // A value that passes the check but equals the stored one clears an earlier
+                    // Error mark, so ValidatePage no longer blocks the page.
+                    this.sgTextBoxAccuLoad.State = State.Ok;
                 }
             }
             else //ungültiger Wert: Textbox kennzeichnen
