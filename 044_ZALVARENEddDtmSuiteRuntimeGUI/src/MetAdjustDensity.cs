@@ -277,7 +277,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			sgTextBoxMinDensity.CurrentValue = minTemp.ToString("0.000");
 			sgTextBoxMaxDensity.CurrentValue = maxTemp.ToString("0.000");
 
-			double distance = double.Parse(sgTextBoxDistance.CurrentValue);
+			double distance = DtmMethodsBase.DoubleParse(sgTextBoxDistance.CurrentValue);
 			double distanceTemp = distance;
 
 			// The distance is converted in step with the density so that the pressure formula in
@@ -324,7 +324,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			}
 
 			// calculate density values
-			double d = double.Parse(sgTextBoxDistance.CurrentValue);
+			double d = DtmMethodsBase.DoubleParse(sgTextBoxDistance.CurrentValue);
 			double max = DtmMethodsBase.DoubleParse(sgTextBoxMaxDensity.CurrentValue);
 			double min = DtmMethodsBase.DoubleParse(sgTextBoxMinDensity.CurrentValue);
 
