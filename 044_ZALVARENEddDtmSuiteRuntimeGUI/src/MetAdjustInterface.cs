@@ -267,7 +267,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             { sgMin.CurrentValue = "";
               sgMax.CurrentValue = "";
             }
-            arg.Variables.GetVariable("FbAdjustMinPercent", "FB", 3).ValueDbl = 0.0; arg.Variables.GetVariable("FbAdjustMaxPercent", "FB", 3).ValueDbl = 100.0;
+            if (arg.Variables.GetVariable("FbAdjustMinPercent", "FB", 3).ValueDbl != 0) {arg.Variables.GetVariable("FbAdjustMinPercent", "FB", 3).ValueDbl = 0.0; arg.Variables.GetVariable("FbAdjustMinPercent", "FB", 3).SetOfflineChanged();}
+            if (arg.Variables.GetVariable("FbAdjustMaxPercent", "FB", 3).ValueDbl != 100) {arg.Variables.GetVariable("FbAdjustMaxPercent", "FB", 3).ValueDbl = 100.0; arg.Variables.GetVariable("FbAdjustMaxPercent", "FB", 3).SetOfflineChanged();}
             // Block 3 keeps min minus max as its span: with min 0.2 and max 1.5 it stores -1.3,
             // and the percent pair is fixed at 0 and 100 just above. It is only written when it
             // differs, so an unchanged span is not marked as changed.
