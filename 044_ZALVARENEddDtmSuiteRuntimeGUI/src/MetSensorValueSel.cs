@@ -174,9 +174,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		{
 			pictGen = PictureGenerator.GetPictureGenerator("PictureGeneratorMetSensorSel");
 			pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\",viewSettings,arg.Variables,Int32.Parse(step.BlockNo),arg.Dictionary,arg.Context);
-			// The picture follows the sensor type of the current block, so it is refreshed after
+			// The picture follows the sensor type of the linked input block, so it is refreshed after
 			// every change.
-			pictureAppl.Image = pictGen.GetPicture(arg.Variables.GetVariable("EbSensorTypeSel","EB",arg.BlockNo).ValueStr);		
+			pictureAppl.Image = pictGen.GetPicture(arg.Variables.GetVariable("EbSensorTypeSel","EB",eb).ValueStr);		
 		}
 
 		private void sgSensorValue_ValueChanged(object sender, System.EventArgs e)
