@@ -564,8 +564,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		}
 
 		/// <summary>
-		/// For a type 7 block the difference input order is written and the combo selection is not
-		/// used; otherwise the selected type is stored and the unit is reset to the first offered
+		/// For a type 7 block the selected difference order is stored and the difference input order
+		/// is written; otherwise the selected type is stored and the unit is reset to the first offered
 		/// unit when the current one is no longer in the unit list.
 		/// </summary>
 		private bool validateMsg(int fbNo, ComboBox cmb)
@@ -575,6 +575,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 			if (arg.Variables.GetVariable("FbType", "FB", fbNo).ValueInt == 7)
 			{
+				arg.Variables.GetVariable("FbDifferenceOrder", "FB", fbNo).ValueStr = (cmb.SelectedItem as SelctionListItem).Name;
+				arg.Variables.GetVariable("FbDifferenceOrder", "FB", fbNo).SetOfflineChanged();
 				functions.SetDifferenceFbInputOrder(fbArg);
 			}
 			else
