@@ -383,12 +383,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     if (cardAvailable != null)
                     {
                         // A card being present unblocks forward navigation only while PIN
-                        // protection is active. Otherwise the block set from the GetInfo reply
-                        // stays.
+                        // protection is active and no failed attempt is shown. Otherwise the
+                        // existing block stays.
                         if (cardAvailable.GetAttribute("valueStr") == "1")
                         {
                             sgNoteNoSim.Visible = false;
-                            if(simPinActive)
+                            if(simPinActive && !labelError.Visible)
                                 navigator.BlockStepForward = false;
                             onDataChanged();
                         }
