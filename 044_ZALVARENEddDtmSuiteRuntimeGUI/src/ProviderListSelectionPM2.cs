@@ -258,7 +258,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
           item.Tag = take;
           item.SubItems.Add(parts[3]); // Id
           item.SubItems.Add(parts[6]); // signalstrength
-          item.SubItems.Add(fkt.GetManProviderTechnology(this.arg, parts[4])); //Technology
+          item.SubItems.Add(fkt.GetManProviderTechnology(this.arg, parts[2])); //Technology
 
           // select the last provider selected
           if (parts[3] == this.arg.Variables.GetVariable("ProviderId").ValueStr)
