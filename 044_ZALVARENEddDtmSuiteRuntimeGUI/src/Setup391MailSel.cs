@@ -530,7 +530,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             {
                 comboBoxValTime.Visible = true;
                 // den Typ anzeigen
-                setListEx(comboBoxValTime, arg.Variables.GetVariable("MbType", "MB", webvvMbList[0]).ValueInt);
+                if (!setListEx(comboBoxValTime, arg.Variables.GetVariable("MbType", "MB", webvvMbList[0]).ValueInt))
+                    setListEx(comboBoxValTime, 1);
             }
             // initFlag stays true from the constructor until this point. That way the Checked
             // assignments above do not fire checkDeleteItems before the page is ready.
