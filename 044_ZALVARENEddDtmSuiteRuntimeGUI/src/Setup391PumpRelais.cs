@@ -377,6 +377,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         maxAnzRelais = 4;
       } else {
         maxAnzRelais = 3;
+        checkRelais4.Checked = false;
+        checkRelais4.Visible = false;
       }
 			for (int i = 1; i <= maxAnzRelais; i++) {
 				check[i].Text = arg.Dictionary.Text ("4347", i.ToString ());
