@@ -257,9 +257,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					{
 						// Hours are scaled to seconds and rounded half up by the cast after adding
 						// 0.5, e.g. 2.5 h gives 9000 s, and 0.0001 h is 0.36 s, which becomes 0.
-						// CurrentValue is parsed with the current culture, so a value that is not
-						// a number throws here.
-						double k = ((double.Parse(sgTextBoxSwitchingTime.CurrentValue)) * 3600);
+						// CurrentValue is parsed with the current culture, and a value that is not
+						// a number makes the page invalid.
+						double k;
+						if (!double.TryParse(sgTextBoxSwitchingTime.CurrentValue, out k))
+						{
+							ret = false;
+							continue;
+						}
+						k = k * 3600;
 						arg.Variables.GetVariable("AbPumpSwitchingForceTime", "AB", abs[i]).ValueDbl = (int)(k + .5d);
 						arg.Variables.GetVariable("AbPumpSwitchingForceTime", "AB", abs[i]).SetOfflineChanged();
                     }
@@ -320,9 +326,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				{
 					sgDropdownListSwitchingForce.CurrentValueId = 1;
 					sgTextBoxSwitchingTime.Visible = true;
-					// The stored seconds are shown as whole hours, truncated, e.g. 5400 s is shown
-					// as 1. Saving the page unchanged then writes 3600 back.
-					int switchingtime = (Int32)((arg.Variables.GetVariable("AbPumpSwitchingForceTime", "AB", abs[0]).ValueDbl) / 3600);
+					// The stored seconds are shown as hours, including fractions, e.g. 5400 s is
+					// shown as 1.5.
+					double switchingtime = (arg.Variables.GetVariable("AbPumpSwitchingForceTime", "AB", abs[0]).ValueDbl) / 3600;
 					sgTextBoxSwitchingTime.CurrentValue = switchingtime.ToString();
 				}
 				else
