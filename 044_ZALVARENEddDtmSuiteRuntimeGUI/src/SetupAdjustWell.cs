@@ -551,13 +551,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			MetScanPrMethods functions = DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace) as MetScanPrMethods;					
 			int iFormat = arg.Variables.GetVariable("FbScalingFormat", "FB", arg.BlockNo).ValueInt;
 			string va = "0";            
-			// bFormatOK is never reset between the max and min passes. After a max value that
-			// fits, a min value too long even at format 0 still passes.
+			// bFormatOK is reset at the start of each of the max and min passes.
 			bool bFormatOK = false;
 
 			// auf passendes Format der Ausgangsskalierung prüfen
 			for (int i = 0;i <= 1; i++)
 			{
+				bFormatOK = false;
 				if (i == 0) va = arg.Variables.GetVariable("FbScalingMax", "FB", arg.BlockNo).ValueStr;
 				else va = arg.Variables.GetVariable("FbScalingMin", "FB", arg.BlockNo).ValueStr;
 
