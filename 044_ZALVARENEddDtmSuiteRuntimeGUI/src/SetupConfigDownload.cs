@@ -178,8 +178,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				// type is acknowledged with "1" and otherwise ignored.
 				if (dataS.JobType == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.assistantDownload.ToString())
 				{
-					// Only success finishes the asynchronous action; on failure a message box is
-					// shown and the action is not marked finished.
+					// Success finishes the asynchronous action as successful; on failure a message box is
+					// shown and the action is marked finished as failed.
 					if (dataS.Success == 1)
 					{
 						onAsyncActionFinished(true);
@@ -187,6 +187,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					else
 					{
 						arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("peter_sId_248")); // sId_248 => Write parameter to the device failed.
+						onAsyncActionFinished(false);
 					}
 					return ("1");				
 				}
