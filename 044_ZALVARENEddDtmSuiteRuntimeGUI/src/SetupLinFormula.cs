@@ -283,7 +283,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				}
 			}
 			//Erzeuge neue Linearisierung gemäß Wizardangaben.
-			ca = new ZALVAREN.EddDtmSuite.Runtime.Tank.FlowCalculator(double.Parse(sgFactorK.CurrentValue), DtmMethodsBase.DoubleParse(sgExponentExp.CurrentValue));
+			ca = new ZALVAREN.EddDtmSuite.Runtime.Tank.FlowCalculator(DtmMethodsBase.DoubleParse(sgFactorK.CurrentValue), DtmMethodsBase.DoubleParse(sgExponentExp.CurrentValue));
 
 			double[] xValues;
 			double[] yValues;
