@@ -748,10 +748,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
                 // This reapplies the navigator's flume type over the choice made in
                 // fillOpenChannelList; if that id is not listed the first item is used. Items here
-                // is the preselection list, not the flume list.
+                // is the flume list for the current preselection.
                 sgOpenChannelList.CurrentValueId = ((SetupMet391Navigator)navigator).AppSetupParams.AppOpenChannelType;
                 sgOpenChannelList.Refresh();
-                if ((sgOpenChannelList.CurrentValueId == -1) && isVisible)
+                items = metScanPrMethods.FbOpenChannelTypeList(arg, sgOpenChannelPreselectionList.CurrentValueId);
+                if ((sgOpenChannelList.CurrentValueId == -1) && isVisible && (items.Items.Count > 0))
                 {
                     sgOpenChannelList.CurrentValueId = items.Items[0].NumValue;
                     ((SetupMet391Navigator)navigator).AppSetupParams.AppOpenChannelType = sgOpenChannelList.CurrentValueId;
