@@ -508,10 +508,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     case "Relais4":
                     case "Relais5":
                         {
-                            // The character after "Relais" is the index of the relay just shown,
-                            // so "Relais2" gives abNo 3, the next entry in abs. Only indices 0 to
-                            // 5 have a case, so at most six relay pages follow one another.
-                            int abNo = 1 + int.Parse(sr.Substring(6, 1));
+                            // The number after "Relais" is the index of the relay just shown,
+                            // so "Relais2" gives abNo 3, the next entry in abs. Indices above 5
+                            // reach this case through the default branch.
+                            int abNo = 1 + int.Parse(sr.Substring(6));
                             // abs here is the list filled at "Setup391StdRelaisSel". Once it is
                             // used up, the flow goes on to the network settings.
                             if (abNo < abs.Length)
@@ -653,7 +653,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                             righteousStep = new AssiStep("setup391Final", i, null, mstNo);
                             righteousStep.LastStep = true;
                         break;
-                    default: ; break;
+                    default:
+                        if (sr.StartsWith("Relais")) goto case "Relais0";
+                        break;
 
                 }//switch
             }
