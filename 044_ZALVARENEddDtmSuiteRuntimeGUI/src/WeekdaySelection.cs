@@ -307,10 +307,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		private void checkBox1_CheckedChanged(object sender, System.EventArgs e)
 		{
 			// All seven boxes share this handler.
-			if (OnChanged != null && ! noEvent)
+			if (! noEvent)
 			{
 				getSelection();
-				OnChanged(this, e);
+				if (OnChanged != null)
+					OnChanged(this, e);
 			}
 		}
 	}
