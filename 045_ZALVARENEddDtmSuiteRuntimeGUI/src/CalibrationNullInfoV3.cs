@@ -304,8 +304,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			sgNoteInfo.Label = arg.Dictionary.Text("userB_sId_200710_135455") + "\r\n\r\n";
 			sgNoteInfo.Label += arg.Dictionary.Text("userA_sId_768"); // im 'hinweis'
 
-			// The fields are filled after their units are set, so the ValueChanged handlers write
-			// the stored values back into the variables and restamp the date.
+			// The fields are filled after their units are set. Setting CurrentValue from code raises
+			// no ValueChanged, so opening the page neither marks the null rate changed nor restamps
+			// the date.
 			sgTextBoxTime.CurrentValue = arg.Variables.GetVariable("WeighCalibrationNullRateDuration").ValueStr;
 			sgTextBoxCounts.CurrentValue = arg.Variables.GetVariable("WeighCalibrationNullRate").ValueStr;
 			showInfo();
