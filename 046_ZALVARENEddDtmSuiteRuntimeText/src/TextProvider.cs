@@ -44,8 +44,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Text
 		private Language currentLanguage;
 		private string textPath;
 		/// <summary>
-		/// Target of SyncTextCollection(); every file-based load overwrites it, even when that load
-		/// fails.
+		/// Target of SyncTextCollection(); a file-based load sets it only when it succeeds.
 		/// </summary>
 		private string filename = "textEN.xml";
 		private LanguageList languageList;
@@ -122,8 +121,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Text
 
 			// Text files are named text plus the ShortName, e.g. ShortName DE gives textDE.xml in
 			// textPath.
-			filename = "text" + l.ShortName + ".xml";
-			String path = Path.Combine(textPath, filename);
+			string name = "text" + l.ShortName + ".xml";
+			String path = Path.Combine(textPath, name);
 			XmlSerializer xSer = new XmlSerializer(typeof(TextCollection));
 			try
 			{
@@ -135,6 +134,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Text
                 // Set only after a successful load, so CurrentLanguage never points to a language
                 // whose texts failed to load.
                 currentLanguage = l;
+                filename = name;
 				lastError = "";
 				return true;
 
@@ -154,14 +154,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Text
 		{
 			// Unlike the other loads, CurrentLanguage is left unchanged, so it can name a language
 			// other than the loaded texts.
-			filename = fileName;
-			String path = Path.Combine(textPath, filename);
+			String path = Path.Combine(textPath, fileName);
 			XmlSerializer xSer = new XmlSerializer(typeof(TextCollection));
 			try
 			{
 				TextReader txtReader = new StreamReader(path);
 				txt = (TextCollection)xSer.Deserialize(txtReader);
 				txtReader.Close();
+				filename = fileName;
 				lastError = "";
 				return true;
 
@@ -232,8 +232,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Text
 		public bool LoadTextStorage(Language language)
 		{
 			// A null language throws here, outside the try block, instead of returning false.
-			filename = "text" + language.ShortName + ".xml";
-			String path = Path.Combine(textPath, filename);
+			string name = "text" + language.ShortName + ".xml";
+			String path = Path.Combine(textPath, name);
 			XmlSerializer xSer = new XmlSerializer(typeof(TextCollection));
 			try
 			{
@@ -241,6 +241,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Text
 				txt = (TextCollection)xSer.Deserialize(txtReader);
 				txtReader.Close();
 				currentLanguage = language;
+				filename = name;
 				lastError = "";
 				return true;
 
@@ -410,7 +411,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Text
 		/// <returns>true, if the file was successfully written, otherwise false</returns>
 		public bool SyncTextCollection()
 		{
-			// Writes to the file name of the last load attempt in textPath, replacing it
+			// Writes to the file name of the last successful file-based load in textPath, replacing it
 			// completely; stream loads do not change that name.
 			String path = Path.Combine(textPath, filename);
 			XmlSerializer xSer = new XmlSerializer(typeof(TextCollection));
