@@ -557,12 +557,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Variables
         } // status2GtStatus1
 
         /// <summary>
-        /// "SB" is not listed among the cases, so it maps to none just like an unknown string.
+        /// An unknown string maps to none.
         /// </summary>
         public static BlockTypes StringToBlockTypes(string strType)
         {
             switch (strType)
             {
+                case "SB":
+                    return BlockTypes.SB;
                 case "EB":
                     return BlockTypes.EB;
                 case "FB":
