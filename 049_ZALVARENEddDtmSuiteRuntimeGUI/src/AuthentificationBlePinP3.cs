@@ -257,6 +257,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         if (data.ErrInfo != null)
                             //Fehlermeldung, wenn ein Fehler auftritt
                             arg.Context.OnError(data.ErrInfo.Message);
+                        if (state == States.download)
+                            base.onAsyncActionFinished(false);
                         state = States.error;
                     }
                     // authData is read before the switch but is only used in the connecting and
