@@ -260,6 +260,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         if (data.ErrInfo != null)
                             //Fehlermeldung, wenn ein Fehler auftritt
                             arg.Context.OnError(data.ErrInfo.Message);
+                        if (state == States.download)
+                            base.onAsyncActionFinished(false);
                         state = States.error;
                     }
                     switch(state)
