@@ -218,7 +218,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
         public override bool ValidatePage()
 		{
-            return this.checkPin();
+            return this.sgListPinMode.CurrentValueId == 0 || this.checkPin();
 		}
 
 		protected override bool initPage()
