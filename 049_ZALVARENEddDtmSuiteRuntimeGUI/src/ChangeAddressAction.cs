@@ -733,7 +733,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
 					break;
 
 				case "MODBUS_SL":
-					if((sgDropdownListModbusAddr.State==State.Fail) || (sgDropdownListLevelmasterAddr.State==State.Fail)) {
+					if((sgDropdownListModbusAddr.State==State.Fail) || (sgDropdownListLevelmasterAddr.State==State.Fail) || (sgDropdownListLevelmasterAddr.CurrentValueId == -1)) {
 						arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("22"));
 						result = false;
 					}
@@ -812,8 +812,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
 					}
 
 					// If no Levelmaster entry is selected, CurrentValue is assumed to be
-					// non-numeric and int.Parse throws. ValidatePage blocks that case only when
-					// the dropdown State is Fail.
+					// non-numeric and int.Parse throws. ValidatePage blocks that case when the
+					// dropdown State is Fail or no entry is selected.
 					newAddress=int.Parse(sgDropdownListLevelmasterAddr.CurrentValue);
 					if(newAddress != oldLmAddr && !levelmasterAddressIsHardware) {
 						bSendWishToDevice = true;
