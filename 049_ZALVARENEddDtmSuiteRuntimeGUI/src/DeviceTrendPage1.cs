@@ -144,8 +144,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
         sel = 0;
       }
       InstanceVariable varTempRec = arg.Variables.GetVariable("TrendTemperatureRecording"); ;
-      // This variable may be absent, so the write is skipped on null. initPage reads it without
-      // such a check.
+      // This variable may be absent, so the write is skipped on null. initPage reads it with the
+      // same check.
       if(varTempRec!=null) varTempRec.ValueInt = sel;
 
       return true;
@@ -196,7 +196,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
       this.temperatureSelection.Top = this.rbMwSelect[count].Top + rbMwSelect[count].Height+20;
       this.temperatureSelection.Text = arg.Dictionary.Text("3857");
 
-      if( arg.Variables.GetVariable("TrendTemperatureRecording").ValueInt==1)
+      InstanceVariable varTempRecInit = arg.Variables.GetVariable("TrendTemperatureRecording");
+      if( varTempRecInit!=null && varTempRecInit.ValueInt==1)
          this.temperatureSelection.Checked = true;
       return true;
     }
