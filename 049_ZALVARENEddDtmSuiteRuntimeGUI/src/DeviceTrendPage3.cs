@@ -214,7 +214,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
       if( checkStart.Checked) {
         arg.Variables.GetVariable("TrendStartConditionSel").ValueInt = comboStart.ListEx();
         // This result is overwritten here and combined with &= for the stop threshold. The page
-        // returns true either way, so a rejected value does not keep the user on this page.
+        // returns the combined result, so a rejected value keeps the user on this page.
         check = plicsMethods.ChangeVariable("TrendStartConditionThresholdShow",this.textStart.Text,dtmMethodArg,arg.ParameterList);
       }
       if(  checkStop.Checked) {
@@ -228,7 +228,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
 
       arg.Variables.GetVariable("TrendStopConditionThresholdShow").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
       arg.Variables.GetVariable("TrendStopConditionThresholdShow").Modified = 0;
-      return true;
+      return check;
     }
     protected override bool initPage() {
 
