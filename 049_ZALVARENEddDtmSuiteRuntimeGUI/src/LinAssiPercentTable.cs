@@ -800,9 +800,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     // -----------------------------------------------------
                     #region Create table from File
                     LinTabManager ltm3 = new LinTabManager();
-                    // The whole array is walked; slots not filled from the file hold 0, so a file
-                    // that never reaches 100 % gives zero points at the end of the table.
-                    for (int i = 0; i < xVal.Length; i++)
+                    // Only the points read from the file are walked; reading stops at the first
+                    // point at or above 100 %.
+                    for (int i = 0; i < columncount; i++)
                     {
                         float x = (float)xVal[i];
                         float y = (float)yVal[i];
