@@ -679,6 +679,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             if (ret == LinTable.Matching.exactMatch)
             {
                 ltm.DeleteTablePoint(foundId);
+                Boolean bOldNoRefresh4 = bNoRefresh;
+                bNoRefresh = true;
+                foreach (DataRow row in (sender as DataTable).Rows)
+                {
+                    if (row != e.Row && row.RowState != DataRowState.Deleted && row["Id"] != System.DBNull.Value && (int)row["Id"] > foundId)
+                    {
+                        row["Id"] = (int)row["Id"] - 1;
+                    }
+                }
+                if (!bOldNoRefresh4) bNoRefresh = false;
             }
 
 
@@ -785,10 +795,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                             if (strStrings.Length != 2)
                             {
                                 arg.Context.SpecificFunctionContext.FdtInfoBox(arg.Dictionary.Text("3337")); // "Es wurden nicht alle 2 zu erwartenden Spalten in der Tabelle gefunden! Import der Datei wird abgebrochen."
-                                // A line without exactly two fields ends the reading loop. The
-                                // lines already read are still imported, so the table may be
-                                // partly filled.
-                                break;
+                                // A line without exactly two fields ends the import, and the
+                                // current table stays as it was.
+                                srTable.Close();
+                                return;
                             }
 
                             dHeight[i] = DtmMethodsBase.DoubleParse(strStrings[0]);
@@ -802,10 +812,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
                     LinTabManagerBar ltmNew = new LinTabManagerBar();
 
-                    // All 34 slots are passed in, including slots that no file line filled and so
-                    // are still 0. Copying stops after the first height at or above 100, so the
-                    // file should end on a 100 percent point.
-                    for (int n = 0; n < dHeight.Length; n++)
+                    // Only the slots filled from file lines are passed in. Copying stops after the
+                    // first height at or above 100, so the file should end on a 100 percent point.
+                    for (int n = 0; n < i; n++)
                     {
                         float tempValue = (float)dHeight[n];
                         float volume = (float)dValues[n];
