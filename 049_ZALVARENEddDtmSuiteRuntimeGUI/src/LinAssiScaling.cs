@@ -313,6 +313,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 						break;
 				}
 			}
+			else
+			{
+				ltm = new LinTabManager ();
+				ltm.Scale0 = (float)arg.Variables.GetVariable(func.GetParNameMinScale(arg)).ValueDbl;
+				ltm.Scale100 = (float)arg.Variables.GetVariable(func.GetParNameMaxScale(arg)).ValueDbl;
+				ltm.ScalingUnit = arg.Variables.GetVariable(func.GetParNameScalingUnit(arg)).ValueInt;
+				ltm.ScalingFormat = arg.Variables.GetVariable(func.GetParNameScalingFormat(arg)).ValueInt;
+			}
 			
 			
 			labelInfo.Text = arg.Dictionary.Text("dev1_sId_130321_152024");   
