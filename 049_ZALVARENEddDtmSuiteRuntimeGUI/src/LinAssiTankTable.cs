@@ -315,8 +315,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		#endregion
 
 		/// <summary>
-		/// The table manager is created only for Fmcw and Flex devices. For other devices ltm stays
-		/// null, and the lines after this block would fail on it.
+		/// The table manager is filled from the device only for Fmcw and Flex devices. For other
+		/// devices ltm is created with its default state.
 		/// </summary>
 		protected override bool initPage( ) {
 			minimumSize = new Size( 730, 430 );
@@ -366,6 +366,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					ltm.InitPercentTablePoint( x , y , i);
 					if (x >= 100.0f ) break;
 				}
+			}
+			else
+			{
+				ltm = new LinTabManager();
 			}
 
 			// Daten TabellenX-Achse Entfernung/Füllhöhe/Füllweg in der eingestellten Einheit anzeigen 
