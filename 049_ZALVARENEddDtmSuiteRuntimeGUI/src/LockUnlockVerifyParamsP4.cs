@@ -335,6 +335,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// The locking result is read back from the assistant variable filled by the earlier
 			// locking step; if deserialization yields null or Success is false, the list stays
 			// empty but the page still loads.
+			listParameter.Items.Clear();
 			LockingResult LockingResult = DtmLibrary.LockingResult.Deserialize(arg.Variables.GetVariable("SetupAssist_CsrLocking").ValueStr);
 			if (LockingResult != null)
 			{
