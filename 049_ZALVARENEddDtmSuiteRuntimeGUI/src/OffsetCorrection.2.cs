@@ -176,7 +176,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 			sgTextBoxDist.Label=arg.Dictionary.Text("8");
 			sgTextBoxDist.CurrentUnit = units.Unit(unitId);
-			sgTextBoxDist.CurrentValue = ((OffsetCorrection)this.navigator).UserInputDistance;
+			string dist = ((OffsetCorrection)this.navigator).UserInputDistance;
+			if (unitId != 45 && dist != null && dist.Length > 0)
+			{
+				dist = units.ConvertUnit(DtmMethodsBase.DoubleParse(dist), 45, this.unitId).ToString();
+			}
+			sgTextBoxDist.CurrentValue = dist;
 
 			sgTextActualDist.Label=arg.Dictionary.Text("author1_sId_293");
 			sgTextActualDist.Readonly = true;
@@ -258,6 +263,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					else
 					{						
 						arg.Context.SpecificFunctionContext.FdtExclamationBox(this.arg.Dictionary.Text("author1_sId_248"));						
+						base.onAsyncActionFinished(false);
 					}
 				}
 				else if (res.JobType == CommJob.JobTypes.dynamicValues.ToString())
@@ -436,8 +442,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			if (messageData is CommServiceResult)
 			{
 				CommServiceResult res = messageData as CommServiceResult;
-				// Only a successful transaction releases the back and cancel blocks; on failure
-				// both stay blocked and an error box is shown.
+				// The callback releases the back and cancel blocks; on failure an error box is
+				// shown and the action ends unsuccessfully.
 				if (res.JobType == CommJob.JobTypes.offsetCorrection.ToString()) 
 				{
 					if (res.Success == 1)
@@ -450,6 +456,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					else
 					{						
 						arg.Context.SpecificFunctionContext.FdtExclamationBox(this.arg.Dictionary.Text("author1_sId_248"));						
+						this.navigator.BlockStepBack = false;
+						this.navigator.BlockStepCancel = false;
+						base.onAsyncActionFinished(false);
 					}
 				}
 			}
