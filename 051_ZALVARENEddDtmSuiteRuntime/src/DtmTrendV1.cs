@@ -283,7 +283,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						trendData.MenuEntry.alIndexOfCol.Add(-1); //valueoffset is only for a parent node = unknown
 						if (fVersion >= 97)
 						{
-							trendData.MenuEntry.alUserVisibility.Add(CheckBool(menuNodeChild.Attributes.GetNamedItem("user_visibility").Value, true));
+							trendData.MenuEntry.alUserVisibility.Add(CheckBool(menuNodeChild.Attributes.GetNamedItem("user_visibility") != null ? menuNodeChild.Attributes.GetNamedItem("user_visibility").Value : null, true));
 						}
 						sLevel1 = CheckString(sVal);
 						sLevel1Nr = CheckString(menuNodeChild.Attributes.GetNamedItem("typ_nr").Value);
@@ -304,7 +304,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							trendData.MenuEntry.alIndexOfCol.Add(menuEntryCount++);
 							if (fVersion >= 97)
 							{
-								trendData.MenuEntry.alUserVisibility.Add(CheckBool(menuNodeChildChild.Attributes.GetNamedItem("user_visibility").Value, true));
+								trendData.MenuEntry.alUserVisibility.Add(CheckBool(menuNodeChildChild.Attributes.GetNamedItem("user_visibility") != null ? menuNodeChildChild.Attributes.GetNamedItem("user_visibility").Value : null, true));
 							}
 						}
 					}
@@ -325,7 +325,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 						if (fVersion >= 97)
 						{
-							trendData.MenuEntry.alUserVisibility.Add(CheckBool(menuNodeChild.Attributes.GetNamedItem("user_visibility").Value, true));
+							trendData.MenuEntry.alUserVisibility.Add(CheckBool(menuNodeChild.Attributes.GetNamedItem("user_visibility") != null ? menuNodeChild.Attributes.GetNamedItem("user_visibility").Value : null, true));
 						}
 
 					}
