@@ -270,13 +270,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 		{
 			// Drawing goes to an offscreen bitmap sized to the area, copied at the area location
 			// at the end.
-			Bitmap bitmap = new Bitmap( this.graphArea.Width, this.graphArea.Height );
-			Graphics gr = Graphics.FromImage( bitmap );
 			if (xax == null || yax == null)
 				return;
 
 			if (!valid)
 				return;
+
+			Bitmap bitmap = new Bitmap( this.graphArea.Width, this.graphArea.Height );
+			Graphics gr = Graphics.FromImage( bitmap );
 
 			ZalvarenSubDeviceId subId = new ZalvarenSubDeviceId(trendData.trendSensorInfo.DeviceTypeNo);
 
@@ -422,6 +423,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 			}
 
 			gr1.DrawImage( bitmap, graphArea.Location);
+			gr.Dispose();
+			bitmap.Dispose();
 		}
 
 
