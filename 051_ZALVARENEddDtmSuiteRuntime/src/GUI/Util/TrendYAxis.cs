@@ -23,7 +23,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
             // A flat range would give zero step and infinite pixel scale, so it is widened by
             // 0.001; only the local min changes, not this.min.
-            if (zoomfactor == 1)
+            if (zoomfactor == 1 || max <= min)
                 if(max < min + 0.001)
                     min = max-0.001;
 
