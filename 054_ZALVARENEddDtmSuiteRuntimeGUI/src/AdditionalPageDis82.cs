@@ -560,6 +560,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     else
                     {
                             arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("devC_sId_248"));
+                            navigator.BlockStepBack = false;
+                            navigator.BlockStepCancel = false;
+                            navigator.BlockStepForward = false;
+                            onDataChanged();
                     }
                 }
                 if (result.JobType == CommJob.JobTypes.lockingDis82.ToString())
@@ -595,6 +599,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     else
                     {
                         arg.Context.SpecificFunctionContext.FdtInfoBox(arg.Dictionary.Text("devA_sId_120522_135008"));
+                        sgButtonPin.Enabled = true;
+                        navigator.BlockStepBack = false;
+                        navigator.BlockStepCancel = false;
+                        navigator.BlockStepForward = false;
+                        onDataChanged();
                     }
                 }
                 if (result.JobType == CommJob.JobTypes.deviceDetails.ToString())
@@ -611,6 +620,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         this.onAction("Upload", "", ref result2);
 
                         addFunction = "docu";
+                    }
+                    else
+                    {
+                        arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("devC_sId_248"));
+                        navigator.BlockStepBack = false;
+                        navigator.BlockStepCancel = false;
+                        navigator.BlockStepForward = false;
+                        onDataChanged();
                     }
 
                 }
@@ -728,11 +745,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
           SilFunctions.Actions action = SilFunctions.Actions.writePinAndlockNotSil;
           onAction("LockUnlock", SilFunctions.GetLockActionXml(action, pin), ref result);
 
-          // onAction returns "1" when the lock request was accepted. The PIN button is disabled
-          // whether or not it was.
+          // onAction returns "1" when the lock request was accepted. If it was not, navigation
+          // is released and the PIN button stays enabled.
           if (result != "1")
           {
             arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("devA_sId_120522_135008"));
+            navigator.BlockStepBack = false;
+            navigator.BlockStepCancel = false;
+            navigator.BlockStepForward = false;
+            onDataChanged();
+            return;
           }
           sgButtonPin.Enabled = false;
           navigator.BlockStepBack = true;
