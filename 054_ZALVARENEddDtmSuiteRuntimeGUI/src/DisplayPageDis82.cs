@@ -366,12 +366,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
 				}
 				if (csResult.JobType == CommJob.JobTypes.downloadGui.ToString()) {
 					if (csResult.Success == 1) {
-						// Only a successful download ends the async action. On failure, a message
-						// box appears and onAsyncActionFinished is not called.
+						// A download ends the async action. On failure, a message box appears
+						// first and the action ends as unsuccessful.
 						onAsyncActionFinished(true);
 					}
 					else {
 						arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("dev2_sId_248")); // Fehler in der Kommunikation!
+						onAsyncActionFinished(false);
 					}
 				}
 			}
