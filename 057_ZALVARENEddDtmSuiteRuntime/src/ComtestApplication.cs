@@ -185,9 +185,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
       /// <param name="data"></param>
       private void remoteObject_OnTransactionRequest(ref string data)
       {
-         // Written without taking the lock that GetNextTransaction holds while it reads and clears
-         // the slot.
-         this.newTransaction = data;
+         // Written under the lock that GetNextTransaction holds while it reads and clears the
+         // slot.
+         lock (this)
+         {
+            this.newTransaction = data;
+         }
       } // end remoteObject_OnTransactionRequest() 
 
       #endregion
