@@ -219,7 +219,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.FdtInterface
                     VVO.EddDtmSuite.Runtime.IDtmBo childDtmBo = childDtmObj as VVO.EddDtmSuite.Runtime.IDtmBo;
                     if (childDtmBo != null)
                     {
-                        SubChildDtmList.LoadXml(childDtmBo.CallbackMessageString("GetSensorList", ""));
+                        string sensorListXml = childDtmBo.CallbackMessageString("GetSensorList", "");
+                        if (!string.IsNullOrEmpty(sensorListXml)) SubChildDtmList.LoadXml(sensorListXml);
                         // An empty sensor list answer is replaced by an offline placeholder, so
                         // later readers always find a Sensors root.
                         if (SubChildDtmList.DocumentElement == null)
