@@ -1041,7 +1041,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				if (keyCode == Keys.Delete)
 				{
 					// Is the control ReadOnly?
-					if (TableStyles[0].ReadOnly)
+					if (TableStyles.Count > 0 && TableStyles[0].ReadOnly && (m.HWnd == this.Handle || m_bDataGridClicked))
 						return	true;
 
 					// If the grid has the focus, i.e. any of its controls has the focus.
@@ -1281,7 +1281,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 		private void DataGridWithVertScrollBar_RowChanged(object sender, DataRowChangeEventArgs e)
 		{
-			GridColumnStylesCollection	cols	=	TableStyles[0].GridColumnStyles;
+			GridColumnStylesCollection	cols	=	TableStyles.Count > 0 ? TableStyles[0].GridColumnStyles : null;
 
 			if (TableStyles.Contains(DataTableSource.TableName))
 			{
@@ -1294,7 +1294,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// 0 do not keep a row alive.
 			for (int i=0; i<e.Row.ItemArray.Length; i++)
 			{
-				if ((e.Row.ItemArray[i] is System.DBNull) || cols[i].Width == 0)
+				if ((e.Row.ItemArray[i] is System.DBNull) || (cols != null && i < cols.Count && cols[i].Width == 0))
 					iValues	--;
 			}
 
