@@ -147,6 +147,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             {
                 // Reading Handle creates the window handle if it does not exist yet.
                 pictureBox.Image = CaptureWindow(form.Handle);
+                // The snapshot starts at the window's outer corner, so shift it by the caption and
+                // border size to line up with the client area.
+                User32.RECT windowRect = new User32.RECT();
+                User32.GetWindowRect(form.Handle, ref windowRect);
+                System.Drawing.Point clientOrigin = form.PointToScreen(System.Drawing.Point.Empty);
+                pictureBox.Location = new System.Drawing.Point(windowRect.left - clientOrigin.X, windowRect.top - clientOrigin.Y);
             }
             else if (control != null)
             {
