@@ -35,9 +35,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             // When either dimension is zero, the old buffer stays in use.
             if (this.Width > 0 && this.Height > 0) //There seems to be a timing issue with the size change event sometimes, when the handle is still 0
             {
-                    // The old Graphics is disposed before the new bitmap is created, but the old
-                    // bitmap is not.
+                    // The old Graphics and the old bitmap are disposed before the new bitmap is
+                    // created.
                     offScreenDC.Dispose();
+                    offScreenBmp.Dispose();
                     try
                     {
                         offScreenBmp = new System.Drawing.Bitmap(this.Width, this.Height);
