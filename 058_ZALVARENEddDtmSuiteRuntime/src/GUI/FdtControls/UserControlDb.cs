@@ -37,6 +37,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             // has a real size.
             if (this.Width > 0 && this.Height > 0)
             {
+                if (offScreenDC != null) offScreenDC.Dispose();
+                if (offScreenBmp != null) offScreenBmp.Dispose();
                 offScreenBmp = new System.Drawing.Bitmap(this.Width, this.Height);
                 offScreenDC = System.Drawing.Graphics.FromImage(offScreenBmp);
             }
