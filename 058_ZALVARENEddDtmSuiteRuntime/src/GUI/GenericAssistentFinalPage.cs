@@ -376,7 +376,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                   name = "FbTotalizer2UnitSel";
                   msg = DocumentationUtil.FormattedVariableValue(name, arg.Context, arg.Variables, arg.ParameterList.Items.GetItemByName(name), arg.Dictionary, i);
                   sec = rtBox1.Add(indent1 + arg.Dictionary.Text("2607") + indent1 + msg + crlf, "1000;4000");
-                  name = "FbTotalizerDecimalPointSel";
+                  name = "FbTotalizer2DecimalPointSel";
                   msg = DocumentationUtil.FormattedVariableValue(name, arg.Context, arg.Variables, arg.ParameterList.Items.GetItemByName(name), arg.Dictionary, i);
                   sec = rtBox1.Add(indent1 + arg.Dictionary.Text("4616") + indent1 + msg + crlf, "1000;4000");
                   if (fnc.IsCompatibleVersion("D", arg.Variables))
@@ -494,10 +494,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                   msg = DocumentationUtil.FormattedVariableValue(name, arg.Context, arg.Variables, arg.ParameterList.Items.GetItemByName(name), arg.Dictionary, i);
                   sec = rtBox1.Add(indent1 + arg.Dictionary.Text("4616") + indent1 + msg + crlf, "1200;4000");
 
-                  // This condition reads DisplayView1MeasCount, not the count of the second view.
-                  if (arg.Variables.GetVariable("DisplayView1MeasCount").ValueInt == 1)
+                  // The bar graph setting applies only when exactly one measured value is shown.
+                  if (arg.Variables.GetVariable("DisplayView2MeasCount").ValueInt == 1)
                   {
-                    name = "DisplayView1BarGraph";
+                    name = "DisplayView2BarGraph";
                     msg = DocumentationUtil.FormattedVariableValue(name, arg.Context, arg.Variables, arg.ParameterList.Items.GetItemByName(name), arg.Dictionary, i);
                     sec = rtBox1.Add(indent1 + arg.Dictionary.Text("authorC_sId_180323_084126") + indent1 + msg + crlf, "1400;4000");
                   }
@@ -518,17 +518,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     sec = rtBox1.Add(indent1 + arg.Dictionary.Text("4616") + indent1 + msg + crlf, "1400;4000");
                   }
 
-                  // More than two values adds the third value row. The variable names are the same
-                  // as in the element 1 branch.
+                  // More than two values adds the third value row of this view.
                   if (arg.Variables.GetVariable("DisplayView2MeasCount").ValueInt > 2)
                   {
-                    name = "DisplayViewAb20ValueSelection";
+                    name = "DisplayViewAb23ValueSelection";
                     msg = DocumentationUtil.FormattedVariableValue(name, arg.Context, arg.Variables, arg.ParameterList.Items.GetItemByName(name), arg.Dictionary, i);
                     sec = rtBox1.Add(indent1 + arg.Dictionary.Text("authorC_sId_190527_101552") + indent1 + msg + crlf, "1200;4000");
-                    name = "DisplayViewAb20MeasuredVariables";
+                    name = "DisplayViewAb23MeasuredVariables";
                     msg = DocumentationUtil.FormattedVariableValue(name, arg.Context, arg.Variables, arg.ParameterList.Items.GetItemByName(name), arg.Dictionary, i);
                     sec = rtBox1.Add(indent1 + arg.Dictionary.Text("6082") + indent1 + msg + crlf, "1400;4000");
-                    name = "DisplayViewAb20MeasuredVariableFormat";
+                    name = "DisplayViewAb23MeasuredVariableFormat";
                     msg = DocumentationUtil.FormattedVariableValue(name, arg.Context, arg.Variables, arg.ParameterList.Items.GetItemByName(name), arg.Dictionary, i);
                     sec = rtBox1.Add(indent1 + arg.Dictionary.Text("4616") + indent1 + msg + crlf, "1400;4000");
                   }
