@@ -364,7 +364,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
          if (help != null)
          {
             // The HelpLink value is re-evaluated here because it may depend on the language text.
-            hp.SetHelpKeyword(this, help.GetValue(context, devData, dictionary, "", blockNo, paramList).ToString());
+            hp.SetHelpKeyword(this, help.GetValue(context, devData, dictionary, "", blockNo, paramList).ToString() + ".html");
             hp.SetShowHelp(this, context.PrivateDialogEnabled);
          }
       }
