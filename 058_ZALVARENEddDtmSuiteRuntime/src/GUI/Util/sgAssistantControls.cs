@@ -132,6 +132,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 			bool visible = helper.IsVisible();
 			if (visible) helper.PreEditAction();
 			this.Visible = visible;
+			this.isVisible = visible;
 
 			int selectedId = helper.GetValueId();
 			// The list is filled before UpdateStatus and before the item lookup, because both
@@ -262,6 +263,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 			this.Visible = visible;
             // GetValue returns "" for dynamic parameters, which shows as checked here. UpdateValue
             // reads the integer value instead.
+            this.Enabled = helper.IsEnabled();
             this.CurrentValue = helper.GetValue() != "0";
 			helper.UpdateStatus(this);
 
