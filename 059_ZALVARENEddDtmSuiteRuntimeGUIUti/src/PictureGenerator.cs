@@ -657,6 +657,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                 {
                     DrawLabel(lbl, gr, brs, selectedItem, emSize);
                 }
+                brs.Dispose();
+                gr.Dispose();
             }
         }
 
@@ -681,6 +683,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
         {
             var font = GetDefaultLabelFontWith(emSize);
             DrawLabel(lbl, gr, brs, selectedItem, font);
+            font.Dispose();
         }
 
         protected void DrawLabel(PictureLabelInfo lbl, Graphics gr, SolidBrush brs, String selectedItem, Font font)
@@ -695,7 +698,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             {
                 txt = dictionary.Text(lbl.TextId);
             }
-            else if (lbl.Text != null && lbl.Text.Length > 2 && lbl.Text.EndsWith("()"))
+            else if (context != null && lbl.Text != null && lbl.Text.Length > 2 && lbl.Text.EndsWith("()"))
             {
                 txt = (String)context.FunctionCall.InvokeFunction(lbl.Text.Replace("()", ""), new DtmMethodArgument(instData, context, dictionary, blockNo), "");
             }
