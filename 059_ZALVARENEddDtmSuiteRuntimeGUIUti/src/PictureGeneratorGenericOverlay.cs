@@ -91,9 +91,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                             try
                             {
 #endif
-                            Bitmap overlayBmp = new Bitmap(System.IO.Path.Combine(pictPath, @"PagesV2\" + opsi.Name));
-                            overlayBmp.SetResolution(72f, 72f);
-                            picGraph.DrawImage(overlayBmp, 0, 0);
+                            using (Bitmap overlayBmp = new Bitmap(System.IO.Path.Combine(pictPath, @"PagesV2\" + opsi.Name)))
+                            {
+                                overlayBmp.SetResolution(72f, 72f);
+                                picGraph.DrawImage(overlayBmp, 0, 0);
+                            }
                             colls.Add(opsi.PictureLabelItems);
 #if DEBUG
                             }
@@ -115,9 +117,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                         try
                         {
 #endif
-                            Bitmap overlayBmp = new Bitmap(System.IO.Path.Combine(pictPath, @"PagesV2\" + op.Name));
-                            overlayBmp.SetResolution(72f, 72f);
-                            picGraph.DrawImage(overlayBmp, 0, 0);
+                            using (Bitmap overlayBmp = new Bitmap(System.IO.Path.Combine(pictPath, @"PagesV2\" + op.Name)))
+                            {
+                                overlayBmp.SetResolution(72f, 72f);
+                                picGraph.DrawImage(overlayBmp, 0, 0);
+                            }
 #if DEBUG
                         }
                         catch (Exception ex)
