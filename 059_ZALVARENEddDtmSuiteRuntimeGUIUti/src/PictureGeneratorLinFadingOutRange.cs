@@ -46,7 +46,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                 g.DrawImage(picture, (int)(0), (int)(0), imageSize.Width, standardPictureHeight);
 
                 //get some label position
-                this.picInfoFound = loadPicInfo(@"pages\" + l_PicturePath);
+                this.picInfoFound = loadPicInfo(l_PicturePath);
                 // Labels are drawn only when loadPicInfo returns 2. For any other result, only the
                 // template picture is returned.
                 if (this.picInfoFound == 2)
