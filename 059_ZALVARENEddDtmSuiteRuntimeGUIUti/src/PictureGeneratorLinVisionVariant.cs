@@ -487,7 +487,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
         {
             // Labels are drawn only when the label info loads with return code 2. Any other code
             // leaves the picture without text.
-            int retCode = loadPicInfo(@"pages\" + pictureFilename);
+            int retCode = loadPicInfo(@"tankedit\" + GetInfoPictureFilename());
             if (retCode == 2)
             {
                 Brush b = new SolidBrush(Color.Black);
