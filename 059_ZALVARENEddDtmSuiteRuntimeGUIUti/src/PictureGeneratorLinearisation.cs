@@ -57,10 +57,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                 {
                         picpath = pictPath + @"pages\lin_128.bmp";
 
-                        InstanceVariableArray l_LinTabX = (InstanceVariableArray)instData.GetVariable("LinTabX");
-                        InstanceVariableArray l_LinTabY = (InstanceVariableArray)instData.GetVariable("LinTabY");
+                        InstanceVariableArray l_LinTabX = instData.GetVariable("LinTabX") as InstanceVariableArray;
+                        InstanceVariableArray l_LinTabY = instData.GetVariable("LinTabY") as InstanceVariableArray;
 
-                        if (l_LinTabY.GetType().ToString().EndsWith("InstanceVariableArray")
+                        if (l_LinTabY != null && l_LinTabX != null
+                            && l_LinTabY.GetType().ToString().EndsWith("InstanceVariableArray")
                             && l_LinTabX.GetType().ToString().EndsWith("InstanceVariableArray"))
                         {
                             var l_LinTabY0 = l_LinTabY.Variables["LinTabY0"];
