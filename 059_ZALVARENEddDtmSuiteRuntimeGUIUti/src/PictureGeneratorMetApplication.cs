@@ -63,8 +63,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                     else
                         strFile += "Differenzmessstelle_2-1.png";
                     break;
-                // For FbType 8, an FbSensorType outside the listed cases appends nothing, so the
-                // path ends with the bare prefix.
+                // For FbType 8, an FbSensorType outside the listed cases gets the universal flow
+                // picture.
                 case 8:
                     InstanceVariable sensorType;
                     switch(instData.GetVariable("FbSensorType","FB",blockNo).ValueInt)
@@ -131,6 +131,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                         // HART
                         case 13:
                             strFile += "Universell_HART.png";
+                            break;
+                        default:
+                            strFile += "Durchfluss_Universell.png";
                             break;
                     }
                     break;
