@@ -82,7 +82,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
 
 
-                if (arrayDensity.GetType().ToString().EndsWith("InstanceVariableArray") && arrayTemp.GetType().ToString().EndsWith("InstanceVariableArray"))
+                if (arrayDensity != null && arrayTemp != null && arrayDensity.GetType().ToString().EndsWith("InstanceVariableArray") && arrayTemp.GetType().ToString().EndsWith("InstanceVariableArray"))
                 {
                     System.Collections.ArrayList listTemp = new System.Collections.ArrayList();
                     System.Collections.ArrayList arrayPressure = new System.Collections.ArrayList();
