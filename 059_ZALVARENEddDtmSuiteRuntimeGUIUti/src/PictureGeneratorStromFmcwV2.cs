@@ -30,11 +30,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             Point[] pointarr = new Point[4];
 
 
-            var errorCurrentType = this.instData.GetVariable("MainCurrentOutput_Configuration1_ErrorCurrentType").ValueInt;
+            var errorCurrentType = this.instData?.GetVariable("MainCurrentOutput_Configuration1_ErrorCurrentType").ValueInt;
 
-            var analogCurrentMode = this.instData.GetVariable("LoopCurrentMode")?.ValueInt ?? 1;
+            var analogCurrentMode = this.instData?.GetVariable("LoopCurrentMode")?.ValueInt ?? 1;
 
-            var gradientType = this.instData.GetVariable("MainCurrentOutput_Configuration1_GradientType").ValueInt;
+            var gradientType = this.instData?.GetVariable("MainCurrentOutput_Configuration1_GradientType").ValueInt;
+
+            if (this.currentOutput == "2" && this.instData != null)
+            {
+                errorCurrentType = this.instData.GetVariable("AnalogChannel2_CurrentOutputData_ErrorCurrentType").ValueInt;
+                analogCurrentMode = this.instData.GetVariable("AnalogChannel2_LoopCurrentMode")?.ValueInt ?? 1;
+                gradientType = this.instData.GetVariable("AnalogChannel2_CurrentOutputData_GradientType").ValueInt;
+            }
 
             switch (gradientType)
             {
@@ -120,12 +127,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             if (this.instData != null)
             {
                 var gradient = this.instData.GetVariable("MainCurrentOutput_Configuration1_GradientType").ValueInt;
+                string currentLimits = "MainCurrentOutput_Configuration1_CurrentLimits";
+
+                if (this.currentOutput == "2")
+                {
+                    gradient = this.instData.GetVariable("AnalogChannel2_CurrentOutputData_GradientType").ValueInt;
+                    currentLimits = "AnalogChannel2_CurrentOutputData_CurrentLimits";
+                }
 
                 if (analogCurrentMode != 0)
                 {
                     int lowerLimit = 0;
                     int upperLimit = 1;
-                    if (this.instData.GetVariable("MainCurrentOutput_Configuration1_CurrentLimits").ValueInt == 0)
+                    if (this.instData.GetVariable(currentLimits).ValueInt == 0)
                     {
                         lowerLimit = 1;
                         upperLimit = 0;
