@@ -40,9 +40,9 @@ namespace Director
         }
 
         // to generic for xml serialisation....
-        [XmlArrayItem(typeof(DtmClassCollection))]
+        [XmlArrayItem(typeof(DtmClass))]
         public DtmClassCollection dtmClassCollection;
-        [XmlArrayItem(typeof(DtmClassCollection))]
+        [XmlArrayItem(typeof(DtmClass))]
         public DtmClassCollection dtmClassCollectionUnused;
 
 
