@@ -18,7 +18,7 @@ namespace Director
 			// result the caller gets.
 			myProc.StartInfo.Arguments = "/s " + QuoteArgument(sPath);
 			myProc.StartInfo.FileName = "regsvr32.exe";
-			myProc.StartInfo.WorkingDirectory =  "%windir%\\system32\\";
+			myProc.StartInfo.WorkingDirectory =  Environment.ExpandEnvironmentVariables("%windir%\\system32\\");
 			myProc.Start();
 			// Blocks the calling thread, polling every 100 ms until regsvr32 ends. ExitCode may
 			// only be read after the process has exited.
@@ -36,7 +36,7 @@ namespace Director
 			// The /u switch unregisters instead; /s keeps it silent too.
 			myProc.StartInfo.Arguments = "/s /u " + QuoteArgument(sPath);
 			myProc.StartInfo.FileName = "regsvr32.exe";
-			myProc.StartInfo.WorkingDirectory =  "%windir%\\system32\\";
+			myProc.StartInfo.WorkingDirectory =  Environment.ExpandEnvironmentVariables("%windir%\\system32\\");
 			myProc.Start();
 			while (!myProc.HasExited)
 			{
@@ -51,7 +51,7 @@ namespace Director
 			Process myProc = new Process();
 			myProc.StartInfo.Arguments = "import " + QuoteArgument(sRegFile);
 			myProc.StartInfo.FileName = "reg2.exe";
-			myProc.StartInfo.WorkingDirectory =  "%windir%\\system32\\";
+			myProc.StartInfo.WorkingDirectory =  Environment.ExpandEnvironmentVariables("%windir%\\system32\\");
 			myProc.Start();
 			while (!myProc.HasExited)
 			{
