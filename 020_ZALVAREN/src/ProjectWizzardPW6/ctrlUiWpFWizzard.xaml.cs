@@ -200,10 +200,10 @@ namespace ZALVAREN.ProjectWizzardPW6 {
 
 			m_ScanStartNode = addinBase.PWBO.SelectedProjectNode;
 
-			// A selected project node restricts the scan to that node: a Bluetooth or Ethernet
-			// port node scans only its interface, any other node is scanned as a node; the
-			// interface options apply only when nothing is selected.
-			if (m_ScanStartNode != null) {
+			// A selected project node with a catalogue object restricts the scan to that node: a
+			// Bluetooth or Ethernet port node scans only its interface, any other node is scanned as
+			// a node; the interface options apply otherwise, as SetScanOrigin shows them.
+			if (m_ScanStartNode != null && m_ScanStartNode.CatalogueObject != null) {
 				if (m_ScanStartNode.CatalogueObject.Name == "ZALVAREN Bluetooth") {
 					m_ViewModel.ScanOption_ScanBluetooth = true; //Bluetooth-Portknoten found
 					ScanBluetooth(m_ScanStartNode);
