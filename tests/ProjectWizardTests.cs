@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Threading;
 using System.Windows.Forms;
 using AddinHost;
 using DeviceStandIn;
@@ -120,6 +121,33 @@ namespace EddDtmSuite.Tests
 				addin.SetLanguage(1033);
 				PACTwareMenuItem item = Assert.Single(addin.EndGetMenu(addin.BeginGetMenu(PACTwareEnumMenuTyp.ToolsMenu, null, null, null)));
 				Assert.Equal("Project wizard", item.Text);
+			}
+			finally
+			{
+				addin.Unload();
+			}
+		}
+
+		[Fact]
+		public void AddinMenuReachesTheFrameThroughItsCallback()
+		{
+			ZALVAREN.ProjectWizzardPW5.Addin addin = new ZALVAREN.ProjectWizzardPW5.Addin();
+			Assert.True(addin.Initialize(new Frame()));
+			try
+			{
+				addin.SetLanguage(1033);
+				PACTwareMenuItem[] menu = null;
+				using (ManualResetEvent called = new ManualResetEvent(false))
+				{
+					// a frame that asks the menu and reads it once the add-in calls back
+					addin.BeginGetMenu(PACTwareEnumMenuTyp.ProjectMenu, null, result =>
+					{
+						menu = addin.EndGetMenu(result).ToArray();
+						called.Set();
+					}, null);
+					Assert.True(called.WaitOne(10000));
+				}
+				Assert.Equal("Project wizard", Assert.Single(menu).Text);
 			}
 			finally
 			{
