@@ -87,8 +87,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 no = CurrentStep.No + 1;
             }
 
-            // An unknown step name leaves nextStep null and stepName unchanged, so the loop never
-            // ends unless stepName is "appFinal".
+            // An unknown step name, the last step's among them, gives null and ends the loop.
             do
             {
                 // select next step
@@ -108,6 +107,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         nextStep.LastStep = true;
                         break;
 
+                    default:
+                        stepName = "appFinal";
+                        break;
                 }
             } while ((nextStep == null) && (stepName != "appFinal"));
             return nextStep;
