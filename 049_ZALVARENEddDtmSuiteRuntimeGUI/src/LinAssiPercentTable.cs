@@ -307,8 +307,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             menuItemScaled.Text = arg.Dictionary.Text("10");
             menuItemGetValue.Text = arg.Dictionary.Text("userB_sId_130322_150337");
             #region !Fmcw
-            // The table manager is only built for these device types; the part after this block
-            // uses ltm and func and needs this block to have run.
+            // The table manager is filled from the device only for these device types; other
+            // devices get it in its default state, as the part after this block uses ltm.
             if (_isFmcw || _isFlexP3)
             {
                 #region Init
@@ -353,6 +353,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         break;
                 }
                 #endregion
+            }
+            else
+            {
+                this.ltm = new LinTabManager();
             }
             #endregion
             #region All
@@ -675,6 +679,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 // Fälschlich gelöschte Werte korrigieren
                 if (ltm.VesselH - ltm.Adj100Height < 0)
                     ltm.ChangeHeight(ltm.MaxDistance, ltm.Adj0Height, ltm.VesselH);
+                // The rows after the deleted point move up one place in the table.
+                bool bSaved = bNoRefresh;
+                bNoRefresh = true;
+                foreach (DataRow r in (sender as DataTable).Rows)
+                    if (r != row && r.RowState != DataRowState.Deleted && r["Id"] != DBNull.Value && (int)r["Id"] > id)
+                        r["Id"] = (int)r["Id"] - 1;
+                bNoRefresh = bSaved;
             }
             // Only the picture is redrawn here; the grid row is removed by the grid itself.
             ShowPicture();
@@ -779,12 +790,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                                 continue;
                             }
                             cells = line.Split(' ');
-                            // A line that does not hold exactly two values stops reading; the
-                            // points read up to there are still used.
+                            // A line that does not hold exactly two values ends the import, and the
+                            // current table stays as it was.
                             if (cells.Length != 2)
                             {
                                 arg.Context.SpecificFunctionContext.FdtInfoBox(arg.Dictionary.Text("3337"));
-                                break;
+                                sr.Close();
+                                return;
                             }
                             xVal[columncount] = DtmMethodsBase.DoubleParse(cells[0]);
                             yVal[columncount] = DtmMethodsBase.DoubleParse(cells[1]);
