@@ -688,6 +688,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				// the adjustment is reset to span the whole vessel.
 				if (ltm.VesselH - ltm.Adj100Height < 0)
 					ltm.ChangeHeight(ltm.MaxDistance, ltm.Adj0Height, ltm.VesselH);
+				// The rows after the deleted point move up one place in the table.
+				bool bNoRefreshOrg = bNoRefresh;
+				bNoRefresh = true;
+				foreach (DataRow r in ((DataTable)sender).Rows)
+					if (r != e.Row && r.RowState != DataRowState.Deleted && !(r["Id"] is System.DBNull) && (Int32)r["Id"] > idx)
+						r["Id"] = (Int32)r["Id"] - 1;
+				bNoRefresh = bNoRefreshOrg;
 			}
 			ShowPicture(); // this is a row changing !
 			
