@@ -554,6 +554,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             if (matching == LinTable.Matching.exactMatch)
             {
                 this.ltm.DeleteTablePoint(index);
+                // The rows after the deleted point move up one place in the table.
+                bool bNoRefresh = this.bNoRefresh;
+                this.bNoRefresh = true;
+                foreach (DataRow row in (sender as DataTable).Rows)
+                    if (row != e.Row && row.RowState != DataRowState.Deleted && row["Id"] != DBNull.Value && (int) row["Id"] > index)
+                        row["Id"] = (int) row["Id"] - 1;
+                this.bNoRefresh = bNoRefresh;
             }
             this.ShowPicture();
         }
