@@ -458,8 +458,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             _isFlexP3 = P3Functions.IsFlex(this.arg.Context.DeviceTypeId);
             _isBar80 = P3Functions.IsBar80(this.arg.Context.DeviceTypeId);
 
-            // The manager is created only for FMCW and Flex devices; the steps after this block
-            // use it for every device.
+            // The manager is filled from the device only for FMCW and Flex devices; other devices
+            // get it in its default state, as the steps after this block use it for every device.
             if (_isFmcw || _isFlexP3)
             {
                 ltm = new LinTabManager();
@@ -506,6 +506,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     // the first point at or above 100 and later entries are ignored.
                     if (lastX >= 100.0f) break; //Tabelle kann durch Geräte-Bug mehr als 100% sein
                 }
+            }
+            else
+            {
+                ltm = new LinTabManager();
             }
 
             ltm.CalculateToScaledTank();
@@ -979,6 +983,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 // If the top point removed leaves the 100 % adjustment height above the vessel
                 // height, the adjustment is pulled back to the vessel height.
                 if (ltm.VesselH - ltm.Adj100Height < 0.0f) ltm.ChangeHeight(ltm.MaxDistance, ltm.Adj0Height, ltm.VesselH);
+                // The rows after the deleted point move up one place in the table.
+                bool bOldNoRefresh = bNoRefresh;
+                bNoRefresh = true;
+                foreach (System.Data.DataRow r in ((System.Data.DataTable)sender).Rows)
+                    if (r != e.Row && r.RowState != System.Data.DataRowState.Deleted && r["Id"] != System.DBNull.Value && (int)r["Id"] > row)
+                        r["Id"] = (int)r["Id"] - 1;
+                bNoRefresh = bOldNoRefresh;
             }
 
             ShowPicture();
