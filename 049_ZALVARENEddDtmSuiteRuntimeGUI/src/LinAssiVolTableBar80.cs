@@ -1026,6 +1026,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 {
                     ltm.ChangeAdjHeight(0, ltm.ScaledTable.Pts[ltm.ScaledTable.Pts.Count - 1].X);
                 }
+                // The rows after the deleted point move up one place in the table.
+                bool bNoRefreshold = this.bNoRefresh;
+                this.bNoRefresh = true;
+                foreach (DataRow row in (sender as DataTable).Rows)
+                    if (row != e.Row && row.RowState != DataRowState.Deleted && row["Id"] != DBNull.Value && (int)row["Id"] > id)
+                        row["Id"] = (int)row["Id"] - 1;
+                this.bNoRefresh = bNoRefreshold;
             }
 
             ShowPicture();
