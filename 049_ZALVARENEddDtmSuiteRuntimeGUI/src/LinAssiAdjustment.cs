@@ -283,6 +283,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         break;
                 }
             }
+            else
+            {
+                // Other devices get the table manager in its default state, as the lines below
+                // use it for every device.
+                ltm = new LinTabManager();
+            }
 
 
             // Texte
