@@ -701,9 +701,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
                     sr.Close();
 
-                    // The full-length arrays are passed along with unused zero entries after
-                    // ptCount; the table is replaced only if the file ended after at least one
-                    // valid line.
+                    // Only the ptCount points read are passed on; the table is replaced only if the
+                    // file ended after at least one valid line.
+                    Array.Resize(ref pXs, ptCount);
+                    Array.Resize(ref pYs, ptCount);
                     if (pointsImported) ltm.SetPercentTablePoints(pXs, pYs);
 
                     ShowTable(true);
