@@ -452,8 +452,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 CommServiceResult csr = (messageData as CommServiceResult);
 
                 // Dynamic values report only whether a card is present. Forward is unblocked only
-                // while the PIN is active, so a missing card or an inactive PIN keeps the page
-                // blocked.
+                // while the PIN is active and no failed attempt is shown, so a missing card, an
+                // inactive PIN or a rejected PIN keeps the page blocked.
                 if (csr.JobType == CommJob.JobTypes.dynamicValues.ToString())
                 {
                     XmlElement dynElements = (csr.SpecificData as CsrDynValues).GetDynValues();
@@ -464,7 +464,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         if (element.GetAttribute("valueStr") == "1")
                         {
                             sgNoteNoSim.Visible = false;
-                            if (simPinActive) navigator.BlockStepForward = false;
+                            if (simPinActive && !labelError.Visible) navigator.BlockStepForward = false;
                             onDataChanged();
                         }
                         else
