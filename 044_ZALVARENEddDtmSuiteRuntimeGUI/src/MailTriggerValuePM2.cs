@@ -736,6 +736,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                      arg.Variables.GetVariable("MbThreshold", "MB", mbNo).SetOfflineChanged();
                      sgTextBoxAccuLoad.State = State.Warning;
                  }
+                 else if (sgTextBoxAccuLoad.State == State.Error)
+                 {
+                     // A valid value equal to the stored one clears an earlier Error mark, so
+                     // ValidatePage no longer blocks the page.
+                     sgTextBoxAccuLoad.State = State.OK;
+                 }
             }
             else
             {
