@@ -287,8 +287,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		#endregion
 
 		/// <summary>
-		/// Writes the page's selections to every relay channel in abs, and always returns true.
-		/// Navigation is blocked by sgTime_ValueChanged instead.
+		/// Writes the page's selections to every relay channel in abs. It returns false only when
+		/// the switchover time is not a number; other navigation is blocked by sgTime_ValueChanged.
 		/// </summary>
 		public override bool ValidatePage()
 		{
@@ -336,9 +336,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					{
 						// Converts hours to whole seconds, rounding to nearest by adding 0.5
 						// before the int cast. For example, 1.5 h gives 5400.5, stored as 5400.
-						// Double.Parse uses the current culture and throws on null or non-numeric
-						// text.
-						double tws = (3600.0 * Double.Parse( sgTextBoxSwitchingTime.CurrentValue )) + 0.5;
+						// Double.TryParse uses the current culture; null or non-numeric text makes
+						// the page invalid.
+						double tws;
+						if (!Double.TryParse( sgTextBoxSwitchingTime.CurrentValue, out tws ))
+						{
+							retVal = false;
+							continue;
+						}
+						tws = (3600.0 * tws) + 0.5;
 						arg.Variables.GetVariable("AbPumpSwitchingForceTime", "AB", abs[i]).ValueDbl = (int)(tws);
 						arg.Variables.GetVariable("AbPumpSwitchingForceTime", "AB", abs[i]).SetOfflineChanged();
 					}
@@ -449,9 +455,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				{	
 					sgDropdownListSwitchingForce.CurrentValueId = 1;
 					sgTextBoxSwitchingTime.Visible = true;
-					// Converts stored seconds back to whole hours by truncation. For example, 5400
-					// s shows as 1, so fractional hours do not survive a round trip.
-					int displayTws = (int)(arg.Variables.GetVariable("AbPumpSwitchingForceTime", "AB", abs[0]).ValueDbl / 3600.0);
+					// Converts stored seconds back to hours, including fractions. For example,
+					// 5400 s shows as 1.5.
+					double displayTws = arg.Variables.GetVariable("AbPumpSwitchingForceTime", "AB", abs[0]).ValueDbl / 3600.0;
 					sgTextBoxSwitchingTime.CurrentValue = displayTws.ToString();
 				}
 				else
