@@ -187,8 +187,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		{
 			pictGen = PictureGenerator.GetPictureGenerator("PictureGeneratorMetSensorSel");
 			pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", this.viewSettings, arg.Variables, int.Parse(step.BlockNo), arg.Dictionary, arg.Context);
-			// The picture follows the block of arg.BlockNo, which may differ from eb.
-			pictureAppl.Image = pictGen.GetPicture(arg.Variables.GetVariable("EbSensorTypeSel", "EB", arg.BlockNo).ValueStr);
+			// The picture follows the sensor type of the linked input block eb.
+			pictureAppl.Image = pictGen.GetPicture(arg.Variables.GetVariable("EbSensorTypeSel", "EB", eb).ValueStr);
 		}
 
 
