@@ -441,6 +441,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
 					else
 					{
 						arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("bernd_sId_248"));
+						onAsyncActionFinished(false);
 					}
 				}
 			}
