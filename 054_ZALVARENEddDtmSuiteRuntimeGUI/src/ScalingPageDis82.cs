@@ -378,14 +378,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 {
                     if (result.Success == 1)
                     {
-                        // Only a successful download reports the asynchronous page action as
-                        // finished; on failure the user sees a message and the action is not
-                        // reported as finished.
+                        // A download reports the asynchronous page action as finished; on failure
+                        // the user sees a message first and the action ends as unsuccessful.
                         onAsyncActionFinished(true);
                     }
                     else
                     {
                         arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("authorB_sId_248"));
+                        onAsyncActionFinished(false);
                     }
                 }
 			}
