@@ -580,7 +580,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             onDataChanged();
           }
           else
+          {
             arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("authorC_sId_248"));
+            navigator.BlockStepBack = false;
+            navigator.BlockStepCancel = false;
+            navigator.BlockStepForward = false;
+            onDataChanged();
+          }
         }
         else if (res.JobType == CommJob.JobTypes.lockingP3.ToString())
         {
@@ -616,7 +622,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             onDataChanged();
           }
           else
+          {
             arg.Context.SpecificFunctionContext.FdtInfoBox(arg.Dictionary.Text("authorA_sId_120522_135008")); // Sperren nicht möglich
+            sgButtonPin.Enabled = true;
+            navigator.BlockStepBack = false;
+            navigator.BlockStepCancel = false;
+            navigator.BlockStepForward = false;
+            onDataChanged();
+          }
         }
         else if (res.JobType == CommJob.JobTypes.deviceDetails.ToString())
         {
@@ -634,6 +647,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // data upload is started and the report is marked as pending.
             this.onAction("Upload", "LoadMinMaxValues", ref action);
             this.addFunction = "docu";
+          }
+          else
+          {
+            arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("authorC_sId_248"));
+            navigator.BlockStepBack = false;
+            navigator.BlockStepCancel = false;
+            navigator.BlockStepForward = false;
+            onDataChanged();
           }
         }
       }
@@ -763,9 +784,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
       if (validity != "1")
       {
         arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("authorA_sId_120522_135008"));
+        navigator.BlockStepBack = false;
+        navigator.BlockStepCancel = false;
+        navigator.BlockStepForward = false;
+        onDataChanged();
+        return;
       }
 
-      // The PIN button is disabled whether or not the lock request was accepted.
+      // The PIN button is disabled once the lock request was accepted; a refused request releases
+      // navigation above and leaves the button enabled.
       sgButtonPin.Enabled = false;
     }
 
