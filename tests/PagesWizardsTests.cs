@@ -410,6 +410,72 @@ namespace EddDtmSuite.Tests
 		}
 
 		/// <summary>
+		/// 054: online, the device refuses the write of the display page of the Dis82 quick setup: the page reports it
+		/// and the user writes again with forward; the second write goes through and the assistant goes on to its last page.
+		/// </summary>
+		[Fact]
+		public void Dis82SetupAssistantWritesAgainAfterAFailedWrite()
+		{
+			SetupCase setup = setupCase("Dis82");
+			DtmContext ctx = TestDtm.Context(setup.Functions, setup.DeviceTypeId);
+			ctx.DtmState = ZALVAREN.EddDtmSuite.Runtime.FdtInterface.FdtTypes.FdtStates.online;
+			InstanceVariables data;
+			Parameters parList = definitions(ctx, out data, setup.Parameters);
+			data.GetVariable("SubDeviceType").ValueStr = ctx.DeviceTypeId;
+			List<string> steps = new List<string>();
+			int writes = 0;
+			NavigatorHost screen = new NavigatorHost(setup.Navigator);
+
+			runAssistant(screen, ctx, parList, data, "StartSetupAssistent", (page, step) =>
+			{
+				if (step == "DisplayPageDis82")
+					((ComboBox)find(find(page, c => c.Name == "sgDropdownListLight"), c => c is ComboBox)).SelectedIndex = 1; // backlight on
+			}, (action, xml) =>
+			{
+				// the DTM reads the device's data and writes the changes; the device refuses the first write
+				if (action != "UploadNonSync" && action != "Download")
+					return "";
+				CommServiceResult done = action == "UploadNonSync"
+					? new CommServiceResult { JobType = CommJob.JobTypes.uploadGuiNonSync.ToString(), Success = 1 }
+					: new CommServiceResult { JobType = CommJob.JobTypes.downloadGui.ToString(), Success = ++writes == 1 ? 0 : 1 };
+				screen.BeginInvoke((Action)(() => screen.CallbackMessage("", done)));
+				return "1";
+			}, steps);
+
+			Assert.Equal(new[] { "DeviceDataPageDis82", "DisplayPageDis82", "DisplayPageDis82", "AdditionalPageDis82" }, steps);
+			Assert.Equal(2, writes);
+		}
+
+		/// <summary>054: the backup on the last page of the Dis82 quick setup fails to read the device: the page reports it and lets the user end the assistant.</summary>
+		[Fact]
+		public void Dis82SetupAssistantEndsAfterAFailedBackup()
+		{
+			SetupCase setup = setupCase("Dis82");
+			DtmContext ctx = TestDtm.Context(setup.Functions, setup.DeviceTypeId);
+			ctx.PrivateDialogEnabled = true;
+			InstanceVariables data;
+			Parameters parList = definitions(ctx, out data, setup.Parameters);
+			data.GetVariable("SubDeviceType").ValueStr = ctx.DeviceTypeId;
+			List<string> steps = new List<string>();
+			NavigatorHost screen = new NavigatorHost(setup.Navigator);
+
+			runAssistant(screen, ctx, parList, data, "StartSetupAssistent", (page, step) =>
+			{
+				if (step == "AdditionalPageDis82")
+					((Button)find(find(page, c => c.Name == "sgButtonParam"), c => c is Button)).PerformClick();
+			}, (action, xml) =>
+			{
+				// the DTM's reading of the device for the backup fails
+				CommServiceResult failed = new CommServiceResult { JobType = CommJob.JobTypes.uploadGui.ToString(), Success = 0 };
+				if (action == "Upload")
+					screen.BeginInvoke((Action)(() => screen.CallbackMessage("", failed)));
+				return "1";
+			}, steps);
+
+			Assert.Equal(setup.Pages, steps);
+		}
+
+		/// <summary>
 		/// Runs the P3 lock assistant on an open device whose PIN is 4711, the user typing the PINs one after the other on
 		/// the PIN page; gives the pages shown, the lock job results and the device's lock state after each job.
 		/// </summary>
