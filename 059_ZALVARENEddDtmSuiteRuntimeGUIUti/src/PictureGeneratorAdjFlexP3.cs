@@ -83,6 +83,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                         graph.FillRectangle(new SolidBrush(colSelect), x, lbl.Top, size.Width, size.Height);
                     }
                     graph.DrawString(lbl.Text, f, brs, x, lbl.Top);
+                    f.Dispose();
                 }
             }
 
