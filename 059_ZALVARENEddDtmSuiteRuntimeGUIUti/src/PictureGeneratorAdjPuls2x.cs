@@ -66,6 +66,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 						g.FillRectangle(new SolidBrush(colSelect), left, pInfo.Top, sizeF.Width, sizeF.Height);						
 					}
 					g.DrawString(pInfo.Text, drawFont, brushBlack, left, pInfo.Top);
+					drawFont.Dispose();
 				}
 			}
 			return bm;
