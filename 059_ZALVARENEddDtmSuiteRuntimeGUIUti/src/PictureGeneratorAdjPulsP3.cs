@@ -81,6 +81,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 					}
 					// Text is drawn last so it stays above any highlight.
 					g.DrawString(pInfo.Text, drawFont, brushBlack, left, pInfo.Top);
+					drawFont.Dispose();
 				}
 			}
 			return bm;
