@@ -68,6 +68,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 					}
 					g.DrawString(pInfo.Text, drawFont,
 				brushBlack, left, pInfo.Top);
+					drawFont.Dispose();
 				}
 			}
 			return bm;
