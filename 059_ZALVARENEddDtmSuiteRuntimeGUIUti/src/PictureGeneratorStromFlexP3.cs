@@ -30,11 +30,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             Point[] pointarr = new Point[4];
 
 
-            var errorCurrentType = this.instData.GetVariable("MainCurrentOutput_Configuration_ErrorCurrentType").ValueInt;
+            var errorCurrentType = this.instData != null ? this.instData.GetVariable("MainCurrentOutput_Configuration_ErrorCurrentType").ValueInt : -1;
 
-            var analogCurrentMode = this.instData.GetVariable("LoopCurrentMode").ValueInt;
+            var analogCurrentMode = this.instData != null ? this.instData.GetVariable("LoopCurrentMode").ValueInt : -1;
 
-            if (this.currentOutput == "2")
+            if (this.currentOutput == "2" && this.instData != null)
             {
                 errorCurrentType = this.instData.GetVariable("AnalogChannel2_CurrentOutputData_ErrorCurrentType").ValueInt;
                 analogCurrentMode = this.instData.GetVariable("AnalogChannel2_LoopCurrentMode").ValueInt;
