@@ -75,6 +75,29 @@ namespace EddDtmSuite.Tests
 			Assert.InRange(rows.Average(), 146, 149);
 		}
 
+		/// <summary>The application picture of a controller's flow measuring point whose sensor type has no picture of its own
+		/// (a PROFINET sensor), as MetTagAll's setup page draws it: the universal flow picture.</summary>
+		[Fact]
+		public void ControllerFlowPointWithAnotherSensorGetsTheUniversalFlowPicture()
+		{
+			DtmContext context = TestDtm.Context("MetScanPr", "160624");
+			InstanceVariables data = new InstanceVariables();
+			Block point = new Block(1);
+			point.Variables.Add(new InstanceVariable("FbType", InstanceVariables.InstanceDataTypes.Int));
+			point.Variables.Add(new InstanceVariable("FbSensorType", InstanceVariables.InstanceDataTypes.Int));
+			data.Groups.Add(new BlockGroup("FB"));
+			data.Groups["FB"].Blocks.Add(point);
+			data.GetVariable("FbType", "FB", 1).ValueInt = 8;
+			data.GetVariable("FbSensorType", "FB", 1).ValueInt = (int)BlockDefFB.SensorTypes.PROFINET;
+
+			PictureGenerator generator = PictureGenerator.GetPictureGenerator("PictureGeneratorMetApplication");
+			generator.Initialize(context.DtmPath + "\\Bitmaps\\", new ViewSettings(), data, 1, TestDtm.Texts(), context);
+			generator.GetPicture();
+
+			// the picture it loaded (Mono's GDI+ loads no picture by a path with backslashes, so its pixels can't tell)
+			Assert.Equal("PgMET6xx_App_Durchfluss_Universell.png", generator.GetPictureFilename());
+		}
+
 		[Fact]
 		public void DiagnosisListShowsTheSelectedItemsPage()
 		{
