@@ -653,7 +653,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
         {
            if ((Width > 0) && (Height > 0))
            {
-              // The previous bitmap and Graphics are replaced here without being disposed.
+              // The previous bitmap and Graphics are disposed before they are replaced.
+              if (offScreenDC != null) offScreenDC.Dispose();
+              if (offScreenBmp != null) offScreenBmp.Dispose();
               offScreenBmp = new Bitmap(Width, Height);
               offScreenDC = Graphics.FromImage(offScreenBmp);
            }
