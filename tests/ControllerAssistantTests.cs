@@ -84,6 +84,19 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
+		/// <summary>The controller of type 160662 also asks each sensor below its channel for the sensors below that one; the
+		/// example device has none to give, and the child list its pages ask for still holds it (at address 3).</summary>
+		[Fact]
+		public void ControllerAskingItsSensorsForTheirOwnListsListsTheSensorBelowIt()
+		{
+			using (SpecialPagesTests.View view = new SpecialPagesTests.View("C662", (dtm, frame) => Program.AddChild(dtm, frame, "3", TextWriter.Null), true))
+			{
+				System.Xml.XmlDocument list = new System.Xml.XmlDocument();
+				list.LoadXml(view.Main.DoActions("GetChildList", ""));
+				Assert.Equal("3", ((System.Xml.XmlElement)Assert.Single(list.SelectNodes("Sensors/offline/sensor").Cast<System.Xml.XmlNode>())).GetAttribute("address"));
+			}
+		}
+
 		/// <summary>040's input page of a plicsmobile's measuring point (type 160761 with the functions of plicsmobile2) shows the
 		/// sensor of the input block the point reads, no sensor assigned yet, so its value selection offers only that state; its
 		/// button starts the address assistant of the point, which offers the sensor the frame put below the channel (address 3).</summary>
