@@ -249,11 +249,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 if (csr.JobType == Runtime.CommJob.JobTypes.authentificationPM2.ToString())
                 {
                     // A failed job moves to the error state before the switch, so a failed
-                    // download skips the key store write and only hides communication.
+                    // download skips the key store write, ends the action as failed and hides
+                    // communication.
                     if (csr.Success == 0)
                     {
                         if (csr.ErrInfo != null)
                             arg.Context.OnError(csr.ErrInfo.Message);
+                        if (this.state == States.download)
+                            base.onAsyncActionFinished(false);
                         this.state = States.error;
                     }
 
