@@ -258,11 +258,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 if (csr.JobType == Runtime.CommJob.JobTypes.authentificationPM2.ToString())
                 {
                     // A failed job switches to error before the switch, so a failed download never
-                    // writes the key store.
+                    // writes the key store and ends the action as failed.
                     if (csr.Success == 0)
                     {
                         if (csr.ErrInfo != null)
                             arg.Context.OnError(csr.ErrInfo.Message);
+                        if (this.state == States.download)
+                            base.onAsyncActionFinished(false);
                         this.state = States.error;
                     }
 
