@@ -295,11 +295,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				if (job.JobType == CommJob.JobTypes.authorizationP3V2.ToString())
 				{
 					// A failed job sets the error state before the switch, so the download branch
-					// never stores a code or a protection state.
+					// never stores a code or a protection state; a failed download ends the action
+					// as failed.
 					if (job.Success == 0)
 					{
 						if (job.ErrInfo != null)
 							this.arg.Context.OnError(job.ErrInfo.Message);
+						if (this.state == States.download)
+							this.onAsyncActionFinished(false);
 						this.state = States.error;
 					}
 
