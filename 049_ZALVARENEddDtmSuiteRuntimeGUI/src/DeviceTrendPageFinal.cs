@@ -604,7 +604,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				section.FontSize = 9;
 				section.Bold = true;
 				// When temperature recording is on, the temperature text is appended with a comma.
-				if (arg.Variables.GetVariable("TrendTemperatureRecording").ValueInt == 1)
+				if (arg.Variables.GetVariableOrDefault("TrendTemperatureRecording", 0).ValueInt == 1)
 				{
 					modeText = modeText + "," + arg.Dictionary.Text("19");
 				}
