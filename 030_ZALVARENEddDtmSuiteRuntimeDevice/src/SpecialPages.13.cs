@@ -191,7 +191,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     }
                     // When temperature recording is on, the temperature text is added after the
                     // measured value, separated by a comma.
-                    if (args.Variables.GetVariable("TrendTemperatureRecording").ValueInt == 1) messwert_text = messwert_text + ", " + args.Dictionary.Text("19");
+                    if (args.Variables.GetVariableOrDefault("TrendTemperatureRecording", 0).ValueInt == 1) messwert_text = messwert_text + ", " + args.Dictionary.Text("19");
 
                     sync                                        = VariablesAccess.IsSyncronized("TrendMeasValNr");
                     visible                                     = VariablesAccess.IsVisible("TrendMeasValNr"); 
