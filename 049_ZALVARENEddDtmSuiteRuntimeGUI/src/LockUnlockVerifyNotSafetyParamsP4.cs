@@ -293,6 +293,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // Rows and the count are filled only when the stored locking result deserializes to a
             // non-null object that reports Success. Otherwise the list stays empty and the count
             // box keeps whatever it held before.
+            listParameter.Items.Clear();
             LockingResult result = LockingResult.Deserialize(arg.Variables.GetVariable("SetupAssist_CsrLocking").ValueStr);
             if (result != null)
             {
