@@ -254,6 +254,29 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
+		/// <summary>The offset correction on a device that has no standpipe length to read: the correction fails with its
+		/// message and the assistant can be left again.</summary>
+		[Fact]
+		public void OffsetCorrectionFailingInTheDeviceCanBeCancelled()
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.8.4"), 0))
+			using (View view = new View(device))
+			{
+				Assistent2BaseControl host = view.Start("OffsetCorrectionAssistent");
+				forward(host);
+				type(host, "sgTextBoxDist", "4.5");
+				forward(host);
+				Assert.Equal("step3", step(host));
+				device.SetParameter(new byte[] { 0x10, 0x02, 30, 0, 45 }, null);
+				field<Button>(host, "cmdFwd").PerformClick();
+				Assert.True(View.Wait(() => view.Messages.Count > 0, 1500));
+				Assert.True(View.Wait(() => field<Button>(host, "cmdCancel").Enabled), "cancel after the failed correction");
+				Assert.Equal("step3", step(host));
+				field<Button>(host, "cmdCancel").PerformClick();
+				Assert.True(View.Wait(() => host.IsDisposed));
+			}
+		}
+
 		/// <summary>The HART address chosen is written to the device (44[1,0]); the DTM then reaches the device under it.</summary>
 		[Fact]
 		public void ChangeAddressWritesTheNewHartAddressAndReconnectsUnderIt()
