@@ -283,10 +283,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 if (csr.JobType == CommJob.JobTypes.authorizationPM2.ToString())
                 {
                     // A failed job switches to error before the switch, so the switch then runs
-                    // the error branch.
+                    // the error branch; a failed download ends the action as failed.
                     if (csr.Success == 0)
                     {
                         if(csr.ErrInfo!=null) arg.Context.OnError(csr.ErrInfo.Message);
+                        if (state == States.download)
+                            onAsyncActionFinished(false);
                         state = States.error;
                     }
                     switch (state)
@@ -319,8 +321,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                             ap += String.Format("/ParameterProtectionState {0} ", state);
                             keyStorage1.WriteProtectionState(ap);
 
-                            // Only the download branch finishes the action; the error branch only
-                            // hides communication and does not report a result.
+                            // A successful download finishes the action here; a failed one has
+                            // finished it above.
                             onAsyncActionFinished(true);
                             break;
                         case States.ready:
