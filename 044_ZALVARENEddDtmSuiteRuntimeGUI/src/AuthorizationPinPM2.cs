@@ -236,9 +236,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
             // load password from file
             KeyStorage keyStorage1 = new KeyStorage(arg.Context.ToolsMyZalvarenClientPath);
-            // Replaces the store built on the previous line, so the PIN is read from the assembly
-            // path, while the download callback writes to the client path.
-            keyStorage1 = new KeyStorage(arg.Context.AssemblyPath);
 
             string pin = keyStorage1.ReadDefaultUserPin(arg.Context.OnlineInfo.SerialNumber);
             // An empty or missing stored PIN leaves the designer default in the field.
@@ -286,10 +283,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 if (csr.JobType == CommJob.JobTypes.authorizationPM2.ToString())
                 {
                     // A failed job switches to error before the switch, so the switch then runs
-                    // the error branch.
+                    // the error branch; a failed download ends the action as failed.
                     if (csr.Success == 0)
                     {
                         if(csr.ErrInfo!=null) arg.Context.OnError(csr.ErrInfo.Message);
+                        if (state == States.download)
+                            onAsyncActionFinished(false);
                         state = States.error;
                     }
                     switch (state)
@@ -322,8 +321,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                             ap += String.Format("/ParameterProtectionState {0} ", state);
                             keyStorage1.WriteProtectionState(ap);
 
-                            // Only the download branch finishes the action; the error branch only
-                            // hides communication and does not report a result.
+                            // A successful download finishes the action here; a failed one has
+                            // finished it above.
                             onAsyncActionFinished(true);
                             break;
                         case States.ready:
