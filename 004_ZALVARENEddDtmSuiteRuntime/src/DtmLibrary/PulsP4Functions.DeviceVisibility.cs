@@ -20,7 +20,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     public partial class PulsP4Functions : P3FmcwFunctions
     {
         /// <summary>
-        /// Werte der SetupAssist-Merker: 1 = geändert (siehe Wiederherstellung in PulsP4Functions.9:
+        /// Werte der SetupAssist-Merker: 1 = geändert (siehe Wiederherstellung in PulsP4Functions.WorkInProgressData:
         /// gesetztes Bit 1, gelöschtes Bit 2, Grundwert 0)
         /// </summary>
         public static class SetupAssistantLevelParameters
