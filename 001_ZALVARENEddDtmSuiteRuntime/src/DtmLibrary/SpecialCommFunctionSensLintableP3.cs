@@ -138,7 +138,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 case States.uploadStep2:
                 {
                     this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
-                    // Structure j carries points 2j and 2j+1; num3 below walks through them,
+                    // Structure j carries points 2j and 2j+1; pointIndex below walks through them,
                     // starting at point 2.
                     for (int j = 1; j < this.strList.Length; j++)
                     {
@@ -162,7 +162,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         }
                         else
                         {
-                            int num3 = 2;
+                            int pointIndex = 2;
                             for (int j = 1; j < this.strList.Length; j++)
                             {
                                 if (!this.strList[j].Read(this.comm))
@@ -170,28 +170,28 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                     this.setError();
                                     return;
                                 }
-                                InstanceVariable variable = this.tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(this.tableX.ID, num3));
+                                InstanceVariable variable = this.tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(this.tableX.ID, pointIndex));
                                 variable.ValueDbl = this.strList[j].X1;
                                 variable.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
-                                variable = this.tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(this.tableY.ID, num3));
+                                variable = this.tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(this.tableY.ID, pointIndex));
                                 variable.ValueDbl = this.strList[j].Y1;
                                 variable.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
-                                num3++;
+                                pointIndex++;
                                 // Used == 0 means the second point is also valid. The null check
                                 // protects a table with an odd point count, where the last
                                 // structure has no second variable.
                                 if (this.strList[j].Used == 0)
                                 {
-                                    variable = this.tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(this.tableX.ID, num3));
+                                    variable = this.tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(this.tableX.ID, pointIndex));
                                     if (variable != null)
                                     {
                                         variable.ValueDbl = this.strList[j].X2;
                                         variable.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
-                                        variable = this.tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(this.tableY.ID, num3));
+                                        variable = this.tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(this.tableY.ID, pointIndex));
                                         variable.ValueDbl = this.strList[j].Y2;
                                         variable.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                     }
-                                    num3++;
+                                    pointIndex++;
                                 }
                             }
                             this.tableX.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
