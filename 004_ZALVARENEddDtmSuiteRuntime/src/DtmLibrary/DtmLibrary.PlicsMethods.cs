@@ -408,7 +408,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             // Defaults to the 4..20mA label; only the listed measuring types on ProfiBus switch to
             // the percent label.
-            string str48 = "e2";  //4..20mA
+            string labelId = "e2";  //4..20mA
             ZalvarenSubDeviceId gevDevice = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
             ZalvarenSubDeviceId.BusTypes gevBusType = gevDevice.BusType;          
             ZalvarenSubDeviceId.MeasuringTypes gevMeasType = gevDevice.MeasType;
@@ -420,13 +420,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 case ZalvarenSubDeviceId.MeasuringTypes.cap:    // VEGACAP 6x               
                 case ZalvarenSubDeviceId.MeasuringTypes.barDif: // VEGABAR 8x 
                     if (gevBusType == ZalvarenSubDeviceId.BusTypes.pb)
-                        str48 = "e23"; // -> 10..100%
+                        labelId = "e23"; // -> 10..100%
                     break;
                 default:
                     break;
             }
 
-            return (str48);
+            return (labelId);
         }
 
         [DtmFunctionAttribute("Label für Max-Prozent ändern")]
@@ -434,7 +434,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         public string GetLabelIdForMaxPercent(DtmMethodArgument arg)
         {
-            string str20 = "e1"; // 4..20mA
+            string labelId = "e1"; // 4..20mA
             ZalvarenSubDeviceId gevDevice = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
             ZalvarenSubDeviceId.BusTypes gevBusType = gevDevice.BusType;          
             ZalvarenSubDeviceId.MeasuringTypes gevMeasType = gevDevice.MeasType;
@@ -446,13 +446,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 case ZalvarenSubDeviceId.MeasuringTypes.cap:    // VEGACAP 6x               
                 case ZalvarenSubDeviceId.MeasuringTypes.barDif: // VEGABAR 8x 
                     if (gevBusType == ZalvarenSubDeviceId.BusTypes.pb)
-                        str20 = "e24"; // -> 90..1000%
+                        labelId = "e24"; // -> 90..1000%
                     break;
                 default:
                     break;
             }
 
-            return (str20);
+            return (labelId);
         }
 
 
@@ -462,7 +462,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public string GetToolTipForMaxPercent(DtmMethodArgument arg)
         {
             // Types not listed, such as any not covered below, get an empty tooltip id.
-            string str20 = "";
+            string toolTipId = "";
             ZalvarenSubDeviceId gevDevice = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
             ZalvarenSubDeviceId.BusTypes gevBusType = gevDevice.BusType;
             ZalvarenSubDeviceId.MeasuringTypes gevMeasType = gevDevice.MeasType;
@@ -473,24 +473,24 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 case ZalvarenSubDeviceId.MeasuringTypes.son:
                 case ZalvarenSubDeviceId.MeasuringTypes.flex:
                     if (gevBusType == ZalvarenSubDeviceId.BusTypes.pb)
-                        str20 = "jdoe_sId_119"; 
+                        toolTipId = "jdoe_sId_119"; 
                     else
-                        str20 = "sId_41"; 
+                        toolTipId = "sId_41"; 
                     break;
                 case ZalvarenSubDeviceId.MeasuringTypes.barRel: 
                 case ZalvarenSubDeviceId.MeasuringTypes.barAbs: 
                 case ZalvarenSubDeviceId.MeasuringTypes.cap: 
                 case ZalvarenSubDeviceId.MeasuringTypes.barDif: 
                     if (gevBusType == ZalvarenSubDeviceId.BusTypes.pb) 
-                        str20 = "Jdoe_sId_150624_082440"; // -> Hartcodierte Werte siehe PLICS Config Dtm
+                        toolTipId = "Jdoe_sId_150624_082440"; // -> Hartcodierte Werte siehe PLICS Config Dtm
                     else
-                        str20 = "jdoe_sId_102"; // -> ohne Einheit
+                        toolTipId = "jdoe_sId_102"; // -> ohne Einheit
                     break;
                 default:
                     break;
             }
 
-            return (str20);
+            return (toolTipId);
         }
 
         [DtmFunctionAttribute("Tooltip für Min-Prozent ändern")]
@@ -498,7 +498,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         public string GetToolTipForMinPercent(DtmMethodArgument arg)
         {
-            string str48 = "";
+            string toolTipId = "";
             ZalvarenSubDeviceId gevDevice = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
             ZalvarenSubDeviceId.BusTypes gevBusType = gevDevice.BusType;
             ZalvarenSubDeviceId.MeasuringTypes gevMeasType = gevDevice.MeasType;
@@ -509,24 +509,24 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 case ZalvarenSubDeviceId.MeasuringTypes.son:
                 case ZalvarenSubDeviceId.MeasuringTypes.flex:
                     if (gevBusType == ZalvarenSubDeviceId.BusTypes.pb)
-                        str48 = "jdoe_sId_126"; 
+                        toolTipId = "jdoe_sId_126"; 
                     else
-                        str48 = "sId_42"; 
+                        toolTipId = "sId_42"; 
                     break;
                 case ZalvarenSubDeviceId.MeasuringTypes.barRel: 
                 case ZalvarenSubDeviceId.MeasuringTypes.barAbs: 
                 case ZalvarenSubDeviceId.MeasuringTypes.cap: 
                 case ZalvarenSubDeviceId.MeasuringTypes.barDif: 
                     if (gevBusType == ZalvarenSubDeviceId.BusTypes.pb) 
-                        str48 = "Jdoe_sId_150624_082520"; // -> Hartcodierte Werte siehe PLICS Config Dtm
+                        toolTipId = "Jdoe_sId_150624_082520"; // -> Hartcodierte Werte siehe PLICS Config Dtm
                     else
-                        str48 = "jdoe_sId_101"; // -> ohne Einheit
+                        toolTipId = "jdoe_sId_101"; // -> ohne Einheit
                     break;
                 default:
                      break;
             }
 
-            return (str48);
+            return (toolTipId);
         }
 
         [DtmFunctionAttribute("Tooltip für Max-Prozent ändern")]
@@ -534,7 +534,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         public string GetToolTipForMaxPhysical(DtmMethodArgument arg)
         {
-            string str20 = "sId_41";
+            string toolTipId = "sId_41";
             ZalvarenSubDeviceId gevDevice = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
             ZalvarenSubDeviceId.BusTypes gevBusType = gevDevice.BusType;          
             ZalvarenSubDeviceId.MeasuringTypes gevMeasType = gevDevice.MeasType;
@@ -545,15 +545,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // Unit 153 selects the dielectric tooltip; every other unit on capacitive
                     // devices uses the capacitance one.
                     if (arg.Variables.GetVariable("DeviceUnit").ValueInt == 153)
-                        str20 = "jdoe_sId_124"; // (Dk) // (10% ↔ 90% Dielektrikum) [1,5 ... 100]
+                        toolTipId = "jdoe_sId_124"; // (Dk) // (10% ↔ 90% Dielektrikum) [1,5 ... 100]
                     else
-                        str20 = "jdoe_sId_122"; // [pF] // (10% ↔ 90% Kapazität) [1,5 ... 100000]
+                        toolTipId = "jdoe_sId_122"; // [pF] // (10% ↔ 90% Kapazität) [1,5 ... 100000]
                     break;
                 default:
                     break;
             }
 
-            return (str20);
+            return (toolTipId);
         }
 
         [DtmFunctionAttribute("Tooltip für Min-Prozent ändern")]
@@ -561,7 +561,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         public string GetToolTipForMinPhysical(DtmMethodArgument arg)
         {
-            string str48 = "sId_42";
+            string toolTipId = "sId_42";
             ZalvarenSubDeviceId gevDevice = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
             ZalvarenSubDeviceId.BusTypes gevBusType = gevDevice.BusType;          
             ZalvarenSubDeviceId.MeasuringTypes gevMeasType = gevDevice.MeasType;
@@ -570,15 +570,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 case ZalvarenSubDeviceId.MeasuringTypes.cap:
                     if (arg.Variables.GetVariable("DeviceUnit").ValueInt == 153)
-                        str48 = "jdoe_sId_125"; // (Dk) // (10% ↔ 90% Dielektrikum) [1,5 ... 100]
+                        toolTipId = "jdoe_sId_125"; // (Dk) // (10% ↔ 90% Dielektrikum) [1,5 ... 100]
                     else
-                        str48 = "jdoe_sId_123"; // [pF] // (10% ↔ 90% Kapazität) [1,5 ... 100000]
+                        toolTipId = "jdoe_sId_123"; // [pF] // (10% ↔ 90% Kapazität) [1,5 ... 100000]
                     break;
                 default:
                     break;
             }
 
-            return (str48);
+            return (toolTipId);
         }
 
         [DtmFunctionAttribute("nach Umschalten der Skalierungseinheit müssen div. Werte neu berechnet werden")]
