@@ -225,29 +225,29 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					commStatus = comm.GetCommStatus();
 					if (commStatus == 0)
 					{
-						double num = comm.GetDataFloat(1);
-						double num2 = comm.GetDataFloat(2);
-						string text = "---";
-						string text2 = "---";
+						double minTemp = comm.GetDataFloat(1);
+						double maxTemp = comm.GetDataFloat(2);
+						string minTempTime = "---";
+						string maxTempTime = "---";
 						byte[] dataArray = comm.GetDataArray(3);
 						// A first byte of 255 means no timestamp, so the report keeps "---".
 						// Otherwise the year is 2000 plus that byte, so 24 gives 2024.
 						if (dataArray[0] < byte.MaxValue)
 						{
-							text = new DateTime(2000 + dataArray[0], dataArray[1], dataArray[2], dataArray[3], dataArray[4], dataArray[5]).ToString();
+							minTempTime = new DateTime(2000 + dataArray[0], dataArray[1], dataArray[2], dataArray[3], dataArray[4], dataArray[5]).ToString();
 						}
 						dataArray = comm.GetDataArray(4);
 						if (dataArray[0] < byte.MaxValue)
 						{
-							text2 = new DateTime(2000 + dataArray[0], dataArray[1], dataArray[2], dataArray[3], dataArray[4], dataArray[5]).ToString();
+							maxTempTime = new DateTime(2000 + dataArray[0], dataArray[1], dataArray[2], dataArray[3], dataArray[4], dataArray[5]).ToString();
 						}
 						UnitList unitList = new UnitList(UnitList.Table.Temperature);
-						string text3 = unitList.Unit(devData.GetVariable("TempCompUnit").ValueInt);
+						string tempUnit = unitList.Unit(devData.GetVariable("TempCompUnit").ValueInt);
 						textNd = (XmlElement)xmlDoc.SelectSingleNode("DeviceTest/FunctionTests/electronicTemp");
-						textNd.SetAttribute("minValueTime", text);
-						textNd.SetAttribute("minValue", num.ToString("0.0") + " " + text3);
-						textNd.SetAttribute("maxValueTime", text2);
-						textNd.SetAttribute("maxValue", num2.ToString("0.0") + " " + text3);
+						textNd.SetAttribute("minValueTime", minTempTime);
+						textNd.SetAttribute("minValue", minTemp.ToString("0.0") + " " + tempUnit);
+						textNd.SetAttribute("maxValueTime", maxTempTime);
+						textNd.SetAttribute("maxValue", maxTemp.ToString("0.0") + " " + tempUnit);
 						textNd.SetAttribute("minValueTimeLabel", dictionary.Text("AuthorB_sId_260"));
 						textNd.SetAttribute("minValueLabel", dictionary.Text("AuthorB_sId_120423_092009"));
 						textNd.SetAttribute("maxValueTimeLabel", dictionary.Text("AuthorB_sId_259"));
@@ -275,15 +275,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					commStatus = comm.GetCommStatus();
 					if (commStatus == 0)
 					{
-						double num3 = comm.GetDataFloat(1);
-						double num4 = comm.GetDataFloat(2);
-						double num5 = comm.GetDataFloat(3);
-						double num6 = comm.GetDataFloat(4);
+						double vcc1 = comm.GetDataFloat(1);
+						double vcc2 = comm.GetDataFloat(2);
+						double hv = comm.GetDataFloat(3);
+						double hvInput = comm.GetDataFloat(4);
 						textNd = (XmlElement)xmlDoc.SelectSingleNode("DeviceTest/FunctionTests/internalSupplyVoltage");
-						textNd.SetAttribute("vcc1", num3.ToString("0.00") + " V");
-						textNd.SetAttribute("vcc2", num4.ToString("0.00") + " V");
-						textNd.SetAttribute("hv", num5.ToString("0.00") + " V");
-						textNd.SetAttribute("hvInput", num6.ToString("0.00") + " V");
+						textNd.SetAttribute("vcc1", vcc1.ToString("0.00") + " V");
+						textNd.SetAttribute("vcc2", vcc2.ToString("0.00") + " V");
+						textNd.SetAttribute("hv", hv.ToString("0.00") + " V");
+						textNd.SetAttribute("hvInput", hvInput.ToString("0.00") + " V");
 						textNd.SetAttribute("vcc1Label", dictionary.Text("AuthorA_sId_181009_101755"));
 						textNd.SetAttribute("vcc2Label", dictionary.Text("AuthorA_sId_181009_101837"));
 						textNd.SetAttribute("hvLabel", dictionary.Text("AuthorB_sId_285"));
