@@ -567,33 +567,33 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								commStatus = comm.GetCommStatus();
 								if (commStatus == CommOk)
 								{
-									CommPacket.VvoStructElement[] str1 = new CommPacket.VvoStructElement[7];
-									str1[0] = new CommPacket.VvoStructElement(@"man", @"ULONG");
-									str1[1] = new CommPacket.VvoStructElement(@"typ", @"ULONG");
-									str1[2] = new CommPacket.VvoStructElement(@"bustyp", @"UBYTE");
-									str1[3] = new CommPacket.VvoStructElement(@"messpr", @"UBYTE");
-									str1[4] = new CommPacket.VvoStructElement(@"snr", @"ULONG");
-									str1[5] = new CommPacket.VvoStructElement(@"id", @"ULONG");
-									str1[6] = new CommPacket.VvoStructElement(@"deviceRevision", @"UWORD"); // Main electronics free configurable Device Revision
+									CommPacket.VvoStructElement[] structElements = new CommPacket.VvoStructElement[7];
+									structElements[0] = new CommPacket.VvoStructElement(@"man", @"ULONG");
+									structElements[1] = new CommPacket.VvoStructElement(@"typ", @"ULONG");
+									structElements[2] = new CommPacket.VvoStructElement(@"bustyp", @"UBYTE");
+									structElements[3] = new CommPacket.VvoStructElement(@"messpr", @"UBYTE");
+									structElements[4] = new CommPacket.VvoStructElement(@"snr", @"ULONG");
+									structElements[5] = new CommPacket.VvoStructElement(@"id", @"ULONG");
+									structElements[6] = new CommPacket.VvoStructElement(@"deviceRevision", @"UWORD"); // Main electronics free configurable Device Revision
 									
-									comm.GetDataStructG3(1, ref str1, false);
+									comm.GetDataStructG3(1, ref structElements, false);
 									
-									fieldBusManufacturerId = DtmMethodsBase.IntParse(str1[0].Data.ToString());
-									fieldBusDeviceType = DtmMethodsBase.IntParse(str1[1].Data.ToString());
-									serialnumber = str1[4].Data.ToString();
-									deviceTypeNo = str1[1].Data.ToString();
-									busType = str1[2].Data.ToString(); 
-                                    subDeviceTypeId = str1[5].Data.ToString();
-									measType = str1[3].Data.ToString();
-									deviceRevision = str1[6].GetDataUInt16;
+									fieldBusManufacturerId = DtmMethodsBase.IntParse(structElements[0].Data.ToString());
+									fieldBusDeviceType = DtmMethodsBase.IntParse(structElements[1].Data.ToString());
+									serialnumber = structElements[4].Data.ToString();
+									deviceTypeNo = structElements[1].Data.ToString();
+									busType = structElements[2].Data.ToString(); 
+                                    subDeviceTypeId = structElements[5].Data.ToString();
+									measType = structElements[3].Data.ToString();
+									deviceRevision = structElements[6].GetDataUInt16;
 									
 									DtmMethodsBase functions = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
 									if (functions.SerialnumberAsciiAvailable())
 									{
-										str1 = new CommPacket.VvoStructElement[1];
-										str1[0] = new CommPacket.VvoStructElement(@"SerialNumberAscii", @"ASCII");
-										comm.GetDataStructG3(2, ref str1, false);
-										serialnumberAscii = str1[0].Data.ToString();
+										structElements = new CommPacket.VvoStructElement[1];
+										structElements[0] = new CommPacket.VvoStructElement(@"SerialNumberAscii", @"ASCII");
+										comm.GetDataStructG3(2, ref structElements, false);
+										serialnumberAscii = structElements[0].Data.ToString();
 									}
 
 									if (expectedDtmTypeId == @"160765" || expectedDtmTypeId == @"160766") // PLICSCOM
@@ -655,14 +655,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								commStatus = comm.GetCommStatus();
 								if (commStatus == CommOk)
 								{
-									CommPacket.VvoStructElement[] str1 = new CommPacket.VvoStructElement[3];
-									str1[0] = new CommPacket.VvoStructElement(@"NamurState", @"UBYTE");
-									str1[1] = new CommPacket.VvoStructElement(@"DeviceState", @"UWORD");
-									str1[2] = new CommPacket.VvoStructElement(@"DetailedState", @"ULONG");
+									CommPacket.VvoStructElement[] structElements = new CommPacket.VvoStructElement[3];
+									structElements[0] = new CommPacket.VvoStructElement(@"NamurState", @"UBYTE");
+									structElements[1] = new CommPacket.VvoStructElement(@"DeviceState", @"UWORD");
+									structElements[2] = new CommPacket.VvoStructElement(@"DetailedState", @"ULONG");
 									
-									comm.GetDataStructG3(1, ref str1, false);
+									comm.GetDataStructG3(1, ref structElements, false);
 									
-                                    int deviceState = DtmMethodsBase.IntParse(str1[1].Data.ToString());
+                                    int deviceState = DtmMethodsBase.IntParse(structElements[1].Data.ToString());
                                     // Device state 36 means the boot part is active. The job ends
                                     // successfully here, with no versions, lock state or
                                     // simulation check read.
@@ -713,31 +713,31 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								commStatus = comm.GetCommStatus();
 								if (commStatus == CommOk)
 								{
-									CommPacket.VvoStructElement[] str1 = new CommPacket.VvoStructElement[9];
-									str1[0] = new CommPacket.VvoStructElement(@"major", @"UBYTE");
-									str1[1] = new CommPacket.VvoStructElement(@"minor", @"UBYTE");
-									str1[2] = new CommPacket.VvoStructElement(@"rel", @"UBYTE");
-									str1[3] = new CommPacket.VvoStructElement(@"customer", @"UBYTE");
-									str1[4] = new CommPacket.VvoStructElement(@"swVersion", @"ULONG");
-									str1[5] = new CommPacket.VvoStructElement(@"hwmajor", @"UBYTE");
-									str1[6] = new CommPacket.VvoStructElement(@"hwminor", @"UBYTE");
-									str1[7] = new CommPacket.VvoStructElement(@"hwrel", @"UBYTE");
-									str1[8] = new CommPacket.VvoStructElement(@"hwVersion", @"ULONG");
+									CommPacket.VvoStructElement[] structElements = new CommPacket.VvoStructElement[9];
+									structElements[0] = new CommPacket.VvoStructElement(@"major", @"UBYTE");
+									structElements[1] = new CommPacket.VvoStructElement(@"minor", @"UBYTE");
+									structElements[2] = new CommPacket.VvoStructElement(@"rel", @"UBYTE");
+									structElements[3] = new CommPacket.VvoStructElement(@"customer", @"UBYTE");
+									structElements[4] = new CommPacket.VvoStructElement(@"swVersion", @"ULONG");
+									structElements[5] = new CommPacket.VvoStructElement(@"hwmajor", @"UBYTE");
+									structElements[6] = new CommPacket.VvoStructElement(@"hwminor", @"UBYTE");
+									structElements[7] = new CommPacket.VvoStructElement(@"hwrel", @"UBYTE");
+									structElements[8] = new CommPacket.VvoStructElement(@"hwVersion", @"ULONG");
 									
-									comm.GetDataStructG3(2, ref str1, false);
+									comm.GetDataStructG3(2, ref structElements, false);
 									
-                                    DeviceVersionInfo firmwareInfo = new DeviceVersionInfo(str1[0].GetDataByte, str1[1].GetDataByte, str1[2].GetDataByte, str1[3].GetDataByte);
+                                    DeviceVersionInfo firmwareInfo = new DeviceVersionInfo(structElements[0].GetDataByte, structElements[1].GetDataByte, structElements[2].GetDataByte, structElements[3].GetDataByte);
                                     firmwareVersion = firmwareInfo.Composite;
 									
 									//Check for electronics, ExpectedDtm and read data
 									if( expectedDtmTypeId == @"1000020")//VIC only
 									{
-										str1 = new CommPacket.VvoStructElement[3];
-										str1[0] = new CommPacket.VvoStructElement(@"ElectronicsSerialNo", @"ULONG");
-										str1[1] = new CommPacket.VvoStructElement(@"ElectronicsVariant", @"UWORD");
-										str1[2] = new CommPacket.VvoStructElement(@"ElectronicsVariantIndex", @"UWORD");
-										comm.GetDataStructG3(7, ref str1, false);
-										int eleType = str1[1].GetDataUInt16;
+										structElements = new CommPacket.VvoStructElement[3];
+										structElements[0] = new CommPacket.VvoStructElement(@"ElectronicsSerialNo", @"ULONG");
+										structElements[1] = new CommPacket.VvoStructElement(@"ElectronicsVariant", @"UWORD");
+										structElements[2] = new CommPacket.VvoStructElement(@"ElectronicsVariantIndex", @"UWORD");
+										comm.GetDataStructG3(7, ref structElements, false);
+										int eleType = structElements[1].GetDataUInt16;
 										// For 1000020, electronics variants other than 64 need
 										// firmware composite 1010000 or higher. Otherwise the job
 										// fails with the unsupported electronics text.
@@ -758,25 +758,25 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 									// match, or later fields are misread.
 									if (functions.ConnectionStateAvailable())
 									{
-										str1 = new CommPacket.VvoStructElement[4];
-										str1[0] = new CommPacket.VvoStructElement(@"Sil_Active", @"UBYTE");
-										str1[1] = new CommPacket.VvoStructElement(@"State", @"UBYTE");
-										str1[2] = new CommPacket.VvoStructElement(@"ConnectionState", @"UBYTE");
-										str1[3] = new CommPacket.VvoStructElement(@"BusId", @"UBYTE");
-										comm.GetDataStructG3(3, ref str1, false);
-										silDevice = str1[0].GetDataByte;
-										silState = (DtmContext.DeviceLockStates) str1[1].GetDataByte;
-										connectionState = str1[2].GetDataByte;
-										connectionBusId = str1[3].GetDataByte;
+										structElements = new CommPacket.VvoStructElement[4];
+										structElements[0] = new CommPacket.VvoStructElement(@"Sil_Active", @"UBYTE");
+										structElements[1] = new CommPacket.VvoStructElement(@"State", @"UBYTE");
+										structElements[2] = new CommPacket.VvoStructElement(@"ConnectionState", @"UBYTE");
+										structElements[3] = new CommPacket.VvoStructElement(@"BusId", @"UBYTE");
+										comm.GetDataStructG3(3, ref structElements, false);
+										silDevice = structElements[0].GetDataByte;
+										silState = (DtmContext.DeviceLockStates) structElements[1].GetDataByte;
+										connectionState = structElements[2].GetDataByte;
+										connectionBusId = structElements[3].GetDataByte;
 									}
 									else
 									{
-										str1 = new CommPacket.VvoStructElement[2];
-										str1[0] = new CommPacket.VvoStructElement(@"Sil_Active", @"UBYTE");
-										str1[1] = new CommPacket.VvoStructElement(@"State", @"UBYTE");
-										comm.GetDataStructG3(3, ref str1, false);
-										silDevice = str1[0].GetDataByte;
-                                        silState = (DtmContext.DeviceLockStates)str1[1].GetDataByte;
+										structElements = new CommPacket.VvoStructElement[2];
+										structElements[0] = new CommPacket.VvoStructElement(@"Sil_Active", @"UBYTE");
+										structElements[1] = new CommPacket.VvoStructElement(@"State", @"UBYTE");
+										comm.GetDataStructG3(3, ref structElements, false);
+										silDevice = structElements[0].GetDataByte;
+                                        silState = (DtmContext.DeviceLockStates)structElements[1].GetDataByte;
                                         connectionState = 0;
                                     }
                                     // In configuration connection mode, the lock states Unlocked
@@ -790,20 +790,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                             silState = DtmContext.DeviceLockStates.silJumperLockedUnlocked;
 									}
 									
-									str1 = new CommPacket.VvoStructElement[1];
-									str1[0] = new CommPacket.VvoStructElement(@"spareEl", @"UBYTE");
-									comm.GetDataStructG3(4, ref str1, false);
-									spareElectronics = str1[0].GetDataByte;
+									structElements = new CommPacket.VvoStructElement[1];
+									structElements[0] = new CommPacket.VvoStructElement(@"spareEl", @"UBYTE");
+									comm.GetDataStructG3(4, ref structElements, false);
+									spareElectronics = structElements[0].GetDataByte;
 									
-									str1 = new CommPacket.VvoStructElement[1];
-									str1[0] = new CommPacket.VvoStructElement(@"name", @"ASCII", 20);
-									comm.GetDataStructG3(5, ref str1, false);
-									deviceName = str1[0].Data.ToString();
+									structElements = new CommPacket.VvoStructElement[1];
+									structElements[0] = new CommPacket.VvoStructElement(@"name", @"ASCII", 20);
+									comm.GetDataStructG3(5, ref structElements, false);
+									deviceName = structElements[0].Data.ToString();
 									
-									str1 = new CommPacket.VvoStructElement[1];
-									str1[0] = new CommPacket.VvoStructElement(@"WhgApproval", @"UBYTE");
-									comm.GetDataStructG3(6, ref str1, false);
-									whgDevice = str1[0].GetDataByte;
+									structElements = new CommPacket.VvoStructElement[1];
+									structElements[0] = new CommPacket.VvoStructElement(@"WhgApproval", @"UBYTE");
+									comm.GetDataStructG3(6, ref structElements, false);
+									whgDevice = structElements[0].GetDataByte;
 									
 									string deviceTypeIdentString = new ZalvarenSubDeviceId(subDeviceTypeId).FamilyName;
 
@@ -867,9 +867,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 									ZalvarenSubDeviceId subDevId2 = new ZalvarenSubDeviceId(subDeviceTypeId);
 									if(subDevId2.BusType == ZalvarenSubDeviceId.BusTypes.ff)
 									{
-										CommPacket.VvoStructElement[] str1 = new CommPacket.VvoStructElement[1];
-										str1[0] = new CommPacket.VvoStructElement(@"RB_BlockErr", @"UWORD");
-										comm.GetDataStructG3(1, ref str1, false);
+										CommPacket.VvoStructElement[] structElements = new CommPacket.VvoStructElement[1];
+										structElements[0] = new CommPacket.VvoStructElement(@"RB_BlockErr", @"UWORD");
+										comm.GetDataStructG3(1, ref structElements, false);
 										// 1000 0000                    Device Needs Maintenance Soon
 										// 0800 0000                    Input Failure/Process Variable has BAD Status
 										// 0400 0000                    Output Failure
@@ -886,7 +886,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 										// 0000 0800                    Local Override Active
 										// 0000 0400                    Device Requires Configuration
 										// 0000 0200                    Lost NV Data
-										simulationLocked = (str1[0].GetDataUInt16 & 0x1000) == 0;
+										simulationLocked = (structElements[0].GetDataUInt16 & 0x1000) == 0;
 									}
 	   								Success = true;
 									lastError = string.Empty;
@@ -1152,16 +1152,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								commStatus = comm.GetCommStatus();
 								if (commStatus == CommOk)
 								{
-									CommPacket.VvoStructElement[] str1 = new CommPacket.VvoStructElement[4];
-									str1[0] = new CommPacket.VvoStructElement(@"SIL_Active", @"UBYTE");
-									str1[1] = new CommPacket.VvoStructElement(@"State", @"UBYTE");
-									str1[2] = new CommPacket.VvoStructElement(@"ConnectionState", @"UBYTE");
-									str1[3] = new CommPacket.VvoStructElement(@"BusId", @"UBYTE");
-									comm.GetDataStructG3(1, ref str1, false);
-									silDevice = str1[0].GetDataByte;	// Parameter SIL-Aktiv (s. Set bzw. VIM11)
-                                    silState = (DtmContext.DeviceLockStates) str1[1].GetDataByte;
-                                    connectionState = str1[2].GetDataByte;
-                                    connectionBusId = str1[3].GetDataByte;
+									CommPacket.VvoStructElement[] structElements = new CommPacket.VvoStructElement[4];
+									structElements[0] = new CommPacket.VvoStructElement(@"SIL_Active", @"UBYTE");
+									structElements[1] = new CommPacket.VvoStructElement(@"State", @"UBYTE");
+									structElements[2] = new CommPacket.VvoStructElement(@"ConnectionState", @"UBYTE");
+									structElements[3] = new CommPacket.VvoStructElement(@"BusId", @"UBYTE");
+									comm.GetDataStructG3(1, ref structElements, false);
+									silDevice = structElements[0].GetDataByte;	// Parameter SIL-Aktiv (s. Set bzw. VIM11)
+                                    silState = (DtmContext.DeviceLockStates) structElements[1].GetDataByte;
+                                    connectionState = structElements[2].GetDataByte;
+                                    connectionBusId = structElements[3].GetDataByte;
                                     if (connectionState == (int)DeviceConnectionState.SwitchedToConfigurartion)
                                     {
                                         if (silState == DtmContext.DeviceLockStates.parameterizationNotSIL)
@@ -1281,17 +1281,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								commStatus = comm.GetCommStatus();
 								if (commStatus == CommOk)
 								{
-									CommPacket.VvoStructElement[] str1 = new CommPacket.VvoStructElement[1];
-									str1[0] = new CommPacket.VvoStructElement(@"Version", @"ASCII");
-									comm.GetDataStructG3(1, ref str1, false);
+									CommPacket.VvoStructElement[] structElements = new CommPacket.VvoStructElement[1];
+									structElements[0] = new CommPacket.VvoStructElement(@"Version", @"ASCII");
+									comm.GetDataStructG3(1, ref structElements, false);
 									// The "as string" cast gives null when the data is not a
 									// string. GetSpecificData then falls back to the numeric
 									// firmware version.
-									firmwareVersionPlicscom = str1[0].Data as string;
-									str1 = new CommPacket.VvoStructElement[1];
-									str1[0] = new CommPacket.VvoStructElement(@"Version", @"ASCII");
-									comm.GetDataStructG3(2, ref str1, false);
-									hardwareVersionPlicscom = str1[0].Data as string;
+									firmwareVersionPlicscom = structElements[0].Data as string;
+									structElements = new CommPacket.VvoStructElement[1];
+									structElements[0] = new CommPacket.VvoStructElement(@"Version", @"ASCII");
+									comm.GetDataStructG3(2, ref structElements, false);
+									hardwareVersionPlicscom = structElements[0].Data as string;
 
 									deviceName = @"PLICSCOM"; 
 									
