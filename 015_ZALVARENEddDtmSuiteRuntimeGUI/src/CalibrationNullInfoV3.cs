@@ -301,20 +301,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         if (commServiceResult.JobType == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.dynamicValues.ToString())
         {
           System.Xml.XmlElement dynValues = (commServiceResult.SpecificData as ZALVAREN.EddDtmSuite.Runtime.CsrDynValues).GetDynValues();
-          double num = 0.0;
-          string str1 = "---";
-          string str2 = "";
-          // A missing process value shows "---" with no unit rather than clearing the field; num
-          // is parsed but not used further.
+          double processValue = 0.0;
+          string processValueText = "---";
+          string processValueUnit = "";
+          // A missing process value shows "---" with no unit rather than clearing the field;
+          // processValue is parsed but not used further.
           System.Xml.XmlElement xmlElement = dynValues.SelectSingleNode("DynVal[@name=\"Measurement_ProcessValue_Value\"]") as System.Xml.XmlElement;
           if (xmlElement != null)
           {
-            num = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodsBase.DoubleParse(xmlElement.GetAttribute("valueStr"));
-            str1 = xmlElement.GetAttribute("valueStrFm");
-            str2 = xmlElement.GetAttribute("unitStr");
+            processValue = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodsBase.DoubleParse(xmlElement.GetAttribute("valueStr"));
+            processValueText = xmlElement.GetAttribute("valueStrFm");
+            processValueUnit = xmlElement.GetAttribute("unitStr");
           }
-          sgTextBoxProcessValue.CurrentUnit = str2;
-          sgTextBoxProcessValue.CurrentValue = str1;
+          sgTextBoxProcessValue.CurrentUnit = processValueUnit;
+          sgTextBoxProcessValue.CurrentValue = processValueText;
         }
       }
       // "1" is returned for every message type, including failures and unknown jobs, so the caller
