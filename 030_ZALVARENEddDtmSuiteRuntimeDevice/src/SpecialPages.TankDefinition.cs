@@ -304,34 +304,34 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     Documentation.AddAttribute("Name", "TopForm", xmlRecord);
                     Documentation.AddAttribute("Text", dictionary.Text("jonas_sId_80"), xmlRecord);
 
-                    string text2 = "";
+                    string capFormText = "";
                     // Cap types not listed here leave the form text empty. The row is still
                     // written.
                     switch (tank6.top.Bodentyp)
                     {
                         case TankEnd.CapType.Dkloepper:
-                            text2 = dictionary.Text("jonas_sId_70");
+                            capFormText = dictionary.Text("jonas_sId_70");
                             break;
                         case TankEnd.CapType.Dkorb:
-                            text2 = dictionary.Text("jonas_sId_71");
+                            capFormText = dictionary.Text("jonas_sId_71");
                             break;
                         case TankEnd.CapType.D6608:
-                            text2 = dictionary.Text("jonas_sId_72");
+                            capFormText = dictionary.Text("jonas_sId_72");
                             break;
                         case TankEnd.CapType.Dkugel:
-                            text2 = dictionary.Text("102050000");
+                            capFormText = dictionary.Text("102050000");
                             break;
                         case TankEnd.CapType.Dflach:
-                            text2 = dictionary.Text("106550000");
+                            capFormText = dictionary.Text("106550000");
                             break;
                         case TankEnd.CapType.Dkegel:
-                            text2 = dictionary.Text("jonas_sId_67");
+                            capFormText = dictionary.Text("jonas_sId_67");
                             break;
                         case TankEnd.CapType.DSchraeg:
-                            text2 = dictionary.Text("tobias_sId_243");
+                            capFormText = dictionary.Text("tobias_sId_243");
                             break;
                     }
-                    Documentation.AddAttribute("Value", text2, xmlRecord);
+                    Documentation.AddAttribute("Value", capFormText, xmlRecord);
                     Documentation.AddAttribute("Visible", true.ToString(), xmlRecord);
                     xmlPage6.AddElement(xmlRecord);
 
@@ -387,34 +387,34 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     xmlRecord = new SXmlElement("Parameter");
                     Documentation.AddAttribute("Name", "BottomForm", xmlRecord);
                     Documentation.AddAttribute("Text", dictionary.Text("jonas_sId_80"), xmlRecord);
-                    text2 = "";
+                    capFormText = "";
                     // Cap types not listed here leave the form text empty. The row is still
                     // written.
                     switch (tank6.bottom.Bodentyp)
                     {
                         case TankEnd.CapType.Dkloepper:
-                            text2 = dictionary.Text("jonas_sId_70");
+                            capFormText = dictionary.Text("jonas_sId_70");
                             break;
                         case TankEnd.CapType.Dkorb:
-                            text2 = dictionary.Text("jonas_sId_71");
+                            capFormText = dictionary.Text("jonas_sId_71");
                             break;
                         case TankEnd.CapType.D6608:
-                            text2 = dictionary.Text("jonas_sId_72");
+                            capFormText = dictionary.Text("jonas_sId_72");
                             break;
                         case TankEnd.CapType.Dkugel:
-                            text2 = dictionary.Text("102050000");
+                            capFormText = dictionary.Text("102050000");
                             break;
                         case TankEnd.CapType.Dflach:
-                            text2 = dictionary.Text("106550000");
+                            capFormText = dictionary.Text("106550000");
                             break;
                         case TankEnd.CapType.Dkegel:
-                            text2 = dictionary.Text("jonas_sId_67");
+                            capFormText = dictionary.Text("jonas_sId_67");
                             break;
                         case TankEnd.CapType.DSchraeg:
-                            text2 = dictionary.Text("tobias_sId_243");
+                            capFormText = dictionary.Text("tobias_sId_243");
                             break;
                     }
-                    Documentation.AddAttribute("Value", text2, xmlRecord);
+                    Documentation.AddAttribute("Value", capFormText, xmlRecord);
                     Documentation.AddAttribute("Visible", true.ToString(), xmlRecord);
                     xmlPage7.AddElement(xmlRecord);
 
@@ -472,32 +472,32 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     Documentation.AddAttribute("Name", "TopForm", xmlRecord);
                     Documentation.AddAttribute("Text", dictionary.Text("jonas_sId_80"), xmlRecord);
 
-                    string text3 = "";
+                    string capFormText = "";
                     switch (tank7.top.Bodentyp)
                     {
                         case TankEnd.CapType.Dkloepper:
-                            text3 = dictionary.Text("jonas_sId_70");
+                            capFormText = dictionary.Text("jonas_sId_70");
                             break;
                         case TankEnd.CapType.Dkorb:
-                            text3 = dictionary.Text("jonas_sId_71");
+                            capFormText = dictionary.Text("jonas_sId_71");
                             break;
                         case TankEnd.CapType.D6608:
-                            text3 = dictionary.Text("jonas_sId_72");
+                            capFormText = dictionary.Text("jonas_sId_72");
                             break;
                         case TankEnd.CapType.Dkugel:
-                            text3 = dictionary.Text("102050000");
+                            capFormText = dictionary.Text("102050000");
                             break;
                         case TankEnd.CapType.Dflach:
-                            text3 = dictionary.Text("106550000");
+                            capFormText = dictionary.Text("106550000");
                             break;
                         case TankEnd.CapType.Dkegel:
-                            text3 = dictionary.Text("jonas_sId_67");
+                            capFormText = dictionary.Text("jonas_sId_67");
                             break;
                         case TankEnd.CapType.DSchraeg:
-                            text3 = dictionary.Text("tobias_sId_243");
+                            capFormText = dictionary.Text("tobias_sId_243");
                             break;
                     }
-                    Documentation.AddAttribute("Value", text3, xmlRecord);
+                    Documentation.AddAttribute("Value", capFormText, xmlRecord);
                     Documentation.AddAttribute("Visible", true.ToString(), xmlRecord);
                     xmlPage8.AddElement(xmlRecord);
 
@@ -589,34 +589,34 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     xmlRecord = new SXmlElement("Parameter");
                     Documentation.AddAttribute("Name", "BottomForm", xmlRecord);
                     Documentation.AddAttribute("Text", dictionary.Text("jonas_sId_80"), xmlRecord);
-                    text3 = "";
+                    capFormText = "";
                     // Cap types not listed here leave the form text empty. The row is still
                     // written.
                     switch (tank7.bottom.Bodentyp)
                     {
                         case TankEnd.CapType.Dkloepper:
-                            text3 = dictionary.Text("jonas_sId_70");
+                            capFormText = dictionary.Text("jonas_sId_70");
                             break;
                         case TankEnd.CapType.Dkorb:
-                            text3 = dictionary.Text("jonas_sId_71");
+                            capFormText = dictionary.Text("jonas_sId_71");
                             break;
                         case TankEnd.CapType.D6608:
-                            text3 = dictionary.Text("jonas_sId_72");
+                            capFormText = dictionary.Text("jonas_sId_72");
                             break;
                         case TankEnd.CapType.Dkugel:
-                            text3 = dictionary.Text("102050000");
+                            capFormText = dictionary.Text("102050000");
                             break;
                         case TankEnd.CapType.Dflach:
-                            text3 = dictionary.Text("106550000");
+                            capFormText = dictionary.Text("106550000");
                             break;
                         case TankEnd.CapType.Dkegel:
-                            text3 = dictionary.Text("jonas_sId_67");
+                            capFormText = dictionary.Text("jonas_sId_67");
                             break;
                         case TankEnd.CapType.DSchraeg:
-                            text3 = dictionary.Text("tobias_sId_243");
+                            capFormText = dictionary.Text("tobias_sId_243");
                             break;
                     }
-                    Documentation.AddAttribute("Value", text3, xmlRecord);
+                    Documentation.AddAttribute("Value", capFormText, xmlRecord);
                     Documentation.AddAttribute("Visible", true.ToString(), xmlRecord);
                     xmlPage10.AddElement(xmlRecord);
 
