@@ -238,12 +238,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                         for (int i = 0; i < instVarArr1.Variables.Count; i++)
                         {
-                            string str1 = instVarArr1.Variables[i].ValueStr;
-                            double linCol1 = DtmMethodsBase.DoubleParse(str1);
-                            str1 = linCol1.ToString(strLinTable);
+                            string linTabXText = instVarArr1.Variables[i].ValueStr;
+                            double linCol1 = DtmMethodsBase.DoubleParse(linTabXText);
+                            linTabXText = linCol1.ToString(strLinTable);
 
-                            string str2 = instVarArr2.Variables[i].ValueStr;
-                            str2 = DtmMethodsBase.DoubleParse(str2).ToString(strLinTable);
+                            string linTabYText = instVarArr2.Variables[i].ValueStr;
+                            linTabYText = DtmMethodsBase.DoubleParse(linTabYText).ToString(strLinTable);
 
                             float ftheight = m.GetDisplayedPercent((float)linCol1);
 
@@ -258,8 +258,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
 
                             AddParameter("Number_" + (i + 1).ToString(), (i + 1).ToString(), (i + 1).ToString(), elem1_1);
-                            AddParameter("LinTabX_" + (i + 1).ToString(), (i + 1).ToString(), str1, elem1_2);
-                            AddParameter("LinTabY_" + (i + 1).ToString(), (i + 1).ToString(), str2, elem1_3);
+                            AddParameter("LinTabX_" + (i + 1).ToString(), (i + 1).ToString(), linTabXText, elem1_2);
+                            AddParameter("LinTabY_" + (i + 1).ToString(), (i + 1).ToString(), linTabYText, elem1_3);
                             AddParameter("Scaled_" + (i + 1).ToString(), (i + 1).ToString(), stringfillingHeight, elem1_4);
 
                             // An extra 0 % adjustment row is inserted only when the displayed
