@@ -136,14 +136,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                         // positions to get the text before each value. This assumes sMaxLevel
                         // comes before sMaxLevelVol in the text.
                         string volume = dictionary.Text("Jonas_sId_130326_103759", sMaxLevel, sMaxLevelVol);
-                        int l1 = volume.IndexOf(sMaxLevel);
-                        int l2 = volume.IndexOf(sMaxLevelVol);
+                        int maxLevelPos = volume.IndexOf(sMaxLevel);
+                        int maxLevelVolPos = volume.IndexOf(sMaxLevelVol);
 
-                        // text1 is everything before the first value.
-                        string text1 = volume.Remove(l1, volume.Length - l1).Trim();
-                        // text2 is the text between the end of sMaxLevel and the start of
+                        // maxLevelLabel is everything before the first value.
+                        string maxLevelLabel = volume.Remove(maxLevelPos, volume.Length - maxLevelPos).Trim();
+                        // maxLevelVolLabel is the text between the end of sMaxLevel and the start of
                         // sMaxLevelVol. A negative IndexOf result throws and ends the section.
-                        string text2 = volume.Remove(l2, volume.Length - l2).Remove(0, l1 + sMaxLevel.Length).Trim();
+                        string maxLevelVolLabel = volume.Remove(maxLevelVolPos, volume.Length - maxLevelVolPos).Remove(0, maxLevelPos + sMaxLevel.Length).Trim();
 
                         SXmlElement parameter1 = new SXmlElement("Parameter");
                         Documentation.AddAttribute("Name", "LinTab", parameter1);
@@ -438,8 +438,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                         Documentation.AddAttribute("GuiVisible", true.ToString(), page);
 
 
-                        AddParameter("AdjustedVol", text1, sMaxLevel, page);
-                        AddParameter("AdjustedHeight", text2, sMaxLevelVol, page);
+                        AddParameter("AdjustedVol", maxLevelLabel, sMaxLevel, page);
+                        AddParameter("AdjustedHeight", maxLevelVolLabel, sMaxLevelVol, page);
 
                         page.AddElement(parameter2);
                         parentElement.AddElement(page);
