@@ -417,8 +417,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
                     if (aiEchoCurve != null || aiEchoCurveFlex != null)
                     {
-                        string text1 = "";
-                        string text2 = "";
+                        string endPipeText = "";
+                        string sensorLengthText = "";
                         // As above, Flex data is read second and overrides the P3 pipe end, sensor
                         // length and texts. Only Flex supplies end_of_lin, so it stays 0 for P3
                         // data.
@@ -426,15 +426,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                         {
                             end_pipe = (float)aiEchoCurve.VesselHeight;
                             sensor_length = (float)(aiEchoCurve.VesselHeight + aiEchoCurve.AddRange);
-                            text1 = dictionary.Text("editor_a_sId_229"); //vesselheight
-                            text2 = dictionary.Text("editor_b_sId_379");  //virtual end of vessel
+                            endPipeText = dictionary.Text("editor_a_sId_229"); //vesselheight
+                            sensorLengthText = dictionary.Text("editor_b_sId_379");  //virtual end of vessel
                         }
                         if (aiEchoCurveFlex != null)
                         {
                             end_pipe = (float)aiEchoCurveFlex.SondenLaenge;
                             sensor_length = (float)(aiEchoCurveFlex.SicherheitAmSondenende + aiEchoCurveFlex.SondenLaenge);
-                            text1 = dictionary.Text("4702");
-                            text2 = dictionary.Text("editor_c_sId_120412_082139");
+                            endPipeText = dictionary.Text("4702");
+                            sensorLengthText = dictionary.Text("editor_c_sId_120412_082139");
                             end_of_lin = (float)aiEchoCurveFlex.EndeWirksameStoersignalausblendung;
                         }
                         // Caps the end mark at the largest distance the echo list covers. The
@@ -522,12 +522,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                                         if (Hicon > fnt.Height + 1)
                                         {
                                             sFormat.LineAlignment = StringAlignment.Far;
-                                            DrawVerticalText(g, text1, fnt, Brushes.CadetBlue, xAchsenStartPosition + Hicon - 3, yAchsenStartPosition + YHight, sFormat);
+                                            DrawVerticalText(g, endPipeText, fnt, Brushes.CadetBlue, xAchsenStartPosition + Hicon - 3, yAchsenStartPosition + YHight, sFormat);
                                         }
                                         else
                                         {
                                             sFormat.LineAlignment = StringAlignment.Near;
-                                            DrawVerticalText(g, text1, fnt, Brushes.CadetBlue, xAchsenStartPosition + Hicon, yAchsenStartPosition + YHight, sFormat);
+                                            DrawVerticalText(g, endPipeText, fnt, Brushes.CadetBlue, xAchsenStartPosition + Hicon, yAchsenStartPosition + YHight, sFormat);
                                         }
                                         g.DrawLine(endspp_pen, xAchsenStartPosition + Hicon, yAchsenStartPosition, xAchsenStartPosition + Hicon, yAchsenStartPosition + innerHeight);
                                     }
@@ -554,12 +554,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                                             if (Hicon2 > fnt.Height + 1 && Hicon2 > Hicon + fnt.Height + 3)
                                             {
                                                 sFormat.LineAlignment = StringAlignment.Far;
-                                                DrawVerticalText(g, text2, fnt, Brushes.CadetBlue, xAchsenStartPosition + Hicon2 - 3, yAchsenStartPosition + YHight, sFormat);
+                                                DrawVerticalText(g, sensorLengthText, fnt, Brushes.CadetBlue, xAchsenStartPosition + Hicon2 - 3, yAchsenStartPosition + YHight, sFormat);
                                             }
                                             else
                                             {
                                                 sFormat.LineAlignment = StringAlignment.Near;
-                                                DrawVerticalText(g, text2, fnt, Brushes.CadetBlue, xAchsenStartPosition + Hicon2, yAchsenStartPosition + YHight, sFormat);
+                                                DrawVerticalText(g, sensorLengthText, fnt, Brushes.CadetBlue, xAchsenStartPosition + Hicon2, yAchsenStartPosition + YHight, sFormat);
                                             }
                                             g.DrawLine(endspp_pen, xAchsenStartPosition + Hicon2, yAchsenStartPosition, xAchsenStartPosition + Hicon2, yAchsenStartPosition + innerHeight);
                                         }
