@@ -382,12 +382,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         private void LockUnlockVerify_Resize(object sender, System.EventArgs e)
         {
             // The list, its caption and the radio row line up on the second tab position plus the
-            // left margin. The radio buttons sit 50 px apart: with num2 = 200, Yes is at 250 and
+            // left margin. The radio buttons sit 50 px apart: with fieldsLeft = 200, Yes is at 250 and
             // No at 300.
             int embeddedControlWidth = SpecialPage.EmbeddedControlWidth(base.Width);
             int[] tabPositions = ZALVAREN.EddDtmSuite.sgControls.sgBaseControl.GetTabPositions(embeddedControlWidth, 24);
-            int num1 = tabPositions[1];
-            int num2 = num1 + SpecialPage.FieldsMarginLeft;
+            int fieldsLeft = tabPositions[1] + SpecialPage.FieldsMarginLeft;
 
             sgNote1.Left = SpecialPage.FieldsMarginLeft;
             sgTextBoxParCounts.Left = SpecialPage.FieldsMarginLeft;
@@ -397,15 +396,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             sgTextBoxParCounts.Width = embeddedControlWidth;
             sgTextBoxParCounts.Width  = embeddedControlWidth;
 
-            listParameter.Left = num2;
+            listParameter.Left = fieldsLeft;
 
             listParameter.Left = listParameter.Left;
             sgLabelTable.Left = listParameter.Left;
             sgLabelTable.Width = listParameter.Width;            
 
-            lblRadio.Left = num2;
-            radioYes.Left = num2 + 50;
-            radioNo.Left = num2 + 50 + 50;        
+            lblRadio.Left = fieldsLeft;
+            radioYes.Left = fieldsLeft + 50;
+            radioNo.Left = fieldsLeft + 50 + 50;        
         }
         
      public override bool StartAsynchronousAction(string info) 
