@@ -55,7 +55,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
         public override void DoJob()
         {
-            bool flag;
+            bool endReached;
             int used;
             switch (this.state)
             {
@@ -207,7 +207,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 case States.download:
                     this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.download);
                     used = 0;
-                    flag = false;
+                    endReached = false;
                     // Structures are rebuilt here because a download can run without an upload
                     // first; the last structure is marked when the point count is odd.
                     for (int j = 0; j < this.strList.Length; j++)
@@ -219,16 +219,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         }
                         InstanceVariable variable = this.tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(this.tableX.ID, used));
                         this.strList[j].X1 = variable.ValueDbl;
-                        // Once one X reaches the end value, flag stays set, so that point and
+                        // Once one X reaches the end value, endReached stays set, so that point and
                         // every later one are written as end/end. This cuts the table at its first
                         // point at or above the end value.
                         if (variable.ValueDbl >= this.endValue)
                         {
-                            flag = true;
+                            endReached = true;
                         }
                         variable = this.tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(this.tableY.ID, used));
                         this.strList[j].Y1 = variable.ValueDbl;
-                        if (flag)
+                        if (endReached)
                         {
                             this.strList[j].X1 = this.endValue;
                             this.strList[j].Y1 = this.endValue;
@@ -246,11 +246,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             this.strList[j].X2 = variable.ValueDbl;
                             if (variable.ValueDbl >= this.endValue)
                             {
-                                flag = true;
+                                endReached = true;
                             }
                             variable = this.tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(this.tableY.ID, used));
                             this.strList[j].Y2 = variable.ValueDbl;
-                            if (flag)
+                            if (endReached)
                             {
                                 this.strList[j].X2 = this.endValue;
                                 this.strList[j].Y2 = this.endValue;
@@ -336,7 +336,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
         public bool UploadRequired(ArrayList changeCounters, ArrayList pageParameterList)
         {
-            bool flag = false;
+            bool required = false;
             string changeCounterName = "ChangeCounterLinTable";
             // Lookup relies on ChangeCounter equality by name; a missing counter does not force an
             // upload by itself.
@@ -345,72 +345,72 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 if (!(changeCounters[index] as ChangeCounter).IsEqual())
                 {
-                    flag = true;
+                    required = true;
                 }
             }
             if (this.tableX.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
             {
-                flag = true;
+                required = true;
             }
             if (this.tableY.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
             {
-                flag = true;
+                required = true;
             }
             // When a page list is given and it contains neither table, no upload takes place even
             // if the counter or status called for one.
             if ((pageParameterList != null) && (!pageParameterList.Contains("LinTabX") && !pageParameterList.Contains("LinTabY")))
             {
-                flag = false;
+                required = false;
             }
-            return flag;
+            return required;
         }
 
         public bool DownloadRequired(ArrayList changeCounters)
         {
-            bool flag = false;
+            bool required = false;
             string changeCounterName = "ChangeCounterLinTable";
             int index = changeCounters.IndexOf(new ChangeCounter(changeCounterName));
             if (index >= 0)
             {
                 if (!(changeCounters[index] as ChangeCounter).IsEqual())
                 {
-                    flag = true;
+                    required = true;
                 }
             }
             // Download is driven only by a locally edited status; other non-up-to-date states do
             // not trigger it, unlike the upload check.
             if (this.tableX.Status == InstanceVariables.InstanceDataStatusTypes.validModified)
             {
-                flag = true;
+                required = true;
             }
             if (this.tableY.Status == InstanceVariables.InstanceDataStatusTypes.validModified)
             {
-                flag = true;
+                required = true;
             }
-            return flag;
+            return required;
         }
 
         public bool UpDnloadRequiredSensLin(ArrayList changeCounters)
         {
-            bool flag = false;
+            bool required = false;
             string changeCounterName = "ChangeCounterSensLin";
             int index = changeCounters.IndexOf(new ChangeCounter(changeCounterName));
             if (index >= 0)
             {
                 if (!(changeCounters[index] as ChangeCounter).IsEqual())
                 {
-                    flag = true;
+                    required = true;
                 }
             }
             if (this.tableX.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
             {
-                flag = true;
+                required = true;
             }
             if (this.tableY.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
             {
-                flag = true;
+                required = true;
             }
-            return flag;
+            return required;
         }
 
         /// <summary>
