@@ -576,7 +576,7 @@ public class JobManager
       bool result = false;
       for (int ii = 0; ii < items.Count; ii++)
       {
-         CommJob job = items[ii] as CommJob;
+         CommJob job = items[ii];
          if (job.FdtInvokeId == invokeId)
          {
             job.Canceled = true;
@@ -657,7 +657,7 @@ public class JobManager
       {
          if (index == currentJobIndex)
             currentJobIndex = -1;
-         CommJob job = items[index] as CommJob;
+         CommJob job = items[index];
          job.Canceled = true;
          job.Release();
          items.Remove(job);
@@ -678,7 +678,7 @@ public class JobManager
    {
       for (int ii = 0; ii < items.Count; ii++)
       {
-         CommJob job = items[ii] as CommJob;
+         CommJob job = items[ii];
          if (job.NoLongerNeeded)
          {
             job.Canceled = true;
@@ -748,7 +748,7 @@ public class JobManager
       }
       else
       {
-         CommJob job = items[jobIndex] as CommJob;
+         CommJob job = items[jobIndex];
          CommServiceResult serviceResult = new CommServiceResult();
 
          serviceResult.JobState = job.JobState.ToString();
@@ -787,7 +787,7 @@ public class JobManager
    {
       for (int ii = 0; ii < items.Count; ii++)
       {
-         CommJob job = items[ii] as CommJob;
+         CommJob job = items[ii];
          job.RegisterGui(guiInvokeId);
       }
    }
@@ -795,7 +795,7 @@ public class JobManager
    {
       for (int ii = 0; ii < items.Count; ii++)
       {
-         CommJob job = items[ii] as CommJob;
+         CommJob job = items[ii];
          job.UnRegisterGui(guiInvokeId);
       }
    }
@@ -809,7 +809,7 @@ public class JobManager
       // finde job, startTime <= actTime und jobState == waiting
       for (int ii = 0; ii < items.Count; ii++)
       {
-         CommJob job = items[ii] as CommJob;
+         CommJob job = items[ii];
          if (job.NextStartTime <= actTime && job.JobState == CommJob.JobStates.waiting)
          {
             actTime = job.NextStartTime;

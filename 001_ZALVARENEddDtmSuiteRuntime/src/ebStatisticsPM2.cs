@@ -54,7 +54,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // Stores the parameter index in the node so the polled result can be matched
                     // back to the node.
                     locNode.Attributes.GetNamedItem("idx").Value = commandCount.ToString();
-                    comm.AddParameter(commandCount++, (byte)48, true, CommJob.IndexBytes("8,0," + inst.ToString() + ",2"));
+                    comm.AddParameter(commandCount++, 48, true, CommJob.IndexBytes("8,0," + inst.ToString() + ",2"));
                 }
                 // With no matching nodes this returns true at once and leaves StateInitialized
                 // false. CommStatus is not updated in this case.

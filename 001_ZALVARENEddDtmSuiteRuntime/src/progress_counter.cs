@@ -105,7 +105,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 {
                     maxWeight += (steps[i] as ProgressStep).weight;
                 }
-                double ratio = ((double)endPerc - (double)startPerc) / maxWeight;
+                double ratio = (endPerc - (double)startPerc) / maxWeight;
                 int offset = startPerc;
                 for (int i = 0; i < steps.Count; i++)
                 {

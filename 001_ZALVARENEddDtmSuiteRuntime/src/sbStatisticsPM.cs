@@ -46,7 +46,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (!StateInitialized)
             {
                 comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
-                comm.AddParameter(1, (byte)48, true, CommJob.IndexBytes("8,0,1,0"));
+                comm.AddParameter(1, 48, true, CommJob.IndexBytes("8,0,1,0"));
                 StateInitialized = true;
                 return false;
             }

@@ -54,7 +54,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
 				if (this[iCount].DtmDeviceFunctionName.ToUpper() == functionName.ToUpper() &&
 					this[iCount].DtmDeviceFunctionFilename == fileName)
 				{
-					return this[iCount] as DdFunction;
+					return this[iCount];
 				}
 			}
 			return null;
@@ -73,7 +73,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
 			{
 				if (this[iCount].DtmDeviceFunctionName.ToUpper() == functionName.ToUpper())
 				{
-					return this[iCount] as DdFunction ;
+					return this[iCount] ;
 				}
 			}
 			return null;
@@ -93,7 +93,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
 				// way ID.ToString() formats it.
 				if (this[iCount].ID.ToString() == ID)
 				{
-					return this[iCount] as DdFunction;
+					return this[iCount];
 				}
 			}
 			return null;

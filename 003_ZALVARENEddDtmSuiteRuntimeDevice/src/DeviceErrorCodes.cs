@@ -409,7 +409,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
 			{
 				if (this[iCount].LabelId == labelID)
 				{
-					return this[iCount] as ErrorTextContext;
+					return this[iCount];
 				}
 			}
 			return null;

@@ -381,8 +381,8 @@ namespace ZALVAREN.Documentation.Generator
                     settings.ContentsEntryFiller = '.';
                     settings.ContentsHeadingIndent = 12;
                     var contentText = new PdfFormattedContent(GetValue("TableOfContent"));
-                    (contentText.Paragraphs[0].Blocks[0] as PdfFormattedTextBlock).Font = _fontsUsed[1];
-                    (contentText.Paragraphs[0].Blocks[0] as PdfFormattedTextBlock).Font.Size = 24;
+                    contentText.Paragraphs[0].Blocks[0].Font = _fontsUsed[1];
+                    contentText.Paragraphs[0].Blocks[0].Font.Size = 24;
                     contentText.Paragraphs[0].HorizontalAlign = PdfStringHorizontalAlign.Center;
                     contentText.Paragraphs[0].SpacingAfter = 24;
                     settings.ContentsTitle = new PdfFlowTextContent(contentText);
@@ -854,7 +854,7 @@ namespace ZALVAREN.Documentation.Generator
             // adding the bookmark in a separeted table cell does not work correctly in the Pdf
             var pdfContent = new PdfFormattedContent(text);
 
-            (pdfContent.Paragraphs[0].Blocks[0] as PdfFormattedTextBlock).Font = _fontsUsed[level];
+            pdfContent.Paragraphs[0].Blocks[0].Font = _fontsUsed[level];
 
             pdfContent.Paragraphs[0].SpacingBefore = pdfContent.Paragraphs[0].SpacingAfter = 12;
 
@@ -930,7 +930,7 @@ namespace ZALVAREN.Documentation.Generator
                 {
                     actualHeight = bitMap.Height;
                     actualWidth = bitMap.Width;
-                    ratio = ((float)actualHeight / (float)actualWidth);
+                    ratio = (actualHeight / (float)actualWidth);
                     using (var skImage = SKImage.FromBitmap(bitMap))
                     {
                         using (var encoded = skImage.Encode())
@@ -953,7 +953,7 @@ namespace ZALVAREN.Documentation.Generator
                 imageHeight = actualHeight * scalingFactor;
             }
 
-            PdfFlowImageContent image = new PdfFlowImageContent((PdfPngImage)pngFile);
+            PdfFlowImageContent image = new PdfFlowImageContent(pngFile);
             image.HorizontalAlign = PdfGraphicAlign.Center;
 
             image.ImageWidth = imageWidth;
@@ -1096,7 +1096,7 @@ namespace ZALVAREN.Documentation.Generator
                     signatureTable.Columns[idC].WidthIsRelativeToTable = true;
                     if (er.SignatureLine[idC].WidthSpecified)
                     {
-                        signatureTable.Columns[idC].Width = (int)er.SignatureLine[idC].Width;
+                        signatureTable.Columns[idC].Width = er.SignatureLine[idC].Width;
                     }
                 }
 
@@ -1184,7 +1184,7 @@ namespace ZALVAREN.Documentation.Generator
                     // block, inserted at idx in reverse order so they end up left to right, and
                     // the original block is then removed. A paragraph with no blocks makes this
                     // index access throw.
-                    var firstBlock = (firstParagraph.Blocks[idx] as PdfFormattedTextBlock);
+                    var firstBlock = firstParagraph.Blocks[idx];
                     var text = firstBlock.Text;
                     var indices = AllIndexesOf(text, character);
 

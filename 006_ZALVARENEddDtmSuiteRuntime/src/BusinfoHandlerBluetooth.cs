@@ -101,7 +101,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 			if (VVODevice.GetAttribute("fdtvvo:serialnumber") != null)
 			{
-				string tmpSerailnumber = (string) VVODevice.GetAttribute("fdtvvo:serialnumber");
+				string tmpSerailnumber = VVODevice.GetAttribute("fdtvvo:serialnumber");
 				// Empty and "0" count as no serial number; "0" is the template default.
 				if ((tmpSerailnumber != "") && (tmpSerailnumber != "0"))
 				{

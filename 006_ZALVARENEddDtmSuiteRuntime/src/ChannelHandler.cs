@@ -96,7 +96,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 // channelIndex must be within the ChannelTag array, and both arrays must exist, or
                 // this throws.
-                InstanceVariable v = ((this.deviceData.GetVariable("ChannelTag") as InstanceVariableArray).Variables[channelIndex]) as InstanceVariable;
+                InstanceVariable v = (this.deviceData.GetVariable("ChannelTag") as InstanceVariableArray).Variables[channelIndex];
                 if (el.GetAttribute("fdt:tag") != v.ValueStr)
                 {
                     v.ValueStr = el.GetAttribute("fdt:tag");
@@ -106,7 +106,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     update = true;
                 }
 
-                v = ((this.deviceData.GetVariable("ProtectedByChannelAssignement") as InstanceVariableArray).Variables[channelIndex]) as InstanceVariable;
+                v = (this.deviceData.GetVariable("ProtectedByChannelAssignement") as InstanceVariableArray).Variables[channelIndex];
                 if (el.GetAttribute("protectedByChannelAssignment") != v.ValueStr)
                 {
                     v.ValueStr = el.GetAttribute("protectedByChannelAssignment");

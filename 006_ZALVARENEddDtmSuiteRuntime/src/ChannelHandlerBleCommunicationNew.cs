@@ -774,7 +774,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // Each section is capped at maxDebugInfoReadLen (32000) characters before
                     // being handed to the COM window.
                     if (sConnections.Length > maxDebugInfoReadLen)
-                        sConnections = sConnections.Substring(0, (int)maxDebugInfoReadLen);
+                        sConnections = sConnections.Substring(0, maxDebugInfoReadLen);
 
                     // Scan info
                     sCompRef = "scanState: " + _adapter.ScanState + "\r\n" +
@@ -787,7 +787,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                  (sScanRspFdt121 != "" ? "\r\n" + sScanRspFdt121 + "\r\n" : "");
 
                     if (sCompRef.Length > maxDebugInfoReadLen)
-                        sCompRef = sCompRef.Substring(0, (int)maxDebugInfoReadLen);
+                        sCompRef = sCompRef.Substring(0, maxDebugInfoReadLen);
 
                     // Channel properties                 
                     sChnPara += "DtmCommState:\t" + _adapter.DtmCommState+ "\r\n" +

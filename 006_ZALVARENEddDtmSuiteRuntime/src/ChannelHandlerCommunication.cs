@@ -876,7 +876,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 return; 			
             }	
-            success = commServer.ConnectRequest (id, (Jigfdt.Fdt100.IFdtCommunicationEvents)callBack, invokeId, protocolId, fieldbusFrame);
+            success = commServer.ConnectRequest (id, callBack, invokeId, protocolId, fieldbusFrame);
         }
 
 
@@ -1000,7 +1000,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         int inputNo = Int32.Parse(channelId.Substring("Input ".Length));
                         channelId = "Input " + (inputNo + 1).ToString();
-                        channel = channels.GetItemByName(channelId) as FdtChannel;
+                        channel = channels.GetItemByName(channelId);
                         if (channel != null && (channel is FdtCommunicationChannel) && channel.IsEnabled)
                         {
                             if (startScanRequest(channelId, "41AC4930-B617-11D4-9393-004033A0F806", invokeId, addressRange, fdt121))

@@ -255,7 +255,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     FieldbusInfoPB fieldbusInformation = typeInfo.fieldbusInformation as FieldbusInfoPB;
                     // The entry at ChannelIndex must be a PbProcessChannel. Otherwise pbChannel is
                     // null and the first attribute read from it throws.
-                    PbProcessChannel pbChannel = fieldbusInformation.channels[sender.ChannelIndex] as PbProcessChannel;
+                    PbProcessChannel pbChannel = fieldbusInformation.channels[sender.ChannelIndex];
 
                     string channelXmlDocument = "<FDT xmlns=\"x-schema:FDTProfibusChannelParameterSchema.xml\" xmlns:fdt=\"x-schema:FDTDataTypesSchema.xml\">\n";
 

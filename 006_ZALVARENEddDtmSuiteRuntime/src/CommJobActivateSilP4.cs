@@ -299,7 +299,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.waitingReload:
                     // The child's percent is mapped into this job's progress range before the
                     // child runs its next step.
-                    progress = progressData.GetProgressInfo((int)state, (double)this.reloadJob.Progress.Percent / 100.0, jobType);
+                    progress = progressData.GetProgressInfo((int)state, reloadJob.Progress.Percent / 100.0, jobType);
                     this.reloadJob.DoJob();
                     if (this.reloadJob.JobState == JobStates.done)
                     {

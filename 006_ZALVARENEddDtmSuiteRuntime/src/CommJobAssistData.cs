@@ -166,7 +166,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								if (actionSel == ActionSelection.storeSetupAssistData)
 									sendData = actionsP4.SetupAssistWriteWorkInProgressData(arg: parX);
 								else
-									sendData = ((P3Functions)actionsP4).ProofAssistWriteWorkInProgressData(arg: parX);
+									sendData = actionsP4.ProofAssistWriteWorkInProgressData(arg: parX);
 								if (sendData.Length == 0)
 								{
 									state = States.doneOK;
@@ -455,7 +455,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 			if (comm.PollAsync())
 			{
-				commStatus = (int)comm.GetCommStatus();
+				commStatus = comm.GetCommStatus();
 				if (commStatus == 0)
 				{
 					loop = true;
@@ -483,7 +483,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 			if (comm.PollAsync())
 			{
-				commStatus = (int)comm.GetCommStatus();
+				commStatus = comm.GetCommStatus();
 				if (commStatus == 0)
 				{
 					CommPacket.VvoStructElement[] parameter = new CommPacket.VvoStructElement[2]
@@ -531,7 +531,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 			if (comm.PollAsync())
 			{
-				commStatus = (int)comm.GetCommStatus();
+				commStatus = comm.GetCommStatus();
 				if (commStatus == 0)
 				{
 					CommPacket.VvoStructElement[] parameter = new CommPacket.VvoStructElement[1]
@@ -541,7 +541,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					comm.GetDataStructG3(idx: 1, data: ref parameter, crPossible: false);
 					// The count comes from the device, replacing any local value; packet numbering
 					// starts again at 0.
-					packetCount = (uint)parameter[0].GetDataUInt16;
+					packetCount = parameter[0].GetDataUInt16;
 					packetNo = 0;
 					loop = true;
 					return true;
@@ -581,7 +581,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				// Fraction of the read step done, using packetCount+1 so it stays below 1 until
 				// the finish step.
 				progress = progressData.GetProgressInfo((int)state, (double)packetNo / (packetCount + 1), jobType);
-				commStatus = (int)comm.GetCommStatus();
+				commStatus = comm.GetCommStatus();
 				if (commStatus == 0)
 				{
 					CommPacket.VvoStructElement[] parameter = new CommPacket.VvoStructElement[2]
@@ -590,7 +590,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							new CommPacket.VvoStructElement(name: "Data", typ: "BYTEARRAY")
 						};
 					comm.GetDataStructG3(idx: 1, data: ref parameter, crPossible: false);
-					uint rxPack = (uint)parameter[0].GetDataUInt16;
+					uint rxPack = parameter[0].GetDataUInt16;
 					Byte[] rxData = parameter[1].Data as Byte[];
 					// A packet arriving out of order is not stored. After more than three
 					// mismatches over the whole job (the counter is never reset) the job fails;
@@ -659,7 +659,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					parameter[0] = new CommPacket.VvoStructElement(name: "PacketNumber", typ: "UWORD", data: packetNo);
 					// Each stored entry is a padded packetSize array, so every packet sent has the
 					// full length.
-					parameter[1] = new CommPacket.VvoStructElement(name: "Data", typ: "BYTEARRAY", data: assistData[(int)packetNo], len: (int)packetSize);
+					parameter[1] = new CommPacket.VvoStructElement(name: "Data", typ: "BYTEARRAY", data: assistData[(int)packetNo], len: packetSize);
 					comm.SetDataStructG3(idx: 1, data: ref parameter);
 					StateInitialized = true;
 					loop = true;
@@ -676,7 +676,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 			if (comm.PollAsync())
 			{
-				commStatus = (int)comm.GetCommStatus();
+				commStatus = comm.GetCommStatus();
 				if (commStatus == 0)
 				{
 					// The last packet is packetCount-1; once it is acknowledged the transfer is
@@ -731,7 +731,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 			if (comm.PollAsync())
 			{
-				commStatus = (int)comm.GetCommStatus();
+				commStatus = comm.GetCommStatus();
 				if (commStatus == 0)
 				{
 					StateInitialized = false;

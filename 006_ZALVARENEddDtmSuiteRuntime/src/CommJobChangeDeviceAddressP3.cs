@@ -288,19 +288,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 case 11169:
                                 case 12169:
                                 case 14169:
-                                    comm.AddParameterG3(1, DoParOffset.ParameterizationState, (byte)2);         // PARAMETERIZATION STATE (0x93)
+                                    comm.AddParameterG3(1, DoParOffset.ParameterizationState, 2);         // PARAMETERIZATION STATE (0x93)
                                     break;
                                 default:
-                                    comm.AddParameterG3(1, DoParOffset.LockingState, (byte)2);                  // LOCKING STATE (0xC3)
+                                    comm.AddParameterG3(1, DoParOffset.LockingState, 2);                  // LOCKING STATE (0xC3)
                                     break;
                             }
                             break;
                         case 3:        // VEGAPULS S
-                            comm.AddParameterG3(1, DoParOffset.ParameterizationState, (byte)2);         // PARAMETERIZATION STATE (0x93)
+                            comm.AddParameterG3(1, DoParOffset.ParameterizationState, 2);         // PARAMETERIZATION STATE (0x93)
                             break;
                         case 5:        // PLICSCOM (BT2/ BX2) 10070
                         case 8:        // VEGAWELL 51 10064 
-                            comm.AddParameterG3(1, DoParOffset.DtmLockStateStandard, (byte)2);          // DTM LOCK STATE STANDARD (0x8A)
+                            comm.AddParameterG3(1, DoParOffset.DtmLockStateStandard, 2);          // DTM LOCK STATE STANDARD (0x8A)
                             break;
                         default:
                             // For an unsupported family the packet has no parameter, and the

@@ -219,7 +219,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     comm.AddParameter(2, 29, true, IndexBytes("0"));
                     comm.AddParameter(3, 93, false, IndexBytes("7"));
                     comm.AddParameter(4, 29, true, IndexBytes("8"));
-                    comm.AddParameterG3(5, 1, (byte)3);
+                    comm.AddParameterG3(5, 1, 3);
                     comm.SetSubAddr("0");
 
                     jobState = States.idI2CEvalIdentifyResp;
@@ -975,7 +975,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // mode; older devices get the address alone. byte.Parse throws if NewAddress
                     // is not in 0 to 255.
                     if (parameters.HartRev >= 6)
-                        cmdData = new byte[] {byte.Parse(parameters.NewAddress), ((bool)parameters.LoopCurrentMode ? (byte)1 : (byte)0)};
+                        cmdData = new byte[] {byte.Parse(parameters.NewAddress), (parameters.LoopCurrentMode ? (byte)1 : (byte)0)};
                     else
                         cmdData = new[] {byte.Parse(parameters.NewAddress)};
                     hart.SetDataArray(cmdData);

@@ -1421,7 +1421,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // throw.
                 if (busType != "")
                     onlineDeviceTypeInfo.P3BusTypeId = int.Parse(busType);
-                onlineDeviceTypeInfo.P3DeviceRev = (int)deviceRevision;
+                onlineDeviceTypeInfo.P3DeviceRev = deviceRevision;
                 if (measType != "")
                     onlineDeviceTypeInfo.P3MeasurementPrinciple = int.Parse(measType);
             }

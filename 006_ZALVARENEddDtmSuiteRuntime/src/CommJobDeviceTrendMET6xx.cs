@@ -345,7 +345,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					break;
 
 				case States.curveData:
-					double perc = (((double)(lastPack + 1) / (double)anzahlPack) * (double)anzahlDatenBereit + (double)anzahlDatenTotalLoaded) / (double)anzahlDatenTotalToLoad;
+					double perc = (((lastPack + 1) / (double)anzahlPack) * anzahlDatenBereit + anzahlDatenTotalLoaded) / anzahlDatenTotalToLoad;
 					progress = progressData.GetProgressInfo((int)state, perc, jobType);
 					if (CurveData())
 					{
@@ -995,7 +995,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				DateTime ldt = bt.ToLocalTime();
 				TimeSpan tspan = ldt.Subtract(new DateTime(1970, 1, 1, 0, 0, 0));
 				endTimeLoadedDevice = (long)tspan.TotalSeconds;
-				deviceTrendInfo.TrendStartTime = (double)(xAchse[0]);
+				deviceTrendInfo.TrendStartTime = xAchse[0];
 				// TrendAktAnzahl is read as the array size on entry. On exit it is overwritten
 				// with the index of the last stored point.
 				deviceTrendInfo.TrendAktAnzahl = (int)lastPt - 1;

@@ -625,7 +625,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     subDeviceId = new ZalvarenSubDeviceId(devData.Variables["SubDeviceType"].ValueStr);
                     if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barRel
                               || subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barAbs)
-                        deviceTrendInfo.Density = (double)comm.GetDataInt(17);
+                        deviceTrendInfo.Density = comm.GetDataInt(17);
                     
                     return true;
                 }
@@ -1179,12 +1179,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             // This gives seconds since 1970-01-01, with no time zone adjustment. Example:
             // 1970-01-02 00:00:00 gives 86400.
-            return (long)((TimeSpan)(oemTime - baseTime)).TotalSeconds;
+            return (long)(oemTime - baseTime).TotalSeconds;
         }
 
         private DateTime metTimeToOemTime(long metTime)
         {
-            return baseTime.AddSeconds((double)metTime);
+            return baseTime.AddSeconds(metTime);
         }
 
         public override void GetSpecificData(ref CommServiceResult res)

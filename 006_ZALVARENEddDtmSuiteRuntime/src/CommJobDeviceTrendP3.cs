@@ -723,7 +723,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 commStatus = comm.GetCommStatus();
                 if (commStatus == 0)
                 {
-                    progress = progressData.GetProgressInfo((int)state, (double)packetNo / (double)packetCount, jobType, packetNo + "/" + packetCount);
+                    progress = progressData.GetProgressInfo((int)state, packetNo / (double)packetCount, jobType, packetNo + "/" + packetCount);
                     timeout = new TimeoutCheck(60);
                     CommPacket.VvoStructElement[] data = new CommPacket.VvoStructElement[] 
                     {

@@ -716,7 +716,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         // Progress within the read step is the fraction of packets done. For
                         // example, packet 3 of 12 shows 0.25 and the text "3/12".
-                        progress = progressData.GetProgressInfo((int)state, (double)packetNo / (double)packetCount,
+                        progress = progressData.GetProgressInfo((int)state, packetNo / (double)packetCount,
                             this.jobType, packetNo.ToString() + "/" + packetCount.ToString());
 
                         timeout = new TimeoutCheck(60);
@@ -866,7 +866,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
 
                     int columns = data[0];
-                    long announcedPointCount = (long)ByteArray.BytesToLongVVO2(data, 1, 4, false);
+                    long announcedPointCount = ByteArray.BytesToLongVVO2(data, 1, 4, false);
 
                     if (columns == 0)
                     {

@@ -332,7 +332,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						for (int ix = 0; ix < items.Count; ix++)
 						{
 							upDownloadItemP3 ui = items[ix] as upDownloadItemP3;
-							DeviceDescription.VvoG3Transaction transaction = ui.LinkedTransaction as DeviceDescription.VvoG3Transaction;
+							DeviceDescription.VvoG3Transaction transaction = ui.LinkedTransaction;
 
 							// CommIndex is the item's position in the packet. The error handling
 							// after the transfer reads each parameter's status back through this

@@ -91,7 +91,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							// Every prediction starts at the counter value just read, so a group
 							// with no changed parameter is predicted to stay unchanged, e.g. read
 							// 7, nothing changed, expect 7.
-							changeCounters = ((SpecialCommFunctionChangeCounter)changeCounterLoader).ChangeCounterList;
+							changeCounters = changeCounterLoader.ChangeCounterList;
 							for (int i = 0; i < changeCounters.Count; i++) {
 								((ChangeCounter)changeCounters[i]).ExpectedAfterDownload = ((ChangeCounter)changeCounters[i]).CounterInstance;
 							}
@@ -111,7 +111,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// Parameter in das Kommunikationspaket legen
 					for (int i = 0; i < items.Count; i++) {
 						upDownloadItemP3 di = items[i] as upDownloadItemP3;
-						VvoG3Transaction trans = di.LinkedTransaction as VvoG3Transaction;
+						VvoG3Transaction trans = di.LinkedTransaction;
 
 						// CommIndex is the item's position in this packet and is used again to
 						// read its status from the answer, so it must match the order in which
@@ -240,7 +240,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					if (changeCounterLoader.CommFunctionState == CommJob.JobStates.done) {
 						P3Functions functions = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
 						if (changeCounterLoader.Success) {
-							CommJobUploadP3.SetStateForUnknownParameter(devData, parList, ((SpecialCommFunctionChangeCounter)changeCounterLoader).ChangeCounterList);
+							CommJobUploadP3.SetStateForUnknownParameter(devData, parList, changeCounterLoader.ChangeCounterList);
 						}
 						state = States.doneOk;
 					}

@@ -107,7 +107,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 						if (changeCounterLoader.Success)
 						{
-							this.changeCounters = ((SpecialCommFunctionChangeCounter)changeCounterLoader).ChangeCounterList;
+							this.changeCounters = changeCounterLoader.ChangeCounterList;
 							for (int idx = 0; idx < this.changeCounters.Count; idx++)
 							{
 								ChangeCounter cc = (ChangeCounter)this.changeCounters[idx];
@@ -508,7 +508,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						if (changeCounterLoader.Success)
 						{
 							changeCounterLoader.SetModificationDate(devData);
-							CommJobUploadP3.SetStateForUnknownParameter(devData, parList, ((SpecialCommFunctionChangeCounter)changeCounterLoader).ChangeCounterList);
+							CommJobUploadP3.SetStateForUnknownParameter(devData, parList, changeCounterLoader.ChangeCounterList);
 						}
 						state = States.doneOk;
 					}

@@ -86,7 +86,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // the cast relies on it deriving from
                             // SpecialCommFunctionChangeCounter. If it does not, the cast yields
                             // null and reading ChangeCounterList throws.
-                            changeCounters = (changeCounterLoader as SpecialCommFunctionChangeCounter).ChangeCounterList;
+                            changeCounters = changeCounterLoader.ChangeCounterList;
                             state = States.standardParameter;
                         }
                         else

@@ -1135,12 +1135,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             itemCount = 0;
             foreach (InstanceVariable var in col)
             {
-                DeviceDescription.Parameter param = this.parList.Items.GetItemByName(var.ID) as DeviceDescription.Parameter;
+                DeviceDescription.Parameter param = this.parList.Items.GetItemByName(var.ID);
                 if (param != null && (var.ID == onlyParName || onlyParName == "") && withoutParName != var.ID)
                 {
                     if (!(bool)param.GetPropertyValue("ReadOnly", this.context, this.devData, this.dictionary, "", 0, false))
                     {
-                        DeviceDescription.Transaction trans = this.transactionsList.Items.GetItemByName(param.TransactionName) as DeviceDescription.Transaction;
+                        DeviceDescription.Transaction trans = this.transactionsList.Items.GetItemByName(param.TransactionName);
                         if (trans != null)
                         {
                             if (trans is DeviceDescription.VvoTransaction)

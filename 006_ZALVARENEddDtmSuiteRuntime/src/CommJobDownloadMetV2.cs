@@ -587,8 +587,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             {
                                 // The tables read back from the lintab function replace the
                                 // top-level LinTabX and LinTabY variables.
-                                devData.Variables["LinTabX"] = (InstanceVariable)lintab.GetTableX();
-                                devData.Variables["LinTabY"] = (InstanceVariable)lintab.GetTableY();
+                                devData.Variables["LinTabX"] = lintab.GetTableX();
+                                devData.Variables["LinTabY"] = lintab.GetTableY();
 
                                 met5Methods = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace) as MetScanPrMethods;
                                 if (lintabNr < met5Methods.LtCount(devData) + 127)

@@ -561,13 +561,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					break;
 
 				case States.doneOk:
-					progress = new ProgressInfo(jobType, "", (int)100, false);
+					progress = new ProgressInfo(jobType, "", 100, false);
 					Success = true;
 					jobDone = true;
 					break;
 
 				case States.doneError:
-					progress = new ProgressInfo(jobType, "", (int)100, false);
+					progress = new ProgressInfo(jobType, "", 100, false);
 					Success = false;
 					jobDone = true;
 					break;

@@ -180,7 +180,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             P3Functions p3Functions = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
                             if (changeCounterLoader.Success)
                             {
-                                changeCounters = (ChangeCounterArrayList)changeCounterLoader.ChangeCounterList;
+                                changeCounters = changeCounterLoader.ChangeCounterList;
                                 // Each counter's expected value starts at its current value. It is
                                 // then raised once for each item group that will really change the
                                 // instrument.
@@ -754,7 +754,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             {
                                 changeCounterLoader.SetModificationDate(devData);
 
-                                CommJobUploadP3.SetStateForUnknownParameter(devData, parList, ((SpecialCommFunctionChangeCounter)changeCounterLoader).ChangeCounterList);
+                                CommJobUploadP3.SetStateForUnknownParameter(devData, parList, changeCounterLoader.ChangeCounterList);
 
                             }
                             state = States.doneOk;

@@ -103,7 +103,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							}
 							else
 							{
-								lastError = "E" + ((SpecialCommFunctions)changeCounterLoader).CommStatus + "\n" + ((SpecialCommFunctions)changeCounterLoader).ErrorMessage;
+								lastError = "E" + changeCounterLoader.CommStatus + "\n" + changeCounterLoader.ErrorMessage;
 								state = States.doneError;
 							}
 						}

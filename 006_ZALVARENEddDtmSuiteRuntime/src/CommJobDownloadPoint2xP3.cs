@@ -112,7 +112,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							if (changeCounterLoader.Success)
 							{
 								// Change Counter sind jetzt auch in der Geräte-Instanz verfügbar
-								changeCounters = ((SpecialCommFunctionChangeCounter)changeCounterLoader).ChangeCounterList;
+								changeCounters = changeCounterLoader.ChangeCounterList;
 								for (int counterNo = 0; counterNo < changeCounters.Count; counterNo++)
 								{ // counter werden auf den aktuellen Stand gesetzt
 									ChangeCounter counter = (ChangeCounter)changeCounters[counterNo];
@@ -126,7 +126,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							}
 							else
 							{
-								lastError = "E" + ((SpecialCommFunctionChangeCounter)changeCounterLoader).CommStatus.ToString() + "\n" + ((SpecialCommFunctionChangeCounter)changeCounterLoader).ErrorMessage;
+								lastError = "E" + changeCounterLoader.CommStatus.ToString() + "\n" + changeCounterLoader.ErrorMessage;
 								state = States.doneError;
 							}
 						}
@@ -306,7 +306,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							if (changeCounterLoader.Success)
 							{
 								// falls der ChangeCounter nicht verfügbar ist, muss der Standardwert geladen werden
-								SpecialCommFunctionChangeCounter chgCounterLoader = (SpecialCommFunctionChangeCounter)changeCounterLoader;
+								SpecialCommFunctionChangeCounter chgCounterLoader = changeCounterLoader;
 								CommJobUploadP3.SetStateForUnknownParameter(devData, parList, chgCounterLoader.ChangeCounterList);
 							}
 							state = States.doneOk;

@@ -346,7 +346,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             deviceState.SetAttribute("valueStr", disFn.CalculateDeviceState(arg).ToString());
             deviceState.SetAttribute("status", ((int)InstanceVariables.InstanceDataStatusTypes.defaultData).ToString());
 
-            UnitList unitList = ((DtmMethodsBase)disFn).GetUnitList(arg);
+            UnitList unitList = disFn.GetUnitList(arg);
             // Runs after all values are read, because a dynamic unit comes from the current value
             // of another entry in the same list.
             foreach (XmlElement variable in dynVarList.SelectNodes("DynValues/DynVal"))
@@ -560,7 +560,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     bool isNotDynUnit = true;
                     if (referencedUnitProperty != null)
                     {
-                        Parameter referencedUnit = parList.Items.GetItemByName(referencedUnitProperty.VariableReference) as Parameter;
+                        Parameter referencedUnit = parList.Items.GetItemByName(referencedUnitProperty.VariableReference);
                         if (referencedUnit != null)
                         {
                             if ((bool)referencedUnit.GetPropertyValue("Dynamic",false))
@@ -585,7 +585,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                         else
                         {
-                            UnitList unitList = ((DtmMethodsBase)fn).GetUnitList(arg);
+                            UnitList unitList = fn.GetUnitList(arg);
                             variable.SetAttribute("unitStr", unitList.Unit(unitCode));
                         }
                     }

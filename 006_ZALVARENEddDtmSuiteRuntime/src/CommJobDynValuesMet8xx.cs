@@ -422,7 +422,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         byte[] bytesIn = comm.GetDataArray(1);
                         // Only byte 0 is used, so the handle is limited to 0..255.
-                        FreezeHandle = (int)bytesIn[0];
+                        FreezeHandle = bytesIn[0];
                         return true;
                     }
                     else
@@ -1399,7 +1399,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                             }
                                             else
                                             {
-                                                string stat = ((DtmMethodsBase)function).GetStatusText(argMethod, DtmMethodsBase.IntParse(element.GetAttribute("valueStr")));
+                                                string stat = function.GetStatusText(argMethod, DtmMethodsBase.IntParse(element.GetAttribute("valueStr")));
                                                 element.SetAttribute("valueStrFm", element.GetAttribute("valueStrFm") + ": " + stat);
                                             }
                                         }
@@ -1437,7 +1437,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                             }
                                             else
                                             {
-                                                string stat = ((DtmMethodsBase)function).GetStatusText(argMethod, DtmMethodsBase.IntParse(element.GetAttribute("valueStr")));
+                                                string stat = function.GetStatusText(argMethod, DtmMethodsBase.IntParse(element.GetAttribute("valueStr")));
                                                 element.SetAttribute("valueStrFm", element.GetAttribute("valueStrFm") + ": " + stat);
                                             }
 

@@ -1882,7 +1882,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                                 node.SetAttribute("valueStrFm", DocumentationUtil.FormattedValue((double)val, int.Parse(node.GetAttribute("formatInfo"))));
                                                 node.SetAttribute("status", "0");
 												node.SetAttribute("unitCode", devData.GetVariable("FbScalingUnitSel", blockType, i+startNr).ValueStr);
-												node.SetAttribute("unitStr", unitList.Unit((int)devData.GetVariable("FbScalingUnitSel", blockType, i+startNr).ValueInt));
+												node.SetAttribute("unitStr", unitList.Unit(devData.GetVariable("FbScalingUnitSel", blockType, i + startNr).ValueInt));
 												node.SetAttribute("name", dictionary.Text("10"));
 											}
 										}	

@@ -558,7 +558,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             {
                                 if (newPar.PropertyList.GetItemByName("ListFunction")!= null)
                                 {
-                                    string valueStr = DocumentationUtil.FormattedVariableValue(name, this.context, devData, (Parameter)newPar, dictionary, 0);
+                                    string valueStr = DocumentationUtil.FormattedVariableValue(name, this.context, devData, newPar, dictionary, 0);
                                     parElement.SetAttribute("valueStrFm", valueStr);
                                 }
                             }
@@ -1363,12 +1363,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // exception.
                         try
                         {
-                           newTime = new DateTime( (int)vvoData[0].GetDataUInt16,
-                                                    (int)vvoData[1].GetDataByte,
-                                                    (int)vvoData[2].GetDataByte,
+                           newTime = new DateTime(vvoData[0].GetDataUInt16,
+                                                    vvoData[1].GetDataByte,
+                                                    vvoData[2].GetDataByte,
                                                     hours,
-                                                    (int)vvoData[4].GetDataByte,
-                                                    (int)vvoData[5].GetDataByte);
+                                                    vvoData[4].GetDataByte,
+                                                    vvoData[5].GetDataByte);
                         }
                         catch
                         {
@@ -1545,12 +1545,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // zero.
                         try
                         {
-                            newTime = new DateTime((int)vvoData[0].GetDataUInt16,
-                                                     (int)vvoData[1].GetDataByte,
-                                                     (int)vvoData[2].GetDataByte,
+                            newTime = new DateTime(vvoData[0].GetDataUInt16,
+                                                     vvoData[1].GetDataByte,
+                                                     vvoData[2].GetDataByte,
                                                      hours,
-                                                     (int)vvoData[4].GetDataByte,
-                                                     (int)vvoData[5].GetDataByte);
+                                                     vvoData[4].GetDataByte,
+                                                     vvoData[5].GetDataByte);
                         }
                         catch
                         {

@@ -992,7 +992,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			var trans = ui.LinkedTransaction;
 			int commIndex = ui.CommIndex;
-			var dataStruct = comm.GetDataStructG3ForTransaction(commIndex, trans as VvoG3Transaction, ui.VvoParameterVersion, ui.SubIndex, false);
+			var dataStruct = comm.GetDataStructG3ForTransaction(commIndex, trans, ui.VvoParameterVersion, ui.SubIndex, false);
 			if (dataStruct == null)
 				return; // error
 			int commState = comm.GetParameterStatus(commIndex);

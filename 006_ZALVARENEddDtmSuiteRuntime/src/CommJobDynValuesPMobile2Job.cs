@@ -259,34 +259,34 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             DtmLibrary.DtmMethodArgument Mda = new DtmLibrary.DtmMethodArgument(devData, context, dictionary);
 
             comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);              // commNr 1
-            comm.AddParameter(++paramCnt, (ushort)CommPacket.vvo.StatusInformation, true, IndexBytes("7,1,0"));
+            comm.AddParameter(++paramCnt, CommPacket.vvo.StatusInformation, true, IndexBytes("7,1,0"));
 
-            comm.AddParameter(++paramCnt, (ushort)CommPacket.vvo.PMobile2EvaModifierStatus, true, IndexBytes("1,1")); //2
-            comm.AddParameter(++paramCnt, (ushort)CommPacket.vvo.PMobile2EvaModifierStatus, true, IndexBytes("1,0"));
+            comm.AddParameter(++paramCnt, CommPacket.vvo.PMobile2EvaModifierStatus, true, IndexBytes("1,1")); //2
+            comm.AddParameter(++paramCnt, CommPacket.vvo.PMobile2EvaModifierStatus, true, IndexBytes("1,0"));
 
-            comm.AddParameter(++paramCnt, (ushort)CommPacket.vvo.SimCardIccid, true, IndexBytes("11, 0"));//4
+            comm.AddParameter(++paramCnt, CommPacket.vvo.SimCardIccid, true, IndexBytes("11, 0"));//4
 
-            comm.AddParameter(++paramCnt, (ushort)CommPacket.vvo.MeasuredValue, true, IndexBytes("15, 0, 1, 0"));//5
-            comm.AddParameter(++paramCnt, (ushort)CommPacket.vvo.ParameterStatus, true, IndexBytes("12, 0, 10"));
+            comm.AddParameter(++paramCnt, CommPacket.vvo.MeasuredValue, true, IndexBytes("15, 0, 1, 0"));//5
+            comm.AddParameter(++paramCnt, CommPacket.vvo.ParameterStatus, true, IndexBytes("12, 0, 10"));
 
 
-            comm.AddParameter(++paramCnt, (ushort)CommPacket.vvo.SimCardIccid, true, IndexBytes("3, 0"));//7
-            comm.AddParameter(++paramCnt, (ushort)CommPacket.vvo.MeasuredValue, true, IndexBytes("0, 0, 1, 0"));//8
+            comm.AddParameter(++paramCnt, CommPacket.vvo.SimCardIccid, true, IndexBytes("3, 0"));//7
+            comm.AddParameter(++paramCnt, CommPacket.vvo.MeasuredValue, true, IndexBytes("0, 0, 1, 0"));//8
 
-            comm.AddParameter(++paramCnt, (ushort)CommPacket.vvo.MeasuredValue, true, IndexBytes("19, 0, 1, 0"));//9
-            comm.AddParameter(++paramCnt, (ushort)CommPacket.vvo.MeasuredValue, true, IndexBytes("18, 0, 1, 0"));//10
-            comm.AddParameter(++paramCnt, (ushort)CommPacket.vvo.MeasuredValue, true, IndexBytes("16, 0, 1, 0"));//11
-            comm.AddParameter(++paramCnt, (ushort)CommPacket.vvo.MeasuredValue, true, IndexBytes("17, 0, 1, 0"));//12
+            comm.AddParameter(++paramCnt, CommPacket.vvo.MeasuredValue, true, IndexBytes("19, 0, 1, 0"));//9
+            comm.AddParameter(++paramCnt, CommPacket.vvo.MeasuredValue, true, IndexBytes("18, 0, 1, 0"));//10
+            comm.AddParameter(++paramCnt, CommPacket.vvo.MeasuredValue, true, IndexBytes("16, 0, 1, 0"));//11
+            comm.AddParameter(++paramCnt, CommPacket.vvo.MeasuredValue, true, IndexBytes("17, 0, 1, 0"));//12
 
-            comm.AddParameter(++paramCnt, (ushort)CommPacket.vvo.MeasuredValue, true, IndexBytes("21, 0, 1, 0"));//13
-            comm.AddParameter(++paramCnt, (ushort)CommPacket.vvo.MeasuredValue, true, IndexBytes("22, 0, 1, 0"));//14
+            comm.AddParameter(++paramCnt, CommPacket.vvo.MeasuredValue, true, IndexBytes("21, 0, 1, 0"));//13
+            comm.AddParameter(++paramCnt, CommPacket.vvo.MeasuredValue, true, IndexBytes("22, 0, 1, 0"));//14
 
-            comm.AddParameter(++paramCnt, (ushort)CommPacket.vvo.IpAddress, true, IndexBytes("0, 0, 1, 0"));//15
+            comm.AddParameter(++paramCnt, CommPacket.vvo.IpAddress, true, IndexBytes("0, 0, 1, 0"));//15
 
-            comm.AddParameter(++paramCnt, (ushort)CommPacket.vvo.ParamModifStorageStatus, true, IndexBytes(""));//16
+            comm.AddParameter(++paramCnt, CommPacket.vvo.ParamModifStorageStatus, true, IndexBytes(""));//16
 
             if (PlicsMobile2Fun.IsCompatibleVersion("D", Mda.Variables))
-                comm.AddParameter(++paramCnt, (ushort)CommPacket.vvo.NetConnectionType, true, IndexBytes("9, 1, 0"));   //17
+                comm.AddParameter(++paramCnt, CommPacket.vvo.NetConnectionType, true, IndexBytes("9, 1, 0"));   //17
         }
 
         // --------------------------------------------------

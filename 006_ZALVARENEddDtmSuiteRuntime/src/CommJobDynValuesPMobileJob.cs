@@ -498,7 +498,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         strNetState = dictionary.Text("user_sId_501");
                         // The colour is written as a decimal integer, so 0xFF0000 becomes
                         // "16711680".
-                        strForeColor = ((int)0xFF0000).ToString();
+                        strForeColor = 0xFF0000.ToString();
                     }
                     else
                     {

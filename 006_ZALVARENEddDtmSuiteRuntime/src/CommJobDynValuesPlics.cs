@@ -657,7 +657,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         int formatInfo = (int)item.GetPropertyValue("FormatInfo", context, devData, null, "", 0, -1);
                         if (formatInfo == -1)
                         {
-                            formatInfo = pm.FormatInfo(ma, (int)unitCode, 0x03);
+                            formatInfo = pm.FormatInfo(ma, unitCode, 0x03);
                         }
                         if (formatInfo >= 0)
                             nNode.SetAttribute("formatInfo", formatInfo.ToString());

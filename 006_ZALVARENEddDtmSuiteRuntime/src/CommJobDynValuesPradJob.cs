@@ -192,7 +192,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // again once communication recovers.
                 XmlDocument resultDoc = new XmlDocument();
                 resultDoc.LoadXml(dynVarList.InnerXml);
-                (resultDoc.DocumentElement as XmlElement).SetAttribute("commError", "1");
+                resultDoc.DocumentElement.SetAttribute("commError", "1");
                 // Every value node one level below each group is blanked, so no stale reading is
                 // shown as current.
                 foreach (XmlNode item in resultDoc.SelectNodes("DynValues/*/*"))

@@ -630,25 +630,25 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     curve.Version = "3";
                     // Axis scale and offset are converted to metres. The curve samples themselves
                     // stay in device units.
-                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(((CurveDataPuls)(readData.PullUpFilteredCurve)).XScale, tempU, (int)UnitTableEnumEaddl2_0.Meter));
+                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(readData.PullUpFilteredCurve.XScale, tempU, (int)UnitTableEnumEaddl2_0.Meter));
                     curve.XScale = tempVal;
 
-                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(((CurveDataPuls)(readData.PullUpFilteredCurve)).XOffset, tempU, (int)UnitTableEnumEaddl2_0.Meter));
+                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(readData.PullUpFilteredCurve.XOffset, tempU, (int)UnitTableEnumEaddl2_0.Meter));
                     curve.XOffset = tempVal;
 
-                    curve.YScale = ((CurveDataPuls)(readData.PullUpFilteredCurve)).YScale;
-                    curve.YOffset = ((CurveDataPuls)(readData.PullUpFilteredCurve)).YOffset;
+                    curve.YScale = readData.PullUpFilteredCurve.YScale;
+                    curve.YOffset = readData.PullUpFilteredCurve.YOffset;
 
                     // referenceposition and reference max ...
-                    filtPos = ((CurveDataPuls)(readData.PullUpFilteredCurve)).ReferenceEchoPosition;
-                    filtMax = ((CurveDataPuls)(readData.PullUpFilteredCurve)).ReferenzechoPositionMax;
+                    filtPos = readData.PullUpFilteredCurve.ReferenceEchoPosition;
+                    filtMax = readData.PullUpFilteredCurve.ReferenzechoPositionMax;
 
                     // The end of the displayed range is one sample step past the last sample,
                     // measured from the negated offset. Example: XOffset -0.2 m, XScale 0.01 m,
                     // 999 samples gives 0.2 + 0.01 * 1000 = 10.2 m. This value is both the range
                     // end and the BlockDistanceM item.
-                    double bereichseingrenzungEnd = (-curve.XOffset) + curve.XScale * (((CurveDataPuls)(readData.PullUpFilteredCurve)).Uncompressed.Length + 1);
-                    curve.CurveData = ((CurveDataPuls)(readData.PullUpFilteredCurve)).Uncompressed;
+                    double bereichseingrenzungEnd = (-curve.XOffset) + curve.XScale * (readData.PullUpFilteredCurve.Uncompressed.Length + 1);
+                    curve.CurveData = readData.PullUpFilteredCurve.Uncompressed;
                     curve.Status = CurveDataP3.CurveStates.valid;
                     curve.BereichseingrenzungStart = -curve.XOffset;
                     curve.BereichseingrenzungEnd = bereichseingrenzungEnd;
@@ -671,18 +671,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     for (int i = 0; i < readData.EchoList.EchoCount; i++)
                     {
                         EchoDataElementP3 item = new EchoDataElementP3();
-                        item.IdNr = (int)readData.EchoList.Items[i].Id;
-                        tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(((EchoDataPuls)(readData.EchoList)).Items[i].Start, tempU, (int)UnitTableEnumEaddl2_0.Meter));
+                        item.IdNr = readData.EchoList.Items[i].Id;
+                        tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(readData.EchoList.Items[i].Start, tempU, (int)UnitTableEnumEaddl2_0.Meter));
                         item.Anfang = tempVal;
-                        tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(((EchoDataPuls)(readData.EchoList)).Items[i].Length, tempU, (int)UnitTableEnumEaddl2_0.Meter));
+                        tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(readData.EchoList.Items[i].Length, tempU, (int)UnitTableEnumEaddl2_0.Meter));
                         item.Laenge = tempVal;
-                        tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(((EchoDataPuls)(readData.EchoList)).Items[i].Distance, tempU, (int)UnitTableEnumEaddl2_0.Meter));
+                        tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(readData.EchoList.Items[i].Distance, tempU, (int)UnitTableEnumEaddl2_0.Meter));
                         item.Ort = tempVal;
-                        item.Stoerechow = ((EchoDataPuls)(readData.EchoList)).Items[i].FalseEchoProb;
-                        item.Amplitude = ((EchoDataPuls)(readData.EchoList)).Items[i].Amplitude;
-                        item.Messsicherheit = ((EchoDataPuls)(readData.EchoList)).Items[i].SignalReliability;
-                        item.Mobilitaet = ((EchoDataPuls)(readData.EchoList)).Items[i].Mobility;
-                        item.Fuellstandsw = ((EchoDataPuls)(readData.EchoList)).Items[i].LevelEchoProbability;
+                        item.Stoerechow = readData.EchoList.Items[i].FalseEchoProb;
+                        item.Amplitude = readData.EchoList.Items[i].Amplitude;
+                        item.Messsicherheit = readData.EchoList.Items[i].SignalReliability;
+                        item.Mobilitaet = readData.EchoList.Items[i].Mobility;
+                        item.Fuellstandsw = readData.EchoList.Items[i].LevelEchoProbability;
                         echoData[i] = item;
                     }
                     echoList.EchoDatenP3 = echoData;
@@ -696,22 +696,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     addCurveData.Referenceposition = tempVal;
                     tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(filtMax, tempU, (int)UnitTableEnumEaddl2_0.Meter));
                     addCurveData.ReferenceMaxPosition = tempVal;
-                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(((AdditionalInformationEchoCurvePuls)(readData.AddCurveData)).Distance, tempU, (int)UnitTableEnumEaddl2_0.Meter));
+                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(readData.AddCurveData.Distance, tempU, (int)UnitTableEnumEaddl2_0.Meter));
                     addCurveData.Distance = tempVal;
-                    addCurveData.DistanceStatus = ((AdditionalInformationEchoCurvePuls)(readData.AddCurveData)).DistanceStatus;
-                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(((AdditionalInformationEchoCurvePuls)(readData.AddCurveData)).FocusRangeEnd, tempU, (int)UnitTableEnumEaddl2_0.Meter));
+                    addCurveData.DistanceStatus = readData.AddCurveData.DistanceStatus;
+                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(readData.AddCurveData.FocusRangeEnd, tempU, (int)UnitTableEnumEaddl2_0.Meter));
                     addCurveData.FocusRangeEnd = tempVal;
-                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(((AdditionalInformationEchoCurvePuls)(readData.AddCurveData)).FocusRangeStart, tempU, (int)UnitTableEnumEaddl2_0.Meter));
+                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(readData.AddCurveData.FocusRangeStart, tempU, (int)UnitTableEnumEaddl2_0.Meter));
                     addCurveData.FocusRangeStart = tempVal;
-                    addCurveData.LevelEchoId = ((AdditionalInformationEchoCurvePuls)(readData.AddCurveData)).LevelEchoId;
-                    addCurveData.LevelEchoStatus = ((AdditionalInformationEchoCurvePuls)(readData.AddCurveData)).LevelEchoStatus;
-                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(((AdditionalInformationEchoCurvePuls)(readData.AddCurveData)).MaxAdjustment, tempU, (int)UnitTableEnumEaddl2_0.Meter));
+                    addCurveData.LevelEchoId = readData.AddCurveData.LevelEchoId;
+                    addCurveData.LevelEchoStatus = readData.AddCurveData.LevelEchoStatus;
+                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(readData.AddCurveData.MaxAdjustment, tempU, (int)UnitTableEnumEaddl2_0.Meter));
                     addCurveData.MaxAdjustment = tempVal;
-                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(((AdditionalInformationEchoCurvePuls)(readData.AddCurveData)).MinAdjustment, tempU, (int)UnitTableEnumEaddl2_0.Meter));
+                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(readData.AddCurveData.MinAdjustment, tempU, (int)UnitTableEnumEaddl2_0.Meter));
                     addCurveData.MinAdjustment = tempVal;
-                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(((AdditionalInformationEchoCurvePuls)(readData.AddCurveData)).VesselHeight, tempU, (int)UnitTableEnumEaddl2_0.Meter));
+                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(readData.AddCurveData.VesselHeight, tempU, (int)UnitTableEnumEaddl2_0.Meter));
                     addCurveData.VesselHeight = tempVal;
-                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(((AdditionalInformationEchoCurvePuls)(readData.AddCurveData)).AddRange, tempU, (int)UnitTableEnumEaddl2_0.Meter));
+                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(readData.AddCurveData.AddRange, tempU, (int)UnitTableEnumEaddl2_0.Meter));
                     addCurveData.AddRange = tempVal;
                     es[blockCnt].Items[(int)EchoShot.EchoShotItems.AdditionalInformationEchoCurve] = new EchoShotItem(
                         EchoShot.EchoShotItems.AdditionalInformationEchoCurve, addCurveData.Serialize());
@@ -899,22 +899,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     for (int i = 0; i < readData.EchoList.EchoCount; i++)
                     {
                         EchoDataElementP3 item = new EchoDataElementP3();
-                        item.IdNr = (int)readData.EchoList.Items[i].Id;
+                        item.IdNr = readData.EchoList.Items[i].Id;
                         tempVal = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(
-                            ((EchoDataFlex)(readData.EchoList)).Items[i].Start, tempU, (int)UnitTableEnumEaddl2_0.Meter);
+                            readData.EchoList.Items[i].Start, tempU, (int)UnitTableEnumEaddl2_0.Meter);
                         item.Anfang = tempVal;
                         tempVal = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(
-                            ((EchoDataFlex)(readData.EchoList)).Items[i].Length, tempU, (int)UnitTableEnumEaddl2_0.Meter);
+                            readData.EchoList.Items[i].Length, tempU, (int)UnitTableEnumEaddl2_0.Meter);
                         item.Laenge = tempVal;
                         tempVal = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(
-                            ((EchoDataFlex)(readData.EchoList)).Items[i].Distance, tempU, (int)UnitTableEnumEaddl2_0.Meter);
+                            readData.EchoList.Items[i].Distance, tempU, (int)UnitTableEnumEaddl2_0.Meter);
                         item.Ort = tempVal; 
                         // Flex amplitude and reliability arrive scaled by 1000. Example: 12345
                         // becomes 12.345. The pulse and FMCW paths copy them unchanged.
-                        item.Amplitude = ((EchoDataFlex)(readData.EchoList)).Items[i].Amplitude / 1000f;
-                        item.Messsicherheit = ((EchoDataFlex)(readData.EchoList)).Items[i].SignalReliability / 1000f;
-                        item.Mobilitaet = ((EchoDataFlex)(readData.EchoList)).Items[i].Mobility;
-                        item.Fuellstandsw = ((EchoDataFlex)(readData.EchoList)).Items[i].LevelEchoProbability;
+                        item.Amplitude = readData.EchoList.Items[i].Amplitude / 1000f;
+                        item.Messsicherheit = readData.EchoList.Items[i].SignalReliability / 1000f;
+                        item.Mobilitaet = readData.EchoList.Items[i].Mobility;
+                        item.Fuellstandsw = readData.EchoList.Items[i].LevelEchoProbability;
                         echoData[i] = item;
                     }
                     echoList.EchoDatenP3 = echoData;
@@ -926,51 +926,51 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     AdditionalInformationEchoCurveP3Flex addCurveData = new AdditionalInformationEchoCurveP3Flex();
 
                     tempVal = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(
-                        ((AdditionalInformationEchoCurveFlex)(readData.AddCurveData)).AbgleichMinGesamtfuellstand, tempU, (int)UnitTableEnumEaddl2_0.Meter);
+                        readData.AddCurveData.AbgleichMinGesamtfuellstand, tempU, (int)UnitTableEnumEaddl2_0.Meter);
                     addCurveData.AbgleichMinGesamtfuellstand = tempVal;
                     tempVal = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(
-                        ((AdditionalInformationEchoCurveFlex)(readData.AddCurveData)).AbgleichMaxGesamtfuellstand, tempU, (int)UnitTableEnumEaddl2_0.Meter);
+                        readData.AddCurveData.AbgleichMaxGesamtfuellstand, tempU, (int)UnitTableEnumEaddl2_0.Meter);
                     addCurveData.AbgleichMaxGesamtfuellstand = tempVal;
-                    addCurveData.EchoStatusGesamtfuellstand = ((AdditionalInformationEchoCurveFlex)(readData.AddCurveData)).EchoStatusGesamtfuellstand;
-                    addCurveData.EchoIDGesamtfuellstand = ((AdditionalInformationEchoCurveFlex)(readData.AddCurveData)).EchoIDGesamtfuellstand;
+                    addCurveData.EchoStatusGesamtfuellstand = readData.AddCurveData.EchoStatusGesamtfuellstand;
+                    addCurveData.EchoIDGesamtfuellstand = readData.AddCurveData.EchoIDGesamtfuellstand;
                     tempVal = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(
-                        ((AdditionalInformationEchoCurveFlex)(readData.AddCurveData)).MesswertGesamtfuellstand, tempU, (int)UnitTableEnumEaddl2_0.Meter);
+                        readData.AddCurveData.MesswertGesamtfuellstand, tempU, (int)UnitTableEnumEaddl2_0.Meter);
                     addCurveData.MesswertGesamtfuellstand = tempVal;
-                    addCurveData.MesswertstatusGesamtfuellstand = ((AdditionalInformationEchoCurveFlex)(readData.AddCurveData)).MesswertstatusGesamtfuellstand;
+                    addCurveData.MesswertstatusGesamtfuellstand = readData.AddCurveData.MesswertstatusGesamtfuellstand;
 
                     tempVal = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(
-                        ((AdditionalInformationEchoCurveFlex)(readData.AddCurveData)).FokussierbereichAnfang, tempU, (int)UnitTableEnumEaddl2_0.Meter);
+                        readData.AddCurveData.FokussierbereichAnfang, tempU, (int)UnitTableEnumEaddl2_0.Meter);
                     addCurveData.FokussierbereichAnfang = tempVal;
                     tempVal = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(
-                        ((AdditionalInformationEchoCurveFlex)(readData.AddCurveData)).FokussierbereichEnde, tempU, (int)UnitTableEnumEaddl2_0.Meter);
+                        readData.AddCurveData.FokussierbereichEnde, tempU, (int)UnitTableEnumEaddl2_0.Meter);
                     addCurveData.FokussierbereichEnde = tempVal;
                     tempVal = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(
-                        ((AdditionalInformationEchoCurveFlex)(readData.AddCurveData)).AbgleichMinTrennschicht, tempU, (int)UnitTableEnumEaddl2_0.Meter);
+                        readData.AddCurveData.AbgleichMinTrennschicht, tempU, (int)UnitTableEnumEaddl2_0.Meter);
                     addCurveData.AbgleichMinTrennschicht = tempVal;
                     tempVal = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(
-                        ((AdditionalInformationEchoCurveFlex)(readData.AddCurveData)).AbgleichMaxTrennschicht, tempU, (int)UnitTableEnumEaddl2_0.Meter);
+                        readData.AddCurveData.AbgleichMaxTrennschicht, tempU, (int)UnitTableEnumEaddl2_0.Meter);
                     addCurveData.AbgleichMaxTrennschicht = tempVal;
-                    addCurveData.EchoStatusTrennschicht = ((AdditionalInformationEchoCurveFlex)(readData.AddCurveData)).EchoStatusTrennschicht;
-                    addCurveData.EchoIDTrennschicht = ((AdditionalInformationEchoCurveFlex)(readData.AddCurveData)).EchoIDTrennschicht;
+                    addCurveData.EchoStatusTrennschicht = readData.AddCurveData.EchoStatusTrennschicht;
+                    addCurveData.EchoIDTrennschicht = readData.AddCurveData.EchoIDTrennschicht;
                     tempVal = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(
-                        ((AdditionalInformationEchoCurveFlex)(readData.AddCurveData)).MesswertTrennschicht, tempU, (int)UnitTableEnumEaddl2_0.Meter);
+                        readData.AddCurveData.MesswertTrennschicht, tempU, (int)UnitTableEnumEaddl2_0.Meter);
                     addCurveData.MesswertTrennschicht = tempVal;
-                    addCurveData.MesswertstatusTrennschicht = ((AdditionalInformationEchoCurveFlex)(readData.AddCurveData)).MesswertstatusTrennschicht;
+                    addCurveData.MesswertstatusTrennschicht = readData.AddCurveData.MesswertstatusTrennschicht;
                     tempVal = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(
-                        ((AdditionalInformationEchoCurveFlex)(readData.AddCurveData)).FokussierbereichTrennschichtAnfang, tempU, (int)UnitTableEnumEaddl2_0.Meter);
+                        readData.AddCurveData.FokussierbereichTrennschichtAnfang, tempU, (int)UnitTableEnumEaddl2_0.Meter);
                     addCurveData.FokussierbereichTrennschichtAnfang = tempVal;
                     tempVal = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(
-                        ((AdditionalInformationEchoCurveFlex)(readData.AddCurveData)).FokussierbereichTrennschichtEnde, tempU, (int)UnitTableEnumEaddl2_0.Meter);
+                        readData.AddCurveData.FokussierbereichTrennschichtEnde, tempU, (int)UnitTableEnumEaddl2_0.Meter);
                     addCurveData.FokussierbereichTrennschichtEnde = tempVal;
                     tempVal = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(
-                        ((AdditionalInformationEchoCurveFlex)(readData.AddCurveData)).SicherheitAmSondenende, tempU, (int)UnitTableEnumEaddl2_0.Meter);
+                        readData.AddCurveData.SicherheitAmSondenende, tempU, (int)UnitTableEnumEaddl2_0.Meter);
                     addCurveData.SicherheitAmSondenende = tempVal;
                     tempVal = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(
-                        ((AdditionalInformationEchoCurveFlex)(readData.AddCurveData)).SondenLaenge, tempU, (int)UnitTableEnumEaddl2_0.Meter);
+                        readData.AddCurveData.SondenLaenge, tempU, (int)UnitTableEnumEaddl2_0.Meter);
                     addCurveData.SondenLaenge = tempVal;
-                    addCurveData.TrennschichtAktiv = ((AdditionalInformationEchoCurveFlex)(readData.AddCurveData)).TrennschichtAktiv;
+                    addCurveData.TrennschichtAktiv = readData.AddCurveData.TrennschichtAktiv;
                     tempVal = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(
-                        ((AdditionalInformationEchoCurveFlex)(readData.AddCurveData)).EndeWirksameStoersignalausblendung, tempU, (int)UnitTableEnumEaddl2_0.Meter);
+                        readData.AddCurveData.EndeWirksameStoersignalausblendung, tempU, (int)UnitTableEnumEaddl2_0.Meter);
                     addCurveData.EndeWirksameStoersignalausblendung = tempVal;
 
                     // Abgleichwerte aus den Geraetevariablen in Meter umrechnen
@@ -1149,21 +1149,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     CurveDataP3 curve = new CurveDataP3(CurveDataP3.CurveTypesP3.echo);
                     curve.Version = "3";
                     tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(
-                        ((CurveDataPuls)(readData.PullUpFilteredCurve)).XScale, tempU, (int)UnitTableEnumEaddl2_0.Meter));
+                        readData.PullUpFilteredCurve.XScale, tempU, (int)UnitTableEnumEaddl2_0.Meter));
                     curve.XScale = tempVal;
                     tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(
-                        ((CurveDataPuls)(readData.PullUpFilteredCurve)).XOffset, tempU, (int)UnitTableEnumEaddl2_0.Meter));
+                        readData.PullUpFilteredCurve.XOffset, tempU, (int)UnitTableEnumEaddl2_0.Meter));
                     curve.XOffset = tempVal;
-                    curve.YScale = ((CurveDataPuls)(readData.PullUpFilteredCurve)).YScale;
-                    curve.YOffset = ((CurveDataPuls)(readData.PullUpFilteredCurve)).YOffset;
+                    curve.YScale = readData.PullUpFilteredCurve.YScale;
+                    curve.YOffset = readData.PullUpFilteredCurve.YOffset;
 
                     // referenceposition and reference max ...
-                    filtPos = ((CurveDataPuls)(readData.PullUpFilteredCurve)).ReferenceEchoPosition;
-                    filtMax = ((CurveDataPuls)(readData.PullUpFilteredCurve)).ReferenzechoPositionMax;
+                    filtPos = readData.PullUpFilteredCurve.ReferenceEchoPosition;
+                    filtMax = readData.PullUpFilteredCurve.ReferenzechoPositionMax;
                     // Range end, computed the same way as for the pulse curve: -XOffset + XScale *
                     // (sample count + 1).
-                    double bereichseingrenzungEnd = (-curve.XOffset) + curve.XScale * (((CurveDataPuls)(readData.PullUpFilteredCurve)).Uncompressed.Length + 1);
-                    curve.CurveData = ((CurveDataPuls)(readData.PullUpFilteredCurve)).Uncompressed;
+                    double bereichseingrenzungEnd = (-curve.XOffset) + curve.XScale * (readData.PullUpFilteredCurve.Uncompressed.Length + 1);
+                    curve.CurveData = readData.PullUpFilteredCurve.Uncompressed;
                     curve.Status = CurveDataP3.CurveStates.valid;
                     curve.BereichseingrenzungStart = -curve.XOffset;
                     curve.BereichseingrenzungEnd = bereichseingrenzungEnd;
@@ -1184,18 +1184,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     for (int i = 0; i < readData.EchoList.EchoCount; i++)
                     {
                         EchoDataElementP3 item = new EchoDataElementP3();
-                        item.IdNr = (int)readData.EchoList.Items[i].Id;
-                        tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(((EchoDataPuls)(readData.EchoList)).Items[i].Start, tempU, (int)UnitTableEnumEaddl2_0.Meter));
+                        item.IdNr = readData.EchoList.Items[i].Id;
+                        tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(readData.EchoList.Items[i].Start, tempU, (int)UnitTableEnumEaddl2_0.Meter));
                         item.Anfang = tempVal;
-                        tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(((EchoDataPuls)(readData.EchoList)).Items[i].Length, tempU, (int)UnitTableEnumEaddl2_0.Meter));
+                        tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(readData.EchoList.Items[i].Length, tempU, (int)UnitTableEnumEaddl2_0.Meter));
                         item.Laenge = tempVal;
-                        tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(((EchoDataPuls)(readData.EchoList)).Items[i].Distance, tempU, (int)UnitTableEnumEaddl2_0.Meter));
+                        tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(readData.EchoList.Items[i].Distance, tempU, (int)UnitTableEnumEaddl2_0.Meter));
                         item.Ort = tempVal;
-                        item.Stoerechow = ((EchoDataPuls)(readData.EchoList)).Items[i].FalseEchoProb;
-                        item.Amplitude = ((EchoDataPuls)(readData.EchoList)).Items[i].Amplitude;
-                        item.Messsicherheit = ((EchoDataPuls)(readData.EchoList)).Items[i].SignalReliability;
-                        item.Mobilitaet = ((EchoDataPuls)(readData.EchoList)).Items[i].Mobility;
-                        item.Fuellstandsw = ((EchoDataPuls)(readData.EchoList)).Items[i].LevelEchoProbability;
+                        item.Stoerechow = readData.EchoList.Items[i].FalseEchoProb;
+                        item.Amplitude = readData.EchoList.Items[i].Amplitude;
+                        item.Messsicherheit = readData.EchoList.Items[i].SignalReliability;
+                        item.Mobilitaet = readData.EchoList.Items[i].Mobility;
+                        item.Fuellstandsw = readData.EchoList.Items[i].LevelEchoProbability;
                         echoData[i] = item;
                     }
                     echoList.EchoDatenP3 = echoData;
@@ -1209,22 +1209,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     addCurveData.Referenceposition = tempVal;
                     tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(filtMax, tempU, (int)UnitTableEnumEaddl2_0.Meter));
                     addCurveData.ReferenceMaxPosition = tempVal;
-                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(((AdditionalInformationEchoCurvePuls)(readData.AddCurveData)).Distance, tempU, (int)UnitTableEnumEaddl2_0.Meter));
+                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(readData.AddCurveData.Distance, tempU, (int)UnitTableEnumEaddl2_0.Meter));
                     addCurveData.Distance = tempVal;
-                    addCurveData.DistanceStatus = ((AdditionalInformationEchoCurvePuls)(readData.AddCurveData)).DistanceStatus;
-                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(((AdditionalInformationEchoCurvePuls)(readData.AddCurveData)).FocusRangeEnd, tempU, (int)UnitTableEnumEaddl2_0.Meter));
+                    addCurveData.DistanceStatus = readData.AddCurveData.DistanceStatus;
+                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(readData.AddCurveData.FocusRangeEnd, tempU, (int)UnitTableEnumEaddl2_0.Meter));
                     addCurveData.FocusRangeEnd = tempVal;
-                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(((AdditionalInformationEchoCurvePuls)(readData.AddCurveData)).FocusRangeStart, tempU, (int)UnitTableEnumEaddl2_0.Meter));
+                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(readData.AddCurveData.FocusRangeStart, tempU, (int)UnitTableEnumEaddl2_0.Meter));
                     addCurveData.FocusRangeStart = tempVal;
-                    addCurveData.LevelEchoId = ((AdditionalInformationEchoCurvePuls)(readData.AddCurveData)).LevelEchoId;
-                    addCurveData.LevelEchoStatus = ((AdditionalInformationEchoCurvePuls)(readData.AddCurveData)).LevelEchoStatus;
-                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(((AdditionalInformationEchoCurvePuls)(readData.AddCurveData)).MaxAdjustment, tempU, (int)UnitTableEnumEaddl2_0.Meter));
+                    addCurveData.LevelEchoId = readData.AddCurveData.LevelEchoId;
+                    addCurveData.LevelEchoStatus = readData.AddCurveData.LevelEchoStatus;
+                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(readData.AddCurveData.MaxAdjustment, tempU, (int)UnitTableEnumEaddl2_0.Meter));
                     addCurveData.MaxAdjustment = tempVal;
-                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(((AdditionalInformationEchoCurvePuls)(readData.AddCurveData)).MinAdjustment, tempU, (int)UnitTableEnumEaddl2_0.Meter));
+                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(readData.AddCurveData.MinAdjustment, tempU, (int)UnitTableEnumEaddl2_0.Meter));
                     addCurveData.MinAdjustment = tempVal;
-                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(((AdditionalInformationEchoCurvePuls)(readData.AddCurveData)).VesselHeight, tempU, (int)UnitTableEnumEaddl2_0.Meter));
+                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(readData.AddCurveData.VesselHeight, tempU, (int)UnitTableEnumEaddl2_0.Meter));
                     addCurveData.VesselHeight = tempVal;
-                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(((AdditionalInformationEchoCurvePuls)(readData.AddCurveData)).AddRange, tempU, (int)UnitTableEnumEaddl2_0.Meter));
+                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(readData.AddCurveData.AddRange, tempU, (int)UnitTableEnumEaddl2_0.Meter));
                     addCurveData.AddRange = tempVal;
                     es[blockCnt].Items[(int)EchoShot.EchoShotItems.AdditionalInformationEchoCurve] = new EchoShotItem(
                         EchoShot.EchoShotItems.AdditionalInformationEchoCurve, addCurveData.Serialize());
@@ -1367,22 +1367,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     CurveDataP3 curve = new CurveDataP3(CurveDataP3.CurveTypesP3.echo);
                     curve.Version = "3";
 
-                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(((CurveDataPuls)(readData.PullUpFilteredCurve)).XScale, tempU, (int)UnitTableEnumEaddl2_0.Meter));
+                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(readData.PullUpFilteredCurve.XScale, tempU, (int)UnitTableEnumEaddl2_0.Meter));
                     curve.XScale = tempVal;
 
-                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(((CurveDataPuls)(readData.PullUpFilteredCurve)).XOffset, tempU, (int)UnitTableEnumEaddl2_0.Meter));
+                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(readData.PullUpFilteredCurve.XOffset, tempU, (int)UnitTableEnumEaddl2_0.Meter));
                     curve.XOffset = tempVal;
 
-                    curve.YScale = ((CurveDataPuls)(readData.PullUpFilteredCurve)).YScale;
-                    curve.YOffset = ((CurveDataPuls)(readData.PullUpFilteredCurve)).YOffset;
+                    curve.YScale = readData.PullUpFilteredCurve.YScale;
+                    curve.YOffset = readData.PullUpFilteredCurve.YOffset;
 
                     // referenceposition and reference max ...
-                    filtPos = ((CurveDataPuls)(readData.PullUpFilteredCurve)).ReferenceEchoPosition;
-                    filtMax = ((CurveDataPuls)(readData.PullUpFilteredCurve)).ReferenzechoPositionMax;
+                    filtPos = readData.PullUpFilteredCurve.ReferenceEchoPosition;
+                    filtMax = readData.PullUpFilteredCurve.ReferenzechoPositionMax;
                     // Range end, computed the same way as for the pulse curve: -XOffset + XScale *
                     // (sample count + 1).
-                    double bereichseingrenzungEnd = (-curve.XOffset) + curve.XScale * (((CurveDataPuls)(readData.PullUpFilteredCurve)).Uncompressed.Length + 1);
-                    curve.CurveData = ((CurveDataPuls)(readData.PullUpFilteredCurve)).Uncompressed;
+                    double bereichseingrenzungEnd = (-curve.XOffset) + curve.XScale * (readData.PullUpFilteredCurve.Uncompressed.Length + 1);
+                    curve.CurveData = readData.PullUpFilteredCurve.Uncompressed;
                     curve.Status = CurveDataP3.CurveStates.valid;
                     curve.BereichseingrenzungStart = -curve.XOffset;
                     curve.BereichseingrenzungEnd = bereichseingrenzungEnd;
@@ -1403,18 +1403,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     for (int i = 0; i < readData.EchoList.EchoCount; i++)
                     {
                         EchoDataElementP3 item = new EchoDataElementP3();
-                        item.IdNr = (int)readData.EchoList.Items[i].Id;
-                        tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(((EchoDataPuls)(readData.EchoList)).Items[i].Start, tempU, (int)UnitTableEnumEaddl2_0.Meter));
+                        item.IdNr = readData.EchoList.Items[i].Id;
+                        tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(readData.EchoList.Items[i].Start, tempU, (int)UnitTableEnumEaddl2_0.Meter));
                         item.Anfang = tempVal;
-                        tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(((EchoDataPuls)(readData.EchoList)).Items[i].Length, tempU, (int)UnitTableEnumEaddl2_0.Meter));
+                        tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(readData.EchoList.Items[i].Length, tempU, (int)UnitTableEnumEaddl2_0.Meter));
                         item.Laenge = tempVal;
-                        tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(((EchoDataPuls)(readData.EchoList)).Items[i].Distance, tempU, (int)UnitTableEnumEaddl2_0.Meter));
+                        tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(readData.EchoList.Items[i].Distance, tempU, (int)UnitTableEnumEaddl2_0.Meter));
                         item.Ort = tempVal;
-                        item.Stoerechow = ((EchoDataPuls)(readData.EchoList)).Items[i].FalseEchoProb;
-                        item.Amplitude = ((EchoDataPuls)(readData.EchoList)).Items[i].Amplitude;
-                        item.Messsicherheit = ((EchoDataPuls)(readData.EchoList)).Items[i].SignalReliability;
-                        item.Mobilitaet = ((EchoDataPuls)(readData.EchoList)).Items[i].Mobility;
-                        item.Fuellstandsw = ((EchoDataPuls)(readData.EchoList)).Items[i].LevelEchoProbability;
+                        item.Stoerechow = readData.EchoList.Items[i].FalseEchoProb;
+                        item.Amplitude = readData.EchoList.Items[i].Amplitude;
+                        item.Messsicherheit = readData.EchoList.Items[i].SignalReliability;
+                        item.Mobilitaet = readData.EchoList.Items[i].Mobility;
+                        item.Fuellstandsw = readData.EchoList.Items[i].LevelEchoProbability;
                         echoData[i] = item;
                     }
                     echoList.EchoDatenP3 = echoData;
@@ -1428,22 +1428,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     addCurveData.Referenceposition = tempVal;
                     tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(filtMax, tempU, (int)UnitTableEnumEaddl2_0.Meter));
                     addCurveData.ReferenceMaxPosition = tempVal;
-                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(((AdditionalInformationEchoCurvePuls)(readData.AddCurveData)).Distance, tempU, (int)UnitTableEnumEaddl2_0.Meter));
+                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(readData.AddCurveData.Distance, tempU, (int)UnitTableEnumEaddl2_0.Meter));
                     addCurveData.Distance = tempVal;
-                    addCurveData.DistanceStatus = ((AdditionalInformationEchoCurvePuls)(readData.AddCurveData)).DistanceStatus;
-                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(((AdditionalInformationEchoCurvePuls)(readData.AddCurveData)).FocusRangeEnd, tempU, (int)UnitTableEnumEaddl2_0.Meter));
+                    addCurveData.DistanceStatus = readData.AddCurveData.DistanceStatus;
+                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(readData.AddCurveData.FocusRangeEnd, tempU, (int)UnitTableEnumEaddl2_0.Meter));
                     addCurveData.FocusRangeEnd = tempVal;
-                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(((AdditionalInformationEchoCurvePuls)(readData.AddCurveData)).FocusRangeStart, tempU, (int)UnitTableEnumEaddl2_0.Meter));
+                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(readData.AddCurveData.FocusRangeStart, tempU, (int)UnitTableEnumEaddl2_0.Meter));
                     addCurveData.FocusRangeStart = tempVal;
-                    addCurveData.LevelEchoId = ((AdditionalInformationEchoCurvePuls)(readData.AddCurveData)).LevelEchoId;
-                    addCurveData.LevelEchoStatus = ((AdditionalInformationEchoCurvePuls)(readData.AddCurveData)).LevelEchoStatus;
-                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(((AdditionalInformationEchoCurvePuls)(readData.AddCurveData)).MaxAdjustment, tempU, (int)UnitTableEnumEaddl2_0.Meter));
+                    addCurveData.LevelEchoId = readData.AddCurveData.LevelEchoId;
+                    addCurveData.LevelEchoStatus = readData.AddCurveData.LevelEchoStatus;
+                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(readData.AddCurveData.MaxAdjustment, tempU, (int)UnitTableEnumEaddl2_0.Meter));
                     addCurveData.MaxAdjustment = tempVal;
-                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(((AdditionalInformationEchoCurvePuls)(readData.AddCurveData)).MinAdjustment, tempU, (int)UnitTableEnumEaddl2_0.Meter));
+                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(readData.AddCurveData.MinAdjustment, tempU, (int)UnitTableEnumEaddl2_0.Meter));
                     addCurveData.MinAdjustment = tempVal;
-                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(((AdditionalInformationEchoCurvePuls)(readData.AddCurveData)).VesselHeight, tempU, (int)UnitTableEnumEaddl2_0.Meter));
+                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(readData.AddCurveData.VesselHeight, tempU, (int)UnitTableEnumEaddl2_0.Meter));
                     addCurveData.VesselHeight = tempVal;
-                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(((AdditionalInformationEchoCurvePuls)(readData.AddCurveData)).AddRange, tempU, (int)UnitTableEnumEaddl2_0.Meter));
+                    tempVal = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(readData.AddCurveData.AddRange, tempU, (int)UnitTableEnumEaddl2_0.Meter));
                     addCurveData.AddRange = tempVal;
                     es[blockCnt].Items[(int)EchoShot.EchoShotItems.AdditionalInformationEchoCurve] = new EchoShotItem(
                         EchoShot.EchoShotItems.AdditionalInformationEchoCurve, addCurveData.Serialize());
@@ -1766,7 +1766,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     data[0] = new CommPacket.VvoStructElement("StartTime_s", "ULONG", 0);
                     // The StartTime_s 0 to StopTime_s 4294967294 window (0xFFFFFFFE, one below the
                     // ULONG maximum) requests every stored curve regardless of time.
-                    data[1] = new CommPacket.VvoStructElement("StopTime_s", "ULONG", (uint)4294967294);
+                    data[1] = new CommPacket.VvoStructElement("StopTime_s", "ULONG", 4294967294);
                     data[2] = new CommPacket.VvoStructElement("PacketSize", "UWORD", this.packetSize);
                     // gui_Id is a random value of 1 to 65534 chosen for this job. The same value
                     // is sent with the load request, setPacketPointer and transmissionFinished, so

@@ -2132,7 +2132,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 									singleEcho.Stoer = Int32.Parse(comm.GetStructDataString(i, 4));
 									// Ort is the midpoint of the zone. For example start 100 and
 									// end 140 give 120.
-									singleEcho.Ort = ((double) singleEcho.Anfang + (double) singleEcho.Ende)/2;
+									singleEcho.Ort = (singleEcho.Anfang + (double) singleEcho.Ende)/2;
 									cntCr++;
 								}
 							}
@@ -2805,7 +2805,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								singleEcho.Ende = Int32.Parse(comm.GetStructDataString(i, 2));
 								singleEcho.IdNr = Int32.Parse(comm.GetStructDataString(i, 0));
 								singleEcho.Stoer = Int32.Parse(comm.GetStructDataString(i, 4));
-								singleEcho.Ort = ((double) singleEcho.Anfang + (double) singleEcho.Ende)/2;
+								singleEcho.Ort = (singleEcho.Anfang + (double) singleEcho.Ende)/2;
 								cntCr++;
 							}
 						}

@@ -668,7 +668,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					{
 						// Progress for the upload step is (packetNo+1)/(Count+1), so it never
 						// reaches 1.0 inside this step; with 4 packets the last one reports 4/5.
-						progress = progressData.GetProgressInfo((int)state, (double)(packetNo+1)/(double)(curvePacketCount.Count+1), jobType);
+						progress = progressData.GetProgressInfo((int)state, (packetNo + 1) / (double)(curvePacketCount.Count+1), jobType);
 						commStatus = comm.GetCommStatus();
 						if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
 						{
@@ -1108,7 +1108,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				for (int i = 0; i < reader.EchoList.EchoCount; i++)
 				{
 					echoElementSingle = new EchoDataElementP3();
-					echoElementSingle.IdNr = (int)reader.EchoList.Items[i].Id;
+					echoElementSingle.IdNr = reader.EchoList.Items[i].Id;
 					conversionValue = reader.EchoList.Items[i].Start;
 					echoElementSingle.Anfang = conversionValue;
 					conversionValue = reader.EchoList.Items[i].Length;
@@ -1246,7 +1246,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				for (int i = 0; i < echoListData.EchoCount; i++)
 				{
 					EchoDataElementP3 item = new EchoDataElementP3();
-					item.IdNr = (int)echoListData.Items[i].Id;
+					item.IdNr = echoListData.Items[i].Id;
 					item.Anfang = meter(echoListData.Items[i].Start);
 					item.Laenge = meter(echoListData.Items[i].Length);
 					item.Ort = meter(echoListData.Items[i].Distance);

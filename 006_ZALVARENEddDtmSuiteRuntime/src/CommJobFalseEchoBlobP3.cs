@@ -363,7 +363,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             }
 
             if (devData.GetVariable("FalseEchoCurveBlob").Status == InstanceVariables.InstanceDataStatusTypes.validModified
-                 || devData.GetVariable("FalseEchoCurveBlob").Modified == ((byte)1))
+                 || devData.GetVariable("FalseEchoCurveBlob").Modified == 1)
             {
                 _ret = true;
             }
@@ -392,7 +392,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             devData.GetVariable("FalseEchoCurveBlob").ValueStr = th;
             devData.GetVariable("FalseEchoCurveBlob").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
-            devData.GetVariable("FalseEchoCurveBlob").Modified = ((byte)0);
+            devData.GetVariable("FalseEchoCurveBlob").Modified = 0;
             
             // Always returns true, so the error branch after transmissionFinished is never reached
             // from here.

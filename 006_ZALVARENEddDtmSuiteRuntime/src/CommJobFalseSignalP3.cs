@@ -1335,8 +1335,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     // differences below that resolution count as equal. For
                                     // example, 1.2341 and 1.2344 both give "1.234", and no edit is
                                     // sent.
-                                    string uploadBegin = UnitConversionTable.ConvertUnit((double)falseEchoList[j].ManualFalseEchoBeginning, uploadUnit, 45, null).ToString("0.000");
-                                    string uploadEnd = UnitConversionTable.ConvertUnit((double)falseEchoList[j].ManualFalseEchoEnding, uploadUnit, 45, null).ToString("0.000");
+                                    string uploadBegin = UnitConversionTable.ConvertUnit(falseEchoList[j].ManualFalseEchoBeginning, uploadUnit, 45, null).ToString("0.000");
+                                    string uploadEnd = UnitConversionTable.ConvertUnit(falseEchoList[j].ManualFalseEchoEnding, uploadUnit, 45, null).ToString("0.000");
                                     if (
                                         downloadEchos.FalseSignalDataP3[i].Begin.ToString("0.000") != uploadBegin ||
                                         downloadEchos.FalseSignalDataP3[i].End.ToString("0.000") != uploadEnd ||
@@ -1445,9 +1445,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     // The device entries are sent back with their own values and
                                     // no conversion, because they already came from the device in
                                     // its unit.
-                                    cmd[2] = new CommPacket.VvoStructElement("start", "FLOAT", ((float)falseEchoList[i].ManualFalseEchoBeginning));
-                                    cmd[3] = new CommPacket.VvoStructElement("end", "FLOAT", ((float)falseEchoList[i].ManualFalseEchoEnding));
-                                    cmd[4] = new CommPacket.VvoStructElement("amp", "UBYTE", (byte)falseEchoList[i].ManualFalseEchoAmplitude);
+                                    cmd[2] = new CommPacket.VvoStructElement("start", "FLOAT", falseEchoList[i].ManualFalseEchoBeginning);
+                                    cmd[3] = new CommPacket.VvoStructElement("end", "FLOAT", falseEchoList[i].ManualFalseEchoEnding);
+                                    cmd[4] = new CommPacket.VvoStructElement("amp", "UBYTE", falseEchoList[i].ManualFalseEchoAmplitude);
                                     comm.SetDataStructG3(1, ref cmd);
                                     dnEchoNo = i;
                                     break;
@@ -1931,8 +1931,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     // The name of the unit variable comes from the device
                                     // functions, because FMCW devices do not all use "DeviceUnit".
                                     int uploadUnit = unitList.GetHartUnit(devData.Variables[iCScommand.GetParNameDeviceUnit()].ValueInt);
-                                    string uploadBegin = UnitConversionTable.ConvertUnit((double)falseEchoList[j].ManualFalseEchoBeginning, uploadUnit, 45, null).ToString("0.000");
-                                    string uploadEnd = UnitConversionTable.ConvertUnit((double)falseEchoList[j].ManualFalseEchoEnding, uploadUnit, 45, null).ToString("0.000");
+                                    string uploadBegin = UnitConversionTable.ConvertUnit(falseEchoList[j].ManualFalseEchoBeginning, uploadUnit, 45, null).ToString("0.000");
+                                    string uploadEnd = UnitConversionTable.ConvertUnit(falseEchoList[j].ManualFalseEchoEnding, uploadUnit, 45, null).ToString("0.000");
                                     if (
                                         downloadEchos.FalseSignalDataP3[i].Begin.ToString("0.000") != uploadBegin ||
                                         downloadEchos.FalseSignalDataP3[i].End.ToString("0.000") != uploadEnd ||
@@ -2002,9 +2002,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.FalseEchoManualSingle, context.DeviceTypeId));
                                     cmd = new CommPacket.VvoStructElement[5];
                                     cmd[0] = new CommPacket.VvoStructElement("cmd", "UBYTE", ((byte)falseSignalCmdsFmcw.DeleteManualFalseEcho));
-                                    cmd[1] = new CommPacket.VvoStructElement("start", "FLOAT", ((float)falseEchoList[i].ManualFalseEchoBeginning));
-                                    cmd[2] = new CommPacket.VvoStructElement("end", "FLOAT", ((float)falseEchoList[i].ManualFalseEchoEnding));
-                                    cmd[3] = new CommPacket.VvoStructElement("amp", "UBYTE", (byte)falseEchoList[i].ManualFalseEchoAmplitude);
+                                    cmd[1] = new CommPacket.VvoStructElement("start", "FLOAT", falseEchoList[i].ManualFalseEchoBeginning);
+                                    cmd[2] = new CommPacket.VvoStructElement("end", "FLOAT", falseEchoList[i].ManualFalseEchoEnding);
+                                    cmd[3] = new CommPacket.VvoStructElement("amp", "UBYTE", falseEchoList[i].ManualFalseEchoAmplitude);
                                     cmd[4] = new CommPacket.VvoStructElement("id", "UBYTE", falseEchoList[i].ManualFalseEchoID);
                                     comm.SetDataStructG3(1, ref cmd);
                                     dnEchoNo = i;

@@ -227,7 +227,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                                 // The reported detail code marks only the one matching check as
                                 // failed. Codes not listed here change nothing.
                                 if (this.primaryDetailState != 0) {
-                                    switch ((int)this.comm.GetDataInt(1)) {
+                                    switch (this.comm.GetDataInt(1)) {
                                         case 16003:
                                         case 16012:
                                             this.deviceTestResult.IsRamTestSuccessfull = false;
@@ -395,8 +395,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                                 UnitList unitTable = new UnitList(arg.Context.TypeData.UnitTableSelection);
                                 string unit = unitTable.Unit(32);
                                 // The unit is read from a different variable name on Puls devices.
-                                if (P3Functions.IsPuls(context.DeviceTypeId)) unit = unitTable.Unit((int)devData.GetVariable("ElectronicTemperature_Unit").ValueInt);
-                                else unit = unitTable.Unit((int)devData.GetVariable("ElectronicTemperatureValue_Unit").ValueInt);
+                                if (P3Functions.IsPuls(context.DeviceTypeId)) unit = unitTable.Unit(devData.GetVariable("ElectronicTemperature_Unit").ValueInt);
+                                else unit = unitTable.Unit(devData.GetVariable("ElectronicTemperatureValue_Unit").ValueInt);
                                 this.deviceTestResult.TemperatureUnit = unit;
                                 this.deviceTestResult.MinElectronicTemperature = minTemperature;
                                 this.deviceTestResult.MaxElectronicTemperature = maxTemperature;
@@ -445,7 +445,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                                 double maxTemperature = structElement[3].GetDataFloat;
                                 UnitList unitTable = new UnitList(arg.Context.TypeData.UnitTableSelection);
                                 string unit = unitTable.Unit(32);
-                                unit = unitTable.Unit((int)devData.GetVariable("ElectronicTemperatureValue_Unit").ValueInt);
+                                unit = unitTable.Unit(devData.GetVariable("ElectronicTemperatureValue_Unit").ValueInt);
                                 this.deviceTestResult.TemperatureUnit = unit;
                                 this.deviceTestResult.MinElectronicTemperature = minTemperature;
                                 this.deviceTestResult.MaxElectronicTemperature = maxTemperature;
@@ -511,12 +511,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                                 // instead.
                                 try {
                                     deviceTime = new DateTime(
-                                    (int)structElement[0].GetDataUInt16,
-                                    (int)structElement[1].GetDataByte,
-                                    (int)structElement[2].GetDataByte,
-                                    (int)structElement[3].GetDataByte,
-                                    (int)structElement[4].GetDataByte,
-                                    (int)structElement[5].GetDataByte);
+                                    structElement[0].GetDataUInt16,
+                                    structElement[1].GetDataByte,
+                                    structElement[2].GetDataByte,
+                                    structElement[3].GetDataByte,
+                                    structElement[4].GetDataByte,
+                                    structElement[5].GetDataByte);
                                 } catch {
                                     deviceTime = DateTime.Now;
                                 }
@@ -557,12 +557,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                                 this.comm.GetDataStructG3(1, ref structElement, false);
                                 try {
                                     deviceTimeWait = new DateTime(
-                                    (int)structElement[0].GetDataUInt16,
-                                    (int)structElement[1].GetDataByte,
-                                    (int)structElement[2].GetDataByte,
-                                    (int)structElement[3].GetDataByte,
-                                    (int)structElement[4].GetDataByte,
-                                    (int)structElement[5].GetDataByte);
+                                    structElement[0].GetDataUInt16,
+                                    structElement[1].GetDataByte,
+                                    structElement[2].GetDataByte,
+                                    structElement[3].GetDataByte,
+                                    structElement[4].GetDataByte,
+                                    structElement[5].GetDataByte);
                                 } catch {
                                     deviceTimeWait = DateTime.Now;
                                 }
@@ -651,7 +651,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         // The per-area report is built only on the P3 platform. The order of
                         // listCatalyst sets the order of the areas in the report.
                         if (arg.Context.Plattform == "P3") {
-                            MetrologieList.MetroItem[] listP3 = list.LoadListP3(arg.Context, true, (string)null);
+                            MetrologieList.MetroItem[] listP3 = list.LoadListP3(arg.Context, true, null);
                             string[] listCatalyst = new string[] {
                                 "ZZ_Generator_sId_20190305_132804_2",   //"sensor_properties",
                                 "ZZ_Generator_sId_20190305_132804_4",   //"number_of_failures",

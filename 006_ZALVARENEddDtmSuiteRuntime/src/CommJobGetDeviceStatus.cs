@@ -81,7 +81,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime{
                         }
                         else if (devId.Plattform == "P3")
                         {//G3 Prozessdaten-Status
-                            comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.ProzessStatus, devId.DeviceTypeNo), (byte)1);
+                            comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.ProzessStatus, devId.DeviceTypeNo), 1);
                         }
                         state = States.waitingStep1;
                     }

@@ -787,7 +787,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						break;
 					case States.loadDeviceDetails:
 						detailsLoader.DoJob();
-						progress = progressData.GetProgressInfo((int)state, (double)detailsLoader.Progress.Percent / 100.0, jobType);
+						progress = progressData.GetProgressInfo((int)state, detailsLoader.Progress.Percent / 100.0, jobType);
 						if (detailsLoader.JobState == JobStates.done)
 						{
 							if (detailsLoader.Success)
@@ -811,7 +811,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							double prog = 0.0;
 							string progText = "";
 							UdItem ud = items[itemNo] as UdItem;
-							prog = (double)itemNo / (double)items.Count;
+							prog = itemNo / (double)items.Count;
 							if (ud.ItemType == ItemTypes.parameter)
 							{
 								progText = ud.Text;

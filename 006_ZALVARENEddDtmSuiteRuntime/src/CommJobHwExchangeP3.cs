@@ -203,34 +203,34 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             switch (deviceIdent.measTypeId)
                             {
                                 case "PULS":
-                                    comm.AddParameterG3(2, 233, (byte)2);
+                                    comm.AddParameterG3(2, 233, 2);
                                     measType = ZalvarenSubDeviceId.MeasuringTypes.puls;
                                     context.FunctionNameSpace = "P3";
-                                    comm.AddParameterG3(3, 195, (byte)2);
+                                    comm.AddParameterG3(3, 195, 2);
                                     break;
                                 case "FMCW":
-                                    comm.AddParameterG3(2, 212, (byte)2);
+                                    comm.AddParameterG3(2, 212, 2);
                                     measType = ZalvarenSubDeviceId.MeasuringTypes.fmcw;
                                     context.FunctionNameSpace = "P3FMCW";
-                                    comm.AddParameterG3(3, 147, (byte)2);
+                                    comm.AddParameterG3(3, 147, 2);
                                     break;
                                 case "SON":
                                     this.state = States.doneError;
                                     break;
                                 case "BAR":
-                                    comm.AddParameterG3(2, 128, (byte)2); // UINT8
+                                    comm.AddParameterG3(2, 128, 2); // UINT8
                                     measType = ZalvarenSubDeviceId.MeasuringTypes.flex;
                                     context.FunctionNameSpace = "P3Bar";
-                                    comm.AddParameterG3(3, 138, (byte)2);
+                                    comm.AddParameterG3(3, 138, 2);
                                     break;
                                 case "DIF":
                                     this.state = States.doneError;
                                     break;
                                 case "FLEX":
-                                    comm.AddParameterG3(2, 212, (byte)2);  // FLEX differences are independent of FMCW electronic variants
+                                    comm.AddParameterG3(2, 212, 2);  // FLEX differences are independent of FMCW electronic variants
                                     measType = ZalvarenSubDeviceId.MeasuringTypes.flex;
                                     context.FunctionNameSpace = "P3";
-                                    comm.AddParameterG3(3, 147, (byte)2);
+                                    comm.AddParameterG3(3, 147, 2);
                                     break;
                                 case "CAL":
                                     this.state = States.doneError;
@@ -340,7 +340,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
 
                     // Electronicsvariant is under 4.4.2.62 defined in the service-dtm.xml only for multi Electronics FMW
-                    XmlElement xdevnode = (XmlElement)parameterDoc.SelectSingleNode("ServiceDTM3/Devices/Device") as XmlElement;
+                    XmlElement xdevnode = (XmlElement)parameterDoc.SelectSingleNode("ServiceDTM3/Devices/Device");
 
                     if (mode == Modes.uploadTable)
                     {
@@ -398,7 +398,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (!item.Hidden)
                         {
                             if (item.SubIndex > 0)
-                                comm.AddParameterG3(item.CommIdx, item.Index, (byte)item.SubIndex);
+                                comm.AddParameterG3(item.CommIdx, item.Index, item.SubIndex);
                             else
                                 comm.AddParameterG3(item.CommIdx, item.Index);
                         }
@@ -468,7 +468,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         double progressPercent = 0;
                         string callerText = "";
                         UdItem item = this.items[itemNo] as UdItem;
-                        progressPercent = (double)itemNo / (double)this.items.Count;
+                        progressPercent = itemNo / (double)this.items.Count;
                         if (item.ItemType == ItemTypes.parameter ||
                             item.ItemType == ItemTypes.orderText)
                         {
@@ -555,7 +555,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     // After every item is written, the spare-electronics flag is set to 0. The
                     // reply status is not checked, and identification is reloaded either way.
-                    comm.AddParameterG3(1, 3, (byte)1);
+                    comm.AddParameterG3(1, 3, 1);
                     VvoStructElement[] outData = new VvoStructElement[1] {
                         new VvoStructElement("isspare", "UBYTE", 0)};
                     comm.SetDataStructG3(1, ref outData);
@@ -1205,7 +1205,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 comm.AddParameterG3(1, 156);
                 comm.AddParameterG3(2, 157);
                 comm.AddParameterG3(3, 130);
-                comm.AddParameterG3(4, 137, (byte)1);
+                comm.AddParameterG3(4, 137, 1);
                 state++;
             }
             protected override void doGetUnitResp()
@@ -1294,7 +1294,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     new VvoStructElement("offset", "FLOAT", newOffset)};
                 comm.SetDataStructG3(1, ref outData);
                 // reset user offset
-                comm.AddParameterG3(2, 137, (byte)1);
+                comm.AddParameterG3(2, 137, 1);
                 outData = new VvoStructElement[1] {
                     new VvoStructElement("offset", "FLOAT", 0)};
                 comm.SetDataStructG3(2, ref outData);

@@ -381,7 +381,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             string stepText = "";
             UdItem udItem = items[itemNo] as UdItem;
 
-            perc = (double)itemNo / (double)items.Count;
+            perc = itemNo / (double)items.Count;
 
             if (udItem.ItemType == ItemTypes.parameter ||
                 udItem.ItemType == ItemTypes.orderText)
@@ -1570,7 +1570,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         
         var resetParas = new CommPacket.VvoStructElement[2];
         resetParas[0] = new CommPacket.VvoStructElement("cmd", "UBYTE", (byte) command);
-        resetParas[1] = new CommPacket.VvoStructElement("distance", "FLOAT", (float) distance);
+        resetParas[1] = new CommPacket.VvoStructElement("distance", "FLOAT", distance);
         comm.SetDataStructG3(1, ref resetParas);
         state++;
 
@@ -1710,7 +1710,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             var resetParas = new CommPacket.VvoStructElement[2];
             resetParas[0] = new CommPacket.VvoStructElement("cmd", "UBYTE", (byte)command);
-            resetParas[1] = new CommPacket.VvoStructElement("distance", "FLOAT", (float)distance);
+            resetParas[1] = new CommPacket.VvoStructElement("distance", "FLOAT", distance);
             comm.SetDataStructG3(1, ref resetParas);
             state++;
 

@@ -340,7 +340,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         UdItem udItem = items[itemNo] as UdItem;
                         // Progress is the share of items already handled. For example, itemNo 3 of
                         // 12 items gives 0.25.
-                        percent = (double)itemNo / (double)items.Count;
+                        percent = itemNo / (double)items.Count;
                         if (udItem.ItemType == ItemTypes.parameter || udItem.ItemType == ItemTypes.orderText) {
                             text = udItem.Text;
                             if (!udItem.ReadOnly && !udItem.Hidden) {
@@ -726,7 +726,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
             /// </summary>
             public void AddParameter(CommPacket comm) {
                 if (ItemType == ItemTypes.parameter) {
-                    if (SubIndex > (byte)0) {
+                    if (SubIndex > 0) {
                         comm.AddParameterG3(CommIdx, Index, SubIndex);
                     } else {
                         comm.AddParameterG3(CommIdx, Index);

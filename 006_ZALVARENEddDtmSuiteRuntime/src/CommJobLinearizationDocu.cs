@@ -515,7 +515,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 if (comm.PollAsync())
                 {
-                    progress = progressData.GetProgressInfo((int)state, (double)packetNo / (double)(packetCount + 1), jobType);
+                    progress = progressData.GetProgressInfo((int)state, packetNo / (double)(packetCount + 1), jobType);
 
                     commStatus = comm.GetCommStatus();
                     if (commStatus == 0)
@@ -596,7 +596,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.S_LIN_PACKET_DATA_REQUEST, context.DeviceTypeId));
                     CommPacket.VvoStructElement[] data = new CommPacket.VvoStructElement[2];
                     data[0] = new CommPacket.VvoStructElement("PacketNumber", "UWORD", packetNo);
-                    data[1] = new CommPacket.VvoStructElement("Data", "BYTEARRAY", linData[(int)packetNo], (int)packetSize);
+                    data[1] = new CommPacket.VvoStructElement("Data", "BYTEARRAY", linData[(int)packetNo], packetSize);
                     comm.SetDataStructG3(1, ref data);
                     StateInitialized = true;
                     loop = true;

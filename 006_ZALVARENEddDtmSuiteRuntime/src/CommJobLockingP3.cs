@@ -168,7 +168,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // An automatic request is resolved from the lock state cached in the
                         // context. The job then sends an explicit LockSil or unlockSil and never
                         // toggles blindly.
-                        if ((SilFunctions.Actions)action == SilFunctions.Actions.AutoLockUnlock)
+                        if (action == SilFunctions.Actions.AutoLockUnlock)
                         {
                             if (context.OnlineInfo.LockState == DtmContext.DeviceLockStates.lockedNotSIL)
                                 action = SilFunctions.Actions.unlockSil;

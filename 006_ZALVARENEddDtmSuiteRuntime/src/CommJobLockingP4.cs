@@ -697,8 +697,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         // second half. For example, with 3 of 6 texts read in the NONSIL pass,
                         // progress is 0.5 + 0.5 × 3/6 = 0.75. The count is never zero here because
                         // zero skips loadText.
-                        if (uploadParamType == "SIL") dPerc = 1.0 / 2.0 * ((double)verificationTextNo) / ((double)verificationTextCount);
-                        else dPerc = 1.0 / 2.0 + 1.0 / 2.0 * ((double)verificationTextNo) / ((double)verificationTextCount);
+                        if (uploadParamType == "SIL") dPerc = 1.0 / 2.0 * verificationTextNo / verificationTextCount;
+                        else dPerc = 1.0 / 2.0 + 1.0 / 2.0 * verificationTextNo / verificationTextCount;
                         this.progress = this.progressData.GetProgressInfo((int)this.state, dPerc, this.jobType);
 
                         int paraNo = 1;

@@ -293,7 +293,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                                 // The safety constant is kept for the result only and is not
                                 // checked here.
-                                verificationStringConstant = ((string)comm.GetDataString(1));
+                                verificationStringConstant = comm.GetDataString(1);
                                 state = States.setLanguage;
                             }
                             else
@@ -350,7 +350,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     verificationTextCount = int.Parse(comm.GetDataString(1));
                                 else
                                     verificationTextCount = 0;
-                                verificationSnr = (string)comm.GetDataString(2);
+                                verificationSnr = comm.GetDataString(2);
                                 
                                 // The lists are recreated even when the count is zero, so that the
                                 // result building and the XML building find them non-null.
@@ -415,15 +415,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 i = 0;
                                 for (int x = 1; x <= verificationTextCount; x++)
                                 {
-                                    verificationStringParam = (string)comm.GetDataString(i);
+                                    verificationStringParam = comm.GetDataString(i);
                                     verificationName.Add(verificationStringParam);
                                     i = i + 1;
 
-                                    verificationStringValue = (string)comm.GetDataString(i);
+                                    verificationStringValue = comm.GetDataString(i);
                                     verificationValue.Add(verificationStringValue);
                                     i = i + 1;
 
-                                    verificationStringParamId = (string)comm.GetDataString(i);
+                                    verificationStringParamId = comm.GetDataString(i);
                                     verificationParamId.Add(verificationStringParamId);
                                     i = i + 1;
                                 }
@@ -451,7 +451,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                                 // The non-safety count is read as an integer, unlike the safety
                                 // count, which is parsed from a string.
-                                nonSilTextCount = (int)comm.GetDataInt(1);
+                                nonSilTextCount = comm.GetDataInt(1);
 
                                 nonSilName = new ArrayList();
                                 nonSilValue = new ArrayList();
@@ -513,15 +513,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 i = 0;
                                 for (int x = 1; x <= nonSilTextCount; x++)
                                 {
-                                    nonSilStringParam = (string)comm.GetDataString(i);
+                                    nonSilStringParam = comm.GetDataString(i);
                                     nonSilName.Add(nonSilStringParam);
                                     i = i + 1;
 
-                                    nonSilStringValue = (string)comm.GetDataString(i);
+                                    nonSilStringValue = comm.GetDataString(i);
                                     nonSilValue.Add(nonSilStringValue);
                                     i = i + 1;
 
-                                    nonSilStringParamId = (string)comm.GetDataString(i);
+                                    nonSilStringParamId = comm.GetDataString(i);
                                     nonSilParamId.Add(nonSilStringParamId);
                                     i = i + 1;
                                 }

@@ -417,7 +417,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                                 String minTimeStr = "---";
                                 String maxTimeStr = "---";
-                                if (((DtmLibrary.DtmMethodsBase)funcP3).RealTimeClockAvailable(arg))
+                                if (funcP3.RealTimeClockAvailable(arg))
                                 {
                                     // Peak times come as seconds since 1970. After local
                                     // conversion, the stored ActualTimeDifference is added; for
@@ -454,10 +454,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 textNd = (XmlElement)xmlDoc.SelectSingleNode("DeviceTest/FunctionTests/electronicTemp");
                                 // Time attributes are added only when a real-time clock exists;
                                 // without one, the placeholder "---" strings are never written.
-                                if(((DtmLibrary.DtmMethodsBase) funcP3).RealTimeClockAvailable(arg))
+                                if(funcP3.RealTimeClockAvailable(arg))
                                     textNd.SetAttribute("minValueTime", minTimeStr);
                                 textNd.SetAttribute("minValue", minValue.ToString("0.0") + " " + unit);
-                                if (((DtmLibrary.DtmMethodsBase)funcP3).RealTimeClockAvailable(arg))
+                                if (funcP3.RealTimeClockAvailable(arg))
                                     textNd.SetAttribute("maxValueTime", maxTimeStr);
                                 textNd.SetAttribute("maxValue", maxValue.ToString("0.0") + " " + unit);
                                 textNd.SetAttribute("minValueTimeLabel", dictionary.Text("roland_sId_260"));
@@ -566,7 +566,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         // Without a real-time clock there is no time to compare, so the job
                         // finishes here and clockControl keeps its default result.
-                        if (((DtmLibrary.DtmMethodsBase)funcP3).RealTimeClockAvailable(arg))
+                        if (funcP3.RealTimeClockAvailable(arg))
                         {
                             comm.AddParameterG3(1, funcP3.GetParNoSystemTime(arg));
                             state = States.waitingClock;

@@ -558,7 +558,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // must hold exactly four letters from 'A' to 'D'. Example: "CDAB" on input bytes
                 // {b0,b1,b2,b3} gives {b2,b3,b0,b1}. A shorter string or a letter past 'D' throws
                 // an index exception.
-                int sorted = (int) (charOrder[i] - 'A');
+                int sorted = charOrder[i] - 'A';
                 swaps[i] = b[sorted];
             }
 

@@ -157,7 +157,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         comm.AddParameterG3(1, (int)vvo3Index.DeviceDistanceOffset);
                         comm.AddParameterG3(2, (int)vvo3Index.ElectronicDistanceOffset);
                         comm.AddParameterG3(3, (int)vvo3Index.PhysicalValues);
-                        comm.AddParameterG3(4, (int)vvo3Index.UserOffset, (byte)1);
+                        comm.AddParameterG3(4, (int)vvo3Index.UserOffset, 1);
 
                         state = States.BaseDataResp;
                         break;
@@ -242,7 +242,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 this.data[0] = new CommPacket.VvoStructElement("offset", "FLOAT", offset);
                                 comm.SetDataStructG3(1, ref this.data);
 
-                                comm.AddParameterG3(2, (int)vvo3Index.UserOffset, (byte)1);
+                                comm.AddParameterG3(2, (int)vvo3Index.UserOffset, 1);
                                 this.data = new CommPacket.VvoStructElement[1];
                                 this.data[0] = new CommPacket.VvoStructElement("offset", "FLOAT", 0);
                                 comm.SetDataStructG3(2, ref this.data);
@@ -290,7 +290,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         comm.SetDataStructG3(1, ref this.data);
                         
 
-                        comm.AddParameterG3(2, (int)vvo3Index.UserOffset, (byte)1);
+                        comm.AddParameterG3(2, (int)vvo3Index.UserOffset, 1);
                         this.data = new CommPacket.VvoStructElement[1];
                         this.data[0] = new CommPacket.VvoStructElement("offset", "FLOAT", userOffset);
                         comm.SetDataStructG3(2, ref this.data);

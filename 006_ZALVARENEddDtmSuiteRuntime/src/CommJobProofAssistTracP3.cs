@@ -353,7 +353,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(Vvo3Struct.StartDevice, context.DeviceTypeId)); //VVO (index, Subindex)
                     data = new CommPacket.VvoStructElement[1];
-                    data[0] = new CommPacket.VvoStructElement("cmd", "UBYTE", (object)1);
+                    data[0] = new CommPacket.VvoStructElement("cmd", "UBYTE", 1);
                     comm.SetDataStructG3(1, ref data);
 
                     // The wait is measured from when the packet is queued; the device is only read
@@ -448,8 +448,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.download);
                     this.comm.AddParameterG3(1, simuParameter);
                     this.data = new CommPacket.VvoStructElement[2];
-                    this.data[0] = new CommPacket.VvoStructElement("Enable", "UBYTE", (object)simuEnabled);
-                    this.data[1] = new CommPacket.VvoStructElement("Value", "FLOAT", (object)simuValue);
+                    this.data[0] = new CommPacket.VvoStructElement("Enable", "UBYTE", simuEnabled);
+                    this.data[1] = new CommPacket.VvoStructElement("Value", "FLOAT", simuValue);
                     this.comm.SetDataStructG3(1, ref this.data);
                     this.state = States.waitingSimulationValue;
                     break;
@@ -513,7 +513,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             break;
                     }
                     comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
-                    comm.AddParameterG3(1, "ProofTestResult1", transactionsList, 1, ((object)ProofAssistType));
+                    comm.AddParameterG3(1, "ProofTestResult1", transactionsList, 1, ProofAssistType);
                     state = States.waitingSaveEventStorageEntry;
                     break;
 

@@ -354,7 +354,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     else
                     {
-                        this.changeCounterLoader = new ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctionChangeCounterP3(this.commServer, this.context, 0, (Variables.InstanceVariables)this.devData, this.parList, this.transactionsList);
+                        this.changeCounterLoader = new ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctionChangeCounterP3(this.commServer, this.context, 0, devData, this.parList, this.transactionsList);
                         this.state = States.waitingReloadChangeCounter;
                     }
                     break;
@@ -404,7 +404,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // parameter states are left as they are.
                         if (this.changeCounterLoader.Success)
                         {
-                            CommJobUploadP3.SetStateForUnknownParameter(this.devData as Variables.InstanceVariables, this.parList, this.changeCounterLoader.ChangeCounterList);
+                            CommJobUploadP3.SetStateForUnknownParameter(devData, this.parList, this.changeCounterLoader.ChangeCounterList);
                         }
                         this.state = States.doneOK;
 

@@ -187,7 +187,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // Writing 1 to index 14 starts the set action on the device; the job then
                         // polls the same index until the device reports 0.
                         comm.AddParameter(8, 20, true, IndexBytes("14"));
-                        comm.SetData(8, (int)1);
+                        comm.SetData(8, 1);
                     }
 
                     state = States.waitingDeviceTime;
@@ -329,8 +329,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                             totalSeconds = (long)result.Subtract(new DateTime(1970, 1, 1)).TotalSeconds;
 
-                            arg.Variables.GetVariable("RealTimeClockDate").SetOnlineValue((double)totalSeconds);
-                            arg.Variables.GetVariable("RealTimeClockTime").SetOnlineValue((double)totalSeconds);
+                            arg.Variables.GetVariable("RealTimeClockDate").SetOnlineValue(totalSeconds);
+                            arg.Variables.GetVariable("RealTimeClockTime").SetOnlineValue(totalSeconds);
                             if (arg.Variables.GetVariable("TimeFormat") != null)
                                 arg.Variables.GetVariable("TimeFormat").SetOnlineValue(comm.GetDataInt(107));
 

@@ -215,7 +215,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // The weekday is only present at index 7 for the device types that
                             // sent the longer structure.
                             if (P3Functions.IsAura(arg.Context.DeviceTypeId) || P3Functions.IsAirG2(arg.Context.DeviceTypeId))
-                                arg.Variables.GetVariable("Time_WeekDay").SetOnlineValue((int)outData[7].GetDataByte);
+                                arg.Variables.GetVariable("Time_WeekDay").SetOnlineValue(outData[7].GetDataByte);
 
                             state = States.doneOK;
                         }

@@ -84,7 +84,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 		protected override void doJob() {
 			if(releaseRequest) {
 				state = States.doneError;
-				lastError = (string)"Canceled";
+				lastError = "Canceled";
 				this.Success = false;
 				jobDone = true;
 				return;
@@ -292,7 +292,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 								// The parameter id from the device is looked up in the verify
 								// texts. An unknown id falls through to the raw name, value and id
 								// strings read from the device.
-								DeviceDescription.VerifyParameter p = (DeviceDescription.VerifyParameter)Texte.VerifyParameterList.GetItemByID(id);
+								DeviceDescription.VerifyParameter p = Texte.VerifyParameterList.GetItemByID(id);
 								if(p != null) {
 									string verificationLongText = p.VerifyLongText.GetItemByLanguage(language).Textvalue;
 									string verificationName2 = verificationName[i].ToString();

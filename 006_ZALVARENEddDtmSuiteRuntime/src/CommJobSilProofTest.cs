@@ -44,7 +44,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 
 			if(releaseRequest) {
 				state = States.doneError;
-				lastError = (string)"Canceled";
+				lastError = "Canceled";
 				this.Success = false;
 				jobDone = true;
 			}
@@ -65,7 +65,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 						comm.AddParameterG3( 1, DtmLibrary.P3Functions.Vvo3IndexNo( DtmLibrary.P3Functions.Vvo3Struct.ProofTest, context.DeviceTypeId ) ) ; // Struct = 149
 
 						CommPacket.VvoStructElement[] silProofTestElemA = new CommPacket.VvoStructElement[1];
-						silProofTestElemA[0] = new CommPacket.VvoStructElement( "action", "UBYTE" , (object)(1) ) ;
+						silProofTestElemA[0] = new CommPacket.VvoStructElement( "action", "UBYTE" , 1) ;
 
 						comm.SetDataStructG3(1,  ref silProofTestElemA );
 

@@ -192,7 +192,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             double timeOut = 20.0;
                             // The deadline is an OLE Automation date counted in days, so 20 s
                             // becomes 20 / 86400 ≈ 0.000231 of a day added to now.
-                            waitTimeOut = (timeOut / ((double)24 * (double)60 * (double)60)) + DateTime.Now.ToOADate();
+                            waitTimeOut = (timeOut / (24 * (double)60 * 60)) + DateTime.Now.ToOADate();
                             state = States.checkWritePin;
                             }
                         else

@@ -154,7 +154,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             double timeOut = 20.0;
                             // 20 seconds converted into the day units used by OLE Automation
                             // dates, added to now.
-                            waitTimeOut = (timeOut / ((double)24 * (double)60 * (double)60)) + DateTime.Now.ToOADate();
+                            waitTimeOut = (timeOut / (24 * (double)60 * 60)) + DateTime.Now.ToOADate();
                             state = States.checkWritePin;
                             }
                         else

@@ -119,7 +119,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (this.commStatus == 0)
                         {
                             DtmMethodsBase m = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
-                            DtmMethodArgument args = new DtmMethodArgument((InstanceVariables)null, context, dictionary);
+                            DtmMethodArgument args = new DtmMethodArgument(null, context, dictionary);
                             int stat = 0;
                             // Keeps the most severe icon index, taken over all selected entries
                             // and the device state. This relies on a higher StatusIconId meaning a

@@ -237,7 +237,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // The fraction stays below 1 because of the +1 in the divisor. For
                         // example, with 3 transactions and index 2 it is 2 / 4 = 0.5.
                         progress = progressData.GetProgressInfo((int)state,
-                            transactionIdx / ((double)usedTransactions.Count + 1.0), jobType);
+                            transactionIdx / (usedTransactions.Count + 1.0), jobType);
 
                         if (comm != null)
                         {

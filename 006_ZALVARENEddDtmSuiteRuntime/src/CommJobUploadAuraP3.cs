@@ -157,7 +157,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         if (changeCounterLoader.Success)
                         {
-                            changeCounters = ((SpecialCommFunctionChangeCounter)changeCounterLoader).
+                            changeCounters = changeCounterLoader.
                                 ChangeCounterList;
                             // The change counters must be known before the later states, because
                             // each of them decides from these counters whether its data needs
@@ -176,7 +176,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     break;
                 case States.referencedParameters:
                     ChangeCounter ccCustomerParameter;
-                    ccCustomerParameter = changeCounters.GetItem("ChangeCounterCustomerParameter") as ChangeCounter;
+                    ccCustomerParameter = changeCounters.GetItem("ChangeCounterCustomerParameter");
                     // The unit read is skipped only when the customer parameter counter matches
                     // and both unit variables already have status allDataLoaded. Any
                     // other case reads the units from the device.

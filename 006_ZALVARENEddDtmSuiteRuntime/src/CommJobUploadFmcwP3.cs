@@ -161,7 +161,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                         // Non-sync mode reads the units only while the physical unit has not been
                         // read yet.
                         if (nonSyncMode) {
-                            if (((InstanceVariable)devData.GetVariable("DeviceUnits_PhysicalValueUnit")).Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded) {
+                            if (devData.GetVariable("DeviceUnits_PhysicalValueUnit").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded) {
                                 comm = commServer.NewCommPacket(ZALVAREN.EddDtmSuite.Runtime.NetCommWrapper.Command.upload);
                                 comm.AddParameterG3(
                                     1,
@@ -179,8 +179,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                             // the units are fetched to detect a change made on the device.
                             ChangeCounter cc = changeCounters.GetItem("ChangeCounterCustomerParameter");
                             if (cc.IsEqual()
-                                && ((InstanceVariable)devData.GetVariable("DeviceUnits_PhysicalValueUnit")).Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded
-                                && ((InstanceVariable)devData.GetVariable("DeviceUnits_TemperatureUnit")).Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded
+                                && devData.GetVariable("DeviceUnits_PhysicalValueUnit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded
+                                && devData.GetVariable("DeviceUnits_TemperatureUnit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded
                                 ) {
                                 state = States.standardParameter;
                             }
@@ -212,8 +212,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                                     false
                                 );
                                 bool outOfSync = false;
-                                outOfSync = (((InstanceVariable)devData.GetVariable("DeviceUnits_PhysicalValueUnit")).ValueInt != stu[0].GetDataUInt16);
-                                outOfSync = outOfSync || (((InstanceVariable)devData.GetVariable("DeviceUnits_TemperatureUnit")).ValueInt != stu[1].GetDataUInt16);
+                                outOfSync = (devData.GetVariable("DeviceUnits_PhysicalValueUnit").ValueInt != stu[0].GetDataUInt16);
+                                outOfSync = outOfSync || (devData.GetVariable("DeviceUnits_TemperatureUnit").ValueInt != stu[1].GetDataUInt16);
                                 // A unit differing from the cached value sets every counter's
                                 // CounterInstance to -1. The UploadRequired checks that follow
                                 // receive these changed counters.
@@ -370,7 +370,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                             // A locally written FalseSignal forces a re-read even when the
                             // counters match. Either condition is ignored when a page list is
                             // given that does not contain FalseSignal.
-                            if ((loadFalseSignalP3.UploadRequired(changeCounters) || (((InstanceVariable)devData.GetVariable("FalseSignal")).Status == InstanceVariables.InstanceDataStatusTypes.validModified)) && ((null == pageParameterList) || pageParameterList.Contains("FalseSignal"))) {
+                            if ((loadFalseSignalP3.UploadRequired(changeCounters) || (devData.GetVariable("FalseSignal").Status == InstanceVariables.InstanceDataStatusTypes.validModified)) && ((null == pageParameterList) || pageParameterList.Contains("FalseSignal"))) {
                                 state = States.waitingFalseSignal;
                             }
                             else {

@@ -352,7 +352,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             Parameter par = parList.Items.GetItemByName(parId);
             if (par != null)
             {
-                Transaction tr = transactionsList.Items.GetItemByName(par.TransactionName) as Transaction;
+                Transaction tr = transactionsList.Items.GetItemByName(par.TransactionName);
                 Debug.Assert(tr != null, "Fehler in Parameterdefinition: Transaktion nicht vorhanden", parId+"/"+par.TransactionName);
                 if (tr != null)
                 {
@@ -429,7 +429,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 Parameter par = parList.Items.GetItemByName(iv.ID);
                 if (par != null)
                 {
-                    Transaction tr = transactionsList.Items.GetItemByName(par.TransactionName) as Transaction;
+                    Transaction tr = transactionsList.Items.GetItemByName(par.TransactionName);
                     if (tr != null)
                     {
                         if (tr is VvoTransaction)

@@ -279,7 +279,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         for (int i = 0; i < items.Count; i++)
                         {
                             upDownloadItem item = (upDownloadItem)items[i];
-                            VvoTransaction trans = (VvoTransaction)(Transaction)item.LinkedTransaction;
+                            VvoTransaction trans = (VvoTransaction)item.LinkedTransaction;
                             comm.AddParameter(item.CommIndex,
                                                 trans.Number,
                                                 trans.Escape == 1,
@@ -1092,7 +1092,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         int count = dtmFunctions.LtCount(devData);
                         // Lin tables are numbered from 128, so table n of count is lintabNr n+127.
                         // With count 3, tables 128, 129 and 130 report progress 1/3, 2/3 and 3/3.
-                        this.progress = this.progressData.GetProgressInfo((int)this.state, (double)(this.lintabNr - 127) / (double)count, this.jobType);
+                        this.progress = this.progressData.GetProgressInfo((int)this.state, (this.lintabNr - 127) / (double)count, this.jobType);
                         // With no lin tables, this step goes straight to the files.
                         if (count > 0)
                         {
@@ -1104,7 +1104,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 (InstanceVariableArray)this.devData.Groups["LT"].Blocks[this.lintabNr.ToString()].Variables["LinTabX"],
                                 (InstanceVariableArray)this.devData.Groups["LT"].Blocks[this.lintabNr.ToString()].Variables["LinTabY"]);
 
-                            if (this.lintab.UpDnloadRequired((ArrayList)this.changeCounters))
+                            if (this.lintab.UpDnloadRequired(changeCounters))
                             {
                                 this.state = States.waitingLinTable;
                             }

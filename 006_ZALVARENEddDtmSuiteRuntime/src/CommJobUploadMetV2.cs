@@ -215,7 +215,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 comm.GetDataStructG3(1, ref SENumbers, false);
                                 // The byte is stored as the online value of the access protection
                                 // mode, so it counts as read from the device.
-                                devData.GetVariable("AccessProtection_ActiveMode_Mode").SetOnlineValue((int)SENumbers[0].GetDataByte);
+                                devData.GetVariable("AccessProtection_ActiveMode_Mode").SetOnlineValue(SENumbers[0].GetDataByte);
                                 #endregion
                                 state = States.initBlockGrunddaten;
                             }
@@ -792,7 +792,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // Linearisation tables are numbered from 128 up to 127 + ltCount, and
                         // lintabNr starts at 128. Progress is (lintabNr - 127) / ltCount, so with
                         // 4 tables, table 128 gives 0.25 and table 131 gives 1.0.
-                        progress = progressData.GetProgressInfo((int)state, (double)(lintabNr - 127) / (double)ltCount, jobType);
+                        progress = progressData.GetProgressInfo((int)state, (lintabNr - 127) / (double)ltCount, jobType);
                         if (ltCount > 0)
                         {
                             lintab = new SpecialCommFunctionLintable(commServer,
@@ -804,7 +804,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // A table is read only when its change counter differs. An unchanged
                             // table is skipped, and the job moves straight on to the next number
                             // or to the memory card step.
-                            if (((SpecialCommFunctionLintable)lintab).UpDnloadRequired(changeCounters))
+                            if (lintab.UpDnloadRequired(changeCounters))
                             {
                                 state = States.waitingLinTable;
                             }

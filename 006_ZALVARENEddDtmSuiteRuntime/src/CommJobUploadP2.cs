@@ -172,8 +172,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							if(subDevId.BusType == ZalvarenSubDeviceId.BusTypes.ff)
 							{
 								// SecondaryValue1Unit
-								Parameter par = (Parameter) parList.Items.GetItemByName("FfSecondaryValue1Unit");
-								tr = (Transaction) transactionsList.Items.GetItemByName((String) par.GetPropertyValue("TransactionName",""));
+								Parameter par = parList.Items.GetItemByName("FfSecondaryValue1Unit");
+								tr = transactionsList.Items.GetItemByName((String)par.GetPropertyValue("TransactionName", ""));
 								// Indices 1,1,1 and 1,1,2 pick the first and second secondary
 								// value unit.
 								indices[0] = 1;
@@ -183,8 +183,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								items.Add(item);
 								itemIndex++;
 								// SecondaryValue2Unit
-								par = (Parameter) parList.Items.GetItemByName("FfSecondaryValue2Unit");
-								tr = (Transaction) transactionsList.Items.GetItemByName((String) par.GetPropertyValue("TransactionName",""));
+								par = parList.Items.GetItemByName("FfSecondaryValue2Unit");
+								tr = transactionsList.Items.GetItemByName((String)par.GetPropertyValue("TransactionName", ""));
 								indices = new int[3];
 								indices[0] = 1;
 								indices[1] = 1;
@@ -195,8 +195,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							if(subDevId.BusType == ZalvarenSubDeviceId.BusTypes.pb)
 							{
 								// SecondaryValue1Unit
-								Parameter par = (Parameter) parList.Items.GetItemByName("PaSecondaryValue1Unit");
-								tr = (Transaction) transactionsList.Items.GetItemByName((String) par.GetPropertyValue("TransactionName",""));
+								Parameter par = parList.Items.GetItemByName("PaSecondaryValue1Unit");
+								tr = transactionsList.Items.GetItemByName((String)par.GetPropertyValue("TransactionName", ""));
 								indices[0] = 1;
 								indices[1] = 1;
 								indices[2] = 1;
@@ -209,8 +209,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								// second unit keeps its slot number.
 								itemIndex++;
 								// SecondaryValue2Unit
-								par = (Parameter) parList.Items.GetItemByName("PaSecondaryValue2Unit");
-								tr = (Transaction) transactionsList.Items.GetItemByName((String) par.GetPropertyValue("TransactionName",""));
+								par = parList.Items.GetItemByName("PaSecondaryValue2Unit");
+								tr = transactionsList.Items.GetItemByName((String)par.GetPropertyValue("TransactionName", ""));
 								indices = new int[3];
 								indices[0] = 1;
 								indices[1] = 1;
@@ -321,8 +321,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						{
 							if(lintab.Success)
 							{			
-								devData.Variables["LinTabX"] = (InstanceVariable)lintab.GetTableX();
-								devData.Variables["LinTabY"] = (InstanceVariable)lintab.GetTableY();
+								devData.Variables["LinTabX"] = lintab.GetTableX();
+								devData.Variables["LinTabY"] = lintab.GetTableY();
 								state = States.linTableDif;
 							}
 							else
@@ -360,8 +360,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						{
 							if(lintab.Success)
 							{			
-								devData.Variables["SensLinTabX"] = (InstanceVariable)lintab.GetTableX();
-								devData.Variables["SensLinTabY"] = (InstanceVariable)lintab.GetTableY();
+								devData.Variables["SensLinTabX"] = lintab.GetTableX();
+								devData.Variables["SensLinTabY"] = lintab.GetTableY();
 								state = States.falseSignal;
 							}
 							else

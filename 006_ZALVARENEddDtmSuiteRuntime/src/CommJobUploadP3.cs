@@ -220,7 +220,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             {
                                 // The change counter list is taken from the loader and drives
                                 // every later decision about what is read.
-                                changeCounters = (this.changeCounterLoader as SpecialCommFunctionChangeCounter).ChangeCounterList;
+                                changeCounters = changeCounterLoader.ChangeCounterList;
                                 if (nonSyncMode)
                                 {
                                     // In page mode, absent variables in groups whose counters

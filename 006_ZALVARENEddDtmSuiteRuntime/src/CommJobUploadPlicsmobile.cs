@@ -983,7 +983,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     int[] iIdx = new int[t.IndexList.Length];
                     for (int i = 0; i < iIdx.Length; i++)
                     {
-                        DeviceDescription.VvoIndex vIdx = t.IndexList[i] as DeviceDescription.VvoIndex;
+                        DeviceDescription.VvoIndex vIdx = t.IndexList[i];
                         if (vIdx is DeviceDescription.VvoIndexRef)
                         {
                             iIdx[i] = (vIdx as DeviceDescription.VvoIndexRef).GetData(v, devData);
@@ -1088,7 +1088,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 int[] iIdx = new int[t.IndexList.Length];
                                 for (int i = 0; i < iIdx.Length; i++)
                                 {
-                                    DeviceDescription.VvoIndex vIdx = t.IndexList[i] as DeviceDescription.VvoIndex;
+                                    DeviceDescription.VvoIndex vIdx = t.IndexList[i];
                                     if (vIdx is DeviceDescription.VvoIndexRef)
                                     {
                                         // No variable is passed, so a reference index is resolved

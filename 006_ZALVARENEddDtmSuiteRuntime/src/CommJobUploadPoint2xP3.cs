@@ -156,7 +156,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             {
                                 // The cast assumes the loader created above is a
                                 // SpecialCommFunctionChangeCounter.
-                                changeCounters = ((SpecialCommFunctionChangeCounter)changeCounterLoader).ChangeCounterList;
+                                changeCounters = changeCounterLoader.ChangeCounterList;
 
                                 // First polling
                                 checkChangeCounterAfterDownload();

@@ -135,12 +135,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // shared transaction definitions before any item lists are built.
                     if (!ptFunctions.IsCompatibleVersion("I", devData))
                     {
-                        Parameter p = (Parameter)this.parList.Items.GetItemByName("RelayPvMax");
+                        Parameter p = this.parList.Items.GetItemByName("RelayPvMax");
                         VvoTransaction vt = (VvoTransaction)this.transactionsList.Items.GetItemByName(p.TransactionName);
                         VvoIndexRef ri = (VvoIndexRef)vt.IndexList[2];
                         ri.VariableReference = "PvUnit";
 
-                        p = (Parameter)this.parList.Items.GetItemByName("RelayPvMin");
+                        p = this.parList.Items.GetItemByName("RelayPvMin");
                         vt = (VvoTransaction)this.transactionsList.Items.GetItemByName(p.TransactionName);
                         ri = (VvoIndexRef)vt.IndexList[2];
                         ri.VariableReference = "PvUnit";                                                                                                
@@ -667,18 +667,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             foreach (InstanceVariable iv in this.devData.Variables)
             {
-                Parameter parItem = (Parameter)this.parList.Items.GetItemByName(iv.ID);
+                Parameter parItem = this.parList.Items.GetItemByName(iv.ID);
                 if (parItem != null)
                 {
                     Transaction ti = null;
 
                     if (transactionType == "vvo")
                         //Bei den VvoBefehlen den Transaction Namen aus der Parameterlist holen
-                        ti = (Transaction)this.transactionsList.Items.GetItemByName((string)parItem.GetPropertyValue("TransactionName", ""));
+                        ti = this.transactionsList.Items.GetItemByName((string)parItem.GetPropertyValue("TransactionName", ""));
 
                     if (transactionType == "hart")
                         //Bei den HartBefehlen den Transaction Namen aus der Parameterlist holen
-                        ti = (Transaction)this.transactionsList.Items.GetItemByName((string)parItem.GetPropertyValue("HartReadTransactionName", ""));
+                        ti = this.transactionsList.Items.GetItemByName((string)parItem.GetPropertyValue("HartReadTransactionName", ""));
                    
                     if (ti != null)
                     {
@@ -856,7 +856,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     continue;
                 }
 
-                Parameter par = (Parameter)this.parList.Items.GetItemByName(parName);
+                Parameter par = this.parList.Items.GetItemByName(parName);
                 // par is dereferenced without a check, so each name in changedParameterList must
                 // exist in the parameter list.
                 ElementPropertyConst e = par.PropertyList.GetItemByName("DependendParameters") as ElementPropertyConst;

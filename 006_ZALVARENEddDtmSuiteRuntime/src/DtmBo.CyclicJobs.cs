@@ -195,7 +195,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                         // The refresh time is in seconds and DateTime ticks are
                                         // 100 ns. A refresh time of 2 adds 2 × 10,000,000 =
                                         // 20,000,000 ticks to the next start time.
-                                        nextStartTime += (long)(context.SpecificFunctionContext.StartOptions.CyclicParameterRefreshTime * 10000000L);
+                                        nextStartTime += context.SpecificFunctionContext.StartOptions.CyclicParameterRefreshTime * 10000000L;
                                     }
                                     else
                                     {

@@ -76,7 +76,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     new BusinfoHandlerMODBUS(thisDeviceInfo, context),
                     new FdtVariablesHandler(thisDeviceInfo.ExportedVariablesReference, context, parList, devData, dictionary),
                     new ChannelHandlerModbus(thisDeviceInfo, context, devData, dictionary, parList),
-                    (ChannelHandlerCommunication)null);
+                    null);
                 }
 
                 // The Bluetooth variant has no fieldbus channel handler and no communication
@@ -86,7 +86,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     fdtDtmParameters = new DtmParametersHandler(dictionary, context, parList, devData,
                                                                 new BusinfoHandlerBluetooth(thisDeviceInfo, context),
                                                                 new FdtVariablesHandler(thisDeviceInfo.ExportedVariablesReference, context, parList, devData, dictionary),
-                                                                (ChannelHandler)null, (ChannelHandlerCommunication)null);
+                                                                null, null);
                 }
 
                 // create channel list
@@ -105,7 +105,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 fdtDtmParameters = new DtmParametersHandler(dictionary, context, parList, devData,
                     new BusinfoHandlerDummy(thisDeviceInfo, context),
                     new FdtVariablesHandler(thisDeviceInfo.ExportedVariablesReference, context, parList, devData, dictionary),
-                    (ChannelHandler)null, (ChannelHandlerCommunication)null);
+                    null, null);
                 // Wireless-capable types without a fieldbus interface get a specific bus-info
                 // handler in place of the dummy one.
                 if (thisDeviceInfo.ReqProtocolsReference.IndexOf("WIRELESS") >= 0)
@@ -395,7 +395,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             context.HelpFile = thisDeviceInfo.Helpfile;
 
             // Update FunctionCall Interface
-            context.FunctionCall = (IFunctionCall)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
+            context.FunctionCall = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
 
             {// Restrict Device family depending on selected Sensor type
                 // The family is derived from the new DeviceTypeId, so the DTM family follows the

@@ -59,7 +59,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     Debug.Write("DtmBo ->IDtmChannel.GetChannels id=" + channelId.ToString());
                    if ((thisChannel is FdtCommunicationChannel) && (thisChannel.IsEnabled == true))
                     {
-                        channelDictionary.Add((IFdtChannel)(thisChannel as FdtCommunicationChannel).channel, ref channelId);
+                        channelDictionary.Add((thisChannel as FdtCommunicationChannel).channel, ref channelId);
                     }
 
                 }
@@ -74,7 +74,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         // Non-communication channels are exposed through vbChannel, while
                         // communication channels use their channel member.
-                        channelDictionary.Add((IFdtChannel)(thisChannel as FdtChannel).vbChannel, ref channelId);
+                        channelDictionary.Add(thisChannel.vbChannel, ref channelId);
                     }
                  }
 
@@ -87,7 +87,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // This logs the count of the internal list, which can be higher than the number of
             // entries added, because disabled communication channels are skipped.
             Debug.Write("-DtmBo ->IDtmChannel.GetChannels Count=" + channels.Count.ToString());
-            return (IFdtChannelCollection)channelDictionary;
+            return channelDictionary;
         }
 
         #endregion

@@ -174,7 +174,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case JT.pin: return new CommJobPin(jrd, cs, ctx, v, tr, dic);
                 case JT.changeSlaveAddress: return new CommJobChangeSlaveAddress(jrd, cs, ctx, dic);
                 case JT.changeDeviceAddress:
-                    return p3 ? (CommJob)new CommJobChangeDeviceAddressP3(jrd, cs, v, par, tr, ctx, dic) : new CommJobChangeDeviceAddress(jrd, cs, v, par, tr, ctx, dic);
+                    return p3 ? new CommJobChangeDeviceAddressP3(jrd, cs, v, par, tr, ctx, dic) : new CommJobChangeDeviceAddress(jrd, cs, v, par, tr, ctx, dic);
                 case JT.lockingP3: return new CommJobLockingP3(jrd, cs, ctx, v, par, tr, dic);
                 case JT.lockingP3V2: return new CommJobLockingP3V2(jrd, cs, ctx, v, par, tr, dic);
                 case JT.lockingP4: return new CommJobLockingP4(jrd, cs, ctx, v, par, tr, dic);

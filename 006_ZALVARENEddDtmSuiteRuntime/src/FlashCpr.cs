@@ -472,11 +472,11 @@ byte[] p_code = {
 		        l = (UInt16)(j - k);
 
 		        // copy top down, the ranges overlap
-		        for (short h = (short)(l-1); h >= 0; h--) freq[(int)(k + 1 + h)] = freq[(int)(k + h)];
+		        for (short h = (short)(l-1); h >= 0; h--) freq[k + 1 + h] = freq[k + h];
 
 		        freq[k] = f;
 		        
-		        for (short h = (short)(l - 1); h >= 0; h--) son[(int)(k + 1 + h)] = son[(int)(k + h)];
+		        for (short h = (short)(l - 1); h >= 0; h--) son[k + 1 + h] = son[k + h];
 		        
 		        son[k] = i;
 		        i += 2;
@@ -516,7 +516,7 @@ byte[] p_code = {
 		    c = prnt[c + T];
 		    do
 		    {
-		        l = (UInt16)(++freq[c]);
+		        l = ++freq[c];
 
 		        /* if the order is disturbed, exchange nodes */
 		        if (l > freq[k = (UInt16)(c + 1)])
@@ -600,9 +600,9 @@ byte[] p_code = {
                             bit_buffer[bit_buffer_idx++] = i;
                             i = j = 0;
                         }
-                    } while ((k = prnt[k]) != (UInt16)(T - 1));
+                    } while ((k = prnt[k]) != T - 1);
                     if ((j = (UInt16)(j % 16)) != 0) Putcode((byte)j, i);
-                    while (bit_buffer_idx > 0) Putcode(16, (UInt16)bit_buffer[--bit_buffer_idx]);
+                    while (bit_buffer_idx > 0) Putcode(16, bit_buffer[--bit_buffer_idx]);
                     update(c);
 
                     break;
@@ -626,7 +626,7 @@ byte[] p_code = {
 		    i = (UInt16)(c >> 6);
 		    // The high 6 of the 12 position bits use a fixed variable-length prefix from
 		    // p_len/p_code, 3 to 8 bits. The low 6 bits are emitted raw.
-		    Putcode(p_len[i], (UInt16)(((UInt16)p_code[i]) << 8));
+		    Putcode(p_len[i], (UInt16)(p_code[i] << 8));
 
 		    /* output lower 6 bits verbatim */
 		    Putcode(6, (UInt16)((c & 0x3F) << 10));
@@ -859,7 +859,7 @@ byte[] p_code = {
 					r += match_length;
 					// The cursor wraps within the 2N ring (mask 0x1FFF). buf_idx wraps the same
 					// way.
-					r &= (UInt16)(N*2-1);
+					r &= N * 2 - 1;
 					len -= match_length;
 
 
@@ -881,7 +881,7 @@ byte[] p_code = {
                             text_buf[buf_idx + N*2] = c2;
                         }
                         buf_idx++;
-                        buf_idx &= (UInt16)(N*2-1);
+                        buf_idx &= N * 2 - 1;
                         len++;
                     }
 
@@ -1087,7 +1087,7 @@ byte[] p_code = {
 
             // Byte 15 here is 1 only when the data is uncompressed. EncodeEx instead writes the
             // raw mode value to the same byte.
-            writeByteAtFilePosition(outFile, 15, (byte)((byte)compressMode == 0 ? 1 : 0));
+            writeByteAtFilePosition(outFile, 15, (byte)(compressMode == 0 ? 1 : 0));
 
             switch (targetMode)
             {
@@ -1095,15 +1095,15 @@ byte[] p_code = {
                     DebugInfoPrint("Compress mode: " + (compressMode == E_COMPRESS_MODE.MD_LZHUF ? "LzHuf (FOX_50)" : "Lz (CONNECT)") + "\r\n");
                     break;
                 case E_TARGET_MODE.TM_PLATTFORM2:
-                    DebugInfoPrint("Compress mode: " + ((byte)compressMode == 0 ? "uncompressed" : (compressMode == E_COMPRESS_MODE.MD_LZHUF ? "LzHuf" : "Lz"))
+                    DebugInfoPrint("Compress mode: " + (compressMode == 0 ? "uncompressed" : (compressMode == E_COMPRESS_MODE.MD_LZHUF ? "LzHuf" : "Lz"))
                                    + " (Plattform2, " + (bIntFlashMode ? "internal" : "external") + " Flash EPROM) "
                                    + (bMainAndLargeBootPart ? "Main and boot part" : "Only main part") + "\r\n");
                     break;
                 case E_TARGET_MODE.TM_PLATTFORM2_MENU:
-                    DebugInfoPrint("Compress mode: " + ((byte)compressMode == 0 ? "uncompressed" : (compressMode == E_COMPRESS_MODE.MD_LZHUF ? "LzHuf" : "Lz")) + " (Plattform2-Menu-EEPROM)\r\n");
+                    DebugInfoPrint("Compress mode: " + (compressMode == 0 ? "uncompressed" : (compressMode == E_COMPRESS_MODE.MD_LZHUF ? "LzHuf" : "Lz")) + " (Plattform2-Menu-EEPROM)\r\n");
                     break;
                 case E_TARGET_MODE.TM_WELL5X:
-                    DebugInfoPrint("Compress mode: " + ((byte)compressMode == 0 ? "uncompressed" : (compressMode == E_COMPRESS_MODE.MD_LZHUF ? "LzHuf" : "Lz")) + " (WELL5x Flash EPROM)\r\n");
+                    DebugInfoPrint("Compress mode: " + (compressMode == 0 ? "uncompressed" : (compressMode == E_COMPRESS_MODE.MD_LZHUF ? "LzHuf" : "Lz")) + " (WELL5x Flash EPROM)\r\n");
                     break;
                 default:
                     throw new ArgumentException("Unknown target mode");
@@ -1385,7 +1385,7 @@ byte[] p_code = {
             
             writeByteAtFilePosition(outFile, 15, (byte)compressMode);
             
-            DebugInfoPrint("Compress mode: " + ((byte)compressMode == 0 ? "uncompressed" : (compressMode == E_COMPRESS_MODE.MD_LZHUF ? "LzHuf" : "Lz")) + "\r\n");
+            DebugInfoPrint("Compress mode: " + (compressMode == 0 ? "uncompressed" : (compressMode == E_COMPRESS_MODE.MD_LZHUF ? "LzHuf" : "Lz")) + "\r\n");
 
             tmpFile.Seek(0, System.IO.SeekOrigin.Begin);
             outFile.Seek(16, System.IO.SeekOrigin.Begin);

@@ -555,7 +555,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // the same parameter is read back to see when it returns to 0.
                     comm.AddParameterG3(1, 165);
                     CommPacket.VvoStructElement[] nodePar = new CommPacket.VvoStructElement[1];
-                    nodePar[0] = new CommPacket.VvoStructElement("Action", "UBYTE", (object)1);
+                    nodePar[0] = new CommPacket.VvoStructElement("Action", "UBYTE", 1);
                     comm.SetDataStructG3(1, ref nodePar);
                     state = States.waitingStep1;
                     break;
@@ -589,7 +589,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (commStatus == 0)
                         {
                             nodePar = new CommPacket.VvoStructElement[1];
-                            nodePar[0] = new CommPacket.VvoStructElement("Action", "UBYTE", (object)1);
+                            nodePar[0] = new CommPacket.VvoStructElement("Action", "UBYTE", 1);
                             comm.GetDataStructG3(1, ref nodePar, false);
                             if (nodePar[0].GetDataByte == 0)
                             {

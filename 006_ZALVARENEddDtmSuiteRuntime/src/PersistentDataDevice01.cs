@@ -107,7 +107,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             IntPtr p = new System.IntPtr(0);
             pStm.Write(this.StorageIdentifier, 4, p);
             p = new System.IntPtr(0);
-            byte[] temp = { (byte)2 };	         // we have 2 persistent objects.
+            byte[] temp = { 2 };	         // we have 2 persistent objects.
             pStm.Write(temp, 1, p);
 
             writeLength((int)r1.Length, pStm);
@@ -157,9 +157,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             int cb = 0;
             cb = b4[0];
-            cb += (int)b4[1] << 8;
-            cb += (int)b4[2] << 16;
-            cb += (int)b4[3] << 24;
+            cb += b4[1] << 8;
+            cb += b4[2] << 16;
+            cb += b4[3] << 24;
 
             return cb;
         }

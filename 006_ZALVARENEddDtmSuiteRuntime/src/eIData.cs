@@ -10,7 +10,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
         /// Starts at eIPersist.next, which is 5. Environment is 5 and GetFunction is 16, so next is
         /// 17.
         /// </summary>
-        Environment=(int)eIPersist.next,
+        Environment= eIPersist.next,
         InitNew,
         Config,
         SetCommunication,
@@ -33,7 +33,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
         /// <summary>
         /// 17 and 18, so next is 19, which starts eIFdtChannelSubTopology.
         /// </summary>
-        Environment2= (int)eIDtm.next,
+        Environment2= eIDtm.next,
         SetSystemGuiLable,
         next
     }
@@ -46,7 +46,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
         /// The chain is not in file order. This continues from eIDtmSingleDeviceDataAccess.next,
         /// which is 42.
         /// </summary>
-        GetActiveXGuid= (int)eIDtmSingleDeviceDataAccess.next,
+        GetActiveXGuid= eIDtmSingleDeviceDataAccess.next,
         GetActiveXProgId,
         next
     }
@@ -55,7 +55,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
     /// Is used to create a unique ID for all IDtmApplication interfaces
     /// </summary>
     public enum eIDtmApplication{
-        ExitApplication= (int)eIDtmActiveXInformation.next,
+        ExitApplication= eIDtmActiveXInformation.next,
         StartApplication,
         next
     }
@@ -64,7 +64,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
     /// Is used to create a unique ID for all IDtmChannel interfaces
     /// </summary>
     public enum eIDtmChannel{
-        GetChannels= (int)eIDtmApplication.next,
+        GetChannels= eIDtmApplication.next,
         next
     }
     
@@ -76,7 +76,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
         /// This follows eIDtmDocumentation, which is declared below it. Compare is 48 and Verify is
         /// 51.
         /// </summary>
-        Compare= (int)eIDtmDocumentation.next,
+        Compare= eIDtmDocumentation.next,
         InitCompare,
         ReleaseCompare,
         Verify,
@@ -87,7 +87,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
     /// Is used to create a unique ID for all IDtmDocumention interfaces
     /// </summary>
     public enum eIDtmDocumentation{
-        GetDocumentation= (int)eIDtmChannel.next,
+        GetDocumentation= eIDtmChannel.next,
         next
     }
 
@@ -99,7 +99,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
         /// This continues from eIFdtEvents.next, which is 72. Adding a member to any earlier enum
         /// in the chain shifts every ID after it.
         /// </summary>
-        ScanHardwareRequest= (int)eIFdtEvents.next,
+        ScanHardwareRequest= eIFdtEvents.next,
         CancelAction,
         next
     }
@@ -108,7 +108,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
     /// Is used to create a unique ID for all IDtmImportExport interfaces
     /// </summary>
     public enum eIDtmImportExport{
-        Export= (int)eIDtmDiagnosis.next,
+        Export= eIDtmDiagnosis.next,
         Import,
         next
     }
@@ -117,7 +117,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
     /// Is used to create a unique ID for all IDtmInformation interfaces
     /// </summary>
     public enum eIDtmInformation{
-        GetInformation= (int)eIDtmImportExport.next,
+        GetInformation= eIDtmImportExport.next,
         next
     }
     
@@ -125,7 +125,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
     /// Is used to create a unique ID for all IDtmInformation2 interfaces
     /// </summary>
     public enum eIDtmInformation2{
-        GetDeviceIdentificationInformation= (int)eIDtmInformation.next,
+        GetDeviceIdentificationInformation= eIDtmInformation.next,
         next
     }
     
@@ -134,7 +134,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
     /// </summary>
     public enum eIDtmOnlineDiagnosis
     {
-        Compare = (int)eIDtmInformation2.next,
+        Compare = eIDtmInformation2.next,
         GetDeviceStatus,
         next
     }
@@ -143,7 +143,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
     /// Is used to create a unique ID for all IDtmOnlineParameter interfaces
     /// </summary>
     public enum eIDtmOnlineParameter{
-        CancelAction= (int)eIDtmOnlineDiagnosis.next,
+        CancelAction= eIDtmOnlineDiagnosis.next,
         DownloadRequest,
         UploadRequest,
         next
@@ -153,7 +153,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
     /// Is used to create a unique ID for all IDtmParameter interfaces
     /// </summary>
     public enum eIDtmParameter{
-        GetParameters= (int)eIDtmOnlineParameter.next,
+        GetParameters= eIDtmOnlineParameter.next,
         SetParameters,
         next
     }
@@ -162,7 +162,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
     /// Is used to create a unique ID for all IDtmSingleDeviceDataAccess interfaces
     /// </summary>
     public enum eIDtmSingleDeviceDataAccess{
-        CancelRequest= (int)eIDtmSingleInstanceDataAccess.next,
+        CancelRequest= eIDtmSingleInstanceDataAccess.next,
         ItemListRequest,
         ReadRequest,
         WriteRequest,
@@ -176,7 +176,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
         /// <summary>
         /// This follows eIFdtCommunication.next. GetItemList is 35.
         /// </summary>
-        GetItemList= (int)eIFdtCommunication.next,
+        GetItemList= eIFdtCommunication.next,
         Read,
         Write,
         next
@@ -188,7 +188,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
     /// Is used to create a unique ID for all IFdtChannel interfaces
     /// </summary>
     public enum eIFdtChannel{
-        GetChannelParameters= (int)eIDtmHardwareIdentification.next,
+        GetChannelParameters= eIDtmHardwareIdentification.next,
         GetChannelPath,
         SetChannelParameters,
         next
@@ -198,7 +198,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
     /// Is used to create a unique ID for all IFdtChannelActiveXInformation interfaces
     /// </summary>
     public enum eIFdtChannelActiveXInformation{
-        GetChannelActiveXGuid= (int)eIFdtChannel.next,
+        GetChannelActiveXGuid= eIFdtChannel.next,
         GetChannelActiveXProgId,
         GetChannelFunctions,
         next
@@ -208,7 +208,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
     /// Is used to create a unique ID for all IFdtChannelScan interfaces
     /// </summary>
     public enum eIFdtChannelScan{
-        ScanRequest= (int)eIFdtChannelSubTopology2.next,
+        ScanRequest= eIFdtChannelSubTopology2.next,
         CancelAction,
         next
     }
@@ -220,7 +220,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
         /// <summary>
         /// The IFDT part of the chain starts here, right after eIDtm2. OnAddChild is 19.
         /// </summary>
-        OnAddChild = (int)eIDtm2.next,
+        OnAddChild = eIDtm2.next,
         OnRemoveChild,
         ScanRequest,
         ValidateAddChild,
@@ -232,7 +232,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
     /// Is used to create a unique ID for all IFdtChannelSubTopology2 interfaces
     /// </summary>
     public enum eIFdtChannelSubTopology2 {
-        SetChildAdresses = (int)eIFdtChannelSubTopology.next,
+        SetChildAdresses = eIFdtChannelSubTopology.next,
         next
     }
     
@@ -244,7 +244,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
         /// Abort is 27 and SequenceEnd is 34, so next is 35, which is handed on to
         /// eIDtmSingleInstanceDataAccess.
         /// </summary>
-        Abort= (int)eIFdtChannelScan.next,
+        Abort= eIFdtChannelScan.next,
         ConnectRequest,
         DisconnectRequest,
         TransactionRequest,
@@ -262,7 +262,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
         /// <summary>
         /// This continues from eIDtmParameter.next. OnAbort is 63.
         /// </summary>
-        OnAbort= (int)eIDtmParameter.next,
+        OnAbort= eIDtmParameter.next,
         OnConnectResponse,
         OnDisconnectResponse,
         OnTransactionResponse,
@@ -273,7 +273,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
     /// Is used to create a unique ID for all IFdtCommunicationEvents2 interfaces
     /// </summary>
     public enum eIFdtCommunicationEvents2 {
-        OnConnectResponse2d = (int)eIFdtCommunicationEvents.next,
+        OnConnectResponse2d = eIFdtCommunicationEvents.next,
         next
     }
     
@@ -281,7 +281,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
     /// Is used to create a unique ID for all IFdtEvents interfaces
     /// </summary>
     public enum eIFdtEvents {
-        OnChildParameterChanged = (int)eIFdtCommunicationEvents2.next,
+        OnChildParameterChanged = eIFdtCommunicationEvents2.next,
         OnLockDataSet,
         OnParameterChanged,
         OnUnlockDataSet,
@@ -296,7 +296,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
         /// This is the last interface enum. GetFBInstanceData is 80 and SelectFBInstance is 81, so
         /// next is 82, which starts eResponce.
         /// </summary>
-        GetFBInstanceData = (int)eIFdtChannelActiveXInformation.next,
+        GetFBInstanceData = eIFdtChannelActiveXInformation.next,
         SelectFBInstance,
         next
     }

@@ -7,7 +7,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
         /// The result codes continue the same chain, so they never collide with a method ID. ok is
         /// 82 and failed is 83.
         /// </summary>
-        ok = (int)eIFdtFunctionBlockData.next,
+        ok = eIFdtFunctionBlockData.next,
         failed,
         next
     }

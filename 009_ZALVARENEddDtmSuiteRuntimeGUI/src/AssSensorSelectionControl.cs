@@ -643,7 +643,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         {
             pictGen = PictureGenerator.GetPictureGenerator("PictureGeneratorProTracSensorSelection");
             pictGen.Initialize(arg.Context.DtmPath+@"\Bitmaps\", viewSettings, arg.Variables, 0, arg.Dictionary, arg.Context);
-            pictureArea.Image = (Image)pictGen.GetPicture(slaveApplication.ToString());           
+            pictureArea.Image = pictGen.GetPicture(slaveApplication.ToString());           
         }
 
 		#endregion

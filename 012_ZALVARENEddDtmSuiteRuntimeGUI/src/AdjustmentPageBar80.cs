@@ -823,7 +823,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             sgTextBoxCurrentMax.Visible = newVisible;
             sgTextBoxCurrentMin.Visible = newVisible;
 
-            if (((DtmMethodsBase)functionsP3P).IsHart(arg))
+            if (functionsP3P.IsHart(arg))
             {
                 // Gradient type 0 maps 100 % to 20 mA and 0 % to 4 mA. Any other value swaps them,
                 // giving 100 % = 4 mA and 0 % = 20 mA.

@@ -473,7 +473,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// always reflects the latest edits.
 			this.pictGen = Util.PictureGenerator.GetPictureGenerator("PictureGeneratorStromAusgang2BarP3");
 			this.pictGen.Initialize(arg.Context.DtmPath + "\\" + @"Bitmaps\", viewSettings, this.arg.Variables, 0, this.arg.Dictionary,arg.Context);
-			this.pictureBoxCurrent.Image = (Image)this.pictGen.GetPicture("");
+			this.pictureBoxCurrent.Image = this.pictGen.GetPicture("");
 		}
 
 

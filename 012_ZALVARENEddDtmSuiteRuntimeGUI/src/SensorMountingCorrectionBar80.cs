@@ -669,7 +669,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // The picture is rebuilt from the current variables each time this is called.
             pictGen = PictureGenerator.GetPictureGenerator("PictureGeneratorOffsetBar80");
             pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", viewSettings, arg.Variables, 0, arg.Dictionary, arg.Context);
-            pictureBoxOffset.Image = pictGen.GetPicture("") as Image;
+            pictureBoxOffset.Image = pictGen.GetPicture("");
         }
         private void sgTextBoxOffset_ValueChanged(object sender, System.EventArgs e)
         {

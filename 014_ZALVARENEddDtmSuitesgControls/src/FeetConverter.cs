@@ -26,7 +26,7 @@ namespace ZALVAREN.EddDtmSuite.sgControls
             // Otherwise inch and inch16 add to the magnitude. For
             // example, (-1, 6, 8) gives -(1 + 6.5/12) = -1.5417.
             double sign = feet < 0 ? -1.0 : 1.0;   
-            return ((double)sign * (Math.Abs(feet) + ((double)inch + (double)inch16/16.0) / 12.0));
+            return ((double)sign * (Math.Abs(feet) + (inch + inch16 / 16.0) / 12.0));
 		}
 
 		/*++

@@ -70,7 +70,7 @@ namespace ZALVAREN.EddDtmSuite.sgControls
             buttonControl = new VvoRadioButton[items.Length];
             for (int i = 0; i < items.Length; i++)
             {
-                RadioButtonItem item = (RadioButtonItem)items[i];
+                RadioButtonItem item = items[i];
                 // Each button keeps its item Id and its index in the items array.
                 VvoRadioButton rb = new VvoRadioButton(item.Id, i);
                 rb.Text = item.Label;
@@ -203,7 +203,7 @@ namespace ZALVAREN.EddDtmSuite.sgControls
                 {
                     for (int i = 0; i < buttonControl.Length; i++)
                     {
-                        VvoRadioButton rb = (VvoRadioButton)buttonControl[i];
+                        VvoRadioButton rb = buttonControl[i];
                         sizeF = this.CreateGraphics().MeasureString(rb.Text, rb.Font);
                         // Text width plus 30 leaves room for the button mark. Starting at tab 2 =
                         // 100 with texts 50 and 70 wide gives buttons at 100 (width 80) and 190
@@ -234,7 +234,7 @@ namespace ZALVAREN.EddDtmSuite.sgControls
                 {
                     for (int i = 0; i < buttonControl.Length; i++)
                     {
-                        VvoRadioButton rb = (VvoRadioButton)buttonControl[i];
+                        VvoRadioButton rb = buttonControl[i];
                         // Wrapping at 16 less than the button width leaves room for the button
                         // mark, and the height grows for wrapped text.
                         sizeF = this.CreateGraphics().MeasureString(rb.Text, rb.Font, maxWidth - 16);

@@ -245,8 +245,8 @@ namespace ZALVAREN.EddDtmSuite.sgControls
             SetControlPosition(valueTextBox, 5, valueEnd);
 
             // With units added the list is shown, otherwise the unit text.
-            Control unitControl = (unitIds.Count > 0) ? (Control)unitList : unitLabel;
-            Control otherControl = (unitControl == unitList) ? (Control)unitLabel : unitList;
+            Control unitControl = (unitIds.Count > 0) ? unitList : unitLabel;
+            Control otherControl = (unitControl == unitList) ? unitLabel : unitList;
             if (unitStart >= 0) SetControlPosition(unitControl, unitStart, unitEnd);
             else unitControl.Visible = false;
             otherControl.Visible = false;

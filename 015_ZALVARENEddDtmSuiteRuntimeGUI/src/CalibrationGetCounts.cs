@@ -477,7 +477,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			pictGen = (ZALVAREN.EddDtmSuite.Runtime.GUI.Util.PictureGenerator.GetPictureGenerator(""));
 			pictGen.Initialize( this.arg.Context.DtmPath + @"\Bitmaps\", this.viewSettings, this.arg.Variables, 0, this.arg.Dictionary, this.arg.Context);
 			pictGen.PictureName = @"Pages\PgPRO_ADJ_WeighScale.png";
-			pictureArea.Image = (Image) pictGen.GetPicture("");
+			pictureArea.Image = pictGen.GetPicture("");
 		}
 
 

@@ -326,7 +326,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
     {
       pictGen = ZALVAREN.EddDtmSuite.Runtime.GUI.Util.PictureGenerator.GetPictureGenerator("PictureGeneratorProTracNullRate");
       pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", viewSettings, arg.Variables, 0, arg.Dictionary, arg.Context);
-      pictureArea.Image = (System.Drawing.Image) pictGen.GetPicture("");
+      pictureArea.Image = pictGen.GetPicture("");
     }
 
     private void CalibrationNullGetCounts_Resize(object sender, System.EventArgs e)
@@ -363,7 +363,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
       // are compared, so the difference is pure UTC seconds; a cast to long truncates any
       // fraction, e.g. 1.5 s becomes 1.
       long totalSeconds = (long) new System.TimeSpan(universalTime.Ticks - new System.DateTime(1970, 1, 1, 0, 0, 0).Ticks).TotalSeconds;
-      arg.Variables.GetVariable("BeltScale_ZeroAdjustmentTimestamp_SecondsSince_1_1_1970").SetOfflineValue((double) totalSeconds);
+      arg.Variables.GetVariable("BeltScale_ZeroAdjustmentTimestamp_SecondsSince_1_1_1970").SetOfflineValue(totalSeconds);
       // The same instant is also stored as an OLE Automation date, a double counting days since 30
       // Dec 1899 with the time as a fraction, so both timestamp variables always hold one moment.
       arg.Variables.GetVariable("BeltScale_ZeroAdjustmentTimestampStr").ValueDbl = universalTime.ToOADate();

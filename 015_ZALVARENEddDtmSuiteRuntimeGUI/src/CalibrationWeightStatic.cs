@@ -277,7 +277,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // Bitmaps are looked up under the "Bitmaps" folder of the DTM path.
             pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", viewSettings, arg.Variables, 0, arg.Dictionary, arg.Context);
             pictGen.PictureName = "Pages\\PgPRO_ADJ_WeighScale.png";
-            pictureArea.Image = (Image)pictGen.GetPicture("");
+            pictureArea.Image = pictGen.GetPicture("");
         }
 
         /// <summary>

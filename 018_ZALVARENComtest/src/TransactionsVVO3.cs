@@ -535,7 +535,7 @@ namespace ZALVAREN.Comtest
 					res = (sbyte)data[idx++];
 					break;
 				case Transaction.VVODataTypes.VU8:
-					res = (byte)data[idx++];
+					res = data[idx++];
 					break;
 				case Transaction.VVODataTypes.VFLT32:
 					res = CopyOperations.BusBytesToFloat(data, idx);
@@ -825,7 +825,7 @@ namespace ZALVAREN.Comtest
 						res.SetValue(i, (sbyte)data[idx++]);
 						break;
 					case Transaction.VVODataTypes.VU8:
-						res.SetValue(i, (byte)data[idx++]);
+						res.SetValue(i, data[idx++]);
 						break;
 					case Transaction.VVODataTypes.VFLT32:
 						res.SetValue(i, CopyOperations.BusBytesToFloat(data, idx));

@@ -565,7 +565,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
       pictGen.Initialize(arg.Context.DtmPath + @"\Bitmaps\", this.viewSettings, arg.Variables, 0, arg.Dictionary, arg.Context);
       // An empty key is passed, so the generator picks the picture from the variables it was
       // given.
-      pictureBoxApp.Image = (Image)pictGen.GetPicture("");
+      pictureBoxApp.Image = pictGen.GetPicture("");
     }
 
     #endregion

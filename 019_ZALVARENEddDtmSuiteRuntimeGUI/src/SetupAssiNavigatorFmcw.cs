@@ -68,7 +68,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         public SetupAssiNavigatorFmcw(DtmMethodArgument assiData, string assistentType)
             : base(assiData, assistentType)
         {
-            DtmMethodArgument assiDataX = assiData as DtmMethodArgument;
+            DtmMethodArgument assiDataX = assiData;
 
             DevDataBackup = "";
 

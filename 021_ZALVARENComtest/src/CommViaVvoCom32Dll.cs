@@ -367,7 +367,7 @@ namespace ZALVAREN.Comtest
 
             public string GetDebugInfoFromDLL()
             {
-                uint uBuffLen = (uint)debugInfoMaxLen;
+                uint uBuffLen = debugInfoMaxLen;
                 dllFunctionGetDebugInfo(debugInfoBuffer, ref uBuffLen);
                 return debugInfoBuffer.ToString();
             }
@@ -876,7 +876,7 @@ namespace ZALVAREN.Comtest
                                 string sIniFile = FormMain.IniFilePath;
 
                                 IniFile iniFile3 = new IniFile(sIniFile);
-                                if (iniFile3.GetIniValue("Global", "AsyncCallMode", 0) != (ushort)1)
+                                if (iniFile3.GetIniValue("Global", "AsyncCallMode", 0) != 1)
                                 {
                                     iniFile3.WriteIniValue("Global", "AsyncCallMode", "1");
                                 }
@@ -1151,7 +1151,7 @@ namespace ZALVAREN.Comtest
                                 int iIndexComNo = sDevName.IndexOf("(COM") + 4;
                                 int iIndexClosBracket = sDevName.Substring(iIndexComNo).IndexOf(")");
                                 ushort iComNo;
-                                if (iIndexClosBracket >= 1 && ushort.TryParse(sDevName.Substring(iIndexComNo, iIndexClosBracket), out iComNo) && communicationSettings.ComPort == (int)iComNo)
+                                if (iIndexClosBracket >= 1 && ushort.TryParse(sDevName.Substring(iIndexComNo, iIndexClosBracket), out iComNo) && communicationSettings.ComPort == iComNo)
                                 {
                                     // Only a device on the configured COM port that matches this
                                     // exact DeviceID prefix counts as found. The decimal ids
@@ -3519,9 +3519,9 @@ namespace ZALVAREN.Comtest
                                         {
                                             vvoStatusByte = iRespStatus.ToString();
                                         }
-                                        if (((Transaction)cTrans.TransactionDefinitionVVO3).Content.Length >= 1)
+                                        if (cTrans.TransactionDefinitionVVO3.Content.Length >= 1)
                                         {
-                                            ((Transaction)cTrans.TransactionDefinitionVVO3).Content[0].status = iRespStatus.ToString();
+                                            cTrans.TransactionDefinitionVVO3.Content[0].status = iRespStatus.ToString();
                                         }
                                         switch (iRespStatus)
                                         {
@@ -3572,9 +3572,9 @@ namespace ZALVAREN.Comtest
                                         {
                                             vvoStatusByte = iRespStatus.ToString();
                                         }
-                                        if (((Transaction)cTrans.TransactionDefinitionVVO3).Content.Length >= 1)
+                                        if (cTrans.TransactionDefinitionVVO3.Content.Length >= 1)
                                         {
-                                            ((Transaction)cTrans.TransactionDefinitionVVO3).Content[0].status = (iRespStatus == 0) ? "OK" : aRespParts[iRespPart2].sErrText;
+                                            cTrans.TransactionDefinitionVVO3.Content[0].status = (iRespStatus == 0) ? "OK" : aRespParts[iRespPart2].sErrText;
                                         }
                                         switch (iRespStatus)
                                         {
@@ -3629,9 +3629,9 @@ namespace ZALVAREN.Comtest
                                         {
                                             vvoStatusByte = iRespStatus.ToString();
                                         }
-                                        if (((Transaction)cTrans.TransactionDefinitionVVO3).Content.Length >= 1)
+                                        if (cTrans.TransactionDefinitionVVO3.Content.Length >= 1)
                                         {
-                                            ((Transaction)cTrans.TransactionDefinitionVVO3).Content[0].status = (iRespStatus == 0) ? "OK" : aRespParts[iRespPart2].sErrText;
+                                            cTrans.TransactionDefinitionVVO3.Content[0].status = (iRespStatus == 0) ? "OK" : aRespParts[iRespPart2].sErrText;
                                         }
                                         switch (iRespStatus)
                                         {

@@ -223,7 +223,7 @@ namespace ZALVAREN.Comtest
                         // The first two hash bytes form a big-endian 16-bit value in 0..65535,
                         // e.g. 0x12 and 0x34 give 0x1234 = 4660. A zero result is replaced by 890,
                         // so the hashed PIN is never 0.
-                        UInt32 timeout = (UInt32)(tmp[0] << 8) | (UInt32)(tmp[1]);
+                        UInt32 timeout = (UInt32)(tmp[0] << 8) | tmp[1];
 
                         if (timeout == 0)
                         {

@@ -172,7 +172,7 @@ namespace ZALVAREN.Comtest
 
     void listViewDevices_ItemMouseHover(object sender, ListViewItemMouseHoverEventArgs e)
     {
-      string sTooltipText = ((ListViewItem)e.Item).ToolTipText;
+      string sTooltipText = e.Item.ToolTipText;
       if (sTooltipText != "")
       {
         lblTooltip.Text = sTooltipText;
@@ -180,7 +180,7 @@ namespace ZALVAREN.Comtest
         // The list view sits at the form origin, so its coordinates serve as form coordinates. For
         // example, with client height 299 and label height 15, item Y 290 gives 309, which is
         // clamped to 284.
-        int y = ((ListViewItem)e.Item).Position.Y;
+        int y = e.Item.Position.Y;
         y += 19;
         if (y + lblTooltip.Height > this.ClientRectangle.Top + this.ClientRectangle.Height)
           y = this.ClientRectangle.Top + this.ClientRectangle.Height - lblTooltip.Height;

@@ -370,7 +370,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             arrIndex[0] = (short)(indexNr / 256);
             // Parameter number 252 marks the request as a G3 index access. The escape framing is
             // always off here.
-            comm.AddParameter((short)(key + 1), (short)252, false, arrIndex[0], arrIndex[1], arrIndex[2], arrIndex[3], arrIndex[4], arrIndex[5], arrIndex[6]);
+            comm.AddParameter((short)(key + 1), 252, false, arrIndex[0], arrIndex[1], arrIndex[2], arrIndex[3], arrIndex[4], arrIndex[5], arrIndex[6]);
             parameterCnt++;
         }
         /// <summary>
@@ -387,7 +387,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // A sub index of 0 leaves slot 2 at -1, so 0 means "no sub index" and cannot be sent
             // as a literal value.
             if (subIndexNr > 0) arrIndex[2] = subIndexNr;
-            comm.AddParameter((short)(key + 1), (short)252, false, arrIndex[0], arrIndex[1], arrIndex[2], arrIndex[3], arrIndex[4], arrIndex[5], arrIndex[6]);
+            comm.AddParameter((short)(key + 1), 252, false, arrIndex[0], arrIndex[1], arrIndex[2], arrIndex[3], arrIndex[4], arrIndex[5], arrIndex[6]);
             parameterCnt++;
         }
 
@@ -404,7 +404,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			short[] arrIndex = new Int16[7] { -1, -1, -1, -1, -1, -1, -1 };
 			arrIndex[1] = (short)(indexNr % 256);
 			arrIndex[0] = (short)(indexNr / 256);
-			comm.AddParameter((short)(key + 1), (short)252, false, arrIndex[0], arrIndex[1], arrIndex[2], arrIndex[3], arrIndex[4], arrIndex[5], arrIndex[6]);
+			comm.AddParameter((short)(key + 1), 252, false, arrIndex[0], arrIndex[1], arrIndex[2], arrIndex[3], arrIndex[4], arrIndex[5], arrIndex[6]);
 			parameterCnt++;
 			// The struct list is only created by the G3 struct overloads. ReadDataStructG3 needs
 			// at least one of these calls first.
@@ -437,7 +437,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			int indexNr = traG3.Index;
 			arrIndex[1] = (short)(indexNr % 256);
 			arrIndex[0] = (short)(indexNr / 256);
-			comm.AddParameter((short)(key+1), (short)252, false, arrIndex[0], arrIndex[1], arrIndex[2], arrIndex[3], arrIndex[4], arrIndex[5], arrIndex[6]);
+			comm.AddParameter((short)(key+1), 252, false, arrIndex[0], arrIndex[1], arrIndex[2], arrIndex[3], arrIndex[4], arrIndex[5], arrIndex[6]);
 			parameterCnt++; 
 			if(vvo3StructList == null) vvo3StructList = new ArrayList();
 			Vvo3Struct vvo3Struct = new Vvo3Struct(indexNr, traList, version, data);
@@ -856,7 +856,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					byte[] dat = ByteArray.LongToBytesVVO2( Data.ToString() );
                     // This is a four-byte little-endian combination: b0 + b1·256 + b2·65536 +
                     // b3·16777216.
-                    return (uint)(dat[0] + dat[1] * 256u + dat[2] * 65536u + dat[3] * 16777216u);
+                    return dat[0] + dat[1] * 256u + dat[2] * 65536u + dat[3] * 16777216u;
 				}
 			}
 
@@ -993,7 +993,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					case "ASCII":
 						return ((string)Data == (string)obj.Data);
 					case "BYTEARRAY":
-						return ((string)ByteArray.BytesToHex((byte[])Data) == (string)ByteArray.BytesToHex((byte[])obj.Data));
+						return (ByteArray.BytesToHex((byte[])Data) == ByteArray.BytesToHex((byte[])obj.Data));
 				}
                 return false;
             }

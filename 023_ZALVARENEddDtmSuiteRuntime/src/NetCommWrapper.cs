@@ -203,7 +203,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		public ModbusCommunication NewModbusCommunication(ModbusCommunication.FunctionCodes functionCode, int startRegister, Int16 numRegisters)
 		{
 			// Function code and register count are narrowed to Int16; startRegister stays an int.
-			return (new ModbusCommunication(commServer.CreateModbusComObject((Int16)functionCode, startRegister, (Int16)numRegisters)));
+			return (new ModbusCommunication(commServer.CreateModbusComObject((Int16)functionCode, startRegister, numRegisters)));
 		}
 
 		public void InitScan(CommChannelClass channel)

@@ -283,9 +283,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc {
 							{
 								// Row j of the table matches item j of the block, so the item
 								// order must not change between InitTable and here.
-								if (((MvItemInfoList)blockSensor.Items[j]).DataFunction != null)
+								if (blockSensor.Items[j].DataFunction != null)
 								{
-									DiagnosisItemDataDiagParameter dataTableParameter = ((MvItemInfoList)blockSensor.Items[j]).DataFunction(dynValue, ((MvItemInfoList)blockSensor.Items[j]).Name, dtmArg) as DiagnosisItemDataDiagParameter;
+									DiagnosisItemDataDiagParameter dataTableParameter = blockSensor.Items[j].DataFunction(dynValue, blockSensor.Items[j].Name, dtmArg) as DiagnosisItemDataDiagParameter;
 									
 									pageTable.SetValue(j, dataTableParameter.Text);
 								}

@@ -187,7 +187,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc {
 
 				for (int itemIndex = 0; itemIndex < block.Items.Count; itemIndex++)
 				{
-					string label = ((MvItemInfoList)block.Items[itemIndex]).Label;
+					string label = block.Items[itemIndex].Label;
 					// Every row starts with its label and "---" until the first MethodCall result
 					// brings values.
 					messPageTableMeasSensor.SetValue(itemIndex,label,"---");
@@ -306,9 +306,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc {
 
 				for(int j = 0; j< blockSensor.Items.Count; j++)
 				{
-					if (((MvItemInfoList)blockSensor.Items[j]).DataFunction != null)
+					if (blockSensor.Items[j].DataFunction != null)
 					{
-						DynamicValueParameter value = ((MvItemInfoList)blockSensor.Items[j]).DataFunction(dynValue, ((MvItemInfoList)blockSensor.Items[j]).Name, dtmArg) as DynamicValueParameter;
+						DynamicValueParameter value = blockSensor.Items[j].DataFunction(dynValue, blockSensor.Items[j].Name, dtmArg) as DynamicValueParameter;
 						
 						MeasValueStatusSymbol symbol = MeasValueStatusSymbol.MeasStatusNone;
  
@@ -320,7 +320,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc {
 						if (value.StateIcon == DynamicValueParameter.StateIconSelection.Error)
 							symbol = MeasValueStatusSymbol.MeasStatusError;
 						
-						measTablePage.SetValue(j, ((MvItemInfoList)blockSensor.Items[j]).Label, value.ValueText, value.UnitText, symbol, value.StateInfo);
+						measTablePage.SetValue(j, blockSensor.Items[j].Label, value.ValueText, value.UnitText, symbol, value.StateInfo);
 						measTablePage.SetToolTip(j,"");
 					}
 					else 

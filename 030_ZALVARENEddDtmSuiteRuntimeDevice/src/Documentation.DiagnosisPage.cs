@@ -328,13 +328,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                                         // The label is taken from the parameter's "LabelId"
                                         // through the dictionary, not from the list item.
-                                        PD.Parameter listPeakWin_Parameter = (PD.Parameter)parList.Items.GetItemByName(listPeakWin.Items[j].Name);
+                                        PD.Parameter listPeakWin_Parameter = parList.Items.GetItemByName(listPeakWin.Items[j].Name);
 
 
 
                                         if (listPeakWin_Parameter != null)
                                         {
-                                            string label = (string)dictionary.Text((string)listPeakWin_Parameter.GetPropertyValue("LabelId", 0));
+                                            string label = dictionary.Text((string)listPeakWin_Parameter.GetPropertyValue("LabelId", 0));
 
                                             SXmlElement elementDiagInfo = new SXmlElement("Parameter");
                                             // When there is no live node, the name becomes the
@@ -385,13 +385,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                             else
                                                 valueStr = "---";
 
-                                            PD.Parameter listPeakWinTemp_Parameter = (PD.Parameter)parList.Items.GetItemByName(listPeakWinTemp.Items[j].Name);
+                                            PD.Parameter listPeakWinTemp_Parameter = parList.Items.GetItemByName(listPeakWinTemp.Items[j].Name);
 
 
 
                                             if (listPeakWinTemp_Parameter != null)
                                             {
-                                                string label = (string)dictionary.Text((string)listPeakWinTemp_Parameter.GetPropertyValue("LabelId", 0));
+                                                string label = dictionary.Text((string)listPeakWinTemp_Parameter.GetPropertyValue("LabelId", 0));
 
                                                 SXmlElement elementDiagInfo = new SXmlElement("Parameter");
                                                 if (pv == null)
@@ -458,7 +458,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                         // the "UnitCode" of MeasRangeMax. If that parameter is
                                         // missing, measrangemax is null and the page is lost in
                                         // the catch.
-                                        PD.Parameter measrangemax = (PD.Parameter)parList.Items.GetItemByName("MeasRangeMax");
+                                        PD.Parameter measrangemax = parList.Items.GetItemByName("MeasRangeMax");
 
                                         SXmlElement elementDiagInfo3 = new SXmlElement("Parameter");
                                         AddAttribute("Name", VariablesAccess.GetName("MeasRangeMin"), elementDiagInfo3);
@@ -644,11 +644,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                                     for (int j = 0; j < diagMethodVarAdjustList.Items.Count; j++)
                                     {
-                                        PD.Parameter listPeakWin_Parameter = (PD.Parameter)parList.Items.GetItemByName(diagMethodVarAdjustList.Items[j].Name);
+                                        PD.Parameter listPeakWin_Parameter = parList.Items.GetItemByName(diagMethodVarAdjustList.Items[j].Name);
                                         if (listPeakWin_Parameter != null)
                                         {
 
-                                            string label = (string)dictionary.Text((string)listPeakWin_Parameter.GetPropertyValue("LabelId", 0));
+                                            string label = dictionary.Text((string)listPeakWin_Parameter.GetPropertyValue("LabelId", 0));
 
                                             string value = "";
                                             double dblValue;
@@ -724,11 +724,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                                     for (int j = 0; j < diagCountRateList.Items.Count; j++)
                                     {
-                                        PD.Parameter listPeakWin_Parameter = (PD.Parameter)parList.Items.GetItemByName(diagCountRateList.Items[j].Name);
+                                        PD.Parameter listPeakWin_Parameter = parList.Items.GetItemByName(diagCountRateList.Items[j].Name);
                                         if (listPeakWin_Parameter != null)
                                         {
 
-                                            string label = (string)dictionary.Text((string)listPeakWin_Parameter.GetPropertyValue("LabelId", 0));
+                                            string label = dictionary.Text((string)listPeakWin_Parameter.GetPropertyValue("LabelId", 0));
                                             string countRateLabel = "";
                                             XmlElement pv;
                                             switch (j)
@@ -848,11 +848,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                                     for (int j = 0; j < diagElectronicList.Items.Count; j++)
                                     {
-                                        PD.Parameter listPeakWin_Parameter = (PD.Parameter)parList.Items.GetItemByName(diagElectronicList.Items[j].Name);
+                                        PD.Parameter listPeakWin_Parameter = parList.Items.GetItemByName(diagElectronicList.Items[j].Name);
                                         if (listPeakWin_Parameter != null)
                                         {
 
-                                            string label = (string)dictionary.Text((string)listPeakWin_Parameter.GetPropertyValue("LabelId", 0));
+                                            string label = dictionary.Text((string)listPeakWin_Parameter.GetPropertyValue("LabelId", 0));
                                             valueStr = "";
                                             // Like CountRate, values are chosen by position. Entry
                                             // 0 is the gauge temperature, entry 1 is the PMT

@@ -103,7 +103,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                                     if (type != null)
                                     {
-                                        string e = (string)(object)type.GetPropertyValue("LabelId", context, devData, dictionary, "", 0, "");
+                                        string e = (string)type.GetPropertyValue("LabelId", context, devData, dictionary, "", 0, "");
 
                                         // A LabelId set on the page element overrides the label
                                         // taken from the parameter definition.
@@ -219,13 +219,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                                     // definition, only the page element's LabelId can
                                                     // supply the text.
                                                     string e = "";
-                                                    if (type != null) e = (string)(object)type.GetPropertyValue("LabelId", context, devData, dictionary, "", 0, "");
+                                                    if (type != null) e = (string)type.GetPropertyValue("LabelId", context, devData, dictionary, "", 0, "");
                                                     if (RevNr.LabelId != "") e = RevNr.LabelId;
                                                     if (type == null) break;
 
 
                                                     // Werte abfragen
-                                                    string o = (string)(object)funcMethods.ResolveFunction(type.PropertyList.GetItemByName("ValueFunction"), 0, arg, "");
+                                                    string o = (string)funcMethods.ResolveFunction(type.PropertyList.GetItemByName("ValueFunction"), 0, arg, "");
                                                     // A non-empty result from ValueFunction is used as
                                                     // the displayed value as it is. The DynVal and
                                                     // list-function rules below apply only when it

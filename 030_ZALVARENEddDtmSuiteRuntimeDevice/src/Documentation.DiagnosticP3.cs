@@ -138,21 +138,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                                             // A raw status of "0" is shown as "OK" without a text
                                             // lookup; an empty value means nothing was read.
-                                            if (((XmlElement)dynVal).GetAttribute("valueStr") == "0") value = "OK";
-                                            else if (((XmlElement)dynVal).GetAttribute("valueStr") == "") value = "---";
+                                            if (dynVal.GetAttribute("valueStr") == "0") value = "OK";
+                                            else if (dynVal.GetAttribute("valueStr") == "") value = "---";
                                             else
                                             {
-                                                value = DtmInterface.GetMvalStatusText(Args, ((XmlElement)dynVal).GetAttribute("valueStr"));
+                                                value = DtmInterface.GetMvalStatusText(Args, dynVal.GetAttribute("valueStr"));
                                             }
                                             break;
 
 
                                         case ZalvarenSubDeviceId.BusTypes.pb:
-                                            value = DtmInterface.PaOutStatusQualityText(Args, ((XmlElement)dynVal).GetAttribute("valueStr"));
+                                            value = DtmInterface.PaOutStatusQualityText(Args, dynVal.GetAttribute("valueStr"));
                                             break;
 
                                         case ZalvarenSubDeviceId.BusTypes.ff:
-                                            value = DtmInterface.PaOutStatusQualityText(Args, ((XmlElement)dynVal).GetAttribute("valueStr"));
+                                            value = DtmInterface.PaOutStatusQualityText(Args, dynVal.GetAttribute("valueStr"));
                                             break;
 
                                         default:
@@ -507,8 +507,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                                         if (dynVal != null)
                                         {
-                                            if (((XmlElement)dynVal).GetAttribute("valueStr") != "") s = (((XmlElement)dynVal).GetAttribute("valueStrFm") + " " +
-                                                                        ((XmlElement)dynVal).GetAttribute("unitStr"));
+                                            if (dynVal.GetAttribute("valueStr") != "") s = (dynVal.GetAttribute("valueStrFm") + " " +
+                                                                        dynVal.GetAttribute("unitStr"));
                                             else s = "---";
                                         }
                                         else s = "---";
@@ -546,24 +546,24 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                     switch (mwList.Blocks[i].ContentType)
                                     {
                                         case "Status":
-                                            if (((XmlElement)dynVal).GetAttribute("valueStr") == "0")
+                                            if (dynVal.GetAttribute("valueStr") == "0")
                                             {
                                                 s = (("OK"));
                                             }
                                             else
                                             {
-                                                if (((XmlElement)dynVal).GetAttribute("valueStr") == ("")) s = "---";
+                                                if (dynVal.GetAttribute("valueStr") == ("")) s = "---";
                                                 else
                                                 {
-                                                    s = DtmInterface.GetMvalStatusText(Args, ((XmlElement)dynVal).GetAttribute("valueStr"));
+                                                    s = DtmInterface.GetMvalStatusText(Args, dynVal.GetAttribute("valueStr"));
                                                 }
                                             }
                                             break;
                                         case "Value":
-                                            if (((XmlElement)dynVal).GetAttribute("valueStr") != "")
-                                                s = ((XmlElement)dynVal).GetAttribute("valueStrFm") + ((XmlElement)dynVal).GetAttribute("unitStr");
+                                            if (dynVal.GetAttribute("valueStr") != "")
+                                                s = dynVal.GetAttribute("valueStrFm") + dynVal.GetAttribute("unitStr");
                                             else
-                                                s = DtmInterface.GetStatusText(Args, DtmMethodsBase.IntParse(((XmlElement)dynVal).GetAttribute("parameterStatus")));
+                                                s = DtmInterface.GetStatusText(Args, DtmMethodsBase.IntParse(dynVal.GetAttribute("parameterStatus")));
                                             break;
                                         case "Variable":
                                             break;

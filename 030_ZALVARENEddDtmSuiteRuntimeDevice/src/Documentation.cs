@@ -693,18 +693,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                 SXmlElement parameter = new SXmlElement("Parameter");
                                 // Each item is cast to MvItemInfoList. Any other item type throws,
                                 // and the outer catch then ends generation with no new document.
-                                AddAttribute("Name", ((MvItemInfoList)item).Name, parameter);
-                                AddAttribute("Text", ((MvItemInfoList)item).Label, parameter);
+                                AddAttribute("Name", item.Name, parameter);
+                                AddAttribute("Text", item.Label, parameter);
                                 AddAttribute("Visible", true.ToString(), parameter);
 
                                 // ContentType is compared case-sensitively. "Variable" reads the
                                 // device value, "Const" uses the item's fixed text, and anything
                                 // else is looked up in the dynamic values.
-                                if (((MvItemInfoList)item).ContentType == "Variable")
+                                if (item.ContentType == "Variable")
                                 {
                                     // The lookup uses the item's own BlockNo, not the block being
                                     // listed.
-                                    InstanceVariable var = VariablesAccess.GetInstanceVariable(((MvItemInfoList)item).Name, item.BlockNo);
+                                    InstanceVariable var = VariablesAccess.GetInstanceVariable(item.Name, item.BlockNo);
                                     if (var != null)
                                     {
                                         AddAttribute("Value", var.ValueStr, parameter);
@@ -716,7 +716,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                         AddAttribute("Value", "---", parameter);
                                     }
                                 }
-                                else if (((MvItemInfoList)item).ContentType == "Const")
+                                else if (item.ContentType == "Const")
                                 {
                                     AddAttribute("Value", item.ValueText, parameter);
                                 }
@@ -725,7 +725,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                     // The item name is used directly as an XPath expression. It
                                     // must be a valid element name or path, otherwise
                                     // SelectSingleNode throws and the whole generation is aborted.
-                                    xeDynamicBlockValues = (XmlElement)xeDynamicValues.SelectSingleNode(((MvItemInfoList)item).Name);
+                                    xeDynamicBlockValues = (XmlElement)xeDynamicValues.SelectSingleNode(item.Name);
                                     if (xeDynamicBlockValues != null)
                                     {
                                         // The value is the formatted value, a space, then the
@@ -740,7 +740,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                         // The fallback matches a DynVal element by its name
                                         // attribute. A name containing a double quote breaks this
                                         // expression.
-                                        xeDynamicBlockValues = (XmlElement)xeDynamicValues.SelectSingleNode("DynVal[@name=\"" + ((MvItemInfoList)item).Name + "\"]");
+                                        xeDynamicBlockValues = (XmlElement)xeDynamicValues.SelectSingleNode("DynVal[@name=\"" + item.Name + "\"]");
                                         if (xeDynamicBlockValues != null)
                                         {
                                             AddAttribute("Value",
@@ -805,10 +805,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                         if (item.ControlType == MvItemInfo.ContolTypeSelection.Space)
                             continue;
                         SXmlElement parameter = new SXmlElement("Parameter");
-                        AddAttribute("Name", ((MvItemInfoList)item).Name, parameter);
-                        AddAttribute("Text", ((MvItemInfoList)item).Label, parameter);
+                        AddAttribute("Name", item.Name, parameter);
+                        AddAttribute("Text", item.Label, parameter);
                         AddAttribute("Visible", true.ToString(), parameter);
-                        var vName = ((MvItemInfoList)item).Name;
+                        var vName = item.Name;
                         System.Xml.XmlElement xeValValues = (System.Xml.XmlElement)xeDynamicValues.SelectSingleNode("DynVal[@name=\"" + vName + "\"]");
                         if (xeValValues != null)
                         {

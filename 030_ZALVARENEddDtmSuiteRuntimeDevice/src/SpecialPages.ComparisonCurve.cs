@@ -359,8 +359,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             {
               // Place and width are stored in metres and converted to the display unit, so their
               // values match the unit shown in the column headings.
-              double dPlace = (double)UnitConversionTable.ConvertUnit(EchoDataElements[i].Ort, (int)HartUnits.m, iShowUnit);
-              double dWidth = (double)UnitConversionTable.ConvertUnit(EchoDataElements[i].Laenge, (int)HartUnits.m, iShowUnit);
+              double dPlace = (double)UnitConversionTable.ConvertUnit(EchoDataElements[i].Ort, HartUnits.m, iShowUnit);
+              double dWidth = (double)UnitConversionTable.ConvertUnit(EchoDataElements[i].Laenge, HartUnits.m, iShowUnit);
 
               AddParameter(
                 "EchoDataId" + (i + 1).ToString(),

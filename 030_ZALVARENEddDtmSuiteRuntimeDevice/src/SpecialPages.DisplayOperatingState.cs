@@ -325,7 +325,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             {
                 DtmMethodArgument argument = new DtmMethodArgument(devData, context, dictionary);
                 Plicsmobile2Functions p2plics = (Plicsmobile2Functions)DtmMethodsBase.GetFunctionsByNamespace(argument.Context.FunctionNameSpace);
-                MetScanPrMethods p2plicsPrMethods = (MetScanPrMethods)p2plics;
+                MetScanPrMethods p2plicsPrMethods = p2plics;
 
                 int numberActiveMeasurementTags = 0;
 

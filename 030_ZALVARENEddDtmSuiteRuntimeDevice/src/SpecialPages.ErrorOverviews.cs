@@ -559,7 +559,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                     // String im EnumText und im UnitEnumText suchen 
                                     if(el.SelectionList != null)
                                     {
-                                        sel = (SelectionList) enumList.Items.GetItemByName(el.SelectionList);
+                                        sel = enumList.Items.GetItemByName(el.SelectionList);
                                         if(sel != null)
                                         {
                                             int valueInt = par.ValueInt;
@@ -569,7 +569,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                                     if(el.SelectionListVVO3 != null)
                                     {
-                                        sel = (SelectionList) enumList.Items.GetItemByName("vvo3." + el.SelectionListVVO3);
+                                        sel = enumList.Items.GetItemByName("vvo3." + el.SelectionListVVO3);
                                         if(sel != null)
                                         {
                                             int valueInt = par.ValueInt;

@@ -46,7 +46,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 // within a type page.
                 int MsgTypNo = 1;
                 // The type whose value is 0 gets no page; it appears to mean a block with no type.
-                if ((int)msgTyp != 0)
+                if (msgTyp != 0)
                 {
                     // One hidden page per message type; it is added to the parent even when no
                     // message block of that type qualifies.

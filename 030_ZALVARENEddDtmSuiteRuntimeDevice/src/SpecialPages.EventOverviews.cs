@@ -102,7 +102,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 					if (deviceStatus != "")
 						zustand = deviceStatus;
 
-					string eventType = methodsBase.GetStatusId(args, (int)eHstatus.EventZalvarenCode, (int)eHstatus.EventNamur);
+					string eventType = methodsBase.GetStatusId(args, eHstatus.EventZalvarenCode, eHstatus.EventNamur);
 					string eventTypeNamur = methodsBase.NamurStatusText(args, eHstatus.EventNamur.ToString());
 					if (eventTypeNamur != "")
 						eventType = eventType + " (" + eventTypeNamur + ")";
@@ -132,7 +132,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 					eHistoryDate.Insert(indexToInsert, eHstatus.EventDateTimeString);
 					eHistoryZustand.Insert(indexToInsert, eHstatus.EventTypeString(args));
 					eHistoryEventType.Insert(indexToInsert, eventType);
-					eHistoryEventDescr.Insert(indexToInsert, methodsBase.GetStatusText(args, (int)eHstatus.EventZalvarenCode));
+					eHistoryEventDescr.Insert(indexToInsert, methodsBase.GetStatusText(args, eHstatus.EventZalvarenCode));
 					eHistoryStatusExtra.Insert(indexToInsert, eHstatus.EventZalvarenService.ToString());
 				}
 
@@ -332,7 +332,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 					if (deviceStatus != "")
 						zustand = deviceStatus;
 
-					string eventType = methodsBase.GetStatusId(args, (int)eHstatus.EventZalvarenCode, (int)eHstatus.EventNamur);
+					string eventType = methodsBase.GetStatusId(args, eHstatus.EventZalvarenCode, eHstatus.EventNamur);
 					string eventTypeNamur = methodsBase.NamurStatusText(args, eHstatus.EventNamur.ToString());
 					if (eventTypeNamur != "")
 						eventType = eventType + " (" + eventTypeNamur + ")";
@@ -356,7 +356,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 					eHistoryDate.Insert(indexToInsert, eHstatus.EventDateTimeString);
 					eHistoryZustand.Insert(indexToInsert, eHstatus.EventTypeString(args));
 					eHistoryEventType.Insert(indexToInsert, eventType);
-					eHistoryEventDescr.Insert(indexToInsert, methodsBase.GetStatusText(args, (int)eHstatus.EventZalvarenCode));
+					eHistoryEventDescr.Insert(indexToInsert, methodsBase.GetStatusText(args, eHstatus.EventZalvarenCode));
 					eHistoryStatusExtra.Insert(indexToInsert, eHstatus.EventZalvarenService.ToString());
 				}
 

@@ -132,7 +132,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                         // Builds a .NET format string with the configured number of decimals. For
                         // example, 3 gives "0.000" and 0 gives "0.", which shows no decimals.
-                        strLinTable = "0." + new string('0', (int)((NamedItemList<Parameter>)paramList.Items).GetItemByName("LinTabX").GetPropertyValue("FormatInfo", 3));
+                        strLinTable = "0." + new string('0', (int)paramList.Items.GetItemByName("LinTabX").GetPropertyValue("FormatInfo", 3));
                         strDistance = "0." + new string('0', p3Functions.FormatInfoDeviceUnit(margsx));
                         strFillHeight = "0." + new string('0', devData.GetVariable(p3Functions.GetParNameScalingFormat(margsx)).ValueInt);
 

@@ -113,8 +113,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                         // the GetDisplayed* calls below depend on its result.
                         o1.CalculateToScaledTank();
 
-                        float scaled0 = (float)o1.GetDisplayedScaled((float)(0));
-                        float scaled100 = (float)o1.GetDisplayedScaled((float)(100));
+                        float scaled0 = (float)o1.GetDisplayedScaled(0);
+                        float scaled100 = (float)o1.GetDisplayedScaled(100);
 
                         min = scaled0;
                         max = scaled100;

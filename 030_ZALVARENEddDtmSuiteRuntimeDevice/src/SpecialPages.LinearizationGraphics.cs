@@ -210,7 +210,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                 {
                                     td.Calculate(); //This step is necessary to execute all local properties that are not in RAM and not calculated in the “TankDefinition.CalculateAll()” method.
 
-                                    docuTable = LinTabTankDefinition((LinCurveDefinition)td, BlockNo);
+                                    docuTable = LinTabTankDefinition(td, BlockNo);
                                     parentElement.AddElement(docuTable);
                                 }
                                 break;

@@ -99,7 +99,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                         ytext = dictionary.Text("2610") + " [%]";
                         // The number of decimals comes from the LinTabX FormatInfo property, with
                         // 3 when it is not set. Example: 3 gives "0.000".
-                        numberFormat = "0." + new string('0', (int)paramList.Items.GetItemByName("LinTabX").GetPropertyValue("FormatInfo", (object)3));
+                        numberFormat = "0." + new string('0', (int)paramList.Items.GetItemByName("LinTabX").GetPropertyValue("FormatInfo", 3));
                         // Scaled values use the device's own scaling format, which can differ from
                         // the percent format.
                         numberFormatScaled = "0." + new string('0', devData.GetVariable(p3Functions.GetParNameScalingFormat(args)).ValueInt);
@@ -109,7 +109,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                         // The returned flag is stored, but the scaled column is still controlled
                         // only by showScaled.
                         scaledValuesFound = f.Scaled0And100PercentValues(args, ref start, ref end, ref unit);
-                        numberFormat = "0." + new string('0', (int)paramList.Items.GetItemByName("LinTabX").GetPropertyValue("FormatInfo", (object)3));
+                        numberFormat = "0." + new string('0', (int)paramList.Items.GetItemByName("LinTabX").GetPropertyValue("FormatInfo", 3));
                         numberFormatScaled = numberFormat;
                     }
                     // Maps a linearised percent onto the scaled range. Example: start 2.0 and end
@@ -232,7 +232,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                         // The tank has to be calculated before its definition is
                                         // written out.
                                         tankFromVariables.Calculate();
-                                        DtmLibrary.SXmlElement child = LinTabTankDefinition((Tank.LinCurveDefinition)tankFromVariables, BlockNo);
+                                        DtmLibrary.SXmlElement child = LinTabTankDefinition(tankFromVariables, BlockNo);
                                         parentElement.AddElement(child);
                                     }
                                     break;

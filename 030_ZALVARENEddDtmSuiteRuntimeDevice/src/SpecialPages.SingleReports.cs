@@ -72,7 +72,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             // collecting duplicates that the Image element could resolve ambiguously.
             Picture exists = images.Find((Picture image) => image.Name == "DtmTrend");
 
-            if ((object)exists != null)
+            if (exists != null)
             {
                 images.Remove(exists);
             }

@@ -733,7 +733,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                     // Np sets the row count. Xp and Yp must each hold at least Np entries, or
                     // indexing throws. With Np equal to 0, the columns are added empty.
-                    for (int i = 0; i < ((LinCurveDefinition)tank_null).Np; i++)
+                    for (int i = 0; i < tank_null.Np; i++)
                     {
                         SXmlElement xmlRecord2 = new SXmlElement("Parameter");
                         Documentation.AddAttribute("Name", "LinTableId_" + i.ToString(), xmlRecord2);
@@ -746,19 +746,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                         Documentation.AddAttribute("Name", "LinTablePercent_" + i.ToString(), xmlRecord2);
                         // "{0:0.000}" always shows three decimals and uses the current culture's
                         // separator. For example, 12.5 becomes "12.500".
-                        Documentation.AddAttribute("Value", string.Format("{0:0.000}", (((LinCurveDefinition)tank_null).Xp[i])), xmlRecord2);
+                        Documentation.AddAttribute("Value", string.Format("{0:0.000}", (tank_null.Xp[i])), xmlRecord2);
                         xmlColumn2.AddElement(xmlRecord2);
 
                         xmlRecord2 = new SXmlElement("Parameter");
                         Documentation.AddAttribute("Name", "LinTableLinPercent_" + i.ToString(), xmlRecord2);
-                        Documentation.AddAttribute("Value", string.Format("{0:0.000}", (((LinCurveDefinition)tank_null).Yp[i])), xmlRecord2);
+                        Documentation.AddAttribute("Value", string.Format("{0:0.000}", (tank_null.Yp[i])), xmlRecord2);
                         xmlColumn3.AddElement(xmlRecord2);
 
                         xmlRecord2 = new SXmlElement("Parameter");
                         Documentation.AddAttribute("Name", "LinTableVol_" + i.ToString(), xmlRecord2);
                         // The point volume is (Vol_100 × Yp / 100 + Vol_0) × dVolFactor. For
                         // example, Vol_100 10, Yp 50, Vol_0 2 and a factor of 1 give 7.
-                        Documentation.AddAttribute("Value", ((((((tank_null.Vol_100 * ((LinCurveDefinition)tank_null).Yp[i])) / (100d)) + tank_null.Vol_0)) * (dVolFactor)).ToString(sVolFormat), xmlRecord2);
+                        Documentation.AddAttribute("Value", ((((((tank_null.Vol_100 * tank_null.Yp[i])) / (100d)) + tank_null.Vol_0)) * (dVolFactor)).ToString(sVolFormat), xmlRecord2);
                         xmlColumn4.AddElement(xmlRecord2);
                     }
                     xmlTable.AddElement(xmlColumn);

@@ -538,7 +538,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     // data-set count cannot overflow int before the division. Example: 2000 ms ×
                     // 1,500,000 sets = 3,000,000,000, which exceeds int; divided by 1000 it gives
                     // 3,000,000 s and fits. Only the quotient is cast back to int.
-                    int durationInSeconds = (int)((long)recordInterval * (long)maxDataSetsTotal / 1000);
+                    int durationInSeconds = (int)(recordInterval * (long)maxDataSetsTotal / 1000);
 
                     //maximale Aufzeichnungsdauer                    
                     if(durationInSeconds != 0)

@@ -615,7 +615,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation {
                             // derived volumes are present.
                             tank.Calculate();
 
-                            SXmlElement tankLinTab = LinTabTankDefinition((LinCurveDefinition)tank, BlockNo);
+                            SXmlElement tankLinTab = LinTabTankDefinition(tank, BlockNo);
                             parentElement.AddElement(tankLinTab);
                         }
                     }

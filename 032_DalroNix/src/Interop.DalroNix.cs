@@ -159,7 +159,7 @@ namespace DalroNix
             // Any exception thrown here propagates to the add call that triggered Init. In that
             // case no helper has been created and the list has not been replaced.
             this.m_ConnectionPointContainer.FindConnectionPoint(ref g, out tmp);
-            this.m_ConnectionPoint = ((System.Runtime.InteropServices.ComTypes.IConnectionPoint)(tmp));
+            this.m_ConnectionPoint = tmp;
             // A new list is created on every Init, so stale helpers from an earlier release are
             // never reused.
             this.m_aEventSinkHelpers = new System.Collections.ArrayList();
@@ -580,7 +580,7 @@ namespace DalroNix
                         139,
                         206});
             this.m_ConnectionPointContainer.FindConnectionPoint(ref g, out tmp);
-            this.m_ConnectionPoint = ((System.Runtime.InteropServices.ComTypes.IConnectionPoint)(tmp));
+            this.m_ConnectionPoint = tmp;
             this.m_aEventSinkHelpers = new System.Collections.ArrayList();
         }
         
@@ -839,7 +839,7 @@ namespace DalroNix
     /// ClientConnectionPointClass, and changing one side without the other breaks calls made by ID.
     /// </summary>
     [System.Runtime.InteropServices.Guid("6735AEE1-A0A0-46C7-A1F1-942F50C30940")]
-    [System.Runtime.InteropServices.TypeLibType(((short)(4304)))]
+    [System.Runtime.InteropServices.TypeLibType(4304)]
     [System.Runtime.InteropServices.ComImport()]
     public interface _ClientConnectionPoint
     {
@@ -866,7 +866,7 @@ namespace DalroNix
     /// for member.
     /// </summary>
     [System.Runtime.InteropServices.Guid("AF20ED5E-8F3A-49FF-996E-BCADEAA45B58")]
-    [System.Runtime.InteropServices.TypeLibType(((short)(4304)))]
+    [System.Runtime.InteropServices.TypeLibType(4304)]
     [System.Runtime.InteropServices.ComImport()]
     public interface _ServerConnectionPoint
     {

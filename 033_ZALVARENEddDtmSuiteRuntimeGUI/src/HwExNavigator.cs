@@ -46,7 +46,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
     public HwExNavigator(DtmMethodArgument assiData, string assistentType)
       : base(assiData, assistentType)
     {
-      DtmMethodArgument args = assiData as DtmMethodArgument;
+      DtmMethodArgument args = assiData;
 
       // Backup of device data
       DevDataBackup = "";

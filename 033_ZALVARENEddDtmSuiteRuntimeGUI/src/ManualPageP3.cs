@@ -933,7 +933,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
             int len = 18;
             string s = "";
             ArrayList ar = new ArrayList();
-            XmlNodeList xnl = dev.SelectNodes("OrderText[@index=\"" + index.ToString() + "\"]") as XmlNodeList;
+            XmlNodeList xnl = dev.SelectNodes("OrderText[@index=\"" + index.ToString() + "\"]");
             foreach (XmlElement xt in xnl) {
                 s += xt.GetAttribute("value");
                 if (xt.GetAttribute("value").Length < len) {

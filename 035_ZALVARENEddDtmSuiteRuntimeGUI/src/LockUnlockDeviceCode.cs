@@ -249,7 +249,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             LockUnlockP3Navigator navi = this.navigator as LockUnlockP3Navigator;
 
             this.action = navi.SilAction;
-            labelHeader.Text = arg.Dictionary.Text(((DtmMethodsBase)functions).LockHeaderTextIdAction(arg, action));
+            labelHeader.Text = arg.Dictionary.Text(functions.LockHeaderTextIdAction(arg, action));
             SetTexte();
             
             KeyStorage keyStor = new KeyStorage(arg.Context.ToolsMyZalvarenClientPath);
@@ -616,7 +616,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             mode = Mode.Puk;
             // The unblocking code uses a length setting of 10 instead of the designer value 6 for
             // the PIN.
-            sgTextBoxPin.FormatInfo = ((byte)(10));
+            sgTextBoxPin.FormatInfo = 10;
             linkPuk.Visible = false;
             SetTexte();
         }

@@ -382,26 +382,26 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                 
 
-                    impedanceCurveShot.emtpyAdjustment.SwitchPoint1 = (float)(DtmMethodsBase.IntParse(splitArray[arrayIndex++]) / 100f);
-                    impedanceCurveShot.emtpyAdjustment.AmplitudeThresholdLeft = (float)(DtmMethodsBase.IntParse(splitArray[arrayIndex++]) / 100f);
-                    impedanceCurveShot.emtpyAdjustment.SwitchPoint2 = (float)(DtmMethodsBase.IntParse(splitArray[arrayIndex++]) / 100f);
-                    impedanceCurveShot.emtpyAdjustment.AmplitudeThresholdRight = (float)(DtmMethodsBase.IntParse(splitArray[arrayIndex++]) / 100f);
+                    impedanceCurveShot.emtpyAdjustment.SwitchPoint1 = DtmMethodsBase.IntParse(splitArray[arrayIndex++]) / 100f;
+                    impedanceCurveShot.emtpyAdjustment.AmplitudeThresholdLeft = DtmMethodsBase.IntParse(splitArray[arrayIndex++]) / 100f;
+                    impedanceCurveShot.emtpyAdjustment.SwitchPoint2 = DtmMethodsBase.IntParse(splitArray[arrayIndex++]) / 100f;
+                    impedanceCurveShot.emtpyAdjustment.AmplitudeThresholdRight = DtmMethodsBase.IntParse(splitArray[arrayIndex++]) / 100f;
 
-                    impedanceCurveShot.switch1Adjustment.SwitchPoint1 = (float)(DtmMethodsBase.IntParse(splitArray[arrayIndex++]) / 100f);
-                    impedanceCurveShot.switch1Adjustment.AmplitudeThresholdLeft = (float)(DtmMethodsBase.IntParse(splitArray[arrayIndex++]) / 100f);
-                    impedanceCurveShot.switch1Adjustment.SwitchPoint2 = (float)(DtmMethodsBase.IntParse(splitArray[arrayIndex++]) / 100f);
-                    impedanceCurveShot.switch1Adjustment.AmplitudeThresholdRight = (float)(DtmMethodsBase.IntParse(splitArray[arrayIndex++]) / 100f);
+                    impedanceCurveShot.switch1Adjustment.SwitchPoint1 = DtmMethodsBase.IntParse(splitArray[arrayIndex++]) / 100f;
+                    impedanceCurveShot.switch1Adjustment.AmplitudeThresholdLeft = DtmMethodsBase.IntParse(splitArray[arrayIndex++]) / 100f;
+                    impedanceCurveShot.switch1Adjustment.SwitchPoint2 = DtmMethodsBase.IntParse(splitArray[arrayIndex++]) / 100f;
+                    impedanceCurveShot.switch1Adjustment.AmplitudeThresholdRight = DtmMethodsBase.IntParse(splitArray[arrayIndex++]) / 100f;
 
-                    impedanceCurveShot.switch2Adjustment.SwitchPoint1 = (float)(DtmMethodsBase.IntParse(splitArray[arrayIndex++]) / 100f);
-                    impedanceCurveShot.switch2Adjustment.AmplitudeThresholdLeft = (float)(DtmMethodsBase.IntParse(splitArray[arrayIndex++]) / 100f);
-                    impedanceCurveShot.switch2Adjustment.SwitchPoint2 = (float)(DtmMethodsBase.IntParse(splitArray[arrayIndex++]) / 100f);
-                    impedanceCurveShot.switch2Adjustment.AmplitudeThresholdRight = (float)(DtmMethodsBase.IntParse(splitArray[arrayIndex++]) / 100f);
+                    impedanceCurveShot.switch2Adjustment.SwitchPoint1 = DtmMethodsBase.IntParse(splitArray[arrayIndex++]) / 100f;
+                    impedanceCurveShot.switch2Adjustment.AmplitudeThresholdLeft = DtmMethodsBase.IntParse(splitArray[arrayIndex++]) / 100f;
+                    impedanceCurveShot.switch2Adjustment.SwitchPoint2 = DtmMethodsBase.IntParse(splitArray[arrayIndex++]) / 100f;
+                    impedanceCurveShot.switch2Adjustment.AmplitudeThresholdRight = DtmMethodsBase.IntParse(splitArray[arrayIndex++]) / 100f;
 
 
 
                 
-                    impedanceCurveShot.impedancePoint.ValueX = (float)(DtmMethodsBase.IntParse(splitArray[arrayIndex++]) / 100f);
-                    impedanceCurveShot.impedancePoint.ValueY = (float)(DtmMethodsBase.IntParse(splitArray[arrayIndex++]) / 100f);
+                    impedanceCurveShot.impedancePoint.ValueX = DtmMethodsBase.IntParse(splitArray[arrayIndex++]) / 100f;
+                    impedanceCurveShot.impedancePoint.ValueY = DtmMethodsBase.IntParse(splitArray[arrayIndex++]) / 100f;
 
                     impedanceCurveShot.switchingState1.SwitchingState = DtmMethodsBase.IntParse(splitArray[arrayIndex++]);
                     impedanceCurveShot.switchingState1.SwitchingStatus = DtmMethodsBase.IntParse(splitArray[arrayIndex++]);
@@ -425,7 +425,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // For Y-only data, X is spread evenly over 0..100 by index. With count 5
                         // this gives 0, 25, 50, 75 and 100. With count 1 the divisor is 0, so X
                         // becomes NaN for the single point.
-                        float pointX = (float)(100 * pointIndex) / (float)(count - 1);
+                        float pointX = 100 * pointIndex / (float)(count - 1);
                         if (impedanceCurveShot.ImpedanceCurvePointType == EnumPointArrayType.XAndYValues)
                         {
                             pointX = (float)(DtmMethodsBase.IntParse(splitArray[arrayIndex++]) / 100f);
@@ -556,24 +556,24 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     impedanceCurveShot.application.OutputMode2 = DtmMethodsBase.IntParse(reader.ReadString());
                 }
 
-                impedanceCurveShot.emtpyAdjustment.SwitchPoint1 = (float)(DtmMethodsBase.IntParse(reader.ReadString()) / 100f);
-                impedanceCurveShot.emtpyAdjustment.AmplitudeThresholdLeft = (float)(DtmMethodsBase.IntParse(reader.ReadString()) / 100f);
-                impedanceCurveShot.emtpyAdjustment.SwitchPoint2 = (float)(DtmMethodsBase.IntParse(reader.ReadString()) / 100f);
-                impedanceCurveShot.emtpyAdjustment.AmplitudeThresholdRight = (float)(DtmMethodsBase.IntParse(reader.ReadString()) / 100f);
+                impedanceCurveShot.emtpyAdjustment.SwitchPoint1 = DtmMethodsBase.IntParse(reader.ReadString()) / 100f;
+                impedanceCurveShot.emtpyAdjustment.AmplitudeThresholdLeft = DtmMethodsBase.IntParse(reader.ReadString()) / 100f;
+                impedanceCurveShot.emtpyAdjustment.SwitchPoint2 = DtmMethodsBase.IntParse(reader.ReadString()) / 100f;
+                impedanceCurveShot.emtpyAdjustment.AmplitudeThresholdRight = DtmMethodsBase.IntParse(reader.ReadString()) / 100f;
 
-                impedanceCurveShot.switch1Adjustment.SwitchPoint1 = (float)(DtmMethodsBase.IntParse(reader.ReadString()) / 100f);
-                impedanceCurveShot.switch1Adjustment.AmplitudeThresholdLeft = (float)(DtmMethodsBase.IntParse(reader.ReadString()) / 100f);
-                impedanceCurveShot.switch1Adjustment.SwitchPoint2 = (float)(DtmMethodsBase.IntParse(reader.ReadString()) / 100f);
-                impedanceCurveShot.switch1Adjustment.AmplitudeThresholdRight = (float)(DtmMethodsBase.IntParse(reader.ReadString()) / 100f);
+                impedanceCurveShot.switch1Adjustment.SwitchPoint1 = DtmMethodsBase.IntParse(reader.ReadString()) / 100f;
+                impedanceCurveShot.switch1Adjustment.AmplitudeThresholdLeft = DtmMethodsBase.IntParse(reader.ReadString()) / 100f;
+                impedanceCurveShot.switch1Adjustment.SwitchPoint2 = DtmMethodsBase.IntParse(reader.ReadString()) / 100f;
+                impedanceCurveShot.switch1Adjustment.AmplitudeThresholdRight = DtmMethodsBase.IntParse(reader.ReadString()) / 100f;
 
-                impedanceCurveShot.switch2Adjustment.SwitchPoint1 = (float)(DtmMethodsBase.IntParse(reader.ReadString()) / 100f);
-                impedanceCurveShot.switch2Adjustment.AmplitudeThresholdLeft = (float)(DtmMethodsBase.IntParse(reader.ReadString()) / 100f);
-                impedanceCurveShot.switch2Adjustment.SwitchPoint2 = (float)(DtmMethodsBase.IntParse(reader.ReadString()) / 100f);
-                impedanceCurveShot.switch2Adjustment.AmplitudeThresholdRight = (float)(DtmMethodsBase.IntParse(reader.ReadString()) / 100f);
+                impedanceCurveShot.switch2Adjustment.SwitchPoint1 = DtmMethodsBase.IntParse(reader.ReadString()) / 100f;
+                impedanceCurveShot.switch2Adjustment.AmplitudeThresholdLeft = DtmMethodsBase.IntParse(reader.ReadString()) / 100f;
+                impedanceCurveShot.switch2Adjustment.SwitchPoint2 = DtmMethodsBase.IntParse(reader.ReadString()) / 100f;
+                impedanceCurveShot.switch2Adjustment.AmplitudeThresholdRight = DtmMethodsBase.IntParse(reader.ReadString()) / 100f;
 
 
-                impedanceCurveShot.impedancePoint.ValueX = (float)(DtmMethodsBase.IntParse(reader.ReadString()) / 100f);
-                impedanceCurveShot.impedancePoint.ValueY = (float)(DtmMethodsBase.IntParse(reader.ReadString()) / 100f);
+                impedanceCurveShot.impedancePoint.ValueX = DtmMethodsBase.IntParse(reader.ReadString()) / 100f;
+                impedanceCurveShot.impedancePoint.ValueY = DtmMethodsBase.IntParse(reader.ReadString()) / 100f;
 
                 impedanceCurveShot.switchingState1.SwitchingState = DtmMethodsBase.IntParse(reader.ReadString());
                 impedanceCurveShot.switchingState1.SwitchingStatus = DtmMethodsBase.IntParse(reader.ReadString());
@@ -593,7 +593,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 {
                     // Same index-based X spacing as in DeSerializeXml, including NaN when count is
                     // 1.
-                    float pointX = (float)(100 * pointIndex) / (float)(count - 1);
+                    float pointX = 100 * pointIndex / (float)(count - 1);
                     if (impedanceCurveShot.ImpedanceCurvePointType == EnumPointArrayType.XAndYValues)
                     {
                         pointX = (float)(DtmMethodsBase.IntParse(reader.ReadString()) / 100f);

@@ -328,7 +328,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
         {
             if (messageType == "ServiceCallback")
             {
-                CommServiceResult cr = messageData as CommServiceResult;
+                CommServiceResult cr = messageData;
                 if (cr != null)
                 {
                     if (cr.JobType == CommJob.JobTypes.vvoPassword.ToString())
@@ -358,7 +358,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
 			pictGen.Initialize(context.DtmPath + @"\Bitmaps\", viewSettings, devData, 0,
 				dictionary, context);
 
-			pictureHeader.Image = (Image)pictGen.GetPicture("");
+			pictureHeader.Image = pictGen.GetPicture("");
 		}
 
         public override void OnParameterChanged()

@@ -497,7 +497,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
                 {
                     for (int j = 0; j < devData.Groups["TB"].Blocks[i.ToString()].Variables.Count; j++)
                     {
-                        InstanceVariable var = (InstanceVariable)devData.Groups["TB"].Blocks[i.ToString()].Variables[j];
+                        InstanceVariable var = devData.Groups["TB"].Blocks[i.ToString()].Variables[j];
                         if (var.Status == InstanceVariables.InstanceDataStatusTypes.defaultData)
                         {
                             ret = true;
@@ -520,7 +520,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
             {
                 for (int j = 0; j < devData.Groups["TB"].Blocks[blockNo.ToString()].Variables.Count; j++)
                 {
-                    InstanceVariable var = (InstanceVariable)devData.Groups["TB"].Blocks[blockNo.ToString()].Variables[j];
+                    InstanceVariable var = devData.Groups["TB"].Blocks[blockNo.ToString()].Variables[j];
                     if (var.Modified != 0)
                     {
                         ret = true;

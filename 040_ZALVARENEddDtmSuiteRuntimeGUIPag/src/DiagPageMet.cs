@@ -184,7 +184,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr {
                         // Every row starts as "---" until the first cyclic data arrives in
                         // ServiceCallback.
                         for (int i = 0; i < this.itemList.Blocks[j].Items.Count; i++) {
-                            MvItemInfo info = (MvItemInfo)this.itemList.Blocks[j].Items[i];
+                            MvItemInfo info = this.itemList.Blocks[j].Items[i];
                             pageTab2.SetValue(i, info.Label, "---");
                             pageTab2.SetIndent(i, info.Indent);
                         }
@@ -310,7 +310,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr {
             if (messageData.JobType != CommJob.JobTypes.dynamicValues.ToString()) return "1";
 
 		    XmlElement e, status_el, block;
-            XmlElement gr = (XmlElement)((CsrDynValues)messageData.SpecificData).GetDynValues();
+            XmlElement gr = ((CsrDynValues)messageData.SpecificData).GetDynValues();
 
 			DtmMethodsBase baseLib = DtmMethodsBase.GetFunctionsByNamespace(this.context.FunctionNameSpace);
         	MetScanPrMethods lib = baseLib as MetScanPrMethods;
@@ -350,7 +350,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr {
                         DiagPageTableSg2 pageTab0 = (DiagPageTableSg2)
                                     exList1.pageItems.GetItemByID(block1.Name);
                         for (int i = 0; i < block1.Items.Count; i++) {
-                            MvItemInfo item1 = (MvItemInfo)block1.Items[i];
+                            MvItemInfo item1 = block1.Items[i];
                             if (item1.ContentType == "Variable") {
                                 InstanceVariable var;
                                 // An empty BlockType looks the variable up by name alone.
@@ -451,7 +451,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr {
                         DiagPageTableSg2 pageTab = (DiagPageTableSg2)
                                     exList1.pageItems.GetItemByID(block1.Name);
 						for (int i = 0; i < block1.Items.Count; i++) {
-                            MvItemInfo item1 = (MvItemInfo)block1.Items[i];
+                            MvItemInfo item1 = block1.Items[i];
                             if (item1.ContentType == "Variable") {
 	                            InstanceVariable var = args.Variables.GetVariable(item1.Name, item1.BlockType, item1.BlockNo);
 							    if (var != null)
@@ -497,7 +497,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr {
 						// earlier item set it.
 						item.Symbol = 0;
 						for (int c = 0; c < block1.Items.Count; c++) {
-                            MvItemInfo item1 = (MvItemInfo)block1.Items[c];
+                            MvItemInfo item1 = block1.Items[c];
                             block = (XmlElement)gr.SelectSingleNode(item1.Name);                        
 							if (block != null) {
                                 if (block.GetAttribute("valueStr") != ""){
@@ -521,7 +521,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr {
 						DiagPageTableSg2 pageTable = (DiagPageTableSg2)
                                     exList1.pageItems.GetItemByID(block1.Name);
 						for (int i = 0; i < block1.Items.Count; i++) {
-                            MvItemInfo item1 = (MvItemInfo)block1.Items[i];
+                            MvItemInfo item1 = block1.Items[i];
                             block = (XmlElement)gr.SelectSingleNode(item1.Name);
 							if (block != null) {
 								pageTable.SetValue(i, block.GetAttribute("valueStrFm"));
@@ -668,7 +668,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr {
                                     exList1.pageItems.GetItemByID(block1.Name);                        
                         XmlElement elem;
                         for (int i = 0; i < block1.Items.Count; i++) {
-                            MvItemInfo item1 = (MvItemInfo)block1.Items[i];
+                            MvItemInfo item1 = block1.Items[i];
                             elem = (XmlElement)gr.SelectSingleNode(item1.Name);
                             if (elem != null) {
                                 // Only the first item of a NetInfoPM2 block drives the list icon,

@@ -454,7 +454,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
             // Each handler writes the value, marks it offline-changed, refreshes the visible
             // states, and then notifies the base. This order makes sure the Modified flag read by
             // updateStatus is already set.
-            devData.GetVariable("MenuLanguageSel").ValueInt = (int)listLanguage.CurrentValueId;
+            devData.GetVariable("MenuLanguageSel").ValueInt = listLanguage.CurrentValueId;
             devData.GetVariable("MenuLanguageSel").SetOfflineChanged();
             updateStatus();
             OnParameterChanged(false);
@@ -462,7 +462,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
 
         private void listView_ValueChanged(object sender, System.EventArgs e)
         {
-            devData.GetVariable("PlicscomPageIdSel").ValueInt = (int)listView.CurrentValueId;
+            devData.GetVariable("PlicscomPageIdSel").ValueInt = listView.CurrentValueId;
             devData.GetVariable("PlicscomPageIdSel").SetOfflineChanged();
             updateStatus();
             OnParameterChanged(false);
@@ -473,7 +473,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
             sgDropdownList c = sender as sgDropdownList;
             // The sender is assumed to be one of the lists built above, whose Tag holds an int.
             int abblock = (int)c.Tag;
-            devData.GetVariable("AbValueSel", "AB", abblock).ValueInt = (int)c.CurrentValueId;
+            devData.GetVariable("AbValueSel", "AB", abblock).ValueInt = c.CurrentValueId;
             devData.GetVariable("AbValueSel", "AB", abblock).SetOfflineChanged();
             updateStatus();
             OnParameterChanged(false);

@@ -136,7 +136,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
                   string[] labels = new string[mwList.Blocks[listNo].Items.Count];
                   for (int itemNo = 0; itemNo < mwList.Blocks[listNo].Items.Count; itemNo++)
                   {
-                    labels[itemNo] = (mwList.Blocks[listNo].Items[itemNo] as MvItemInfoList).Label;
+                    labels[itemNo] = mwList.Blocks[listNo].Items[itemNo].Label;
                   }
                   pageAll.Init(labels);                  
                   break;
@@ -147,7 +147,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
                   pageMeasLoop.InitTable(mwList.Blocks[listNo].Items.Count);
                   for (int itemNo = 0; itemNo < mwList.Blocks[listNo].Items.Count; itemNo++)
                   {
-                    MvItemInfoList itemInfo = mwList.Blocks[listNo].Items[itemNo] as MvItemInfoList;
+                    MvItemInfoList itemInfo = mwList.Blocks[listNo].Items[itemNo];
                     pageMeasLoop.SetValue(itemNo, itemInfo.Label, "---");
                   }
                   break;
@@ -170,7 +170,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
 
                   for (int itemNo = 0; itemNo < mwList.Blocks[listNo].Items.Count; itemNo++)
                   {
-                    MvItemInfoList itemInfo = mwList.Blocks[listNo].Items[itemNo] as MvItemInfoList;
+                    MvItemInfoList itemInfo = mwList.Blocks[listNo].Items[itemNo];
                     pageTab.SetValue(itemNo, itemInfo.Label, "---");
                   }
 
@@ -243,7 +243,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
                   {
                     // Items with no matching node keep 0 as value and false as status, so missing
                     // readings show as an empty bar with bad status.
-                    XmlElement node = messageStructure.SelectSingleNode((item.Items[itemNo] as MvItemInfoList).Name) as XmlElement;
+                    XmlElement node = messageStructure.SelectSingleNode(item.Items[itemNo].Name) as XmlElement;
                     if (node != null)
                     {
                       values[itemNo] = DtmMethodsBase.DoubleParse(node.GetAttribute("valueStr"));
@@ -322,7 +322,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
                               // showing an entry for a healthy state.
                               if (node3.GetAttribute("valueStr") != "0")
                               {
-                                bargraph.Symbol = (int)iconIndex;
+                                bargraph.Symbol = iconIndex;
                                 bargraph.SymbolTooltip = node3.GetAttribute("valueStrFm") + " " + funcs.GetStatusText(argsFunc, DtmMethodsBase.IntParse(node3.GetAttribute("valueStr")));
                               }
                               else
@@ -370,7 +370,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
                     DiagPageTableSg pageMeasLoop = this.exList1.pageItems.GetItemByID(item.Name) as DiagPageTableSg;
                     for (int itemNo = 0; itemNo < item.Items.Count; itemNo++)
                     {            
-                      MvItemInfoList itemInfo = item.Items[itemNo] as MvItemInfoList;
+                      MvItemInfoList itemInfo = item.Items[itemNo];
                       // "Variable" items are read from the instance data, "Const" items show their
                       // fixed text, and all others come from the received message.
                       if (itemInfo.ContentType == "Variable")
@@ -441,7 +441,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
                     {
                       for (int itemNo = 0; itemNo < item.Items.Count; itemNo++)
                       {
-                        MvItemInfoList itemInfo = item.Items[itemNo] as MvItemInfoList;
+                        MvItemInfoList itemInfo = item.Items[itemNo];
                         node = messageStructure.SelectSingleNode(itemInfo.Name) as XmlElement;
                         if (node != null)
                         {
@@ -492,7 +492,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
                   {
                     for (int itemNo = 0; itemNo < item.Items.Count; itemNo++)
                     {
-                      MvItemInfoList itemInfo = item.Items[itemNo] as MvItemInfoList;
+                      MvItemInfoList itemInfo = item.Items[itemNo];
                       // GetVariable is dereferenced directly, so every DisplayViews item name must
                       // resolve to an instance variable.
                       pageTab_disp.SetValue(itemNo, argsFunc.Variables.GetVariable(itemInfo.Name).ValueStr);

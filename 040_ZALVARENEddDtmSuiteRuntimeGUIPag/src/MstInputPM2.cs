@@ -268,8 +268,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
             }
 
             Plicsmobile2Functions functions = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace) as Plicsmobile2Functions;
-            DtmMethodArgument arg = new DtmMethodArgument(devData, context, dictionary, blockNo, (Parameters)null);
-            ((MetScanPrMethods)functions).GetEbInfos(arg, XmlChildList);
+            DtmMethodArgument arg = new DtmMethodArgument(devData, context, dictionary, blockNo, null);
+            functions.GetEbInfos(arg, XmlChildList);
 
             // The EB block to read is the one named by this FB block's FbSourceBlock, not blockNo
             // itself.
@@ -291,7 +291,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
                 sgType.Visible = false;
             }
 
-            SelectionList list = ((MetScanPrMethods)functions).EbValueList(arg);
+            SelectionList list = functions.EbValueList(arg);
 
             foreach (SelctionListItem entry in list.Items)
             {

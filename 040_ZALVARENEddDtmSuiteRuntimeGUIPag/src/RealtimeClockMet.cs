@@ -431,7 +431,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
 				this.changeFlag = true;
 				// timeDifference is the device offset in seconds from the PC clock, so the
 				// displayed device time keeps ticking with the PC clock.
-				DateTime actTime = System.DateTime.Now.AddSeconds((double) timeDifference);
+				DateTime actTime = System.DateTime.Now.AddSeconds(timeDifference);
 				this.dtpTime.Value = actTime;
 				this.dtpDate.Value = actTime;
 				this.changeFlag = false;

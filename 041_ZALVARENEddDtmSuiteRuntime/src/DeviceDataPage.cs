@@ -618,7 +618,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     if (csr.JobType == CommJob.JobTypes.probeLenCalculate.ToString())
                     {
-                        if ((int)csr.Success == 1)
+                        if (csr.Success == 1)
                         {
                             // The vendor-specific result is a string that holds the new length. It
                             // is marked as changed on the device, and downloadRequired makes the
@@ -637,7 +637,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     if (csr.JobType == CommJob.JobTypes.changeDeviceAddress.ToString())
                     {
-                        if ((int)csr.Success == 1)
+                        if (csr.Success == 1)
                         {
                             onAsyncActionFinished(true);
                         }
@@ -784,7 +784,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // below the DTM path.
                 pictGen = PictureGenerator.GetPictureGenerator("PictureGeneratorProbeLenFlexP3");
                 pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", viewSettings, arg.Variables, 0, arg.Dictionary, arg.Context);
-                pictureBoxProbeType.Image = (Image)pictGen.GetPicture("");
+                pictureBoxProbeType.Image = pictGen.GetPicture("");
             }
 
             private void sgTextBoxDevAddress_ValueChanged(object sender, System.EventArgs e)

@@ -508,9 +508,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 					for (int i = 0; i < count; i++)
 					{
 						dr = dtDataTable.NewRow();
-						dr[colVsX] = ((LinPoint)curve.PercentTable.Pts[i]).X.ToString(this.sFormat);
-						dr[colVsY] = ((LinPoint)curve.PercentTable.Pts[i]).Y.ToString(this.sFormat);
-						float x = ((LinPoint)curve.PercentTable.Pts[i]).X;
+						dr[colVsX] = curve.PercentTable.Pts[i].X.ToString(this.sFormat);
+						dr[colVsY] = curve.PercentTable.Pts[i].Y.ToString(this.sFormat);
+						float x = curve.PercentTable.Pts[i].X;
                         
 						dr[colDist] = curve.GetDisplayedDistance(x);
 						dr[colFh] = curve.GetDisplayedHeight(x);
@@ -680,7 +680,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 									{
 										alListRow.Add(i);
 										alListCol.Add(colVsX);
-										sMessage = dictionary.Text("devA_sId_4",((double)dataGrid1[i,colVsX]).ToString(this.sFormat),((int)(i+1)).ToString());
+										sMessage = dictionary.Text("devA_sId_4",((double)dataGrid1[i,colVsX]).ToString(this.sFormat),(i + 1).ToString());
 										bReturn = false;
 										scMessage.Add(sMessage);
 									}
@@ -701,7 +701,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 									{
 										alListRow.Add(i);
 										alListCol.Add(colVsX);
-										sMessage = dictionary.Text("devA_sId_4",((double)dataGrid1[i,colVsX]).ToString(this.sFormat),((int)(i+1)).ToString());
+										sMessage = dictionary.Text("devA_sId_4",((double)dataGrid1[i,colVsX]).ToString(this.sFormat),(i + 1).ToString());
 										bReturn = false;
 										scMessage.Add(sMessage);
 									}
@@ -714,7 +714,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 						{
 							alListRow.Add(i);
 							alListCol.Add(colVsX);
-							sMessage = dictionary.Text("devA_sId_3",dX.ToString(this.sFormat),((int)(i+1)).ToString());
+							sMessage = dictionary.Text("devA_sId_3",dX.ToString(this.sFormat),(i + 1).ToString());
 							sMessage = sMessage +"\n"+ dictionary.Text("8231")+" "+dMinValCol1.ToString(this.sFormat)+" "+dtDataTable.Columns[colVsX].Caption;
 							sMessage = sMessage +"\n"+ dictionary.Text("8232")+" "+dMaxValCol1.ToString(this.sFormat)+" "+dtDataTable.Columns[colVsX].Caption;
 							bReturn = false;
@@ -724,7 +724,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 						{
 							alListRow.Add(i);
 							alListCol.Add(colVsY);
-							sMessage = dictionary.Text("devA_sId_3",dY.ToString(this.sFormat),((int)(i+1)).ToString());
+							sMessage = dictionary.Text("devA_sId_3",dY.ToString(this.sFormat),(i + 1).ToString());
 							sMessage = sMessage +"\n"+ dictionary.Text("8231")+" "+ dMinValCol2.ToString(this.sFormat)+" "+dtDataTable.Columns[colVsY].Caption;
 							sMessage = sMessage +"\n"+ dictionary.Text("8232")+" "+ dMaxValCol2.ToString(this.sFormat)+" "+dtDataTable.Columns[colVsY].Caption;
 							bReturn = false;
@@ -759,14 +759,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 				{
 					if (dataGrid1.CurrentCell.RowNumber == iaErrorListRow[i])
 					{
-						sMessage = (string)scMessage[i];
+						sMessage = scMessage[i];
 						bErrorRowFound = true;
 					} 
 				}
 
 				if (!bErrorRowFound)
 				{
-					if (scMessage.Count>0) sMessage = (string)scMessage[0];
+					if (scMessage.Count>0) sMessage = scMessage[0];
 				}
 				
 
@@ -875,10 +875,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
                     }
                     else
                     {
-						string saveString=((LinPoint)curve.PercentTable.Pts[i]).X.ToString(this.sFormat).PadRight(  13,' ') +" "+ ((LinPoint)curve.PercentTable.Pts[i]).Y.ToString(this.sFormat);
+						string saveString= curve.PercentTable.Pts[i].X.ToString(this.sFormat).PadRight(  13,' ') +" "+ curve.PercentTable.Pts[i].Y.ToString(this.sFormat);
 						saveString.Replace(",",".");   // wg Komma im Zahl
                         sw.WriteLine(saveString);
-                        dLast = ((LinPoint)curve.PercentTable.Pts[i]).X;
+                        dLast = curve.PercentTable.Pts[i].X;
 
                     }
                 }

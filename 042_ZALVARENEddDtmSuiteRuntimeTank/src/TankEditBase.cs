@@ -115,16 +115,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 			if(pic.Height==height&&pic.Width<=width||pic.Width==width&&pic.Height<=height)
 				return pic;
 			//proportional
-			if((double)pic.Height/(double)pic.Width>(double)height/(double)width)
+			if(pic.Height / (double)pic.Width> height / (double)width)
 			{//hoeher als dargestellt
 				// Picture is relatively taller than the area, so height stays and width shrinks to
 				// match the ratio.
-				width=(int)((double)pic.Width/(double)pic.Height*(double)height);
+				width=(int)(pic.Width / (double)pic.Height* height);
 			}
 			else
 			{//breiter als dargestellt
 				// Picture is relatively wider, so width stays and height shrinks.
-				height=(int)((double)pic.Height/(double)pic.Width*(double)width);
+				height=(int)(pic.Height / (double)pic.Width* width);
 			}
 			Bitmap bmp = new Bitmap(width,height );
 			Graphics gr=Graphics.FromImage(bmp);

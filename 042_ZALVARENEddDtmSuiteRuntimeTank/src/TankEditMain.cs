@@ -364,7 +364,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 		/// </summary>
 		public void NextStep()
 		{
-			if (Navigator.NextStep((object)tank) != 0)
+			if (Navigator.NextStep(tank) != 0)
 			{
 				loadPage(false);
 				if (OnStepChanged != null) OnStepChanged(this, new EventArgs());
@@ -416,7 +416,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 			this.tank = newTank;
 			DtmMethodArgument dtmMethodArgument = new DtmMethodArgument(null, this.context, this.dictionary);
 			Navigator = new TankAssiNavigator(dtmMethodArgument);
-			Navigator.Initialize((object)this.tank);
+			Navigator.Initialize(tank);
 			loadPage(true);
 			if (OnStepChanged != null) OnStepChanged(this, new EventArgs());
 		}
@@ -506,7 +506,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 					pictureArea.Visible = true;
 					picTank.Visible = true;
 					panelShadow.Visible = true;
-					picTank.Image = (Image)editPage.GetBitmap(picTank.Width, picTank.Height);
+					picTank.Image = editPage.GetBitmap(picTank.Width, picTank.Height);
 					// The hint is shown only when the context reports that communication is
 					// possible.
 					if (context.CommunicationPossible)
@@ -520,12 +520,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 				else
 				{
 					pictureArea.Image = null;
-					picDetail.Image = (Image)editPage.GetBitmap();
+					picDetail.Image = editPage.GetBitmap();
 					picDetail.Visible = true;
 					pictureArea.Visible = true;
 					picTank.Visible = true;
 					panelShadow.Visible = true;
-					picTank.Image = (Image)tpict.GetBitmap(editPage.Highlight);
+					picTank.Image = tpict.GetBitmap(editPage.Highlight);
 					labelInfo.Visible = false;
 				}
 			}
@@ -556,12 +556,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 			// show the current state.
 			tank = editPage.GetData();
 			tank.Initialize();
-			picDetail.Image = (Image)editPage.GetBitmap();
+			picDetail.Image = editPage.GetBitmap();
 			if (tank is TankDefinitionBase)
 			{
 				TankPict tpict = new TankPict((TankDefinitionBase)tank, picTank.Width, picTank.Height);
 				if (viewSettings != null) tpict.HighlightColor = viewSettings.TreeColor;
-				picTank.Image = (Image)tpict.GetBitmap(editPage.Highlight);
+				picTank.Image = tpict.GetBitmap(editPage.Highlight);
 			}
 			else
 			{
@@ -569,7 +569,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 				// curve is drawn in the tank picture.
 				picDetail.Image = new Bitmap(10, 10);
 				pictureArea.Image = new Bitmap(10, 10);
-				picTank.Image = LintabGraph.GetBitmap(((LinCurveDefinition)((SimpleLinCurve)tank)).Xp, ((LinCurveDefinition)((SimpleLinCurve)tank)).Yp, picTank.Width, picTank.Height, ((SimpleLinCurve)tank).SelectedIndex, viewSettings.LinearisationBackgroundColorStandard);
+				picTank.Image = LintabGraph.GetBitmap(((SimpleLinCurve)tank).Xp, ((SimpleLinCurve)tank).Yp, picTank.Width, picTank.Height, ((SimpleLinCurve)tank).SelectedIndex, viewSettings.LinearisationBackgroundColorStandard);
 			}
 		}
 
@@ -600,14 +600,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 					{
 						if (Navigator.CurrentStep.Control == "TankEditResult")
 						{
-							picTank.Image = (Image)editPage.GetBitmap(picTank.Width, picTank.Height);
+							picTank.Image = editPage.GetBitmap(picTank.Width, picTank.Height);
 						}
 						else
 						{
-							picDetail.Image = (Image)editPage.GetBitmap();
+							picDetail.Image = editPage.GetBitmap();
 							TankPict tpict = new TankPict((TankDefinitionBase)tank, picTank.Width, picTank.Height);
 							if (viewSettings != null) tpict.HighlightColor = viewSettings.TreeColor;
-							picTank.Image = (Image)tpict.GetBitmap(editPage.Highlight);
+							picTank.Image = tpict.GetBitmap(editPage.Highlight);
 						}
 					}
 					else
@@ -618,7 +618,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 						// from the viewSettings field.
 						ViewSettings settings = ViewSettings.LoadFromFile(context.DtmPath + "\\xml\\ViewSettings.xml");
 						Color linearisationBackgroundColor = settings.LinearisationBackgroundColorStandard;
-						picTank.Image = LintabGraph.GetBitmap(((LinCurveDefinition)((SimpleLinCurve)tank)).Xp, ((LinCurveDefinition)((SimpleLinCurve)tank)).Yp, picTank.Width, picTank.Height, linearisationBackgroundColor);
+						picTank.Image = LintabGraph.GetBitmap(((SimpleLinCurve)tank).Xp, ((SimpleLinCurve)tank).Yp, picTank.Width, picTank.Height, linearisationBackgroundColor);
 					}
 					break;
 			}
@@ -1067,7 +1067,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 			}
 			// SetTankData replaces the navigator, so after an import the wizard restarts from its
 			// first step with the imported tank.
-			if (baseTank != null) SetTankData((LinCurveDefinition)baseTank);
+			if (baseTank != null) SetTankData(baseTank);
 		}
 
 		/// <summary>

@@ -236,13 +236,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 					// The model and the table must move the same index, or rows and segments fall
 					// out of alignment.
 					index=table.SelectedIndex;
-					(tl.Items as TankSegmentCollection).MoveDown(index);
+					tl.Items.MoveDown(index);
 					table.MoveDown(index);
 					break;
 				case EditActions.moveUp:
 					index=table.SelectedIndex;
 					table.MoveUp(index);
-					(tl.Items as TankSegmentCollection).MoveUp(index);
+					tl.Items.MoveUp(index);
 					break;
 			}
 			// Every action ends with a relayout, reselection, highlight, change notice and full

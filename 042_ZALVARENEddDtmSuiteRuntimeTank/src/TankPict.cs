@@ -171,7 +171,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 				{
 					float rotateAngle = (float) ((tank as TankDefinitionLy).Angle);
 					matrix = new Matrix();
-					matrix.RotateAt(90 + rotateAngle, new PointF((float)(width / 2), (float)(height / 2)));
+					matrix.RotateAt(90 + rotateAngle, new PointF(width / 2, height / 2));
 					capTopScaledPath.Transform(matrix);
 					bodyScaledPath.Transform(matrix);
 					capBottomScaledPath.Transform(matrix);

@@ -257,7 +257,7 @@ namespace ZALVAREN.ProjectWizzardPW5
             // SourceObject must be an Addin and ControlParent an IPACTwareDescriptor, otherwise
             // the casts throw. The window id is handed to the add-in.
             m_Source = (Addin)this.SourceObject;
-            m_Source.AddinWndId = ((PWID.Interfaces.IPACTwareDescriptor)base.ControlParent).Id;
+            m_Source.AddinWndId = ControlParent.Id;
 
             base.ControlParent.BeginSetCaption(PWUtil5.clsGuid.GetGuid(), String.Format("ZALVAREN Project Assistent"),
                 null,

@@ -337,7 +337,7 @@ namespace ZALVAREN.ProjectWizzardPW5
 
             this.addinBase = (Addin)this.SourceObject;
 
-            this.addinBase.AddinWndId = ((IPACTwareDescriptor)this.ControlParent).Id;
+            this.addinBase.AddinWndId = ControlParent.Id;
 
             this.addinBase.PWBO.SetSelectedProjectNodeEvent += new EventHandler<PACTwareEventActionProjectNodeArgs>(this.PWBO_SetSelectedProjectNodeEvent);
 
@@ -1304,7 +1304,7 @@ namespace ZALVAREN.ProjectWizzardPW5
             {
                 clsStrategyZALVAREN strategy = null;
                 dlgBluetooth = new dlgSelectNodesBluetooth();
-                DialogResult res = dlgBluetooth.ShowDialog((IWin32Window)this);
+                DialogResult res = dlgBluetooth.ShowDialog(this);
 
                 if (activScanner != null)
                 {
@@ -1616,7 +1616,7 @@ namespace ZALVAREN.ProjectWizzardPW5
             {
                 if (catalogue[i].Name == name)
                 {
-                    return ((IPACTwareDescriptor)catalogue[i]).Id;
+                    return catalogue[i].Id;
                 }
             }
 
@@ -1766,7 +1766,7 @@ namespace ZALVAREN.ProjectWizzardPW5
             {
                 if (node.Parents.Count > 0)
                 {
-                    IPACTwareProjectNode parent = (IPACTwareProjectNode)node.Parents[0];
+                    IPACTwareProjectNode parent = node.Parents[0];
                     if (parent != null)
                     {
                         String parentName = parent.CatalogueObject.Name;

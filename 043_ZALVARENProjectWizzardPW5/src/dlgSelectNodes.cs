@@ -197,7 +197,7 @@ namespace ZALVAREN.ProjectWizzardPW5
             m_dt.Columns[1].DataType = typeof(clsIPaddress);
 
             C1.Win.C1FlexGrid.CellStyle fontStyle = c1FlexGrid1.Styles.Add("fontStyle");
-            fontStyle.Font = new Font("Arial", gridFontSize, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+            fontStyle.Font = new Font("Arial", gridFontSize, FontStyle.Regular, GraphicsUnit.Point, 0);
 
             c1FlexGrid1.Rows[0].Style = fontStyle;
             c1FlexGrid1.DataSource = m_dt;

@@ -32,7 +32,7 @@ namespace ZALVAREN.ProjectWizzardPW5
             m_dt.Columns[0].DataType = Type.GetType("System.Boolean");
 
             CellStyle fontStyle = c1FlexGrid1.Styles.Add("fontStyle");
-            fontStyle.Font = new Font("Arial", gridFontSize, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+            fontStyle.Font = new Font("Arial", gridFontSize, FontStyle.Regular, GraphicsUnit.Point, 0);
 
             c1FlexGrid1.DataSource = m_dt;
             c1FlexGrid1.Cols[1].AllowSorting = false;

@@ -315,7 +315,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 JobRequestData jr = new JobRequestData();
                 System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
                 doc.LoadXml("<req mode=\"download\"/>");
-                if ((bool)sgCheckboxDtmActivated.CurrentValue)
+                if (sgCheckboxDtmActivated.CurrentValue)
                 {
                     // "******" and "" both mean no new password was typed, so only savePw is sent
                     // and the device keeps its current password.
@@ -432,7 +432,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         {
             pictGen = PictureGenerator.GetPictureGenerator("PictureGeneratorAccessProtectionMet");
             pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", viewSettings, arg.Variables, 0, arg.Dictionary, arg.Context);
-            pictureArea.Image = pictGen.GetPicture("") as Image;
+            pictureArea.Image = pictGen.GetPicture("");
         }
         #endregion showInfo()
 

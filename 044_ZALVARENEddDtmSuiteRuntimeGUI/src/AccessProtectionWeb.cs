@@ -288,7 +288,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// The picture generator reads its bitmaps from the Bitmaps folder under the DTM path
 			// and the current device variables.
 			pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", viewSettings, arg.Variables, 0, arg.Dictionary, arg.Context);
-			pictureArea.Image = (Image)pictGen.GetPicture("");
+			pictureArea.Image = pictGen.GetPicture("");
 		}
 		/// <summary>
 		/// sgCheckboxWebActivated_ValueChanged

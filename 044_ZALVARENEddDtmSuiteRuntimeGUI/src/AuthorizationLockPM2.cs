@@ -295,7 +295,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
             pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", viewSettings, arg.Variables, 0, arg.Dictionary, arg.Context);
 
-            pictureArea.Image = (System.Drawing.Image)pictGen.GetPicture("");
+            pictureArea.Image = pictGen.GetPicture("");
         }
 
         // defines whether user can press 'NextButton'

@@ -155,7 +155,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
       // header text
       ShowHeader(arg.Dictionary.Text("176")+ "            (" + arg.Dictionary.Text("Welsalio_sId_160928_134820") + ")");
 
-      pictureHd.Image = (System.Drawing.Image)ZALVAREN.EddDtmSuite.Runtime.GUI.Util.PictureGenerator.LoadPictureFile(arg.Context.DtmPath, "Bitmaps\\Pages\\PgPMOBILE2_PowerManagement.png");
+      pictureHd.Image = ZALVAREN.EddDtmSuite.Runtime.GUI.Util.PictureGenerator.LoadPictureFile(arg.Context.DtmPath, "Bitmaps\\Pages\\PgPMOBILE2_PowerManagement.png");
       ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.Plicsmobile2Functions fkt = DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace) as ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.Plicsmobile2Functions;
 
       // The binding must be set before UpdateValue, which loads the current value into the box.
@@ -164,7 +164,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
       sgCapacity.UpdateValue();
 
-      ((sgTextBox)sgCapacity).CurrentUnit = "mAh";
+            sgCapacity.CurrentUnit = "mAh";
 
       return true;
     }
@@ -195,14 +195,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
       this.arg = assiData as DtmMethodArgument;
       DeviceDescription.AssiStep result = null;
       this.labelId = "Welsalio_sId_160928_134739";
-      result = new DeviceDescription.AssiStep("batteryChange", 1, (DeviceDescription.Page)null, this.blockNo.ToString());
+      result = new DeviceDescription.AssiStep("batteryChange", 1, null, this.blockNo.ToString());
       return result;
     }
 
     protected override DeviceDescription.AssiStep getNextStep(object assiData)
     {
       // Whatever the current step, the next one is the final page, which ends the wizard.
-      DeviceDescription.AssiStep result = new DeviceDescription.AssiStep("batteryChangeFinal", this.CurrentStep.No + 1, (DeviceDescription.Page)null, this.blockNo.ToString());
+      DeviceDescription.AssiStep result = new DeviceDescription.AssiStep("batteryChangeFinal", this.CurrentStep.No + 1, null, this.blockNo.ToString());
       result.LastStep = true;
       return result;
     }

@@ -124,7 +124,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		    result = new AssiStep("tag", currNo, page, blockNoFb.ToString());
             break;
           case "tag":
-            result = new AssiStep("C662Final", currNo, (Page)null, this.mstNo.ToString());
+            result = new AssiStep("C662Final", currNo, null, this.mstNo.ToString());
             result.LastStep = true;
             break;
           default:

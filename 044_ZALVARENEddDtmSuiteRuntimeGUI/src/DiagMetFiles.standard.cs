@@ -254,27 +254,27 @@ public class DiagMetFiles : AssistentPageBase
     MetScanPrMethods funcs = DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace) as MetScanPrMethods ;
 
     sgFileSel.Clear();
-    sgFileSel.Add((int)100, arg.Dictionary.Text("6454"));
-    sgFileSel.Add((int)80, "Net.ini");
-    sgFileSel.Add((int)81, "Address.ini");
-    sgFileSel.Add((int)82, "Subject.ini");
-    sgFileSel.Add((int)221, "Memory");
-    sgFileSel.Add((int)222, "Watchdog");
-    sgFileSel.Add((int)223, "Netstatus");
-    sgFileSel.Add((int)224, "Debug.log");
-    sgFileSel.Add((int)225, "Modem.log");
+    sgFileSel.Add(100, arg.Dictionary.Text("6454"));
+    sgFileSel.Add(80, "Net.ini");
+    sgFileSel.Add(81, "Address.ini");
+    sgFileSel.Add(82, "Subject.ini");
+    sgFileSel.Add(221, "Memory");
+    sgFileSel.Add(222, "Watchdog");
+    sgFileSel.Add(223, "Netstatus");
+    sgFileSel.Add(224, "Debug.log");
+    sgFileSel.Add(225, "Modem.log");
     // These extra entries are offered only when the device passes the compatibility check for "R".
     if(funcs.IsCompatibleVersion("R", arg.Variables))
     {
-    sgFileSel.Add((int)240, "WEB-VV.log");
-    sgFileSel.Add((int)241, "SMTP.log");
-    sgFileSel.Add((int)242, "POP.log");
-    sgFileSel.Add((int)220, "Geräte-Status");
-    sgFileSel.Add((int)227, "HTTP-Status");
-    sgFileSel.Add((int)238, arg.Dictionary.Text("6461"));
+    sgFileSel.Add(240, "WEB-VV.log");
+    sgFileSel.Add(241, "SMTP.log");
+    sgFileSel.Add(242, "POP.log");
+    sgFileSel.Add(220, "Geräte-Status");
+    sgFileSel.Add(227, "HTTP-Status");
+    sgFileSel.Add(238, arg.Dictionary.Text("6461"));
     }
     // Id 0 is reserved for the free-number entry and must not be reused for a named file.
-    sgFileSel.Add((int)0, arg.Dictionary.Text("6359"));
+    sgFileSel.Add(0, arg.Dictionary.Text("6359"));
 
     //
     sgFileSel.CurrentValueId = 100;

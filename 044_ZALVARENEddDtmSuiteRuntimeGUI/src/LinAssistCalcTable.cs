@@ -776,7 +776,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             stdPicGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", viewSettings, arg.Variables, arg.BlockNo, arg.Dictionary, arg.Context);
 
 
-            pictureBoxApp.Image = (Image) stdPicGen.GetPicture("");
+            pictureBoxApp.Image = stdPicGen.GetPicture("");
         }
         /// <summary>
         /// Any unit change rebuilds the whole table so the scaled column and its header follow the

@@ -492,11 +492,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
 			lblPicInfo.Text = arg.Dictionary.Text("6283");
 
 			if (arg.Context.DeviceTypeId == "160391" || arg.Context.DeviceTypeId == "161391") {
-				pictureHd.Image = (Image)PictureGenerator.LoadPictureFile(arg.Context.DtmPath, "Bitmaps\\Pages\\PgMET391_Datenversand.png");
+				pictureHd.Image = PictureGenerator.LoadPictureFile(arg.Context.DtmPath, "Bitmaps\\Pages\\PgMET391_Datenversand.png");
 			} else if(arg.Context.DeviceTypeId == "160761" || arg.Context.DeviceTypeId == "160762" || DtmMethodsBase.IsPlicsMobile2(arg.Context.DeviceTypeId)) {
-				pictureHd.Image = (Image)PictureGenerator.LoadPictureFile(arg.Context.DtmPath, "Bitmaps\\Pages\\PgPMobile_Datenversand.png");
+				pictureHd.Image = PictureGenerator.LoadPictureFile(arg.Context.DtmPath, "Bitmaps\\Pages\\PgPMobile_Datenversand.png");
 			} else {
-				pictureHd.Image = (Image)PictureGenerator.LoadPictureFile(arg.Context.DtmPath, "Bitmaps\\Pages\\PgMET6xx_Datenversand.png");
+				pictureHd.Image = PictureGenerator.LoadPictureFile(arg.Context.DtmPath, "Bitmaps\\Pages\\PgMET6xx_Datenversand.png");
 			}
 			MetScanPrMethods DtmMethods = DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace) as MetScanPrMethods;
 
@@ -562,11 +562,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
 					// The picture is loaded again for this mode with the same device-type choice
 					// as above.
 					if (arg.Context.DeviceTypeId == "160391" || arg.Context.DeviceTypeId == "161391") {
-						pictureHd.Image = (Image)PictureGenerator.LoadPictureFile(arg.Context.DtmPath, "Bitmaps\\Pages\\PgMET391_Datenversand.png");
+						pictureHd.Image = PictureGenerator.LoadPictureFile(arg.Context.DtmPath, "Bitmaps\\Pages\\PgMET391_Datenversand.png");
 					} else if (arg.Context.DeviceTypeId == "160761" || arg.Context.DeviceTypeId == "160762" || DtmMethodsBase.IsPlicsMobile2(arg.Context.DeviceTypeId)) {
-						pictureHd.Image = (Image)PictureGenerator.LoadPictureFile(arg.Context.DtmPath, "Bitmaps\\Pages\\PgPMobile_Datenversand.png");
+						pictureHd.Image = PictureGenerator.LoadPictureFile(arg.Context.DtmPath, "Bitmaps\\Pages\\PgPMobile_Datenversand.png");
 					} else {
-						pictureHd.Image = (Image)PictureGenerator.LoadPictureFile(arg.Context.DtmPath, "Bitmaps\\Pages\\PgMET6xx_Datenversand.png");
+						pictureHd.Image = PictureGenerator.LoadPictureFile(arg.Context.DtmPath, "Bitmaps\\Pages\\PgMET6xx_Datenversand.png");
 					}
 					break;
 				// Same as the mail types, but the subject field is disabled; ValidatePage then

@@ -230,7 +230,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             iM++;
             // The Activ cell always holds a bool, because ValidateEdit writes true or false into
             // check box cells.
-            newCBAssignedValues.SetBit((int)(i1 - 1), (bool)c1FlexGrid1[iM, m_iColActiv + 1]);
+            newCBAssignedValues.SetBit(i1 - 1, (bool)c1FlexGrid1[iM, m_iColActiv + 1]);
 						if ((bool)c1FlexGrid1[iM, m_iColActiv + 1]) {
 							arg.Variables.GetVariable("CbType", "CB", i1).ValueInt = 1;
 							arg.Variables.GetVariable("CbType", "CB", i1).SetOfflineChanged();
@@ -261,7 +261,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             UnitList unitLstTmp = new UnitList(2);
             arg.Variables.GetVariable("CbValueUnit", "CB", i1).ValueInt = func.CbValueSelUnit(arg, i, GetValueSel(strVal));
           } else {
-            newCBAssignedValues.SetBit((int)(i1 - 1), false);
+            newCBAssignedValues.SetBit(i1 - 1, false);
           }
         }
         arg.Variables.GetVariable("MbCbAssignment", "MB", mbNo).ValueStr = newCBAssignedValues.StringValue;
@@ -377,7 +377,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			this.c1FlexGrid1.DataSource = this.m_dtDataTable;
 			
 			C1.Win.C1FlexGrid.Row row = this.c1FlexGrid1.Rows[0];
-			C1.Win.C1FlexGrid.CellStyle style = (C1.Win.C1FlexGrid.CellStyle)row.StyleDisplay;
+			C1.Win.C1FlexGrid.CellStyle style = row.StyleDisplay;
 			
 			style.TextAlign = C1.Win.C1FlexGrid.TextAlignEnum.LeftCenter;
 			row.Style = style;
@@ -394,7 +394,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					DataRow dataRow = m_dtDataTable.NewRow();
 					// The row is added to the table first, so Rows.Count is its grid row: the
 					// header takes row 0.
-					dataRow["Activ"] = CBAssignedValues.GetBit((int)i1 - 1);
+					dataRow["Activ"] = CBAssignedValues.GetBit(i1 - 1);
 					dataRow["Mst"] = arg.Dictionary.Text("7142", i.ToString());
 					dataRow["MeasDiff"] = arg.Variables.GetVariable("CbThreshold", "CB", i).ValueDbl; 
           dataRow["MstNo"] = i;

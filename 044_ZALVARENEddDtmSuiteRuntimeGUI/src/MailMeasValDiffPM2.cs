@@ -810,19 +810,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
         private void MailMeasValDiff_Resize(object sender, EventArgs e)
         {
-            int iFieldsWidth = (int)PageUc.SpecialPage.EmbeddedControlWidth(base.Width);
+            int iFieldsWidth = PageUc.SpecialPage.EmbeddedControlWidth(base.Width);
             // iLeftmostPos is not used further in this method.
-            int iLeftmostPos = ZALVAREN.EddDtmSuite.sgControls.sgBaseControl.GetTabPositions(iFieldsWidth, 24)[1] + (int)PageUc.SpecialPage.FieldsMarginLeft;
+            int iLeftmostPos = ZALVAREN.EddDtmSuite.sgControls.sgBaseControl.GetTabPositions(iFieldsWidth, 24)[1] + PageUc.SpecialPage.FieldsMarginLeft;
 
-            this.c1FlexGrid1.Left = (int)PageUc.SpecialPage.FieldsMarginLeft;
+            this.c1FlexGrid1.Left = PageUc.SpecialPage.FieldsMarginLeft;
 
-            this.sgDropdownListMinIntervall.Left = (int)PageUc.SpecialPage.FieldsMarginLeft;
-            this.sgNote1.Left = (int)PageUc.SpecialPage.FieldsMarginLeft;
+            this.sgDropdownListMinIntervall.Left = PageUc.SpecialPage.FieldsMarginLeft;
+            this.sgNote1.Left = PageUc.SpecialPage.FieldsMarginLeft;
 
             // The grid is kept 50 px narrower than the other fields.
-            this.c1FlexGrid1.Width = (int)iFieldsWidth - 50;
-            this.sgDropdownListMinIntervall.Width = (int)iFieldsWidth;
-            this.sgNote1.Width = (int)iFieldsWidth;
+            this.c1FlexGrid1.Width = iFieldsWidth - 50;
+            this.sgDropdownListMinIntervall.Width = iFieldsWidth;
+            this.sgNote1.Width = iFieldsWidth;
         }
 
         #endregion Helper functions and Event Handlers for AssistentPageBase

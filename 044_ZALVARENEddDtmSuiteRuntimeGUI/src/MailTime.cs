@@ -465,14 +465,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			}
 			
 			if(arg.Context.DeviceTypeId == "160391" || arg.Context.DeviceTypeId == "161391")
-				pictureHd.Image = (Image)PictureGenerator.LoadPictureFile(arg.Context.DtmPath,
-					"Bitmaps\\Pages\\PgMET391_Datenversand.png");
+				pictureHd.Image = PictureGenerator.LoadPictureFile(arg.Context.DtmPath,
+                    "Bitmaps\\Pages\\PgMET391_Datenversand.png");
 			else if(arg.Context.DeviceTypeId == "160761" || arg.Context.DeviceTypeId == "160762")
-				pictureHd.Image = (Image)PictureGenerator.LoadPictureFile(arg.Context.DtmPath,
-					"Bitmaps\\Pages\\PgPMobile_Datenversand.png");
+				pictureHd.Image = PictureGenerator.LoadPictureFile(arg.Context.DtmPath,
+                    "Bitmaps\\Pages\\PgPMobile_Datenversand.png");
 			else
-				pictureHd.Image = (Image)PictureGenerator.LoadPictureFile(arg.Context.DtmPath,
-					"Bitmaps\\Pages\\PgMET6xx_Datenversand.png");
+				pictureHd.Image = PictureGenerator.LoadPictureFile(arg.Context.DtmPath,
+                    "Bitmaps\\Pages\\PgMET6xx_Datenversand.png");
 
 
 
@@ -1000,7 +1000,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		//-----------------------------------------------------------------------
 		private void InitTimeIBis() 
 		{
-			int tmp			= (int) arg.Variables.GetVariable("MbInterval", "MB", mbNo).ValueInt/3600;
+			int tmp			= arg.Variables.GetVariable("MbInterval", "MB", mbNo).ValueInt / 3600;
 			int hour		= 0;
 			int minute		= 0;
 			String TimeStr	= arg.Variables.GetVariable("MbStopTimeH", "MB", mbNo).ValueInt.ToString("00") + ":" + arg.Variables.GetVariable("MbStopTimeM", "MB", mbNo).ValueInt.ToString("00");
@@ -1018,7 +1018,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			bool isItem = false;
 
 
-			int x = (int) arg.Variables.GetVariable("MbInterval", "MB", mbNo).ValueInt;
+			int x = arg.Variables.GetVariable("MbInterval", "MB", mbNo).ValueInt;
 
 			// A zero or negative interval would make the loop below never end, so the step is at
 			// least one second.

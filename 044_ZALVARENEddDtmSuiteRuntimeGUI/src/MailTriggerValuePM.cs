@@ -362,7 +362,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         {
             pictGen = PictureGenerator.GetPictureGenerator("PictureGeneratorMeasuredTrigger");
             pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", viewSettings, arg.Variables, arg.BlockNo, arg.Dictionary, arg.Context);
-            pictureHd.Image = (Image)pictGen.GetPicture(selectedItem);
+            pictureHd.Image = pictGen.GetPicture(selectedItem);
         }
 
         private void lstValTrig_SelectedIndexChanged(object sender, EventArgs e)

@@ -487,7 +487,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		{
 			pictGen = PictureGenerator.GetPictureGenerator("PictureGeneratorMeasuredTrigger");
 			pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", viewSettings, arg.Variables, arg.BlockNo, arg.Dictionary, arg.Context); 
-			pictureHd.Image= (Image)pictGen.GetPicture("");
+			pictureHd.Image= pictGen.GetPicture("");
 		}
         
         /// <summary>

@@ -301,7 +301,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // built from the current variables each time.
             this.pictGen = PictureGenerator.GetPictureGenerator("PictureGeneratorAccuStateVis");
             this.pictGen.Initialize(this.arg.Context.DtmPath + "\\Bitmaps\\", this.viewSettings, this.arg.Variables, this.arg.BlockNo, this.arg.Dictionary, arg.Context);
-			this.pictureHd.Image = (Image)this.pictGen.GetPicture("");
+			this.pictureHd.Image = this.pictGen.GetPicture("");
 		}
 
 		#region steuerelementevents
@@ -382,7 +382,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 // nur bei geändertem Wert übernehmen
                 if (arg.Variables.GetVariable("MbThreshold", "MB", mbNoAccuState).ValueDbl != toCheck)
                 {
-                    arg.Variables.GetVariable("MbThreshold", "MB", mbNoAccuState).ValueDbl = (double)toCheck;
+                    arg.Variables.GetVariable("MbThreshold", "MB", mbNoAccuState).ValueDbl = toCheck;
                     arg.Variables.GetVariable("MbThreshold", "MB", mbNoAccuState).SetOfflineChanged();
                     this.sgTextBoxAccuLoad.State = State.ChangeNotVerified;
                 }

@@ -371,7 +371,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			{
 				// With nothing selected the page only fails when no sensor type is stored; a
 				// stored type lets the user go on without a new choice.
-				if (selType == (BlockDefFB.SensorTypes)0)
+				if (selType == 0)
 				{
 
 					arg.Context.SpecificFunctionContext.FdtInfoBox(arg.Dictionary.Text("6031"));

@@ -629,7 +629,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		{
 			pictGen = PictureGenerator.GetPictureGenerator("PictureGeneratorMetApplication");
 			pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", viewSettings, arg.Variables, int.Parse(step.BlockNo), arg.Dictionary, arg.Context);
-			pictureAppl.Image = (Image)pictGen.GetPicture("");
+			pictureAppl.Image = pictGen.GetPicture("");
 		}
 
 		/// <summary>

@@ -358,7 +358,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // always reflects the current variable values.
             pictGen = PictureGenerator.GetPictureGenerator("PictureOverlay_Application");
             pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", viewSettings, arg.Variables, arg.BlockNo, arg.Dictionary, arg.Context);
-            pictureArea.Image = (System.Drawing.Image)pictGen.GetPicture("");
+            pictureArea.Image = pictGen.GetPicture("");
         }
 
         private void showActualApplication()

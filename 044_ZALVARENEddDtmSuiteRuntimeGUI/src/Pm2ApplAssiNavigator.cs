@@ -56,8 +56,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // A new point is activated and set to defaults here; an edit keeps its stored values.
             if (assistentType == "StartNewPlicsMobile2MstAssistent")
             {
-                ((MetScanPrMethods)mf).ActivateMst(assiDta);
-                ((MetScanPrMethods)mf).SetMstToDefaultValues(assiDta, InstanceDataStatusTypes.validModified);
+                mf.ActivateMst(assiDta);
+                mf.SetMstToDefaultValues(assiDta, InstanceDataStatusTypes.validModified);
             }
         }
 

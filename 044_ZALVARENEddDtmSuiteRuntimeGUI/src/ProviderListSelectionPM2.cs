@@ -180,7 +180,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
       // "Ausgewählter Anschluss"
       ShowHeader(arg.Dictionary.Text("FentaTia_sId_200724_143115"));
 
-      pictureHd.Image = (Image) PictureGenerator.LoadPictureFile(arg.Context.DtmPath, "Bitmaps\\Pages\\PgPMOBILE2_SIM.png");
+      pictureHd.Image = PictureGenerator.LoadPictureFile(arg.Context.DtmPath, "Bitmaps\\Pages\\PgPMOBILE2_SIM.png");
 
       columnProvider.Text = arg.Dictionary.Text("6403"); // Provider
       columnId.Text = arg.Dictionary.Text("2709"); // KenNummer 

@@ -216,10 +216,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				variable = arg.Variables.GetVariable("AbUnitSel", "AB", abs[i]);
 				// Each row shows its own block's unit; the thresholds themselves are shown as
 				// formatted by DocumentationUtil.
-				c1FlexGrid1[i+1,3] = (string)uList.Unit(variable.ValueInt);
+				c1FlexGrid1[i+1,3] = uList.Unit(variable.ValueInt);
 			}
 			pgen.Initialize(arg.Context.DtmPicturePath, viewSettings, arg.Variables, abs[0], arg.Dictionary, arg.Context);
-			pictureArea.Image = (Image)pgen.GetPicture();
+			pictureArea.Image = pgen.GetPicture();
 			return true;
 		}
 

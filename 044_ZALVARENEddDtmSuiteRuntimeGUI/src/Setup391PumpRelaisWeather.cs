@@ -322,7 +322,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// All three boxes use the unit of the first block only, even if later blocks have
 			// another unit selection.
 			InstanceVariable variable = arg.Variables.GetVariable("AbUnitSel", "AB", abs[0]);
-			String uni = (String)uList.Unit(variable.ValueInt);
+			String uni = uList.Unit(variable.ValueInt);
 			sgTextBoxLower.CurrentUnit = uni;
 			sgTextBoxUpperHi.CurrentUnit = uni;
 			sgTextBoxUpperHiHi.CurrentUnit = uni;
@@ -343,7 +343,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				}
 			}
 			pgen.Initialize(arg.Context.DtmPicturePath, viewSettings, arg.Variables, abs[0], arg.Dictionary, arg.Context);
-			pictureArea.Image = (Image)pgen.GetPicture();
+			pictureArea.Image = pgen.GetPicture();
 			return true;
 		}
 

@@ -363,7 +363,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// image
 			this.pictGen = PictureGenerator.GetPictureGenerator("PictureGeneratorAdjustmentMet");
 			this.pictGen.Initialize(this.arg.Context.DtmPath + "\\Bitmaps\\", this.viewSettings, this.arg.Variables, int.Parse(this.step.BlockNo), this.arg.Dictionary, this.arg.Context);
-			pictureAppl.Image = (Image)this.pictGen.GetPicture("");
+			pictureAppl.Image = this.pictGen.GetPicture("");
 		}
 		#endregion
 
@@ -372,19 +372,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		private void sgMaxPercent_Enter(object sender, System.EventArgs e)
 		{
 			// Each field shows the picture that matches its own variable name.
-			pictureAppl.Image = (Image)this.pictGen.GetPicture("FbAdjustMaxPercent");
+			pictureAppl.Image = this.pictGen.GetPicture("FbAdjustMaxPercent");
 		}
 		private void sgMaxPhysical_Enter(object sender, System.EventArgs e)
 		{
-			pictureAppl.Image = (Image)this.pictGen.GetPicture("FbAdjustMaxPhysical");
+			pictureAppl.Image = this.pictGen.GetPicture("FbAdjustMaxPhysical");
 		}
 		private void sgMinPercent_Enter(object sender, System.EventArgs e)
 		{
-			pictureAppl.Image = (Image)this.pictGen.GetPicture("FbAdjustMinPercent");
+			pictureAppl.Image = this.pictGen.GetPicture("FbAdjustMinPercent");
 		}
 		private void sgMinPhysical_Enter(object sender, System.EventArgs e)
 		{
-			pictureAppl.Image = (Image)this.pictGen.GetPicture("FbAdjustMinPhysical");
+			pictureAppl.Image = this.pictGen.GetPicture("FbAdjustMinPhysical");
 		}
 
 		private void SetupAdjust_Resize(object sender, System.EventArgs e)

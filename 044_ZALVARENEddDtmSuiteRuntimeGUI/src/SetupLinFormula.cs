@@ -434,7 +434,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		{
 			pictGen = PictureFunctions.GetPictureGenerator("PictureGeneratorMetApplication");
 			pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", viewSettings, arg.Variables, int.Parse(step.BlockNo), arg.Dictionary, arg.Context);
-			pictureAppl.Image = (System.Drawing.Image)pictGen.GetPicture("");
+			pictureAppl.Image = pictGen.GetPicture("");
 		}
 
 		private void setNewCalculatorValues()

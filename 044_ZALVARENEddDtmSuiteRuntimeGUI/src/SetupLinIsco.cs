@@ -386,7 +386,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         {
             this.pictGen = ZALVAREN.EddDtmSuite.Runtime.GUI.Util.PictureGenerator.GetPictureGenerator("PictureGeneratorMetApplication");
             this.pictGen.Initialize(this.arg.Context.DtmPath + "\\Bitmaps\\", this.viewSettings, this.arg.Variables, int.Parse(this.step.BlockNo), this.arg.Dictionary, this.arg.Context);
-            this.pictureAppl.Image = (Image)this.pictGen.GetPicture("");
+            this.pictureAppl.Image = this.pictGen.GetPicture("");
         }
 
         private void setFlumeDetails()

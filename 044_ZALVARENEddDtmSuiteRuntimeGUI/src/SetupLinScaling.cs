@@ -245,11 +245,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			Util.PictureGenerator picGen = Util.PictureGenerator.GetPictureGenerator("");
 			picGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", viewSettings, arg.Variables, 0, arg.Dictionary, arg.Context);
 			picGen.PictureName = "Pages\\PgXX_SKLNG.png";			
-			pictureAppl.Image = (Image) picGen.GetPicture("");
+			pictureAppl.Image = picGen.GetPicture("");
 
 			// flowUnit keeps the unit that Min and Max are stored in, read before any unit change,
 			// so ChangeUnit can convert from this unit to the newly picked one.
-			flowUnit	= arg.Variables.GetVariable("FbScalingUnitSel", "FB", (int) arg.BlockNo).ValueInt;
+			flowUnit	= arg.Variables.GetVariable("FbScalingUnitSel", "FB", arg.BlockNo).ValueInt;
 			
 			sgFbScalingUnitGroupSel.Initialize("FbScalingUnitGroupSel", arg);
 			// The open channel type chosen earlier in the wizard decides both the unit list and
@@ -329,12 +329,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			{
 				// convert min and max values to new unit
 				ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitList unitList = new ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitList(ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitList.Table.VolumeFlow);
-				double curValue	= arg.Variables.GetVariable("FbScalingMin", "FB", (int) arg.BlockNo).ValueDbl;
+				double curValue	= arg.Variables.GetVariable("FbScalingMin", "FB", arg.BlockNo).ValueDbl;
 				// The converted value is written back into the device variable, so an unchanged
 				// unit must be filtered out above or Min would be converted twice.
-				arg.Variables.GetVariable("FbScalingMin", "FB", (int) arg.BlockNo).ValueDbl = unitList.ConvertUnit(curValue, flowUnit, newIdx);
-				curValue		= arg.Variables.GetVariable("FbScalingMax", "FB", (int) arg.BlockNo).ValueDbl;
-				arg.Variables.GetVariable("FbScalingMax", "FB", (int) arg.BlockNo).ValueDbl = unitList.ConvertUnit(curValue, flowUnit, newIdx);
+				arg.Variables.GetVariable("FbScalingMin", "FB", arg.BlockNo).ValueDbl = unitList.ConvertUnit(curValue, flowUnit, newIdx);
+				curValue		= arg.Variables.GetVariable("FbScalingMax", "FB", arg.BlockNo).ValueDbl;
+				arg.Variables.GetVariable("FbScalingMax", "FB", arg.BlockNo).ValueDbl = unitList.ConvertUnit(curValue, flowUnit, newIdx);
 				// Only after both values are converted does the new unit become the stored one, so
 				// the next change converts from it.
 				flowUnit	= newIdx;

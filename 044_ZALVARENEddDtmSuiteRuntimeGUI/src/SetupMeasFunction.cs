@@ -523,7 +523,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 case 3:
                     pictGen = PictureGenerator.GetPictureGenerator("PictureGeneratorMetApplication");
                     pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", viewSettings, arg.Variables, int.Parse(step.BlockNo), arg.Dictionary, arg.Context);
-                    pictureAppl.Image = (Image)pictGen.GetPicture("");
+                    pictureAppl.Image = pictGen.GetPicture("");
                     pictureAppl.Left = 12;
                     pictureAppl.Width = this.ClientSize.Width;
                     labelInfo1.Text = "";

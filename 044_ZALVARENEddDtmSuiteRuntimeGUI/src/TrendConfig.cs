@@ -767,7 +767,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					// TrendMaxMemory, scaled to the configured percentage and rounded by adding
 					// 0.5 before the int cast. Example: 50 % gives 209715*50/100 = 104857.5, plus
 					// 0.5, so 104858 samples.
-					max_samples = (int) ((209715.0*(double)arg.Variables.GetVariable("TrendMaxMemory", "TB", tbNo).ValueInt/100.0)+0.5);
+					max_samples = (int) ((209715.0* arg.Variables.GetVariable("TrendMaxMemory", "TB", tbNo).ValueInt / 100.0)+0.5);
 					// Seconds of recording = sample interval in seconds times the sample count.
 					// Example: 60 s * 104858 = 6291480 s. The product is long, so it cannot
 					// overflow for the largest interval (86400) at 100 %.

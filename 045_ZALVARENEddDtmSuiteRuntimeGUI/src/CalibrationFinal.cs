@@ -171,7 +171,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
       calibrationWeightLengthId = (navigator as CalibrationNavigator).CalibrationLengthUnitId;
       calibrationTime = double.Parse((navigator as CalibrationNavigator).CalibrationTime);
 	  
-	  speedUnit = (int) arg.Variables.GetVariable("ProcessSpeedUnit").ValueInt;
+	  speedUnit = arg.Variables.GetVariable("ProcessSpeedUnit").ValueInt;
 
 	   // Without a speed column the process maximum speed stands in for the entered speed, both in
 	   // the calculation and in the stored point.
@@ -336,7 +336,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         lblNote.Text = lblNote.Text + arg.Dictionary.Text("ella_sId_729") + ": " + (navigator as CalibrationNavigator).CalibrationLength + unitList.Unit(lengthUnit) + "\r\n";
       
         if(functions.ProcessSpeedColVisible(arg)) {
-          lblNote.Text = lblNote.Text + arg.Dictionary.Text("ella_sId_732") + ": " + (navigator as CalibrationNavigator).CalibrationSpeed + unitList.Unit((int)arg.Variables.GetVariable("ProcessSpeedUnit").ValueInt) + "\r\n";
+          lblNote.Text = lblNote.Text + arg.Dictionary.Text("ella_sId_732") + ": " + (navigator as CalibrationNavigator).CalibrationSpeed + unitList.Unit(arg.Variables.GetVariable("ProcessSpeedUnit").ValueInt) + "\r\n";
         }
 
         lblNote.Text = lblNote.Text + arg.Dictionary.Text("ella_sId_730") + ": " + (navigator as CalibrationNavigator).CalibrationWeight + unitList.Unit(weightUnit) + "\r\n";
@@ -353,7 +353,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
         
         if(functions.ProcessSpeedColVisible(arg)) {
-          lblNote.Text = lblNote.Text + arg.Dictionary.Text("ella_sId_732") + ": " + (navigator as CalibrationNavigator).CalibrationSpeed + unitList.Unit((int)arg.Variables.GetVariable("ProcessSpeedUnit").ValueInt) + "\r\n";
+          lblNote.Text = lblNote.Text + arg.Dictionary.Text("ella_sId_732") + ": " + (navigator as CalibrationNavigator).CalibrationSpeed + unitList.Unit(arg.Variables.GetVariable("ProcessSpeedUnit").ValueInt) + "\r\n";
         }
 
         lblNote.Text = lblNote.Text + arg.Dictionary.Text("ella_sId_830") + ": " + (navigator as CalibrationNavigator).CalibrationWeight + unitList.Unit(weightUnit) + "\r\n";

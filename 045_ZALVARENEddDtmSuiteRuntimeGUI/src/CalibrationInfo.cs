@@ -233,7 +233,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 			// Show the picture 
 			pictGen.PictureName = @"Pages\PgPRO_ADJ_WeighScale.png";
-			pictureArea.Image = (Image)pictGen.GetPicture("");
+			pictureArea.Image = pictGen.GetPicture("");
 		}
 
 		#endregion

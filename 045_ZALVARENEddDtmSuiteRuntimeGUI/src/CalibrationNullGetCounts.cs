@@ -285,7 +285,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			//Create picture generator and show picture
 			pictGen = Runtime.GUI.Util.PictureGenerator.GetPictureGenerator("PictureGeneratorProTracNullRate");
 			pictGen.Initialize(arg.Context.DtmPath + @"\Bitmaps\", viewSettings, arg.Variables, 0, arg.Dictionary, arg.Context);
-			pictureArea.Image = (Image)pictGen.GetPicture("");
+			pictureArea.Image = pictGen.GetPicture("");
 		}
 
 		#endregion

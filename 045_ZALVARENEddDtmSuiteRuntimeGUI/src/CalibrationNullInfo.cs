@@ -347,7 +347,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
       // PictureArea initialisieren und setzen
       pictGen = PictureGenerator.GetPictureGenerator("PictureGeneratorProTracNullRate");
       pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", viewSettings, arg.Variables,0,arg.Dictionary,arg.Context);
-      pictureArea.Image = (Image)pictGen.GetPicture("");
+      pictureArea.Image = pictGen.GetPicture("");
     }
 
     #endregion

@@ -35,7 +35,7 @@ class MainClass
 
         try
         {
-            string zipfile_name = (string)part_a[1];
+            string zipfile_name = part_a[1];
             string zipdir_name = Path.Combine(part_a[0], zipfile_name + ".zip");
             
             string[] part_b = zipfile_name.Split('_');
@@ -82,7 +82,7 @@ class MainClass
                         }
                     }
 
-                    string ext = Path.GetExtension((string)files[k]);
+                    string ext = Path.GetExtension(files[k]);
 
                     // Add file to the list of files to be included into zip-file, if 
                     // - Its extension is one of the extensions to be zipped.
@@ -94,7 +94,7 @@ class MainClass
                             // Extension match is case-sensitive and includes the dot, e.g. ".dll"
                             // does not match ".DLL"; a path containing ';' would be split apart
                             // later.
-                            if (ext == (string)part_a[i])
+                            if (ext == part_a[i])
                             {
                                 if (lst_zip != "")
                                 {
@@ -118,8 +118,8 @@ class MainClass
             {
                 for (int i = 0; i < file_name.Length; i++)
                 {
-                    if (mode == ZipArchiveMode.Update) archive.GetEntry(Path.GetFileName((string)file_name[i]))?.Delete();
-                    ZipFileExtensions.CreateEntryFromFile(archive, (string)file_name[i], Path.GetFileName((string)file_name[i]));
+                    if (mode == ZipArchiveMode.Update) archive.GetEntry(Path.GetFileName(file_name[i]))?.Delete();
+                    ZipFileExtensions.CreateEntryFromFile(archive, file_name[i], Path.GetFileName(file_name[i]));
                 }
             }
 
@@ -130,12 +130,12 @@ class MainClass
                     for (int i = 0; i < file_name.Length; i++)
                     {
                         // Delete file only if it is NOT in list of "Remain" AND already included into zip-file with same size
-                        if (!remain.Contains(Path.GetExtension((string)file_name[i]).ToLowerInvariant()))
+                        if (!remain.Contains(Path.GetExtension(file_name[i]).ToLowerInvariant()))
                         {
                             bool isSame = false;
 
-							ZipArchiveEntry entry = archive.GetEntry(Path.GetFileName((string)file_name[i]));
-							using (FileStream fs = File.OpenRead((string)file_name[i]))
+							ZipArchiveEntry entry = archive.GetEntry(Path.GetFileName(file_name[i]));
+							using (FileStream fs = File.OpenRead(file_name[i]))
 							{
 								// Only uncompressed size is compared, not content, before
 								// deleting.
@@ -143,7 +143,7 @@ class MainClass
 							}
                             if (isSame)
 							{
-								File.Delete((string)file_name[i]);
+								File.Delete(file_name[i]);
 							}
                         }
                     }

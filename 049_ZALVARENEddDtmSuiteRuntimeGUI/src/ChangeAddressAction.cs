@@ -972,7 +972,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
 		private void showInfo() {
 			pictGen=PictureGenerator.GetPictureGenerator("PictureGeneratorChangeAddress");
 			pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", viewSettings, arg.Variables, 0, arg.Dictionary, arg.Context);
-			pictureArea.Image = (Image)pictGen.GetPicture("");
+			pictureArea.Image = pictGen.GetPicture("");
 		}
 
 

@@ -128,7 +128,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			panelHeader.Visible = true;
 
             P3Functions func = ((P3Functions)DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace));
-			pictureArea.Image = (Image)Util.PictureGenerator.LoadPictureFile(arg.Context.DtmPicturePath, "Pages\\PgXX_TrendUnit.png");
+			pictureArea.Image = Util.PictureGenerator.LoadPictureFile(arg.Context.DtmPicturePath, "Pages\\PgXX_TrendUnit.png");
 
             SelectionList list = func.TrendRecordedValuesList(arg);
             int val = arg.Variables.GetVariable(func.GetParNameTrendRecordedValues()).ValueInt;

@@ -105,7 +105,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     // Each checkbox Tag holds that item's NumValue, so OR-ing the tags of all
                     // checked boxes builds the combined bit value, e.g. checked tags 1 and 4 give
                     // 5.
-                    ResultSelectedValues |= (int)((Control)cbMwSelect[i]).Tag;
+                    ResultSelectedValues |= (int)cbMwSelect[i].Tag;
                 }
             }
 
@@ -124,7 +124,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             ProTracFunctions functions = new ProTracFunctions();
 
             // load picture
-            pictureArea.Image = PictureGenerator.LoadPictureFile(arg.Context.DtmPicturePath, "Pages\\PgXX_TrendUnit.png") as System.Drawing.Image;
+            pictureArea.Image = PictureGenerator.LoadPictureFile(arg.Context.DtmPicturePath, "Pages\\PgXX_TrendUnit.png");
 
             // Control Aufbau
             SelectionList recordedValues = functions.TrendRecordedValuesList(arg);

@@ -159,7 +159,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         {
             pictGen = ZALVAREN.EddDtmSuite.Runtime.GUI.Util.PictureGenerator.GetPictureGenerator("PictureGeneratorDielectricCalcFlexP3");
             pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", viewSettings, arg.Variables, 0, arg.Dictionary, arg.Context);
-            pictureArea.Image = (Image)pictGen.GetPicture("");
+            pictureArea.Image = pictGen.GetPicture("");
         }
 
         /// <summary>

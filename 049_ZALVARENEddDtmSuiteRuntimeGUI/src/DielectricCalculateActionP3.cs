@@ -306,7 +306,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             }
 
             pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", viewSettings, arg.Variables, 0, arg.Dictionary, arg.Context);
-            pictureArea.Image = (Image)pictGen.GetPicture("");
+            pictureArea.Image = pictGen.GetPicture("");
         }
 
         private void sgTextBoxDistSensor_MouseDown(object sender, MouseEventArgs e)

@@ -269,7 +269,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             }
             // Bitmaps are looked up in the Bitmaps folder below the DTM path.
             pictGen.Initialize(base.arg.Context.DtmPath + @"\Bitmaps\", base.viewSettings, base.arg.Variables, 0, base.arg.Dictionary, base.arg.Context);
-            this.pictureArea.Image = (Image)(pictGen.GetPicture(""));
+            this.pictureArea.Image = pictGen.GetPicture("");
         }
 
     }

@@ -267,8 +267,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 ltm.Scale100 = (float) vars.GetVariable(func.GetParNameMaxScale(arg)).ValueDbl;
                 ltm.SocketH = (float) vars.GetVariable("LinarizationCurve_SensorZeroToVesselTopDistance").ValueDbl;
                 ltm.VesselH = (float) vars.GetVariable("LinarizationCurve_VesselHeight").ValueDbl;
-                ltm.ScalingUnit = (int)vars.GetVariable(func.GetParNameScalingUnit(arg)).ValueInt;
-                ltm.ScalingFormat = (int)vars.GetVariable(func.GetParNameScalingFormat(arg)).ValueInt;
+                ltm.ScalingUnit = vars.GetVariable(func.GetParNameScalingUnit(arg)).ValueInt;
+                ltm.ScalingFormat = vars.GetVariable(func.GetParNameScalingFormat(arg)).ValueInt;
                 
                 InstanceVariableArray linTabXVa = (InstanceVariableArray)vars.GetVariable("LinTabX");
                 InstanceVariableArray linTabYVa = (InstanceVariableArray)vars.GetVariable("LinTabY");
@@ -448,7 +448,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			pictGen = ZALVAREN.EddDtmSuite.Runtime.GUI.Util.PictureGenerator.GetPictureGenerator("");
 			pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", base.viewSettings, arg.Variables, 0, arg.Dictionary, arg.Context);
 			pictGen.PictureName = @"Pages\PgFX_ADJ_3x08x_Lagertank.png";
-			pictureArea.Image = (Image)pictGen.GetPicture("");
+			pictureArea.Image = pictGen.GetPicture("");
 		}
 	}
 }

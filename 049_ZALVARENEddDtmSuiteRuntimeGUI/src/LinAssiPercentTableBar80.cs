@@ -516,7 +516,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             if ((numberOfTablePts == 2) && (LinearizationMode == 3))
             {
                 // Special case of scaled mode, where only two entries should be displayed
-                if ((ltm.ScaledTable.Pts[1] as LinTable.LinPoint).Y == 0)
+                if (ltm.ScaledTable.Pts[1].Y == 0)
                 {
                     numberOfTablePts = 1;
                 }
@@ -598,15 +598,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     // An existing row changes its point in place through its Id. bToBeSave is set
                     // only when a value really differs, so rewriting the same numbers causes no
                     // further work.
-                    if ((ltm.PercentTable.Pts[foundId] as LinTable.LinPoint).Y != volume)
+                    if (ltm.PercentTable.Pts[foundId].Y != volume)
                     {
-                        (ltm.PercentTable.Pts[foundId] as LinTable.LinPoint).Y = volume;
+                        ltm.PercentTable.Pts[foundId].Y = volume;
                         bToBeSave = true;
                     }
 
-                    if ((ltm.PercentTable.Pts[foundId] as LinTable.LinPoint).X != ph)
+                    if (ltm.PercentTable.Pts[foundId].X != ph)
                     {
-                        (ltm.PercentTable.Pts[foundId] as LinTable.LinPoint).X = ph;
+                        ltm.PercentTable.Pts[foundId].X = ph;
                         bToBeSave = true;
                     }
                 }
@@ -625,7 +625,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     if (ret == LinTable.Matching.exactMatch)
                     {
                         // edited point is in list, set values from PercentTable
-                        float tempH = (ltm.PercentTable.Pts[foundId] as LinTable.LinPoint).X;
+                        float tempH = ltm.PercentTable.Pts[foundId].X;
                         editRow[colFh] = ltm.GetDisplayedHeight(tempH);
                         editRow[colAbglPc] = ltm.GetDisplayedPercent(tempH);
                         editRow[colLinPc] = ltm.GetDisplayedLinPercent(tempH);
@@ -645,7 +645,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         if (ret == LinTable.Matching.exactMatch)
                         {
                             // edited point is in list, set values from PercentTable
-                            float tempH = (ltm.PercentTable.Pts[foundId] as LinTable.LinPoint).X;
+                            float tempH = ltm.PercentTable.Pts[foundId].X;
                             row[colFh] = ltm.GetDisplayedHeight(tempH);
                             row[colAbglPc] = ltm.GetDisplayedPercent(tempH);
                             row[colLinPc] = ltm.GetDisplayedLinPercent(tempH);
@@ -705,8 +705,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
             for (int i = 0; i < ltm.PercentTable.Pts.Count; i++)
             {
-                dLinPoints[i] = (ltm.PercentTable.Pts[i] as LinTable.LinPoint).X;
-                dLinX[i] = (ltm.PercentTable.Pts[i] as LinTable.LinPoint).Y;
+                dLinPoints[i] = ltm.PercentTable.Pts[i].X;
+                dLinX[i] = ltm.PercentTable.Pts[i].Y;
             }
 
             try
@@ -899,12 +899,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         // after it unprocessed.
                         int foundId = (int)dr["Id"];
 
-                        if ((ltm.ScaledTable.Pts[foundId] as LinTable.LinPoint).Y != fValue)
+                        if (ltm.ScaledTable.Pts[foundId].Y != fValue)
                         {
                             ltm.ChangeScaledTablePointVolume(fValue, foundId);
                             bToBeSave = true;
                         }
-                        if ((ltm.ScaledTable.Pts[foundId] as LinTable.LinPoint).X != fHeight)
+                        if (ltm.ScaledTable.Pts[foundId].X != fHeight)
                         {
                             ltm.ChangeScaledTablePointHeight(fHeight, foundId);
                             bToBeSave = true;
@@ -916,7 +916,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                             Boolean bOldNoRefresh3 = bNoRefresh;
                             bNoRefresh = true;
 
-                            float tempH = (ltm.PercentTable.Pts[foundId] as LinTable.LinPoint).X;
+                            float tempH = ltm.PercentTable.Pts[foundId].X;
                             dr[colFh] = ltm.GetDisplayedHeight(tempH);
                             dr[colAbglPc] = ltm.GetDisplayedPercent(tempH);
                             dr[colLinPc] = ltm.GetDisplayedLinPercent(tempH);

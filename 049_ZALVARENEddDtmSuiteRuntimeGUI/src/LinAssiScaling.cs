@@ -365,7 +365,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			sgScalingUnit.CurrentValue = cuValue;
 			
 			// Read Combobox Scaling Format
-			SelectionList selSCFormat = ((DtmMethodsBase)func).SkalierungFormat(arg);
+			SelectionList selSCFormat = func.SkalierungFormat(arg);
 
 			foreach ( SelctionListItem item in selSCFormat.Items )
 			{
@@ -436,7 +436,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			arg.Variables.GetVariable(func.GetParNameScalingUnit(arg)).ValueInt = sgScalingUnit.CurrentValueId;
 			arg.Variables.GetVariable(func.GetParNameScalingUnit(arg)).SetOfflineChanged();
             // Only the HART and Modbus variants also update the level unit group selection.
-            if (((DtmMethodsBase)func).IsHart (arg) || ((DtmMethodsBase)func).IsModbus(arg))
+            if (func.IsHart (arg) || func.IsModbus(arg))
                 func.SetScalingUnitGroupSel_Level(arg);
 			
 			// Both text boxes show the unit label of the new selection.

@@ -373,7 +373,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             this.pictGen = PictureGenerator.GetPictureGenerator("");
             this.pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", this.viewSettings, arg.Variables, 0, arg.Dictionary, arg.Context);
             this.pictGen.PictureName = @"Pages\PgXX_SKLNG.png";
-            this.pictureArea.Image = (Image)this.pictGen.GetPicture("");
+            this.pictureArea.Image = this.pictGen.GetPicture("");
 
         }
 

@@ -374,7 +374,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 			// Daten TabellenX-Achse Entfernung/Füllhöhe/Füllweg in der eingestellten Einheit anzeigen 
 			UnitList list = new UnitList( arg.Context.TypeData.UnitTableSelection );
-			lengthUnit = list.Unit( arg.Variables.GetVariable( ((DtmMethodsBase)func).GetParNameDeviceUnit()).ValueInt );
+			lengthUnit = list.Unit( arg.Variables.GetVariable(func.GetParNameDeviceUnit()).ValueInt );
 			volumeUnit = list.Unit( arg.Variables.GetVariable( func.GetParNameScalingUnit(arg)).ValueInt  );
 			ltm.ScalingUnit = arg.Variables.GetVariable( func.GetParNameScalingUnit(arg)).ValueInt;
 			ltm.ScalingFormat = arg.Variables.GetVariable( func.GetParNameScalingFormat(arg)).ValueInt ;
@@ -709,8 +709,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
             for ( int i=0; i<ltm.PercentTable.Pts.Count; i++)
             {
-                x[i] = (double)ltm.PercentTable.Pts[i].X;
-                y[i] = (double)ltm.PercentTable.Pts[i].Y;
+                x[i] = ltm.PercentTable.Pts[i].X;
+                y[i] = ltm.PercentTable.Pts[i].Y;
             }
             try
             {
@@ -791,7 +791,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			arg.Variables.GetVariable( func.GetParNameScalingUnit(arg) ).ValueInt = sgScalingUnit.CurrentValueId;
 			arg.Variables.GetVariable( func.GetParNameScalingUnit(arg) ).SetOfflineChanged();
 
-			if ( ((DtmMethodsBase)func).IsHart(arg) || ((DtmMethodsBase)func).IsModbus(arg) )
+			if (func.IsHart(arg) || func.IsModbus(arg) )
 				func.SetScalingUnitGroupSel_Level(arg);
 
 			UnitList list = new UnitList( arg.Context.TypeData.UnitTableSelection );
@@ -957,7 +957,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			Debug.WriteLine("dataGrid1_CurrentCellChanged " + bNoRefresh.ToString() );
 			if (bNoRefresh == false) {
 				m_dgts.ReadOnly = false;
-				int tblNrOfRows = (int)dataGrid1.DataTableSource.Rows.Count;
+				int tblNrOfRows = dataGrid1.DataTableSource.Rows.Count;
 				int colNr = dataGrid1.CurrentCell.ColumnNumber;
 				int rowNr = dataGrid1.CurrentCell.RowNumber;
 

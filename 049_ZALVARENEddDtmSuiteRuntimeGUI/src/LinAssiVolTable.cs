@@ -776,8 +776,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
             // The arrays are cloned only after their items are updated and marked Modified, so the
             // clones carry the new values and status into the download.
-            instUpd.Variables.Add((ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariable)ax.Clone());
-            instUpd.Variables.Add((ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariable)ay.Clone());
+            instUpd.Variables.Add(ax.Clone());
+            instUpd.Variables.Add(ay.Clone());
 
             // The download set starts as clones of the current variables and is then overwritten
             // with the manager's values, so a variable must be added above before it can be set

@@ -787,8 +787,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             ivSource.Variables.Add(arg.Variables.GetVariable("LinarizationCurve_SensorZeroToVesselTopDistance").Clone());
             ivSource.Variables.Add(arg.Variables.GetVariable("LinarizationCurve_VesselHeight").Clone());
 
-            InstanceVariableArray linTabXiv = (InstanceVariableArray)(arg.Variables.GetVariable("LinTabX") as InstanceVariableArray);
-            InstanceVariableArray linTabYiv = (InstanceVariableArray)(arg.Variables.GetVariable("LinTabY") as InstanceVariableArray);
+            InstanceVariableArray linTabXiv = arg.Variables.GetVariable("LinTabX") as InstanceVariableArray;
+            InstanceVariableArray linTabYiv = arg.Variables.GetVariable("LinTabY") as InstanceVariableArray;
 
             // Hinterlegen der zu sendenden Werte
             for (int i=0; i < linTabXiv.Variables.Count; i++)
@@ -796,22 +796,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 // The device table always starts at 0. Every entry from the last point onward is
                 // set to 100, which marks the end. For example, with 4 points, entry 0 is 0,
                 // entries 1 and 2 are taken from the table, and entries 3 and up are 100.
-                InstanceVariable vx = linTabXiv.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(((InstanceVariable)linTabXiv).ID, i));
+                InstanceVariable vx = linTabXiv.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(linTabXiv.ID, i));
                 if (i < this.ltm.PercentTable.Pts.Count - 1)
-                    vx.ValueDbl = (i == 0 ? 0 : (double)this.ltm.PercentTable.Pts[i].X); // 0.0
+                    vx.ValueDbl = (i == 0 ? 0 : ltm.PercentTable.Pts[i].X); // 0.0
                 else
                     vx.ValueDbl = 100.0;   // 100.0
                 // Each entry is flagged Write so it is included in the download.
                 vx.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
-                InstanceVariable vy = linTabYiv.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(((InstanceVariable)linTabYiv).ID, i));
+                InstanceVariable vy = linTabYiv.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(linTabYiv.ID, i));
                 if (i < this.ltm.PercentTable.Pts.Count - 1)
-                    vy.ValueDbl = (i == 0 ? 0 : (double)this.ltm.PercentTable.Pts[i].Y); // 0.0
+                    vy.ValueDbl = (i == 0 ? 0 : ltm.PercentTable.Pts[i].Y); // 0.0
                 else
                     vy.ValueDbl = 100.0;   // 100.0
                 vy.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
             }
-            ivSource.Variables.Add((InstanceVariable)linTabXiv.Clone());
-            ivSource.Variables.Add((InstanceVariable)linTabYiv.Clone());
+            ivSource.Variables.Add(linTabXiv.Clone());
+            ivSource.Variables.Add(linTabYiv.Clone());
             
             // The values are copied first and then overwritten from ltm. The device thus receives
             // the values the assistant calculated, not the old ones.
@@ -1058,7 +1058,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 float Adj100y = (ltm.Adj100FromVesselBottom / ltm.VesselH) * 100f;
                 string h = "H %";
                 string v = "V %";
-                if (((object)this.arg.Dictionary) != null)
+                if (arg.Dictionary != null)
                 {
                     // The axis labels use the first letter of the dictionary texts. A failure here
                     // or in drawing is caught below and leaves the picture empty instead of
@@ -1164,7 +1164,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
         private void dataGrid1_ShowContextMenu(object sender, System.Drawing.Point pCurrentPosition)
         {
-            this.contextMenu1.Show((Control)this.dataGrid1, pCurrentPosition);
+            this.contextMenu1.Show(dataGrid1, pCurrentPosition);
         }
 
         private void radioButtonActualValue_CheckedChanged(object sender, EventArgs e)

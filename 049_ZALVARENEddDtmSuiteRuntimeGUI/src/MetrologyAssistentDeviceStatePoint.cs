@@ -189,7 +189,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // Bitmaps are loaded from the Bitmaps folder under the DTM path; the empty key asks
             // the generator for its picture without a named selector.
             this.pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", this.viewSettings, this.arg.Variables, 0, arg.Dictionary, arg.Context);
-            this.pictureArea.Image = (Image)this.pictGen.GetPicture("");
+            this.pictureArea.Image = this.pictGen.GetPicture("");
         }
 
         private void visibleControls(string state)

@@ -83,7 +83,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // This clears the lower 12 bits and keeps the higher flags, for example 0x200D
                     // becomes 0x2000. SIMULATION and KOMMUNIKATIONSFEHLER sit inside the cleared
                     // range, so the two checks below put them back.
-                    iaStatus[i] = iStatus & (~((int)0x0000fff));	//Mask Lower Bits
+                    iaStatus[i] = iStatus & (~0x0000fff);	//Mask Lower Bits
                     // SIMULATION spans several bits (0x1D), so it is restored only when all of
                     // those bits are set.
                     if ((iStatus & (int)TrendData.Status.SIMULATION) == (int)TrendData.Status.SIMULATION)

@@ -459,7 +459,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					}
 					int index = 0;
 					byte[] numArray2 = binReader.ReadBytes(multipl);
-					while (index < multipl && (int)numArray2[index] == 32)
+					while (index < multipl && numArray2[index] == 32)
 					{
 						++index;
 					}
@@ -997,7 +997,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				bWriter.Write(dt2);
 				for (int j = 0; j < dArr.Length; j++)
 				{
-					bWriter.Write((double)dArr[j]);
+					bWriter.Write(dArr[j]);
 				}
 				for (int j = 0; j < iArr.Length; j++)
 				{

@@ -430,7 +430,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
 			// needs the trailing backslash.
 			pictGen = Util.PictureGenerator.GetPictureGenerator("PictureGeneratorDisplayDis80");
 			pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", viewSettings, arg.Variables, 0, arg.Dictionary, arg.Context);
-			pictureBoxDisplay.Image = (Image)pictGen.GetPicture("");
+			pictureBoxDisplay.Image = pictGen.GetPicture("");
 		}
 
 

@@ -443,7 +443,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			pictGen = PictureGenerator.GetPictureGenerator("");
 			pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", viewSettings, arg.Variables, 0, arg.Dictionary, arg.Context);
 			pictGen.PictureName = "Pages\\PgXX_SKLNG-mA.png";
-			this.pictureBoxScale.Image = (Image)pictGen.GetPicture("");
+			this.pictureBoxScale.Image = pictGen.GetPicture("");
 		}
 
 		/// <summary>

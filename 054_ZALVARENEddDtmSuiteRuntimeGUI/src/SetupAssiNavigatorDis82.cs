@@ -30,7 +30,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         {
             // assiData must be a DtmMethodArgument; any other type gives null here and the next
             // line throws.
-            DtmMethodArgument MArg = assiData as DtmMethodArgument;
+            DtmMethodArgument MArg = assiData;
             DevDataBackup = "";
             dictionary = MArg.Dictionary;
             context = MArg.Context;

@@ -35,7 +35,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         public LockUnlockNavigator(DtmMethodArgument assiData, string assistentType)
            : base(assiData, assistentType)
         {
-            DtmMethodArgument arg = assiData as DtmMethodArgument;
+            DtmMethodArgument arg = assiData;
 
             verifyData = null;
             inputPin = "";
@@ -185,7 +185,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     }
                     else
                     {
-                        CsrLocking rData = verifyData as CsrLocking;
+                        CsrLocking rData = verifyData;
                         if (rData != null)
                         {
                             // A function check is inserted only when the device reported

@@ -422,7 +422,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		{
 			pictGen = PictureGenerator.GetPictureGenerator("PictureGeneratorLockUnlock");
 			pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\",this.viewSettings,arg.Variables ,0,arg.Dictionary,arg.Context);
-			pictureArea.Image = (Image)pictGen.GetPicture("");
+			pictureArea.Image = pictGen.GetPicture("");
 		}
 
 		

@@ -402,7 +402,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 									0,
 									this.arg.Dictionary,
 									this.arg.Context);
-			this.pictureArea.Image = (Image) this.pictGen.GetPicture("");
+			this.pictureArea.Image = this.pictGen.GetPicture("");
 		}
 
 		private void bluetoothNoteVisible(string pin)

@@ -34,7 +34,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
          this.context = context;
          this.deviceInfo = deviceInfo;
          this.newTransaction = "";
-         this.applicationClosed = (byte)0;
+         this.applicationClosed = 0;
          // Starts from the context's state so that only later changes are reported by
          // ConnectionState.
          this.communicationPossible = context.CommunicationPossible;
@@ -66,7 +66,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
          string connId = "";
          string infoXml = info.OuterXml;
          remoteObject.Init(ref connId, ref infoXml);
-         this.applicationClosed = (byte)0;
+         this.applicationClosed = 0;
          System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(System.IO.Path.Combine(context.AssemblyPath, "Comtest.exe"), connId) { WorkingDirectory = context.AssemblyPath });
       }
 
@@ -169,9 +169,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
          // A true flag maps to 1 (closed from outside), false to 2 (closed internally), matching
          // the ApplicationClosed codes.
          if (dataChanged)
-            this.applicationClosed = (byte)1; // Application closed by Windows ;)
+            this.applicationClosed = 1; // Application closed by Windows ;)
          else
-            this.applicationClosed = (byte)2; // Closed by internal trigger, we close this connection already.
+            this.applicationClosed = 2; // Closed by internal trigger, we close this connection already.
 
          // The reference is dropped after closing, so later calls see no connection and Release
          // does not close it a second time.

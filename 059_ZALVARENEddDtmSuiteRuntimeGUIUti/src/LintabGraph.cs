@@ -120,7 +120,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             int iStep100 = 10; //bei 100 10-Striche
             // Pixels per percent. A plot height of 400 px gives 4.0, so 50 % sits 200 px above the
             // bottom.
-            double valY = ((double)recGraph.Height / 100.0);
+            double valY = (recGraph.Height / 100.0);
             // Draws 11 horizontal grid lines from 0 to 100 in steps of 10. Only every second line,
             // at multiples of 20, gets a number.
             for (int i = 0; i <= iStep; i = i + iStep100)
@@ -145,7 +145,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             //-------------------------------------
             iStep = 100; //10%-Schritte
             iStep100 = 10; //bei 100 10-Striche
-            double valX = ((double)recGraph.Width / 100.0);
+            double valX = (recGraph.Width / 100.0);
             // Vertical grid lines use the same 0..100 step-10 scheme. Labels are centred under
             // each line at multiples of 20.
             for (int i = 0; i <= iStep; i = i + iStep100)

@@ -110,8 +110,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                 // missing.
                 try
                 {
-                    g.FillRectangle(bAbgl, new Rectangle(recGraph.Left, recGraph.Top, (int)(abgl0 * ((double)recGraph.Width / 100.0)), recGraph.Height));
-                    g.FillRectangle(bAbgl, new Rectangle(recGraph.Left + (int)(abgl100 * ((double)recGraph.Width / 100.0)), recGraph.Top, recGraph.Width - (int)(abgl100 * ((double)recGraph.Width / 100.0)), recGraph.Height));
+                    g.FillRectangle(bAbgl, new Rectangle(recGraph.Left, recGraph.Top, (int)(abgl0 * (recGraph.Width / 100.0)), recGraph.Height));
+                    g.FillRectangle(bAbgl, new Rectangle(recGraph.Left + (int)(abgl100 * (recGraph.Width / 100.0)), recGraph.Top, recGraph.Width - (int)(abgl100 * (recGraph.Width / 100.0)), recGraph.Height));
                 }
                 catch { }
             }
@@ -123,7 +123,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             int iStep100 = 10; //bei 100 10-Striche
             // Divides by iStep (100), which is the same scale as in LintabGraph: pixels per
             // percent.
-            double valY = ((double)recGraph.Height / (double)iStep);
+            double valY = (recGraph.Height / (double)iStep);
             for (int i = 0; i <= iStep; i = i + iStep100)
             {
                 Point p1 = new Point(recGraph.Left, recGraph.Bottom);
@@ -147,7 +147,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
             iStep = 100; //10%-Schritte
             iStep100 = 10; //bei 100 10-Striche
-            double valX = ((double)recGraph.Width / (double)iStep);
+            double valX = (recGraph.Width / (double)iStep);
             for (int i = 0; i <= iStep; i = i + iStep100)
             {
                 Point p1 = new Point(recGraph.Left, recGraph.Bottom);

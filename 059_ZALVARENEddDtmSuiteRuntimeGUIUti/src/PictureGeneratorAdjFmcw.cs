@@ -58,7 +58,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 					int left = 0;
 					// The font size follows the bitmap's resolution and is cut to a whole number,
 					// for example 900 / 96 dpi = 9.375, which becomes 9.
-					int pictureLabelOffset = (int)((double)900 / (double)bm.HorizontalResolution);
+					int pictureLabelOffset = (int)(900 / (double)bm.HorizontalResolution);
                     drawFont = new Font("Arial", pictureLabelOffset, FontStyle.Regular);
 					sizeF = g.MeasureString(pInfo.Text, drawFont);
 

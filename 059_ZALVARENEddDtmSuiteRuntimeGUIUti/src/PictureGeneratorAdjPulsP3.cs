@@ -54,7 +54,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 					int left = 0;
                     // The font size depends on resolution and is truncated, for example 900 / 96 =
                     // 9.375, which becomes 9.
-                    int pictureLabelOffset = (int)((double)900 / (double)bm.HorizontalResolution);
+                    int pictureLabelOffset = (int)(900 / (double)bm.HorizontalResolution);
                     drawFont = new Font("Arial", pictureLabelOffset, FontStyle.Regular);
 					sizeF = g.MeasureString(pInfo.Text, drawFont);
 

@@ -48,7 +48,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 				SolidBrush brushBlack = new SolidBrush(Color.Black);
 				// This notice font is a bit smaller than the labels: 800 / 96 dpi is about 8.33,
 				// kept as a float.
-				float pictureLabelOffset = (float)((double)800 / (double)bm.HorizontalResolution);
+				float pictureLabelOffset = (float)(800 / (double)bm.HorizontalResolution);
                 Font drawFont = new Font("Arial", pictureLabelOffset, FontStyle.Regular);
 
 				// The box has a 30 margin on each side and is 50 high, near the top.

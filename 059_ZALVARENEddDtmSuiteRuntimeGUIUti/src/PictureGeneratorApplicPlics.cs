@@ -66,7 +66,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 				Graphics g = Graphics.FromImage(bm);
 				SolidBrush brushBlack = new SolidBrush(Color.Black);
 				// The size is 800 / resolution as a float, for example about 8.33 at 96 dpi.
-				float pictureLabelOffset = (float)((double)800 / (double)bm.HorizontalResolution);
+				float pictureLabelOffset = (float)(800 / (double)bm.HorizontalResolution);
                 Font drawFont = new Font("Arial", pictureLabelOffset, FontStyle.Regular);
 
 				// A 30 margin on each side, 50 high; the border is drawn 1 outside this box.

@@ -44,7 +44,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 					Font drawFont;
 					int left = 0;
                     // The size is truncated, for example 900 / 96 gives 9.
-                    int pictureLabelOffset = (int)((double)900 / (double)bm.HorizontalResolution);
+                    int pictureLabelOffset = (int)(900 / (double)bm.HorizontalResolution);
                     drawFont = new Font("Arial", pictureLabelOffset, FontStyle.Regular);
 					sizeF = g.MeasureString(pInfo.Text, drawFont);
 

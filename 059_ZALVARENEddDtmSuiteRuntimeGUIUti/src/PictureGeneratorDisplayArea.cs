@@ -410,7 +410,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                     }
 
                     //Create a new brush for inside the area
-                    SolidBrush areaBrush = new SolidBrush(Color.FromArgb((int)redValue, (int)greenValue, (int)blueValue));
+                    SolidBrush areaBrush = new SolidBrush(Color.FromArgb(redValue, greenValue, blueValue));
                     //Create the pen for the areaOutline
                     Pen areaOutline = new Pen(this.RangesOutlineColor, 1);
 

@@ -47,7 +47,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                     // Scales a nominal size of 9 by 100 divided by the bitmap resolution, then
                     // truncates. At 96 dpi this gives 900 / 96 = 9.375, so 9; at 72 dpi it gives
                     // 12.5, so 12.
-                    int uiLabelFontSize = (int)((long)9 * (long)100 / bmp.HorizontalResolution);
+                    int uiLabelFontSize = (int)(9 * (long)100 / bmp.HorizontalResolution);
 
                     FontLabelinfo = new Font(@"Arial", uiLabelFontSize, FontStyle.Regular); // in Pixel
 

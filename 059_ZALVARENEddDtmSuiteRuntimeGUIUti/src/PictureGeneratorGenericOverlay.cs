@@ -136,7 +136,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
 
             SolidBrush brush = new SolidBrush(Color.Black);
-            int uiFontSize = (int)((long)9 * (long)100 / bmp.HorizontalResolution);
+            int uiFontSize = (int)(9 * (long)100 / bmp.HorizontalResolution);
 
             //non-overwritable labels
             foreach (PictureLabelInfo label in info.PictureLabelItems)

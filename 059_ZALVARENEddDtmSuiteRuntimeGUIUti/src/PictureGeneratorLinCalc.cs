@@ -412,7 +412,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             Bitmap table = LintabGraphFlex80.GetBitmap(xp, yp, 272, 184, Color.White, false, 0, 0, "%", "Lin%");
             g.DrawImage(table, new Rectangle(1, 1, table.Width, table.Height), 0, 0, table.Width, table.Height, GraphicsUnit.Pixel);
             // tank
-            TankPict tp = new TankPict(this.tank, (int)272, (int)184);
+            TankPict tp = new TankPict(this.tank, 272, 184);
             Bitmap tankpict = tp.GetBitmap("adjustment");
             // A light grey background goes under the tank sketch, which is centred vertically next
             // to the 272-pixel-wide curve.

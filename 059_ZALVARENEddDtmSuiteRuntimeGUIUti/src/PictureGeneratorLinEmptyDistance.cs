@@ -43,7 +43,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             this.pictureFilename = DtmLibrary.PagePictureFiles.PictureGeneratorLinEmptyDistance(this.instData, this.context);
             string l_PicturePath = Path.Combine(this.pictPath, @"pages\" + this.pictureFilename);
             Image picture = LoadPictureFile(l_PicturePath);
-            g.DrawImage(picture, (int)(0), (int)(0), imageSize.Width, standardPictureHeight);
+            g.DrawImage(picture, 0, 0, imageSize.Width, standardPictureHeight);
 
             //get some label position
             this.picInfoFound = loadPicInfo(l_PicturePath);
@@ -85,10 +85,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                     // mark the selected item
                     if (item.ID == selectedItem && selectedItem != "")
                     {
-                        g.FillRectangle(new SolidBrush(Color.Yellow), posX, (float)item.Top, textSize.Width, textSize.Height);
+                        g.FillRectangle(new SolidBrush(Color.Yellow), posX, item.Top, textSize.Width, textSize.Height);
                     }
 
-                    g.DrawString(item.Text, textFont, blackBrush, (float)posX, (float)item.Top);
+                    g.DrawString(item.Text, textFont, blackBrush, posX, item.Top);
                 }
             }
 

@@ -525,7 +525,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                     {
                         gr.FillRectangle(new SolidBrush(Color.Yellow), left, pie.Top, stringSize.Width, stringSize.Height);
                     }
-                    gr.DrawString(pie.Text, actFont, b, (float)left, (float)pie.Top);
+                    gr.DrawString(pie.Text, actFont, b, left, pie.Top);
                 }
             }
         }

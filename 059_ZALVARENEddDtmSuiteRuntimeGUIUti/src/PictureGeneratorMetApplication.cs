@@ -340,7 +340,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                     // The font size scales inversely with the bitmap's horizontal resolution,
                     // truncated to an integer. At 96 dpi, 900/96 = 9.375 gives 9.
                     Int32 fontSize = (int)(900.0f / pict.HorizontalResolution);
-                    textFont = new System.Drawing.Font("Arial", (float)fontSize, FontStyle.Regular);
+                    textFont = new System.Drawing.Font("Arial", fontSize, FontStyle.Regular);
                     textSize = gr.MeasureString(item.Text, textFont);
 
                     switch (item.TextAlign)

@@ -145,7 +145,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                         // Same scaling as elsewhere: 900 divided by the horizontal dpi, truncated.
                         // At 96 dpi this gives 9.
                         Int32 fontSize = (int)(900.0f / pict.HorizontalResolution);
-                        textFont = new System.Drawing.Font("Arial", (float)fontSize, FontStyle.Regular);
+                        textFont = new System.Drawing.Font("Arial", fontSize, FontStyle.Regular);
                         textSize = gr.MeasureString(item.Text, textFont);
 
                         switch (item.TextAlign)

@@ -209,7 +209,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                 xPosOfValue = DetermineXPosFrom(sensorValue, withConfig.InterpolationValues);
                 // The cast to object keeps the double as a single format argument. With
                 // ValueDisplayFormat "{0:F1}" and 12.34, the text is "12.3".
-                stringToPrint = String.Format(withConfig.ValueDisplayFormat, (object)sensorValue);
+                stringToPrint = String.Format(withConfig.ValueDisplayFormat, sensorValue);
             }
             else
             {

@@ -197,7 +197,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             // 183 for them.
             if (zalvarenSubDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTracG3)
             {
-                Font font = new Font("Microsoft Sans Serif", 7f, FontStyle.Regular, GraphicsUnit.Point, ((Byte)(0)));
+                Font font = new Font("Microsoft Sans Serif", 7f, FontStyle.Regular, GraphicsUnit.Point, 0);
                 StringFormat format = new StringFormat();
                 format.Alignment = StringAlignment.Center;
                 format.LineAlignment = StringAlignment.Center;

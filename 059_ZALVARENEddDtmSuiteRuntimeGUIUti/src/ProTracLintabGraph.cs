@@ -279,26 +279,26 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 					// segment slope; a clipped current point gets no marker square.
 					if (pointLastTmp.X < rectGrid.Left) 
 					{
-						double factor_diff = (double)(pointTmp.Y-pointLastTmp.Y)/(double)(pointLastTmp.X-pointTmp.X);
+						double factor_diff = (pointTmp.Y - pointLastTmp.Y) / (double)(pointLastTmp.X-pointTmp.X);
 						pointLastTmp.Y += (int)((pointLastTmp.X-rectGrid.Left)*factor_diff);
 						pointLastTmp.X = rectGrid.Left;
 					}
 					if (pointLastTmp.Y > rectGrid.Bottom) 
 					{
-						double factor_diff = (double)(pointTmp.X-pointLastTmp.X)/(double)(pointLastTmp.Y-pointTmp.Y);
+						double factor_diff = (pointTmp.X - pointLastTmp.X) / (double)(pointLastTmp.Y-pointTmp.Y);
 						pointLastTmp.X += (int)((pointLastTmp.Y-rectGrid.Bottom)*factor_diff);
 						pointLastTmp.Y = rectGrid.Bottom;
 					}
 					if (pointTmp.X > rectGrid.Right) 
 					{
-						double factor_diff = (double)(pointTmp.Y-pointLastTmp.Y)/(double)(pointLastTmp.X-pointTmp.X);
+						double factor_diff = (pointTmp.Y - pointLastTmp.Y) / (double)(pointLastTmp.X-pointTmp.X);
 						pointTmp.Y += (int)((pointTmp.X-rectGrid.Right)*factor_diff);
 						pointTmp.X = rectGrid.Right;
 						bDrawPoint = false;
 					}
 					if (pointTmp.Y < rectGrid.Top) 
 					{
-						double factor_diff = (double)(pointTmp.X-pointLastTmp.X)/(double)(pointLastTmp.Y-pointTmp.Y);
+						double factor_diff = (pointTmp.X - pointLastTmp.X) / (double)(pointLastTmp.Y-pointTmp.Y);
 						pointTmp.X += (int)((pointTmp.Y-rectGrid.Top)*factor_diff);
 						pointTmp.Y = rectGrid.Top;
 						bDrawPoint = false;

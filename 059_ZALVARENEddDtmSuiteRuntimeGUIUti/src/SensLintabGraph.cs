@@ -205,10 +205,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
 
             // calculate null line
-            int nNullX = Area.Left + (int)((double)(Area.Right - Area.Left) / (dXMax - dXMin) * (double)-dXMin);
+            int nNullX = Area.Left + (int)((Area.Right - Area.Left) / (dXMax - dXMin) * (double)-dXMin);
             // This is the pixel row of y = 0, counted upward from the bottom because screen Y
             // grows downward.
-            int nNullY = Area.Bottom - (int)((double)(Area.Bottom - Area.Top) / (dYMax - dYMin) * (double)-dYMin);
+            int nNullY = Area.Bottom - (int)((Area.Bottom - Area.Top) / (dYMax - dYMin) * (double)-dYMin);
 
             // new bitmap
             Bitmap bitmap = new Bitmap(BitmapSize.Width, BitmapSize.Height);
@@ -340,26 +340,26 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                 // upper right.
                 if (tmpP.X < Area.Left)
                 {
-                    double m = (double)(p3.Y - tmpP.Y) / (double)(tmpP.X - p3.X);
+                    double m = (p3.Y - tmpP.Y) / (double)(tmpP.X - p3.X);
                     tmpP.Y += (int)((tmpP.X - Area.Left) * m);
                     tmpP.X = Area.Left;
                 }
                 if (tmpP.Y > Area.Bottom)
                 {
-                    double m = (double)(p3.X - tmpP.X) / (double)(tmpP.Y - p3.Y);
+                    double m = (p3.X - tmpP.X) / (double)(tmpP.Y - p3.Y);
                     tmpP.X += (int)((tmpP.Y - Area.Bottom) * m);
                     tmpP.Y = Area.Bottom;
                 }
 
                 if (p3.X > Area.Right)
                 {
-                    double m = (double)(p3.Y - tmpP.Y) / (double)(tmpP.X - p3.X);
+                    double m = (p3.Y - tmpP.Y) / (double)(tmpP.X - p3.X);
                     p3.Y += (int)((p3.X - Area.Right) * m);
                     p3.X = Area.Right;
                 }
                 if (p3.Y < Area.Top)
                 {
-                    double m = (double)(p3.X - tmpP.X) / (double)(tmpP.Y - p3.Y);
+                    double m = (p3.X - tmpP.X) / (double)(tmpP.Y - p3.Y);
                     p3.X += (int)((p3.Y - Area.Top) * m);
                     p3.Y = Area.Top;
                 }

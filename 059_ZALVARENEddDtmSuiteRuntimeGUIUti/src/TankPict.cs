@@ -180,7 +180,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                     m = new Matrix();
                     // The parts are built vertically, then turned 90 degrees plus the inclination
                     // so the tank lies horizontally, about the bitmap centre.
-                    m.RotateAt(90f + angle, new PointF((float)(bmpWidth / 2), (float)(bmpHeight / 2)));
+                    m.RotateAt(90f + angle, new PointF(bmpWidth / 2, bmpHeight / 2));
                     topEnd.Transform(m);
                     cyl.Transform(m);
                     btmEnd.Transform(m);

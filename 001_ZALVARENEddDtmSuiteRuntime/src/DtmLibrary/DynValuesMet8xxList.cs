@@ -53,7 +53,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             UnitList units = new UnitList(2);
 
             // SB
-            elem = (System.Xml.XmlElement)doc.CreateElement("SB_001");
+            elem = doc.CreateElement("SB_001");
             elem.SetAttribute("enabled", "1");
             doc.DocumentElement.AppendChild(elem);
 
@@ -64,7 +64,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             string[] statusVariables = "STATUS;NAMURSTATUS".Split(';');
             for (int k = 0; k < statusVariables.Length; k++)
             {
-                elem = (System.Xml.XmlElement)doc.CreateElement(statusVariables[k]);
+                elem = doc.CreateElement(statusVariables[k]);
                 elem.SetAttribute("enabled", "1");
                 elem.SetAttribute("idx", "");
                 elem.SetAttribute("valueStr", "");
@@ -90,14 +90,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // Systemzeit
             foreach (string stateName in "ParamStateSilActive;ParamStateState;ParamStateConnectionState;ParamStateBusId;SystemTime".Split(';'))
             {
-                elem = (System.Xml.XmlElement)doc.CreateElement(stateName);
+                elem = doc.CreateElement(stateName);
                 elem.SetAttribute("valueStr", "");
                 elem.SetAttribute("valueStrFm", "---");
                 elem.SetAttribute("status", "");
                 elemGroup.AppendChild(elem);
             }
 
-            elem = (System.Xml.XmlElement)doc.CreateElement("SystemTimeDifference");
+            elem = doc.CreateElement("SystemTimeDifference");
             elem.SetAttribute("valueStr", "0");
             elem.SetAttribute("valueStrFm", "---");
             elem.SetAttribute("status", "");
@@ -105,26 +105,26 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             elem.SetAttribute("timeFormat", "0");
             elemGroup.AppendChild(elem);
 
-            elem = (System.Xml.XmlElement)doc.CreateElement("OnTime");
+            elem = doc.CreateElement("OnTime");
             elem.SetAttribute("valueStr", "0");
             elem.SetAttribute("valueStrFm", "---");
             elem.SetAttribute("status", "");
             elemGroup.AppendChild(elem);
 
-            elem = (System.Xml.XmlElement)doc.CreateElement("SdCardPlugged");
+            elem = doc.CreateElement("SdCardPlugged");
             elem.SetAttribute("valueStr", "1");
             elem.SetAttribute("valueStrFm", "1");
             elem.SetAttribute("status", "");
             elemGroup.AppendChild(elem);
 
-            elem = (System.Xml.XmlElement)doc.CreateElement("SdCardMemory");
+            elem = doc.CreateElement("SdCardMemory");
             elem.SetAttribute("valueStr", "");
             elem.SetAttribute("valueStrFm", "");
             elem.SetAttribute("status", "");
             elemGroup.AppendChild(elem);
 
             // EB Change Counter
-            elem = (System.Xml.XmlElement)doc.CreateElement("CHANGECOUNTER_EB");
+            elem = doc.CreateElement("CHANGECOUNTER_EB");
             elem.SetAttribute("enabled", "1");
             elem.SetAttribute("idx", "");
             elem.SetAttribute("valueStr", "");
@@ -134,14 +134,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             elemGroup.AppendChild(elem);
 
             // Device Status
-            elem = (System.Xml.XmlElement)doc.CreateElement("DeviceStatus");
+            elem = doc.CreateElement("DeviceStatus");
             // The device status group starts disabled. UpdateDynList skips it, so only other code
             // can change its flag. SetDeviceStatus fills its STATUS child.
             elem.SetAttribute("enabled", "0");
             doc.DocumentElement.AppendChild(elem);
 
             elemGroup = (System.Xml.XmlElement)doc.SelectSingleNode("DynValues/DeviceStatus");
-            elem = (System.Xml.XmlElement)doc.CreateElement("STATUS");
+            elem = doc.CreateElement("STATUS");
             elem.SetAttribute("enabled", "0");
             elem.SetAttribute("valueStr", "");
             elem.SetAttribute("valueStrFm", "---");
@@ -160,7 +160,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // requires the functions object to be a MetScanPrMethods: if it is null the call
                 // throws a NullReferenceException, and if it is another type the cast throws an
                 // InvalidCastException.
-                if (i == 16 || i == 17 || ((MetScanPrMethods)met).IsMstActive(arg) || (i >= 11 && i <= 14))
+                if (i == 16 || i == 17 || met.IsMstActive(arg) || (i >= 11 && i <= 14))
                 {
                     InstanceVariable ebType = devData.GetVariable("EbType", devBlock, i);
                     // An input block without a type variable gets no group at all, even when it is
@@ -180,7 +180,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         }
 
                         // EB
-                        elem = (System.Xml.XmlElement)doc.CreateElement("EB_" + i.ToString("000"));
+                        elem = doc.CreateElement("EB_" + i.ToString("000"));
                         elem.SetAttribute("enabled", "1");
                         doc.DocumentElement.AppendChild(elem);
 
@@ -189,7 +189,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             // The group is looked up by its path, so the EB_nnn names must stay
                             // unique; the three-digit index keeps them that way up to 999.
                             elemGroup = (System.Xml.XmlElement)doc.SelectSingleNode("DynValues/EB_" + i.ToString("000"));
-                            elem = (System.Xml.XmlElement)doc.CreateElement(variables[k]);
+                            elem = doc.CreateElement(variables[k]);
                             elem.SetAttribute("enabled", "1");
                             elem.SetAttribute("idx", "");
                             elem.SetAttribute("valueStr", "");
@@ -214,9 +214,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             for (int i = 1; i <= devData.GetVariable("MaxMstCount").ValueInt; i++)
             {
                 arg = new DtmMethodArgument(devData, context, dictionary, i, parList);
-                if (((MetScanPrMethods)met).IsMstActive(arg))
+                if (met.IsMstActive(arg))
                 {
-                    elem = (System.Xml.XmlElement)doc.CreateElement("MST_" + i.ToString("000"));
+                    elem = doc.CreateElement("MST_" + i.ToString("000"));
                     elem.SetAttribute("enabled", "1");
                     doc.DocumentElement.AppendChild(elem);
 
@@ -229,7 +229,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     for (int j = 0; j < variables.Length; j++)
                     {
                         elemGroup = (System.Xml.XmlElement)doc.SelectSingleNode("DynValues/MST_" + i.ToString("000"));
-                        elem = (System.Xml.XmlElement)doc.CreateElement(variables[j]);
+                        elem = doc.CreateElement(variables[j]);
                         elem.SetAttribute("enabled", "1");
                         elem.SetAttribute("idx", "");
                         elem.SetAttribute("valueStr", "");
@@ -381,7 +381,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 if (devData.GetVariable(name, devBlock, i) != null)
                 {
                     // AB
-                    elem = (System.Xml.XmlElement)doc.CreateElement("AB_" + i.ToString("000"));
+                    elem = doc.CreateElement("AB_" + i.ToString("000"));
                     elem.SetAttribute("enabled", "1");
                     doc.DocumentElement.AppendChild(elem);
                     elemGroup = (System.Xml.XmlElement)doc.SelectSingleNode("DynValues/AB_" + i.ToString("000"));
@@ -393,7 +393,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         case 6:         // KYNCH
                         case 8:         // NAMUR
                         case 13:        // MigraPULS
-                            elem = (System.Xml.XmlElement)doc.CreateElement("MW_schalt");
+                            elem = doc.CreateElement("MW_schalt");
                             elem.SetAttribute("enabled", "1");
                             elem.SetAttribute("idx", "");
                             elem.SetAttribute("valueStr", "");
@@ -414,7 +414,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             elemGroup.AppendChild(elem);
                             break;
                         default:        // Stromausgang
-                            elem = (System.Xml.XmlElement)doc.CreateElement("MW_phys");
+                            elem = doc.CreateElement("MW_phys");
                             elem.SetAttribute("enabled", "1");
                             elem.SetAttribute("idx", "");
                             elem.SetAttribute("valueStr", "");
@@ -438,7 +438,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             break;
                     }
                     // STATUS
-                    elem = (System.Xml.XmlElement)doc.CreateElement("STATUS");
+                    elem = doc.CreateElement("STATUS");
                     elem.SetAttribute("enabled", "1");
                     elem.SetAttribute("idx", "");
                     elem.SetAttribute("valueStr", "");
@@ -462,7 +462,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             string[] relaisVariables = "RelaisStatistic;RelaisSwitchOn".Split(';');
                             for (int k = 0; k < relaisVariables.Length; k++)
                             {
-                                elem = (System.Xml.XmlElement)doc.CreateElement(relaisVariables[k]);
+                                elem = doc.CreateElement(relaisVariables[k]);
                                 elem.SetAttribute("enabled", "1");
                                 elem.SetAttribute("idx", i.ToString());
                                 elem.SetAttribute("valueStr", "");
@@ -483,7 +483,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             for (int i = 1; i <= devData.GetVariable("MaxPbCount").ValueInt; i++)
             {
                 // PB
-                elem = (System.Xml.XmlElement)doc.CreateElement("PB_" + i.ToString("000"));
+                elem = doc.CreateElement("PB_" + i.ToString("000"));
                 // Process and trend groups start disabled. UpdateDynList enables them once their
                 // source or trend setting is non-zero.
                 elem.SetAttribute("enabled", "0");
@@ -493,7 +493,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 for (int j = 0; j < variables.Length; j++)
                 {
                     elemGroup = (System.Xml.XmlElement)doc.SelectSingleNode("DynValues/PB_" + i.ToString("000"));
-                    elem = (System.Xml.XmlElement)doc.CreateElement(variables[j]);
+                    elem = doc.CreateElement(variables[j]);
                     elem.SetAttribute("enabled", "1");
                     elem.SetAttribute("idx", "");
                     elem.SetAttribute("valueStr", "");
@@ -517,7 +517,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             for (int i = 0; i <= devData.GetVariable("MaxTbCount").ValueInt - 1; i++)
             {
                 // TB
-                elem = (System.Xml.XmlElement)doc.CreateElement("TB_" + i.ToString("000"));
+                elem = doc.CreateElement("TB_" + i.ToString("000"));
                 elem.SetAttribute("enabled", "0");
                 doc.DocumentElement.AppendChild(elem);
 
@@ -525,7 +525,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 for (int j = 0; j < variables.Length; j++)
                 {
                     elemGroup = (System.Xml.XmlElement)doc.SelectSingleNode("DynValues/TB_" + i.ToString("000"));
-                    elem = (System.Xml.XmlElement)doc.CreateElement("DynVar");
+                    elem = doc.CreateElement("DynVar");
                     elem.SetAttribute("enabled", "1");
                     elem.SetAttribute("name", variables[j]);
                     elem.SetAttribute("idx", "");

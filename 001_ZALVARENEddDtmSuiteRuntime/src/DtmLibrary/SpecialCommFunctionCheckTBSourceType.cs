@@ -69,7 +69,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     }
                     // Reached with i equal to MaxTbCount only when no remaining index matched. A
                     // MaxTbCount of 0 ends the job at once, without any write.
-                    if (i >= (int)devData.GetVariable("MaxTbCount").ValueInt)
+                    if (i >= devData.GetVariable("MaxTbCount").ValueInt)
                         state = States.done;
                     break;
 

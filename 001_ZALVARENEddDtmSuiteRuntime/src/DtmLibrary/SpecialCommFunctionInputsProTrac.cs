@@ -71,7 +71,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             // This count is used for upload. For download, inputDownloadRequired replaces it with
             // GetSlaveInputCount.
-            inpCount = (int)funcPt.GetInputCount(applicationType, devData);
+            inpCount = funcPt.GetInputCount(applicationType, devData);
         }
 
 

@@ -590,11 +590,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					ret = true;
 				}
 			}
-			if(! (((InstanceVariable)tableX).Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded))
+			if(! (tableX.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded))
 			{
 				ret = true;
 			}
-			if(! (((InstanceVariable)tableY).Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded))
+			if(! (tableY.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded))
 			{
 				ret = true;
 			}

@@ -153,7 +153,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 if (obj is LinearisationValues)
                 {
-                    double otherVal = (double)(obj as LinearisationValues).sortedCountRate;
+                    double otherVal = (obj as LinearisationValues).sortedCountRate;
                     if (otherVal > sortedCountRate)
                         return -1;
                     else if (otherVal == sortedCountRate)
@@ -527,7 +527,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         comm.AddParameter (i * 10 + 7, 181, true, CommJob.IndexBytes (idx.ToString ()));
                         // The active flag is stored as a double here, but it is read as ValueInt
                         // before sorting.
-                        variable.ValueDbl = (double)values[i].SortedActive;
+                        variable.ValueDbl = values[i].SortedActive;
                         comm.SetData(i * 10 + 7, variable.ValueStr);
 
                         // The sorted date is written only to the local table here. It reaches the

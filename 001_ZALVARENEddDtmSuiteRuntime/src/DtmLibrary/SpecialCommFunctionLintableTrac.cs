@@ -163,7 +163,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 var = tableCalDate.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableCalDate.ID, i));
                 // The device stores the date as seconds since 1970-01-01. A raw value of 86400
                 // gives 1970-01-02 00:00.
-                calDate = new DateTime(1970, 1, 1).AddSeconds((double)data[3].GetDataUInt32);
+                calDate = new DateTime(1970, 1, 1).AddSeconds(data[3].GetDataUInt32);
                 // The device clock offset from ActualTimeDifference is added and the result is
                 // stored as an OLE automation date. The download step undoes this in the reverse
                 // order.
@@ -305,9 +305,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
               comm.AddParameterG3(i, 4955 + i);
 
             requestData = new VvoStructElement[this.structElements];
-            requestData[0] = new VvoStructElement("InValue", "FLOAT", (object)sortedValues[i].SortedXVal);
-            requestData[1] = new VvoStructElement("OutValue", "FLOAT", (object)sortedValues[i].SortedYVal);
-            requestData[2] = new VvoStructElement("Mode", "UBYTE", (object)sortedValues[i].SortedActive);
+            requestData[0] = new VvoStructElement("InValue", "FLOAT", sortedValues[i].SortedXVal);
+            requestData[1] = new VvoStructElement("OutValue", "FLOAT", sortedValues[i].SortedYVal);
+            requestData[2] = new VvoStructElement("Mode", "UBYTE", sortedValues[i].SortedActive);
             // A calibration date of 0 means none was set, and the current time is sent instead.
             if (sortedValues[i].SortedCalDate == 0) calDate = DateTime.Now;
             else
@@ -322,7 +322,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             long secondsSince_1_1_1970 = (long)span.TotalSeconds;
             requestData[3] = new VvoStructElement("SecondsSince_1_1_1970", "ULONG", secondsSince_1_1_1970);
 
-            if (app == "Density") requestData[4] = new VvoStructElement("Temperature", "FLOAT", (object)sortedValues[i].SortedTempVal);
+            if (app == "Density") requestData[4] = new VvoStructElement("Temperature", "FLOAT", sortedValues[i].SortedTempVal);
 
             comm.SetDataStructG3(i, ref requestData);
           }
@@ -375,7 +375,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             comm.AddParameterG3(1, 4954); //Number of calibration points
           this.requestData = new VvoStructElement[1];
           // The count is sent as one byte, so usedPoints must be between 0 and 255.
-          requestData[0] = new VvoStructElement("NumberOfRows", "UBYTE", (object)usedPoints);
+          requestData[0] = new VvoStructElement("NumberOfRows", "UBYTE", usedPoints);
           comm.SetDataStructG3(1, ref requestData);
 
           state = States.downloadUsedPointsWait;

@@ -111,7 +111,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         appData[8] = new CommPacket.VvoStructElement("PipeDiameter", "FLOAT", devData.GetVariable("Application_PipeDiameter").ValueDbl);
                         // Only this element is cast to object; the pipe diameter above is passed
                         // without the cast.
-                        appData[9] = new CommPacket.VvoStructElement("VesselHeight_MeasureEnd", "FLOAT", (object)devData.GetVariable("Application_VesselHeight_MeasureEnd").ValueDbl);
+                        appData[9] = new CommPacket.VvoStructElement("VesselHeight_MeasureEnd", "FLOAT", devData.GetVariable("Application_VesselHeight_MeasureEnd").ValueDbl);
 
                         comm.SetDataStructG3(0x0001, ref appData);
                         // The radar mode is appended as a second parameter only for Puls4x devices

@@ -100,8 +100,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     // Reads the current maximum distance and maximum percent, needed to choose
                     // which adjustment point to write first.
-                    comm.AddParameter((byte)0, 1, true, CommJob.IndexBytes("1,1," + unitCode + ",1"));
-                    comm.AddParameter((byte)1, 1, true, CommJob.IndexBytes("1,3,57,1"));
+                    comm.AddParameter(0, 1, true, CommJob.IndexBytes("1,1," + unitCode + ",1"));
+                    comm.AddParameter(1, 1, true, CommJob.IndexBytes("1,3,57,1"));
                     // Names go into the caller's list before the transfer finishes, so they are
                     // listed even when a later step fails.
                     changedParameterList.Add("AdjustMinPercent");
@@ -135,24 +135,24 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // min 90.
                     if (percentMax >= DtmMethodsBase.DoubleParse(devData.GetVariable("AdjustMinPercent").ValueStr))
                     {
-                        comm.AddParameter((byte)0, 1, true, CommJob.IndexBytes("1,2,57,1"));
-                        comm.SetData((byte)0, devData.GetVariable("AdjustMinPercent").ValueStr);
+                        comm.AddParameter(0, 1, true, CommJob.IndexBytes("1,2,57,1"));
+                        comm.SetData(0, devData.GetVariable("AdjustMinPercent").ValueStr);
                     }
                     else
                     {
-                        comm.AddParameter((byte)0, 1, true, CommJob.IndexBytes("1,3,57,1"));
-                        comm.SetData((byte)0, devData.GetVariable("AdjustMaxPercent").ValueStr);
+                        comm.AddParameter(0, 1, true, CommJob.IndexBytes("1,3,57,1"));
+                        comm.SetData(0, devData.GetVariable("AdjustMaxPercent").ValueStr);
                     }
 
                     if (distMax >= DtmMethodsBase.DoubleParse(devData.GetVariable("AdjustMinPhysical").ValueStr))
                     {
-                        comm.AddParameter((byte)1, 1, true, CommJob.IndexBytes("1,0," + unitCode + ",1"));
-                        comm.SetData((byte)1, devData.GetVariable("AdjustMinPhysical").ValueStr);
+                        comm.AddParameter(1, 1, true, CommJob.IndexBytes("1,0," + unitCode + ",1"));
+                        comm.SetData(1, devData.GetVariable("AdjustMinPhysical").ValueStr);
                     }
                     else
                     {
-                        comm.AddParameter((byte)1, 1, true, CommJob.IndexBytes("1,1," + unitCode + ",1"));
-                        comm.SetData((byte)1, devData.GetVariable("AdjustMaxPhysical").ValueStr);
+                        comm.AddParameter(1, 1, true, CommJob.IndexBytes("1,1," + unitCode + ",1"));
+                        comm.SetData(1, devData.GetVariable("AdjustMaxPhysical").ValueStr);
                     }
                     state = States.downloadStep1Wait;
                     break;
@@ -178,24 +178,24 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     if (percentMax >= DtmMethodsBase.DoubleParse(devData.GetVariable("AdjustMinPercent").ValueStr))
                     {
-                        comm.AddParameter((byte)0, 1, true, CommJob.IndexBytes("1,3,57,1"));
-                        comm.SetData((byte)0, devData.GetVariable("AdjustMaxPercent").ValueStr);
+                        comm.AddParameter(0, 1, true, CommJob.IndexBytes("1,3,57,1"));
+                        comm.SetData(0, devData.GetVariable("AdjustMaxPercent").ValueStr);
                     }
                     else
                     {
-                        comm.AddParameter((byte)0, 1, true, CommJob.IndexBytes("1,2,57,1"));
-                        comm.SetData((byte)0, devData.GetVariable("AdjustMinPercent").ValueStr);
+                        comm.AddParameter(0, 1, true, CommJob.IndexBytes("1,2,57,1"));
+                        comm.SetData(0, devData.GetVariable("AdjustMinPercent").ValueStr);
                     }
 
                     if (distMax >= DtmMethodsBase.DoubleParse(devData.GetVariable("AdjustMinPhysical").ValueStr))
                     {
-                        comm.AddParameter((byte)1, 1, true, CommJob.IndexBytes("1,1," + unitCode + ",1"));
-                        comm.SetData((byte)1, devData.GetVariable("AdjustMaxPhysical").ValueStr);
+                        comm.AddParameter(1, 1, true, CommJob.IndexBytes("1,1," + unitCode + ",1"));
+                        comm.SetData(1, devData.GetVariable("AdjustMaxPhysical").ValueStr);
                     }
                     else
                     {
-                        comm.AddParameter((byte)1, 1, true, CommJob.IndexBytes("1,0," + unitCode + ",1"));
-                        comm.SetData((byte)1, devData.GetVariable("AdjustMinPhysical").ValueStr);
+                        comm.AddParameter(1, 1, true, CommJob.IndexBytes("1,0," + unitCode + ",1"));
+                        comm.SetData(1, devData.GetVariable("AdjustMinPhysical").ValueStr);
                     }
                     state = States.downloadStep2Wait;
                     break;
@@ -227,10 +227,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         // Tube diameter goes with parameter 16 set to 1; the correction step then
                         // polls parameter 16 until it reads zero.
-                        comm.AddParameter((byte)0, 15, true, CommJob.IndexBytes("0," + devData.GetVariable("TubeDiameterUnit").ValueStr + ",0,0"));
-                        comm.SetData((byte)0, devData.GetVariable("TubeDiameter").ValueStr);
-                        comm.AddParameter((byte)1, 16, true, CommJob.IndexBytes("1,0,0,0"));
-                        comm.SetData((byte)1, "1");
+                        comm.AddParameter(0, 15, true, CommJob.IndexBytes("0," + devData.GetVariable("TubeDiameterUnit").ValueStr + ",0,0"));
+                        comm.SetData(0, devData.GetVariable("TubeDiameter").ValueStr);
+                        comm.AddParameter(1, 16, true, CommJob.IndexBytes("1,0,0,0"));
+                        comm.SetData(1, "1");
                         changedParameterList.Add("TubeDiameter");
                         state = States.downloadStepTubeWait;
                         break;
@@ -257,7 +257,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // Repeats reading parameter 16 until it reads zero, with no count or time limit.
                 case States.uploadStepCorrection:
                     comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
-                    comm.AddParameter((byte)0, 16, true, CommJob.IndexBytes("1,0,0,0"));
+                    comm.AddParameter(0, 16, true, CommJob.IndexBytes("1,0,0,0"));
                     state = States.uploadStepCorrectionWait;
 
                     break;
@@ -290,7 +290,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
                     {
                         comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
-                        comm.AddParameter((byte)0, 144, true, CommJob.IndexBytes("0"));
+                        comm.AddParameter(0, 144, true, CommJob.IndexBytes("0"));
                         state = States.waitApplication;
                         applicationIdx = 0;
                         break;
@@ -363,8 +363,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                                 index[i] = (vvoIndex as VvoIndexConst).IndexValue;
                                         }
                                         comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
-                                        comm.AddParameter((byte)0, vvoTrans.Number, true, index);
-                                        comm.SetData((byte)0, devData.GetVariable(appList[applicationIdx]).ValueStr);
+                                        comm.AddParameter(0, vvoTrans.Number, true, index);
+                                        comm.SetData(0, devData.GetVariable(appList[applicationIdx]).ValueStr);
                                         state = States.downloadApplicationWait;
                                     }
                                 }

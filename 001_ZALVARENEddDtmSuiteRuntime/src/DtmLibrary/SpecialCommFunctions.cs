@@ -126,7 +126,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 if (index is VvoIndexRef)
                 {
                     //a reference is something like "[CurveNumber]"
-                    indexes[i] = (index as VvoIndexRef).GetData((InstanceVariable)null, devData);
+                    indexes[i] = (index as VvoIndexRef).GetData(null, devData);
                 }
                 else if (index is VvoIndexEnum)
                 {

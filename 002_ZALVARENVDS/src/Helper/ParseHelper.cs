@@ -11,13 +11,13 @@ namespace ZALVAREN.VDS.Helper
             // Where lambda stores the parsed value in the captured result, and Select reads it
             // back. First stops at the first culture that succeeds, and DefaultIfEmpty returns
             // defaultValue when none do. Null or whitespace input also gives defaultValue.
-            return (!string.IsNullOrWhiteSpace(number)) ? (double.TryParse(number.Replace(',', '.'), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var result) ? result : ((System.Globalization.CultureInfo[])System.Globalization.CultureInfo.GetCultures(System.Globalization.CultureTypes.SpecificCultures)).Where<System.Globalization.CultureInfo>((System.Func<System.Globalization.CultureInfo, bool>)((System.Globalization.CultureInfo ci) => double.TryParse(number.Replace(',', '.'), System.Globalization.NumberStyles.Float, (System.IFormatProvider)ci, out result))).Select<System.Globalization.CultureInfo, double>((System.Func<System.Globalization.CultureInfo, double>)((System.Globalization.CultureInfo _) => result)).DefaultIfEmpty<double>(defaultValue).First<double>()) : defaultValue;
+            return (!string.IsNullOrWhiteSpace(number)) ? (double.TryParse(number.Replace(',', '.'), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var result) ? result : System.Globalization.CultureInfo.GetCultures(System.Globalization.CultureTypes.SpecificCultures).Where<System.Globalization.CultureInfo>((System.Globalization.CultureInfo ci) => double.TryParse(number.Replace(',', '.'), System.Globalization.NumberStyles.Float, ci, out result)).Select<System.Globalization.CultureInfo, double>((System.Globalization.CultureInfo _) => result).DefaultIfEmpty<double>(defaultValue).First<double>()) : defaultValue;
         }
 
         public static float FloatParse(string number, float defaultValue = 0f)
         {
             // Same comma-to-dot and culture fallback as DoubleParse, at float precision.
-            return (!string.IsNullOrWhiteSpace(number)) ? (float.TryParse(number.Replace(',', '.'), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var result) ? result : ((System.Globalization.CultureInfo[])System.Globalization.CultureInfo.GetCultures(System.Globalization.CultureTypes.SpecificCultures)).Where<System.Globalization.CultureInfo>((System.Func<System.Globalization.CultureInfo, bool>)((System.Globalization.CultureInfo ci) => float.TryParse(number.Replace(',', '.'), System.Globalization.NumberStyles.Float, (System.IFormatProvider)ci, out result))).Select<System.Globalization.CultureInfo, float>((System.Func<System.Globalization.CultureInfo, float>)((System.Globalization.CultureInfo _) => result)).DefaultIfEmpty<float>(defaultValue).First<float>()) : defaultValue;
+            return (!string.IsNullOrWhiteSpace(number)) ? (float.TryParse(number.Replace(',', '.'), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var result) ? result : System.Globalization.CultureInfo.GetCultures(System.Globalization.CultureTypes.SpecificCultures).Where<System.Globalization.CultureInfo>((System.Globalization.CultureInfo ci) => float.TryParse(number.Replace(',', '.'), System.Globalization.NumberStyles.Float, ci, out result)).Select<System.Globalization.CultureInfo, float>((System.Globalization.CultureInfo _) => result).DefaultIfEmpty<float>(defaultValue).First<float>()) : defaultValue;
         }
 
         public static short ShortParse(string number, short defaultValue = 0)
@@ -71,13 +71,13 @@ namespace ZALVAREN.VDS.Helper
 
                 // Characters above 127 become decimal references, for example 'é' (233) becomes
                 // "&#233;". Replace handles every occurrence at once.
-                if ((System.Int32)charArray[i] > 127)
+                if (charArray[i] > 127)
                 {
                     text = text.Replace(charArray[i].ToString(), "&#" + ((System.Int32)charArray[i]).ToString() + ";");
                 }
 
                 // Control characters, including tab and newline, become spaces.
-                if ((System.Int32)charArray[i] < 32)
+                if (charArray[i] < 32)
                 {
                     text = text.Replace(charArray[i].ToString(), " ");
                 }

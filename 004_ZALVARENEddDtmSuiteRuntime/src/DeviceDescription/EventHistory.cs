@@ -907,17 +907,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
             }
 
             this.EventId = (uint)ByteArray.BytesToLongVVO2(b, idx, 4, false); idx += 4;
-            this.EventType = (byte)b[idx]; idx += 1;
+            this.EventType = b[idx]; idx += 1;
             // The raw device time is kept apart from the corrected EventDate.
             this.EventDateDevice = (uint)ByteArray.BytesToLongVVO2(b, idx, 4, false);
             this.EventDate = interpreteDateAsNumber ? this.EventDateDevice : SetCorrectTime(this.EventDateDevice); 
             InterpreteEventDateAsNumber = interpreteDateAsNumber;
             idx += 4;
-            this.EventNamur = (byte)b[idx]; idx += 1;
+            this.EventNamur = b[idx]; idx += 1;
             this.EventZalvarenCode = (ushort)ByteArray.BytesToLongVVO2(b, idx, 2, false); idx += 2;
             this.EventZalvarenService = (uint)ByteArray.BytesToLongVVO2(b, idx, 4, false); idx += 4;
-            this.EventDomain = (byte)b[idx]; idx += 1;
-            this.DeviceNamur = (byte)b[idx]; idx += 1;
+            this.EventDomain = b[idx]; idx += 1;
+            this.DeviceNamur = b[idx]; idx += 1;
             this.DeviceZalvarenCode = (ushort)ByteArray.BytesToLongVVO2(b, idx, 2, false); idx += 2;
 
             return true;
@@ -930,14 +930,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
                 return false;
 
             this.EventId = (uint)ByteArray.BytesToLongVVO2(b, idx, 4, false); idx += 4;
-            this.EventType = (byte)b[idx]; idx += 1;
+            this.EventType = b[idx]; idx += 1;
             this.EventDateDevice = (uint)ByteArray.BytesToLongVVO2(b, idx, 4, false);
             this.EventDate = SetCorrectTime(this.EventDateDevice); idx += 4;
-            this.EventNamur = (byte)b[idx]; idx += 1;
+            this.EventNamur = b[idx]; idx += 1;
             this.EventZalvarenCode = (ushort)ByteArray.BytesToLongVVO2(b, idx, 2, false); idx += 2;
             this.EventZalvarenService = (uint)ByteArray.BytesToLongVVO2(b, idx, 4, false); idx += 4;
-            this.EventDomain = (byte)b[idx]; idx += 1;
-            this.DeviceNamur = (byte)b[idx]; idx += 1;
+            this.EventDomain = b[idx]; idx += 1;
+            this.DeviceNamur = b[idx]; idx += 1;
             this.DeviceZalvarenCode = (ushort)ByteArray.BytesToLongVVO2(b, idx, 2, false); idx += 2;
 
             return true;
@@ -950,14 +950,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
                 return false;
 
             this.EventId = (uint)ByteArray.BytesToLongVVO2(b, idx, 4, false); idx += 4;
-            this.EventType = (byte)b[idx]; idx += 1;
+            this.EventType = b[idx]; idx += 1;
             this.EventDateDevice = (uint)ByteArray.BytesToLongVVO2(b, idx, 4, false);
             this.EventDate = SetCorrectTime(this.EventDateDevice); idx += 4;
-            this.EventNamur = (byte)b[idx]; idx += 1;
+            this.EventNamur = b[idx]; idx += 1;
             this.EventZalvarenCode = (ushort)ByteArray.BytesToLongVVO2(b, idx, 2, false); idx += 2;
             this.EventZalvarenService = (uint)ByteArray.BytesToLongVVO2(b, idx, 4, false); idx += 4;
-            this.EventDomain = (byte)b[idx]; idx += 1;
-            this.DeviceNamur = (byte)b[idx]; idx += 1;
+            this.EventDomain = b[idx]; idx += 1;
+            this.DeviceNamur = b[idx]; idx += 1;
             this.DeviceZalvarenCode = (ushort)ByteArray.BytesToLongVVO2(b, idx, 2, false); idx += 2;
 
             return true;

@@ -250,7 +250,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
                             // Control bytes 0x01 to 0x1F become spaces; this writes into the
                             // caller's buffer b, not a copy.
                             if (b[i] > 0x00 && b[i] < 0x20)
-                                b[i] = (byte)0x20;
+                                b[i] = 0x20;
                             valueByte.Add((char)b[i]);
                             idx += 1;
                             if (b[i] == 0x00)
@@ -350,7 +350,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
                         for (int i = idx; i < b.Length; i++)
                         {
                             if (b[i] > 0x00 && b[i] < 0x20)
-                                b[i] = (byte)0x20;
+                                b[i] = 0x20;
                             valueByte.Add((char)b[i]);
                             idx += 1;
                             if (b[i] == 0x00)
@@ -523,7 +523,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
             {
                 // Replaces control bytes with spaces inside the caller's buffer.
                 if (b[i] > 0x00 && b[i] < 0x20)
-                    b[i] = (byte)0x20;
+                    b[i] = 0x20;
                 valueByte.Add((char)b[i]);
 
                 if (b[i] == 0x00)
@@ -584,7 +584,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
                         for (int i = idx; i < valueLen_X; i++)
                         {
                             if (b[i] > 0x00 && b[i] < 0x20)
-                                b[i] = (byte)0x20;
+                                b[i] = 0x20;
                             valueByte.Add((char)b[i]);
                             idx += 1;
                             if (b[i] == 0x00)
@@ -625,7 +625,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
                         for (int i = idx; i < valueLen_X; i++)
                         {
                             if (b[i] > 0x00 && b[i] < 0x20)
-                                b[i] = (byte)0x20;
+                                b[i] = 0x20;
                             valueByte.Add((char)b[i]);
                             idx += 1;
                             if (b[i] == 0x00)

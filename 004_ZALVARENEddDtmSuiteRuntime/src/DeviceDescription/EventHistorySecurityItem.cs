@@ -180,7 +180,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
             for (int i = idx; i < addLength; i++)
             {
                 if (b[i] > 0x00 && b[i] < 0x20)
-                    b[i] = (byte)0x20;
+                    b[i] = 0x20;
                 valueByte.Add((char)b[i]);
 
                 if (b[i] == 0x00)
@@ -241,7 +241,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
                         for (int i = idx; i < valueLen_X; i++)
                         {
                             if (b[i] > 0x00 && b[i] < 0x20)
-                                b[i] = (byte)0x20;
+                                b[i] = 0x20;
                             valueByte.Add((char)b[i]);
                             idx += 1;
                             if (b[i] == 0x00)
@@ -279,7 +279,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
                         for (int i = idx; i < valueLen_X; i++)
                         {
                             if (b[i] > 0x00 && b[i] < 0x20)
-                                b[i] = (byte)0x20;
+                                b[i] = 0x20;
                             valueByte.Add((char)b[i]);
                             idx += 1;
                             if (b[i] == 0x00)

@@ -62,7 +62,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
             builder.CreateBlock(2, new BlockDefTB("33"));
 
             for (int i = 1; i <= 15; i++) {
-                builder.CreateBlock(i, new BlockDefMB((int)0, (int)0));
+                builder.CreateBlock(i, new BlockDefMB(0, 0));
             }
             // One CB block, with block 1 as its source.
             builder.CreateBlock(1, new BlockDefCB("1"));

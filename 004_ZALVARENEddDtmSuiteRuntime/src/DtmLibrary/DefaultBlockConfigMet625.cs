@@ -64,7 +64,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
             builder.CreateBlock(2, new BlockDefTB("33"));
 
             for (int i = 1; i <= 15; i++) {
-                builder.CreateBlock(i, new BlockDefMB((int)0, (int)0));
+                builder.CreateBlock(i, new BlockDefMB(0, 0));
             }
             // Three CB blocks, each with the matching function block number as its source.
             builder.CreateBlock(1, new BlockDefCB("1"));

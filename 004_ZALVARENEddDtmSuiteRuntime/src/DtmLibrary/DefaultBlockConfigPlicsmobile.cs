@@ -28,7 +28,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
 
             for (int i = 1; i <= 15; i++) {
                 // Block numbers here run from 1, separately from the input numbers above.
-                builder.CreateBlock(i, new BlockDefMB((int)0, (int)0));
+                builder.CreateBlock(i, new BlockDefMB(0, 0));
             }
 
             // The only CB block takes block 1 as its source.

@@ -30,7 +30,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
             }
 
             for (int i = 1; i <= 15; i++) {
-                builder.CreateBlock(i, new BlockDefMB((int)0, (int)0));
+                builder.CreateBlock(i, new BlockDefMB(0, 0));
             }
             // Block 16 follows the fifteen plain MB blocks and gets the storage variant.
             builder.CreateBlock(16, new BlockDefMBStorage());

@@ -50,7 +50,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
             // PB blocks 4 to 7 get 13 to 16; PB block 4 is created again here with "13".
             for (int i = 0; i <= 3; i++) builder.CreateBlock(i + 4, new BlockDefPB((i + 13).ToString()));
             for (int i = 1; i <= 15; i++) {
-                builder.CreateBlock(i, new BlockDefMB((int)0, (int)0));
+                builder.CreateBlock(i, new BlockDefMB(0, 0));
             }
             // CB blocks 1 to 6 use their own numbers as their sources.
             for (int i = 1; i <= 6; i++) {

@@ -142,7 +142,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					McertDataStorageV2 mcertDataStorageV = McertDataStorageV2.ReadFromLinearizationDocu(array);
 					if (mcertDataStorageV != null)
 					{
-						IAdjustLinearizationUnit adjustLinearizationUnit = mcertDataStorageV as IAdjustLinearizationUnit;
+						IAdjustLinearizationUnit adjustLinearizationUnit = mcertDataStorageV;
 						if (adjustLinearizationUnit != null)
 						{
 							adjustLinearizationUnit.AdjustValues(adjustmentUnitCode);
@@ -174,7 +174,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					LinFormulaDataStorageV2 linFormulaDataStorageV = LinFormulaDataStorageV2.ReadFromLinearizationDocu(array);
 					if (linFormulaDataStorageV != null)
 					{
-						IAdjustLinearizationUnit adjustLinearizationUnit = linFormulaDataStorageV as IAdjustLinearizationUnit;
+						IAdjustLinearizationUnit adjustLinearizationUnit = linFormulaDataStorageV;
 						if (adjustLinearizationUnit != null)
 						{
 							adjustLinearizationUnit.AdjustValues(adjustmentUnitCode);
@@ -205,7 +205,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					LinAusliternDataStorageV2 linAusliternDataStorageV = LinAusliternDataStorageV2.ReadFromLinearizationDocu(array);
 					if (linAusliternDataStorageV != null)
 					{
-						IAdjustLinearizationUnit adjustLinearizationUnit = linAusliternDataStorageV as IAdjustLinearizationUnit;
+						IAdjustLinearizationUnit adjustLinearizationUnit = linAusliternDataStorageV;
 						if (adjustLinearizationUnit != null)
 						{
 							adjustLinearizationUnit.AdjustValues(adjustmentUnitCode);
@@ -220,7 +220,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					LinPeiltabelleDataStorageV2 linPeiltabelleDataStorageV = LinPeiltabelleDataStorageV2.ReadFromLinearizationDocu(array);
 					if (linPeiltabelleDataStorageV != null)
 					{
-						IAdjustLinearizationUnit adjustLinearizationUnit = linPeiltabelleDataStorageV as IAdjustLinearizationUnit;
+						IAdjustLinearizationUnit adjustLinearizationUnit = linPeiltabelleDataStorageV;
 						if (adjustLinearizationUnit != null)
 						{
 							adjustLinearizationUnit.AdjustValues(adjustmentUnitCode);
@@ -236,7 +236,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					LinQhTabelleDataStorageV2 linQhTabelleDataStorageV = LinQhTabelleDataStorageV2.ReadFromLinearizationDocu(this.arg, array);
 					if (linQhTabelleDataStorageV != null)
 					{
-						IAdjustLinearizationUnit adjustLinearizationUnit = linQhTabelleDataStorageV as IAdjustLinearizationUnit;
+						IAdjustLinearizationUnit adjustLinearizationUnit = linQhTabelleDataStorageV;
 						if (adjustLinearizationUnit != null)
 						{
 							adjustLinearizationUnit.AdjustValues(adjustmentUnitCode);
@@ -499,9 +499,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			int num = 2;
 			try
 			{
-				mcertDataStorageV.FlumeType = (int)bytes[num];
+				mcertDataStorageV.FlumeType = bytes[num];
 				num++;
-				mcertDataStorageV.UnitCode = (int)bytes[num];
+				mcertDataStorageV.UnitCode = bytes[num];
 				num++;
 				mcertDataStorageV.ApproachWidth = ByteArray.BytesToFloatVVO3(bytes, num);
 				num += 4;
@@ -538,15 +538,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			McertDataStorageV2 this2 = this;
 			arg.Variables.GetVariable("LinAssist_Flow_OpenChannelType").SetOnlineValue(this2.FlumeType);
 			arg.Variables.GetVariable("LinAssist_AdjustUnit").SetOnlineValue(this2.UnitCode);
-			arg.Variables.GetVariable("LinAssist_Flow_McertApproachWidth").SetOnlineValue((double)this2.ApproachWidth);
-			arg.Variables.GetVariable("LinAssist_Flow_McertThroatWidth").SetOnlineValue((double)this2.ThroatWidth);
-			arg.Variables.GetVariable("LinAssist_Flow_McertHumpHeight").SetOnlineValue((double)this2.HumpHeight);
-			arg.Variables.GetVariable("LinAssist_Flow_McertThroatLength").SetOnlineValue((double)this2.ThroatLength);
-			arg.Variables.GetVariable("LinAssist_Flow_McertSlope").SetOnlineValue((double)this2.Slope);
-			arg.Variables.GetVariable("LinAssist_Flow_McertNotchAngle").SetOnlineValue((double)this2.NotchAngle);
-			arg.Variables.GetVariable("LinAssist_Flow_McertCrestWidth").SetOnlineValue((double)this2.CrestWidth);
-			arg.Variables.GetVariable("LinAssist_Flow_McertCrestHeight").SetOnlineValue((double)this2.CrestHeight);
-			arg.Variables.GetVariable("LinAssist_Flow_McertCrestLength").SetOnlineValue((double)this2.CrestLength);
+			arg.Variables.GetVariable("LinAssist_Flow_McertApproachWidth").SetOnlineValue(this2.ApproachWidth);
+			arg.Variables.GetVariable("LinAssist_Flow_McertThroatWidth").SetOnlineValue(this2.ThroatWidth);
+			arg.Variables.GetVariable("LinAssist_Flow_McertHumpHeight").SetOnlineValue(this2.HumpHeight);
+			arg.Variables.GetVariable("LinAssist_Flow_McertThroatLength").SetOnlineValue(this2.ThroatLength);
+			arg.Variables.GetVariable("LinAssist_Flow_McertSlope").SetOnlineValue(this2.Slope);
+			arg.Variables.GetVariable("LinAssist_Flow_McertNotchAngle").SetOnlineValue(this2.NotchAngle);
+			arg.Variables.GetVariable("LinAssist_Flow_McertCrestWidth").SetOnlineValue(this2.CrestWidth);
+			arg.Variables.GetVariable("LinAssist_Flow_McertCrestHeight").SetOnlineValue(this2.CrestHeight);
+			arg.Variables.GetVariable("LinAssist_Flow_McertCrestLength").SetOnlineValue(this2.CrestLength);
 			
 		}
 		
@@ -621,9 +621,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			int num = 2;
 			try
 			{
-				iscoDataStorageV.FlumeType = (int)bytes[num];
+				iscoDataStorageV.FlumeType = bytes[num];
 				num++;
-				iscoDataStorageV.UnitCode = (int)bytes[num];
+				iscoDataStorageV.UnitCode = bytes[num];
 				num++;
 			}
 			catch
@@ -704,11 +704,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				byte rnr=bytes[1];
 				linFormulaDataStorageV.UnitCode = bytes[num];
 				num++;
-				linFormulaDataStorageV.Exponent = (double)ByteArray.BytesToFloatVVO3(bytes, num);
+				linFormulaDataStorageV.Exponent = ByteArray.BytesToFloatVVO3(bytes, num);
 				num += 4;
-				linFormulaDataStorageV.FactorK = (double)ByteArray.BytesToFloatVVO3(bytes, num);
+				linFormulaDataStorageV.FactorK = ByteArray.BytesToFloatVVO3(bytes, num);
 				num += 4;
-				linFormulaDataStorageV.MinHeight = (double)ByteArray.BytesToFloatVVO3(bytes, num);
+				linFormulaDataStorageV.MinHeight = ByteArray.BytesToFloatVVO3(bytes, num);
 				num += 4;
 				// Version 1 records end before the height unit; HeightUnitCode then stays 0 and
 				// AdjustValues adopts the device unit without converting.
@@ -868,7 +868,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			LinAusliternDataStorageV2 linAusliternDataStorageV = new LinAusliternDataStorageV2();
 			int num = 2;
 			byte rNR =bytes[1];
-			linAusliternDataStorageV.Offset = (double)ByteArray.BytesToFloatVVO3(bytes, num);
+			linAusliternDataStorageV.Offset = ByteArray.BytesToFloatVVO3(bytes, num);
 			num += 4;
 			linAusliternDataStorageV.IsDistanceMeasurement = bytes[num];
 			num++;
@@ -891,7 +891,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			{
 				arg.Variables.GetVariable("LinAssist_SocketCorrection").ValueDbl = this2.Offset;
 			}
-			arg.Variables.GetVariable("LinAssist_IsDistanceMeasurement").ValueInt = (int)this2.IsDistanceMeasurement;
+			arg.Variables.GetVariable("LinAssist_IsDistanceMeasurement").ValueInt = this2.IsDistanceMeasurement;
 			
 			DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace).SetLinAssistVesselTypeUnit(arg);
 			

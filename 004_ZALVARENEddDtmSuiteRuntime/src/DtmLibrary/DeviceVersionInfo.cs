@@ -127,14 +127,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             get
             {
                 if(p3Format) {
-                    int comp = (int)customer;
+                    int comp = customer;
                     comp += revision * 100;
                     comp += minor * 100 * 100;
                     comp += major * 100 * 100 * 100;
                     return comp;
                 }
                 else {
-                    int comp = (int)revision;
+                    int comp = revision;
                     comp += minor * 1000;
                     comp += major * 1000 * 1000;
                     return comp;

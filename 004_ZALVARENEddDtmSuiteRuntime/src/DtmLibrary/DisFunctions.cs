@@ -1122,7 +1122,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             SelectionList list = ScalingUnitList(arg);
             // After a new preselection the unit jumps to the first entry of the new list; this
             // depends on ScalingUnitList never returning an empty list.
-            int unitSelVal = (list.Items[0] as SelctionListItem).NumValue;
+            int unitSelVal = list.Items[0].NumValue;
 
             if ((arg.Variables.GetVariable("ScalingUnitSel").ValueInt == unitSelVal) == false)
             {

@@ -1141,7 +1141,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             //round up
             if (round == 1)
             {
-                rRunden = ((double)(MergeFeet(inchesPart, nInches, inchMod)) * (double)nSign);
+                rRunden = ((double)(MergeFeet(inchesPart, nInches, inchMod)) * nSign);
 
                 if (rRunden < rFeet)
                 {
@@ -1250,7 +1250,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // remainder times 12 gives the inches, so 5.3 yields 5 and 3.6.
                 rFeet = System.Math.Abs(rFeet);
                 nFeet = (int)rFeet;
-                double inchesInclusive = (rFeet - (double)nFeet) * 12;
+                double inchesInclusive = (rFeet - nFeet) * 12;
                 nInch = (int)(System.Math.Abs(inchesInclusive));
                 inch16 = (int)((inchesInclusive - nInch) * 16);
             }
@@ -1278,7 +1278,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             // Inverse of the split without the sign. (5, 3, 9) gives (60 + 3 + 0.5625) / 12 =
             // 5.296875 ft.
-            double rFeet = ((double)(nFeet) * 12 + (double)(nInch) + (inch16 / (double)(16))) / (double)(12);
+            double rFeet = ((double)(nFeet) * 12 + nInch + (inch16 / (double)(16))) / 12;
             return rFeet;
         }
 

@@ -812,12 +812,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             
             if (arg.BlockNo > 0)
             {
-                arg.Variables.GetVariable("FbScalingUnitSel", "FB", arg.BlockNo).ValueInt = (lst as SelectionList).Items[0].NumValue;
+                arg.Variables.GetVariable("FbScalingUnitSel", "FB", arg.BlockNo).ValueInt = lst.Items[0].NumValue;
                 arg.Variables.GetVariable("FbScalingUnitSel", "FB", arg.BlockNo).SetOfflineChanged();
             }
             else
             {
-                arg.Variables.GetVariable("ScalingUnitSel").ValueInt = (lst as SelectionList).Items[0].NumValue;
+                arg.Variables.GetVariable("ScalingUnitSel").ValueInt = lst.Items[0].NumValue;
                 arg.Variables.GetVariable("ScalingUnitSel").SetOfflineChanged();
             }
         }

@@ -463,7 +463,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
           // The argument is built without a text provider, so the reset must not need dictionary
           // texts.
-          DtmMethodArgument arg = new DtmMethodArgument(devData, context, (TextProvider)null);
+          DtmMethodArgument arg = new DtmMethodArgument(devData, context, null);
           ResetChangeCountersAndParameterStates(arg);
         }
       }

@@ -245,29 +245,29 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         case BlockDefFB.SensorTypes.Son:
                         case BlockDefFB.SensorTypes.Puls:
                         case BlockDefFB.SensorTypes.Flex: // Anwendungsliste für SONAR/RADAR/FLEX
-                            list.Items.Add(new SelctionListItem((int)0, arg.Dictionary.Text("6188")));
-                            list.Items.Add(new SelctionListItem((int)1, arg.Dictionary.Text("10123")));
+                            list.Items.Add(new SelctionListItem(0, arg.Dictionary.Text("6188")));
+                            list.Items.Add(new SelctionListItem(1, arg.Dictionary.Text("10123")));
                             break;
                         case BlockDefFB.SensorTypes.InterfaceFlex:
-                            list.Items.Add(new SelctionListItem((int)0, arg.Dictionary.Text("6188")));
+                            list.Items.Add(new SelctionListItem(0, arg.Dictionary.Text("6188")));
                             break;
                         case BlockDefFB.SensorTypes.Bar: // Anwendungsliste für Druck
-                            list.Items.Add(new SelctionListItem((int)0, arg.Dictionary.Text("6188")));
-                            list.Items.Add(new SelctionListItem((int)1, arg.Dictionary.Text("10123")));
+                            list.Items.Add(new SelctionListItem(0, arg.Dictionary.Text("6188")));
+                            list.Items.Add(new SelctionListItem(1, arg.Dictionary.Text("10123")));
                             // Only pressure and current sensors get the third application, code 2.
-                            list.Items.Add(new SelctionListItem((int)2, arg.Dictionary.Text("editor1_sId_799")));
+                            list.Items.Add(new SelctionListItem(2, arg.Dictionary.Text("editor1_sId_799")));
                             break;
                         case BlockDefFB.SensorTypes.Cap: // Anwendungsliste für Kapazitiv
-                            list.Items.Add(new SelctionListItem((int)0, arg.Dictionary.Text("6188")));
-                            list.Items.Add(new SelctionListItem((int)1, arg.Dictionary.Text("10123")));
+                            list.Items.Add(new SelctionListItem(0, arg.Dictionary.Text("6188")));
+                            list.Items.Add(new SelctionListItem(1, arg.Dictionary.Text("10123")));
                             break;
                         case BlockDefFB.SensorTypes.Current: // Anwendungsliste für Strom
-                            list.Items.Add(new SelctionListItem((int)0, arg.Dictionary.Text("6188")));
-                            list.Items.Add(new SelctionListItem((int)1, arg.Dictionary.Text("10123")));
-                            list.Items.Add(new SelctionListItem((int)2, arg.Dictionary.Text("editor1_sId_799")));
+                            list.Items.Add(new SelctionListItem(0, arg.Dictionary.Text("6188")));
+                            list.Items.Add(new SelctionListItem(1, arg.Dictionary.Text("10123")));
+                            list.Items.Add(new SelctionListItem(2, arg.Dictionary.Text("editor1_sId_799")));
                             break;
                         default:
-                            list.Items.Add(new SelctionListItem((int)0, arg.Dictionary.Text("6188")));
+                            list.Items.Add(new SelctionListItem(0, arg.Dictionary.Text("6188")));
                             break;
                     }
                     break;
@@ -276,14 +276,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 case BlockDefEB.SensorValues.Secondary:
                 case BlockDefEB.SensorValues.Third:
                 case BlockDefEB.SensorValues.Forth: // Mengenumformung
-                    list.Items.Add(new SelctionListItem((int)0, arg.Dictionary.Text("6188")));
-                    list.Items.Add(new SelctionListItem((int)1, arg.Dictionary.Text("10123")));
+                    list.Items.Add(new SelctionListItem(0, arg.Dictionary.Text("6188")));
+                    list.Items.Add(new SelctionListItem(1, arg.Dictionary.Text("10123")));
                     break;
 
                 case BlockDefEB.SensorValues.Temp: // Temperatur
                     // A temperature source offers only code 3, so a temperature FB cannot offer
                     // the level or volume codes 0 and 1.
-                    list.Items.Add(new SelctionListItem((int)3, arg.Dictionary.Text("19")));
+                    list.Items.Add(new SelctionListItem(3, arg.Dictionary.Text("19")));
                     break;
             }
 
@@ -624,14 +624,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             switch (arg.Variables.GetVariable("AbType", "AB", arg.BlockNo).ValueInt)
             {
                 case 10:
-                    list.Items.Add(new SelctionListItem((int)0, "0 mA")); // 0 mA bei Störungen
+                    list.Items.Add(new SelctionListItem(0, "0 mA")); // 0 mA bei Störungen
                     break;
                 case 8:
-                    list.Items.Add(new SelctionListItem((int)0, arg.Dictionary.Text("6081"))); // nicht aktiv
+                    list.Items.Add(new SelctionListItem(0, arg.Dictionary.Text("6081"))); // nicht aktiv
                     break;
                 case 1:
                 case 13:
-                    list.Items.Add(new SelctionListItem((int)0, arg.Dictionary.Text("6081"))); // nicht aktiv
+                    list.Items.Add(new SelctionListItem(0, arg.Dictionary.Text("6081"))); // nicht aktiv
                     // "Last value" is offered only when the output is not under the WHG approval.
                     if (!IsWhgAB(arg.BlockNo, arg.Variables))
                     { // WHG

@@ -490,7 +490,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 for (int i = 0; i < arg.Variables.Groups["EB"].Blocks.Count; i++)
                 {
                     DtmMethodArgument daiTemp = new DtmMethodArgument(arg.Variables, arg.Context, arg.Dictionary,
-                        arg.Variables.Groups["EB"].Blocks[i].BlockNoInt, (Parameters)null);
+                        arg.Variables.Groups["EB"].Blocks[i].BlockNoInt, null);
                     GetEbInfos(daiTemp, xmlChildList);
                 }
             }

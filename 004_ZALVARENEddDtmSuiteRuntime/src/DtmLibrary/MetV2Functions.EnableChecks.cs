@@ -739,7 +739,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                 // Pulse outputs take a unit derived from the FB scaling unit. The
                                 // same unit is mirrored into AbFlowPulseValUnit when that variable
                                 // exists.
-                                abunit.ValueInt = GetAbUnitCode((int)arg.Variables.GetVariable("FbScalingUnitSel", "FB", fbNo).ValueInt);
+                                abunit.ValueInt = GetAbUnitCode(arg.Variables.GetVariable("FbScalingUnitSel", "FB", fbNo).ValueInt);
                                 InstanceVariable absel = arg.Variables.GetVariable("AbFlowPulseValUnit", "AB", blockno);
                                 if (absel != null)
                                     arg.Variables.GetVariable("AbFlowPulseValUnit", "AB", blockno).SetOfflineValue(abunit.ValueInt);
@@ -754,7 +754,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                     switch (absel.ValueInt)
                                     {
                                         case (int)AbValueSel.Level: /*Messwert*/
-                                            abunit.ValueInt = (int)arg.Variables.GetVariable("FbScalingUnitSel", "FB", fbNo).ValueInt;
+                                            abunit.ValueInt = arg.Variables.GetVariable("FbScalingUnitSel", "FB", fbNo).ValueInt;
                                             break;
                                         case (int)AbValueSel.TaradedLevel: /*vorwärtsgezählter Summenzählerstand 1*/
                                         case (int)AbValueSel.TaradedLevel2: /*vorwartsgezählter Summenzählerstand 2*/

@@ -175,7 +175,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public void PostPageLinAssistEmptyDistance(DtmMethodArgument arg)
         {
             //Only do this for Plics Light
-            DtmMethodsBase methods = (DtmMethodsBase)DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace);
+            DtmMethodsBase methods = DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace);
 
             // Only device families that IsMet8xx accepts are handled. For the rest, this page
             // leaves every variable as it is.

@@ -420,7 +420,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // The density conversion assumes the previous unit was the other member of the pair
             // 94/96. Selecting 96 converts the limits from 94 to 96, and any other selection
             // converts them from 96 to the new unit.
-            int newUnitType = (int)newUnit switch
+            int newUnitType = newUnit switch
             {
                 96 => 94,
                 _ => 96,
@@ -438,12 +438,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // The sensor distance follows the same switch but uses the pair 44/45. Selecting 96
             // converts from 44 to 45, and any other selection converts from 45 to 44. The second
             // conversion always uses these fixed codes, not the density unit itself.
-            newUnitType = (int)newUnit switch
+            newUnitType = newUnit switch
             {
                 96 => 45,
                 _ => 44,
             };
-            oldUnit = (int)newUnit switch
+            oldUnit = newUnit switch
             {
                 96 => 44,
                 _ => 45,

@@ -1032,7 +1032,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
             int samplerate = arg.Variables.GetVariable("TrendSamplerateSel", "TB", block).ValueInt;
             // Both operands are widened to long before multiplying, so a large sample rate times a
             // large trendMaxCount cannot overflow int.
-            long perioden = (long)samplerate * (long)trendMaxCount;
+            long perioden = samplerate * (long)trendMaxCount;
             // A zero sample rate or zero capacity gives an empty string instead of "0d 0h 0min
             // 0sec".
             if (perioden != 0)

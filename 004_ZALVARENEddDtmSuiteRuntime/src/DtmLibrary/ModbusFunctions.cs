@@ -261,9 +261,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             SelectionList list = new SelectionList();
 
             // Item values 0 to 2 select the register area in this order.
-            list.Items.Add(new SelctionListItem(((int)0).ToString(), "Coils"));
-            list.Items.Add(new SelctionListItem(((int)1).ToString(), "Input Registers"));
-            list.Items.Add(new SelctionListItem(((int)2).ToString(), "Holding Registers"));
+            list.Items.Add(new SelctionListItem(0.ToString(), "Coils"));
+            list.Items.Add(new SelctionListItem(1.ToString(), "Input Registers"));
+            list.Items.Add(new SelctionListItem(2.ToString(), "Holding Registers"));
 
             return list;
         }
@@ -316,11 +316,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             SelectionList list = new SelectionList();
 
 
-            list.Items.Add(new SelctionListItem(((int)0).ToString(), arg.Dictionary.Text("editorA_sId_110927_151942")));
+            list.Items.Add(new SelctionListItem(0.ToString(), arg.Dictionary.Text("editorA_sId_110927_151942")));
             // CDAB is a literal label, while the other formats come from the dictionary.
-            list.Items.Add(new SelctionListItem(((int)1).ToString(), "CDAB"));
-            list.Items.Add(new SelctionListItem(((int)2).ToString(), arg.Dictionary.Text("editorA_sId_110927_152025")));
-            list.Items.Add(new SelctionListItem(((int)3).ToString(), arg.Dictionary.Text("editorA_sId_110927_152212")));
+            list.Items.Add(new SelctionListItem(1.ToString(), "CDAB"));
+            list.Items.Add(new SelctionListItem(2.ToString(), arg.Dictionary.Text("editorA_sId_110927_152025")));
+            list.Items.Add(new SelctionListItem(3.ToString(), arg.Dictionary.Text("editorA_sId_110927_152212")));
 
             return list;
         }
@@ -333,8 +333,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             SelectionList list = new SelectionList();
 
-            list.Items.Add(new SelctionListItem(((int)1).ToString(), "1 " + arg.Dictionary.Text("38")));
-            list.Items.Add(new SelctionListItem(((int)2).ToString(), "2 " + arg.Dictionary.Text("2001")));
+            list.Items.Add(new SelctionListItem(1.ToString(), "1 " + arg.Dictionary.Text("38")));
+            list.Items.Add(new SelctionListItem(2.ToString(), "2 " + arg.Dictionary.Text("2001")));
 
             return list;
         }

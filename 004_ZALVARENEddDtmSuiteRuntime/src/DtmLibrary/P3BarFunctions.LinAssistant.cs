@@ -208,7 +208,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             InitLinTabManager(arg, ltm);
             // The socket correction is preloaded from the socket height of the current table,
             // converted from float to double.
-            arg.Variables.GetVariable("LinAssist_SocketCorrection").ValueDbl = (double)ltm.SocketH;
+            arg.Variables.GetVariable("LinAssist_SocketCorrection").ValueDbl = ltm.SocketH;
             return true;
         }
 

@@ -890,8 +890,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 // umrechnen auf Systemeinheit, da Min/Max Werte von Gerät in m (0x2d) kommen
                 int sysUnitCode = UnitList.GetUnitCodeFromHart(0x2D, arg.Context);
-                rangeMin = unitList.ConvertUnit(rangeMin, sysUnitCode, (int)physValuUnitCode);
-                rangeMax = unitList.ConvertUnit(rangeMax, sysUnitCode, (int)physValuUnitCode);
+                rangeMin = unitList.ConvertUnit(rangeMin, sysUnitCode, physValuUnitCode);
+                rangeMax = unitList.ConvertUnit(rangeMax, sysUnitCode, physValuUnitCode);
             }
             double LinarizationCurve_VesselHeight = arg.Variables.GetVariable("LinarizationCurve_VesselHeight").ValueDbl;
             bool valid =  true;

@@ -238,7 +238,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public string GetParNamePaFbOutSimulationRangeMin(DtmMethodArgument arg, int PaSimuIndex)
         {
             string range = "Simulation_PercentLimits_MinValue";
-            InstanceVariable variable = (InstanceVariable)arg.Variables.GetVariable("PA_FB" + PaSimuIndex.ToString() + "_Channel_Channel");
+            InstanceVariable variable = arg.Variables.GetVariable("PA_FB" + PaSimuIndex.ToString() + "_Channel_Channel");
             if (variable == null) return null;
 
             switch (variable.ValueStr)
@@ -267,7 +267,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public string GetParNamePaFbOutSimulationRangeMax(DtmMethodArgument arg, int PaSimuIndex)
         {
             string range = "Simulation_PercentLimits_MinValue";
-            InstanceVariable variable = (InstanceVariable)arg.Variables.GetVariable("PA_FB" + PaSimuIndex.ToString() + "_Channel_Channel");
+            InstanceVariable variable = arg.Variables.GetVariable("PA_FB" + PaSimuIndex.ToString() + "_Channel_Channel");
             if (variable == null) return null;
 
             switch (variable.ValueStr)
@@ -294,7 +294,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public string GetParNameFfFbOutSimulationRangeMin(DtmMethodArgument arg, int FfSimuIndex)
         {
             string range = "Simulation_PercentLimits_MinValue";
-            InstanceVariable variable = (InstanceVariable)arg.Variables.GetVariable("FF_FB" + FfSimuIndex.ToString() + "_Channel_Data");
+            InstanceVariable variable = arg.Variables.GetVariable("FF_FB" + FfSimuIndex.ToString() + "_Channel_Data");
             if (variable == null) return null;
 
             switch (variable.ValueStr)
@@ -319,7 +319,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public string GetParNameFfFbOutSimulationRangeMax(DtmMethodArgument arg, int FfSimuIndex)
         {
             string range = "Simulation_PercentLimits_MaxValue";
-            InstanceVariable variable = (InstanceVariable)arg.Variables.GetVariable("FF_FB" + FfSimuIndex.ToString() + "_Channel_Data");
+            InstanceVariable variable = arg.Variables.GetVariable("FF_FB" + FfSimuIndex.ToString() + "_Channel_Data");
             if (variable == null) return null;
 
             switch (variable.ValueStr)
@@ -587,7 +587,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // so devices without echo data still pass.
             InstanceVariable var;
 
-            var = (InstanceVariable)arg.Variables.GetVariable("EchoCurve");
+            var = arg.Variables.GetVariable("EchoCurve");
             if (var != null)
             {
                 var.ValueStr = "";
@@ -596,28 +596,28 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 var.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
             }
 
-            var = (InstanceVariable)arg.Variables.GetVariable("EchoData");
+            var = arg.Variables.GetVariable("EchoData");
             if (var != null)
             {
                 var.ValueStr = "";
                 var.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
             }
 
-            var = (InstanceVariable)arg.Variables.GetVariable("ComparisonEchoCurve");
+            var = arg.Variables.GetVariable("ComparisonEchoCurve");
             if (var != null)
             {
                 var.ValueStr = "";
                 var.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
             }
 
-            var = (InstanceVariable)arg.Variables.GetVariable("ComparisonEchoData");
+            var = arg.Variables.GetVariable("ComparisonEchoData");
             if (var != null)
             {
                 var.ValueStr = "";
                 var.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
             }
 
-            var = (InstanceVariable)arg.Variables.GetVariable("EventHistory");
+            var = arg.Variables.GetVariable("EventHistory");
             if (var != null)
             {
                 var.ValueStr = "";

@@ -49,7 +49,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
             asmsI.ItemType = AssistantSummaryItem.SummaryType.Text;
             Parameter par = arg.ParameterList.Items.GetItemByName(GetParNameTrendRecordedValues());
             asmsI.Label = arg.Dictionary.Text((string)par.GetPropertyValue("LabelId", "", "", arg));
-            int function = (int)arg.Variables.GetVariable(GetParNameTrendRecordedValues()).ValueInt;
+            int function = arg.Variables.GetVariable(GetParNameTrendRecordedValues()).ValueInt;
             asmsI.Value = GetTrendRecordedValuesNames(function, false, arg) + endOfLine;
             arList.Add(asmsI);
 

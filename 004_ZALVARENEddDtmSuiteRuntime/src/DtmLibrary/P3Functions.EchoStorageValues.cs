@@ -393,7 +393,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             storage_size = 10; // assumption for eco curve number
 
             if (storage_size > 0)
-                progress = (int)Math.Ceiling((double)used_storage / (double)storage_size * (double)100);
+                progress = (int)Math.Ceiling(used_storage / (double)storage_size * 100);
             // The result is clamped to 0..100, so a count above capacity or a negative count still
             // gives a valid percentage.
             if (progress > 100)
@@ -765,10 +765,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // The value is whole seconds since 1970-01-01, counted from local wall-clock time
             // rather than UTC, so the device receives local time. The cast to long drops the
             // fractional second before it is stored as a double.
-            arg.Variables.GetVariable("RealTimeClockDate").SetOfflineValue((double)(long)currentDate.Subtract(new DateTime(1970, 1, 1)).TotalSeconds);
+            arg.Variables.GetVariable("RealTimeClockDate").SetOfflineValue((long)currentDate.Subtract(new DateTime(1970, 1, 1)).TotalSeconds);
             // Date and time receive the same seconds count, so each variable gets the full
             // timestamp.
-            arg.Variables.GetVariable("RealTimeClockTime").SetOfflineValue((double)(long)currentDate.Subtract(new DateTime(1970, 1, 1)).TotalSeconds);
+            arg.Variables.GetVariable("RealTimeClockTime").SetOfflineValue((long)currentDate.Subtract(new DateTime(1970, 1, 1)).TotalSeconds);
             // Only these device types have a weekday variable. Other devices get just the date and
             // time.
             if (IsAura(arg.Context.DeviceTypeId) || IsAirG2(arg.Context.DeviceTypeId) )
@@ -789,8 +789,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             DateTime currentDate = DateTime.Now;
 
-            arg.Variables.GetVariable("RealTimeClockDate").SetOfflineValue((double)(long)currentDate.Subtract(new DateTime(1970, 1, 1)).TotalSeconds);
-            arg.Variables.GetVariable("RealTimeClockTime").SetOfflineValue((double)(long)currentDate.Subtract(new DateTime(1970, 1, 1)).TotalSeconds);
+            arg.Variables.GetVariable("RealTimeClockDate").SetOfflineValue((long)currentDate.Subtract(new DateTime(1970, 1, 1)).TotalSeconds);
+            arg.Variables.GetVariable("RealTimeClockTime").SetOfflineValue((long)currentDate.Subtract(new DateTime(1970, 1, 1)).TotalSeconds);
 
             TimeZoneInfo localTimeZone = TimeZoneInfo.Local;
             // Only the base offset is used, so the zone lookup does not shift while daylight

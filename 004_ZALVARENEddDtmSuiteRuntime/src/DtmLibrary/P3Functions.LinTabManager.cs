@@ -298,11 +298,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 }
             }
 
-            arg.Variables.GetVariable(GetParNameMinScale(arg)).SetOfflineValue((double)LinTabManager.Scale0);
-            arg.Variables.GetVariable(GetParNameMaxScale(arg)).SetOfflineValue((double)LinTabManager.Scale100);
+            arg.Variables.GetVariable(GetParNameMinScale(arg)).SetOfflineValue(LinTabManager.Scale0);
+            arg.Variables.GetVariable(GetParNameMaxScale(arg)).SetOfflineValue(LinTabManager.Scale100);
 
-            arg.Variables.GetVariable("LinarizationCurve_SensorZeroToVesselTopDistance").SetOfflineValue((double)LinTabManager.SocketH);
-            arg.Variables.GetVariable("LinarizationCurve_VesselHeight").SetOfflineValue((double)LinTabManager.VesselH);
+            arg.Variables.GetVariable("LinarizationCurve_SensorZeroToVesselTopDistance").SetOfflineValue(LinTabManager.SocketH);
+            arg.Variables.GetVariable("LinarizationCurve_VesselHeight").SetOfflineValue(LinTabManager.VesselH);
             arg.Variables.GetVariable(GetParNameScalingFormat(arg)).SetOfflineValue(LinTabManager.ScalingFormat);
             arg.Variables.GetVariable(GetParNameScalingUnit(arg)).SetOfflineValue(LinTabManager.ScalingUnit);
             // Only HART and Modbus devices also update the level unit group.
@@ -375,7 +375,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // The number of decimals is chosen so that about four significant digits are shown.
             // For example, a Scale100 of 50 gives log10 of 1.69, truncated to 1, so 2 decimals. A
             // Scale100 of 1000 gives 0 decimals, and anything above that is clamped to 0.
-            var formatNum = 3 - (int)Math.Log10((double)LinTabManager.Scale100);
+            var formatNum = 3 - (int)Math.Log10(LinTabManager.Scale100);
             if (formatNum < 0) formatNum = 0;
             var vol = LinTabManager.GetVolume(heightMin);
             var volStr = DocumentationUtil.FormattedValue((double)vol, formatNum);

@@ -764,7 +764,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // With a maximum of zero or less the division is skipped and the progress stays 0,
             // which avoids dividing by zero.
             if (dataSetMax > 0)
-                returnValue = (int)System.Math.Ceiling((double)dataSet / (double)dataSetMax * 100);
+                returnValue = (int)System.Math.Ceiling(dataSet / (double)dataSetMax * 100);
             // The progress value is clamped to 0..100 because the device can report more records
             // than its maximum, or negative counts.
             if (returnValue > 100)

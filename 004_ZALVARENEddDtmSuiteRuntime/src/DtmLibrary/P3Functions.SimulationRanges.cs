@@ -633,7 +633,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             strcols[2] = regValue;
                             strcols[3] = regValueHex;
                         }
-                        keyVals.Add(new KeyValuePair<long, string[]>((int)numrows, strcols));
+                        keyVals.Add(new KeyValuePair<long, string[]>(numrows, strcols));
                         numrows++;
                     }
 

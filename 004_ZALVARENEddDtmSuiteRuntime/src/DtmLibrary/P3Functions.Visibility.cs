@@ -176,7 +176,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // The value is written directly rather than as a user edit. Status ProgValid
                 // together with Modified 0 keeps the derived group from appearing as a pending
                 // change.
-                TargetInstanceVariable.ValueInt = (int)ScalingGroup;
+                TargetInstanceVariable.ValueInt = ScalingGroup;
                 TargetInstanceVariable.Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 TargetInstanceVariable.Modified = 0;
                 }

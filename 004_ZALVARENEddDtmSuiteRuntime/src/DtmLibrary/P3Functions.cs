@@ -631,13 +631,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		public bool PostReadFF_FB1_IOOpts(DtmMethodArgument arg)
 		{
 			InstanceVariable ioOpts = arg.Variables.GetVariable("FF_FB1_IOOpts");
-			int bitNrx = (int)0x20;
+			int bitNrx = 0x20;
 			// Keeps only bit 5 (0x20) and clears every other option bit. A value of 0x25 becomes
 			// 0x20, and 0x05 becomes 0.
 			if ( (ioOpts.ValueInt & bitNrx) != 0 )
-				ioOpts.ValueInt = (int)0x20;
+				ioOpts.ValueInt = 0x20;
 			else
-				ioOpts.ValueInt = (int)0;
+				ioOpts.ValueInt = 0;
 			return true;
 		}
 
@@ -650,11 +650,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		public bool PostReadFF_FB2_IOOpts(DtmMethodArgument arg)
 		{
 			InstanceVariable ioOpts = arg.Variables.GetVariable("FF_FB2_IOOpts");
-			int bitNrx = (int)0x20;
+			int bitNrx = 0x20;
 			if ( (ioOpts.ValueInt & bitNrx) != 0 )
-				ioOpts.ValueInt = (int)0x20;
+				ioOpts.ValueInt = 0x20;
 			else
-				ioOpts.ValueInt = (int)0;
+				ioOpts.ValueInt = 0;
 			return true;
 		}
 
@@ -667,11 +667,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		public bool PostReadFF_FB3_IOOpts(DtmMethodArgument arg)
 		{
 			InstanceVariable ioOpts = arg.Variables.GetVariable("FF_FB3_IOOpts");
-			int bitNrx = (int)0x20;
+			int bitNrx = 0x20;
 			if ( (ioOpts.ValueInt & bitNrx) != 0 )
-				ioOpts.ValueInt = (int)0x20;
+				ioOpts.ValueInt = 0x20;
 			else
-				ioOpts.ValueInt = (int)0;
+				ioOpts.ValueInt = 0;
 			return true;
 		}
 

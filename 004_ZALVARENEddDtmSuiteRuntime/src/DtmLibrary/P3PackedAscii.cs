@@ -119,9 +119,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         u.UL <<= 6;
                     }
                     u.UL <<= 2;
-                    l.Add((Byte)u.Byte3);
-                    l.Add((Byte)u.Byte2);
-                    l.Add((Byte)u.Byte1);
+                    l.Add(u.Byte3);
+                    l.Add(u.Byte2);
+                    l.Add(u.Byte1);
                 } while (pos + 3 < chars.Length);
                 ret = new byte[l.Count];
                 l.CopyTo(ret);

@@ -335,9 +335,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // Each output is offered once, whether it is visible through the standard check or the
             // 24-variant check.
             if (SwitchingOutput1Visible(arg) || SwitchingOutputP24_1Visible(arg))
-                ar.Add(new SimulationItem("SwitchingState1_Value", "AuthorB_sId_160502_111933", P3Functions.Vvo3IndexNo(Vvo3Struct.SimulationSwitchingState1, arg.Context.DeviceTypeId), (int)0));
+                ar.Add(new SimulationItem("SwitchingState1_Value", "AuthorB_sId_160502_111933", P3Functions.Vvo3IndexNo(Vvo3Struct.SimulationSwitchingState1, arg.Context.DeviceTypeId), 0));
             if (SwitchingOutput2Visible(arg) || SwitchingOutputP24_2Visible(arg))
-                ar.Add(new SimulationItem("SwitchingState2_Value", "AuthorB_sId_160502_112028", P3Functions.Vvo3IndexNo(Vvo3Struct.SimulationSwitchingState2, arg.Context.DeviceTypeId), (int)(0)));
+                ar.Add(new SimulationItem("SwitchingState2_Value", "AuthorB_sId_160502_112028", P3Functions.Vvo3IndexNo(Vvo3Struct.SimulationSwitchingState2, arg.Context.DeviceTypeId), 0));
 
             SimulationItem[] res = new SimulationItem[ar.Count];
             ar.CopyTo(res);

@@ -662,21 +662,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			item.Label = arg.Dictionary.Text("4616");
 			// The entry labelled "4616" shows the display decimal places, which are formatted
 			// through the parameter definition.
-			var par = ((NamedItemList<Parameter>) arg.ParameterList.Items).GetItemByName("Level_Scaling_DecimalPlacesDisplay");
+			var par = arg.ParameterList.Items.GetItemByName("Level_Scaling_DecimalPlacesDisplay");
 			item.Value = DocumentationUtil.FormattedVariableValue("Level_Scaling_DecimalPlacesDisplay", arg.Context, arg.Variables, par, arg.Dictionary, arg.BlockNo);
 			linList.Add(item);
 
 			item = new AssistantSummaryItem();
 			item.ItemType = AssistantSummaryItem.SummaryType.Value;
 			item.Label = arg.Dictionary.Text("2624");
-			par = ((NamedItemList<Parameter>) arg.ParameterList.Items).GetItemByName("Level_Scaling_MaxScaledValue");
+			par = arg.ParameterList.Items.GetItemByName("Level_Scaling_MaxScaledValue");
 			item.Value = DocumentationUtil.FormattedVariableValue("Level_Scaling_MaxScaledValue", arg.Context, arg.Variables, par, arg.Dictionary, arg.BlockNo);
 			linList.Add(item);
 
 			item = new AssistantSummaryItem();
 			item.ItemType = AssistantSummaryItem.SummaryType.Value;
 			item.Label = arg.Dictionary.Text("2623");
-			par = ((NamedItemList<Parameter>) arg.ParameterList.Items).GetItemByName("Level_Scaling_MinScaledValue");
+			par = arg.ParameterList.Items.GetItemByName("Level_Scaling_MinScaledValue");
 			item.Value = DocumentationUtil.FormattedVariableValue("Level_Scaling_MinScaledValue", arg.Context, arg.Variables, par, arg.Dictionary, arg.BlockNo);
 			linList.Add(item);
 

@@ -955,8 +955,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
                     case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                         {
-                            double Max = (double)0;
-                            double Min = (double)0;
+                            double Max = 0;
+                            double Min = 0;
 
                             Parameter prm = arg.ParameterList.Items.GetItemByName(varName_AdjustMaxPhysical);
                             // RangeMin is read into Max and RangeMax into Min, so the message

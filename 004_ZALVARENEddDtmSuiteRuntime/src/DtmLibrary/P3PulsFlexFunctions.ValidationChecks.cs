@@ -106,7 +106,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
 				}
                 // DeviceUnit holds a table index, not a HART code, so it is mapped through the
                 // unit list before conversion.
-                int unit_ = (int)unitList.GetHartUnit(arg.Variables.GetVariable("DeviceUnit").ValueInt);	//Einheit: z.B: m,cm,mm
+                int unit_ = unitList.GetHartUnit(arg.Variables.GetVariable("DeviceUnit").ValueInt);	//Einheit: z.B: m,cm,mm
                 //von m auf irgendwas umrechnen!!WICHTIG
                 min = UnitConversionTable.ConvertUnit(min, 45, unit_, null);
                 max = UnitConversionTable.ConvertUnit(max, 45, unit_, null);

@@ -35,7 +35,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // ids into the wrong band, for example 8002 into the 8000 band.
             if (resetType > 8001)
             {
-                upload = (int)Vvo3IndexNo(Vvo3Struct.SignalProcessingReset, context.DeviceTypeId);
+                upload = Vvo3IndexNo(Vvo3Struct.SignalProcessingReset, context.DeviceTypeId);
                 // Above 8001 the offset from 8001 becomes the write value, so 8002 writes 1 and
                 // 8005 writes 4 to the signal-processing reset.
                 writeItem = resetType - 8001;
@@ -44,12 +44,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 // Only 8001 itself reaches this branch, because 8002 and above are taken by the
                 // branch before it.
-                upload = (int)Vvo3IndexNo(Vvo3Struct.HART_ResetConfigurationChanged, context.DeviceTypeId);
+                upload = Vvo3IndexNo(Vvo3Struct.HART_ResetConfigurationChanged, context.DeviceTypeId);
                 writeItem = 1;
             }
             else if (resetType > 7000)
             {
-                upload = (int)Vvo3IndexNo(Vvo3Struct.EventStorageReset, context.DeviceTypeId);
+                upload = Vvo3IndexNo(Vvo3Struct.EventStorageReset, context.DeviceTypeId);
                 writeItem = 1;
             }
             else if (resetType > 4000)
@@ -60,22 +60,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 switch (resetType - 1)
                 {
                     case 5000:
-                        upload = (int)Vvo3IndexNo(Vvo3Struct.ResetUserMinMaxElectronicTemperature, context.DeviceTypeId);
+                        upload = Vvo3IndexNo(Vvo3Struct.ResetUserMinMaxElectronicTemperature, context.DeviceTypeId);
                         break;
                     case 5020:
-                        upload = (int)Vvo3IndexNo(Vvo3Struct.MinMax_CountrateResetUser, context.DeviceTypeId);
+                        upload = Vvo3IndexNo(Vvo3Struct.MinMax_CountrateResetUser, context.DeviceTypeId);
                         break;
                     case 5021:
-                        upload = (int)Vvo3IndexNo(Vvo3Struct.MinMax_PmtTemperatureResetUser, context.DeviceTypeId);
+                        upload = Vvo3IndexNo(Vvo3Struct.MinMax_PmtTemperatureResetUser, context.DeviceTypeId);
                         break;
                     case 5022:
-                        upload = (int)Vvo3IndexNo(Vvo3Struct.MinMax_HighVoltageResetUser, context.DeviceTypeId);
+                        upload = Vvo3IndexNo(Vvo3Struct.MinMax_HighVoltageResetUser, context.DeviceTypeId);
                         break;
                     case 5023:
-                        upload = (int)Vvo3IndexNo(Vvo3Struct.ResetUserMinMaxSensorInputVoltage, context.DeviceTypeId);
+                        upload = Vvo3IndexNo(Vvo3Struct.ResetUserMinMaxSensorInputVoltage, context.DeviceTypeId);
                         break;
                     case 5009:
-                        upload = (int)Vvo3IndexNo(Vvo3Struct.Warmstart, context.DeviceTypeId);
+                        upload = Vvo3IndexNo(Vvo3Struct.Warmstart, context.DeviceTypeId);
                         break;
                 }
 
@@ -85,7 +85,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             }
             else if (resetType > 3000)
             {
-                upload = (int)Vvo3IndexNo(Vvo3Struct.TrendReset, context.DeviceTypeId);
+                upload = Vvo3IndexNo(Vvo3Struct.TrendReset, context.DeviceTypeId);
                 // The offset within the band is written to the trend reset, so 3005 writes 5.
                 writeItem = resetType - 3000;
                 // The upload attribute is 0, 1 or 2 depending on the band. The caller reads it
@@ -94,13 +94,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             }
             else if (resetType > 2000)
             {
-                upload = (int)Vvo3IndexNo(Vvo3Struct.ResetLinearizationCurve, context.DeviceTypeId);
+                upload = Vvo3IndexNo(Vvo3Struct.ResetLinearizationCurve, context.DeviceTypeId);
                 writeItem = resetType - 2000;
                 vvo3Index = 1;
             }
             else if (resetType > 1000)
             {
-                upload = (int)Vvo3IndexNo(Vvo3Struct.ParameterReset, context.DeviceTypeId);
+                upload = Vvo3IndexNo(Vvo3Struct.ParameterReset, context.DeviceTypeId);
                 writeItem = resetType - 1000;
                 vvo3Index = 2;
             }

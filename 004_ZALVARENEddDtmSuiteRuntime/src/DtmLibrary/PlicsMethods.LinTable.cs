@@ -302,8 +302,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             DateTime pcUtcTime = DateTime.Now;
             // Date and time variables receive the same whole-second count; the fraction of a
             // second is cut off by the cast to long.
-            arg.Variables.GetVariable(DATE_VARIABLE_NAME).SetOfflineValue((double)(long)(pcUtcTime.Subtract(new DateTime(1970, 1, 1))).TotalSeconds);
-            arg.Variables.GetVariable(TIME_VARIABLE_NAME).SetOfflineValue((double)(long)(pcUtcTime.Subtract(new DateTime(1970, 1, 1))).TotalSeconds);
+            arg.Variables.GetVariable(DATE_VARIABLE_NAME).SetOfflineValue((long)(pcUtcTime.Subtract(new DateTime(1970, 1, 1))).TotalSeconds);
+            arg.Variables.GetVariable(TIME_VARIABLE_NAME).SetOfflineValue((long)(pcUtcTime.Subtract(new DateTime(1970, 1, 1))).TotalSeconds);
             return true;
         }
 

@@ -378,7 +378,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     {
                         if (eventParameter.EventId > parameterModifId)
                         {
-                            parameterModifId = (Int64)eventParameter.EventId;
+                            parameterModifId = eventParameter.EventId;
                         }
                     }
                 }

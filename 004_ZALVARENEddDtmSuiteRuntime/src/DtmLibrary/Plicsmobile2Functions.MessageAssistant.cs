@@ -781,12 +781,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				// SendungszeitM = mm
 				maxtime = arg.Variables.GetVariable("MbStartTimeM", "MB", arg.BlockNo).ValueInt;
 				// intime = hh * 3600 + mm * 60
-				minUpdate = mintime * 3600 + (int) maxtime * 60;
+				minUpdate = mintime * 3600 + maxtime * 60;
 				mintime = arg.Variables.GetVariable("MbStopTimeH", "MB", arg.BlockNo).ValueInt;
 				// SendungszeitM = mm
 				maxtime = arg.Variables.GetVariable("MbStopTimeM", "MB", arg.BlockNo).ValueInt;
 				// intime = hh * 3600 + mm * 60
-				maxUpdate = mintime * 3600 + (int) maxtime * 60;
+				maxUpdate = mintime * 3600 + maxtime * 60;
 				if(minUpdate > maxUpdate)
 				{
 					arg.OutParameter = arg.Dictionary.Text("21"); //Die untere Grenze muss kleiner als die obere Grenze sein.

@@ -309,7 +309,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 			// The filter is a bit mask. Bit 1 shows status events and bit 2 shows parameter
 			// changes, so 3 shows both.
-			int iFilterSelection = (int)arg.Variables.GetVariable("ErrorOverviewFilterSelection").ValueInt;
+			int iFilterSelection = arg.Variables.GetVariable("ErrorOverviewFilterSelection").ValueInt;
 			// A stored 0 would hide every row, so it is widened to 0xFF, which sets both used
 			// bits.
 			if (iFilterSelection == 0)
@@ -753,7 +753,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					vArrayY = arg.Variables.GetVariable("LevelCalibrationPointY") as InstanceVariableArray;
 					vArrayActivated = arg.Variables.GetVariable("LevelCalibrationPointActive") as InstanceVariableArray;
 					RegressionType = "linear";
-					pointCnt = (int)arg.Variables.GetVariable("LevelCalibrationPoints").ValueInt;
+					pointCnt = arg.Variables.GetVariable("LevelCalibrationPoints").ValueInt;
 					// The level applications always use a linear regression, whatever the unit.
 					regressionObject = new ProTracLinRegressionFormularLinear();		// Level ist immer linear
 					break;
@@ -788,7 +788,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 						else
 						{
 							// Absorptionskoeffizient je nach Strahlungsquelle
-							if ((int)arg.Variables.GetVariable("SourceTypeSel").ValueInt == 2)
+							if (arg.Variables.GetVariable("SourceTypeSel").ValueInt == 2)
 								density = arg.Variables.GetVariable("AbsorptionCoeffizientCO60").ValueDbl;
 							else
 								density = arg.Variables.GetVariable("AbsorptionCoeffizientCS137").ValueDbl;
@@ -855,7 +855,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					vArrayX = arg.Variables.GetVariable("DensityCalibrationPointX") as InstanceVariableArray;
 					vArrayY = arg.Variables.GetVariable("DensityCalibrationPointY") as InstanceVariableArray;
 					vArrayActivated = arg.Variables.GetVariable("DensityCalibrationPointActive") as InstanceVariableArray;
-					pointCnt = (int)arg.Variables.GetVariable("DensityCalibrationPoints").ValueInt;
+					pointCnt = arg.Variables.GetVariable("DensityCalibrationPoints").ValueInt;
 					break;
 			}
 

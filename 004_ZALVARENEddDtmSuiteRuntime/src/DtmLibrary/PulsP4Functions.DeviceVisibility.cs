@@ -57,7 +57,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                 // The cast assumes ValueToCheck holds a string. A null value would fail on Length
                 // before any status is set.
-                string unitName = (string)arg.ValueToCheck;
+                string unitName = arg.ValueToCheck;
                 // Codes shorter than 8 or longer than 20 characters are rejected before the
                 // character check, each with its own message. An 8-character code passes this step
                 // and a 7-character one does not.
@@ -159,7 +159,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // The same format info is used for both adjustment values, so max and min show the
             // same number of decimals, followed by the physical value unit.
             int formatInfo = FormatInfoDeviceUnitExtended(arg);
-            string unit = unitList.Unit((int)arg.Variables.GetVariable("DeviceUnits_PhysicalValueUnit").ValueInt);
+            string unit = unitList.Unit(arg.Variables.GetVariable("DeviceUnits_PhysicalValueUnit").ValueInt);
             item = new AssistantSummaryItem();
             item.ItemType = AssistantSummaryItem.SummaryType.Value;
             item.Label = arg.Dictionary.Text("e3");
@@ -205,7 +205,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 item = new AssistantSummaryItem();
                 item.ItemType = AssistantSummaryItem.SummaryType.Value;
                 item.Label = arg.Dictionary.Text("writerB_sId_319");//Einheit
-                item.Value = unitList.Unit((int)arg.Variables.GetVariable("PA_FB1_OutScale_UnitCode").ValueInt);
+                item.Value = unitList.Unit(arg.Variables.GetVariable("PA_FB1_OutScale_UnitCode").ValueInt);
                 summaryItemsA.Add(item);
                 item = new AssistantSummaryItem();
                 item.ItemType = AssistantSummaryItem.SummaryType.Value;
@@ -231,7 +231,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 item = new AssistantSummaryItem();
                 item.ItemType = AssistantSummaryItem.SummaryType.Value;
                 item.Label = arg.Dictionary.Text("2607");//EInheit
-                item.Value = unitList.Unit((int)arg.Variables.GetVariable("Level_Scaling_ScalingUnit").ValueInt);
+                item.Value = unitList.Unit(arg.Variables.GetVariable("Level_Scaling_ScalingUnit").ValueInt);
                 summaryItemsA.Add(item);
                 item = new AssistantSummaryItem();
                 item.ItemType = AssistantSummaryItem.SummaryType.Value;
@@ -292,7 +292,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         // use the same encoding as Composite. Only the default branch, which
                         // covers HART and any other bus type, depends on the firmware version.
                         UInt32 devVer = 1010010;
-                        DeviceVersionInfo version = new DeviceVersionInfo((int)arg.Variables.GetVariable("FirmwareVersion").ValueInt, true);
+                        DeviceVersionInfo version = new DeviceVersionInfo(arg.Variables.GetVariable("FirmwareVersion").ValueInt, true);
                         return (version.Composite >= devVer);
                     }
             }
@@ -322,7 +322,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         // a higher threshold. Any firmware that passes this check also passes that
                         // one.
                         UInt32 devVer = 1040000;
-                        DeviceVersionInfo version = new DeviceVersionInfo((int)arg.Variables.GetVariable("FirmwareVersion").ValueInt, true);
+                        DeviceVersionInfo version = new DeviceVersionInfo(arg.Variables.GetVariable("FirmwareVersion").ValueInt, true);
                         return (version.Composite >= devVer);
                     }
             }
@@ -397,7 +397,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // Each selection code shows exactly one Enable/Value pair, so only one simulation can
             // be set up at a time. Codes 7, 8 and 9 are shared by the PA and FF function blocks,
             // because a device has only one of these buses.
-            int value = (int)arg.Variables.GetVariable("Simulation_MeasuredValueSelection").ValueInt;
+            int value = arg.Variables.GetVariable("Simulation_MeasuredValueSelection").ValueInt;
             switch (arg.ValueToCheck)
             {
                     // only one simulation is possible at a time

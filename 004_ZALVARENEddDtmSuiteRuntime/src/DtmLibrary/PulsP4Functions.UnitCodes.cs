@@ -68,9 +68,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         Part = DocumentationTopic.DocuPart.Ba,
                         HeaderId = "AuthorA_sId_211210_154007",
                         Items = new DocumentationItem[]{
-                            new DocumentationItem {ParameterId = "ProofAssist_SilRangeCheck_0", PageId ="ProofAssist_SilRangeValueCheck", LabelId =  ((int)arg.Variables.GetVariable("ProofAssist_Mode").ValueInt) == 3 ? "AuthorA_sId_211210_154031" : "AuthorB_sId_220614_115754"},
+                            new DocumentationItem {ParameterId = "ProofAssist_SilRangeCheck_0", PageId ="ProofAssist_SilRangeValueCheck", LabelId =  arg.Variables.GetVariable("ProofAssist_Mode").ValueInt == 3 ? "AuthorA_sId_211210_154031" : "AuthorB_sId_220614_115754"},
                             new DocumentationItem {ParameterId = "ProofAssist_SilRangeCheck_50", PageId ="ProofAssist_SilRangeValueCheck", LabelId = "AuthorA_sId_211210_154101"},
-                            new DocumentationItem {ParameterId = "ProofAssist_SilRangeCheck_100", PageId ="ProofAssist_SilRangeValueCheck", LabelId = ((int)arg.Variables.GetVariable("ProofAssist_Mode").ValueInt) == 3 ? "AuthorA_sId_211210_154130" : "AuthorB_sId_220614_115929"},
+                            new DocumentationItem {ParameterId = "ProofAssist_SilRangeCheck_100", PageId ="ProofAssist_SilRangeValueCheck", LabelId = arg.Variables.GetVariable("ProofAssist_Mode").ValueInt == 3 ? "AuthorA_sId_211210_154130" : "AuthorB_sId_220614_115929"},
                             new DocumentationItem {ParameterId = "ProofAssist_SilRangeLimitCheck", PageId ="ProofAssist_SilRangeLimitCheck", LabelId = "AuthorA_sId_211210_153919"}
                         }
                     }
@@ -111,10 +111,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             SelectionList retVal = new SelectionList();
             // Value 3 is skipped: the keys are 0, 1, 2 and 4, so a device value of 3 has no
             // matching entry.
-            retVal.Items.AddExt(new SelctionListItem(0, arg.Dictionary.Text("AuthorB_sId_240125_141141")), (BoolFunction)null, (DtmMethodArgument)null);  //  0- "Nicht gültig"
-            retVal.Items.AddExt(new SelctionListItem(1, arg.Dictionary.Text("AuthorB_sId_240125_141517")), (BoolFunction)null, (DtmMethodArgument)null);  // 1- "Parametrierung von Steuergerät suchen"
-            retVal.Items.AddExt(new SelctionListItem(2, arg.Dictionary.Text("AuthorB_sId_240125_141648")), (BoolFunction)null, (DtmMethodArgument)null);  // 2- "Parametrierung von DTM suchen"
-            retVal.Items.AddExt(new SelctionListItem(4, arg.Dictionary.Text("AuthorB_sId_240125_141837")), (BoolFunction)null, (DtmMethodArgument)null);  // 4- "Parametrierung von DTM erzeugen"
+            retVal.Items.AddExt(new SelctionListItem(0, arg.Dictionary.Text("AuthorB_sId_240125_141141")), null, null);  //  0- "Nicht gültig"
+            retVal.Items.AddExt(new SelctionListItem(1, arg.Dictionary.Text("AuthorB_sId_240125_141517")), null, null);  // 1- "Parametrierung von Steuergerät suchen"
+            retVal.Items.AddExt(new SelctionListItem(2, arg.Dictionary.Text("AuthorB_sId_240125_141648")), null, null);  // 2- "Parametrierung von DTM suchen"
+            retVal.Items.AddExt(new SelctionListItem(4, arg.Dictionary.Text("AuthorB_sId_240125_141837")), null, null);  // 4- "Parametrierung von DTM erzeugen"
             return retVal;
         }
 
@@ -125,8 +125,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public SelectionList UpdateEventModeList(DtmMethodArgument arg)
         {
             SelectionList retVal = new SelectionList();
-            retVal.Items.AddExt(new SelctionListItem(0, arg.Dictionary.Text("AuthorB_sId_240125_144335")), (BoolFunction)null, (DtmMethodArgument)null);  //  0- "Nein"
-            retVal.Items.AddExt(new SelctionListItem(1, arg.Dictionary.Text("AuthorB_sId_240125_144511")), (BoolFunction)null, (DtmMethodArgument)null);  // 1- "Ja"
+            retVal.Items.AddExt(new SelctionListItem(0, arg.Dictionary.Text("AuthorB_sId_240125_144335")), null, null);  //  0- "Nein"
+            retVal.Items.AddExt(new SelctionListItem(1, arg.Dictionary.Text("AuthorB_sId_240125_144511")), null, null);  // 1- "Ja"
             return retVal;
         }
         #endregion startup
@@ -145,14 +145,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             retVal.Size = "2";
             // Keys are channel numbers as strings and must match the cases in PvScaleUnit; the
             // order here is only the display order.
-            retVal.Items.AddExt(new SelctionListItem("270", arg.Dictionary.Text("authore_sId_131209_072503")), (BoolFunction)null, (DtmMethodArgument)null); // Media Connections Silo:  (peak measurment)
-            retVal.Items.AddExt(new SelctionListItem("264", arg.Dictionary.Text("authore_sId_131209_072532")), (BoolFunction)null, (DtmMethodArgument)null); // Level/Distanz
-            retVal.Items.AddExt(new SelctionListItem("318", arg.Dictionary.Text("2003")), (BoolFunction)null, (DtmMethodArgument)null);  // Scaled Value
-            retVal.Items.AddExt(new SelctionListItem("272", arg.Dictionary.Text("authore_sId_120705_134732")), (BoolFunction)null, (DtmMethodArgument)null); // Akkumulation (Zusätzlicher Wert for PNG)
-            retVal.Items.AddExt(new SelctionListItem("314", arg.Dictionary.Text("4654")), (BoolFunction)null, (DtmMethodArgument)null);    // Level Reliability Value
-            retVal.Items.AddExt(new SelctionListItem("316", arg.Dictionary.Text("authord_sId_205")), (BoolFunction)null, (DtmMethodArgument)null);    // EI Messwert Temperatur
-            retVal.Items.AddExt(new SelctionListItem("306", arg.Dictionary.Text("AuthorB_sId_180320_102912")), (BoolFunction)null, (DtmMethodArgument)null);   // Measurement rate  
-            retVal.Items.AddExt(new SelctionListItem("308", arg.Dictionary.Text("AuthorB_sId_180320_103307")), (BoolFunction)null, (DtmMethodArgument)null);   // Sensor input voltage
+            retVal.Items.AddExt(new SelctionListItem("270", arg.Dictionary.Text("authore_sId_131209_072503")), null, null); // Media Connections Silo:  (peak measurment)
+            retVal.Items.AddExt(new SelctionListItem("264", arg.Dictionary.Text("authore_sId_131209_072532")), null, null); // Level/Distanz
+            retVal.Items.AddExt(new SelctionListItem("318", arg.Dictionary.Text("2003")), null, null);  // Scaled Value
+            retVal.Items.AddExt(new SelctionListItem("272", arg.Dictionary.Text("authore_sId_120705_134732")), null, null); // Akkumulation (Zusätzlicher Wert for PNG)
+            retVal.Items.AddExt(new SelctionListItem("314", arg.Dictionary.Text("4654")), null, null);    // Level Reliability Value
+            retVal.Items.AddExt(new SelctionListItem("316", arg.Dictionary.Text("authord_sId_205")), null, null);    // EI Messwert Temperatur
+            retVal.Items.AddExt(new SelctionListItem("306", arg.Dictionary.Text("AuthorB_sId_180320_102912")), null, null);   // Measurement rate  
+            retVal.Items.AddExt(new SelctionListItem("308", arg.Dictionary.Text("AuthorB_sId_180320_103307")), null, null);   // Sensor input voltage
             return retVal;
         }
         #endregion 
@@ -180,7 +180,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			{
 				// The unit code itself is the item key as a string, so the stored value stays the
 				// numeric code while the text comes from the unit table.
-				retVal.Items.AddExt(new SelctionListItem(list[i].ToString(), unitList.Unit(list[i])), (BoolFunction)null, (DtmMethodArgument)null);
+				retVal.Items.AddExt(new SelctionListItem(list[i].ToString(), unitList.Unit(list[i])), null, null);
 			}
 
 			return retVal;
@@ -238,28 +238,28 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 if (arg.PageId == "WebserverAssist_Mode")
                 {
-                    retVal.Items.AddExt(new SelctionListItem(0, arg.Dictionary.Text("AuthorB_sId_241002_133935")), (BoolFunction)null, (DtmMethodArgument)null); //"HTTP unchanged"           
-                    retVal.Items.AddExt(new SelctionListItem(1, arg.Dictionary.Text("AuthorB_sId_241002_134350")), (BoolFunction)null, (DtmMethodArgument)null); //HTTPS changed to HTTP
+                    retVal.Items.AddExt(new SelctionListItem(0, arg.Dictionary.Text("AuthorB_sId_241002_133935")), null, null); //"HTTP unchanged"           
+                    retVal.Items.AddExt(new SelctionListItem(1, arg.Dictionary.Text("AuthorB_sId_241002_134350")), null, null); //HTTPS changed to HTTP
                 }
                 else if (arg.PageId == "WebserverAssist_Finish")
                 {
                     // On the finish page values 1 and 2 both show "HTTPS" as a fixed, untranslated
                     // text; only the numeric value tells which change was made.
-                    retVal.Items.AddExt(new SelctionListItem(0, "HTTP"), (BoolFunction)null, (DtmMethodArgument)null);          //"HTTP unchanged"           
-                    retVal.Items.AddExt(new SelctionListItem(1, "HTTPS"), (BoolFunction)null, (DtmMethodArgument)null);          //HTTPS changed to HTTP
-                    retVal.Items.AddExt(new SelctionListItem(2, "HTTPS"), (BoolFunction)null, (DtmMethodArgument)null);          //HTTP changed to HTTPS
+                    retVal.Items.AddExt(new SelctionListItem(0, "HTTP"), null, null);          //"HTTP unchanged"           
+                    retVal.Items.AddExt(new SelctionListItem(1, "HTTPS"), null, null);          //HTTPS changed to HTTP
+                    retVal.Items.AddExt(new SelctionListItem(2, "HTTPS"), null, null);          //HTTP changed to HTTPS
                 }
                 else
                 {
-                    retVal.Items.AddExt(new SelctionListItem(1, arg.Dictionary.Text("AuthorB_sId_241002_152326")), (BoolFunction)null, (DtmMethodArgument)null); //HTTPS to HTTP
-                    retVal.Items.AddExt(new SelctionListItem(2, arg.Dictionary.Text("AuthorB_sId_241002_152601")), (BoolFunction)null, (DtmMethodArgument)null); //HTTP to HTTPS
+                    retVal.Items.AddExt(new SelctionListItem(1, arg.Dictionary.Text("AuthorB_sId_241002_152326")), null, null); //HTTPS to HTTP
+                    retVal.Items.AddExt(new SelctionListItem(2, arg.Dictionary.Text("AuthorB_sId_241002_152601")), null, null); //HTTP to HTTPS
                 }
             }
             else
             {
-                retVal.Items.AddExt(new SelctionListItem(0, "HTTP"), (BoolFunction)null, (DtmMethodArgument)null);             //"HTTP unchanged"           
-                retVal.Items.AddExt(new SelctionListItem(1, arg.Dictionary.Text("AuthorB_sId_241024_155339")), (BoolFunction)null, (DtmMethodArgument)null); //HTTPS changed to HTTP
-                retVal.Items.AddExt(new SelctionListItem(2, arg.Dictionary.Text("AuthorB_sId_241024_161843")), (BoolFunction)null, (DtmMethodArgument)null); //HTTP changed to HTTPS
+                retVal.Items.AddExt(new SelctionListItem(0, "HTTP"), null, null);             //"HTTP unchanged"           
+                retVal.Items.AddExt(new SelctionListItem(1, arg.Dictionary.Text("AuthorB_sId_241024_155339")), null, null); //HTTPS changed to HTTP
+                retVal.Items.AddExt(new SelctionListItem(2, arg.Dictionary.Text("AuthorB_sId_241024_161843")), null, null); //HTTP changed to HTTPS
             }
             return retVal;
         }

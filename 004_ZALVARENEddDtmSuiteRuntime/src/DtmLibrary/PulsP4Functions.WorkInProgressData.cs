@@ -166,7 +166,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // bit per GetBit call, so the order of the lines below must match the writer
                 // exactly.
                 int offset = 32;
-                arg.Variables.GetVariable("SetupAssist_ContinueTestActive").ValueInt = (source.GetBit(offset++) ? (int)1 : (int)0); // SetupAssist_ContinueTestActive
+                arg.Variables.GetVariable("SetupAssist_ContinueTestActive").ValueInt = (source.GetBit(offset++) ? 1 : 0); // SetupAssist_ContinueTestActive
                 // A cleared flag means the previous session did not leave the assistant in
                 // progress. In that case the remaining flags and floats are not read at all.
                 if (arg.Variables.GetVariable("SetupAssist_ContinueTestActive").ValueInt == 0)
@@ -181,30 +181,30 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // AgitatorBlades, BlockDistance, EpsilonR, SpecialParamsChanged,
                     // FoamDetection, SensorPosition, Surface and VesselTop. The check fields
                     // restore a cleared bit as 0.
-                    arg.Variables.GetVariable("SetupAssist_AgitatorBlades").ValueInt = (source.GetBit(offset++) ? (int)1 : (int)2);  // SetupAssist_AgitatorBlades
-                    arg.Variables.GetVariable("SetupAssist_BelowRangeCheck").ValueInt = (source.GetBit(offset++) ? (int)1 : (int)0);    // SetupAssist_BelowRangeCheck
-                    arg.Variables.GetVariable("SetupAssist_BlockDistance").ValueInt = (source.GetBit(offset++) ? (int)1 : (int)2);     // SetupAssist_BlockDistance
-                    arg.Variables.GetVariable("SetupAssist_ChainSelectionCheck").ValueInt = (source.GetBit(offset++) ? (int)1 : (int)0);  // SetupAssist_ChainSelectionCheck
-                    arg.Variables.GetVariable("SetupAssist_EpsilonR").ValueInt = (source.GetBit(offset++) ? (int)1 : (int)2);        // SetupAssist_EpsilonR
-                    arg.Variables.GetVariable("SetupAssist_SpecialParamsChanged").ValueInt = (source.GetBit(offset++) ? (int)1 : (int)2); // SetupAssist_SpecialParamsChanged
-                    arg.Variables.GetVariable("SetupAssist_FoamDetection").ValueInt = (source.GetBit(offset++) ? (int)1 : (int)2);    // SetupAssist_FoamDetection
-                    arg.Variables.GetVariable("SetupAssist_AboveRangeCheck").ValueInt = (source.GetBit(offset++) ? (int)1 : (int)0);   // SetupAssist_AboveRangeCheck
-                    arg.Variables.GetVariable("SetupAssist_FunctionTestResult").ValueInt = (source.GetBit(offset++) ? (int)1 : (int)0); // SetupAssist_FunctionTestResult
-                    arg.Variables.GetVariable("SetupAssist_InRangeLowerCheck").ValueInt = (source.GetBit(offset++) ? (int)1 : (int)0);  // SetupAssist_InRangeLowerCheck
-                    arg.Variables.GetVariable("SetupAssist_InRangeMiddleCheck").ValueInt = (source.GetBit(offset++) ? (int)1 : (int)0); // SetupAssist_InRangeMiddleCheck
-                    arg.Variables.GetVariable("SetupAssist_InRangeUpperCheck").ValueInt = (source.GetBit(offset++) ? (int)1 : (int)0);  // SetupAssist_InRangeUpperCheck
-                    arg.Variables.GetVariable("SetupAssist_MeasuredValuesCheck").ValueInt = (source.GetBit(offset++) ? (int)1 : (int)0); // SetupAssist_MeasuredValuesCheck
-                    arg.Variables.GetVariable("SetupAssist_MeasuringChainCheck").ValueInt = (source.GetBit(offset++) ? (int)1 : (int)0); // SetupAssist_MeasuringChainCheck
-                    arg.Variables.GetVariable("SetupAssist_SensorPosition").ValueInt = (source.GetBit(offset++) ? (int)1 : (int)2);   // SetupAssist_SensorPosition
-                    arg.Variables.GetVariable("SetupAssist_SnrCheck").ValueInt = (source.GetBit(offset++) ? (int)1 : (int)0);   // SetupAssist_SnrCheck
-                    arg.Variables.GetVariable("SetupAssist_StringCheck").ValueInt = (source.GetBit(offset++) ? (int)1 : (int)0);      // SetupAssist_StringCheck
-                    arg.Variables.GetVariable("SetupAssist_Surface").ValueInt = (source.GetBit(offset++) ? (int)1 : (int)2);         // SetupAssist_Surface
-                    arg.Variables.GetVariable("SetupAssist_SwitchPointAboveCheck").ValueInt = (source.GetBit(offset++) ? (int)1 : (int)0); // SetupAssist_SwitchPointAboveCheck
-                    arg.Variables.GetVariable("SetupAssist_SwitchPointBelowCheck").ValueInt = (source.GetBit(offset++) ? (int)1 : (int)0); // SetupAssist_SwitchPointBelowCheck
-                    arg.Variables.GetVariable("SetupAssist_VesselTop").ValueInt = (source.GetBit(offset++) ? (int)1 : (int)2);    // SetupAssist_VesselTop
-                    arg.Variables.GetVariable("SetupAssist_SafetyParamsCheck").ValueInt = (source.GetBit(offset++) ? (int)1 : (int)0); // SetupAssist_SafetyParamsCheck
-                    arg.Variables.GetVariable("SetupAssist_NotSafetyParamsCheck").ValueInt = (source.GetBit(offset++) ? (int)1 : (int)0); // SetupAssist_NotSafetyParamsCheck
-                    arg.Variables.GetVariable("SetupAssist_FalseSignalCheck").ValueInt = (source.GetBit(offset++) ? (int)1 : (int)0); // SetupAssist_FalseSignalCheck
+                    arg.Variables.GetVariable("SetupAssist_AgitatorBlades").ValueInt = (source.GetBit(offset++) ? 1 : 2);  // SetupAssist_AgitatorBlades
+                    arg.Variables.GetVariable("SetupAssist_BelowRangeCheck").ValueInt = (source.GetBit(offset++) ? 1 : 0);    // SetupAssist_BelowRangeCheck
+                    arg.Variables.GetVariable("SetupAssist_BlockDistance").ValueInt = (source.GetBit(offset++) ? 1 : 2);     // SetupAssist_BlockDistance
+                    arg.Variables.GetVariable("SetupAssist_ChainSelectionCheck").ValueInt = (source.GetBit(offset++) ? 1 : 0);  // SetupAssist_ChainSelectionCheck
+                    arg.Variables.GetVariable("SetupAssist_EpsilonR").ValueInt = (source.GetBit(offset++) ? 1 : 2);        // SetupAssist_EpsilonR
+                    arg.Variables.GetVariable("SetupAssist_SpecialParamsChanged").ValueInt = (source.GetBit(offset++) ? 1 : 2); // SetupAssist_SpecialParamsChanged
+                    arg.Variables.GetVariable("SetupAssist_FoamDetection").ValueInt = (source.GetBit(offset++) ? 1 : 2);    // SetupAssist_FoamDetection
+                    arg.Variables.GetVariable("SetupAssist_AboveRangeCheck").ValueInt = (source.GetBit(offset++) ? 1 : 0);   // SetupAssist_AboveRangeCheck
+                    arg.Variables.GetVariable("SetupAssist_FunctionTestResult").ValueInt = (source.GetBit(offset++) ? 1 : 0); // SetupAssist_FunctionTestResult
+                    arg.Variables.GetVariable("SetupAssist_InRangeLowerCheck").ValueInt = (source.GetBit(offset++) ? 1 : 0);  // SetupAssist_InRangeLowerCheck
+                    arg.Variables.GetVariable("SetupAssist_InRangeMiddleCheck").ValueInt = (source.GetBit(offset++) ? 1 : 0); // SetupAssist_InRangeMiddleCheck
+                    arg.Variables.GetVariable("SetupAssist_InRangeUpperCheck").ValueInt = (source.GetBit(offset++) ? 1 : 0);  // SetupAssist_InRangeUpperCheck
+                    arg.Variables.GetVariable("SetupAssist_MeasuredValuesCheck").ValueInt = (source.GetBit(offset++) ? 1 : 0); // SetupAssist_MeasuredValuesCheck
+                    arg.Variables.GetVariable("SetupAssist_MeasuringChainCheck").ValueInt = (source.GetBit(offset++) ? 1 : 0); // SetupAssist_MeasuringChainCheck
+                    arg.Variables.GetVariable("SetupAssist_SensorPosition").ValueInt = (source.GetBit(offset++) ? 1 : 2);   // SetupAssist_SensorPosition
+                    arg.Variables.GetVariable("SetupAssist_SnrCheck").ValueInt = (source.GetBit(offset++) ? 1 : 0);   // SetupAssist_SnrCheck
+                    arg.Variables.GetVariable("SetupAssist_StringCheck").ValueInt = (source.GetBit(offset++) ? 1 : 0);      // SetupAssist_StringCheck
+                    arg.Variables.GetVariable("SetupAssist_Surface").ValueInt = (source.GetBit(offset++) ? 1 : 2);         // SetupAssist_Surface
+                    arg.Variables.GetVariable("SetupAssist_SwitchPointAboveCheck").ValueInt = (source.GetBit(offset++) ? 1 : 0); // SetupAssist_SwitchPointAboveCheck
+                    arg.Variables.GetVariable("SetupAssist_SwitchPointBelowCheck").ValueInt = (source.GetBit(offset++) ? 1 : 0); // SetupAssist_SwitchPointBelowCheck
+                    arg.Variables.GetVariable("SetupAssist_VesselTop").ValueInt = (source.GetBit(offset++) ? 1 : 2);    // SetupAssist_VesselTop
+                    arg.Variables.GetVariable("SetupAssist_SafetyParamsCheck").ValueInt = (source.GetBit(offset++) ? 1 : 0); // SetupAssist_SafetyParamsCheck
+                    arg.Variables.GetVariable("SetupAssist_NotSafetyParamsCheck").ValueInt = (source.GetBit(offset++) ? 1 : 0); // SetupAssist_NotSafetyParamsCheck
+                    arg.Variables.GetVariable("SetupAssist_FalseSignalCheck").ValueInt = (source.GetBit(offset++) ? 1 : 0); // SetupAssist_FalseSignalCheck
 
                     // This has to match the writer's byte offset 10. Each float then moves the
                     // offset by 4, reaching byte 38 for the last value.

@@ -115,8 +115,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     // The appropriate Unit conversion based on base units is done internal the Instance
                     if (pt < percentTable.Pts.Count)
                     {
-                        xValue.ValueDbl = (double)percentTable.Pts[pt].X;
-                        yInPercentValue.ValueDbl = (double)percentTable.Pts[pt].Y;
+                        xValue.ValueDbl = percentTable.Pts[pt].X;
+                        yInPercentValue.ValueDbl = percentTable.Pts[pt].Y;
                     }
                     else
                     {

@@ -132,7 +132,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
                 switch (item.shape)
                 {
                     case TankDefinitionSegmentDto.TankSegmentType.box:
-                        Items.Add((TankSegment) new TankSegmentBox
+                        Items.Add(new TankSegmentBox
                         {
                             Name = item.name,
                             Height = item.height,
@@ -142,7 +142,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
                         break;
 
                     case TankDefinitionSegmentDto.TankSegmentType.cone:
-                        Items.Add((TankSegment)new TankSegmentCone()
+                        Items.Add(new TankSegmentCone()
                         {
                             Name = item.name,
                             Height = item.height,
@@ -152,7 +152,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
                         break;
 
                     case TankDefinitionSegmentDto.TankSegmentType.cylinder:
-                        Items.Add((TankSegment)new TankSegmentCylinder()
+                        Items.Add(new TankSegmentCylinder()
                         {
                             Name = item.name,
                             Height = item.height,
@@ -161,7 +161,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
                         break;
 
                     case TankDefinitionSegmentDto.TankSegmentType.pyramid:
-                        Items.Add((TankSegment)new TankSegmentPyramid()
+                        Items.Add(new TankSegmentPyramid()
                         {
                             Name = item.name,
                             Height = item.height,

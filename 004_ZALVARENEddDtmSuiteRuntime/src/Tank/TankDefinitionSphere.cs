@@ -144,7 +144,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
             // Device-side vessel code (3) differs from the byte code (4) written into the
             // documentation.
             arg.Variables.GetVariable("LinAssist_VesselType").ValueInt = 3; // sphere
-            arg.Variables.GetVariable("LinAssist_VesselTypeUnit").ValueInt = UnitList.GetUnitCodeFromHart((int)bytes[j++], arg.Context.TypeData.UnitTableSelection);
+            arg.Variables.GetVariable("LinAssist_VesselTypeUnit").ValueInt = UnitList.GetUnitCodeFromHart(bytes[j++], arg.Context.TypeData.UnitTableSelection);
             arg.Variables.GetVariable("LinAssist_VesselSizeInnerDiameter").ValueDbl = ByteArray.BytesToFloatVVO3(bytes, j); j += 4;
             arg.Variables.GetVariable("LinAssist_FadingOutH1").ValueDbl = ByteArray.BytesToFloatVVO3(bytes, j); j += 4;
             arg.Variables.GetVariable("LinAssist_FadingOutH2").ValueDbl = ByteArray.BytesToFloatVVO3(bytes, j); j += 4;

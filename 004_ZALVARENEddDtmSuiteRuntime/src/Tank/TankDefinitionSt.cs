@@ -458,8 +458,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
             // Device-side vessel code (1) differs from the byte code (2) written into the
             // documentation.
             arg.Variables.GetVariable("LinAssist_VesselType").ValueInt = 1; // Stehender Zylinder
-            arg.Variables.GetVariable("LinAssist_VesselTypeUnit").ValueInt = UnitList.GetUnitCodeFromHart((int)bytes[j++], arg.Context.TypeData.UnitTableSelection);
-            arg.Variables.GetVariable("LinAssist_OptVesselSize").ValueInt = (int)bytes[j++];
+            arg.Variables.GetVariable("LinAssist_VesselTypeUnit").ValueInt = UnitList.GetUnitCodeFromHart(bytes[j++], arg.Context.TypeData.UnitTableSelection);
+            arg.Variables.GetVariable("LinAssist_OptVesselSize").ValueInt = bytes[j++];
             arg.Variables.GetVariable("LinAssist_VesselSizeInnerDiameter").ValueDbl = ByteArray.BytesToFloatVVO3(bytes, j); j += 4;
             arg.Variables.GetVariable("LinAssist_VesselSizeInnerHeight").ValueDbl = ByteArray.BytesToFloatVVO3(bytes, j); j += 4;
             arg.Variables.GetVariable("LinAssist_VesselSizeCylindricalPart").ValueDbl = ByteArray.BytesToFloatVVO3(bytes, j); j += 4;
@@ -467,12 +467,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
             arg.Variables.GetVariable("LinAssist_FadingOutH2").ValueDbl = ByteArray.BytesToFloatVVO3(bytes, j); j += 4;
             // Each end block is 17 bytes: a type byte followed by four floats in the order written
             // by StoreEnd.
-            arg.Variables.GetVariable("LinAssist_UpperEndSeries").ValueInt = (int)(bytes[j]); j++;
+            arg.Variables.GetVariable("LinAssist_UpperEndSeries").ValueInt = bytes[j]; j++;
             arg.Variables.GetVariable("LinAssist_UpperSphereConeL").ValueDbl = ByteArray.BytesToFloatVVO3(bytes, j); j += 4;
             arg.Variables.GetVariable("LinAssist_UpperFlangeHeightH1").ValueDbl = ByteArray.BytesToFloatVVO3(bytes, j); j += 4;
             arg.Variables.GetVariable("LinAssist_UpperEndWallThk").ValueDbl = ByteArray.BytesToFloatVVO3(bytes, j); j += 4;
             arg.Variables.GetVariable("LinAssist_UpperConeD").ValueDbl = ByteArray.BytesToFloatVVO3(bytes, j); j += 4;
-            arg.Variables.GetVariable("LinAssist_LowerEndSeries").ValueInt = (int)(bytes[j]); j++;
+            arg.Variables.GetVariable("LinAssist_LowerEndSeries").ValueInt = bytes[j]; j++;
             arg.Variables.GetVariable("LinAssist_LowerSphereConeL").ValueDbl = ByteArray.BytesToFloatVVO3(bytes, j); j += 4;
             arg.Variables.GetVariable("LinAssist_LowerFlangeHeightH1").ValueDbl = ByteArray.BytesToFloatVVO3(bytes, j); j += 4;
             arg.Variables.GetVariable("LinAssist_LowerEndWallThk").ValueDbl = ByteArray.BytesToFloatVVO3(bytes, j); j += 4;

@@ -138,7 +138,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
                             comm.GetDataStructG3(1, ref par, false);
                             // Device unit code read from the type-management structure; the
                             // command states use it as the target of every distance conversion.
-                            deviceUnit = (int)par[0].GetDataUInt16;
+                            deviceUnit = par[0].GetDataUInt16;
                             state = States.command;
                         }
                         else
@@ -244,15 +244,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
                                 // converted to unit 45 so they can be compared with the downloaded
                                 // values.
                                 int mu = ul1.GetHartUnit(devData.Variables[f.GetParNameDeviceUnit()].ValueInt);                              
-                                string s1 = UnitConversionTable.ConvertUnit((double)falseEchoList[i].ManualFalseEchoBeginning, mu, 45).ToString("0.000");
-                                string s2 = UnitConversionTable.ConvertUnit((double)falseEchoList[i].ManualFalseEchoEnding, mu, 45).ToString("0.000");
+                                string s1 = UnitConversionTable.ConvertUnit(falseEchoList[i].ManualFalseEchoBeginning, mu, 45).ToString("0.000");
+                                string s2 = UnitConversionTable.ConvertUnit(falseEchoList[i].ManualFalseEchoEnding, mu, 45).ToString("0.000");
 
                                 // Distances are compared as text rounded to three decimals, so
                                 // float noise below 0.001 does not count as an edit; amplitude is
                                 // compared exactly.
                                 if ((downloadEchos.FalseSignalDataP3[n].Begin.ToString("0.000") != (s1)) ||
                                    (downloadEchos.FalseSignalDataP3[n].End.ToString("0.000") != s2) ||
-                                   (downloadEchos.FalseSignalDataP3[n].Amplitude != (float)falseEchoList[i].ManualFalseEchoAmplitude))
+                                   (downloadEchos.FalseSignalDataP3[n].Amplitude != falseEchoList[i].ManualFalseEchoAmplitude))
                                 {
                                     EditEchoDnList[n] = false;
                                 }
@@ -334,8 +334,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
                                 comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(DtmLibrary.P3Functions.Vvo3Struct.FalseEchoFunctionsP2, context.DeviceTypeId));
                                 par = new CommPacket.VvoStructElement[5];
                                 par[0] = new CommPacket.VvoStructElement("cmd", "UBYTE", (byte)7);
-                                par[1] = new CommPacket.VvoStructElement("start", "FLOAT", (float)falseEchoList[n].ManualFalseEchoBeginning);
-                                par[2] = new CommPacket.VvoStructElement("end", "FLOAT", (float)falseEchoList[n].ManualFalseEchoEnding);
+                                par[1] = new CommPacket.VvoStructElement("start", "FLOAT", falseEchoList[n].ManualFalseEchoBeginning);
+                                par[2] = new CommPacket.VvoStructElement("end", "FLOAT", falseEchoList[n].ManualFalseEchoEnding);
                                 par[3] = new CommPacket.VvoStructElement("amp", "UBYTE", falseEchoList[n].ManualFalseEchoAmplitude);
                                 par[4] = new CommPacket.VvoStructElement("id", "UBYTE", falseEchoList[n].ManualFalseEchoID);
                                 comm.SetDataStructG3(1, ref par);

@@ -370,10 +370,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
                                 input[0] = new CommPacket.VvoStructElement("cmd", "UBYTE", (byte)CommJobFalseSignalManagerPuls.falseSignalCmdsPuls.DeleteManualFalseEcho);
                                 // The delete command repeats the device's own stored values, so no
                                 // unit conversion is applied.
-                                input[1] = new CommPacket.VvoStructElement("id", "UBYTE", (byte)falseEchoList[uploadIndex].ManualFalseEchoID);
-                                input[2] = new CommPacket.VvoStructElement("start", "FLOAT", (float)falseEchoList[uploadIndex].ManualFalseEchoBeginning);
-                                input[3] = new CommPacket.VvoStructElement("end", "FLOAT", (float)falseEchoList[uploadIndex].ManualFalseEchoEnding);
-                                input[4] = new CommPacket.VvoStructElement("amp", "UBYTE", (byte)falseEchoList[uploadIndex].ManualFalseEchoAmplitude);
+                                input[1] = new CommPacket.VvoStructElement("id", "UBYTE", falseEchoList[uploadIndex].ManualFalseEchoID);
+                                input[2] = new CommPacket.VvoStructElement("start", "FLOAT", falseEchoList[uploadIndex].ManualFalseEchoBeginning);
+                                input[3] = new CommPacket.VvoStructElement("end", "FLOAT", falseEchoList[uploadIndex].ManualFalseEchoEnding);
+                                input[4] = new CommPacket.VvoStructElement("amp", "UBYTE", falseEchoList[uploadIndex].ManualFalseEchoAmplitude);
                                 comm.SetDataStructG3(1, ref input);
                                 dnEchoNo = uploadIndex;
                                 break;

@@ -351,7 +351,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
                 try
                 {
                     // add the header of the DtmItem element
-                    DtmItemListItem item = itemList[i] as DtmItemListItem;
+                    DtmItemListItem item = itemList[i];
 
                     // The data type is looked up in the template. An id that is not listed is
                     // answered as ascii.

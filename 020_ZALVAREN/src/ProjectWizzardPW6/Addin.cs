@@ -57,7 +57,7 @@ namespace ZALVAREN.ProjectWizzardPW6
             {
                 // Storing the window id raises a FILE menu change so the host rebuilds the
                 // load/unload entry.
-                addinWndId = (string)value;
+                addinWndId = value;
                 base.OnMenuChangedEvent(PACTwareEnumMenuTyp.FILE, null);
             }
         }

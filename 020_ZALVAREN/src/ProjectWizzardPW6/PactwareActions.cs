@@ -52,7 +52,7 @@ namespace ZALVAREN.ProjectWizzardPW6
             string theId;
             for (int i = 0; i < nSize; i++)
             {
-                theId = ((IPACTwareDescriptor)catalogue[i]).Id;
+                theId = catalogue[i].Id;
 
                 if (theId == catalogueID)
                     return catalogue[i];

@@ -301,14 +301,14 @@ namespace ZALVAREN.ProjectWizzardPW6
                         if (cmpSubDeviceType != null)
                         {
                             if (cmpSubDeviceType == SubDeviceType)
-                                return ((IPACTwareDescriptor)node).Id;
+                                return node.Id;
                             else
                             {
                                 // stecken die richtigen Ids im XML - File?
                                 if (softDeviceTypeId != string.Empty)
                                 {
                                     if (cmpSubDeviceType == softDeviceTypeId)
-                                        return ((IPACTwareDescriptor)node).Id;
+                                        return node.Id;
                                 }
                             }
                         }
@@ -321,7 +321,7 @@ namespace ZALVAREN.ProjectWizzardPW6
                                 string deviceTypeId = GetSafeAttribute(nodeDevType, "deviceTypeId");
                                 string subDeviceTypeId = ProjectWizzard.OEM.IdentDevices_PL.GetDeviceTypeIdForPlDevice(ManufacturerId, SubDeviceType);
                                 if (deviceTypeId == subDeviceTypeId)
-                                    return ((IPACTwareDescriptor)node).Id;
+                                    return node.Id;
                             }
                         }
 
@@ -677,7 +677,7 @@ namespace ZALVAREN.ProjectWizzardPW6
             AddAttribute(fd, "status", "identified");
             // A catalogue item that supports protocols of its own is marked as a gateway.
             AddAttribute(fd, "isGateway", item.SupportedProtocols.Count > 0 ? "yes" : "no");
-            AddAttribute(fd, "catalogueId", ((IPACTwareDescriptor)(item)).Id);
+            AddAttribute(fd, "catalogueId", item.Id);
             // A device is flagged as P3 either through the explicit P3 check, or when it is from
             // this manufacturer and is neither a P2 device nor a generic device.
             if (identifier.IsP3Device(manufacturerId, deviceTypeId, subDeviceType))

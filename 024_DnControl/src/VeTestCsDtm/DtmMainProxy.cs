@@ -366,7 +366,7 @@ namespace VeTestCsDtm
         {
             if (bo != null)
             {
-                UCOMIPersistStreamInit pPersistStream = (UCOMIPersistStreamInit)bo;
+                UCOMIPersistStreamInit pPersistStream = bo;
                 if (pPersistStream != null)
                 {
                     pPersistStream.Load(pStm);
@@ -378,7 +378,7 @@ namespace VeTestCsDtm
         {
             if (bo != null)
             {
-                UCOMIPersistStreamInit pPersistStream = (UCOMIPersistStreamInit)bo;
+                UCOMIPersistStreamInit pPersistStream = bo;
                 if (pPersistStream != null)
                 {
                     pPersistStream.Save(pStm, fClearDirty);
@@ -404,8 +404,8 @@ namespace VeTestCsDtm
                 bo.SetUiLoader("DnControl.GenericControl", "F0CAE467-AE43-4A3E-B6DA-0C62E38E20B3", "DnControl.SmallGenericControl", "F0CAE488-AE43-4A3E-B6DA-0C62E38E20B3");
                 // dtm and dtmBo refer to the same object, so every forward and callback reaches
                 // one engine.
-                dtm = (IDtm)bo;
-                dtmBo = (IDtmBo)bo;
+                dtm = bo;
+                dtmBo = bo;
             }
             catch (Exception ex)
             {

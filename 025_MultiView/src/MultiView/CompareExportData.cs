@@ -573,7 +573,7 @@ namespace MultiView
                         context.FunctionNameSpace = vvoType.FunctionNamespace;
 
                         // Create the functions
-                        context.FunctionCall = (IFunctionCall)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
+                        context.FunctionCall = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
                     }
 
 
@@ -634,7 +634,7 @@ namespace MultiView
                             context.FunctionNameSpace = vvoType.FunctionNamespace;
 
                             // Create the functions
-                            context.FunctionCall = (IFunctionCall)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
+                            context.FunctionCall = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
 
                             // Load parameter meta data
                             paramParameters = VariableHandling.LoadParameterData(IIDv1.DeviceTypeId, context);

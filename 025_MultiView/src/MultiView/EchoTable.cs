@@ -224,7 +224,7 @@ namespace MultiView
 					lvi.SubItems.Add(ede.AmpNorm.ToString());
 					// Laenge is treated as centimetres here, while Ort and Laenge in the P3
 					// overload are treated as metres.
-					lvi.SubItems.Add(UnitConversionTable.ConvertUnit((double)ede.Laenge, UnitCentimetres, iDist).ToString(lenForm));
+					lvi.SubItems.Add(UnitConversionTable.ConvertUnit(ede.Laenge, UnitCentimetres, iDist).ToString(lenForm));
 					// Nutz is divided by 10 before display. Example: 875 is shown as 87.5.
 					lvi.SubItems.Add((ede.Nutz / 10.0f ).ToString());
 					lvi.SubItems.Add((ede.RelAmplitude).ToString());

@@ -811,7 +811,7 @@ namespace MultiView
 			curve.SetLocalizedText();
 			if (echoManager != null)
 			{
-                echoManager.SetEnv((InstanceVariables)null, context, dictionary);
+                echoManager.SetEnv(null, context, dictionary);
 				EchoSensorInfo esi = echoManager.GetSensorInfo();
 
 				if (esi.DeviceTypeNo != "")
@@ -852,7 +852,7 @@ namespace MultiView
 			echoManager.NewEchoData += new ZALVAREN.EddDtmSuite.Runtime.EchoManager.NewEchoDataEvent(echoManager_NewEchoData);
 
             echoManager.StateChanged += new ZALVAREN.EddDtmSuite.Runtime.EchoManager.StateChangedEvent(echoManager_StateChanged);
-            echoManager.SetEnv((InstanceVariables)null, context, dictionary);
+            echoManager.SetEnv(null, context, dictionary);
 		}
 
 		private void echoManager_NewEchoData(object sender, EchoShot newShot)

@@ -328,12 +328,12 @@ namespace MultiView
 						// Any other type leaves a parameter row with four cells.
 						if (func is P3Functions)
 						{
-							lvi.SubItems.Add(new ListViewItem.ListViewSubItem(lvi, (func as P3Functions).GetEventListParameterLabel(arg, (int)evi.Index, (int)evi.SubIndex, transactionsList, labelsList)));
+							lvi.SubItems.Add(new ListViewItem.ListViewSubItem(lvi, (func as P3Functions).GetEventListParameterLabel(arg, evi.Index, evi.SubIndex, transactionsList, labelsList)));
 							lvi.SubItems.Add(new ListViewItem.ListViewSubItem(lvi, (func as P3Functions).GetEventListParameterValue(arg, evi, transactionsList,labelsList, enumList, ul)));
 						}
 						if (func is ProTracFunctions)
 						{
-							lvi.SubItems.Add(new ListViewItem.ListViewSubItem(lvi, (func as ProTracFunctions).GetEventListParameterLabel(arg, (int)evi.Index, evi.Vvo2Index, transactionsList, labelsList)));
+							lvi.SubItems.Add(new ListViewItem.ListViewSubItem(lvi, (func as ProTracFunctions).GetEventListParameterLabel(arg, evi.Index, evi.Vvo2Index, transactionsList, labelsList)));
 							lvi.SubItems.Add(new ListViewItem.ListViewSubItem(lvi, (func as ProTracFunctions).GetEventListParameterValue(arg, evi, transactionsList, labelsList, enumList, ul)));
 						}
 						lvEvents.Items.Add(lvi);
@@ -353,7 +353,7 @@ namespace MultiView
 
 						// Outside this range the status row gets no icon.
 						if ((evi.EventNamur >= 0) && (evi.DeviceNamur <= 4))
-							lvi.ImageIndex = (int)evi.DeviceNamur;
+							lvi.ImageIndex = evi.DeviceNamur;
 						
 						lvi.SubItems[0] = new ListViewItem.ListViewSubItem(lvi, "");
 						lvi.SubItems.Add(new ListViewItem.ListViewSubItem(lvi, evi.EventDateTimeString));
@@ -582,17 +582,17 @@ namespace MultiView
 			// Columns 1 to 5 are rescaled by one common factor; column 0 keeps its width. Example:
 			// client width 600 and widths 24+120+100+180+180+60 = 664 give nWidth = -64 and dFull
 			// = 1 - 64/576 ≈ 0.889, so column 1 becomes (int)(120 * 0.889) = 106.
-			double d1 = (double)lvEvents.Columns[1].Width / (double)lvEvents.ClientSize.Width;
-			double d2 = (double)lvEvents.Columns[2].Width / (double)lvEvents.ClientSize.Width;
-			double d3 = (double)lvEvents.Columns[3].Width / (double)lvEvents.ClientSize.Width;
-			double d4 = (double)lvEvents.Columns[4].Width / (double)lvEvents.ClientSize.Width;
-			double d5 = (double)lvEvents.Columns[5].Width / (double)lvEvents.ClientSize.Width;
+			double d1 = lvEvents.Columns[1].Width / (double)lvEvents.ClientSize.Width;
+			double d2 = lvEvents.Columns[2].Width / (double)lvEvents.ClientSize.Width;
+			double d3 = lvEvents.Columns[3].Width / (double)lvEvents.ClientSize.Width;
+			double d4 = lvEvents.Columns[4].Width / (double)lvEvents.ClientSize.Width;
+			double d5 = lvEvents.Columns[5].Width / (double)lvEvents.ClientSize.Width;
 
 			int nWidth = lvEvents.ClientSize.Width;
 			for (int i = 0; i < 6; i++)
 				nWidth -= lvEvents.Columns[i].Width;
 
-			double dFull = 1.0 + (double)nWidth / (double)(lvEvents.ClientSize.Width - lvEvents.Columns[0].Width);
+			double dFull = 1.0 + nWidth / (double)(lvEvents.ClientSize.Width - lvEvents.Columns[0].Width);
 			lvEvents.Columns[1].Width = (int)(lvEvents.ClientSize.Width * d1 * dFull);
 			lvEvents.Columns[2].Width = (int)(lvEvents.ClientSize.Width * d2 * dFull);
 			lvEvents.Columns[3].Width = (int)(lvEvents.ClientSize.Width * d3 * dFull);

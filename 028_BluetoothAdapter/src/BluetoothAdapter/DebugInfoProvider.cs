@@ -84,8 +84,8 @@ namespace BluetoothAdapter
             // Environment.TickCount wraps after about 24.9 days. Unchecked int subtraction still
             // gives the right gap across the wrap: start 2147483600 and now -2147483600 give 96
             // ms.
-            int timeElapsed = ((int) currTicks - (int) connData.StartTime);
-            connList += String.Format ("{0}timeElapsed: {1}\r\n\r\n", connData.ToString(), (int) (timeElapsed & tickCountBitMask));
+            int timeElapsed = (currTicks - connData.StartTime);
+            connList += String.Format ("{0}timeElapsed: {1}\r\n\r\n", connData.ToString(), timeElapsed & tickCountBitMask);
           }
 
           // call method exposed by main thread

@@ -213,7 +213,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
 			var result = new short[uncompressedCount];
 			for (int i = 0; i < result.Length && i < KURVENDATEN_ARRAY.Count; i++)
 			{
-				var v = (int)KURVENDATEN_ARRAY[i];
+				var v = KURVENDATEN_ARRAY[i];
 				if (v > short.MaxValue)
 					result[i] = short.MaxValue;
 				else if (v < short.MinValue)

@@ -373,8 +373,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
             // exceeds that byte count; the caller trims to byte count / 2.
             if (KURVENDATEN_ARRAY.Count > uncompressedBytesCount)
             {
-                result = new short[(int)uncompressedBytesCount];
-                KURVENDATEN_ARRAY.CopyTo(0, result, 0, (int)uncompressedBytesCount);
+                result = new short[uncompressedBytesCount];
+                KURVENDATEN_ARRAY.CopyTo(0, result, 0, uncompressedBytesCount);
             }
             else
             {

@@ -1085,7 +1085,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                               subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.fmcwV2))
                                     {
                                         devData.Variables["FalseSignalFunctionSel"].ValueStr =
-                                            (string) ((NamedItemList<Parameter>) paramList.Items)
+                                            (string)paramList.Items
                                             .GetItemByName("FalseSignalFunctionSel").GetPropertyValue("Default", "1");
                                         devData.Variables["FalseSignalFunctionSel"].Status =
                                             InstanceDataStatusTypes.defaultData;
@@ -1101,7 +1101,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                     else
                                     {
                                         devData.Variables["FalseSignalFunctionSel"].ValueStr =
-                                            (string) ((NamedItemList<Parameter>) paramList.Items)
+                                            (string)paramList.Items
                                             .GetItemByName("FalseSignalFunctionSel").GetPropertyValue("Default", "1");
                                         devData.Variables["FalseSignalFunctionSel"].Status =
                                             InstanceDataStatusTypes.defaultData;
@@ -1471,7 +1471,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                 XmlDocument XMLDoc = new XmlDocument();
                                 XMLDoc.LoadXml(data2.SpecificData.ToString());
                                 devData.GetVariable("FalseEchoCurveBlob").ValueStr =
-                                    ((XmlDocument) XMLDoc).InnerText;
+                                    XMLDoc.InnerText;
                                 devData.GetVariable("FalseEchoCurveBlob").Status =
                                     InstanceDataStatusTypes.defaultData;
                                 devData.GetVariable("ChangeCounterFalseSignalAdministrator").ValueStr =

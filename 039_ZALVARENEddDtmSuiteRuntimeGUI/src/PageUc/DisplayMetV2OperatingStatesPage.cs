@@ -344,7 +344,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
             {
                 int areas = arg.Variables.GetVariable("ColourSelectionRangeCount").ValueInt + 1;
                 // The preview is given at least one range even if the stored count is negative.
-                pictGen.NumberOfRanges = areas > 1 ? (int)areas : 1;
+                pictGen.NumberOfRanges = areas > 1 ? areas : 1;
                 this.pictGen.MeasuringRangeMin = this.measureRangeMin;
                 this.pictGen.MeasuringRangeMax = this.measureRangeMax;
                 this.pictGen.PhysicalValueUnit = arg.Variables.GetVariable("ColourSelectionUpperValueUnit").ValueStr;
@@ -430,9 +430,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
             InstanceVariable blueVar = devData.GetVariable(GetColourRgbValueRangeName(index + 1) + "_Blue");
             // Only channels that differ from the picked colour are written, so an unchanged
             // channel is left as it is.
-            if (redVar.ValueInt != selectedColor.R) redVar.SetOfflineValue((int)selectedColor.R);
-            if (greenVar.ValueInt != selectedColor.G) greenVar.SetOfflineValue((int)selectedColor.G);
-            if (blueVar.ValueInt != selectedColor.B) blueVar.SetOfflineValue((int)selectedColor.B);
+            if (redVar.ValueInt != selectedColor.R) redVar.SetOfflineValue(selectedColor.R);
+            if (greenVar.ValueInt != selectedColor.G) greenVar.SetOfflineValue(selectedColor.G);
+            if (blueVar.ValueInt != selectedColor.B) blueVar.SetOfflineValue(selectedColor.B);
             UpdateColorBox(index);
             UpdateHeaderImage();
             host.OnParameterChanged(false);

@@ -210,7 +210,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                     if (i < ltm.PercentTable.Pts.Count - 1) val = (i == 0 ? 0.0F : ltm.PercentTable.Pts[i].X);
                     else val = 100;
 
-                    InstanceVariable item = (InstanceVariable)tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(((InstanceVariable)tableX).ID, i));
+                    InstanceVariable item = tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableX.ID, i));
                     // Both sides are rounded to three decimals before comparing, so float noise
                     // from the table does not mark a value as changed. For example, 12.3451 and
                     // 12.3449 both round to 12.345 and count as equal.
@@ -223,7 +223,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                         item.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                     }
 
-                    item = (InstanceVariable)tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(((InstanceVariable)tableY).ID, i));
+                    item = tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableY.ID, i));
                     if (i < ltm.PercentTable.Pts.Count - 1) val = (i == 0 ? 0.0F : ltm.PercentTable.Pts[i].Y);
                     else val = 100;
                     if (Math.Abs(Math.Round(item.ValueDbl, 3) - Math.Round(val, 3)) > 0.0001)

@@ -73,7 +73,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
             {
                     // The decimal count for the table values comes from the LinTabX parameter's
                     // FormatInfo and defaults to 3. For example, 3 gives the format "0.000".
-                    iNumberFormatInfo = (int)((NamedItemList<Parameter>)(this.paramList.Items)).GetItemByName("LinTabX").GetPropertyValue("FormatInfo",3);
+                    iNumberFormatInfo = (int)paramList.Items.GetItemByName("LinTabX").GetPropertyValue("FormatInfo",3);
 
                 linTabEditor1.NumberFormat = "0." + new string('0', iNumberFormatInfo);
                 linTabEditor2.NumberFormat = "0." + new string('0', iNumberFormatInfo);
@@ -106,8 +106,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                 ltm.Scale100 = (float)devData.GetVariable(p3Functions.GetParNameMaxScale(arg)).ValueDbl;
                 ltm.SocketH = (float)devData.GetVariable("LinarizationCurve_SensorZeroToVesselTopDistance").ValueDbl;
                 ltm.VesselH = (float)devData.GetVariable("LinarizationCurve_VesselHeight").ValueDbl;
-                ltm.ScalingUnit = (int)devData.GetVariable(p3Functions.GetParNameScalingUnit(arg)).ValueInt;
-                ltm.ScalingFormat = (int)devData.GetVariable(p3Functions.GetParNameScalingFormat(arg)).ValueInt;
+                ltm.ScalingUnit = devData.GetVariable(p3Functions.GetParNameScalingUnit(arg)).ValueInt;
+                ltm.ScalingFormat = devData.GetVariable(p3Functions.GetParNameScalingFormat(arg)).ValueInt;
 
 
                 // Initialisiere Datenstruktur für Höhe->% und ->m³

@@ -202,14 +202,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 
 			if (devData != null)
 			{
-				iNumberFormatInfo = (int)paramList.Items.GetItemByName("LinTabX").GetPropertyValue("FormatInfo", (Object)3);
+				iNumberFormatInfo = (int)paramList.Items.GetItemByName("LinTabX").GetPropertyValue("FormatInfo", 3);
 				linTabEditor1.NumberFormat = "0." + new string( '0', iNumberFormatInfo );
 				linTabEditor2.NumberFormat = "0." + new string( '0', iNumberFormatInfo );
 				String param = "";
 				param = devData.GetVariable("LinTabX").ValueStr;
 				// A table already changed offline shows the modified marker as soon as the page
 				// opens.
-				if( ( ( InstanceVariable ) devData.GetVariable("LinTabX") ).Modified > 0 ) {
+				if(devData.GetVariable("LinTabX").Modified > 0 ) {
 					pictureBox1.Visible = true;
 				}
 				
@@ -219,20 +219,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 				// Converts the physical min/max adjustment at their percent values into the
 				// distances for 0 % and 100 %; the defaults 0 and 100 are kept only if the call
 				// leaves them unset.
-				DtmMethodsBase.NormalizePhysAdjTo100Percent( 
-				    ((InstanceVariable) devData.GetVariable("Level_AdjustmentData_MinPhysicalValue")).ValueDbl, 
-				    ((InstanceVariable) devData.GetVariable("Level_AdjustmentData_MaxPhysicalValue")).ValueDbl, 
-				    ((InstanceVariable) devData.GetVariable("Level_AdjustmentData_MinPercentValue")).ValueDbl, 
-				    ((InstanceVariable) devData.GetVariable("Level_AdjustmentData_MaxPercentValue")).ValueDbl, 
+				DtmMethodsBase.NormalizePhysAdjTo100Percent(
+                    devData.GetVariable("Level_AdjustmentData_MinPhysicalValue").ValueDbl,
+                    devData.GetVariable("Level_AdjustmentData_MaxPhysicalValue").ValueDbl,
+                    devData.GetVariable("Level_AdjustmentData_MinPercentValue").ValueDbl,
+                    devData.GetVariable("Level_AdjustmentData_MaxPercentValue").ValueDbl, 
 				    ref minDist, ref  maxDist);
 				ltm.AdjDist0 = (float)minDist;
 				ltm.AdjDist100 = (float)maxDist;
-				ltm.Scale0 = (float)((InstanceVariable) devData.GetVariable(pm.GetParNameMinScale(dmArg))).ValueDbl;
-				ltm.Scale100 = (float) ((InstanceVariable) devData.GetVariable(pm.GetParNameMaxScale(dmArg))).ValueDbl;
-				ltm.SocketH = (float) ((InstanceVariable) devData.GetVariable("LinarizationCurve_SensorZeroToVesselTopDistance")).ValueDbl;
-				ltm.VesselH = (float) ((InstanceVariable) devData.GetVariable("LinarizationCurve_VesselHeight")).ValueDbl;
-				ltm.ScalingUnit = ((InstanceVariable) devData.GetVariable(pm.GetParNameScalingUnit(dmArg))).ValueInt; 
-				ltm.ScalingFormat = ((InstanceVariable) devData.GetVariable(pm.GetParNameScalingFormat(dmArg))).ValueInt; 
+				ltm.Scale0 = (float)devData.GetVariable(pm.GetParNameMinScale(dmArg)).ValueDbl;
+				ltm.Scale100 = (float)devData.GetVariable(pm.GetParNameMaxScale(dmArg)).ValueDbl;
+				ltm.SocketH = (float)devData.GetVariable("LinarizationCurve_SensorZeroToVesselTopDistance").ValueDbl;
+				ltm.VesselH = (float)devData.GetVariable("LinarizationCurve_VesselHeight").ValueDbl;
+				ltm.ScalingUnit = devData.GetVariable(pm.GetParNameScalingUnit(dmArg)).ValueInt; 
+				ltm.ScalingFormat = devData.GetVariable(pm.GetParNameScalingFormat(dmArg)).ValueInt; 
 
 				InstanceVariableArray linTabX = (InstanceVariableArray)devData.GetVariable("LinTabX");
 				InstanceVariableArray linTabY = (InstanceVariableArray)devData.GetVariable("LinTabY");
@@ -252,10 +252,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 				linTabEditor1.NumberFormatDevice = lengthFmt;
 				linTabEditor2.NumberFormatDevice = lengthFmt;
 				UnitList unit = new UnitList(context.TypeData.UnitTableSelection);
-				lengthUnit = unit.Unit(((InstanceVariable) devData.GetVariable("DeviceUnits_PhysicalValueUnit")).ValueInt);
-				linTabEditor1.NumberFormatScaled = "0." + new string('0', ((InstanceVariable) devData.GetVariable(pm.GetParNameScalingFormat(dmArg))).ValueInt);
-				linTabEditor2.NumberFormatScaled = "0." + new string('0', ((InstanceVariable) devData.GetVariable(pm.GetParNameScalingFormat(dmArg))).ValueInt);
-				volumeUnit = unit.Unit(((InstanceVariable) devData.GetVariable(pm.GetParNameScalingUnit(dmArg))).ValueInt);
+				lengthUnit = unit.Unit(devData.GetVariable("DeviceUnits_PhysicalValueUnit").ValueInt);
+				linTabEditor1.NumberFormatScaled = "0." + new string('0', devData.GetVariable(pm.GetParNameScalingFormat(dmArg)).ValueInt);
+				linTabEditor2.NumberFormatScaled = "0." + new string('0', devData.GetVariable(pm.GetParNameScalingFormat(dmArg)).ValueInt);
+				volumeUnit = unit.Unit(devData.GetVariable(pm.GetParNameScalingUnit(dmArg)).ValueInt);
 
 			
 				// Scaled values are worked out only after all limits and points are set, since
@@ -310,7 +310,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 				for( int i = 0 ; i < linTabX.Variables.Count ; i++ ) {
 					double x = 0;
 					
-					InstanceVariable v = (InstanceVariable) linTabX.Variables.GetItemByID( DtmMethodsBase.GetLinTableItemName( linTabX.ID , i ) );
+					InstanceVariable v = linTabX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(linTabX.ID, i));
 					// Index 0 is always written as 0 and every slot from the last table point
 					// onward is written as 100, so the device table always starts at 0 and is
 					// padded with 100 up to its full length.
@@ -327,7 +327,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 						v.Status = InstanceDataStatusTypes.validModified;
 					}
 	
-					v = (InstanceVariable) linTabY.Variables.GetItemByID( DtmMethodsBase.GetLinTableItemName( linTabY.ID , i ) );
+					v = linTabY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(linTabY.ID, i));
 					if( i < ltm.PercentTable.Pts.Count - 1 ) 
 						x = ( i == 0 ) ? 0 : ltm.PercentTable.Pts[i].Y;
 					else

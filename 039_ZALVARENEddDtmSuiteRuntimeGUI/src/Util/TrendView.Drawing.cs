@@ -84,7 +84,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 				// pixel offset; scaling by the full data span per pixel turns it into the new
 				// visible start. Example: width 500, span 0..100, NewValue 250000 gives pixel 250
 				// and start 50.
-				double shiftedPos = (double)(e.NewValue) / 1000.0 * (dEndXPic - dStartXPic) / (double)panelBitmap.Width + dStartXPic;
+				double shiftedPos = e.NewValue / 1000.0 * (dEndXPic - dStartXPic) / panelBitmap.Width + dStartXPic;
 				// The end is set before the start because it reuses the old visible width (end
 				// minus start); both the shown and the back window are moved so the cached curve
 				// bitmap matches the new position.
@@ -102,7 +102,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                 // The Y bar runs from top to bottom, so it is measured from the upper value
                 // (dEndYPic) downwards with a negative span per pixel; scroll value 0 means the
                 // top of the full range is visible.
-                double shiftedPos = (double)(e.NewValue) / 1000.0 * (dStartYPic - dEndYPic) / (double)panelBitmap.Height + dEndYPic;
+                double shiftedPos = e.NewValue / 1000.0 * (dStartYPic - dEndYPic) / panelBitmap.Height + dEndYPic;
 				// The lower bound is set first from the old visible height (start minus end, which
 				// is negative), so the visible height stays the same after the shift.
 				dStartYShow	= dStartYBack = shiftedPos + (dStartYShow - dEndYShow);
@@ -118,7 +118,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 			{
                 // Same mapping as for the first Y axis, applied to the second axis and its own
                 // full range.
-                double shiftedPos = (double)(e.NewValue) / 1000.0 * (dStartY2Pic - dEndY2Pic) / (double)panelBitmap.Height + dEndY2Pic;
+                double shiftedPos = e.NewValue / 1000.0 * (dStartY2Pic - dEndY2Pic) / panelBitmap.Height + dEndY2Pic;
 				dStartY2Show= dStartY2Back = shiftedPos + (dStartY2Show - dEndY2Show);
 				dEndY2Show	= dEndY2Back = shiftedPos;
 				getBitmap();
@@ -200,7 +200,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 			hScrollBar1.Minimum = 0;
 			// Position of the visible start within the full data range, in thousandths of a pixel;
 			// it is clamped because Value outside Minimum..Maximum throws.
-			int value = (int)((dStartXShow - dStartXPic) / (dEndXPic - dStartXPic) * (double)(panelBitmap.Width) * 1000.0);
+			int value = (int)((dStartXShow - dStartXPic) / (dEndXPic - dStartXPic) * panelBitmap.Width * 1000.0);
 			if (value < hScrollBar1.Minimum)
 				value = hScrollBar1.Minimum;
 			if (value > hScrollBar1.Maximum)
@@ -208,7 +208,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 			hScrollBar1.Value = value;
 			// LargeChange is the visible share of the data range in the same units, clamped to at
 			// least 1 and at most the full range so the thumb size stays valid.
-			int largeChange = (int)((dEndXShow - dStartXShow) / (dEndXPic - dStartXPic) * (double)(panelBitmap.Width) * 1000.0);
+			int largeChange = (int)((dEndXShow - dStartXShow) / (dEndXPic - dStartXPic) * panelBitmap.Width * 1000.0);
 			if (largeChange < 1) 
 				largeChange = 1;
 			if (largeChange > hScrollBar1.Maximum - hScrollBar1.Minimum)
@@ -223,13 +223,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 			vScrollBar1.Maximum = panelBitmap.Height * 1000;
 			vScrollBar1.Minimum = 0;
 			// Measured from the top (the end value) because the vertical bar increases downwards.
-			int value = (int)((dEndYShow- dEndYPic) / (dStartYPic - dEndYPic) * (double)(panelBitmap.Height) * 1000.0);
+			int value = (int)((dEndYShow- dEndYPic) / (dStartYPic - dEndYPic) * panelBitmap.Height * 1000.0);
 			if (value < vScrollBar1.Minimum)
 				value = vScrollBar1.Minimum;
 			if (value > vScrollBar1.Maximum)
 				value = vScrollBar1.Maximum;
 			vScrollBar1.Value = value;
-			int largeChange = (int)((dStartYShow - dEndYShow) / (dStartYPic -dEndYPic) * (double)(panelBitmap.Height) * 1000.0);
+			int largeChange = (int)((dStartYShow - dEndYShow) / (dStartYPic -dEndYPic) * panelBitmap.Height * 1000.0);
 			if (largeChange < 1) 
 				largeChange = 1;
 			if (largeChange > vScrollBar1.Maximum - vScrollBar1.Minimum)
@@ -246,13 +246,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 			{
 				vScrollBar2.Maximum = panelBitmap.Height * 1000;
 				vScrollBar2.Minimum = 0;
-				int value = (int)((dEndY2Show - dEndY2Pic) / (dStartY2Pic - dEndY2Pic) * (double)(panelBitmap.Height) * 1000.0);
+				int value = (int)((dEndY2Show - dEndY2Pic) / (dStartY2Pic - dEndY2Pic) * panelBitmap.Height * 1000.0);
 				if (value < vScrollBar2.Minimum)
 					value = vScrollBar2.Minimum;
 				if (value > vScrollBar2.Maximum)
 					value = vScrollBar2.Maximum;
 				vScrollBar2.Value = value;
-				int largeChange = (int)((dStartY2Show - dEndY2Show) / (dStartY2Pic -dEndY2Pic) * (double)(panelBitmap.Height) * 1000.0);
+				int largeChange = (int)((dStartY2Show - dEndY2Show) / (dStartY2Pic -dEndY2Pic) * panelBitmap.Height * 1000.0);
 				if (largeChange < 1) 
 					largeChange = 1;
 				if (largeChange > vScrollBar2.Maximum - vScrollBar2.Minimum)
@@ -329,7 +329,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 			{
 				// The bar width is the inner width times progress in percent; the 1 pixel margin
 				// leaves the border visible.
-				Rectangle rect = new Rectangle(1, 1, (int)((double)(e.ClipRectangle.Size.Width - 2) * (double)progress / 100.0), e.ClipRectangle.Size.Height - 2);
+				Rectangle rect = new Rectangle(1, 1, (int)((e.ClipRectangle.Size.Width - 2) * (double)progress / 100.0), e.ClipRectangle.Size.Height - 2);
 				Brush brush = new SolidBrush(barCol);
 				e.Graphics.FillRectangle(brush, rect);
 			}
@@ -508,7 +508,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 						factorY = (dEndYBack - dStartYBack) / (dEndYShow - dStartYShow);
 					}
 					// die Kurve muss zusaetzlich auf der Rand-Breite gezeichnet werden
-					Rectangle rectCurve = new Rectangle(0, 0, (int)((double)panelBitmap.Width * factorX), (int)((double)panelBitmap.Height * factorY));
+					Rectangle rectCurve = new Rectangle(0, 0, (int)(panelBitmap.Width * factorX), (int)(panelBitmap.Height * factorY));
 					// Without an active shift everything is drawn into one bitmap, and bFirst is
 					// set so the next shift builds its layers again.
 					if (!bShiftCurveActive)
@@ -608,7 +608,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 						// The X layer uses the wide back range only on X and the visible range on
 						// Y, so relay curves and the X grid can be moved sideways without being
 						// stretched vertically.
-						Rectangle rectXConst = new Rectangle(0, 0, (int)((double)panelBitmap.Width * factorX), panelBitmap.Height);
+						Rectangle rectXConst = new Rectangle(0, 0, (int)(panelBitmap.Width * factorX), panelBitmap.Height);
 						if (bmpXConst != null) bmpXConst.Dispose();
 						bmpXConst = new Bitmap(rectXConst.Width, rectXConst.Height);
 						Graphics gBmp = Graphics.FromImage(bmpXConst);
@@ -655,8 +655,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 					// because the bitmap starts left of the view, Y is measured from the top.
 					// Example: back 0..300 on a 1500 pixel bitmap with the view starting at 100
 					// gives an X offset of minus 500.
-					if (dEndXBack != dStartXBack) iXPxOffset = -1 * (int)Math.Round((dStartXShow - dStartXBack) * (double)bmpCurves.Width / (dEndXBack - dStartXBack));
-					if (dEndYBack != dStartYBack) iYPxOffset = (int)Math.Round((dEndYShow - dEndYBack) * (double)bmpCurves.Height / (dEndYBack - dStartYBack));
+					if (dEndXBack != dStartXBack) iXPxOffset = -1 * (int)Math.Round((dStartXShow - dStartXBack) * bmpCurves.Width / (dEndXBack - dStartXBack));
+					if (dEndYBack != dStartYBack) iYPxOffset = (int)Math.Round((dEndYShow - dEndYBack) * bmpCurves.Height / (dEndYBack - dStartYBack));
 
                     hScollBar1SetValue();
                     vScollBar1SetValue();

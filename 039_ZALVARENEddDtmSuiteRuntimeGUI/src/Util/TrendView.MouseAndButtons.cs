@@ -72,7 +72,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
             barCol = Color.Yellow;
             textCol = Color.Black;
-            fnt = new Font("Microsoft Sans Serif", 8.25f, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+            fnt = new Font("Microsoft Sans Serif", 8.25f, FontStyle.Regular, GraphicsUnit.Point, 0);
 
             if (context != null)
             {

@@ -849,7 +849,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		{
 			pictGen = PictureGenerator.GetPictureGenerator("PictureGeneratorAdjFlexP3Assistant");
 			pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", viewSettings, arg.Variables, 0, arg.Dictionary, arg.Context);
-			pictureBoxAdjLevel.Image = (Image)pictGen.GetPicture("");
+			pictureBoxAdjLevel.Image = pictGen.GetPicture("");
 		}
 
 		/// <summary>

@@ -115,7 +115,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.FdtInterface
                 object[] parameters = new object[0];
                 // The parent builds the list itself through a named VVO function with no
                 // arguments. A null result leaves the empty string in place.
-                object result = (parentDtmParameter as VVOInterfaceLib._IVVOParent).VVOFunction("GetChildAndSelfList", ref parameters);
+                object result = parentDtmParameter.VVOFunction("GetChildAndSelfList", ref parameters);
                 if (result != null)
                     ownResults = (string)result;
             } 

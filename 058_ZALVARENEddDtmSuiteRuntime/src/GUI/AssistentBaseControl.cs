@@ -406,7 +406,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 cmdFwd.Text = dictionary.Text("5350") + " >";
                 toolTip1.SetToolTip(cmdFwd, "");
                 // A step without a name shows "OK" instead of the translated Next text.
-                if (assiInterface.CurrentStepInfo.Name == "") cmdFwd.Text = (string)"OK";
+                if (assiInterface.CurrentStepInfo.Name == "") cmdFwd.Text = "OK";
             }
 
 

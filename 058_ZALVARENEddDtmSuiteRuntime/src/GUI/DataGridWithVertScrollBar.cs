@@ -1082,7 +1082,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				{
 					DataRow					currentRow;
 					DataRow					row;
-					BindingManagerBase bm	=	(BindingManagerBase)this.BindingContext[this.DataSource, this.DataMember];
+					BindingManagerBase bm	= this.BindingContext[this.DataSource, this.DataMember];
 
 					currentRow	=	((DataRowView)bm.Current).Row;
 					// A row is only considered for deletion if column 0 or column 1 holds a value,
@@ -1380,7 +1380,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				if (this != null)
 				{
 					// set Font Height for Header Font with the accessing a protected member field
-					DataGrid	o	=	(DataGrid)(new DataGrid());
+					DataGrid	o	= new DataGrid();
 					System.Reflection.FieldInfo	fi = o.GetType().GetField ("headerFontHeight", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
 					if (fi != null)
 					{

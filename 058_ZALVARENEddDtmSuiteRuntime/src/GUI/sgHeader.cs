@@ -421,7 +421,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		{
 			// LOAD PICTURE FILE FROM THE DTM DIRECTORY STRUCTURE
 			//
-			pictureDevice.Image = (Image)PictureGenerator.LoadPictureFile( context.DtmPath, pictFile );
+			pictureDevice.Image = PictureGenerator.LoadPictureFile(context.DtmPath, pictFile);
 		}
 
 
@@ -429,7 +429,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		{
 			//	LOAD PICTURE FILE FROM THE DTM DIRECTORY STRUCTURE
 			//
-			pictureSil.Image = (Image)PictureGenerator.LoadPictureFile( context.DtmPath, pictFile );
+			pictureSil.Image = PictureGenerator.LoadPictureFile(context.DtmPath, pictFile);
 		}
 
 
@@ -437,7 +437,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		{
 			//	LOAD PICTURE FILE FROM THE DTM DIRECTORY STRUCTURE
 			//
-			pictureWhg.Image = (Image)PictureGenerator.LoadPictureFile( context.DtmPath, pictFile );
+			pictureWhg.Image = PictureGenerator.LoadPictureFile(context.DtmPath, pictFile);
 		}
 
 
@@ -445,7 +445,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		{
 			// LOAD PICTURE FILE FROM THE DTM DIRECTORY STRUCTURE
 			//
-			pictureVendor.Image = (Image)PictureGenerator.LoadPictureFile( context.DtmPath, pictFile );
+			pictureVendor.Image = PictureGenerator.LoadPictureFile(context.DtmPath, pictFile);
 		}
 
 

@@ -201,7 +201,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.TableActions
             double X = 0;
             double Y = 0;
 
-            if (index >= 0 && index < ((List<InstanceVariable>)arrayX.Variables).Count)
+            if (index >= 0 && index < arrayX.Variables.Count)
             {
                 X = arrayX.Variables.GetItemByID(string.Format("LinTabX{0}", index)).ValueDbl;
                 Y = arrayY.Variables.GetItemByID(string.Format("LinTabY{0}", index)).ValueDbl;
@@ -232,7 +232,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.TableActions
         {
             var arrayX = (InstanceVariableArray)arg.Variables.GetVariable("LinTabX");
             var arrayY = (InstanceVariableArray)arg.Variables.GetVariable("LinTabY");
-            for (int i = 0; i < ((List<InstanceVariable>)arrayX.Variables).Count; i++)
+            for (int i = 0; i < arrayX.Variables.Count; i++)
             {
                 if (i == 0)
                 {
@@ -261,7 +261,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.TableActions
         {
             var arrayX = (InstanceVariableArray)arg.Variables.GetVariable("LinTabX");
             var arrayY = (InstanceVariableArray)arg.Variables.GetVariable("LinTabY");
-            for (int i = 0; i < ((List<InstanceVariable>)arrayX.Variables).Count - 1; i++)
+            for (int i = 0; i < arrayX.Variables.Count - 1; i++)
             {
                 if (i >= index)
                 {

@@ -593,7 +593,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
             // the illustration tracks the page setup.
             pictGen = PictureGenerator.GetPictureGenerator("PictureGeneratorProTracAdjPoint");
             pictGen.Initialize(context.DtmPath + "\\Bitmaps\\", viewSettings, devData, 0, dictionary, context);
-            pictureHeader.Image = (Image)pictGen.GetPicture(devData.GetVariable("ApplicationTypeSel").ValueStr);
+            pictureHeader.Image = pictGen.GetPicture(devData.GetVariable("ApplicationTypeSel").ValueStr);
         }
     }
 }

@@ -339,7 +339,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 			pictGen = PictureGenerator.GetPictureGenerator("PictureGeneratorProTracApplication");
 
 			pictGen.Initialize(arg.Context.DtmPath + @"\Bitmaps\", viewSettings, arg.Variables, 0, arg.Dictionary, arg.Context);
-			pictureAppl.Image = (Image)pictGen.GetPicture(sgAppl.CurrentValueId.ToString());
+			pictureAppl.Image = pictGen.GetPicture(sgAppl.CurrentValueId.ToString());
 		}		
         #endregion
     }

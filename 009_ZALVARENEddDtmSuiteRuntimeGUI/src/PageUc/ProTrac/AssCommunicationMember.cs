@@ -218,7 +218,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 				{
 					if (lvi.Checked)
 					{
-						string address = (string)lvi.Text as string;
+						string address = lvi.Text;
 						// The first column holds the address as written by fillList, so it always
 						// parses as 0 to 99.
 						masterCmd.SetBit(Int32.Parse(address), true);

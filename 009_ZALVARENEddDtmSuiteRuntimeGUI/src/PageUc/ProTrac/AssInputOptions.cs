@@ -622,7 +622,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 			// using bitmaps under the DTM's Bitmaps folder.
 			pictGen = PictureGenerator.GetPictureGenerator("PictureGeneratorProTracApplication");
 			pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", viewSettings, arg.Variables, 0, arg.Dictionary, arg.Context);
-			pictureAppl.Image = (Image)pictGen.GetPicture(arg.Variables.GetVariable("ApplicationTypeSel").ValueStr);
+			pictureAppl.Image = pictGen.GetPicture(arg.Variables.GetVariable("ApplicationTypeSel").ValueStr);
 		}
 	}
 }

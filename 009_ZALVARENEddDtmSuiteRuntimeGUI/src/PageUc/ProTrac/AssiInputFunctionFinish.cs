@@ -199,7 +199,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 		/// </summary>
 		private void showInfo()
 		{
-			pictGen = (PictureGenerator)PictureGenerator.GetPictureGenerator("PictureGeneratorProTracApplication");
+			pictGen = PictureGenerator.GetPictureGenerator("PictureGeneratorProTracApplication");
 			pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", this.viewSettings, arg.Variables, 0, arg.Dictionary, arg.Context);			
 			this.pictureAppl.Image = pictGen.GetPicture(arg.Variables.GetVariable("ApplicationTypeSel").ValueStr);				
 		}

@@ -141,7 +141,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 		/// </summary>
 		private void showInfo()
 		{
-			this.pictGen = (PictureGenerator)PictureGenerator.GetPictureGenerator("PictureGeneratorProTracApplication");
+			this.pictGen = PictureGenerator.GetPictureGenerator("PictureGeneratorProTracApplication");
 			this.pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", this.viewSettings, 
                 arg.Variables, 0, arg.Dictionary, arg.Context);			
 			this.pictureAppl.Image = this.pictGen.GetPicture(arg.Variables.GetVariable("ApplicationTypeSel").ValueStr);				

@@ -424,7 +424,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
                     // The product is computed in long so that sample time in ms times the record
                     // count cannot overflow int before the division by 1000. For example, 1000 ms
                     // × 86400 records / 1000 gives 86400 s, which is shown as "1d 0h 0min 0sec".
-                    int deltaSeconds = (int)((long)trendSamplerateSel * (long)trendConditionMaxCount / 1000);
+                    int deltaSeconds = (int)(trendSamplerateSel * (long)trendConditionMaxCount / 1000);
                     // A zero period, from a zero sample time or zero maximum, shows an empty text
                     // instead of "0d 0h 0min 0sec".
                     if (deltaSeconds != 0)

@@ -331,7 +331,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
                 if (this.func.IsCompatibleVersion("J", this.devData)
                     && this.devData.GetVariable("InpAutostandardizeDig").ValueInt == 0)
                 {
-                    this.sgTriggerSel.CurrentValueId = ((InstanceVariable)this.devData.GetVariable("InpAutostandardizeTrigger", "", 0, this.blockNo)).ValueInt;
+                    this.sgTriggerSel.CurrentValueId = this.devData.GetVariable("InpAutostandardizeTrigger", "", 0, this.blockNo).ValueInt;
                 }
                 else
                 {
@@ -461,19 +461,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
                     for (int i = 0; i < no - 1; i++)
                     {
                         InstanceVariable var, varDown;
-                        var = (InstanceVariable)this.devData.GetVariable("InpAutostandardizeAddr", "", 0, i);
-                        varDown = (InstanceVariable)this.devData.GetVariable("InpAutostandardizeAddr", "", 0, i + 1);
+                        var = this.devData.GetVariable("InpAutostandardizeAddr", "", 0, i);
+                        varDown = this.devData.GetVariable("InpAutostandardizeAddr", "", 0, i + 1);
                         var.ValueInt = varDown.ValueInt;
                         var.SetOfflineChanged();
 
-                        var = (InstanceVariable)this.devData.GetVariable(func.GetInpAutostandardizeValName(this.devData), "", 0, i);
-                        varDown = (InstanceVariable)this.devData.GetVariable(func.GetInpAutostandardizeValName(this.devData), "", 0, i + 1);
+                        var = this.devData.GetVariable(func.GetInpAutostandardizeValName(this.devData), "", 0, i);
+                        varDown = this.devData.GetVariable(func.GetInpAutostandardizeValName(this.devData), "", 0, i + 1);
                         var.ValueStr = varDown.ValueStr;
                         var.SetOfflineChanged();
                     }
                     // The last slot is cleared after the loop, since its entry has moved down
                     // by one.
-                    InstanceVariable varLast = (InstanceVariable)this.devData.GetVariable("InpAutostandardizeAddr", "", 0, Math.Max(no - 1, 0));
+                    InstanceVariable varLast = this.devData.GetVariable("InpAutostandardizeAddr", "", 0, Math.Max(no - 1, 0));
                     varLast.ValueInt = 0;
                     varLast.SetOfflineChanged();
                     this.devData.GetVariable("OptAutostandardize").ValueInt = no - 1;
@@ -493,17 +493,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
                     for (int i = no; i > 0; i--)
                     {
                         InstanceVariable var, varDown;
-                        var = (InstanceVariable)this.devData.GetVariable("InpAutostandardizeAddr", "", 0, i);
-                        varDown = (InstanceVariable)this.devData.GetVariable("InpAutostandardizeAddr", "", 0, i - 1);
+                        var = this.devData.GetVariable("InpAutostandardizeAddr", "", 0, i);
+                        varDown = this.devData.GetVariable("InpAutostandardizeAddr", "", 0, i - 1);
                         var.ValueInt = varDown.ValueInt;
                         var.SetOfflineChanged();
 
-                        var = (InstanceVariable)this.devData.GetVariable(func.GetInpAutostandardizeValName(this.devData), "", 0, i);
-                        varDown = (InstanceVariable)this.devData.GetVariable(func.GetInpAutostandardizeValName(this.devData), "", 0, i - 1);
+                        var = this.devData.GetVariable(func.GetInpAutostandardizeValName(this.devData), "", 0, i);
+                        varDown = this.devData.GetVariable(func.GetInpAutostandardizeValName(this.devData), "", 0, i - 1);
                         var.ValueStr = varDown.ValueStr;
                         var.SetOfflineChanged();
                     }
-                    InstanceVariable varLast = (InstanceVariable)this.devData.GetVariable("InpAutostandardizeAddr", "", 0, 0);
+                    InstanceVariable varLast = this.devData.GetVariable("InpAutostandardizeAddr", "", 0, 0);
                     varLast.ValueInt = 0;
                     varLast.SetOfflineChanged();
                     this.devData.GetVariable("OptAutostandardize").ValueInt = no + 1;
@@ -549,8 +549,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
             if (this.func.IsCompatibleVersion("J", this.devData)
                  && this.devData.GetVariable("InpAutostandardizeDig").ValueInt == 0)
             {
-                ((InstanceVariable)this.devData.GetVariable("InpAutostandardizeTrigger", "", 0, this.blockNo)).ValueInt = this.sgTriggerSel.CurrentValueId;
-                ((InstanceVariable)this.devData.GetVariable("InpAutostandardizeTrigger", "", 0, this.blockNo)).SetOfflineChanged();
+                this.devData.GetVariable("InpAutostandardizeTrigger", "", 0, this.blockNo).ValueInt = this.sgTriggerSel.CurrentValueId;
+                this.devData.GetVariable("InpAutostandardizeTrigger", "", 0, this.blockNo).SetOfflineChanged();
                 // The per-block element and its parent array are both flagged as changed.
                 this.devData.GetVariable("InpAutostandardizeTrigger").SetOfflineChanged();
             }

@@ -222,7 +222,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 			if (sgInputSel.CurrentValueId == 1) {
 				childInfo.Visible = false;
 				cmdModify.Visible = false;
-				int count = (int)devData.GetVariable("OptXRay").ValueInt;
+				int count = devData.GetVariable("OptXRay").ValueInt;
 				// Moves each address one slot down. With count 3: addr[0]=addr[1],
 				// addr[1]=addr[2]. Afterwards the last slot is set to 0 and OptXRay becomes 2.
 				for (int j = 0; j < count - 1; j++)
@@ -241,7 +241,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 			{
 				childInfo.Visible = !assistantMode;
 				cmdModify.Visible = !assistantMode;
-				int count = (int)devData.GetVariable("OptXRay").ValueInt;
+				int count = devData.GetVariable("OptXRay").ValueInt;
 				// Copies from the top downwards so no slot is overwritten before it is read. With
 				// count 2: addr[2]=addr[1], addr[1]=addr[0], then addr[0]=0 and OptXRay becomes 3.
 				// Slot index count must therefore exist.

@@ -222,14 +222,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 				date[0] = (byte)(dateTime.Year-2000);
 				date[1] = (byte)dateTime.Month;
 				date[2] = (byte)dateTime.Day;
-				date[3] = (byte)0;
-				date[4] = (byte)0;
-				date[5] = (byte)0;
+				date[3] = 0;
+				date[4] = 0;
+				date[5] = 0;
 				devData.GetVariable("DecayCompensationDate").ValueStr = ByteArray.BytesToHex(date);
 				devData.GetVariable("DecayCompensationDate").SetOfflineChanged();
 			}
 			// Bytes with an invalid month, day or time were replaced above, so this constructor does not throw.
-			dateTime = new System.DateTime(2000+date[0], (int)date[1], (int)date[2], (int)date[3], (int)date[4], (int)date[5]);
+			dateTime = new System.DateTime(2000+date[0], date[1], date[2], date[3], date[4], date[5]);
 			if(dateTime>dtpDate.MaxDate) dtpDate.MaxDate = dateTime;
 			dtpDate.Value = dateTime;
 		}
@@ -292,9 +292,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 			date[0] = (byte)(dateTime.Year-2000);
 			date[1] = (byte)dateTime.Month;
 			date[2] = (byte)dateTime.Day;
-			date[3] = (byte)0;
-			date[4] = (byte)0;
-			date[5] = (byte)0;
+			date[3] = 0;
+			date[4] = 0;
+			date[5] = 0;
 			// The hex is only written and the parameter only flagged when it differs, so picking
 			// the same day again does not mark the page as changed.
 			if(devData.GetVariable("DecayCompensationDate").ValueStr != ByteArray.BytesToHex(date))

@@ -306,7 +306,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
     {
       if (messageData.JobType == CommJob.JobTypes.vaporCalculate.ToString())
       {
-        CommServiceResult result = messageData as CommServiceResult;
+        CommServiceResult result = messageData;
 
         if (result != null)
         {

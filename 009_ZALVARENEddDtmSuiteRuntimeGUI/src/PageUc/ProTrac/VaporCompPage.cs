@@ -397,7 +397,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
         {
             if (messageData.JobType == CommJob.JobTypes.dataCollect.ToString())
             {
-                CommServiceResult referenceResult = messageData as CommServiceResult;
+                CommServiceResult referenceResult = messageData;
 
                 if (referenceResult != null)
                 {
@@ -442,7 +442,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
             }
             else if (messageData.JobType == CommJob.JobTypes.vaporCalculate.ToString())
             {
-                CommServiceResult referenceResult = messageData as CommServiceResult;
+                CommServiceResult referenceResult = messageData;
 
                 if (referenceResult != null)
                 {

@@ -99,7 +99,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
       {
          if (messageData.JobType == CommJob.JobTypes.dataCollect.ToString())
          {
-            switch (messageData as CommServiceResult)
+            switch (messageData)
             {
                case null:
                   break;

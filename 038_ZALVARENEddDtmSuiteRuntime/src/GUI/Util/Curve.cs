@@ -423,8 +423,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
 			switch (frametype)
 			{
-				case (int)1:	//class_1_FT
-				case (int)18:	//voltage
+				case 1:	//class_1_FT
+				case 18:	//voltage
 					if (bDrawVolt)
 					{
 						mypen = new Pen(Color.Green);
@@ -440,39 +440,39 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 					break;
 
 
-				case (int)3:	//class_3_FT
-				case (int)22:	//speed
+				case 3:	//class_3_FT
+				case 22:	//speed
 					mypen = new Pen(Color.Black);
 					if (HoldCurve)
 						mypen = new Pen(Color.Gray);
 					break;
 
-				case (int)0:	//class_0_FT
-				case (int)17:	//reference_echo
+				case 0:	//class_0_FT
+				case 17:	//reference_echo
 					mypen = new Pen(Color.Red);
 					if (HoldCurve)
 						mypen = new Pen(Color.Orange);
 					break;
 
-				case (int)2:	//class_2_FT
-				case (int)19:	//flex_level
-				case (int)21:	//void_level(blue pen)
+				case 2:	//class_2_FT
+				case 19:	//flex_level
+				case 21:	//void_level(blue pen)
 					mypen = new Pen(Color.Blue);
 					if (HoldCurve)
 						mypen = new Pen(Color.DodgerBlue);
 					break;
 
-				case (int)16:	//interferance_echo
+				case 16:	//interferance_echo
 					mypen = new Pen(Color.Green);
 					if (HoldCurve)
 						mypen = new Pen(Color.DarkSeaGreen);
 					break;
 					
-				case (int)20: //pressure
+				case 20: //pressure
 					mypen = new Pen(Color.Coral);
 					break;
 
-				case (int)23: //temperature
+				case 23: //temperature
 					mypen = new Pen(Color.Goldenrod);
 					break;
 
@@ -618,7 +618,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 			}
 			//Momentane Werte für X1 und X2
 			zweitesElement = erstesElement + 1;
-			ypos = (double)aktarrayInt[erstesElement] + ((double)(aktarrayInt[zweitesElement] - aktarrayInt[erstesElement]) * (xVal - (erstesElement * divis)) / ((zweitesElement * divis) - (erstesElement * divis)));
+			ypos = aktarrayInt[erstesElement] + ((aktarrayInt[zweitesElement] - aktarrayInt[erstesElement]) * (xVal - (erstesElement * divis)) / ((zweitesElement * divis) - (erstesElement * divis)));
 			return true;
 
 		}
@@ -643,7 +643,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 			}
 			//Momentane Werte für X1 und X2
 			second = first + 1;
-			ypos = (double)aktarray[first] + (aktarray[second] - aktarray[first]) * (xVal - (first * divis)) / ((second * divis) - (first * divis));
+			ypos = aktarray[first] + (aktarray[second] - aktarray[first]) * (xVal - (first * divis)) / ((second * divis) - (first * divis));
 			return true;
 		}
 

@@ -598,7 +598,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 			{
 				AdditionalInformationEchoCurveP3 addInfo = (AdditionalInformationEchoCurveP3) o;
 
-				distanz = (double) addInfo.Distance;
+				distanz = addInfo.Distance;
 				// Status 2 maps to 1 (no valid distance, marker hidden). Every other status maps
 				// to 0, and the marker is drawn.
 				dist_Status = addInfo.DistanceStatus == 2 ? 1 : 0;
@@ -885,8 +885,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 						// Converts adjustment values to pixel offsets within the graph area.
 						// Example: a value of 5 on a 0..20 range with a width of 400 gives 100. If
 						// Xend equals Xstart, the result is infinite.
-						double abgleichMin = (dMin_Abgleich - actualRange.Xstart) * (double) (graphArea.Width) / (actualRange.Xend - actualRange.Xstart);
-						double abgleichMax = (dMax_Abgleich - actualRange.Xstart) * (double) (graphArea.Width) / (actualRange.Xend - actualRange.Xstart);
+						double abgleichMin = (dMin_Abgleich - actualRange.Xstart) * graphArea.Width / (actualRange.Xend - actualRange.Xstart);
+						double abgleichMax = (dMax_Abgleich - actualRange.Xstart) * graphArea.Width / (actualRange.Xend - actualRange.Xstart);
 						// If both offsets are essentially zero, no adjustment data is assumed and
 						// nothing is drawn.
 						if (Math.Abs (abgleichMin) > 0.0001 || Math.Abs (abgleichMax) > 0.0001)

@@ -227,7 +227,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
         {
             if (messageType == "ServiceCallback")
             {
-                CommServiceResult jobInfo = messageData as CommServiceResult;
+                CommServiceResult jobInfo = messageData;
                 if (jobInfo != null)
                 {
                     // Only authentication-panel results are handled here; every other job type

@@ -752,7 +752,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 								// dev_b_sId_17. Without a dictionary the text is empty.
 								if (es == null) text = dictionary != null ? dictionary.Text("dev_b_sId_16") : ""; else text = dictionary != null ? dictionary.Text("dev_b_sId_17") : "";
 
-								SizeF size = gBitmap.MeasureString(text, new Font("Arial", (float)iSize),
+								SizeF size = gBitmap.MeasureString(text, new Font("Arial", iSize),
                                     new SizeF (imgBitmap.Width, imgBitmap.Height), format, out iPointsFitted, out iLinesFilled);
 								// Starts at 25 pt and steps down by 5 until the text fits the
 								// bitmap with all characters placed, stopping at 5 pt. If even 5
@@ -760,10 +760,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 								while ((size.Width >= imgBitmap.Width || size.Height >= imgBitmap.Height || iPointsFitted < text.Length) && iSize > 5)
 								{
 									iSize -= 5;
-									size = gBitmap.MeasureString(text, new Font("Arial", (float)iSize),
+									size = gBitmap.MeasureString(text, new Font("Arial", iSize),
                                         new SizeF (imgBitmap.Width, imgBitmap.Height), format, out iPointsFitted, out iLinesFilled);
 								}
-								gBitmap.DrawString(text, new Font("Arial", (float)iSize), Brushes.LightGray, new
+								gBitmap.DrawString(text, new Font("Arial", iSize), Brushes.LightGray, new
 									Rectangle(0, 0, imgBitmap.Width, imgBitmap.Height), format);
 							}
 								
@@ -871,7 +871,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 							{
 								// The second Y axis re-zooms ecv to 0..MaxDb. ecv keeps that zoom
 								// until the next paint.
-								ecv.Zoom((float)fStartXShow, (float)fEndXShow, 0, ecv.SensorInfo.MaxDb);
+								ecv.Zoom(fStartXShow, fEndXShow, 0, ecv.SensorInfo.MaxDb);
 								if (imgY2 != null) imgY2.Dispose();
 								imgY2 = ecv.GetBitmap(new Size(panelY.Width, panelY.Height), new Rectangle(0, 5, panelY.Width,
 									panelBitmap.Height), ref epi, 64, 1, 1);

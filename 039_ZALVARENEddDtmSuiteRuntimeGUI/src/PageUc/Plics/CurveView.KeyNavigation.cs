@@ -171,7 +171,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                     p.AutoScrollMinSize = p.Size;
                     // The extra 20 pixels of width leave room next to the content once scrolling
                     // is enabled.
-                    p.Width += (int)(20);
+                    p.Width += 20;
                     p.Height = ClientRectangle.Height;
                     p.AutoScroll = true;
                 }

@@ -108,7 +108,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 			barCol = Color.Yellow;
 			textCol = Color.Black;
 
-            fnt = new Font("Microsoft Sans Serif", 8.25F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+            fnt = new Font("Microsoft Sans Serif", 8.25F, FontStyle.Regular, GraphicsUnit.Point, 0);
 			tbShotNr.ForeColor = textCol;
             tbShotNr.Font = fnt;
 			
@@ -503,8 +503,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 					// This recentres on the clicked point before zooming, so the point ends up in
 					// the middle. Y uses Start-End because pixel Y grows downwards. The integer
 					// division of the width by 2 is done before converting to float.
-					float fDeltaX = (float)(pStart.X - panelBitmap.ClientSize.Width / 2) / (float)panelBitmap.ClientSize.Width * (fEndXShow - fStartXShow);
-					float fDeltaY = (float)(pStart.Y - panelBitmap.ClientSize.Height / 2) / (float)panelBitmap.ClientSize.Height * (fStartYShow - fEndYShow);
+					float fDeltaX = (pStart.X - panelBitmap.ClientSize.Width / 2) / (float)panelBitmap.ClientSize.Width * (fEndXShow - fStartXShow);
+					float fDeltaY = (pStart.Y - panelBitmap.ClientSize.Height / 2) / (float)panelBitmap.ClientSize.Height * (fStartYShow - fEndYShow);
 
 					fStartXShow += fDeltaX;
 					fEndXShow += fDeltaX;
@@ -520,8 +520,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 					timerShowContextMenu.Stop();
 					bContextmenu = false;
 
-					float fDeltaX = (float)(pStart.X - panelBitmap.ClientSize.Width / 2) / (float)panelBitmap.ClientSize.Width * (fEndXShow - fStartXShow);
-					float fDeltaY = (float)(pStart.Y - panelBitmap.ClientSize.Height / 2) / (float)panelBitmap.ClientSize.Height * (fStartYShow - fEndYShow);
+					float fDeltaX = (pStart.X - panelBitmap.ClientSize.Width / 2) / (float)panelBitmap.ClientSize.Width * (fEndXShow - fStartXShow);
+					float fDeltaY = (pStart.Y - panelBitmap.ClientSize.Height / 2) / (float)panelBitmap.ClientSize.Height * (fStartYShow - fEndYShow);
 
 					fStartXShow += fDeltaX;
 					fEndXShow += fDeltaX;
@@ -547,8 +547,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 					// under the cursor fixed. Example: 30 units wide, cursor 150 px right of
 					// centre on 300 px: shift 7.5, zoom in by 25% each side, and the cursor value
 					// stays put.
-					float fDeltaX = (float)(e.X - panelBitmap.Left - panelBitmap.ClientSize.Width / 2) / (float)panelBitmap.ClientSize.Width * (fEndXShow - fStartXShow) / 2f;
-					float fDeltaY = (float)(e.Y - panelBitmap.Top - panelBitmap.ClientSize.Height / 2) / (float)panelBitmap.ClientSize.Height * (fStartYShow - fEndYShow) / 2f;
+					float fDeltaX = (e.X - panelBitmap.Left - panelBitmap.ClientSize.Width / 2) / (float)panelBitmap.ClientSize.Width * (fEndXShow - fStartXShow) / 2f;
+					float fDeltaY = (e.Y - panelBitmap.Top - panelBitmap.ClientSize.Height / 2) / (float)panelBitmap.ClientSize.Height * (fStartYShow - fEndYShow) / 2f;
 
 					fStartXShow += fDeltaX;
 					fEndXShow += fDeltaX;
@@ -561,8 +561,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 				{
 					// Zooming out doubles the width around the centre, so shifting the opposite
 					// way by the full offset keeps the cursor point fixed.
-					float fDeltaX = (float)(e.X - panelBitmap.Left - panelBitmap.ClientSize.Width / 2) / (float)panelBitmap.ClientSize.Width * (fEndXShow - fStartXShow);
-					float fDeltaY = (float)(e.Y - panelBitmap.Top - panelBitmap.ClientSize.Height / 2) / (float)panelBitmap.ClientSize.Height * (fStartYShow - fEndYShow);
+					float fDeltaX = (e.X - panelBitmap.Left - panelBitmap.ClientSize.Width / 2) / (float)panelBitmap.ClientSize.Width * (fEndXShow - fStartXShow);
+					float fDeltaY = (e.Y - panelBitmap.Top - panelBitmap.ClientSize.Height / 2) / (float)panelBitmap.ClientSize.Height * (fStartYShow - fEndYShow);
 
 					fStartXShow -= fDeltaX;
 					fEndXShow -= fDeltaX;

@@ -300,8 +300,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                         }
 
                         AdditionalInformationEchoCurveP3Flex adInfoFlex = (AdditionalInformationEchoCurveP3Flex)es.GetItemData((int)EchoShot.EchoShotItems.AdditionalInformationEchoCurveFlexP3);
-                        float adjFokusSepStart = (float)0;
-                        float adjFokusSepEnd = (float)0;
+                        float adjFokusSepStart = 0;
+                        float adjFokusSepEnd = 0;
                         if (null != adInfoFlex)
                         {
                             adjFokusStart = (float)adInfoFlex.FokussierbereichAnfang;

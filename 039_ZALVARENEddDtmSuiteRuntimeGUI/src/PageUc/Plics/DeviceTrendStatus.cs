@@ -401,7 +401,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                     if ((!changeWaitFlag) && base.Visible)
                         changeWaitFlag = true;
                     if (trendConditionMaxCount > 0)
-                        usage = (int)Math.Ceiling((double)mwco / (double)trendConditionMaxCount * 100.0);
+                        usage = (int)Math.Ceiling((double)mwco / trendConditionMaxCount * 100.0);
                     // The result is clamped to 0..100 because progressBar.Maximum is 100 and Value
                     // throws outside Minimum..Maximum.
                     if (usage > 100)

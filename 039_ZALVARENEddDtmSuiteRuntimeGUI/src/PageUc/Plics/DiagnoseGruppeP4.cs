@@ -935,7 +935,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             {
                 ElementPropertyMethod method = (ElementPropertyMethod)attr;
 
-                object retMethod = ((ElementProperty)method).GetValue(context, DevData, dictionary, "", blockNo, paramList);
+                object retMethod = method.GetValue(context, DevData, dictionary, "", blockNo, paramList);
 
                 if (retMethod == null)
                 {

@@ -367,13 +367,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             InstanceVariable varB = devData.GetVariable(varname + "_Blue");
             // Only channels whose stored value differs from the picked colour are written.
             if (varR.ValueInt != c.R)
-                varR.SetOfflineValue((int)c.R);
+                varR.SetOfflineValue(c.R);
 
             if (varG.ValueInt != c.G)
-                varG.SetOfflineValue((int)c.G);
+                varG.SetOfflineValue(c.G);
 
             if (varB.ValueInt != c.B)
-                varB.SetOfflineValue((int)c.B);
+                varB.SetOfflineValue(c.B);
 
             UpdateColorBox();
 

@@ -474,7 +474,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                 pictGen.MeasuringRangeMin = arg.Variables.GetVariable("SensorSystemMeasuringRange_LowerValue").ValueDbl;
                 pictGen.MeasuringRangeMax = arg.Variables.GetVariable("SensorSystemMeasuringRange_UpperValue").ValueDbl;
                 ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitList unitList = new ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitList(arg.Context.TypeData.UnitTableSelection);
-                pictGen.PhysicalValueUnit = unitList.Unit((int)arg.Variables.GetVariable("DeviceUnits_PhysicalValueUnit").ValueInt);
+                pictGen.PhysicalValueUnit = unitList.Unit(arg.Variables.GetVariable("DeviceUnits_PhysicalValueUnit").ValueInt);
                 pictGen.Threshold1 = arg.Variables.GetVariable("ColourSelectionCurrentOutputRange1_UpperValue").ValueDbl;
                 pictGen.Threshold2 = arg.Variables.GetVariable("ColourSelectionCurrentOutputRange2_UpperValue").ValueDbl;
                 pictGen.Threshold3 = arg.Variables.GetVariable("ColourSelectionCurrentOutputRange3_UpperValue").ValueDbl;

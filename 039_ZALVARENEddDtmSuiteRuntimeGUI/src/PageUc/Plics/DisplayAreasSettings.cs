@@ -482,7 +482,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
 				pictGen.RangesOutlineColor = Color.Black;
 
-				pictureHeader.Image = (Image)pictGen.GetPicture("");
+				pictureHeader.Image = pictGen.GetPicture("");
 			}
 		}
 
@@ -510,9 +510,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
 			// Only channels that differ from the device value are written, so unchanged channels
 			// are not written again.
-			if (r.ValueInt != color.R) r.SetOfflineValue((int)color.R);
-			if (g.ValueInt != color.G) g.SetOfflineValue((int)color.G);
-			if (b.ValueInt != color.B) b.SetOfflineValue((int)color.B);
+			if (r.ValueInt != color.R) r.SetOfflineValue(color.R);
+			if (g.ValueInt != color.G) g.SetOfflineValue(color.G);
+			if (b.ValueInt != color.B) b.SetOfflineValue(color.B);
 
 
 			UpdateColorBox(id);

@@ -27,7 +27,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
         protected override bool AddInitialisation()
         {
-            UserControl view = context.Plattform == "P3" ? (UserControl)new CurveViewP3() : new CurveView();
+            UserControl view = context.Plattform == "P3" ? new CurveViewP3() : new CurveView();
             curve = (ICurveViewBase)view;
             view.Dock = DockStyle.Fill;
             Controls.Add(view);

@@ -179,7 +179,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 									if ((alstatus[m][iCurveNr] & ~0x1000) > 0)
 									{
 										iErrorCode = alstatus[m][iCurveNr];
-										dErrorvalue = (double)trendData.GetYVal(n + m)[iCurveNr];
+										dErrorvalue = trendData.GetYVal(n + m)[iCurveNr];
 									}
 								}
 								if (bSpgError && (bOut || iErrorCode != 0))
@@ -292,7 +292,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 			int iMinYvalue = Int32.MaxValue;
 			int iMaxYvalue = Int32.MinValue;
 
-			int prevXValue = (int)(-1);
+			int prevXValue = -1;
 			int lastYValue = 0;
 			int prevStatus = 0;
 			bool newLine = false; // we need a new line;

@@ -86,7 +86,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 			// are never drawn.
 			if (InvokeRequired)
 			{
-				Invoke((Action)(() => CallbackMessageVoid(messageType, messageData)));
+				Invoke(() => CallbackMessageVoid(messageType, messageData));
 				return;
 			}
 			if (messageType == "ContextChanged")
@@ -174,7 +174,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 			IFdtActiveX frame = context?.SpecificFunctionContext?.FdtContainer as IFdtActiveX;
 			Form form = FindForm();
 			if ((frame == null || !frame.CloseActiveXControlRequest(fdtInvokeId)) && form != null)
-				form.BeginInvoke((Action)form.Close);
+				form.BeginInvoke(form.Close);
 		}
 	}
 }

@@ -592,7 +592,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                     // with 286 px and 37 %, 286 * 37 / 100 = 105.82, so 105 px.
                     Rectangle rect = new Rectangle(sbdevent.Bounds.Location.X, 
                                                     sbdevent.Bounds.Location.Y, 
-                                                   (int)((double)sbdevent.Bounds.Size.Width * (double)progress / 100.0), 
+                                                   (int)(sbdevent.Bounds.Size.Width * (double)progress / 100.0), 
                                                     sbdevent.Bounds.Size.Height);
                    
                     Brush b2 = new SolidBrush(barCol);

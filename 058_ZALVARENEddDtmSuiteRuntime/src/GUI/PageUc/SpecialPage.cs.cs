@@ -177,7 +177,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
          // Rem 3 - help for docuemnts not foreseen.
 
          // if <HelpLink> property is set, we take it, else this is determined by page name.
-         EddDtmSuite.Runtime.DeviceDescription.ElementProperty help = (EddDtmSuite.Runtime.DeviceDescription.ElementProperty)Pg.PropertyList.GetItemByName("HelpLink");
+         EddDtmSuite.Runtime.DeviceDescription.ElementProperty help = Pg.PropertyList.GetItemByName("HelpLink");
 
          if (help != null)
          {
@@ -360,7 +360,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
          // Rem 3 - help for docuemnts not foreseen.
 
          // <HelpLink>property is set, we take it, else this is determined by page name.
-         EddDtmSuite.Runtime.DeviceDescription.ElementProperty help = (EddDtmSuite.Runtime.DeviceDescription.ElementProperty)pg.PropertyList.GetItemByName("HelpLink");
+         EddDtmSuite.Runtime.DeviceDescription.ElementProperty help = pg.PropertyList.GetItemByName("HelpLink");
          if (help != null)
          {
             // The HelpLink value is re-evaluated here because it may depend on the language text.

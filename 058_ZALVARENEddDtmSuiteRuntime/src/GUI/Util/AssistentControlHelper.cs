@@ -259,7 +259,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             }
             else if (attr.GetType() == typeof(ElementPropertyConst))
             {
-                return attr.GetValue((DtmContext)null, (InstanceVariables)null, (TextProvider)null, "", 0, (Parameters)null);
+                return attr.GetValue(null, null, null, "", 0, null);
             }
             return null;
         }

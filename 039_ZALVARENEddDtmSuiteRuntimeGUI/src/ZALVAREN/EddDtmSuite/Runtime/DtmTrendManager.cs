@@ -1088,18 +1088,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 															// Units are filled only into columns that have none
 															// yet, so a value change later cannot overwrite a
 															// known unit here.
-															if ((tdd as TrendData).alValueUnits[iIndex].ToString() == "")
+															if (tdd.alValueUnits[iIndex].ToString() == "")
 															{
 																if (iUnitCode != 0)
-																	(tdd as TrendData).alValueUnits[iIndex] = iUnitCode.ToString();
+																	tdd.alValueUnits[iIndex] = iUnitCode.ToString();
 																else
-																	(tdd as TrendData).alValueUnits[iIndex] = dynValue.GetAttribute("unitStr");
+																	tdd.alValueUnits[iIndex] = dynValue.GetAttribute("unitStr");
 																tdd.ColEntry.alVisibleUnit[iIndex] = iUnitCode.ToString();
 																tdd.ColEntry.alStorageUnit[iIndex] = iUnitCode.ToString();
 																tdd.ColEntry.alUnitString[iIndex] = dynValue.GetAttribute("unitStr");
 																string sFormatInfo = dynValue.GetAttribute("formatInfo");
 																tdd.ColEntry.alFormatDzp[iIndex] = sFormatInfo;
-																(tdd as TrendData).alFormat[iIndex] = DtmMethodsBase.IntParse(sFormatInfo);
+																tdd.alFormat[iIndex] = DtmMethodsBase.IntParse(sFormatInfo);
 															}
 														}
 														#endregion
@@ -1138,9 +1138,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								{
 									// Time stamps are cut to whole seconds.
 									resolute = resolute.AddMilliseconds(-resolute.Millisecond);
-									(tdd as DtmTrendData).AddData(resolute, (double[])valueList.ToArray(typeof(double)),
+									tdd.AddData(resolute, (double[])valueList.ToArray(typeof(double)),
 										(int[])statusList.ToArray(typeof(int)));
-									(tdd as DtmTrendData).addLastValueToMinMaxValue();
+									tdd.addLastValueToMinMaxValue();
 									// The first row makes the file unsaved, so later prompts ask
 									// to save it.
 									if (this.bEmptyFile)
@@ -1269,7 +1269,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 														sTextIdTrend = "dev_b_sId_120105_151012";
 													}
 												}
-												string sTextId = (string)(tdd as TrendData).alValueName[iIndex];
+												string sTextId = (string)tdd.alValueName[iIndex];
 												// A changed text id for a column means the column
 												// was reassigned, so a new recording is started.
 												if (sTextId != sTextIdTrend)
@@ -1359,9 +1359,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 													// is stored.
 													string sOldUnit = unitList.Unit(iUnitCode);
 													if (sUnitStr == sOldUnit)
-														(tdd as TrendData).alValueUnits[iIndex] = iUnitCode.ToString();
+														tdd.alValueUnits[iIndex] = iUnitCode.ToString();
 													else
-														(tdd as TrendData).alValueUnits[iIndex] = sUnitStr;
+														tdd.alValueUnits[iIndex] = sUnitStr;
 													tdd.ColEntry.alUnitString[iIndex] = sUnitStr;
 													string sFormatInfo = dynValue.GetAttribute("formatInfo");
 													if (sFormatInfo == "")
@@ -1376,7 +1376,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 															sFormatInfo = "0";
 													}
 													tdd.ColEntry.alFormatDzp[iIndex] = sFormatInfo;
-													(tdd as TrendData).alFormat[iIndex] = DtmMethodsBase.IntParse(sFormatInfo);
+													tdd.alFormat[iIndex] = DtmMethodsBase.IntParse(sFormatInfo);
 												}
 												#endregion
 											}
@@ -1412,19 +1412,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 										|| lastServiceRecordState != context.ConnectionState)
 								{
 									// With recording off the list is empty and no row is added.
-									if (valueList.Count == (tdd as TrendData).alValueName.Count)
+									if (valueList.Count == tdd.alValueName.Count)
 									{
 										resolute = resolute.AddMilliseconds(-resolute.Millisecond);
 										try
 										{
-											(tdd as DtmTrendData).AddData(resolute, (double[])valueList.ToArray(typeof(double)),
+											tdd.AddData(resolute, (double[])valueList.ToArray(typeof(double)),
 												(int[])statusList.ToArray(typeof(int)), sDeviceStateValue, sNamurStateValue, sDetailedStateValue);
 										}
 										catch (Exception ex)
 										{
 											string sError = ex.Message;
 										}
-										(tdd as DtmTrendData).addLastValueToMinMaxValue();
+										tdd.addLastValueToMinMaxValue();
 										if (this.bEmptyFile)
 											this.bFileSaved = false;
 										this.bEmptyFile = false;
@@ -1518,14 +1518,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 													}
 													tdd.ColEntry.alVisibleUnit[iIndex] = iUnitCode.ToString();
 													if (iUnitCode != 0)
-														(tdd as TrendData).alValueUnits[iIndex] = iUnitCode.ToString();
+														tdd.alValueUnits[iIndex] = iUnitCode.ToString();
 													else
-														(tdd as TrendData).alValueUnits[iIndex] = dynValue.GetAttribute("unitStr");
+														tdd.alValueUnits[iIndex] = dynValue.GetAttribute("unitStr");
 													tdd.ColEntry.alStorageUnit[iIndex] = iUnitCode.ToString();
 													tdd.ColEntry.alUnitString[iIndex] = dynValue.GetAttribute("unitStr");
 													string sFormatInfo = dynValue.GetAttribute("formatInfo");
 													tdd.ColEntry.alFormatDzp[iIndex] = sFormatInfo;
-													(tdd as TrendData).alFormat[iIndex] = DtmMethodsBase.IntParse(sFormatInfo);
+													tdd.alFormat[iIndex] = DtmMethodsBase.IntParse(sFormatInfo);
 												}
 												#endregion
 											}
@@ -1549,11 +1549,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 										return;	// mwListOld not correct!
 									}
 								}
-								else if (valueList.Count == (tdd as TrendData).alValueName.Count)
+								else if (valueList.Count == tdd.alValueName.Count)
 								{
 									resolute = resolute.AddMilliseconds(-resolute.Millisecond);
-									(tdd as DtmTrendData).AddData(resolute, (double[])valueList.ToArray(typeof(double)), stateWord);
-									(tdd as DtmTrendData).addLastValueToMinMaxValue();
+									tdd.AddData(resolute, (double[])valueList.ToArray(typeof(double)), stateWord);
+									tdd.addLastValueToMinMaxValue();
 									if (this.bEmptyFile)
 										this.bFileSaved = false;
 									this.bEmptyFile = false;
@@ -1641,7 +1641,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 										}
 										// Text ids are compared case-insensitively here, unlike in
 										// the recording branch.
-										if (string.Compare((tdd as TrendData).alValueName[iIndex].ToString(), sTextId, true) != 0)
+										if (string.Compare(tdd.alValueName[iIndex].ToString(), sTextId, true) != 0)
 										{
 											NewFile(true);
 											return;
@@ -1660,13 +1660,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 											tdd.ColEntry.alStorageUnit[iIndex] = iUnitCode.ToString();
 											string sOldUnit = unitList.Unit(iUnitCode);
 											if (sUnitStr == sOldUnit)
-												(tdd as TrendData).alValueUnits[iIndex] = iUnitCode.ToString();
+												tdd.alValueUnits[iIndex] = iUnitCode.ToString();
 											else
-												(tdd as TrendData).alValueUnits[iIndex] = sUnitStr;
+												tdd.alValueUnits[iIndex] = sUnitStr;
 											tdd.ColEntry.alUnitString[iIndex] = sUnitStr;
 											string sFormatInfo = dynValue.GetAttribute("formatInfo");
 											tdd.ColEntry.alFormatDzp[iIndex] = sFormatInfo;
-											(tdd as TrendData).alFormat[iIndex] = DtmMethodsBase.IntParse(sFormatInfo);
+											tdd.alFormat[iIndex] = DtmMethodsBase.IntParse(sFormatInfo);
 											unitChanged = true;
 										}
 										#endregion

@@ -298,7 +298,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             Close();
             EchoFileBase file = Path.GetExtension(sFilename) == EchoFileBase.EchoCurveExt
-                ? (EchoFileBase)new EchoFileV1() : new EchoFileV2();
+                ? new EchoFileV1() : new EchoFileV2();
             file.Dictionary = dictionary;
             file.Filepath = Path.GetDirectoryName(sFilename);
             file.Filename = Path.GetFileNameWithoutExtension(sFilename);

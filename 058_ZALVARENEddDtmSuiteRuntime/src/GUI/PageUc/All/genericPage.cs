@@ -356,7 +356,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
             if (!ignoreChangeEvents)
             {
 
-                PageElement editField = page.getFieldById(((Control)edfSender).Tag.ToString(), edfSender.BlockNo);
+                PageElement editField = page.getFieldById(edfSender.Tag.ToString(), edfSender.BlockNo);
                 if (editField == null) return;
 
                 Parameter param = paramList.Items.GetItemByName(editField.ID);
@@ -730,7 +730,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                         property = editField.PropertyList.GetItemByName("Label") as ElementPropertyMethod;
                         if (property != null)
                         {
-                            label = (string)((ElementProperty)property).GetValue(context, devData, dictionary, "", blockNo, paramList);
+                            label = (string)property.GetValue(context, devData, dictionary, "", blockNo, paramList);
                         }
 
                     }
@@ -738,7 +738,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                     property = editField.PropertyList.GetItemByName("Label") as ElementPropertyMethod;
                     if (property != null)
                     {
-                        label = (string)((ElementProperty)property).GetValue(context, devData, dictionary, "", nodeBlockNo, paramList);
+                        label = (string)property.GetValue(context, devData, dictionary, "", nodeBlockNo, paramList);
                     }
 
                     // modify label by extension postfix, this way preventing a UC modification
@@ -1259,7 +1259,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
             {
                 if (editFields[i] != null) // maybe element was not read
                 {
-                    if ((editField = page.getFieldById(((Control)editFields[i]).Tag.ToString(), editFields[i].BlockNo)) != null)
+                    if ((editField = page.getFieldById(editFields[i].Tag.ToString(), editFields[i].BlockNo)) != null)
                     {
                         if ((editField.ID != null) & (editField.ID != ""))
                         {
@@ -1332,7 +1332,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 // one. Its ToString is passed on as the block type text.
                 blockTypeEnum = (InstanceVariables.BlockTypes)(-1); ;
                 if (editFields[i] == null) continue; // maybe element was not read
-                editField = page.getFieldById(((Control)editFields[i]).Tag.ToString(), editFields[i].BlockNo);
+                editField = page.getFieldById(editFields[i].Tag.ToString(), editFields[i].BlockNo);
                 if (editField == null) continue;
 
                 Parameter param = paramList.Items.GetItemByName(editField.ID);
@@ -1371,7 +1371,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                         ElementPropertyMethod labelIdFunc = editField.PropertyList.GetItemByName("LabelId") as ElementPropertyMethod;
                         if (labelIdFunc != null)
                         {
-                            labelId = (string)((ElementProperty)labelIdFunc).GetValue(context, devData, dictionary, blockTypeEnum.ToString(), nodeBlockNo, paramList);
+                            labelId = (string)labelIdFunc.GetValue(context, devData, dictionary, blockTypeEnum.ToString(), nodeBlockNo, paramList);
                         }
 
                         if (labelId != "")
@@ -1408,7 +1408,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                         if (labelIdFunc != null)
                         {
 
-                            labelId = (string)((ElementProperty)labelIdFunc).GetValue(context, devData, dictionary, blockTypeEnum.ToString(), nodeBlockNo, paramList);
+                            labelId = (string)labelIdFunc.GetValue(context, devData, dictionary, blockTypeEnum.ToString(), nodeBlockNo, paramList);
                         }
 
 
@@ -1765,7 +1765,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                                 // when the parameter does not set FormatInfo.
                                 tb.FormatInfo = (int)param.GetPropertyValue("FormatInfo", context, devData, dictionary, blockTypeEnum.ToString(), nodeBlockNo, MaxFields);
                                 tb.Format = (Format)param.GetPropertyValue("Format", context, devData, dictionary, blockTypeEnum.ToString(), nodeBlockNo, 4);
-                                tb.MaxNumberOfLines = (Int32)param.GetPropertyValue("MaxNumberOfLines", context, devData, dictionary, blockTypeEnum.ToString(), nodeBlockNo, (Int32)1);
+                                tb.MaxNumberOfLines = (Int32)param.GetPropertyValue("MaxNumberOfLines", context, devData, dictionary, blockTypeEnum.ToString(), nodeBlockNo, 1);
 
                                 // see comment in TextBox
                                 if (variable != null && editField != currentEdf)
@@ -2250,7 +2250,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 {
                     // ensure there is a listing for nonSynchronized mode
                     bAssist = assistantMode; // when in assistant mode show ...
-                    PageElement editField = page.getFieldById(((Control)tb).Tag.ToString(), tb.BlockNo);
+                    PageElement editField = page.getFieldById(tb.Tag.ToString(), tb.BlockNo);
                     ElementProperty nonSynchronizedViewOptionsProperty = editField.PropertyList.GetItemByName("NonSynchronizedViewOptions");
                     if (nonSynchronizedViewOptionsProperty != null)
                     {
@@ -2267,12 +2267,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 if (dynInfo != null)
                 {
                     // The online value is matched by its name attribute against the control's Tag.
-                    XmlElement dynVal = (XmlElement)dynInfo.SelectSingleNode("DynVal[@name=\"" + (string)((Control)tb).Tag + "\"]");
+                    XmlElement dynVal = (XmlElement)dynInfo.SelectSingleNode("DynVal[@name=\"" + (string)tb.Tag + "\"]");
                     UnitList ul = functions.GetUnitList(arg); // Unitlist stateless    
                     if (dynVal != null)
                     {
                         curLabel = dynVal.GetAttribute("label");
-                        PageElement editField = page.getFieldById(((Control)tb).Tag.ToString(), tb.BlockNo);
+                        PageElement editField = page.getFieldById(tb.Tag.ToString(), tb.BlockNo);
                         if (editField.LabelId != "") curLabel = arg.Dictionary.Text(editField.LabelId);
 
                         // Only status "3" shows the online value. Other states leave "---" and
@@ -2297,14 +2297,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                     if (bAssist) state = sgControls.State.NonSynchronized;
                     // Without online data the label comes from DynValLabel, and the value stays
                     // "---".
-                    curLabel = functions.DynValLabel(arg, (string)((Control)tb).Tag);
+                    curLabel = functions.DynValLabel(arg, (string)tb.Tag);
                 }
                 tb.CurrentUnit = curUnit;
                 tb.CurrentValue = curValue;
                 tb.Label = curLabel;
                 tb.State = state;
                 // A dynamic text box without any label is hidden.
-                if (curLabel == "") ((Control)tb).Visible = false;
+                if (curLabel == "") tb.Visible = false;
             }
 
             // Update all first since this can effect control state of hidden controls
@@ -2555,7 +2555,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 {
                     PulsP4Functions functions = new PulsP4Functions();
 
-                    byte[] bytes = ((P3Functions)functions).ProofAssistWriteWorkInProgressData(myArg);
+                    byte[] bytes = functions.ProofAssistWriteWorkInProgressData(myArg);
                     DoActions("ProofAssist", pageActionProp.Function + ";" + ByteArray.BytesToHex(bytes));
                 }
                 //proof assist do trans
@@ -2620,7 +2620,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                         if (myArg.Variables.GetVariable("ProofAssist_SimulationActive").ValueInt != 0)
                         {
                             DoActions("ProofAssist", "StopProofAssistLinPercentSimulation"); // P3 
-                            ((P3Functions)pulsFunctions).ProofAssistChangeCurrentSimulation(myArg); // Puls
+                            pulsFunctions.ProofAssistChangeCurrentSimulation(myArg); // Puls
                         }
                     }
                     else if (asyncActionProp.Function == "SetupAssistRangeValue" || asyncActionProp.Function == "SetupAssistSwitchPointValue" || asyncActionProp.Function == "SetupAssistFunctionTest")
@@ -2684,7 +2684,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                     }
                     else if (asyncActionProp.Function == "ProofAssistSaveFinal")
                     {
-                        byte[] bytes = ((P3Functions)pulsFunctions).ProofAssistWriteWorkInProgressData(myArg);
+                        byte[] bytes = pulsFunctions.ProofAssistWriteWorkInProgressData(myArg);
                         DoActions("ProofAssist", asyncActionProp.Function + ";" + ByteArray.BytesToHex(bytes));
                         return true;
                     }
@@ -2926,7 +2926,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 else
                 {
                     P3Bar1xFunctions functionsv2 = new P3Bar1xFunctions();
-                    if (((P3Functions)functionsv2).ServiceCallbackLiveAdjust(arg, (String)messageData.SpecificData))
+                    if (functionsv2.ServiceCallbackLiveAdjust(arg, (String)messageData.SpecificData))
                     {
                         OnParameterChanged(false);
                         updateFields(null);
@@ -3325,7 +3325,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                     if (P3Functions.IsProfinet(arg.Context.DeviceTypeId))
                         functions.SetPageRealTimeClockApl(arg, (string)messageData.SpecificData);
                     else
-                        ((DtmMethodsBase)functions).SetPageRealTimeClock(arg, (string)messageData.SpecificData);
+                        functions.SetPageRealTimeClock(arg, (string)messageData.SpecificData);
                     OnParameterStatusChanged();
                 }
                 return "1";

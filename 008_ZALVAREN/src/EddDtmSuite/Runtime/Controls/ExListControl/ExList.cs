@@ -373,7 +373,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl
 			// Indexes at or beyond the item count are ignored.
 			if (index < listItems.Count)
 			{
-				ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.List.ExListItemBase item = (ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.List.ExListItemBase)listItems[index];
+				ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.List.ExListItemBase item = listItems[index];
 				selectedPage = item.ID;
 				ShowItems();
 			}

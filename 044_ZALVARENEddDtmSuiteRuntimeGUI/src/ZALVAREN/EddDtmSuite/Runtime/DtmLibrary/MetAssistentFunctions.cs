@@ -282,7 +282,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             SetAssiParameter(DI2Variable.FbDensityUnitSel.ToString(), (int)FbUnitListAusw.kgDM3, fsHidden, bNo, "FB", hasChanged);
             SetAssiParameter(DI2Variable.FbSourceBlock.ToString(), 1, fsForce, bNo, "FB", hasChanged);
             SetAssiParameter(DI2Variable.FbSourceType.ToString(), (int)FbSourceTypeAusw.MB_max, fsForce, bNo, "FB", hasChanged);
-            SetAssiParameter(DI2Variable.FbSourceBlock2.ToString(), (int)2, fsForce, bNo, "FB", hasChanged);
+            SetAssiParameter(DI2Variable.FbSourceBlock2.ToString(), 2, fsForce, bNo, "FB", hasChanged);
             SetAssiParameter(DI2Variable.FbSourceType2.ToString(), 2, fsForce, bNo, "FB", hasChanged);
             SetAssiParameter(DI2Variable.FbOptSuppressNegValues.ToString(), (int)FbOptSuppressNegValuesAusw.no, fsHidden, bNo, "FB", hasChanged);
             // 4-20mA Ausgänge
@@ -345,7 +345,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             SetAssiParameter(DI2Variable.FbAdjustFormat.ToString(), (int)GTPrintFormatAusw._3dec, fsDynamic, bNo, "FB", hasChanged);
             SetAssiParameter(DI2Variable.FbDensity.ToString(), 1, fsForce, bNo, "FB", hasChanged);
             SetAssiParameter(DI2Variable.FbDensityUnitSel.ToString(), (int)FbUnitListAusw.kgDM3, fsForce, bNo, "FB", hasChanged);
-            SetAssiParameter(DI2Variable.FbSourceBlock.ToString(), (int)1, fsForce, bNo, "FB", hasChanged);
+            SetAssiParameter(DI2Variable.FbSourceBlock.ToString(), 1, fsForce, bNo, "FB", hasChanged);
             SetAssiParameter(DI2Variable.FbSourceType.ToString(), (int)FbSourceTypeAusw.Sensor, fsForce, bNo, "FB", hasChanged);
             // Sekundär-Messstelle
             hasChanged = false;
@@ -366,7 +366,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             SetAssiParameter(DI2Variable.FbAdjustFormat.ToString(), (int)GTPrintFormatAusw._3dec, fsDynamic, bNo, "FB", hasChanged);
             SetAssiParameter(DI2Variable.FbDensity.ToString(), 1, fsForce, bNo, "FB", hasChanged);
             SetAssiParameter(DI2Variable.FbDensityUnitSel.ToString(), (int)FbUnitListAusw.kgDM3, fsForce, bNo, "FB", hasChanged);
-            SetAssiParameter(DI2Variable.FbSourceBlock.ToString(), (int)2, fsForce, bNo, "FB", hasChanged);
+            SetAssiParameter(DI2Variable.FbSourceBlock.ToString(), 2, fsForce, bNo, "FB", hasChanged);
             SetAssiParameter(DI2Variable.FbSourceType.ToString(), (int)FbSourceTypeAusw.Sensor, fsForce, bNo, "FB", hasChanged);
             // 2-Leiter Messstelle
             hasChanged = false;
@@ -390,9 +390,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             SetAssiParameter(DI2Variable.FbAdjustFormat.ToString(), (int)GTPrintFormatAusw._3dec, fsDynamic, bNo, "FB", hasChanged);
             SetAssiParameter(DI2Variable.FbDensity.ToString(), 1, fsDynamic, bNo, "FB", hasChanged);
             SetAssiParameter(DI2Variable.FbDensityUnitSel.ToString(), (int)FbUnitListAusw.kgDM3, fsDynamic, bNo, "FB", hasChanged);
-            SetAssiParameter(DI2Variable.FbSourceBlock.ToString(), (int)2, fsForce, bNo, "FB", hasChanged);
+            SetAssiParameter(DI2Variable.FbSourceBlock.ToString(), 2, fsForce, bNo, "FB", hasChanged);
             SetAssiParameter(DI2Variable.FbSourceType.ToString(), 2, fsForce, bNo, "FB", hasChanged);
-            SetAssiParameter(DI2Variable.FbSourceBlock2.ToString(), (int)1, fsForce, bNo, "FB", hasChanged);
+            SetAssiParameter(DI2Variable.FbSourceBlock2.ToString(), 1, fsForce, bNo, "FB", hasChanged);
             SetAssiParameter(DI2Variable.FbSourceType2.ToString(), 2, fsForce, bNo, "FB", hasChanged);
             // 4-20mA Ausgänge
             hasChanged = false;
@@ -598,7 +598,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             SetAssiParameter(DI2Variable.FbAdjustMinPercent.ToString(), 0, fsForce, bNo, "FB", hasChanged);
             SetAssiParameter(DI2Variable.FbAdjustMaxPercent.ToString(), 100, fsForce, bNo, "FB", hasChanged);
             SetAssiParameter(DI2Variable.FbAdjustFormat.ToString(), (int)GTPrintFormatAusw._3dec, fsForce, bNo, "FB", hasChanged);
-            SetAssiParameter(DI2Variable.FbSourceBlock.ToString(), (int)1, fsForce, bNo, "FB", hasChanged);
+            SetAssiParameter(DI2Variable.FbSourceBlock.ToString(), 1, fsForce, bNo, "FB", hasChanged);
             SetAssiParameter(DI2Variable.FbSourceType.ToString(), (int)FbSourceTypeAusw.Sensor, fsForce, bNo, "FB", hasChanged);
             // Sekundär-Messstelle
             hasChanged = false;
@@ -617,7 +617,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             SetAssiParameter(DI2Variable.FbAdjustMinPercent.ToString(), 0, fsForce, bNo, "FB", hasChanged);
             SetAssiParameter(DI2Variable.FbAdjustMaxPercent.ToString(), 100, fsForce, bNo, "FB", hasChanged);
             SetAssiParameter(DI2Variable.FbAdjustFormat.ToString(), (int)GTPrintFormatAusw._3dec, fsForce, bNo, "FB", hasChanged);
-            SetAssiParameter(DI2Variable.FbSourceBlock.ToString(), (int)2, fsForce, bNo, "FB", hasChanged);
+            SetAssiParameter(DI2Variable.FbSourceBlock.ToString(), 2, fsForce, bNo, "FB", hasChanged);
             SetAssiParameter(DI2Variable.FbSourceType.ToString(), (int)FbSourceTypeAusw.Sensor, fsForce, bNo, "FB", hasChanged);
             // 2-Leiter Messstelle
             hasChanged = false;
@@ -647,8 +647,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // The difference order is forced, so point 3 always subtracts point 1's value from
             // point 2's.
             SetAssiParameter(DI2Variable.FbDifferenceOrder.ToString(), (int)FbDiffAusw.MIND2_minus_MIND1_g_cm2, fsForce, bNo, "FB", hasChanged);
-            SetAssiParameter(DI2Variable.FbSourceBlock.ToString(), (int)2, fsForce, bNo, "FB", hasChanged);
-            SetAssiParameter(DI2Variable.FbSourceBlock2.ToString(), (int)1, fsForce, bNo, "FB", hasChanged);
+            SetAssiParameter(DI2Variable.FbSourceBlock.ToString(), 2, fsForce, bNo, "FB", hasChanged);
+            SetAssiParameter(DI2Variable.FbSourceBlock2.ToString(), 1, fsForce, bNo, "FB", hasChanged);
             SetAssiParameter(DI2Variable.FbSourceType.ToString(), 2, fsForce, bNo, "FB", hasChanged);
             SetAssiParameter(DI2Variable.FbSourceType2.ToString(), 2, fsForce, bNo, "FB", hasChanged);
 

@@ -2235,7 +2235,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Communication
 													{
 														// The four value bytes are little-endian: byte 2 is
 														// the lowest and byte 5 the highest.
-														device.SerialNumber = ((uint)upDuPayloadBytes[2] | ((uint)upDuPayloadBytes[3] << 8) | ((uint)upDuPayloadBytes[4] << 16) | ((uint)upDuPayloadBytes[5] << 24)).ToString();
+														device.SerialNumber = (upDuPayloadBytes[2] | ((uint)upDuPayloadBytes[3] << 8) | ((uint)upDuPayloadBytes[4] << 16) | ((uint)upDuPayloadBytes[5] << 24)).ToString();
 														bSnFound = true;
 													}
 													// Each record starts with its own total length,
@@ -2454,7 +2454,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Communication
 													if (upDuPayloadBytes.Length >= 7 && upDuPayloadBytes[0] == 7 && upDuPayloadBytes[1] == 0)
 													{
 														//device of newer firmware
-														device.DeviceTypeID = ((uint)upDuPayloadBytes[3] | ((uint)upDuPayloadBytes[4] << 8) | ((uint)upDuPayloadBytes[5] << 16) | ((uint)upDuPayloadBytes[6] << 24)).ToString();
+														device.DeviceTypeID = (upDuPayloadBytes[3] | ((uint)upDuPayloadBytes[4] << 8) | ((uint)upDuPayloadBytes[5] << 16) | ((uint)upDuPayloadBytes[6] << 24)).ToString();
 														device.DtmTypeID = device.DeviceTypeID;
 														bDeviceTypeIDFound = true;
 													}
@@ -3216,10 +3216,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Communication
 		private string IPToString(int ipAddr)
 		{
 			return
-				((int)(ipAddr & 0xff)).ToString() + "." +
-				((int)((ipAddr >> 8) & 0xff)).ToString() + "." +
-				((int)((ipAddr >> 16) & 0xff)).ToString() + "." +
-				((int)((ipAddr >> 24) & 0xff)).ToString();
+				(ipAddr & 0xff).ToString() + "." +
+				((ipAddr >> 8) & 0xff).ToString() + "." +
+				((ipAddr >> 16) & 0xff).ToString() + "." +
+				((ipAddr >> 24) & 0xff).ToString();
 		}
 
 
