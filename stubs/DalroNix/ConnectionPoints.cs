@@ -1,4 +1,4 @@
-// Stands in for the DalroNix COM server's own classes, which 032_DalroNix/src/Interop.DalroNix.cs imports from that
+// Stands in for the DalroNix COM server's own classes, which DalroNix/src/Interop.DalroNix.cs imports from that
 // server: the server connection point a DTM opens under a connection id (ServerConnectionPointClass) and the client
 // connection point of the program it starts (ClientConnectionPointClass), each a connection point container with the
 // one connection point of its source interface; the server's table of connection ids and the linking of a client to

@@ -1,5 +1,5 @@
 // Stands in for the native comm server's channel objects (VvoCommWrapper): the FDT channels it hands to the frame,
-// their __CommChannel event interface (the sink in 026_VvoCommWrapper/__CommChannel_SinkHelper.cs forwards to these
+// their __CommChannel event interface (the sink in VvoCommWrapper/src/__CommChannel_SinkHelper.cs forwards to these
 // delegates), and the interfaces the DPV1 comm class of 026 implements.
 using System.Collections.Generic;
 using System.Xml;
