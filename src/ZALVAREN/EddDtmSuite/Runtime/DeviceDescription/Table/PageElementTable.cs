@@ -80,13 +80,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Table
         }
 
         /// <summary>
-        /// Copies the columns, actions and ValueFunction into a new table. Fields of the base
-        /// PageElement are not copied onto newElement, and the result of Clone() is discarded.
+        /// Copies the base PageElement fields, the columns, actions and ValueFunction into a new
+        /// table; the property list is the new one built by Clone().
         /// </summary>
         public PageElementTable CloneTable()
         {
-            PageElementTable newElement = new PageElementTable();
-            this.Clone();
+            PageElementTable newElement = (PageElementTable)this.MemberwiseClone();
+            newElement.PropertyList = this.Clone().PropertyList;
 
             newElement.Columns = new List<TableColumn>();
             foreach (var element in this.Columns)
