@@ -33,8 +33,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
         /// </summary>
         public EventHistory()
         {
-            // Version 3 means XML written by Serialize keeps serialnumberAscii and its items are
-            // not rebuilt by Deserialize.
+            // Version 3 means XML written by Serialize keeps serialnumberAscii; its items use the
+            // version 2 layout.
             version = 3;
             items = new EventHistoryItem[0];
             // Set Default Values
@@ -438,9 +438,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
                 lastUpdate = 0;
             }
 
-            // Items are rebuilt only for version 2 or older; for newer versions the existing items
-            // array is left as it is.
-            if (version <= 2)
+            // Items are rebuilt for the versions written here, 3 or older; for newer versions the
+            // existing items array is left as it is.
+            if (version <= 3)
             {
                 int cnt = doc.DocumentElement.ChildNodes.Count;
                 items = new EventHistoryItem[cnt];
@@ -835,10 +835,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
 
         public EventHistoryStatusItem(string data, int version)
         {
-            // Versions other than 1 and 2 leave all fields at their defaults.
+            // Version 1 has no device date; version 2 and later read it too.
             if(version==1)
             Deserialize(data);
-            else if(version==2)
+            else if(version>=2)
             DeserializeV2(data);
         }
 

@@ -38,14 +38,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
             this.Deserialize(data);
 
         /// <summary>
-        /// Versions other than 1 and 2 leave every field at its default, since neither deserializer
-        /// runs.
+        /// Version 1 reads the layout without the device date; version 2 and later read it too.
+        /// Other versions leave every field at its default, since neither deserializer runs.
         /// </summary>
         public EventHistoryParameterItem(string data, int version)
         {
             if (1 == version)
                 this.Deserialize(data);
-            else if (2 == version)
+            else if (2 <= version)
                 this.DeserializeV2(data);
         }
         #endregion
