@@ -455,5 +455,24 @@ namespace EddDtmSuite.Tests
 				Directory.Delete(dir, true);
 			}
 		}
+
+		[Fact]
+		public void LyingTankKeepsItsShapeWhenItsUnitChanges()
+		{
+			// A lying cylinder in mm with a dished end (100 mm flange) and a spheric end 300 mm deep, then the unit m as the selection page sets it.
+			TankDefinitionLy tank = new TankDefinitionLy();
+			tank.Unit = "mm";
+			((TankEndRounded)tank.top).H1 = 100;
+			tank.bottom = new TankEndSpheric();
+			tank.bottom.Height = 300;
+			tank.HorizontalSensorPosition = 500;
+			Assert.True(tank.Calculate());
+			double volume = tank.Vol_100;
+
+			tank.Unit = "m";
+			Assert.True(tank.Calculate());
+			Assert.Equal(volume / 1e9, tank.Vol_100, 9);
+			Assert.Equal(0.5, tank.HorizontalSensorPosition, 9);
+		}
 	}
 }

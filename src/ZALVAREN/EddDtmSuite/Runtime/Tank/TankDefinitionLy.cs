@@ -289,13 +289,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 
         /// <summary>
         /// Angle is left as it is on purpose, because it has no length unit. Only lengths are
-        /// scaled.
+        /// scaled, the ends' too.
         /// </summary>
         public override void ChangeValues(double dFactor)
         {
             innerDia *= dFactor;
             wallThk *= dFactor;
             centralHeight *= dFactor;
+            horizontalSensorPosition *= dFactor;
+            physicalSocketHeight *= dFactor;
+            top.ChangeValues(dFactor);
+            bottom.ChangeValues(dFactor);
         }
 
         /// <summary>

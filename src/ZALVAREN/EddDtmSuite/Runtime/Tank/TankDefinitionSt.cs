@@ -417,7 +417,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
         }
 
         /// <summary>
-        /// The ends are not rescaled here; they take the new InnerDia on the next Initialize.
+        /// The ends' lengths are scaled with the shell's; Initialize gives them the InnerDia again.
         /// </summary>
         public override void ChangeValues(double dFactor)
         {
@@ -425,6 +425,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
             wallThk *= dFactor;
             centralHeight *= dFactor;
             totalHeight *= dFactor;
+            top.ChangeValues(dFactor);
+            bottom.ChangeValues(dFactor);
         }
 
         /// <summary>

@@ -56,6 +56,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
         }
 
         /// <summary>
+        /// Scales the lengths of this end by a factor, as the tank does when its unit changes.
+        /// </summary>
+        public virtual void ChangeValues(double dFactor)
+        {
+            innerDia *= dFactor;
+            height *= dFactor;
+        }
+
+        /// <summary>
         /// Writes a 17-byte block: cap type followed by height, h1, wall thickness and cone
         /// diameter as floats.
         /// </summary>
@@ -92,6 +101,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
         {
             get { return wallThk; }
             set { wallThk = value; }
+        }
+
+        public override void ChangeValues(double dFactor)
+        {
+            base.ChangeValues(dFactor);
+            h1 *= dFactor;
+            wallThk *= dFactor;
         }
 
         /// <summary>

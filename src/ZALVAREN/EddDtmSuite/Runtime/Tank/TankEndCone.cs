@@ -33,6 +33,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
                 endDia = value;
             }
         }
+
+        public override void ChangeValues(double dFactor)
+        {
+            base.ChangeValues(dFactor);
+            endDia *= dFactor;
+        }
         //---------------------------------
         // Radius an der Stelle hx
         public override double GetRadius(double hx)
