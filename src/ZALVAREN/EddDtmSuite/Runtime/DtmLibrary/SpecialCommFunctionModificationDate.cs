@@ -121,13 +121,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         }
                         else
                         {
-                            state = States.done;
-                            success = false;
+                            setError();
                         }
-                        // These two lines run after both branches above, so a finished upload
-                        // always ends with success set to true, whatever the status.
+                        // These lines run after both branches; the result follows the
+                        // communication status.
                         state = States.done;
-                        success = true;
+                        success = (commStatus == 0 || commStatus == 1);
                     }
                     break;
                 case States.done:
