@@ -7,6 +7,11 @@ using DeviceStandIn;
 using FdtFrame;
 using VeTestCsDtm;
 using Xunit;
+using ZALVAREN.EddDtmSuite.Runtime;
+using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
+using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
+using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML;
+using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 namespace EddDtmSuite.Tests
 {
@@ -126,6 +131,26 @@ namespace EddDtmSuite.Tests
 				Program.ReleaseCommunication(dtm, frame, log);
 				dtm.PrepareToRelease();
 			}
+		}
+
+		/// <summary>A parameter document the frame sets on a Foundation Fieldbus device without its user-defined bus section
+		/// leaves the device's bus address as it is.</summary>
+		[Fact]
+		public void FoundationFieldbusAddressStaysWhenTheParameterDocumentHasNoBusSection()
+		{
+			InstanceVariables devData = new InstanceVariables();
+			devData.Variables.Add(new InstanceVariable("TargetAddress", InstanceVariables.InstanceDataTypes.Ascii));
+			devData.GetVariable("TargetAddress").ValueStr = "(0,20,0)";
+			string result = "";
+			bool addressChanged = false;
+
+			bool changed = new BusinfoHandlerFF(new VvoDeviceTypeInfo(), TestDtm.Context()).SetParameters(new FdtXmlDocument(
+				"<FDT xmlns=\"x-schema:DTMParameterSchema.xml\" xmlns:fdt=\"x-schema:FDTDataTypesSchema.xml\"><DtmDevice><BusInformation/></DtmDevice></FDT>"),
+				devData, ref result, ref addressChanged);
+
+			Assert.False(changed);
+			Assert.False(addressChanged);
+			Assert.Equal("(0,20,0)", devData.GetVariable("TargetAddress").ValueStr);
 		}
 
 		/// <summary>The frame's hardware scan (IDtmHardwareIdentification): the DTM's scan job reads the device's

@@ -138,9 +138,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					newAddress = nodeAdress.GetAttribute("thisNode");
 				}
 			}
-			// If the document has no ThisNode element, newAddress stays empty and an empty middle
-			// part is written into TargetAddress.
-			if (oldAddress != newAddress)
+			// If the document has no ThisNode element, newAddress stays empty and TargetAddress is
+			// left as it is.
+			if (newAddress != "" && oldAddress != newAddress)
 			{
 				// Only the middle part is replaced; e.g. "(0,247,0)" with new node 20 becomes
 				// "(0,20,0)".
