@@ -153,6 +153,30 @@ namespace EddDtmSuite.Tests
 			Assert.Equal("(0,20,0)", devData.GetVariable("TargetAddress").ValueStr);
 		}
 
+		/// <summary>The frame reads a Modbus channel's parameters and sets them back with a new tag: the tag goes into the instance.</summary>
+		[Fact]
+		public void FrameSetsTheTagOfAModbusChannel()
+		{
+			DtmContext ctx = TestDtm.Context();
+			ctx.DtmState = FdtTypes.FdtStates.configured;
+			InstanceVariables devData = new InstanceVariables();
+			foreach (string name in new[] { "ChannelTag", "ProtectedByChannelAssignement" })
+				devData.Variables.Add(new InstanceVariableArray(name, InstanceVariables.InstanceDataTypes.Ascii, 1));
+			VvoDeviceTypeInfo type = new VvoDeviceTypeInfo();
+			type.fieldbusInformation = new FieldbusInfoModbus { channels = new[] { new ModbusProcessChannel { ChannelReference = "PV", DataType = "float", IecDataType = "REAL", ModbusDataTypes = "FLOAT", Address = "2000", Quantity = "2" } } };
+			ChannelHandlerModbus handler = new ChannelHandlerModbus(type, ctx, devData, TestDtm.Texts(), new Parameters());
+			handler.OnStartEdit += (object sender, ref bool ok, ref string message) => ok = true;
+			FdtChannel channel = new FdtChannel("PV", ctx.DtmSystemTag, 0, null);
+			string xml = "";
+			handler.OnGetChannelParameter(channel, "", ref xml);
+			bool success = false;
+
+			handler.OnSetChannelParameter(channel, "", xml.Replace("fdt:tag=\"\"", "fdt:tag=\"Level\""), ref success);
+
+			Assert.True(success);
+			Assert.Equal("Level", ((InstanceVariableArray)devData.GetVariable("ChannelTag")).Variables[0].ValueStr);
+		}
+
 		/// <summary>The frame's hardware scan (IDtmHardwareIdentification): the DTM's scan job reads the device's
 		/// identification and the DTM answers the frame with it (FDT scan identification, VVO bus).</summary>
 		[Fact]

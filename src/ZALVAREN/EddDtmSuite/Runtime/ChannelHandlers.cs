@@ -472,7 +472,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 }
                 else
                 {
-                    if (!XmlSchemaCheck.CheckXmlHARTChannelParameterSchema(xmlDocument))
+                    if (!XmlSchemaCheck.CheckXmlChannelParameterSchema(xmlDocument, "Modbus"))
                     {
                         return;
                     }
