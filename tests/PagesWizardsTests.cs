@@ -559,6 +559,33 @@ namespace EddDtmSuite.Tests
 		}
 
 		/// <summary>
+		/// A new PIN downloaded with the protection switched on (mode 1) ends as failed when the lock that follows fails (the
+		/// device holds no wait time to the next unlock), though the device took the mode and the PIN's hash.
+		/// </summary>
+		[Fact]
+		public void PinDownloadEndsAsFailedWhenTheDeviceIsNotLockedAfterIt()
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.0.95"), 0))
+			{
+				device.SetParameter(new byte[] { 252, 2, 19 }, new byte[32]); // salt, VVO3 531
+				device.SetParameter(new byte[] { 252, 1, 245 }, new byte[] { (byte)'1' }); // active mode, VVO3 501
+				DtmContext ctx = TestDtm.Context("P3Bar", "40081");
+				InstanceVariables data = variables("AccessProtection_ActiveMode_Mode");
+				// name, VVO3 index, type and length of the device's access protection records
+				string[] records = { "SetMode:530:UBYTE:0", "Salt:531:BYTEARRAY:32", "SetHashTemp1:532:BYTEARRAY:16", "SetHashTemp2:533:BYTEARRAY:16", "ActiveMode:501:UBYTE:0", "WaitTime:534:ULONG:0" };
+				Transactions transactions = (Transactions)new System.Xml.Serialization.XmlSerializer(typeof(Transactions)).Deserialize(new StringReader("<Transactions><Items>" +
+					string.Concat(records.Select(r => r.Split(':')).Select(r => string.Format("<VvoG3Transaction Name=\"AccessProtection_{0}\" Protocol=\"vvo3\" IsCommand=\"false\" Index=\"{1}\"><Content>" +
+						"<TransactionContent ParameterName=\"AccessProtection_{0}\" DataType=\"{2}\" ArrayLength=\"{3}\" /></Content></VvoG3Transaction>", r))) + "</Items></Transactions>"));
+				JobRequestData request = new JobRequestData { JobType = CommJob.JobTypes.authorizationP3V2, SpecificData = "<req mode=\"downloadPin\" newPinPw=\"4711\" newPinMode=\"1\"/>" };
+
+				CommServiceResult result = runJob(new CommJobAuthorizationP3V2(request, commServer(ctx, data, device), ctx, data, new Parameters(), transactions, TestDtm.Texts()));
+
+				Assert.NotNull(device.GetParameter(new byte[] { 252, 2, 20 }));
+				Assert.Equal(0, result.Success);
+			}
+		}
+
+		/// <summary>
 		/// The context of a ProTrac; its DTM folder holds the device description's pages the ProTrac assistants look up
 		/// (given as "Name:Parameter" of their one text field, or "Name" of a special page), beside the DTM's own data.
 		/// </summary>

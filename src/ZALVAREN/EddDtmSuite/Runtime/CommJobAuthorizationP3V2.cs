@@ -414,12 +414,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     break;
 
                     case States.waitingSetToLockState:
-                        // The child job is run on this job's ticks. Its own success or error is
-                        // not checked: when it reaches Done, this job always ends as done.
+                        // The child job is run on this job's ticks. When it reaches Done, this job
+                        // ends as done or, with the child's error, as failed.
                         lockingP3V2.DoJob();
                         if (lockingP3V2.JobState == JobStates.done)
                         {
-                            state = States.done;
+                            if (lockingP3V2.Success)
+                            {
+                                state = States.done;
+                            }
+                            else
+                            {
+                                lastError = lockingP3V2.GetLastError();
+                                state = States.doneError;
+                            }
                         }
                     break;
 
