@@ -241,13 +241,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     this.xmlDoc.LoadXml(this.newSimulationXml);
                     nodes = this.xmlDoc.SelectNodes("Simulation/*");
 
-                    // A new packet is created for every enabled element, each replacing the last,
-                    // so only the last enabled simulation is sent and waited on in changeSimuWait.
+                    // The first enabled element creates the packet and each enabled element adds its
+                    // value under its own key, so all enabled simulations are sent together and
+                    // waited on in changeSimuWait.
+                    int key = 0;
                     foreach (System.Xml.XmlElement elem in nodes)
                     {
                         if (elem.GetAttribute("enabled") == "1")
                         {
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
+                            if (key++ == 0) comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                             // Parsed with the current culture, so a value like "1.5" can fail or
                             // read differently where the decimal separator is a comma; a missing
                             // value attribute throws.
@@ -261,22 +263,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                     switch (elem.GetAttribute("id"))
                                     {
                                         case ("0"):
-                                            comm.AddParameter(1, 27, true, CommJob.IndexBytes("0,45,1,2"));
+                                            comm.AddParameter(key, 27, true, CommJob.IndexBytes("0,45,1,2"));
                                             // ToString also uses the current culture, matching the
                                             // parse above.
-                                            comm.SetData(1, val.ToString());
+                                            comm.SetData(key, val.ToString());
                                             break;
                                         case ("1"):
-                                            comm.AddParameter(1, 27, true, CommJob.IndexBytes("1,57,1,2"));
-                                            comm.SetData(1, val.ToString());
+                                            comm.AddParameter(key, 27, true, CommJob.IndexBytes("1,57,1,2"));
+                                            comm.SetData(key, val.ToString());
                                             break;
                                         case ("2"):
-                                            comm.AddParameter(1, 27, true, CommJob.IndexBytes("2,106,1,2"));
-                                            comm.SetData(1, val.ToString());
+                                            comm.AddParameter(key, 27, true, CommJob.IndexBytes("2,106,1,2"));
+                                            comm.SetData(key, val.ToString());
                                             break;
                                         case ("3"):
-                                            comm.AddParameter(1, 27, true, CommJob.IndexBytes("0,39,2,3"));
-                                            comm.SetData(1, val.ToString());
+                                            comm.AddParameter(key, 27, true, CommJob.IndexBytes("0,39,2,3"));
+                                            comm.SetData(key, val.ToString());
                                             break;
                                     }
                                     break;
