@@ -55,10 +55,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.TableActions
                         r =>
                         {
                             if (r == "yes")
-                                DeleteLinTable();
+                                DeleteLinPoint(index);
                         });
-                    // The callback and the returned answer both act on "yes"; the callback clears
-                    // the whole table, while the returned answer removes only the selected point.
+                    // The callback covers a dialog that answers later, the returned answer a
+                    // blocking dialog; both remove only the selected point.
                     if (choice_del == "yes")
                     {
                         DeleteLinPoint(index);
