@@ -179,7 +179,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // UnitCode = linearisation table volume unit 
             if (data.UnitCode > 0)
             {
-                arg.Variables.GetVariable("LinAssist_AdjustUnit").ValueInt = data.UnitCode;
+                arg.Variables.GetVariable("LinAssist_AdjustUnit").ValueInt = UnitList.GetUnitCodeFromHart(data.UnitCode, arg.Context);
             }
             if (data.XValues != null)
             {

@@ -127,7 +127,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             if (data.UnitCode > 0)
             {
-                arg.Variables.GetVariable("LinAssist_AdjustUnit").ValueInt = data.UnitCode;
+                arg.Variables.GetVariable("LinAssist_AdjustUnit").ValueInt = UnitList.GetUnitCodeFromHart(data.UnitCode, arg.Context);
             }
             // Runs after all LinAssist variables are set so the copy sees the values just written.
             dtmFunctions.CopyLinearisationDataToLinAssist(arg);

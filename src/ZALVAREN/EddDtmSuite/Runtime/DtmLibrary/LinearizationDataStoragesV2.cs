@@ -537,7 +537,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		{
 			McertDataStorageV2 this2 = this;
 			arg.Variables.GetVariable("LinAssist_Flow_OpenChannelType").SetOnlineValue(this2.FlumeType);
-			arg.Variables.GetVariable("LinAssist_AdjustUnit").SetOnlineValue(this2.UnitCode);
+			arg.Variables.GetVariable("LinAssist_AdjustUnit").SetOnlineValue(UnitList.GetUnitCodeFromHart(this2.UnitCode, arg.Context));
 			arg.Variables.GetVariable("LinAssist_Flow_McertApproachWidth").SetOnlineValue(this2.ApproachWidth);
 			arg.Variables.GetVariable("LinAssist_Flow_McertThroatWidth").SetOnlineValue(this2.ThroatWidth);
 			arg.Variables.GetVariable("LinAssist_Flow_McertHumpHeight").SetOnlineValue(this2.HumpHeight);
@@ -732,7 +732,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		public void WriteToVariables(DtmMethodArgument arg)
 		{
 			LinFormulaDataStorageV2 this2 = this;
-			arg.Variables.GetVariable("LinAssist_AdjustUnit").ValueInt = this2.HeightUnitCode;
+			arg.Variables.GetVariable("LinAssist_AdjustUnit").ValueInt = UnitList.GetUnitCodeFromHart(this2.HeightUnitCode, arg.Context);
 			arg.Variables.GetVariable("LinAssist_Flow_FormulaFlowUnit").ValueInt = this2.UnitCode;
 			arg.Variables.GetVariable("LinAssist_Flow_FormulaExponentExp").ValueDbl = this2.Exponent;
 			arg.Variables.GetVariable("LinAssist_Flow_FormulaFactorK").ValueDbl = this2.FactorK;
@@ -902,7 +902,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			// 0 is only left when the device unit was also 0.
 			if (this2.UnitCode>0)
 			{
-				arg.Variables.GetVariable("LinAssist_AdjustUnit").ValueInt = this2.UnitCode;				
+				arg.Variables.GetVariable("LinAssist_AdjustUnit").ValueInt = UnitList.GetUnitCodeFromHart(this2.UnitCode, arg.Context);				
 			}
 		}
 		
