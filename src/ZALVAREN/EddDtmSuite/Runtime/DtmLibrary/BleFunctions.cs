@@ -113,14 +113,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // settings apart from the Ethernet ones.
             string vendorName = arg.Context.DtmVendor.ShortName;
             IniFile iniFile = new IniFile(vendorName);
-            // Settings are written only while logging is enabled; turning logging off leaves the
-            // old entries in the file.
+            // Path and name are written only while logging is enabled; the flag is always written,
+            // so turning logging off is kept too.
             if (arg.Variables.GetVariable("LogFileEnabled").ValueBool)
             {
                 iniFile.WriteIniValue("LogFiles", "BleLogfilePath", arg.Variables.GetVariable("LogFilePath").ValueStr);
                 iniFile.WriteIniValue("LogFiles", "BleLogfileName", arg.Variables.GetVariable("LogFileName").ValueStr);
-                iniFile.WriteIniValue("LogFiles", "BleLogfile", arg.Variables.GetVariable("LogFileEnabled").ValueStr);
             }
+            iniFile.WriteIniValue("LogFiles", "BleLogfile", arg.Variables.GetVariable("LogFileEnabled").ValueStr);
             return true;
         }
 
