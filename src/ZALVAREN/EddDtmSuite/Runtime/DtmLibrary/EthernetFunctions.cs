@@ -119,14 +119,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // shares one file and is kept apart only by the Ethernet key prefix.
             string vendorName = arg.Context.DtmVendor.ShortName;
             IniFile iniFile = new IniFile(vendorName);
-            // Settings are written only while logging is enabled; turning logging off leaves the
-            // last saved path, name and flag in the file.
+            // Path and name are written only while logging is enabled; the flag is always written,
+            // so turning logging off is kept too.
             if (arg.Variables.GetVariable("LogFileEnabled").ValueBool)
             {
                 iniFile.WriteIniValue("LogFiles", "EthernetLogfilePath", arg.Variables.GetVariable("LogFilePath").ValueStr);
                 iniFile.WriteIniValue("LogFiles", "EthernetLogfileName", arg.Variables.GetVariable("LogFileName").ValueStr);
-                iniFile.WriteIniValue("LogFiles", "EthernetLogfile", arg.Variables.GetVariable("LogFileEnabled").ValueStr);
             }
+            iniFile.WriteIniValue("LogFiles", "EthernetLogfile", arg.Variables.GetVariable("LogFileEnabled").ValueStr);
             return true;
         }
 
