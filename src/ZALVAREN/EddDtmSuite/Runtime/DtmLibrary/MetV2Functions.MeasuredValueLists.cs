@@ -239,22 +239,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                         if (arg.Variables.GetVariable("FbTotalizerEnabled", "FB", itemNoMst).ValueInt == 1)
                         {
-                            string itemNo = itemNoMst.ToString("000");
+                            string itemNo = (itemNoMst * 2 - 1).ToString("000");
                             mi = new MvItemInfo(groupItemName + "/MW_Totalizer1", this.FbTotalizer1Label(mArg));
                             ilRelais.Items.Add(mi);
 
-                            // The reset button name carries the item number, e.g.
-                            // "ResetTotalizer_003" for measuring point 3.
+                            // Each measuring point has two reset button numbers, e.g.
+                            // "ResetTotalizer_005" for the first totalizer of measuring point 3.
                             MvItemInfo mi2 = new MvItemInfo("ResetTotalizer_" + itemNo, "", arg.Dictionary.Text("tobias_sId_357"), MvItemInfo.ContolTypeSelection.button);
                             ilRelais.Items.Add(mi2);
 
                             // The second totalizer is only checked when the first one is enabled.
                             if (arg.Variables.GetVariable("FbTotalizer2Enabled", "FB", itemNoMst).ValueInt == 1)
                             {
-                                // The second totalizer's reset button uses the next item number,
-                                // e.g. measuring point 3 gives "ResetTotalizer_004", so it can
-                                // share a name with the first totalizer of measuring point 4.
-                                itemNo = (itemNoMst + 1).ToString("000");
+                                // The second totalizer's reset button uses the second number,
+                                // e.g. measuring point 3 gives "ResetTotalizer_006".
+                                itemNo = (itemNoMst * 2).ToString("000");
                                 mi = new MvItemInfo(groupItemName + "/MW_Totalizer2", this.FbTotalizer2Label(mArg));
                                 ilRelais.Items.Add(mi);
 
