@@ -1056,9 +1056,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		public override List<string> DisplayAreasSelectedColors(DtmMethodArgument arg)
 		{
 			ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariable range = arg.Variables.GetVariable("ColourSelectionRangeCount");
-			// Builds the list only while ColourSelectionRangeCount reports Unavailable; any other
-			// status, or a missing variable, gives an empty list.
-			if (range != null && range.Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.defaultData)
+			// Builds the list only once ColourSelectionRangeCount holds a value (any status but
+			// default data); a count still at its default, or a missing variable, gives an empty list.
+			if (range != null && range.Status != ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.defaultData)
 			{
 				var colors = new List<string>(range.ValueInt);
 				string colorDef = "255:255:255:00";
