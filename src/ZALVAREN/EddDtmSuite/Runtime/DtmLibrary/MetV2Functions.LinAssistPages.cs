@@ -344,14 +344,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                     else if (i == count - 1)
                                         boundaryOff = (float)_valYarr[i - 1] + ((float)_valYarr[i] - (float)_valYarr[i - 1]) * (valH - (float)_valXarr[i - 1]) / ((float)_valXarr[i] - (float)_valXarr[i - 1]);
                                     else
-                                        boundaryOff = (float)_valYarr[i - 1] + ((float)_valYarr[i] - (float)_valYarr[i - 1]) * (valH - (float)_valXarr[i - 1]) / ((float)_valXarr[i] - (float)_valXarr[i - 1]);
+                                        boundaryOff = (float)_valYarr[i] + ((float)_valYarr[i + 1] - (float)_valYarr[i]) * (valH - (float)_valXarr[i]) / ((float)_valXarr[i + 1] - (float)_valXarr[i]);
 
-                                    // The interpolated point overwrites the last entry. Then every
-                                    // index from i up to count-2 is removed, so the table ends at
-                                    // valH.
-                                    _valXarr[count - 1] = valH;
-                                    _valYarr[count - 1] = boundaryOff;
-                                    low = i;
+                                    // The interpolated point is inserted after point i. Then every
+                                    // index above it is removed, so the table ends at valH.
+                                    _valXarr.Insert(i + 1, valH);
+                                    _valYarr.Insert(i + 1, boundaryOff);
+                                    count++;
+                                    low = i + 2;
                                     break;
                                 }
                             }
