@@ -556,8 +556,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         public bool ConfigurationEnabled(DtmMethodArgument arg)
         {
-            // This is editable only once DeviceName has a status other than Unknown.
-            return arg.Variables.GetVariable("DeviceName").Status != InstanceDataStatusTypes.defaultData;
+            // This is editable only until DeviceName has been loaded from the device once.
+            return arg.Variables.GetVariable("DeviceName").Status != InstanceDataStatusTypes.allDataLoaded;
         }
 
         #endregion
