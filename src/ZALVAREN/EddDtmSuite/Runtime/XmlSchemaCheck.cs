@@ -202,7 +202,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		/// Check XML-Docuement according FDT Schema
 		/// </summary>
 		/// <param name="sXmlDocument">XML-Docuement as string</param>
-		/// <param name="sChannelType">Channel Type, Proifbus, HART or Basic</param>
+		/// <param name="sChannelType">Channel Type, Proifbus, HART, Modbus or Basic</param>
 		/// <returns>true if succeeded, false otherwise.</returns>
 		public static bool CheckXmlChannelParameterSchema(string sXmlDocument, string sChannelType)
 		{
@@ -344,7 +344,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		/// Check XML-Docuement according FDT Schema
 		/// </summary>
 		/// <param name="fdtXmlDocument">FDT XML Document Object</param>
-		/// <param name="sChannelType">Channel Type, Proifbus, HART or Basic</param>
+		/// <param name="sChannelType">Channel Type, Proifbus, HART, Modbus or Basic</param>
 		/// <returns>true if succeeded, false otherwise.</returns>
 		public static bool CheckXmlChannelParameterSchema(FdtXmlDocument fdtXmlDocument, string sChannelType)
 		{
