@@ -67,8 +67,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     comm.SetData(3, dt.Hour.ToString());
                     comm.SetData(4, dt.Minute.ToString());
                     comm.SetData(5, dt.Second.ToString());
-                    // The local value is marked valid before the device confirms the write, and
-                    // the wait state does not inspect the comm status.
+                    // The local value is marked valid before the device confirms the write; the
+                    // wait state ends as failed when the device does not take it.
                     devData.Variables["LastModificationDate"].ValueDbl = dt.ToOADate();
                     devData.Variables["LastModificationDate"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                     state = States.downloadStep1Wait;
@@ -77,8 +77,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     progress = comm.GetProgress();
                     if (comm.PollAsync())
                     {
-                        state = States.done;
-                        success = true;
+                        commStatus = comm.GetCommStatus();
+                        if (commStatus == 0 || commStatus == 1)
+                        {
+                            state = States.done;
+                            success = true;
+                        }
+                        else
+                        {
+                            setError();
+                        }
                     }
                     break;
                 case States.uploadStep1:
