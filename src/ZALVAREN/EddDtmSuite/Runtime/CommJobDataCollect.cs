@@ -80,6 +80,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         private XmlDocument xmlUpdateDoc;
         private DtmContext context;
         private bool cancelJob = false;
+        private bool collectStopped = false;
         private bool automaticMode = false;
         private bool stopMeasurenment = false;
         private bool startMeasurenment = false;
@@ -633,8 +634,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         comm.SetData(1, "1");
                         state = States.waitingCancelAction;
                         // The flag is cleared so the next doJob call does not re-enter
-                        // CancelAction.
+                        // CancelAction. The stopped collection ends the job as failed.
                         cancelJob = false;
+                        collectStopped = true;
                         break;
                     }
                 //
@@ -643,7 +645,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             // The comm status of the stop write is not checked, so a cancel always
-                            // continues to the change counter read.
+                            // continues to the change counter read, and then ends as failed.
                             state = States.changeCounter;
                         }
                         break;
@@ -689,7 +691,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 // ChangeCounterSum is taken from the device variables after they
                                 // are updated.
                                 el.SetAttribute("ChangeCounterSum", devData.GetVariable("ChangeCounterSum").ValueStr);
-                                state = States.doneOK;
+                                state = collectStopped ? States.doneError : States.doneOK;
                             }
                             else
                             {

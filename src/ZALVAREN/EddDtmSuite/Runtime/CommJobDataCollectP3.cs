@@ -52,6 +52,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         private int actualCountAverage = 0;
         private double actualTaraDiff = 0;
         private int collectMode = 1;
+        private bool collectStopped = false;
 
         private XmlDocument xmlDoc;
         private DtmContext context;
@@ -215,6 +216,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         comm.AddParameterG3(1, "DataCollect_Control", transactionsList, 0, 0, 0);
                         state = States.waitingCancelAction;
+                        // the timed out collection ends the job as failed
+                        collectStopped = true;
                         break;
                     }
                 case States.waitingCancelAction:
@@ -222,7 +225,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             // The comm status of the stop write is not checked, so a timeout
-                            // always continues to the change counter read.
+                            // always continues to the change counter read, and then ends as failed.
                             state = States.changeCounter;
                         }
                         break;
@@ -256,7 +259,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 }
                                 if (devData.GetVariable("ChangeCounterSum") != null)
                                     xmlDoc.DocumentElement.SetAttribute("ChangeCounterSum", devData.GetVariable("ChangeCounterSum").ValueStr);
-                                state = States.doneOK;
+                                state = collectStopped ? States.doneError : States.doneOK;
                             }
                             else
                             {

@@ -620,6 +620,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 										{
 											lastError = @"Unknown Device Type: " + deviceTypeNo;
 											Success = false;
+											comm.Release();
+											state = States.done;
 											jobDone = true;
 										}
 										else

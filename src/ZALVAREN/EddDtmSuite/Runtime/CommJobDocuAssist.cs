@@ -127,8 +127,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             ZalvarenSubDeviceId subDevId = new ZalvarenSubDeviceId(context.DeviceTypeId);
             if (func.EchoCurveAvailable(context.DeviceTypeId))
             {
-              // If the platform is neither P2 nor P3, the state does not change, and initEchoCurve
-              // repeats on every call with no exit.
+              // If the platform is neither P2 nor P3, no echo curve job is known for it, and the
+              // job goes on without the curves.
               if (context.Plattform == "P2")
               {
                 RequestEchoCurves req = ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation.BackupGenerator.InitRequestEchoCurvesP2(arg);
@@ -153,6 +153,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 job = new CommJobEchoP3(jobData, commServer, devData, context, parList, transactionsList, dictionary);
                 state = States.waitingEchoCurve;
               }
+              else if (context.Plattform != "P2")
+                state = States.initDeviceDetails;
             }
             else
             {
