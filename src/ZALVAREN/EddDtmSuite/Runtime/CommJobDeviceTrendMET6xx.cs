@@ -862,6 +862,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				yAchse = new float[1,deviceTrendInfo.TrendAktAnzahl];
 				stat = new string[deviceTrendInfo.TrendAktAnzahl];
 			}
+			// Each record gives at most one point. A later round, or values recorded after the
+			// count was read, can bring more points than that count, so the arrays grow to hold them.
+			if (xAchse.Length < lastPt + AnzahlPts)
+			{
+				Array.Resize(ref xAchse, (int)(lastPt + AnzahlPts));
+				Array.Resize(ref stat, xAchse.Length);
+				float[,] yGrown = new float[1, xAchse.Length];
+				Array.Copy(yAchse, yGrown, lastPt);
+				yAchse = yGrown;
+			}
 
 			int Modus = 0;
 			int Step = 0;
@@ -997,8 +1007,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				endTimeLoadedDevice = (long)tspan.TotalSeconds;
 				deviceTrendInfo.TrendStartTime = xAchse[0];
 				// TrendAktAnzahl is read as the array size on entry. On exit it is overwritten
-				// with the index of the last stored point.
-				deviceTrendInfo.TrendAktAnzahl = (int)lastPt - 1;
+				// with the number of stored points, which the trend file writes.
+				deviceTrendInfo.TrendAktAnzahl = (int)lastPt;
 			}
 
 			return true;

@@ -81,15 +81,15 @@ public class CommJobUploadPuls2xP3 : CommJobUploadP3
          this.context      = context;
          ac = null;
          addElectronics    = null;
-         // The false-signal blob is only forced when SpecificData is present; with null
-         // SpecificData every optional curve and min/max upload stays off.
+         // The false-signal blob is only forced when SpecificData names it; otherwise its change
+         // counter decides. With null SpecificData the comparison curve and min/max upload stay off.
          if (initData.SpecificData!=null)
          {
              if (initData.SpecificData.IndexOf("LoadComparisonCurve") >= 0) 
                  loadComparisonCurve = true;
-             // This makes the blob upload run whenever storage is available, regardless of the
-             // change counter.
-             loadFalseSignalCurveBlob = true;
+             // Named, the blob upload runs whenever storage is available, regardless of the
+             // change counter. This replaces the base constructor's setting for any SpecificData.
+             loadFalseSignalCurveBlob = initData.SpecificData.IndexOf("FalseEchoCurveBlob") >= 0;
              if (initData.SpecificData.IndexOf("LoadMinMaxValues") >= 0)
              {
                  loadMinMaxValues = true;
@@ -419,9 +419,8 @@ public class CommJobUploadPuls2xP3 : CommJobUploadP3
 					blobjobdata.SpecificData = requestBlob.SerializeXml();
 					loadFalseEchoBlob = new CommJobFalseEchoBlobP3(blobjobdata, commServer, devData, parList, transactionsList, context, dictionary);
 
-					// Because the constructor always sets loadFalseSignalCurveBlob when
-					// SpecificData is given, the counter check decides only when SpecificData was
-					// null.
+					// The counter check decides unless the request named FalseEchoCurveBlob, which
+					// sets loadFalseSignalCurveBlob.
 					if ((loadFalseEchoBlob.UploadRequired(changeCounters))||(loadFalseSignalCurveBlob))
 						 state = States.waitingFalseSignalCurveBlob;
 					else
