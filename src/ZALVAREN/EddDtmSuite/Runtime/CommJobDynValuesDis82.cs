@@ -151,11 +151,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         {
                             // Sensor data is read only when the extra diagnosis was requested by
                             // job parameter and the device uses HART, and only if the bulk read
-                            // did not fail.
+                            // did not fail; a failed bulk read ends the job as failed.
                             if (commStatus > 1)
                             {
                                 state = States.done;
-                                Success = true;
+                                Success = false;
                             }
                             else
                             {
@@ -165,7 +165,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         else
                         {
                             state = States.done;
-                            Success = true;
+                            Success = commStatus <= 1;
                         }
                         // Resets the flag so the next sensor step builds its own packet on its
                         // first call.

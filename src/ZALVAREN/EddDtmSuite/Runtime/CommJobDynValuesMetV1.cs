@@ -523,6 +523,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             state = States.done;
             Success = false;
             jobDone = true;
+            // the next cycle builds a new packet instead of polling the failed one
+            StateInitialized = false;
         }
 
         protected override void restart()

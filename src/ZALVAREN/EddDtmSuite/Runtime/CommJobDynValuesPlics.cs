@@ -1281,11 +1281,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 XmlDocument doc = new XmlDocument();
                 doc.LoadXml(newSimulationXml);
+                int key = 0;
                 foreach (XmlElement sim in doc.SelectNodes("Simulation/*"))
                 {
                     if (sim.GetAttribute("enabled") == "1")
                     {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
+                        if (key++ == 0) comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         double value = double.Parse(sim.GetAttribute("value"));
                         switch (bus)
                         {
@@ -1295,37 +1296,37 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 switch (sim.GetAttribute("name"))
                                 {
                                     case "Distance":
-                                        comm.AddParameter(1, 27, true, IndexBytes("0," + devData.Variables["DeviceUnit"].ValueStr + ",1,2"));
-                                        comm.SetData(1, value.ToString());
+                                        comm.AddParameter(key, 27, true, IndexBytes("0," + devData.Variables["DeviceUnit"].ValueStr + ",1,2"));
+                                        comm.SetData(key, value.ToString());
                                         break;
                                     case "SensorValue":
                                     case "Capacitance":
-                                        comm.AddParameter(1, 27, true, IndexBytes(devData.Variables["ApplUnitSel"].ValueStr + "," + devData.Variables["DeviceUnit"].ValueStr + ",1,2"));
-                                        comm.SetData(1, value.ToString());
+                                        comm.AddParameter(key, 27, true, IndexBytes(devData.Variables["ApplUnitSel"].ValueStr + "," + devData.Variables["DeviceUnit"].ValueStr + ",1,2"));
+                                        comm.SetData(key, value.ToString());
                                         break;
                                     case "Percent":
-                                        comm.AddParameter(1, 27, true, IndexBytes("1,57,1,2"));
-                                        comm.SetData(1, value.ToString());
+                                        comm.AddParameter(key, 27, true, IndexBytes("1,57,1,2"));
+                                        comm.SetData(key, value.ToString());
                                         break;
                                     case "LinPercent":
-                                        comm.AddParameter(1, 27, true, IndexBytes("2,106,1,2"));	// %
-                                        comm.SetData(1, value.ToString());
+                                        comm.AddParameter(key, 27, true, IndexBytes("2,106,1,2"));	// %
+                                        comm.SetData(key, value.ToString());
                                         break;
                                     case "Current":
-                                        comm.AddParameter(1, 27, true, IndexBytes("0,39,2,3"));
-                                        comm.SetData(1, value.ToString());
+                                        comm.AddParameter(key, 27, true, IndexBytes("0,39,2,3"));
+                                        comm.SetData(key, value.ToString());
                                         break;
                                     case "Level":
-                                        comm.AddParameter(1, 27, true, IndexBytes("4," + devData.Variables["DeviceUnit"].ValueStr + ",1,2"));
-                                        comm.SetData(1, value.ToString());
+                                        comm.AddParameter(key, 27, true, IndexBytes("4," + devData.Variables["DeviceUnit"].ValueStr + ",1,2"));
+                                        comm.SetData(key, value.ToString());
                                         break;
                                     case "LevelInterface":
-                                        comm.AddParameter(1, 27, true, IndexBytes("0," + devData.Variables["DeviceUnit"].ValueStr + ",3,2"));
-                                        comm.SetData(1, value.ToString());
+                                        comm.AddParameter(key, 27, true, IndexBytes("0," + devData.Variables["DeviceUnit"].ValueStr + ",3,2"));
+                                        comm.SetData(key, value.ToString());
                                         break;
                                     case "Flow":
-                                        comm.AddParameter(1, 27, true, IndexBytes("2,106,1,2"));	// %
-                                        comm.SetData(1, value.ToString());
+                                        comm.AddParameter(key, 27, true, IndexBytes("2,106,1,2"));	// %
+                                        comm.SetData(key, value.ToString());
                                         break;
                                 }
                                 break;
@@ -1339,24 +1340,24 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                             case ZalvarenSubDeviceId.MeasuringTypes.barRel:
                                             case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
                                             case ZalvarenSubDeviceId.MeasuringTypes.barDif:
-                                                comm.AddParameter(1, 27, true, IndexBytes("1,57,1,2"));  // %
-                                                comm.SetData(1, value.ToString());
+                                                comm.AddParameter(key, 27, true, IndexBytes("1,57,1,2"));  // %
+                                                comm.SetData(key, value.ToString());
                                                 break;
                                             case ZalvarenSubDeviceId.MeasuringTypes.cap:
                                                 if (devData.GetVariable("PaSecondaryValue2Unit").ValueInt == 0x99)
                                                 {
-                                                    comm.AddParameter(1, 27, true, IndexBytes("0,153,1,2"));
-                                                    comm.SetData(1, value.ToString());
+                                                    comm.AddParameter(key, 27, true, IndexBytes("0,153,1,2"));
+                                                    comm.SetData(key, value.ToString());
                                                 }
                                                 else
                                                 {
-                                                    comm.AddParameter(1, 27, true, IndexBytes("4," + devData.Variables["PaSecondaryValue2Unit"].ValueStr + ",1,2"));
-                                                    comm.SetData(1, value.ToString());
+                                                    comm.AddParameter(key, 27, true, IndexBytes("4," + devData.Variables["PaSecondaryValue2Unit"].ValueStr + ",1,2"));
+                                                    comm.SetData(key, value.ToString());
                                                 }
                                                 break;
                                             default:
-                                                comm.AddParameter(1, 27, true, IndexBytes("0," + devData.Variables["PaSecondaryValue2Unit"].ValueStr + ",1,2"));
-                                                comm.SetData(1, value.ToString());
+                                                comm.AddParameter(key, 27, true, IndexBytes("0," + devData.Variables["PaSecondaryValue2Unit"].ValueStr + ",1,2"));
+                                                comm.SetData(key, value.ToString());
                                                 break;
                                         }
                                         break;
@@ -1367,38 +1368,38 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                             case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
                                             case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                                                 if (PlicsMethods.LevelValueVisible(devData))
-                                                    comm.AddParameter(1, 27, true, IndexBytes("4," + devData.Variables["PaSecondaryValue1Unit"].ValueStr + ",1,2"));
+                                                    comm.AddParameter(key, 27, true, IndexBytes("4," + devData.Variables["PaSecondaryValue1Unit"].ValueStr + ",1,2"));
                                                 else
-                                                    comm.AddParameter(1, 27, true, IndexBytes("0," + devData.Variables["PaSecondaryValue1Unit"].ValueStr + ",1,2"));
-                                                comm.SetData(1, value.ToString());
+                                                    comm.AddParameter(key, 27, true, IndexBytes("0," + devData.Variables["PaSecondaryValue1Unit"].ValueStr + ",1,2"));
+                                                comm.SetData(key, value.ToString());
                                                 break;
                                             default:
-                                                comm.AddParameter(1, 27, true, IndexBytes("1,57,1,2"));  // %
-                                                comm.SetData(1, value.ToString());
+                                                comm.AddParameter(key, 27, true, IndexBytes("1,57,1,2"));  // %
+                                                comm.SetData(key, value.ToString());
                                                 break;
                                         }
                                         break;
                                     case "PaFbChannelVal":
-                                        comm.AddParameter(1, 113, true, IndexBytes("1"));       // Transaction 113, FbChannel
+                                        comm.AddParameter(key, 113, true, IndexBytes("1"));       // Transaction 113, FbChannel
                                         // Field 2 is always "1" here, because only enabled entries
                                         // reach this point.
-                                        comm.SetStructData(1, 0, paSimuStatus);     //"0"
-                                        comm.SetStructData(1, 1, value.ToString());  // Wert
-                                        comm.SetStructData(1, 2, "1");               // Enable
+                                        comm.SetStructData(key, 0, paSimuStatus);     //"0"
+                                        comm.SetStructData(key, 1, value.ToString());  // Wert
+                                        comm.SetStructData(key, 2, "1");               // Enable
                                         break;
                                     case "PaOut2":
-                                        comm.AddParameter(1, 113, true, IndexBytes("2"));       // Transaction 113, OUT2
-                                        comm.SetStructData(1, 0, paSimuStatus);     //"0"
-                                        comm.SetStructData(1, 1, value.ToString());  // Wert
-                                        comm.SetStructData(1, 2, "1");               // Enable
+                                        comm.AddParameter(key, 113, true, IndexBytes("2"));       // Transaction 113, OUT2
+                                        comm.SetStructData(key, 0, paSimuStatus);     //"0"
+                                        comm.SetStructData(key, 1, value.ToString());  // Wert
+                                        comm.SetStructData(key, 2, "1");               // Enable
                                         break;
                                     case "LevelInterface":
-                                        comm.AddParameter(1, 27, true, IndexBytes("0," + devData.Variables["DeviceUnit"].ValueStr + ",3,2"));
-                                        comm.SetData(1, value.ToString());
+                                        comm.AddParameter(key, 27, true, IndexBytes("0," + devData.Variables["DeviceUnit"].ValueStr + ",3,2"));
+                                        comm.SetData(key, value.ToString());
                                         break;
                                     case "Flow":
-                                        comm.AddParameter(1, 27, true, IndexBytes("2,106,1,2"));	// %
-                                        comm.SetData(1, value.ToString());
+                                        comm.AddParameter(key, 27, true, IndexBytes("2,106,1,2"));	// %
+                                        comm.SetData(key, value.ToString());
                                         break;
                                 }
                                 break;
@@ -1412,24 +1413,24 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                             case ZalvarenSubDeviceId.MeasuringTypes.barRel:
                                             case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
                                             case ZalvarenSubDeviceId.MeasuringTypes.barDif:
-                                                comm.AddParameter(1, 27, true, IndexBytes("1,57,1,2"));  // %
-                                                comm.SetData(1, value.ToString());
+                                                comm.AddParameter(key, 27, true, IndexBytes("1,57,1,2"));  // %
+                                                comm.SetData(key, value.ToString());
                                                 break;
                                             case ZalvarenSubDeviceId.MeasuringTypes.cap:
                                                 if (devData.GetVariable("FfSecondaryValue2Unit").ValueInt == 0x99)
                                                 {
-                                                    comm.AddParameter(1, 27, true, IndexBytes("0,153,1,2"));
-                                                    comm.SetData(1, value.ToString());
+                                                    comm.AddParameter(key, 27, true, IndexBytes("0,153,1,2"));
+                                                    comm.SetData(key, value.ToString());
                                                 }
                                                 else
                                                 {
-                                                    comm.AddParameter(1, 27, true, IndexBytes("4," + devData.Variables["FfSecondaryValue2Unit"].ValueStr + ",1,2"));
-                                                    comm.SetData(1, value.ToString());
+                                                    comm.AddParameter(key, 27, true, IndexBytes("4," + devData.Variables["FfSecondaryValue2Unit"].ValueStr + ",1,2"));
+                                                    comm.SetData(key, value.ToString());
                                                 }
                                                 break;
                                             default:
-                                                comm.AddParameter(1, 27, true, IndexBytes("0," + devData.Variables["FfSecondaryValue2Unit"].ValueStr + ",1,2"));
-                                                comm.SetData(1, value.ToString());
+                                                comm.AddParameter(key, 27, true, IndexBytes("0," + devData.Variables["FfSecondaryValue2Unit"].ValueStr + ",1,2"));
+                                                comm.SetData(key, value.ToString());
                                                 break;
                                         }
                                         break;
@@ -1440,28 +1441,28 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                             case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
                                             case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                                                 if (PlicsMethods.LevelValueVisible(devData))
-                                                    comm.AddParameter(1, 27, true, IndexBytes("4," + devData.Variables["FfSecondaryValue1Unit"].ValueStr + ",1,2"));
+                                                    comm.AddParameter(key, 27, true, IndexBytes("4," + devData.Variables["FfSecondaryValue1Unit"].ValueStr + ",1,2"));
                                                 else
-                                                    comm.AddParameter(1, 27, true, IndexBytes("0," + devData.Variables["FfSecondaryValue1Unit"].ValueStr + ",1,2"));
-                                                comm.SetData(1, value.ToString());
+                                                    comm.AddParameter(key, 27, true, IndexBytes("0," + devData.Variables["FfSecondaryValue1Unit"].ValueStr + ",1,2"));
+                                                comm.SetData(key, value.ToString());
                                                 break;
                                             default:
-                                                comm.AddParameter(1, 27, true, IndexBytes("1,57,1,2"));  // %
-                                                comm.SetData(1, value.ToString());
+                                                comm.AddParameter(key, 27, true, IndexBytes("1,57,1,2"));  // %
+                                                comm.SetData(key, value.ToString());
                                                 break;
                                         }
                                         break;
                                     case "FfPrimVal":
-                                        comm.AddParameter(1, 27, true, IndexBytes("2,57,1,2"));
-                                        comm.SetData(1, value.ToString());
+                                        comm.AddParameter(key, 27, true, IndexBytes("2,57,1,2"));
+                                        comm.SetData(key, value.ToString());
                                         break;
                                     case "LevelInterface":
-                                        comm.AddParameter(1, 27, true, IndexBytes("0," + devData.Variables["DeviceUnit"].ValueStr + ",3,2"));
-                                        comm.SetData(1, value.ToString());
+                                        comm.AddParameter(key, 27, true, IndexBytes("0," + devData.Variables["DeviceUnit"].ValueStr + ",3,2"));
+                                        comm.SetData(key, value.ToString());
                                         break;
                                     case "Flow":
-                                        comm.AddParameter(1, 27, true, IndexBytes("2,106,1,2"));	// %
-                                        comm.SetData(1, value.ToString());
+                                        comm.AddParameter(key, 27, true, IndexBytes("2,106,1,2"));	// %
+                                        comm.SetData(key, value.ToString());
                                         break;
                                 }
                                 break;
