@@ -518,9 +518,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						if (EchoData())
 						{
 							progress = progressData.GetProgressInfo((int) state, 1, this.jobType);
-							// Without a false-signal upload this step read the echo list, so the
-							// advanced values per echo are fetched next.
-							if (falseSignalUpload) state = States.doneOk;
+							// When this step read echoes of the echo list, the advanced values per
+							// echo are fetched next.
+							if (falseSignalUpload && !(echosUpload && ed.AnzahlEchos > 0)) state = States.doneOk;
 							else state = States.echoDataAdvanced;
 							StateInitialized = false;
 						}
@@ -2080,8 +2080,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if (StateInitialized == false)
 			{
-				// If both flags were set, the second packet would replace the first, so only the
-				// echo list would be read.
+				// With both flags set, both lists go in one packet; the echo list's keys are offset
+				// by 1000.
 				if (falseSignalUpload)
 				{
 					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
@@ -2094,11 +2094,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				if (echosUpload)
 				{
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+					if (!falseSignalUpload)
+						comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					for (int i = 1; i <= ed.AnzahlEchos; i++)
 					{
 						int k = i - 1;
-						comm.AddParameter(i, 60, true, CommJob.IndexBytes(k.ToString()));
+						comm.AddParameter(i + 1000, 60, true, CommJob.IndexBytes(k.ToString()));
 					}
 				}
 
@@ -2156,18 +2157,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							ed.EchoDatenEK = new EchoDataElement[ed.AnzahlEchos];
 							for (int i = 1; i <= ed.AnzahlEchos; i++)
 							{
-								if ((comm.GetStructDataString(i, 4) != "0") || (comm.GetStructDataString(i, 3) != "0"))
+								if ((comm.GetStructDataString(i + 1000, 4) != "0") || (comm.GetStructDataString(i + 1000, 3) != "0"))
 								{
 									EchoDataElement singleEcho = new EchoDataElement();
 									ed.EchoDatenEK[cntCr] = singleEcho;
 
-									singleEcho.AmpNorm = Int32.Parse(comm.GetStructDataString(i, 4));
-									singleEcho.AmpStc = Int32.Parse(comm.GetStructDataString(i, 5));
-									singleEcho.Anfang = Int32.Parse(comm.GetStructDataString(i, 2));
-									singleEcho.IdNr = Int32.Parse(comm.GetStructDataString(i, 0));
-									singleEcho.Laenge = Int32.Parse(comm.GetStructDataString(i, 3));
-									singleEcho.Nutz = Int32.Parse(comm.GetStructDataString(i, 6));
-									singleEcho.OrtKorr = Int32.Parse(comm.GetStructDataString(i, 1));
+									singleEcho.AmpNorm = Int32.Parse(comm.GetStructDataString(i + 1000, 4));
+									singleEcho.AmpStc = Int32.Parse(comm.GetStructDataString(i + 1000, 5));
+									singleEcho.Anfang = Int32.Parse(comm.GetStructDataString(i + 1000, 2));
+									singleEcho.IdNr = Int32.Parse(comm.GetStructDataString(i + 1000, 0));
+									singleEcho.Laenge = Int32.Parse(comm.GetStructDataString(i + 1000, 3));
+									singleEcho.Nutz = Int32.Parse(comm.GetStructDataString(i + 1000, 6));
+									singleEcho.OrtKorr = Int32.Parse(comm.GetStructDataString(i + 1000, 1));
 									cntCr++;
 								}
 							}

@@ -455,14 +455,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 
         /// <summary>
-        /// The outcome depends on commStatus, which holds the status of the last packet that
-        /// completed. A failure in any state leaves a non OK value here. A cancel before any packet
-        /// finished leaves 0, which is compared as is against OK.
+        /// The outcome depends on the job's success and on commStatus, which holds the status of
+        /// the last packet that completed. A job that ended in error or was canceled reports
+        /// failure even when that status is OK, e.g. when the device reports the verification
+        /// results as not available.
         /// </summary>
         public override void GetSpecificData(ref CommServiceResult res)
         {
             CsrHwExchangeSil csr = new CsrHwExchangeSil();
-            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
+            if (commStatus == (int)NetCommWrapper.VVOCommState.OK && this.Success)
             {
                 csr.Success = true;
                

@@ -111,7 +111,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
                     }
                     else
                     {
-                        if (timeout.TimeOver) result = true;
+                        // A device that does not answer in time ends the job as not answered.
+                        if (timeout.TimeOver)
+                        {
+                            CommStatus = (int)NetCommWrapper.VVOCommState.NoResp;
+                            result = true;
+                        }
                     }
                     break;
 
@@ -211,7 +216,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
                     }
                     else
                     {
-                        if (timeout.TimeOver) result = true;
+                        // A device that does not answer in time ends the job as not answered.
+                        if (timeout.TimeOver)
+                        {
+                            CommStatus = (int)NetCommWrapper.VVOCommState.NoResp;
+                            result = true;
+                        }
                     }
                     break;
                     

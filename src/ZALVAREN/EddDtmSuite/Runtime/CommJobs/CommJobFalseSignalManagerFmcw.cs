@@ -215,6 +215,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
                 case States.falseEchosUpload:
                     if (falseEchoUploadFmcw.DoJob())
                     {
+                        // A list the loader could not read to its end ends the job with the
+                        // loader's status instead of syncing against it.
+                        CommStatus = falseEchoUploadFmcw.CommStatus;
+                        done = CommStatus != (int)NetCommWrapper.VVOCommState.OK;
                         falseEchoList = falseEchoUploadFmcw.Echos;
                         // All three flag arrays are sized once here; later states index them by
                         // dnEchoNo, which indexes the download list or the device list depending
@@ -222,7 +226,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
                         EditEchoDnList = new bool[downloadEchos.FalseSignalsCount];
                         UsedFalseEchoList = new bool[falseEchoList.Length];
                         UsedFalseEchoDnList = new bool[downloadEchos.FalseSignalsCount];
-                        state = States.editFalseEcho;
+                        state = done ? States.done : States.editFalseEcho;
                     }
                     break;
 
