@@ -102,9 +102,9 @@ namespace EddDtmSuite.Tests
 		}
 
 		/// <summary>Runs a comm job as DtmBo's job timer does and gives its result as DtmBo hands it to the screens.</summary>
-		private static CommServiceResult runJob(CommJob job)
+		private static CommServiceResult runJob(CommJob job, int seconds = 20)
 		{
-			DateTime end = DateTime.Now.AddSeconds(20);
+			DateTime end = DateTime.Now.AddSeconds(seconds);
 			while (job.JobState != CommJob.JobStates.done && DateTime.Now < end)
 			{
 				job.DoJob();
@@ -734,6 +734,52 @@ namespace EddDtmSuite.Tests
 
 				Assert.Equal(new[] { "LockUnlockPinProTrac" }, steps);
 				Assert.Equal(new[] { 2 }, deviceStates); // open
+			}
+		}
+
+		/// <summary>
+		/// 055: a ProTrac whose lock state stays unsettled (4) while the verification waits for it: the lock job ends when
+		/// its 60 seconds are over and reports no success.
+		/// </summary>
+		[Fact]
+		public void ProTracVerificationEndsWhenTheLockStateDoesNotSettle()
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.65.2"), 0) { ProTracLockState = 4 })
+			{
+				DtmContext ctx = proTrac();
+				ctx.OnlineInfo.LockState = DtmContext.DeviceLockStates.verifySIL;
+				InstanceVariables data = variables("ApprovalSil");
+				JobRequestData request = new JobRequestData { JobType = CommJob.JobTypes.lockingProTrac, SpecificData = "<req action=\"7\" pin=\"1234\"/>" };
+
+				CommServiceResult result = runJob(new CommJobLockingProTrac(request, commServer(ctx, data, device), ctx, data, new Parameters(), new Transactions(), TestDtm.Texts()), 90);
+
+				Assert.Equal(0, result.Success);
+				Assert.Equal(4, device.ProTracLockState);
+			}
+		}
+
+		/// <summary>
+		/// The lock job of a Dis82 whose PIN the device takes but whose lock it does not confirm (its lock state reads open, or
+		/// its read fails until the job's 60 seconds are over) reports no success.
+		/// </summary>
+		[Theory]
+		[InlineData("0")]
+		[InlineData(null)]
+		public void Dis82LockJobReportsNoSuccessWhenTheDeviceDoesNotConfirmTheLock(string lockState)
+		{
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.65.1"), 0))
+			{
+				if (lockState != null)
+					device.SetParameter(new byte[] { 0x10, 0x02, 0x89, 0, 0 }, System.Text.Encoding.ASCII.GetBytes(lockState));
+				DtmContext ctx = TestDtm.Context("plics", "11061");
+				ctx.OnlineInfo.LockState = DtmContext.DeviceLockStates.parameterizationNotSIL;
+				InstanceVariables data = variables("Serialnumber");
+				JobRequestData request = new JobRequestData { JobType = CommJob.JobTypes.lockingDis82, SpecificData = "<req action=\"9\" pin=\"4711\"/>" };
+
+				CommServiceResult result = runJob(new CommJobLockingDis82(request, commServer(ctx, data, device), ctx, data, new Parameters(), new Transactions(), TestDtm.Texts()), 90);
+
+				Assert.Equal(0, result.Success);
+				Assert.False(((CsrLocking)result.SpecificData).Success);
 			}
 		}
 

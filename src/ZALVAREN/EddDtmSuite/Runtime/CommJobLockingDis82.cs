@@ -73,8 +73,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             silState = context.OnlineInfo.LockState;
 
-            // Sixty-unit window for the confirmation read. It is created again in initAction, so
-            // it only limits the retries that follow a failed read.
+            // Sixty-unit window for the confirmation read. It is created again once the write
+            // succeeded, so it limits the reads and their retries from then on.
             timeout = new TimeoutCheck(60);
         }
 
@@ -132,6 +132,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 commStatus = comm.GetCommStatus();
                                 if (commStatus == 0)
                                 {
+                                    // The timeout starts once, before the first confirmation
+                                    // read, and is not restarted by its retries.
+                                    timeout = new TimeoutCheck(60);
                                     state = States.initAction;
                                 }
                                 else
@@ -160,10 +163,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         {
                             comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             comm.AddParameter(1, 0x89, true, IndexBytes("0,0"));                   // device lock state
-
-                            // The timeout restarts on every entry here, including retries after a
-                            // failed read.
-                            timeout = new TimeoutCheck(60);
 
                             state = States.checkAction;
                             break;
@@ -257,9 +256,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             CsrLocking locking = new CsrLocking();
             locking.Action = action;
-            // Unlike the adjust job, the result is filled whenever commStatus is 0, so an unlock
-            // the device denied still returns Success 1 with actionSuccessful false.
-            if (commStatus == 0)
+            // Unlike the adjust job, the result is filled whenever commStatus is 0 and the job did
+            // not end in error, so an unlock the device denied still returns Success 1 with
+            // actionSuccessful false.
+            if (commStatus == 0 && state != States.doneError)
             {
                 locking.Success = actionSuccessful;
                 locking.State = silState;

@@ -164,6 +164,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 state = States.waitWritePin;
                                 break;
                             case DtmContext.DeviceLockStates.verifySIL:
+                                timeout = new TimeoutCheck(60);
                                 state = States.checkVerifyState;
                                 break;
                         }
@@ -200,7 +201,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             if (commStatus == 0)
                             {
                                 // A successful write does not yet prove that the lock state
-                                // changed. initAction reads the state back to confirm it.
+                                // changed. initAction reads the state back to confirm it, within
+                                // the 60 second timeout started here.
+                                timeout = new TimeoutCheck(60);
                                 state = States.initAction;
                             }
                             else
@@ -214,8 +217,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case States.initAction:
                         comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameter(1, 0xD3, true, IndexBytes("0"));
-                        // Each re-read restarts the 60 second timeout.
-                        timeout = new TimeoutCheck(60);
 
                         state = States.checkAction;
                         break;
@@ -227,8 +228,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             if (commStatus == 0)
                             {
                                 // A lock-state value of 4 is treated as not yet settled. The read
-                                // is repeated through initAction, which restarts the 60 second
-                                // timeout each time.
+                                // is repeated through initAction until the 60 second timeout
+                                // runs out.
                                 if (comm.GetDataInt(1) != 4)
                                 {
                                     ProTracFunctions func = new ProTracFunctions();
@@ -615,7 +616,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case States.checkVerifyState:
                         comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameter(1, 0xD3, true, IndexBytes("0"));
-                        timeout = new TimeoutCheck(60);
                         state = States.waitCheckVerifyState;
                         break;
                     case States.waitCheckVerifyState:
@@ -625,8 +625,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             if (commStatus == 0)
                             {
                                 // Value 4 means the state has not settled yet. The state is
-                                // re-read until the timeout, which checkVerifyState restarts on
-                                // each pass.
+                                // re-read until the timeout, which checkPin started, runs out.
                                 if (comm.GetDataInt(1) != 4)
                                 {
                                     ProTracFunctions func = new ProTracFunctions();
