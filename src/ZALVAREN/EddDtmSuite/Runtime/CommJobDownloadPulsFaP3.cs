@@ -262,7 +262,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					break;
 				case States.linTable:
 					lintab = new SpecialCommFunctionLintableP3(
-											commServer, context, SpecialCommFunctions.CommFunctionOperations.upload,
+											commServer, context, SpecialCommFunctions.CommFunctionOperations.download,
 											128,
 											(InstanceVariableArray) devData.Variables["LinTabX"], 
 											(InstanceVariableArray) devData.Variables["LinTabY"],
@@ -514,9 +514,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		
 		public override void GetSpecificData(ref CommServiceResult res)
 		{
-			// Only a successful final communication status returns device data; any other status
-			// returns the status code and the last error.
-			if (commStatus == (int)VvoCommWrapperDefines.VvoCommCommStatusDefines.VvoCommstatusOk)
+			// Only a successful job with a successful final communication status returns device
+			// data; otherwise the status code and the last error are returned.
+			if (commStatus == (int)VvoCommWrapperDefines.VvoCommCommStatusDefines.VvoCommstatusOk && Success)
 			{
 				CsrUpDownload ret = new CsrUpDownload();
 				ret.DeviceName = deviceName;

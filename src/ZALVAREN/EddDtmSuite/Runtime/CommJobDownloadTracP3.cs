@@ -620,9 +620,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         public override void GetSpecificData(ref CommServiceResult res)
         {
-            // Specific data is returned only when commStatus equals eSuccess. Otherwise an error
-            // info carrying commStatus and lastError is returned.
-            if (commStatus == (int)NetCommWrapper.VVOCommState.OK) // Success
+            // Specific data is returned only for a successful job whose commStatus equals eSuccess.
+            // Otherwise an error info carrying commStatus and lastError is returned.
+            if (commStatus == (int)NetCommWrapper.VVOCommState.OK && Success) // Success
             {
                 CsrUpDownload data = new CsrUpDownload();
                 data.DeviceName = deviceName;

@@ -212,8 +212,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         else
                         {
                             // A queued entry is either a transaction or a special id string. Any
-                            // other entry type leaves the state at nextParameterUpload, so it is
-                            // skipped on the next call.
+                            // other entry type, and a special id whose function does not start,
+                            // leaves the state at nextParameterUpload, so it is skipped on the
+                            // next call.
                             if (usedTransactions[transactionIdx] is VvoG3Transaction)
                             {
                                 VvoG3Transaction vvoG3Transaction =
@@ -227,8 +228,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                             if (usedTransactions[transactionIdx] is string)
                             {
-                                initSpecialFunction(usedTransactions[transactionIdx] as string);
-                                state = States.waitingSpecialUploadFunction;
+                                if (initSpecialFunction(usedTransactions[transactionIdx] as string))
+                                    state = States.waitingSpecialUploadFunction;
                             }
                         }
                         break;
@@ -274,8 +275,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                         else
                         {
-                            // Special "$" entries send nothing on download. comm stays null, so
-                            // waitingDownload makes no progress while comm is null.
+                            // Special "$" entries send nothing on download. No packet is
+                            // created for them, so the state stays here and the next call moves
+                            // on to the next entry.
                             if (usedTransactions[transactionIdx] is VvoG3Transaction)
                             {
                                 VvoG3Transaction t =
@@ -286,9 +288,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 // Fills the structure only after the packet has been created and
                                 // indexed, because writeVvoVariable writes into the current comm.
                                 writeVvoVariable(1, itemList, uploadItems, t);
-                            }
 
-                            state = States.waitingDownload;
+                                state = States.waitingDownload;
+                            }
                         }
                         break;
 
@@ -648,7 +650,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 
         /// <summary>
-        /// Hook for "$" ids. The base class does nothing here and returns false.
+        /// Hook for "$" ids; returns true when a special function was started. The base class
+        /// does nothing here and returns false, so the id is skipped.
         /// </summary>
         protected virtual bool initSpecialFunction(string funcId)
         {
@@ -656,8 +659,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         }
 
         /// <summary>
-        /// Returns true once the special read has finished and commStatus is set. The base class
-        /// always returns false, so a "$" id would wait forever.
+        /// Returns true once the special read has finished and commStatus is set. It is polled
+        /// only after initSpecialFunction returned true; the base class always returns false.
         /// </summary>
         protected virtual bool doSpecialFunction()
         {
