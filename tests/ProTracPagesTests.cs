@@ -127,6 +127,28 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
+		/// <summary>The point level adjustment: the plant monitored mode (0) takes the second count rate from the count rate of the
+		/// switching point and the switching margin (20 %); the process event mode (1) keeps the one entered (1000).</summary>
+		[Theory]
+		[InlineData(1, 0, 100.0, 80.0)]
+		[InlineData(1, 0, 1234.5, 987.6)]
+		[InlineData(0, 1, 100.0, 1000.0)]
+		public void PointLevelAdjustmentTakesTheSecondCountRateOnlyInMarginMode(int mode, int chosen, double point, double second)
+		{
+			using (SpecialPagesTests.View view = new SpecialPagesTests.View("ProTrac"))
+			{
+				InstanceVariables data = AssistantTests.field<InstanceVariables>(view.Main, "devData");
+				data.GetVariable("ApplicationTypeSel").ValueInt = 3;
+				data.GetVariable("PointLevelAdjustMode").ValueInt = mode;
+				data.GetVariable("PointLevelCountRateMin").ValueDbl = point;
+				Control page = view.Open<Control>("Point level adjustment");
+				SpecialPagesTests.Find<sgDropdownList>(page, c => c.Name == "sgTypeList").Controls.OfType<ComboBox>().Single().SelectedIndex = chosen;
+				view.Apply();
+				Assert.Equal(chosen, view.Stored().GetVariable("PointLevelAdjustMode").ValueInt);
+				Assert.Equal(second, view.Stored().GetVariable("PointLevelCountRateMax").ValueDbl);
+			}
+		}
+
 		/// <summary>The calibration table of a density measurement: a count rate entered, Apply stores the point.</summary>
 		[Fact]
 		public void LinearisationPageStoresTheEditedPoint()

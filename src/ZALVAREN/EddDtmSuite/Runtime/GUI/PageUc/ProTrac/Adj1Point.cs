@@ -360,13 +360,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
                 case 8:
                     devData.GetVariable("PointLevelAdjustMode").ValueInt = sgTypeList.CurrentValueId;
                     devData.GetVariable("PointLevelAdjustMode").SetOfflineChanged();
-                    if (devData.GetVariable("PointLevelAdjustMode").ValueInt == 1)
+                    if (devData.GetVariable("PointLevelAdjustMode").ValueInt == 0)
                     {
-                        // Worked example: max 1000 and margin 20 give 1000 * (1 - 20/100f) = 800.
+                        // Worked example: max 1000 and margin 20 give 1000 * (1 - 20/100.0) = 800.
                         // The mode value is written before the test, so the test reads the new
-                        // selection. Both fields are read with int.Parse, so a decimal or empty
-                        // max or margin text throws here.
-                        double val = int.Parse(sgCountsMax.CurrentValue) * (1 - (int.Parse(sgPLDeltaI.CurrentValue) / 100f));
+                        // selection. The margin is read with int.Parse, so a decimal or empty
+                        // margin text throws here.
+                        double val = DtmMethodsBase.DoubleParse(sgCountsMax.CurrentValue) * (1 - (int.Parse(sgPLDeltaI.CurrentValue) / 100.0));
                         sgCountsMin.CurrentValue = Convert.ToString(val);
                         devData.GetVariable(parNameMin).ValueDbl =
                                             DtmMethodsBase.DoubleParse(sgCountsMin.CurrentValue);
