@@ -257,7 +257,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         /// <summary>
         /// Handles the result of the finished job at the index: tells the frame about an FDT
-        /// request (upload, download, compare, device status, hardware scan), reports the final progress, passes
+        /// request (upload, download, compare, device status, hardware scan, single device data read or write), reports the final progress, passes
         /// the result to the screens and publishes changed data.
         /// </summary>
         private void commJobResultCheck(int index)
@@ -326,6 +326,24 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         CommJobHwScan scan = (CommJobHwScan)job;
                         hwScanAction?.CheckResult(job.Success, scan.GetScanResult(), scan.ScannedBusType);
                         hwScanAction = null;
+                        break;
+                    case JT.singleDeviceDataFdt:
+                    case JT.singleDeviceDataFdtP3:
+                        CommJobSingleParameter single = job as CommJobSingleParameter;
+                        CommJobSingleParameterP3 singleP3 = job as CommJobSingleParameterP3;
+                        DeviceDescription.FdtSingleDeviceParameter.RequestType request = single != null ? single.RequestType : singleP3.RequestType;
+                        string response = singleDeviceParameterHandler.GetResponseXml(single != null ? single.GetResultData() : singleP3.GetResultData(), request, devData.GetVariable("DeviceTag").ValueStr);
+                        IDtmSingleDeviceDataAccessEvents fdtEvents = context.SpecificFunctionContext.FdtContainer as IDtmSingleDeviceDataAccessEvents;
+                        if (request == DeviceDescription.FdtSingleDeviceParameter.RequestType.read)
+                        {
+                            fdtEvents?.OnReadResponse(job.FdtInvokeId, response);
+                        }
+                        else
+                        {
+                            // WriteRequest took the download lock for the write
+                            fdtLock.LockedBy &= ~(int)FdtLock.LockSrc.lockedByDownload;
+                            fdtEvents?.OnWriteResponse(job.FdtInvokeId, response);
+                        }
                         break;
                 }
             }
