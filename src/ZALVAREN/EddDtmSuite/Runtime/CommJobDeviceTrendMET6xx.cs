@@ -995,7 +995,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				DateTime ldt = bt.ToLocalTime();
 				TimeSpan tspan = ldt.Subtract(new DateTime(1970, 1, 1, 0, 0, 0));
 				endTimeLoadedDevice = (long)tspan.TotalSeconds;
-				deviceTrendInfo.TrendStartTime = xAchse[0];
+				deviceTrendInfo.TrendStartTime = new DateTime(1970, 1, 1).AddSeconds(xAchse[0]).ToOADate();
 				// TrendAktAnzahl is read as the array size on entry. On exit it is overwritten
 				// with the index of the last stored point.
 				deviceTrendInfo.TrendAktAnzahl = (int)lastPt - 1;

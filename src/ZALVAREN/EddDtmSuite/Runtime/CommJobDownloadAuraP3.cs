@@ -757,9 +757,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		/// <param name="res">Referenz des zu fuellenden Result-Objektes</param>
 		public override void GetSpecificData(ref CommServiceResult res)
 		{
-			// The device name is passed on only when the last packet status is OK. In every other
-			// case the status code and lastError are passed on as error info.
-			if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
+			// The device name is passed on only for a successful job whose last packet status is OK.
+			// In every other case the status code and lastError are passed on as error info.
+			if (commStatus == (int)NetCommWrapper.VVOCommState.OK && Success)
 			{
 				CsrUpDownload csrUpDown = new CsrUpDownload();
 				csrUpDown.DeviceName = deviceName;

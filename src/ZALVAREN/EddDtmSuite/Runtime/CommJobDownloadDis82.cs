@@ -413,10 +413,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// <param name="res">Jobergebnis</param>
         public override void GetSpecificData(ref CommServiceResult res)
         {
-            // GetSpecificData looks only at the last communication status. A job that failed with
-            // commStatus still 0 (for example when a special function failed) therefore reports
-            // specific data rather than error info.
-            if (commStatus == 0)
+            // Specific data is returned only for a successful job whose last communication status
+            // is 0. A job that failed with commStatus still 0 (for example when a special function
+            // failed) reports error info.
+            if (commStatus == 0 && Success)
             {
                 CsrUpDownload specData = new CsrUpDownload();
                 specData.DeviceName = deviceName;

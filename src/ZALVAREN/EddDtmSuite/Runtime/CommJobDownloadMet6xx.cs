@@ -1039,9 +1039,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         // ------------------------------------------------------------
         public override void GetSpecificData(ref CommServiceResult res)
         {
-            // Status 0 is reported as a result with the device name. Any other value, including
-            // the partial status 1, is reported as error info carrying commStatus and lastError.
-            if (this.commStatus == 0)
+            // Status 0 of a successful job is reported as a result with the device name. Any other
+            // value, including the partial status 1, or a failed job is reported as error info
+            // carrying commStatus and lastError.
+            if (this.commStatus == 0 && this.Success)
             {
                 CsrUpDownload result = new CsrUpDownload();
                 result.DeviceName = this.deviceName;

@@ -719,9 +719,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// </summary>
         public override void GetSpecificData(ref CommServiceResult res)
         {
-            // Only an Ok status returns the device name. A Warning status goes to the error branch
-            // together with lastError.
-            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
+            // Only an Ok status of a successful job returns the device name. A Warning status or a
+            // failed job goes to the error branch together with lastError.
+            if (commStatus == (int)NetCommWrapper.VVOCommState.OK && Success)
             {
                 CsrUpDownload sd = new CsrUpDownload();
                 sd.DeviceName = deviceName;

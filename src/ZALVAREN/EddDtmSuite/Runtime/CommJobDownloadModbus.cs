@@ -174,9 +174,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
     }
 
     public override void GetSpecificData(ref CommServiceResult res) {
-      // Only an Ok status returns device data. VVOErrorCode, although it lets the job
-      // succeed, takes the error branch here.
-      if (commStatus == (int)NetCommWrapper.VVOCommState.OK) {
+      // Only an Ok status of a successful job returns device data. VVOErrorCode, although it
+      // lets the job succeed, takes the error branch here.
+      if (commStatus == (int)NetCommWrapper.VVOCommState.OK && Success) {
         CsrUpDownload specData = new CsrUpDownload();
         specData.DeviceName = deviceName;
         res.SpecificData = specData;

@@ -805,7 +805,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// </summary>
         public override void GetSpecificData(ref CommServiceResult res)
         {
-            if (commStatus == 0)
+            if (commStatus == 0 && Success)
             {
                 CsrUpDownload data = new CsrUpDownload();
                 data.DeviceName = deviceName;

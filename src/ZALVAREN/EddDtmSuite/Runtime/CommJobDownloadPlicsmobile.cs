@@ -380,9 +380,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 		public override void GetSpecificData(ref CommServiceResult res)
 		{
-			// Only eNoError returns the device name. Any other status, including
-			// eMessagesReceived, is returned as error info together with lastError.
-			if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
+			// Only eNoError of a successful job returns the device name. Any other status, including
+			// eMessagesReceived, or a failed job is returned as error info together with lastError.
+			if (commStatus == (int)NetCommWrapper.VVOCommState.OK && Success)
 			{
 				CsrUpDownload d = new CsrUpDownload();
 				d.DeviceName = deviceName;

@@ -214,8 +214,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         // Exactly one of these branches applies per entry: usedTransactions holds
                         // HartTransaction, VvoTransaction or a "$" id string. An entry of another
-                        // type leaves state at nextParameterUpload, so the next call simply
-                        // advances to the following entry.
+                        // type, and a "$" id whose function does not start, leaves state at
+                        // nextParameterUpload, so the next call simply advances to the following
+                        // entry.
                         if (usedTransactions[transactionIdx] is HartTransaction)
                         {
                             HartTransaction tra = usedTransactions[transactionIdx] as HartTransaction;
@@ -231,8 +232,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                         if (usedTransactions[transactionIdx] is string)
                         {
-                            initSpecialFunction((string)usedTransactions[transactionIdx]);
-                            state = States.waitingSpecialUploadFunction;
+                            if (initSpecialFunction((string)usedTransactions[transactionIdx]))
+                                state = States.waitingSpecialUploadFunction;
                         }
                     }
 
@@ -332,17 +333,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         state = States.doneOk;
                     else
                     {
-                        // Only VVO transactions are downloaded. For other entries comm stays null,
-                        // waitingDownload never completes, and the job keeps running until it is
-                        // released.
+                        // Only VVO transactions are downloaded. For other entries no packet is
+                        // created, so the state stays here and the next call moves on to the next
+                        // entry.
                         if (usedTransactions[transactionIdx] is VvoTransaction)
                         {
                             VvoTransaction tra = usedTransactions[transactionIdx] as VvoTransaction;
                             comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                             comm.AddParameter(1, tra.Number, tra.Escape == 1, getVvoIndex(tra, itemList));
                             writeVvoVariable(1, itemList, tra);
+                            state = States.waitingDownload;
                         }
-                        state = States.waitingDownload;
                     }
                     break;
                 case States.waitingDownload:

@@ -297,7 +297,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     // The linearization table is handled with 128 entries for the LinTabX and
                     // LinTabY arrays.
-                    ac = new SpecialCommFunctionLintableP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.download,
+                    ac = new SpecialCommFunctionLintableP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.upload,
                         128, (InstanceVariableArray)devData.Variables["LinTabX"],
                         (InstanceVariableArray)devData.Variables["LinTabY"], dictionary);
 

@@ -343,8 +343,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 {
                     case 1:
                         // Commas are replaced so the file always uses "." as its decimal
-                        // separator, whatever the current culture.
-                        sText += yVal[0, i].ToString().Replace(",", ".") + ";" + status[i] + "\r\n";
+                        // separator, whatever the current culture. A MET sensor's line also
+                        // carries its time (seconds since 1970), which ReadValues reads for it.
+                        sText += yVal[0, i].ToString().Replace(",", ".") + ";" + status[i] + (trendSensorInfo.IsMet() ? ";" + xVal[i].ToString("0") : "") + "\r\n";
                         break;
                     case 2:
                         // Column order is value;status;time step, with the temperature last in

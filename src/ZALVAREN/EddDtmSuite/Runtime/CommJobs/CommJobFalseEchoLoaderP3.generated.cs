@@ -100,6 +100,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
 					}
 					else if (timeout.TimeOver)
 					{
+						// A device that does not answer in time ends the job as not answered.
+						CommStatus = (int)NetCommWrapper.VVOCommState.NoResp;
 						endPending = true;
 					}
 

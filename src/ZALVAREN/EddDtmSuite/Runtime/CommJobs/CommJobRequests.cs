@@ -230,6 +230,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
                     // DoJob reports completion.
                     if (falseEchoUpload.DoJob())
                         {
+                        // A list the loader could not read to its end ends the job with the
+                        // loader's status instead of syncing against it.
+                        CommStatus = falseEchoUpload.CommStatus;
+                        retval = CommStatus != (int)NetCommWrapper.VVOCommState.OK;
                         falseEchoList = falseEchoUpload.Echos;
                         // Three flag arrays drive the reconciliation. EditEchoDnList is true when
                         // a user entry needs no edit. UsedFalseEchoList is true when a device
@@ -238,7 +242,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
                         EditEchoDnList = new bool[downloadEchos.FalseSignalsCount];
                         UsedFalseEchoList = new bool[falseEchoList.Length];
                         UsedFalseEchoDnList = new bool[downloadEchos.FalseSignalsCount];
-                        state = States.editFalseEcho;
+                        state = retval ? States.done : States.editFalseEcho;
                         }
                     break;
 
