@@ -1005,7 +1005,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				DateTime ldt = bt.ToLocalTime();
 				TimeSpan tspan = ldt.Subtract(new DateTime(1970, 1, 1, 0, 0, 0));
 				endTimeLoadedDevice = (long)tspan.TotalSeconds;
-				deviceTrendInfo.TrendStartTime = xAchse[0];
+				deviceTrendInfo.TrendStartTime = new DateTime(1970, 1, 1).AddSeconds(xAchse[0]).ToOADate();
 				// TrendAktAnzahl is read as the array size on entry. On exit it is overwritten
 				// with the number of stored points, which the trend file writes.
 				deviceTrendInfo.TrendAktAnzahl = (int)lastPt;
