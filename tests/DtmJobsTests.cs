@@ -223,43 +223,34 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
-		/// <summary>The frame's single device data access (IDtmSingleDeviceDataAccess) of the example type, given its
-		/// item list: the frame reads the damping from the device and writes a new one into it, and gets the answers.</summary>
+		/// <summary>The frame's single device data access (IDtmSingleDeviceDataAccess) of the example type: the frame reads the
+		/// damping from the device and writes a new one into it, and gets the answers.</summary>
 		[Fact]
 		public void FrameReadsAndWritesASingleDeviceParameter()
 		{
-			string typeInfo = Path.Combine(TestDtm.Path, "xml", "TypeInfo_Type.Puls.xml"), text = File.ReadAllText(typeInfo);
-			File.WriteAllText(typeInfo, text.Replace("SingleInstanceParameterReference=", "SingleDeviceParameterReference=\"ItemList_11061.xml\" SingleInstanceParameterReference="));
-			try
+			using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.108.2"), 0))
 			{
-				using (FieldDevice device = new FieldDevice(IPAddress.Parse("127.0.108.2"), 0))
-				{
-					device.SetVvoIdentification();
-					device.SetVvoParameters();
-					device.SetParameter(new byte[] { 23, 0 }, Encoding.ASCII.GetBytes("1.5"));
-					StringWriter log = new StringWriter();
-					DataAccessFrame frame = new DataAccessFrame(log);
-					DtmMainProxy dtm = Program.Start(frame, log);
-					Assert.True(Program.SetCommunication(dtm, new EthernetChannel(frame), device.VvoEndPoint.ToString(), log));
-					const string fdt = "<FDT xmlns=\"x-schema:{0}.xml\" xmlns:fdt=\"x-schema:FDTDataTypesSchema.xml\">{1}</FDT>";
+				device.SetVvoIdentification();
+				device.SetVvoParameters();
+				device.SetParameter(new byte[] { 23, 0 }, Encoding.ASCII.GetBytes("1.5"));
+				StringWriter log = new StringWriter();
+				DataAccessFrame frame = new DataAccessFrame(log);
+				DtmMainProxy dtm = Program.Start(frame, log);
+				Assert.True(Program.SetCommunication(dtm, new EthernetChannel(frame), device.VvoEndPoint.ToString(), log));
+				const string fdt = "<FDT xmlns=\"x-schema:{0}.xml\" xmlns:fdt=\"x-schema:FDTDataTypesSchema.xml\">{1}</FDT>";
 
-					dtm.ReadRequest("read1", string.Format(fdt, "DTMItemSelectionListSchema", "<DtmItemSelectionList><DtmItemSelection fdt:id=\"Damping\"/></DtmItemSelectionList>"));
-					string read = frame.Response("read1");
-					dtm.WriteRequest("write1", string.Format(fdt, "DTMItemListSchema", "<DtmItemList><DtmItem fdt:id=\"Damping\"><fdt:Variant dataType=\"float\"><fdt:NumberData number=\"2.5\"/></fdt:Variant></DtmItem></DtmItemList>"));
-					string written = frame.Response("write1");
+				dtm.ReadRequest("read1", string.Format(fdt, "DTMItemSelectionListSchema", "<DtmItemSelectionList><DtmItemSelection fdt:id=\"Damping\"/></DtmItemSelectionList>"));
+				string read = frame.Response("read1");
+				dtm.WriteRequest("write1", string.Format(fdt, "DTMItemListSchema", "<DtmItemList><DtmItem fdt:id=\"Damping\"><fdt:Variant dataType=\"float\"><fdt:NumberData number=\"2.5\"/></fdt:Variant></DtmItem></DtmItemList>"));
+				string written = frame.Response("write1");
 
-					Assert.True(read != null, log.ToString());
-					Assert.Contains("<fdt:NumberData number=\"1.5\"/>", read);
-					Assert.True(written != null, log.ToString());
-					Assert.Contains("<fdt:NumberData number=\"2.5\"/>", written);
-					Assert.Equal("2.5", Encoding.ASCII.GetString(device.GetParameter(new byte[] { 23, 0 })));
-					Program.ReleaseCommunication(dtm, frame, log);
-					dtm.PrepareToRelease();
-				}
-			}
-			finally
-			{
-				File.WriteAllText(typeInfo, text);
+				Assert.True(read != null, log.ToString());
+				Assert.Contains("<fdt:NumberData number=\"1.5\"/>", read);
+				Assert.True(written != null, log.ToString());
+				Assert.Contains("<fdt:NumberData number=\"2.5\"/>", written);
+				Assert.Equal("2.5", Encoding.ASCII.GetString(device.GetParameter(new byte[] { 23, 0 })));
+				Program.ReleaseCommunication(dtm, frame, log);
+				dtm.PrepareToRelease();
 			}
 		}
 	}
