@@ -22,6 +22,11 @@ namespace EddDtmSuite.Tests
 		private static DtmMainProxy online(FieldDevice device, StringWriter log, out Frame frame)
 		{
 			frame = new Frame(log, Path.GetTempPath());
+			return online(device, log, frame);
+		}
+
+		private static DtmMainProxy online(FieldDevice device, StringWriter log, Frame frame)
+		{
 			DtmMainProxy dtm = Program.Start(frame, log);
 			Assert.True(Program.SetCommunication(dtm, new EthernetChannel(frame), device.VvoEndPoint.ToString(), log));
 			return dtm;
@@ -235,8 +240,7 @@ namespace EddDtmSuite.Tests
 				device.SetParameter(new byte[] { 23, 0 }, Encoding.ASCII.GetBytes("1.5"));
 				StringWriter log = new StringWriter();
 				DataAccessFrame frame = new DataAccessFrame(log);
-				DtmMainProxy dtm = Program.Start(frame, log);
-				Assert.True(Program.SetCommunication(dtm, new EthernetChannel(frame), device.VvoEndPoint.ToString(), log));
+				DtmMainProxy dtm = online(device, log, frame);
 				const string fdt = "<FDT xmlns=\"x-schema:{0}.xml\" xmlns:fdt=\"x-schema:FDTDataTypesSchema.xml\">{1}</FDT>";
 
 				dtm.ReadRequest("read1", string.Format(fdt, "DTMItemSelectionListSchema", "<DtmItemSelectionList><DtmItemSelection fdt:id=\"Damping\"/></DtmItemSelectionList>"));
