@@ -19,6 +19,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
         private System.Windows.Forms.Label labelInfo1;
         private sgDropdownList sgInterface;
         private sgDropdownList sgSil;
+        // Set by AddInitialisation: under a scanner parent the interface stays locked.
+        private bool scannerParent;
 		#region Variablendeklarationen
 		private System.ComponentModel.Container components = null;
 		#endregion
@@ -144,7 +146,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
             if ((interfaceId == 210000) && (interfaceModuleName == ""))
                 isScannerDirectUsbInvalid = true;
             
-            if (isScanner || isScannerDirectUsbInvalid)
+            scannerParent = isScanner || isScannerDirectUsbInvalid;
+            if (scannerParent)
                 edit = false;
 
             Parameter p = paramList.Items.GetItemByName(InstanceDataNames.CommunicationHardwareSel);
@@ -267,8 +270,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                 this.sgInterface.Enabled = false;
             else
             {
-                // Releasing the interface lock follows the same offline rule as AddInitialisation.
-                bool edit = devData.GetVariable(InstanceDataNames.DeviceName).Status != InstanceVariables.InstanceDataStatusTypes.defaultData;
+                // Releasing the interface lock follows the same offline and scanner rule as AddInitialisation.
+                bool edit = !scannerParent && devData.GetVariable(InstanceDataNames.DeviceName).Status != InstanceVariables.InstanceDataStatusTypes.defaultData;
                 this.sgInterface.Enabled = edit;
             }
         }
