@@ -670,8 +670,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     if (vStrEchoCurveArray.Length >= 3)
                     {
                         echoShot.DateValue = DtmMethodsBase.DoubleParse(vStrEchoCurveArray[0]);
-                        echoShot.Items[(int)EchoShot.EchoShotItems.RawCurveP3Volt] = new EchoShotItem(EchoShot.EchoShotItems.EchoCurveP3, vStrEchoCurveArray[1]);
-                        echoShot.Items[(int)EchoShot.EchoShotItems.BaselineCurveP3Volt] = new EchoShotItem(EchoShot.EchoShotItems.RawCurveP3, vStrEchoCurveArray[2]);
+                        echoShot.Items[(int)EchoShot.EchoShotItems.RawCurveP3Volt] = new EchoShotItem(EchoShot.EchoShotItems.RawCurveP3Volt, vStrEchoCurveArray[1]);
+                        echoShot.Items[(int)EchoShot.EchoShotItems.BaselineCurveP3Volt] = new EchoShotItem(EchoShot.EchoShotItems.BaselineCurveP3Volt, vStrEchoCurveArray[2]);
                     }
                 }
                 else

@@ -126,7 +126,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     if (sArray.Length >= 3)
                     {
                         echoShot.DateValue = DtmMethodsBase.DoubleParse(sArray[0]);
-                        echoShot.Items[(int)EchoShot.EchoShotItems.RawCurveP3Volt] = new EchoShotItem(EchoShot.EchoShotItems.EchoCurveP3, sArray[1]);
+                        echoShot.Items[(int)EchoShot.EchoShotItems.RawCurveP3Volt] = new EchoShotItem(EchoShot.EchoShotItems.RawCurveP3Volt, sArray[1]);
                     }
                 }
                 else

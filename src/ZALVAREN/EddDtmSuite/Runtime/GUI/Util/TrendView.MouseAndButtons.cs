@@ -292,12 +292,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                         double dStart1 = ((dEndXShow - dStartXShow) / panelBitmap.ClientSize.Width * x + dStartXShow);
                         double dEnd1 = ((dEndXShow - dStartXShow) / panelBitmap.ClientSize.Width * (x + width) + dStartXShow);
                         // The Y axis is inverted: the top pixel y maps to dEndYShow, so the upper
-                        // edge of the rectangle gives the larger value (dStart2 here) and y+height
-                        // gives the smaller one.
-                        double dEnd2 = ((dStartYShow - dEndYShow) / panelBitmap.ClientSize.Height * (y + height) + dEndYShow);
-                        double dStart2 = ((dStartYShow - dEndYShow) / panelBitmap.ClientSize.Height * y + dEndYShow);
-                        double dEnd3 = ((dStartY2Show - dEndY2Show) / panelBitmap.ClientSize.Height * (y + height) + dEndY2Show);
-                        double dStart3 = ((dStartY2Show - dEndY2Show) / panelBitmap.ClientSize.Height * y + dEndY2Show);
+                        // edge of the rectangle gives the larger value (dEnd2 here) and y+height
+                        // gives the smaller one (dStart2).
+                        double dStart2 = ((dStartYShow - dEndYShow) / panelBitmap.ClientSize.Height * (y + height) + dEndYShow);
+                        double dEnd2 = ((dStartYShow - dEndYShow) / panelBitmap.ClientSize.Height * y + dEndYShow);
+                        double dStart3 = ((dStartY2Show - dEndY2Show) / panelBitmap.ClientSize.Height * (y + height) + dEndY2Show);
+                        double dEnd3 = ((dStartY2Show - dEndY2Show) / panelBitmap.ClientSize.Height * y + dEndY2Show);
                         // A zoom narrower than d10Seconds is widened around its centre to exactly
                         // d10Seconds. Example: a 4 s selection becomes 10 s, with 3 s added on
                         // each side.
