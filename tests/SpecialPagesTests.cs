@@ -517,6 +517,23 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
+		/// <summary>040: a measuring point deactivated on the measuring points page of a one-point controller no longer switches the
+		/// fault signal relay; Apply stores the relay's selection without the point.</summary>
+		[Fact]
+		public void DeactivatedMeasuringPointLeavesTheFaultSignalRelay()
+		{
+			using (View view = new View("Met624"))
+			{
+				Control page = view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr.ScanMstPage>("Measuring points");
+				Find<ListView>(page).Items[0].Selected = true;
+				Button deactivate = Find<Button>(page, b => b.Name == "buttonDelete");
+				Assert.True(deactivate.Enabled);
+				deactivate.PerformClick();
+				((Button)view.Main.Controls.Find("cmdApply", true)[0]).PerformClick();
+				Assert.Equal("FEFF", view.Stored().GetVariable("AbAlarmSelection", "AB", 1).ValueStr);
+			}
+		}
+
 		/// <summary>040: the input page of a multi-channel controller's measuring point takes the address of its T6x sensor and the
 		/// sensor's input; Apply stores them for the four inputs of the point's sensor.</summary>
 		[Fact]

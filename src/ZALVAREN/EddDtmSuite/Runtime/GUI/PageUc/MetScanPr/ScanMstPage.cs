@@ -350,8 +350,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.MetScanPr
             devData.GetVariable("FbType", "FB", mstNo).SetOfflineChanged();
 
             ByteArray arr = new ByteArray(devData.GetVariable("AbAlarmSelection", "AB", 1).ValueStr);
-            // Reads the alarm selection and writes the same bits back so that the variable gets a
-            // fresh value assignment before it is marked offline-changed.
+            // The deactivated point no longer signals faults: its bit (bit mstNo - 1) is cleared
+            // before the selection is written back and marked offline-changed.
+            arr.SetBit(mstNo - 1, false);
             devData.GetVariable("AbAlarmSelection", "AB", 1).ValueStr = arr.StringValue;
             devData.GetVariable("AbAlarmSelection", "AB", 1).SetOfflineChanged();
 
