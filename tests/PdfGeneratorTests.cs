@@ -67,5 +67,23 @@ namespace EddDtmSuite.Tests
 				Assert.Contains(text, body);
 			Assert.Contains("/Subtype/Image", File.ReadAllText(pdf, Encoding.GetEncoding("ISO-8859-1")).Replace(" ", ""));
 		}
+
+		[Fact]
+		public void LayoutErrorIsReportedAsFailure()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "pdfgen" + Path.GetRandomFileName());
+			Directory.CreateDirectory(dir);
+			string xml = Path.Combine(dir, "Printing Document.xml");
+			var navigation = new Navigation();
+			var page = new NavPage { Name = "Setup", Text = "Setup" };
+			// The picture named here is not in the list of pictures.
+			page.Items.Add(new ElementResult { Name = "Echo", Text = "Echo curve", Picture = "Missing" });
+			page.Items.Add(new ElementResult("Min", "Min. adjustment", "0.500 m"));
+			navigation.Items.Add(page);
+			using (var stream = File.Create(xml))
+				new XmlSerializer(typeof(Navigation)).Serialize(stream, navigation);
+
+			Assert.Equal(1, ZALVAREN.Documentation.Generator.Program.Main(new[] { xml, "/dontshow", "/save", Path.Combine(dir, "Sensor.pdf") }));
+		}
 	}
 }

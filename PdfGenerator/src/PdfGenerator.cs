@@ -395,6 +395,7 @@ namespace ZALVAREN.Documentation.Generator
             catch (System.Exception ex)
             {
                 System.Diagnostics.Trace.WriteLine("ShowDocumentation Exception: " + ex.Message);
+                throw;
             }
         }
 
