@@ -164,6 +164,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     break;
                 case States.initWaitingChangeSil:
+                    comm.Release();
                     comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     comm.AddParameterG3(1, "SilAction", transactionsList, 1);
 
@@ -196,6 +197,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     break;
                 case States.reloadState:
+                    comm.Release();
                     comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.DeviceState, subDeviceTypeId));
                     state = States.waitReloadState;
@@ -260,6 +262,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // reset.
                     if (isHwExchange)
                     {
+                        actionSuccessful = true;
                         state = States.done;
                     }
                     else if (context.SynchronizedModeActive)
@@ -280,7 +283,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     break;
                 // Whether or not the change counter read succeeds, the job still ends as done; on
-                // failure the unknown parameter states are simply left unset.
+                // failure the unknown parameter states are simply left unset and the action is not
+                // reported successful.
                 case States.waitingReloadChangeCounter:
                     changeCounterLoader.DoJob();
 
@@ -291,6 +295,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (changeCounterLoader.Success)
                         {
                             CommJobUploadP3.SetStateForUnknownParameter(devData, parList, changeCounterLoader.ChangeCounterList);
+                            actionSuccessful = true;
                         }
 
                         state = States.done;

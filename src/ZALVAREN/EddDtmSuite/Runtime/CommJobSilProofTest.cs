@@ -80,6 +80,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 							commStatus = comm.GetCommStatus();
 
 							if(commStatus == (int)NetCommWrapper.VVOCommState.OK) {
+								comm.Release();
 								comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 								comm.AddParameterG3( 1, DtmLibrary.P3Functions.Vvo3IndexNo( DtmLibrary.P3Functions.Vvo3Struct.ProofTest, context.DeviceTypeId ) ) ;
 
@@ -116,9 +117,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 								readValueA[0] = new CommPacket.VvoStructElement( "action" , "UBYTE" ) ;
 								comm.GetDataStructG3( 1 , ref readValueA , false ) ;
 
-								// A nonzero action means the test is still running. A new read
-								// packet is created and the job stays in this state, so it polls
-								// with no limit on retries.
+								// A nonzero action means the test is still running. The read packet
+								// is released and a new one is created, and the job stays in this
+								// state, so it polls with no limit on retries.
+								comm.Release();
 								if(readValueA[0].GetDataByte == 0) {
 									comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 									comm.AddParameterG3( 1, DtmLibrary.P3Functions.Vvo3IndexNo( DtmLibrary.P3Functions.Vvo3Struct.ProofTestResult, context.DeviceTypeId ) ) ;

@@ -92,6 +92,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				case States.loadNext:
 					{
+						// The selection packet or the last chunk's packet is released before the
+						// next chunk's packet is made.
+						comm.Release();
 						comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 						comm.AddParameter(1, 48, true, IndexBytes("100,0,1,1"));
 

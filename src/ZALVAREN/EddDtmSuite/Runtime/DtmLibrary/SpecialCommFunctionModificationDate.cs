@@ -24,6 +24,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         private States state;
 
         private InstanceVariables devData;
+        private DateTime dt;
 
         /// <summary>
         /// The operation fixes the entry state once; parList and transactionsList are accepted for
@@ -60,17 +61,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     comm.AddParameter(5, 7, true, CommJob.IndexBytes("5,0,0"));
                     // One DateTime snapshot feeds both the device fields and the local value, so
                     // they cannot differ by a tick between calls.
-                    DateTime dt = DateTime.Now;
+                    dt = DateTime.Now;
                     comm.SetData(0, dt.Year.ToString());
                     comm.SetData(1, dt.Month.ToString());
                     comm.SetData(2, dt.Day.ToString());
                     comm.SetData(3, dt.Hour.ToString());
                     comm.SetData(4, dt.Minute.ToString());
                     comm.SetData(5, dt.Second.ToString());
-                    // The local value is marked valid before the device confirms the write; the
-                    // wait state ends as failed when the device does not take it.
-                    devData.Variables["LastModificationDate"].ValueDbl = dt.ToOADate();
-                    devData.Variables["LastModificationDate"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                     state = States.downloadStep1Wait;
                     break;
                 case States.downloadStep1Wait:
@@ -80,6 +77,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         commStatus = comm.GetCommStatus();
                         if (commStatus == 0 || commStatus == 1)
                         {
+                            // The local value is taken only once the device has the timestamp.
+                            devData.Variables["LastModificationDate"].ValueDbl = dt.ToOADate();
+                            devData.Variables["LastModificationDate"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             state = States.done;
                             success = true;
                         }
