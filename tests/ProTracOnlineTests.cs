@@ -97,6 +97,31 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
+		/// <summary>009: the device trend assistant of a slave application whose slave output is on offers the process value
+		/// to record, as the application shows it.</summary>
+		[Theory]
+		[InlineData(6, "SsSlaveOutput")]
+		[InlineData(9, "VaporSlaveOutput")]
+		[InlineData(10, "WeighScaleSumSlaveOutput")]
+		public void DeviceTrendAssistantOffersTheProcessValueOfASlaveWithItsOutputOn(int application, string output)
+		{
+			using (FieldDevice device = proTrac("127.0.52." + application))
+			{
+				device.SetParameter(new byte[] { 0x10, 0x02, 259 & 0xFF }, Encoding.ASCII.GetBytes("0;0;0;10000;30"));
+				using (SpecialPagesTests.View view = TracAndP3AssistantTests.online("ProTrac", device))
+				{
+					InstanceVariables data = AssistantTests.field<InstanceVariables>(view.Main, "devData");
+					data.GetVariable("ApplicationTypeSel").ValueInt = application;
+					data.GetVariable(output).ValueInt = 1;
+					sgButton button = AssistantTests.field<sgButton>(view.Open<DeviceTrendStatusProTrac>("Device trend status"), "sgBtnAction");
+					SpecialPagesTests.WaitFor(() => button.Enabled, 20);
+					AssistantTests.field<Button>(button, "button").PerformClick();
+					SpecialPagesTests.WaitFor(() => SpecialPagesTests.Find<Assistent2BaseControl>(view.Main) != null, 20);
+					Assert.Contains("Process value", AssistantTests.texts(SpecialPagesTests.Find<Assistent2BaseControl>(view.Main)));
+				}
+			}
+		}
+
 		/// <summary>009: the simulation page shows the count rate the device measures; started, the device simulates the count
 		/// rate (its flag 180[38,32] and the value, 27[0,240,1,2]), a changed value is simulated, stopped the flag is off.</summary>
 		[Fact]

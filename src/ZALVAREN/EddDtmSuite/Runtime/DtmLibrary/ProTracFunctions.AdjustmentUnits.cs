@@ -287,11 +287,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
               if (IsHart(arg))
                 retVal.Items.Add(new SelctionListItem(32, arg.Dictionary.Text("3502")));
               break;
-            // For this application, the HART entry 32 appears only when SsSlaveOutput is 1. Unlike
-            // codes 9 and 10, entry 2 is never added here.
+            // Like codes 9 and 10, entries 2 and HART 32 appear only when SsSlaveOutput is 1.
             case 6:
               if (arg.Variables.GetVariable("SsSlaveOutput").ValueInt == 1)
               {
+                retVal.Items.Add(new SelctionListItem(2, arg.Dictionary.Text("7688")));
                 if (IsHart(arg))
                   retVal.Items.Add(new SelctionListItem(32, arg.Dictionary.Text("3502")));
               }
