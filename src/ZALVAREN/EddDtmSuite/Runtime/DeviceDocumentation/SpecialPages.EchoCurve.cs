@@ -127,6 +127,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     {
                         echoShot.DateValue = DtmMethodsBase.DoubleParse(sArray[0]);
                         echoShot.Items[(int)EchoShot.EchoShotItems.RawCurveP3Volt] = new EchoShotItem(EchoShot.EchoShotItems.RawCurveP3Volt, sArray[1]);
+                        echoShot.Items[(int)EchoShot.EchoShotItems.BaselineCurveP3Volt] = new EchoShotItem(EchoShot.EchoShotItems.BaselineCurveP3Volt, sArray[2]);
                     }
                 }
                 else
