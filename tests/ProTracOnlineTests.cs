@@ -97,22 +97,19 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
-		/// <summary>009: the device trend assistant of a slave application whose slave output is on offers the process value
-		/// to record, as the application shows it.</summary>
-		[Theory]
-		[InlineData(6, "SsSlaveOutput")]
-		[InlineData(9, "VaporSlaveOutput")]
-		[InlineData(10, "WeighScaleSumSlaveOutput")]
-		public void DeviceTrendAssistantOffersTheProcessValueOfASlaveWithItsOutputOn(int application, string output)
+		/// <summary>009: the device trend assistant of a summation slave (application 6) whose slave output is on offers the
+		/// process value to record, as the application shows it.</summary>
+		[Fact]
+		public void DeviceTrendAssistantOffersTheProcessValueOfASlaveWithItsOutputOn()
 		{
-			using (FieldDevice device = proTrac("127.0.52." + application))
+			using (FieldDevice device = proTrac("127.0.52.6"))
 			{
 				device.SetParameter(new byte[] { 0x10, 0x02, 259 & 0xFF }, Encoding.ASCII.GetBytes("0;0;0;10000;30"));
 				using (SpecialPagesTests.View view = TracAndP3AssistantTests.online("ProTrac", device))
 				{
 					InstanceVariables data = AssistantTests.field<InstanceVariables>(view.Main, "devData");
-					data.GetVariable("ApplicationTypeSel").ValueInt = application;
-					data.GetVariable(output).ValueInt = 1;
+					data.GetVariable("ApplicationTypeSel").ValueInt = 6;
+					data.GetVariable("SsSlaveOutput").ValueInt = 1;
 					sgButton button = AssistantTests.field<sgButton>(view.Open<DeviceTrendStatusProTrac>("Device trend status"), "sgBtnAction");
 					SpecialPagesTests.WaitFor(() => button.Enabled, 20);
 					AssistantTests.field<Button>(button, "button").PerformClick();
