@@ -97,6 +97,28 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
+		/// <summary>009: the device trend assistant of a summation slave (application 6) whose slave output is on offers the
+		/// process value to record, as the application shows it.</summary>
+		[Fact]
+		public void DeviceTrendAssistantOffersTheProcessValueOfASlaveWithItsOutputOn()
+		{
+			using (FieldDevice device = proTrac("127.0.52.6"))
+			{
+				device.SetParameter(new byte[] { 0x10, 0x02, 259 & 0xFF }, Encoding.ASCII.GetBytes("0;0;0;10000;30"));
+				using (SpecialPagesTests.View view = TracAndP3AssistantTests.online("ProTrac", device))
+				{
+					InstanceVariables data = AssistantTests.field<InstanceVariables>(view.Main, "devData");
+					data.GetVariable("ApplicationTypeSel").ValueInt = 6;
+					data.GetVariable("SsSlaveOutput").ValueInt = 1;
+					sgButton button = AssistantTests.field<sgButton>(view.Open<DeviceTrendStatusProTrac>("Device trend status"), "sgBtnAction");
+					SpecialPagesTests.WaitFor(() => button.Enabled, 20);
+					AssistantTests.field<Button>(button, "button").PerformClick();
+					SpecialPagesTests.WaitFor(() => SpecialPagesTests.Find<Assistent2BaseControl>(view.Main) != null, 20);
+					Assert.Contains("Process value", AssistantTests.texts(SpecialPagesTests.Find<Assistent2BaseControl>(view.Main)));
+				}
+			}
+		}
+
 		/// <summary>009: the simulation page shows the count rate the device measures; started, the device simulates the count
 		/// rate (its flag 180[38,32] and the value, 27[0,240,1,2]), a changed value is simulated, stopped the flag is off.</summary>
 		[Fact]
