@@ -307,11 +307,12 @@ namespace EddDtmSuite.Tests
 					// In zoom mode the user drags a rectangle over the middle of the picture with the left button:
 					// both value axes then show the middle half of what they showed, and the curve stays in sight.
 					Panel panel = AssistantTests.field<Panel>(view, "panelBitmap");
-					double[] spans = new[] { "Y", "Y2" }.Select(a => AssistantTests.field<double>(view, "dEnd" + a + "Show") - AssistantTests.field<double>(view, "dStart" + a + "Show")).ToArray();
+					Func<string, double> span = axis => AssistantTests.field<double>(view, "dEnd" + axis + "Show") - AssistantTests.field<double>(view, "dStart" + axis + "Show");
+					double[] spans = new[] { span("Y"), span("Y2") };
 					int w = panel.ClientSize.Width, h = panel.ClientSize.Height;
 					foreach (var ev in new[] { Tuple.Create("OnMouseDown", w / 4, h / 4), Tuple.Create("OnMouseMove", w * 3 / 4, h * 3 / 4), Tuple.Create("OnMouseUp", w * 3 / 4, h * 3 / 4) })
 						typeof(Control).GetMethod(ev.Item1, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(panel, new object[] { new MouseEventArgs(MouseButtons.Left, 1, ev.Item2, ev.Item3, 0) });
-					Assert.Equal(new[] { 0.5, 0.5 }, new[] { "Y", "Y2" }.Select((a, i) => Math.Round((AssistantTests.field<double>(view, "dEnd" + a + "Show") - AssistantTests.field<double>(view, "dStart" + a + "Show")) / spans[i], 2)));
+					Assert.Equal(new[] { 0.5, 0.5 }, new[] { Math.Round(span("Y") / spans[0], 2), Math.Round(span("Y2") / spans[1], 2) });
 					Assert.True(RedRow(view.Curves, view.Curves.Width / 2) >= 0);
 				}
 			}
