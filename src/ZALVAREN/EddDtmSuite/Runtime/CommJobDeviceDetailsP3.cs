@@ -213,6 +213,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
             if (comm.PollAsync()) {
               CommStatus = comm.GetCommStatus();
               if ( CommStatus == (int)NetCommWrapper.VVOCommState.OK) {
+                // The retry time of the first text read counts from the pointer write, not from
+                // the loader's construction.
+                timeout = new TimeoutCheck(10);
                 state = States.loadText;
               } else {
                 // A failed pointer write ends the load with the failing CommStatus.
@@ -233,7 +236,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
               if ( CommStatus == (int)NetCommWrapper.VVOCommState.OK) {
                 packageCount++;
                 // The timer restarts after every good reply, so empty-buffer or timeout retries
-                // are allowed only within 10 ticks of the last good reply.
+                // are allowed only within 10 ticks of the last good reply or pointer write.
                 timeout = new TimeoutCheck(10); // X second / 100
 
                 structElement = new CommPacket.VvoStructElement[2];

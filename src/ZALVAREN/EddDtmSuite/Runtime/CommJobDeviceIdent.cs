@@ -1148,8 +1148,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							progress = progressData.GetProgressInfo(20, comm.GetProgress(), jobType);
 							if (comm.PollAsync())
 							{
-								// A failed read is not handled in this state: state stays
-								// waitingMet8xx and the job is not finished.
+								// A failed read leaves the lock state unknown, as for the adapters above,
+								// and the job still ends.
 								silState = DtmContext.DeviceLockStates.LockStateUnknown;
 								commStatus = comm.GetCommStatus();
 								if (commStatus == CommOk)
@@ -1171,12 +1171,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                         if (silState == DtmContext.DeviceLockStates.parameterizationSIL)
                                             silState = DtmContext.DeviceLockStates.silJumperLockedUnlocked;
 									}
-									comm.Release();
-									Success = true;
-									lastError = string.Empty;
-									state = States.done;
-                                    jobDone = true;
 								}
+								comm.Release();
+								Success = true;
+								lastError = string.Empty;
+								state = States.done;
+								jobDone = true;
 							}
 							break;
 

@@ -408,6 +408,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (StateInitialized == false)
             {
+                if (comm != null)
+                    comm.Release();
                 comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameter(1, 172, true, IndexBytes("0,0,0,0"));
                 StateInitialized = true;
@@ -446,6 +448,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (StateInitialized == false)
             {
                 int offs = 128;
+                if (comm != null)
+                    comm.Release();
                 comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 // Parameter numbers are the keys used later by SaveNewMv. They are not in the
                 // order they are added, so 10 is added before 7. Any change here must be matched
@@ -605,6 +609,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (StateInitialized == false)
             {
                 byte[] emptyData = new byte[0];
+                if (comm != null)
+                    comm.Release();
                 comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameter(1, 172, true, CommJob.IndexBytes(FreezeHandle.ToString() + ",0,0,0"));
                 comm.SetDataArray(1, emptyData);
@@ -679,6 +685,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             MetV2Functions function = new MetV2Functions();
             if (StateInitialized == false)
             {
+                if (comm != null)
+                    comm.Release();
                 comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameterG3(1, 0xdf);
                 // The structure layout must be identical here and in the read branch below,
@@ -771,6 +779,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // The time written is the local clock plus the requested offset in seconds. For
                 // example, a difference of 3600 writes the local time one hour ahead.
                 DateTime setTime = DateTime.Now.AddSeconds(newTimeDifference);
+                if (comm != null)
+                    comm.Release();
                 comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameter(1, 68, true, IndexBytes("0,0,1,0"));
                 comm.SetData(1, setTime.Year.ToString());
@@ -819,6 +829,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (comm.PollAsync())
                     {
                         newTimeUploadRequired = true;
+                        comm.Release();
                         comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameter(1, 8, true, IndexBytes("6,1,0"));    // ChangeCounterSb
                         timeSubStateLoadCC = true;
@@ -836,6 +847,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (StateInitialized == false)
             {
+                if (comm != null)
+                    comm.Release();
                 comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 // The clock is read only when an upload is required. Between uploads the device
                 // time is estimated from the local clock plus the last measured difference.
@@ -1039,6 +1052,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 int idx = 0;
                 if (!StateInitialized)
                 {
+                    if (comm != null)
+                        comm.Release();
                     comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                     foreach (System.Xml.XmlNode node in dynVarList.SelectNodes("DynValues/*/RelaisStatistic"))
@@ -1121,6 +1136,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 MetScanPrMethods function = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace) as MetScanPrMethods;
 
                 int idx = 0;
+                if (comm != null)
+                    comm.Release();
                 comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 foreach (System.Xml.XmlNode node in dynVarList.SelectNodes("DynValues/*/SensorSTATUS"))
                 {
@@ -1955,6 +1972,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             if (StateInitialized == false)
             {
+                if (comm != null)
+                    comm.Release();
                 comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 // Parameters are numbered from 1 in document order, only for nodes that exist. The
                 // read phase walks the same nodes with the same checks, so the numbers line up.
@@ -2126,6 +2145,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             if (StateInitialized == false)
             {
+                if (comm != null)
+                    comm.Release();
                 comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 foreach (System.Xml.XmlNode mbNode in dynVarList.DocumentElement.SelectNodes("*"))
                 {

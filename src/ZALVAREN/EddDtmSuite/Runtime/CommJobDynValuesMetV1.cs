@@ -198,6 +198,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // the last unit-bearing value registered before it, or 0 if there was none.
                 int unitCode = 0;
 
+                // the last cycle's packet is released before the new one is made
+                if (comm != null)
+                    comm.Release();
                 comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                 foreach (XmlElement blobElement in dynVarList.SelectNodes("DynValues/*"))
@@ -447,6 +450,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             }
             if (!simuComm.PollAsync())
                 return false;
+            simuComm.Release();
             simuComm = null;
             return true;
         }
@@ -475,9 +479,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             CommPacket packet = clockComm;
             clockComm = null;
             if (packet.GetCommStatus() > 1)
+            {
+                packet.Release();
                 return true;
+            }
             if (clockWrite)
+            {
+                packet.Release();
                 return false;   // read back next
+            }
             try
             {
                 DateTime device = new DateTime(packet.GetDataInt(1), packet.GetDataInt(2), packet.GetDataInt(3), packet.GetDataInt(4), packet.GetDataInt(5), packet.GetDataInt(6));
@@ -489,6 +499,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 // no valid time in the device
             }
+            packet.Release();
             return true;
         }
 

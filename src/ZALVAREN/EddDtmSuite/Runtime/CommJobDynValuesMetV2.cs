@@ -424,6 +424,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			{
 				// Requests a freeze handle. Byte 0 of the reply becomes the handle used by every
 				// read in NewMvRequest and then by MvFreezeDelete.
+				if (comm != null)
+					comm.Release();
 				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				// freeze handle
 				comm.AddParameter(1, 172, true, CommJob.IndexBytes("0,0,0,0"));
@@ -464,6 +466,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				// numbers 1..9 must match the SaveNewMv calls in the poll branch.
 				int commOffset = 128;
 
+				if (comm != null)
+					comm.Release();
 				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				// handle, comRow + 1, block 1, 000 change counter SB
 				//		   comRow + 16, block 1, 001 statusSB
@@ -863,6 +867,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodArgument args = new ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodArgument(devData, context, dictionary);
 			if(!StateInitialized)
 			{
+				if (comm != null)
+					comm.Release();
 				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				// Parameter number 11 is reused here because this packet is separate from the one
 				// in NewMvRequest.
@@ -977,6 +983,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			if(!StateInitialized)
 			{
 				byte[] dataBytes = new byte[0];
+				if (comm != null)
+					comm.Release();
 				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 				// Frees the freeze handle on the device. The empty data array is the write payload
 				// of this command.
@@ -1055,6 +1063,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					return true;
 
 				int commCnt = 0;
+				if (comm != null)
+					comm.Release();
 				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				// Each node gets its packet index in "idx", so the poll branch can find its reply
 				// without relying on the node order.
@@ -1126,6 +1136,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				if(!functions.SimCardInfoAvailable(args))
 					return true;
 
+				if (comm != null)
+					comm.Release();
 				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				//SIMCARD_ID
 				comm.AddParameter(1, 48, true, CommJob.IndexBytes("21,0,1,0"));
@@ -1187,6 +1199,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				// The device clock is set to local time plus the requested difference, e.g.
 				// difference -3600 writes a time one hour behind this PC.
 				DateTime newDateTime = DateTime.Now.AddSeconds(newTimeDifference);
+				if (comm != null)
+					comm.Release();
 				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 				comm.AddParameter(1, 68, true, CommJob.IndexBytes("0,0,1,0"));
 				comm.SetData(1, newDateTime.Year.ToString());
@@ -1242,6 +1256,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						newTimeUploadRequired = true;
 						
 						//When set new time get Changecounter for actual refresh!
+						comm.Release();
 						comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 						comm.AddParameter(1, 8, true, CommJob.IndexBytes("6,1,0"));
 						timeSubStateLoadCC = true;
@@ -1255,6 +1270,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if(!StateInitialized)
 			{
+				if (comm != null)
+					comm.Release();
 				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				int commRead;
 				// Parameters 1..8 are only sent when a fresh time reading is needed. Otherwise
@@ -1449,6 +1466,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 					if(!StateInitialized)
 					{
+						if (comm != null)
+							comm.Release();
 						comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 						foreach(XmlNode node in dynVarList.SelectNodes("DynValues/*/RelaisStatistic"))
 						{
@@ -1518,6 +1537,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.MetScanPrMethods functions = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace) as ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.MetScanPrMethods;
 
 				int commCnt = 0;
+				if (comm != null)
+					comm.Release();
 				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				foreach(XmlNode node in dynVarList.SelectNodes("DynValues/*/SensorSTATUS"))
 				{
@@ -1581,6 +1602,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				if(!StateInitialized)
 				{
+					if (comm != null)
+						comm.Release();
 					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					comm.AddParameter(1, 4123, true, CommJob.IndexBytes("0,39,2,2"));  //Cpu usage
 					comm.AddParameter(2, 4171, true, CommJob.IndexBytes("0,2,2"));	   //Simulation flag
@@ -2053,6 +2076,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			int newCmdReqNr = 0;
 			
 			// set command request nr
+			if (comm != null)
+				comm.Release();
 			comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 			// Parameter order defines the read order in c62GetDynParam. Both must be changed
 			// together.
@@ -2456,6 +2481,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			var functions = new ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.MetScanPrMethods();
 			if(!StateInitialized)
 			{
+				if (comm != null)
+					comm.Release();
 				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 				// Writes the activation flag for every simulatable value, and a value only where
 				// simulation is "1". An all-"0" list thus switches simulation off on the device.
@@ -2588,6 +2615,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 			if(!StateInitialized)
 			{
+				if (comm != null)
+					comm.Release();
 				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 				foreach(XmlNode mstNode in dynVarList.DocumentElement.SelectNodes("*"))
 				{

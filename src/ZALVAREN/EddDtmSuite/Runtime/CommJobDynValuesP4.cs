@@ -256,6 +256,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							devDataChanged = false;
 						}
 						setActive();
+						if (comm != null)
+							comm.Release();
 						comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 						items = getUploadItemList();
 						for (int i = 0; i < items.Count; i++)
@@ -1050,6 +1052,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			{
 				// The time to write is the PC time shifted by the requested difference in seconds.
 				var systemTime = DateTime.Now.AddSeconds(newTimeDifference);
+				if (comm != null)
+					comm.Release();
 				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 				comm.AddParameterG3(1, vvo3Index.TimeFormat);
 				var dataStruct = new CommPacket.VvoStructElement[1];
@@ -1107,6 +1111,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			{
 				if (!stateInitialized)
 				{
+					if (comm != null)
+						comm.Release();
 					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					comm.AddParameterG3(1, vvo3Index.TimeFormat);
 					comm.AddParameterG3(2, vvo3Index.Time);
@@ -1202,6 +1208,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if (!stateInitialized)
 			{
+				if (comm != null)
+					comm.Release();
 				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				comm.AddParameterG3(1, vvo3Index.TimeFormat);
 				comm.AddParameterG3(2, vvo3Index.Time);
@@ -1278,6 +1286,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			int count = 0;
 			if (!stateInitialized)
 			{
+				if (comm != null)
+					comm.Release();
 				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 				var xmlDoc = new XmlDocument();
 				xmlDoc.XmlResolver = null;
@@ -1446,6 +1456,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             int count = 0;
             if (!stateInitialized)
             {
+                if (comm != null)
+                    comm.Release();
                 comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 foreach (XmlElement node in dynVarList.SelectNodes("DynValues/DynVal[@simulationEnabled=\"1\"]"))
                 {
@@ -1511,6 +1523,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			bool simuActive = false;
 			if (!stateInitialized)
 			{
+				if (comm != null)
+					comm.Release();
 				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				foreach (XmlElement node in dynVarList.SelectNodes("DynValues/DynVal[@simulationEnabled=\"1\"]"))
 				{

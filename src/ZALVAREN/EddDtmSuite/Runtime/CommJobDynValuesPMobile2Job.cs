@@ -258,6 +258,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             DtmLibrary.Plicsmobile2Functions PlicsMobile2Fun = new DtmLibrary.Plicsmobile2Functions();
             DtmLibrary.DtmMethodArgument Mda = new DtmLibrary.DtmMethodArgument(devData, context, dictionary);
 
+            if (comm != null)
+                comm.Release();
             comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);              // commNr 1
             comm.AddParameter(++paramCnt, CommPacket.vvo.StatusInformation, true, IndexBytes("7,1,0"));
 
@@ -558,6 +560,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (!StateInitialized) {
                 timeSubStateLoadCC = false;
                 DateTime metT = DateTime.Now.AddSeconds(newTimeDifference);
+                if (comm != null)
+                    comm.Release();
                 comm = commServer.NewCommPacket(NetCommWrapper.Command.download); // commNr 1
                 comm.AddParameter(1, CommPacket.StructDataYear, true, IndexBytes("0,0,1,0"));
                 comm.SetData(1, metT.Year.ToString());
@@ -596,6 +600,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 else {
                     if (comm.PollAsync()) {
                         newTimeUploadRequired = true;
+                        comm.Release();
                         comm = commServer.NewCommPacket(NetCommWrapper.Command.upload); // commNr 1
                         comm.AddParameter(1, CommPacket.vvo.StatusInformation, true, IndexBytes("6,1,0")); // changeCounterSid
                         timeSubStateLoadCC = true;
@@ -608,6 +613,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         // --------------------------------------------------
         private bool TimeInfos() {
             if (!StateInitialized) {
+                if (comm != null)
+                    comm.Release();
                 comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 if (newTimeUploadRequired) {
                     comm.AddParameter(1, CommPacket.StructDataYear, true, IndexBytes("0,0,1,0"));
@@ -730,6 +737,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 int ebOffs = 128;
                 int fbOffs = 64;
 
+                if (comm != null)
+                    comm.Release();
                 comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);              // commNr 1
                 comm.AddParameter(1, CommPacket.StructDataNewMstStatus, true, IndexBytes(FreezeHandle.ToString() + "," + (ebOffs + 1).ToString() + ",1,0"));
 
@@ -823,6 +832,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
+                 if (comm != null)
+                     comm.Release();
                  comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                  comm.AddParameter(1, CommPacket.StructDataNewMstStatus, true, IndexBytes("0,0,0,0"));
                  comm.AddParameter(2, CommPacket.vvo.StatusInformation, true, IndexBytes("7,1,0,0")); //changeCounter
@@ -880,6 +891,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (!StateInitialized)
             {
                 byte[] res = new byte[0];
+                if (comm != null)
+                    comm.Release();
                 comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameter(1, CommPacket.StructDataNewMstStatus, true, IndexBytes(FreezeHandle.ToString() +",0,0,0"));
                 comm.SetDataArray(1, res);

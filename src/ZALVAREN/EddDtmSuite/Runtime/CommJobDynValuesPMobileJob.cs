@@ -318,6 +318,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			
             int paramCnt = 0;
 
+            if (comm != null)
+                comm.Release();
             comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
             comm.AddParameter(++paramCnt, 8, true, IndexBytes("7,1,0"));
@@ -710,6 +712,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 // Each date part is written as its own decimal string to a separate index of
                 // object 68. TimeInfos reads the same indices back.
+                if (comm != null)
+                    comm.Release();
                 comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameter(1, 68, true, IndexBytes("0,0,1,0"));
                 comm.SetData(1, vvoNow.Year.ToString());
@@ -765,6 +769,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (comm.PollAsync())
                     {
                         newTimeUploadRequired = true;
+                        comm.Release();
                         comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameter(1, 8, true, IndexBytes("6,1,0"));
                         timeSubStateLoadCC = true;
@@ -783,6 +788,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
+                if (comm != null)
+                    comm.Release();
                 comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 if (newTimeUploadRequired)
                 {

@@ -257,6 +257,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // in GetDynParam.
             int pId = 0;//packet ID
 
+            if (comm != null)
+                comm.Release();
             comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
             // SB_001, index: 0.7.1

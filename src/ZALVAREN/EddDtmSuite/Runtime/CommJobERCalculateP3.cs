@@ -160,7 +160,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // the first write and again whenever the action is still reported as running.
                 case States.initActionFinished:
                     // Each poll cycle needs a new read packet. A packet that has already been
-                    // polled to completion is not reused.
+                    // polled to completion is released, not reused.
+                    comm.Release();
                     comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     if (application == "interface")
                         comm.AddParameterG3(1, 164); // Casing_End_Calculate_ER
@@ -185,6 +186,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // device reports zero, with no retry limit.
                             if (logicalItems[0].GetDataByte == 0)
                             {
+                                comm.Release();
                                 comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 if (application == "interface")
                                     comm.AddParameterG3(1, 166); // Casing_End_Calc_Results
@@ -264,8 +266,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         }
 
         /// <summary>
-        /// Only the latest packet is released. Earlier packets were replaced as the job moved
-        /// through its states.
+        /// Only the latest packet is released here. Earlier packets were released as the job
+        /// replaced them.
         /// </summary>
         public override void Release()
         {
@@ -325,9 +327,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         #region public properties
         /// <summary>
-        /// Always true, so callers always pick up the variables from GetVariables.
+        /// True once the job succeeded, so callers pick up the variables from GetVariables only then.
         /// </summary>
-        public override bool VariablesChanged { get { return true; } }
+        public override bool VariablesChanged { get { return Success; } }
         #endregion
     }
 }
