@@ -613,15 +613,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             context,
                             SpecialCommFunctions.CommFunctionOperations.download,
                             devData);
-                        // When no trend start is needed, the job goes straight to reload and skips
-                        // the post-download special parameters.
+                        // When no trend start is needed, the job goes straight on to the
+                        // post-download special parameters.
                         if (startDeviceTrend.DownloadRequired() == true)
                         {
                             state = States.waitStartDeviceTrend;
                         }
                         else
                         {
-                            state = States.reload;
+                            state = States.postDownloadSpecialParameters;
                         }
                         break;
 

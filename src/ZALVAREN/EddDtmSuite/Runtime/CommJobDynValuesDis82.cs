@@ -75,7 +75,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         public override void SetJobParameter(string jobParameterXml)
         {
-            newJobParameterXml.Add(jobParameterXml);
+            lock(this)
+            {
+                newJobParameterXml.Add(jobParameterXml);
+            }
         }
 
         protected override void doJob()

@@ -113,7 +113,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 		public override void SetJobParameter(string jobParameterXml)
 		{
-			newJobParameterXml.Add(jobParameterXml);
+			lock(this)
+			{
+				newJobParameterXml.Add(jobParameterXml);
+			}
 		}
 		
 

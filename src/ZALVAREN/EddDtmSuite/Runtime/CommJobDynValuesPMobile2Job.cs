@@ -88,7 +88,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         // --------------------------------------------------
         public override void SetJobParameter(string jobParameterXml) {
-            newJobParameterXml.Add(jobParameterXml);
+            lock (this) {
+                newJobParameterXml.Add(jobParameterXml);
+            }
         }
         
         // --------------------------------------------------

@@ -111,7 +111,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             // Parameters are queued and take effect only at the next notStarted pass, through
             // checkNewParameter.
-            newJobParameterXml.Add(jobParameterXml);
+            lock (this)
+            {
+                newJobParameterXml.Add(jobParameterXml);
+            }
         }
 
         protected override void doJob()

@@ -721,7 +721,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// <summary>
         /// Reads the simulation enable flags back from the device and stores them in
         /// dynVarSimuList. The first call builds the read packet and returns false. Later calls
-        /// poll it and return true once it has completed, successfully or not. The parameter
+        /// poll it and return true once it has completed successfully. The parameter
         /// numbers added here must match the numbers read back with GetDataString below, including
         /// the conditional ones.
         /// </summary>
@@ -968,10 +968,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         // Fehlerstatus setzen
                         SetErrorStat();
+                        return false;
                     }
-                    // Completed even when the status is an error. SetErrorStat has then already
-                    // moved the job to done, so the caller's state change is overwritten only by
-                    // the next doJob.
+                    // An error has returned above: SetErrorStat has moved the job to done, which
+                    // the caller keeps.
                     return true;
                 }
                 else
@@ -1255,6 +1255,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         // Fehlerstatus setzen
                         SetErrorStat();
+                        return false;
                     }
                     return true;
                 }
@@ -1482,6 +1483,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         // Fehlerstatus setzen
                         SetErrorStat();
+                        return false;
                     }
                     return true;
                 }
@@ -1528,6 +1530,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             state = States.done;
             Success = false;
             jobDone = true;
+            StateInitialized = false;
         }
 
         private enum States

@@ -106,7 +106,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// <param name="jobParameterXml"></param>
 		public override void SetJobParameter(string jobParameterXml)
         {
-            newJobParameterXml.Add(jobParameterXml);
+            lock (this)
+            {
+                newJobParameterXml.Add(jobParameterXml);
+            }
             if (jobParameterXml.StartsWith("<Simulation"))
             {
                 newSimulationXml = jobParameterXml;
@@ -1037,9 +1040,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     else
                     {
                         this.SetErrorStat();
+                        return false;
                     }
-                    // It returns true even on error. SetErrorStat has already moved the state to
-                    // done, so the transition to standardParameter is immediately overridden.
+                    // An error has returned above: SetErrorStat has moved the state to done,
+                    // which the caller keeps.
                     return true;
                 }
                 else
@@ -1238,6 +1242,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (commStatus > 1)
                     {
                         this.SetErrorStat();
+                        return false;
                     }
                     return true;
                 }
@@ -1383,6 +1388,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (commStatus > 1)
                     {
                         this.SetErrorStat();
+                        return false;
                     }
                     return true;
                 }
@@ -1471,6 +1477,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             state = States.done;
             Success = false;
             jobDone = true;
+            StateInitialized = false;
         }
 
         public string GetActualTimeDifference()
