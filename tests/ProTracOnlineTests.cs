@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Net;
 using System.Text;
@@ -148,6 +149,25 @@ namespace EddDtmSuite.Tests
 					SpecialPagesTests.WaitFor(() => Encoding.ASCII.GetString(device.GetParameter(flag)) == "0", 20);
 					Assert.Equal("0", Encoding.ASCII.GetString(device.GetParameter(flag)));
 				}
+			}
+		}
+
+		/// <summary>Two values simulated at once (count rate, analogue input): the dynamic values job writes the value of each
+		/// to the device.</summary>
+		[Fact]
+		public void SimulationOfTwoValuesWritesBothToTheDevice()
+		{
+			byte[] countRate = { 0x10, 0x02, 27, 0, 240, 1, 2 }, analogIn = { 0x10, 0x02, 27, 0, 39, 2, 1 };
+			using (FieldDevice device = proTrac("127.0.69.31"))
+			using (SpecialPagesTests.View view = TracAndP3AssistantTests.online("ProTrac", device))
+			{
+				sgButton start = AssistantTests.field<sgButton>(view.Open<SimulationProTrac>("Simulation"), "sgCmdActivate");
+				SpecialPagesTests.WaitFor(() => start.Enabled, 20);
+				view.Dtm.CallbackMessageString("SetCommJobData", "<Simulation><Simu name=\"CountRate\" enabled=\"1\" value=\"250\"/><Simu name=\"AnalogIn\" enabled=\"1\" value=\"12\"/></Simulation>");
+				Func<byte[], string> value = a => Encoding.ASCII.GetString(device.GetParameter(a) ?? new byte[0]);
+				SpecialPagesTests.WaitFor(() => value(countRate) == "250" && value(analogIn) == "12", 20);
+				Assert.Equal("250", value(countRate));
+				Assert.Equal("12", value(analogIn));
 			}
 		}
 	}

@@ -1267,10 +1267,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 {
                     if (dynVarsXmlElement.GetAttribute("enabled") == "1")
                     {
-                        // A new packet is created for each enabled entry, replacing the previous
-                        // one. Only the last enabled entry is in the packet that gets polled, and
-                        // i keeps counting across packets.
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
+                        // The first enabled entry creates the packet and each enabled entry adds
+                        // its value under its own key i, so all of them are written together.
+                        if (i == 0) comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         string enabled = dynVarsXmlElement.GetAttribute("enabled");
                         string value = dynVarsXmlElement.GetAttribute("value");
                         switch (dynVarsXmlElement.GetAttribute("name"))

@@ -643,6 +643,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					{
 						if (SetRohwerteBereitstellenDn())
 						{
+							waitTimeOut = (waitScanningTimeOutConst/86400)+DateTime.Now.ToOADate();
 							state = States.waitRohwerteBereitstellenDn;
 							StateInitialized = false;
 						}
@@ -2710,8 +2711,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					commStatus = comm.GetCommStatus();
 					if (commStatus == 0)
 					{
-						// This wait checks against the deadline set before the provide wait, which
-						// is not reset here.
+						// This wait checks against the deadline set when the raw values were requested.
 						if (comm.GetDataInt(1) == 0)
 						{
 							return true;

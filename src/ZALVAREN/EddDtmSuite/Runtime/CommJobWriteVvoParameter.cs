@@ -103,9 +103,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						if (i < arraySplit.Length)
 						{
 							int temp = DtmMethodsBase.IntParse(arraySplit[i]);
-							//Check for value overflow
+							//Check for value overflow: a value that does not fit a byte is not written,
+							// the job ends with a request format error.
 							if( temp < 0 || temp > 255)
-								continue;
+							{
+								commStatus = (int)NetCommWrapper.VVOCommState.ReqFormat;
+								lastError = "E" + commStatus;
+								Success = false;
+								data = null;
+								comm.Release();
+								jobDone = true;
+								return;
+							}
 
 							arrayB[i] = (Byte)temp;
 						}
