@@ -101,6 +101,30 @@ namespace EddDtmSuite.Tests
 		}
 
 		[Fact]
+		public void SensorDataEditedOnAClosedEchoFileAreSavedWithItsNewName()
+		{
+			string dir = NewDir();
+			try
+			{
+				EchoFileV2 written = NewEchoFile(dir, EchoFileBase.EchoCurveP3Ext, EchoFileBase.CurrentFileVersionP3);
+				written.Close();
+				written.SensorInfo.Tag = "Tank 8";
+				string copy = Path.Combine(dir, "4711_Copy" + EchoFileBase.EchoCurveP3Ext);
+				Assert.True(written.SaveAs(copy), written.LastError);
+				Assert.Equal("Tank 8", written.SensorInfo.Tag);
+
+				EchoManager view = new EchoManager();
+				Assert.True(view.Open(copy), view.LastError);
+				Assert.Equal("Tank 8", view.GetSensorInfo().Tag);
+				view.Close();
+			}
+			finally
+			{
+				Directory.Delete(dir, true);
+			}
+		}
+
+		[Fact]
 		public void ShotAddedAfterTheEchoFileWasClosedIsSavedAsTheNextShot()
 		{
 			string dir = NewDir();
@@ -315,6 +339,42 @@ namespace EddDtmSuite.Tests
 					Assert.Equal(new[] { 0.5, 0.5 }, new[] { Math.Round(span("Y") / spans[0], 2), Math.Round(span("Y2") / spans[1], 2) });
 					Assert.True(RedRow(view.Curves, view.Curves.Width / 2) >= 0);
 				}
+			}
+			finally
+			{
+				Directory.Delete(dir, true);
+			}
+		}
+
+		/// <summary>A DTM trend file whose menu has no type numbers (not every device generation has them) is read back.</summary>
+		[Fact]
+		public void DtmTrendFileWithoutTypeNumbersIsReadBack()
+		{
+			string dir = NewDir();
+			try
+			{
+				DtmTrendV1 file = new DtmTrendV1();
+				Assert.True(file.OpenFile(dir + Path.DirectorySeparatorChar, "4711_trend"));
+				file.NewFile();
+				TrendData data;
+				file.GetValue(out data);
+				DtmTrendData trend = (DtmTrendData)data;
+				// one value column and its menu entry, "Distance" (text 2003)
+				trend.MenuEntry.alParentPosition.Add(-1);
+				trend.MenuEntry.alIsParent.Add(false);
+				trend.MenuEntry.alValueId.Add("1");
+				trend.MenuEntry.alTextId.Add("2003");
+				trend.MenuEntry.alMstNr.Add("");
+				foreach (System.Collections.ArrayList column in new[] { trend.ColEntry.alColType, trend.ColEntry.alVisibleUnit, trend.ColEntry.alStorageUnit, trend.ColEntry.alUnitString, trend.ColEntry.alScaleMin, trend.ColEntry.alScaleMax })
+					column.Add(column == trend.ColEntry.alColType ? "value" : column == trend.ColEntry.alScaleMax ? "10" : "0");
+				trend.ColEntry.alId.Add("1");
+				Assert.True(file.CreateFileHeader());
+
+				DtmTrendV1 read = new DtmTrendV1();
+				Assert.True(read.OpenFile(dir + Path.DirectorySeparatorChar, "4711_trend"));
+				read.ReadFile();
+				read.GetValue(out data);
+				Assert.Equal(new object[] { "2003" }, data.alValueName.ToArray());
 			}
 			finally
 			{

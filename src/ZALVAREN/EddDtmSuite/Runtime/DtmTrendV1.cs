@@ -274,7 +274,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 						trendData.MenuEntry.alText.Add(CheckString(menuNodeChild.Attributes.GetNamedItem("text").Value));
 						trendData.MenuEntry.alMstNr.Add(CheckString(menuNodeChild.Attributes.GetNamedItem("mst_nr").Value));
-						trendData.MenuEntry.alTypeNr.Add(CheckString(menuNodeChild.Attributes.GetNamedItem("typ_nr").Value));
+						trendData.MenuEntry.alTypeNr.Add(CheckString(menuNodeChild.Attributes.GetNamedItem("typ_nr")?.Value));
 						trendData.MenuEntry.alTextId.Add(sVal);
 						trendData.MenuEntry.alValueId.Add(CheckString(menuNodeChild.Attributes.GetNamedItem("id").Value));
 						trendData.MenuEntry.alStatusId.Add(CheckString(menuNodeChild.Attributes.GetNamedItem("status_id").Value));
@@ -286,7 +286,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							trendData.MenuEntry.alUserVisibility.Add(CheckBool(menuNodeChild.Attributes.GetNamedItem("user_visibility") != null ? menuNodeChild.Attributes.GetNamedItem("user_visibility").Value : null, true));
 						}
 						sLevel1 = CheckString(sVal);
-						sLevel1Nr = CheckString(menuNodeChild.Attributes.GetNamedItem("typ_nr").Value);
+						sLevel1Nr = CheckString(menuNodeChild.Attributes.GetNamedItem("typ_nr")?.Value);
 
 						for (XmlNode menuNodeChildChild = menuNodeChild.FirstChild; menuNodeChildChild != null; menuNodeChildChild = menuNodeChildChild.NextSibling)
 						{
@@ -296,7 +296,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							trendData.MenuEntry.alParentPosition.Add(iParentPosition);// index = position des elternknotens
 							trendData.MenuEntry.alText.Add(CheckString(menuNodeChildChild.Attributes.GetNamedItem("text").Value));
 							trendData.MenuEntry.alMstNr.Add(CheckString(menuNodeChildChild.Attributes.GetNamedItem("mst_nr").Value));
-							trendData.MenuEntry.alTypeNr.Add(CheckString(menuNodeChildChild.Attributes.GetNamedItem("typ_nr").Value));
+							trendData.MenuEntry.alTypeNr.Add(CheckString(menuNodeChildChild.Attributes.GetNamedItem("typ_nr")?.Value));
 
 							trendData.MenuEntry.alTextId.Add(sVal);
 							trendData.MenuEntry.alValueId.Add(CheckString(menuNodeChildChild.Attributes.GetNamedItem("id").Value));
@@ -316,7 +316,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						trendData.MenuEntry.alParentPosition.Add(-1);
 						trendData.MenuEntry.alText.Add(CheckString(menuNodeChild.Attributes.GetNamedItem("text").Value));
 						trendData.MenuEntry.alMstNr.Add(CheckString(menuNodeChild.Attributes.GetNamedItem("mst_nr").Value));
-						trendData.MenuEntry.alTypeNr.Add(CheckString(menuNodeChild.Attributes.GetNamedItem("typ_nr").Value));
+						trendData.MenuEntry.alTypeNr.Add(CheckString(menuNodeChild.Attributes.GetNamedItem("typ_nr")?.Value));
 
 						trendData.MenuEntry.alTextId.Add(sVal);
 						trendData.MenuEntry.alValueId.Add(CheckString(menuNodeChild.Attributes.GetNamedItem("id").Value));

@@ -41,7 +41,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// <summary>
         /// Infos zum Sensor
         /// </summary>
-		public EchoSensorInfo SensorInfo { get { return sensorInfo; } }
+		public EchoSensorInfo SensorInfo { get { return sensorInfo; } protected set { sensorInfo = value; } }
 
         /// <summary>
         /// Infos zur Datei z.B. Dateiversion

@@ -774,9 +774,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 			try
 			{
-				// SensorInfo is kept by reference, while Comment and Date are copied into a
-				// separate object, because Open() reads the header again and would replace the
-				// values the caller has edited.
+				// SensorInfo is kept by reference and Open() reads into a new object in its place,
+				// while Comment and Date are copied into a separate object, because Open() reads
+				// the header again and would replace the values the caller has edited.
 				EchoSensorInfo SensorInfoSaved = SensorInfo;
 				EchoFileInfo FileInfoSaved = new EchoFileInfo();
 				FileInfoSaved.Comment = FileInfo.Comment;
@@ -784,11 +784,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				if(!IsOpened())
 				{
+					SensorInfo = new EchoSensorInfo();
 					Open();
 					// we opened the file, so we have to close it again later on in order to keep the sstck state
 					// of the file
 					bKeifeFileIsOpened = false;   // reopening required
 					// Restore:  Open() overwrites local variables
+					SensorInfoSaved.Version = version;
+					SensorInfo = SensorInfoSaved;
 					FileInfo.Comment = FileInfoSaved.Comment;
 					FileInfo.Date = FileInfoSaved.Date;
 

@@ -89,8 +89,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
                     // read.
                     CommPacket.VvoStructElement[] request = new CommPacket.VvoStructElement[] {new CommPacket.VvoStructElement("cmd", "UBYTE", (byte) falseEchoesAction.Reset)};
                     comm.SetDataStructG3(1, ref request);
-                    // Only the two download steps have a 60 second timeout; the upload steps wait
-                    // with no limit.
+                    // Each of the two download steps starts a 60 second timeout, which also limits
+                    // the busy polls of the status that follow it.
                     timeout = new TimeoutCheck(60);
                     state = States.waitInit;
                     break;
@@ -138,10 +138,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
                         CommPacket.VvoStructElement[] response = new CommPacket.VvoStructElement[] {new CommPacket.VvoStructElement("action", "UBYTE")};
                         comm.GetDataStructG3(1, ref response, false);
                             // Any action other than None means the device is still busy, so the
-                            // status query is repeated until it reports None.
+                            // status query is repeated until it reports None or the timeout is over.
                             if (response[0].GetDataByte == (byte)falseEchoesAction.None)
                             {
                                 state = States.uploadEcho;
+                            }
+                            else if (timeout.TimeOver)
+                            {
+                                CommStatus = (int)NetCommWrapper.VVOCommState.NoResp;
+                                result = true;
                             }
                             else
                             {

@@ -76,8 +76,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
 
 					comm.SetDataStructG3(1, ref data);
 
-					// The 60 timeout only guards this first write; the later waits have no time
-					// limit.
+					// The 60 timeout guards this first write and the busy polls of the status that
+					// follow it.
 					timeout = new CommJob.TimeoutCheck(60);
 
 					state = States.waitInit;
@@ -135,10 +135,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
 							comm.GetDataStructG3(1, ref data, false);
 
 							// A state byte of 1 means the device is still busy, so the status is
-							// read again until it changes.
+							// read again until it changes or the timeout is over.
 							if (data[0].GetDataByte == 1)
 							{
 								state = States.checkStatus;
+								if (timeout.TimeOver)
+								{
+									CommStatus = (int)NetCommWrapper.VVOCommState.NoResp;
+									endPending = true;
+								}
 							}
 							else
 							{

@@ -155,7 +155,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
 
 					state = States.waitCommand;
 
-					// This timeout is created but is not checked in any later state.
+					// This timeout limits how long the device may take to confirm the command.
 					timeout = new CommJob.TimeoutCheck(60);
 
 					break;
@@ -186,8 +186,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
 
 					break;
 
-				// A nonzero error byte sends the job back to read the primary block again. This
-				// loop has no limit. A failed communication here ends the job.
+				// A nonzero error byte sends the job back to read the primary block again until the
+				// timeout is over. A failed communication here ends the job.
 				case States.waitCheckCommand :
 
 					if (comm.PollAsync())
@@ -203,6 +203,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.CommJobs
 							if (data[0].GetDataByte == 0)
 							{
 								state = States.checkStatus;
+							}
+							else if (timeout.TimeOver)
+							{
+								// A device that does not confirm the command in time ends the job as not answered.
+								CommStatus = (int)NetCommWrapper.VVOCommState.NoResp;
+								endPending = true;
 							}
 							else
 							{
