@@ -149,6 +149,41 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
+		/// <summary>The point level adjustment: a switching margin typed with decimals (12.5) is not taken, so choosing the plant
+		/// monitored mode (0) again takes the second count rate from the switching point (100) and the margin stored (20 %).</summary>
+		[Fact]
+		public void PointLevelAdjustmentKeepsTheStoredMarginForADecimalText()
+		{
+			using (SpecialPagesTests.View view = new SpecialPagesTests.View("ProTrac"))
+			{
+				InstanceVariables data = AssistantTests.field<InstanceVariables>(view.Main, "devData");
+				data.GetVariable("ApplicationTypeSel").ValueInt = 3;
+				data.GetVariable("PointLevelAdjustMode").ValueInt = 0;
+				data.GetVariable("PointLevelCountRateMin").ValueDbl = 100;
+				Control page = view.Open<Control>("Point level adjustment");
+				AssistantTests.field<TextBox>(SpecialPagesTests.Find<sgTextBox>(page, c => c.Name == "sgPLDeltaI"), "valueTextBox").Text = "12.5";
+				ComboBox modes = SpecialPagesTests.Find<sgDropdownList>(page, c => c.Name == "sgTypeList").Controls.OfType<ComboBox>().Single();
+				modes.SelectedIndex = 1;
+				modes.SelectedIndex = 0;
+				view.Apply();
+				Assert.Equal(80.0, view.Stored().GetVariable("PointLevelCountRateMax").ValueDbl);
+			}
+		}
+
+		/// <summary>The input page of the vapour density compensation stores the count rate a data collection for it brings as
+		/// the reference count rate; Apply stores it.</summary>
+		[Fact]
+		public void InputVaporCompPageStoresTheCollectedCounts()
+		{
+			using (SpecialPagesTests.View view = new SpecialPagesTests.View("ProTrac"))
+			{
+				ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac.InputVaporCompPage page = view.Open<ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac.InputVaporCompPage>("Input of the vapour density compensation");
+				page.ServiceCallback("", new ZALVAREN.EddDtmSuite.Runtime.CommServiceResult { JobType = ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.dataCollect.ToString(), SpecificData = "<DataCollect PageName=\"InputVaporComp\" CollectedCounts=\"420\"/>" });
+				view.Apply();
+				Assert.Equal(420.0, view.Stored().GetVariable("InpVaporRefCounts").ValueDbl);
+			}
+		}
+
 		/// <summary>The calibration table of a density measurement: a count rate entered, Apply stores the point.</summary>
 		[Fact]
 		public void LinearisationPageStoresTheEditedPoint()

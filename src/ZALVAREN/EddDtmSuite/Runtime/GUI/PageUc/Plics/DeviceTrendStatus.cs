@@ -465,13 +465,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
         private void sgBtnAction_Click(object sender, EventArgs e)
         {
             XmlElement el, el2;
-            // This local hides the metMode field and is true only for MPS400, not MPS410. MPS410
-            // devices therefore take the assistant branch when recording is not running.
+            // This local hides the metMode field and, as the field, is true for MPS400 and MPS410,
+            // whose button starts the recording when it is not running.
             bool metMode = false;
             ZalvarenSubDeviceId zalvarenSubDeviceId = new ZalvarenSubDeviceId(context.DeviceTypeId);
             switch (zalvarenSubDeviceId.MeasType)
             {
                 case ZalvarenSubDeviceId.MeasuringTypes.Met6xx:
+                case ZalvarenSubDeviceId.MeasuringTypes.Prad6x:
                     metMode = true;
                     break;
                 default:

@@ -339,12 +339,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 
         private void sgPLDeltaI_ValueChanged(object sender, EventArgs e)
         {
-            if (sgPLDeltaI.CurrentValue != "")
+            int margin;
+            if (int.TryParse(sgPLDeltaI.CurrentValue, out margin))
             {
-                // The margin is a whole percentage, parsed with int.Parse; a non-integer text
-                // throws instead of being ignored.
-                devData.GetVariable("PointLevelPercentDeltai").ValueInt =
-                                   int.Parse(sgPLDeltaI.CurrentValue);
+                // The margin is a whole percentage; an empty or non-integer text is ignored, so
+                // the last stored margin stays in place.
+                devData.GetVariable("PointLevelPercentDeltai").ValueInt = margin;
                 devData.GetVariable("PointLevelPercentDeltai").SetOfflineChanged();
                 sgPLDeltaI.State = sgControls.State.Edited;
                 OnParameterChanged(false);
@@ -364,9 +364,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
                     {
                         // Worked example: max 1000 and margin 20 give 1000 * (1 - 20/100.0) = 800.
                         // The mode value is written before the test, so the test reads the new
-                        // selection. The margin is read with int.Parse, so a decimal or empty
-                        // margin text throws here.
-                        double val = DtmMethodsBase.DoubleParse(sgCountsMax.CurrentValue) * (1 - (int.Parse(sgPLDeltaI.CurrentValue) / 100.0));
+                        // selection. Both values are the stored ones, which the fields' handlers
+                        // keep when a field is left empty.
+                        double val = devData.GetVariable(parNameMax).ValueDbl * (1 - (devData.GetVariable("PointLevelPercentDeltai").ValueInt / 100.0));
                         sgCountsMin.CurrentValue = Convert.ToString(val);
                         devData.GetVariable(parNameMin).ValueDbl =
                                             DtmMethodsBase.DoubleParse(sgCountsMin.CurrentValue);

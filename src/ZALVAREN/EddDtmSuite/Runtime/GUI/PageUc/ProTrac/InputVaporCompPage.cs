@@ -191,8 +191,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.ProTrac
 				if (pageName != pg.Name.ToString())
 					return "1";
 				String countsStr = readData.GetAttribute("CollectedCounts");
-				// Marks the reference counts as changed offline so they count as edited, then
+				// Stores the collected counts as the reference counts (a reply without counts
+				// leaves them), marks them as changed offline so they count as edited, then
 				// tells the page a parameter changed.
+				if (countsStr != "")
+					devData.GetVariable("InpVaporRefCounts").ValueDbl = DtmMethodsBase.DoubleParse(countsStr);
 				devData.GetVariable("InpVaporRefCounts").SetOfflineChanged();
 				OnParameterChanged(false);
 			}
