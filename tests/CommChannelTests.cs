@@ -6,8 +6,12 @@ using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
+using Communication.Data;
+using Communication.Enumerations;
 using FdtFrame;
 using Xunit;
+using ZALVAREN.EddDtmSuite.Runtime;
+using ZALVAREN.EddDtmSuite.Runtime.Text;
 
 namespace EddDtmSuite.Tests
 {
@@ -72,6 +76,29 @@ namespace EddDtmSuite.Tests
 		{
 			string log = Run("260000", new[] { "device=127.0.4.21", "pin=123456" }, "sgTextBoxPin", new List<string> { "000000", "123456" });
 			Assert.Contains("OnPreparedToReleaseCommunication " + Program.SystemTag + "_comm", log);
+		}
+
+		[Fact]
+		public void EthernetChannelAsksForNoKeyWhileAnotherChannelDoes()
+		{
+			// Three channels: the first connected, the second waiting for the key the user types, the third's device
+			// wants a key too: its channel waits until the second is done before it asks the user.
+			TextProvider dictionary = new TextProvider(Path.GetDirectoryName(typeof(CommChannelTests).Assembly.Location) + "\\language");
+			dictionary.LoadTextStorage(1033);
+			ZALVAREN.EddDtmSuite.Runtime.Communication.EthernetAdapter adapter = new ZALVAREN.EddDtmSuite.Runtime.Communication.EthernetAdapter();
+			string error;
+			Assert.True(adapter.Initialize(null, "Ethernet", null, dictionary, new KeyStorage(Path.Combine(Path.GetTempPath(), "noKeyStorage.exe")), out error));
+			List<string> asked = new List<string>();
+			adapter.OnAuthenticationDataRequest += (serialNumber, method, attempts, text, value, wait) => asked.Add(serialNumber);
+			ConnState[] states = { ConnState.connected, ConnState.pskUserEntry, ConnState.singleSslCheck };
+			for (int i = 0; i < states.Length; i++)
+			{
+				Guid reference = new Guid(i + 1, 0, 0, new byte[8]);
+				adapter.Connections.Add(reference, new ConnectionData { CommunicationReference = reference, State = states[i], SerialNumber = (uint)(4711 + i), StartTime = Environment.TickCount });
+			}
+			adapter.DoJobs();
+			Assert.Empty(asked);
+			Assert.Equal(ConnState.singleSslCheck, adapter.Connections.Values[2].State);
 		}
 
 		[DllImport("libc", SetLastError = true)]

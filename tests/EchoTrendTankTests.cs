@@ -322,6 +322,25 @@ namespace EddDtmSuite.Tests
 			}
 		}
 
+		[Fact]
+		public void TrendCurveOfAFewValuesAPixelShowsEachValue()
+		{
+			// 2400 values a second apart across a curve 800 pixels wide and 100 high: three a pixel, none to be left out,
+			// so the one peak among them is drawn.
+			DtmTrendData data = new DtmTrendData();
+			data.alValueName.Add("Level");
+			DateTime start = new DateTime(2026, 3, 5, 12, 0, 0);
+			for (int i = 0; i < 2400; i++)
+				data.AddData(start.AddSeconds(i), new[] { i == 1001 ? 9.0 : 1.0 }, 0);
+			Rectangle area = new Rectangle(0, 0, 800, 100);
+			TrendXAxis x = new TrendXAxis();
+			x.Initialize(start.ToOADate(), start.AddSeconds(2399).ToOADate(), area);
+			TrendYAxis y = new TrendYAxis();
+			y.Initialize(0, 10, area);
+			TrendCurve curve = new TrendCurve(data, x, y, area, 0);
+			Assert.Contains(y.PixelPos(9), AssistantTests.field<System.Collections.ArrayList>(curve, "alCurveValue").Cast<int>());
+		}
+
 		/// <summary>
 		/// A first-format echo file of device 815 ("Silo 2", a 11061) with one shot of these items: an index (.xml) and the
 		/// data (.crv), each entry its length (five digits, counted with them), one byte and the item's text.

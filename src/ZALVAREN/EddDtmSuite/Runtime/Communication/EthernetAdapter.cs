@@ -480,7 +480,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Communication
 											bMultiOpenSsl = true;
 											break;
 									}
-									break;
+									if (bMultiOpenSsl)
+										break;
 								}
 							}
 							if (!bMultiOpenSsl)	

@@ -335,9 +335,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 		{
 			get
 			{
-				// This always uses the height, also for horizontal axes, and divides by Height
-				// rather than Height-1 as PixelValue does.
-				return (max-min)/(graphArea.Height);
+				// As in PixelValue: the height for a vertical axis, the width for a horizontal one.
+				return (max-min)/((orientation==1 ? graphArea.Height : graphArea.Width)-1);
 			}
 		}
 	}
