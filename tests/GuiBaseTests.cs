@@ -344,5 +344,28 @@ namespace EddDtmSuite.Tests
 				Assert.Equal(new[] { "Block1/ResetPeak" }, actions);
 			}
 		}
+
+		/// <summary>A generic page whose first element gets no control (a list without a parameter): the value function of
+		/// the text box after it fills that text box, not the measured value's box after it.</summary>
+		[Fact]
+		public void GenericPageFillsTheValueFunctionsBoxBehindAnElementWithoutControl()
+		{
+			DtmMethodArgument arg = newDevice();
+			Page page = ((Pages)new System.Xml.Serialization.XmlSerializer(typeof(Pages)).Deserialize(new StringReader(
+				"<Pages><Items><Page Name=\"Values\" HeaderId=\"rs6x_sId_12\" GenericPage=\"true\"><PageElements>" +
+				"<PageElement ID=\"NoParameter\" Type=\"ListBox\" />" +
+				"<PageElement ID=\"Offset\" Type=\"TextBox\"><PropertyList><ElementPropertyMethod Name=\"ValueFunction\" ReturnType=\"tString\" Function=\"FlexVoltageOffset\" /></PropertyList></PageElement>" +
+				"<PageElement ID=\"Distance\" LabelId=\"rs6x_sId_34\" Type=\"Messwertanzeige\" />" +
+				"</PageElements></Page></Items></Pages>"))).getPageByName("Values");
+			using (Form form = new Form())
+			{
+				genericPage generic = new genericPage();
+				form.Controls.Add(generic);
+				form.Show();
+				Assert.True(generic.InitPage(arg.Context, arg.ParameterList, page, new TestHost(), arg.Variables, new ViewSettings(), 0, arg.Dictionary));
+				List<sgTextBox> boxes = all(generic).OfType<sgTextBox>().ToList();
+				Assert.Equal(new[] { "1.02", "---" }, boxes.Select(b => b.CurrentValue)); // the voltage offset of the example's functions
+			}
+		}
 	}
 }

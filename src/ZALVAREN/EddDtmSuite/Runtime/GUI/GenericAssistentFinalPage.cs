@@ -297,7 +297,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             sec = rtBox1.Add(indent1 + arg.Dictionary.Text("2607") + indent1 + msg + crlf, "1000;4000");
             // The user-defined unit text is listed only when the helper reports a user-defined
             // unit. It is read as a raw string for element i.
-            if (fnc.UserDefinedUnitSelected(arg))
+            if (fnc.UserDefinedUnitSelected(arg2))
               sec = rtBox1.Add(indent1 + arg.Dictionary.Text("authorA_sId_130628_090739") + indent1 + arg.Variables.GetVariable("FbScalingUserDefinedUnit", "FB", i).ValueStr + crlf, "1000;4000");
             name = "FbScalingFormat";
             msg = DocumentationUtil.FormattedVariableValue(name, arg.Context, arg.Variables, arg.ParameterList.Items.GetItemByName(name), arg.Dictionary, i);
@@ -310,8 +310,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             sec = rtBox1.Add(indent1 + arg.Dictionary.Text("2623") + indent1 + msg + " " + unit2 + crlf, "1000;4000");
 
             // The whole totalizer group, including its header, depends on the visibility helper
-            // evaluated with arg.
-            if (fnc.FbTotalizerVisible(arg))
+            // evaluated for this element.
+            if (fnc.FbTotalizerVisible(arg2))
             {
               sec = rtBox1.Add(indent1 + fnc.FbTotalizer1Label(arg2) + crlf, "800;4000");
               name = "FbTotalizerEnabled";

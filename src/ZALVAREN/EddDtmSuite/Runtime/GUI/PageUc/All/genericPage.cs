@@ -2308,11 +2308,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
             }
 
             // Update all first since this can effect control state of hidden controls
-            for (int i = 0; i < pg.PageElements.Count; i++)
+            for (int i = 0; i < nextFieldIdx; i++)
             {
-                if (pg.PageElements[i] != null) // maybe element was not read
+                if (editFields[i] != null) // maybe element was not read
                 {
-                    PageElement editField = pg.PageElements[i];
+                    PageElement editField = page.getFieldById(editFields[i].Tag.ToString(), editFields[i].BlockNo);
                     ElementProperty valueFunctionProperty = editField.PropertyList.GetItemByName("ValueFunction");
                     switch (editField.Type)
                     {
@@ -2352,11 +2352,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 }
             }
 
-            for (int i = 0; i < pg.PageElements.Count; i++)
+            for (int i = 0; i < nextFieldIdx; i++)
             {
-                if (pg.PageElements[i] != null) // maybe element was not read
+                if (editFields[i] != null) // maybe element was not read
                 {
-                    PageElement editField = pg.PageElements[i];
+                    PageElement editField = page.getFieldById(editFields[i].Tag.ToString(), editFields[i].BlockNo);
                     switch (editField.Type)
                     {
                         case PageElement.InputFieldType.Button: // TextButton: // 3
@@ -2375,11 +2375,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                     }
                 }
             }
-            for (int i = 0; i < pg.PageElements.Count; i++)
+            for (int i = 0; i < nextFieldIdx; i++)
             {
-                if (pg.PageElements[i] != null) // maybe element was not read
+                if (editFields[i] != null) // maybe element was not read
                 {
-                    PageElement editField = pg.PageElements[i];
+                    PageElement editField = page.getFieldById(editFields[i].Tag.ToString(), editFields[i].BlockNo);
                     switch (editField.Type)
                     {
                         case PageElement.InputFieldType.Messwertanzeige: // Destination UnitCode Dropdown (8)
