@@ -283,6 +283,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // only elements marked active.
                             setActive();
 
+                            if (comm != null)
+                                comm.Release();
                             comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             items = getUploadItemList();
 
@@ -1225,6 +1227,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // seconds. For example, a difference of -3600 sets the device one hour behind.
                 DateTime newDateTime = DateTime.Now.AddSeconds(newTimeDifference);
 
+                comm.Release();
                 comm = this.commServer.NewCommPacket(NetCommWrapper.Command.download);
 
 
@@ -1310,6 +1313,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             if (!stateInitialized)
             {
+                comm.Release();
                 comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                 comm.AddParameterG3(1, vvo3Index.TimeFormat);
@@ -1422,6 +1426,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // The target time is the PC time plus the requested difference in seconds.
                 DateTime newDateTime = DateTime.Now.AddSeconds(newTimeDifference);
 
+                comm.Release();
                 comm = this.commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameterG3(1, vvo3Index.TimeFormat);
                 CommPacket.VvoStructElement[] vvoData = new CommPacket.VvoStructElement[]
@@ -1490,6 +1495,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             if (!stateInitialized)
             {
+                comm.Release();
                 comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                 comm.AddParameterG3(1, vvo3Index.TimeFormat); 
@@ -1598,6 +1604,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             int count = 0;
             if (!stateInitialized)
             {
+                if (comm != null)
+                    comm.Release();
                 comm = this.commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                 XmlDocument valuesXml = new XmlDocument();
@@ -1788,6 +1796,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             if (!stateInitialized)
             {
+                comm.Release();
                 comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 // Items with range index 0 have no range parameter and keep their default limits.
                 foreach (XmlElement simItem in this.dynVarList.SelectNodes("DynValues/DynVal[@simulationEnabled=\"1\"]"))
@@ -1856,6 +1865,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             int count = 0;
             if (!stateInitialized)
             {
+                if (comm != null)
+                    comm.Release();
                 comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 foreach (XmlElement simItem in this.dynVarList.SelectNodes("DynValues/DynVal[@simulationEnabled=\"1\"]"))
                 {

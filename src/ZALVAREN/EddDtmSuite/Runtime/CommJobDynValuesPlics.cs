@@ -265,6 +265,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                         // The read packet is rebuilt every cycle, so the item list follows the
                         // current dynVars.
+                        if (comm != null)
+                            comm.Release();
                         comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         items = getUploadItemList();
 
@@ -739,6 +741,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case ZalvarenSubDeviceId.BusTypes.hart2L1:
                     case ZalvarenSubDeviceId.BusTypes.hart2L2:
                         {
+                            if (comm != null)
+                                comm.Release();
                             comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             // firstValueFlag
                             comm.AddParameter(1, 75, true, IndexBytes("0,1,2"));
@@ -763,6 +767,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                     case ZalvarenSubDeviceId.BusTypes.pb:
                         {
+                            if (comm != null)
+                                comm.Release();
                             comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             // fbChannelValueFlag
                             comm.AddParameter(1, 75, true, IndexBytes("0,1,2"));
@@ -795,6 +801,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     case ZalvarenSubDeviceId.BusTypes.ff:
                         {
+                            if (comm != null)
+                                comm.Release();
                             comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             comm.AddParameter(1, 75, true, IndexBytes("0,1,2"));
                             comm.AddParameter(2, 75, true, IndexBytes("1,1,2"));
@@ -1078,6 +1086,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case ZalvarenSubDeviceId.BusTypes.hart2L1:
                     case ZalvarenSubDeviceId.BusTypes.hart2L2:
                         {
+                            if (comm != null)
+                                comm.Release();
                             comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                             comm.AddParameter(1, 75, true, IndexBytes("0,1,2"));  // Primary 
                             comm.SetData(1, enabled[cnt]);
@@ -1114,6 +1124,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     case ZalvarenSubDeviceId.BusTypes.pb:
                         {
+                            if (comm != null)
+                                comm.Release();
                             comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                             switch (measType)
                             {
@@ -1194,6 +1206,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     case ZalvarenSubDeviceId.BusTypes.ff:
                         {
+                            if (comm != null)
+                                comm.Release();
                             comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                             switch (measType)
                             {
@@ -1287,7 +1301,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 {
                     if (sim.GetAttribute("enabled") == "1")
                     {
-                        if (key++ == 0) comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
+                        if (key++ == 0) { comm.Release(); comm = commServer.NewCommPacket(NetCommWrapper.Command.download); }
                         double value = double.Parse(sim.GetAttribute("value"));
                         switch (bus)
                         {

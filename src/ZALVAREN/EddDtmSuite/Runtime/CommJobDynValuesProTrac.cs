@@ -198,6 +198,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     break;
 
                 case States.standardParameter:
+                    if (comm != null)
+                        comm.Release();
                     comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     items = getUploadItemList();
                     for (int i = 0; i < items.Count; i++)
@@ -738,6 +740,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // the format goes to index 3. DateTimeInfos reads the same layout back from 0,0 to
                 // 0,5.
                 DateTime newDateTime = DateTime.Now.AddSeconds(newTimeDifference);
+                comm.Release();
                 comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameter(1, 68, true, CommJob.IndexBytes("4,0"));
                 comm.SetData(1, newDateTime.Year.ToString());
@@ -772,6 +775,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
+                comm.Release();
                 comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 // Writing 1 here starts the device-side time action. WaitingTimeAction then polls
                 // the same index until the device resets it to 0.
@@ -795,6 +799,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 return true;
             if (!StateInitialized)
             {
+                comm.Release();
                 comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameter(1, 20, true, CommJob.IndexBytes("14"));
                 StateInitialized = true;
@@ -832,6 +837,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
+                comm.Release();
                 comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 // When no upload is needed the packet carries no parameters. It is still polled so
                 // that the state machine advances through the same path.
@@ -929,6 +935,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 ZalvarenSubDeviceId.MeasuringTypes measType = stDevType.MeasType;
 
                 int parIdx = 0;
+                if (comm != null)
+                    comm.Release();
                 comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 // The order of these reads must match the order in which results are read back
                 // below: CountRate, ProcessValue, AnalogIn, DigitalIn, RelayOut, then the optional
@@ -1132,6 +1140,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 _simulationList.LoadXml(newSimulationXml);
                 int parIdx = 0;
                 bool relaisSimulation = false;
+                if (comm != null)
+                    comm.Release();
                 comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 foreach (XmlElement dynVarsXmlElement in _simulationList.SelectNodes("Simulation/*"))
                 {
@@ -1274,7 +1284,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         // The first enabled entry creates the packet and each enabled entry adds
                         // its value under its own key i, so all of them are written together.
-                        if (i == 0) comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
+                        if (i == 0) { comm.Release(); comm = commServer.NewCommPacket(NetCommWrapper.Command.download); }
                         string enabled = dynVarsXmlElement.GetAttribute("enabled");
                         string value = dynVarsXmlElement.GetAttribute("value");
                         switch (dynVarsXmlElement.GetAttribute("name"))
