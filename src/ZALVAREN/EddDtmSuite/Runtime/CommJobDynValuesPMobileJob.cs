@@ -111,7 +111,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             // Parameters are queued and take effect only at the next notStarted pass, through
             // checkNewParameter.
-            newJobParameterXml.Add(jobParameterXml);
+            lock (this)
+            {
+                newJobParameterXml.Add(jobParameterXml);
+            }
         }
 
         protected override void doJob()
@@ -318,6 +321,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			
             int paramCnt = 0;
 
+            if (comm != null)
+                comm.Release();
             comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
             comm.AddParameter(++paramCnt, 8, true, IndexBytes("7,1,0"));
@@ -710,6 +715,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 // Each date part is written as its own decimal string to a separate index of
                 // object 68. TimeInfos reads the same indices back.
+                if (comm != null)
+                    comm.Release();
                 comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameter(1, 68, true, IndexBytes("0,0,1,0"));
                 comm.SetData(1, vvoNow.Year.ToString());
@@ -765,6 +772,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (comm.PollAsync())
                     {
                         newTimeUploadRequired = true;
+                        comm.Release();
                         comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameter(1, 8, true, IndexBytes("6,1,0"));
                         timeSubStateLoadCC = true;
@@ -783,6 +791,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
+                if (comm != null)
+                    comm.Release();
                 comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 if (newTimeUploadRequired)
                 {

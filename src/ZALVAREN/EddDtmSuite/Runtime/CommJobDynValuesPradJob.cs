@@ -61,7 +61,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         public override void SetJobParameter(string jobParameterXml)
         {
-            newJobParameterXml.Add(jobParameterXml);
+            lock (this)
+            {
+                newJobParameterXml.Add(jobParameterXml);
+            }
         }
 
 
@@ -257,6 +260,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // in GetDynParam.
             int pId = 0;//packet ID
 
+            if (comm != null)
+                comm.Release();
             comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
             // SB_001, index: 0.7.1

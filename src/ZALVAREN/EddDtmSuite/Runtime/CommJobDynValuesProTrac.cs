@@ -106,7 +106,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// <param name="jobParameterXml"></param>
 		public override void SetJobParameter(string jobParameterXml)
         {
-            newJobParameterXml.Add(jobParameterXml);
+            lock (this)
+            {
+                newJobParameterXml.Add(jobParameterXml);
+            }
             if (jobParameterXml.StartsWith("<Simulation"))
             {
                 newSimulationXml = jobParameterXml;
@@ -195,6 +198,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     break;
 
                 case States.standardParameter:
+                    if (comm != null)
+                        comm.Release();
                     comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     items = getUploadItemList();
                     for (int i = 0; i < items.Count; i++)
@@ -735,6 +740,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // the format goes to index 3. DateTimeInfos reads the same layout back from 0,0 to
                 // 0,5.
                 DateTime newDateTime = DateTime.Now.AddSeconds(newTimeDifference);
+                comm.Release();
                 comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameter(1, 68, true, CommJob.IndexBytes("4,0"));
                 comm.SetData(1, newDateTime.Year.ToString());
@@ -769,6 +775,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
+                comm.Release();
                 comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 // Writing 1 here starts the device-side time action. WaitingTimeAction then polls
                 // the same index until the device resets it to 0.
@@ -792,6 +799,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 return true;
             if (!StateInitialized)
             {
+                comm.Release();
                 comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameter(1, 20, true, CommJob.IndexBytes("14"));
                 StateInitialized = true;
@@ -829,6 +837,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
+                comm.Release();
                 comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 // When no upload is needed the packet carries no parameters. It is still polled so
                 // that the state machine advances through the same path.
@@ -926,6 +935,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 ZalvarenSubDeviceId.MeasuringTypes measType = stDevType.MeasType;
 
                 int parIdx = 0;
+                if (comm != null)
+                    comm.Release();
                 comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 // The order of these reads must match the order in which results are read back
                 // below: CountRate, ProcessValue, AnalogIn, DigitalIn, RelayOut, then the optional
@@ -1037,9 +1048,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     else
                     {
                         this.SetErrorStat();
+                        return false;
                     }
-                    // It returns true even on error. SetErrorStat has already moved the state to
-                    // done, so the transition to standardParameter is immediately overridden.
+                    // An error has returned above: SetErrorStat has moved the state to done,
+                    // which the caller keeps.
                     return true;
                 }
                 else
@@ -1128,6 +1140,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 _simulationList.LoadXml(newSimulationXml);
                 int parIdx = 0;
                 bool relaisSimulation = false;
+                if (comm != null)
+                    comm.Release();
                 comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 foreach (XmlElement dynVarsXmlElement in _simulationList.SelectNodes("Simulation/*"))
                 {
@@ -1238,6 +1252,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (commStatus > 1)
                     {
                         this.SetErrorStat();
+                        return false;
                     }
                     return true;
                 }
@@ -1267,10 +1282,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 {
                     if (dynVarsXmlElement.GetAttribute("enabled") == "1")
                     {
-                        // A new packet is created for each enabled entry, replacing the previous
-                        // one. Only the last enabled entry is in the packet that gets polled, and
-                        // i keeps counting across packets.
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
+                        // The first enabled entry creates the packet and each enabled entry adds
+                        // its value under its own key i, so all of them are written together.
+                        if (i == 0) { comm.Release(); comm = commServer.NewCommPacket(NetCommWrapper.Command.download); }
                         string enabled = dynVarsXmlElement.GetAttribute("enabled");
                         string value = dynVarsXmlElement.GetAttribute("value");
                         switch (dynVarsXmlElement.GetAttribute("name"))
@@ -1383,6 +1397,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (commStatus > 1)
                     {
                         this.SetErrorStat();
+                        return false;
                     }
                     return true;
                 }
@@ -1471,6 +1486,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             state = States.done;
             Success = false;
             jobDone = true;
+            StateInitialized = false;
         }
 
         public string GetActualTimeDifference()
