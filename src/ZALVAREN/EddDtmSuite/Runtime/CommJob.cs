@@ -660,6 +660,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             }
         }
 
+        /// <summary>
+        /// Releases a job's finished packet, if it has one, and makes its next one.
+        /// </summary>
+        protected CommPacket NextCommPacket(CommPacket finished, NetCommWrapper.Command command)
+        {
+            if (finished != null)
+                finished.Release();
+            return commServer.NewCommPacket(command);
+        }
+
         // IT8963 Returns true, if waiting for sensor required
         protected bool waitForSensor(CommPacket comm, int commIdx)
         {

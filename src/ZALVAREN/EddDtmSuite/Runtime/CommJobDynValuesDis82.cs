@@ -240,9 +240,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
 			int idx = 0;
 
-			if (comm != null)
-				comm.Release();
-			comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+			comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
 
 			foreach (XmlElement variable in dynVarList.SelectNodes("DynValues/*"))
             {
@@ -388,8 +386,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (!StateInitialized)
             {
                 int param = 0;
-                comm.Release();
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+                comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
                 comm.AddParameter(param, 158, true, CommJob.IndexBytes("9,6,0,0,0,1,1"));
                 StateInitialized = true;
             }
@@ -438,8 +435,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (!StateInitialized)
             {
                 int param = 0;
-                comm.Release();
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+                comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
                 comm.AddParameter(param, 158, true, CommJob.IndexBytes("9,1,0,0,0,1,1"));
                 StateInitialized = true;
             }

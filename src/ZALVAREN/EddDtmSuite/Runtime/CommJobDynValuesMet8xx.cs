@@ -408,9 +408,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (StateInitialized == false)
             {
-                if (comm != null)
-                    comm.Release();
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+                comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
                 comm.AddParameter(1, 172, true, IndexBytes("0,0,0,0"));
                 StateInitialized = true;
                 return false;
@@ -448,9 +446,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (StateInitialized == false)
             {
                 int offs = 128;
-                if (comm != null)
-                    comm.Release();
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+                comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
                 // Parameter numbers are the keys used later by SaveNewMv. They are not in the
                 // order they are added, so 10 is added before 7. Any change here must be matched
                 // in the SaveNewMv calls below.
@@ -609,9 +605,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (StateInitialized == false)
             {
                 byte[] emptyData = new byte[0];
-                if (comm != null)
-                    comm.Release();
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
+                comm = NextCommPacket(comm, NetCommWrapper.Command.download);
                 comm.AddParameter(1, 172, true, CommJob.IndexBytes(FreezeHandle.ToString() + ",0,0,0"));
                 comm.SetDataArray(1, emptyData);
                 StateInitialized = true;
@@ -685,9 +679,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             MetV2Functions function = new MetV2Functions();
             if (StateInitialized == false)
             {
-                if (comm != null)
-                    comm.Release();
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+                comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
                 comm.AddParameterG3(1, 0xdf);
                 // The structure layout must be identical here and in the read branch below,
                 // because GetDataStructG3 decodes the bytes by this element list.
@@ -779,9 +771,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // The time written is the local clock plus the requested offset in seconds. For
                 // example, a difference of 3600 writes the local time one hour ahead.
                 DateTime setTime = DateTime.Now.AddSeconds(newTimeDifference);
-                if (comm != null)
-                    comm.Release();
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
+                comm = NextCommPacket(comm, NetCommWrapper.Command.download);
                 comm.AddParameter(1, 68, true, IndexBytes("0,0,1,0"));
                 comm.SetData(1, setTime.Year.ToString());
                 comm.AddParameter(2, 68, true, IndexBytes("0,1,1,0"));
@@ -829,8 +819,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (comm.PollAsync())
                     {
                         newTimeUploadRequired = true;
-                        comm.Release();
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+                        comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
                         comm.AddParameter(1, 8, true, IndexBytes("6,1,0"));    // ChangeCounterSb
                         timeSubStateLoadCC = true;
                     }
@@ -847,9 +836,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (StateInitialized == false)
             {
-                if (comm != null)
-                    comm.Release();
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+                comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
                 // The clock is read only when an upload is required. Between uploads the device
                 // time is estimated from the local clock plus the last measured difference.
                 if (newTimeUploadRequired)
@@ -1052,9 +1039,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 int idx = 0;
                 if (!StateInitialized)
                 {
-                    if (comm != null)
-                        comm.Release();
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+                    comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
 
                     foreach (System.Xml.XmlNode node in dynVarList.SelectNodes("DynValues/*/RelaisStatistic"))
                     {   //RelaisStatistic is one of the parameters for Split split relais (=idx:3) - all other rel. keep 0
@@ -1136,9 +1121,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 MetScanPrMethods function = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace) as MetScanPrMethods;
 
                 int idx = 0;
-                if (comm != null)
-                    comm.Release();
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+                comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
                 foreach (System.Xml.XmlNode node in dynVarList.SelectNodes("DynValues/*/SensorSTATUS"))
                 {
                     //DeviceStatus is available to be read for FB_000 and FB_001 these "virtual" sensors
@@ -1972,9 +1955,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             if (StateInitialized == false)
             {
-                if (comm != null)
-                    comm.Release();
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+                comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
                 // Parameters are numbered from 1 in document order, only for nodes that exist. The
                 // read phase walks the same nodes with the same checks, so the numbers line up.
                 // Changing either loop alone shifts every later value.
@@ -2145,9 +2126,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             if (StateInitialized == false)
             {
-                if (comm != null)
-                    comm.Release();
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
+                comm = NextCommPacket(comm, NetCommWrapper.Command.download);
                 foreach (System.Xml.XmlNode mbNode in dynVarList.DocumentElement.SelectNodes("*"))
                 {
                     if (mbNode.Name.StartsWith("MST_"))   //only for the regular Mst_ blocks                            

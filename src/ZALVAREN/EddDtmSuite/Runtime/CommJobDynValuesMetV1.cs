@@ -198,10 +198,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // the last unit-bearing value registered before it, or 0 if there was none.
                 int unitCode = 0;
 
-                // the last cycle's packet is released before the new one is made
-                if (comm != null)
-                    comm.Release();
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
+                comm = NextCommPacket(comm, NetCommWrapper.Command.download);
 
                 foreach (XmlElement blobElement in dynVarList.SelectNodes("DynValues/*"))
                 {

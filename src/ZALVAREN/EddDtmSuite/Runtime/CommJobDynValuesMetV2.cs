@@ -427,9 +427,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			{
 				// Requests a freeze handle. Byte 0 of the reply becomes the handle used by every
 				// read in NewMvRequest and then by MvFreezeDelete.
-				if (comm != null)
-					comm.Release();
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+				comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
 				// freeze handle
 				comm.AddParameter(1, 172, true, CommJob.IndexBytes("0,0,0,0"));
 				StateInitialized = true;
@@ -469,9 +467,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				// numbers 1..9 must match the SaveNewMv calls in the poll branch.
 				int commOffset = 128;
 
-				if (comm != null)
-					comm.Release();
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+				comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
 				// handle, comRow + 1, block 1, 000 change counter SB
 				//		   comRow + 16, block 1, 001 statusSB
 				//		   comRow + 1, block 1, 002 statusEB
@@ -870,9 +866,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodArgument args = new ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodArgument(devData, context, dictionary);
 			if(!StateInitialized)
 			{
-				if (comm != null)
-					comm.Release();
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+				comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
 				// Parameter number 11 is reused here because this packet is separate from the one
 				// in NewMvRequest.
 				comm.AddParameter(11, 4123, true, CommJob.IndexBytes("0,32,8,1")); //ElectronicTemp_001
@@ -986,9 +980,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			if(!StateInitialized)
 			{
 				byte[] dataBytes = new byte[0];
-				if (comm != null)
-					comm.Release();
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
+				comm = NextCommPacket(comm, NetCommWrapper.Command.download);
 				// Frees the freeze handle on the device. The empty data array is the write payload
 				// of this command.
 				comm.AddParameter(1, 172, true, CommJob.IndexBytes(FreezeHandle.ToString() + ",0,0,0"));
@@ -1066,9 +1058,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					return true;
 
 				int commCnt = 0;
-				if (comm != null)
-					comm.Release();
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+				comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
 				// Each node gets its packet index in "idx", so the poll branch can find its reply
 				// without relying on the node order.
 				foreach(XmlNode node in dynVarList.SelectNodes("DynValues/NetworkInfo/*"))
@@ -1139,9 +1129,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				if(!functions.SimCardInfoAvailable(args))
 					return true;
 
-				if (comm != null)
-					comm.Release();
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+				comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
 				//SIMCARD_ID
 				comm.AddParameter(1, 48, true, CommJob.IndexBytes("21,0,1,0"));
 				//SIMCARD_STATIONARYDATA
@@ -1202,9 +1190,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				// The device clock is set to local time plus the requested difference, e.g.
 				// difference -3600 writes a time one hour behind this PC.
 				DateTime newDateTime = DateTime.Now.AddSeconds(newTimeDifference);
-				if (comm != null)
-					comm.Release();
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
+				comm = NextCommPacket(comm, NetCommWrapper.Command.download);
 				comm.AddParameter(1, 68, true, CommJob.IndexBytes("0,0,1,0"));
 				comm.SetData(1, newDateTime.Year.ToString());
 				comm.AddParameter(2, 68, true, CommJob.IndexBytes("0,1,1,0"));
@@ -1259,8 +1245,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						newTimeUploadRequired = true;
 						
 						//When set new time get Changecounter for actual refresh!
-						comm.Release();
-						comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+						comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
 						comm.AddParameter(1, 8, true, CommJob.IndexBytes("6,1,0"));
 						timeSubStateLoadCC = true;
 					}
@@ -1273,9 +1258,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if(!StateInitialized)
 			{
-				if (comm != null)
-					comm.Release();
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+				comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
 				int commRead;
 				// Parameters 1..8 are only sent when a fresh time reading is needed. Otherwise
 				// trend parameters still start at 9, leaving those numbers unused.
@@ -1469,9 +1452,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 					if(!StateInitialized)
 					{
-						if (comm != null)
-							comm.Release();
-						comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+						comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
 						foreach(XmlNode node in dynVarList.SelectNodes("DynValues/*/RelaisStatistic"))
 						{
 							// The relay number is taken from the last three characters of the
@@ -1540,9 +1521,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.MetScanPrMethods functions = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace) as ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.MetScanPrMethods;
 
 				int commCnt = 0;
-				if (comm != null)
-					comm.Release();
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+				comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
 				foreach(XmlNode node in dynVarList.SelectNodes("DynValues/*/SensorSTATUS"))
 				{
 					int mstNr = int.Parse(node.ParentNode.Name.Substring(node.ParentNode.Name.Length-3));
@@ -1605,9 +1584,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				if(!StateInitialized)
 				{
-					if (comm != null)
-						comm.Release();
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+					comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
 					comm.AddParameter(1, 4123, true, CommJob.IndexBytes("0,39,2,2"));  //Cpu usage
 					comm.AddParameter(2, 4171, true, CommJob.IndexBytes("0,2,2"));	   //Simulation flag
 					comm.AddParameter(3, 4307, true, CommJob.IndexBytes("0"));		   //SilStatus
@@ -2079,9 +2056,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			int newCmdReqNr = 0;
 			
 			// set command request nr
-			if (comm != null)
-				comm.Release();
-			comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+			comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
 			// Parameter order defines the read order in c62GetDynParam. Both must be changed
 			// together.
 			comm.AddParameter(++newCmdReqNr, 8, true,  CommJob.IndexBytes("7,1,0"));
@@ -2484,9 +2459,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			var functions = new ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.MetScanPrMethods();
 			if(!StateInitialized)
 			{
-				if (comm != null)
-					comm.Release();
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
+				comm = NextCommPacket(comm, NetCommWrapper.Command.download);
 				// Writes the activation flag for every simulatable value, and a value only where
 				// simulation is "1". An all-"0" list thus switches simulation off on the device.
 				foreach(XmlNode mstNode in dynVarList.DocumentElement.SelectNodes("*"))
@@ -2618,9 +2591,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 			if(!StateInitialized)
 			{
-				if (comm != null)
-					comm.Release();
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
+				comm = NextCommPacket(comm, NetCommWrapper.Command.download);
 				foreach(XmlNode mstNode in dynVarList.DocumentElement.SelectNodes("*"))
 				{
 					if(mstNode.Name.StartsWith("MST_"))

@@ -185,9 +185,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         private void SetUnitParam() // # Maximalanzahl CommParameter < 32
         {
             int parCnt = 0;
-            if (comm != null)
-                comm.Release();
-            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+            comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
             // Requests four unit entries with index 1,n,5, where n is 1 to 4. These are read back
             // by GetUnitParam in the same order.
             comm.AddParameter(++parCnt, 118, true, IndexBytes("1,1,5"));
@@ -227,9 +225,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         private void SetDynParam()  // # Maximalanzahl CommParameter < 32
         {
             int parCnt = 0;
-            if (comm != null)
-                comm.Release();
-            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+            comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
             // The order here must match the read order in GetDynParam. Slot 1 is the device
             // status. Slots 2 to 9 are value and unit pairs for PV, SV, TV and QV, and setValues
             // reads them two at a time. Slots 10 to 16 are the seven statistics counters. If you

@@ -283,9 +283,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // only elements marked active.
                             setActive();
 
-                            if (comm != null)
-                                comm.Release();
-                            comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
+                            comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
                             items = getUploadItemList();
 
                             for (int i = 0; i < items.Count; i++)
@@ -1227,8 +1225,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // seconds. For example, a difference of -3600 sets the device one hour behind.
                 DateTime newDateTime = DateTime.Now.AddSeconds(newTimeDifference);
 
-                comm.Release();
-                comm = this.commServer.NewCommPacket(NetCommWrapper.Command.download);
+                comm = NextCommPacket(comm, NetCommWrapper.Command.download);
 
 
                 // Packet slots 1..3 go in this order: format first, then time, then the SetTime
@@ -1313,8 +1310,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             if (!stateInitialized)
             {
-                comm.Release();
-                comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
+                comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
 
                 comm.AddParameterG3(1, vvo3Index.TimeFormat);
                 comm.AddParameterG3(2, vvo3Index.Time);
@@ -1426,8 +1422,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // The target time is the PC time plus the requested difference in seconds.
                 DateTime newDateTime = DateTime.Now.AddSeconds(newTimeDifference);
 
-                comm.Release();
-                comm = this.commServer.NewCommPacket(NetCommWrapper.Command.download);
+                comm = NextCommPacket(comm, NetCommWrapper.Command.download);
                 comm.AddParameterG3(1, vvo3Index.TimeFormat);
                 CommPacket.VvoStructElement[] vvoData = new CommPacket.VvoStructElement[]
                     {
@@ -1495,8 +1490,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             if (!stateInitialized)
             {
-                comm.Release();
-                comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
+                comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
 
                 comm.AddParameterG3(1, vvo3Index.TimeFormat); 
                 comm.AddParameterG3(2, vvo3Index.Time);
@@ -1604,9 +1598,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             int count = 0;
             if (!stateInitialized)
             {
-                if (comm != null)
-                    comm.Release();
-                comm = this.commServer.NewCommPacket(NetCommWrapper.Command.download);
+                comm = NextCommPacket(comm, NetCommWrapper.Command.download);
 
                 XmlDocument valuesXml = new XmlDocument();
                 valuesXml.LoadXml(this.newSimulationXml);
@@ -1796,8 +1788,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             if (!stateInitialized)
             {
-                comm.Release();
-                comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
+                comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
                 // Items with range index 0 have no range parameter and keep their default limits.
                 foreach (XmlElement simItem in this.dynVarList.SelectNodes("DynValues/DynVal[@simulationEnabled=\"1\"]"))
                 {
@@ -1865,9 +1856,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             int count = 0;
             if (!stateInitialized)
             {
-                if (comm != null)
-                    comm.Release();
-                comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
+                comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
                 foreach (XmlElement simItem in this.dynVarList.SelectNodes("DynValues/DynVal[@simulationEnabled=\"1\"]"))
                 {
                     comm.AddParameterG3(count, int.Parse(simItem.GetAttribute("simulationIndex")));

@@ -259,9 +259,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							devDataChanged = false;
 						}
 						setActive();
-						if (comm != null)
-							comm.Release();
-						comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+						comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
 						items = getUploadItemList();
 						for (int i = 0; i < items.Count; i++)
 						{
@@ -1055,9 +1053,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			{
 				// The time to write is the PC time shifted by the requested difference in seconds.
 				var systemTime = DateTime.Now.AddSeconds(newTimeDifference);
-				if (comm != null)
-					comm.Release();
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
+				comm = NextCommPacket(comm, NetCommWrapper.Command.download);
 				comm.AddParameterG3(1, vvo3Index.TimeFormat);
 				var dataStruct = new CommPacket.VvoStructElement[1];
 				dataStruct[0] = new CommPacket.VvoStructElement("TimeFormat", "UBYTE", newTimeFormat);
@@ -1114,9 +1110,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			{
 				if (!stateInitialized)
 				{
-					if (comm != null)
-						comm.Release();
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+					comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
 					comm.AddParameterG3(1, vvo3Index.TimeFormat);
 					comm.AddParameterG3(2, vvo3Index.Time);
 					stateInitialized = true;
@@ -1211,9 +1205,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if (!stateInitialized)
 			{
-				if (comm != null)
-					comm.Release();
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+				comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
 				comm.AddParameterG3(1, vvo3Index.TimeFormat);
 				comm.AddParameterG3(2, vvo3Index.Time);
 				stateInitialized = true;
@@ -1289,9 +1281,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			int count = 0;
 			if (!stateInitialized)
 			{
-				if (comm != null)
-					comm.Release();
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
+				comm = NextCommPacket(comm, NetCommWrapper.Command.download);
 				var xmlDoc = new XmlDocument();
 				xmlDoc.XmlResolver = null;
 				xmlDoc.LoadXml(newSimulationXml);
@@ -1459,9 +1449,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             int count = 0;
             if (!stateInitialized)
             {
-                if (comm != null)
-                    comm.Release();
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+                comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
                 foreach (XmlElement node in dynVarList.SelectNodes("DynValues/DynVal[@simulationEnabled=\"1\"]"))
                 {
                     if(int.Parse(node.GetAttribute("simulationRangeIndex")) != 0)// special case CurrentValue_Value = static value
@@ -1526,9 +1514,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			bool simuActive = false;
 			if (!stateInitialized)
 			{
-				if (comm != null)
-					comm.Release();
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+				comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
 				foreach (XmlElement node in dynVarList.SelectNodes("DynValues/DynVal[@simulationEnabled=\"1\"]"))
 				{
 					comm.AddParameterG3(count, int.Parse(node.GetAttribute("simulationIndex")));

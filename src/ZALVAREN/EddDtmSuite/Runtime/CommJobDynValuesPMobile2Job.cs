@@ -260,9 +260,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             DtmLibrary.Plicsmobile2Functions PlicsMobile2Fun = new DtmLibrary.Plicsmobile2Functions();
             DtmLibrary.DtmMethodArgument Mda = new DtmLibrary.DtmMethodArgument(devData, context, dictionary);
 
-            if (comm != null)
-                comm.Release();
-            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);              // commNr 1
+            comm = NextCommPacket(comm, NetCommWrapper.Command.upload);              // commNr 1
             comm.AddParameter(++paramCnt, CommPacket.vvo.StatusInformation, true, IndexBytes("7,1,0"));
 
             comm.AddParameter(++paramCnt, CommPacket.vvo.PMobile2EvaModifierStatus, true, IndexBytes("1,1")); //2
@@ -562,9 +560,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (!StateInitialized) {
                 timeSubStateLoadCC = false;
                 DateTime metT = DateTime.Now.AddSeconds(newTimeDifference);
-                if (comm != null)
-                    comm.Release();
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.download); // commNr 1
+                comm = NextCommPacket(comm, NetCommWrapper.Command.download); // commNr 1
                 comm.AddParameter(1, CommPacket.StructDataYear, true, IndexBytes("0,0,1,0"));
                 comm.SetData(1, metT.Year.ToString());
                 comm.AddParameter(2, CommPacket.StructDataYear, true, IndexBytes("0,1,1,0"));
@@ -602,8 +598,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 else {
                     if (comm.PollAsync()) {
                         newTimeUploadRequired = true;
-                        comm.Release();
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload); // commNr 1
+                        comm = NextCommPacket(comm, NetCommWrapper.Command.upload); // commNr 1
                         comm.AddParameter(1, CommPacket.vvo.StatusInformation, true, IndexBytes("6,1,0")); // changeCounterSid
                         timeSubStateLoadCC = true;
                     }
@@ -615,9 +610,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         // --------------------------------------------------
         private bool TimeInfos() {
             if (!StateInitialized) {
-                if (comm != null)
-                    comm.Release();
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+                comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
                 if (newTimeUploadRequired) {
                     comm.AddParameter(1, CommPacket.StructDataYear, true, IndexBytes("0,0,1,0"));
                     comm.AddParameter(2, CommPacket.StructDataYear, true, IndexBytes("0,1,1,0"));
@@ -739,9 +732,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 int ebOffs = 128;
                 int fbOffs = 64;
 
-                if (comm != null)
-                    comm.Release();
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);              // commNr 1
+                comm = NextCommPacket(comm, NetCommWrapper.Command.upload);              // commNr 1
                 comm.AddParameter(1, CommPacket.StructDataNewMstStatus, true, IndexBytes(FreezeHandle.ToString() + "," + (ebOffs + 1).ToString() + ",1,0"));
 
                 comm.AddParameter(2, CommPacket.StructDataNewMstStatus, true, IndexBytes(FreezeHandle.ToString() + "," + (ebOffs + 15).ToString() + ",61,1"));
@@ -834,9 +825,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                 if (comm != null)
-                     comm.Release();
-                 comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+                 comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
                  comm.AddParameter(1, CommPacket.StructDataNewMstStatus, true, IndexBytes("0,0,0,0"));
                  comm.AddParameter(2, CommPacket.vvo.StatusInformation, true, IndexBytes("7,1,0,0")); //changeCounter
 
@@ -893,9 +882,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (!StateInitialized)
             {
                 byte[] res = new byte[0];
-                if (comm != null)
-                    comm.Release();
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
+                comm = NextCommPacket(comm, NetCommWrapper.Command.download);
                 comm.AddParameter(1, CommPacket.StructDataNewMstStatus, true, IndexBytes(FreezeHandle.ToString() +",0,0,0"));
                 comm.SetDataArray(1, res);
                 StateInitialized = true;

@@ -321,9 +321,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			
             int paramCnt = 0;
 
-            if (comm != null)
-                comm.Release();
-            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+            comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
 
             comm.AddParameter(++paramCnt, 8, true, IndexBytes("7,1,0"));
 
@@ -715,9 +713,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 // Each date part is written as its own decimal string to a separate index of
                 // object 68. TimeInfos reads the same indices back.
-                if (comm != null)
-                    comm.Release();
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
+                comm = NextCommPacket(comm, NetCommWrapper.Command.download);
                 comm.AddParameter(1, 68, true, IndexBytes("0,0,1,0"));
                 comm.SetData(1, vvoNow.Year.ToString());
 
@@ -772,8 +768,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (comm.PollAsync())
                     {
                         newTimeUploadRequired = true;
-                        comm.Release();
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+                        comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
                         comm.AddParameter(1, 8, true, IndexBytes("6,1,0"));
                         timeSubStateLoadCC = true;
                     }                    
@@ -791,9 +786,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                if (comm != null)
-                    comm.Release();
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+                comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
                 if (newTimeUploadRequired)
                 {
                     comm.AddParameter(1, 68, true, IndexBytes("0,0,1,0"));

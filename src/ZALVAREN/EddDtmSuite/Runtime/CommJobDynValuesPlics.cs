@@ -265,9 +265,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                         // The read packet is rebuilt every cycle, so the item list follows the
                         // current dynVars.
-                        if (comm != null)
-                            comm.Release();
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+                        comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
                         items = getUploadItemList();
 
                         for (int i = 0; i < items.Count; i++)
@@ -741,9 +739,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case ZalvarenSubDeviceId.BusTypes.hart2L1:
                     case ZalvarenSubDeviceId.BusTypes.hart2L2:
                         {
-                            if (comm != null)
-                                comm.Release();
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+                            comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
                             // firstValueFlag
                             comm.AddParameter(1, 75, true, IndexBytes("0,1,2"));
                             // secondValueFlag
@@ -767,9 +763,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                     case ZalvarenSubDeviceId.BusTypes.pb:
                         {
-                            if (comm != null)
-                                comm.Release();
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+                            comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
                             // fbChannelValueFlag
                             comm.AddParameter(1, 75, true, IndexBytes("0,1,2"));
                             // On PA, slots 1 and 2 hold the two secondary value flags. Which node
@@ -801,9 +795,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     case ZalvarenSubDeviceId.BusTypes.ff:
                         {
-                            if (comm != null)
-                                comm.Release();
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+                            comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
                             comm.AddParameter(1, 75, true, IndexBytes("0,1,2"));
                             comm.AddParameter(2, 75, true, IndexBytes("1,1,2"));
                             comm.AddParameter(3, 75, true, IndexBytes("2,1,2"));
@@ -1086,9 +1078,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case ZalvarenSubDeviceId.BusTypes.hart2L1:
                     case ZalvarenSubDeviceId.BusTypes.hart2L2:
                         {
-                            if (comm != null)
-                                comm.Release();
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
+                            comm = NextCommPacket(comm, NetCommWrapper.Command.download);
                             comm.AddParameter(1, 75, true, IndexBytes("0,1,2"));  // Primary 
                             comm.SetData(1, enabled[cnt]);
                             cnt++;
@@ -1124,9 +1114,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     case ZalvarenSubDeviceId.BusTypes.pb:
                         {
-                            if (comm != null)
-                                comm.Release();
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
+                            comm = NextCommPacket(comm, NetCommWrapper.Command.download);
                             switch (measType)
                             {
                                 case ZalvarenSubDeviceId.MeasuringTypes.barRel:
@@ -1206,9 +1194,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     case ZalvarenSubDeviceId.BusTypes.ff:
                         {
-                            if (comm != null)
-                                comm.Release();
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
+                            comm = NextCommPacket(comm, NetCommWrapper.Command.download);
                             switch (measType)
                             {
                                 case ZalvarenSubDeviceId.MeasuringTypes.barRel:
@@ -1301,7 +1287,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 {
                     if (sim.GetAttribute("enabled") == "1")
                     {
-                        if (key++ == 0) { comm.Release(); comm = commServer.NewCommPacket(NetCommWrapper.Command.download); }
+                        if (key++ == 0) comm = NextCommPacket(comm, NetCommWrapper.Command.download);
                         double value = double.Parse(sim.GetAttribute("value"));
                         switch (bus)
                         {

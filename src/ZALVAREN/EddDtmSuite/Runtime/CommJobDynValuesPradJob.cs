@@ -260,9 +260,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // in GetDynParam.
             int pId = 0;//packet ID
 
-            if (comm != null)
-                comm.Release();
-            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
+            comm = NextCommPacket(comm, NetCommWrapper.Command.download);
 
             // SB_001, index: 0.7.1
             comm.AddParameter(++pId, 8, true, IndexBytes("7,1,0"));

@@ -198,9 +198,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     break;
 
                 case States.standardParameter:
-                    if (comm != null)
-                        comm.Release();
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+                    comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
                     items = getUploadItemList();
                     for (int i = 0; i < items.Count; i++)
                     {
@@ -740,8 +738,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // the format goes to index 3. DateTimeInfos reads the same layout back from 0,0 to
                 // 0,5.
                 DateTime newDateTime = DateTime.Now.AddSeconds(newTimeDifference);
-                comm.Release();
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
+                comm = NextCommPacket(comm, NetCommWrapper.Command.download);
                 comm.AddParameter(1, 68, true, CommJob.IndexBytes("4,0"));
                 comm.SetData(1, newDateTime.Year.ToString());
                 comm.AddParameter(2, 68, true, CommJob.IndexBytes("4,1"));
@@ -775,8 +772,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm.Release();
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
+                comm = NextCommPacket(comm, NetCommWrapper.Command.download);
                 // Writing 1 here starts the device-side time action. WaitingTimeAction then polls
                 // the same index until the device resets it to 0.
                 comm.AddParameter(1, 20, true, CommJob.IndexBytes("14"));
@@ -799,8 +795,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 return true;
             if (!StateInitialized)
             {
-                comm.Release();
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+                comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
                 comm.AddParameter(1, 20, true, CommJob.IndexBytes("14"));
                 StateInitialized = true;
             }
@@ -837,8 +832,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm.Release();
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+                comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
                 // When no upload is needed the packet carries no parameters. It is still polled so
                 // that the state machine advances through the same path.
                 if (newTimeUploadRequired)
@@ -935,9 +929,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 ZalvarenSubDeviceId.MeasuringTypes measType = stDevType.MeasType;
 
                 int parIdx = 0;
-                if (comm != null)
-                    comm.Release();
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+                comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
                 // The order of these reads must match the order in which results are read back
                 // below: CountRate, ProcessValue, AnalogIn, DigitalIn, RelayOut, then the optional
                 // SwitchingState, then the bus-specific entries.
@@ -1140,9 +1132,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 _simulationList.LoadXml(newSimulationXml);
                 int parIdx = 0;
                 bool relaisSimulation = false;
-                if (comm != null)
-                    comm.Release();
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
+                comm = NextCommPacket(comm, NetCommWrapper.Command.download);
                 foreach (XmlElement dynVarsXmlElement in _simulationList.SelectNodes("Simulation/*"))
                 {
                     string enabled = dynVarsXmlElement.GetAttribute("enabled");
@@ -1284,7 +1274,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         // The first enabled entry creates the packet and each enabled entry adds
                         // its value under its own key i, so all of them are written together.
-                        if (i == 0) { comm.Release(); comm = commServer.NewCommPacket(NetCommWrapper.Command.download); }
+                        if (i == 0) comm = NextCommPacket(comm, NetCommWrapper.Command.download);
                         string enabled = dynVarsXmlElement.GetAttribute("enabled");
                         string value = dynVarsXmlElement.GetAttribute("value");
                         switch (dynVarsXmlElement.GetAttribute("name"))

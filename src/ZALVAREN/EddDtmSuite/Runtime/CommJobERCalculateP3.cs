@@ -161,8 +161,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.initActionFinished:
                     // Each poll cycle needs a new read packet. A packet that has already been
                     // polled to completion is released, not reused.
-                    comm.Release();
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+                    comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
                     if (application == "interface")
                         comm.AddParameterG3(1, 164); // Casing_End_Calculate_ER
                     else
@@ -186,8 +185,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // device reports zero, with no retry limit.
                             if (logicalItems[0].GetDataByte == 0)
                             {
-                                comm.Release();
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+                                comm = NextCommPacket(comm, NetCommWrapper.Command.upload);
                                 if (application == "interface")
                                     comm.AddParameterG3(1, 166); // Casing_End_Calc_Results
                                 else
