@@ -83,8 +83,7 @@ namespace EddDtmSuite.Tests
 		{
 			// Three channels: the first connected, the second waiting for the key the user types, the third's device
 			// wants a key too: its channel waits until the second is done before it asks the user.
-			TextProvider dictionary = new TextProvider(Path.GetDirectoryName(typeof(CommChannelTests).Assembly.Location) + "\\language");
-			dictionary.LoadTextStorage(1033);
+			TextProvider dictionary = TestDtm.Texts();
 			ZALVAREN.EddDtmSuite.Runtime.Communication.EthernetAdapter adapter = new ZALVAREN.EddDtmSuite.Runtime.Communication.EthernetAdapter();
 			string error;
 			Assert.True(adapter.Initialize(null, "Ethernet", null, dictionary, new KeyStorage(Path.Combine(Path.GetTempPath(), "noKeyStorage.exe")), out error));
